@@ -20,7 +20,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.TypeConverters
 
         public override object CreateInstance(ITypeDescriptorContext context, System.Collections.IDictionary propertyValues)
         {
-            return new BorderStyleDesigner((ExpressionInfo)propertyValues["Default"]);
+            return new BorderColorDesigner((ExpressionInfo)propertyValues["Default"]);
         }
 
         public override string ConvertToString(ITypeDescriptorContext context, object instance, CultureInfo culture, object value)

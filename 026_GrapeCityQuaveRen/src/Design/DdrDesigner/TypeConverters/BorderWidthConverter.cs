@@ -20,7 +20,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.TypeConverters
 
         public override object CreateInstance(ITypeDescriptorContext context, System.Collections.IDictionary propertyValues)
         {
-            return LocalizeException(() => new BorderStyleDesigner((ExpressionInfo)propertyValues["Default"]), context);
+            return LocalizeException(() => new BorderWidthDesigner((ExpressionInfo)propertyValues["Default"]), context);
         }
 
         public override string ConvertToString(ITypeDescriptorContext context, object instance, CultureInfo culture, object value)

@@ -116,7 +116,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.TypeConverters
             // Construction errors are reported with a localized message when the provider service
             // is available.
             return
-                LocalizeException(() => new BorderStyleDesigner((GrapeCity.Enterprise.Data.Expressions.ExpressionInfo)propertyValues["Default"]), context);
+                LocalizeException(() => new BorderWidthDesigner((GrapeCity.Enterprise.Data.Expressions.ExpressionInfo)propertyValues["Default"]), context);
         }
 
         public override string ConvertToString(ITypeDescriptorContext context, object instance, CultureInfo culture, object value)
@@ -163,7 +163,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.TypeConverters
 
         public override object CreateInstance(ITypeDescriptorContext context, IDictionary propertyValues)
         {
-            return new BorderStyleDesigner((GrapeCity.Enterprise.Data.Expressions.ExpressionInfo)propertyValues["Default"]);
+            return new BorderColorDesigner((GrapeCity.Enterprise.Data.Expressions.ExpressionInfo)propertyValues["Default"]);
         }
 
         public override string ConvertToString(ITypeDescriptorContext context, object instance, CultureInfo culture, object value)
