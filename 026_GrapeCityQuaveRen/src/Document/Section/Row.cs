@@ -434,7 +434,7 @@ namespace GrapeCity.QuaveRen.Document.Section
 				if ( attributes == null )
 				{
                     // The back-reference lets colour and font setters reach this row's cells. The
-                    // setter below does not set it, nor hook change events.
+                    // setter below sets it too, and moves the change handler to the new attributes.
                     attributes = new RowAttributes(); 
 					attributes.row = this;
 				}
@@ -442,7 +442,14 @@ namespace GrapeCity.QuaveRen.Document.Section
 			}
 			set
 			{
+				if ( attributes != null )
+					attributes.PropertyChanged -= new PropertyChangedEventHandler( OnPropertyChanged );
 				attributes = value;
+				if ( attributes != null )
+				{
+					attributes.row = this;
+					attributes.PropertyChanged += new PropertyChangedEventHandler( OnPropertyChanged );
+				}
 			}
 		}
 
@@ -709,7 +716,7 @@ namespace GrapeCity.QuaveRen.Document.Section
 			r.cells = cells.Clone();			
 			if ( attributes != null )
 			{
-				r.attributes = attributes.Clone();
+				r.Attributes = attributes.Clone();
 			}
             return r;
 		}

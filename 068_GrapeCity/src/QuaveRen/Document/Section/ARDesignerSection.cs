@@ -269,9 +269,13 @@ namespace GrapeCity.QuaveRen.Document.Section
 		{
 			RowAttributes result = new RowAttributes();
 			if(border != null)
-				result.border = border.Clone();
+				result.Border = border.Clone();
 			if(height != null)
+			{
+				result.height.PropertyChanged -= new System.ComponentModel.PropertyChangedEventHandler(result.OnPropertyChanged);
 				result.height = height.Clone();
+				result.height.PropertyChanged += new System.ComponentModel.PropertyChangedEventHandler(result.OnPropertyChanged);
+			}
 			result.foreColor = foreColor;
 			result.backColor = backColor;
 			result.font = font;
@@ -708,7 +712,14 @@ namespace GrapeCity.QuaveRen.Document.Section
 			}
 			set
 			{
+				if(this.attributes != null)
+					this.attributes.PropertyChanged -= new System.ComponentModel.PropertyChangedEventHandler(this.OnPropertyChanged);
 				this.attributes = value;
+				if(this.attributes != null)
+				{
+					this.attributes.row = this;
+					this.attributes.PropertyChanged += new System.ComponentModel.PropertyChangedEventHandler(this.OnPropertyChanged);
+				}
 			}
 		}
 
@@ -968,7 +979,7 @@ namespace GrapeCity.QuaveRen.Document.Section
 			// when the source has them.
 			result.cells = this.cells.Clone();
 			if(attributes != null)
-				result.attributes = this.attributes.Clone();
+				result.Attributes = this.attributes.Clone();
 			return result;
 		}
 

@@ -337,7 +337,7 @@ bool m_isClone;
    public RowAttributes Attributes
       {
       // A lazily created RowAttributes is given this row as owner but gets no handler here; only
-      // the constructors subscribe. The setter does not move the handler or set the owner either.
+      // the constructors subscribe. The setter moves the handler and sets the owner.
       get
 	  {
 	  if ( m_attributes == null )
@@ -347,7 +347,16 @@ bool m_isClone;
 	   }
 	  return m_attributes;
 	  }
-      set {m_attributes = value;}
+      set
+	  {
+	  if ( m_attributes != null ) m_attributes.attributesChanged -= new PropertyChangedEventHandler( Attribute_PropertyChanged );
+	  m_attributes = value;
+	  if ( m_attributes != null )
+		{
+		  m_attributes.ownerRow = this;
+		  m_attributes.attributesChanged += new PropertyChangedEventHandler( Attribute_PropertyChanged );
+	   }
+	  }
 }
 
    #endregion
@@ -588,7 +597,7 @@ public virtual Row Clone()
       newRow.owningTable = owningTable;
       newRow.m_cells = m_cells.Clone();
 	  if(m_attributes != null)
-		newRow.m_attributes = m_attributes.Clone();
+		newRow.Attributes = m_attributes.Clone();
       return newRow;
       }
 }}
