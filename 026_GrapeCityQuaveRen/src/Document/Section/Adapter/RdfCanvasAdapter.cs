@@ -366,10 +366,7 @@ namespace GrapeCity.QuaveRen.Document.Section.Adapter
 			if (polyLine.Length < 2)
 				return;
 
-			// The points are transformed here and then again in DrawLine, and the caller's array
-			// is overwritten in place.
-			ApplyTransform(polyLine);
-
+			// DrawLine transforms each point, so the caller's array is left as it is.
 			for (var i = 0; i < polyLine.Length - 1; i++)
 				((IDrawingCanvas)this).DrawLine(pen, polyLine[i], polyLine[i + 1]);
 		}

@@ -401,9 +401,11 @@ namespace GrapeCity.QuaveRen.Document.Section.Adapter
     {
       if (polyLine.Length < 2)
         return;
-      ApplyTransform(polyLine);
-      for (var i = 0; i < polyLine.Length - 1; i++)
-        ((IDrawingCanvas)this).DrawLine(pen, polyLine[i], polyLine[i + 1]);
+      var points = (PointF[])polyLine.Clone();
+      ApplyTransform(points);
+      ((RdfPen)pen).Apply(_page);
+      for (var i = 0; i < points.Length - 1; i++)
+        _page.DrawLine(points[i].X / TwipsPerInch, points[i].Y / TwipsPerInch, points[i + 1].X / TwipsPerInch, points[i + 1].Y / TwipsPerInch);
     }
 
     Matrix3x2 IDrawingCanvas.Transform
