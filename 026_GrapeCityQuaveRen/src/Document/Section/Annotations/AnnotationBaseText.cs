@@ -47,9 +47,8 @@ namespace GrapeCity.QuaveRen.Document.Section.Annotations
 			}
 			set
 			{
-				// Equals is called on the current text, so the field is kept non-null from the
-				// constructor on.
-				if (this._text.Equals(value) == false)
+				// The comparison is null-safe, so null may be stored and assigned again.
+				if (string.Equals(this._text, value) == false)
 				{
 					this._text = value;
 					this.OnPropertyChanged("Text");
@@ -195,7 +194,7 @@ namespace GrapeCity.QuaveRen.Document.Section.Annotations
 		{
 			base.Save(writer, version);
 			// text
-			writer.Write(this._text);
+			writer.Write(this._text ?? string.Empty);
 			// font
 			LogFont lf = new LogFont(this._font);
 			lf.Save(writer,version);

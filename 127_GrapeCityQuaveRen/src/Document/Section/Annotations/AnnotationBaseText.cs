@@ -55,7 +55,7 @@ namespace GrapeCity.QuaveRen.Document.Section.Annotations
       set
       {
         // Equal text raises nothing, so listeners do not lay out again.
-        if (!_text.Equals(value))
+        if (!string.Equals(_text, value))
         {
           _text = value;
           OnPropertyChanged("Text");
@@ -240,7 +240,7 @@ namespace GrapeCity.QuaveRen.Document.Section.Annotations
       // Written after the base fields in this order: text, font, colour as ARGB, alignment, line
       // alignment. Load must read in exactly this order for the same version.
       base.Save(writer, version);
-      writer.Write(this._text);
+      writer.Write(this._text ?? string.Empty);
       ReportFont f = new ReportFont(this._font);
       f.Save(writer, version); 
       writer.Write(this._textColor.ToArgb());

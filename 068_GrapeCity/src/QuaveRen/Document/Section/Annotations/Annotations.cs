@@ -152,9 +152,8 @@ namespace GrapeCity.QuaveRen.Document.Section.Annotations
 			}
 			set
 			{
-				// Assigning null throws from the null-safe comparison only if m_text is null; once
-				// null is stored, the next set throws NullReferenceException.
-				if (m_text.Equals(value) == false)
+				// The comparison is null-safe, so null may be stored and assigned again.
+				if (string.Equals(m_text, value) == false)
 				{
 					m_text = value;
 					OnPropertyChanged("Text");
@@ -248,7 +247,7 @@ namespace GrapeCity.QuaveRen.Document.Section.Annotations
 		internal override void Serialize(BinaryWriter bw, short version)
 		{
 			base.Serialize(bw, version);
-			bw.Write(m_text);
+			bw.Write(m_text ?? string.Empty);
 			new FontRecord(m_font).Write(bw, version);
 			bw.Write(m_textColor.ToArgb());
 			bw.Write((int)m_format.Alignment);
