@@ -107,9 +107,9 @@ namespace GrapeCity.QuaveRen.Document.Section
 				// Stored zero-based; Load adds 1 back.
 				writer.Write(_pageNumber - 1);
 
-				// The offset is truncated to a whole number here, while Load converts the stored
-				// value from twips.
-				len = (ushort)_pageOffset;
+				// The offset is converted to twips here, as Load converts the stored value from
+				// twips.
+				len = (ushort)Globals.InchesToTwipsY(_pageOffset);
 				writer.Write(len);
 
 				return ret;

@@ -117,9 +117,8 @@ namespace GrapeCity.QuaveRen.Document.Section
 				len = 0;
 				writer.Write(len);
 				writer.Write(_pageNumber - 1); // back to the original design
-				// The old format keeps only the whole-number part of the offset, with no
-				// conversion back to twips, so fractions are lost.
-				len = (ushort)_pageOffset;
+				// The old format stores the offset in twips, as Read converts it back.
+				len = (ushort)Globals.InchesToTwipsY(_pageOffset);
 				writer.Write(len);
 			}
 			else

@@ -99,9 +99,9 @@ namespace GrapeCity.QuaveRen.Document.Section
 				num = 0;
 				writer.Write(num);
 				writer.Write(pageNumber - 1);
-				// The offset is cast straight to ushort here, while the reader converts the stored
-				// value from twips with Globals.RoundedTwipsToInches.
-				num = (ushort)offset;
+				// The offset is converted from inches to twips here, matching the reader, which converts
+				// the stored value from twips with Globals.RoundedTwipsToInches.
+				num = (ushort)(short)System.Math.Round(offset * 1440f);
 				writer.Write(num);
 				return result;
 			}
