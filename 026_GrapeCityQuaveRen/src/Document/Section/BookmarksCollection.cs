@@ -86,8 +86,8 @@ namespace GrapeCity.QuaveRen.Document.Section
 					_isDirty = true;
 					break;
 
-				// Only bookmarks of the removed page are dropped; page numbers of later bookmarks
-				// are left as they were.
+				// Bookmarks of the removed page are dropped; later pages shift down, so the
+				// collection is marked for regeneration as for an insert.
 				case PagesAction.Remove:
 					if (e.Page != null)
 					{
@@ -97,6 +97,7 @@ namespace GrapeCity.QuaveRen.Document.Section
 							if (bookmark != null && Contains(bookmark))
 								Remove(bookmark);
 						}
+						_isDirty = true;
 					}
 					break;
 

@@ -49,8 +49,8 @@ namespace GrapeCity.QuaveRen.Document.Section
 		}
 
 		/// <summary>
-		/// Only Add keeps the list current at once; Insert just marks it dirty, because the numbers
-		/// of later pages shift and need a full GenerateBookmarks.
+		/// Only Add keeps the list current at once; Insert and Remove mark it dirty, because the
+		/// numbers of later pages shift and need a full GenerateBookmarks.
 		/// </summary>
 		private void OnPagesChanged(object sender, PagesChangedEventArgs e)
 		{
@@ -79,6 +79,7 @@ namespace GrapeCity.QuaveRen.Document.Section
 								}
 							}
 						}
+						_isDirty = true;
 					}
 					break;
 				case PagesAction.Clear:
@@ -95,7 +96,10 @@ namespace GrapeCity.QuaveRen.Document.Section
 		/// </summary>
 		public void Dispose()
 		{
-			PagesInternal.PagesChanged -= OnPagesChanged;
+			if (_pages != null)
+			{
+				PagesInternal.PagesChanged -= OnPagesChanged;
+			}
 			List.Clear();
 		}
 

@@ -91,6 +91,7 @@ namespace GrapeCity.QuaveRen.Document.Section
 								Remove(bookmark);
 							}
 						}
+						needsRegeneration = true;
 					}
 					break;
 				case PagesAction.Clear:
@@ -104,7 +105,10 @@ namespace GrapeCity.QuaveRen.Document.Section
 
 		public void Dispose()
 		{
-			PageContext.PagesChanged -= OnPagesChanged;
+			if (pages != null)
+			{
+				PageContext.PagesChanged -= OnPagesChanged;
+			}
 			base.List.Clear();
 		}
 
