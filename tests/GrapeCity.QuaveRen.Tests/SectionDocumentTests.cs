@@ -76,5 +76,20 @@ namespace GrapeCity.QuaveRen.Tests
 				Assert.Equal("File format does not support reading report definition.", error.Message);
 			}
 		}
+
+		[Fact]
+		public void WholeWordFindPassesOverAMatchInsideALongerWord()
+		{
+			using (var document = new SectionDocument())
+			{
+				var page = new Page();
+				page.Font = new Font(FontFamily.GenericSansSerif, 12f);
+				page.DrawText("catalog cat", 1f, 1f, 3f, 0.5f);
+				document.Pages.Add(page);
+				int index = 0;
+				float offset = 0;
+				Assert.Equal(FindResult.Found, document.Find("cat", new FindOptions { MatchWholeWord = true }, ref index, ref offset));
+			}
+		}
 	}
 }

@@ -173,7 +173,8 @@ namespace GrapeCity.QuaveRen.Document.Section
 
 			if (reverse == false)
 			{
-				if (StringSearch.ForwardSearch(regEx, str, ref searchLength, ref _searchOffset))
+				// A match that is not a whole word is passed over and the search goes on after it.
+				while (StringSearch.ForwardSearch(regEx, str, ref searchLength, ref _searchOffset))
 				{
 					if (matchWholeWord == true)
 					{
@@ -185,6 +186,9 @@ namespace GrapeCity.QuaveRen.Document.Section
 							_selectionOffset = _searchOffset - _selectionLength;
 							return true;
 						}
+						// An empty pattern does not move the offset, so it gets one try.
+						if (regEx.Length == 0)
+							break;
 					}
 					else
 					{

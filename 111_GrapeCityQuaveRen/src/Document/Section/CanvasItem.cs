@@ -114,7 +114,7 @@ namespace GrapeCity.QuaveRen.Document.Section
 
 			if (!reverse)
 			{
-				if (TextSearch.ForwardSearch(searchString, searchText, ref pos, ref _searchOffset))
+				while (TextSearch.ForwardSearch(searchString, searchText, ref pos, ref _searchOffset))
 				{
 					if (matchWholeWord)
 					{
@@ -126,6 +126,9 @@ namespace GrapeCity.QuaveRen.Document.Section
 							_selectionOffset = _searchOffset - _selectionLength;
 							return true;
 						}
+						// An empty pattern does not move the offset, so it gets one try.
+						if (searchString.Length == 0)
+							break;
 					}
 					else
 					{

@@ -154,7 +154,7 @@ namespace GrapeCity.QuaveRen.Document.Section
 
             if (reverse == false)
             {
-                if (TextSearchHelper.ForwardSearch(strTemp2, strTemp1, ref strOffset, ref _searchOffset))
+                while (TextSearchHelper.ForwardSearch(strTemp2, strTemp1, ref strOffset, ref _searchOffset))
                 {
                     if (matchWholeWord == true)
                     {
@@ -167,6 +167,9 @@ namespace GrapeCity.QuaveRen.Document.Section
                             _selectionOffset = _searchOffset - _selectionLength;
                             return true;
                         }
+                        // An empty pattern does not move the offset, so it gets one try.
+                        if (strTemp2.Length == 0)
+                            break;
                     }
                     else
                     {

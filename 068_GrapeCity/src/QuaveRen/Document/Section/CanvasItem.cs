@@ -140,18 +140,21 @@ namespace GrapeCity.QuaveRen.Document.Section
                 // On success matchStart holds the start of the match and _searchOffset its end.
                 // For example, matching "ab" at index 3 gives matchStart 3 and offset 5, so the
                 // selection is length 2 at offset 3.
-                if (TextSearchHelpers.FindNext(pattern, text, ref matchStart, ref _searchOffset))
+                while (TextSearchHelpers.FindNext(pattern, text, ref matchStart, ref _searchOffset))
                 {
                     if (matchWholeWord)
                     {
-                        // If the match is not a whole word, control falls through to the reset
-                        // below. The search then stops here without going on to later matches.
+                        // If the match is not a whole word, the loop goes on to the next match.
+                        // Control reaches the reset below only once no whole word is left.
                         if (TextSearchHelpers.IsWholeWordAfter(pattern, text, _searchOffset))
                         {
                             _selectionLength = _searchOffset - matchStart;
                             _selectionOffset = _searchOffset - _selectionLength;
                             return true;
                         }
+                        // An empty pattern does not move the offset, so it gets one try.
+                        if (pattern.Length == 0)
+                            break;
                     }
                     else
                     {
