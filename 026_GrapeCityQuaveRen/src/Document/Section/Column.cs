@@ -332,9 +332,10 @@ namespace GrapeCity.QuaveRen.Document.Section
 				col.attributes.table = table;
 			}
 			col.table = table;
-			// Setting Width switches the type back to inches unless the value is -1, so the cloned
-			// type always follows the value.
+			// Setting Width switches the type back to inches unless the value is -1, so the source
+			// type is restored afterwards.
 			col.Width = Width;
+			col.Attributes.Width.Type = Attributes.Width.Type;
 			return col;
 		}
 		#endregion

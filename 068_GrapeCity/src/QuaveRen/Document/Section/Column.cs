@@ -273,8 +273,10 @@ namespace GrapeCity.QuaveRen.Document.Section
 				col.attributes.table = table;
 			}
 			col.table = table;
-			// Setting Width after the copy resets the unit type to Inches, or to Auto for -1.
+			// Setting Width after the copy resets the unit type to Inches, or to Auto for -1,
+			// so the source unit type is restored afterwards.
 			col.Width = this.Width;
+			col.Attributes.Width.Type = this.Attributes.Width.Type;
 			return col;
 		}
 

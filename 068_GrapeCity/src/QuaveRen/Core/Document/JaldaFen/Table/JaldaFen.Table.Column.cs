@@ -333,9 +333,10 @@ namespace GrapeCity.QuaveRen.Core.Document.JaldaFen.Table
                 column.mAttributes.OwnerTable = this.mTable;
             }
             column.mTable = this.mTable;
-            // Width is set again after the attribute clone; 0.5 stays Inches at 0.5, and -1 makes
-            // the type Auto.
+            // Width is set again after the attribute clone, which makes the type Inches, or Auto
+            // for -1, so the source type is restored afterwards.
             column.Width = this.Width;
+            column.Attributes.Width.Type = this.Attributes.Width.Type;
             return column;
         }
         #endregion
