@@ -173,6 +173,11 @@ namespace GrapeCity.QuaveRen.Document.Section
 					Image metafile = img.Image;
 					if (metafile == null)
 					{
+						writer.Write(0);
+						if (fileVersion < 3)
+						{
+							writer.Write(reserved);
+						}
 						return;
 					}
 

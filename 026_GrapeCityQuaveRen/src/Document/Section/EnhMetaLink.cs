@@ -156,6 +156,15 @@ namespace GrapeCity.QuaveRen.Document.Section
 							stream.Close();
 						}
 					}
+					else
+					{
+						writer.Write(0);
+
+						if (fileVersion < 3)
+						{
+							writer.Write((int) (_strLink.Length*bytesPerCharacter));
+						}
+					}
 				}
 			}
 			else

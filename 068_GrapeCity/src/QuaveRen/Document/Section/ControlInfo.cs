@@ -752,7 +752,14 @@ namespace GrapeCity.QuaveRen.Document.Section
                 {
                     var nativeImage = res.Image;
                     if (nativeImage == null)
+                    {
+                        writer.Write(0);
+                        if (fileVersion < 3)
+                        {
+                            writer.Write(emfSymbolicHandle);
+                        }
                         return;
+                    }
 
                     using (var theMetaStream = new MemoryStream())
                     {
@@ -938,6 +945,15 @@ namespace GrapeCity.QuaveRen.Document.Section
                             }
 
                             writer.Write(theMetaStream.GetBuffer(), 0 /*offset*/, (int)theMetaStream.Length);
+                        }
+                    }
+                    else
+                    {
+                        writer.Write(0);
+
+                        if (fileVersion < 3)
+                        {
+                            writer.Write(_strLink.Length * WIDE_CHAR_BUF_SIZE);
                         }
                     }
                 }
