@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using GrapeCity.QuaveRen.Document;
 using GrapeCity.QuaveRen.Document.Section;
+using GrapeCity.QuaveRen.Document.Section.Document.Filters;
 using Xunit;
 
 namespace GrapeCity.QuaveRen.Tests
@@ -89,6 +90,17 @@ namespace GrapeCity.QuaveRen.Tests
 				int index = 0;
 				float offset = 0;
 				Assert.Equal(FindResult.Found, document.Find("cat", new FindOptions { MatchWholeWord = true }, ref index, ref offset));
+			}
+		}
+
+		[Fact]
+		public void PageRangeWithANumberTooLargeForInt32KeepsEveryPage()
+		{
+			using (var document = new SectionDocument())
+			{
+				document.Pages.Add(new Page());
+				document.Pages.Add(new Page());
+				Assert.Equal(2, document.ConvertToFilteredDocument().FilterByPageRange("1,99999999999").PagesCount);
 			}
 		}
 	}

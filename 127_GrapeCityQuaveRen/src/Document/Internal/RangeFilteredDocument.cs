@@ -189,6 +189,11 @@ namespace GrapeCity.QuaveRen.Document.Internal
 						pageNumbers = null;
 						return false;
 					}
+					catch (OverflowException)
+					{
+						pageNumbers = null;
+						return false;
+					}
 					nums.Add(val);
 				}
 				else
@@ -212,6 +217,11 @@ namespace GrapeCity.QuaveRen.Document.Internal
 						end = Convert.ToInt32(str2, CultureInfo.InvariantCulture);
 					}
 					catch (FormatException)
+					{
+						pageNumbers = null;
+						return false;
+					}
+					catch (OverflowException)
 					{
 						pageNumbers = null;
 						return false;

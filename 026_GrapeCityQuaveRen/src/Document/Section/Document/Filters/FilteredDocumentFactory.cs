@@ -271,10 +271,11 @@ namespace GrapeCity.QuaveRen.Document.Section.Document.Filters
                 {
                     // No dash, just a single page number
                     int iSinglePage;
-                    // Convert.ToInt32 trims surrounding spaces, but a number too large for int
-                    // raises OverflowException, which is not caught here.
+                    // Convert.ToInt32 trims surrounding spaces; a number too large for int fails
+                    // the parse as a format error does.
                     try{iSinglePage = System.Convert.ToInt32(rangePart, System.Globalization.CultureInfo.InvariantCulture);}
                     catch(System.FormatException){pageNumbers = null; return false;}
+                    catch(System.OverflowException){pageNumbers = null; return false;}
                     arLst.Add(iSinglePage);
                 }
                 else
@@ -294,6 +295,7 @@ namespace GrapeCity.QuaveRen.Document.Section.Document.Filters
                             iEnd = System.Convert.ToInt32(end, System.Globalization.CultureInfo.InvariantCulture);
                         }
                         catch (System.FormatException) { pageNumbers = null; return false; }
+                        catch (System.OverflowException) { pageNumbers = null; return false; }
 
                         // Reversed ranges are allowed, so "8-5" gives 5,6,7,8 in ascending order.
                         for (int iCurPage = System.Math.Min(iStart, iEnd); iCurPage <= System.Math.Max(iStart, iEnd); iCurPage++)

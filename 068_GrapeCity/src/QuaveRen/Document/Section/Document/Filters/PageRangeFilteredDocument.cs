@@ -80,8 +80,7 @@ namespace GrapeCity.QuaveRen.Document.Section.Document.Filters
 
 		/// <summary>
 		/// Expands a list such as "1,3,5-7" into 1,3,5,6,7. Returns false with null output for
-		/// null, empty or malformed input. Numbers too large for Int32 raise OverflowException,
-		/// which is not caught here.
+		/// null, empty or malformed input, including numbers too large for Int32.
 		/// </summary>
 		internal static bool ParseCommaDelimitedPageList(string rangeStr, out int[] pageNumbers)
 		{
@@ -163,6 +162,11 @@ namespace GrapeCity.QuaveRen.Document.Section.Document.Filters
 						pageNumbers = null;
 						return false;
 					}
+					catch (OverflowException)
+					{
+						pageNumbers = null;
+						return false;
+					}
 					pageNumberList.Add(pageNumber);
 				}
 				else if (firstHyphenCharacter != 0)
@@ -190,6 +194,11 @@ namespace GrapeCity.QuaveRen.Document.Section.Document.Filters
 					catch (FormatException)
 					{
 						//not an integer
+						pageNumbers = null;
+						return false;
+					}
+					catch (OverflowException)
+					{
 						pageNumbers = null;
 						return false;
 					}
