@@ -178,10 +178,10 @@ namespace GrapeCity.QuaveRen.Document.Section
 				reader.ReadChar();
 
 				m_nTextLen = reader.ReadInt16();
-				// The link length counts a terminator that is read as the last character and kept
-				// in _link, unlike the text.
-				var cLink = reader.ReadChars(m_nTextLen);
+				// The link length counts a terminator, which is skipped as after the text.
+				var cLink = reader.ReadChars(m_nTextLen - 1);
 				_link = new string(cLink);
+				reader.ReadChar();
 			}
 			else
 			{

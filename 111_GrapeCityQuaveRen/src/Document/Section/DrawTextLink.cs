@@ -140,11 +140,11 @@ namespace GrapeCity.QuaveRen.Document.Section
 				// Skips one terminator char, while Write emits a 2-byte short here, so this only
 				// stays aligned when one char takes two bytes in the reader's encoding.
 				reader.ReadChar(); // null terminated
-				// The link length is read as the number of chars, while Write stores the length
-				// plus one for the terminator.
+				// Write stores the link length plus one for the terminator, which is skipped.
 				m_nTextLen = reader.ReadInt16();
-				char[] achLink = reader.ReadChars(m_nTextLen);
+				char[] achLink = reader.ReadChars(m_nTextLen - 1);
 				_link = new string(achLink);
+				reader.ReadChar(); // null terminated
 			}
 			else
 			{

@@ -167,8 +167,10 @@ namespace GrapeCity.QuaveRen.Document.Section
 				// skip terminating char
 				reader.ReadChar();
 				m_nTextLen = reader.ReadInt16();
-				text = reader.ReadChars(m_nTextLen);
+				text = reader.ReadChars(m_nTextLen - 1);
 				_link = new string(text);
+				// skip terminating char
+				reader.ReadChar();
 			}
 			else
 			{

@@ -175,8 +175,9 @@ namespace GrapeCity.QuaveRen.Document.Section
 
                 char terminatingChar = reader.ReadChar();
                 this._charCountRect = reader.ReadInt16();
-                char[] tempChars = reader.ReadChars((int)this._charCountRect);
+                char[] tempChars = reader.ReadChars((int)this._charCountRect - 1);
                 this._link = new string(tempChars);
+                reader.ReadChar(); //reading terminating character
 		}
             else
             {
