@@ -115,12 +115,14 @@ namespace GrapeCity.QuaveRen
 			get { return left; }
 			set 
 			{ 
-				// The event fires only when a different instance is assigned. The handler stays on
-				// the old instance and none is attached to the new one, so later changes made
-				// inside the new edge are not forwarded.
+				// The event fires only when a different instance is assigned. The handler moves
+				// from the old instance to the new one, so later changes made inside the new
+				// edge are forwarded.
 				if(left != value)
 				{
+					if(left != null) left.PropertyChanged -= new PropertyChangedEventHandler(PropertyChangedEventHandler);
 					left = value;
+					if(left != null) left.PropertyChanged += new PropertyChangedEventHandler(PropertyChangedEventHandler);
 					if(this.PropertyChanged  != null)
 						this.PropertyChanged(this, new PropertyChangedEventArgs("Left"));
 				}
@@ -139,7 +141,9 @@ namespace GrapeCity.QuaveRen
 			{
 				if(top != value)
 				{
+					if(top != null) top.PropertyChanged -= new PropertyChangedEventHandler(PropertyChangedEventHandler);
 					top = value;
+					if(top != null) top.PropertyChanged += new PropertyChangedEventHandler(PropertyChangedEventHandler);
 					if(this.PropertyChanged  != null)
 						this.PropertyChanged(this, new PropertyChangedEventArgs("Top"));
 				}
@@ -158,7 +162,9 @@ namespace GrapeCity.QuaveRen
 			{
 				if(right != value)
 				{
+					if(right != null) right.PropertyChanged -= new PropertyChangedEventHandler(PropertyChangedEventHandler);
 					right = value;
+					if(right != null) right.PropertyChanged += new PropertyChangedEventHandler(PropertyChangedEventHandler);
 					if(this.PropertyChanged  != null)
 						this.PropertyChanged(this, new PropertyChangedEventArgs("Right"));
 				}
@@ -177,7 +183,9 @@ namespace GrapeCity.QuaveRen
 			{
 				if(bottom != value)
 				{
+					if(bottom != null) bottom.PropertyChanged -= new PropertyChangedEventHandler(PropertyChangedEventHandler);
 					bottom = value;
+					if(bottom != null) bottom.PropertyChanged += new PropertyChangedEventHandler(PropertyChangedEventHandler);
 					if(this.PropertyChanged  != null)
 						this.PropertyChanged(this, new PropertyChangedEventArgs("Bottom"));
 				}
@@ -278,15 +286,12 @@ namespace GrapeCity.QuaveRen
 		/// </summary>
 		public object Clone()
 		{
-			Edges value = new Edges();
-			value.left = this.left.Clone();
-			value.right = this.right.Clone();
-			value.top = this.top.Clone();
-			value.bottom = this.bottom.Clone();
-			value.calculatedTop = this.calculatedTop;
-			value.calculatedBottom = this.CalculatedBottom;
-			value.calculatedLeft = this.calculatedLeft;
-			value.calculatedRight = this.calculatedRight;
+			Edges value = (Edges)MemberwiseClone();
+			value.PropertyChanged = null;
+			value.Left = this.left.Clone();
+			value.Right = this.right.Clone();
+			value.Top = this.top.Clone();
+			value.Bottom = this.bottom.Clone();
 
 			return value;
 		}

@@ -103,11 +103,13 @@ namespace GrapeCity.QuaveRen.Document.Section
 			get { return left; }
 			set
 			{
-				// Replacing a side does not move the change handler to the new unit, so later
-				// edits to that new unit raise no event here.
+				// Replacing a side moves the change handler to the new unit, so later edits to
+				// that new unit raise an event here.
 				if (left != value)
 				{
+					if (left != null) left.PropertyChanged -= new PropertyChangedEventHandler(PropertyChangedEventHandler);
 					left = value;
+					if (left != null) left.PropertyChanged += new PropertyChangedEventHandler(PropertyChangedEventHandler);
 					if (PropertyChanged != null) PropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs("Left"));
 				}
 			}
@@ -125,7 +127,9 @@ namespace GrapeCity.QuaveRen.Document.Section
 			{
 				if (top != value)
 				{
+					if (top != null) top.PropertyChanged -= new PropertyChangedEventHandler(PropertyChangedEventHandler);
 					top = value;
+					if (top != null) top.PropertyChanged += new PropertyChangedEventHandler(PropertyChangedEventHandler);
 					if (PropertyChanged != null) PropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs("Top"));
 				}
 			}
@@ -143,7 +147,9 @@ namespace GrapeCity.QuaveRen.Document.Section
 			{
 				if (right != value)
 				{
+					if (right != null) right.PropertyChanged -= new PropertyChangedEventHandler(PropertyChangedEventHandler);
 					right = value;
+					if (right != null) right.PropertyChanged += new PropertyChangedEventHandler(PropertyChangedEventHandler);
 					if (PropertyChanged != null) PropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs("Right"));
 				}
 			}
@@ -160,7 +166,9 @@ namespace GrapeCity.QuaveRen.Document.Section
 			{
 				if (bottom != value)
 				{
+					if (bottom != null) bottom.PropertyChanged -= new PropertyChangedEventHandler(PropertyChangedEventHandler);
 					bottom = value;
+					if (bottom != null) bottom.PropertyChanged += new PropertyChangedEventHandler(PropertyChangedEventHandler);
 					if (PropertyChanged != null) PropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs("Bottom"));
 				}
 			}
@@ -248,22 +256,18 @@ namespace GrapeCity.QuaveRen.Document.Section
 		}
 
         /// <summary>
-        /// The clone gets new side units from the constructor, which are then replaced by the
-        /// copies; the handlers hooked to the constructor's units do not carry over to the copies.
+        /// The clone keeps this object's type and fields, and gets copies of the side units,
+        /// hooked to the clone's own handler.
         /// </summary>
         public object Clone()
         {
-            return new Edges()
-            {
-                left = left.Clone(),
-                right = right.Clone(),
-                top = top.Clone(),
-                bottom = bottom.Clone(),
-                calculatedTop = calculatedTop,
-                calculatedBottom = CalculatedBottom,
-                calculatedLeft = calculatedLeft,
-                calculatedRight = calculatedRight
-            };
+            Edges ndg = (Edges)MemberwiseClone();
+            ndg.PropertyChanged = null;
+            ndg.Left = left.Clone();
+            ndg.Right = right.Clone();
+            ndg.Top = top.Clone();
+            ndg.Bottom = bottom.Clone();
+            return ndg;
         }
     }
 

@@ -120,11 +120,15 @@ namespace GrapeCity.QuaveRen.Document.Section
 			}
 			set
 			{
-				// The comparison is by reference. Assigning a different instance raises "Left"
-				// without moving this object's forwarding handler onto the new unit.
+				// The comparison is by reference. Assigning a different instance moves this
+				// object's forwarding handler onto the new unit and raises "Left".
 				if(left != value)
 				{
+					if(left != null)
+						left.PropertyChanged -= new PropertyChangedEventHandler(PropertyChangedEventHandler);
 					left = value;
+					if(left != null)
+						left.PropertyChanged += new PropertyChangedEventHandler(PropertyChangedEventHandler);
 					if(PropertyChanged != null)
 						PropertyChanged(this, new PropertyChangedEventArgs("Left"));
 				}
@@ -156,7 +160,11 @@ namespace GrapeCity.QuaveRen.Document.Section
 			{
 				if(top != value)
 				{
+					if(top != null)
+						top.PropertyChanged -= new PropertyChangedEventHandler(PropertyChangedEventHandler);
 					top = value;
+					if(top != null)
+						top.PropertyChanged += new PropertyChangedEventHandler(PropertyChangedEventHandler);
 					if(PropertyChanged != null)
 						PropertyChanged(this, new PropertyChangedEventArgs("Top"));
 				}
@@ -188,7 +196,11 @@ namespace GrapeCity.QuaveRen.Document.Section
 			{
 				if(right != value)
 				{
+					if(right != null)
+						right.PropertyChanged -= new PropertyChangedEventHandler(PropertyChangedEventHandler);
 					right = value;
+					if(right != null)
+						right.PropertyChanged += new PropertyChangedEventHandler(PropertyChangedEventHandler);
 					if(PropertyChanged != null)
 						PropertyChanged(this, new PropertyChangedEventArgs("Right"));
 				}
@@ -220,7 +232,11 @@ namespace GrapeCity.QuaveRen.Document.Section
 			{
 				if(bottom != value)
 				{
+					if(bottom != null)
+						bottom.PropertyChanged -= new PropertyChangedEventHandler(PropertyChangedEventHandler);
 					bottom = value;
+					if(bottom != null)
+						bottom.PropertyChanged += new PropertyChangedEventHandler(PropertyChangedEventHandler);
 					if(PropertyChanged != null)
 						PropertyChanged(this, new PropertyChangedEventArgs("Bottom"));
 				}
@@ -338,11 +354,12 @@ namespace GrapeCity.QuaveRen.Document.Section
 		/// </summary>
 		public object Clone()
 		{
-			Edges ndg = new Edges();
-			ndg.left = (NumericUnit)left.Clone();
-			ndg.right = (NumericUnit)right.Clone();
-			ndg.top = (NumericUnit)top.Clone();
-			ndg.bottom = (NumericUnit)bottom.Clone();
+			Edges ndg = (Edges)MemberwiseClone();
+			ndg.PropertyChanged = null;
+			ndg.Left = (NumericUnit)left.Clone();
+			ndg.Right = (NumericUnit)right.Clone();
+			ndg.Top = (NumericUnit)top.Clone();
+			ndg.Bottom = (NumericUnit)bottom.Clone();
 			ndg.calculatedTop = calculatedTop;
 			ndg.calculatedBottom = CalculatedBottom;
 			ndg.calculatedLeft = calculatedLeft;

@@ -127,11 +127,15 @@ namespace GrapeCity.QuaveRen.Core.Document.JaldaFen.Table
 
 			set
 			{
-				// When a side is replaced, the new NumericUnit gets no handler from this class, so
-				// changes made inside it are not forwarded.
+				// When a side is replaced, the handler moves to the new NumericUnit, so changes
+				// made inside it are forwarded.
 				if (left != value)
 				{
+					if (left != null)
+						left.PropertyChanged -= PropertyChangedEventHandler;
 					left = value;
+					if (left != null)
+						left.PropertyChanged += PropertyChangedEventHandler;
 
 					if (PropertyChanged != null)
 					{
@@ -168,7 +172,11 @@ namespace GrapeCity.QuaveRen.Core.Document.JaldaFen.Table
 			{
 				if (top != value)
 				{
+					if (top != null)
+						top.PropertyChanged -= PropertyChangedEventHandler;
 					top = value;
+					if (top != null)
+						top.PropertyChanged += PropertyChangedEventHandler;
 
 					if (PropertyChanged != null)
 					{
@@ -205,7 +213,11 @@ namespace GrapeCity.QuaveRen.Core.Document.JaldaFen.Table
 			{
 				if (right != value)
 				{
+					if (right != null)
+						right.PropertyChanged -= PropertyChangedEventHandler;
 					right = value;
+					if (right != null)
+						right.PropertyChanged += PropertyChangedEventHandler;
 
 					if (PropertyChanged != null)
 					{
@@ -242,7 +254,11 @@ namespace GrapeCity.QuaveRen.Core.Document.JaldaFen.Table
 			{
 				if (bottom != value)
 				{
+					if (bottom != null)
+						bottom.PropertyChanged -= PropertyChangedEventHandler;
 					bottom = value;
+					if (bottom != null)
+						bottom.PropertyChanged += PropertyChangedEventHandler;
 
 					if (PropertyChanged != null)
 					{
@@ -366,21 +382,17 @@ namespace GrapeCity.QuaveRen.Core.Document.JaldaFen.Table
 		}
 
 		/// <summary>
-		/// The cloned sides are assigned directly, so they have no subscription from the new Edges.
+		/// The clone keeps this object's type, and its cloned sides are subscribed to the new Edges.
 		/// The calculated values are copied, so the clone needs no new CalculateValues call.
 		/// </summary>
 		public object Clone()
 		{
-			Edges edges = new Edges();
-			edges.left = left.Clone();
-			edges.right = right.Clone();
-			edges.top = top.Clone();
-			edges.bottom = bottom.Clone();
-
-			edges.calculatedTop = calculatedTop;
-			edges.calculatedBottom = CalculatedBottom;
-			edges.calculatedLeft = calculatedLeft;
-			edges.calculatedRight = calculatedRight;
+			Edges edges = (Edges)MemberwiseClone();
+			edges.PropertyChanged = null;
+			edges.Left = left.Clone();
+			edges.Right = right.Clone();
+			edges.Top = top.Clone();
+			edges.Bottom = bottom.Clone();
 
 			return edges;
 		}

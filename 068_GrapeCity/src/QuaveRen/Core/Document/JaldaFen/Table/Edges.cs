@@ -132,11 +132,12 @@ namespace GrapeCity.QuaveRen.Core.Document.JaldaFen.Table
             get { return this.m_left; }
             set
             {
-				// A replacement unit is not hooked to OnChange, so later edits to it raise no
-				// event from Edges.
+				// A replacement unit is hooked to OnChange in place of the old one.
 				if(this.m_left != value)
 				{
+					if(this.m_left != null) this.m_left.propertyChanged -= new PropertyChangedEventHandler(OnChange);
 					this.m_left = value;
+					if(this.m_left != null) this.m_left.propertyChanged += new PropertyChangedEventHandler(OnChange);
 					if(PropertyChanged != null)
 						PropertyChanged(this, new PropertyChangedEventArgs(ResourceStrings.GetString(33813)));
 				}
@@ -155,7 +156,9 @@ namespace GrapeCity.QuaveRen.Core.Document.JaldaFen.Table
             {
 				if(this.m_top != value)
 				{
+					if(this.m_top != null) this.m_top.propertyChanged -= new PropertyChangedEventHandler(OnChange);
 					this.m_top = value;
+					if(this.m_top != null) this.m_top.propertyChanged += new PropertyChangedEventHandler(OnChange);
 					if(PropertyChanged != null)
 						PropertyChanged(this, new PropertyChangedEventArgs(ResourceStrings.GetString(33800)));
 				}
@@ -174,7 +177,9 @@ namespace GrapeCity.QuaveRen.Core.Document.JaldaFen.Table
             {
 				if(this.m_right != value)
 				{
+					if(this.m_right != null) this.m_right.propertyChanged -= new PropertyChangedEventHandler(OnChange);
 					this.m_right = value;
+					if(this.m_right != null) this.m_right.propertyChanged += new PropertyChangedEventHandler(OnChange);
 					if(PropertyChanged != null)
 						PropertyChanged(this, new PropertyChangedEventArgs(ResourceStrings.GetString(33804)));
 				}
@@ -193,7 +198,9 @@ namespace GrapeCity.QuaveRen.Core.Document.JaldaFen.Table
             {
 				if(this.m_bottom != value)
 				{
+					if(this.m_bottom != null) this.m_bottom.propertyChanged -= new PropertyChangedEventHandler(OnChange);
 					this.m_bottom = value;
+					if(this.m_bottom != null) this.m_bottom.propertyChanged += new PropertyChangedEventHandler(OnChange);
 					if(PropertyChanged != null)
 						PropertyChanged(this, new PropertyChangedEventArgs(ResourceStrings.GetString(33794)));
 				}
@@ -317,9 +324,12 @@ namespace GrapeCity.QuaveRen.Core.Document.JaldaFen.Table
         /// <returns>A cloned Edges object.</returns>
 		public object Clone()
 		{
-            // The clone gets fresh copies of the four units and the cached inch values; its change
-            // events are not hooked to the copied units.
-            return new Edges { m_left = m_left.Clone(), m_right = m_right.Clone(), m_top = m_top.Clone(), m_bottom = m_bottom.Clone(), m_uScaledBorderBottom = m_uScaledBorderBottom, m_uScaledBorderLeft = LeftPixels, m_uScaledBorderRight = m_uScaledBorderRight, m_uScaledBorderTop = m_uScaledBorderTop };
+            // The clone keeps this object's type and cached inch values, and gets fresh copies of
+            // the four units, hooked to its own change handler.
+            Edges edges = (Edges)MemberwiseClone();
+            edges.PropertyChanged = null;
+            edges.Left = m_left.Clone(); edges.Right = m_right.Clone(); edges.Top = m_top.Clone(); edges.Bottom = m_bottom.Clone();
+            return edges;
 		}
 
 		#endregion
