@@ -158,7 +158,7 @@ namespace GrapeCity.QuaveRen.Document.Section
 					writer.Write(m_nWidth);
 
 				if (-1 == m_nHeight)
-					writer.Write(Globals.InchesToTwipsY(_height) - 14);
+					writer.Write(Globals.InchesToTwipsY(_height));
 				else
 					writer.Write(m_nHeight);
 			}

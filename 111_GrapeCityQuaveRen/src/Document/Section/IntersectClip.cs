@@ -114,10 +114,9 @@ namespace GrapeCity.QuaveRen.Document.Section
                     writer.Write(Globals.InchesToTwipsX(_width));
                 else
                     writer.Write(m_nWidth);
-                // Only the height converted from inches has 14 twips subtracted. A height taken
-                // from the stored raw value is written unchanged.
+                // A height taken from the stored raw value is written unchanged.
                 if (-1 == m_nHeight)
-                    writer.Write(Globals.InchesToTwipsY(_height) - 14);
+                    writer.Write(Globals.InchesToTwipsY(_height));
                 else
                     writer.Write(m_nHeight);
             }

@@ -151,7 +151,7 @@ namespace GrapeCity.QuaveRen.Document.Section
 					writer.Write (cc.InchesToTwipsX (_width));
 				else writer.Write (m_nWidth);
 				if (-1 == m_nHeight)
-					writer.Write (cc.InchesToTwipsY (_height) - 14);
+					writer.Write (cc.InchesToTwipsY (_height));
 				else writer.Write (m_nHeight);
 				return;
 			}

@@ -165,11 +165,10 @@ namespace GrapeCity.QuaveRen.Document.Section
                     writer.Write(Globals.InchesToTwips(_width));
                 else
                     writer.Write(_legacyWidth);
-                // When the height is computed rather than kept from the file, 14 twips are taken
-                // off the converted value before it is written. For example, 1 inch rounds to 1440
-                // twips and is written as 1426.
+                // When the height is computed rather than kept from the file, the converted value
+                // is written as is. For example, 1 inch rounds to 1440 twips and is written as 1440.
                 if (-1 == _legacyHeight)
-                    writer.Write(Globals.RoundedInchesToTwips(_height) - 14);
+                    writer.Write(Globals.RoundedInchesToTwips(_height));
                 else
                     writer.Write(_legacyHeight);
             }
