@@ -500,6 +500,7 @@ namespace GrapeCity.QuaveRen.Document.Section
 
 				row.Table.OnRowRemoved(row);
 			}
+			row.Table = null;
 			if (this.PropertyChanged != null)
 				this.PropertyChanged(this, new PropertyChangedEventArgs("Remove"));
 		}

@@ -443,6 +443,7 @@ namespace GrapeCity.QuaveRen.Document.Section
 					row.Table.OnRowRemoved(row);
 				}
 			}
+			row.Table = null;
 
 			if (PropertyChanged != null)
 			{
@@ -456,9 +457,9 @@ namespace GrapeCity.QuaveRen.Document.Section
 			if (disposing)
 				return;
 
-			// Table must be set here or this throws; the Clear notice goes out only at design
+			// With no Table nothing is announced here; the Clear notice goes out only at design
 			// time, while OnClearComplete sends another one in every mode.
-			if (!Table.RunTime)
+			if (Table != null && !Table.RunTime)
 			{
 				foreach (Row row in List)
 				{

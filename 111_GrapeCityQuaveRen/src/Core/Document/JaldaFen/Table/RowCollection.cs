@@ -496,6 +496,7 @@ namespace GrapeCity.QuaveRen.Core.Document.JaldaFen.Table
 					row.Table.OnRowRemoved(row);
 				}
 			}
+			row.Table = null;
 			if(PropertyChanged != null)
 			{
 				PropertyChanged(this, new PropertyChangedEventArgs("Remove"));

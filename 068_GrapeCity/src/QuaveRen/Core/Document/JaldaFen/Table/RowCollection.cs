@@ -110,6 +110,7 @@ namespace GrapeCity.QuaveRen.Core.Document.JaldaFen.Table
                 }
                 row.Table.OnRowRemoved(row);
             }
+            row.Table = null;
             if (this.PropertyChangedHandler != null)
             {
                 this.PropertyChangedHandler(this, new PropertyChangedEventArgs(ResourceStrings.GetString(39636)));
