@@ -65,6 +65,9 @@ namespace GrapeCity.QuaveRen.Document.Section
 		/// <param name="fileVersion">Version of report instance.</param>
 		internal override void Read(BinaryReader reader, short fileVersion)
 		{
+			// Files older than version 12 carry no tab-stop data.
+			if (fileVersion < 12)
+				return;
 			// A negative count is rejected before allocating. Entries are not checked against the
 			// ordering or the 1 to 31680 range.
 			var itemsCnt = reader.ReadInt32();
@@ -93,8 +96,8 @@ namespace GrapeCity.QuaveRen.Document.Section
 		internal override void Write(BinaryWriter writer, short fileVersion)
 		{
 			base.Write(writer, fileVersion);
-			// Below version 12 only the base header is written and no tab stops follow. Read has
-			// no matching version check.
+			// Below version 12 only the base header is written and no tab stops follow, as Read
+			// expects.
 			if (fileVersion < 12)
 				return;
 			writer.Write(this.TabStops.Length);

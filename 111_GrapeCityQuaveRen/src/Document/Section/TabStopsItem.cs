@@ -62,6 +62,7 @@ namespace GrapeCity.QuaveRen.Document.Section
 		/// <summary> Read from file</summary>
 		internal override void Read(BinaryReader reader, short fileVersion)
 		{
+			if (fileVersion < 12) return;
 			int count = reader.ReadInt32();
 			// A negative count means the data is corrupt.
 			if (count < 0)

@@ -88,6 +88,9 @@ namespace GrapeCity.QuaveRen.Document.Section
 
 		internal override void Read(System.IO.BinaryReader reader, short fileVersion)
 		{
+			// Files older than version 12 carry no tab-stop data.
+			if (fileVersion < 12)
+				return;
 			// Count is a signed Int32; a negative value means corrupt data and is rejected before
 			// any entries are read.
 			int length = reader.ReadInt32();
