@@ -201,10 +201,9 @@ namespace GrapeCity.QuaveRen.Document.Section
 			{
 				writer.Write(Globals.InchesToTwipsX(bounds.X));
 				writer.Write(Globals.InchesToTwipsY(bounds.Y));
-				// The old format stores right and bottom edges, whereas Read takes these as width
-				// and height.
-				writer.Write(Globals.InchesToTwipsX(bounds.Right));
-				writer.Write(Globals.InchesToTwipsY(bounds.Bottom));
+				// The old format stores width and height, as Read takes them.
+				writer.Write(Globals.InchesToTwipsX(bounds.Width));
+				writer.Write(Globals.InchesToTwipsY(bounds.Height));
 			}
 			else
 			{

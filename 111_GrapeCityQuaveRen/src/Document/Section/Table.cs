@@ -198,9 +198,9 @@ namespace GrapeCity.QuaveRen.Document.Section
 			{
 				writer.Write(Globals.InchesToTwipsX(bounds.X));
 				writer.Write(Globals.InchesToTwipsY(bounds.Y));
-				// The old layout stores the right and bottom edges rather than width and height.
-				writer.Write(Globals.InchesToTwipsX(bounds.Right));
-				writer.Write(Globals.InchesToTwipsY(bounds.Bottom));
+				// The old layout stores width and height, as Read takes them.
+				writer.Write(Globals.InchesToTwipsX(bounds.Width));
+				writer.Write(Globals.InchesToTwipsY(bounds.Height));
 			}
 			else
 			{

@@ -209,8 +209,8 @@ namespace GrapeCity.QuaveRen.Document.Section
 			{
 				writer.Write(TwipConverter.InchesToTwipsX(bounds.X));
 				writer.Write(TwipConverter.InchesToTwipsY(bounds.Y));
-				writer.Write(TwipConverter.InchesToTwipsX(bounds.Right));
-				writer.Write(TwipConverter.InchesToTwipsY(bounds.Bottom));
+				writer.Write(TwipConverter.InchesToTwipsX(bounds.Width));
+				writer.Write(TwipConverter.InchesToTwipsY(bounds.Height));
 			}
 			else
 			{

@@ -223,8 +223,8 @@ namespace GrapeCity.QuaveRen.Document.Section
             {
                 writer.Write(Globals.InchesToTwips(this.tblBounds.X));
                 writer.Write(Globals.RoundedInchesToTwips(this.tblBounds.Y));
-                writer.Write(Globals.InchesToTwips(this.tblBounds.Right));
-                writer.Write(Globals.RoundedInchesToTwips(this.tblBounds.Bottom));
+                writer.Write(Globals.InchesToTwips(this.tblBounds.Width));
+                writer.Write(Globals.RoundedInchesToTwips(this.tblBounds.Height));
             }
             else 
             {
