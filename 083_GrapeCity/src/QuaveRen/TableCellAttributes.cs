@@ -134,7 +134,11 @@ namespace GrapeCity.QuaveRen
 			{
 				if( padding != value )
 				{
+					if( padding != null )
+						padding.PropertyChanged -= new PropertyChangedEventHandler(OnPropertyChanged);
 					padding = value;
+					if( padding != null )
+						padding.PropertyChanged += new PropertyChangedEventHandler(OnPropertyChanged);
 					if (!this.freezeEvents)
 						if( this.PropertyChanged != null && site!= null && !this.site.Table.IsLayoutSuspended )
 							this.PropertyChanged( this, new PropertyChangedEventArgs( "Padding" ) );
@@ -170,7 +174,11 @@ namespace GrapeCity.QuaveRen
 			{
 				if( width != value )
 				{
+					if( width != null )
+						width.PropertyChanged -= new PropertyChangedEventHandler(OnPropertyChanged);
 					width = value;
+					if( width != null )
+						width.PropertyChanged += new PropertyChangedEventHandler(OnPropertyChanged);
 					if (!this.freezeEvents)
 						if( this.PropertyChanged != null && site!= null && !this.site.Table.IsLayoutSuspended )
 							this.PropertyChanged( this, new PropertyChangedEventArgs( "Width" ) );
@@ -188,7 +196,11 @@ namespace GrapeCity.QuaveRen
 			{
 				if( height != value )
 				{
+					if( height != null )
+						height.PropertyChanged -= new PropertyChangedEventHandler(OnPropertyChanged);
 					height = value;
+					if( height != null )
+						height.PropertyChanged += new PropertyChangedEventHandler(OnPropertyChanged);
 					if (!this.freezeEvents)
 						if( this.PropertyChanged != null && site!= null && !this.site.Table.IsLayoutSuspended )
 							this.PropertyChanged( this, new PropertyChangedEventArgs( "Height" ) );
@@ -401,6 +413,11 @@ namespace GrapeCity.QuaveRen
 			attr.height = height;
 			if (this.width != null)
 				attr.width = width;
+			attr.cellAlign = cellAlign;
+			attr.cellVAlign = cellVAlign;
+			attr.nowrap = nowrap;
+			if (this.padding != null)
+				attr.padding = padding;
 			attr.font = font;
 			attr.backColor = backColor;
 			attr.foreColor = foreColor;
@@ -409,8 +426,8 @@ namespace GrapeCity.QuaveRen
 		}
 
 		/// <summary>
-		/// Copies the border, width, height and font into new objects. Padding, alignment and
-		/// nowrap are not copied.
+		/// Copies the border, width, height, padding and font into new objects, and the alignment
+		/// and nowrap values.
 		/// </summary>
 		internal TableCellAttributes Clone()
 		{
@@ -431,6 +448,11 @@ namespace GrapeCity.QuaveRen
 			// Uses this.Font so the new font matches name, size and style; a null font would throw
 			// here.
 			attr.font = new Font(this.font.Name, this.font.Size, this.Font.Style);
+			attr.cellAlign = cellAlign;
+			attr.cellVAlign = cellVAlign;
+			attr.nowrap = nowrap;
+			if (this.padding != null)
+				attr.Padding = (CellPadding)this.padding.Clone();
 			attr.backColor = this.backColor;
 			attr.foreColor = this.foreColor;
 			return attr;

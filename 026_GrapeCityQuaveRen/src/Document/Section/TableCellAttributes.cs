@@ -258,7 +258,11 @@ namespace GrapeCity.QuaveRen.Document.Section
 				// raises the event.
 				if ((object)padding != (object)value)
 				{
+					if (padding != null)
+						padding.PropertyChanged -= new PropertyChangedEventHandler(OnPropertyChanged);
 					padding = value;
+					if (padding != null)
+						padding.PropertyChanged += new PropertyChangedEventHandler(OnPropertyChanged);
 					if (!freezeEvents && PropertyChanged != null && Site != null && !Site.Table.IsLayoutSuspended)
 						PropertyChanged(this, new PropertyChangedEventArgs("Padding"));		
 				}
@@ -293,7 +297,11 @@ namespace GrapeCity.QuaveRen.Document.Section
 			{
 				if ((object)width != (object)value)
 				{
+					if (width != null)
+						width.PropertyChanged -= new PropertyChangedEventHandler(OnPropertyChanged);
 					width = value;
+					if (width != null)
+						width.PropertyChanged += new PropertyChangedEventHandler(OnPropertyChanged);
 					if (!freezeEvents && PropertyChanged != null && Site != null && !Site.Table.IsLayoutSuspended)
 						PropertyChanged(this, new PropertyChangedEventArgs("Width"));		
 				}
@@ -310,7 +318,11 @@ namespace GrapeCity.QuaveRen.Document.Section
 			{
 				if ((object)height != (object)value)
 				{
+					if (height != null)
+						height.PropertyChanged -= new PropertyChangedEventHandler(OnPropertyChanged);
 					height = value;
+					if (height != null)
+						height.PropertyChanged += new PropertyChangedEventHandler(OnPropertyChanged);
 					if (!freezeEvents && PropertyChanged != null && Site != null && !Site.Table.IsLayoutSuspended)
 						PropertyChanged(this, new PropertyChangedEventArgs("Height"));		
 				}
@@ -419,8 +431,8 @@ namespace GrapeCity.QuaveRen.Document.Section
 		/// <returns></returns>
 		internal TableCellAttributes ShallowClone()
 		{
-			// The new instance shares border, height, width and font with this one, so changing
-			// them through either affects both; padding and alignment are not copied.
+			// The new instance shares border, height, width, padding and font with this one, so
+			// changing them through either affects both; alignment and nowrap are copied.
 			TableCellAttributes attrib = new TableCellAttributes();
 			if (border != null) attrib.border = border;
 
@@ -429,6 +441,11 @@ namespace GrapeCity.QuaveRen.Document.Section
 
 			if (height != null) attrib.height = height;
 			if (width != null) attrib.width = width;
+
+			attrib.cellAlign = cellAlign;
+			attrib.cellVAlign = cellVAlign;
+			attrib.nowrap = nowrap;
+			if (padding != null) attrib.padding = padding;
 
 			attrib.font = font;
 			attrib.backColor = backColor;
@@ -445,8 +462,8 @@ namespace GrapeCity.QuaveRen.Document.Section
 		/// <returns></returns>
 		internal TableCellAttributes Clone()
 		{
-			// Deep copy: border, height, width and font are new objects, so the clone can change
-			// independently; padding and alignment are not copied.
+			// Deep copy: border, height, width, padding and font are new objects, so the clone can
+			// change independently; alignment and nowrap are copied.
 			TableCellAttributes attrib = new TableCellAttributes();
 			if (border != null)
 			{
@@ -461,6 +478,10 @@ namespace GrapeCity.QuaveRen.Document.Section
 			if (width != null) attrib.width = width.Clone();
 			
 			attrib.font = new System.Drawing.Font(font.Name, font.Size, Font.Style);
+			attrib.cellAlign = cellAlign;
+			attrib.cellVAlign = cellVAlign;
+			attrib.nowrap = nowrap;
+			if (padding != null) attrib.Padding = (CellPadding)padding.Clone();
 			attrib.backColor = backColor;
 			attrib.foreColor = foreColor;
 			return attrib;

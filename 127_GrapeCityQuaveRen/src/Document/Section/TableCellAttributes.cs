@@ -181,7 +181,11 @@ namespace GrapeCity.QuaveRen.Document.Section
 			{
 				if (this.padding != value)
 				{
+					if (this.padding != null)
+						this.padding.PropertyChanged -= new PropertyChangedEventHandler(OnPropertyChanged);
 					this.padding = value;
+					if (this.padding != null)
+						this.padding.PropertyChanged += new PropertyChangedEventHandler(OnPropertyChanged);
 
 					if (!freezeEvents && PropertyChanged != null)
 					{
@@ -226,7 +230,11 @@ namespace GrapeCity.QuaveRen.Document.Section
 			{
 				if (this.width != value)
 				{
+					if (this.width != null)
+						this.width.PropertyChanged -= new PropertyChangedEventHandler(OnPropertyChanged);
 					this.width = value;
+					if (this.width != null)
+						this.width.PropertyChanged += new PropertyChangedEventHandler(OnPropertyChanged);
 
 					if (!freezeEvents && PropertyChanged != null)
 					{
@@ -248,7 +256,11 @@ namespace GrapeCity.QuaveRen.Document.Section
 			{
 				if (this.height != value)
 				{
+					if (this.height != null)
+						this.height.PropertyChanged -= new PropertyChangedEventHandler(OnPropertyChanged);
 					this.height = value;
+					if (this.height != null)
+						this.height.PropertyChanged += new PropertyChangedEventHandler(OnPropertyChanged);
 
 					if (!freezeEvents && PropertyChanged != null)
 					{
@@ -393,11 +405,16 @@ namespace GrapeCity.QuaveRen.Document.Section
 				cloned.height = this.height;
 			if (this.width != null)
 				cloned.width = this.width;
+			cloned.cellAlign = this.cellAlign;
+			cloned.cellVAlign = this.cellVAlign;
+			cloned.nowrap = this.nowrap;
+			if (this.padding != null)
+				cloned.padding = this.padding;
 			cloned.font = this.font;
 			cloned.backColor = this.backColor;
 			cloned.foreColor = this.foreColor;
-			// The clone shares border, width, height and font with this instance. This flag makes
-			// Dispose leave the shared width and height alone, so disposing the clone does not
+			// The clone shares border, width, height, padding and font with this instance. This
+			// flag makes Dispose leave the shared objects alone, so disposing the clone does not
 			// detach or dispose the source's objects.
 			cloned.shallowClone = true;
 			return cloned;
@@ -421,6 +438,11 @@ namespace GrapeCity.QuaveRen.Document.Section
 			if (this.width != null)
 				cloned.width = this.width.Clone();
 			cloned.font = new System.Drawing.Font(this.font.Name, this.font.Size, this.Font.Style);
+			cloned.cellAlign = this.cellAlign;
+			cloned.cellVAlign = this.cellVAlign;
+			cloned.nowrap = this.nowrap;
+			if (this.padding != null)
+				cloned.Padding = (CellPadding)this.padding.Clone();
 			cloned.backColor = this.backColor;
 			cloned.foreColor = this.foreColor;
 			return cloned;

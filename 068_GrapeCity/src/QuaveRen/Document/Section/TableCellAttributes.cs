@@ -145,7 +145,11 @@ namespace GrapeCity.QuaveRen.Document.Section
 			{
 				if (padding != value)
 				{
+					if (padding != null)
+						padding.PropertyChanged -= OnPropertyChanged;
 					padding = value;
+					if (padding != null)
+						padding.PropertyChanged += OnPropertyChanged;
 						if ((freezeEvents == false) && (PropertyChanged != null))
 							if (Site != null)
 								if(Site.Table.IsLayoutSuspended == false)
@@ -178,7 +182,11 @@ namespace GrapeCity.QuaveRen.Document.Section
 			{
 				if (width != value)
 				{
+					if (width != null)
+						width.PropertyChanged -= OnPropertyChanged;
 					width = value;
+					if (width != null)
+						width.PropertyChanged += OnPropertyChanged;
 						if ((freezeEvents == false) && (PropertyChanged != null))
 							if (Site != null)
 								if(Site.Table.IsLayoutSuspended == false)
@@ -194,7 +202,11 @@ namespace GrapeCity.QuaveRen.Document.Section
 			{
 				if (height != value)
 				{
+					if (height != null)
+						height.PropertyChanged -= OnPropertyChanged;
 					height = value;
+					if (height != null)
+						height.PropertyChanged += OnPropertyChanged;
 						if ((freezeEvents == false) && (PropertyChanged != null))
 							if (Site != null)
 								if(Site.Table.IsLayoutSuspended == false)
@@ -463,6 +475,13 @@ namespace GrapeCity.QuaveRen.Document.Section
 			if (width  != null)
 				clone.width = this.width;
 
+			clone.cellAlign = cellAlign;
+			clone.cellVAlign = cellVAlign;
+			clone.nowrap = nowrap;
+
+			if (padding != null)
+				clone.padding = this.padding;
+
 			clone.font = this.font;
 			clone.backColor = this.backColor;
 			clone.foreColor = this.foreColor;
@@ -501,6 +520,16 @@ namespace GrapeCity.QuaveRen.Document.Section
 
 			// A new Font is built so that disposing one instance's font cannot affect the other.
 			clone.font = new Font(font.Name,font.Size,this.Font.Style);
+			clone.cellAlign = cellAlign;
+			clone.cellVAlign = cellVAlign;
+			clone.nowrap = nowrap;
+
+			if (padding != null)
+			{
+				XmlElement paddingNode = new XmlDocument().CreateElement("padding");
+				padding.WriteXml(paddingNode);
+				clone.padding.ReadXml(paddingNode);
+			}
 			clone.backColor = this.backColor;
 			clone.foreColor = this.foreColor;
 			return clone;

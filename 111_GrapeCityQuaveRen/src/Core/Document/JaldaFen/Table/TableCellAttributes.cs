@@ -252,7 +252,11 @@ namespace GrapeCity.QuaveRen.Core.Document.JaldaFen.Table
             {
                 if (padding != value)
                 {
+                    if (padding != null)
+                        padding.PropertyChanged -= new PropertyChangedEventHandler(OnPropertyChanged);
                     padding = value;
+                    if (padding != null)
+                        padding.PropertyChanged += new PropertyChangedEventHandler(OnPropertyChanged);
                     if (!freezeEvents)
                     {
                         if (PropertyChanged != null)
@@ -300,7 +304,11 @@ namespace GrapeCity.QuaveRen.Core.Document.JaldaFen.Table
             {
                 if (width != value)
                 {
+                    if (width != null)
+                        width.PropertyChanged -= new PropertyChangedEventHandler(OnPropertyChanged);
                     width = value;
+                    if (width != null)
+                        width.PropertyChanged += new PropertyChangedEventHandler(OnPropertyChanged);
                     if (!freezeEvents)
                     {
                         if (PropertyChanged != null)
@@ -324,7 +332,11 @@ namespace GrapeCity.QuaveRen.Core.Document.JaldaFen.Table
             {
                 if (height != value)
                 {
+                    if (height != null)
+                        height.PropertyChanged -= new PropertyChangedEventHandler(OnPropertyChanged);
                     height = value;
+                    if (height != null)
+                        height.PropertyChanged += new PropertyChangedEventHandler(OnPropertyChanged);
                     if (!freezeEvents)
                     {
                         if (PropertyChanged != null)
@@ -466,8 +478,8 @@ namespace GrapeCity.QuaveRen.Core.Document.JaldaFen.Table
         {
             TableCellAttributes attrs = new TableCellAttributes();
 
-            // Border, width, height and font are shared with the source, so changes to them on
-            // either object show in both; padding is not copied.
+            // Border, width, height, padding and font are shared with the source, so changes to
+            // them on either object show in both.
             if (border != null)
                 attrs.border = border;
 
@@ -477,6 +489,11 @@ namespace GrapeCity.QuaveRen.Core.Document.JaldaFen.Table
                 attrs.height = height;
             if (width != null)
                 attrs.width = width;
+            attrs.cellAlign = cellAlign;
+            attrs.cellVAlign = cellVAlign;
+            attrs.nowrap = nowrap;
+            if (padding != null)
+                attrs.padding = padding;
             attrs.font = font;
             attrs.backColor = backColor;
             attrs.foreColor = foreColor;
@@ -486,8 +503,7 @@ namespace GrapeCity.QuaveRen.Core.Document.JaldaFen.Table
             return attrs;
         }
         /// <summary>
-        /// Deep copy of border, sizes and font; alignment, wrapping and padding are not copied and
-        /// keep their defaults.
+        /// Deep copy of border, sizes, padding and font; alignment and wrapping are copied too.
         /// </summary>
         internal TableCellAttributes Clone()
         {
@@ -509,6 +525,11 @@ namespace GrapeCity.QuaveRen.Core.Document.JaldaFen.Table
             // The original font name is preferred when present, so a substituted face is not
             // carried into the copy.
             attrs.font = new Font(string.IsNullOrEmpty(font.OriginalFontName) ? font.Name : font.OriginalFontName, font.Size, this.Font.Style);
+            attrs.cellAlign = cellAlign;
+            attrs.cellVAlign = cellVAlign;
+            attrs.nowrap = nowrap;
+            if (padding != null)
+                attrs.Padding = (CellPadding)padding.Clone();
             attrs.backColor = this.backColor;
             attrs.foreColor = this.foreColor;
 

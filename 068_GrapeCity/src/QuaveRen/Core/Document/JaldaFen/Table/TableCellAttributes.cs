@@ -197,7 +197,9 @@ namespace GrapeCity.QuaveRen.Core.Document.JaldaFen.Table
 			{
 				if(!object.ReferenceEquals(this.padding, value))
 				{
+					if(padding != null) padding.PropertyChanged -= new PropertyChangedEventHandler(HandlePropertyChanged);
 					padding=value;
+					if(padding != null) padding.PropertyChanged += new PropertyChangedEventHandler(HandlePropertyChanged);
 					if(!SuppressNotifications && PropertyChanged != null && TableHost!=null && TableHost.Table.bRepainting==false)
 						PropertyChanged(this, new PropertyChangedEventArgs(ResourceStrings.GetString(39054)));
 				}
@@ -223,7 +225,9 @@ namespace GrapeCity.QuaveRen.Core.Document.JaldaFen.Table
 			{
 				if(!object.ReferenceEquals(this.width, value))
 				{
+					if(width != null) width.propertyChanged -= new PropertyChangedEventHandler(HandlePropertyChanged);
 					width=value;
+					if(width != null) width.propertyChanged += new PropertyChangedEventHandler(HandlePropertyChanged);
 					if(!SuppressNotifications && PropertyChanged!=null && TableHost!=null && TableHost.Table.bRepainting==false)
 						PropertyChanged(this, new PropertyChangedEventArgs(ResourceStrings.GetString(39167)));
 				}
@@ -236,7 +240,9 @@ namespace GrapeCity.QuaveRen.Core.Document.JaldaFen.Table
 			{
 				if(!object.ReferenceEquals(this.height, value))
 				{
+					if(height != null) height.propertyChanged -= new PropertyChangedEventHandler(HandlePropertyChanged);
 					height=value;
+					if(height != null) height.propertyChanged += new PropertyChangedEventHandler(HandlePropertyChanged);
 					if(!SuppressNotifications && PropertyChanged!=null && TableHost!=null && TableHost.Table.bRepainting==false)
 						PropertyChanged(this, new PropertyChangedEventArgs(ResourceStrings.GetString(39157)));
 				}	
@@ -348,6 +354,13 @@ namespace GrapeCity.QuaveRen.Core.Document.JaldaFen.Table
 			{
 				cellAttributesNew.width = width;
 			}
+			cellAttributesNew.alignment = alignment;
+			cellAttributesNew.vAlignment = vAlignment;
+			cellAttributesNew.noWrap = noWrap;
+			if (padding != null)
+			{
+				cellAttributesNew.padding = padding;
+			}
 			cellAttributesNew.font = font;
 			cellAttributesNew.backColor = backColor;
 			cellAttributesNew.foreColor = foreColor;
@@ -379,6 +392,13 @@ namespace GrapeCity.QuaveRen.Core.Document.JaldaFen.Table
 			}
 			// The style is read through the Font property, which returns the same field as font.
 			cellAttributesNew.font = new Font(font.Name, font.Size, Font.Style);
+			cellAttributesNew.alignment = alignment;
+			cellAttributesNew.vAlignment = vAlignment;
+			cellAttributesNew.noWrap = noWrap;
+			if (padding != null)
+			{
+				cellAttributesNew.Padding = (CellPadding)padding.Clone();
+			}
 			cellAttributesNew.backColor = backColor;
 			cellAttributesNew.foreColor = foreColor;
 			return cellAttributesNew;
