@@ -109,12 +109,13 @@ namespace GrapeCity.QuaveRen.Document.Section
 				writer.Write(backgroundMode);
 				writer.Write((Globals.InchesToTwipsX(m_fX)));
 				writer.Write(Globals.InchesToTwipsY(m_fY));
-				// Writes Length, not Length + 1, while Read reads Length - 1 chars plus one more,
-				// so exactly Length chars are consumed. The terminator is not written.
-				short textLen = (short)_strText.Length;
+				// The stored length counts a trailing terminator char, matching Read, which takes
+				// Length - 1 chars of text and then the terminator.
+				short textLen = (short)(_strText.Length + 1);
 				writer.Write(textLen);
 				writer.Write(backgroundMode);
 				writer.Write(_strText.ToCharArray());
+				writer.Write('\0');
 			}
 			else
 			{

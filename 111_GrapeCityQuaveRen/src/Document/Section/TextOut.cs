@@ -78,12 +78,12 @@ namespace GrapeCity.QuaveRen.Document.Section
 				writer.Write(nSize);
 				writer.Write(Globals.InchesToTwipsX(m_fX));
 				writer.Write(Globals.InchesToTwipsY(m_fY));
-				// This writes the length without the terminator and never writes a terminator
-				// char, while Read subtracts one and then reads one.
-				short textLen = (short)(_strText.Length);
+				// The length counts the terminator char written after the text, as Read expects.
+				short textLen = (short)(_strText.Length + 1);
 				writer.Write(textLen);
 				writer.Write(nSize);
 				writer.Write(_strText.ToCharArray());
+				writer.Write('\0');
 			}
 			else
 			{

@@ -110,10 +110,11 @@ namespace GrapeCity.QuaveRen.Document.Section
 				writer.Write(cc.InchesToTwipsX(m_fX));
 				writer.Write(cc.InchesToTwipsY(m_fY));
 				// The text length is stored in 16 bits.
-				short nLen = (short)_strText.Length;
+				short nLen = (short)(_strText.Length + 1);
 				writer.Write(nLen);
 				writer.Write(nAlign);
 				writer.Write(_strText.ToCharArray());
+				writer.Write('\0');
 			}
 			else
 			{

@@ -118,13 +118,13 @@ namespace GrapeCity.QuaveRen.Document.Section
                 writer.Write(Globals.RoundedInchesToTwips(y));
                 // Text longer than short.MaxValue chars wraps to a wrong or negative length in the
                 // old format.
-                short length = (short)(text.Length);
+                short length = (short)(text.Length + 1);
                 writer.Write(length);
                 writer.Write(Junk);
-                // Only text.Length chars are written with no terminator, while Read expects length
-                // - 1 chars plus one extra char. For "abc", 3 is stored and Read takes "ab" and
-                // then one more char.
+                // The stored length counts a trailing terminator char, matching Read, which takes
+                // length - 1 chars of text and then the terminator.
                 writer.Write(text.ToCharArray());
+                writer.Write('\0');
             }
             else
             {
