@@ -144,11 +144,13 @@ namespace GrapeCity.QuaveRen.Document
         /// <param name="context">Serialization context.</param>
         protected SectionDocument(SerializationInfo info, StreamingContext context)
         {
+            _compatibilityMode = (CompatibilityModes)info.GetValue("CompatibilityMode", typeof(CompatibilityModes));
+            SetServices();
             Content = (byte[])info.GetValue("Content", typeof(byte[]));
             PrinterSettings = (byte[])info.GetValue("Printer", typeof(byte[]));
             Name = (string)info.GetValue("Name", typeof(string));
-            // Setting CompatibilityMode after Content means pages load with the services of the
-            // default mode, and services change only if the mode differs.
+            // Services of the stored mode are set before Content loads, so this assignment keeps
+            // the same mode and services.
             CompatibilityMode = (CompatibilityModes)info.GetValue("CompatibilityMode", typeof(CompatibilityModes));
         }
 
