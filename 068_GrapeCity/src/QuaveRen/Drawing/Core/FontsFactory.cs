@@ -91,9 +91,8 @@ namespace GrapeCity.QuaveRen.Drawing.Core
                         fonts.RegisterDirectory("/Library/Fonts/", false);
                     if (Directory.Exists("/Network/Library/Fonts/"))
                         fonts.RegisterDirectory("/Network/Library/Fonts/", false);
-                    // HOME may be unset. Path.Combine then throws on null, and the outer catch
-                    // ends setup here, before SystemFonts is replaced.
-                    if (Directory.Exists(Path.Combine(homePath, "Library/Fonts/")))
+                    // HOME may be unset. The user font folder is then skipped.
+                    if (homePath != null && Directory.Exists(Path.Combine(homePath, "Library/Fonts/")))
                         fonts.RegisterDirectory(Path.Combine(homePath, "Library/Fonts/"), false);
 
                     SystemFonts = fonts;
@@ -118,9 +117,9 @@ namespace GrapeCity.QuaveRen.Drawing.Core
                     linuxFontDirs.Add("/usr/share/fonts");
                 if (Directory.Exists("/usr/local/share/fonts"))
                     linuxFontDirs.Add("/usr/local/share/fonts");
-                if (Directory.Exists(Path.Combine(homePath, ".fonts")))
+                if (homePath != null && Directory.Exists(Path.Combine(homePath, ".fonts")))
                     linuxFontDirs.Add(Path.Combine(homePath, ".fonts"));
-                if (Directory.Exists(Path.Combine(homePath, ".local/share/fonts")))
+                if (homePath != null && Directory.Exists(Path.Combine(homePath, ".local/share/fonts")))
                     linuxFontDirs.Add(Path.Combine(homePath, ".local/share/fonts"));
 
                 var confRegex = new Regex("<dir>(?<fontDir>.*)</dir>", RegexOptions.IgnoreCase);
