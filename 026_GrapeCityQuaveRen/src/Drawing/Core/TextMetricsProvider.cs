@@ -54,9 +54,9 @@ namespace GrapeCity.QuaveRen.Drawing.Core
 
 		private static TextMetrics GetMetricsVer(TextLayout tl, string contentText, float boundWidth)
 		{
-			// Vertical lines stack across the width; a line fits only if its far edge is strictly
-			// inside boundWidth.
-			var linesFit = tl.Lines.TakeWhile(l => l.Position + l.Width < boundWidth).Count();
+			// Vertical lines stack across the width; a line fits if its far edge is within
+			// boundWidth.
+			var linesFit = tl.Lines.TakeWhile(l => l.Position + l.Width <= boundWidth).Count();
 			// Nothing fits, so zero size and zero counts are returned rather than a partial block.
 			if (linesFit == 0)
 				return new TextMetrics(0.0f, 0.0f, 0, 0);

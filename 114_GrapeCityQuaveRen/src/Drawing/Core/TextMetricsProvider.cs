@@ -104,9 +104,9 @@ namespace GrapeCity.QuaveRen.Drawing.Core
 
 		private static TextMetrics GetMetricsVer(TextLayout tl, string contentText, float boundWidth)
 		{
-			// A vertical line counts only if it ends strictly before the bound width; a line
-			// ending exactly on the bound is dropped.
-			int linesCount = tl.Lines.TakeWhile(l => l.Position + l.Width < boundWidth).Count();
+			// A vertical line counts if it ends within the bound width; a line ending exactly on
+			// the bound is kept.
+			int linesCount = tl.Lines.TakeWhile(l => l.Position + l.Width <= boundWidth).Count();
 
 			// There is noting we can do as we have one letter that doesn't fit into available width
 			if (linesCount == 0)

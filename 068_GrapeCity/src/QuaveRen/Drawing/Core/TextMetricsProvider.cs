@@ -84,8 +84,8 @@ namespace GrapeCity.QuaveRen.Drawing.Core
         private static TextMetrics GetMetricsVer(TextLayout tl, string contentText, float boundWidth)
         {
             // In vertical text lines advance along the width, so a line fits only if it ends
-            // strictly inside boundWidth.
-            int fittedLinesCount = tl.Lines.TakeWhile(l => l.Position + l.Width < boundWidth).Count();
+            // within boundWidth.
+            int fittedLinesCount = tl.Lines.TakeWhile(l => l.Position + l.Width <= boundWidth).Count();
 
             if (fittedLinesCount == 0)
             {
