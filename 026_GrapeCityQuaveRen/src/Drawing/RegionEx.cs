@@ -233,9 +233,9 @@ namespace GrapeCity.QuaveRen.Drawing
 		/// </summary>
 		public void Union(RegionEx region)
 		{
-			// Appends the other region's entities in order, so its Exclude and Intersect steps
-			// also apply to everything added here before them.
-			_entities.AddRange(region._entities);
+			// The other region is added as one nested entity, so its Exclude and Intersect steps
+			// apply only to its own entities.
+			_entities.Add(new RegionEntity(region, EntityAction.Include));
 		}
 
 		/// <summary>
@@ -332,12 +332,16 @@ namespace GrapeCity.QuaveRen.Drawing
 						}
 						break;
 					case EntityType.Region:
-						// Nested regions and paths are transformed in place, so every RegionEx or
-						// PathEx sharing that object sees the change too.
-						entity.Region.Transform(matrix);
+						// Nested regions and paths are copied, transformed and replaced, since
+						// entities may be shared with other regions.
+						var regionEntity = new RegionEntity(entity.Region, entity.Action);
+						regionEntity.Region.Transform(matrix);
+						_entities[i] = regionEntity;
 						break;
 					case EntityType.Path:
-						entity.Path.Transform(matrix);
+						var pathEntity = new RegionEntity(entity.Path, entity.Action);
+						pathEntity.Path.Transform(matrix);
+						_entities[i] = pathEntity;
 						break;
 				}
 			}

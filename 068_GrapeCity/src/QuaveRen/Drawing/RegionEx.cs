@@ -63,7 +63,7 @@ namespace GrapeCity.QuaveRen.Drawing
 
         public void Union(RegionEx region)
         {
-            _entities.AddRange(region._entities);
+            _entities.Add(new RegionEntity(region, EntityAction.Include));
         }
 
         public void Intersect(RegionEx regionEx)
@@ -156,12 +156,16 @@ namespace GrapeCity.QuaveRen.Drawing
                         }
                         break;
                     case EntityType.Region:
-                        // Nested regions and paths are transformed in place; rectangle entries are
-                        // replaced because RegionEntity fields are readonly.
-                        e.Region.Transform(matrix);
+                        // Nested regions and paths are copied, transformed and replaced, since
+                        // entities may be shared with other regions; RegionEntity fields are readonly.
+                        var regionEntity = new RegionEntity(e.Region, e.Action);
+                        regionEntity.Region.Transform(matrix);
+                        _entities[i] = regionEntity;
                         break;
                     case EntityType.Path:
-                        e.Path.Transform(matrix);
+                        var pathEntity = new RegionEntity(e.Path, e.Action);
+                        pathEntity.Path.Transform(matrix);
+                        _entities[i] = pathEntity;
                         break;
                     default:
                         break;
