@@ -122,6 +122,16 @@ namespace GrapeCity.QuaveRen.Tests
 		}
 
 		[Fact]
+		public void ImageExportSettingsTakeANewPageRangeBeyondTheOldEndPage()
+		{
+			var settings = new Export.Image.Page.Settings();
+			settings.ApplySettings(new NameValueCollection { { "StartPage", "1" }, { "EndPage", "3" } });
+			settings.ApplySettings(new NameValueCollection { { "StartPage", "5" }, { "EndPage", "10" } });
+			Assert.Equal(5, settings.StartPage);
+			Assert.Equal(10, settings.EndPage);
+		}
+
+		[Fact]
 		public void XmlExportWritesTheDataRegionsValuesByGroup()
 		{
 			var xml = XDocument.Load(new MemoryStream(Export(new Export.Xml.Page.XmlRenderingExtension(), new NameValueCollection())));

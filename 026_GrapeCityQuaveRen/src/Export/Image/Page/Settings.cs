@@ -699,8 +699,8 @@ namespace GrapeCity.QuaveRen.Export.Image.Page
 			
 			string startPageString = settings[InternalConstants.StartPage];
 			string endPageString = settings[InternalConstants.EndPage];
-			// The setters check against the values already held. Applying start 8 while the held
-			// end is 4 throws even when the new end would be 10.
+			// The setters check against the values already held. A new end page replaces the held
+			// one, so the new start is not checked against it.
 			try
 			{
 				// When a page string does not parse, the trace message says a default is used. In
@@ -708,9 +708,14 @@ namespace GrapeCity.QuaveRen.Export.Image.Page
 				if (!string.IsNullOrEmpty(startPageString))
 				{
 					// StartPage is set before EndPage and through the checked setters. A stored
-					// range such as 5..3 therefore throws ArgumentException here. It is not caught
+					// range such as 5..3 therefore throws ArgumentException. It is not caught
 					// below, so it leaves this method.
-					StartPage = int.Parse(startPageString, CultureInfo.InvariantCulture);
+					int newStartPage = int.Parse(startPageString, CultureInfo.InvariantCulture);
+					if (!string.IsNullOrEmpty(endPageString))
+					{
+						_endPage = DefaultEndPage;
+					}
+					StartPage = newStartPage;
 				}
 				if (!string.IsNullOrEmpty(endPageString))
 				{

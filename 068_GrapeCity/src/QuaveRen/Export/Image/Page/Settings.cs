@@ -635,7 +635,13 @@ namespace GrapeCity.QuaveRen.Export.Image.Page
                 // the caller.
                 if (!string.IsNullOrEmpty(startPage))
                 {
-                    StartPage = int.Parse(startPage, CultureInfo.InvariantCulture);
+                    int newStartPage = int.Parse(startPage, CultureInfo.InvariantCulture);
+                    // A new end page replaces the current one, so the start is not checked against it.
+                    if (!string.IsNullOrEmpty(endPage))
+                    {
+                        _endPage = DefaultEndPage;
+                    }
+                    StartPage = newStartPage;
                 }
                 if (!string.IsNullOrEmpty(endPage))
                 {
