@@ -157,9 +157,8 @@ namespace GrapeCity.QuaveRen.Export.Image.Tiff.Section
             Int32 iFileOffsetIFD = (Int32)reader.ReadInt32();
             Int64 lOffset;
             lFileOffsetNextIFD = iFileOffsetIFD;
-            // Only the first directory is handled. The next-directory offset is read but not
-            // followed.
-            if (lFileOffsetNextIFD != 0 && lFileOffsetNextIFD < stream.Length)
+            // Every directory is handled, following the next-directory offsets.
+            while (lFileOffsetNextIFD != 0 && lFileOffsetNextIFD < stream.Length)
             {
                 stream.Position = lFileOffsetNextIFD;
 
@@ -210,7 +209,7 @@ namespace GrapeCity.QuaveRen.Export.Image.Tiff.Section
 
                 // position the stream at the location that will hold the offset (in the file) to the next directory
                 stream.Position = lFileOffsetTagsStart + (numberTags * 12);
-                iFileOffsetIFD = (Int32)reader.ReadInt32();
+                lFileOffsetNextIFD = reader.ReadInt32();
             }
 
             stream.Position = lKeepCursorPosition;

@@ -179,7 +179,7 @@ namespace GrapeCity.QuaveRen.Export.Image.Tiff.Section
 			// Gets offset of image file directory
 			long offset = reader.ReadInt32();
 			// Checks whether offset is correct
-			if (offset != 0 && offset < stream.Length)
+			while (offset != 0 && offset < stream.Length)
 			{
 				// move to IFD
 				stream.Position = offset;

@@ -142,7 +142,7 @@ namespace GrapeCity.QuaveRen.Export.Image.Tiff.Section
         return;
 
       long dirOffset = reader.ReadInt32();
-      if (dirOffset != 0 && dirOffset < stream.Length)
+      while (dirOffset != 0 && dirOffset < stream.Length)
       {
         stream.Position = dirOffset;
 
@@ -196,8 +196,7 @@ namespace GrapeCity.QuaveRen.Export.Image.Tiff.Section
           writer.Write(inBetween);
         }
 
-        // Only the first directory is processed; the next-directory offset is read and then
-        // unused.
+        // The next-directory offset leads to the next frame's directory.
         stream.Position = dirOffset + 2 + numTags * 12;
         dirOffset = reader.ReadInt32();
       }
