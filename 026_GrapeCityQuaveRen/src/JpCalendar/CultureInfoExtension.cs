@@ -26,9 +26,9 @@ namespace GrapeCity.QuaveRen.JpCalendar
                     DateTimeFormat.CustomJpCalendar = new JapaneseCalendarEx(configEx);
                 }
             }
-            // This assignment always runs last, so it replaces any calendar built from configEx
-            // above. An invalid configuration leaves CustomJpCalendar null.
-            DateTimeFormat.CustomJpCalendar = settings.IsValid ? settings.ConfigureJpCalendar() : null;
+            // Without a load error, an invalid configuration leaves CustomJpCalendar null.
+            if (configEx == null)
+                DateTimeFormat.CustomJpCalendar = settings.IsValid ? settings.ConfigureJpCalendar() : null;
         }
 
         /// <summary>

@@ -7,8 +7,8 @@ namespace GrapeCity.QuaveRen.JpCalendar
     public static class CultureInfoExtension
     {
 		/// <summary>
-		/// Loads Japanese era settings once; the last assignment always decides the calendar, null
-		/// when the configuration is invalid.
+		/// Loads Japanese era settings once; a load error yields an error-carrying calendar, otherwise
+		/// the calendar is null when the configuration is invalid.
 		/// </summary>
 		static CultureInfoExtension()
 		{
@@ -16,7 +16,8 @@ namespace GrapeCity.QuaveRen.JpCalendar
 			if (!eraConfiguration.TryReadingCommonEraSettings(out var exception) || !eraConfiguration.IsValid)
 				if (exception != null)
 					DateTimeFormat.CustomJpCalendar = new JapaneseCalendarEx(exception);
-			DateTimeFormat.CustomJpCalendar = eraConfiguration.IsValid ? eraConfiguration.ConfigureJpCalendar() : null;
+			if (exception == null)
+				DateTimeFormat.CustomJpCalendar = eraConfiguration.IsValid ? eraConfiguration.ConfigureJpCalendar() : null;
 		}
 
 		/// <summary>
