@@ -687,13 +687,13 @@ namespace GrapeCity.QuaveRen
 
 		private static Stream InitDefaultDefinitionStream(Uri masterUri)
 		{
-			// The URI is written into the XML without escaping.
+			// The URI is XML-escaped before it is written into the XML.
 			string masterReportProperty = string.Format("<CustomProperties>" +
 							"\t<CustomProperty>" +
 							"\t\t<Name>MasterReport</Name>" +
 							"\t\t<Value>{0}</Value>" +
 							"\t</CustomProperty>" +
-							"</CustomProperties>", masterUri);
+							"</CustomProperties>", System.Security.SecurityElement.Escape(masterUri.ToString()));
 			var cs = new CultureService();
 			// The default culture's RDL template is expected to hold one {0} slot, which receives
 			// the custom properties.

@@ -665,8 +665,8 @@ namespace GrapeCity.QuaveRen
 
         private static Stream InitDefaultDefinitionStream(Uri masterUri)
         {
-            // The master URI is put into the XML as is, without escaping.
-            string customProperty = $"<CustomProperties>\t<CustomProperty>\t\t<Name>MasterReport</Name>\t\t<Value>{masterUri}</Value>\t</CustomProperty></CustomProperties>";
+            // The master URI is XML-escaped before it is put into the XML.
+            string customProperty = $"<CustomProperties>\t<CustomProperty>\t\t<Name>MasterReport</Name>\t\t<Value>{System.Security.SecurityElement.Escape(masterUri.ToString())}</Value>\t</CustomProperty></CustomProperties>";
             CultureService cultureService = new CultureService();
             string toSerialize = string.Format(cultureService.DefaultRdlFormat, customProperty);
             var buffer = System.Text.Encoding.UTF8.GetBytes(toSerialize);

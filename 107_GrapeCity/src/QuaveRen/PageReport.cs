@@ -642,11 +642,11 @@ namespace GrapeCity.QuaveRen
 
         private static Stream InitDefaultDefinitionStream(Uri masterUri)
         {
-            // The stub's only custom property is MasterReport, holding the URI text.
+            // The stub's only custom property is MasterReport, holding the XML-escaped URI text.
             // DefaultRdlFormat is a format string whose {0} receives this block.
             var customProperty = string.Format(
                                     "<CustomProperties>\t<CustomProperty>\t\t<Name>MasterReport</Name>\t\t<Value>{0}</Value>\t</CustomProperty></CustomProperties>"
-                                , masterUri);
+                                , System.Security.SecurityElement.Escape(masterUri.ToString()));
 
             var defaultRdlFormat = new Internal.RdlTemplates();
 
