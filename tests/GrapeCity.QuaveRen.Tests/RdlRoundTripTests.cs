@@ -164,5 +164,13 @@ namespace GrapeCity.QuaveRen.Tests
 			var error = Assert.Throws<PersistenceException>(() => Load(rdl));
 			Assert.Equal(code, error.ErrorCode);
 		}
+
+		[Fact]
+		public void ChartWithOnlyStaticCategoriesIsValid()
+		{
+			var grouping = new CategoryGrouping();
+			grouping.StaticCategories.Add(new StaticMember { Label = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo.FromString("North") });
+			Assert.Empty(grouping.Validate(new ValidationContext(ValidationMode.DesignTime)));
+		}
 	}
 }

@@ -760,10 +760,11 @@ namespace GrapeCity.QuaveRen.PageReportModel
                             new InvalidOperationException(detail), this));
                     }
                 }
-                // Unlike SeriesGrouping, the dynamic categories are always validated. A
-                // static-only category grouping will therefore also get missing Grouping and Label
-                // errors from DynamicCategoriesSeries.Validate.
-                message.AddRange(this.DynamicCategories.Validate(context));
+                // As in SeriesGrouping, the dynamic categories are validated only when in use.
+                if (this.DynamicCategories.Label != null && !this.DynamicCategories.Label.IsEmptyString ||
+                    this.DynamicCategories.Grouping != null &&
+                    this.DynamicCategories.Grouping.GroupExpressions.Count != 0)
+                    message.AddRange(this.DynamicCategories.Validate(context));
             }
 
             foreach (StaticMember s in this.StaticCategories)

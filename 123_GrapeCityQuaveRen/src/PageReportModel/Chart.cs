@@ -935,9 +935,8 @@ namespace GrapeCity.QuaveRen.PageReportModel
 
 			if (this.DynamicCategories != null)
 			{
-				// Same rule as for series groupings, but unlike there, the dynamic categories are
-				// validated below even when unused. An empty default one therefore reports a
-				// missing Grouping and Label.
+				// Same rule as for series groupings; as there, the dynamic categories are
+				// validated below only when in use, so an empty default one adds no errors.
 				if (this.StaticCategories.Count > 0 && this.DynamicCategories.Label != null && !this.DynamicCategories.Label.IsEmptyString)
 				{
 					var message = AssemblyResources.Resources.CategoryGroupingOnlyEitherDynamicOrStaticCategoriesCanBeSpecified;
@@ -945,7 +944,7 @@ namespace GrapeCity.QuaveRen.PageReportModel
 				}
 			}
 
-			if (this.DynamicCategories != null)
+			if (this.DynamicCategories != null && ((this.DynamicCategories.Label != null && !this.DynamicCategories.Label.IsEmptyString) || (this.DynamicCategories.Grouping != null && this.DynamicCategories.Grouping.GroupExpressions.Count > 0)))
 			{
 				entries.AddRange(this.DynamicCategories.Validate(context));
 			}

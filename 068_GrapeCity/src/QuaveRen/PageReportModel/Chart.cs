@@ -144,7 +144,7 @@ namespace GrapeCity.QuaveRen.PageReportModel
 				}
 				catch
 				{
-					return ChartPalette.Default;
+					return PageReportModel.ChartPalette.Default;
 				}
 			}
 			set
@@ -705,9 +705,8 @@ namespace GrapeCity.QuaveRen.PageReportModel
 				throw new ArgumentNullException("context");
 
 			ArrayList list = new ArrayList();
-			// Unlike SeriesGrouping, DynamicCategories is always validated whenever it is
-			// non-null. An untouched default therefore reports missing grouping name and label
-			// errors.
+			// As in SeriesGrouping, DynamicCategories is validated only when it has a label or
+			// group expressions, so an untouched default adds no errors.
 			if (DynamicCategories != null)
 			{
 				if (StaticCategories.Count > 0 &&
@@ -717,7 +716,9 @@ namespace GrapeCity.QuaveRen.PageReportModel
 					string msg = AssemblyResources.Resources.CategoryGroupingDefinesOverallLabelAndPerCategoryCreatesStayIgnored;
 					list.Add(new ValidationEntry(Severity.Error, msg, new InvalidOperationException(msg), this));
 				}
-				list.AddRange(DynamicCategories.Validate(context));
+				if ((DynamicCategories.Label != null && !DynamicCategories.Label.IsEmptyString) ||
+					(DynamicCategories.Grouping != null && DynamicCategories.Grouping.GroupExpressions.Count != 0))
+					list.AddRange(DynamicCategories.Validate(context));
 			}
 
 			foreach (StaticMember staticMember in StaticCategories)

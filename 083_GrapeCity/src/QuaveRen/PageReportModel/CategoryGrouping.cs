@@ -99,8 +99,8 @@ namespace GrapeCity.QuaveRen.PageReportModel
 				}
 			}
 			// Child entries are appended after the grouping's own error, so that error always
-			// comes first in the result.
-			if (this.DynamicCategories != null)
+			// comes first in the result. As for series, unused dynamic categories are not validated.
+			if (this.DynamicCategories != null && ((this.DynamicCategories.Label != null && !this.DynamicCategories.Label.IsEmptyString) || (this.DynamicCategories.Grouping != null && this.DynamicCategories.Grouping.GroupExpressions.Count != 0)))
 				results.AddRange(this.DynamicCategories.Validate(context));
 			// Static members are validated in collection order; an empty collection adds nothing.
 			foreach (StaticMember member in this.StaticCategories)
