@@ -64,8 +64,7 @@ namespace GrapeCity.QuaveRen.PageReportModel
             get { return _dynamicColumns; }
             set
             {
-                // Null is accepted; ScopeName and ReportItemsInScope handle it, but Components
-                // does not and throws.
+                // Null is accepted; ScopeName, ReportItemsInScope and Components handle it.
                 _dynamicColumns = value;
                 if (_dynamicColumns != null)
                     _dynamicColumns.Parent = this;
@@ -91,7 +90,7 @@ namespace GrapeCity.QuaveRen.PageReportModel
             {
                 // Static columns come before the dynamic column components in the returned
                 // collection.
-                return new ReportComponentCollection(StaticColumns.Cast<IReportComponent>().Concat(DynamicColumns.Components).ToArray());
+                return new ReportComponentCollection(StaticColumns.Cast<IReportComponent>().Concat(DynamicColumns != null ? DynamicColumns.Components.Cast<IReportComponent>() : Enumerable.Empty<IReportComponent>()).ToArray());
             }
         }
 

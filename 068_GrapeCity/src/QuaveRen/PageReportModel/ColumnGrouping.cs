@@ -80,7 +80,7 @@ namespace GrapeCity.QuaveRen.PageReportModel
 		/// </summary>
 		/// <value>The collection of the all report items.</value>
 		public ReportComponentCollection Components => new ReportComponentCollection(StaticColumns.Cast<IReportComponent>()
-				.Concat(DynamicColumns.Components).ToArray());
+				.Concat(DynamicColumns != null ? DynamicColumns.Components.Cast<IReportComponent>() : Enumerable.Empty<IReportComponent>()).ToArray());
 
 		/// <summary>
 		/// Gets or sets a Boolean that specifies a column group will be pinned and not scroll when the report is rendered.
