@@ -172,5 +172,11 @@ namespace GrapeCity.QuaveRen.Tests
 			grouping.StaticCategories.Add(new StaticMember { Label = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo.FromString("North") });
 			Assert.Empty(grouping.Validate(new ValidationContext(ValidationMode.DesignTime)));
 		}
+
+		[Fact]
+		public void MatrixCornerWithoutReportItemIsValid()
+		{
+			Assert.Empty(new Corner().Validate(new ValidationContext(ValidationMode.DesignTime)));
+		}
 	}
 }

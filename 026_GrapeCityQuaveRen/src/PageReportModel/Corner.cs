@@ -29,8 +29,8 @@ namespace GrapeCity.QuaveRen.PageReportModel
 
             var errors = new List<ValidationEntry>();
 
-            // A corner must contain exactly one item.
-            if (ReportItems.Count != 1)
+            // A corner may contain at most one item.
+            if (ReportItems.Count > 1)
             {
                 string message = Resources.InvalidMatrixCornerReportItems;
                 errors.Add(new ValidationEntry(Severity.Error, message, new System.InvalidOperationException(message), this));

@@ -30,9 +30,9 @@ namespace GrapeCity.QuaveRen.PageReportModel
 				throw new ArgumentNullException(nameof(context));
 
 			var validationEntries = new List<ValidationEntry>();
-			// The corner must hold exactly one report item, so both an empty corner and a corner
-			// with two or more items give the same error.
-			if (ReportItems.Count != 1)
+			// The corner may hold at most one report item, so a corner
+			// with two or more items gives an error.
+			if (ReportItems.Count > 1)
 			{
 				string message = Rdl.AssemblyResources.Resources.OnlyOneReportItemPermitted;
 				validationEntries.Add(new ValidationEntry(Severity.Error, message, new InvalidOperationException(message), this));
