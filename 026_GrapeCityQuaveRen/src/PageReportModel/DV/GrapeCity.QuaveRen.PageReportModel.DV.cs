@@ -123,6 +123,7 @@ namespace GrapeCity.QuaveRen.PageReportModel.DV
                 extractExpressionForStyle(legend.Style, result);
                 extractExpressionForStyle(legend.TextStyle, result);
                 extractExpressionForStyle(legend.TitleStyle, result);
+                result.Add(legend.Title);
             }
 
             // For each plot, reads the encoding expressions and the plot, symbol, text and

@@ -143,6 +143,8 @@ namespace GrapeCity.QuaveRen.PageReportModel.DV
 				extractExpressionForStyle(legend.Style, result);
 				extractExpressionForStyle(legend.TextStyle, result);
 				extractExpressionForStyle(legend.TitleStyle, result);
+				result.Add(legend.Title);
+				result.Add(legend.IconColor);
 			}
 
 			foreach (Plot plot in Plots)

@@ -192,6 +192,8 @@ namespace GrapeCity.QuaveRen.PageReportModel.DV
 				extractExpressionForStyle(item.Style, expressions);
 				extractExpressionForStyle(item.TextStyle, expressions);
 				extractExpressionForStyle(item.TitleStyle, expressions);
+				expressions.Add(item.Title);
+				expressions.Add(item.IconColor);
 			}
 
 			foreach (Plot item in Plots)
