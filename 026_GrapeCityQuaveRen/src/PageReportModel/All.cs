@@ -408,19 +408,19 @@ namespace GrapeCity.QuaveRen.PageReportModel
 
         /// <summary>
         /// Walks up the ParentStyle chain from style and throws if the walk comes back to style
-        /// itself. A chain that ends in null passes. A loop that does not pass through style is not
-        /// detected from this start point; it is only caught when the walk starts from a style
-        /// inside that loop, which the Load loop does for every item.
+        /// itself or to a style it has already passed. A chain that ends in null passes.
         /// </summary>
         private static void CheckStyleHierarchy(Style style)
         {
+            var visited = new List<Style>();
             var parentStyle = style;
             while (parentStyle != null)
             {
                 parentStyle = parentStyle.ParentStyle;
                 // With A.Parent = B and B.Parent = A, starting at A the walk reaches B and then A,
                 // and throws on the second step.
-                if (style == parentStyle) throw new Exception("Cyclic hierarchy of styles!");
+                if (style == parentStyle || visited.Any(v => ReferenceEquals(v, parentStyle))) throw new Exception("Cyclic hierarchy of styles!");
+                visited.Add(parentStyle);
             }
         }
     }

@@ -103,17 +103,19 @@ namespace GrapeCity.QuaveRen.PageReportModel
         }
 
         /// <summary>
-        /// Walks up the parent chain until null. A loop that returns to this style throws; a loop
-        /// that only passes through ancestors is left to the check on those ancestors.
+        /// Walks up the parent chain until null. A loop that returns to this style, or to an
+        /// ancestor already passed, throws.
         /// </summary>
         private static void CheckStyleHierarchy(Style style)
         {
+            var visited = new List<Style>();
             Style styleData = style;
             do
             {
                 styleData = styleData.ParentStyle;
-                if ((object)style == (object)styleData)
+                if ((object)style == (object)styleData || visited.Any(v => (object)v == (object)styleData))
                     throw new Exception("Cyclic hierarchy of styles!");
+                visited.Add(styleData);
             }
             while (styleData != null);
         }

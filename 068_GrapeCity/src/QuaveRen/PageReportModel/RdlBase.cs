@@ -626,19 +626,22 @@ namespace GrapeCity.QuaveRen.PageReportModel
         /// <summary>
         /// Walks the parent chain from the style's own parent and throws if the walk comes back to
         /// the style itself. For example, A -&gt; B -&gt; A throws, while A -&gt; B -&gt; C ends at
-        /// C's null parent. A cycle that does not pass through this style is not detected here.
-        /// Load calls this for every style, so every cycle is still found there.
+        /// C's null parent. A cycle higher up the chain that does not pass through this style
+        /// also throws, because the walk reaches a style it has already visited.
         /// </summary>
         private static void CheckStyleHierarchy(Style style)
         {
+            var visited = new List<Style>();
             // The walk ends on a null ParentStyle. That happens when ParentName was empty or did
             // not match any style name, so an unknown parent name is not an error here.
             for (var item = style.ParentStyle; item != null; item = item.ParentStyle)
             {
-                if (ReferenceEquals(style, item))
+                if (ReferenceEquals(style, item) || visited.Any(v => ReferenceEquals(v, item)))
                 {
                     throw new Exception("Cyclic hierarchy of styles!");
                 }
+
+                visited.Add(item);
             }
         }
     }

@@ -101,13 +101,15 @@ namespace GrapeCity.QuaveRen.PageReportModel
 		private static void CheckStyleHierarchy(Style style)
 		{
 			// Follows the parent chain until it ends at null, and throws if the chain leads back
-			// to the starting style. For example, A→B→A fails for A.
+			// to the starting style or to a style already passed. For example, A→B→A fails for A.
+			var visited = new List<Style>();
 			Style parentStyle = style;
 			do
 			{
 				parentStyle = parentStyle.ParentStyle;
-				if (object.ReferenceEquals(style, parentStyle))
+				if (object.ReferenceEquals(style, parentStyle) || visited.Any(v => object.ReferenceEquals(v, parentStyle)))
 					throw new Exception("Cyclic hierarchy of styles!");
+				visited.Add(parentStyle);
 			} while (parentStyle != null);
 		}
 	}
