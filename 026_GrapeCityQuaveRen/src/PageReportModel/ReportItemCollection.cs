@@ -5,8 +5,8 @@ namespace GrapeCity.QuaveRen.PageReportModel
     using System.Globalization;
 
     /// <summary>
-    /// List of report items that raises ItemAdded and ItemRemoved for most changes. Clear, Sort,
-    /// the constructors and IList.Insert change the list without raising any event.
+    /// List of report items that raises ItemAdded and ItemRemoved for most changes. Clear, Sort
+    /// and the constructors change the list without raising any event.
     /// </summary>
     public class ReportItemCollection : IList, IList<ReportItem>
     {
@@ -144,9 +144,8 @@ namespace GrapeCity.QuaveRen.PageReportModel
 
         void IList.Insert(int index, object value)
         {
-            // This goes straight to the list, so inserting through IList raises no ItemAdded
-            // event, unlike the public Insert.
-            _list.Insert(index, (ReportItem) value);
+            // Goes through the public Insert, so inserting through IList raises ItemAdded too.
+            Insert(index, (ReportItem) value);
         }
 
         void IList.Remove(object value)

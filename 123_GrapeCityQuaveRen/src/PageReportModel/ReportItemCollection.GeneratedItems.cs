@@ -171,8 +171,8 @@ namespace GrapeCity.QuaveRen.PageReportModel
         /// <param name="value"></param>
         void IList.Insert(int index, object value)
         {
-            // Goes straight to the list, so no ItemAdded is raised on this path.
-            _list.Insert(index, (ReportItem) value);
+            // Goes through the typed Insert, so ItemAdded is raised as on every other add path.
+            Insert(index, (ReportItem) value);
         }
 
         /// <summary>

@@ -616,9 +616,8 @@ namespace GrapeCity.QuaveRen.PageReportModel
 
 		void System.Collections.IList.Insert(int index, object value)
 		{
-			// This path inserts directly into the list, so unlike the typed Insert it raises no
-			// ItemAdded event.
-			_list.Insert(index, (ReportItem)value);
+			// Routed through the typed Insert so it raises ItemAdded like every other add path.
+			Insert(index, (ReportItem)value);
 		}
 
 		void System.Collections.IList.Remove(object value)
