@@ -173,9 +173,9 @@ namespace GrapeCity.QuaveRen.PageReportModel
 			}
 			else
 			{
-				if (DataType == ReportParameterDataType.Integer)
+				if (!MultiValue)
 				{
-					// An Integer parameter may have at most one static default value.
+					// A single-value parameter may have at most one static default value.
 					if (DefaultValue.Values.Count > 1)
 					{
 						string error = string.Format(Rdl.AssemblyResources.Resources.bcdg, Name);

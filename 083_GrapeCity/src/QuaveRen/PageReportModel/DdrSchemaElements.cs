@@ -205,9 +205,9 @@ namespace GrapeCity.QuaveRen.PageReportModel
                 entries.Add(new ValidationEntry(Severity.Error, message, new System.InvalidOperationException(message), this));
             }
 
-            // A String parameter may hold at most one constant default, so two or more is an
-            // error. This check does not look at MultiValue.
-            if (this.DataType == ReportParameterDataType.String && this.DefaultValue.Values.Count > 1)
+            // A single-value parameter may hold at most one constant default, so two or more is an
+            // error.
+            if (!this.MultiValue && this.DefaultValue.Values.Count > 1)
             {
                 string message = DdrResources.GetString(DdrResources.ResourceKey.ExpectedOneDefaultValue, Name);
                 entries.Add(new ValidationEntry(Severity.Error, message, new System.InvalidOperationException(message), this));
