@@ -1137,6 +1137,10 @@ namespace GrapeCity.QuaveRen.PageReportModel
 			BackgroundImage.BackgroundRepeat = InheritedValue;
 
 			BackgroundColor = InheritedValue;
+			BackgroundGradientType = InheritedValue;
+			BackgroundGradientEndColor = InheritedValue;
+			BackgroundHatchType = InheritedValue;
+			ShadowOffset = InheritedValue;
 			FontFamily = InheritedValue;
 			FontSize = InheritedValue;
 			FontStyle = InheritedValue;

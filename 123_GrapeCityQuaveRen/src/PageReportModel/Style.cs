@@ -1013,6 +1013,10 @@ namespace GrapeCity.QuaveRen.PageReportModel
 			this.BackgroundImage.MIMEType = InheritedValue;
 			this.BackgroundImage.BackgroundRepeat = InheritedValue;
 			this.BackgroundColor = InheritedValue;
+			this.BackgroundGradientType = InheritedValue;
+			this.BackgroundGradientEndColor = InheritedValue;
+			this.BackgroundHatchType = InheritedValue;
+			this.ShadowOffset = InheritedValue;
 			this.FontFamily = InheritedValue;
 			this.FontSize = InheritedValue;
 			this.FontStyle = InheritedValue;

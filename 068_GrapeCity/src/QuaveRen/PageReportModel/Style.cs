@@ -1163,6 +1163,10 @@ namespace GrapeCity.QuaveRen.PageReportModel
 		internal void ResetProperties()
 		{
 			this.BackgroundColor = (ExpressionInfo)InheritedValue;
+			this.BackgroundGradientType = (ExpressionInfo)InheritedValue;
+			this.BackgroundGradientEndColor = (ExpressionInfo)InheritedValue;
+			this.BackgroundHatchType = (ExpressionInfo)InheritedValue;
+			this.ShadowOffset = (ExpressionInfo)InheritedValue;
 			// Source is an enum, so it is reset to ImageSource.Inherited rather than to the
 			// inherited string.
 			this.BackgroundImage.Source = ImageSource.Inherited;
