@@ -356,9 +356,8 @@ namespace GrapeCity.QuaveRen.PageReportModel
                 }
             }
 
-            // Unlike the checks above, this one reads Details.Grouping.Name without a null check
-            // on Details or its Grouping.
-            if (ReportValidationHelpers.ContainsDataRegionOrOverflowPlaceHolder(Details) && Details.Grouping.Name.Length == 0)
+            // A missing detail grouping is reported the same way as an unnamed one.
+            if (ReportValidationHelpers.ContainsDataRegionOrOverflowPlaceHolder(Details) && (Details.Grouping == null || Details.Grouping.Name.Length == 0))
             {
                 string message = string.Format(Resources.DataRegionWithNoGrouping, Name);
                 errors.Add(new ValidationEntry(Severity.Error, message, new InvalidOperationException(message), this));
@@ -464,7 +463,7 @@ namespace GrapeCity.QuaveRen.PageReportModel
                             return l;
                         }))
                 .Concat(
-                    TableColumns.Select(t => t.Visibility.Hidden).Aggregate(new List<ExpressionInfo>(),
+                    TableColumns.Select(t => t.Visibility != null ? t.Visibility.Hidden : null).Aggregate(new List<ExpressionInfo>(),
                         (l, e) =>
                         {
                             l.Add(e);

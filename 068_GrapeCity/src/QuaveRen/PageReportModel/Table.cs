@@ -387,9 +387,9 @@ namespace GrapeCity.QuaveRen.PageReportModel
 				}
 			}
 
-			// Details.Grouping is dereferenced here without a null check, so this line relies on
-			// Details and its Grouping being present whenever the table has a running value.
-			if (ExpressionValidator.HasRunningValue(Details) && Details.Grouping.Name.Length == 0)
+			// A running value in the details needs a named detail grouping; a missing grouping is
+			// reported the same way as an unnamed one.
+			if (ExpressionValidator.HasRunningValue(Details) && (Details.Grouping == null || Details.Grouping.Name.Length == 0))
 			{
 				var message = String.Format(Resources.RunningValueHandlerNeedsDetailGroup, Name);
 				entries.Add(new ValidationEntry(Severity.Error, message, new InvalidOperationException(message), this));
@@ -500,7 +500,7 @@ namespace GrapeCity.QuaveRen.PageReportModel
 				.Concat((Footer == null) ? Enumerable.Empty<ExpressionInfo>() : Footer.GetExpressions())
 				.Concat(TableGroups.Select(t => t.GetExpressions())
 					.Aggregate(new List<ExpressionInfo>(), (l, e) => { l.AddRange(e); return l; }))
-				.Concat(TableColumns.Select(t => t.Visibility.Hidden)
+				.Concat(TableColumns.Select(t => t.Visibility != null ? t.Visibility.Hidden : null)
 					.Aggregate(new List<ExpressionInfo>(), (l, e) => { l.Add(e); return l; }))
 				.Where(x => x != null);
 		}
