@@ -177,10 +177,13 @@ namespace GrapeCity.QuaveRen.PageReportModel
             get
             {
                 List<ReportItem> result = new List<ReportItem>();
+                // A null Header or Footer, which their setters accept, contributes no items.
+                if (Header != null)
                 foreach (var reportItem in TableRowCollection.ReportItemsFromTableRows(Header.TableRows))
                 {
                     result.Add(reportItem);
                 }
+                if (Footer != null)
                 foreach (var reportItem in TableRowCollection.ReportItemsFromTableRows(Footer.TableRows))
                 {
                     result.Add(reportItem);

@@ -236,13 +236,14 @@ namespace GrapeCity.QuaveRen.PageReportModel
 			{
 				List<ReportItem> collection = new List<ReportItem>();
 
-				// This dereferences Header and Footer directly, so both must be non-null here even
-				// though their setters accept null.
+				// A null Header or Footer, which their setters accept, contributes no items.
+				if (Header != null)
 				foreach (ReportItem item in TableRowCollection.ReportItemsFromTableRows(Header.TableRows))
 				{
 					collection.Add(item);
 				}
 
+				if (Footer != null)
 				foreach (ReportItem item in TableRowCollection.ReportItemsFromTableRows(Footer.TableRows))
 				{
 					collection.Add(item);
