@@ -99,8 +99,11 @@ namespace GrapeCity.QuaveRen
                             found = true;
                             if (noDrawing)
                             {
-                                size.Width = user!.Width;
-                                size.Height = user.Height;
+                                if (user != null)
+                                {
+                                    size.Width = user.Width;
+                                    size.Height = user.Height;
+                                }
                                 _printer.PaperKind = ((DDPaperSize)size).Kind;
                             }
                             else

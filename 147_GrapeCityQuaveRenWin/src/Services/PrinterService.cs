@@ -64,8 +64,11 @@ namespace GrapeCity.QuaveRen.Win.Services
 								found = true;
 								if (_ddEPSCustom)
 								{
-									paperSize.Width = customSize.Width;
-									paperSize.Height = customSize.Height;
+									if (customSize != null)
+									{
+										paperSize.Width = customSize.Width;
+										paperSize.Height = customSize.Height;
+									}
 									_printer.PaperKind = ((DDPaperSize)paperSize).Kind;
 								}
 								else
