@@ -18,6 +18,11 @@ namespace GrapeCity.QuaveRen.Rendering.Bidi
     private readonly static object syncRoot = new object();
 
     /// <summary>
+    /// Set once the mirroring table has been completely filled.
+    /// </summary>
+    private static volatile bool mirrorLoaded;
+
+    /// <summary>
     /// Classifies only the code point that starts the string. Any characters after it are ignored,
     /// and a surrogate pair counts as one code point.
     /// </summary>
@@ -283,7 +288,7 @@ namespace GrapeCity.QuaveRen.Rendering.Bidi
     {
       // Double-checked so the table is loaded only once, even when several threads call in at the
       // same time.
-      if (BidiMirroring == null)
+      if (!mirrorLoaded)
       {
         lock(syncRoot)
         {
@@ -291,6 +296,8 @@ namespace GrapeCity.QuaveRen.Rendering.Bidi
           {
             LoadMirrorCharacters();
           }
+
+          mirrorLoaded = true;
         }
       }
 

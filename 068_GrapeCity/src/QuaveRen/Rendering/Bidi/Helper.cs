@@ -389,7 +389,7 @@ namespace GrapeCity.QuaveRen.Rendering.Bidi
         {
             // Double-checked lazy load: the map is built only once, even when several threads call
             // this at the same time.
-            if (BidiMirroring == null)
+            if (!mirrorLoaded)
             {
                 lock (syncRoot)
                 {
@@ -399,6 +399,8 @@ namespace GrapeCity.QuaveRen.Rendering.Bidi
                     {
                         LoadMirrorCharacters();
                     }
+
+                    mirrorLoaded = true;
                 }
             }
 
@@ -781,5 +783,10 @@ namespace GrapeCity.QuaveRen.Rendering.Bidi
         ///     Sync object (to create only one mirror map).
         /// </summary>
         private static readonly object syncRoot = new object();
+
+        /// <summary>
+        ///     Set once the mirror map has been completely filled.
+        /// </summary>
+        private static volatile bool mirrorLoaded;
     }
 }
