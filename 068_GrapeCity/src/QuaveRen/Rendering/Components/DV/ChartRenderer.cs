@@ -472,8 +472,8 @@ namespace GrapeCity.QuaveRen.Rendering.Components.DV
             // The text option is built as a JSON string and parsed. Quotes are trimmed from the
             // dash array so it fits between the quotes written here. A border style of "none"
             // gives a stroke width of 0.
-            string connectingLineOption = "\"connectingLine\":{ \"stroke\":\"" + color + "\",\"strokeDasharray\":\"" + GetDashArray(textConfig.ConnectingLine).Trim('\"') + "\",\"strokeWidth\":" + GetStrokeWidth(textConfig.ConnectingLine).ToString() + "}";
-            string textOption = "{\"position\":\"" + textConfig.TextPosition.ToString() + "\",\"offset\":" + textConfig.Offset.ToString() + ",\"linePosition\":\"" + textConfig.LinePosition.ToString() + "\"," + connectingLineOption + "}";
+            string connectingLineOption = "\"connectingLine\":{ \"stroke\":\"" + color + "\",\"strokeDasharray\":\"" + GetDashArray(textConfig.ConnectingLine).Trim('\"') + "\",\"strokeWidth\":" + GetStrokeWidth(textConfig.ConnectingLine).ToString(CultureInfo.InvariantCulture) + "}";
+            string textOption = "{\"position\":\"" + textConfig.TextPosition.ToString() + "\",\"offset\":" + textConfig.Offset.ToString(CultureInfo.InvariantCulture) + ",\"linePosition\":\"" + textConfig.LinePosition.ToString() + "\"," + connectingLineOption + "}";
             // JsonDocument.Parse throws if the assembled text is not valid JSON.
             var numberConfig = new _PlotConfigTextOption(JsonDocument.Parse(textOption).RootElement)
             {
