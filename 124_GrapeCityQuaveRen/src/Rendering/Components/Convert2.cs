@@ -36,13 +36,13 @@ namespace GrapeCity.QuaveRen.Rendering.Components
                     return (T)Enum.ToObject(type, value);
                 return (T)Enum.Parse(type, s);
             }
-            // Strings become Length through its string conversion; other non-IConvertible values
+            // Strings become Length through its string conversion; target types that are not IConvertible
             // use the type's TypeDescriptor converter.
             if (s != null)
             {
                 if (type == typeof(Length))
                     return (T)(object)(Length)s;
-                if (!(value is IConvertible))
+                if (!typeof(IConvertible).IsAssignableFrom(type))
                     return (T)TypeDescriptor.GetConverter(type).ConvertFromString(s);
             }
             // Formats with the invariant culture so output does not depend on the current thread

@@ -228,7 +228,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Interactivity
                     return (T)(object)(Length) str;
                 // TypeDescriptor handles target types that Convert.ChangeType cannot reach from a
                 // string.
-                if (!(value is IConvertible))
+                if (!typeof(IConvertible).IsAssignableFrom(t))
                     return (T)TypeDescriptor.GetConverter(t).ConvertFromString(str);
             }
             // Invariant culture keeps conversions independent of the thread culture, e.g. 1.5
