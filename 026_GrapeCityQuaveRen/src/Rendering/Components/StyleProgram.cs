@@ -250,9 +250,9 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 		}
 		public CultureInfo GetCultureForNumbers(IDataScopeInternal scope)
 		{
-			// A constant numeral language is resolved once. When it names no culture, the fallback
-			// from GetCulture is cached here too, even if that culture changes by scope.
-			if (NumeralLanguage.IsConst)
+			// A constant numeral language is resolved once, provided the fallback from GetCulture
+			// is constant too.
+			if (NumeralLanguage.IsConst && Language.IsConst && Calendar.IsConst)
 				return _cultureForNumbers ??
 					   (_cultureForNumbers = CultureUtils.CultureFromLanguage(NumeralLanguage.Invoke(scope)) ??
 											 GetCulture(scope));
@@ -383,8 +383,8 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 			var negativeData = CreateStringFormat(IsVertical(scope), IsRTL(scope));
 			ApplyWrapMode(negativeData, scope);
 			// This format depends only on the direction flags and the wrap settings, so it is
-			// cached once the directions are constant.
-			if (!HasConstantDirections)
+			// cached once they are constant.
+			if (!HasConstantDirections || !WrapMode.IsConst || !ShrinkToFit.IsConst || !MinCondenseRate.IsConst)
 			{
 				return negativeData;
 			}
@@ -394,10 +394,11 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 		/// <summary>Formatting information for the positive values</summary>
 		public StringFormatEx GetPositiveStringFormat(IDataScopeInternal scope)
 		{
-			// The cached format is reused only when the digit substitution, directions and
-			// alignments are all constant.
+			// The cached format is reused only when the digit substitution, directions,
+			// alignments, wrap, shrink, spacing and condense rate are all constant.
 			if (HasConstantDigitSubstitution && HasConstantDirections && HasConstantDigitSubstitution &&
-				VerticalAlign.IsConst && TextAlign.IsConst)
+				VerticalAlign.IsConst && TextAlign.IsConst &&
+				WrapMode.IsConst && ShrinkToFit.IsConst && LineSpacing.IsConst && CharacterSpacing.IsConst && MinCondenseRate.IsConst)
 				return _positiveStringFormat ?? (_positiveStringFormat = CreateStringFormat(scope));
 			return CreateStringFormat(scope);
 		}

@@ -156,11 +156,11 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 
 		/// <summary>
 		/// An empty or unresolvable numeral language falls back to the text culture from
-		/// GetCulture. The result is cached only when NumeralLanguage is constant.
+		/// GetCulture. The result is cached only when NumeralLanguage, Language and Calendar are constant.
 		/// </summary>
 		public CultureInfo GetCultureForNumbers(IDataScopeInternal scope)
 		{
-			if (NumeralLanguage.IsConst)
+			if (NumeralLanguage.IsConst && Language.IsConst && Calendar.IsConst)
 			{
 				return _cultureForNumbers ?? 
 				       (_cultureForNumbers = CultureResolver.CultureFromLanguage(NumeralLanguage.Invoke(scope)) ??
@@ -293,14 +293,14 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 		}
 
 		/// <summary>
-		/// This format carries only directions and wrap mode. It is cached once the writing mode
-		/// and direction are constant.
+		/// This format carries only directions and wrap mode. It is cached once the writing mode,
+		/// direction, wrap mode, shrink-to-fit and condense rate are constant.
 		/// </summary>
 		public StringFormatEx GetNegativeStringFormat(IDataScopeInternal scope)
 		{
 			var format = CreateStringFormat(IsVertical(scope), IsRTL(scope));
 			ApplyWrapMode(format, scope);
-			if (HasConstantDirections)
+			if (HasConstantDirections && WrapMode.IsConst && ShrinkToFit.IsConst && MinCondenseRate.IsConst)
 			{
 				return _negativeStringFormat ?? (_negativeStringFormat = format);
 			}
@@ -309,9 +309,10 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 
 		public StringFormatEx GetPositiveStringFormat(IDataScopeInternal scope)
 		{
-			// The positive format is cached only when directions, both alignments and the
-			// digit-substitution inputs are all constant.
-			if (HasConstantDirections && VerticalAlign.IsConst && TextAlign.IsConst && HasConstantDigitSubstitution)
+			// The positive format is cached only when directions, both alignments, the
+			// digit-substitution inputs, wrap, shrink, spacing and condense rate are all constant.
+			if (HasConstantDirections && VerticalAlign.IsConst && TextAlign.IsConst && HasConstantDigitSubstitution &&
+			    WrapMode.IsConst && ShrinkToFit.IsConst && LineSpacing.IsConst && CharacterSpacing.IsConst && MinCondenseRate.IsConst)
 			{
 				return _positiveStringFormat ?? (_positiveStringFormat = CreateStringFormat(scope));
 			}

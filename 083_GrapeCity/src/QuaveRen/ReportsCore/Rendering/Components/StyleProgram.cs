@@ -225,12 +225,11 @@ namespace GrapeCity.QuaveRen.ReportsCore.Rendering.Components
 
         /// <summary>
         /// An empty or unknown numeral language falls back to the general culture for this scope.
-        /// When only the numeral language is constant, the cached value can still capture the first
-        /// scope's culture from GetCulture.
+        /// The value is cached only when the numeral language, language and calendar are constant.
         /// </summary>
         public CultureInfo GetCultureForNumbers(IDataScopeInternal scope)
         {
-            if (NumeralLanguage.IsConst)
+            if (NumeralLanguage.IsConst && Language.IsConst && Calendar.IsConst)
                 return _cultureForNumbers ?? (_cultureForNumbers = TextLayoutService.CultureFromLanguage(NumeralLanguage.Invoke(scope)) ?? GetCulture(scope));
             return TextLayoutService.CultureFromLanguage(NumeralLanguage.Invoke(scope)) ?? GetCulture(scope);
         }
@@ -344,23 +343,23 @@ namespace GrapeCity.QuaveRen.ReportsCore.Rendering.Components
         }
 
         /// <summary>
-        /// This format depends only on direction and wrap mode. Note that the cache condition
-        /// checks direction constancy but not WrapMode constancy.
+        /// This format depends only on direction and wrap mode; it is cached once both are constant.
         /// </summary>
         public StringFormat GetNegativeStringFormat(IDataScopeInternal scope)
         {
-            if (HasConstantDirections)
+            if (HasConstantDirections && WrapMode.IsConst && MinCondenseRate.IsConst)
                 return _negativeStringFormat ?? (_negativeStringFormat = ApplyWrapMode(CreateStringFormat(IsVertical(scope), IsRTL(scope)), scope));
             return ApplyWrapMode(CreateStringFormat(IsVertical(scope), IsRTL(scope)), scope);
         }
 
         /// <summary>
         /// The cached format reads direction, both alignments, digit substitution and wrap mode.
-        /// Every input except wrap mode is checked for constancy before caching.
+        /// Every input is checked for constancy before caching.
         /// </summary>
         public StringFormat GetPositiveStringFormat(IDataScopeInternal scope)
         {
-            if (HasConstantDirections && VerticalAlign.IsConst && TextAlign.IsConst && HasConstantDigitSubstitution)
+            if (HasConstantDirections && VerticalAlign.IsConst && TextAlign.IsConst && HasConstantDigitSubstitution &&
+                WrapMode.IsConst && MinCondenseRate.IsConst)
                 return _positiveStringFormat ?? (_positiveStringFormat = CreateStringFormat(scope));
             return CreateStringFormat(scope);
         }
