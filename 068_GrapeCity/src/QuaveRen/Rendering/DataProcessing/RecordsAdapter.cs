@@ -257,12 +257,12 @@ namespace GrapeCity.QuaveRen.Rendering.DataProcessing
                         throw new InvalidOperationException("A cyclic reference was found in the calculated fields.");
                     // Each branch gets its own copy of the set, so two sibling references to one
                     // field are not mistaken for a cycle; only a repeat along one path is.
-                    visitedFields = new HashSet<string>(visitedFields, StringComparer.InvariantCultureIgnoreCase);
+                    var branchFields = new HashSet<string>(visitedFields, StringComparer.InvariantCultureIgnoreCase) { fieldValueStr };
                     var field = fields.FirstOrDefault(t => string.Equals(t.Name, fieldValueStr, StringComparison.InvariantCultureIgnoreCase));
                     if (field != null)
                     {
                         if (string.IsNullOrEmpty(field.DataField))
-                            return field.Value.ReplaceFields(MakeReplaceFn(visitedFields, fields));
+                            return field.Value.ReplaceFields(MakeReplaceFn(branchFields, fields));
                         // Query-backed fields are left as references and read from the record at
                         // evaluation time.
                         return original;
