@@ -22,6 +22,7 @@ namespace GrapeCity.QuaveRen.Rendering.Image
 				new Tuple<byte[], string, Func<BinaryReader, SizeF>>(new byte[] { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A }, MimePng, DecodePng),
 				new Tuple<byte[], string, Func<BinaryReader, SizeF>>(new byte[] { 0xFF, 0xD8 },                             MimeJpeg, DecodeJpeg),
 				new Tuple<byte[], string, Func<BinaryReader, SizeF>>(new byte[] { 0x49, 0x49, 0x2A, 0x00 },                 MimeTiff, null),
+				new Tuple<byte[], string, Func<BinaryReader, SizeF>>(new byte[] { 0x4D, 0x4D, 0x00, 0x2A },                 MimeTiff, null),
 				new Tuple<byte[], string, Func<BinaryReader, SizeF>>(new byte[] { 0x01, 0x00, 0x09, 0x00 },                 MimeWmf, null),
 				new Tuple<byte[], string, Func<BinaryReader, SizeF>>(new byte[] { 0x02, 0x00, 0x09, 0x00 },                 MimeWmf, null),
 				new Tuple<byte[], string, Func<BinaryReader, SizeF>>(new byte[] { 0xD7, 0xCD, 0xC6, 0x9A },                 MimeWmf, null),
@@ -117,7 +118,7 @@ namespace GrapeCity.QuaveRen.Rendering.Image
 			// 18.
 			binaryReader.ReadBytes(16);
 			double wight = binaryReader.ReadInt32();
-			double height = binaryReader.ReadInt32();
+			double height = Math.Abs((double)binaryReader.ReadInt32());
 
 			// Skips planes, bit count, compression and image size to reach the pixels-per-metre
 			// fields.

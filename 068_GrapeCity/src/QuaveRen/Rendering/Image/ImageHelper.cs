@@ -25,6 +25,7 @@ namespace GrapeCity.QuaveRen.Rendering.Image
 			new Tuple<byte[], string, Func<BinaryReader, SizeF>>(new byte[] {0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A}, MimePng, DecodePng),
 			new Tuple<byte[], string, Func<BinaryReader, SizeF>>(new byte[] {0xFF, 0xD8}, MimeJpeg, DecodeJpeg),
 			new Tuple<byte[], string, Func<BinaryReader, SizeF>>(new byte[] {0x49, 0x49, 0x2A, 0x00}, MimeTiff, null),
+			new Tuple<byte[], string, Func<BinaryReader, SizeF>>(new byte[] {0x4D, 0x4D, 0x00, 0x2A}, MimeTiff, null),
 			new Tuple<byte[], string, Func<BinaryReader, SizeF>>(new byte[] {0x01, 0x00, 0x09, 0x00}, MimeWmf, null),
 			new Tuple<byte[], string, Func<BinaryReader, SizeF>>(new byte[] {0x02, 0x00, 0x09, 0x00}, MimeWmf, null),
 			new Tuple<byte[], string, Func<BinaryReader, SizeF>>(new byte[] {0xD7, 0xCD, 0xC6, 0x9A}, MimeWmf, null),
@@ -103,7 +104,7 @@ namespace GrapeCity.QuaveRen.Rendering.Image
 			// Skips to byte 18 of the file, where width and height start.
 			binaryReader.ReadBytes(16);
 			double width = binaryReader.ReadInt32();
-			double height = binaryReader.ReadInt32();
+			double height = Math.Abs((double)binaryReader.ReadInt32());
 			// Skips to the horizontal and vertical resolution, stored in pixels per metre; 0 means
 			// unspecified and falls back to 96 dpi.
 			binaryReader.ReadBytes(12);
