@@ -48,14 +48,18 @@ namespace GrapeCity.QuaveRen.Rendering
         }
 
         /// <summary>
-        /// Each call invokes the registered factory, so whether the result is shared depends on
-        /// that factory: configuration and text layout are cached, the locator and evaluator are
-        /// rebuilt every time.
+        /// The base provider is checked first. Otherwise each call invokes the registered factory,
+        /// so whether the result is shared depends on that factory: configuration and text layout
+        /// are cached, the locator and evaluator are rebuilt every time.
         /// </summary>
         public object GetService(Type serviceType)
         {
             if (serviceType == null)
                 throw new ArgumentNullException("serviceType");
+
+            var baseService = _baseProvider.GetService(serviceType);
+            if (baseService != null)
+                return baseService;
 
             Provider serviceProvider;
             if (_services.TryGetValue(serviceType, out serviceProvider))
@@ -66,9 +70,8 @@ namespace GrapeCity.QuaveRen.Rendering
 
         private object GetConfigurationManager()
         {
-            // Lazily created and cached. The provider lookup goes through this class's own table,
-            // which registers no IConfigurationProvider, so the default provider is what gets used
-            // here.
+            // Lazily created and cached. The provider lookup goes through this class, which passes
+            // it to the base provider; the default provider is used when none is supplied.
             if (_configManager == null)
             {
                 var configProvider = GetService(typeof (Configuration.IConfigurationProvider)) as Configuration.IConfigurationProvider ?? new Configuration.DefaultConfigurationProvider();

@@ -26,8 +26,8 @@ namespace GrapeCity.QuaveRen.Rendering
 		private ITextLayoutService _textLayoutService;
 		private IConfigurationManager _configManager;
 		/// <summary>
-		/// Maps each supported service type to a factory; types not listed here give null from
-		/// GetService and are not passed on to the base provider.
+		/// Maps each supported service type to a factory; used when the base provider does not
+		/// supply the requested service.
 		/// </summary>
 		private readonly Dictionary<Type, Provider> _services = new Dictionary<Type, Provider>();
 
@@ -52,12 +52,15 @@ namespace GrapeCity.QuaveRen.Rendering
 
 
 		/// <summary>
-		/// Only the services registered in the constructor are returned.
+		/// The base provider is checked first, then the services registered in the constructor.
 		/// </summary>
 		public object GetService(Type serviceType)
 		{
 			if (serviceType == null)
 				throw new ArgumentNullException(nameof(serviceType));
+			var baseService = _baseProvider.GetService(serviceType);
+			if (baseService != null)
+				return baseService;
 			if (_services.TryGetValue(serviceType, out var result))
 				return result();
 			return null;
@@ -67,8 +70,8 @@ namespace GrapeCity.QuaveRen.Rendering
 		{
 			if (_configManager == null)
 			{
-				// Asks this provider, which has no IConfigurationProvider entry, so the default
-				// provider is always used here.
+				// Asks this provider, which passes the request to the base provider; the default
+				// provider is used when none is supplied.
 				var provider = GetService(typeof(IConfigurationProvider)) as IConfigurationProvider ?? new DefaultConfigurationProvider();
 				_configManager = new ReportingConfiguration(provider);
 			}

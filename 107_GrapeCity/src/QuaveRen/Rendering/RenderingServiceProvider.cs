@@ -80,10 +80,12 @@ namespace GrapeCity.QuaveRen.Rendering
 		{
 			if (serviceType == null)
 				throw new ArgumentNullException("serviceType");
+			var baseService = _baseProvider.GetService(serviceType);
+			if (baseService != null)
+				return baseService;
 			ServiceProviderDelegate spd;
 			if (_services.TryGetValue(serviceType, out spd))
 				return spd();
-			// Unregistered types return null; the base provider is not consulted as a fallback.
 			return null;
 		}
 
@@ -91,8 +93,8 @@ namespace GrapeCity.QuaveRen.Rendering
 		{
 			if (_configManager == null)
 			{
-				// This lookup goes through this provider, which registers no
-				// IConfigurationProvider, so it yields null and the default provider is used.
+				// This lookup goes through this provider, which passes it to the base provider;
+				// the default provider is used when none is supplied.
 				var provider = GetService(typeof(IConfigurationProvider)) as IConfigurationProvider ?? new DefaultConfigurationProvider();
 				_configManager = new ReportingConfiguration(provider);
 			}
