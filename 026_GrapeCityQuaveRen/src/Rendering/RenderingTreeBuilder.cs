@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading;
 using GrapeCity.QuaveRen.Core.Rendering.Charts;
 using GrapeCity.QuaveRen.Document;
@@ -54,9 +55,9 @@ namespace GrapeCity.QuaveRen.Rendering
 			// context. Only the top-level call fills in the subreport map below.
 			var doCreateServices = renderingContext == null;
 			// Nested subreports are built by calling this method again with the parent context.
-			// Subreport builds get no parameters, no subreport map and no actions, but they share
-			// the report store, the custom context and the resource locator.
-			renderingContext = renderingContext ?? new ReportContext2(reportStore, ReportEval.MakeEvaluator(snapshotEvaluationContext), ReportItemFactory, (ctx, subreportDef, __, subreportData) => BuildReport(subreportDef, subreportData, null, reportStore, null, ctx, null, customContext, resourceLocator), subreports, (InteractiveStateStore)null);
+			// Subreport builds get their own parameters but no subreport map and no actions; they
+			// share the report store, the custom context and the resource locator.
+			renderingContext = renderingContext ?? new ReportContext2(reportStore, ReportEval.MakeEvaluator(snapshotEvaluationContext), ReportItemFactory, (ctx, subreportDef, subreportParameters, subreportData) => BuildReport(subreportDef, subreportData, subreportParameters?.ToArray(), reportStore, null, ctx, null, customContext, resourceLocator), subreports, (InteractiveStateStore)null);
 
 			// The report name comes from the data snapshot's definition. A snapshot built for a
 			// different report would carry that report's name instead.

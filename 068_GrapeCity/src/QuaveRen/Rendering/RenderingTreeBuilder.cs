@@ -67,7 +67,7 @@ namespace GrapeCity.QuaveRen.Rendering
             // demand, passing no actions or subreport info and reusing the root's store, custom
             // context and resource locator.
             renderingContext = renderingContext ?? new RenderingContext2(reportStore, ReportEval.MakeEvaluator(evaluationCtx), ReportItemFactory,
-                (ctx, subreportDef, subreportParameters, subreportData) => BuildReport(subreportDef, subreportData, null, reportStore, null, ctx, null, customContext, resourceLocator),
+                (ctx, subreportDef, subreportParameters, subreportData) => BuildReport(subreportDef, subreportData, subreportParameters, reportStore, null, ctx, null, customContext, resourceLocator),
                 subreports, null);
 
             renderingContext.ReportInternalName = data.ReportDataDefinition.Name;
