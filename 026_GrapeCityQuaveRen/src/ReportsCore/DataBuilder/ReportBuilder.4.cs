@@ -243,10 +243,10 @@ namespace GrapeCity.QuaveRen.ReportsCore.DataBuilder
             private static IEnumerable<DataDef.TablixMember> Members(Context ctx, DataGrouping def, GrapeCity.QuaveRen.PageReportModel.BandedList bl)
             {
                 // A static grouping contributes no group, and a null grouping is replaced by an
-                // empty Grouping. Note that def.Grouping.Name is still read on the next line.
+                // empty Grouping; it is matched below by a null name.
                 var g = def.Static ? null : Group(def.Grouping ?? new Grouping());
                 var s = Sort(def.Sorting);
-                var l = bl.Groups.FirstOrDefault(x => x.Name == def.Grouping.Name);
+                var l = bl.Groups.FirstOrDefault(x => x.Name == def.Grouping?.Name);
 
                 var scopedItems = GetScopeItems(def.ReportItems).ToList();
                 ctx.RegisterToggleAndSort(scopedItems);

@@ -30,7 +30,7 @@ namespace GrapeCity.QuaveRen.ReportsCore.DataBuilder
 			// A toggle total is added only for a grouped member with a toggle item whose group
 			// name differs from every grouped sibling's, so a name shared with a sibling group
 			// gets no total.
-			if( member.Grouping != null && member.Visibility != null && !string.IsNullOrEmpty( member.Visibility.ToggleItem ) && parentMembers.Where( x => x.Grouping != null ).All( x => x.Grouping.Name != member.Grouping.Name ) )
+			if( member.Grouping != null && member.Visibility != null && !string.IsNullOrEmpty( member.Visibility.ToggleItem ) && parentMembers.Where( x => x != member && x.Grouping != null ).All( x => x.Grouping.Name != member.Grouping.Name ) )
 			{
 				if( isColumn )
 					CloneBodyForColumnTotal( body, AddToggleTotal( member, parentMembers, indexedMembers, level ), report );
@@ -126,9 +126,8 @@ namespace GrapeCity.QuaveRen.ReportsCore.DataBuilder
 				// for building the group only.
 				var grp = def.Static ? null : Group( def.Grouping ?? new QuaveRen.PageReportModel.Grouping( ) );
 				var srt = Sort( def.Sorting );
-				// This reads def.Grouping.Name directly, unlike the null-guarded line above, so it
-				// requires def.Grouping to be set.
-				var group = bl.Groups.FirstOrDefault( x => x.Name == def.Grouping.Name );
+				// A missing grouping is matched by a null name here.
+				var group = bl.Groups.FirstOrDefault( x => x.Name == def.Grouping?.Name );
 				var items = GetScopeItems( def.ReportItems ).ToList( );
 				ctx.RegisterToggleAndSort( items );
 				// A grouping with no matching banded-list group is treated as the details band. A
