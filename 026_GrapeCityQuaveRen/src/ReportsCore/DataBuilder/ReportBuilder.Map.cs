@@ -61,7 +61,7 @@ namespace GrapeCity.QuaveRen.ReportsCore.DataBuilder
                 // group and then one per spatial data set; the map's expressions are de-duplicated
                 // once here, after every source has been concatenated.
                 return new Region[] {new SimpleRegion(map.Name, null, new Content(expressions.Uniq(), null))}
-                    .Concat(regions.Select(r => BuildDataRegion(ctx, map, r.Region, r.Fields, topLevel)))
+                    .Concat(regions.Where(r => r.Region != null).Select(r => BuildDataRegion(ctx, map, r.Region, r.Fields, topLevel)))
                     .Concat(spatialDataSets.Select(s => BuildDataSet(ctx, map, s.DataSet, topLevel, s.LayerName)));
             }
 

@@ -85,7 +85,7 @@ namespace GrapeCity.QuaveRen.ReportsCore.DataBuilder
 				// regions.
 				return Concat(
 					new Region[] { new SimpleRegion(map.Name, null, new Content(fields)) },
-					dataRegions.Select(x => BuildDataRegion(ctx, map, x.Region, x.Fields, topLevel)),
+					dataRegions.Where(x => x.Region != null).Select(x => BuildDataRegion(ctx, map, x.Region, x.Fields, topLevel)),
 					spatialDataSets.Select(x => BuildDataSet(ctx, map, x.DataSet, topLevel, x.LayerName)));
 			}
 

@@ -32,7 +32,7 @@ namespace GrapeCity.QuaveRen.ReportsCore.DataBuilder
                 // Only vector layers whose SpatialData is a MapSpatialDataSet produce a data set;
                 // other spatial data kinds are dropped here.
                 var dataSets = from x in map.MapLayers.OfType<MapVectorLayer>() select new { LayerName = x.Name, DataSet = x.SpatialData as MapSpatialDataSet } into d where d.DataSet != null select d;
-                return Concat(new[] { new Region[] { new SimpleRegion(map.Name, null, new Content(maxFields, null)) }, dataRegions.Select(x => BuildDataRegion(ctx, map, x.Region, x.RegionFields, topLevel)), dataSets.Select(x => BuildDataSet(ctx, map, x.DataSet, topLevel, x.LayerName)) });
+                return Concat(new[] { new Region[] { new SimpleRegion(map.Name, null, new Content(maxFields, null)) }, dataRegions.Where(x => x.Region != null).Select(x => BuildDataRegion(ctx, map, x.Region, x.RegionFields, topLevel)), dataSets.Select(x => BuildDataSet(ctx, map, x.DataSet, topLevel, x.LayerName)) });
             }
 
             private static Region BuildDataSet(Context ctx, PageReportModel.Map map, MapSpatialDataSet dataSet, bool topLevel, string layerName)
