@@ -142,7 +142,7 @@ namespace GrapeCity.QuaveRen.ReportsCore.DataBuilder
 			bool handleEmptyGroups = true)
 		{
 			// This flattens the regions of every item. A null item contributes nothing.
-			return items.SelectMany(item => Regions(ctx, item, topLevel));
+			return items.SelectMany(item => Regions(ctx, item, topLevel, handleEmptyGroups));
 		}
 
 		private static IEnumerable<Region> Regions(Context ctx,

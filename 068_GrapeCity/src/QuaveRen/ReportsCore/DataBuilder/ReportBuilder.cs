@@ -104,7 +104,7 @@ namespace GrapeCity.QuaveRen.ReportsCore.DataBuilder
 			IEnumerable<ReportItem> items,
 			bool topLevel=false,
 			bool handleEmptyGroups = true
-		) => items.SelectMany(x => Regions(ctx, x, topLevel));
+		) => items.SelectMany(x => Regions(ctx, x, topLevel, handleEmptyGroups));
 
 		static IEnumerable<Region> Regions(
 			Context ctx,
