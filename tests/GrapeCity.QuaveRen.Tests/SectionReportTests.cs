@@ -3,9 +3,11 @@ using System.Collections;
 using System.ComponentModel;
 using System.Data;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Xml;
 using GrapeCity.QuaveRen.Document.Section;
 using GrapeCity.QuaveRen.SectionReportModel;
@@ -161,6 +163,33 @@ namespace GrapeCity.QuaveRen.Tests
 			var error = Assert.Throws<TargetInvocationException>(() => RunBehindLicenceCheck(report));
 			Assert.IsType<ReportScriptException>(error.InnerException);
 			Assert.Throws<ReportScriptException>(() => report.ScriptLanguage = "Python");
+		}
+
+		// Job: a layout holding a custom control that has no type assigned yet is saved.
+		[Fact]
+		public void LayoutWithUntypedCustomControlSaves()
+		{
+			var report = MakeReport();
+			Section(report, SectionType.Detail).Controls.Add(new CustomControl { Name = "Empty" });
+			Assert.Contains("AR.CustomControl", SaveLayout(report));
+		}
+
+		// Job: a cross-section line of weight 1.5 is saved where the decimal separator is a comma,
+		// and loaded back.
+		[Fact]
+		public void LineWeightSavedUnderCommaCultureLoadsBack()
+		{
+			var report = MakeReport();
+			Section(report, SectionType.GroupHeader).Controls.Add(new CrossSectionLine { Name = "Rule", LineWeight = 1.5f });
+			var culture = Thread.CurrentThread.CurrentCulture;
+			Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+			string rpx;
+			try { rpx = SaveLayout(report); }
+			finally { Thread.CurrentThread.CurrentCulture = culture; }
+
+			var loaded = new SectionReport();
+			loaded.LoadLayout(XmlReader.Create(new StringReader(rpx)));
+			Assert.Equal(1.5f, ((CrossSectionLine)Section(loaded, SectionType.GroupHeader).Controls["Rule"]).LineWeight);
 		}
 
 		[Fact]

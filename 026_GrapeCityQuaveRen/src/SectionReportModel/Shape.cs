@@ -430,9 +430,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 
 			if (m_lineWeight != 1)
 			{
-				// The weight is written with ToString(), which uses the current culture's number
-				// format.
-				ARUtils.WriteStringAttr(controlNode, "LineWeight", m_lineWeight.ToString());
+				ARUtils.WriteStringAttr(controlNode, "LineWeight", m_lineWeight.ToString(System.Globalization.CultureInfo.InvariantCulture));
 			}
 
 			if (m_shape != ShapeType.Rectangle)

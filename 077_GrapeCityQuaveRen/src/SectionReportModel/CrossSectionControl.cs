@@ -91,7 +91,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 			if (_lineColor != Color.Black) ARUtils.WriteI4Attr(controlNode, "LineColor", ARUtils.ColorToRGBInt(_lineColor));
 			if (_lineStyle != LineStyle.Solid) ARUtils.WriteI4Attr(controlNode, "LineStyle", (int)_lineStyle);
 			if (_lineWeight != (1f))
-				ARUtils.WriteStringAttr(controlNode, "LineWeight", _lineWeight.ToString());
+				ARUtils.WriteStringAttr(controlNode, "LineWeight", _lineWeight.ToString(System.Globalization.CultureInfo.InvariantCulture));
 
 			return true;
 		}

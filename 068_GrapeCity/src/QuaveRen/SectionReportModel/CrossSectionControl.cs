@@ -299,7 +299,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 
 			if (_lineWeight != 1)
 			{
-				ARUtils.WriteStringAttr(controlNode, "LineWeight", _lineWeight.ToString());
+				ARUtils.WriteStringAttr(controlNode, "LineWeight", _lineWeight.ToString(CultureInfo.InvariantCulture));
 			}
 
 			return true;

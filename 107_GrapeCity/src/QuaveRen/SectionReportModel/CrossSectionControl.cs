@@ -346,7 +346,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 
 			if (_lineWeight != 1)
 			{
-				ControlAttributeWriter.WriteStringAttr(controlNode, "LineWeight", _lineWeight.ToString());
+				ControlAttributeWriter.WriteStringAttr(controlNode, "LineWeight", _lineWeight.ToString(System.Globalization.CultureInfo.InvariantCulture));
 			}
 
 			return true;
