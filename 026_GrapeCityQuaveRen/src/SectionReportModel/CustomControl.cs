@@ -546,12 +546,12 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 				return false;
 			if (_controlType != null)
 				ARUtils.WriteStringAttr(controlNode, "ControlType", _controlType);
-			else
+			else if (_type != null)
 				ARUtils.WriteStringAttr(controlNode, "ControlType", _type.FullName);
 
 			if (_fullName != null)
 				ARUtils.WriteStringAttr(controlNode, "Assembly", _fullName);
-			else
+			else if (_type != null)
 				ARUtils.WriteStringAttr(controlNode, "Assembly", _type.Assembly.FullName);
 
 			ARUtils.WriteI4Attr(controlNode, "ImageType", (int)_imageType);

@@ -445,7 +445,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 			{
 				ARUtils.WriteStringAttr(controlNode, "ControlType", _controlType);
 			}
-			else
+			else if (_type != null)
 			{
 				ARUtils.WriteStringAttr(controlNode, "ControlType", _type.FullName);
 			}
@@ -454,7 +454,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 			{
 				ARUtils.WriteStringAttr(controlNode, "Assembly", _fullName);
 			}
-			else
+			else if (_type != null)
 			{
 				ARUtils.WriteStringAttr(controlNode, "Assembly", _type.Assembly.FullName);
 			}

@@ -320,11 +320,11 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 				return false;
 			if (_controlType != null)
 				ControlAttributeWriter.WriteStringAttr(controlNode, "ControlType", _controlType);
-			else
+			else if (_type != null)
 				ControlAttributeWriter.WriteStringAttr(controlNode, "ControlType", _type.FullName);
 			if (_fullName != null)
 				ControlAttributeWriter.WriteStringAttr(controlNode, "Assembly", _fullName);
-			else
+			else if (_type != null)
 				ControlAttributeWriter.WriteStringAttr(controlNode, "Assembly", _type.Assembly.FullName);
 
 			ControlAttributeWriter.WriteI4Attr(controlNode, "ImageType", (int)_imageType);
