@@ -300,6 +300,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel.Design
 				tg.Dispose();
 
 				g.DrawImage(mf, new PointF(0, 0));
+				mf.Dispose();
 				// The clip is put back from the clone before Restore, and the clone is disposed
 				// only after that.
 				g.Clip = clip;

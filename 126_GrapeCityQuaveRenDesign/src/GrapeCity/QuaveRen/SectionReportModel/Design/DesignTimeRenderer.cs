@@ -1196,6 +1196,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel.Design
         }
         offscreen.Dispose();
         g.DrawImage(mf, new PointF(0f, 0f));
+        mf.Dispose();
         // The clip is put back explicitly before the saved state is restored.
         g.Clip = oldClip;
         g.Restore(state);
