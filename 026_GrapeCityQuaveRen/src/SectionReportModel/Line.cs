@@ -353,13 +353,13 @@ namespace GrapeCity.QuaveRen.SectionReportModel
         #region Render
         void IControlInternal.Render(GraphicsCache cache, Page page, PointF pageOffset, Single startPos, Single endPos)
         {
-            // Draw coordinates are the stored end points shifted by the page offset, so the line
-            // keeps its direction on the page.
+            // The control info holds the rectangle that the end points span, shifted by the page
+            // offset.
             RectangleF rect = RectangleF.Empty;
-            rect.X = pageOffset.X + this.x1;
-            rect.Y = pageOffset.Y + this.y1;
-            rect.Width = pageOffset.X + this.x2;
-            rect.Height = pageOffset.Y + this.y2;
+            rect.X = pageOffset.X + Math.Min(this.x1, this.x2);
+            rect.Y = pageOffset.Y + Math.Min(this.y1, this.y2);
+            rect.Width = Math.Abs(this.x2 - this.x1);
+            rect.Height = Math.Abs(this.y2 - this.y1);
             page.ControlInfoBegin(ControlType.Line, this.Name, rect);
 
             // With LineStyle.None, the control info is still recorded but nothing is drawn.

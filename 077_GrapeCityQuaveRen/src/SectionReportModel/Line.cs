@@ -391,13 +391,11 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 		{
 			#region Document Outline/Navigation Rendering
 
-			// Width and Height hold the absolute end point, offset like the start point, not a
-			// real width and height.
 			RectangleF parentBounds = new RectangleF();
-			parentBounds.X = pageOffset.X + x1;
-			parentBounds.Y = pageOffset.Y + y1;
-			parentBounds.Width = pageOffset.X + x2;
-			parentBounds.Height = pageOffset.Y + y2;
+			parentBounds.X = pageOffset.X + Math.Min(x1, x2);
+			parentBounds.Y = pageOffset.Y + Math.Min(y1, y2);
+			parentBounds.Width = Math.Abs(x2 - x1);
+			parentBounds.Height = Math.Abs(y2 - y1);
 
 			page.ControlInfoBegin(ControlType.Line, this.Name, parentBounds);
 

@@ -243,10 +243,10 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 		protected override RectangleF GetControlBounds(PointF pageOffset, float startPos, float endPos)
 		{
 			RectangleF bounds = RectangleF.Empty;
-			bounds.X = pageOffset.X + x1;
-			bounds.Y = pageOffset.Y + y1;
-			bounds.Width = pageOffset.X + x2;
-			bounds.Height = pageOffset.Y + y2;
+			bounds.X = pageOffset.X + Math.Min(x1, x2);
+			bounds.Y = pageOffset.Y + Math.Min(y1, y2);
+			bounds.Width = Math.Abs(x2 - x1);
+			bounds.Height = Math.Abs(y2 - y1);
 			return bounds;
 		}
 
