@@ -258,11 +258,19 @@ namespace GrapeCity.QuaveRen.SectionReportModel
             {
                 if (value == null) { Clear(); return; }
                 if (_oleHandler == null) { CreateOleHandler(); }
-                // The whole stream is read from its current position and then rewound by its
-                // length. This assumes the stream is seekable and positioned at its start.
+                // The whole stream is read from its start and then rewound to 0. This assumes the
+                // stream is seekable.
                 byte[] bytes = new byte[value.Length];
-                value.Read(bytes, 0, Convert.ToInt32(value.Length));
-                value.Seek(-value.Length, SeekOrigin.Current);
+                value.Seek(0, SeekOrigin.Begin);
+                int total = 0;
+                while (total < bytes.Length)
+                {
+                    int read = value.Read(bytes, total, bytes.Length - total);
+                    if (read <= 0)
+                        break;
+                    total += read;
+                }
+                value.Seek(0, SeekOrigin.Begin);
                 
                 // The bytes are copied into an Array created through Array.CreateInstance before
                 // being handed to the handler's SetData by reflection.

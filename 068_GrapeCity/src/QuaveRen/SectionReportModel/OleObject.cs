@@ -298,11 +298,19 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 				}
 				if (_oleHandler == null)
 					CreateOleHandler();
-				// The stream is read from its current position. The position is then moved back by
-				// Length, so a caller that passed a stream at position 0 finds it rewound.
+				// The stream is read from its start. The position is then moved back to 0, so the
+				// caller finds it rewound.
 				var buff = new byte[value.Length];
-				value.Read(buff, 0, Convert.ToInt32(value.Length));
-				value.Seek(-value.Length, SeekOrigin.Current);
+				value.Seek(0, SeekOrigin.Begin);
+				int total = 0;
+				while (total < buff.Length)
+				{
+					int read = value.Read(buff, total, buff.Length - total);
+					if (read <= 0)
+						break;
+					total += read;
+				}
+				value.Seek(0, SeekOrigin.Begin);
 				// The bytes are copied into an Array created with Array.CreateInstance. This is
 				// the value passed as SetData's second argument.
 				Array vby = Array.CreateInstance(typeof(byte), value.Length);
@@ -370,9 +378,8 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 				ARUtils.WriteI4Attr(controlNode, "BackStyle", 1);
 				ARUtils.WriteI4Attr(controlNode, "BackColor", ARUtils.ColorToRGBInt(_backColor));
 			}
-			// Normal is not written, but ReadXml defaults a missing SizeMode to Clip. A Normal
-			// setting therefore loads back as Clip.
-			if (_sizeMode != SizeModes.Normal)
+			// Clip is not written, and ReadXml defaults a missing SizeMode to Clip.
+			if (_sizeMode != SizeModes.Clip)
 				ARUtils.WriteI4Attr(controlNode, "SizeMode", (int)_sizeMode);
 			if (m_pictAlign != PictureAlignment.TopLeft)
 				ARUtils.WriteI4Attr(controlNode, "PictureAlignment", (int)m_pictAlign);
@@ -943,9 +950,9 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 			// two stay symmetric.
 			if (m_pictAlign != PictureAlignment.Center)
 				flags |= (uint)QuickSaveFlags.PICTALIGN;
-			// The SIZEMODE flag is skipped for Normal, but QuickLoad defaults to Clip. An
-			// unflagged Normal reloads as Clip.
-			if (_sizeMode != SizeModes.Normal)
+			// The SIZEMODE flag is skipped for Clip, and QuickLoad defaults to Clip, so the
+			// two stay symmetric.
+			if (_sizeMode != SizeModes.Clip)
 				flags |= (uint)QuickSaveFlags.SIZEMODE;
 			if (_oleHandler != null)
 				flags |= (uint)QuickSaveFlags.DATA;

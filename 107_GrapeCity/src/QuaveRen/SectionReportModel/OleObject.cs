@@ -212,11 +212,17 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 
                 System.Array tmparr = Array.CreateInstance(typeof(Byte), value.Length);
 				byte[] buf = new byte[value.Length];
-				value.Read(buf, 0, Convert.ToInt32(value.Length));
-				// The stream is rewound by its full length, so the caller gets it back at the
-				// position it was passed in. This only holds when the read started at the
-				// beginning and returned every byte.
-				value.Seek(-value.Length, SeekOrigin.Current);
+				// The stream is read from its start and then rewound to 0.
+				value.Seek(0, SeekOrigin.Begin);
+				int total = 0;
+				while (total < buf.Length)
+				{
+					int read = value.Read(buf, total, buf.Length - total);
+					if (read <= 0)
+						break;
+					total += read;
+				}
+				value.Seek(0, SeekOrigin.Begin);
 				buf.CopyTo(tmparr, 0);
 
 				try
