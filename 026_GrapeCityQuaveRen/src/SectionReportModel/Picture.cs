@@ -824,9 +824,8 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 			writer.Write((ushort)twipsWidth);
 			writer.Write((ushort)twipsHeight);
 
-			// 1440 / 2.5 = 576 units per inch. This matches the twips-based box only if the player
-			// scales by it.
-			writer.Write((short)(1440 / 2.5));
+			// 1440 units per inch, matching the twips-based box.
+			writer.Write((short)1440);
 			writer.Write((short)0); // reserved
 			writer.Write((short)0);
 

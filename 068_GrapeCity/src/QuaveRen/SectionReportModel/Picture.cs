@@ -855,7 +855,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel
         internal static void WriteAldusWMFHeader(Stream stream, int twipsWidth, int twipsHeight)
         {
             // Writes the 22-byte placeable header at the current position: signature, version,
-            // bounds, 576 units per inch, reserved and checksum.
+            // bounds, 1440 units per inch, reserved and checksum.
             var writer = new BinaryWriter(stream);
             long pos = stream.Position;
 
@@ -869,7 +869,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel
             writer.Write((ushort)(twipsWidth)); //bRight
             writer.Write((ushort)(twipsHeight)); //bBottom
 
-            writer.Write((short)(576)); //Inch ; Number of metafile TWIPS per Windows screen inch. 0x0240 = 576 twips
+            writer.Write((short)(1440)); //Inch ; Number of metafile TWIPS per inch. 0x05A0 = 1440 twips
             writer.Write((short)(0)); //Reserved ; must be zero.
             writer.Write((short)(0)); //Checksum ; 
 

@@ -782,7 +782,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 			binaryWriter.Write((short)0);
 			binaryWriter.Write((ushort)twipsWidth);
 			binaryWriter.Write((ushort)twipsHeight);
-			binaryWriter.Write((short)576);
+			binaryWriter.Write((short)1440);
 			binaryWriter.Write((short)0);
 			binaryWriter.Write((short)0);
 			stream.Seek(position, SeekOrigin.Begin);
