@@ -1298,9 +1298,10 @@ namespace GrapeCity.QuaveRen.SectionReportModel
                 try
                 {
                     string strDate = null;
-                    // Without a SectionReport the text does not change, so the loop condition
-                    // stays true. The loop only ends through the IndexOf check in the next pass,
-                    // which also finds the token again.
+                    // Without a SectionReport the token cannot be replaced, so the text is left as
+                    // it is.
+                    if (!(m_theReport is SectionReport))
+                        return false;
                     if (m_text.IndexOf(RUNDATETIME) != -1 && m_theReport != null)
                     {
                         SectionReport rebind = m_theReport as SectionReport;

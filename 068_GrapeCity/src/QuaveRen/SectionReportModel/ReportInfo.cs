@@ -1368,8 +1368,10 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 				try
 				{
 					string val = null;
-					// With no SectionReport attached the token stays in place, so the loop
-					// condition stays true and the loop keeps running with the same text.
+					// With no SectionReport attached the token cannot be replaced, so the text is
+					// left as it is.
+					if (!(this.m_theReport is SectionReport))
+						return false;
 					if (this.m_text.IndexOf(RUNDATETIME) != -1 && this.m_theReport != null)
 					{
 						SectionReport r = this.m_theReport as SectionReport;
