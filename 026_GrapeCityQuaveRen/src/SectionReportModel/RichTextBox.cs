@@ -1168,14 +1168,14 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 			{
 				if (_canShrink)
 				{
-					size.Height = newHeight;
+					size.Height = newHeight + PADDING * yMultiplier * 2;
 
 					return true;
 				}
 			}
 			else if (newHeight > Size.Height - PADDING * yMultiplier * 2 && _canGrow)
 			{
-				size.Height = newHeight;
+				size.Height = newHeight + PADDING * yMultiplier * 2;
 
 				return true;
 			}

@@ -1067,7 +1067,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 			{
 				if (_canShrink)
 				{
-					size.Height = fh;
+					size.Height = fh + PADDING * yMultiplier * 2;
 					return true;
 				}
 			}
@@ -1075,7 +1075,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 			{
 				if (_canGrow)
 				{
-					size.Height = fh;
+					size.Height = fh + PADDING * yMultiplier * 2;
 					return true;
 				}
 			}

@@ -674,7 +674,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel
             {
                 if (_canShrink)
                 {
-                    size.Height = newHeight;
+                    size.Height = newHeight + PADDING * 2f * yMultiplier;
                     return true;
                 }
             }
@@ -682,7 +682,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel
             {
                 if (_canGrow)
                 {
-                    size.Height = newHeight;
+                    size.Height = newHeight + PADDING * 2f * yMultiplier;
                     return true;
                 }
             }
@@ -795,9 +795,9 @@ namespace GrapeCity.QuaveRen.SectionReportModel
                     _evvirio.LoadFile(stream);
                     break;
                 case RichTextType.Text:
-                    // Plain text is inserted into the HTML body without escaping, so any markup
-                    // characters in it are parsed as HTML.
-                    string txt = @"<html><body>" + new StreamReader(stream, Encoding.UTF8).ReadToEnd() + "</body></html>";
+                    // Plain text is escaped before it is inserted into the HTML body, so any markup
+                    // characters in it are shown as text.
+                    string txt = @"<html><body>" + System.Net.WebUtility.HtmlEncode(new StreamReader(stream, Encoding.UTF8).ReadToEnd()) + "</body></html>";
                     LoadHtmlData(txt);
                     break;
 

@@ -794,7 +794,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 			{
 				if (_canShrink)
 				{			
-					size.Height = calculatedHeight;
+					size.Height = calculatedHeight + 2 * PADDING * yMultiplier;
 					return true;
 				}
 			}
@@ -802,7 +802,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 			{
 				if (_canGrow)
 				{
-					size.Height = calculatedHeight;
+					size.Height = calculatedHeight + 2 * PADDING * yMultiplier;
 					return true;
 				}
 			}
