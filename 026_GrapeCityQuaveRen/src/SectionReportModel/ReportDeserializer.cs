@@ -1103,11 +1103,11 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 		/// <returns>The StyleSheet index at which the value has been added.</returns>
 		int IList.Add(object value)
 		{
-			// Changed is raised before the rule is appended, so handlers that read the collection
-			// see it without the new style; Count is still one lower. A non-StyleSheetRule
-			// argument is passed on as null.
+			// Changed is raised after the rule is appended, so handlers see the new contents. A
+			// non-StyleSheetRule argument is passed on as null.
+			int result = m_styles.Add(value as MivoVia.StyleSheetRule);
 			OnChanged();
-			return m_styles.Add(value as MivoVia.StyleSheetRule);
+			return result;
 		}
 		/// <summary>
 		/// Gets or sets whether the StyleSheet collection has a fixed size.
@@ -1222,10 +1222,11 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 		/// <returns>The StyleSheet index at which the value has been added.</returns>
 		public int Add(MivoVia.StyleSheetRule value)
 		{
-			// As in IList.Add, Changed fires before the rule is added, so a handler that inspects
-			// the collection sees the old contents.
+			// As in IList.Add, Changed fires after the rule is added, so a handler sees the new
+			// contents.
+			int result = m_styles.Add(value);
 			OnChanged();
-			return m_styles.Add(value);
+			return result;
 		}
 
 		private void OnChanged()

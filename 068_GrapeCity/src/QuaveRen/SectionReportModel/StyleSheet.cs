@@ -140,9 +140,10 @@ namespace GrapeCity.QuaveRen.SectionReportModel {
 		/// <param name="value">The item to add.</param>
 		/// <returns>The position where added item is placed, or -1 if no placement occurred, such as when duplicates are not allowed using the Add method.</returns>
 		int IList.Add(object value) {
-			// Raised before the add runs, so handlers still see the old contents.
+			// Raised after the add runs, so handlers see the new contents.
+			int result = m_styles.Add((object)(value as MivoVia.StyleSheetRule));
 			OnChanged();
-			return m_styles.Add((object)(value as MivoVia.StyleSheetRule));
+			return result;
 		}
 
 		/// <summary>
@@ -255,9 +256,10 @@ namespace GrapeCity.QuaveRen.SectionReportModel {
 
 		public int Add(MivoVia.StyleSheetRule value)
 		{
-			// Raised before the add runs, as in IList.Add.
+			// Raised after the add runs, as in IList.Add.
+			int result = m_styles.Add((object)value);
 			OnChanged();
-			return m_styles.Add((object)value);
+			return result;
 		}
 
 		private void OnChanged()
