@@ -262,8 +262,8 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 					page.TextJustify = this.TextJustify;
 			}
 
-			// Text bounds are limited to this page slice only when there are more than two lines.
-			if (lines.Length > 2)
+			// Text bounds are limited to this page slice when there is more than one line.
+			if (lines.Length > 1)
 				page.SetTextBoundsRange(startPos, endPos);
 
 			// Justified output draws from the logical (unwrapped) lines and passes the wrapped

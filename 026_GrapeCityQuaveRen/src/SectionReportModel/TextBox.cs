@@ -1764,9 +1764,9 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 				if (this.Alignment == GrapeCity.QuaveRen.Drawing.TextAlignment.Justify)
 					page.TextJustify = TextJustify;
 			}
-			// Bounds range is set only for more than two lines, so text split across pages renders
-			// the part from startPos to endPos.
-			if (lines.Length > 2)
+			// Bounds range is set for more than one line, so text split across pages renders the
+			// part from startPos to endPos.
+			if (lines.Length > 1)
 				page.SetTextBoundsRange(startPos, endPos);
 
 			realLines = null;

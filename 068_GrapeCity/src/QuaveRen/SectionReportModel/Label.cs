@@ -230,7 +230,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel
             }
 
             // TextBoundsRange for setting highlight front picking
-            if (strs.Length > 2) page.SetTextBoundsRange(startPos, endPos);
+            if (strs.Length > 1) page.SetTextBoundsRange(startPos, endPos);
 
             string[] strsLeft = null;
             // For justified text, the visual lines are passed as strsLeft and the logical lines,

@@ -1560,7 +1560,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel
                 if (Alignment == TextAlignment.Justify)
                     page.TextJustify = TextJustify;
             }
-            if (strings.Length > 2)
+            if (strings.Length > 1)
             {
                 page.SetTextBoundsRange(startPos, endPos);
             }
