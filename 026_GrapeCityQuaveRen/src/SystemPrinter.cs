@@ -147,9 +147,9 @@ namespace GrapeCity.QuaveRen
             }  
             set  
             {  
-                // Orientation is written into the native DEVMODE rather than into
-                // DefaultPageSettings, so the getter reads the managed copy and can disagree with
-                // what was set.
+                // Orientation goes into DefaultPageSettings, so a DC created later uses it, and
+                // into the native DEVMODE and the live DC.
+                PrinterSettings.DefaultPageSettings.Landscape = value;
                 SetDevmode(dm => {  
                     dm.dmOrientation = (short) (value ? 2 : 1); // 2 == Landscape, 1 == Portrait  
                     // Bit 0x1 in dmFields marks dmOrientation as valid; without it the driver
@@ -546,12 +546,15 @@ namespace GrapeCity.QuaveRen
         /// <param name="code">The escape code to send. Depends on the printer.</param>  
         public void Escape(string code)  
         {  
-            // Layout is a 16-bit length prefix followed by the code and one extra byte. For
-            // example, a 3-character code gives 3 + 2 + 1 = 6 bytes, and 5 bytes are passed as the
-            // input size.
+            // Layout is a 16-bit count of the code bytes followed by the code and one extra byte.
+            // For example, a 3-character code gives 3 + 2 + 1 = 6 bytes, a count of 3, and 5 bytes
+            // are passed as the input size.
             int msgSize = code.Length + Marshal.SizeOf(typeof(System.Int16)) + 1;  
             IntPtr ptrCode = Marshal.AllocHGlobal(msgSize);  
-            Marshal.WriteInt16(ptrCode, (short)msgSize);  
+            Marshal.WriteInt16(ptrCode, (short)code.Length);  
+            byte[] codeBytes = System.Text.Encoding.ASCII.GetBytes(code);
+            Marshal.Copy(codeBytes, 0, IntPtr.Add(ptrCode, Marshal.SizeOf(typeof(System.Int16))), codeBytes.Length);
+            Marshal.WriteByte(ptrCode, msgSize - 1, 0);
             // Escape function 19 is passed with the prefixed buffer as input and no output buffer.
             SafeNativeMethods.Escape(new HandleRef(null, Hdc), 19, msgSize - 1, ptrCode, IntPtr.Zero);  
             Marshal.FreeHGlobal(ptrCode);  
@@ -662,7 +665,7 @@ namespace GrapeCity.QuaveRen
                     // The changed struct is written back into the same buffer, and SetPrinter
                     // level 2 sends the whole record. If it fails, the managed copy is restored to
                     // the old port name.
-                    Marshal.StructureToPtr(_printerInfo, _data, true);  
+                    Marshal.StructureToPtr(_printerInfo, _data, false);  
                     if (0 == SafeNativeMethods.SetPrinter(new HandleRef(null, _handle), 2, new HandleRef(null, _data), 0))  
                     {  
                         _printerInfo.pPortName = oldValue;  

@@ -101,8 +101,9 @@ namespace GrapeCity.QuaveRen
 			get { return PrinterSettings.DefaultPageSettings.Landscape; }
 			set
 			{
-				// Orientation only goes into the devmode and the live DC;
-				// DefaultPageSettings.Landscape is not changed here.
+				// Orientation goes into DefaultPageSettings, so a DC created later uses it, and
+				// into the devmode and the live DC.
+				PrinterSettings.DefaultPageSettings.Landscape = value;
 				SetDevmode(delegate (SafeNativeMethods.DEVMODE devmode)
 				{
 					devmode.dmOrientation = (short) (value ? SafeNativeMethods.DMORIENT_LANDSCAPE : SafeNativeMethods.DMORIENT_PORTRAIT);
@@ -433,9 +434,9 @@ namespace GrapeCity.QuaveRen
 
 			//Copy the code into a block of unmanaged memory
 			var unmanagedMemory = Marshal.AllocHGlobal(bufferSize);
-			// The length prefix stored in the buffer counts the terminator. The count passed to
-			// Escape leaves it out.
-			Marshal.WriteInt16(unmanagedMemory, (short) bufferSize);
+			// The length prefix stored in the buffer counts only the data bytes. The count passed
+			// to Escape covers the prefix and the data and leaves out the terminator.
+			Marshal.WriteInt16(unmanagedMemory, (short) code.Length);
 			// Characters outside ASCII turn into '?', so each character stays one byte and the
 			// size worked out above still holds.
 			var codeBytes = Encoding.ASCII.GetBytes(code);
@@ -561,7 +562,7 @@ namespace GrapeCity.QuaveRen
 					var orig = Port;
 					_printerInfo.pPortName = value;
 					// The new port string is written into the shared block that SetPrinter reads.
-					Marshal.StructureToPtr(_printerInfo, _data, true);
+					Marshal.StructureToPtr(_printerInfo, _data, false);
 					var result = SafeNativeMethods.SetPrinter(new HandleRef(null, _handle), 2, new HandleRef(null, _data), 0);
 					if (result == 0)
 					{

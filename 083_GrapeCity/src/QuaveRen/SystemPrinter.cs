@@ -142,9 +142,9 @@ namespace GrapeCity.QuaveRen
 		{
 			get { return PrinterSettings.DefaultPageSettings.Landscape; }
 			set {
-				// The orientation is written into the DEVMODE, and into a live device context when
-				// one exists. DefaultPageSettings is not updated, so the getter reads a different
-				// source.
+				// The orientation goes into DefaultPageSettings, so a device context created later
+				// uses it, and into the DEVMODE and a live device context when one exists.
+				PrinterSettings.DefaultPageSettings.Landscape = value;
 				SetDevmode(devmode => {
 						devmode.dmOrientation= (short)(value ? SafeNativeMethods.DMORIENT_LANDSCAPE : SafeNativeMethods.DMORIENT_PORTRAIT);
 						devmode.dmFields|= SafeNativeMethods.DM_ORIENTATION;
@@ -530,11 +530,11 @@ namespace GrapeCity.QuaveRen
 	/// </summary>
 		public void Escape(string code) {
 			// The buffer size is the text length plus a 2-byte length prefix plus one. For
-			// example, "ABC" gives 3 + 2 + 1 = 6.
+			// example, "ABC" gives 3 + 2 + 1 = 6; the prefix holds the text length, 3.
 			int nBytes= code.Length + Marshal.SizeOf(typeof(short)) + 1;
 			IntPtr ptr= Marshal.AllocHGlobal(nBytes);
 
-			Marshal.WriteInt16(ptr, (short)nBytes);
+			Marshal.WriteInt16(ptr, (short)code.Length);
 			SafeNativeMethods.Escape(new HandleRef(null, Hdc), 19, nBytes - 1, ptr, IntPtr.Zero);  
 
 			Marshal.FreeHGlobal(ptr);
@@ -648,7 +648,7 @@ namespace GrapeCity.QuaveRen
 					// keeps matching the spooler.
 					string oldValue= Port;
 					_printerInfo.pPortName= value;
-					Marshal.StructureToPtr(_printerInfo, _data, true);
+					Marshal.StructureToPtr(_printerInfo, _data, false);
 					if (SafeNativeMethods.SetPrinter(new HandleRef(null, _handle), 2, new HandleRef(null, _data), 0) == 0)
 					{
 						_printerInfo.pPortName= oldValue;

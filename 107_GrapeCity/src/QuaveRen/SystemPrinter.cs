@@ -128,8 +128,10 @@ namespace GrapeCity.QuaveRen
             get { return PrinterSettings.DefaultPageSettings.Landscape; }
             set
             {
-                // Orientation goes through a DEVMODE so that, while a device context is live, it
-                // is reset and the change applies to the job in progress.
+                // Orientation goes into DefaultPageSettings, so a device context created later uses
+                // it, and through a DEVMODE so that, while a device context is live, it is reset
+                // and the change applies to the job in progress.
+                PrinterSettings.DefaultPageSettings.Landscape = value;
                 SetDevmode(
                     delegate(DEVMODE devmode)
                     {
@@ -538,7 +540,7 @@ namespace GrapeCity.QuaveRen
             try
             {
                 IntPtr position = ptr;
-                Marshal.WriteInt16(position, (short)size);
+                Marshal.WriteInt16(position, (short)code.Length);
                 NativeMethods.Escape(new HandleRef(null, Hdc), (int)Escape_Commands.PASSTHROUGH, size - 1, position, IntPtr.Zero);
             }
             finally
@@ -667,7 +669,7 @@ namespace GrapeCity.QuaveRen
 
                     // SetPrinter reads from the buffer, not from the managed structure, so the
                     // edit is written back first.
-                    Marshal.StructureToPtr(_printerInfo, _data, true);
+                    Marshal.StructureToPtr(_printerInfo, _data, false);
 
                     // A command of 0 applies the level-2 data in the buffer.
                     var ok = NativeMethods.SetPrinter(new HandleRef(null, _handle), 2, new HandleRef(null, _data), 0);//change settings.

@@ -134,7 +134,7 @@ namespace GrapeCity.QuaveRen
                     _printerInfo.pPortName = value;
                     // The structure is written back into the same buffer because SetPrinter reads
                     // level 2 data from it, not from the managed copy.
-                    Marshal.StructureToPtr(_printerInfo, _data, true);
+                    Marshal.StructureToPtr(_printerInfo, _data, false);
 
                     if (NativeMethods.SetPrinter(new HandleRef(null, _handle), 2, new HandleRef(null, _data), 0) == 0)
                     {
@@ -211,13 +211,18 @@ namespace GrapeCity.QuaveRen
         public bool Landscape
         {
             get => PrinterSettings.DefaultPageSettings.Landscape;
-            // Changing orientation goes through the DEVMODE so an open device context is reset as
-            // well; the DM_ORIENTATION flag tells the driver the field is valid.
-            set => SetDevmode(devmode =>
+            // Changing orientation goes into DefaultPageSettings, so a device context created later
+            // uses it, and through the DEVMODE so an open device context is reset as well; the
+            // DM_ORIENTATION flag tells the driver the field is valid.
+            set
             {
-                devmode.dmOrientation = (short)(value ? DMORIENT_LANDSCAPE : DMORIENT_PORTRAIT);
-                devmode.dmFields |= DM_ORIENTATION;
-            });
+                PrinterSettings.DefaultPageSettings.Landscape = value;
+                SetDevmode(devmode =>
+                {
+                    devmode.dmOrientation = (short)(value ? DMORIENT_LANDSCAPE : DMORIENT_PORTRAIT);
+                    devmode.dmFields |= DM_ORIENTATION;
+                });
+            }
         }
 
         public PrinterSettings.PaperSizeCollection PaperSizes => PrinterSettings.PaperSizes;
@@ -513,14 +518,14 @@ namespace GrapeCity.QuaveRen
         /// <summary>
         /// Sends raw printer codes with PASSTHROUGH. The buffer starts with a 16-bit count followed
         /// by one byte per character, so only the low byte of each char is sent. For example, "AB"
-        /// gives a length of 2 + 2 + 1 = 5, and 4 is passed as the input size.
+        /// gives a buffer of 2 + 2 + 1 = 5 bytes, a count of 2, and 4 is passed as the input size.
         /// </summary>
         public void Escape(string code)
         {
             int length = code.Length + Marshal.SizeOf(typeof(short)) + 1;
             IntPtr intPtr = Marshal.AllocHGlobal(length);
 
-            Marshal.WriteInt16(intPtr, (short)length);
+            Marshal.WriteInt16(intPtr, (short)code.Length);
             for (int i = 0; i < code.Length; i++)
                 Marshal.WriteByte(intPtr, Marshal.SizeOf(typeof(short)) + i, (byte)code[i]);
 
