@@ -149,6 +149,10 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Controls
 
 		private System.IntPtr _defaultControlHwnd;
 
+		private EventHandler _propertiesClickHandler;
+
+		private EventHandler _advancedClickHandler;
+
 		/// <summary>
 		/// Hook procedure for the Win32 print dialog. Returning zero lets the dialog also run its
 		/// own default handling for every message.
@@ -199,7 +203,9 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Controls
 				this._propertiesButton.Font = SystemFonts.DialogFont;
 				// The captured lParam is the pointer to the dialog's settings, passed on to the
 				// printer properties call.
-				this._propertiesButton.Click += (sender, args) => OnPropertiesButtonClick(hdlg, lparam);
+				this._propertiesButton.Click -= this._propertiesClickHandler;
+				this._propertiesClickHandler = (sender, args) => OnPropertiesButtonClick(hdlg, lparam);
+				this._propertiesButton.Click += this._propertiesClickHandler;
 
 				var okBtnHwnd = WinPrintDialog.GetDlgItem(hdlg, OkBtnId);
 				var okBtnRect = GetWindowRect(hdlg, okBtnHwnd);
@@ -218,7 +224,9 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Controls
 				this._advancedButton.Visible = this.AdvancedButtonAction != null;
 				this._advancedButton.Text = PageSetupResources.CustomPrintDialog_AdvancedButtonText;
 				this._advancedButton.Font = SystemFonts.DialogFont;
-				this._advancedButton.Click += (sender, args) => AdvancedButtonAction(_printerSettingsTemp);
+				this._advancedButton.Click -= this._advancedClickHandler;
+				this._advancedClickHandler = (sender, args) => AdvancedButtonAction(_printerSettingsTemp);
+				this._advancedButton.Click += this._advancedClickHandler;
 			}
 
 			#endregion
@@ -391,6 +399,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Controls
 			// The cloned page settings still point to the original printer settings, so here they
 			// are pointed at the clone.
 			this._printerSettingsTemp.DefaultPageSettings.PrinterSettings = this._printerSettingsTemp;
+			this._printerSettingsTemp.SetHdevmode(pdlg.DevMode);
 			var printerSettings = new PrinterSettings();
 			// Paper sources are read for each valid installed printer at every opening, so values
 			// from the last run are not kept.
@@ -412,8 +421,11 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Controls
 			try
 			{
 				r = WinPrintDialog.PrintDlg(pdlg);
-				// Settings are written back even when the user cancels the dialog.
-				UpdatePrinterSettings(pdlg);
+				// Settings are written back only when the user confirms the dialog.
+				if(r)
+				{
+					UpdatePrinterSettings(pdlg);
+				}
 			}
 			catch(Exception e)
 			{

@@ -33,6 +33,8 @@ namespace GrapeCity.QuaveRen.Viewer.Common.Controls
         private PrinterSettings _printerSettings;
         private PrinterSettings _printerSettingsTemp;
         private IntPtr _defaultControlHwnd = IntPtr.Zero;
+        private EventHandler _propertiesClick;
+        private EventHandler _advancedClick;
 
         static CustomPrintDialog()
         {
@@ -157,7 +159,9 @@ namespace GrapeCity.QuaveRen.Viewer.Common.Controls
                 _propertiesButton.Visible = true;
                 _propertiesButton.Text = caption;
                 _propertiesButton.Font = SystemFonts.DialogFont;
-                _propertiesButton.Click += (sender, args) => OnPropertiesButtonClick(hdlg, lparam);
+                _propertiesButton.Click -= _propertiesClick;
+                _propertiesClick = (sender, args) => OnPropertiesButtonClick(hdlg, lparam);
+                _propertiesButton.Click += _propertiesClick;
 
                 const int Ok = 1;
                 var okButtonHwnd = WinPrintDialog.GetDlgItem(hdlg, Ok);
@@ -181,7 +185,9 @@ namespace GrapeCity.QuaveRen.Viewer.Common.Controls
                 _advancedButton.Font = SystemFonts.DialogFont;
                 // Receives the working copy. Its changes reach the result only through the paper
                 // size and the per-printer paper sources.
-                _advancedButton.Click += (sender, args) => AdvancedButtonAction(_printerSettingsTemp);
+                _advancedButton.Click -= _advancedClick;
+                _advancedClick = (sender, args) => AdvancedButtonAction(_printerSettingsTemp);
+                _advancedButton.Click += _advancedClick;
             }
 
             if ((WM)msg == WM.INITDIALOG)
@@ -373,6 +379,7 @@ namespace GrapeCity.QuaveRen.Viewer.Common.Controls
             // the clone, not the original.
             _printerSettingsTemp = (PrinterSettings)PrinterSettings.Clone();
             _printerSettingsTemp.DefaultPageSettings.PrinterSettings = _printerSettingsTemp;
+            _printerSettingsTemp.SetHdevmode(pdlg.DevMode);
 
             // Preloads each valid printer's default paper source. The current printer's entry is
             // then replaced by the caller's own paper source, so that choice survives switching
@@ -393,7 +400,10 @@ namespace GrapeCity.QuaveRen.Viewer.Common.Controls
             try
             {
                 returnValue = WinPrintDialog.PrintDlg(pdlg);
-                UpdatePrinterSettings(pdlg);
+                if (returnValue)
+                {
+                    UpdatePrinterSettings(pdlg);
+                }
             }
             catch (Exception ex)
             {

@@ -291,6 +291,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Controls
 			// clone.
 			_printerSettingsTemp = (PrinterSettings)PrinterSettings.Clone();
 			_printerSettingsTemp.DefaultPageSettings.PrinterSettings = _printerSettingsTemp;
+			_printerSettingsTemp.SetHdevmode(pdlg.DevMode);
 
 			PrinterSettings printerSettings = new PrinterSettings();
 			_paperSorces.Clear();

@@ -35,6 +35,8 @@ namespace GrapeCity.QuaveRen.Viewer.Common.Controls
 		private const int SWP_NOACTIVATE = 0x0010;
 
 		private nint _defaultControlHwnd;
+		private EventHandler _propertiesClickHandler;
+		private EventHandler _advancedClickHandler;
 		private readonly Button _advancedButton = new Button();
 		private readonly Button _propertiesButton = new Button();
 		internal IApplicationContext Context { get; set; }
@@ -77,7 +79,9 @@ namespace GrapeCity.QuaveRen.Viewer.Common.Controls
 				_propertiesButton.Visible = true;
 				_propertiesButton.Text = buttonText;
 				_propertiesButton.Font = SystemFonts.DialogFont;
-				_propertiesButton.Click += (sender, args) => OnPropertiesButtonClick(hdlg, lparam);
+				_propertiesButton.Click -= _propertiesClickHandler;
+				_propertiesClickHandler = (sender, args) => OnPropertiesButtonClick(hdlg, lparam);
+				_propertiesButton.Click += _propertiesClickHandler;
 
 				var okButtonPointer = NativePrintApi.GetDlgItem(hdlg, IDOK);
 				var okButtonRect = GetWindowRect(hdlg, okButtonPointer);
@@ -95,7 +99,9 @@ namespace GrapeCity.QuaveRen.Viewer.Common.Controls
 				_advancedButton.Visible = AdvancedButtonAction != null;
 				_advancedButton.Text = Resources.CustomPrintDialog_AdvancedButtonText;
 				_advancedButton.Font = SystemFonts.DialogFont;
-				_advancedButton.Click += (sender, args) => AdvancedButtonAction(CustomPrinterSettings.PrinterSettingsTemp);
+				_advancedButton.Click -= _advancedClickHandler;
+				_advancedClickHandler = (sender, args) => AdvancedButtonAction(CustomPrinterSettings.PrinterSettingsTemp);
+				_advancedButton.Click += _advancedClickHandler;
 			}
 
 			if (msg == WM_INITDIALOG)
@@ -199,7 +205,8 @@ namespace GrapeCity.QuaveRen.Viewer.Common.Controls
 			try
 			{
 				result = NativePrintApi.PrintDlg(dlgSettings);
-				CustomPrinterSettings.UpdatePrinterSettings(dlgSettings);
+				if (result)
+					CustomPrinterSettings.UpdatePrinterSettings(dlgSettings);
 			}
 			catch (Exception e)
 			{

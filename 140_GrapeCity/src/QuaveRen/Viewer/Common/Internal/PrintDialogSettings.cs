@@ -107,6 +107,7 @@ namespace GrapeCity.QuaveRen.Viewer.Common.Internal
 			// back at the clone rather than at PrinterSettings.
 			PrinterSettingsTemp = (PrinterSettings) PrinterSettings.Clone();
 			PrinterSettingsTemp.DefaultPageSettings.PrinterSettings = PrinterSettingsTemp;
+			PrinterSettingsTemp.SetHdevmode(dlgSettings.DevMode);
 			PaperSources.Clear();
 			// Installed printers are queried in parallel, hence the concurrent dictionary. Invalid
 			// printers get no entry.

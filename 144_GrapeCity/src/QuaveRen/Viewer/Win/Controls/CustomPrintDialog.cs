@@ -37,6 +37,8 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Controls
         private readonly Button _advancedButton = new Button();
         private readonly Button _propertiesButton = new Button();
         private IntPtr _defaultControlHwnd;
+        private EventHandler _propertiesClickHandler;
+        private EventHandler _advancedClickHandler;
 
         public Action<PrinterSettings> AdvancedButtonAction { get; set; }
         public bool AllowSomePages { get; set; }
@@ -137,7 +139,9 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Controls
                     _propertiesButton.Visible = true;
                     _propertiesButton.Text = propText;
                     _propertiesButton.Font = SystemFonts.DialogFont;
-                    _propertiesButton.Click += (sender, args) => OnPropertiesButtonClick(hdlg, lparam);
+                    _propertiesButton.Click -= _propertiesClickHandler;
+                    _propertiesClickHandler = (sender, args) => OnPropertiesButtonClick(hdlg, lparam);
+                    _propertiesButton.Click += _propertiesClickHandler;
 
                     var printRect = GetWindowRect(hdlg, WinPrintDialog.GetDlgItem(hdlg, NativeMethods.IDOK));
                     var cancelRect = GetWindowRect(hdlg, WinPrintDialog.GetDlgItem(hdlg, NativeMethods.IDCANCEL));
@@ -155,7 +159,9 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Controls
                     _advancedButton.Visible = AdvancedButtonAction != null;
                     _advancedButton.Text = QuaveRen.Viewer.Wpf.WpfResources.CustomPrintDialog_AdvancedButtonText;
                     _advancedButton.Font = SystemFonts.DialogFont;
-                    _advancedButton.Click += (sender, args) => AdvancedButtonAction(_printerSettingsTemp);
+                    _advancedButton.Click -= _advancedClickHandler;
+                    _advancedClickHandler = (sender, args) => AdvancedButtonAction(_printerSettingsTemp);
+                    _advancedButton.Click += _advancedClickHandler;
 
                     break;
             }
@@ -337,6 +343,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Controls
             // UpdatePrinterSettings; its page settings are pointed back at the clone.
             _printerSettingsTemp = (PrinterSettings)PrinterSettings.Clone();
             _printerSettingsTemp.DefaultPageSettings.PrinterSettings = _printerSettingsTemp;
+            _printerSettingsTemp.SetHdevmode(pdlg.DevMode);
 
             var printerSettings = new PrinterSettings();
             _paperSorces.Clear();
@@ -360,8 +367,11 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Controls
             try
             {
                 result = WinPrintDialog.PrintDlg(pdlg);
-                // The settings are read back even when the dialog was cancelled.
-                UpdatePrinterSettings(pdlg);
+                // The settings are read back only when the dialog was confirmed.
+                if (result)
+                {
+                    UpdatePrinterSettings(pdlg);
+                }
             }
             catch (Exception e)
             {

@@ -33,6 +33,8 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Controls
 		private PrinterSettings _printerSettingsTemp;
 
 		private IntPtr _defaultControlHwnd;
+		private EventHandler _propertiesClickHandler;
+		private EventHandler _advancedClickHandler;
 
 		public CustomPrintDialog(Action<PrinterSettings> advancedButtonAction)
 		{
@@ -134,7 +136,9 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Controls
 				_propertiesButton.Visible = true;
 				_propertiesButton.Text = text;
 				_propertiesButton.Font = SystemFonts.DialogFont;
-				_propertiesButton.Click += (sender, args) => OnPropertiesButtonClick(hdlg, lparam);
+				_propertiesButton.Click -= _propertiesClickHandler;
+				_propertiesClickHandler = (sender, args) => OnPropertiesButtonClick(hdlg, lparam);
+				_propertiesButton.Click += _propertiesClickHandler;
 
 				var handleOkButton = WinPrintDialog.GetDlgItem(hdlg, WinPrintDialog.AppDefinedItems.IDOK);
 				var rectOkButton = GetWindowRect(hdlg, handleOkButton);
@@ -151,7 +155,9 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Controls
 				_advancedButton.Visible = true;
 				_advancedButton.Text = Wpf.Resources.CustomPrintDialog_AdvancedButtonText;
 				_advancedButton.Font = SystemFonts.DialogFont;
-				_advancedButton.Click += (sender, args) => _advancedButtonAction(_printerSettingsTemp);
+				_advancedButton.Click -= _advancedClickHandler;
+				_advancedClickHandler = (sender, args) => _advancedButtonAction(_printerSettingsTemp);
+				_advancedButton.Click += _advancedClickHandler;
 			}
 
 			if (msg == (int)WinPrintDialog.WindowMessages.WM_INITDIALOG)
@@ -295,6 +301,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Controls
 			// The clone's page settings must point at the clone, or edits to it would be read back
 			// from the original settings.
 			_printerSettingsTemp.DefaultPageSettings.PrinterSettings = _printerSettingsTemp;
+			_printerSettingsTemp.SetHdevmode(pdlg.DevMode);
 			var printerSettingsTemp = new PrinterSettings();
 
 			_paperSorces.Clear();
@@ -316,9 +323,11 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Controls
 			try
 			{
 				result = WinPrintDialog.PrintDlg(pdlg);
-				// Settings are copied back even when the user cancels, from whatever the dialog
-				// left in pdlg.
-				UpdatePrinterSettings(pdlg);
+				// Settings are copied back only when the user confirms the dialog.
+				if (result)
+				{
+					UpdatePrinterSettings(pdlg);
+				}
 			}
 			catch (Exception ex)
 			{
