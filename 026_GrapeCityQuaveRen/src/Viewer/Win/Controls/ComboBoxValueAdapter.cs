@@ -16,10 +16,10 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Controls
 		}
 
 		/// <summary>
-		/// The direct cast throws if the selected item is not a T; with nothing selected a null
-		/// item casts only when T is a reference or nullable type.
+		/// The direct cast throws if the selected item is not a T; with nothing selected the
+		/// default of T is passed.
 		/// </summary>
-		private void ValueChanged(object b, object _) => OnContentChanged((T)_cb.SelectedItem);
+		private void ValueChanged(object b, object _) => OnContentChanged(_cb.SelectedItem == null ? default(T) : (T)_cb.SelectedItem);
 
 		protected override void SetValueImpl(T val)
 		{

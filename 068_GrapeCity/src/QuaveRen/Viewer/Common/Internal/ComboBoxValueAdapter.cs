@@ -24,9 +24,9 @@ namespace GrapeCity.QuaveRen.Viewer.Common.Internal
 
     private void ValueChanged(object a, EventArgs __)
     {
-      // SelectedItem becomes null when nothing is selected. The cast then fails for a non-nullable
-      // value type T.
-      OnContentChanged((T)_cb.SelectedItem);
+      // SelectedItem becomes null when nothing is selected. The default of T is passed then, as the
+      // cast would fail for a non-nullable value type T.
+      OnContentChanged(_cb.SelectedItem == null ? default(T) : (T)_cb.SelectedItem);
     }
 
     protected override void SetValueImpl(T val)

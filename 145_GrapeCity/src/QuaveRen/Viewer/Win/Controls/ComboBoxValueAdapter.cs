@@ -15,9 +15,8 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Controls
 
 		private void ValueChanged(object _, EventArgs __)
 		{
-			// The selected item must be a T; a null item with a non-nullable value type T throws
-			// here.
-			OnContentChanged((T) _cb.SelectedItem);
+			// The selected item must be a T; with nothing selected the default of T is passed.
+			OnContentChanged(_cb.SelectedItem == null ? default(T) : (T) _cb.SelectedItem);
 		}
 
 		protected override void SetValueImpl(T val)
