@@ -128,7 +128,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Printing
                 case PrintRange.SomePages:
                     return pageIndex >= _printer.PrinterSettings.ToPage;
                 default: //current page, selected pages
-                    return false;
+                    return pageIndex >= _printer.PrinterSettings.ToPage;
             }
         }
 

@@ -138,7 +138,7 @@ namespace GrapeCity.QuaveRen.Viewer.Common.Internal
         case PrintRange.SomePages:
           return pageIndex >= _printer.PrinterSettings.ToPage;
         default:
-          return false;
+          return pageIndex >= _printer.PrinterSettings.ToPage;
       }
     }
 

@@ -146,7 +146,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Printing
                 case PrintRange.SomePages:
                     return pageIndex >= _printer.PrinterSettings.ToPage;
                 default:
-                    return false;
+                    return pageIndex >= _printer.PrinterSettings.ToPage;
             }
         }
 

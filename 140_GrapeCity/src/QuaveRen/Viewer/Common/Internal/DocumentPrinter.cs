@@ -132,7 +132,7 @@ namespace GrapeCity.QuaveRen.Viewer.Common.Internal
 				// ToPage is one-based and inclusive. From 2 to 4 yields indexes 1, 2 and 3.
 				return pageIndex >= _printer.PrinterSettings.ToPage;
 			}
-			return false;
+			return pageIndex >= _printer.PrinterSettings.ToPage;
 		}
 
 		private void OnPrintPage(object sender, PrintPageEventArgs ppea)

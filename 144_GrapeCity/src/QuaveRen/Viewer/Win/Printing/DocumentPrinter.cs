@@ -93,7 +93,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Printing
 		{
 			// Page indexes are zero-based while FromPage is one-based, hence the minus one.
 			int currentPrintingPage = _printer.PrinterSettings.PrintRange == PrintRange.AllPages ? 0 : _printer.PrinterSettings.FromPage - 1;
-			// Loop stops once the index reaches the end of the range; Selection never stops here.
+			// Loop stops once the index reaches the end of the range.
 			while (!IsPageInRange(currentPrintingPage))
 			{
 				var pageView = _documentRenderer.RenderPage(currentPrintingPage);
@@ -124,7 +124,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Printing
 					return pageIndex >= _printer.PrinterSettings.ToPage;
 				case PrintRange.Selection:
 				default:
-					return false;
+					return pageIndex >= _printer.PrinterSettings.ToPage;
 			}
 		}
 

@@ -150,13 +150,13 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Printing
 			{
 				case PrintRange.AllPages:
 					// Returns true once the index is past the last page, ending the loop; this is
-					// the inverse of what the name suggests. Any other PrintRange returns false
-					// and never stops the loop.
+					// the inverse of what the name suggests. Any other PrintRange stops after
+					// ToPage.
 					return pageIndex >= _printer.PrinterSettings.MaximumPage;
 				case PrintRange.SomePages:
 					return pageIndex >= _printer.PrinterSettings.ToPage;
 			}
-			return false;
+			return pageIndex >= _printer.PrinterSettings.ToPage;
 		}
 
 		private void OnPrintPage(object sender, PrintPageEventArgs ppea)
