@@ -186,7 +186,19 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Rdf
 					System.Windows.Forms.Application.DoEvents();
 				};
 				document.Pages.Changed += localHandler;
-				LoadDocument(document);
+				try
+				{
+					LoadDocument(document);
+				}
+				catch (System.Exception ex)
+				{
+					document.Pages.Changed -= localHandler;
+					document.Pages.Changed -= h;
+					_consumer.ShowWaitMessage = false;
+					LoadState = LoadState.Error;
+					HandleError(_consumer, ex);
+					return;
+				}
 				document.Pages.Changed -= localHandler;
 				// The handler is called once more after loading so the final page count and size
 				// are sent.

@@ -189,7 +189,19 @@ namespace GrapeCity.QuaveRen.Viewer.Common.Internal
                 // keeps the window responsive while pages arrive.
                 ChangedEventHandler pagesChanged = (sender, args) => Application.DoEvents();
                 document.Pages.Changed += pagesChanged;
-                LoadDocument(document);
+                try
+                {
+                    LoadDocument(document);
+                }
+                catch (Exception ex)
+                {
+                    document.Pages.Changed -= pagesChanged;
+                    document.Pages.Changed -= h;
+                    _consumer.ShowWaitMessage = false;
+                    LoadState = LoadState.Finished;
+                    HandleError(_consumer, ex);
+                    return;
+                }
                 document.Pages.Changed -= pagesChanged;
                 // Forces a final update, because the last page may have been added after the last
                 // Changed event.

@@ -163,7 +163,19 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Rdf
 					Application.DoEvents();
 				};
 				document.Pages.Changed += pumpMessages;
-				LoadDocument(document);
+				try
+				{
+					LoadDocument(document);
+				}
+				catch (Exception ex)
+				{
+					document.Pages.Changed -= pumpMessages;
+					document.Pages.Changed -= h;
+					_consumer.ShowWaitMessage = false;
+					LoadState = LoadState.Error;
+					HandleError(_consumer, ex);
+					return;
+				}
 				document.Pages.Changed -= pumpMessages;
 				// Runs the handler once more because the last page change may have happened before
 				// the handler saw the final count.

@@ -197,7 +197,19 @@ namespace GrapeCity.QuaveRen.Viewer.Common.Internal
 				GrapeCity.QuaveRen.Core.Document.ChangedEventHandler h1 =
 					(sender, args) => System.Windows.Forms.Application.DoEvents();
 				document.Pages.Changed += h1;
-				LoadDocument(document);
+				try
+				{
+					LoadDocument(document);
+				}
+				catch (Exception ex)
+				{
+					document.Pages.Changed -= h1;
+					document.Pages.Changed -= h;
+					_consumer.ShowWaitMessage = false;
+					LoadState = GrapeCity.Viewer.Common.LoadState.Error;
+					HandleError(_consumer, ex);
+					return;
+				}
 
 				document.Pages.Changed -= h1;
 

@@ -164,7 +164,18 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Rdf
             
             if (!IsDocumentChangeable)
             {
-                LoadDocument(document);
+                try
+                {
+                    LoadDocument(document);
+                }
+                catch (Exception ex)
+                {
+                    document.Pages.Changed -= h;
+                    _consumer.ShowWaitMessage = false;
+                    LoadState = LoadState.Error;
+                    HandleError(_consumer, ex);
+                    return;
+                }
                 // Nothing raises Changed for an already loaded document, so the handler is called
                 // once by hand to report its pages.
                 h(null, EventArgs.Empty);
