@@ -468,13 +468,14 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Printing
             // Builds the first preview before the dialog opens, because the listeners fire only on
             // later changes.
             DocumentChangeHandler(report, model, wrappedSource, documentProcessedHandler, () => { });
-            // Choices are saved back to the print options only on OK; on cancel they are not saved
-            // and the subscriptions are left as they are.
+            // Choices are saved back to the print options only on OK; on cancel they are not saved.
+            // The subscriptions and the form are released on both paths.
             if (form.ShowDialog() == DialogResult.OK)
             {
                 documentPrintAdapter.PrintOptions.LoadFrom(model); //save user selections
-                disposables.Dispose();
             }
+            disposables.Dispose();
+            form.Dispose();
         }
 
         /// <summary>

@@ -521,6 +521,8 @@ namespace GrapeCity.QuaveRen.Viewer.Common.Printing
 
             if (dialog.ShowDialog() != System.Windows.Forms.DialogResult.OK)
             {
+                disposable.Dispose();
+                dialog.Dispose();
                 return;
             }
 
@@ -528,6 +530,7 @@ namespace GrapeCity.QuaveRen.Viewer.Common.Printing
             // options unchanged.
             printOptions.LoadFrom(pageSetupModel);
             disposable.Dispose();
+            dialog.Dispose();
         }
 
         private static void DocumentChangeHandler(Model.ReportModelBase reportModel,

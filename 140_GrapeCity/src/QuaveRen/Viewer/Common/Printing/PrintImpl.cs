@@ -652,13 +652,14 @@ namespace GrapeCity.QuaveRen.Viewer.Common.Printing
             {
             });
 
-            // Print options are copied back only on OK, and the subscriptions are disposed only on
-            // that path as well.
+            // Print options are copied back only on OK; the subscriptions and the form are
+            // disposed on both paths.
             if (pageSetupForm.ShowDialog() == DialogResult.OK)
             {
                 documentPrintAdapter.PrintOptions.LoadFrom(pageSetupModel);
-                disposables.Dispose();
             }
+            disposables.Dispose();
+            pageSetupForm.Dispose();
         }
 
         private static void DocumentChangeHandler(ReportModelBase reportModel, PageSetupModel pageSetupModel, DocumentModel sourceDoc, Action<DocumentModel> callback, Action loadCompletedCallback)

@@ -470,8 +470,9 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Printing
 				// Print options are copied back only when the user accepts the dialog. Cancelling
 				// leaves them as they were.
 				documentPrintAdapter.PrintOptions.LoadFrom(model);
-				disposables.Dispose();
 			}
+			disposables.Dispose();
+			form.Dispose();
 		}
 			
 		private static void DocumentChangeHandler(ReportModelBase reportModel, PageSetupModel pageSetupModel, DocumentModel sourceDoc, Action<DocumentModel> callback, Action loadCompletedCallback)

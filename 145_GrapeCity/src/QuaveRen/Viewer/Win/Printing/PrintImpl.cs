@@ -336,9 +336,13 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Printing
         // The initial preview is built before the form is shown, so the dialog never opens empty.
         PrintImpl.DocumentChangeHandler(report, model, (DocumentModel) wrappedSource, documentProcessedHandler, (Action) (() => { }));
         if (System.Windows.Forms.DialogResult.OK != pageSetupForm.ShowDialog())
+        {
+          pageSetupForm.Dispose();
           return;
+        }
         // Print options are updated only on OK. Cancel leaves them as they were.
         PrintOptionsExtension.LoadFrom(documentPrintAdapter.PrintOptions, model);
+        pageSetupForm.Dispose();
       }
     }
 
