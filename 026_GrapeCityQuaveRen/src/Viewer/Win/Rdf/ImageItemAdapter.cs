@@ -36,15 +36,16 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Rdf
 				{
 					var originalImage = record.GetImage().Image;
 					var originalBounds = record.Bounds.ToRect();
-					// A record wider than the clip area is cropped: it is drawn unscaled at the
-					// offset of its origin from the clip origin, so only the part inside the clip
-					// area shows. Otherwise it is stretched to fill the target size.
-					if (originalBounds.Width > _bounds.Width)
+					// A record wider or taller than the clip area is cropped: it is drawn at its own
+					// bounds scaled by dpi at the offset of its origin from the clip origin, so only
+					// the part inside the clip area shows. Otherwise it is stretched to fill the
+					// target size.
+					if (originalBounds.Width > _bounds.Width || originalBounds.Height > _bounds.Height)
 					{
 						var offsetX = (int)((originalBounds.X - _bounds.X) * dpiX);
 						var offsetY = (int)((originalBounds.Y - _bounds.Y) * dpiY);
 						var imageRect = new Point(offsetX, offsetY);
-						graphics.DrawImageUnscaled(originalImage, new Rectangle(imageRect, targetSize));
+						graphics.DrawImage(originalImage, new Rectangle(imageRect, originalBounds.Size.Scale(dpiX, dpiY).ToSystemRound()));
 					}
 					else
 					{

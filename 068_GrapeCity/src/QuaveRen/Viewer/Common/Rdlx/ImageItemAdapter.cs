@@ -42,14 +42,14 @@ namespace GrapeCity.QuaveRen.Viewer.Common.Rdlx
 
 					var realSize = record.Bounds.ToRect();
 
-					// A clipped image is drawn unscaled, offset by its position relative to the
-					// clip; otherwise it is stretched to fill the bitmap.
-					if (realSize.Width > _bounds.Width)
+					// A clipped image is drawn at its own bounds scaled by dpi, offset by its position
+					// relative to the clip; otherwise it is stretched to fill the bitmap.
+					if (realSize.Width > _bounds.Width || realSize.Height > _bounds.Height)
 					{
 						var offsetX = (int) ((realSize.X - _bounds.X)*dpiX);
 						var offsetY = (int) ((realSize.Y - _bounds.Y)*dpiY);
 						var dp = new Point(offsetX, offsetY);
-						g.DrawImageUnscaled(imageSource, new Rectangle(dp, si));
+						g.DrawImage(imageSource, new Rectangle(dp, realSize.Size.Scale(dpiX, dpiY).ToSystemRound()));
 					}
 					else
 						g.DrawImage(imageSource, new Rectangle(Point.Empty, si));

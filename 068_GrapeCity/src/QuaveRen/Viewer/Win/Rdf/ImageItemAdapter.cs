@@ -42,13 +42,13 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Rdf
                     var image = record.GetImage().Image;
 
                     var imgBounds = record.Bounds.ToRect();
-                    // A picture wider than its clip is drawn at natural size, offset so only the
-                    // clipped part lands in the bitmap; otherwise it is stretched to fill the
-                    // bitmap.
-                    if (imgBounds.Width > bounds.Width)
+                    // A picture wider or taller than its clip is drawn at its own bounds scaled by
+                    // dpi, offset so only the clipped part lands in the bitmap; otherwise it is
+                    // stretched to fill the bitmap.
+                    if (imgBounds.Width > bounds.Width || imgBounds.Height > bounds.Height)
                     {
                         var pos = new System.Drawing.Point((int)((imgBounds.X - bounds.X) * dpiX), (int)((imgBounds.Y - bounds.Y) * dpiX));
-                        gr.DrawImageUnscaled(image, new System.Drawing.Rectangle(pos, dstSize));
+                        gr.DrawImage(image, new System.Drawing.Rectangle(pos, imgBounds.Size.Scale(dpiX, dpiY).ToSystemRound()));
                     }
                     else
                     { 

@@ -42,16 +42,16 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Rdf
 				{
 						var img = record.GetImage().Image;
 						var recBounds = record.Bounds.ToRect();
-						// When the image is wider than the clip, it is drawn unscaled and offset
-						// so only the clipped part lands in the bitmap. For example, record X 1
-						// and clip X 1.5 at 96 dpi give x = -48. Otherwise it is stretched to
-						// fill.
-						if(recBounds.Width > _bounds.Width)
+						// When the image is wider or taller than the clip, it is drawn at its own
+						// bounds scaled by dpi and offset so only the clipped part lands in the
+						// bitmap. For example, record X 1 and clip X 1.5 at 96 dpi give x = -48.
+						// Otherwise it is stretched to fill.
+						if(recBounds.Width > _bounds.Width || recBounds.Height > _bounds.Height)
 						{
 							int x = (int)((recBounds.X - _bounds.X)*dpiX);
 							int y = (int)((recBounds.Y - _bounds.Y)*dpiY);
 							var point = new Point(x, y);
-							g.DrawImageUnscaled(img, new Rectangle(point, size));
+							g.DrawImage(img, new Rectangle(point, recBounds.Size.Scale(dpiX, dpiY).ToSystemRound()));
 						}
 						else
 							g.DrawImage(img, new Rectangle(Point.Empty, size));
