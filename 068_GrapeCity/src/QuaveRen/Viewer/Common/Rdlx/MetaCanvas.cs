@@ -429,6 +429,7 @@ namespace GrapeCity.QuaveRen.Viewer.Common.Rdlx
 
         public void PostRender(ILayoutArea layoutArea)
         {
+            var renderedDevice = _currentDevice;
             // Only the area that switched the device restores it. The device falls back to the
             // enclosing switching area's device, or to All once the stack is empty.
             if (_areas.Count > 0 && ReferenceEquals(_areas.Peek(), layoutArea))
@@ -439,9 +440,9 @@ namespace GrapeCity.QuaveRen.Viewer.Common.Rdlx
                 _currentDevice = deviceKind;
             }
 
-            // Tooltip and interactivity areas are collected only while the current device includes
-            // Interactive, so content meant only for print adds no hit areas.
-            if ((_currentDevice & TargetDeviceKind.Interactive) > 0)
+            // Tooltip and interactivity areas are collected only when the device the area was rendered
+            // with includes Interactive, so content meant only for print adds no hit areas.
+            if ((renderedDevice & TargetDeviceKind.Interactive) > 0)
             {
                 var area = new RectangleF(layoutArea.Left, layoutArea.Top, layoutArea.Width, layoutArea.Height);
                 var interactivityAreas = new List<InteractiveArea>();
@@ -725,7 +726,7 @@ namespace GrapeCity.QuaveRen.Viewer.Common.Rdlx
                     case DelayedTextCanvasItem ct:
                         // Without a delayed store, delayed text items are dropped, matching
                         // IsDrawStringWithDelayedContentSupported being false.
-                        if (delayedContent != null)
+                        if (delayedContent != null && (currentTargetDeviceKind & deviceKind) > 0)
                             RenderDelayedText(canvas, delayedContent, ct, bookmarkService);
                         break;
 

@@ -182,6 +182,7 @@ namespace GrapeCity.QuaveRen.Viewer.Common.Rdlx
 
 		public void PostRender(ILayoutArea layoutArea)
 		{
+			var renderedDevice = _currentDevice;
 			if (_areas.Count > 0 && _areas.Peek() == layoutArea)
 			{
 				_areas.Pop();
@@ -191,9 +192,9 @@ namespace GrapeCity.QuaveRen.Viewer.Common.Rdlx
 				AddItem(new SetTargetDeviceCanvasItem(device));
 				_currentDevice = device;
 			}
-			// Interactive regions are collected only while the current device includes Screen;
-			// print-only content gets no tooltips or actions.
-			if ((_currentDevice & TargetDeviceKind.Screen) <= 0)
+			// Interactive regions are collected only when the device the area was rendered with
+			// includes Screen; print-only content gets no tooltips or actions.
+			if ((renderedDevice & TargetDeviceKind.Screen) <= 0)
 				return;
 			var rect = new RectangleF(layoutArea.Left, layoutArea.Top, layoutArea.Width, layoutArea.Height);
 			var areas = new List<InteractiveArea>();
@@ -429,7 +430,7 @@ namespace GrapeCity.QuaveRen.Viewer.Common.Rdlx
 					case DelayedTextCanvasItem delayedTextItem:
 						// Without delayed content, deferred text items are skipped and nothing is
 						// drawn for them.
-						if (delayedContent != null)
+						if (delayedContent != null && (currentDevice & deviceKind) > 0)
 							RenderDelayedText(canvas, delayedContent, delayedTextItem, bookmarkService);
 						break;
 					case SetTargetDeviceCanvasItem deviceItem:
