@@ -243,10 +243,9 @@ namespace GrapeCity.QuaveRen.Viewer.Common.Rdlx
 					{
 						foreach (ParameterValue pv in defaults.Cast<ParameterValue>().Where((ParameterValue pv) => !_values.Contains(pv)))
 						{
-							// Defaults are matched with ==, which compares object references for
-							// boxed values, so a default matches only when it is the same
-							// instance.
-							IReportParameterValue reportParameterValue2 = availableValues.FirstOrDefault((IReportParameterValue v) => v.Value == pv.Value);
+							// Defaults are matched with Equals, so boxed values of the same
+							// content match.
+							IReportParameterValue reportParameterValue2 = availableValues.FirstOrDefault((IReportParameterValue v) => object.Equals(v.Value, pv.Value));
 							if (reportParameterValue2 != null)
 							{
 								Add(new RdlxReportParameterValue(pv, reportParameterValue2.Index));
