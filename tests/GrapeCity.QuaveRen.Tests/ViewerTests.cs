@@ -539,5 +539,15 @@ namespace GrapeCity.QuaveRen.Tests
 				Assert.IsType<FileNotFoundException>(Assert.IsType<Exception>(Assert.Single(errors.Errors)).InnerException);
 			}
 		}
+
+		/// <summary>An RPX report model closed before any report was loaded into it.</summary>
+		[Fact]
+		public void RpxReportDisposesBeforeAnyLoad()
+		{
+			var type = typeof(SectionDocument).Assembly.GetType("GrapeCity.QuaveRen.Viewer.Win.Rpx.RpxReport", true);
+			var report = (ReportModelBase)Activator.CreateInstance(type, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic,
+				null, new object[] { new SynchronizationContext(), new ViewerModel() }, null);
+			report.Dispose();
+		}
 	}
 }

@@ -108,7 +108,8 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Rpx
                 _doReportDisposing = false;
             }
 
-            _report.OnCancel -= StopWork;
+            if (_report != null)
+                _report.OnCancel -= StopWork;
 
             base.Dispose();
         }

@@ -128,7 +128,8 @@ namespace GrapeCity.QuaveRen.Viewer.Common
 				this._report.Dispose();
 				_doReportDisposing = false;
 			}
-			_report.OnCancel -= StopWork;
+			if (_report != null)
+				_report.OnCancel -= StopWork;
 			base.Dispose();
 		}
 

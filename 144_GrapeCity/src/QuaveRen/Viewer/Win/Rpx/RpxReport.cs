@@ -137,9 +137,9 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Rpx
 				_report.Dispose();
 				_doReportDisposing = false;
 			}
-			// Runs even without a loaded report, so Dispose expects one of the load methods to
-			// have set it.
-			_report.OnCancel -= StopWork;
+			// Skipped when no report was loaded, so Dispose also works before any load.
+			if (_report != null)
+				_report.OnCancel -= StopWork;
 			base.Dispose();
 		}
 
