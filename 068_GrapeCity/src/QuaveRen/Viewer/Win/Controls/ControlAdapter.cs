@@ -402,7 +402,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Controls
         private void ValueChanged(object sender, EventArgs __)
         {
             // Reports the selected item, not SelectedValue, cast to T.
-            OnContentChanged((T) _cb.SelectedItem);
+            OnContentChanged((T)(_cb.SelectedItem ?? default(T)));
         }
 
         protected override void SetValueImpl(T val)

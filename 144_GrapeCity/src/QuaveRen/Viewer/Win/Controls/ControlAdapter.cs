@@ -116,12 +116,11 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Controls
         }
 
         /// <summary>
-        /// The cast fails for a null selection when T is a value type, and for items of another
-        /// type.
+        /// The cast fails for items of another type; a null selection gives the default of T.
         /// </summary>
         private void ValueChanged(object sender, EventArgs __)
         {
-            OnContentChanged((T) _cb.SelectedItem);
+            OnContentChanged((T)(_cb.SelectedItem ?? default(T)));
         }
 
         protected override void SetValueImpl(T val)
