@@ -24,6 +24,8 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Controls
 		private PrinterSettings _printerSettingsTemp;
 
 		private IntPtr _defaultControlHwnd;
+		private EventHandler _propertiesClickHandler;
+		private EventHandler _advancedClickHandler;
 
 		static CustomPrintDialog() => EmbeddedResourceManager.InjectTo(typeof(PageSetupResources));
 
@@ -106,7 +108,9 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Controls
 				_propertiesButton.Visible = true;
 				_propertiesButton.Text = propertiesText;
 				_propertiesButton.Font = SystemFonts.DialogFont;
-				_propertiesButton.Click += (sender, args) => OnPropertiesButtonClick(hdlg, lparam);
+				_propertiesButton.Click -= _propertiesClickHandler;
+				_propertiesClickHandler = (sender, args) => OnPropertiesButtonClick(hdlg, lparam);
+				_propertiesButton.Click += _propertiesClickHandler;
 
 				// Calculate and set custom button position
 				var rcOk = GetWindowRect(hdlg, WinPrintDialog.GetDlgItem(hdlg, (int)WinPrintDialog.PrintDialogControls.IDOK));
@@ -122,7 +126,9 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Controls
 				_advancedButton.Font = SystemFonts.DialogFont;
 				// The handler reads AdvancedButtonAction at click time; the button is only visible
 				// when the action was non-null at WM_INITDIALOG.
-				_advancedButton.Click += (sender, args) => AdvancedButtonAction(_printerSettingsTemp);
+				_advancedButton.Click -= _advancedClickHandler;
+				_advancedClickHandler = (sender, args) => AdvancedButtonAction(_printerSettingsTemp);
+				_advancedButton.Click += _advancedClickHandler;
 			}
 
 			if (msg == (int)WinPrintDialog.PrintDialogMessages.WM_INITDIALOG)
@@ -312,9 +318,12 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Controls
 			try
 			{
 				bool result = WinPrintDialog.PrintDlg(pdlg);
-				// Settings are written back whatever PrintDlg returns, including when the user
+				// Settings are written back only when PrintDlg succeeds, not when the user
 				// cancels.
-				UpdatePrinterSettings(pdlg);
+				if (result)
+				{
+					UpdatePrinterSettings(pdlg);
+				}
 				return result;
 			}
 			catch (Exception e)
