@@ -211,9 +211,9 @@ namespace GrapeCity.QuaveRen.Viewer.Win.PageProcessor
         getLayout = Combine(getLayout, (index, pages) =>
           pages.Select(item =>
           {
-            // The rotation depends only on the sheet index, so all pages on one sheet turn alike:
-            // one quarter turn when paper and page orientation differ.
-            var rotate = GetRotation(_paperInfo.IsLandscape, _getPageInfo(index).IsLandscape);
+            // Each placed page is turned by its own orientation: one quarter turn when paper and
+            // page orientation differ.
+            var rotate = GetRotation(_paperInfo.IsLandscape, _getPageInfo(item.PageIndex).IsLandscape);
             return item.RotateBy(rotate);
           }));
       }

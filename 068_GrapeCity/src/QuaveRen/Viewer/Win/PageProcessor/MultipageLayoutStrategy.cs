@@ -270,7 +270,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win.PageProcessor
                 }));
             else
                 layoutAction = Combine(layoutAction, (index, pages) => pages.Select(item =>
-                    item.RotateBy(GetRotation(_paperInfo.IsLandscape, _getPageInfo(index).IsLandscape))));
+                    item.RotateBy(GetRotation(_paperInfo.IsLandscape, _getPageInfo(item.PageIndex).IsLandscape))));
             return layoutAction;
         }
 

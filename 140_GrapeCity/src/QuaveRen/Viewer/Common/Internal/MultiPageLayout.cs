@@ -358,7 +358,7 @@ namespace GrapeCity.QuaveRen.Viewer.Common.Internal
 				result = Combine(result, (index, pages) => pages.Select(item =>
 				{
 					var rotation = GetRotation(_paperInfo.IsLandscape,
-						_getPageInfo(index).IsLandscape);
+						_getPageInfo(item.PageIndex).IsLandscape);
 					return item.RotateBy(rotation);
 				}));
 			}

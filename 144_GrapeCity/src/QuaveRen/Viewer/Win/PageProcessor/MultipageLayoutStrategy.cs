@@ -223,8 +223,8 @@ namespace GrapeCity.QuaveRen.Viewer.Win.PageProcessor
 						.Select(item =>
 						{
 							// The paper's orientation is compared with the orientation of the
-							// sheet index's page, not the item's own page.
-							int rotation = GetRotation(_paperInfo.IsLandscape, _getPageInfo(index).IsLandscape);
+							// item's own page.
+							int rotation = GetRotation(_paperInfo.IsLandscape, _getPageInfo(item.PageIndex).IsLandscape);
 							return item.RotateBy(rotation);
 						}));
 			}
