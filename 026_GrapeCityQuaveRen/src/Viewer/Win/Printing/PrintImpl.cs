@@ -369,10 +369,10 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Printing
 
             var paperSize = size;
             var paperSizeName = paperSize.Name;
-            // PaperSize on the printer is in hundredths of an inch, so the report size is scaled
-            // by 100 and rounded; a 8.5 x 11 report size becomes 850 x 1100.
-            var width = (int)Math.Round(paperSize.Size.Width * 100);
-            var height = (int)Math.Round(paperSize.Size.Height * 100);
+            // PaperSize on the printer is in hundredths of an inch, so the report size, taken in
+            // inches, is scaled by 100 and rounded; a 8.5 x 11 report size becomes 850 x 1100.
+            var width = (int)Math.Round(paperSize.GetSizeIn().Width * 100);
+            var height = (int)Math.Round(paperSize.GetSizeIn().Height * 100);
 
             // Printer paper sizes are listed portrait, while the report size is given in its own
             // orientation, so landscape swaps the two sides before matching.

@@ -403,11 +403,11 @@ namespace GrapeCity.QuaveRen.Viewer.Common.Printing
             var paperSizeName = paperSize.Name;
             // Report paper sizes are in inches here, and PaperSize takes hundredths of an inch, so
             // 8.5 x 11 becomes 850 x 1100.
-            var width = (int)Math.Round(paperSize.Size.Width * 100);
+            var width = (int)Math.Round(paperSize.GetSizeIn().Width * 100);
             // A zero or negative report height means auto-height; the document's largest page
             // height is used instead, so 8.5 x 0 with a 14-inch maximum page gives 850 x 1400.
-            var height = paperSize.Size.Height > 0 ?
-                (int) Math.Round(paperSize.Size.Height*100) :
+            var height = paperSize.GetSizeIn().Height > 0 ?
+                (int) Math.Round(paperSize.GetSizeIn().Height*100) :
                 (int) Math.Round(maxSize.Height*100); // driver doesn't support auto-height, so try using maximum available height
             // Printer paper sizes are listed portrait, so the swap runs after conversion and
             // before the lookup; without it a landscape 11 x 8.5 report would never match Letter

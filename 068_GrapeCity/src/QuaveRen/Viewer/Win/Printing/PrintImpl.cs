@@ -375,8 +375,8 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Printing
 		{
 			printer.Landscape = isLandscape;
 			string paperSizeName = size.Name;
-			var pSize = size.Size;
-			// Report paper sizes are in inches while System.Drawing paper sizes are in hundredths
+			var pSize = size.GetSizeIn();
+			// The report paper size is taken in inches while System.Drawing paper sizes are in hundredths
 			// of an inch, e.g. 8.5 x 11 becomes 850 x 1100.
 			var width = (int)Math.Round(pSize.Width * 100);
 			var height = (int)Math.Round(pSize.Height * 100);

@@ -526,9 +526,9 @@ namespace GrapeCity.QuaveRen.Viewer.Common.Printing
             // Report sizes are multiplied by 100 to get the hundredths of an inch used by
             // System.Drawing.Printing, so 8.5 becomes 850. A height of zero or less falls back to
             // the document's maximum page height.
-            int width = (int)Math.Round(paperSizeUnit.Size.Width * 100.0),
+            int width = (int)Math.Round(paperSizeUnit.GetSizeIn().Width * 100.0),
                 height = (int)Math.Round(
-                    paperSizeUnit.Size.Height > 0.0 ? paperSizeUnit.Size.Height * 100.0 : maxSize.Height * 100.0);
+                    paperSizeUnit.GetSizeIn().Height > 0.0 ? paperSizeUnit.GetSizeIn().Height * 100.0 : maxSize.Height * 100.0);
 
             // Printer paper sizes are listed in portrait, so landscape swaps width and height
             // before they are matched. For example, 1100 x 850 becomes 850 x 1100.

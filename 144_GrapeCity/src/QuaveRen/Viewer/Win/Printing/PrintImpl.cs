@@ -354,8 +354,8 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Printing
 			// Report paper sizes are scaled by 100 to match System.Drawing.Printing.PaperSize,
 			// which is in hundredths of an inch. A width of 8.5 becomes 850, and Math.Round keeps
 			// a value like 8.2677 from being truncated to 826.
-			var width = (int) Math.Round(model.Size.Width*100);
-			var height = (int) Math.Round(model.Size.Height*100);
+			var width = (int) Math.Round(model.GetSizeIn().Width*100);
+			var height = (int) Math.Round(model.GetSizeIn().Height*100);
 
 			// Landscape reports swap the two dimensions before matching. For example, 1100 x 850
 			// is looked up as 850 x 1100 against the printer's paper list.
