@@ -549,5 +549,16 @@ namespace GrapeCity.QuaveRen.Tests
 				null, new object[] { new SynchronizationContext(), new ViewerModel() }, null);
 			report.Dispose();
 		}
+
+		/// <summary>The page setup dialog gets the watermark font's family name from the print options.</summary>
+		[Fact]
+		public void WatermarkFontFamilyReachesPageSetupByName()
+		{
+			var type = typeof(SectionDocument).Assembly.GetType("GrapeCity.QuaveRen.Viewer.Win.Printing.PrintOptionsExtension", true);
+			var watermark = new Extensibility.Printing.WatermarkOptions { Title = "Draft", Font = new Font(FontFamily.GenericSansSerif, 36f) };
+			var model = new GrapeCity.Viewer.Common.Model.PageSetup.WatermarkSettingsModel();
+			type.GetMethod("LoadTo", new[] { watermark.GetType(), model.GetType() }).Invoke(null, new object[] { watermark, model });
+			Assert.Equal(FontFamily.GenericSansSerif.Name, model.FontFamily);
+		}
 	}
 }

@@ -148,7 +148,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Printing
             // otherwise the existing font is kept.
             if (!string.IsNullOrEmpty(watermarkModel.FontFamily) && Math.Abs(watermarkModel.FontSize - 0) > 0.1)
             {
-                watermark.Font = CreateWatermarkFont(watermarkModel);
+                watermark.Font = CreateWatermarkFont(watermarkModel) ?? watermark.Font;
             }
             watermark.Color = System.Drawing.Color.FromArgb(watermarkModel.TextColor.ToArgb());
             watermark.Angle = watermarkModel.Angle;
@@ -181,9 +181,9 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Printing
             watermarkModel.Text = watermark.Title;
             // This reads watermark.Font without a null check, so a font must be set before
             // calling.
-            if (!string.IsNullOrEmpty(watermark.Font.FontFamily.ToString()) && Math.Abs(watermark.Font.SizeInPoints - 0) > 0.1)
+            if (!string.IsNullOrEmpty(watermark.Font.FontFamily.Name) && Math.Abs(watermark.Font.SizeInPoints - 0) > 0.1)
             {
-                watermarkModel.FontFamily = watermark.Font.FontFamily.ToString();
+                watermarkModel.FontFamily = watermark.Font.FontFamily.Name;
                 watermarkModel.FontSize = watermark.Font.SizeInPoints;
             }
             watermarkModel.TextColor = GrapeCity.Viewer.Common.Color.FromArgb(watermark.Color.ToArgb());

@@ -163,7 +163,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Printing
             watermark.Title = watermarkModel.Text;
             if(!string.IsNullOrEmpty(watermarkModel.FontFamily))
                 if(Math.Abs(watermarkModel.FontSize - 0) > 0.1)
-                    watermark.Font = CreateWatermarkFont(watermarkModel);
+                    watermark.Font = CreateWatermarkFont(watermarkModel) ?? watermark.Font;
             // Converts through the ARGB integer because the model and System.Drawing use different
             // colour types.
             watermark.Color = System.Drawing.Color.FromArgb(watermarkModel.TextColor.ToArgb());
@@ -197,10 +197,10 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Printing
         public static void LoadTo(this WatermarkOptions watermark, WatermarkSettingsModel watermarkModel)
         {
             watermarkModel.Text = watermark.Title;
-            if(!string.IsNullOrEmpty(watermark.Font.FontFamily.ToString()))
+            if(!string.IsNullOrEmpty(watermark.Font.FontFamily.Name))
                 if(Math.Abs(watermark.Font.SizeInPoints - 0) > 0.1)
                 {
-                    watermarkModel.FontFamily = watermark.Font.FontFamily.ToString();
+                    watermarkModel.FontFamily = watermark.Font.FontFamily.Name;
                     watermarkModel.FontSize = watermark.Font.SizeInPoints;
                 }
             watermarkModel.TextColor = GrapeCity.Viewer.Common.Color.FromArgb(watermark.Color.ToArgb());

@@ -180,7 +180,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Printing
             // otherwise the existing font of the new options object stays.
             if (!string.IsNullOrEmpty(watermarkModel.FontFamily) && Math.Abs(watermarkModel.FontSize - 0) > 0.1)
             {
-                watermark.Font = CreateWatermarkFont(watermarkModel);
+                watermark.Font = CreateWatermarkFont(watermarkModel) ?? watermark.Font;
             }
             // Colour goes through a packed ARGB integer because the model and System.Drawing use
             // different colour types.
@@ -227,9 +227,9 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Printing
             watermarkModel.Text = watermark.Title;
 
             // Font is dereferenced without a null check, so the options must carry a font here.
-            if (!string.IsNullOrEmpty(watermark.Font.FontFamily.ToString()) && Math.Abs(watermark.Font.SizeInPoints - 0) > 0.1)
+            if (!string.IsNullOrEmpty(watermark.Font.FontFamily.Name) && Math.Abs(watermark.Font.SizeInPoints - 0) > 0.1)
             {
-                watermarkModel.FontFamily = watermark.Font.FontFamily.ToString();
+                watermarkModel.FontFamily = watermark.Font.FontFamily.Name;
                 watermarkModel.FontSize = watermark.Font.SizeInPoints;
             }
             watermarkModel.TextColor = GrapeCity.Viewer.Common.Color.FromArgb(watermark.Color.ToArgb());

@@ -141,7 +141,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Printing
 			watermark.Title = watermarkModel.Text;
 			if (!string.IsNullOrEmpty(watermarkModel.FontFamily) && Math.Abs(watermarkModel.FontSize - 0) > 0.1)
 			{
-				watermark.Font = CreateWatermarkFont(watermarkModel);
+				watermark.Font = CreateWatermarkFont(watermarkModel) ?? watermark.Font;
 			}
 			watermark.Color = System.Drawing.Color.FromArgb(watermarkModel.TextColor.ToArgb());
 			watermark.Angle = watermarkModel.Angle;
