@@ -338,9 +338,9 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Rdlx
             var pageInfo = new SupportedPageInfo((int)Math.Ceiling(defPgWidth), (int)Math.Ceiling(defPgHeight), leftMargin, topMargin,
                 rightMargin, bottomMargin);
             // Size-to-fit on a single-column report uses the report body width and zero side
-            // margins. The height comes from the report, ignoring custom height and landscape.
+            // margins. The height stays the page height above, with custom height and landscape.
             if (config.SizeToFit && report.Body.Columns == 1)
-                pageInfo = new SupportedPageInfo((int)Math.Ceiling(width), (int)Math.Ceiling(reportPageHeight.ToTwips()), 0,
+                pageInfo = new SupportedPageInfo((int)Math.Ceiling(width), (int)Math.Ceiling(defPgHeight), 0,
                   topMargin, 0, bottomMargin);
 
             return pageInfo;

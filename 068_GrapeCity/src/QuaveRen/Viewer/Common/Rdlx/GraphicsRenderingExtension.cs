@@ -374,12 +374,11 @@ namespace GrapeCity.QuaveRen.Viewer.Common.Rdlx
 			int margin4 = GetMargin(config.MarginBottom, report.BottomMargin.ToTwips(), "Bottom");
 			float num3 = report.Width.ToTwips();
 			var supportedPageInfo = new SupportedPageInfo((int)Math.Ceiling(num), (int)Math.Ceiling(num2), margin, margin3, margin2, margin4);
-			// Size-to-fit uses the report body width with zero side margins. The height is the
-			// report's own page height, so it ignores both the custom height and the landscape
-			// swap.
+			// Size-to-fit uses the report body width with zero side margins. The height stays the
+			// page height computed above, with the custom height and the landscape swap.
 			if (config.SizeToFit && report.Body.Columns == 1)
 			{
-				supportedPageInfo = new SupportedPageInfo((int)Math.Ceiling(num3), (int)Math.Ceiling(pageHeight.ToTwips()), 0, margin3, 0, margin4);
+				supportedPageInfo = new SupportedPageInfo((int)Math.Ceiling(num3), (int)Math.Ceiling(num2), 0, margin3, 0, margin4);
 			}
 			return supportedPageInfo;
 		}

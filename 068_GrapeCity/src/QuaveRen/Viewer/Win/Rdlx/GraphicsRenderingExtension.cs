@@ -394,14 +394,14 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Rdlx
 				marginBottom);
 
 			// SizeToFit only applies to single-column bodies. It replaces the page width with the
-			// report width and drops the left and right margins. The height comes from the
-			// report's PageHeight, which ignores any custom height and Landscape.
+			// report width and drops the left and right margins. The height stays the page
+			// height computed above, including any custom height and Landscape.
 			if (config.SizeToFit && report.Body.Columns == 1)
 			{
 				var width = report.Width.ToTwips();
 				pageInfo = new SupportedPageInfo(
 					(int)Math.Ceiling(width),
-					(int)Math.Ceiling(report.PageHeight.ToTwips()),
+					(int)Math.Ceiling(pgHeight),
 					0,
 					marginTop,
 					0,
