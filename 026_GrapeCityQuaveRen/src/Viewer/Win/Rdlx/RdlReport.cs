@@ -239,6 +239,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Rdlx
                     if (!documentReadyCalled)
                     {
                         _consumer.Document = model;
+                        _consumer.ShowWaitMessage = false;
                     }
 
                     options.PageReady -= pageReadyCallback;
@@ -315,7 +316,17 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Rdlx
 
         public override void Dispose()
         {
+            // Rendering is cancelled and awaited first so the document is not disposed while it is
+            // still in use.
             _cancelTokenSource?.Cancel();
+            try
+            {
+                _renderingTask?.Wait();
+            }
+            catch (AggregateException)
+            {
+                // A cancelled or faulted render has already ended; disposal goes on.
+            }
 
             _disposablesCollection.Dispose();
 

@@ -211,7 +211,10 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Rdlx
                     // A short report whose pages never had a usable size still gets its document
                     // here.
                     if(!documentReadyCalled)
+                    {
                         _consumer.Document = model;
+                        _consumer.ShowWaitMessage = false;
+                    }
                     // The handler is removed so a later run reusing the same options does not fire
                     // this run's callback.
                     options.PageReady -= pageReadyCallback;
@@ -269,9 +272,17 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Rdlx
 
         public override void Dispose()
         {
-            // Rendering is cancelled first so the document is not disposed while it is still in
-            // use.
+            // Rendering is cancelled and awaited first so the document is not disposed while it is
+            // still in use.
             _cancelTokenSource?.Cancel();
+            try
+            {
+                _renderingTask?.Wait();
+            }
+            catch (AggregateException)
+            {
+                // A cancelled or faulted render has already ended; disposal goes on.
+            }
             _disposablesCollection.Dispose();
             if (_doDocumentDisposing)
             {

@@ -292,7 +292,10 @@ namespace GrapeCity.QuaveRen.Viewer.Common.Internal
             this.ExtractBookmarksAction?.Invoke();
 
             if (!documentReadyCalled)
+            {
               this._consumer.Document = model;
+              this._consumer.ShowWaitMessage = false;
+            }
 
             options.LoadCompleteCallback?.Invoke();
 
@@ -384,10 +387,18 @@ namespace GrapeCity.QuaveRen.Viewer.Common.Internal
     /// <inheritdoc />
     public override void Dispose()
     {
-      // The running render is cancelled before listeners and loaded reports are disposed. The
-      // document is disposed only when owned, and the flag is cleared so a second Dispose skips
-      // it.
+      // The running render is cancelled and awaited before listeners and loaded reports are
+      // disposed. The document is disposed only when owned, and the flag is cleared so a second
+      // Dispose skips it.
       this._cancelTokenSource?.Cancel();
+      try
+      {
+        this._renderingTask?.Wait();
+      }
+      catch (AggregateException)
+      {
+        // A cancelled or faulted render has already ended; disposal goes on.
+      }
       this._disposablesCollection?.Dispose();
       if (this._doDocumentDisposing)
       {
