@@ -26,12 +26,17 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Rdlx
 		#endregion
 
 		public RdlxReportParameter(Parameter parameter)
+			: this(parameter, true)
+		{
+		}
+
+		private RdlxReportParameter(Parameter parameter, bool useDefault)
 		{
 			_parameter = parameter;
 			// Available values are built before the chosen values, because the chosen-values
 			// collection looks up each value's index in them.
 			_availableValues = new RdlxReportParameterValueCollection(_parameter.ValidValues);
-			InitValuesCollection(true);
+			InitValuesCollection(useDefault);
 			// State is read after the values collection exists, so any defaults it adds are
 			// already in the engine's value list.
 			UpdateState();
@@ -185,7 +190,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Rdlx
                 // Each call wraps the dependents in new objects, so they are not the instances the
                 // viewer already holds and do not share their state or events.
                 return _parameter.DependentParameters.Cast<object>()
-                    .Select(param => new RdlxReportParameter((Parameter)param))
+                    .Select(param => new RdlxReportParameter((Parameter)param, false))
                     .Cast<IReportParameter>()
                     .ToArray();
 			}
@@ -388,7 +393,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Rdlx
 					{
 						foreach (ParameterValue value in values.Cast<ParameterValue>())
 						{
-                            IReportParameterValue parValue = availableValues.FirstOrDefault(v => v.Value.Equals(value.Value));
+                            IReportParameterValue parValue = availableValues.FirstOrDefault(v => object.Equals(v.Value, value.Value));
 							if (parValue != null)
 								Add(new RdlxReportParameterValue(value, parValue.Index));
 						}

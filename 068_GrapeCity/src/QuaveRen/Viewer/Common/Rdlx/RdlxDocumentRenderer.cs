@@ -220,7 +220,7 @@ namespace GrapeCity.QuaveRen.Viewer.Common.Rdlx
 							ParameterValue value = item2;
 							// Current values are matched with Equals, so boxed values of the same
 							// content match.
-							IReportParameterValue reportParameterValue = availableValues.FirstOrDefault((IReportParameterValue v) => v.Value.Equals(value.Value));
+							IReportParameterValue reportParameterValue = availableValues.FirstOrDefault((IReportParameterValue v) => object.Equals(v.Value, value.Value));
 							if (reportParameterValue != null)
 							{
 								Add(new RdlxReportParameterValue(value, reportParameterValue.Index));
@@ -547,7 +547,7 @@ namespace GrapeCity.QuaveRen.Viewer.Common.Rdlx
 			{
 				// A new wrapper is made on every read, so the items returned are never the same
 				// instances across calls.
-				return _parameter.DependentParameters.Cast<object>().Select((object param) => new RdlxReportParameter((Parameter)param)).Cast<IReportParameter>()
+				return _parameter.DependentParameters.Cast<object>().Select((object param) => new RdlxReportParameter((Parameter)param, useDefault: false)).Cast<IReportParameter>()
 					.ToArray();
 			}
 		}
@@ -589,10 +589,15 @@ namespace GrapeCity.QuaveRen.Viewer.Common.Rdlx
 		}
 
 		public RdlxReportParameter(Parameter parameter)
+			: this(parameter, useDefault: true)
+		{
+		}
+
+		private RdlxReportParameter(Parameter parameter, bool useDefault)
 		{
 			_parameter = parameter;
 			_availableValues = new RdlxReportParameterValueCollection(_parameter.ValidValues);
-			InitValuesCollection(useDefault: true);
+			InitValuesCollection(useDefault);
 			UpdateState();
 			if (_parameter.SelectAllValue != null)
 			{

@@ -18,10 +18,15 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Rdlx
 		private bool _selectAll;
 
 		public RdlxReportParameter(Parameter parameter)
+			: this(parameter, true)
+		{
+		}
+
+		private RdlxReportParameter(Parameter parameter, bool useDefault)
 		{
 			_parameter = parameter;
 			_availableValues = new RdlxReportParameterValueCollection(_parameter.ValidValues);
-			InitValuesCollection(true);
+			InitValuesCollection(useDefault);
 			UpdateState();
 			if(_parameter.SelectAllValue != null)
 				_selectAll = parameter.Values.Contains(_parameter.SelectAllValue);
@@ -85,7 +90,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Rdlx
 				// A new wrapper is built on each read, so callers get separate instances from the
 				// ones held elsewhere and no event subscriptions carry over.
 				return _parameter.DependentParameters.Cast<Parameter>()
-					.Select(param => new RdlxReportParameter(param))
+					.Select(param => new RdlxReportParameter(param, false))
 					.Cast<IReportParameter>().ToArray();
 			}
 		}
@@ -268,7 +273,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Rdlx
 							// index of the matching available value rather than a running counter,
 							// so selections line up with the choice list; values absent from the
 							// choices are dropped.
-							var avalue = availableValues.FirstOrDefault(v => v.Value.Equals(pvalue.Value));
+							var avalue = availableValues.FirstOrDefault(v => object.Equals(v.Value, pvalue.Value));
 							if (avalue != null)
 								Add(new RdlxReportParameterValue(pvalue, avalue.Index));
 						}

@@ -66,7 +66,7 @@ namespace GrapeCity.QuaveRen.Viewer.Common.Internal
 							// Each available entry can match only once, since it is removed after
 							// use. Duplicate current values therefore map to separate entries, and
 							// values not offered are dropped.
-							var rightParam = tempAvailable.FirstOrDefault(v => v.Value.Equals(value.Value));
+							var rightParam = tempAvailable.FirstOrDefault(v => object.Equals(v.Value, value.Value));
 							if (rightParam != null)
 							{
 								Add(new Presentation(value, rightParam.Index));
@@ -314,10 +314,15 @@ namespace GrapeCity.QuaveRen.Viewer.Common.Internal
 		#endregion
 
 		public ReportParameter(Parameter parameter)
+			: this(parameter, true)
+		{
+		}
+
+		private ReportParameter(Parameter parameter, bool useDefault)
 		{
 			_parameter = parameter;
 			ResetValidAndAvailableValues();
-			InitValuesCollection(true);
+			InitValuesCollection(useDefault);
 			UpdateState();
 			if (_parameter.SelectAllValue != null)
 			{
@@ -420,7 +425,7 @@ namespace GrapeCity.QuaveRen.Viewer.Common.Internal
 				// Creates new wrappers on every read, so callers do not get the same instances
 				// twice.
 				return _parameter.DependentParameters.Cast<object>()
-					.Select(param => new ReportParameter((Parameter)param))
+					.Select(param => new ReportParameter((Parameter)param, false))
 					.Cast<IReportParameter>()
 					.ToArray();
 			}

@@ -140,7 +140,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Ars
 						foreach (ParameterValue pv in exValues)
 						{
 							var p = pv;
-							var item = availableValues.FirstOrDefault(v =>  v.Value.Equals(p.Value));
+							var item = availableValues.FirstOrDefault(v =>  object.Equals(v.Value, p.Value));
 							if (item != null)
 							{
 								Add(new ArsReportParameterValue(p, item.Index));

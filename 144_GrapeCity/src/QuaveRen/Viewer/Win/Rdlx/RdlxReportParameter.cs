@@ -29,12 +29,17 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Rdlx
     private string _extendedInfo = string.Empty;
 
     public RdlxReportParameter( Parameter parameter )
+      : this( parameter, true )
+    {
+    }
+
+    private RdlxReportParameter( Parameter parameter, bool useDefault )
     {
       _parameter = parameter;
       // The available values must be built before InitValuesCollection, because the values
       // collection takes each selected item's Index from them.
       _availableValues = new RdlxReportParameterValueCollection( _parameter.ValidValues );
-      InitValuesCollection();
+      InitValuesCollection( useDefault );
       UpdateState();
       // Select-all is on only if the parameter's stored values already hold the special select-all
       // value. With no such value defined, it stays false.
@@ -127,7 +132,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Rdlx
       {
         // Each call makes new wrappers, so they share no state or event subscriptions with
         // wrappers made earlier.
-        return _parameter.DependentParameters.Cast<Parameter>().Select( param => new RdlxReportParameter( param ) ).Cast<IReportParameter>().ToArray();
+        return _parameter.DependentParameters.Cast<Parameter>().Select( param => new RdlxReportParameter( param, false ) ).Cast<IReportParameter>().ToArray();
       }
     }
 
@@ -185,7 +190,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Rdlx
 
       if( !_values.Equals( _parameter.Values ) )
       {
-        InitValuesCollection();
+        InitValuesCollection( true );
         RaisePropertyChanged( () => Values );
       }
     }
@@ -217,9 +222,9 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Rdlx
     /// A new collection and handler replace the old ones, so earlier subscribers keep listening to
     /// a collection that is no longer used.
     /// </summary>
-    private void InitValuesCollection()
+    private void InitValuesCollection( bool useDefault )
     {
-      _values = new RdlxReportParameterValueCollection( _parameter.Values, _parameter.DefaultValues, _parameter.MultiValue, _availableValues );
+      _values = new RdlxReportParameterValueCollection( _parameter.Values, useDefault ? _parameter.DefaultValues : new ParameterValueCollection(), _parameter.MultiValue, _availableValues );
       _values.CollectionChanged += ( sender, args ) =>
       {
         // Any edit made by hand cancels select-all. When the wrapper now holds fewer items than
@@ -309,7 +314,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Rdlx
               // Only values that appear among the available values are shown, and each one takes
               // the index of its matching choice. For example, if a value matches available item
               // 3, it gets Index 3.
-              var parameterValue = availableValues.FirstOrDefault( v => v.Value.Equals( value.Value ) );
+              var parameterValue = availableValues.FirstOrDefault( v => object.Equals( v.Value, value.Value ) );
               if( parameterValue != null )
                 Add( new RdlxReportParameterValue( value, parameterValue.Index ) );
             }

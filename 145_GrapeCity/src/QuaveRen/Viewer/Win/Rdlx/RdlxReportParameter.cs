@@ -24,12 +24,17 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Rdlx
 		private string _extendedInfo=string.Empty;
 
 		public RdlxReportParameter( Parameter parameter )
+			: this( parameter, true )
+		{
+		}
+
+		private RdlxReportParameter( Parameter parameter, bool useDefault )
 		{
 			_parameter=parameter;
 			_availableValues=new RdlxReportParameterValueCollection( _parameter.ValidValues );
 			// Edits made through Values go straight into the parameter's own collection, so every
 			// change re-reads its state.
-			_values=new RdlxReportParameterValueCollection( _parameter.Values, _parameter.DefaultValues, _parameter.MultiValue );
+			_values=new RdlxReportParameterValueCollection( _parameter.Values, useDefault?_parameter.DefaultValues:new ParameterValueCollection(), _parameter.MultiValue );
 			_values.CollectionChanged+=( sender, args )=>
 			{
 				this.RaisePropertyChanged( ()=>Values );
@@ -148,7 +153,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Rdlx
 			{
 				// Each read creates new wrappers, so the results are not the instances held by the
 				// viewer and have their own change handlers.
-				return _parameter.DependentParameters.Cast<Parameter>().Select( param=>new RdlxReportParameter( param ) ).Cast<IReportParameter>().ToArray();
+				return _parameter.DependentParameters.Cast<Parameter>().Select( param=>new RdlxReportParameter( param, false ) ).Cast<IReportParameter>().ToArray();
 			}
 		}
 
