@@ -131,7 +131,8 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Rpx
 				_doReportDisposing = false;
 			}
 			// Unsubscribing is harmless for file and stream loads, which never subscribed.
-			_report.OnCancel -= StopWork;
+			if (_report != null)
+				_report.OnCancel -= StopWork;
 			base.Dispose();
 		}
 
