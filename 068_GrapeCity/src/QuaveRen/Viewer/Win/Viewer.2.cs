@@ -404,7 +404,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win
         { Keys.Control | Keys.M, SafeExecuteCommand(model.SetViewType, new ViewTypeParameters(ViewType.Continuous)) },
         { Keys.Control | Keys.S, SafeExecuteCommand(model.SetViewType, new ViewTypeParameters(ViewType.SinglePage)) },
         { Keys.Control | Keys.I, SafeExecuteCommand(model.SetViewType, new ViewTypeParameters(ViewType.MultiPage, 2, 2)) },
-        { Keys.Control | Keys.O, () => SafeExecuteCommand(model.OpenReport) },
+        { Keys.Control | Keys.O, SafeExecuteCommand(model.OpenReport) },
         { Keys.F5, SafeExecuteCommand(model.RefreshReport) },
         { Keys.Control | Keys.G, SafeExecuteCommand(model.FocusOnPageNumber) },
         { Keys.Control | Keys.C, SafeExecuteCommand(model.CopySelection) },
