@@ -50,7 +50,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win
                         // and they cannot be toggled.
                         if (val != 0)
                         {
-                            flagList.Items.Add(names[i], (selected & val) != 0);
+                            flagList.Items.Add(names[i], (selected & val) == val);
                         }
                     }
                 }
@@ -89,7 +89,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win
                 }
         
                 // Return the value as an Enum.
-                value = Enum.Parse(value.GetType(), resultValue);
+                value = resultValue.Length == 0 ? Enum.ToObject(value.GetType(), 0) : Enum.Parse(value.GetType(), resultValue);
             }
         
             return value;

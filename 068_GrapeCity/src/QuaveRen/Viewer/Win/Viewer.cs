@@ -520,14 +520,14 @@ namespace GrapeCity.QuaveRen.Viewer.Win
 				return base.EditValue(context, provider, value);
 
 			// Zero-valued members get no check box, because ANDing any value with zero is always
-			// zero. A member is pre-checked when it shares any bit with the current value: with A
-			// = 1, B = 2, AB = 3 and a current value of 1, both A and AB start checked.
+			// zero. A member is pre-checked when all its bits are in the current value: with A
+			// = 1, B = 2, AB = 3 and a current value of 1, only A starts checked.
 			for (var i = 0; i < cnt; i++)
 				if (names[i] != null && names[i].Length > 0)
 				{
 					var v = (int)values.GetValue(i);
 					if (v != 0)
-						cb.Items.Add(names[i], (n & v) != 0);
+						cb.Items.Add(names[i], (n & v) == v);
 				}
 
 			cb.CheckOnClick = true;
@@ -563,7 +563,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win
 				}
 
 			// Parsing is case-sensitive, which matches names taken straight from Enum.GetNames.
-			value = Enum.Parse(value.GetType(), s, false);
+			value = s.Length == 0 ? Enum.ToObject(value.GetType(), 0) : Enum.Parse(value.GetType(), s, false);
 			return value;
 		}
 	}

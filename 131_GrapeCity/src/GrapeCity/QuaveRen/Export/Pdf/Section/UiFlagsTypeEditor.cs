@@ -44,7 +44,7 @@ namespace GrapeCity.QuaveRen.Export.Pdf.Section
                         // A zero member never tests as set, so it is not listed; it is picked only
                         // when nothing is ticked.
                         if (valueOfEnum != 0)
-                            checkedList.Items.Add(names[i], ((intValue & valueOfEnum) != 0));
+                            checkedList.Items.Add(names[i], ((intValue & valueOfEnum) == valueOfEnum));
                     }
                 }
                 checkedList.CheckOnClick = true;
