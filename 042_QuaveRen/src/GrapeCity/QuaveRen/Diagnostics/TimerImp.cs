@@ -10,10 +10,11 @@ namespace GrapeCity.QuaveRen.Diagnostics
 		#region Fields
 
 		/// <summary>
-		/// Both stamps start at construction time, so Elapsed is 0 until Stop is called.
+		/// Both stamps start at construction time, so Elapsed is 0 before the first Start or Stop.
 		/// </summary>
 		private DateTime	_started = DateTime.Now;
 		private DateTime	_stopped = DateTime.Now;
+		private bool		_isStarted;
 
 		#endregion Fields
 
@@ -26,14 +27,16 @@ namespace GrapeCity.QuaveRen.Diagnostics
 		#region Interface ITimer
 		void ITimer.Start()
 		{ 
-			// Only Start and Stop update the stamps, so Elapsed does not move while the timer runs
-			// and reads the last Start–Stop interval.
+			// While the timer runs, Elapsed is measured to now; after Stop it reads the last
+			// Start–Stop interval.
 			_started = DateTime.Now;
+			_isStarted = true;
 		}
 
 		double ITimer.Stop()
 		{ 
 			_stopped = DateTime.Now;
+			_isStarted = false;
 			return Elapsed;
 		}
 
@@ -41,7 +44,7 @@ namespace GrapeCity.QuaveRen.Diagnostics
 		{
 			get
 			{
-				TimeSpan diff = _stopped.Subtract(_started);
+				TimeSpan diff = (_isStarted ? DateTime.Now : _stopped).Subtract(_started);
 				// DateTime.Now is local time, so a clock or daylight-saving change between the
 				// stamps shows up in the result, which can be negative.
 				return diff.TotalSeconds;

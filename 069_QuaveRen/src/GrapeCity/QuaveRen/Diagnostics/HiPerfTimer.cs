@@ -108,11 +108,12 @@ namespace GrapeCity.QuaveRen.Diagnostics
     internal sealed class TimerImp : ITimer
     {
         /// <summary>
-        /// Both fields start at construction, so Elapsed is 0 until Stop and Stop without Start
-        /// measures from construction.
+        /// Both fields start at construction, so Elapsed is 0 before the first Start or Stop, and
+        /// Stop without Start measures from construction.
         /// </summary>
         private DateTime _started = DateTime.Now;
         private DateTime _stopped = DateTime.Now;
+        private bool _isStarted;
 
         internal TimerImp()
         {
@@ -121,11 +122,13 @@ namespace GrapeCity.QuaveRen.Diagnostics
         void ITimer.Start()
         {
             _started = DateTime.Now;
+            _isStarted = true;
         }
 
         double ITimer.Stop()
         {
             _stopped = DateTime.Now;
+            _isStarted = false;
             return Elapsed;
         }
 
@@ -133,7 +136,7 @@ namespace GrapeCity.QuaveRen.Diagnostics
         {
             // Wall-clock time, so clock adjustments during a measurement can change or even
             // reverse the result.
-            get { return _stopped.Subtract(_started).TotalSeconds; }
+            get { return (_isStarted ? DateTime.Now : _stopped).Subtract(_started).TotalSeconds; }
         }
     }
 
