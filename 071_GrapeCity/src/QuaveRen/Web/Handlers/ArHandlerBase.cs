@@ -200,9 +200,8 @@ namespace GrapeCity.QuaveRen.Web.Handlers
 				}
 				if ( param != null )
 				{
-					// The value is decoded once more after the query string's own decoding, so an
-					// encoded "%2520" arrives as a space.
-					param.Value = HttpUtility.UrlDecode( request.QueryString[ key ] );
+					// The query string's own decoding already yields the value as it was sent.
+					param.Value = request.QueryString[ key ];
 				}
 			}
 		}

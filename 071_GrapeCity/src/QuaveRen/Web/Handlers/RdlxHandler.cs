@@ -238,7 +238,7 @@ namespace GrapeCity.QuaveRen.Web.Handlers
 			// parameters absent from the query keep their values.
 			foreach ( var parameter in document.Parameters.Cast<Parameter>().Where( p => request.QueryString.AllKeys.Contains( p.Name ) ) )
 			{
-				parameter.CurrentValue = HttpUtility.UrlDecode( request.QueryString[ parameter.Name ] );
+				parameter.CurrentValue = request.QueryString[ parameter.Name ];
 			}
 		}
 	}
