@@ -122,7 +122,7 @@ namespace GrapeCity.QuaveRen.Web.Handlers
 
 					// Rdf2 and the filtered PDF path both go through a SectionDocument; Rdf3 and
 					// plain PDF or HTML stream the rendered output directly.
-					if ( format == OutputFormat.Rdf2 || usePdfExportFilter )
+					if ( format == OutputFormat.Rdf2 || ( format == OutputFormat.Pdf && usePdfExportFilter ) )
 					{
 						var stream = provider.GetPrimaryStream().OpenStream();
 						if ( stream == null ) { return; }
@@ -131,7 +131,7 @@ namespace GrapeCity.QuaveRen.Web.Handlers
 							section.Load( stream );
 							// Pdf with the filter gives PDF; the only other case reaching here is
 							// Rdf2.
-							if ( format == OutputFormat.Pdf || usePdfExportFilter )
+							if ( format == OutputFormat.Pdf )
 							{
 								SendPDFResponse( section, context );
 							}
