@@ -14,7 +14,7 @@ namespace GrapeCity.QuaveRen.Web.Internal
 	/// Maps the viewer's URL patterns onto ViewerApi calls. Routes have no HTTP-method constraint,
 	/// so any verb reaching a matching URL is handled.
 	/// </summary>
-	internal static class ParameterValuesEndpoint
+	internal static partial class ParameterValuesEndpoint
 	{
 		/// <summary>
 		/// Gives each route its own delegate. A new async handler is created per request, so the
