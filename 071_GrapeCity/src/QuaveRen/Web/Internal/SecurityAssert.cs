@@ -38,8 +38,10 @@ namespace GrapeCity.QuaveRen.Web.Internal
             }
             catch (SecurityException)
             {
-                // A SecurityException means the assert was denied, so the action runs again
-                // without elevated rights.
+                // A SecurityException before the assert took effect means the assert was denied,
+                // so the action runs without elevated rights.
+                if (throwSecurityException)
+                    throw;
                 action(false);
             }
             catch (InvalidOperationException)
