@@ -43,7 +43,9 @@ namespace GrapeCity.QuaveRen.Web
 				     var path = name.Split( '_' );
 				     for (var i = 0; i < path.Length; i++)
 				     {
-					     value = value.GetProperty(path[i]);
+					     if (!value.TryGetProperty(path[i], out JsonElement next))
+						     return null;
+					     value = next;
 				     }
 				     return value.GetString();
                 }
