@@ -37,8 +37,11 @@ namespace GrapeCity.Viewer.Common
 
         public override bool Equals(object obj)
         {
-            // Unboxes without a type check, so null or any other type throws instead of returning
-            // false.
+            // Null or any other type returns false before unboxing.
+            if (!(obj is Margin))
+            {
+                return false;
+            }
             var margin = (Margin) obj;
             if (FloatEquals(margin.Left, Left) && 
                 FloatEquals(margin.Right, Right) &&

@@ -65,8 +65,10 @@ namespace GrapeCity.Viewer.Common
 
         public override bool Equals(object obj)
         {
-            // The cast throws InvalidCastException for a non-Margin object and
-            // NullReferenceException for null. GetHashCode is not overridden to match.
+            // Null or any other type returns false before the cast. GetHashCode is not overridden
+            // to match.
+            if (!(obj is Margin))
+                return false;
             var margin = (Margin)obj;
             return FloatEquals(margin.Left, Left)
                 && FloatEquals(margin.Right, Right)
