@@ -132,9 +132,13 @@ namespace GrapeCity.Viewer.Common.Model
             // contents are unrelated.
             var modelDisposable = model.Listen(getter1, () => { subscribe(); action(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset)); });
             subscribe();
-            // The inner handle is captured now, so a collection assigned later is not covered when
-            // this handle is disposed.
-            return DisposablesCollection.From(innerDisposable, modelDisposable);
+            // The inner handle is read when this handle is disposed, so a collection assigned later
+            // is covered too.
+            return new DisposableExt<bool>(_ =>
+            {
+                innerDisposable?.Dispose();
+                modelDisposable?.Dispose();
+            }, true);
         }
 
         public static IDisposable ListenCollection<TModel1, TModel2, TValue>(
@@ -274,9 +278,9 @@ namespace GrapeCity.Viewer.Common.Model
             NotifyCollectionChangedEventHandler collectionChanged =
                 (sender, args) =>
                 {
-                    // Index handling relies on NewStartingIndex, which holds the changed position
-                    // only for Add and Replace; the Remove branch reads the same value.
-                    var index = args.NewStartingIndex;
+                    // Index handling uses NewStartingIndex for Add and Replace and OldStartingIndex
+                    // for Remove.
+                    var index = args.Action == NotifyCollectionChangedAction.Remove ? args.OldStartingIndex : args.NewStartingIndex;
                     switch (args.Action)
                     {
                         case NotifyCollectionChangedAction.Reset:
@@ -293,7 +297,7 @@ namespace GrapeCity.Viewer.Common.Model
                             Action<int> insertAt = startIndex =>
                             {
                                 unsubscribe(range.Value.End);
-                                for (var acc = startIndex + 1; acc < list.Count && acc <= range.Value.End; acc++)
+                                for (var acc = Math.Min(list.Count - 1, range.Value.End); acc > startIndex; acc--)
                                 {
                                     subscribed[acc] = subscribed[acc - 1];
                                 }
@@ -380,7 +384,7 @@ namespace GrapeCity.Viewer.Common.Model
             var subscribed = list.Select(subscribeItem).ToList();
             var handler = new NotifyCollectionChangedEventHandler((sender, args) =>
             {
-                var index = args.NewStartingIndex;
+                var index = args.Action == NotifyCollectionChangedAction.Remove ? args.OldStartingIndex : args.NewStartingIndex;
                 switch (args.Action)
                 {
                     case NotifyCollectionChangedAction.Reset:

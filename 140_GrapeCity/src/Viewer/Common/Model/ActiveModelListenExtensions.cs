@@ -201,7 +201,8 @@ namespace GrapeCity.Viewer.Common.Model
 
             subscribe();
 
-            return DisposablesCollection.From(innerDisposable, disposable);
+            // The inner handle is read at disposal, so a collection assigned later is covered too.
+            return DisposablesCollection.From(() => innerDisposable?.Dispose(), () => disposable?.Dispose());
         }
         /// <summary>
         /// Starts collection listening for the inner model of the model.
