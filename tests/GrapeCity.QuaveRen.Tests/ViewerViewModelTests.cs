@@ -117,5 +117,12 @@ namespace GrapeCity.QuaveRen.Tests
 				Assert.Equal(1, search.SearchResults[0].Result.PageIndex);
 			}
 		}
+
+		[Fact]
+		public void OpenRangesParseAndTranslateAsOpen()
+		{
+			Assert.True(Range.Parse("0-", true).IsEndOpen);
+			Assert.True(Range.Translate(new Range(0, null), 5).Contains(int.MaxValue));
+		}
 	}
 }

@@ -30,8 +30,8 @@ namespace GrapeCity.Viewer.Common.Model
 				throw new ArgumentException( "Positive length is expected" );
 
 			Start = start;
-			// A missing length makes the range open-ended; Start 5 gets length MaxValue - 5.
-			var len = length ?? ( Int32.MaxValue - start );
+			// A missing length makes the range open-ended; any Start gets length Int32.MaxValue.
+			var len = length ?? Int32.MaxValue;
 			Length = len;
 		}
 
@@ -102,6 +102,8 @@ namespace GrapeCity.Viewer.Common.Model
 			// A missing start defaults to the first page, 0 or 1 depending on numbering.
 			var start = items[ 0 ] ?? ( isZeroBased ? 0 : 1 );
 			var end = items[ 1 ] ?? Int32.MaxValue;
+			if ( !items[ 1 ].HasValue )
+				return new Range( start, null );
 
 			// Reversed bounds are accepted, so "7-3" gives Start 3 and Length 5.
 			int length = Math.Abs( start - end ) + 1;

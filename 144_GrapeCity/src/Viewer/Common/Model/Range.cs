@@ -37,7 +37,7 @@ namespace GrapeCity.Viewer.Common.Model
                 throw new ArgumentException("Positive length is expected");
             Start = start;
             // A null length makes the range open, extending to int.MaxValue.
-            Length = length ?? (int.MaxValue - start);
+            Length = length ?? int.MaxValue;
         }
 
         /// <summary>
@@ -125,9 +125,10 @@ namespace GrapeCity.Viewer.Common.Model
             // A missing start defaults to the first page index for the chosen base. "5-2" is
             // normalized to start 2, length 4.
             var start = splits[0] ?? (isZeroBased ? 0 : 1);
-            // "3-" gives end int.MaxValue, and length MaxValue-3+1 does not overflow because start
-            // is at least 0.
+            // "3-" gives an open range from 3.
             var end = splits[1] ?? int.MaxValue;// if there is an end, we can enumerate as much as we like
+            if (!splits[1].HasValue)
+                return new Range(start, null);
             return new Range(Math.Min(start, end), Math.Abs(start - end) + 1);
         }
 

@@ -53,9 +53,9 @@ namespace GrapeCity.Viewer.Common.Model
 			if (length.HasValue && length.Value <= 0)
 				throw new ArgumentException("Positive length is expected");
 			Start = start;
-			// An open range gets a length of int.MaxValue - start, so start + length - 1 does not
-			// overflow; for example start 5 gives End int.MaxValue - 1.
-			Length = length ?? int.MaxValue - start;
+			// An open range gets a length of int.MaxValue, which End reports as int.MaxValue
+			// whatever the start.
+			Length = length ?? int.MaxValue;
 		}
 
 		/// <summary>
@@ -173,6 +173,8 @@ namespace GrapeCity.Viewer.Common.Model
 				throw new ArgumentException("Incorrect range");
 			var start = bounds[0] ?? (isZeroBased ? 0 : 1);
 			var end = bounds[1] ?? int.MaxValue;
+			if (!bounds[1].HasValue)
+				return new Range(start, null);
 			// The bounds may come in reverse order, so "5-2" gives start 2 and length 4, covering
 			// 2 to 5.
 			var length = Math.Abs(start - end) + 1;
