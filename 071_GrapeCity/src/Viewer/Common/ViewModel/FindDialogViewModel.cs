@@ -68,7 +68,8 @@ namespace GrapeCity.Viewer.Common.ViewModel
 					// Opening the dialog makes the next search restart from the current page;
 					// closing also clears the highlight.
 					_dialogJustOpened = model.IsFindDialogVisible;
-					model.Document.HighlightSearchResult = SearchResult.BeforeBegin;
+					if (model.Document != null)
+						model.Document.HighlightSearchResult = SearchResult.BeforeBegin;
 					RaisePropertyChanged(() => IsVisible);
 				});
 			}
@@ -91,7 +92,7 @@ namespace GrapeCity.Viewer.Common.ViewModel
 				BumpSearchHistory(_searchString);
 			}, () => !string.IsNullOrEmpty(_searchString) &&
 					!string.IsNullOrEmpty(_searchString.Trim()) &&
-					model.Document.PageCount > 0 &&
+					model.Document != null && model.Document.PageCount > 0 &&
 					_documentSearchable != null);
 		}
 

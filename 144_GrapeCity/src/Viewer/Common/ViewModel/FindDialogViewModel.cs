@@ -60,7 +60,8 @@ namespace GrapeCity.Viewer.Common.ViewModel
           // Opening the dialog marks the next search as starting from the current page; opening or
           // closing also clears the highlight.
           this._dialogJustOpened = model.IsFindDialogVisible;
-          model.Document.HighlightSearchResult = SearchResult.BeforeBegin;
+          if (model.Document != null)
+            model.Document.HighlightSearchResult = SearchResult.BeforeBegin;
           this.RaisePropertyChanged(() => this.IsVisible);
         }));
       }
@@ -86,7 +87,7 @@ namespace GrapeCity.Viewer.Common.ViewModel
         // and a searchable document.
         if (!string.IsNullOrEmpty(this._searchString) && !string.IsNullOrEmpty(this._searchString.Trim()))
         {
-          int? pageCount = model.Document.PageCount;
+          int? pageCount = model.Document?.PageCount;
           if (pageCount.GetValueOrDefault() > 0 && pageCount.HasValue)
             return this._documentSearchable != null;
         }

@@ -70,7 +70,8 @@ namespace GrapeCity.Viewer.Common.ViewModel
                                        // current page. Highlighting is cleared on both open and
                                        // close.
                                        _dialogJustOpened = model.IsFindDialogVisible;
-                                       model.Document.HighlightSearchResult = SearchResult.BeforeBegin;
+                                       if (model.Document != null)
+                                           model.Document.HighlightSearchResult = SearchResult.BeforeBegin;
                                        RaisePropertyChanged(() => IsVisible);
                                    });
             }
@@ -87,7 +88,7 @@ namespace GrapeCity.Viewer.Common.ViewModel
             Func<bool> canExecute =
                 () => !string.IsNullOrEmpty(_searchString) &&
                       !string.IsNullOrEmpty(_searchString.Trim()) &&
-                      model.Document.PageCount > 0 &&
+                      model.Document != null && model.Document.PageCount > 0 &&
                       _documentSearchable != null;
 
             return new DelegateCommand(
