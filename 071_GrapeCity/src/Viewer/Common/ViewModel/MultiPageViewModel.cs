@@ -26,8 +26,9 @@ namespace GrapeCity.Viewer.Common.ViewModel
 		/// </summary>
 		public void InvalidateCache()
 		{
-			// Only the main page cache is cleared; the annotation page cache is left as it is.
+			// Both the main page cache and the annotation page cache are cleared.
 			_pages.ClearCache();
+			_annotationPages.ClearCache();
 		}
 
 		/// <summary>

@@ -102,6 +102,7 @@ namespace GrapeCity.Viewer.Common.ViewModel
 		public void InvalidateCache()
 		{
 			_pages.ClearCache();
+			_annotationPages.ClearCache();
 		}
 
 		/// <summary>

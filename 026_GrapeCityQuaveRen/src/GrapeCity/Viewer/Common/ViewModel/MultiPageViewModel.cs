@@ -107,6 +107,7 @@ namespace GrapeCity.Viewer.Common.ViewModel
 		public void InvalidateCache()
 		{
 			_pages.ClearCache();
+			_annotationPages.ClearCache();
 		}
 
 		public INotificationCollection<PageView> Pages
