@@ -115,7 +115,7 @@ namespace GrapeCity.Viewer.Common.ViewModel
                 {
                     p.pair,
                     p.label,
-                    isSelected = new Func<bool>(() => param.Values.Any(value => value.Index == p.pair.Index && p.pair.Value.Equals(value.Value)))
+                    isSelected = new Func<bool>(() => param.Values.Any(value => value.Index == p.pair.Index && object.Equals(p.pair.Value, value.Value)))
                 })
                 .Select(p => new
                 {

@@ -123,7 +123,7 @@ namespace GrapeCity.Viewer.Common.ViewModel
                 {
                     a.pair,
                     a.label,
-                    getter = new Func<bool>(() => param.Values.Any(value => value.Index == a.pair.Index && a.pair.Value.Equals(value.Value)))
+                    getter = new Func<bool>(() => param.Values.Any(value => value.Index == a.pair.Index && object.Equals(a.pair.Value, value.Value)))
                 })
                 .Select(a => new
                 {

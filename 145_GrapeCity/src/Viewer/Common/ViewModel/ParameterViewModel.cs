@@ -87,7 +87,7 @@ namespace GrapeCity.Viewer.Common.ViewModel
 				.Select(a=> new 
                     {
                         a=a,
-                        g= new Func<bool>(() => param.Values.Any(value => (value.Index == a.pair.Index) && a.pair.Value.Equals(value.Value))),
+                        g= new Func<bool>(() => param.Values.Any(value => (value.Index == a.pair.Index) && object.Equals(a.pair.Value, value.Value))),
                     })
 				.Select(b => new
                     {

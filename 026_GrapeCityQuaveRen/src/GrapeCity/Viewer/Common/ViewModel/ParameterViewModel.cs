@@ -120,7 +120,7 @@ namespace GrapeCity.Viewer.Common.ViewModel
       var valueOptions = param.AvailableValues.Select(pair => new {pair, label = pair.Value != DBNull.Value && pair.Value != null ? pair.Label: "(null)" })
         .Select(labeled => new {
           labeled,
-          isSelected = new Func<bool>(() => param.Values.Any(value => value.Index == labeled.pair.Index && labeled.pair.Value.Equals(value.Value)))
+          isSelected = new Func<bool>(() => param.Values.Any(value => value.Index == labeled.pair.Index && object.Equals(labeled.pair.Value, value.Value)))
         })
         .Select(selectable => new { selectable, setSelected = new Action<bool>(sel =>
         {
