@@ -249,9 +249,9 @@ namespace Valtatia.BusinessCentral
 
                 for (I = 0; I <= drReader.FieldCount - 1; I += 1)
                 {
-                    // Names are stored lowercased, and IndexOf compares them ordinally against the
-                    // built name. The first match wins when a result set repeats a column name.
-                    Name.Add(drReader.GetName(I).ToLower());
+                    // Names are stored as the reader returns them, and IndexOf compares them ordinally
+                    // against the built name. The first match wins when a result set repeats a column name.
+                    Name.Add(drReader.GetName(I));
                 }
 
                 FieldProductID = Name.IndexOf((strFieldPrefix ?? "") + "ProductID");
