@@ -72,7 +72,7 @@ namespace GrapeCity.QuaveRen.Web.Design
         public string FullPathToGlobalAsaxCodeBehind { get { return Path.Combine(_asaxCodeBehindDir, _globalAsaxCodeBehindFileName); } }
 
         /// <summary>
-        /// Puts missing Imports lines at the end of the leading Imports block, or at the top of the
+        /// Puts missing Imports lines at the end of the leading Option and Imports block, or at the top of the
         /// file when it has none. Leading blank lines are counted so the list index matches the
         /// real position. An import is skipped when any existing Imports line already contains its
         /// name.
@@ -80,7 +80,7 @@ namespace GrapeCity.QuaveRen.Web.Design
         private static void InjectImports(List<string> file)
         {
             int newImportsPos = 0;
-            var oldImports = file.Where(s => { var b = string.IsNullOrWhiteSpace(s); if (b) newImportsPos++; return !b; }).TakeWhile(s => s.StartsWith("Imports ")).ToArray();
+            var oldImports = file.Where(s => { var b = string.IsNullOrWhiteSpace(s); if (b) newImportsPos++; return !b; }).TakeWhile(s => s.StartsWith("Imports ") || s.StartsWith("Option ")).ToArray();
             // Steps back over trailing blank lines so the new Imports join the existing block.
             newImportsPos += oldImports.Length != 0 ? oldImports.Length - 1 : 0;
             while (newImportsPos > 0)
