@@ -21,7 +21,7 @@ namespace GrapeCity.QuaveRen.Web.Design
 		/// </summary>
 		internal static readonly HttpHandlerDescription[] ArHttpHandlers =
 		{
-			new HttpHandlerDescription("nostaticfile", "/api/reporting/*", "System.Web.Handlers.ScriptModule"),
+			new HttpHandlerDescription("nostaticfile", "/api/reporting/*", "System.Web.Handlers.TransferRequestHandler"),
 		};
 
 		public static void EditConfig(Project project, bool useGac, IDictionary<string, string> assemblies = null)

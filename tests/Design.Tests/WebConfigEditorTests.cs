@@ -22,7 +22,7 @@ public class WebConfigEditorTests
             Assert.Equal("false", (string)webServer.Element("validation").Attribute("validateIntegratedModeConfiguration"));
             var handler = webServer.Element("handlers").Elements("add").Single();
             Assert.Equal("nostaticfile", (string)handler.Attribute("name"));
-            Assert.Equal("System.Web.Handlers.ScriptModule", (string)handler.Attribute("type"));
+            Assert.Equal("System.Web.Handlers.TransferRequestHandler", (string)handler.Attribute("type"));
             Assert.Equal("integratedMode", (string)handler.Attribute("preCondition"));
             Assert.Equal("Unspecified", (string)handler.Attribute("resourceType"));
         }
