@@ -182,6 +182,8 @@ namespace GrapeCity.Documents.Core
                         var t = content as Text;
                         if(!t.HasState && !string.IsNullOrEmpty(t.Value))
                             return (false, null, null);
+                        if(!t.HasState)
+                            continue;
 
                         if(!t.State.HasScope)
                             return (false, null, null);

@@ -186,6 +186,8 @@ namespace GrapeCity.Documents.Core
                         // move.
                         if(!t.HasState && !string.IsNullOrEmpty(t.Value))
                             return (false, null, null);
+                        if(!t.HasState)
+                            continue;
                         
                         if(!t.State.HasScope)
                             return (false, null, null);
