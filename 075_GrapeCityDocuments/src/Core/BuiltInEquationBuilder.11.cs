@@ -607,7 +607,7 @@ namespace GrapeCity.Documents.Core
       {
         return null;
       }
-      if (matcher.permStart.Id?.HasValue == false)
+      if (matcher.permStart.Id?.HasValue != true)
       {
         return null;
       }
