@@ -129,7 +129,7 @@ namespace GrapeCity.Documents.Core
         private void ImportParagraphProperties(ParagraphProperties properties, GrapeCity.Documents.Word.Paragraph paragraph)
         {
             var format = paragraph.Format;
-            foreach (var child in properties.Elements())
+            foreach (var child in properties.Elements().ToList())
             {
                 this.ImportParagraphFormatElement(child, format, paragraph);
             }
