@@ -454,7 +454,7 @@ namespace GrapeCity.Documents.Core
                         var brk = el as M.Break;
                         // A brk element without a value reads as 0. On write that gives a bare brk
                         // again rather than dropping the element, which only happens for -1.
-                        ocBox.BreakAt = brk.Val != null ? (int)brk.Val.Value : 0;
+                        ocBox.BreakAt = brk.AlignAt != null ? (int)brk.AlignAt.Value : 0;
                         break;
                     case "ctrlPr":
                         ocBox.RunFormat = new AdjustValueCollection(((M.ControlProperties)el).CloneNode(true));
