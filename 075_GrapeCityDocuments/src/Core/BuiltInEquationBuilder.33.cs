@@ -60,6 +60,11 @@ namespace GrapeCity.Documents.Core
                 hover.Id = action.CachedText;
             }
 
+            if (action == null)
+            {
+                return hover;
+            }
+
             if (action.Action != null)
             {
                 hover.Action = action.Action;
