@@ -412,7 +412,7 @@ namespace GrapeCity.Documents.Core
             {
                 var parentNode = nodes.FirstOrDefault(n => n.IsForPart(parentPart));
                 if (parentNode == null)
-                    parentNode = GetOrAddPartNode(parentPart, nodes, false);
+                    parentNode = GetOrAddPartNode(parentPart, nodes, pendingParts.Contains(parentPart));
                 // The relationship id is read from this particular parent, because one part may be
                 // known by different ids to different parents.
                 node = GetOrAddRelationNode(parentPart.GetIdOfPart(part), part, nodes, copyData);
