@@ -82,15 +82,18 @@ namespace GrapeCity.Documents.Core
 			}
 
 			/// <summary>
-			/// For an xmlns declaration, the local name is the prefix being declared. Any
-			/// declaration written here is renamed to the target prefix, and its value is remapped
-			/// by WriteString.
+			/// For an xmlns declaration, the local name is the prefix being declared. A
+			/// declaration of the source prefix is renamed to the target prefix, and its value is
+			/// remapped by WriteString.
 			/// </summary>
 			public override void WriteStartAttribute(string prefix, string localName, string ns)
 			{
 				if (prefix == "xmlns")
 				{
-					localName = this.mapping.Target.Prefix;
+					if (localName == this.mapping.Source.Prefix)
+					{
+						localName = this.mapping.Target.Prefix;
+					}
 				}
 				else if (prefix == this.mapping.Source.Prefix || prefix == string.Empty)
 				{
@@ -383,6 +386,7 @@ namespace GrapeCity.Documents.Core
 			foreach (var item in nodes)
 			{
 				OpenXmlPart openXmlPart = null;
+				bool alreadyWritten = item.WrittenPart != null;
 				// A part cached by an earlier visit is reused. Its bytes are not fed again.
 				if (item.WrittenPart != null)
 				{
@@ -412,6 +416,10 @@ namespace GrapeCity.Documents.Core
 					// The part was already written under another parent. AddPart relates it to
 					// this container under id l, so one part is shared instead of stored twice.
 					container.AddPart(openXmlPart, item.Id);
+				}
+				if (alreadyWritten)
+				{
+					continue;
 				}
 				// Relationships and children need the part as their container, so they must come
 				// after it is created or looked up.
