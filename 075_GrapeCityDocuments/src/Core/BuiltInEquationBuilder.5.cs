@@ -75,7 +75,8 @@ namespace GrapeCity.Documents.Core
             if (protection.Edit != null) ctrl.EditProtection.EditMode = (GrapeCity.Documents.Word.EditProtectionMode)(protection.Edit.Value);
 
             ctrl.EditProtection.LimitFormattingToUnlockedStyles = protection.Formatting?.Value ?? false;
-            ctrl.EditProtection.AllowAutoformatToOverrideFormatRestrictions = protection.Formatting?.Value ?? false;
+            ctrl.EditProtection.AllowAutoformatToOverrideFormatRestrictions =
+                protection.Parent?.GetFirstChild<AutoFormatOverride>() is AutoFormatOverride autoFormatOverride && (autoFormatOverride.Val?.Value ?? true);
             // A missing enforcement attribute leaves protection inactive.
             ctrl.EditProtection.IsActive = (protection.Enforcement?.Value ?? false);
 
@@ -308,7 +309,7 @@ namespace GrapeCity.Documents.Core
             if (!String.IsNullOrEmpty(ctrl1.SaltValue))
                 ctrl.Salt = ctrl1.SaltValue;
 
-            if (ctrl1.CryptoSettings != null)
+            if (ctrl1.CryptoSettings != null && !ctrl1.CryptoSettings.IsDefault())
             {
                 ctrl.CryptographicAlgorithmClass = (CryptAlgorithmClassValues)(int)ctrl1.CryptoSettings.Mode;
                 ctrl.CryptographicAlgorithmSid = (int)ctrl1.CryptoSettings.AlgorithmSid;
