@@ -456,9 +456,10 @@ namespace GrapeCity.Documents.Core
           foreach (OpenXmlElement element in elements)
           {
             // An element that converts to null keeps the previous anchor.
-            contentObject = (ConvertElement(element, contentObject ?? target, body, location) ?? contentObject);
-            if (contentObject != null)
+            ContentObject converted = ConvertElement(element, contentObject ?? target, body, location);
+            if (converted != null)
             {
+              contentObject = converted;
               list.Add(contentObject);
               location = new InsertLocation?(InsertLocation.After);
             }
