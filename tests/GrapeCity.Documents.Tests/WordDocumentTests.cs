@@ -100,6 +100,28 @@ namespace GrapeCity.Documents.Tests
             Assert.Equal(System.Drawing.Color.Red.ToArgb(), loaded.Font.Color.RGB.ToArgb());
         }
 
+        // A backward search-only pass (no replacement) counts every match once.
+        [Fact]
+        public void BackwardSearchOnlyCountsEveryMatch()
+        {
+            var doc = new BrabeVelDocument();
+            doc.Body.Paragraphs.Add("xxxaxxxxa");
+            Assert.Equal(2, doc.Body.Replace("a", null, new FindReplaceOptions(doc) { SearchBackwards = true }));
+        }
+
+        // A data set field is read through its table's row index.
+        [Fact]
+        public void DataSetSourceReadsFieldByTableIndex()
+        {
+            var data = new System.Data.DataSet();
+            var table = data.Tables.Add("T");
+            table.Columns.Add("F");
+            table.Rows.Add("a");
+            table.Rows.Add("b");
+            var source = new GrapeCity.Documents.Core.DataSetSource(data);
+            Assert.Equal("b", source.GetValue("T.F", new System.Collections.Generic.List<(string, int)> { ("T", 1) }));
+        }
+
         [Fact]
         public void LoadRejectsDataThatIsNotAPackage()
         {
@@ -114,6 +136,27 @@ namespace GrapeCity.Documents.Tests
             Assert.Throws<ArgumentException>(() => doc.Styles[BuiltInStyleId.User]);
             // A list template can only be linked to a list style.
             Assert.Throws<ArgumentException>(() => doc.ListTemplates.Add(doc.Styles[BuiltInStyleId.Normal], "x"));
+        }
+
+        public class Named { public string Name => "base"; }
+        public class Renamed : Named { public new int Name => 5; }
+
+        // A data object whose class hides an inherited property is read through the hiding one.
+        [Fact]
+        public void TemplateDataWithHiddenPropertyIsRead()
+        {
+            Assert.Equal(5, GrapeCity.Documents.Core.MemberAccessor.InvokeMember(new Renamed(), typeof(Renamed), "Name"));
+        }
+
+        // An image tag's value may be a JPEG in base64, whose text starts with a slash.
+        [Fact]
+        public void ImageTagTakesBase64Jpeg()
+        {
+            var jpeg = new MemoryStream();
+            using (var bitmap = new System.Drawing.Bitmap(4, 4))
+                bitmap.Save(jpeg, System.Drawing.Imaging.ImageFormat.Jpeg);
+            var image = new GrapeCity.Documents.Core.ImageConverter("image", null, null, null).Format(Convert.ToBase64String(jpeg.ToArray()));
+            Assert.NotNull(image);
         }
     }
 }

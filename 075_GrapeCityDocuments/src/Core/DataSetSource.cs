@@ -169,7 +169,7 @@ namespace GrapeCity.Documents.Core
 			ValueTuple<string, string, string> valueTuple = ValueSourceBase.ParseKey(name, FieldKind.Page);
 			string tableName = valueTuple.Item2;
 			string fieldName = valueTuple.Item3;
-			return this.GetValue(fieldName, indexes[indexes.BinarySearch(new ValueTuple<string, int>(tableName, 0), this.Comparer)].Item2);
+			return this.GetValue(tableName + "." + fieldName, indexes[indexes.BinarySearch(new ValueTuple<string, int>(tableName, 0), this.Comparer)].Item2);
 		}
 
 		/// <summary>
