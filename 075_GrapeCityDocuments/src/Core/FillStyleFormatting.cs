@@ -380,9 +380,9 @@ namespace GrapeCity.Documents.Core
             bool hasStretchKey = false;
             bool hasCropKey = false;
             bool hasTileKey = false;
-            // Records which image groups the theme defines. Keys in those groups are left out of
+            // Records which image groups are set directly. Keys in those groups are left out of
             // the copy below, and all other keys are copied.
-            foreach (var kvp in this.ThemeFormats)
+            foreach (var kvp in this.DirectFormats)
             {
                 if (!hasStretchKey && isStretchKey(kvp.Key))
                     hasStretchKey = true;
