@@ -145,11 +145,10 @@ namespace GrapeCity.Documents.Core
 				options?.ReplacedCallback?.Invoke(new Word.ReplacedArgs((Word.Range)fragment.Range));
 
 				// Moving past the match means the next FindMatches call, on the same unmodified
-				// text, does not return it again. Going backwards, ScanLimit excludes the matched
-				// text and the character before it; clamping at 0 keeps a match at index 0 from
-				// giving a negative limit.
+				// text, does not return it again. Going backwards, ScanLimit is the tail length
+				// from the match start, so it excludes the matched text and everything after it.
 				if (state.SearchBackwards)
-					state.ScanLimit = Math.Max(capRanges.Match.Index - 1, 0);
+					state.ScanLimit = content.Text.Length - capRanges.Match.Index;
 				else
 					state.ScanStart = capRanges.Match.Index + capRanges.Match.Length;
 
@@ -216,7 +215,7 @@ namespace GrapeCity.Documents.Core
 					if (isLastMatch) // Skipping an empty last transition behaves the same as skipping the entire transition.
 					{
 						if (state.SearchBackwards)
-							state.ScanLimit = Math.Max(capRanges.Match.Index - 1, 0);
+							state.ScanLimit = content.Text.Length - capRanges.Match.Index;
 						else
 							state.ScanStart = capRanges.Match.Index + capRanges.Match.Length;
 					}
@@ -227,7 +226,7 @@ namespace GrapeCity.Documents.Core
 				case Word.ReplaceAction.SkipWholeMatch:
 
 					if (state.SearchBackwards)
-						state.ScanLimit = Math.Max(capRanges.Match.Index - 1, 0);
+						state.ScanLimit = content.Text.Length - capRanges.Match.Index;
 					else
 						state.ScanStart = capRanges.Match.Index + capRanges.Match.Length;
 
@@ -356,7 +355,7 @@ namespace GrapeCity.Documents.Core
 						// A null replacement only counts the range and reports it; no document
 						// content is changed here.
 						options?.ReplacedCallback?.Invoke(new Word.ReplacedArgs(range));
-						doRetry = true;
+						doRetry = false;
 					}
 					else
 					{
