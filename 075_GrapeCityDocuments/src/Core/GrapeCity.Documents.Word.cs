@@ -260,7 +260,7 @@ namespace GrapeCity.Documents.Core
           var element = parent.AppendChild(new Wp.TableCell());
           // A blank or whitespace-only id writes no attribute.
           if (!string.IsNullOrWhiteSpace(cell.ID))
-              ((OpenXmlElement)element).SetAttribute(new OpenXmlAttribute("id", null, cell.ID));
+              ((OpenXmlElement)element).SetAttribute(new OpenXmlAttribute(((OpenXmlElement)element).Prefix, "id", ((OpenXmlElement)element).NamespaceUri, cell.ID));
           if (cell.HasCellFormatting)
               element.TableCellProperties = this.BuildCellProperties<Wp.TableCellProperties>(cell.Format);
           // Writing mutates the model. A cell that is empty, or whose last child is not an end
