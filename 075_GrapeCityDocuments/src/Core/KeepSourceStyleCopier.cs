@@ -69,6 +69,8 @@ namespace GrapeCity.Documents.Core
 		/// </summary>
 		private void Copy(Style current, DocumentBase dstDoc)
 		{
+			if (IsDefaultStyle(current))
+				copier.AliasMap[current.StyleIdKey] = dstDoc.Styles.GetDefaultStyle(current.Type).StyleIdKey;
 			GatherParents(current, stylesToCheck);
 
 			while (stylesToCheck.Any())
