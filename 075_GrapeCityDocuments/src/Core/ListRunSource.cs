@@ -14,15 +14,15 @@ namespace GrapeCity.Documents.Core
         {
             this.segments = segments;
             StartIndex = 0;
-            // EndIndex holds the last index, not a count, yet it is passed as the count to
-            // BinarySearch. With 3 segments the search covers only indexes 0 and 1.
+            // EndIndex holds the last index, not a count; the count passed to
+            // BinarySearch is derived from it.
             EndIndex = (this.segments.Count - 1);
         }
 
         public override int ToSegmentIndex(int position)
         {
             // On a miss, the complement gives the insertion point within the searched range.
-            int index = segments.BinarySearch(StartIndex, EndIndex, (null, 0, position), endComparer);
+            int index = segments.BinarySearch(StartIndex, EndIndex - StartIndex + 1, (null, 0, position), endComparer);
             if (index < 0)
             {
                 return ~index;
