@@ -818,7 +818,7 @@ namespace GrapeCity.Documents.Core
         /// the library. The doubled braces stand for single braces only when the text is passed
         /// through string.Format; printed directly, they appear doubled.
         /// </summary>
-        public static string BlockTagsMismatchMessage = "'{{if}}', '{{else}}' and '{{endif}}' tags of {{if}}...{{endif}} or {{if}}...{{else}}...{{endif} blocks must remain in same table.";
+        public static string BlockTagsMismatchMessage = "'{{if}}', '{{else}}' and '{{endif}}' tags of {{if}}...{{endif}} or {{if}}...{{else}}...{{endif}} blocks must remain in same table.";
         /// <summary>
         /// The caller's own member name is always placed at {0}, and the two optional arguments
         /// follow at {1} and {2}. For example, a template "{0}: value {1} must be below {2}" called
