@@ -96,8 +96,8 @@ namespace GrapeCity.Documents.Core {
         }
 
         /// <summary>
-        /// Fields are added before properties, so a property whose name matches a field makes
-        /// Dictionary.Add throw ArgumentException.
+        /// Fields are added before properties, so a property whose name matches a field is
+        /// skipped and the field is kept.
         /// </summary>
         private static MemberTable BuildMemberTable(Type type) {
             Dictionary<string, MemberGetter> members = new Dictionary<string, MemberGetter>();
@@ -109,12 +109,12 @@ namespace GrapeCity.Documents.Core {
 
         private static void AddProperties(Type type, Dictionary<string, MemberGetter> members) {
             // Type.GetProperties returns public properties only, including inherited ones; a
-            // hidden property that shares a name with its base would reach Add twice.
+            // hidden property that shares a name with its base is added once, the first seen.
             foreach (var property in type.GetProperties()) {
                 if (property.CanRead) {
                     MethodInfo getMethod = property.GetMethod;
 
-                    if (IsReadableGetter(getMethod)) {
+                    if (IsReadableGetter(getMethod) && !members.ContainsKey(property.Name)) {
                         MemberGetter getter = CreatePropertyGetter(getMethod, type);
                         members.Add(property.Name, getter);
                     }
