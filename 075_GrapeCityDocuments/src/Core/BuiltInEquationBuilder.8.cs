@@ -592,7 +592,7 @@ namespace GrapeCity.Documents.Core
       // carry both, one or neither.
       if (vectorData.EmbeddedImage.SourceUri != null)
       {
-        elem.Link = vectorData.EmbeddedImage.SourceUri.ToString();
+        elem.Link = currentPart.AddExternalRelationship("http://schemas.openxmlformats.org/officeDocument/2006/relationships/image", vectorData.EmbeddedImage.SourceUri).Id;
       }
       return elem;
     }

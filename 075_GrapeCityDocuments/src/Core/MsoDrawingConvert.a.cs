@@ -664,7 +664,7 @@ namespace GrapeCity.Documents.Core
 
             if (a.Source != null)
             {
-                r.Link = a.Source.ToString();
+                r.Link = currentPart.AddExternalRelationship("http://schemas.openxmlformats.org/officeDocument/2006/relationships/image", a.Source).Id;
             }
 
             foreach (ImageEffect b in a.Effects)
