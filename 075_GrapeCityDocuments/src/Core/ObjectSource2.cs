@@ -447,7 +447,11 @@ namespace GrapeCity.Documents.Core
 		/// </summary>
 		private object ResolveCollection(object value, string prefix, string[] members, List<ValueTuple<string, int>> indexes)
 		{
-			object obj = this.ResolvePath(value, prefix, members, indexes);
+			List<object> obj = new List<object>();
+			foreach (object item in (IEnumerable)value)
+			{
+				obj.Add(this.ResolvePath(item, prefix, members, indexes));
+			}
 			IList list = obj as IList;
 			bool flag = list != null && list.Count == 1;
 			object result;
