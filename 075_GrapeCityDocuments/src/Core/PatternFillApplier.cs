@@ -38,11 +38,11 @@ namespace GrapeCity.Documents.Core
 
         private static void ApplyPatternColor(FillFormat fillFormat, SolidColor thisColor, SolidColor placeholderColor, string k)
         {
-            // An unthemed alternate color is written as black to the fore color, even when the
-            // back color is the one being applied.
+            // An unthemed alternate color is written as black to the color being applied.
             if (FillHelper.IsUnthemedAlternateSolid(thisColor))
             {
-                fillFormat.PatternFill.ForeColor.RGB = Color.Black;
+                var targetColor = k == fillFormat.PatternFill.BackColor.ParentKey ? fillFormat.PatternFill.BackColor : fillFormat.PatternFill.ForeColor;
+                targetColor.RGB = Color.Black;
                 return;
             }
 
