@@ -19,7 +19,7 @@ namespace GrapeCity.Documents.Core
         {
             // With several children, the text between them is deleted first; a single child needs
             // only the end range.
-            if(startMark.Children.Count != 1)
+            if(startMark.Children.Count > 1)
             {
                 FindDeletableText().Delete();
             }

@@ -39,7 +39,7 @@ namespace GrapeCity.Documents.Core
     /// </summary>
     public virtual bool Remove()
     {
-      if (this.startMark.Children.Count != 1)
+      if (this.startMark.Children.Count > 1)
         this.FindDeletableText().Delete();
       if (this.rangeToDelete != null)
         this.DeleteRowRange(this.rangeToDelete);
@@ -113,7 +113,7 @@ namespace GrapeCity.Documents.Core
             break;
           }
           else
-            new Range(cell3.ParentBody, cell3.Start.Next, cell3.End).Delete();
+            new Range(cell3.ParentBody, cell3.Start.Next, cell3.End.Previous).Delete();
           cell3 = cell3.Next;
         }
       }
