@@ -51,11 +51,11 @@ namespace GrapeCity.Documents.Core
 		public void CopyShapeFormat(Shape shape, Shape shape1)
 		{
 			IShapeFormat arg = shape;
-			// Only shapes with IsClosed false are mapped, yet the collectors gather indices only
+			// Only shapes with IsClosed true are mapped, as the collectors gather indices only
 			// from shapes with IsClosed true.
 			if (arg == null)
 				return;
-			if (arg.IsClosed)
+			if (!arg.IsClosed)
 				return;
 			IShapeFormat shape2 = shape1;
 			CopyFillColorDefine(arg, shape2);
