@@ -48,14 +48,14 @@ namespace GrapeCity.Documents.Core
         }
 
         /// <summary>
-        /// Splits "name(args)" at the first parenthesis; the name is lower-cased only when
-        /// parentheses are present, so a bare "ToUpper" does not match the lower-case switch
+        /// Splits "name(args)" at the first parenthesis; the name is trimmed and lower-cased
+        /// whether or not parentheses are present, so it matches the lower-case switch
         /// labels.
         /// </summary>
         private static TemplateValueFilter CreateFilter(string text, string source, GrapeCity.Documents.Word.TemplateType type, CultureInfo culture,
             Action<string> onError = null)
         {
-            string name = text;
+            string name = text.Trim().ToLower();
             string args = null;
             int index = text.IndexOf('(');
             if (index != -1)
