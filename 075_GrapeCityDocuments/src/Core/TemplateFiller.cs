@@ -699,7 +699,7 @@ namespace GrapeCity.Documents.Core
                 return null;
             }
 
-            return this.RenderNode(t, nearerWt, 0);
+            return nearerWt == null ? null : this.RenderNode(t, nearerWt, 0);
         }
 
         private void DeleteWholeRange(TemplateNode current)
