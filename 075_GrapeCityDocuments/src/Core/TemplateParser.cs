@@ -68,9 +68,8 @@ namespace GrapeCity.Documents.Core
 				if (IsInvalidKeyword(matches["keyPart"].Value))
 				{
 					handleInvTemplate?.Invoke(fr1[j]);
-					// Advances by the regex group count, not by one, so some matches after this
-					// one may be skipped.
-					j += matches.Count;
+					// Advances to the next match.
+					j++;
 					continue;
 				}
 
@@ -108,7 +107,7 @@ namespace GrapeCity.Documents.Core
 					}
 				}
 
-				j += matches.Count;
+				j++;
 			}
 		}
 
