@@ -86,7 +86,7 @@ namespace GrapeCity.Documents.Core
                 return;
             // Reached only when the root is set and does not match, so pendingNode is expected to
             // be the open child here.
-            if (this.pendingNode.Id != node.Id)
+            if (this.pendingNode == null || this.pendingNode.Id != node.Id)
             {
                 throw new InvalidTemplateStructureException(ErrorMessages.ForNode(node, LocalizedMessages.Label038));
             }
