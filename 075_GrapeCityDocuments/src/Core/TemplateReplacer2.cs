@@ -20,11 +20,6 @@ namespace GrapeCity.Documents.Core
 
         private TemplateResolver resolver;
         private IDictionary<string, object> data;
-        /// <summary>
-        /// Static and shared by every instance; FillPath clears it before each use, so concurrent
-        /// validations would overwrite each other's path.
-        /// </summary>
-        static List<System.ValueTuple<string, int>> pathSegments = new sys.List<System.ValueTuple<string, int>>();
         private BlockStack blocks;
         private ValidatingExpressionEngine engine;
         private PendingNameReporter pendingNames;
@@ -265,8 +260,9 @@ namespace GrapeCity.Documents.Core
                     default:
                         // Block tags are looked up along the dotted path taken from the
                         // expression.
-                        FillPath(item, ref pathSegments);
-                        value.GetValue(item.Expression, pathSegments);
+                        var path = new List<System.ValueTuple<string, int>>();
+                        FillPath(item, ref path);
+                        value.GetValue(item.Expression, path);
                         break;
                 }
             }
