@@ -79,9 +79,9 @@ namespace GrapeCity.Documents.Core
 			switch (tag.Type)
 			{
 				case TemplateType.Value:
-					// Prefix test on the raw key, so with root "item" a key such as "items" is
-					// also treated as already rooted.
-					if (tag.Key.StartsWith(key))
+					// Prefix test on the raw key; the root name must end where the key's first
+					// name ends, so with root "item" a key such as "items" is not treated as rooted.
+					if (tag.Key.StartsWith(key) && (tag.Key.Length == key.Length || !(char.IsLetterOrDigit(tag.Key[key.Length]) || tag.Key[key.Length] == '_')))
 					{
 						return new OperationResult<bool>(false);
 					}
