@@ -19,7 +19,7 @@ namespace GrapeCity.Documents.Core
 		public void MergeFrom(ValuePairStore target)
 		{
 			target.ClearEntries();
-			foreach (var val in entries)
+			foreach (var val in Entries)
 			{
 				target.Entries.Add(val.Key, val.Value);
 			}
@@ -80,8 +80,8 @@ namespace GrapeCity.Documents.Core
 			}
 
 			var (item1, item2) = Entries[key];
-			// Throws if only one side of the pair has been set, because the other side is null.
-			return item1.Id == id || item2.Id == id;
+			// Either side may still be null if only one side of the pair has been set.
+			return item1?.Id == id || item2?.Id == id;
 		}
 
 		/// <summary>
