@@ -87,9 +87,9 @@ namespace GrapeCity.Documents.Core
             {
                 return false;
             }
-            // With only one quote, end equals start, so the removed length is zero and the address
-            // is empty.
-            int end = code.LastIndexOf('"');
+            // With only one quote, end is taken as start + 1, so the removed length is zero and the
+            // address is empty.
+            int end = Math.Max(code.LastIndexOf('"'), start + 1);
             // Removes everything between the first and last quote, leaving an empty pair as the
             // template. For HYPERLINK "a b" the template keeps "" and the address is inserted at
             // start + 1.
