@@ -1203,7 +1203,7 @@ namespace GrapeCity.Documents.Core
 			{
 				return null;
 			}
-			if (Uri.TryCreate(text, UriKind.Absolute, out var uri))
+			if (Uri.TryCreate(text, UriKind.Absolute, out var uri) && (!uri.IsFile || System.IO.File.Exists(uri.LocalPath)))
 			{
 				return this.LoadFromUri(uri);
 			}
