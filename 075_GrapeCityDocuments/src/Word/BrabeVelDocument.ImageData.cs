@@ -72,6 +72,7 @@ namespace GrapeCity.Documents.Word
             // ImageAdjustments and WebVideoProperties, so anything copied earlier would be wiped.
             other.Effects.CopyFormattingsTo(Store);
             other.ImageAdjustments.CopyFormattingsTo(Store);
+            other.WebVideoProperties.CopyFormattingsTo(Store);
 
             this._useColorSchemeMapping = other._useColorSchemeMapping;
             this._forceExportColor = other._forceExportColor;
