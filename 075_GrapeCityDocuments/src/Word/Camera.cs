@@ -313,7 +313,7 @@ namespace GrapeCity.Documents.Word
         }
         protected internal override void FixInheritedValues()
         {
-            SetFormatting("Preset", Preset, CameraPreset.OrthographicFront);
+            SetFormatting("Preset", _Preset, CameraPreset.OrthographicFront);
             SetFormatting("Perspective", Perspective, DefaultPerspective);
             SetFormatting("Zoom", Zoom, 100.0f);
 
