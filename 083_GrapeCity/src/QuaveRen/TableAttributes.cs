@@ -41,6 +41,7 @@ namespace GrapeCity.QuaveRen
 			this.table = table;
 			this.cellSpacing.PropertyChanged	+=new PropertyChangedEventHandler(OnPropertyChanged);
 			this.cellPadding.PropertyChanged	+=new PropertyChangedEventHandler(OnPropertyChanged);
+			this.Border.PropertyChanged			-=new PropertyChangedEventHandler(OnPropertyChanged);
 			this.Border.PropertyChanged			+=new PropertyChangedEventHandler(OnPropertyChanged);
 			// The Rules getter does not subscribe when it creates the object, so this line is what
 			// links rules changes to this table.

@@ -32,8 +32,9 @@ namespace GrapeCity.QuaveRen.Document.Section
 			this.table = table;
 			cellSpacing.PropertyChanged +=new PropertyChangedEventHandler(OnPropertyChanged);
 			cellPadding.PropertyChanged +=new PropertyChangedEventHandler(OnPropertyChanged);
-            // Going through the Border and Rules getters creates them, and the Border getter has
-            // already hooked the handler, so Border changes are passed on twice.
+            // Going through the Border and Rules getters creates them. The Border getter has
+            // already hooked the handler, so it is unhooked first and Border changes pass on once.
+            Border.PropertyChanged -=new PropertyChangedEventHandler(OnPropertyChanged);
             Border.PropertyChanged +=new PropertyChangedEventHandler(OnPropertyChanged);
 			Rules.PropertyChanged +=new PropertyChangedEventHandler(OnPropertyChanged);
 			width.PropertyChanged +=new PropertyChangedEventHandler(OnPropertyChanged);

@@ -37,6 +37,7 @@ namespace GrapeCity.QuaveRen.Document.Section
 			cellPadding.PropertyChanged +=new PropertyChangedEventHandler(OnPropertyChanged);
 			// Reading Border here creates it on first use, and the getter subscribes it at that
 			// time.
+			this.Border.PropertyChanged -=new PropertyChangedEventHandler(OnPropertyChanged);
 			this.Border.PropertyChanged +=new PropertyChangedEventHandler(OnPropertyChanged);
 			this.Rules.PropertyChanged +=new PropertyChangedEventHandler(OnPropertyChanged);
 			width.PropertyChanged +=new PropertyChangedEventHandler(OnPropertyChanged);

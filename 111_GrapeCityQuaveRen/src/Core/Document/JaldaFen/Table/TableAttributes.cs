@@ -35,7 +35,8 @@ namespace GrapeCity.QuaveRen.Core.Document.JaldaFen.Table
 			cellSpacing.PropertyChanged += new PropertyChangedEventHandler(OnPropertyChanged);
 			cellPadding.PropertyChanged += new PropertyChangedEventHandler(OnPropertyChanged);
 			// Using the Border property getter creates the border on first use and subscribes it
-			// there, so this line subscribes it a second time and one change is forwarded twice.
+			// there, so it is unsubscribed first and one change is forwarded once.
+			Border.PropertyChanged -= new PropertyChangedEventHandler(OnPropertyChanged);
 			Border.PropertyChanged += new PropertyChangedEventHandler(OnPropertyChanged);
 			// Unlike Border, the Rules getter does not subscribe a lazily made instance, so this
 			// is the only subscription a default Rules gets.

@@ -34,6 +34,7 @@ namespace GrapeCity.QuaveRen.Core.Document.JaldaFen.Table
 
 			cellSpacing.PropertyChanged +=new PropertyChangedEventHandler(TableAttributesPropertyChanged);
 			cellPadding.PropertyChanged +=new PropertyChangedEventHandler(TableAttributesPropertyChanged);
+			this.Border.PropertyChanged -= new PropertyChangedEventHandler(TableAttributesPropertyChanged);
 			this.Border.PropertyChanged += new PropertyChangedEventHandler(TableAttributesPropertyChanged);
 			this.Rules.PropertyChanged +=new PropertyChangedEventHandler(TableAttributesPropertyChanged);
 			width.propertyChanged +=new PropertyChangedEventHandler(TableAttributesPropertyChanged);
