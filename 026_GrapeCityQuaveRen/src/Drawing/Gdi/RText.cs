@@ -293,6 +293,7 @@ namespace GrapeCity.QuaveRen.Drawing.Gdi
 			if (m_lines != null)
 				m_lines.Clear();
 			_verticalText = false;
+			m_bFormatted = false;
 			_isSearch = false;
 		}
 
@@ -616,7 +617,6 @@ namespace GrapeCity.QuaveRen.Drawing.Gdi
 			currentLine.IsParaStart = true;
 
 			float fontHeight = GetFontHeight(cache, font);
-			int tabsCount = 0;
 			bool singleLineFilled = false;
 			while (curText < textLength)
 			{
@@ -813,9 +813,9 @@ namespace GrapeCity.QuaveRen.Drawing.Gdi
 								}
 
 								// After a tab, the content width becomes the tab's target
-								// position. Tabs are counted per run, so LookupNearestTab skips
+								// position. Tabs are counted per line, so LookupNearestTab skips
 								// custom stops that are already used.
-								currentLine._contentWidth = lookupTabAction(tabsCount++, 0.5f);
+								currentLine._contentWidth = lookupTabAction(currentLine.Pieces.OfType<TabPiece>().Count(), 0.5f);
 
 								str = str.Substring(tabIndex + 1);
 								textOffset += (tabIndex + 1);
@@ -2202,12 +2202,14 @@ namespace GrapeCity.QuaveRen.Drawing.Gdi
 			{
 				var diff = (bounds.Width - outRectDev.Width) / outRectDev.Width;
 				var newTransform = g.Transform.Clone();
-				g.Transform.Elements[0] *= 1 + diff;
+				g.TranslateTransform(textRect.Left, 0);
+				g.ScaleTransform(1 / (1 + diff), 1);
+				g.TranslateTransform(-textRect.Left, 0);
 
 				textRect2 = new Rectangle(
 					(int)(textRect.Left + 0.5f),
 					(int)textRect.Top,
-					(int)(textRect.Width + WidthPadding),
+					(int)(textRect.Width * (1 + diff) + WidthPadding),
 					(int)(textRect.Height + HeightPadding));
 				if (BackColor != Color.Transparent)
 					g.FillRectangle(backColorBrush, textRect2);

@@ -339,9 +339,10 @@ namespace GrapeCity.QuaveRen.Drawing.Gdi
 			if (m_lines != null)
 				m_lines.Clear();
 
-			// Clearing the runs also turns off vertical text and search highlighting, without
-			// marking the formatting stale.
+			// Clearing the runs also turns off vertical text and search highlighting, and marks
+			// the formatting stale.
 			_verticalText = false;
+			m_bFormatted = false;
 
 			_isSearch = false;
 		}
@@ -632,7 +633,6 @@ namespace GrapeCity.QuaveRen.Drawing.Gdi
 			// Set one-length count of last text line
 
 			float y = font.GetHeight(cache.Graphics);
-			int mappedTabs = 0;
 
 			while (currentFormatted < textLength && !formattingStopped)
 			{
@@ -828,9 +828,9 @@ namespace GrapeCity.QuaveRen.Drawing.Gdi
 								}
 
 								// The tab sets x and contentWidth to the tab's end, which replaces
-								// the width accumulated so far. Tabs are counted across the whole
-								// text, and LookupNearestTab skips that many custom stops.
-								currentLine._contentWidth = mapTab(mappedTabs++, TabSize);
+								// the width accumulated so far. Tabs are counted per line, and
+								// LookupNearestTab skips that many custom stops.
+								currentLine._contentWidth = mapTab(currentLine.Pieces.OfType<TabPiece>().Count(), TabSize);
 
 								// Get text after current '\t' to process after
 								splittedLine = splittedLine.Substring(tabIndex + 1);
@@ -2223,11 +2223,13 @@ namespace GrapeCity.QuaveRen.Drawing.Gdi
 
 				var origMatrix = g.Transform.Clone();
 
-				g.Transform.Elements[0] *= 1f + newClip;
+				g.TranslateTransform(textRect.Left, 0);
+				g.ScaleTransform(1f / (1f + newClip), 1f);
+				g.TranslateTransform(-textRect.Left, 0);
 
 				textRect2 = new Rectangle((int)(textRect.Left + 0.5f),
 					(int)textRect.Top,
-					(int)(textRect.Width + WidthPadding),
+					(int)(textRect.Width * (1f + newClip) + WidthPadding),
 					(int)(textRect.Height + HeightPadding));
 
 				if (BackColor != Color.Transparent)

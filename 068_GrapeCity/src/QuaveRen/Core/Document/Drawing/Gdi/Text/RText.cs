@@ -706,6 +706,7 @@ namespace GrapeCity.QuaveRen.Core.Document.Drawing.Gdi.Text
 		{
 			m_lines?.Clear();
 			_verticalText = false;
+			m_bFormatted = false;
 		}
 
 
@@ -984,7 +985,6 @@ namespace GrapeCity.QuaveRen.Core.Document.Drawing.Gdi.Text
 
 			var tabScale = GetHorizontalDpi(cache);
 			float maxWidth = 0;
-			int tabIndex = 0;
 			bool singleLineDone = false;
 			Action breakLine = () => {
 				maxWidth = Math.Max(maxWidth, curLine._contentWidth);
@@ -1251,7 +1251,7 @@ namespace GrapeCity.QuaveRen.Core.Document.Drawing.Gdi.Text
 
 								// After a tab, the content width is the tab position itself, not
 								// the sum of the pieces.
-								curLine._contentWidth = advanceToTab(tabIndex++, TabSize);
+								curLine._contentWidth = advanceToTab(curLine.Pieces.OfType<TabPiece>().Count(), TabSize);
 
 								aline = aline.Substring(firstTabIndex + 1);
 								textOffset += firstTabIndex + 1;
@@ -2423,9 +2423,11 @@ namespace GrapeCity.QuaveRen.Core.Document.Drawing.Gdi.Text
 			{
 				var overSize = (measureRect.Width - bounds.Width) / bounds.Width;
 				var bakTrans = gg.Transform.Clone();
-				gg.Transform.Elements[0] *= 1 + overSize;
+				gg.TranslateTransform(drawRect.Left, 0);
+				gg.ScaleTransform(1 / (1 + overSize), 1);
+				gg.TranslateTransform(-drawRect.Left, 0);
 
-				rectangle = new Rectangle((int)(drawRect.Left + 0.5f), (int)drawRect.Top, (int)(drawRect.Width + 0.999f), (int)(drawRect.Height + 0.999f));
+				rectangle = new Rectangle((int)(drawRect.Left + 0.5f), (int)drawRect.Top, (int)(drawRect.Width * (1 + overSize) + 0.999f), (int)(drawRect.Height + 0.999f));
 				if (BackColor != Color.Transparent)
 					gg.FillRectangle(backBrush, rectangle);
 				DrawTextLine(cache, trimmedLine, Font, brush, (RectangleF)rectangle, format, LayoutMode2.Normal, trimmedSelection);
