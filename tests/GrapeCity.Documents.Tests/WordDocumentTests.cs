@@ -122,6 +122,36 @@ namespace GrapeCity.Documents.Tests
             Assert.Equal("b", source.GetValue("T.F", new System.Collections.Generic.List<(string, int)> { ("T", 1) }));
         }
 
+        // A field added without a result has no separator, as Add's contract says.
+        [Fact]
+        public void ComplexFieldWithoutResultHasNoSeparator()
+        {
+            var doc = new BrabeVelDocument();
+            var field = doc.Body.Paragraphs.Add("Page ").GetRange().ComplexFields.Add("PAGE");
+            Assert.Null(field.SeparatorChar);
+            Assert.NotNull(doc.Body.Paragraphs.Add("x").GetRange().ComplexFields.Add("PAGE", "1").SeparatorChar);
+        }
+
+        // A shape added through the overload with text and geometry gets that geometry.
+        [Fact]
+        public void AddShapeWithTextArgumentKeepsGeometry()
+        {
+            var doc = new BrabeVelDocument();
+            var run = doc.Body.Paragraphs.Add().GetRange().Runs.Add();
+            Assert.Equal(GeometryType.Triangle, run.AddShape(50, 50, null, GeometryType.Triangle).GeometryType);
+        }
+
+        // A character style with a linked paragraph style stays the search style.
+        [Fact]
+        public void FindKeepsLinkedCharacterStyle()
+        {
+            var doc = new BrabeVelDocument();
+            var style = doc.Styles[BuiltInStyleId.Heading1].LinkStyle;
+            var options = new FindReplaceOptions(doc);
+            options.FormattingOptions.Style = style;
+            Assert.Same(style, options.FormattingOptions.Style);
+        }
+
         [Fact]
         public void LoadRejectsDataThatIsNotAPackage()
         {
@@ -136,6 +166,48 @@ namespace GrapeCity.Documents.Tests
             Assert.Throws<ArgumentException>(() => doc.Styles[BuiltInStyleId.User]);
             // A list template can only be linked to a list style.
             Assert.Throws<ArgumentException>(() => doc.ListTemplates.Add(doc.Styles[BuiltInStyleId.Normal], "x"));
+        }
+
+        // A table added without sizes has the documented one row and one cell.
+        [Fact]
+        public void TableAddedWithoutSizesHasOneCell()
+        {
+            var doc = new BrabeVelDocument();
+            var table = doc.Body.Tables.Add();
+            Assert.Equal(1, table.Rows.Count);
+            Assert.Equal(1, table.Rows[0].Cells.Count);
+        }
+
+        // A style cannot be its own base style.
+        [Fact]
+        public void StyleRejectsItselfAsBaseStyle()
+        {
+            var doc = new BrabeVelDocument();
+            var style = doc.Styles.Add("Own", StyleType.Paragraph);
+            Assert.Throws<ArgumentException>(() => style.BaseStyle = style);
+        }
+
+        // Hyperlinks whose address was cleared compare without throwing.
+        [Fact]
+        public void HyperlinksWithClearedAddressCompare()
+        {
+            var doc = new BrabeVelDocument();
+            var links = doc.Body.Paragraphs.Add().GetRange().Hyperlinks;
+            var a = links.Add(new Uri("http://example.com/"), null, "a");
+            var b = links.Add(new Uri("http://example.com/"), null, "b");
+            a.Address = null;
+            b.Address = null;
+            Assert.Null(Record.Exception(() => a.Equals(b)));
+        }
+
+        // A cell can be added to a row of a math matrix.
+        [Fact]
+        public void MatrixRowTakesAnAddedCell()
+        {
+            var doc = new BrabeVelDocument();
+            var matrix = doc.Body.Paragraphs.Add().GetRange().OMaths.Add().AddMatrix(1, 1);
+            matrix.Rows[0].Cells.Add("x");
+            Assert.Equal(2, matrix.Rows[0].Cells.Count);
         }
 
         public class Named { public string Name => "base"; }

@@ -189,13 +189,9 @@ namespace GrapeCity.Documents.Word
             return GetRange().Shapes.Add(width, height, text);
         }
 
-        /// <summary>
-        /// The geometry type argument is never passed on here. The call is the same as the overload
-        /// that takes only width, height and text.
-        /// </summary>
         public Shape AddShape(float width, float height, string text, GeometryType type)
         {
-            return GetRange().Shapes.Add(width, height, text);
+            return GetRange().Shapes.Insert(width, height, text, type, InsertLocation.End);
         }
 
         public Shape AddShape(float width, float height, GeometryType type)
