@@ -184,7 +184,7 @@ namespace GrapeCity.Documents.Word
 				useBaseStyle = false;
 				return ((IFormattingChain)tableStyle.Conditionals[TableStyleOverride.NorthWestCell])
 					.TryGetPropertyValue(propName, value, out outValue, out outStyle, ref level,
-						false, true, TableStyleOverride.NorthWestCell);
+						false, useBaseStyle, TableStyleOverride.NorthWestCell);
 			}
 			if (exclusivityInfo.HasFlag(CellFormatFlags.NorthEastCell) && opts.NorthEastCell)
 			{
