@@ -49,22 +49,21 @@ namespace GrapeCity.Documents.Word
 			// A null code becomes an empty field code, so a code run always exists.
 			code = code ?? string.Empty;
 			var field = new ComplexField(Range.OwnerBody);
-			// Five runs in order: begin char, code, separator, optional result text, end char.
+			// Runs in order: begin char, code, optional separator and result text, end char.
 			var run1 = Range.Runs.Insert(location);
 			field.BeginChar.Insert(run1, InsertLocation.Start, true, false);
 			var run2 = run1.GetRange().Runs.Insert(InsertLocation.After);
 			// insert the field code
 			var fc = new FieldCode(Range.OwnerBody, code, true, field);
 			fc.Insert(run2, InsertLocation.Start, true, false);
-			var run3 = run2.GetRange().Runs.Insert(InsertLocation.After);
-			// A separator is always inserted here, even when result is null.
-			var sep = new FieldChar(Range.OwnerBody, field, FieldCharType.Separator);
-			sep.Insert(run3, InsertLocation.Start, true, false);
-			var run4 = run3;
+			// With a null result no separator or result run is added and the end char goes right after the
+			// code run.
+			var run4 = run2;
 			if (result != null)
 			{
-				// With a null result no result run is added and the end char goes right after the
-				// separator run.
+				var run3 = run2.GetRange().Runs.Insert(InsertLocation.After);
+				var sep = new FieldChar(Range.OwnerBody, field, FieldCharType.Separator);
+				sep.Insert(run3, InsertLocation.Start, true, false);
 				run4 = run3.GetRange().Runs.Insert(result, InsertLocation.After);
 			}
 			var run5 = run4.GetRange().Runs.Insert(InsertLocation.After);
