@@ -776,20 +776,21 @@ namespace GrapeCity.Documents.Word
             // any field is checked.
             if ((this as Run ?? FindAncestor<Run>()) == null)
                 return false;
-            // Only the first complex field decides the result, because every case returns.
+            // Fields lying outside the range are skipped; the first other field decides the result.
             foreach (ComplexField field in ParentBody.ComplexFields)
             {
                 var compareResult = field.GetRange().CompareLocationWith(range);
                 switch (compareResult)
                 {
                     case LocationRelation.Unrelated:
-                    case LocationRelation.ContainsStart:
-                    case LocationRelation.ContainsEnd:
-                    case LocationRelation.Contains:
                     case LocationRelation.AdjacentBefore:
                     case LocationRelation.Before:
                     case LocationRelation.AdjacentAfter:
                     case LocationRelation.After:
+                        continue;
+                    case LocationRelation.ContainsStart:
+                    case LocationRelation.ContainsEnd:
+                    case LocationRelation.Contains:
                         return false;
                     case LocationRelation.InsideStart:
                     case LocationRelation.OverlapsBefore:
