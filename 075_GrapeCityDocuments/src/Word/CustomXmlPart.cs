@@ -103,9 +103,9 @@ namespace GrapeCity.Documents.Word
 		// must not have documentation
 		public override int GetHashCode()
 		{
-			// Only ContentType takes part in equal parts' hashes consistently; the other two terms
-			// hash object references, not contents.
-			return ContentType.GetHashCode() ^ Schemas.OrderBy(a => a).GetHashCode() ^ XmlDocument.ToString().GetHashCode();
+			// ContentType and the sorted schema list take part in the hash by content; the XmlDocument
+			// term hashes only its type name, not its contents.
+			return ContentType.GetHashCode() ^ string.Join("\n", Schemas.OrderBy(a => a)).GetHashCode() ^ XmlDocument.ToString().GetHashCode();
 		}
 
 		// must not have documentaion
