@@ -60,8 +60,9 @@ namespace GrapeCity.Documents.Word
             ;
             if (source.SourceUri != null)
             {
-                // A fresh Uri is built so the SourceUri setter runs and retains the key for this
-                // object.
+                // The copied URI is dropped so the SourceUri setter runs and retains the key for
+                // this object.
+                RemoveDirectFormatting("Source");
                 SourceUri = new Uri(source.SourceUri.OriginalString);
             }
         }
@@ -284,7 +285,8 @@ namespace GrapeCity.Documents.Word
 
         internal static string ComputeBase64Hash(byte[] bytes)
         {
-            return Convert.ToBase64String(_sha1.ComputeHash(bytes));
+            lock (_sha1)
+                return Convert.ToBase64String(_sha1.ComputeHash(bytes));
         }
 
         internal bool IsPictureBullet
