@@ -559,6 +559,11 @@ namespace GrapeCity.Documents.Word
                 return false;
             }
 
+            if (Type != other.Type)
+            {
+                return false;
+            }
+
             // Compares the sub-fill for this object's Type. Reading it creates it lazily on both
             // objects.
             switch (Type)
