@@ -216,8 +216,8 @@ namespace GrapeCity.Documents.Word
 
     /// <summary>
     /// For a paragraph style with a linked style, the linked key is stored as a character-style
-    /// filter too, so text that carries either style matches. Any other style clears the character
-    /// filter, but only when a link key is present.
+    /// filter too, so text that carries either style matches. A character style keeps its own
+    /// character filter.
     /// </summary>
     void ApplyChildStyle(Style style)
     {
@@ -228,7 +228,7 @@ namespace GrapeCity.Documents.Word
       var ckey = GetStyleKey(StyleType.Character);
       if (styleId != null)
         _filterBag[ckey] = styleId;
-      else if (_filterBag.ContainsKey(ckey))
+      else if (style.Type != StyleType.Character && _filterBag.ContainsKey(ckey))
         _filterBag.Remove(ckey);
     }
 
