@@ -362,7 +362,7 @@ namespace GrapeCity.Documents.Word
                         if (d1 == d2 && d2 == int.MaxValue)
                             return DefaultFontName;
                         if (d1 >= d2)
-                            return ThemeFont.ThemeReferenceFor(theme);
+                            return Store.Document.Document.Theme.FontScheme.GetFontName(theme);
                         return name;
                     }
                     case FontHintType.ComplexScript:
@@ -371,9 +371,9 @@ namespace GrapeCity.Documents.Word
                         var theme = GetFormatting("ThemeBi", ThemeFontType.MinorBidi, out var d2, false);
                         if (d1 == d2 && d2 == int.MaxValue)
                             return DefaultFontName;
-                        // This branch and the default one resolve a winning theme to a concrete
-                        // font name from the package theme, while the East Asian branch and the
-                        // per-script getters return a theme reference instead.
+                        // Every branch here resolves a winning theme to a concrete font name from
+                        // the package theme, while the per-script getters return a theme reference
+                        // instead.
                         if (d1 >= d2)
                             return Store.Document.Document.Theme.FontScheme.GetFontName(theme);
                         return name;
