@@ -416,7 +416,7 @@ namespace GrapeCity.Documents.Word
                     if(f.TryGetPropertyValue(name, defaultValue, out foundValue, out foundProvider, ref level, false, considerTableStyle, excludeTableStyleOverride))
                         return true;
                     break;
-                }else if (c.ContentKind == ContentKind.Table2)
+                }else if (c.ContentKind == ContentKind.Table2 || c is ShapeBase)
                     break;
 
                 c = c.ParentContent;
@@ -738,6 +738,7 @@ namespace GrapeCity.Documents.Core
         public void Reset()
         {
             _current = null;
+            _skipped = null;
         }
 
         public void Dispose()
@@ -882,7 +883,7 @@ namespace GrapeCity.Documents.Core
                 _current = _current.Next;
             }
             // The fallback pass tests every marker, End markers included, but only while nothing
-            // has ever been found. _found is never reset, not even by Reset.
+            // has been found since the last Reset.
             if (!_found)
             {
                 _current = _range.Start.ListNode;
@@ -902,6 +903,7 @@ namespace GrapeCity.Documents.Core
         public void Reset()
         {
             _current = null;
+            _found = false;
         }
 
         public void Dispose()
@@ -1015,11 +1017,11 @@ namespace GrapeCity.Documents.Core
         private bool MoveBackCore()
         {
             _current = _current == null ? _range.MarkerOrder.AllRanges.Last : _current.Previous;
-            // Going backward, the loop stops at the first range that ends before this range
-            // starts.
-            while (_current != null && _current.Value.End.Start.Position >= _range.Start.Position)
+            // Going backward, ranges are ordered by start, so every earlier range is checked for
+            // overlap.
+            while (_current != null)
             {
-                if (_current.Value.Start.End.Position <= _range.End.Position && _current.Value is T)
+                if (_current.Value.End.Start.Position >= _range.Start.Position && _current.Value.Start.End.Position <= _range.End.Position && _current.Value is T)
                     return true;
                 _current = _current.Previous;
             }
