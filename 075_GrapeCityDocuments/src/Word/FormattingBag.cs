@@ -300,7 +300,7 @@ namespace GrapeCity.Documents.Word
                     }
                     else if (otherProps[key] != props[key])
                     {
-                        if (otherProps[key] != null && !otherProps[key].Equals(props[key]))
+                        if (otherProps[key] == null || !otherProps[key].Equals(props[key]))
                         {
                             diff.Add(key, props[key]);
                         }
@@ -524,7 +524,7 @@ namespace GrapeCity.Documents.Word
             {
                 if (_formatting.DirectFormatting.TryGetValue(key, out object boxedValue))
                 {
-                    if (value is DeletedValueMarker) return false;
+                    if (boxedValue is DeletedValueMarker) return false;
                     value = (T)boxedValue;
                     return true;
                 }
