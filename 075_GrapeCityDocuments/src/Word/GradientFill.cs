@@ -416,14 +416,14 @@ namespace GrapeCity.Documents.Word
           break;
         case GradientPathDirection.FromTopLeft:
           FillRectangle.LeftEdge = 0;
-          FillRectangle.RightEdge = 0;
+          FillRectangle.RightEdge = 100;
           FillRectangle.TopEdge = 0;
-          FillRectangle.BottomEdge = 0;
+          FillRectangle.BottomEdge = 100;
           if (!_isReadOnly)
           {
-            TileRectangle.LeftEdge = 0;
+            TileRectangle.LeftEdge = -100;
             TileRectangle.RightEdge = 0;
-            TileRectangle.TopEdge = 0;
+            TileRectangle.TopEdge = -100;
             TileRectangle.BottomEdge = 0;
           }
           break;
@@ -462,7 +462,7 @@ namespace GrapeCity.Documents.Word
       if (!_isReadOnly)
       {
         this.SetFormatting<bool>(nameof(RotateWithObject), RotateWithObject, true, false);
-        this.SetFormatting<bool>(nameof(TileFlip), TileFlip, false, false);
+        this.SetFormatting<TileFlipMode>(nameof(TileFlip), TileFlip, TileFlipMode.None, false);
         TileRectangle.FixInheritedValues();
       }
     }
@@ -503,9 +503,9 @@ namespace GrapeCity.Documents.Word
         return false;
       if (!FillRectangle.Equals(other.FillRectangle))
         return false;
-      // On read-only fills TileRectangle is null, so this call throws when comparing two read-only
-      // fills.
-      if (!TileRectangle.Equals(other.TileRectangle))
+      // On read-only fills TileRectangle is null, so a null tile rectangle only equals another null
+      // one.
+      if (TileRectangle == null ? other.TileRectangle != null : !TileRectangle.Equals(other.TileRectangle))
         return false;
       if (TileFlip != other.TileFlip)
         return false;
