@@ -210,7 +210,7 @@ namespace GrapeCity.Documents.Word
 		/// <returns>A <see cref="Shape"/> instance.</returns>
 		public Shape AddShape(float width, float height, string text, GeometryType type)
 		{
-			return GetRange().Shapes.Add(width, height, text);
+			return GetRange().Shapes.Insert(width, height, text, type, InsertLocation.End);
 		}
 
 		/// <summary>
