@@ -467,8 +467,8 @@ namespace GrapeCity.Documents.Word
             {
                 return false;
             }
-            // Equals runs only when the property is set directly; a stored null would throw here.
-            if (HasOwnAddress && !Address.Equals(hyperlink.Address))
+            // Equals runs only when the property is set directly; a stored null compares safely.
+            if (HasOwnAddress && !Equals(Address, hyperlink.Address))
             {
                 return false;
             }
@@ -476,7 +476,7 @@ namespace GrapeCity.Documents.Word
             {
                 return false;
             }
-            if (HasOwnAnchor && !Anchor.Equals(hyperlink.Anchor))
+            if (HasOwnAnchor && !Equals(Anchor, hyperlink.Anchor))
             {
                 return false;
             }
@@ -484,7 +484,7 @@ namespace GrapeCity.Documents.Word
             {
                 return false;
             }
-            if (HasOwnScreenTip && !ScreenTip.Equals(hyperlink.ScreenTip))
+            if (HasOwnScreenTip && !Equals(ScreenTip, hyperlink.ScreenTip))
             {
                 return false;
             }
@@ -492,7 +492,7 @@ namespace GrapeCity.Documents.Word
             {
                 return false;
             }
-            if (HasOwnTarget && !Target.Equals(hyperlink.Target))
+            if (HasOwnTarget && !Equals(Target, hyperlink.Target))
             {
                 return false;
             }
@@ -500,7 +500,7 @@ namespace GrapeCity.Documents.Word
             {
                 return false;
             }
-            if (HasOwnLocation && !Location.Equals(hyperlink.Location))
+            if (HasOwnLocation && !Equals(Location, hyperlink.Location))
             {
                 return false;
             }
