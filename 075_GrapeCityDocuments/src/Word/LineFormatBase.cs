@@ -41,6 +41,7 @@ namespace GrapeCity.Documents.Word
             : base(doc, rootKey, fmt.FormattingKey)
         {
             _isSchemeUsed = fmt._isSchemeUsed;
+            _isOfficeTheme = fmt._isOfficeTheme;
             _isDefaultColor = fmt._isDefaultColor;
             fmt.CopyFormattingsTo(doc);
             if (fmt._fillFormat != null)
