@@ -73,7 +73,7 @@ namespace GrapeCity.Documents.Word
         /// <summary>
         /// Represents the dark1, solid, dash, no ends line format preset.
         /// </summary>
-        public readonly static LineShapePreset Dark1ColorSolidDashNoEnds = new LineShapePreset(ThemeColorId.Dark1, LineDashType.Dash, LineEndType.None, LineEndType.None);
+        public readonly static LineShapePreset Dark1ColorSolidDashNoEnds = new LineShapePreset(ThemeColorId.Dark1, LineDashType.Solid, LineEndType.None, LineEndType.None);
 
         /// <summary>
         /// Represents the accent1, dashed, no ends line format preset.
