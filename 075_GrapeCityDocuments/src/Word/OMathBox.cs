@@ -67,12 +67,12 @@ namespace GrapeCity.Documents.Word
 
 
 		/// <summary>
-		/// Reads back true while the box emulates an operator; otherwise defaults to true when
-		/// unset.
+		/// Reads back true unless the box emulates an operator; then the stored value applies,
+		/// defaulting to true when unset.
 		/// </summary>
 		public bool NoBreak
 		{
-			get => IsOperatorEmulator ? true : (_noBreak ?? true);
+			get => IsOperatorEmulator ? (_noBreak ?? true) : true;
 			set => _noBreak = value;
 		}
 
