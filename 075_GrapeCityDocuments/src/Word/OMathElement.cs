@@ -11,14 +11,15 @@ namespace GrapeCity.Documents.Word
     public class OMathElement : ContentObject, IBrowsable<OMathElement>
     {
         /// <summary>
-        /// Only delimiters and equation arrays may hold a math element directly as a parent, as
-        /// AllowedParentTypes returns this list; other structures reach their elements through
-        /// their own children.
+        /// Delimiters, equation arrays and matrix rows may hold a math element directly as a
+        /// parent, as AllowedParentTypes returns this list; other structures create their
+        /// elements without this check.
         /// </summary>
         static readonly Type[] ContainerTypes = new Type[]
         {
             typeof(OMathDelimiter),
-            typeof(OMathEquationArray)
+            typeof(OMathEquationArray),
+            typeof(OMathMatrixRow)
         };
 
         /// <summary>
