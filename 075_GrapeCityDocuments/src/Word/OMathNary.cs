@@ -71,8 +71,8 @@ namespace GrapeCity.Documents.Word
             get => _opStr ?? '∫'.ToString();
             set
             {
-                // A single character is required; an empty string is accepted here, but IsIntegral
-                // would then fail on Operator[0].
+                // At most one character; an empty string, as read from a chr element without a value,
+                // is accepted and is not integral.
                 if (value == null || value.Length > 1)
                     throw new ArgumentOutOfRangeException(LocalizedMessages.FormatMessage(LocalizedMessages.Message134, null, null, "Operator"));
                 _opStr = value;
@@ -88,7 +88,7 @@ namespace GrapeCity.Documents.Word
             {
                 // Only the first character is checked, against two code point ranges of integral
                 // signs.
-                var c = Operator[0];
+                var c = Operator.Length > 0 ? Operator[0] : '\0';
                 if (c >= '∫' && c <= '∳')//数学运算符区
                     return true;
                 else if (c >= '\u2A0C' && c <= '\u2A1C')//补充数学运算符
