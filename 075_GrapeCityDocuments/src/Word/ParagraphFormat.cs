@@ -539,7 +539,7 @@ namespace GrapeCity.Documents.Word
             // An uncreated list format is not copied as an object; the new format creates its own
             // on first access.
             if (_listFormat != null)
-                ret._listFormat = ListFormatInternal.CreateListFormat(bag,RootKey);
+                ret._listFormat = ListFormatInternal.CreateListFormat(bag, ret.RootKey);
             return ret;
         }
 
