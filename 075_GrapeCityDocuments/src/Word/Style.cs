@@ -112,7 +112,7 @@ namespace GrapeCity.Documents.Word
             throw new ArgumentException(Core.LocalizedMessages.Message024);
           // Walks the proposed base's chain to reject cycles. For example, setting A's base to B
           // when B is based on A throws.
-          for (var bs = value.BaseStyle; bs != null; bs = bs.BaseStyle)
+          for (var bs = value; bs != null; bs = bs.BaseStyle)
             if (bs == this)
               throw new ArgumentException(string.Format(Core.LocalizedMessages.Message023, value.Name, this.Name));
         }
