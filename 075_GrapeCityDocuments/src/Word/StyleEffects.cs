@@ -59,7 +59,7 @@ namespace GrapeCity.Documents.Word
 		internal void ResetPlaceholder()
 		{
 			ThemeEffectsIndex = 0;
-			PlaceholderColor.ColorType = ColorSource.Arrow;
+			PlaceholderColor.ColorType = ColorSource.Automatic;
 			PlaceholderColor.RGB = Color.Black;
 		}
 
