@@ -24,9 +24,8 @@ namespace GrapeCity.Documents.Word
         /// <returns>A <see cref="Table"/> object representating the added table.</returns>
         public Table Add()
         {
-            // Zero columns and rows produce a table with no rows at all, despite the documented
-            // one row and one column.
-            return Insert(0, 0, InsertLocation.End);
+            // One column and one row produce the documented table with a single cell.
+            return Insert(1, 1, InsertLocation.End);
         }
 
         /// <summary>
@@ -36,7 +35,7 @@ namespace GrapeCity.Documents.Word
         /// <returns>A <see cref="Table"/> object representating the added table.</returns>
         public Table Add(Style style)
         {
-            return Insert(0, 0, style, InsertLocation.End);
+            return Insert(1, 1, style, InsertLocation.End);
         }
 
         /// <summary>
@@ -81,7 +80,7 @@ namespace GrapeCity.Documents.Word
         /// </exception>
         public Table Insert(InsertLocation location)
         {
-            return Insert(0, 0, location);
+            return Insert(1, 1, location);
         }
 
         /// <summary>
@@ -99,7 +98,7 @@ namespace GrapeCity.Documents.Word
         /// </exception>
         public Table Insert(Style style, InsertLocation location)
         {
-            return Insert(0, 0, style, location);
+            return Insert(1, 1, style, location);
         }
 
         /// <summary>
