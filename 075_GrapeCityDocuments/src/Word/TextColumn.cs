@@ -40,7 +40,7 @@ namespace GrapeCity.Documents.Word
       {
         // An explicit space is used only when the collection is not evenly spaced; in even spacing
         // every column except the last uses the collection spacing.
-        if (!textColumns.EvenlySpaced && spaceAfter != null)
+        if (!textColumns.EvenlySpaced && spaceAfter != null && textColumns.IndexOfColumn(this) < textColumns.Count - 1)
           return spaceAfter.Value;
 
         // the last column always has spaceAfter == 0.
