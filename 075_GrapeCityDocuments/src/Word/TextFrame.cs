@@ -369,8 +369,8 @@ namespace GrapeCity.Documents.Word {
 
             foreach (var tuple in tfIdPair.Values) {
                 TextFrame sharedTf = tuple.Item1;
-                // Linked frames are renumbered 1..n in order of LinkIndex.
-                var ltfList = tuple.Item2.OrderBy(it => it.LinkIndex).ToList();
+                // Linked frames are renumbered 1..n in order of their stored Index.
+                var ltfList = tuple.Item2.OrderBy(it => it.Index).ToList();
 
                 //Update order of ltf in a shared tf and set reference storage shared tf
                 for (int i = 0; i < ltfList.Count; i++) {
