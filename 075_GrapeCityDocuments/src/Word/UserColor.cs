@@ -16,7 +16,7 @@ namespace GrapeCity.Documents.Word
 		{
 			// The theme branch copies the theme id, brightness and tint/shade. The other branch
 			// keeps only the RGB value, so those two fields stay 0.
-			if (color.ColorType == ColorSource.Polygon)
+			if (color.ThemeColor != ThemeColorId.None)
 			{
 				ThemeColor = color.ThemeColor;
 				Brightness = color.Brightness;
