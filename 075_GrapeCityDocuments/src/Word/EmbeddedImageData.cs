@@ -63,7 +63,7 @@ namespace GrapeCity.Documents.Word
                 // The copied URI is dropped so the SourceUri setter runs and retains the key for
                 // this object.
                 RemoveDirectFormatting("Source");
-                SourceUri = new Uri(source.SourceUri.OriginalString);
+                SourceUri = new Uri(source.SourceUri.OriginalString, UriKind.RelativeOrAbsolute);
             }
         }
 

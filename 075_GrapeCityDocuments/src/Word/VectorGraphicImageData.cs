@@ -37,7 +37,7 @@ namespace GrapeCity.Documents.Word
         /// <summary>
         /// Gets the source of the image.
         /// </summary>
-        public Uri? Source => new Uri(_data.SourceUri.OriginalString);
+        public Uri? Source => _data.SourceUri == null ? null : new Uri(_data.SourceUri.OriginalString, UriKind.RelativeOrAbsolute);
 
 	    /// <summary>
 	    /// Saves the raw image to a specified stream.
