@@ -29,7 +29,7 @@ namespace GrapeCity.Documents.Word
 
 		internal XmlMapping(ContentControl contentControl, XmlMapping other) : this(contentControl)
 		{
-			SetMapping(other.XPath, other.PrefixMappings, other.CustomXmlPartId, other.SupportRichTextControl);
+			ApplyMapping(other.XPath, other.PrefixMappings, other.CustomXmlPartId, other.SupportRichTextControl);
 		}
 
 		/// <summary>
