@@ -153,6 +153,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Chart
 				using (new ComponentUpdate(Designer.Component))
 				{
 					SeriesLineStylePropertyInfo.SetValue(_realPart, value, null);
+					_seriesLineStyleDesigner = null;
 					RaiseComponentChanged();
 				}
 			}

@@ -647,6 +647,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Chart
 				using(new ComponentUpdate(Designer.Component))
 				{
 					SeriesLineStylePropertyInfo.SetValue(_realPart, value, null);
+					_seriesLineStyleDesigner = null;
 					RaiseComponentChanged();
 				}
 			}
@@ -666,7 +667,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Chart
 		}
 
 		/// <summary>
-		/// Built once, from the series line Style at the time of first access, and limited to
+		/// Built from the series line Style on first access, again after a new Style is assigned, and limited to
 		/// border colour, style and width.
 		/// </summary>
 		private void EnsureSeriesLineStyleDesignerInitialized()

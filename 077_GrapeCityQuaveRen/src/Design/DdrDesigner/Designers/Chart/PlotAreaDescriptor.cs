@@ -155,13 +155,14 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Chart
 			get { return (Style)SeriesLineStylePropertyInfo.GetValue(_realPart, null); }
 			set
 			{
-				// An equal style is ignored. Note that the style designer already built is not
-				// rebuilt when a new style object is assigned.
+				// An equal style is ignored. The style designer is rebuilt on next use when a new
+				// style object is assigned.
 				if (StyleForSeriesLine == value)
 					return;
 				using (new ComponentUpdate(Designer.Component))
 				{
 					SeriesLineStylePropertyInfo.SetValue(_realPart, value, null);
+					_seriesLineStyleDesigner = null;
 					RaiseComponentChanged();
 				}
 			}
