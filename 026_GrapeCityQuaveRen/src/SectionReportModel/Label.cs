@@ -241,6 +241,8 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 
 			if(lines == null)
 			{
+				page.VerticalText = false;
+				page.TextAngle = 0;
 				// This is the early exit when there are no lines. The render hint is restored
 				// under the same condition that changed it, so the page's hint does not leak to
 				// later controls.

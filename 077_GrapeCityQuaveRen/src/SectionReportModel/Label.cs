@@ -172,6 +172,8 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 			// Nothing to draw, but the shrink hint must still be removed before leaving.
 			if (lines == null)
 			{
+				page.VerticalText = false;
+				page.TextAngle = 0;
 				if (shrinkToFit)
 					page.TextRenderHint = savedHints;
 				return;

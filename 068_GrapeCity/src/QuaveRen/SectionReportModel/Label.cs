@@ -202,11 +202,13 @@ namespace GrapeCity.QuaveRen.SectionReportModel
             }
             page.Font = originalFont;
             string[] strs = layout.Strings;
-            // When the layout produces no lines, nothing is drawn. Only the render hint needs
-            // restoring here, because spacing, scale and padding have not yet been changed on the
-            // page.
+            // When the layout produces no lines, nothing is drawn. Rotation, vertical text and the
+            // render hint are put back here; spacing, scale and padding have not yet been changed
+            // on the page.
             if (strs == null)
             {
+                page.VerticalText = false;
+                page.TextAngle = 0;
                 if (ShrinkToFit && !VerticalText && angle == 0 && MinCondenseRate == MinCondenseRateDefault)
                 {
                     page.TextRenderHint = originalRenderHint;
