@@ -586,6 +586,10 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 				{
 					_selectionStart = _evvirio.GetTextLength();
 				}
+				if ((_selectionStart + _selectionLength) > _evvirio.GetTextLength())
+				{
+					_selectionLength = _evvirio.GetTextLength() - _selectionStart;
+				}
 			}
 		}
 
@@ -632,7 +636,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 		/// </summary>
 		[DescriptionRes("Desc_RichTextBox_AutoReplaceFields")]
 		[Category("Behavior")]
-		[DefaultValue(false)]
+		[DefaultValue(true)]
 		public bool AutoReplaceFields
 		{
 			get
@@ -1735,7 +1739,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 				// document do not alter the saved snapshot for this identity.
 				_rtfMap[_currentIdentity] = (RichText)_evvirio.Clone();
 			}
-			else if (_currentIdentity != _previousIdentity)
+			else if (_currentIdentity != _previousIdentity && _rtfMap[_currentIdentity] != _evvirio)
 			{
 				// The old snapshot is disposed before replacement because the map owns every
 				// RichText it holds, and Dispose releases them all.

@@ -511,6 +511,8 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 					_selectionStart = value;
 					if (_selectionStart > _evvirio.GetTextLength())
 						_selectionStart = _evvirio.GetTextLength();
+					if (_selectionStart + _selectionLength > _evvirio.GetTextLength())
+						_selectionLength = _evvirio.GetTextLength() - _selectionStart;
 				}
 			}
 		}
@@ -547,7 +549,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 		/// <summary>
 		/// Gets or sets the value whether the fields in RichTextBox will be computed.
 		/// </summary>
-		[DefaultValue(false)]
+		[DefaultValue(true)]
 		[DescriptionRes("Desc_RichTextBox_AutoReplaceFields")]
 		[Category("Behavior")]
 		public bool AutoReplaceFields
@@ -1683,7 +1685,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 					// it must be cloned, otherwise the whole thing is spoiled
 					_rtfMap[_currentIdentity] = (RichTextImpl) _evvirio.Clone();
 				}
-				else if (_currentIdentity != _previousIdentity)
+				else if (_currentIdentity != _previousIdentity && _rtfMap[_currentIdentity] != _evvirio)
 				{
 					_rtfMap[_currentIdentity].Dispose();
 					_rtfMap[_currentIdentity] = (RichTextImpl) _evvirio.Clone();

@@ -110,7 +110,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel
          DescriptionRes("Desc_RichTextBox_RtfRenderingType")]
         public RichTextRenderingType RtfRenderingType { get; set; }
 
-        [DefaultValue(false),
+        [DefaultValue(true),
          Category("Behavior"),
          DescriptionRes("Desc_RichTextBox_AutoReplaceFields"),
         ]
@@ -1180,7 +1180,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel
             {
                 _rtfMap[_currentIdentity] = (DataDynamics.EvviRio.RichText)_evvirio.Clone();
             }
-            else if (_currentIdentity != _previousIdentity)
+            else if (_currentIdentity != _previousIdentity && _rtfMap[_currentIdentity] != _evvirio)
             {
                 // The replaced snapshot is disposed before it is overwritten; the map owns every
                 // engine it holds, and Dispose releases them.
@@ -1751,6 +1751,10 @@ namespace GrapeCity.QuaveRen.SectionReportModel
                 if (_selectionStart > EvviRio.GetTextLength())
                 {
                     _selectionStart = EvviRio.GetTextLength();
+                }
+                if (_selectionStart + _selectionLength > EvviRio.GetTextLength())
+                {
+                    _selectionLength = EvviRio.GetTextLength() - _selectionStart;
                 }
             }
         }

@@ -418,6 +418,8 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 					// negative value is not clamped.
 					if (_selectionStart > _evvirio.GetTextLength())
 						_selectionStart = _evvirio.GetTextLength();
+					if (_selectionStart + _selectionLength > _evvirio.GetTextLength())
+						_selectionLength = _evvirio.GetTextLength() - _selectionStart;
 				}
 			}
 		}
@@ -450,7 +452,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 			}
 		}
 
-		[DefaultValue(false)]
+		[DefaultValue(true)]
 		[Category("Behavior")]
 		[DescriptionRes("Desc_RichTextBox_AutoReplaceFields")]
 		public bool AutoReplaceFields
@@ -1181,7 +1183,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 			// object is never stored, only a clone, so later edits cannot change a saved state.
 			if (!_rtfMap.ContainsKey(_currentIdentity))
 				_rtfMap[_currentIdentity] = (DataDynamics.EvviRio.RichText) _evvirio.Clone();
-			else if (_currentIdentity != _previousIdentity)
+			else if (_currentIdentity != _previousIdentity && _rtfMap[_currentIdentity] != _evvirio)
 			{
 				_rtfMap[_currentIdentity].Dispose();
 				_rtfMap[_currentIdentity] = (DataDynamics.EvviRio.RichText)_evvirio.Clone();
