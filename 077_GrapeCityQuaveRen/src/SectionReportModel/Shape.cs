@@ -382,7 +382,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 				ARUtils.WriteI4Attr(controlNode, "BackColor", ARUtils.ColorToRGBInt(BackColor));
 			if (BackColor2 != Color.Black)
 				ARUtils.WriteI4Attr(controlNode, "BackColor2", ARUtils.ColorToRGBInt(BackColor2));
-			if (BackgroundStyle != BackgroundStyle.Transparent)
+			if (BackgroundStyle != BackgroundStyle.Solid)
 				ARUtils.WriteI4Attr(controlNode, "BackgroundStyle", (int)BackgroundStyle);
 			if (GradientStyle != GradientStyle.Vertical)
 				ARUtils.WriteI4Attr(controlNode, "GradientStyle", (int)GradientStyle);
@@ -397,7 +397,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 			if (m_lineStyle != LineStyle.Solid)
 				ARUtils.WriteI4Attr(controlNode, "LineStyle", (int)m_lineStyle);
 			if (m_lineWeight != 1f)
-				ARUtils.WriteStringAttr(controlNode, "LineWeight", m_lineWeight.ToString());
+				ARUtils.WriteSingleAttr(controlNode, "LineWeight", m_lineWeight);
 			if (m_shape != ShapeType.Rectangle)
 				ARUtils.WriteI4Attr(controlNode, "Shape", (int)m_shape);
 			// Default is written only when it is above 0, and ReadXml reads a missing Default as

@@ -509,7 +509,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 			if (_backColor != Color.Transparent && _backColor != Color.Empty) ARUtils.WriteI4Attr(controlNode, "BackStyle", 1);
 			if (m_lineColor != Color.Black) ARUtils.WriteI4Attr(controlNode, "LineColor", ARUtils.ColorToRGBInt(m_lineColor));
 			if (m_lineStyle != LineStyle.Solid) ARUtils.WriteI4Attr(controlNode, "LineStyle", (int) m_lineStyle);
-			if (m_lineWeight != 1) ARUtils.WriteStringAttr(controlNode, "LineWeight", m_lineWeight.ToString());
+			if (m_lineWeight != 1) ARUtils.WriteSingleAttr(controlNode, "LineWeight", m_lineWeight);
 			if (m_shape != ShapeType.Rectangle) ARUtils.WriteI4Attr(controlNode, "Shape", (int) m_shape);
 
 			// A null or zero Default writes no attribute, and ReadXml then loads 0.

@@ -388,7 +388,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 
       // This value is written as text and read back with ReadSingle.
       if (m_lineWeight != 1.0f)
-        ARUtils.WriteStringAttr(controlNode, "LineWeight", m_lineWeight.ToString());
+        ARUtils.WriteSingleAttr(controlNode, "LineWeight", m_lineWeight);
 
       if (m_shape != ShapeType.Rectangle)
         ARUtils.WriteI4Attr(controlNode, "Shape", (int) m_shape);
