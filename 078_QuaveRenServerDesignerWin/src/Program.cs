@@ -39,8 +39,8 @@ namespace QuaveRen.Server.Designer.Win
 				MessageBox.Show(null, DesignerResources.AppMustRunFromARS, "", MessageBoxButtons.OK, MessageBoxIcon.Warning);
 				return null;
 			}
-			// ParseQueryString already decodes each value once, so the extra UrlDecode on
-			// authtoken and endpoint below decodes them a second time.
+			// ParseQueryString already decodes each value once, so authtoken and endpoint
+			// below are used as they are.
 			return HttpUtility.ParseQueryString(ApplicationDeployment.CurrentDeployment.ActivationUri.Query);
 		}
 
@@ -49,9 +49,9 @@ namespace QuaveRen.Server.Designer.Win
 			var arsParams = new EndUserDesigner.ArsQueryParameters
 			{
 				Action = parameters["action"],
-				AuthToken = HttpUtility.UrlDecode(parameters["authtoken"]),
+				AuthToken = parameters["authtoken"],
 				ReportId = parameters["reportid"],
-				Endpoint = HttpUtility.UrlDecode(parameters["endpoint"])
+				Endpoint = parameters["endpoint"]
 			};
 
 			// A missing reporttype leaves ReportType at its default, while any unrecognised value

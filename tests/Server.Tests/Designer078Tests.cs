@@ -81,6 +81,16 @@ namespace Server.Tests
             Assert.Equal("Customer", opened.DataField);
         }
 
+        /// <summary>A token and an endpoint sent encoded once are read as the server sent them.</summary>
+        [Fact]
+        public void TheTokenAndEndpointAreReadAsSent()
+        {
+            var parameters = Activation(_url + "/designer?action=edit&reportid=1&authtoken=" + Uri.EscapeDataString("a+b/c%d==")
+                + "&endpoint=" + Uri.EscapeDataString(_url + "/x+y"));
+            Assert.Equal("a+b/c%d==", parameters.AuthToken);
+            Assert.Equal(_url + "/x+y", parameters.Endpoint);
+        }
+
         /// <summary>
         /// A report type the launcher doesn't know ends it; a report the server doesn't hold is refused (the launcher
         /// shows the message and opens a new report).
