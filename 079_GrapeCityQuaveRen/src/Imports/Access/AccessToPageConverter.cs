@@ -970,14 +970,14 @@ namespace GrapeCity.QuaveRen.Imports.Access
 			{
 				// Embedded pictures are exported once per conversion into a temporary folder named
 				// by the current ticks, and the later images reuse that folder.
-				if (_imageDirectory == null)
-				{
-					_imageDirectory = new DirectoryInfo(Path.GetTempPath() + DateTime.Now.Ticks.ToString());
-					_accessDataBase.ExportXml(_reportName, _imageDirectory);
-				}
 				System.Drawing.Image image = null;
 				try
 				{
+					if (_imageDirectory == null)
+					{
+						_imageDirectory = new DirectoryInfo(Path.GetTempPath() + DateTime.Now.Ticks.ToString());
+						_accessDataBase.ExportXml(_reportName, _imageDirectory);
+					}
 					var rdlEmbeddedImage = new EmbeddedImage();
 
 					// The export is expected to have written <image name>.bmp into that folder.
@@ -1649,7 +1649,7 @@ namespace GrapeCity.QuaveRen.Imports.Access
 			source = source.Replace("[Pages]", "Globals.TotalPages");
 			// Capital MMM means month in .NET format strings, while lowercase mm means minutes.
 			source = source.Replace("mmm", "MMM");
-			source = source.Replace("Null", "System.DBNull.Value");
+			source = Regex.Replace(source, @"\bNull\b", "System.DBNull.Value");
 			// Every '[' becomes "Fields!" and every ']' becomes ".Value". This applies to all
 			// bracketed names, including ones that later turn out to be controls or parameters.
 			source = source.Replace("[", "Fields!");

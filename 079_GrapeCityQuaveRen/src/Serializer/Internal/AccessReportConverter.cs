@@ -969,17 +969,16 @@ namespace GrapeCity.QuaveRen.Serializer.Internal
                 return;
             }
             // The picture wasn't a path, work with the binary data
-            if (this._imageDirectory == null)
-            {
-                // The temporary folder is named from the current tick count and is created on
-                // first need.
-                this._imageDirectory = new DirectoryInfo(Path.GetTempPath() + DateTime.Now.Ticks.ToString());
-                this._accessDataBase.ExportXml(_reportName, this._imageDirectory);
-            }
-
             System.Drawing.Image data = null;
             try
             {
+                if (this._imageDirectory == null)
+                {
+                    // The temporary folder is named from the current tick count and is created on
+                    // first need.
+                    this._imageDirectory = new DirectoryInfo(Path.GetTempPath() + DateTime.Now.Ticks.ToString());
+                    this._accessDataBase.ExportXml(_reportName, this._imageDirectory);
+                }
                 EmbeddedImage ea = new EmbeddedImage();
                 // The export is expected to write "<image name>.bmp" into the folder. The
                 // watermark looks up the report's name.
