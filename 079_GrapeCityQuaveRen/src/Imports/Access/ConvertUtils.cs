@@ -11,9 +11,9 @@ namespace GrapeCity.QuaveRen.Imports.Access
 			{
 				return "Select ''";
 			}
-			// The pattern is unanchored, so any source containing SELECT anywhere, in any case, is
-			// returned unchanged.
-			if (!Regex.IsMatch(recordSource, @"[\t\s\r\n]*SELECT.*", RegexOptions.IgnoreCase))
+			// A source holding the SELECT keyword as a whole word, in any case, is returned unchanged
+			// (also after PARAMETERS or TRANSFORM); a name that only holds the letters is a table or query.
+			if (!Regex.IsMatch(recordSource, @"\bSELECT\b", RegexOptions.IgnoreCase))
 			{
 				return string.Format("Select * From [{0}]", recordSource);
 			}
