@@ -116,8 +116,8 @@ namespace GrapeCity.QuaveRen.Imports.Access.Section
             // ConvertReports enumeration instead of yielding a partial report.
             CopyDataInfo(convertedRecordSource, _databaseFile);
 
-            // Errors from the source, section or page copy are swallowed, so a partly built report
-            // is still returned and the caller cannot tell it from a complete one.
+            // Errors from the source, section or page copy, cancellation included, are passed on to
+            // the caller, so a partly built report is never returned as a complete one.
             try
             {
                 ImportSource();
@@ -127,6 +127,7 @@ namespace GrapeCity.QuaveRen.Imports.Access.Section
             catch (Exception)
             {
                 ////conversion error
+                throw;
             }
 
             return _sectionReport;
