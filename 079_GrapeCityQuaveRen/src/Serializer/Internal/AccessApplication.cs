@@ -34,7 +34,15 @@ namespace GrapeCity.QuaveRen.Serializer.Internal
 
 			object unmanagedSinkMgr = GetUnmanagedObject(accessAppType);
 			AccessApplication accApp = new AccessApplication(unmanagedSinkMgr);
-			accApp.OpenCurrentDatabase(databaseFile);
+			try
+			{
+				accApp.OpenCurrentDatabase(databaseFile);
+			}
+			catch
+			{
+				((IDisposable)accApp).Dispose();
+				throw;
+			}
 
 			return accApp;
 		}

@@ -61,11 +61,17 @@ namespace GrapeCity.QuaveRen.Imports.Access.AccessWrapper
                 throw new AccessWrapperException(Strings.UnknownErrorException);
             }
 
-            // Once wrapped, the finalizer releases the COM object even if opening the database
-            // throws below.
+            // When the database cannot be opened, the COM object is released at once.
             AccessApplication accessApplication = new AccessApplication(unmanagedObject);
-
-            accessApplication.OpenCurrentDatabase(databaseFile);
+            try
+            {
+                accessApplication.OpenCurrentDatabase(databaseFile);
+            }
+            catch
+            {
+                accessApplication.Dispose();
+                throw;
+            }
 
             return accessApplication;
         }
