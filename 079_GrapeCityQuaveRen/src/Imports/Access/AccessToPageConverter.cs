@@ -431,7 +431,7 @@ namespace GrapeCity.QuaveRen.Imports.Access
 
 				using (var controls = _managedAccessReport.OpenControlCollection())
 				{
-					CopyControls(controls, parentBand.ReportItems, sectionIndex, groupListName);
+					CopyControls(controls, parentBand.ReportItems, sectionIndex, groupListName, sectionIndex == SectionIndex.Detail ? Progress : null);
 				}
 			}
 		}
@@ -1169,6 +1169,10 @@ namespace GrapeCity.QuaveRen.Imports.Access
 			{
 				Trace.TraceError(e.Message);
 			}
+			catch (InvalidOperationException e)
+			{
+				Trace.TraceError(e.Message);
+			}
 			return objectCollection;
 		}
 
@@ -1698,12 +1702,11 @@ namespace GrapeCity.QuaveRen.Imports.Access
 			// before the last ')'. Example: "=Sum([Amount])" becomes "=Sum(Fields!Amount.Value)"
 			// and then "=RunningValue(Fields!Amount.Value, Sum, "listOuterGroup1")".
 			int bracket = source.IndexOf('(');
-			if (bracket != -1)
+			if (bracket > 1)
 			{
 				string lastExpr = source.Substring(1, bracket - 1);
-				// Every occurrence of the text before the first '(' is replaced, not only the
-				// leading one.
-				source = source.Replace(lastExpr, "RunningValue");
+				// Only the leading function name is replaced.
+				source = "=RunningValue" + source.Substring(bracket);
 				bracket = source.LastIndexOf(')');
 				source = source.Insert(bracket, string.Format(", {0}, \"{1}\"", lastExpr, groupListName));
 			}

@@ -452,7 +452,7 @@ namespace GrapeCity.QuaveRen.Serializer.Internal
 
                 using (AccessControlCollection managedControls = _managedAccessReport.OpenControlCollection())
                 {
-                    this.CopyControls(managedControls, parentBand.ReportItems, sectionIndex, groupListName);
+                    this.CopyControls(managedControls, parentBand.ReportItems, sectionIndex, groupListName, sectionIndex == ReportSection2.Detail ? Progress : null);
                 }
             }
         }
@@ -1158,6 +1158,10 @@ namespace GrapeCity.QuaveRen.Serializer.Internal
             {
                 Trace.TraceError(ex.Message);
             }
+            catch (InvalidOperationException ex)
+            {
+                Trace.TraceError(ex.Message);
+            }
             return retVal;
         }
 
@@ -1650,7 +1654,7 @@ namespace GrapeCity.QuaveRen.Serializer.Internal
             source = source.Replace("[Pages]", "Globals.TotalPages");
             // In .NET formats "mm" is minutes and "MMM" is the abbreviated month name.
             source = source.Replace("mmm", "MMM");
-            source = source.Replace("Null", "System.DBNull.Value");
+            source = Regex.Replace(source, @"\bNull\b", "System.DBNull.Value");
             source = source.Replace("[", "Fields!");
             source = source.Replace("]", ".Value");
             // Named formats are mapped differently depending on whether the expression uses
@@ -1694,12 +1698,12 @@ namespace GrapeCity.QuaveRen.Serializer.Internal
 
             // Get the function name in front of the first parenthesis so that it can be replaced with RunningValue
             int index = source.IndexOf('(');
-            if (index == -1)
+            if (index < 2)
                 return;
 
             // The function name is the text between the leading '=' and the first '('.
             string reservedWord = source.Substring(1, index - 1);
-            source = source.Replace(reservedWord, "RunningValue");
+            source = "=RunningValue" + source.Substring(index);
 
             // The aggregate name and scope are inserted before the last ')', which closes the
             // outer call.
