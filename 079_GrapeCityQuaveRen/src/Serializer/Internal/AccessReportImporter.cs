@@ -156,6 +156,7 @@ namespace GrapeCity.QuaveRen.Serializer.Internal
 				this.CopyReportSections();
 				this.CopyPageSettings();
 			}
+			catch (AccessImportException) { throw; }
 			catch (Exception) { } //return an empty sectionReport.
 			return this._sectionReport;
 		}
@@ -1328,9 +1329,9 @@ namespace GrapeCity.QuaveRen.Serializer.Internal
 		/// </summary>
 		private static Font MapFont(string fontName, short fontSize, short fontWeight, bool fontItalic, bool fontUnderline)
 		{
-			// Only weight 0 is treated as regular; any other weight, including normal weights
-			// above 0, becomes bold.
-			switch (fontWeight)
+			// Weights below semi-bold (600), including normal 400, are treated as regular; heavier
+			// weights become bold.
+			switch (fontWeight < 600 ? 0 : (int)fontWeight)
 			{
 				case 0:
 					if (fontItalic)

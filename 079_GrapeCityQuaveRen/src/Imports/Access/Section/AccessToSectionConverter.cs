@@ -1258,8 +1258,8 @@ namespace GrapeCity.QuaveRen.Imports.Access.Section
         private static Font MapFont(string fontName, short fontSize, short fontWeight, bool fontItalic,
                                     bool fontUnderline)
         {
-            // Any non-zero weight counts as bold; weights are not graded further.
-            if (fontWeight != 0)
+            // Semi-bold (600) and heavier count as bold; normal 400 and lighter are regular.
+            if (fontWeight >= 600)
                 if (fontItalic)
                     if (fontUnderline)
                         return new Font(fontName, fontSize, FontStyle.Bold | FontStyle.Italic | FontStyle.Underline);
