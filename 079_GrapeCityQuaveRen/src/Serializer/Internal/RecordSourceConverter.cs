@@ -8,9 +8,9 @@ namespace GrapeCity.QuaveRen.Serializer.Internal
 		{
 			if (!string.IsNullOrEmpty(recordSource))
 			{
-				// Unanchored pattern, so any text containing SELECT anywhere on one line counts as
-				// a query and is passed through unchanged.
-				if (!Regex.IsMatch(recordSource, "[\\t\\s\\r\\n]*SELECT.*", RegexOptions.IgnoreCase))
+				// Text holding the SELECT keyword as a whole word (also after PARAMETERS or
+				// TRANSFORM) counts as a query and is passed through unchanged.
+				if (!Regex.IsMatch(recordSource, "\\bSELECT\\b", RegexOptions.IgnoreCase))
 				{
 					// Anything else is taken as a table or query name; doubling "]" keeps the
 					// bracketed identifier closed.
