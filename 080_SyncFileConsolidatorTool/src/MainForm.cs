@@ -444,8 +444,13 @@ public class MainForm : System.Windows.Forms.Form
         {
             // Staging is expected as <staging>\<machine>\<docType>\files. Only the top-level
             // folders count as machines, and files are not searched recursively.
-            // DirectoryInfo.GetFiles throws when a machine lacks this doc type folder.
+            // A machine that lacks this doc type folder is skipped.
             var typeDir = new DirectoryInfo(Path.Combine(machine.FullName, typeDirName));
+            if (!typeDir.Exists)
+            {
+                continue;
+            }
+
             var files = typeDir.GetFiles();
             foreach (var file in files)
             {

@@ -100,6 +100,23 @@ public class ProgramsTests
     }
 
     [Fact]
+    public void SyncFileConsolidator_MachineWithoutADocTypeFolderIsPassedOver()
+    {
+        var staging = NewDir();
+        var output = NewDir();
+        Directory.CreateDirectory(Path.Combine(staging, "M1", "Labels"));
+        File.WriteAllText(Path.Combine(staging, "M1", "Labels", "a.lbl"), "v1");
+        Directory.CreateDirectory(Path.Combine(staging, "M2", "Reports"));
+        File.WriteAllText(Path.Combine(staging, "M2", "Reports", "r.rpt"), "report");
+
+        var log = Consolidate(staging, output);
+
+        Assert.Equal("v1", File.ReadAllText(Path.Combine(output, "Labels", "a.lbl")));
+        Assert.Equal("report", File.ReadAllText(Path.Combine(output, "Reports", "r.rpt")));
+        Assert.Contains("COMPLETE", log);
+    }
+
+    [Fact]
     public void SyncFileConsolidator_MissingStagingFolderIsLoggedAndNothingCopied()
     {
         var output = NewDir();
