@@ -148,14 +148,20 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Ars
         /// <summary>
         /// The shared connection is reused only while its server and token match this report.
         /// Otherwise it is reconnected with the report's token, or with user name and password when
-        /// the report has no token.
+        /// the report has no token; a report with neither a token nor a new user name keeps the live
+        /// session of its server.
         /// </summary>
         private ArsRestClient CreateRestClient()
         {
             var ac = ArsConnection.Current;
             if (!string.IsNullOrEmpty(ac.AuthToken)) {
-                if (!UrlEquals(_remoteReport.ReportServerUrl, ac.ServerUri) || _remoteReport.AuthToken != ac.AuthToken) {
-                    ac.PreauthenticatedConnection(_remoteReport.ReportServerUrl, _remoteReport.AuthToken);
+                if (!string.IsNullOrEmpty(_remoteReport.AuthToken)) {
+                    if (!UrlEquals(_remoteReport.ReportServerUrl, ac.ServerUri) || _remoteReport.AuthToken != ac.AuthToken) {
+                        ac.PreauthenticatedConnection(_remoteReport.ReportServerUrl, _remoteReport.AuthToken);
+                    }
+                }
+                else if (!UrlEquals(_remoteReport.ReportServerUrl, ac.ServerUri) || (!string.IsNullOrEmpty(_remoteReport.UserName) && _remoteReport.UserName != ac.UserName)) {
+                    ac.ConnectWithCredentials(_remoteReport.ReportServerUrl, _remoteReport.UserName, _remoteReport.Password);
                 }
             }
             else if (string.IsNullOrEmpty(ac.AuthToken) || !UrlEquals(_remoteReport.ReportServerUrl, ac.ServerUri) || _remoteReport.UserName != ac.UserName || _remoteReport.AuthToken != ac.AuthToken) {

@@ -189,10 +189,18 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Ars
 			if (!string.IsNullOrEmpty(connection.AuthToken))
 			{
 				// Reconnects with the report's server and token when either one differs from the
-				// live connection.
-				if (!UrlEquals(_remoteReport.ReportServerUrl, connection.ServerUri) || _remoteReport.AuthToken != connection.AuthToken)
+				// live connection; a report without a token uses its user name and password instead.
+				if (!string.IsNullOrEmpty(_remoteReport.AuthToken))
 				{
-					connection.PreauthenticatedConnection(_remoteReport.ReportServerUrl, _remoteReport.AuthToken);
+					if (!UrlEquals(_remoteReport.ReportServerUrl, connection.ServerUri) || _remoteReport.AuthToken != connection.AuthToken)
+					{
+						connection.PreauthenticatedConnection(_remoteReport.ReportServerUrl, _remoteReport.AuthToken);
+					}
+				}
+				else if (!UrlEquals(_remoteReport.ReportServerUrl, connection.ServerUri) ||
+						(!string.IsNullOrEmpty(_remoteReport.UserName) && _remoteReport.UserName != connection.UserName))
+				{
+					connection.ConnectWithCredentials(_remoteReport.ReportServerUrl, _remoteReport.UserName, _remoteReport.Password);
 				}
 			}
 			// Connect to ARS with credentials if no active connection exists or request contains new credentials
