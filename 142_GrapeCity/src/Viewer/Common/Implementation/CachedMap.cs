@@ -43,9 +43,10 @@ namespace GrapeCity.Viewer.Common.Implementation
 				case NotifyCollectionChangedAction.Reset:
 					ClearCache();
 					break;
+				case NotifyCollectionChangedAction.Add:
 				case NotifyCollectionChangedAction.Remove:
-					// Removal shifts every later position down, so all cached values at or after
-					// the removal point are dropped to keep keys aligned with positions.
+					// Insertion or removal shifts every later position, so all cached values at or
+					// after the change point are dropped to keep keys aligned with positions.
 					_cache.GetKeys().Where(i => i >= args.NewStartingIndex).ForEach(i => _cache.Purge(i));
 					break;
 				case NotifyCollectionChangedAction.Replace:

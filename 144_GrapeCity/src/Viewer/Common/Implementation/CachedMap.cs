@@ -35,9 +35,10 @@ namespace GrapeCity.Viewer.Common.Implementation
         case NotifyCollectionChangedAction.Reset:
           ClearCache();
           break;
+        case NotifyCollectionChangedAction.Add:
         case NotifyCollectionChangedAction.Remove:
-          // Every cached position at or after the change is dropped, since removal shifts the
-          // later items to new positions.
+          // Every cached position at or after the change is dropped, since insertion or removal
+          // shifts the later items to new positions.
           _cache.GetKeys().Where(i => i >= args.NewStartingIndex).ForEach(i => _cache.Purge(i));
           break;
         case NotifyCollectionChangedAction.Replace:

@@ -51,6 +51,7 @@ namespace GrapeCity.Viewer.Common.Implementation
 
                 // Cached entries from the event's NewStartingIndex upward are purged so that
                 // shifted indexes are fetched again.
+                case NotifyCollectionChangedAction.Add:
                 case NotifyCollectionChangedAction.Remove:
                     _cache.GetKeys().Where(i => i >= args.NewStartingIndex).ForEach(i => _cache.Purge(i));
                     break;

@@ -63,6 +63,7 @@ namespace GrapeCity.Viewer.Common.Implementation
                     break;
                 // Entries at or after the changed position now map to different items, so they are
                 // dropped and recreated on the next read. Items before it keep their positions.
+                case NotifyCollectionChangedAction.Add:
                 case NotifyCollectionChangedAction.Remove:
                     _cache.GetKeys()
                        .Where(i => i >= args.NewStartingIndex)
