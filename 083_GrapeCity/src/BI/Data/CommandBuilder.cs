@@ -85,12 +85,12 @@ namespace GrapeCity.BI.Data
                 IntegratedSecurity = connectionProperties.IntegratedSecurity,
 			};
 
-            // The prompt is tested on the resolved properties, which may come from a shared data
-            // source, but the text shown to the user is read from the report's own data source; if
-            // that is empty, the failure is only reported and the connection keeps no login.
+            // The prompt is tested on and read from the resolved properties, which may come from a
+            // shared data source; if it is empty, the failure is only reported and the connection
+            // keeps no login.
             if (!string.IsNullOrEmpty(connectionProperties.Prompt))
             {
-                var prompt = dataSource.ConnectionProperties.Prompt;
+                var prompt = connectionProperties.Prompt;
                 var reportPath = this._pageReport.ReportName;
                 if (!string.IsNullOrEmpty(prompt))
                 {
