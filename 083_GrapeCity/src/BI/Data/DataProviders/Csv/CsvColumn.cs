@@ -86,9 +86,8 @@ namespace GrapeCity.BI.Data.DataProviders.Csv
         /// <returns>The hash code for the CsvColumn.</returns>
         public override int GetHashCode()
         {
-            // The hash includes DataType although Equals ignores it, so equal columns can hash
-            // differently.
-            return FieldName.GetHashCode() + DataType.GetHashCode();
+            // The hash uses only FieldName, matching Equals, so equal columns hash the same.
+            return FieldName.GetHashCode();
         }
     }
 }
