@@ -902,9 +902,9 @@ namespace GrapeCity.QuaveRen.Win.Internal
 						break;
 					}
 					if (imageInfo.goalWidth == -1)
-						imageInfo.goalWidth = img.Width * POINT_TO_TWIPS;
+						imageInfo.goalWidth = img.Width * 15;
 					if (imageInfo.goalHeight == -1)
-						imageInfo.goalHeight = img.Height * POINT_TO_TWIPS;
+						imageInfo.goalHeight = img.Height * 15;
 					charFormat.fSpec = 1;
 					_iRichText.SyncCharFormat(charFormat);
 					_iRichText.SyncParaFormat(paraFormat);
@@ -1240,15 +1240,15 @@ namespace GrapeCity.QuaveRen.Win.Internal
 
 							case "valign":
 								attVal = att.Value.ToLower(CultureInfo.InvariantCulture).Trim();
-								if (attVal == "left")
+								if (attVal == "top")
 								{
 									_cell.Attributes.VAlign = CellAlignmentTypes.Left;
 								}
-								else if (attVal == "right")
+								else if (attVal == "bottom")
 								{
 									_cell.Attributes.VAlign = CellAlignmentTypes.Right;
 								}
-								else if (attVal == "center")
+								else if (attVal == "middle" || attVal == "center")
 								{
 									_cell.Attributes.VAlign = CellAlignmentTypes.Center;
 								}
@@ -1583,7 +1583,7 @@ namespace GrapeCity.QuaveRen.Win.Internal
 				if (!wasUnderlined & isUnderlined)
 					charFormat.underlineStyle = 0;
 				PopCharFormatState(charFormat);
-				if (_textIndentListInFontTag.Count > 1)
+				if (_textIndentListInFontTag.Count > 0)
 					_textIndentListInFontTag.RemoveAt(_textIndentListInFontTag.Count - 1);
 			}
 			else if (nodeName == "big")
@@ -1973,8 +1973,6 @@ namespace GrapeCity.QuaveRen.Win.Internal
 
 					case CssEnum.Width:
 						width = ConvertHtmlUnitsToTwips(attVal);
-						if (attVal != null && attVal.TrimEnd().EndsWith("%"))
-							continue;
 						width /= TWIPS_PER_INCH;
 						break;
 
@@ -2018,8 +2016,11 @@ namespace GrapeCity.QuaveRen.Win.Internal
 			{
 				if (_table != null && _cell != null)
 				{
-					_cell.Attributes.Width.Value = width;
-					_cell.Attributes.Width.Type = UnitType.Points;
+					if (width != -1)
+					{
+						_cell.Attributes.Width.Value = width;
+						_cell.Attributes.Width.Type = UnitType.Points;
+					}
 					if (borderWidth.Top > 0)
 						_cell.BorderWidth.Top = borderWidth.Top;
 					if (borderWidth.Left > 0)
@@ -2144,10 +2145,10 @@ namespace GrapeCity.QuaveRen.Win.Internal
 									}
 									else
 									{
-										borderWidth.Top = borderWidthValue / TWIPS_PER_INCH;
-										borderWidth.Right = borderWidthValue / TWIPS_PER_INCH;
-										borderWidth.Bottom = borderWidthValue / TWIPS_PER_INCH;
-										borderWidth.Left = borderWidthValue / TWIPS_PER_INCH;
+										borderWidth.Top = borderWidthValue;
+										borderWidth.Right = borderWidthValue;
+										borderWidth.Bottom = borderWidthValue;
+										borderWidth.Left = borderWidthValue;
 									}
 									break;
 
@@ -2196,7 +2197,7 @@ namespace GrapeCity.QuaveRen.Win.Internal
 						border.TopStyle = borderLineStyle;
 						break;
 					}
-					borderWidth.Top = borderWidthValue / TWIPS_PER_INCH;
+					borderWidth.Top = borderWidthValue;
 					break;
 
 				case CssEnum.BorderRightWidth:
@@ -2206,7 +2207,7 @@ namespace GrapeCity.QuaveRen.Win.Internal
 						border.RightStyle = borderLineStyle;
 						break;
 					}
-					borderWidth.Right = borderWidthValue / TWIPS_PER_INCH;
+					borderWidth.Right = borderWidthValue;
 					break;
 
 				case CssEnum.BorderBottomWidth:
@@ -2215,7 +2216,7 @@ namespace GrapeCity.QuaveRen.Win.Internal
 						border.BottomStyle = borderLineStyle;
 						break;
 					}
-					borderWidth.Bottom = borderWidthValue / TWIPS_PER_INCH;
+					borderWidth.Bottom = borderWidthValue;
 					break;
 
 				case CssEnum.BorderLeftWidth:
@@ -2224,7 +2225,7 @@ namespace GrapeCity.QuaveRen.Win.Internal
 						border.LeftStyle = borderLineStyle;
 						break;
 					}
-					borderWidth.Left = borderWidthValue / TWIPS_PER_INCH;
+					borderWidth.Left = borderWidthValue;
 					break;
 
 				case CssEnum.BorderColor:
@@ -2258,7 +2259,8 @@ namespace GrapeCity.QuaveRen.Win.Internal
 					break;
 
 				case CssEnum.BorderStyle:
-					GetBorderLineStyle(-1, attVal, ref borderLineStyle);
+					if (GetBorderLineStyle(-1, attVal, ref borderLineStyle))
+						SetBorderLineStyle(borderLineStyle, CssEnum.Border, border);
 					break;
 
 				case CssEnum.BorderTop:
@@ -2503,6 +2505,8 @@ namespace GrapeCity.QuaveRen.Win.Internal
 				else
 				{
 					value = float.Parse(input, CultureInfo.InvariantCulture);
+					if (input.StartsWith("+") || input.StartsWith("-"))
+						value = Math.Max(1, value + BASE_FONT_SIZE);
 				}
 				int resultFontSize = 0;
 				if (value > 7)
@@ -2800,7 +2804,10 @@ namespace GrapeCity.QuaveRen.Win.Internal
 						var request = System.Net.WebRequest.Create(imageUri);
 						var response = request.GetResponse();
 						var responseStream = response.GetResponseStream();
-						img = Image.FromStream(responseStream);
+						var imageStream = new System.IO.MemoryStream();
+						responseStream.CopyTo(imageStream);
+						imageStream.Position = 0;
+						img = Image.FromStream(imageStream);
 						responseStream.Close();
 						response.Close();
 					}
@@ -3339,9 +3346,15 @@ namespace GrapeCity.QuaveRen.Win.Internal
 					}
 					break;
 
-				case 6: //border //height
+				case 6: //border //height //margin
 					switch (attributeName[0])
 					{
+						case 'm':
+							if (attributeName == "margin")
+								return CssEnum.Margin;
+							else
+								break;
+
 						case 'b':
 							if (attributeName == "border")
 								return CssEnum.Border;

@@ -204,10 +204,9 @@ namespace DataDynamics.EvviRio.Decoder
         /// </param>
         public HtmlDecoder(string htmlText)
         {
+            Initialize();
             if (!Init(htmlText))
                 throw new System.ApplicationException("Couldnt initialize the HtmlDecoder");
-            else
-                Initialize();
         }
 
         /// <summary>
@@ -226,11 +225,9 @@ namespace DataDynamics.EvviRio.Decoder
                 encoding = Encoding.UTF8;
             }
 
+            Initialize();
             if (!Init(stream, encoding))
                 throw new System.ApplicationException("Couldnt initialize the HtmlDecoder");
-
-            else
-                Initialize();
         }
 
         internal string HtmlText{ get { if(_htmlText == null) _htmlText = "";  return _htmlText;  }  }
@@ -1124,10 +1121,10 @@ namespace DataDynamics.EvviRio.Decoder
                         if (wpPicture != null)
                         {
                             if (picInfo.goalWidth == -1)
-                                picInfo.goalWidth = wpPicture.Width*POINT_TO_TWIPS;
+                                picInfo.goalWidth = wpPicture.Width*15;
 
                             if (picInfo.goalHeight == -1)
-                                picInfo.goalHeight = wpPicture.Height*POINT_TO_TWIPS;
+                                picInfo.goalHeight = wpPicture.Height*15;
 
                             charFormat.fSpec = 1;
                             _iRichText.SyncCharFormat(charFormat);
@@ -1667,15 +1664,15 @@ namespace DataDynamics.EvviRio.Decoder
 
                                 case "valign":
                                     curValue = attribute.Value.ToLower(CultureInfo.InvariantCulture).Trim();
-                                    if (curValue == "left")
+                                    if (curValue == "top")
                                     {
                                         _cell.Attributes.VAlign = CellAlignmentTypes.Near;
                                     }
-                                    else if (curValue == "right")
+                                    else if (curValue == "bottom")
                                     {
                                         _cell.Attributes.VAlign = CellAlignmentTypes.Far;
                                     }
-                                    else if (curValue == "center")
+                                    else if (curValue == "middle" || curValue == "center")
                                     {
                                         _cell.Attributes.VAlign = CellAlignmentTypes.Center;
                                     }
@@ -2030,7 +2027,7 @@ namespace DataDynamics.EvviRio.Decoder
                 if (!wasUnderlined && isUnderline)
                     charFormat.underlineStyle = 0x0000;
                 PopCharFormatState(charFormat);
-                if (_textIndentListInFontTag.Count > 1)
+                if (_textIndentListInFontTag.Count > 0)
                     _textIndentListInFontTag.RemoveAt(_textIndentListInFontTag.Count - 1);
                 return;
             }
@@ -2552,10 +2549,6 @@ namespace DataDynamics.EvviRio.Decoder
 
                     case CssEnum.Width:
                         cellWidth = ConvertHtmlUnitsToTwips(curValue);
-                        if (curValue != null && curValue.TrimEnd().EndsWith("%"))
-                        {
-                            break;
-                        }
                         cellWidth /= TWIPS_PER_INCH;
                         break;
 
@@ -2610,8 +2603,11 @@ namespace DataDynamics.EvviRio.Decoder
 
             if (tagName == "td" && _table != null && _cell != null)
             {
-                _cell.Attributes.Width.Value = cellWidth;
-                _cell.Attributes.Width.Type = UnitType.Inches;
+                if (cellWidth != -1)
+                {
+                    _cell.Attributes.Width.Value = cellWidth;
+                    _cell.Attributes.Width.Type = UnitType.Inches;
+                }
 
                 if (borderWidthInfo.Top > 0)
                     _cell.BorderWidth.Top = borderWidthInfo.Top;
@@ -2782,10 +2778,10 @@ namespace DataDynamics.EvviRio.Decoder
                                 }
                                 else
                                 {
-                                    borderWidth.Top = curF/TWIPS_PER_INCH;
-                                    borderWidth.Right = curF/TWIPS_PER_INCH;
-                                    borderWidth.Bottom = curF/TWIPS_PER_INCH;
-                                    borderWidth.Left = curF/TWIPS_PER_INCH;
+                                    borderWidth.Top = curF;
+                                    borderWidth.Right = curF;
+                                    borderWidth.Bottom = curF;
+                                    borderWidth.Left = curF;
                                 }
                                 break;
                         }
@@ -2804,7 +2800,7 @@ namespace DataDynamics.EvviRio.Decoder
                         }
                         else
                         {
-                            borderWidth.Top = curF/TWIPS_PER_INCH;
+                            borderWidth.Top = curF;
                         }
                         break;
                     }
@@ -2821,7 +2817,7 @@ namespace DataDynamics.EvviRio.Decoder
                     }
                     else
                     {
-                        borderWidth.Right = curF/TWIPS_PER_INCH;
+                        borderWidth.Right = curF;
                     }
                     break;
 
@@ -2837,7 +2833,7 @@ namespace DataDynamics.EvviRio.Decoder
                         }
                         else
                         {
-                            borderWidth.Bottom = curF/TWIPS_PER_INCH;
+                            borderWidth.Bottom = curF;
                         }
                         break;
                     }
@@ -2854,7 +2850,7 @@ namespace DataDynamics.EvviRio.Decoder
                         }
                         else
                         {
-                            borderWidth.Left = curF/TWIPS_PER_INCH;
+                            borderWidth.Left = curF;
                         }
                         break;
                     }
@@ -2916,7 +2912,8 @@ namespace DataDynamics.EvviRio.Decoder
                 #region BorderStyle
 
                 case CssEnum.BorderStyle:
-                    bool ret = GetBorderLineStyle(-1, attVal, ref borderLineStyle);
+                    if (GetBorderLineStyle(-1, attVal, ref borderLineStyle))
+                        SetBorderLineStyle(borderLineStyle, CssEnum.Border, border);
                     break;
 
                 #endregion BorderStyle
@@ -3229,6 +3226,8 @@ namespace DataDynamics.EvviRio.Decoder
                 }
 
                 float htmlSize = float.Parse(number, CultureInfo.InvariantCulture);
+                if (number == input && (input.StartsWith("+") || input.StartsWith("-")))
+                    htmlSize = Math.Max(1, htmlSize + BASE_FONT_SIZE);
                 if (htmlSize > 7f)
                     return ConvertHTagsFontSizeToRtfFontSizeInPoints(7);
 
@@ -3545,7 +3544,10 @@ namespace DataDynamics.EvviRio.Decoder
                 {
                     WebResponse webResponse = WebRequest.Create(uri).GetResponse();
                     Stream curres = webResponse.GetResponseStream();
-                    wpPicture = Image.FromStream(curres);
+                    MemoryStream imageStream = new MemoryStream();
+                    curres.CopyTo(imageStream);
+                    imageStream.Position = 0;
+                    wpPicture = Image.FromStream(imageStream);
                     curres.Close();
                     webResponse.Close();
                 }
@@ -4070,6 +4072,9 @@ namespace DataDynamics.EvviRio.Decoder
 
                 case "margin-right":
                     return CssEnum.MarginRight;
+
+                case "margin":
+                    return CssEnum.Margin;
 
                     #endregion Margins
 

@@ -153,9 +153,9 @@ namespace DataDynamics.EvviRio.Decoder
 
         public HtmlDecoder(string htmlText)
         {
+            Initialize();
             if (!Init(htmlText))
                 throw new ApplicationException("Couldnt initialize the HtmlDecoder");
-            Initialize();
         }
 
 
@@ -163,9 +163,9 @@ namespace DataDynamics.EvviRio.Decoder
         {
             if (encoding == null)
                 encoding = Encoding.UTF8;
+            Initialize();
             if (!Init(stream, encoding))
                 throw new ApplicationException("Couldnt initialize the HtmlDecoder");
-            Initialize();
         }
 
         internal string HtmlText
@@ -810,10 +810,10 @@ namespace DataDynamics.EvviRio.Decoder
                         if (image != null)
                         {
                             if (pictInfo.goalWidth == -1)
-                                pictInfo.goalWidth = (int)(image.Width * POINT_TO_TWIPS);
+                                pictInfo.goalWidth = (int)(image.Width * 15);
 
                             if (pictInfo.goalHeight == -1)
-                                pictInfo.goalHeight = (int)(image.Height * POINT_TO_TWIPS);
+                                pictInfo.goalHeight = (int)(image.Height * 15);
 
                             charFormat.fSpec = 1;
                             _iRichText.SyncCharFormat(charFormat);
@@ -1193,11 +1193,11 @@ namespace DataDynamics.EvviRio.Decoder
                                     break;
                                 case "valign":
                                     var vAlignment = attribute.Value.ToLower(CultureInfo.InvariantCulture).Trim();
-                                    if (vAlignment == "left")
+                                    if (vAlignment == "top")
                                         _cell.Attributes.VAlign = GrapeCity.QuaveRen.CellAlignmentTypes.Near;
-                                    else if (vAlignment == "right")
+                                    else if (vAlignment == "bottom")
                                         _cell.Attributes.VAlign = GrapeCity.QuaveRen.CellAlignmentTypes.Far;
-                                    else if (vAlignment == "center")
+                                    else if (vAlignment == "middle" || vAlignment == "center")
                                         _cell.Attributes.VAlign = GrapeCity.QuaveRen.CellAlignmentTypes.Center;
                                     else
                                     {
@@ -1471,7 +1471,7 @@ namespace DataDynamics.EvviRio.Decoder
                         charFormat.underlineStyle = 0;
                 }
                 PopCharFormatState(charFormat);
-                if (_textIndentListInFontTag.Count <= 1)
+                if (_textIndentListInFontTag.Count < 1)
                     return;
                 _textIndentListInFontTag.RemoveAt(_textIndentListInFontTag.Count - 1);
                 return;
@@ -1871,8 +1871,7 @@ namespace DataDynamics.EvviRio.Decoder
                         break;
                     case CssEnum.Width:
                         width = ConvertHtmlUnitsToTwips(attributeValue);
-                        if ((attributeValue == null) || (!attributeValue.TrimEnd().EndsWith("%")))
-                            width /= TWIPS_PER_INCH;
+                        width /= TWIPS_PER_INCH;
                         break;
                     case CssEnum.Height:
                         height = ConvertHtmlUnitsToTwips(attributeValue);
@@ -1916,8 +1915,11 @@ namespace DataDynamics.EvviRio.Decoder
 
             if (("td" == tagName) && (_table != null) && (_cell != null))
             {
-                _cell.Attributes.Width.Value = width;
-                _cell.Attributes.Width.Type = GrapeCity.QuaveRen.UnitType.Inches;
+                if (width != -1)
+                {
+                    _cell.Attributes.Width.Value = width;
+                    _cell.Attributes.Width.Type = GrapeCity.QuaveRen.UnitType.Inches;
+                }
                 if (bWidths.Top > 0)
                     _cell.BorderWidth.Top = bWidths.Top;
                 if (bWidths.Left > 0)
@@ -2063,10 +2065,10 @@ namespace DataDynamics.EvviRio.Decoder
                                 }
                                 else
                                 {
-                                    borderWidth.Top = borderWidth1 / TWIPS_PER_INCH;
-                                    borderWidth.Right = borderWidth1 / TWIPS_PER_INCH;
-                                    borderWidth.Bottom = borderWidth1 / TWIPS_PER_INCH;
-                                    borderWidth.Left = borderWidth1 / TWIPS_PER_INCH;
+                                    borderWidth.Top = borderWidth1;
+                                    borderWidth.Right = borderWidth1;
+                                    borderWidth.Bottom = borderWidth1;
+                                    borderWidth.Left = borderWidth1;
                                 }
                                 break;
                         }
@@ -2076,26 +2078,26 @@ namespace DataDynamics.EvviRio.Decoder
                     if (borderWidth1 == -1)
                         border.TopStyle = borderLineStyle;
                     else
-                        borderWidth.Top = borderWidth1 / TWIPS_PER_INCH;
+                        borderWidth.Top = borderWidth1;
                     break;
                 case CssEnum.BorderRightWidth:
                     borderWidth1 = GetBorderWidthUnits(attVal, ref borderLineStyle);
                     if (borderWidth1 == -1)
                         border.RightStyle = borderLineStyle;
                     else
-                        borderWidth.Right = borderWidth1 / TWIPS_PER_INCH;
+                        borderWidth.Right = borderWidth1;
                     break;
                 case CssEnum.BorderBottomWidth:
                     if (borderWidth1 == -1)
                         border.BottomStyle = borderLineStyle;
                     else
-                        borderWidth.Bottom = borderWidth1 / TWIPS_PER_INCH;
+                        borderWidth.Bottom = borderWidth1;
                     break;
                 case CssEnum.BorderLeftWidth:
                     if (borderWidth1 == -1)
                         border.LeftStyle = borderLineStyle;
                     else
-                        borderWidth.Left = borderWidth1 / TWIPS_PER_INCH;
+                        borderWidth.Left = borderWidth1;
                     break;
                 case CssEnum.BorderColor:
                     var borderColors = GetValuesFromParameter(attVal);
@@ -2124,7 +2126,8 @@ namespace DataDynamics.EvviRio.Decoder
                     }
                     break;
                 case CssEnum.BorderStyle:
-                    GetBorderLineStyle(-1, attVal, ref borderLineStyle);
+                    if (GetBorderLineStyle(-1, attVal, ref borderLineStyle))
+                        SetBorderLineStyle(borderLineStyle, CssEnum.Border, border);
                     break;
                 case CssEnum.BorderTop:
                 case CssEnum.BorderRight:
@@ -2331,7 +2334,11 @@ namespace DataDynamics.EvviRio.Decoder
                 else if (input.EndsWith("mm"))
                     lval = float.Parse(input.Substring(0, input.IndexOf("mm")), CultureInfo.InvariantCulture);
                 else
+                {
                     lval = float.Parse(input, CultureInfo.InvariantCulture);
+                    if (input.StartsWith("+") || input.StartsWith("-"))
+                        lval = Math.Max(1, lval + BASE_FONT_SIZE);
+                }
 
                 if (lval > 7)
                 {
@@ -2600,7 +2607,10 @@ namespace DataDynamics.EvviRio.Decoder
                     var HttpWReq = WebRequest.Create(_uriPath);
                     var httpWebResponse = HttpWReq.GetResponse();
                     var stream = httpWebResponse.GetResponseStream();
-                    img = Image.FromStream(stream);
+                    var imageStream = new MemoryStream();
+                    stream.CopyTo(imageStream);
+                    imageStream.Position = 0;
+                    img = Image.FromStream(imageStream);
                     stream.Close();
                     httpWebResponse.Close();
                 }
@@ -2928,6 +2938,8 @@ namespace DataDynamics.EvviRio.Decoder
                     return CssEnum.MarginLeft;
                 case "margin-right":
                     return CssEnum.MarginRight;
+                case "margin":
+                    return CssEnum.Margin;
                 case "word-spacing":
                     return CssEnum.WordSpacing;
                 case "letter-spacing":

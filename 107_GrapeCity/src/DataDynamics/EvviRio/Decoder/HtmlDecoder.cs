@@ -33,14 +33,10 @@ namespace DataDynamics.EvviRio.Decoder
 
 		public HtmlDecoder(string htmlText)
 		{
+			Initialize();
 			if (!Init(htmlText))
 			{
 				throw new ApplicationException("Couldnt initialize the HtmlDecoder");
-			}
-			else
-			{
-				Initialize();
-				return ;
 			}
 		}
 
@@ -50,14 +46,10 @@ namespace DataDynamics.EvviRio.Decoder
 			{
 				encoding = Encoding.UTF8;
 			}
+			Initialize();
 			if (!Init(stream, encoding))
 			{
 				throw new ApplicationException("Couldnt initialize the HtmlDecoder");
-			}
-			else
-			{
-				Initialize();
-				return ;
 			}
 		}
 
@@ -749,11 +741,11 @@ namespace DataDynamics.EvviRio.Decoder
 					}
 					if (picInfo.goalWidth == -1)
 					{
-						picInfo.goalWidth = tempImage.Width * POINT_TO_TWIPS;
+						picInfo.goalWidth = tempImage.Width * 15;
 					}
 					if (picInfo.goalHeight == -1)
 					{
-						picInfo.goalHeight = tempImage.Height * POINT_TO_TWIPS;
+						picInfo.goalHeight = tempImage.Height * 15;
 					}
 					charFormat.fSpec = 1;
 					_iRichText.SyncCharFormat(charFormat);
@@ -1201,15 +1193,15 @@ namespace DataDynamics.EvviRio.Decoder
 
 								case "valign":
 									attVal = att.Value.ToLower(CultureInfo.InvariantCulture).Trim();
-									if(attVal == "left")
+									if(attVal == "top")
 									{
 										this._cell.Attributes.VAlign = CellAlignmentTypes.Left;
 									}
-									else if(attVal == "right")
+									else if(attVal == "bottom")
 									{
 										this._cell.Attributes.VAlign = CellAlignmentTypes.Right;
 									}
-									else if (attVal == "center")
+									else if (attVal == "middle" || attVal == "center")
 									{
 										this._cell.Attributes.VAlign = CellAlignmentTypes.Center;
 									}
@@ -1504,7 +1496,7 @@ namespace DataDynamics.EvviRio.Decoder
 				if (!wasUnderlined && isUnderlined)
 					charFormat.underlineStyle = 0;
 				PopCharFormatState(charFormat);
-				if(_textIndentListInFontTag.Count > 1)
+				if(_textIndentListInFontTag.Count > 0)
 				{
 					_textIndentListInFontTag.RemoveAt(_textIndentListInFontTag.Count-1);
 				}
@@ -1966,8 +1958,7 @@ namespace DataDynamics.EvviRio.Decoder
 						break;
 					case CssEnum.Width:
 						cellWidth = ConvertHtmlUnitsToTwips(attVal);
-						if(attVal != null && !attVal.TrimEnd().EndsWith("%"))
-							cellWidth = cellWidth / TWIPS_PER_INCH;
+						cellWidth = cellWidth / TWIPS_PER_INCH;
 						break;
 					case CssEnum.TableLayout:
 						if(this._table != null)
@@ -2005,8 +1996,11 @@ namespace DataDynamics.EvviRio.Decoder
 			// Update cell's Properties
 			if(tagName == "td" && this._table != null && this._cell != null)
 			{
-				this._cell.Attributes.Width.Value = cellWidth;
-				this._cell.Attributes.Width.Type = UnitType.Inch;
+				if(cellWidth != -1)
+				{
+					this._cell.Attributes.Width.Value = cellWidth;
+					this._cell.Attributes.Width.Type = UnitType.Inch;
+				}
 
 				if(borderWidth.Top > 0)
 				{
@@ -2174,10 +2168,10 @@ namespace DataDynamics.EvviRio.Decoder
 								}
 								else
 								{
-									borderWidth.Top = borderWidthValue / TWIPS_PER_INCH;
-									borderWidth.Right = borderWidthValue / TWIPS_PER_INCH;
-									borderWidth.Bottom = borderWidthValue / TWIPS_PER_INCH;
-									borderWidth.Left = borderWidthValue / TWIPS_PER_INCH;
+									borderWidth.Top = borderWidthValue;
+									borderWidth.Right = borderWidthValue;
+									borderWidth.Bottom = borderWidthValue;
+									borderWidth.Left = borderWidthValue;
 								}
 								break;
 							case 2:
@@ -2223,7 +2217,7 @@ namespace DataDynamics.EvviRio.Decoder
 					}
 					else
 					{
-						borderWidth.Top = borderWidthValue / TWIPS_PER_INCH;
+						borderWidth.Top = borderWidthValue;
 					}
 					break;
 
@@ -2235,7 +2229,7 @@ namespace DataDynamics.EvviRio.Decoder
 					}
 					else
 					{
-						borderWidth.Right = borderWidthValue / TWIPS_PER_INCH;
+						borderWidth.Right = borderWidthValue;
 					}
 					break;
 
@@ -2246,7 +2240,7 @@ namespace DataDynamics.EvviRio.Decoder
 					}
 					else
 					{
-						borderWidth.Bottom = borderWidthValue / TWIPS_PER_INCH;
+						borderWidth.Bottom = borderWidthValue;
 					}
 					break;
 
@@ -2257,7 +2251,7 @@ namespace DataDynamics.EvviRio.Decoder
 					}
 					else
 					{
-						borderWidth.Left = borderWidthValue / TWIPS_PER_INCH;
+						borderWidth.Left = borderWidthValue;
 					}
 					break;
 
@@ -2289,7 +2283,8 @@ namespace DataDynamics.EvviRio.Decoder
 					break;
 
 				case CssEnum.BorderStyle:
-					GetBorderLineStyle(-1, attVal, ref borderLineStyle);
+					if (GetBorderLineStyle(-1, attVal, ref borderLineStyle))
+						SetBorderLineStyle(borderLineStyle, CssEnum.Border, border);
 					break;
 
 				case CssEnum.BorderTop:
@@ -2540,6 +2535,8 @@ namespace DataDynamics.EvviRio.Decoder
 				else
 				{
 					retVal = float.Parse(input, CultureInfo.InvariantCulture);
+					if (input.StartsWith("+") || input.StartsWith("-"))
+						retVal = Math.Max(1, retVal + BASE_FONT_SIZE);
 				}
 				int fontSize = 0;
 				if (retVal > 7)
@@ -2863,7 +2860,10 @@ namespace DataDynamics.EvviRio.Decoder
 				{
 					WebResponse response = WebRequest.Create(uri).GetResponse();
 					Stream stream = response.GetResponseStream();
-					img = System.Drawing.Image.FromStream(stream);
+					MemoryStream imageStream = new MemoryStream();
+					stream.CopyTo(imageStream);
+					imageStream.Position = 0;
+					img = System.Drawing.Image.FromStream(imageStream);
 					stream.Close();
 					response.Close();
 				}
@@ -3326,6 +3326,9 @@ namespace DataDynamics.EvviRio.Decoder
 
 				case "margin-right":
 					return CssEnum.MarginRight;
+
+				case "margin":
+					return CssEnum.Margin;
 
 				case "word-spacing":
 					return CssEnum.WordSpacing;
