@@ -1985,13 +1985,13 @@ namespace DataDynamics.EvviRio.Decoder
                             m_Row.BorderWidth.Top = borderWidth / 1440F;
                             break;
                         case TopLeftBotRight.Left:
-                            m_Row.BorderWidth.Top = borderWidth / 1440F;
+                            m_Row.BorderWidth.Left = borderWidth / 1440F;
                             break;
                         case TopLeftBotRight.Bottom:
-                            m_Row.BorderWidth.Top = borderWidth / 1440F;
+                            m_Row.BorderWidth.Bottom = borderWidth / 1440F;
                             break;
                         case TopLeftBotRight.Right:
-                            m_Row.BorderWidth.Top = borderWidth / 1440F;
+                            m_Row.BorderWidth.Right = borderWidth / 1440F;
                             break;
                     }
 
@@ -2365,7 +2365,7 @@ namespace DataDynamics.EvviRio.Decoder
                     return Image.FromStream(CreateStreamFromStream(pict.m_stream));
                 case PictInfo.PictureType.PNG:
                     pict.m_stream.Seek(0, SeekOrigin.Begin);
-                    return Image.FromStream(pict.m_stream);
+                    return Image.FromStream(CreateStreamFromStream(pict.m_stream));
                 case PictInfo.PictureType.DIBITMAP:
                     pict.m_stream.Seek(0, SeekOrigin.Begin);
                     return CreateBitmapFromDib(pict.m_stream);
@@ -2393,6 +2393,7 @@ namespace DataDynamics.EvviRio.Decoder
             {
                 Stream output = new MemoryStream();
                 src.Save(output, System.Drawing.Imaging.ImageFormat.Png);
+                output.Position = 0;
                 return output;
             }
         }
@@ -3089,7 +3090,16 @@ namespace DataDynamics.EvviRio.Decoder
 
             int ch_cp = GetCodePageFromCharSet(fe.charSet);
 
-            if (System.Text.Encoding.GetEncoding(ch_cp).IsSingleByte)
+            System.Text.Encoding enc;
+            try
+            {
+                enc = System.Text.Encoding.GetEncoding(ch_cp);
+            }
+            catch (ArgumentException)
+            {
+                enc = System.Text.Encoding.GetEncoding(1252);
+            }
+            if (enc.IsSingleByte)
                 return false;
 
             _doubleBytesCodePage = ch_cp;

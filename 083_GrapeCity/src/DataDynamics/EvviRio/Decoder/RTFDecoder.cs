@@ -732,7 +732,7 @@ namespace DataDynamics.EvviRio.Decoder
 									}
 								}
 								halfsDecoded--;
-								if (halfsDecoded != 0)
+								if (halfsDecoded == 0)
 								{
 									ec = ecParseChar((char)localVal);
 									if (ec != 0)
@@ -1142,6 +1142,7 @@ namespace DataDynamics.EvviRio.Decoder
 					// to be the first entry until the table is complete.
 					m_curStyleEntryIndex = 0;
 					m_styleEntries = new System.Collections.ArrayList();
+					m_styleMap.Clear();
 					m_floatingStyle = new RTFStyleEntry();
 					m_floatingStyle.m_id = 0;
 					break;
@@ -2090,13 +2091,13 @@ namespace DataDynamics.EvviRio.Decoder
 								m_Row.BorderWidth.Top = borderWidth / 1440f;
 								break;
 							case TopLeftBotRight.Left:
-								m_Row.BorderWidth.Top = borderWidth / 1440f;
+								m_Row.BorderWidth.Left = borderWidth / 1440f;
 								break;
 							case TopLeftBotRight.Bottom:
-								m_Row.BorderWidth.Top = borderWidth / 1440f;
+								m_Row.BorderWidth.Bottom = borderWidth / 1440f;
 								break;
 							case TopLeftBotRight.Right:
-								m_Row.BorderWidth.Top = borderWidth / 1440f;
+								m_Row.BorderWidth.Right = borderWidth / 1440f;
 								break;
 						}
 					break;
@@ -2490,9 +2491,8 @@ namespace DataDynamics.EvviRio.Decoder
                 }
                 case PictInfo.PictureType.PNG:
                     pict.m_stream.Seek(0, SeekOrigin.Begin);
-                    // This image is built straight on the picture stream, so that stream must not
-                    // be disposed while the image is in use.
-                    return System.Drawing.Image.FromStream(pict.m_stream);
+                    // The image is built on a copy, so it does not depend on the picture stream.
+                    return System.Drawing.Image.FromStream(CreateStreamFromStream(pict.m_stream));
                 case PictInfo.PictureType.DIBITMAP:
                     pict.m_stream.Seek(0, SeekOrigin.Begin);
                     return CreateBitmapFromDib(pict.m_stream);
@@ -2510,6 +2510,7 @@ namespace DataDynamics.EvviRio.Decoder
             {
                 Stream outStrm = new MemoryStream();
                 image.Save(outStrm, ImageFormat.Png);
+                outStrm.Position = 0;
                 return outStrm;
             }
         }
@@ -3222,7 +3223,15 @@ namespace DataDynamics.EvviRio.Decoder
             if (font.charSet != DEFAULT_CHARSET && font.charSet != SYMBOL_CHARSET)
             {
                 int cp = GetCodePageFromCharSet(font.charSet);
-                Encoding enc = Encoding.GetEncoding(cp);
+                Encoding enc;
+                try
+                {
+                    enc = Encoding.GetEncoding(cp);
+                }
+                catch (ArgumentException)
+                {
+                    enc = Encoding.GetEncoding(1252);
+                }
                 // Single-byte code pages never have lead bytes.
                 if (enc.IsSingleByte)
                     return false;

@@ -788,7 +788,7 @@ namespace DataDynamics.EvviRio.Decoder
                                                         xNibble += 10 + ch - 'A';
                                                     }
                                                 }
-                                                if (--x != 0)
+                                                if (--x == 0)
                                                 {
                                                     if ((ec = ecParseChar((char)xNibble)) != RTFResCode.ecOK)
                                                     {
@@ -1212,6 +1212,7 @@ namespace DataDynamics.EvviRio.Decoder
                     m_curStyleEntryIndex = 0;			// reserved for normal style setting
 
                     m_styleEntries = new ArrayList();
+                    m_styleMap.Clear();
                     m_floatingStyle = new RTFStyleEntry();
                     m_floatingStyle.m_id = 0;
                     break;
@@ -2282,13 +2283,13 @@ namespace DataDynamics.EvviRio.Decoder
                             m_Row.BorderWidth.Top = (float)borderWidth / 1440f;
                             break;
                         case TopLeftBotRight.Left:
-                            m_Row.BorderWidth.Top = (float)borderWidth / 1440f;
+                            m_Row.BorderWidth.Left = (float)borderWidth / 1440f;
                             break;
                         case TopLeftBotRight.Bottom:
-                            m_Row.BorderWidth.Top = (float)borderWidth / 1440f;
+                            m_Row.BorderWidth.Bottom = (float)borderWidth / 1440f;
                             break;
                         case TopLeftBotRight.Right:
-                            m_Row.BorderWidth.Top = (float)borderWidth / 1440f;
+                            m_Row.BorderWidth.Right = (float)borderWidth / 1440f;
                             break;
                     }
 
@@ -2680,7 +2681,7 @@ namespace DataDynamics.EvviRio.Decoder
                 return System.Drawing.Image.FromStream(CreateStreamFromStream(pict.m_stream));
             case PictInfo.PictureType.PNG:
                 pict.m_stream.Seek(0, SeekOrigin.Begin);
-                return System.Drawing.Image.FromStream(pict.m_stream);
+                return System.Drawing.Image.FromStream(CreateStreamFromStream(pict.m_stream));
             case PictInfo.PictureType.EMF:
             case PictInfo.PictureType.WMETAFILE:
                 long p = pict.m_stream.Seek(0,SeekOrigin.Begin);
@@ -2718,6 +2719,7 @@ namespace DataDynamics.EvviRio.Decoder
             {
                 Stream strmTmp = new MemoryStream();
                 img.Save(strmTmp, System.Drawing.Imaging.ImageFormat.Png);
+                strmTmp.Position = 0;
                 return strmTmp;
             }
         }
@@ -3317,7 +3319,16 @@ namespace DataDynamics.EvviRio.Decoder
             if (fontEntry.charSet != DEFAULT_CHARSET && fontEntry.charSet != SYMBOL_CHARSET)
             {
                 int charCodePage = GetCodePageFromCharSet(fontEntry.charSet);
-                if (System.Text.Encoding.GetEncoding(charCodePage).IsSingleByte)
+                System.Text.Encoding enc;
+                try
+                {
+                    enc = System.Text.Encoding.GetEncoding(charCodePage);
+                }
+                catch (ArgumentException)
+                {
+                    enc = System.Text.Encoding.GetEncoding(1252);
+                }
+                if (enc.IsSingleByte)
                     return false;
 
                 _doubleBytesCodePage = charCodePage;
