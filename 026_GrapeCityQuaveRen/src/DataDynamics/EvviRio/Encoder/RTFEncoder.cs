@@ -566,9 +566,9 @@ namespace DataDynamics.EvviRio.Encoder
 				{
 					string str = textRun.GetText(iTextRunsCount);
 
-					// A null str passes this test but throws below on str.Length; an empty str
-					// opens no group and so its closing brace is skipped too.
-					if ( str == null || str.Length != 0)
+					// A group is opened only for non-empty text, matching the close after the run;
+					// a null str is treated as having no characters.
+					if ( !string.IsNullOrEmpty(str) )
 					{
 						Output( "{" );
 						fNoFlags = true;
@@ -590,7 +590,7 @@ namespace DataDynamics.EvviRio.Encoder
 
 					PrettyLine();
 
-					for( int iPos=0, iPosCount = str.Length; iPos < iPosCount; iPos++ )
+					for( int iPos=0, iPosCount = str == null ? 0 : str.Length; iPos < iPosCount; iPos++ )
 					{
 						char ch = str[iPos];
 						switch( ch )
@@ -1256,8 +1256,7 @@ namespace DataDynamics.EvviRio.Encoder
 			Output(@"\pich" + pictInfo.height);
 			Output(@"\picwgoal" + pictInfo.goalWidth);
 			Output(@"\pichgoal" + pictInfo.goalHeight);
-			Output(@"\wmetaFile" + pictInfo.mapMode);
-			Output("\\emfblip");
+			Output(@"\wmetafile" + pictInfo.mapMode);
             // The line break comes before the hex data regardless of the formatted-output setting.
             Output("\r\n");
 

@@ -507,10 +507,9 @@ namespace DataDynamics.EvviRio.Encoder
                 for (int runIndex = 0; runIndex < runDiff.Count; runIndex++)
                 {
                     string runString = runDiff.GetText(runIndex);
-                    // A group is opened for null or non-empty text. The matching close at line 668
-                    // needs non-empty text, so a null run opens a brace that is never closed, and
-                    // runString.Length at line 500 throws on null in any case.
-                    if (runString == null || runString.Length != 0)
+                    // A group is opened only for non-empty text, matching the close after the
+                    // run's characters. A null run is treated as having no characters.
+                    if (!string.IsNullOrEmpty(runString))
                     {
                         Output("{");
                         canPostFix = true;
@@ -528,7 +527,7 @@ namespace DataDynamics.EvviRio.Encoder
                     }
                     WriteCharFormatDiff(charDiff, ref canPostFix);
                     PrettyLine();
-                    int runStringLength = runString.Length;
+                    int runStringLength = runString == null ? 0 : runString.Length;
                     for (int runCharIndex = 0; runCharIndex < runStringLength; runCharIndex++)
                     {
                         char runChar = runString[runCharIndex];
@@ -1244,8 +1243,7 @@ namespace DataDynamics.EvviRio.Encoder
             Output(@"\pich" + pictInfo.height);
             Output(@"\picwgoal" + pictInfo.goalWidth);
             Output(@"\pichgoal" + pictInfo.goalHeight);
-            Output(@"\wmetaFile" + pictInfo.mapMode);
-            Output(@"\emfblip");
+            Output(@"\wmetafile" + pictInfo.mapMode);
             // A line break before the hex data keeps the metafile header readable. RTF readers
             // ignore CR/LF within hex picture data.
             Output("\r\n");
