@@ -859,10 +859,7 @@ namespace DataDynamics.EvviRio
                             if (size == 0xff)   // special size: Use -DELs and -ADDs
                             {
                                 byte delCount = m_data[offset+ MODSIZE + 1];
-                                // This index is taken from the start of the array rather than from
-                                // offset, so it only lands on the cAdd byte when the entry sits at
-                                // position 0.
-                                byte addCount = m_data[MODSIZE + 1 + 4 * delCount]; // cAdd value
+                                byte addCount = m_data[offset + MODSIZE + 2 + 4 * delCount]; // cAdd value
                                 // total size: 1 cDel byte + 1 cAdd byte + cDel*4 + cAdd*3
                                 size = 2 + delCount *4 + addCount *3;
                             }

@@ -921,7 +921,7 @@ namespace DataDynamics.EvviRio
                                 // Borrowed names of arguments from WBN
 
                                 byte rgdxaCenterPrev = m_data[offset + 3];
-                                byte rgdxaCenter = m_data[3 + 4 * rgdxaCenterPrev];
+                                byte rgdxaCenter = m_data[offset + 4 + 4 * rgdxaCenterPrev];
                                 cch = (2 + rgdxaCenterPrev * 4 + rgdxaCenter * 3);
                                 //according to Word97 spec there should be "+1" here
                             }

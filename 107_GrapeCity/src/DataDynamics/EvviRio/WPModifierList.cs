@@ -1079,9 +1079,7 @@ namespace DataDynamics.EvviRio
 							if (size == 0xFF)
 							{
 								byte n3 = m_data[offset + 3];
-								// This index is taken from the start of the buffer, not from
-								// offset, so it only lines up for an entry at position 0.
-								byte n = m_data[3 + 4 * n3];
+								byte n = m_data[offset + 4 + 4 * n3];
 								// With n3 deletes and n adds, the operand is 2 + 4*n3 + 3*n bytes.
 								// For example, 1 delete and 2 adds gives 12, so the entry is 15
 								// bytes.
