@@ -197,9 +197,8 @@ namespace DataDynamics.EvviRio
 		public void InsertParagraph(int cp, int styleIndex, WPModifierList pInitList)
 		{
 			var pPap = new WPPapEntry(cp, styleIndex, pInitList);
-			// Inserting before the found index keeps the order only when the found entry lies at
-			// or after cp. A cp past the last entry lands before that last entry.
 			var ipap = GetPapIndex(cp);
+			if (Count > 0 && _list[ipap].CharPos < cp) ipap++;
 			_list.Insert(ipap, pPap);
 		}
 
@@ -273,8 +272,7 @@ namespace DataDynamics.EvviRio
 
 		public void SetTabChange(ParaFormat pBase, int cp, IList<int> destTabPos, IList<byte> destTabDesc)
 		{
-			// GetPap returns null on an empty list, and m_papmod can be null, so this needs at
-			// least one paragraph whose modifier list exists.
+			// GetPap returns null on an empty list; a missing modifier list is created below.
 			var pPap = this.GetPap(cp);
 
 			int i, j; byte nPos = 0;
@@ -381,6 +379,9 @@ namespace DataDynamics.EvviRio
 				Array.Copy(rgtbd, 0, grpprlTabChanges, grpprlTabChangeOffset + 1 + ntbdChanged * 2, ntbdChanged);
 			}
 
+			if (pPap == null) return;
+			if (pPap.m_papmod == null)
+				pPap.m_papmod = new WPModifierList();
 			pPap.m_papmod.SetTabChanges(grpprlTabChanges);
 		}
 

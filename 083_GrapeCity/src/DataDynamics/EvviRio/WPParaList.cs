@@ -157,6 +157,7 @@ internal sealed class WPParaList : ICloneable
         var item = new WPPapEntry(cp, styleIndex, pInitList);
         //	find index to insert it at
         int index = GetPapIndex(cp);
+        if (Count > 0 && _list[index].cp < cp) index++;
         _list.Insert(index, item);
     }
 
@@ -341,6 +342,9 @@ internal sealed class WPParaList : ICloneable
             Array.Copy(addDesc, 0, sprmBuf, index1 + 1 + naddSpnsors*2, naddSpnsors);
         }
 
+        if (entry == null) return;
+        if (entry.m_papmod == null)
+            entry.m_papmod = new WPModifierList();
         entry.m_papmod.SetTabChanges(sprmBuf);
     }
 
