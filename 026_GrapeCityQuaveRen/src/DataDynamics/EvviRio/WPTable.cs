@@ -497,8 +497,8 @@ namespace DataDynamics.EvviRio
 
 
         /// <summary>
-        /// Returns the layout row for rowIndex. If any cell spans rows, the index used is the
-        /// largest RowSpan minus 1, which is independent of rowIndex.
+        /// Returns the layout row for rowIndex. If any cell spans rows, the index used is rowIndex
+        /// plus the largest RowSpan minus 1.
         /// </summary>
         internal LayoutRow GetLayoutRow(int rowIndex, out int layoutRowIndex)
         {
@@ -513,7 +513,7 @@ namespace DataDynamics.EvviRio
                     rowSpan = cell.Attributes.RowSpan;
                 }
             }
-            int ret = (rowSpan == 1) ? rowIndex : rowSpan - 1;
+            int ret = (rowSpan == 1) ? rowIndex : rowIndex + rowSpan - 1;
             LayoutRow layoutRow = base.LayoutRows[ret];
             layoutRowIndex = ret;
             return layoutRow;
@@ -564,17 +564,9 @@ namespace DataDynamics.EvviRio
                         totalFixedWidth += (thisCell.Attributes.Width.Value);
                     }
                 }
-                float maxTotalWidth;
-                // A non-zero RealWidth overrides the capped maximum and is used in its own units
-                // without conversion.
-                if (this.RealWidth.Value == 0d)
-                {
-                    maxTotalWidth = maxTableWidth;
-                }
-                else
-                {
-                    maxTotalWidth = (float)this.RealWidth.Value;
-                }
+                // The table width, converted and capped above, is used whether or not RealWidth
+                // was given.
+                float maxTotalWidth = maxTableWidth;
                 maxTotalWidth -= totalFixedWidth;
                 if (maxTotalWidth > 0f)
                 {

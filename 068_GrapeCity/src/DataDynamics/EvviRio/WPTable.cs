@@ -599,9 +599,8 @@ namespace DataDynamics.EvviRio
 					rowSpan = cell.Attributes.RowSpan;
 			}
 
-			// For a spanning row, rowSpan - 1 is used as the layout row index instead of rowIndex
-			// plus an offset, so the row index is dropped.
-			int layoutRowNum = rowSpan == 1 ? rowIndex : rowSpan - 1;
+			// For a spanning row, the layout row index is rowIndex plus rowSpan - 1.
+			int layoutRowNum = rowSpan == 1 ? rowIndex : rowIndex + rowSpan - 1;
 			LayoutRow layoutRow = this.LayoutRows[ layoutRowNum ];
 			layoutRowIndex = layoutRowNum;
 			return layoutRow;
@@ -653,18 +652,10 @@ namespace DataDynamics.EvviRio
 						totalWidth2 += cellInfo.Attributes.Width.Value;
 					}
 				}
-				float maxWidth;
 				// Percent widths share whatever is left after the fixed widths. Example: max 6,
 				// fixed 2, percents 25 and 75 give 1 and 3. Adding fixed widths again in the
 				// second loop has no effect on the result.
-				if (this.RealWidth.Value == 0)
-				{
-					maxWidth = tableWidth;
-				}
-				else
-				{
-					maxWidth = this.RealWidth.Value;
-				}
+				float maxWidth = tableWidth;
 				maxWidth -= totalWidth2;
 
 				if (maxWidth > 0)

@@ -409,8 +409,8 @@ namespace DataDynamics.EvviRio
 		/// <returns>Layout Row at the given Row Index</returns>
 		internal GrapeCity.QuaveRen.LayoutRow GetLayoutRow(int rowIndex, out int layoutRowIndex)
 		{
-			// If any cell spans rows, the layout row index comes from the largest span minus one,
-			// not from rowIndex. With a largest span of 3, index 2 is used.
+			// If any cell spans rows, the layout row index is rowIndex plus the largest span minus
+			// one. With a largest span of 3, index rowIndex + 2 is used.
 			WPTableRow row = (WPTableRow)Rows[rowIndex];
 
 			int cellsLen = row.Cells.Count;
@@ -426,7 +426,7 @@ namespace DataDynamics.EvviRio
 			}
 
 			// New Increased Row Index
-			int newLRIndex = (maxRowSpan == 1) ? rowIndex : maxRowSpan - 1;
+			int newLRIndex = (maxRowSpan == 1) ? rowIndex : rowIndex + maxRowSpan - 1;
 
 			GrapeCity.QuaveRen.LayoutRow lr = LayoutRows[newLRIndex];
 			layoutRowIndex = newLRIndex;
@@ -473,12 +473,9 @@ namespace DataDynamics.EvviRio
 						numWidthCellsWidth += cell.Attributes.Width.Value;
 				}
 
-				float totalWidth;
-				// A RealWidth of 0 means none was given, so the capped table width is used.
-				if (RealWidth.Value == 0)
-					totalWidth = newTotalWidth;
-				else
-					totalWidth = RealWidth.Value;
+				// The table width, converted and capped above, is used whether or not RealWidth
+				// was given.
+				float totalWidth = newTotalWidth;
 
 				totalWidth -= numWidthCellsWidth;
 
