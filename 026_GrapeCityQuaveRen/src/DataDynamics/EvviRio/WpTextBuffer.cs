@@ -35,7 +35,9 @@ namespace DataDynamics.EvviRio {
 			int len = _buffer.Length;
 			if (!reverse) {
 				while (start < len) {
-					int idx1 = Array.IndexOf(_buffer, str[0], start, (len - start));
+					int idx1 = matchCase
+						? Array.IndexOf(_buffer, str[0], start, (len - start))
+						: Array.FindIndex(_buffer, start, (len - start), c => Char.ToUpper(c) == Char.ToUpper(str[0]));
 					if (idx1 == -1)
 						return -1;
 					start = idx1;
@@ -55,7 +57,7 @@ namespace DataDynamics.EvviRio {
 					if (i == str.Length) {
 						if (wholeWord) {
 							//either start of buffer or preceeding character is punctuator or space
-							if (i + start + 1 < len && !(Char.IsPunctuation(_buffer[i + start]) || Char.IsSeparator(_buffer[i + start]) || Char.IsSymbol(_buffer[i + start]))) {
+							if (i + start < _dataSize && !(Char.IsPunctuation(_buffer[i + start]) || Char.IsSeparator(_buffer[i + start]) || Char.IsSymbol(_buffer[i + start]))) {
 								start++;
 								continue;
 							} else if (start > 1 && !(Char.IsPunctuation(_buffer[start - 1]) || Char.IsSeparator(_buffer[start - 1]) || Char.IsSymbol(_buffer[start - 1]))) {
@@ -70,7 +72,9 @@ namespace DataDynamics.EvviRio {
 				}
 			} else {
 				while (start >= 0) {
-					int idx1 = Array.LastIndexOf(_buffer, str[0], start);
+					int idx1 = matchCase
+						? Array.LastIndexOf(_buffer, str[0], start)
+						: Array.FindLastIndex(_buffer, start, c => Char.ToUpper(c) == Char.ToUpper(str[0]));
 					if (idx1 == -1)
 						return -1;
 					start = idx1;
@@ -88,7 +92,7 @@ namespace DataDynamics.EvviRio {
 					if (i == str.Length) {
 						if (wholeWord) {
 							//either start of buffer or preceeding character is punctuator or space
-							if (i + start + 1 < len && !(Char.IsPunctuation(_buffer[i + start]) || Char.IsSeparator(_buffer[i + start]) || Char.IsSymbol(_buffer[i + start]))) {
+							if (i + start < _dataSize && !(Char.IsPunctuation(_buffer[i + start]) || Char.IsSeparator(_buffer[i + start]) || Char.IsSymbol(_buffer[i + start]))) {
 								start--;
 								continue;
 							} else if (start > 1 && !(Char.IsPunctuation(_buffer[start - 1]) || Char.IsSeparator(_buffer[start - 1]) || Char.IsSymbol(_buffer[start - 1]))) {

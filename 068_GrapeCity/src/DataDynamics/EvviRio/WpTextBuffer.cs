@@ -47,7 +47,9 @@ namespace DataDynamics.EvviRio
 				{
 					// Jumps straight to the next occurrence of the first character, then checks
 					// the rest of the string from there.
-					int p=Array.IndexOf<char>(_buffer,str[0],pos,(len-pos));
+					int p=miscase
+						? Array.IndexOf<char>(_buffer,str[0],pos,(len-pos))
+						: Array.FindIndex(_buffer,pos,(len-pos),c => char.ToUpper(c) == char.ToUpper(str[0]));
 					if (p == -1)
 					{
 						return -1;
@@ -79,7 +81,7 @@ namespace DataDynamics.EvviRio
 							// A whole-word hit needs the next character and the character before
 							// the match to be punctuation, a separator or a symbol; if either is
 							// not, the search goes on from the next position.
-							if (i+pos+1<len && !(char.IsPunctuation(_buffer[i+pos]) || char.IsSeparator(_buffer[i+pos]) || char.IsSymbol(_buffer[i+pos])))
+							if (i+pos<_dataSize && !(char.IsPunctuation(_buffer[i+pos]) || char.IsSeparator(_buffer[i+pos]) || char.IsSymbol(_buffer[i+pos])))
 							{
 								pos++;
 								continue;
@@ -109,7 +111,9 @@ namespace DataDynamics.EvviRio
 				{
 					// The reverse search finds the last occurrence of the first character before
 					// pos and walks backwards from there.
-					int p=Array.LastIndexOf(_buffer,str[0],pos,pos+1);
+					int p=miscase
+						? Array.LastIndexOf(_buffer,str[0],pos,pos+1)
+						: Array.FindLastIndex(_buffer,pos,pos+1,c => char.ToUpper(c) == char.ToUpper(str[0]));
 					if (p == -1)
 					{
 						return -1;
@@ -139,7 +143,7 @@ namespace DataDynamics.EvviRio
 					{
 						if (wholeWord)
 						{
-							if (i+pos+1<len && !(char.IsPunctuation(_buffer[i+pos]) || char.IsSeparator(_buffer[i+pos]) || char.IsSymbol(_buffer[i+pos])))
+							if (i+pos<_dataSize && !(char.IsPunctuation(_buffer[i+pos]) || char.IsSeparator(_buffer[i+pos]) || char.IsSymbol(_buffer[i+pos])))
 							{
 								pos--;
 								continue;

@@ -42,7 +42,9 @@ namespace DataDynamics.EvviRio
 				while(indexOfMatch < count)
 				{
 					//Find the first character of the search string first
-					indexOfMatch = Array.IndexOf(_buffer, str[0], indexOfMatch, count - indexOfMatch);
+					indexOfMatch = matchCase
+						? Array.IndexOf(_buffer, str[0], indexOfMatch, count - indexOfMatch)
+						: Array.FindIndex(_buffer, indexOfMatch, count - indexOfMatch, c => Char.ToUpper(c) == Char.ToUpper(str[0]));
 					if(indexOfMatch == -1)
 						return -1;
 
@@ -73,7 +75,7 @@ namespace DataDynamics.EvviRio
 						// each side; if not, the search moves one past this start.
 						if(matchWholeWord)
 						{
-							if((i+indexOfMatch+1 < count) &&
+							if((i+indexOfMatch < _dataSize) &&
 								!(char.IsPunctuation( _buffer[i+indexOfMatch]) 
 								|| char.IsSeparator(_buffer[i+indexOfMatch]) 
 								|| char.IsSymbol(_buffer[i+indexOfMatch])))
@@ -103,7 +105,9 @@ namespace DataDynamics.EvviRio
 				// The start is clamped to the last index so a start past the array end still
 				// searches backwards.
 				int startIndex = Math.Min(indexOfMatch, count - 1);
-				indexOfMatch = Array.LastIndexOf(_buffer, str[0], startIndex, startIndex + 1);
+				indexOfMatch = matchCase
+					? Array.LastIndexOf(_buffer, str[0], startIndex, startIndex + 1)
+					: Array.FindLastIndex(_buffer, startIndex, startIndex + 1, c => Char.ToUpper(c) == Char.ToUpper(str[0]));
 				if(indexOfMatch == -1)
 					return -1;
 
@@ -130,7 +134,7 @@ namespace DataDynamics.EvviRio
 				{
 					if(matchWholeWord)
 					{
-						if((i+indexOfMatch+1 < count) &&
+						if((i+indexOfMatch < _dataSize) &&
 							!(char.IsPunctuation( _buffer[i+indexOfMatch]) 
 							|| char.IsSeparator(_buffer[i+indexOfMatch]) 
 							|| char.IsSymbol(_buffer[i+indexOfMatch])))
