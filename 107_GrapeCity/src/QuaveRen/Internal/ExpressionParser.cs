@@ -557,62 +557,77 @@ namespace GrapeCity.QuaveRen.Internal
 					break;
 
 				case ExpressionLexer.TokType.Bool:
+					m_lexer.GetToken();
 					type = typeof(bool);
 					m_eval.PushTypeName(type);
 					break;
 				case ExpressionLexer.TokType.Byte:
+					m_lexer.GetToken();
 					type = typeof(byte);
 					m_eval.PushTypeName(type);
 					break;
 				case ExpressionLexer.TokType.Char:
+					m_lexer.GetToken();
 					type = typeof(char);
 					m_eval.PushTypeName(type);
 					break;
 				case ExpressionLexer.TokType.Decimal:
+					m_lexer.GetToken();
 					type = typeof(decimal);
 					m_eval.PushTypeName(type);
 					break;
 				case ExpressionLexer.TokType.Double:
+					m_lexer.GetToken();
 					type = typeof(double);
 					m_eval.PushTypeName(type);
 					break;
 				case ExpressionLexer.TokType.Float:
+					m_lexer.GetToken();
 					type = typeof(float);
 					m_eval.PushTypeName(type);
 					break;
 				case ExpressionLexer.TokType.Int:
+					m_lexer.GetToken();
 					type = typeof(int);
 					m_eval.PushTypeName(type);
 					break;
 				case ExpressionLexer.TokType.Long:
+					m_lexer.GetToken();
 					type = typeof(long);
 					m_eval.PushTypeName(type);
 					break;
 				case ExpressionLexer.TokType.Object:
+					m_lexer.GetToken();
 					type = typeof(object);
 					m_eval.PushTypeName(type);
 					break;
 				case ExpressionLexer.TokType.SByte:
+					m_lexer.GetToken();
 					type = typeof(sbyte);
 					m_eval.PushTypeName(type);
 					break;
 				case ExpressionLexer.TokType.Short:
+					m_lexer.GetToken();
 					type = typeof(short);
 					m_eval.PushTypeName(type);
 					break;
 				case ExpressionLexer.TokType.StringType:
+					m_lexer.GetToken();
 					type = typeof(string);
 					m_eval.PushTypeName(type);
 					break;
 				case ExpressionLexer.TokType.Uint:
+					m_lexer.GetToken();
 					type = typeof(UInt32);
 					m_eval.PushTypeName(type);
 					break;
 				case ExpressionLexer.TokType.Ulong:
+					m_lexer.GetToken();
 					type = typeof(UInt64);
 					m_eval.PushTypeName(type);
 					break;
 				case ExpressionLexer.TokType.UShort:
+					m_lexer.GetToken();
 					type = typeof(UInt16);
 					m_eval.PushTypeName(type);
 					break;

@@ -543,62 +543,77 @@ namespace DataDynamics.JaldaFen.DDExpression
 					break;
 
 				case Lexer.TokType.Bool:
+					m_lexer.GetToken();
 					type = typeof(Boolean);
 					m_eval.PushTypeName(type);
 					break;
 				case Lexer.TokType.Byte:
+					m_lexer.GetToken();
 					type = typeof(Byte);
 					m_eval.PushTypeName(type);
 					break;
 				case Lexer.TokType.Char:
+					m_lexer.GetToken();
 					type = typeof(Char);
 					m_eval.PushTypeName(type);
 					break;
 				case Lexer.TokType.Decimal:
+					m_lexer.GetToken();
 					type = typeof(Decimal);
 					m_eval.PushTypeName(type);
 					break;
 				case Lexer.TokType.Double:
+					m_lexer.GetToken();
 					type = typeof(Double);
 					m_eval.PushTypeName(type);
 					break;
 				case Lexer.TokType.Float:
+					m_lexer.GetToken();
 					type = typeof(Single);
 					m_eval.PushTypeName(type);
 					break;
 				case Lexer.TokType.Int:
+					m_lexer.GetToken();
 					type = typeof(Int32);
 					m_eval.PushTypeName(type);
 					break;
 				case Lexer.TokType.Long:
+					m_lexer.GetToken();
 					type = typeof(Int64);
 					m_eval.PushTypeName(type);
 					break;
 				case Lexer.TokType.Object:
+					m_lexer.GetToken();
 					type = typeof(object);
 					m_eval.PushTypeName(type);
 					break;
 				case Lexer.TokType.SByte:
+					m_lexer.GetToken();
 					type = typeof(SByte);
 					m_eval.PushTypeName(type);
 					break;
 				case Lexer.TokType.Short:
+					m_lexer.GetToken();
 					type = typeof(Int16);
 					m_eval.PushTypeName(type);
 					break;
 				case Lexer.TokType.StringType:
+					m_lexer.GetToken();
 					type = typeof(string);
 					m_eval.PushTypeName(type);
 					break;
 				case Lexer.TokType.Uint:
+					m_lexer.GetToken();
 					type = typeof(UInt32);
 					m_eval.PushTypeName(type);
 					break;
 				case Lexer.TokType.Ulong:
+					m_lexer.GetToken();
 					type = typeof(UInt64);
 					m_eval.PushTypeName(type);
 					break;
 				case Lexer.TokType.UShort:
+					m_lexer.GetToken();
 					type = typeof(UInt16);
 					m_eval.PushTypeName(type);
 					break;

@@ -602,62 +602,77 @@ namespace DataDynamics.JaldaFen.DDExpression
 					break;			
 				
 				case Lexer.TokType.Bool:							// Types after new operator
+					m_lexer.GetToken();
 					type = typeof(bool);
 					m_eval.PushTypeName(type);
 					break;
 				case Lexer.TokType.Byte:            			
+					m_lexer.GetToken();
 					type = typeof(byte);
 					m_eval.PushTypeName(type);
 					break;
 				case Lexer.TokType.Char:            			
+					m_lexer.GetToken();
 					type = typeof(char);
 					m_eval.PushTypeName(type);
 					break;
 				case Lexer.TokType.Decimal:         			
+					m_lexer.GetToken();
 					type = typeof(decimal);
 					m_eval.PushTypeName(type);
 					break;
 				case Lexer.TokType.Double:          			
+					m_lexer.GetToken();
 					type = typeof(double);
 					m_eval.PushTypeName(type);
 					break;
 				case Lexer.TokType.Float:           			
+					m_lexer.GetToken();
 					type = typeof(float);
 					m_eval.PushTypeName(type);
 					break;
 				case Lexer.TokType.Int:     		  			
+					m_lexer.GetToken();
 					type = typeof(int);
 					m_eval.PushTypeName(type);
 					break;
 				case Lexer.TokType.Long:            			
+					m_lexer.GetToken();
 					type = typeof(long);
 					m_eval.PushTypeName(type);
 					break;
 				case Lexer.TokType.Object:          			
+					m_lexer.GetToken();
 					type = typeof(object);
 					m_eval.PushTypeName(type);
 					break;
 				case Lexer.TokType.SByte:           			
+					m_lexer.GetToken();
 					type = typeof(sbyte);
 					m_eval.PushTypeName(type);
 					break;
 				case Lexer.TokType.Short:           			
+					m_lexer.GetToken();
 					type = typeof(short);
 					m_eval.PushTypeName(type);
 					break;
 				case Lexer.TokType.StringType:      			
+					m_lexer.GetToken();
 					type = typeof(string);
 					m_eval.PushTypeName(type);
 					break;
 				case Lexer.TokType.Uint:            			
+					m_lexer.GetToken();
 					type = typeof(uint);
 					m_eval.PushTypeName(type);
 					break;
 				case Lexer.TokType.Ulong:           			
+					m_lexer.GetToken();
 					type = typeof(ulong);
 					m_eval.PushTypeName(type);
 					break;
 				case Lexer.TokType.UShort:          			
+					m_lexer.GetToken();
 					type = typeof(ushort);
 					m_eval.PushTypeName(type);
 					break;
