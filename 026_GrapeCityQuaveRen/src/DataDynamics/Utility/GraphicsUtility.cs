@@ -24,9 +24,9 @@ namespace DataDynamics.Utility
 			int length = GetCharPlaces(measureString);
 			if (length == 0)
 				return new SizeF(0, 0);
-			// One range covering every counted element; MeasureCharacterRanges returns one region
-			// per range, hence the [0] below.
-			CharacterRange[] range = { new CharacterRange(0, length) };
+			// One range covering the whole string in UTF-16 units; MeasureCharacterRanges returns
+			// one region per range, hence the [0] below.
+			CharacterRange[] range = { new CharacterRange(0, measureString.Length) };
 			stringFormat.SetMeasurableCharacterRanges(range);
 			// The layout rectangle is large so the measured text is not clipped or wrapped before
 			// its bounds are taken.

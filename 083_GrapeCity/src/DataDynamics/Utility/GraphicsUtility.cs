@@ -23,7 +23,7 @@ namespace DataDynamics.Utility
             return new SizeF(0, 0);
          }
          CharacterRange[] ranges = {
-          new CharacterRange(0, charPlaces),
+          new CharacterRange(0, measureString.Length),
         };
          stringFormat.SetMeasurableCharacterRanges(ranges);
          // A 10000 by 10000 pixel area keeps the text on one line while measuring.
