@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Globalization;
 using System.Xml;
 
 namespace DataDynamics.Utility
@@ -71,8 +72,16 @@ namespace DataDynamics.Utility
       node = node.Attributes.GetNamedItem(attribName);
       if (node == null)
         return false;
-      val = Single.Parse(node.Value);
+      val = ParseSingle(node.Value);
       return true;
+    }
+
+    private static float ParseSingle(string s)
+    {
+      float v;
+      if (float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out v))
+        return v;
+      return float.Parse(s, NumberStyles.Float, CultureInfo.CurrentCulture);
     }
 
     /// <summary>
@@ -91,9 +100,9 @@ namespace DataDynamics.Utility
 
       if (attr == null)
         return false;
-      // The size goes through Convert.ToSingle with the current culture, matching the ToString
-      // used in WriteFontAttr.
-      float size = Convert.ToSingle(attr.Value);
+      // The size is read as invariant, as WriteFontAttr writes it; a size written with the
+      // current culture is still accepted.
+      float size = ParseSingle(attr.Value);
 
       attr = controlNode.Attributes.GetNamedItem("FontStyle");
 
@@ -114,7 +123,7 @@ namespace DataDynamics.Utility
       elm.Attributes.Append(attr);
 
       attr = elm.OwnerDocument.CreateAttribute("FontSize");
-      attr.Value = font.SizeInPoints.ToString();
+      attr.Value = font.SizeInPoints.ToString(CultureInfo.InvariantCulture);
       elm.Attributes.Append(attr);
 
       // FontStyle is left out for Regular so that ReadFont's default restores it.
@@ -146,7 +155,7 @@ namespace DataDynamics.Utility
     public static void WriteSingleAttr(XmlElement elm, string name, Single val)
     {
       XmlAttribute attr = elm.OwnerDocument.CreateAttribute(name);
-      attr.Value = val.ToString();
+      attr.Value = val.ToString(CultureInfo.InvariantCulture);
       elm.Attributes.Append(attr);
     }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Globalization;
 using System.Xml;
 
 namespace DataDynamics.Utility
@@ -70,8 +71,16 @@ namespace DataDynamics.Utility
 		{
 			node = node.Attributes.GetNamedItem(attribName);
 			if (node == null) return false;
-			val = float.Parse(node.Value);
+			val = ParseSingle(node.Value);
 			return true;
+		}
+
+		private static float ParseSingle(string s)
+		{
+			float v;
+			if (float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out v))
+				return v;
+			return float.Parse(s, NumberStyles.Float, CultureInfo.CurrentCulture);
 		}
 
 		internal static bool ReadFont(XmlNode controlNode, ref Font font)
@@ -87,7 +96,7 @@ namespace DataDynamics.Utility
 
 			// A missing Font or FontSize fails the read before any Font is built, leaving font as
 			// it was.
-			float fontSize = Convert.ToSingle(fontNode.Value);
+			float fontSize = ParseSingle(fontNode.Value);
 
 			fontNode = controlNode.Attributes.GetNamedItem("FontStyle");
 			FontStyle fs;
@@ -109,7 +118,7 @@ namespace DataDynamics.Utility
 			elm.Attributes.Append(attr);
 
 			attr = elm.OwnerDocument.CreateAttribute("FontSize");
-			attr.Value = font.SizeInPoints.ToString();
+			attr.Value = font.SizeInPoints.ToString(CultureInfo.InvariantCulture);
 			elm.Attributes.Append(attr);
 
 			// A zero style is regular, so nothing is written and the reader falls back to regular.
@@ -141,7 +150,7 @@ namespace DataDynamics.Utility
 		public static void WriteSingleAttr(XmlElement elm, string name, float val)
 		{
 			XmlAttribute attr = elm.OwnerDocument.CreateAttribute(name);
-			attr.Value = val.ToString();
+			attr.Value = val.ToString(CultureInfo.InvariantCulture);
 			elm.Attributes.Append(attr);
 		}
 
