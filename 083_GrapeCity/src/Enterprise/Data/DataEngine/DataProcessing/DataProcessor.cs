@@ -73,7 +73,7 @@ namespace GrapeCity.Enterprise.Data.DataEngine.DataProcessing
             // First throws.
             var aggregateTree = fn(new ExecutionContext(dataSets, data.Values.First(), null, null));
 
-            var dataTreeRegion = DataTreeGenerator.Generate(pair.Result, report, aggregateTree, null, null, null);
+            var dataTreeRegion = DataTreeGenerator.Generate(pair.Result, pair.Aggregate, aggregateTree, null, null, null);
             return dataTreeRegion;
         }
 

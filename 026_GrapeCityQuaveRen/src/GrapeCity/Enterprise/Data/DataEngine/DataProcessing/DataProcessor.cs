@@ -63,7 +63,7 @@ namespace GrapeCity.Enterprise.Data.DataEngine.DataProcessing
 			// makes First throw.
 			var aggregateDataRegion = fn(new ExecutionContext(dataSetProvider, data.Values.First(), null, null));
 
-			return DataTreeGenerator.Generate(pair.Result, report, aggregateDataRegion);
+			return DataTreeGenerator.Generate(pair.Result, pair.Aggregate, aggregateDataRegion);
 		}
 
 		internal static DataTree<Aggregate>.DataRegion GetAggregateTree(Definitions.Report report, ReportContextFn makeContext, ReportContext rc)
@@ -102,7 +102,7 @@ namespace GrapeCity.Enterprise.Data.DataEngine.DataProcessing
 			var aggregateDataRegion = fn(new ExecutionContext(dataSetProvider, data.Values.First(), ctx, null));
 
 
-			return DataTreeGenerator.Generate(pair.Result, report, aggregateDataRegion);
+			return DataTreeGenerator.Generate(pair.Result, pair.Aggregate, aggregateDataRegion);
 		}
 
 		private sealed class TxMember
