@@ -66,8 +66,7 @@ namespace GrapeCity.Enterprise.Data.DataEngine.DataProcessing.Preprocessing
         {
             IAggregateDataProvider adp = null;
             // The search starts at the parent, so this scope's own provider is used only as a
-            // fallback checked inside the loop; with no parent, no provider is found and
-            // NoAggregate is returned.
+            // fallback checked inside the loop and, with no parent, after it.
             for (var ctx = Parent; ctx != null; ctx = ctx.Parent)
             {
                 if (ctx._aggregateDataProvider != null)
@@ -77,6 +76,8 @@ namespace GrapeCity.Enterprise.Data.DataEngine.DataProcessing.Preprocessing
                 if (adp != null)
                     break;
             }
+            if (adp == null && _aggregateDataProvider != null)
+                adp = _aggregateDataProvider();
             
             if (adp != null)
                 return adp.GetAggregateFunction(fieldName);

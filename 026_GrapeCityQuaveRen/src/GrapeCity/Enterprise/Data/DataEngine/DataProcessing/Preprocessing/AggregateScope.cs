@@ -78,10 +78,9 @@ namespace GrapeCity.Enterprise.Data.DataEngine.DataProcessing.Preprocessing
         }
 
         /// <summary>
-        /// The search starts at Parent and never consults this scope's own provider unless some
-        /// ancestor exists. On each step the nearest ancestor provider wins, with this scope's own
-        /// delegate as the fallback. With no ancestors, or when every provider returns null, the
-        /// result is NoAggregate.
+        /// The search starts at Parent. On each step the nearest ancestor provider wins, with this
+        /// scope's own delegate as the fallback; with no ancestors, the own delegate is asked after
+        /// the loop. When every provider returns null, the result is NoAggregate.
         /// </summary>
         public AggregateFunction GetAggregateFunction(string fieldName)
         {
@@ -101,6 +100,10 @@ namespace GrapeCity.Enterprise.Data.DataEngine.DataProcessing.Preprocessing
                 {
                     break;
                 }
+            }
+            if (prov == null && _aggregateDataProvider != null)
+            {
+                prov = _aggregateDataProvider();
             }
             return prov != null ? prov.GetAggregateFunction(fieldName) : AggregateDataProviderExtension.NoAggregate;
         }
