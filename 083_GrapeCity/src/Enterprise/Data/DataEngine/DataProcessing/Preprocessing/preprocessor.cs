@@ -217,10 +217,10 @@ namespace GrapeCity.Enterprise.Data.DataEngine.DataProcessing.Preprocessing
                 // aggregate side keeps the original parameters, while the result side reads them
                 // through requested expressions.
                 var report = Process(subreport.Report, null);
-                var parameters = subreport.Parameters.Select(parameter => new Def.Parameter(parameter.Name, ExpressionProcessor.RequestExpression(scope, parameter.Value)));
+                var parameters = subreport.Parameters.Select(parameter => new Def.Parameter(parameter.Name, ExpressionProcessor.RequestExpression(scope, parameter.Value))).ToArray();
 
                 return Pair.Of(
-                    new Def.Subreport(region.Name, report.Aggregate, subreport.Parameters, content.Aggregate.Fields),
+                    new Def.Subreport(region.Name, report.Aggregate, subreport.Parameters, CompleteContent(scope, content.Aggregate).Fields),
                     new Def.Subreport(region.Name, report.Result, parameters, content.Result.Fields)
                 );
             }

@@ -123,9 +123,9 @@ namespace GrapeCity.Enterprise.Data.DataEngine.DataProcessing.Preprocessing
           // The nested report gets its own independent two-pass split, processed without a record
           // set provider.
           var r = Process(subreport.Report);
-          var parameters = subreport.Parameters.Select(parameter => new Def.Parameter(parameter.Name, ExpressionProcessor.RequestExpression(scope, parameter.Value)));
+          var parameters = subreport.Parameters.Select(parameter => new Def.Parameter(parameter.Name, ExpressionProcessor.RequestExpression(scope, parameter.Value))).ToArray();
           return Pair.Of(
-            new Def.Subreport(region.Name, r.Aggregate, subreport.Parameters, content.Aggregate.Fields),
+            new Def.Subreport(region.Name, r.Aggregate, subreport.Parameters, CompleteContent(scope, content.Aggregate).Fields),
             new Def.Subreport(region.Name, r.Result, parameters, content.Result.Fields));
         }
       }
