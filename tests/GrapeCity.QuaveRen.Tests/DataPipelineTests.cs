@@ -100,6 +100,12 @@ namespace GrapeCity.QuaveRen.Tests
 		}
 
 		[Fact]
+		public void AMethodWithOnlyAParamsArrayRunsWithNoArguments()
+		{
+			Assert.Equal(new[] { "a", "b" }, Evaluate(ReadOrders(), "=\"a b\".Split()") as string[]);
+		}
+
+		[Fact]
 		public void PopulationVarianceOverManyRows()
 		{
 			var names = new System.Collections.Generic.Dictionary<string, int> { { "Amount", 0 } };

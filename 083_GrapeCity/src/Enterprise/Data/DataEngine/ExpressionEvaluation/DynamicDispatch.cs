@@ -157,8 +157,8 @@ namespace GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation
 			var parCount = parameters.Length;
 			var hasAnyOptionals = parCount > 0 && HasOptionalParams(parameters);
 			// With fewer arguments than parameters, a candidate survives only if at least one
-			// parameter is optional; the loop below checks each missing one.
-			if (args.Length < parCount && !hasAnyOptionals) return NoMatch;
+			// parameter is optional or the last is a params array; the loop below checks each missing one.
+			if (args.Length < parCount && !hasAnyOptionals && !HasParams(parameters[parCount - 1])) return NoMatch;
 			if (parCount == 0)
 			{
 				if (args.Length == 0) return ExactMatch;
@@ -182,7 +182,7 @@ namespace GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation
 			}
 			// Each omitted optional or params parameter adds ExactMatch, so filling defaults
 			// scores as high as passing the values.
-			if (hasAnyOptionals && i < parCount)
+			if ((hasAnyOptionals || hasParams) && i < parCount)
 				for (; i < parCount; i++)
 					if (parameters[i].IsOptional || (hasParams && i == parCount - 1)) matchValue += ExactMatch;
 					else return NoMatch;
@@ -262,7 +262,7 @@ namespace GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation
 			else if (from == typeof(string))
 			{
 				if (to == typeof(char[])) return ConvertibleMatch;
-				if (IsPrimitive(from)) return ConvertibleMatch;
+				if (IsPrimitive(Nullable.GetUnderlyingType(to) ?? to) || to == typeof(Guid)) return ConvertibleMatch;
 				if (!HasCastOp(from, to)) return NoMatch;
 				return ConvertibleMatch;
 			}
@@ -365,8 +365,8 @@ namespace GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation
 						propertyIndexers.Add(m);
 						continue;
 					}
-					// A property with the same name as an existing method makes Add throw.
-					methodList.Add(prop.Name, new MethodBase[] { m });
+					// A property whose name is already taken by a method or another property is skipped.
+					if (!methodList.ContainsKey(prop.Name)) methodList.Add(prop.Name, new MethodBase[] { m });
 				}
 				if (propertyIndexers.Count > 0)
 				{

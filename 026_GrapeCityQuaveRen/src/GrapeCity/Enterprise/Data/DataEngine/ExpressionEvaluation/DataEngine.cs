@@ -254,7 +254,7 @@ namespace GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation
             if (args.Length < paramCount)
             {
                 //no option arguments? give up
-                if (!hasOptional)
+                if (!hasOptional && !HasParams(parameters[paramCount - 1]))
                     return NoMatch;
             }
 
@@ -299,7 +299,7 @@ namespace GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation
             
             //arguments less than params
 
-            if (hasOptional && i < paramCount)
+            if ((hasOptional || hasParams) && i < paramCount)
             {
                 for (; i < paramCount; i++)
                 {
@@ -411,7 +411,8 @@ namespace GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation
                         continue;
                     }
 
-                    map.Add(property.Name, new MethodBase[] { getter });
+                    if (!map.ContainsKey(property.Name))
+                        map.Add(property.Name, new MethodBase[] { getter });
                 }
 
                 if (properties.Count > 0)
@@ -544,9 +545,9 @@ namespace GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation
 
             if (from == typeof(string))
             {
-                // IsPrimitive(from) is always true here because from is string, so every string
-                // argument matches any target type at the lowest level.
-                if (to == typeof(char[]) || IsPrimitive(from)) // 1~To~Object~From~String
+                // A string converts to char arrays, primitives (and their nullables) and Guid at
+                // the lowest level; other targets need a cast operator.
+                if (to == typeof(char[]) || IsPrimitive(Nullable.GetUnderlyingType(to) ?? to) || to == typeof(Guid)) // 1~To~Object~From~String
                     return ConvertibleMatch;
 
                 if (!HasCastOp(from, to))
