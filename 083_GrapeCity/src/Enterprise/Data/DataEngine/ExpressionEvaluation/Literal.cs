@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 
 namespace GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation
@@ -23,15 +24,15 @@ namespace GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation
 			switch (expression.ResultType)
 			{
 				case ExpressionResultType.Integer:
-					// Convert uses the current culture, so parsing DateTime and Float results
-					// depends on the thread's culture settings.
+					// DateTime and Float results are parsed with the invariant culture, so they
+					// do not depend on the thread's culture settings.
 					return Convert.ToInt32(expression.Expression);
 
 				case ExpressionResultType.DateTime:
-					return Convert.ToDateTime(expression.Expression);
+					return Convert.ToDateTime(expression.Expression, CultureInfo.InvariantCulture);
 
 				case ExpressionResultType.Float:
-					return Convert.ToSingle(expression.Expression);
+					return Convert.ToSingle(expression.Expression, CultureInfo.InvariantCulture);
 
 				case ExpressionResultType.Boolean:
 					return Convert.ToBoolean(expression.Expression);

@@ -760,8 +760,8 @@ namespace GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation
             switch (expression.ResultType)
             {
                 case ExpressionResultType.Integer: return System.Convert.ToInt32(expression.Expression);
-                case ExpressionResultType.DateTime: return System.Convert.ToDateTime(expression.Expression);
-                case ExpressionResultType.Float: return System.Convert.ToSingle(expression.Expression);
+                case ExpressionResultType.DateTime: return System.Convert.ToDateTime(expression.Expression, System.Globalization.CultureInfo.InvariantCulture);
+                case ExpressionResultType.Float: return System.Convert.ToSingle(expression.Expression, System.Globalization.CultureInfo.InvariantCulture);
                 case ExpressionResultType.Boolean: return System.Convert.ToBoolean(expression.Expression);
                 default: return System.Convert.ToString(expression.Expression);
             }
