@@ -21,7 +21,7 @@ namespace GrapeCity.QuaveRen.Rdl.Tools
 		/// </summary>
 		private static readonly Regex FieldsRegularExpression = new Regex("(?<Expression>((?<ExpressionType>(Fields|Parameters))[\\W]+(?:Item[\\W]+)?(?<Field>[\\w ]+)((([\\W]+Properties)?[(\" ]+Value[)\" ]+)|([\\W]+Value))))+", RegexOptions.CultureInvariant | RegexOptions.IgnoreCase | RegexOptions.Compiled | RegexOptions.ExplicitCapture);
 		private static readonly string[] PageProperties = new[] { "PageNumber", "PageNumberInSection", "TotalPages", "TotalPagesInSection", "CumulativePageNumber", "CumulativeTotalPages" };
-		private static readonly HashSet<string> DataTimeFunctions = new HashSet<string>(new[] { "CountRows", "RowNumber", "RunningValue", "Level" });
+		private static readonly HashSet<string> DataTimeFunctions = new HashSet<string>(new[] { "CountRows", "RowNumber", "RunningValue", "Level" }, StringComparer.OrdinalIgnoreCase);
 
 		/// <summary>
 		/// Gets the name of the first Fields or Parameters reference contained in the specified expression.
@@ -293,8 +293,8 @@ namespace GrapeCity.QuaveRen.Rdl.Tools
 		/// <returns><c>true</c> if the expression contains any references to parameters, otherwise – <c>false</c>.</returns>
 		public static bool HasParamsRefs(this ExpressionInfo e)
 		{
-			// Checks node text exactly, so this is case-sensitive, unlike the Code check below.
-			return e.Flatten(t => t.Children()).OfType<IdentifierExpressionInfo>().Any(t => t.Expression == "Parameters");
+			// Ignores case, like the Code check below.
+			return e.Flatten(t => t.Children()).OfType<IdentifierExpressionInfo>().Any(t => string.Equals(t.Expression, "Parameters", StringComparison.OrdinalIgnoreCase));
 		}
 
 		/// <summary>

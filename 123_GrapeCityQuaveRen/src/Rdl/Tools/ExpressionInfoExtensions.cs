@@ -30,11 +30,11 @@ namespace GrapeCity.QuaveRen.Rdl.Tools
         private static readonly string[] PageProperties = new[]
             {"PageNumber", "PageNumberInSection", "TotalPages", "TotalPagesInSection", "CumulativePageNumber", "CumulativeTotalPages"};
         /// <summary>
-        /// These are the functions whose value changes from row to row. Unlike Aggregates, matching
-        /// against this set is case-sensitive on the method name.
+        /// These are the functions whose value changes from row to row. Matching against this set
+        /// ignores the case of the method name.
         /// </summary>
         private static readonly HashSet<string> DataTimeFunctions = new HashSet<string>(new[]
-            {"CountRows", "RowNumber", "GroupIndex", "RunningValue", "Level"});
+            {"CountRows", "RowNumber", "GroupIndex", "RunningValue", "Level"}, StringComparer.OrdinalIgnoreCase);
         /// <summary>
         /// This set is public and mutable; callers that add names change what ContainsAggregates
         /// and the AggregateIf argument check accept.
@@ -389,10 +389,10 @@ namespace GrapeCity.QuaveRen.Rdl.Tools
         /// <returns>true if parameters found in the expression.</returns>
         public static bool HasParamsRefs(this ExpressionInfo e)
         {
-            // Unlike most checks here, this one and the identifier checks below compare
-            // case-sensitively and do not guard against a null expression.
+            // This one ignores case; the identifier checks below compare case-sensitively. None
+            // of them guards against a null expression.
             return e.Flatten(t => t.Children()).OfType<IdentifierExpressionInfo>().Any(t =>
-                t.Expression == ExpressionReferenceType.Parameters);
+                string.Equals(t.Expression, ExpressionReferenceType.Parameters, StringComparison.OrdinalIgnoreCase));
         }
 
         /// <summary>

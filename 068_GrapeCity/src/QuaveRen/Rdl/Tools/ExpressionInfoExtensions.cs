@@ -54,7 +54,7 @@ namespace GrapeCity.QuaveRen.Rdl.Tools
 			"CumulativeTotalPages"
 		};
 
-		private static readonly HashSet<string> DataTimeFunctions = new HashSet<string>
+		private static readonly HashSet<string> DataTimeFunctions = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
 		{
 			"CountRows",
 			"RowNumber",
@@ -265,8 +265,8 @@ namespace GrapeCity.QuaveRen.Rdl.Tools
 				return true;
 			}
 
-			// The function check is unqualified, and the DataTimeFunctions lookup is
-			// case-sensitive even though the RunningValue test above ignores case.
+			// The function check is unqualified, and the DataTimeFunctions lookup ignores case,
+			// like the RunningValue test above.
 			return expression
 				.Flatten(t => t.Children())
 				.Any(t =>
@@ -399,10 +399,10 @@ namespace GrapeCity.QuaveRen.Rdl.Tools
 		/// </summary>
 		public static bool HasParamsRefs(this ExpressionInfo e)
 		{
-			// The collection name is compared case-sensitively here, unlike the check for Code.
+			// The collection name is compared ignoring case, like the check for Code.
 			return e.Flatten(t => t.Children())
 				.OfType<IdentifierExpressionInfo>()
-				.Any(t => t.Expression == ExpressionReferenceType.Parameters);
+				.Any(t => string.Equals(t.Expression, ExpressionReferenceType.Parameters, StringComparison.OrdinalIgnoreCase));
 		}
 
 		/// <summary>

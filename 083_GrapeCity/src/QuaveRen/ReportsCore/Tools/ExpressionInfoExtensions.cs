@@ -18,7 +18,7 @@ namespace GrapeCity.QuaveRen.ReportsCore.Tools
         /// The names of the built-in functions treated as data-time references.
         /// </summary>
         static readonly HashSet<string> DataTimeFunctions = new HashSet<string>(
-            new[] { "CountRows", "RowNumber", "RunningValue", "Level" });
+            new[] { "CountRows", "RowNumber", "RunningValue", "Level" }, StringComparer.OrdinalIgnoreCase);
 
         /// <summary>
         /// Applies replaceFn top-down; when its flag is false the returned node is kept as is and
@@ -109,8 +109,7 @@ namespace GrapeCity.QuaveRen.ReportsCore.Tools
                                 return false;
                             }
                         }
-                        // This lookup uses the set's default comparer, so it is case-sensitive
-                        // even though the RunningValue check above ignores case.
+                        // This lookup ignores case, like the RunningValue check above.
                         return DataTimeFunctions.Contains(f.MethodName);
                     }
                     return false;

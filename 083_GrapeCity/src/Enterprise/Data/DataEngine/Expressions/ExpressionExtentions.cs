@@ -17,7 +17,7 @@ namespace GrapeCity.Enterprise.Data.DataEngine.Expressions
         /// Functions whose value depends on the current row or group, so expressions that use them
         /// must be evaluated per row.
         /// </summary>
-        private static readonly HashSet<string> DataTimeFunctions = new HashSet<string>(new[] { "CountRows", "RowNumber", "RunningValue", "Level" });
+        private static readonly HashSet<string> DataTimeFunctions = new HashSet<string>(new[] { "CountRows", "RowNumber", "RunningValue", "Level" }, StringComparer.OrdinalIgnoreCase);
 
         #endregion
 
@@ -96,10 +96,10 @@ namespace GrapeCity.Enterprise.Data.DataEngine.Expressions
 
         public static bool HasParamsRefs(this ExpressionInfo e)
         {
-            // Matches case-sensitively, unlike the Code check below.
+            // Matches case-insensitively, like the Code check below.
             return e.Flatten(t => t.Children())
                 .OfType<IdentifierExpressionInfo>()
-                .Any(t => t.Expression == "Parameters");
+                .Any(t => String.Equals(t.Expression, "Parameters", StringComparison.OrdinalIgnoreCase));
         }
 
         public static bool HasCustomCodeRefs(this ExpressionInfo e)
