@@ -305,7 +305,7 @@ namespace GrapeCity.Enterprise.Data.DataEngine.Expressions
                         ParserExpression grammar = parser.ParseExpression(scanner, new ArrayList());
 
                         // Make sure there wasn't anything left. 
-                        if (grammar.Span.Finish.Index < expressionstring.Trim().Length)
+                        if (grammar != null && grammar.Span.Finish.Index < expressionstring.Trim().Length)
                         {
                             ConstantExpressionInfo expression = new ConstantExpressionInfo(expressionstring, null, ExpressionResultType.Variant, true);
                             expression.SetErrorInfo("Error parsing expression: Unable to parse entire string.",

@@ -235,7 +235,7 @@ namespace GrapeCity.Enterprise.Data.DataEngine.Expressions
                 var parserExpression = parser.ParseExpression(scanner, tokens);
                 // if the parse tree ends without all characters had been parsed 
                 // return an error expression
-                if (parserExpression.Span.Finish.Index < expression.Trim().Length)
+                if (parserExpression != null && parserExpression.Span.Finish.Index < expression.Trim().Length)
                 {
                     // This occurs if parsing ends after an unrecognized token like $
                     ConstantExpressionInfo errorExpression = new ConstantExpressionInfo
