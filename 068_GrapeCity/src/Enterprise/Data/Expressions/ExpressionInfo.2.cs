@@ -163,8 +163,6 @@ namespace GrapeCity.Enterprise.Data.Expressions
 			// The event is raised only after the item is in the list, so handlers can already find
 			// it at the given index.
 			base.OnInsertComplete(index, value);
-			// Replacing an item through the indexer goes through the set hooks rather than the
-			// insert hooks, so it raises neither ItemAdded nor ItemRemoved.
 			OnItemAdded(index, (ExpressionInfo) value);
 		}
 
@@ -177,6 +175,33 @@ namespace GrapeCity.Enterprise.Data.Expressions
 			// item used to be.
 			base.OnRemoveComplete(index, value);
 			OnItemRemoved(index, (ExpressionInfo) value);
+		}
+
+		protected override void OnSetComplete(int index, object oldValue, object newValue)
+		{
+			base.OnSetComplete(index, oldValue, newValue);
+			OnItemRemoved(index, (ExpressionInfo)oldValue);
+			OnItemAdded(index, (ExpressionInfo)newValue);
+		}
+
+		[NonSerialized]
+		private ExpressionInfo[] _clearedItems;
+
+		protected override void OnClear()
+		{
+			base.OnClear();
+			_clearedItems = ToArray();
+		}
+
+		protected override void OnClearComplete()
+		{
+			base.OnClearComplete();
+			ExpressionInfo[] cleared = _clearedItems;
+			_clearedItems = null;
+			if (cleared == null)
+				return;
+			for (int i = 0; i < cleared.Length; i++)
+				OnItemRemoved(i, cleared[i]);
 		}
 
 		/// <summary>

@@ -115,6 +115,33 @@ namespace GrapeCity.Enterprise.Data.DataEngine.Expressions
 			OnItemRemoved(index, (ExpressionInfo)value);
 		}
 
+		protected override void OnSetComplete(int index, object oldValue, object newValue)
+		{
+			base.OnSetComplete(index, oldValue, newValue);
+			OnItemRemoved(index, (ExpressionInfo)oldValue);
+			OnItemAdded(index, (ExpressionInfo)newValue);
+		}
+
+		[NonSerialized]
+		private ExpressionInfo[] _clearedItems;
+
+		protected override void OnClear()
+		{
+			base.OnClear();
+			_clearedItems = ToArray();
+		}
+
+		protected override void OnClearComplete()
+		{
+			base.OnClearComplete();
+			ExpressionInfo[] cleared = _clearedItems;
+			_clearedItems = null;
+			if (cleared == null)
+				return;
+			for (int i = 0; i < cleared.Length; i++)
+				OnItemRemoved(i, cleared[i]);
+		}
+
 		public event ExpressionInfoCollectionEventHandler ItemAdded;
 
 		public event ExpressionInfoCollectionEventHandler ItemRemoved;

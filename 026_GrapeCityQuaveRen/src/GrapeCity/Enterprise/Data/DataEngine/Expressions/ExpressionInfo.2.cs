@@ -116,6 +116,33 @@ public sealed class ExpressionInfoCollection : System.Collections.CollectionBase
 		OnItemRemoved(index, (ExpressionInfo) value);
 	}
 
+	protected override void OnSetComplete(int index, object oldValue, object newValue)
+	{
+		base.OnSetComplete(index, oldValue, newValue);
+		OnItemRemoved(index, (ExpressionInfo)oldValue);
+		OnItemAdded(index, (ExpressionInfo)newValue);
+	}
+
+	[System.NonSerialized]
+	private ExpressionInfo[] _clearedItems;
+
+	protected override void OnClear()
+	{
+		base.OnClear();
+		_clearedItems = ToArray();
+	}
+
+	protected override void OnClearComplete()
+	{
+		base.OnClearComplete();
+		ExpressionInfo[] cleared = _clearedItems;
+		_clearedItems = null;
+		if (cleared == null)
+			return;
+		for (int i = 0; i < cleared.Length; i++)
+			OnItemRemoved(i, cleared[i]);
+	}
+
 	private void OnItemAdded(int index, ExpressionInfo value)
 	{
 		if (this.ItemAdded != null)
