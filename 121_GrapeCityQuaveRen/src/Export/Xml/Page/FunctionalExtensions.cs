@@ -54,8 +54,9 @@ namespace GrapeCity.QuaveRen.Export.Xml.Page {
                     return this;
                 }
 
-                // A null Item never passes this type test, so only the fallback can apply to it.
-                if(Item is TExpected typedValue) {
+                // A null Item passes this type test only when TExpected is T itself, as in Otherwise.
+                if(Item is TExpected || (Item == null && typeof(TExpected) == typeof(T))) {
+                    var typedValue = (TExpected)(object)Item;
                     if(guardCondition(typedValue)) {
                         return new MatchBlock<T, TResult>(Item, true, func(typedValue), _fallBackResult);
                     }
@@ -64,8 +65,8 @@ namespace GrapeCity.QuaveRen.Export.Xml.Page {
             }
 
             public MatchBlock<T, TResult> Otherwise(Func<T, TResult> func) {
-                // Otherwise matches any non-null Item not matched earlier; it must be the last
-                // branch in the chain.
+                // Otherwise matches any Item not matched earlier, null included; it must be the
+                // last branch in the chain.
                 return When<T>(expected => func(expected));
             }
         }

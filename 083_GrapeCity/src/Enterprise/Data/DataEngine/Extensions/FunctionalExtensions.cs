@@ -190,7 +190,7 @@ namespace GrapeCity.Enterprise.Data.DataEngine.Extensions
                 if (this.Matched)
                     return this; // Already matched. We do not need to take care of the rest.
                 // Try pattern matching
-                if (this.Item is TExpected)
+                if (this.Item is TExpected || (this.Item == null && typeof(TExpected) == typeof(T)))
                 {
                     // The cast goes through object because the compiler cannot convert T straight
                     // to TExpected even with the TExpected : T constraint. An 'is' check on a null

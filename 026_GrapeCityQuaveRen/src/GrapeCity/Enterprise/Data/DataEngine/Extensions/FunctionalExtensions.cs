@@ -113,7 +113,7 @@ namespace GrapeCity.Enterprise.Data.DataEngine.Extensions
 				// The first When whose type test and guard both pass fixes the result; the match
 				// block is immutable, so a successful match returns a new block and later When
 				// calls return it unchanged.
-				return Item is TExpected ? guardCondition((TExpected)Item) ? new MatchBlock<T, TResult>(Item, true, func((TExpected)Item), _fallBackResult) : this : this;
+				return Item is TExpected || (Item == null && typeof(TExpected) == typeof(T)) ? guardCondition((TExpected)Item) ? new MatchBlock<T, TResult>(Item, true, func((TExpected)Item), _fallBackResult) : this : this;
 			}
 
 			/// <summary>
@@ -121,8 +121,8 @@ namespace GrapeCity.Enterprise.Data.DataEngine.Extensions
 			/// </summary>
 			public MatchBlock<T, TResult> Otherwise(Func<T, TResult> func)
 			{
-				// Must come last, since any block still unmatched will match here unless the item
-				// is null.
+				// Must come last, since any block still unmatched will match here, a null item
+				// included.
 				return this.When<T>(expected => func(expected));
 			}
 		}
