@@ -1102,9 +1102,9 @@ namespace MivoVia
 			} else if ( eCSSUnit.Percent == nUnit ) {
 				// Percent values are held as a fraction, so 0.5 is written as 50 and the '%'
 				// suffix follows from the unit switch below.
-				aResult.Append( aValue.GetPercentValue() * 100 );
+				aResult.Append( (aValue.GetPercentValue() * 100).ToString( System.Globalization.CultureInfo.InvariantCulture ) );
 			}              else if ( 90 < (int)nUnit ) {
-				aResult.Append( aValue.GetFloatValue() );
+				aResult.Append( aValue.GetFloatValue().ToString( System.Globalization.CultureInfo.InvariantCulture ) );
 			}
 
 			// Units numbered above 300 get their suffix from this switch and all others from the
@@ -1425,7 +1425,7 @@ namespace MivoVia
 				break;
 			case eCSSProperty.Counter_reset:
 				var pResetCD = m_pContent.m_cdCounterReset;
-				pResetCD.m_vValue = new CSSValue();
+				pResetCD.m_vValue = m_pContent.m_cdCounterReset.m_vValue;
 				bool resetMore = true;
 				do {
 					if ( AppendValueToString( eCSSProperty.Counter_reset, pResetCD.m_vCounter, ref result ) && pResetCD.m_vValue.Unit != eCSSUnit.Null ) {
@@ -1666,6 +1666,11 @@ namespace MivoVia
 			// make new m_pLine
 			pClone.m_pLine = new CSSLine(m_pLine);
 			pClone.m_pMisc = new CSSMisc(m_pMisc);
+			if (m_alOrder != null)
+				pClone.m_alOrder = (System.Collections.ArrayList)m_alOrder.Clone();
+			pClone.m_unknownPropTable = (System.Collections.Hashtable)m_unknownPropTable.Clone();
+			if (m_pImportant != null)
+				m_pImportant.Clone(ref pClone.m_pImportant);
 		}
 
 		/// <summary>

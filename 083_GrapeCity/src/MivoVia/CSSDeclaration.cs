@@ -1771,9 +1771,9 @@ namespace MivoVia
 				aResult.Append(aValue.GetStringValue());
 			}
 			else if (eCSSUnit.Percent == eUnit)
-				aResult.Append(aValue.GetPercentValue() * 100.0f);
+				aResult.Append((aValue.GetPercentValue() * 100.0f).ToString(CultureInfo.InvariantCulture));
 			else if (eUnit >= eCSSUnit.Number)
-				aResult.Append(aValue.GetFloatValue());
+				aResult.Append(aValue.GetFloatValue().ToString(CultureInfo.InvariantCulture));
 
 			// Keyword units such as Auto have no number and are written only as their word. Units
 			// not listed here get no suffix.
@@ -2274,7 +2274,7 @@ namespace MivoVia
 				case eCSSProperty.Counter_reset:
 					{
 						CSSCounterData pNext = m_pContent.m_cdCounterReset;
-						pNext.m_vValue = new CSSValue();
+						pNext.m_vValue = m_pContent.m_cdCounterReset.m_vValue;
 						bool listValid = true;
 						do
 						{
@@ -2520,6 +2520,11 @@ namespace MivoVia
 			pClone.m_pAural = new CSSAural(m_pAural);
 			pClone.m_pLine = new CSSLine(m_pLine);
 			pClone.m_pMisc = new CSSMisc(m_pMisc);
+			if (m_alOrder != null)
+				pClone.m_alOrder = (ArrayList)m_alOrder.Clone();
+			pClone.m_unknownPropTable = (Hashtable)m_unknownPropTable.Clone();
+			if (m_pImportant != null)
+				m_pImportant.Clone(ref pClone.m_pImportant);
 		}
 		//-------------------------------------------Private methods
 		/// <summary>

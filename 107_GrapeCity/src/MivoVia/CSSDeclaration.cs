@@ -1711,16 +1711,13 @@ namespace MivoVia
                     break;
 
                 case eCSSUnit.Number:
-                    // Appending a float uses the current culture, so the decimal separator follows
-                    // the machine's settings. Only the Font_size branch in GetValue fixes it to
-                    // en-US.
-                    aResult.Append(aValue.GetFloatValue());
+                    aResult.Append(aValue.GetFloatValue().ToString(CultureInfo.InvariantCulture));
                     break;
 
                 case eCSSUnit.Percent:
                     // Percent values are kept as fractions and scaled for output. For example, 0.5
                     // is written as "50%".
-                    aResult.Append(aValue.GetPercentValue() * 100);
+                    aResult.Append((aValue.GetPercentValue() * 100).ToString(CultureInfo.InvariantCulture));
                     aResult.Append("%");
                     break;
 
@@ -1800,7 +1797,7 @@ namespace MivoVia
                     }
                     else if (aValue.IsLengthUnit())
                     {
-                        aResult.Append(aValue.GetFloatValue());
+                        aResult.Append(aValue.GetFloatValue().ToString(CultureInfo.InvariantCulture));
                         switch (aValue.Unit)
                         {
                             case eCSSUnit.EM:
@@ -1860,7 +1857,7 @@ namespace MivoVia
                     }
                     else if (aValue.IsFrequencyUnit())
                     {
-                        aResult.Append(aValue.GetFloatValue());
+                        aResult.Append(aValue.GetFloatValue().ToString(CultureInfo.InvariantCulture));
                         switch (aValue.Unit)
                         {
                             case eCSSUnit.Hertz:
@@ -1875,7 +1872,7 @@ namespace MivoVia
                     }
                     else if (aValue.IsAngleUnit())
                     {
-                        aResult.Append(aValue.GetFloatValue());
+                        aResult.Append(aValue.GetFloatValue().ToString(CultureInfo.InvariantCulture));
                         switch (aValue.Unit)
                         {
                             case eCSSUnit.Degree:
@@ -1893,7 +1890,7 @@ namespace MivoVia
                     }
                     else if (aValue.IsTimeUnit())
                     {
-                        aResult.Append(aValue.GetFloatValue());
+                        aResult.Append(aValue.GetFloatValue().ToString(CultureInfo.InvariantCulture));
                         switch (aValue.Unit)
                         {
                             case eCSSUnit.Seconds:
@@ -2395,7 +2392,7 @@ namespace MivoVia
                 case eCSSProperty.Counter_reset:
                     {
                         CSSCounterData pData = m_pContent.m_cdCounterReset;
-                        pData.m_vValue = new CSSValue();
+                        pData.m_vValue = m_pContent.m_cdCounterReset.m_vValue;
                         bool bLoop = true;
                         do
                         {
@@ -2734,6 +2731,11 @@ namespace MivoVia
             pClone.m_pAural = new CSSAural(m_pAural);
             pClone.m_pLine = new CSSLine(m_pLine);
             pClone.m_pMisc = new CSSMisc(m_pMisc);
+            if (m_alOrder != null)
+                pClone.m_alOrder = (ArrayList)m_alOrder.Clone();
+            pClone.m_unknownPropTable = (Hashtable)m_unknownPropTable.Clone();
+            if (m_pImportant != null)
+                m_pImportant.Clone(ref pClone.m_pImportant);
         }
 
         /// <summary>
