@@ -526,7 +526,7 @@ namespace MivoVia
 							int index = SearchKeywordTable(keyword, CSSProps.kColorKTable);
 							if (index > 0)
 							{
-								aValue.SetColorValue(eCSSUnit.Color_System, Color.FromKnownColor((KnownColor)CSSProps.kColorKTable[index + 1]), m_tCurrentToken.m_sIdent);
+								aValue.SetColorValue(eCSSUnit.Color_System, Color.FromKnownColor((KnownColor)CSSProps.kColorKTable[index]), m_tCurrentToken.m_sIdent);
 								return true;
 							}
 						}
@@ -710,6 +710,7 @@ namespace MivoVia
 			{
 				return true;
 			}
+			UngetToken();
 			return false;
 		}
 
@@ -1825,7 +1826,7 @@ namespace MivoVia
 					}
 					else
 					{
-						values[5].SetPercentValue(50f);
+						values[5].SetPercentValue(0.5f);
 					}
 				}
 				else
@@ -1895,11 +1896,11 @@ namespace MivoVia
 			// Defaults for parts that are missing from the shorthand. Position defaults to 0% 0%.
 			if ((found & 1) == 0)
 			{
-				values[0].SetIntValue(1, eCSSUnit.Enumerated);
+				values[0].SetNoneValue();
 			}
 			if ((found & 2) == 0)
 			{
-				values[1].SetNoneValue();
+				values[1].SetIntValue(1, eCSSUnit.Enumerated);
 			}
 			if ((found & 4) == 0)
 			{

@@ -458,11 +458,11 @@ namespace MivoVia
 					{
 						long index = SearchKeywordTable(keyword, CSSProps.kColorKTable);
 						// kColorKTable pairs each keyword with a KnownColor value stored in the
-						// slot that follows it, hence index + 1. This relies on the value slot
-						// holding that number.
+						// slot that follows it, and the returned index already points at that
+						// slot. This relies on the value slot holding that number.
 						if ((long)0 < index)
 						{
-							aValue.SetColorValue(eCSSUnit.Color_System, System.Drawing.Color.FromKnownColor((System.Drawing.KnownColor)CSSProps.kColorKTable[index + 1]), m_tCurrentToken.m_sIdent);
+							aValue.SetColorValue(eCSSUnit.Color_System, System.Drawing.Color.FromKnownColor((System.Drawing.KnownColor)CSSProps.kColorKTable[index]), m_tCurrentToken.m_sIdent);
 							return true;
 						}
 					}
@@ -680,6 +680,7 @@ namespace MivoVia
 				(m_tCurrentToken.m_sIdent == "attr") &&
 				ParseAttr(ref nErrorCode, ref aValue))
 				return true;
+			UngetToken();
 
 			return false;
 		}
@@ -2021,7 +2022,7 @@ namespace MivoVia
 					else if (eCSSUnit.Inherit == values[4].Unit)
 						values[5].SetInheritValue();
 					else
-						values[5].SetPercentValue(50f);
+						values[5].SetPercentValue(0.5f);
 				}
 				else { // new CSS3 2 values
 					eCSSUnit first = values[4].Unit;
@@ -2086,9 +2087,9 @@ namespace MivoVia
 
 			// Provide default values for any properties that weren't found above.
 			if (0 == (bgFound & (1 << 0)))
-				values[0].SetIntValue(1, eCSSUnit.Enumerated);
+				values[0].SetNoneValue();
 			if (0 == (bgFound & (1 << 1)))
-				values[1].SetNoneValue();
+				values[1].SetIntValue(1, eCSSUnit.Enumerated);
 			if (0 == (bgFound & (1 << 2)))
 				values[2].SetIntValue(3, eCSSUnit.Enumerated);  // repeat
 			if (0 == (bgFound & (1 << 3)))

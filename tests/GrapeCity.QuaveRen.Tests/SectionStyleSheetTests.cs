@@ -1,0 +1,29 @@
+using System.Drawing;
+using MivoVia;
+using Xunit;
+
+namespace GrapeCity.QuaveRen.Tests
+{
+	/// <summary>
+	/// A section report's style sheet: named rules parsed from CSS text (MivoVia).
+	/// </summary>
+	public class SectionStyleSheetTests
+	{
+		[Fact]
+		public void RuleRemovedThroughTheListCanBeAddedAgain()
+		{
+			var sheet = new StyleSheet();
+			var rule = sheet.Add("Heading", "color: red");
+			sheet.RemoveAt(sheet.IndexOf(rule));
+			Assert.Null(sheet.GetRuleByClassName("Heading"));
+			Assert.Equal(Color.Blue.ToArgb(), sheet.Add("Heading", "color: blue").ForeColor.ToArgb());
+		}
+
+		[Fact]
+		public void BoxShorthandFollowedByAnotherDeclarationKeepsBoth()
+		{
+			var rule = new StyleSheet().Add("Body", "margin: 1pt 2pt; color: red");
+			Assert.Equal(Color.Red.ToArgb(), rule.ForeColor.ToArgb());
+		}
+	}
+}
