@@ -269,8 +269,8 @@ namespace MivoVia
 		/// <returns>A float value.</returns>
 		public float GetFloatValue()
 		{ 
-			// The comparison is strictly greater than Number.
-			return ( this.m_unit > eCSSUnit.Number) ? this.m_value.FloatValue : 0;
+			// The comparison includes Number itself.
+			return ( this.m_unit >= eCSSUnit.Number) ? this.m_value.FloatValue : 0;
 		}
 
 		/// <summary>
@@ -481,9 +481,9 @@ namespace MivoVia
 		public void SetFloatValue( float aValue, eCSSUnit aUnit)
 		{
 			this.Reset();
-			// Units at or below Number are rejected, and the value stays Null after the Reset
+			// Units below Number are rejected, and the value stays Null after the Reset
 			// above.
-			if( aUnit > eCSSUnit.Number)
+			if( aUnit >= eCSSUnit.Number)
 			{
 				this.m_unit = aUnit;
 				this.m_value.FloatValue = aValue;
