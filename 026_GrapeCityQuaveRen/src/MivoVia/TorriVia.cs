@@ -51,11 +51,9 @@ namespace MivoVia
         /// </summary>
         Blink_Linethrough_Overline = Blink | Overline | Linethrough,
         /// <summary>
-        /// Written as a literal rather than an OR. 10 = 8 | 2, the bits of Blink and Overline, not
-        /// Linethrough (4) | Overline (2) = 6. Tests for the Linethrough bit on this value return
-        /// false.
+        /// Makes the text have linethrough and overline.
         /// </summary>
-        Linethrough_Overline = 10,
+        Linethrough_Overline = Linethrough | Overline,
         Linethrough_Underline = Linethrough | Underline,
         Linethrough_Overline_Underline = Linethrough | Overline | Underline,
         Overline_Underline = Overline | Underline,

@@ -151,10 +151,9 @@ namespace MivoVia
         /// 
         Blink_Linethrough_Overline = Blink | Linethrough | Overline,
         /// <summary>
-        /// This value is set as a literal, not as a combination of flag names. Check its bits
-        /// before relying on it.
+        /// Makes the text have linethrough and overline.
         /// </summary>
-        Linethrough_Overline = 10,
+        Linethrough_Overline = Linethrough | Overline,
         ///
 		///Makes the text have linethrough and underline.
         ///  
