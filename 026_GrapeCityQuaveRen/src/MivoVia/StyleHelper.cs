@@ -618,9 +618,13 @@ namespace MivoVia
           // OR adds the flag while keeping any other decoration flags already on the rule.
           rule.TextDecoration = rule.TextDecoration | ddTextDecorationTypes.Linethrough;
         }
+        else if (ddTextDecorationTypes.Inherit == rule.TextDecoration)
+        {
+          rule.TextDecoration = newFont.Underline ? ddTextDecorationTypes.Underline : ddTextDecorationTypes.None;
+        }
         else
         {
-          rule.TextDecoration = rule.TextDecoration ^ ddTextDecorationTypes.Linethrough;
+          rule.TextDecoration = rule.TextDecoration & ~ddTextDecorationTypes.Linethrough;
         }
       }
 
@@ -631,9 +635,13 @@ namespace MivoVia
           // OR adds the flag while keeping any other decoration flags already on the rule.
           rule.TextDecoration = rule.TextDecoration | ddTextDecorationTypes.Underline;
         }
+        else if (ddTextDecorationTypes.Inherit == rule.TextDecoration)
+        {
+          rule.TextDecoration = newFont.Strikeout ? ddTextDecorationTypes.Linethrough : ddTextDecorationTypes.None;
+        }
         else
         {
-          rule.TextDecoration = rule.TextDecoration ^ ddTextDecorationTypes.Underline;
+          rule.TextDecoration = rule.TextDecoration & ~ddTextDecorationTypes.Underline;
         }
       }
 

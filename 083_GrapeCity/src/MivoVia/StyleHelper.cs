@@ -673,21 +673,24 @@ namespace MivoVia
 				rule.FontSize = newFont.Size;
 			if(oldFont.Strikeout != newFont.Strikeout)
 			{
-				// Clearing uses XOR, which is correct only while the flag is set on the rule. If
-				// the rule lacked Linethrough, this would turn it on instead of off.
+				// Clearing masks the flag out, and an inherited value is replaced by the new font's
+				// remaining decoration.
 				if(newFont.Strikeout)
 					rule.TextDecoration |= ddTextDecorationTypes.Linethrough;
+				else if(ddTextDecorationTypes.Inherit == rule.TextDecoration)
+					rule.TextDecoration = newFont.Underline ? ddTextDecorationTypes.Underline : ddTextDecorationTypes.None;
 				else
-					rule.TextDecoration = rule.TextDecoration ^ ddTextDecorationTypes.Linethrough;
+					rule.TextDecoration = rule.TextDecoration & ~ddTextDecorationTypes.Linethrough;
 			}
 			if(oldFont.Underline != newFont.Underline)
 			{
-				// The same XOR caveat applies to Underline: the flag is toggled rather than
-				// cleared.
+				// Underline is cleared the same way.
 				if(newFont.Underline)
 					rule.TextDecoration |= ddTextDecorationTypes.Underline;
+				else if(ddTextDecorationTypes.Inherit == rule.TextDecoration)
+					rule.TextDecoration = newFont.Strikeout ? ddTextDecorationTypes.Linethrough : ddTextDecorationTypes.None;
 				else
-					rule.TextDecoration = rule.TextDecoration ^ ddTextDecorationTypes.Underline;
+					rule.TextDecoration = rule.TextDecoration & ~ddTextDecorationTypes.Underline;
 			}
 			if(oldFont.FontFamily.Name != newFont.FontFamily.Name)
 				rule.FontFamily = newFont.FontFamily.Name;
