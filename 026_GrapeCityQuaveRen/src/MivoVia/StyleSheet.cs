@@ -303,12 +303,13 @@ namespace MivoVia
 
     public void RemoveAt(int index)
     {
+      StyleSheetRule ssRule = m_list[index] as StyleSheetRule;
       m_list.RemoveAt (index);
+      RemoveFromTable(ssRule);
     }
 
     /// <summary>
-    /// Insert and the other IList members act only on the ordered list, so rules added this way are
-    /// not found by name.
+    /// Insert acts only on the ordered list, so rules added this way are not found by name.
     /// </summary>
     public void Insert(int index, object value)
     {
@@ -318,6 +319,13 @@ namespace MivoVia
     public void Remove(object value)
     {
       m_list.Remove (value);
+      RemoveFromTable(value as StyleSheetRule);
+    }
+
+    private void RemoveFromTable(StyleSheetRule ssRule)
+    {
+      if (null != ssRule && null != ssRule.ClassName && (object)ssRule == m_stylesTable[ssRule.ClassName])
+        m_stylesTable.Remove(ssRule.ClassName);
     }
 
     public bool Contains(object value)

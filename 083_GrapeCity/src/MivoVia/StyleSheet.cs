@@ -226,9 +226,11 @@ namespace MivoVia
 
 		public void RemoveAt(int index)
 		{
-			// The IList members RemoveAt, Insert and Remove change only the list, so the name
-			// table can still return rules that are no longer listed.
+			// The IList member Insert changes only the list, so the name table can still
+			// return rules that are no longer listed.
+			StyleSheetRule ssr = this.m_list[index] as StyleSheetRule;
 			this.m_list.RemoveAt(index);
+			RemoveFromTable(ssr);
 		}
 
 		public void Insert(int index, object value)
@@ -239,6 +241,13 @@ namespace MivoVia
 		public void Remove(object value)
 		{
 			this.m_list.Remove(value);
+			RemoveFromTable(value as StyleSheetRule);
+		}
+
+		private void RemoveFromTable(StyleSheetRule ssr)
+		{
+			if(null != ssr && null != ssr.ClassName && (object)ssr == m_stylesTable[ssr.ClassName])
+				m_stylesTable.Remove(ssr.ClassName);
 		}
 
 		public bool Contains(object value)

@@ -243,7 +243,9 @@ namespace MivoVia
 
 		public void RemoveAt(int index)
 		{
+			StyleSheetRule rule = this.m_list[index] as StyleSheetRule;
 			this.m_list.RemoveAt(index);
+			RemoveFromTable(rule);
 		}
 
 		public void Insert(int index, object value)
@@ -254,6 +256,13 @@ namespace MivoVia
 		public void Remove(object value)
 		{
 			this.m_list.Remove(value);
+			RemoveFromTable(value as StyleSheetRule);
+		}
+
+		private void RemoveFromTable(StyleSheetRule rule)
+		{
+			if(null != rule && null != rule.ClassName && (object)rule == this.m_stylesTable[rule.ClassName])
+				this.m_stylesTable.Remove(rule.ClassName);
 		}
 
 		public bool Contains(object value)
