@@ -735,11 +735,12 @@ namespace MivoVia
             {
                 return m_parentStyle;
             }
-            // Unlike ClassName, this does not mark the font dirty, so a cached font may keep the
-            // old inherited values.
+            // Like ClassName, this marks the font dirty, so the next read rebuilds it from the new
+            // parent's inherited values.
             set
             {
                 m_parentStyle = value;
+                m_isFontDirty = true;
                 ResetCachedData();
             }
         }

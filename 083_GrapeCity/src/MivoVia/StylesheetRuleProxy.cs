@@ -337,6 +337,7 @@ namespace MivoVia
                 {
                     m_modifiersTable[(int)eCSSProperty.Color] = null;
                     if (m_declaration != null) m_declaration.Remove((int)eCSSProperty.Color);
+                    ResetCachedData();
                     return;
                 }
 				else
@@ -589,8 +590,8 @@ namespace MivoVia
 		}
 		
 		/// <summary>
-		/// Replacing the parent does not mark the font dirty, so a cached font keeps the old
-		/// parent's inherited settings until some other setter marks it.
+		/// Replacing the parent marks the font dirty, so the next read rebuilds it from the new
+		/// parent's inherited settings.
 		/// </summary>
 		public IStyleSheetRule ParentStyleSheetRule
 		{
@@ -598,6 +599,7 @@ namespace MivoVia
 			set
 			{
 				m_parentStyle = value;
+				m_isFontDirty = true;
 				ResetCachedData();
 			}
 		}

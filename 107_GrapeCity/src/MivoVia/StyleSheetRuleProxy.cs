@@ -308,6 +308,7 @@ namespace MivoVia
                     {
                         m_declaration.Remove((int)eCSSProperty.Color);
                     }
+                    ResetCachedData();
                 }
                 else
                 {
@@ -561,6 +562,7 @@ namespace MivoVia
             set
             {
                 m_parentStyle = value;
+                m_isFontDirty = true;
                 ResetCachedData();
             }
         }
