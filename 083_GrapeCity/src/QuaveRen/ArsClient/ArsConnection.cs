@@ -68,11 +68,15 @@ namespace GrapeCity.QuaveRen.ArsClient
 		/// <returns>true if connection success; otherwise, false.</returns>
 		public bool PreauthenticatedConnection(string serverUri, string authToken)
 		{
-			// Server and token are stored before the check and stay stored even when it fails.
+			// Server and token are stored before the check; when it fails, the server stays stored and
+			// the connection is left disconnected, with no token and no user.
 			SetServerUri(serverUri);
 			AuthToken = authToken;
 			if (!CheckConnection())
+			{
+				Disconnect();
 				return false;
+			}
 
 			_user = CreateClient().GetUser();
 			// This method never changes UserName, so the name saved is whichever name was already
