@@ -101,8 +101,8 @@ namespace GrapeCity.QuaveRen.ArsClient
             if (arsService != null)
             {
                 // The cast means any IArsService other than ArsService throws InvalidCastException
-                // here. This path uses the stored server URI, not reportServerUri.
-                if (!((ArsService)arsService).ShowConnectDialog(ArsConnection.Current.ServerUri, ArsConnection.Current.UserName))
+                // here. This path uses the requested reportServerUri.
+                if (!((ArsService)arsService).ShowConnectDialog(reportServerUri, ArsConnection.Current.UserName))
                     throw new Exception(Resources.ArsReportExplorer.ArsCredentialRequestCancelled);
             }
             else
