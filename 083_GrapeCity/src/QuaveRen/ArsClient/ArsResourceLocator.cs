@@ -141,6 +141,8 @@ namespace GrapeCity.QuaveRen.ArsClient
 		/// </summary>
 		private Resource FallbackGetResource(ResourceLocator locator, ResourceInfo resourceInfo, IServiceProvider serviceProvider)
 		{
+			if (locator == null) return default(Resource);
+
 			// override base uri & service provider
 			var baseUri = locator.BaseUri;
 			var serviceProvider_ = locator.ServiceProvider;
