@@ -727,7 +727,7 @@ namespace GrapeCity.QuaveRen.ArsClient
 
             var parameters = error.FirstOrDefault(x => x.Key == ErrorParameters).Value as JArray;
 
-            var errorCode = error.FirstOrDefault(x => x.Key == ErrorCode).Value.ToString();
+            var errorCode = error.FirstOrDefault(x => x.Key == ErrorCode).Value?.ToString();
             var errorInfo = error.FirstOrDefault(x => x.Key == ErrorsInfo).Value;
             // The Type value is compared with the short type name here but with the full name for
             // DataSourceException. This branch needs exactly two parameters, which fill {0} and
