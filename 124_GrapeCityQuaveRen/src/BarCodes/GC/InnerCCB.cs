@@ -112,7 +112,7 @@ namespace GrapeCity.QuaveRen.BarCodes.GC
           }
           hRatio += CalcBarRatio(InnerModuleSize);
         }
-        vRatio += CalcBarRatio(dHeight);
+        vRatio += dHeight;
       }
     }
   }

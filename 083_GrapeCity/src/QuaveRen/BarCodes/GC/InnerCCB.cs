@@ -98,9 +98,9 @@ namespace GrapeCity.QuaveRen.BarCodes.GC
 
           pointx += CalcBarRatio(InnerModuleSize);
         }
-        // Row step scales barHeightSize again, even though barHeightSize is already a scaled
+        // Row step uses barHeightSize directly, since it is already a scaled
         // value.
-        pointy += CalcBarRatio(barHeightSize);
+        pointy += barHeightSize;
 
       }
     }
