@@ -303,7 +303,7 @@ namespace GrapeCity.Documents.DataMatrix
                     posInPrefixedValue += 2;
                 }
 
-                if (!string.IsNullOrEmpty(lotNumber))
+                if (!string.IsNullOrEmpty(lotNumber) && string.IsNullOrEmpty(noDate))
                 {
                     // This skips the "10" of the lot number, so the lot characters are compacted
                     // as ordinary data.

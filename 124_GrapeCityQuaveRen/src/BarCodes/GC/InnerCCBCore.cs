@@ -213,7 +213,7 @@ namespace GrapeCity.QuaveRen.BarCodes.GC
           PutBits((int)ENC_MODE.Alpha, 2);
           ccbValPos += 2;
         }
-        if (!string.IsNullOrEmpty(lotNumber))
+        if (!string.IsNullOrEmpty(lotNumber) && string.IsNullOrEmpty(noDate))
         {
           ccbValPos += 2;
         }

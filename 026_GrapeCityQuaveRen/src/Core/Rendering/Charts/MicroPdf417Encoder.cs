@@ -180,7 +180,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 					pos += 2;
 				}
 
-				if (!string.IsNullOrEmpty(lotNumber))
+				if (!string.IsNullOrEmpty(lotNumber) && string.IsNullOrEmpty(noDate))
 				{
 					pos += 2;
 				}

@@ -481,7 +481,7 @@ namespace GrapeCity.QuaveRen.BarCodes.GC
 					PutBits(3, 2);
 					position += 2;
 				}
-				if (!string.IsNullOrEmpty(lotNumber))
+				if (!string.IsNullOrEmpty(lotNumber) && string.IsNullOrEmpty(noDate))
 				{
 					position += 2;
 				}

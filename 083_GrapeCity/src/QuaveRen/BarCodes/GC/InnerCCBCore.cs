@@ -223,7 +223,7 @@ namespace GrapeCity.QuaveRen.BarCodes.GC
                     offset += 2;
                 }
 
-                if (!string.IsNullOrEmpty(Lot))
+                if (!string.IsNullOrEmpty(Lot) && string.IsNullOrEmpty(NoDate))
                     offset += 2; //LOT
                 else
                 {
