@@ -166,7 +166,7 @@ namespace GrapeCity.QuaveRen.BarCodes.GC
                 //Start Pattern
                 if (isWhite)
                 {
-                    DrawBar(dc, xpos + BarRatio, yPos,
+                    DrawBar(dc, xpos, yPos + BarRatio,
                                        xpos + CalcBarRatio(sign), yPos + barHeight + BarRatio);
                 }
                 isWhite = !isWhite;

@@ -166,7 +166,7 @@ namespace GrapeCity.QuaveRen.BarCodes.GC
 				double rssRightBorder = xModule * (colMax * 49);
 				// First we draw a left guard bar or right guard bar on odd rows.
 				if (bar)
-					DrawBar(dc, x + directionM2 + barRatio, y , x + directionM2 + CalcBarRatio(directionM1), y + MinHeight + barRatio);
+					DrawBar(dc, x + directionM2, y + barRatio, x + directionM2 + CalcBarRatio(directionM1), y + MinHeight + barRatio);
 				bar = !bar;
 				// Next we Draw a finder patterns, 2 element quiet zone and second guard bar
 				directionM2 += directionM1;
