@@ -410,8 +410,8 @@ namespace GrapeCity.QuaveRen.BarCodes.GC
             }
             j = LenT - 1;
             // Leading zero limbs are trimmed so Comp, which compares limb counts first, sees a
-            // canonical length; a zero product ends up with no limbs.
-            while (j >= 0 && Ret.m_Vals[j] == 0)
+            // canonical length; a zero product keeps one zero limb.
+            while (j > 0 && Ret.m_Vals[j] == 0)
             {
                 j--;
                 LenT--;
@@ -420,8 +420,8 @@ namespace GrapeCity.QuaveRen.BarCodes.GC
             {
                 Ret.m_Vals.RemoveRange(LenT, Ret.m_Vals.Count - LenT);
             }
-            // The sign is negative only when the operand signs differ.
-            Ret.m_Signed = a.m_Signed == b.m_Signed ? false : true;
+            // The sign is negative only when the operand signs differ and the product is not zero.
+            Ret.m_Signed = (a.m_Signed == b.m_Signed ? false : true) && LenT > 0 && Ret.m_Vals[LenT - 1] != 0;
             return Ret;
         }
 
@@ -963,8 +963,8 @@ namespace GrapeCity.QuaveRen.BarCodes.GC
                 Ret.m_Vals[i] = Ret.m_Vals[i] - b.m_Vals[i];
             }
             i = n - 1;
-            // Zero limbs at the top are trimmed; a zero result is left with no limbs.
-            while (i >= 0 && Ret.m_Vals[i] == 0)
+            // Zero limbs at the top are trimmed; a zero result keeps one zero limb.
+            while (i > 0 && Ret.m_Vals[i] == 0)
             {
                 i--;
                 n--;
@@ -1041,7 +1041,7 @@ namespace GrapeCity.QuaveRen.BarCodes.GC
             // The same routine serves both / and %; the flag selects the quotient or the
             // remainder.
             Ret = flg ? Ret : tmp;
-            Ret.m_Signed = a.m_Signed == b.m_Signed ? false : true;
+            Ret.m_Signed = (flg ? a.m_Signed != b.m_Signed : a.m_Signed) && Comp(Ret, new Integer(0), false) != 0;
 
             return Ret;
         }

@@ -21,7 +21,7 @@ namespace GrapeCity.QuaveRen.BarCodes.GC
 
         protected bool m_Signed;
         /// <summary>
-        /// An empty list prints as "0". Subtract and multiplication can leave it empty.
+        /// An empty list prints as "0". SetValue leaves it empty for an empty string.
         /// </summary>
         protected ArrayList m_Vals = new ArrayList();
 
@@ -335,10 +335,10 @@ namespace GrapeCity.QuaveRen.BarCodes.GC
             }
 
             {
-                // High zero limbs are dropped so Comp can compare by length. A zero product ends
-                // with no limbs.
+                // High zero limbs are dropped so Comp can compare by length. A zero product keeps
+                // one zero limb.
                 var i = size - 1;
-                while (i >= 0 && (int)val.m_Vals[i] == 0)
+                while (i > 0 && (int)val.m_Vals[i] == 0)
                 {
                     size--; i--;
                 }
@@ -349,8 +349,8 @@ namespace GrapeCity.QuaveRen.BarCodes.GC
             }
 
             {
-                // The result is negative exactly when the operand signs differ.
-                val.m_Signed = !(a.m_Signed == b.m_Signed);
+                // The result is negative exactly when the operand signs differ and it is not zero.
+                val.m_Signed = !(a.m_Signed == b.m_Signed) && size > 0 && (int)val.m_Vals[size - 1] != 0;
             }
 
             return val;
@@ -1003,9 +1003,9 @@ namespace GrapeCity.QuaveRen.BarCodes.GC
                 }
             }
 
-            // High zero limbs are trimmed. Equal magnitudes leave an empty list.
+            // High zero limbs are trimmed. Equal magnitudes leave a single zero limb.
             i = a_size - 1;
-            while (i >= 0 && (int)val.m_Vals[i] == 0)
+            while (i > 0 && (int)val.m_Vals[i] == 0)
             {
                 a_size--; i--;
             }
@@ -1087,7 +1087,7 @@ namespace GrapeCity.QuaveRen.BarCodes.GC
                 result = Add(result, val);
             }
             val = flg ? result : a1;
-            val.m_Signed = !(a.m_Signed == b.m_Signed);
+            val.m_Signed = (flg ? !(a.m_Signed == b.m_Signed) : a.m_Signed) && Comp(val, new Integer(0), false) != 0;
             return val;
         }
 
