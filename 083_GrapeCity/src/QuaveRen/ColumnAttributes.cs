@@ -336,6 +336,9 @@ namespace GrapeCity.QuaveRen
 				border.CopyTo(obj.Border);
 			if (width != null)
 				obj.width = width.Clone();
+			obj.backColor = backColor;
+			obj.foreColor = foreColor;
+			obj.font = font;
 			return obj;
 		}
 		#endregion

@@ -357,6 +357,9 @@ namespace GrapeCity.QuaveRen.Document.Section
 			}
 			if (width != null)
 				attrib.width = width.Clone();
+			attrib.backColor = backColor;
+			attrib.foreColor = foreColor;
+			attrib.font = font;
 			return attrib;
 		}
 		#endregion

@@ -327,8 +327,8 @@ namespace GrapeCity.QuaveRen.Document.Section
 		}
 
 		/// <summary>
-		/// Only the border and width are deep-copied. The colours and font keep their constructor
-		/// defaults.
+		/// Only the border and width are deep-copied. The colours and font are copied as they
+		/// are.
 		/// </summary>
 		internal ColumnAttributes Clone()
 		{
@@ -337,6 +337,9 @@ namespace GrapeCity.QuaveRen.Document.Section
 				border.CopyTo(attributes.Border);
 			if (this.width != null)
 				attributes.width = this.width.Clone();
+			attributes.backColor = this.backColor;
+			attributes.foreColor = this.foreColor;
+			attributes.font = this.font;
 			return attributes;
 		}
 

@@ -424,6 +424,9 @@ namespace GrapeCity.QuaveRen.Core.Document.JaldaFen.Table
 			// Width is copied only when it exists; before Width has been read it is null.
 			if (width != null)
 				clone.width = width.Clone();
+			clone.backColor = backColor;
+			clone.foreColor = foreColor;
+			clone.font = font;
 
 			return clone;
 		}
