@@ -43,7 +43,7 @@ namespace GrapeCity.QuaveRen.Configuration
                                 // Flattens the children of every Settings element. A setting
                                 // without Name, Value and Type is dropped silently.
                                 var settings = from child in node.ChildNodes.Cast<XmlNode>().Where(y => y.Name == SettingsNodeName)
-                                            .SelectMany(y => y.ChildNodes.Cast<XmlNode>())
+                                            .SelectMany(y => y.ChildNodes.Cast<XmlNode>().Where(z => z.Attributes != null))
                                                select new
                                                {
                                                    Name = child.Attributes[NameAttributeName],

@@ -49,7 +49,7 @@ namespace GrapeCity.QuaveRen.Configuration
                                 // skipped. The query is deferred, so it is not evaluated here.
                                 var settings =
                                     extension.ChildNodes.Cast<XmlNode>().Where(y => y.Name == SettingsNodeName).SelectMany(
-                                        y => y.ChildNodes.Cast<XmlNode>()).Select(
+                                        y => y.ChildNodes.Cast<XmlNode>().Where(z => z.Attributes != null)).Select(
                                             y =>
                                                 new
                                                     {

@@ -52,7 +52,7 @@ namespace GrapeCity.QuaveRen.Configuration
 								.Cast<XmlNode>()
 								.AsQueryable()
 								.Where(y => y.Name == SettingsNodeName)
-								.SelectMany(y => y.ChildNodes.Cast<XmlNode>())
+								.SelectMany(y => y.ChildNodes.Cast<XmlNode>().Where(z => z.Attributes != null))
 								.Select(y => new
 								{
 									Name = y.Attributes[NameAttributeName],
