@@ -239,8 +239,8 @@ namespace GrapeCity.QuaveRen.Controls
                 case Units.Inches:
                     return value;
                 case Units.Twips:
-                    // Twips are converted here at 300 per inch.
-                    return value / 300f;
+                    // Twips are converted here at 1440 per inch.
+                    return value / 1440f;
                 default:
                     throw new ArgumentOutOfRangeException("value");
             }
