@@ -111,9 +111,16 @@ namespace GrapeCity.QuaveRen.Controls
         void ISerializable.GetObjectData(SerializationInfo si, StreamingContext context)
         {
             
-                // Only the original bytes are serialized, so an instance built from a picture
-                // alone has no stream here.
-                si.AddValue("Data", _stream.ToArray(), typeof(byte[]));
+                // The original bytes are serialized when held; an instance built from a picture
+                // alone has no stream here, so the picture is encoded as PNG.
+                if (_stream != null)
+                    si.AddValue("Data", _stream.ToArray(), typeof(byte[]));
+                else if (_image != null)
+                    using (var s = new MemoryStream())
+                    {
+                        _image.Save(s, ImageFormat.Png);
+                        si.AddValue("Data", s.ToArray(), typeof(byte[]));
+                    }
         }
 
 		public void Dispose()
