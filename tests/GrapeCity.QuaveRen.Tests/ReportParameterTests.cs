@@ -71,5 +71,17 @@ namespace GrapeCity.QuaveRen.Tests
 			var error = Assert.Throws<TargetInvocationException>(() => Build(report)).InnerException;
 			Assert.Equal(ReportParameterException.ErrorCodes.CyclicParameter, Assert.IsType<ReportParameterException>(error).ErrorCode);
 		}
+
+		[Fact]
+		public void ReplacingAParameterDropsTheOldName()
+		{
+			var parameters = new ParameterCollection();
+			parameters.Add(new Expressions.ExpressionObjectModel.Parameter(new ReportParameter { Name = "Year" }, null));
+			parameters[0] = new Expressions.ExpressionObjectModel.Parameter(new ReportParameter { Name = "Region" }, null);
+
+			Assert.False(parameters.Contains("Year"));
+			Assert.Null(parameters["Year"]);
+			Assert.Same(parameters[0], parameters["Region"]);
+		}
 	}
 }

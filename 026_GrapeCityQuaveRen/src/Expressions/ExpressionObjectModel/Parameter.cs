@@ -983,7 +983,10 @@ namespace GrapeCity.QuaveRen.Expressions.ExpressionObjectModel
         /// <param name="item">The new value for the item at the specified index.</param>
         protected override void SetItem(int index, Parameter item)
         {
+            Parameter oldItem = this[index];
             base.SetItem(index, item);
+            if (object.ReferenceEquals(_values[oldItem.Name], oldItem))
+                _values.Remove(oldItem.Name);
             _values[item.Name] = item;
         }
 

@@ -26,7 +26,10 @@ namespace GrapeCity.QuaveRen.Expressions.ExpressionObjectModel
 
         protected override void SetItem(int index, Parameter item)
         {
+            var oldItem = this[index];
             base.SetItem(index, item);
+            if (ReferenceEquals(_values[oldItem.Name], oldItem))
+                _values.Remove(oldItem.Name);
             _values[item.Name] = item;
         }
 

@@ -34,9 +34,12 @@ namespace GrapeCity.QuaveRen.Expressions.ExpressionObjectModel
 		/// <exclude />
 		protected override void SetItem(int index, Parameter item)
 		{
+			Parameter oldItem = this[index];
 			base.SetItem(index, item);
-			// The old item's name entry is not removed here; if the new item has a different name,
-			// both names stay mapped.
+			// The old item's name entry is removed when it still maps to the old item, so only the
+			// new name stays mapped.
+			if (object.ReferenceEquals(_values[oldItem.Name], oldItem))
+				_values.Remove(oldItem.Name);
 			_values[item.Name] = item;
 		}
 
