@@ -22,8 +22,8 @@ namespace GrapeCity.QuaveRen.Expressions.Remote
     {
         #region Methods
         /// <summary>
-        /// Returns null when the custom code has no code, modules or instances, or when compiling
-        /// inline code is denied by a SecurityException.
+        /// Returns null when the custom code has no code, modules or instances. A SecurityException
+        /// while compiling inline code is logged and passed on to the caller.
         /// </summary>
         public static object Build(IAssemblyLoader assemblyLoader, CustomCode customCode, IInstanceFactory instanceFactory)
         {
@@ -58,13 +58,13 @@ namespace GrapeCity.QuaveRen.Expressions.Remote
                 }
                 catch (SecurityException)
                 {
+                    Trace.TraceError("Security exception while compiling custom code.");
+                    throw;
                 }
                 finally
                 {
                     PermissionSet.RevertAssert();
                 }
-
-                return null;
             }
 
             // With no inline code only modules and class instances are gathered, so no assert is

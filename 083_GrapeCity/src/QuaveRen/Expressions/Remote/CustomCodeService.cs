@@ -50,9 +50,9 @@ namespace GrapeCity.QuaveRen.Expressions.Remote
 				}
 				catch (SecurityException)
 				{
-					// A security failure during compilation is swallowed and reported as null, the
-					// same as having no custom code.
-					return null;
+					// A security failure during compilation is logged and passed on to the caller.
+					Diagnostics.DiagContext.Data.TraceError("Security exception while compiling custom code.");
+					throw;
 				}
 				finally
 				{

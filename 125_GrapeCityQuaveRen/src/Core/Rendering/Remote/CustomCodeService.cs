@@ -38,9 +38,9 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Remote
                 }
                 catch (SecurityException)
                 {
+                    Trace.TraceError("Security exception while compiling custom code.");
+                    throw;
                 }
-
-                return null;
             }
 
             return proxy.Compile(customCode);
