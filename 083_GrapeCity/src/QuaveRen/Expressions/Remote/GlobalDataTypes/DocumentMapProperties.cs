@@ -27,9 +27,11 @@ namespace GrapeCity.QuaveRen.Expressions.Remote.GlobalDataTypes
         {
             get
             {
-                // GetProperty(string) matches public properties by exact name and case; unknown
+                // GetProperty matches public properties by name, ignoring case; unknown
                 // names give null.
-                var prop = GetType().GetProperty(itemName);
+                var prop = GetType().GetProperty(itemName,
+                    System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance |
+                    System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.IgnoreCase);
                 return prop != null ? prop.GetValue(this, null) : null;
             }
         }
