@@ -116,7 +116,7 @@ namespace GrapeCity.QuaveRen.Expressions.Remote.GlobalDataTypes
                     var str = new MemoryStream();
                     // Saves in the bitmap's own format, so the bytes keep the resource's encoding.
                     image.Save(str, image.RawFormat);
-                    return str.GetBuffer();
+                    return str.ToArray();
                 }
             }
             catch (FormatException e)
