@@ -74,7 +74,7 @@ namespace GrapeCity.QuaveRen.FormattedText
         {
             if (peer == null)
                 return -1;
-            return this.CompareTo(peer);
+            return ReferenceEquals(_owner, peer) ? 0 : -1;
         }
         #endregion
 

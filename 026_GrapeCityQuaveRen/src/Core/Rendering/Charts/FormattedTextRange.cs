@@ -73,8 +73,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 
     public int CompareTo(GrapeCity.QuaveRen.FormattedText.FormattedTextReportItem peer)
     {
-      // Calls itself with the same argument, so a non-null peer recurses without end.
-      return peer != null ? this.CompareTo(peer) : -1;
+      return peer != null ? (ReferenceEquals(_owner, peer) ? 0 : -1) : -1;
     }
 
     public override IReportItem Owner
