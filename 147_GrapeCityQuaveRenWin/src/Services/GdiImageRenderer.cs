@@ -188,6 +188,7 @@ namespace GrapeCity.QuaveRen.Win.Services
 				output.Write(data, 0, nSize);
 				output.Flush();
 			}
+			DeleteEnhMetaFile(hEmf.ToInt32());
 
 			output.Position = 0;
 
@@ -196,6 +197,9 @@ namespace GrapeCity.QuaveRen.Win.Services
 
 		[DllImport("gdi32", EntryPoint = "GetEnhMetaFileBits")]
 		private static extern int GetEnhMetaFileBits(Int32 hemf, int cbBuffer, byte[] lpbBuffer);
+
+		[DllImport("gdi32", EntryPoint = "DeleteEnhMetaFile")]
+		private static extern bool DeleteEnhMetaFile(Int32 hemf);
 
 
 		private class DefaultTargetDevice : ITargetDevice

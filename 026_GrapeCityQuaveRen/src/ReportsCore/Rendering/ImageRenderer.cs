@@ -60,6 +60,9 @@ namespace GrapeCity.QuaveRen.ReportsCore.Rendering
     [DllImport("gdi32", EntryPoint = "GetEnhMetaFileBits")]
     private static extern int GetEnhMetaFileBits(int hemf, int cbBuffer, byte[] lpbBuffer);
 
+    [DllImport("gdi32", EntryPoint = "DeleteEnhMetaFile")]
+    private static extern bool DeleteEnhMetaFile(int hemf);
+
     public ImageInfo Render(ILayoutArea layoutArea, string mimeType, SizeF dpi)
     {
       return RenderImpl(layoutArea, mimeType, dpi);
@@ -147,6 +150,7 @@ namespace GrapeCity.QuaveRen.ReportsCore.Rendering
             ms.Write(buffer, 0, nSize);
             ms.Flush();
           }
+          DeleteEnhMetaFile(hEmf);
 
           ms.Position = 0;
           return new ImageInfo(ms, mimeType);

@@ -31,6 +31,9 @@ namespace GrapeCity.QuaveRen.FormattedText
 
         [System.Runtime.InteropServices.DllImport("gdi32", EntryPoint = "GetEnhMetaFileBits")]
         private static extern int GetEnhMetaFileBits(int hemf, int cbBuffer, byte[] lpbBuffer);
+
+        [System.Runtime.InteropServices.DllImport("gdi32", EntryPoint = "DeleteEnhMetaFile")]
+        private static extern bool DeleteEnhMetaFile(int hemf);
         #endregion
 
         public ImageInfo Render(IReportItem reportItem)
@@ -128,7 +131,8 @@ namespace GrapeCity.QuaveRen.FormattedText
                 var stream = new MemoryStream();
                 if (mimeType == "image/x-emf")
                 {
-                    int henhmetafile = ((Metafile)image).GetHenhmetafile().ToInt32();
+                    IntPtr hemf = ((Metafile)image).GetHenhmetafile();
+                    int henhmetafile = hemf.ToInt32();
 
                     // The first call, with no buffer, only asks for the byte count. The second
                     // call fills a buffer of exactly that size.
@@ -138,9 +142,13 @@ namespace GrapeCity.QuaveRen.FormattedText
                     // If copying the metafile bits fails, the image is saved through GDI+ so that
                     // the stream still holds something.
                     if (GetEnhMetaFileBits(henhmetafile, (int)size2, lpBits) > 0)
+                    {
                         stream.Write(lpBits, 0, (int)size2);
+                        DeleteEnhMetaFile(henhmetafile);
+                    }
                     else
-                        image.Save(stream, GetImageFormat(mimeType));
+                        using (var copy = new Metafile(hemf, true))
+                            copy.Save(stream, GetImageFormat(mimeType));
                 }
                 else
                     image.Save(stream, GetImageFormat(mimeType));
