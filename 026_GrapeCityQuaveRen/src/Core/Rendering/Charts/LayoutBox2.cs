@@ -1150,7 +1150,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                         && Lines[0].Boxes[0] is BoxContainer;
 
                     IEnumerable<LayoutBox> boxes = hasBlockLines
-                        ? Lines.Select(line => line.Boxes[0]).Where(box => box is BoxContainer)
+                        ? Lines.Where(line => line.Boxes.Count > 0).Select(line => line.Boxes[0]).Where(box => box is BoxContainer)
                         : Lines;
 
                     _sortedChildren.AddRange(boxes);

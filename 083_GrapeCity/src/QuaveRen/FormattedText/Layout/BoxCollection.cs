@@ -76,7 +76,7 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout
             if (lineBoxes.Count > 0 && lineBoxes[0].Boxes.Count > 0 && lineBoxes[0].Boxes[0].Type == BoxType.InlineMarkerBox && lineBoxes[0].Boxes[0] is IPaged)
             {
                 foreach (LineBox lineBox in lineBoxes)
-                    if (lineBox.Boxes[0] is IPaged)
+                    if (lineBox.Boxes.Count > 0 && lineBox.Boxes[0] is IPaged)
                         Add(lineBox.Boxes[0]);
             }
             else

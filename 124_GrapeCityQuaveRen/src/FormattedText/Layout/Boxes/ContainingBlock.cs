@@ -1478,6 +1478,7 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout.Boxes
                     _sortedChildren = new List<Box>();
                     IEnumerable<Box> directChildren = (Lines.Count > 0 && Lines[0].Boxes.Count > 0 && Lines[0].Boxes[0].Type == BoxType.Block && Lines[0].Boxes[0] is IPaged ?
                         (from line in Lines
+                        where line.Boxes.Count > 0
                         select line.Boxes[0]
                         into x
                         where x is IPaged
