@@ -33,9 +33,9 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 
       internal BoxDecoration(CssStyle style, LayoutBox box)
         {
-          // These four locals are reused for margins, paddings and border widths in turn. A side
-          // whose property is missing or not a primitive value keeps the previous group's value
-          // rather than zero.
+          // These four locals are reused for margins, paddings and border widths in turn. They are
+          // reset before the paddings, so a padding side whose property is missing or not a
+          // primitive value is zero; a border side keeps its padding value.
           float value = 0;
           float value2 = 0;
           float value3 = 0;
@@ -98,6 +98,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
           // clamped, so a negative margin is kept as it is.
           Margins = new[] { value, value4, value3, value2 };
 
+          value = value2 = value3 = value4 = 0;
           cssvalue = style.GetPropertyCssValue("padding-top");
           if (cssvalue != null && cssvalue.CssValueType == CssValueType.PrimitiveValue)
             {
@@ -110,8 +111,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                 {
                   value = ((CssPrimitiveValue)cssvalue).vfo();
                 }
-              // Negative paddings are clamped to zero. The clamp only runs when a primitive value
-              // was read, so a carried-over value is not checked again.
+              // Negative paddings are clamped to zero.
               if (value < 0)
                 {
                   value = 0; // negative padding doesn't supported

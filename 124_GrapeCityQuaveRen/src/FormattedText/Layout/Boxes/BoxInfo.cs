@@ -92,12 +92,11 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout.Boxes
 			// Array order is top, right, bottom, left, not the order the sides were read in.
 			MarginWidths = new float[] { margin_top, margin_right, margin_bottom, margin_left };
 
-			// Padding starts from the margin values, so a side with no usable padding value
-			// inherits its margin instead of 0.
-			float padding_top = margin_top;
-			float padding_left = margin_left;
-			float padding_bottom = margin_bottom;
-			float padding_right = margin_right;
+			// Padding starts from 0, so a side with no usable padding value gets 0.
+			float padding_top = 0f;
+			float padding_left = 0f;
+			float padding_bottom = 0f;
+			float padding_right = 0f;
 			cssValue = style.GetPropertyCssValue("padding-top");
 			if (cssValue != null && cssValue.CssValueType == CssValueType.PrimitiveValue)
 			{

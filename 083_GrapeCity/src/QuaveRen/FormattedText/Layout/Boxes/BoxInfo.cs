@@ -97,8 +97,12 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout.Boxes
 			// index to keep the same order.
 			MarginWidths = new float[] { topWidth, rightWidth, bottomWidth, leftWidth };
 
-			// Padding reuses the margin locals without resetting them, so an unset or
-			// non-primitive padding side keeps that side's margin value rather than zero.
+			// Padding reuses the margin locals after resetting them, so an unset or
+			// non-primitive padding side gets zero.
+			topWidth = 0f;
+			leftWidth = 0f;
+			bottomWidth = 0f;
+			rightWidth = 0f;
 			value = style.GetPropertyCssValue("padding-top");
 			if (value != null && value.CssValueType == CssValueType.PrimitiveValue)
 			{
