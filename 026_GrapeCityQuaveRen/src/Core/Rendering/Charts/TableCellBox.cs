@@ -260,14 +260,16 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			//For blocks we need to run a layout and then check the line boxes to find the maximum line width.
 			MeasureContent(MaxSize);
 			var size = LayoutManager.CalcSize(-1, -1);
+			bool needIndent = true;
 			
 			foreach (var child in Children)
 			{
-				if (Content != null && Content.Element != null)
+				if (needIndent && Content != null && Content.Element != null)
 				{
-					// The text indent is added again on every pass of the loop, so with an element
-					// the total grows with the number of children.
+					// The text indent is added once, with the first child, since it affects just
+					// the first line.
 					size.Width += TextLayoutHelper.ResolveTextIndent(ComputedStyle(), this);
+					needIndent = false;
 				}
 				size.Width = Math.Max(size.Width, child.Size.Width);
 			}
@@ -479,8 +481,8 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 						delDiffer = ((TableRowBox)(this.TableRow.Columns[this.columnIndex])).TopBorderValue;
 						insDiffer = ((TableRowBox)(this.TableRow.Columns[this.columnIndex + this.colSpan - 1])).BottomBorderValue;
 
-						delWidth = TableBox.GetRowAt(this.TableRow, this.RowIndex).ChildTop;
-						insWidth = TableBox.GetRowAt(this.TableRow, this.RowIndex + this.rowSpan - 1).ExtraSpacing;
+						delWidth = TableBox.GetRowAt(this.TableRow, this.RowIndex)?.ChildTop ?? 0;
+						insWidth = TableBox.GetRowAt(this.TableRow, this.RowIndex + this.rowSpan - 1)?.ExtraSpacing ?? 0;
 
 						var borderTopWidth = new BorderEdge(Edges, FL.Boxes.BoxSide.Top);
 						var borderLeftWidth = new BorderEdge(Edges, FL.Boxes.BoxSide.Left);

@@ -651,13 +651,16 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout.Boxes.Tables
         internal float CalculateMaximumContentWidth()
         {
             float maxWidth = FindWidestMaxBox(this);
-            // The text indent is added once per child here, so it grows with the child count.
+            bool needIndent = true;
+            // The text indent is added once, with the first child, since it affects just the
+            // first line.
             foreach (var child in Children)
             {
-                if (Content?.Element != null)
+                if (needIndent && Content?.Element != null)
                 {
                     float textIndent = TextHelper.CalculateTextIndent(ComputedStyle(), this);
                     maxWidth += textIndent;
+                    needIndent = false;
                 }
                 maxWidth = Math.Max(maxWidth, child.MaximumContentWidth);
             }
@@ -840,8 +843,8 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout.Boxes.Tables
                     // The right and bottom halves come from the last column and row the cell
                     // spans.
                     columnBorder.Right = ((TableColumnBox) TableParent.Columns[_colIndex + _colSpan - 1]).RightHalfBorder;
-                    columnBorder.Top = TableBox.RowByIndex(TableParent, _rowIndex).TopHalfBorder;
-                    columnBorder.Bottom = TableBox.RowByIndex(TableParent, _rowIndex + _rowSpan - 1).BottomHalfBorder;
+                    columnBorder.Top = TableBox.RowByIndex(TableParent, _rowIndex)?.TopHalfBorder ?? 0;
+                    columnBorder.Bottom = TableBox.RowByIndex(TableParent, _rowIndex + _rowSpan - 1)?.BottomHalfBorder ?? 0;
                 }
                 else
                 {

@@ -297,12 +297,16 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout.Boxes.Tables
 		{
 			OnMeasure(context, this.MaxSize);
 			float maximumWidth = this.Flow.CalcSize(-1, -1).Width;
+			bool needIndent = true;
 			foreach (Box box in this.Children)
 			{
-				// The indent is added once per child, so with several children maximumWidth keeps
-				// growing; the result depends on child count.
-				if (Content != null && Content.Element != null)
+				// The indent is added once, with the first child, since it affects just the
+				// first line.
+				if (needIndent && Content != null && Content.Element != null)
+				{
 					maximumWidth += TextHelper.CalculateTextIndent(this.ComputedStyle(), this);
+					needIndent = false;
+				}
 				maximumWidth = Math.Max(maximumWidth, box.Size.Width);
 			}
 
@@ -571,10 +575,13 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout.Boxes.Tables
 					{
 						halfLeftTableBorder = ((TableColumnBox)TableParent.Columns[_colIndex]).LeftHalfBorder;
 						// The last spanned column and row are used for the right and bottom edges;
-						// this assumes the span does not run past the table's columns or rows.
+						// this assumes the span does not run past the table's columns; a missing
+						// row adds no adjustment.
 						halfRightTableBorder = ((TableColumnBox) TableParent.Columns[_colIndex + _colSpan - 1]).RightHalfBorder;
-						horAdjustTop = TableBox.RowByIndex(TableParent,_rowIndex).TopHalfBorder;
-						horAdjustBot = TableBox.RowByIndex(TableParent,_rowIndex + _rowSpan - 1).BottomHalfBorder;
+						TableRowBox topRow = TableBox.RowByIndex(TableParent,_rowIndex);
+						TableRowBox bottomRow = TableBox.RowByIndex(TableParent,_rowIndex + _rowSpan - 1);
+						horAdjustTop = topRow != null ? topRow.TopHalfBorder : 0;
+						horAdjustBot = bottomRow != null ? bottomRow.BottomHalfBorder : 0;
 
 						TableElementBorder topBorder = new TableElementBorder(this.BoxInfo, BoxSide.Top);
 						TableElementBorder leftBorder = new TableElementBorder(this.BoxInfo, BoxSide.Left);
