@@ -611,20 +611,19 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                     spacing = ((TableBox)Parent).Spacing.VerticalSpacing;
             }
 
-            var top = Location.Y;
+            var top = 0f;
             // Each child is measured against this box's available size and placed below the
-            // previous one. For heights 10 and 15 with spacing 2, tops are Y and Y + 12, and the
-            // next would be Y + 29.
+            // previous one. For heights 10 and 15 with spacing 2, tops are 0 and 12, and the
+            // next would be 29.
             foreach (var box in Children)
             {
                 var size = box.Measure(MaxSize);
-                // Children sit at this box's own Location.X and start at its Location.Y, not at
-                // zero.
-                box.Location = new PointF(Location.X, top);
+                // Children sit in this box's own coordinates, which Draw translates by Location.
+                box.Location = new PointF(0f, top);
                 top += size.Height + spacing;
             }
 
-            // The extent is the farthest child edge, so it includes the starting Location offset.
+            // The extent is the farthest child edge.
             var maxHeight = 0f;
             var maxWidth = 0f;
             foreach (var box in Children)

@@ -115,14 +115,14 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout.Boxes.Tables
 			{
 				verticalCellSpacing = ((TableBox)Parent).Borders.Vertical;
 			}
-			float maxY = Location.Y;
+			float maxY = 0f;
 			foreach (Box child in Children)
 			{
 				// Children are measured before placement so each next child starts at the previous
-				// bottom plus spacing: heights 300 and 200 with spacing 20 place them at Y and
-				// Y+320.
+				// bottom plus spacing: heights 300 and 200 with spacing 20 place them at 0 and
+				// 320, in this box's coordinates.
 				SizeF size = child.Measure(MaxSize);
-				child.Location = new PointF(Location.X, maxY);
+				child.Location = new PointF(0f, maxY);
 				maxY = maxY + size.Height + verticalCellSpacing;
 			}
 			float maxHeight = 0f, maxWidth = 0f;

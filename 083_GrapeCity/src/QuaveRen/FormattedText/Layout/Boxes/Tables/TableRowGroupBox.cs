@@ -67,15 +67,15 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout.Boxes.Tables
             if (this.Parent as TableBox is TableBox)
                 if ((this.Parent as TableBox).Borders.Separate)
                     spaceBetweenRows = (this.Parent as TableBox).Borders.Vertical;
-            // Rows are placed in this box's coordinate space starting from its own Y, so each
+            // Rows are placed in this box's coordinate space starting from zero, so each
             // row's top is the sum of the earlier row heights plus one gap per earlier row.
-            float heightCount = this.Location.Y;
+            float heightCount = 0f;
             foreach (Box row in this.Children)
             {
                 // Every row is measured against this group's available size, not the size passed
                 // in, so all rows share the same width limit.
                 SizeF rowSize = row.Measure(context, this.MaxSize);
-                row.Location = new PointF(this.Location.X, heightCount);
+                row.Location = new PointF(0f, heightCount);
                 heightCount += rowSize.Height + spaceBetweenRows;
             }
             float heightResult = 0;
