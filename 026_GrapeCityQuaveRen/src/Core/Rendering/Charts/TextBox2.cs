@@ -133,10 +133,9 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                     if (minimumContentWidth == 0 && font != null)
                     {
                         // In Pre the first line cannot wrap, so its width is the minimum width.
-                        // minimumContentWidth takes the measured height here, not a width.
                         var metrics = RenderContext.MetricsProvider.MeasureString(font, text, GrapeCity.QuaveRen.Drawing.StringFormatEx.GetGenericTypographic, float.MaxValue, float.MaxValue);
                         minimumWidth = metrics.Width;
-                        minimumContentWidth = metrics.Height;
+                        minimumContentWidth = minimumWidth;
                     }
                     break;
                 case WhiteSpace.NoWrap:

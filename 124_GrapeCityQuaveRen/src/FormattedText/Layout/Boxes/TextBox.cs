@@ -212,7 +212,7 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout.Boxes
                     {
                         var size = Context.MetricsProvider.MeasureString(font, text, StringFormatEx.GetGenericTypographic, float.MaxValue, float.MaxValue);
                         _minWidth = size.Width;
-                        _minContentWidth = size.Height;
+                        _minContentWidth = _minWidth;
                     }
                     if (_maxContentWidth == 0 && font != null)
                     {

@@ -164,9 +164,9 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout.Boxes
 							var metrics = context.TextMetricsProvider.MeasureString(fontInfo, result,
 								(IStyle)null, size.Width, size.Height);
 							_minWidth = metrics.Width;
-							// In pre mode MinimumContentWidth takes the measured height, not a
-							// width.
-							_minContentWidth = metrics.Height;
+							// In pre mode MinimumContentWidth takes the measured width of the
+							// first line.
+							_minContentWidth = _minWidth;
 						}
 					}
 
