@@ -10,9 +10,9 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout
 		private readonly string _values;
 
 		/// <summary>
-		/// The key combines the element's own and all ancestor attributes, its sibling position,
-		/// depth, names, inner text, node type and pseudo selector, so two elements share a cached
-		/// style only when all of these match.
+		/// The key combines the element's own attributes, all ancestor names and attributes, its
+		/// sibling position, depth, names, inner text, node type and pseudo selector, so two
+		/// elements share a cached style only when all of these match.
 		/// </summary>
 		internal ElementKey(SharpVectors.Dom.Css.CssXmlElement element, PseudoSelectors pseudoSelector)
 		{
@@ -45,6 +45,7 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout
 				while (iparent != null)
 				{
 					depth++;
+					sb.Append('/').Append(iparent.Name).Append('/');
 
 					// The document node reports null Attributes, so it adds nothing but still adds
 					// to depth.
@@ -62,7 +63,7 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout
 				}
 			}
 
-			// Gives an element with no attributes anywhere in its chain a non-empty first segment.
+			// Gives an element with no attributes and no ancestors a non-empty first segment.
 			if (sb.Length == 0)
 				sb.Append("none");
 			// The literal "/n/r" only separates the segments; it is slash characters, not a

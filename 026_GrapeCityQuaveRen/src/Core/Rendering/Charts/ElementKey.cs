@@ -43,11 +43,13 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
         }
       }
 
-      // Ancestor attributes are appended after the element's own, nearest ancestor first, so two
-      // elements with the same own attributes but different inherited ones give different keys.
+      // Ancestor names and attributes are appended after the element's own attributes, nearest
+      // ancestor first, so two elements with the same own attributes but different ancestors give
+      // different keys.
       while (parent != null)
       {
         depth++;
+        strAttr += "/" + parent.Name + "/";
         // parent is an ancestor to the target element.
         if (parent.Attributes != null)
         {
@@ -62,7 +64,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 
         parent = parent.ParentNode;
       }
-      // "none" stands in when neither the element nor any ancestor has attributes.
+      // "none" stands in when the element has neither attributes nor ancestors.
       if (string.IsNullOrEmpty(strAttr))
         strAttr = "none";
       // The order of this array is the order CompareTo uses, and Equals requires both arrays to be

@@ -41,6 +41,7 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout
             while(node != null)
             {
                 length++;
+                attrList += "/" + node.Name + "/";
                 if (node.Attributes != null)
                 {
                     foreach (XmlAttribute attr in node.Attributes)
@@ -51,8 +52,8 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout
                 }
                 node = node.ParentNode;
             }
-            // With no attributes anywhere up the tree, "none" stands in so the list is never
-            // empty.
+            // With no attributes on the element and no ancestors, "none" stands in so the list is
+            // never empty.
             if (string.IsNullOrEmpty(attrList)) attrList = "none";
             _values = new object[] {
                 position,
