@@ -333,8 +333,7 @@ namespace GrapeCity.QuaveRen.Rendering.Bidi
 			CharType charType;
 			var currentEmbeddingLevel = new Stack<LevelOverride>();
 
-			// The paragraph level stays at the bottom of the stack, so a PDF can pop it and later
-			// characters may find an empty stack.
+			// The paragraph level stays at the bottom of the stack; an unmatched PDF does not pop it.
 			currentEmbeddingLevel.Push(paragraphLevel); // X1
 
 			var charIndex = 0;
@@ -407,13 +406,11 @@ namespace GrapeCity.QuaveRen.Rendering.Bidi
 
 						case UnicodeClass.Pop:
 							// X7
-							if (currentEmbeddingLevel.Count > 0)
-							{
+							if (currentEmbeddingLevel.Count > 1)
 								currentEmbeddingLevel.Pop();
-								charTypes.RemoveAt(charIndex);
-								Helper.UpdateMap(charIndex, map);
-								charIndex--;
-							}
+							charTypes.RemoveAt(charIndex);
+							Helper.UpdateMap(charIndex, map);
+							charIndex--;
 							break;
 
 						case UnicodeClass.BoundaryNeutral:

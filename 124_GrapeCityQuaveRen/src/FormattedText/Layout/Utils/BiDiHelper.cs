@@ -1198,7 +1198,7 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout.Utils
             // mirroring counts as a difference.
             if (string.Compare(box.PrepareText(null), encoded, false, CultureInfo.InvariantCulture) != 0)
             {
-                box2 = Box.Create(new UnboundTextContentRange(encoded, 0, types.Length, box.Content.Element), box.Container, context) as TextBox;
+                box2 = Box.Create(new UnboundTextContentRange(encoded, 0, encoded.Length, box.Content.Element), box.Container, context) as TextBox;
                 TextHelper.CopyProperties(box2, box);
             }
 
@@ -1404,8 +1404,9 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout.Utils
                     {
                         // Each embed or override that GetChildText writes is followed by a pop
                         // after the box's children, so in generated text each pop here matches the
-                        // push for that box.
-                        directionalStatusStack.Pop();
+                        // push for that box; an unmatched pop leaves the paragraph level in place.
+                        if (directionalStatusStack.Count > 1)
+                            directionalStatusStack.Pop();
                         charTypes.RemoveAt(i);
                         UpdateMap(i, map);
                         i--;

@@ -129,12 +129,10 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout.Utils
 			{
 				Box box = lineBox.Boxes[start + length - 1];
 
-				if (box.Type == BoxType.WhiteSpace)
-					return;
-
 				// Each moved box flips its LeftToRight flag, so a box reversed at two levels ends
 				// up with its original flag.
-				box.LeftToRight = !box.LeftToRight;
+				if (box.Type != BoxType.WhiteSpace)
+					box.LeftToRight = !box.LeftToRight;
 				lineBox.Boxes.RemoveAt(start + length - 1);
 				lineBox.Boxes.Insert(i, box);
 				box.Location = new PointF(x, box.Location.Y);
@@ -1112,7 +1110,7 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout.Utils
 			string value = StringFromCharType(types);
 			if (string.Compare(box.PrepareText(null, null), value, false, CultureInfo.InvariantCulture) != 0)
 			{
-				UnboundTextContentRange textRange = new UnboundTextContentRange(value, 0, types.Length, box.Content.Element);
+				UnboundTextContentRange textRange = new UnboundTextContentRange(value, 0, value.Length, box.Content.Element);
 				newBox = Box.Create(textRange, box.Container) as TextBox;
 				TextHelper.CopyProperties(newBox, box);
 			}
@@ -1294,7 +1292,8 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout.Utils
 						break;
 
 					case UnicodeClass.Pop:
-						embeddingLevelStack.Pop();
+						if (embeddingLevelStack.Count > 1)
+							embeddingLevelStack.Pop();
 						charTypes.RemoveAt(i);
 						UpdateMap(i, map);
 
