@@ -416,7 +416,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 
             // A break after the character needs both characters to fall in the ranges accepted by
             // CheckType.
-            if (CheckType(char.ConvertToUtf32(text, index)) && CheckType(char.ConvertToUtf32(text, index + 1)))
+            if (!char.IsSurrogate(c) && !char.IsSurrogate(text[index + 1]) && CheckType(char.ConvertToUtf32(text, index)) && CheckType(char.ConvertToUtf32(text, index + 1)))
                 return LineBreakType.After;
 
             if (IsSpaceSeparator(c))

@@ -460,7 +460,7 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout.Utils
                 return LineBreakType.None;
             }
             //If the current character and next character are both ideographic break between them
-            if (IsIdeographic(Char.ConvertToUtf32(text, index)) && IsIdeographic(Char.ConvertToUtf32(text, index + 1)))
+            if (!Char.IsSurrogate(cur) && !Char.IsSurrogate(text[index + 1]) && IsIdeographic(Char.ConvertToUtf32(text, index)) && IsIdeographic(Char.ConvertToUtf32(text, index + 1)))
             {
                 return LineBreakType.After;
             }

@@ -519,7 +519,7 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout.Utils
         return LineBreakType.None;
 
       // Two adjacent ideographic characters may break between them without a space.
-      if (IsIdeographic(CharConvertToUTF32(currentChar.ToString())) && IsIdeographic(CharConvertToUTF32(nextChar.ToString())))
+      if (!char.IsSurrogate(currentChar) && !char.IsSurrogate(nextChar) && IsIdeographic(CharConvertToUTF32(currentChar.ToString())) && IsIdeographic(CharConvertToUTF32(nextChar.ToString())))
         return LineBreakType.After;
       if (IsBreakChar(currentChar))
         return LineBreakType.Before;
