@@ -165,6 +165,20 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.Throws<ReportScriptException>(() => report.ScriptLanguage = "Python");
 		}
 
+		// A sub total whose summary group names the group footer restarts with each group.
+		[Fact]
+		public void GroupFooterSubTotalRestartsForEachGroup()
+		{
+			var report = MakeReport();
+			var footer = Section(report, SectionType.GroupFooter);
+			footer.Controls.Add(new TextBox { Name = "RegionTotal", DataField = "Amount", SummaryType = SummaryType.SubTotal, SummaryFunc = SummaryFunc.Sum, SummaryGroup = footer.Name, Location = new PointF(2.5f, 0), Size = new SizeF(1, 0.2f) });
+			report.DataSource = Orders(4);
+			RunBehindLicenceCheck(report);
+			var all = report.Document.Pages.Cast<Page>().SelectMany(Texts).ToArray();
+			Assert.Contains("21", all);
+			Assert.Contains("25", all);
+		}
+
 		// Job: a layout holding a custom control that has no type assigned yet is saved.
 		[Fact]
 		public void LayoutWithUntypedCustomControlSaves()

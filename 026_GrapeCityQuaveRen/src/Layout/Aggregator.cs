@@ -168,9 +168,9 @@ namespace GrapeCity.QuaveRen.Layout
                                 {
                                     // Footers are laid out in reverse group order, so a footer
                                     // position maps back to its group level counting down from
-                                    // groupCount.
+                                    // groupCount - 1.
                                     if (groupPos >= m_process.groupFootersStartPos)
-                                        ptr.groupIndex = m_process.groupCount - (groupPos - m_process.groupFootersStartPos);
+                                        ptr.groupIndex = m_process.groupCount - 1 - (groupPos - m_process.groupFootersStartPos);
                                     else
                                         ptr.groupIndex = groupPos - m_process.groupHeadersStartPos;
                                 }
@@ -312,6 +312,8 @@ namespace GrapeCity.QuaveRen.Layout
                                         newptr.m_smRunning = SummaryRunning.None;
                                         AddItemToTotals(newptr);
 
+                                        if (section.m_totalsInfo == null)
+                                            section.m_totalsInfo = new ArrayList();
                                         section.m_totalsInfo.Add(newptr);
                                     }
                                 }

@@ -508,9 +508,9 @@ namespace GrapeCity.QuaveRen.Layout
                                     // Footers are counted back from groupCount, which makes a
                                     // footer map to the same index as its matching header. For
                                     // example, with groupCount 3 and footers starting at 10,
-                                    // section 10 gives 3 and section 12 gives 1.
+                                    // section 10 gives 2 and section 12 gives 0.
                                     if (n1 >= this.m_process.groupFootersStartPos)
-                                        totals.groupIndex = this.m_process.groupCount - (n1 - this.m_process.groupFootersStartPos);
+                                        totals.groupIndex = this.m_process.groupCount - 1 - (n1 - this.m_process.groupFootersStartPos);
                                     else
 		                                totals.groupIndex = n1 - this.m_process.groupHeadersStartPos;
                                 }
@@ -647,6 +647,8 @@ namespace GrapeCity.QuaveRen.Layout
                                         CTotalInfo mtotals = totals.Clone();
                                         mtotals.m_smRunning = SummaryRunning.None;
                                         AddItemToTotals(mtotals);
+                                        if (cS.m_totalsInfo == null)
+                                            cS.m_totalsInfo = new ArrayList();
                                         cS.m_totalsInfo.Add(mtotals);
                                     }
                                 }

@@ -491,9 +491,9 @@ namespace GrapeCity.QuaveRen.Internal
 					else
 					{
 						// Footer indexes are mirrored, so the footer matching a header gets the
-						// same group number. With groupCount 3, the first footer maps to 3.
+						// same group number. With groupCount 3, the first footer maps to 2.
 						if(groupItem >= m_process.groupFootersStartPos)
-							ptrField.groupIndex = (m_process.groupCount - (groupItem - m_process.groupFootersStartPos));
+							ptrField.groupIndex = (m_process.groupCount - 1 - (groupItem - m_process.groupFootersStartPos));
 						else
 							ptrField.groupIndex = (groupItem - m_process.groupHeadersStartPos);
 					}
@@ -618,8 +618,9 @@ namespace GrapeCity.QuaveRen.Internal
 						newField.m_smRunning = SummaryRunning.None;
 						AddItemToTotals(newField);
 
-						// sectionObj.m_totalsInfo must already exist here. It is created earlier
-						// only when level is not 0.
+						// sectionObj.m_totalsInfo is created earlier only when level is not 0.
+						if (sectionObj.m_totalsInfo == null)
+							sectionObj.m_totalsInfo = new ArrayList();
 						sectionObj.m_totalsInfo.Add(newField);
 					}
 				}
