@@ -157,7 +157,7 @@ namespace GrapeCity.QuaveRen.Layout
 			}
 
 			pPageHeaderSection = (pageHeaderIndex == -1 ? null : m_sections[pageHeaderIndex]);
-			pPageFooterSection = (pageHeaderIndex == -1 ? null : m_sections[pageFooterIndex]);
+			pPageFooterSection = (pageFooterIndex == -1 ? null : m_sections[pageFooterIndex]);
 			pReportHeaderSection = (reportHeaderIndex == -1 ? null : m_sections[reportHeaderIndex]);
 			pReportFooterSection = (reportFooterIndex == -1 ? null : m_sections[reportFooterIndex]);
 
@@ -1198,7 +1198,7 @@ namespace GrapeCity.QuaveRen.Layout
 				{
 					pageFooterBindingCache = new Data.PageBindingCache();
 					pageFooterBindingCache.PrepareCache(pPageFooterSection);
-					pageHeaderBindingCache.Update(m_report);
+					pageFooterBindingCache.Update(m_report);
 				}
 			}
 			else if (pPageFooterSection != null && m_report.m_bindingLayer != null)
@@ -2619,28 +2619,28 @@ namespace GrapeCity.QuaveRen.Layout
 									val = pInfo.dcount;
 									break;
 								case SummaryFunc.DVar:
-									if (pInfo.count > 1.0)
+									if (pInfo.dcount > 1.0)
 										val = (pInfo.dcount * pInfo.dsqTotal - pInfo.dtotal * pInfo.dtotal) /
 										  (pInfo.dcount * (pInfo.dcount - 1.0));
 									else
 										val = 0.0;
 									break;
 								case SummaryFunc.DVarP:
-									if (pInfo.count > 0.0)
+									if (pInfo.dcount > 0.0)
 										val = (pInfo.dcount * pInfo.dsqTotal - pInfo.dtotal * pInfo.dtotal) /
 										  (pInfo.dcount * pInfo.dcount);
 									else
 										val = 0.0;
 									break;
 								case SummaryFunc.DStdDev:
-									if (pInfo.count > 1.0)
+									if (pInfo.dcount > 1.0)
 										val = Math.Sqrt((pInfo.dcount * pInfo.dsqTotal - pInfo.dtotal * pInfo.dtotal) /
 										  (pInfo.dcount * (pInfo.dcount - 1.0)));
 									else
 										val = 0.0;
 									break;
 								case SummaryFunc.DStdDevP:
-									if (pInfo.count > 0.0)
+									if (pInfo.dcount > 0.0)
 										val = Math.Sqrt((pInfo.dcount * pInfo.dsqTotal - pInfo.dtotal * pInfo.dtotal) /
 										  (pInfo.dcount * pInfo.dcount));
 									else

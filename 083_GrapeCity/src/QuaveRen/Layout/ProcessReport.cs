@@ -329,7 +329,7 @@ namespace GrapeCity.QuaveRen.Layout
 			}
 
 			pPageHeaderSection = (pageHeaderIndex == -1) ? null : m_sections[pageHeaderIndex];
-			pPageFooterSection = (pageHeaderIndex == -1) ? null : m_sections[pageFooterIndex];
+			pPageFooterSection = (pageFooterIndex == -1) ? null : m_sections[pageFooterIndex];
 			pReportHeaderSection = (reportHeaderIndex == -1) ? null : m_sections[reportHeaderIndex];
 			pReportFooterSection = (reportFooterIndex == -1) ? null : m_sections[reportFooterIndex];
 
@@ -1285,7 +1285,7 @@ namespace GrapeCity.QuaveRen.Layout
 					pageFooterBindingCache = new Data.PageBindingCache();
 					pageFooterBindingCache.PrepareCache(pPageFooterSection);
 					//Update cache with actual data.
-					pageHeaderBindingCache.Update(m_report);
+					pageFooterBindingCache.Update(m_report);
 				}
 			}
 			else
@@ -2616,14 +2616,14 @@ namespace GrapeCity.QuaveRen.Layout
 									break;
 								case SummaryFunc.DAvg:
 									// The D-prefixed functions use the separate dtotal, dcount and
-									// dsqTotal sums. Their zero guards still test count.
+									// dsqTotal sums. Their zero guards test dcount.
 									dValue = pInfo.dtotal / pInfo.dcount;
 									break;
 								case SummaryFunc.DCount:
 									dValue = pInfo.dcount;
 									break;
 								case SummaryFunc.DVar:
-									if (pInfo.count <= 1)
+									if (pInfo.dcount <= 1)
 									{
 										dValue = 0;
 									}
@@ -2633,7 +2633,7 @@ namespace GrapeCity.QuaveRen.Layout
 									}
 									break;
 								case SummaryFunc.DVarP:
-									if (pInfo.count <= 0)
+									if (pInfo.dcount <= 0)
 									{
 										dValue = 0;
 									}
@@ -2641,7 +2641,7 @@ namespace GrapeCity.QuaveRen.Layout
 										dValue = (pInfo.dcount * pInfo.dsqTotal - pInfo.dtotal * pInfo.dtotal) / (pInfo.dcount * pInfo.dcount);
 									break;
 								case SummaryFunc.DStdDev:
-									if (pInfo.count <= 1)
+									if (pInfo.dcount <= 1)
 									{
 										dValue = 0;
 									}
@@ -2651,7 +2651,7 @@ namespace GrapeCity.QuaveRen.Layout
 									}
 									break;
 								case SummaryFunc.DStdDevP:
-									if (pInfo.count <= 0)
+									if (pInfo.dcount <= 0)
 									{
 										dValue = 0;
 									}

@@ -182,7 +182,7 @@ namespace GrapeCity.QuaveRen.Layout
 				}
 			}
 			pPageHeaderSection = pageHeaderIndex == -1 ? null : m_sections[pageHeaderIndex];
-			pPageFooterSection = pageHeaderIndex == -1 ? null : m_sections[pageFooterIndex];
+			pPageFooterSection = pageFooterIndex == -1 ? null : m_sections[pageFooterIndex];
 			pReportHeaderSection = reportHeaderIndex == -1 ? null : m_sections[reportHeaderIndex];
 			pReportFooterSection = reportFooterIndex == -1 ? null : m_sections[reportFooterIndex];
 
@@ -1224,7 +1224,7 @@ namespace GrapeCity.QuaveRen.Layout
 				{
 					pageFooterBindingCache = new PageBindingCache();
 					pageFooterBindingCache.PrepareCache(pPageFooterSection);
-					pageHeaderBindingCache.Update(m_report);
+					pageFooterBindingCache.Update(m_report);
 				}
 			}
 			else if (pPageFooterSection != null && m_report.m_bindingLayer != null)
@@ -2568,16 +2568,16 @@ namespace GrapeCity.QuaveRen.Layout
 									newValue = pInfo.dcount;
 									break;
 								case SummaryFunc.DVar:
-									newValue = (pInfo.count <= 1) ? 0.0 : ((pInfo.dcount * pInfo.dsqTotal - pInfo.dtotal * pInfo.dtotal) / (pInfo.dcount * (pInfo.dcount - 1)));
+									newValue = (pInfo.dcount <= 1) ? 0.0 : ((pInfo.dcount * pInfo.dsqTotal - pInfo.dtotal * pInfo.dtotal) / (pInfo.dcount * (pInfo.dcount - 1)));
 									break;
 								case SummaryFunc.DVarP:
-									newValue = (pInfo.count <= 0) ? 0.0 : ((pInfo.dcount * pInfo.dsqTotal - pInfo.dtotal * pInfo.dtotal) / (pInfo.dcount * pInfo.dcount));
+									newValue = (pInfo.dcount <= 0) ? 0.0 : ((pInfo.dcount * pInfo.dsqTotal - pInfo.dtotal * pInfo.dtotal) / (pInfo.dcount * pInfo.dcount));
 									break;
 								case SummaryFunc.DStdDev:
-									newValue = (pInfo.count <= 1) ? 0.0 : (System.Math.Sqrt((pInfo.dcount * pInfo.dsqTotal - pInfo.dtotal * pInfo.dtotal) / (pInfo.dcount * (pInfo.dcount - 1))));
+									newValue = (pInfo.dcount <= 1) ? 0.0 : (System.Math.Sqrt((pInfo.dcount * pInfo.dsqTotal - pInfo.dtotal * pInfo.dtotal) / (pInfo.dcount * (pInfo.dcount - 1))));
 									break;
 								case SummaryFunc.DStdDevP:
-									newValue = (pInfo.count <= 0) ? 0.0 : (System.Math.Sqrt((pInfo.dcount * pInfo.dsqTotal - pInfo.dtotal * pInfo.dtotal) / (pInfo.dcount * pInfo.dcount)));
+									newValue = (pInfo.dcount <= 0) ? 0.0 : (System.Math.Sqrt((pInfo.dcount * pInfo.dsqTotal - pInfo.dtotal * pInfo.dtotal) / (pInfo.dcount * pInfo.dcount)));
 									break;
 								default:
 									newValue = 0;
