@@ -113,7 +113,7 @@ namespace GrapeCity.QuaveRen.Layout
                     pageStore = _cumulativePageTotals[i];
                     // A store that already holds this aggregate is complete for that page, so it
                     // is skipped rather than accumulated twice.
-                    if (pageStore.Find(info) == null)
+                    if (pageStore.Find(info) != null)
                     {
                         continue;
                     }
