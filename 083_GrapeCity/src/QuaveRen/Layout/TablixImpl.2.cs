@@ -65,7 +65,7 @@ namespace GrapeCity.QuaveRen.Layout
             freeCells = AdaptCellCount(freeCells);
             extraCells = AdaptCellCount(extraCells);
 
-            yield return L2.AdjRenderedReportItem(new ActionContext(), L2.InCell(headerCell.TablixCell.ReportItem,
+            yield return L2.AdjRenderedReportItem(new ActionContext(), L2.InCell(headerCell.TablixCell?.ReportItem ?? headerCell.ReportItem,
                 columnHeader, columnHeaderSpan, CollectionRowSpan, Empty));
             if (freeCells > 0)
                 yield return L2.Adj(L2.Cell(
