@@ -154,15 +154,16 @@ namespace GrapeCity.QuaveRen.Layout {
       for (var i = 0; i < group.Count; i++) {
         var (detail, noOverlay) = group[i];
         var m = detail.FirstOrDefault();
+        IEnumerable<ITablixMember> rest = detail;
         // A group whose first member needs KeepTogether, a page break, a new section or a
         // non-automatic overlap is laid out as that single member alone, so its own page-break
         // rules apply; the first group of a main group is always handled this way. The rest of
-        // that group's detail members are not laid out in this branch.
+        // that group's detail and overlay members are laid out after it.
         if (m != null && (m.KeepTogether || m.PageBreak != PageBreakLocation.None || m.NewSection || (m.OverlapWithPrevious && !m.IsAutomatic)) || (i == 0 && isMainGroup)) {
           yield return LayoutRowCollection(LazyList.ConsOrNil(m), m.PageBreak, true);
-          continue;
+          rest = detail.Skip(1);
         }
-        var positions = LayoutRowCollection(detail.ToLazyList(), PageBreakLocation.None, false);
+        var positions = LayoutRowCollection(rest.ToLazyList(), PageBreakLocation.None, false);
         yield return positions;
         if (noOverlay.Any()) {
           yield return LazyList.ConsOrNil(LayoutRowMembers(noOverlay));
