@@ -251,13 +251,14 @@ namespace GrapeCity.QuaveRen.Layout.Tests
           continue;
         }
 
-        // A lone carriage return is a break of length 2; a carriage return before a line feed
-        // falls through and is kept as whitespace, so the line feed ends the line.
-        if (c == '\r' && i + 1 < content.Length && content[i + 1] != '\n')
+        // A lone carriage return is a break of length 1; a carriage return before a line feed
+        // is a single break of length 2.
+        if (c == '\r')
         {
-          yield return NewSpan(current, true, 2);
+          int breakLength = (i + 1 < content.Length && content[i + 1] == '\n') ? 2 : 1;
+          yield return NewSpan(current, true, breakLength);
           current = "";
-          i++;
+          i += breakLength;
           continue;
         }
 
@@ -269,10 +270,10 @@ namespace GrapeCity.QuaveRen.Layout.Tests
           while (i < content.Length)
           {
             c = content[i];
-            if (!char.IsWhiteSpace(c))
+            if (!char.IsWhiteSpace(c) || c == '\r' || c == '\n')
             {
               // Steps back so the shared increment below lands on the first non-whitespace
-              // character.
+              // or line break character.
               i--;
               break;
             }
