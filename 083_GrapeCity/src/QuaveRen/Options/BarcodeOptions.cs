@@ -449,10 +449,9 @@ namespace GrapeCity.QuaveRen.Options
 		{
 			Code49Options aCode49Options = this;
 			Code49Options barCode49Options = new Code49Options();
-			// Group is copied before Grouping, and the new instance has grouping off, so the
-			// copied group is always 0.
-			barCode49Options.Group = aCode49Options.Group;
+			// Grouping is copied before Group, so the copied group number is kept.
 			barCode49Options.Grouping = aCode49Options.Grouping;
+			barCode49Options.Group = aCode49Options.Group;
 			return barCode49Options;
 		}
 	}
@@ -785,11 +784,11 @@ namespace GrapeCity.QuaveRen.Options
 			{
 				if (m_ErrorLevel == value)
 					return;
-				// The value is stored before the range check, so an out-of-range value stays in
-				// the field even though this throws.
-				m_ErrorLevel = value;
-				if (m_ErrorLevel != -1 && (m_ErrorLevel < 0 || m_ErrorLevel > 8))
+				// The range is checked before storing, so a rejected value leaves the old one in
+				// place.
+				if (value != -1 && (value < 0 || value > 8))
 					throw new BarCodeException(BarCodeException.EnumErrorCode.PDF417ErrorLevel);
+				m_ErrorLevel = value;
 				NotifyChangeValue();
 			}
 		}
@@ -815,11 +814,11 @@ namespace GrapeCity.QuaveRen.Options
 			{
 				if (m_Col == value)
 					return;
-				// The value is stored before the range check, so a rejected column stays in the
-				// field even though this throws.
-				m_Col = value;
-				if (m_Col != -1 && (m_Col < 1 || m_Col > 30))
+				// The range is checked before storing, so a rejected column leaves the old one in
+				// place.
+				if (value != -1 && (value < 1 || value > 30))
 					throw new BarCodeException(BarCodeException.EnumErrorCode.PDF417Col);
+				m_Col = value;
 				NotifyChangeValue();
 			}
 		}
@@ -845,11 +844,11 @@ namespace GrapeCity.QuaveRen.Options
 			{
 				if (m_Row == value)
 					return;
-				// The value is stored before the range check, so a rejected row stays in the field
-				// even though this throws.
-				m_Row = value;
-				if (m_Row != -1 && (m_Row < 3 || m_Row > 90))
+				// The range is checked before storing, so a rejected row leaves the old one in
+				// place.
+				if (value != -1 && (value < 3 || value > 90))
 					throw new BarCodeException(BarCodeException.EnumErrorCode.PDF417Row);
+				m_Row = value;
 				NotifyChangeValue();
 			}
 		}
