@@ -212,9 +212,9 @@ namespace GrapeCity.QuaveRen.PageReportModel
 				validationEntries.Add(new ValidationEntry(Severity.Error, msg, new InvalidOperationException(msg), this));
 			}
 
-			// Both a null RepeatWith and a non-empty one reach the nesting check; only an empty
+			// Only a non-empty RepeatWith reaches the nesting check; a null or an empty
 			// string skips it.
-			if (RepeatWith == null || RepeatWith.Length > 0)
+			if (!String.IsNullOrEmpty(RepeatWith))
 			{
 				// A DY may not belong to a dataset, if it's nested in a Subreport or another DataRegion
 				if (ContextualValidationTools.ContainsSubreportOrDataRegion(this as IReportComponentContainer))
