@@ -13,6 +13,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
     public static T[] ReadArray<T>(this JsonReader reader, Func<int,T> read)
     {
       reader.ReadStartArray();
+      reader.MustRead();
       var result = new List<T>();
       var index = 0;
       while (reader.TokenType != JsonToken.EndArray)

@@ -24,6 +24,7 @@ namespace GrapeCity.QuaveRen.PageReportModel.Json
 			// empty array returns an empty array.
 			reader.ReadStartArray();
 	
+			reader.MustRead();
 			var list = new List<T>();
 			var index = 0;
 			do

@@ -14,6 +14,7 @@ namespace GrapeCity.QuaveRen.Rendering.DataProcessing.Persistence
         public static T[] ReadArray<T>(this JsonReader reader, Func<int, T> read)
         {
             reader.ReadStartArray();
+            reader.MustRead();
 
             var items = new List<T>();
             for (int i = 0; reader.TokenType != JsonToken.EndArray; i++)
