@@ -56,7 +56,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
       Design.TableOfContentsLevel[] rosList = new Design.TableOfContentsLevel[toc.Levels.Count];
       for (int i = 0; i < rosList.Length; i++)
       {
-        string bs = toc.Levels[i].Style.LabelExpression.ToString();
+        string bs = toc.Levels[i].Style.LabelExpression != null ? toc.Levels[i].Style.LabelExpression.ToString() : string.Empty;
         // "Inherit" is read as the default label, so both flags come out true.
         string bt = string.Equals(bs, "Inherit", StringComparison.OrdinalIgnoreCase) ? "=DocumentMap.Label & Chr(9) & DocumentMap.PageNumber" : bs;
         rosList[i] = new Design.TableOfContentsLevel

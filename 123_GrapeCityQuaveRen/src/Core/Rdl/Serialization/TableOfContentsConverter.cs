@@ -54,7 +54,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
             var s = new dj.TableOfContentsLevel[toc.Levels.Count];
             for (var i = 0; i < s.Length; i++)
             {
-                var lbl = toc.Levels[i].Style.LabelExpression.ToString();
+                var lbl = toc.Levels[i].Style.LabelExpression != null ? toc.Levels[i].Style.LabelExpression.ToString() : string.Empty;
                 // An "Inherit" label is read as the full default expression, so both flags come
                 // back true.
                 var DocumentMapLabel = string.Equals(lbl, "Inherit", System.StringComparison.OrdinalIgnoreCase) ? "=DocumentMap.Label & Chr(9) & DocumentMap.PageNumber" : lbl;

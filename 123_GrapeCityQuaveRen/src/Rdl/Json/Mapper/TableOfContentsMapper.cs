@@ -56,7 +56,7 @@ namespace GrapeCity.QuaveRen.Rdl.Json.Mapper
       Design.TableOfContentsLevel[] levels = new Design.TableOfContentsLevel[toc.Levels.Count];
       for (int i = 0; i < levels.Length; i++)
       {
-        string tocLabel = toc.Levels[i].Style.LabelExpression.ToString();
+        string tocLabel = toc.Levels[i].Style.LabelExpression != null ? toc.Levels[i].Style.LabelExpression.ToString() : string.Empty;
         // "Inherit" is treated as the full label with fill and page number, so both flags come out
         // true.
         if (string.Equals(tocLabel, "Inherit", System.StringComparison.OrdinalIgnoreCase))

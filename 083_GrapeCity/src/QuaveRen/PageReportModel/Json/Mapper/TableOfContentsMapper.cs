@@ -58,7 +58,7 @@ namespace GrapeCity.QuaveRen.PageReportModel.Json.Mapper
 			Design.TableOfContentsLevel[] levels = new Design.TableOfContentsLevel[toc.Levels.Count];
 			for (int i = 0; i < levels.Length; ++i)
 			{
-				string label = toc.Levels[i].Style.LabelExpression.ToString();
+				string label = toc.Levels[i].Style.LabelExpression != null ? toc.Levels[i].Style.LabelExpression.ToString() : string.Empty;
 
 				// "Inherit" (compared case-insensitively) is treated as the full label with fill
 				// characters and page number.
