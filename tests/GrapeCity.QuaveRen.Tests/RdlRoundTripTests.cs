@@ -178,5 +178,23 @@ namespace GrapeCity.QuaveRen.Tests
 		{
 			Assert.Empty(new Corner().Validate(new ValidationContext(ValidationMode.DesignTime)));
 		}
+
+		[Fact]
+		public void ParameterDefaultWithoutDataSetReferenceIsValid()
+		{
+			Assert.Empty(new DefaultValue { DataSetReference = null }.Validate(new ValidationContext(ValidationMode.DesignTime)));
+		}
+
+		[Fact]
+		public void CopyOfMapLineTemplateKeepsTheStyleAsItsOwn()
+		{
+			var red = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo.FromString("Red");
+			var template = new MapLineTemplate();
+			template.Style.Color = red;
+			var copy = (MapLineTemplate)template.Clone();
+			Assert.Same(red, copy.Style.Color);
+			copy.Style.Color = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo.FromString("Blue");
+			Assert.Same(red, template.Style.Color);
+		}
 	}
 }

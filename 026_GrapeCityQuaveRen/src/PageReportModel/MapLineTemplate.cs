@@ -39,12 +39,15 @@ namespace GrapeCity.QuaveRen.PageReportModel {
 		public ExpressionInfo LabelPlacement { get; set; }
 
 		/// <summary>
-		/// Only Width and LabelPlacement are copied, and the expression objects are shared with the
-		/// original rather than duplicated.
+		/// All settings, base template ones included, are copied, and the expression objects are
+		/// shared with the original rather than duplicated. The Style is cloned.
 		/// </summary>
 		public override object Clone()
 		{
-			return new MapLineTemplate { Width = Width, LabelPlacement = LabelPlacement };
+			var result = (MapLineTemplate)MemberwiseClone();
+			if (Style != null)
+				result.Style = (Style)((System.ICloneable)Style).Clone();
+			return result;
 		}
 
 		internal override IEnumerable<ExpressionInfo> GetExpressions()

@@ -27,16 +27,13 @@ namespace GrapeCity.QuaveRen.PageReportModel
         public ExpressionInfo LabelPlacement { get; set; }
         /// <summary>
         /// Shallow clone: the new template shares the same ExpressionInfo instances, and settings
-        /// held by the base template are not copied.
+        /// held by the base template are copied too; the Style is cloned.
         /// </summary>
         public override object Clone()
         {
-            var t = this;
-            return new MapLineTemplate
-            {
-                Width = t.Width,
-                LabelPlacement = t.LabelPlacement,
-            };
+            var t = (MapLineTemplate)MemberwiseClone();
+            t.Style = Style?.Clone();
+            return t;
         }
 
         public static class Defaults

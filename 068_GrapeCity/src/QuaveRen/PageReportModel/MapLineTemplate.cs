@@ -25,17 +25,15 @@ namespace GrapeCity.QuaveRen.PageReportModel
 		public ExpressionInfo LabelPlacement { get; set; }
 
 		/// <summary>
-		/// Only Width and LabelPlacement are copied, and the expression objects are shared with the
-		/// source rather than duplicated.
+		/// All settings, base template ones included, are copied, and the expression objects are
+		/// shared with the source rather than duplicated. The Style is cloned.
 		/// </summary>
 		public override object Clone()
 		{
-			var obj = this;
-			return new MapLineTemplate
-			{
-				Width = obj.Width,
-				LabelPlacement = obj.LabelPlacement
-			};
+			var obj = (MapLineTemplate)MemberwiseClone();
+			if (Style != null)
+				obj.Style = (Style)((System.ICloneable)Style).Clone();
+			return obj;
 		}
 
 		internal override IEnumerable<ExpressionInfo> GetExpressions()

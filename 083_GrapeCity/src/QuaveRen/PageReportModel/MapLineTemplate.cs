@@ -45,10 +45,12 @@ namespace GrapeCity.QuaveRen.PageReportModel
         /// <returns>A new object that is a copy of this instance.</returns>
         public override object Clone()
         {
-            // The copy is a new template, so base-class defaults such as Style and offsets come
-            // from the constructor. Only Width and LabelPlacement are carried over, and they are
-            // the same ExpressionInfo instances, not copies.
-            var result = new MapLineTemplate();
+            // The copy is a member-wise copy, so base-class settings such as Style and offsets are
+            // carried over. The Style is cloned so that editing the copy leaves the source unchanged;
+            // Width and LabelPlacement are the same ExpressionInfo instances, not copies.
+            var result = (MapLineTemplate)MemberwiseClone();
+            if (Style != null)
+                result.Style = (Style)((System.ICloneable)Style).Clone();
             result.Width = Width;
             result.LabelPlacement = LabelPlacement;
             return result;
