@@ -112,7 +112,7 @@ namespace GrapeCity.QuaveRen.PageReportModel
 		/// <returns>
 		/// A sequence of expressions.
 		/// </returns>
-		internal IEnumerable<ExpressionInfo> GetExpressions()
+		internal override IEnumerable<ExpressionInfo> GetExpressions()
 		{
 			// The base expressions come first, followed by these five in a fixed order. A property
 			// left null still appears as a null entry in the sequence.
