@@ -414,7 +414,7 @@ namespace GrapeCity.QuaveRen
                            new KnownPaperSize(System.Drawing.Printing.PaperKind.Number9Envelope, new Size(3875, 8875), false),
                            new KnownPaperSize(System.Drawing.Printing.PaperKind.PersonalEnvelope, new Size(3625, 6500), false),
                            new KnownPaperSize(System.Drawing.Printing.PaperKind.Prc16K, new Size(146, 215), true),
-                           new KnownPaperSize(System.Drawing.Printing.PaperKind.Prc16KRotated, new Size(146, 215), true),
+                           new KnownPaperSize(System.Drawing.Printing.PaperKind.Prc16KRotated, new Size(215, 146), true),
                            new KnownPaperSize(System.Drawing.Printing.PaperKind.Prc32K, new Size(97, 151), true),
                            new KnownPaperSize(System.Drawing.Printing.PaperKind.Prc32KBig, new Size(97, 151), true),
                            new KnownPaperSize(System.Drawing.Printing.PaperKind.Prc32KBigRotated, new Size(151, 97), true),

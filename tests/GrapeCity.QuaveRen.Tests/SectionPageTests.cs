@@ -134,5 +134,12 @@ namespace GrapeCity.QuaveRen.Tests
 			using (var page = new Page())
 				Assert.False(page.Load(stream));
 		}
+
+		[Fact]
+		public void RotatedPrc16KPaperIsWiderThanTall()
+		{
+			var settings = new GrapeCity.QuaveRen.PageSettings { PaperKind = System.Drawing.Printing.PaperKind.Prc16KRotated };
+			Assert.True(settings.PaperWidth > settings.PaperHeight);
+		}
 	}
 }

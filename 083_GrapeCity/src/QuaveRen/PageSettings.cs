@@ -370,7 +370,7 @@ namespace GrapeCity.QuaveRen
 						list.Add(new KnownPaperSize(PaperKind.Number9Envelope, new Size(3875, 8875), false));
 						list.Add(new KnownPaperSize(PaperKind.PersonalEnvelope, new Size(3625, 6500), false));
 						list.Add(new KnownPaperSize(PaperKind.Prc16K, new Size(146, 215), true));
-						list.Add(new KnownPaperSize(PaperKind.Prc16KRotated, new Size(146, 215), true));
+						list.Add(new KnownPaperSize(PaperKind.Prc16KRotated, new Size(215, 146), true));
 						list.Add(new KnownPaperSize(PaperKind.Prc32K, new Size(97, 151), true));
 						list.Add(new KnownPaperSize(PaperKind.Prc32KBig, new Size(97, 151), true));
 						list.Add(new KnownPaperSize(PaperKind.Prc32KBigRotated, new Size(151, 97), true));
