@@ -202,7 +202,7 @@ namespace GrapeCity.QuaveRen
 			}
             
 			//show the parameters ui if necessary
-			if (report.ShowParameterUI && useUI && bDesignTime && !chartParameters._userPromptingComplete)
+			if (report.ShowParameterUI && useUI && chartParameters.AtLeastOneNeedsPrompt() && !chartParameters._userPromptingComplete)
 			{
 				//if no user prompting has completed yet, and one of the parameters needs user prompting
 				ParamPromptDialog promptDlg;

@@ -213,7 +213,7 @@ namespace GrapeCity.QuaveRen
             {
                 // Only prompt once and never again if we've already
                 // prompted for values (user cancel or not)
-                if (bShowUI && bDesignTime && !parameters._userPromptingComplete)
+                if (bShowUI && parameters.AtLeastOneNeedsPrompt() && !parameters._userPromptingComplete)
                 {
                     GrapeCity.QuaveRen.Dialogs.ParamPromptDialog paramPromptDialog
                         = new GrapeCity.QuaveRen.Dialogs.ParamPromptDialog(parameters);
