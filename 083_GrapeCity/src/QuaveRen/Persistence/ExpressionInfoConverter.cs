@@ -26,9 +26,9 @@ namespace GrapeCity.QuaveRen.Persistence
 				return;
 			}
 
-			// The expression is handed to the writer as is, so its written form depends on how the
-			// writer handles that type.
-			writer.WriteValue(value);
+			// The expression is written as its string form, which ReadJson parses back with
+			// ExpressionInfo.FromString.
+			writer.WriteValue(value.ToString());
 		}
 
 		public override bool CanConvert(System.Type objectType)

@@ -22,7 +22,7 @@ namespace GrapeCity.QuaveRen.Rendering.DataProcessing.Persistence
                 return;
             }
 
-            writer.WriteValue(value);
+            writer.WriteValue(value.ToString());
         }
 
         public override bool CanConvert(Type objectType)
