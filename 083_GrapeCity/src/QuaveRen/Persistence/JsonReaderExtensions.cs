@@ -14,6 +14,7 @@ namespace GrapeCity.QuaveRen.Persistence
 		public static T[] ReadArray<T>(this JsonReader reader, Func<int, T> read)
 		{
 			reader.ReadStartArray();
+			reader.MustRead();
 			var list = new List<T>();
 			int idx = 0;
 			do

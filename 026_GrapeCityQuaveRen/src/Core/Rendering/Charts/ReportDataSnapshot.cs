@@ -244,6 +244,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
         public static T[] ReadArray<T>(this JsonReader reader, Func<int, T> read)
         {
             reader.ReadStartArray();
+            reader.MustRead();
             var list = new List<T>();
             // Stops at the closing bracket or at the end of the input. The read callback must
             // leave the reader on the last token of the item it read, so that the next Read
