@@ -886,7 +886,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Barcode
             internal const string DataMatrixStructuredAppendPropertyName = "dd:DataMatrixOptions.StructuredAppend";
             internal const bool DataMatrixStructuredAppendDefault = false;
             
-            internal const string DataMatrixEncodingPropertyName = "dd:DataMatrixCodeOptions.Encoding";
+            internal const string DataMatrixEncodingPropertyName = "dd:DataMatrixOptions.Encoding";
 
             internal const string MicroPDF417CompactionModePropertyName = "dd:MicroPDF417Options.CompactionMode";
             internal const MicroPDF417SymbolCompactionMode MicroPDF417CompactionModeDefault = MicroPDF417SymbolCompactionMode.Auto;

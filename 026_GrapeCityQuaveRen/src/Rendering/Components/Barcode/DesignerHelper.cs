@@ -1198,7 +1198,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Barcode
           internal const string DataMatrixStructuredAppendPropertyName = "dd:DataMatrixOptions.StructuredAppend";
           internal const bool DataMatrixStructuredAppendDefault = false;
 
-          internal const string DataMatrixEncodingPropertyName = "dd:DataMatrixCodeOptions.Encoding";
+          internal const string DataMatrixEncodingPropertyName = "dd:DataMatrixOptions.Encoding";
 
           // MicroPDF417 Properties
           internal const string MicroPDF417CompactionModePropertyName = "dd:MicroPDF417Options.CompactionMode";

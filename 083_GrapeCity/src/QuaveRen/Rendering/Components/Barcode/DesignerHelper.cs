@@ -519,8 +519,9 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Barcode
             {
                 get
                 {
-                    var cp = BarcodeUtils.GetCustomPropertyAsInteger("dd:DataMatrixCodeOptions.Encoding",
-                        BarcodeUtils.BarcodeConstants.BarCodeEncodingDefault.CodePage, _customProperties);
+                    var cp = BarcodeUtils.GetCustomPropertyAsInteger("dd:DataMatrixOptions.Encoding",
+                        BarcodeUtils.GetCustomPropertyAsInteger("dd:DataMatrixCodeOptions.Encoding",
+                            BarcodeUtils.BarcodeConstants.BarCodeEncodingDefault.CodePage, _customProperties), _customProperties);
                     try
                     {
                         // Same code page handling as the QR code encoding: an unknown number is
