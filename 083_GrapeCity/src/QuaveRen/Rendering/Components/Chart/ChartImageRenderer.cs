@@ -41,6 +41,9 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart
         [DllImport("gdi32", EntryPoint = "GetEnhMetaFileBits")]
         private static extern int GetEnhMetaFileBits(int hemf, int cbBuffer, byte[] lpbBuffer);
 
+        [DllImport("gdi32", EntryPoint = "DeleteEnhMetaFile")]
+        private static extern bool DeleteEnhMetaFile(int hemf);
+
         public ImageInfo Render(IReportItem reportItem)
         {
             return Render(reportItem, DefaultMimeType);
@@ -229,6 +232,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart
                 }
                 else
                     imageMetafile.Save(stream, ImageFormat.Png);
+                DeleteEnhMetaFile(henhmetafile);
             }
             else
                 imageMetafile.Save(stream, ImageFormat.Png);
@@ -350,10 +354,10 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart
                         var imagePosition = new PointF(intersectionTwips.Left - imageLeftTwips, intersectionTwips.Top - imageTopTwips);
                         var bitmapPosition = new PointF(intersectionTwips.Left - targetArea.Left, intersectionTwips.Top - targetArea.Top);
                         // The destination is in twips through the page transform. The source
-                        // rectangle is converted to pixels at the scale dpi.
+                        // rectangle is converted to pixels at the image's own dpi.
                         canvas.Graphics.DrawImage(drawImage, bitmapPosition.X, bitmapPosition.Y,
-                            new RectangleF(imagePosition.X / TwipsPerInch * scaleDpiX, imagePosition.Y / TwipsPerInch * scaleDpiY,
-                            intersectionTwips.Width / TwipsPerInch * scaleDpiX, intersectionTwips.Height / TwipsPerInch * scaleDpiY), GraphicsUnit.Pixel);
+                            new RectangleF(imagePosition.X / TwipsPerInch * drawImage.HorizontalResolution, imagePosition.Y / TwipsPerInch * drawImage.VerticalResolution,
+                            intersectionTwips.Width / TwipsPerInch * drawImage.HorizontalResolution, intersectionTwips.Height / TwipsPerInch * drawImage.VerticalResolution), GraphicsUnit.Pixel);
                     }
                 }
             }
@@ -549,7 +553,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart
                     if (coords != null)
                         if (!dataPoint.MapAreas.OfType<ImageMapArea>().Any(x => x.Coordinates.SequenceEqual(coords)))
                         {
-                            dataPoint.MapAreas.Add(new ImageMapArea(coords, id, ImageMapShape.Polygon));
+                            dataPoint.MapAreas.Add(new ImageMapArea(coords, id, ImageMapShape.Rectangle));
                             result = true;
                         }
                 }
