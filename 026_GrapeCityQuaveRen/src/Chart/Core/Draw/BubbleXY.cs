@@ -281,7 +281,7 @@ namespace GrapeCity.QuaveRen.Chart.Core.Draw
         {
             // Points come from the visible axis window, starting no lower than 0.
             startPoint = Math.Max((int)Layer.AxisX.Min, 0);
-            endPoint = Math.Min((int)Layer.AxisX.Max - 1, seriesView.Series.Count);
+            endPoint = Math.Min((int)Layer.AxisX.Max - 1, seriesView.Series.Count - 1);
         }
 
         /// <summary>

@@ -41,8 +41,8 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		protected override void GetPointRange( SeriesView2 seriesView, out int startPoint, out int endPoint)
 		{
 			startPoint = Math.Max((int)this.xAxis.Min, 0);
-			// The end index is also clamped to the series count; the draw loop includes the end.
-			endPoint = Math.Min((int)this.xAxis.Max-1, seriesView.Series.Count);
+			// The end index is also clamped to the last point; the draw loop includes the end.
+			endPoint = Math.Min((int)this.xAxis.Max-1, seriesView.Series.Count - 1);
 		}
 
 		/// <summary>

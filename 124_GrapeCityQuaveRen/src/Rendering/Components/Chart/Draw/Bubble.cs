@@ -42,7 +42,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Draw
             // The range is limited to the points visible on the X axis; the index is never
             // negative.
             startPoint = Math.Max((int)axisX.Min, 0);
-            endPoint = Math.Min((int)axisX.Max - 1, seriesView.Series.Count);
+            endPoint = Math.Min((int)axisX.Max - 1, seriesView.Series.Count - 1);
         }
         /// <summary>
         /// Returns the index of specified series.

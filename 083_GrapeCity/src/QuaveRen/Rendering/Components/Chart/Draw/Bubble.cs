@@ -33,7 +33,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Draw
             // Only points within the visible X-axis range are drawn, and never before index 0.
             startPoint = System.Math.Max((int)axisX.Min, 0);
             // ReSharper disable PossibleLossOfFraction
-            endPoint = System.Math.Min((int)axisX.Max - 1, seriesView.Series.Count);
+            endPoint = System.Math.Min((int)axisX.Max - 1, seriesView.Series.Count - 1);
             // ReSharper restore PossibleLossOfFraction
         }
 
