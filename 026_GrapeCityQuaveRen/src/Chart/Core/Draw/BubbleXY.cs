@@ -89,9 +89,9 @@ namespace GrapeCity.QuaveRen.Chart.Core.Draw
                         sizeMin = minV;
                     }
                 }
-                _sizeOffset = sizeMin;
+                _sizeOffset = 1;
                 // Zero maximum or a cap of 1 or less gives a factor of 0, so every bubble is
-                // sizeMin clamped into [1, cap].
+                // the offset clamped into [1, cap].
                 if (sizeMax == 0 || _maxBubbleSize <= 1)
                 {
                     _sizeFactor = 0;

@@ -89,8 +89,8 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 				if (Double.IsNaN(MinZ))
 					MinZ = SeriesMinZ;
 			}
-			// The minimum is added as an offset to every scaled size, not subtracted.
-			fZMin = MinZ;
+			// The minimum bubble size is added as an offset to every scaled size.
+			fZMin = IconMaxSize;
 
 			// The ratio maps the largest Z to the room above the 1-unit floor; for example, max
 			// size 75 and MaxZ 37 give a ratio of 2. With a zero MaxZ or no room, the ratio is 0

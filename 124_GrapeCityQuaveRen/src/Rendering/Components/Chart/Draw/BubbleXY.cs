@@ -210,8 +210,8 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Draw
                     if (double.IsNaN(minVal))
                         minVal = calcMin;
                 }
-                // minVal is the scaling offset for the data series
-                sizeOffset = minVal;
+                // the minimum bubble size is the scaling offset for the data series
+                sizeOffset = MIN_BUBBLE_SIZE;
 
                 // calculate scaling factor
                 // if the maximum is zero,

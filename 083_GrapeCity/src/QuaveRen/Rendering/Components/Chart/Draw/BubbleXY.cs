@@ -72,9 +72,9 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Draw
                         minValue = min;
                 }
 
-                // The minimum is added as an offset, so the smallest value is not pushed to zero
-                // size.
-                sizeOffset = minValue;
+                // The minimum bubble size is added as an offset, so the smallest value is not
+                // pushed to zero size.
+                sizeOffset = MIN_BUBBLE_SIZE;
                 // A zero maximum would divide by zero, and a maximum bubble not above
                 // MIN_BUBBLE_SIZE leaves no room to scale; both give a factor of 0.
                 if (maxValue != 0 && maxBubbleSize > MIN_BUBBLE_SIZE)
