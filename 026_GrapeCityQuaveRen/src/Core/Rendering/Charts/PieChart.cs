@@ -248,7 +248,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			ArrayList result = new ArrayList(2);
 			float explodeFactor = GetExplodeFactor(sv, pointIndex);
 			LegendMarker marker = sv.Point[pointIndex].Marker;
-			if (marker == null)
+			if (marker == null || marker.Label == null)
 				marker = sv.Marker;
 
 			// The angle is normalised to [0, 2π) to choose the label side.

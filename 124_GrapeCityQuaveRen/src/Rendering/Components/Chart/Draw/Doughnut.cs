@@ -359,7 +359,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Draw
 
             float expf = getPointExplodeFactor(sv, pointIndex);
             Marker marker = sv.Point[pointIndex].Marker;
-            if (marker == null)
+            if (marker == null || marker.Label == null)
             {
                 marker = sv.Marker;
             }

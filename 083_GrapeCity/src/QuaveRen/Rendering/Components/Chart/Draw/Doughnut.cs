@@ -283,7 +283,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Draw
 			float explodeFactor = getPointExplodeFactor(sv, pointIndex);
 
 			Marker marker = sv.Point[pointIndex].Marker;
-			if (marker == null) marker = sv.Marker;
+			if (marker == null || marker.Label == null) marker = sv.Marker;
 			// Normalises the angle to [0, 2π) so the left/right test below works for any
 			// accumulated angle.
 			midAngle = Math.IEEERemainder(midAngle, 2 * Math.PI);
