@@ -44,7 +44,7 @@ namespace GrapeCity.QuaveRen.Chart.Core.Draw
 		/// </summary>
 		protected override void DrawSeriesView(Device device, ChartLayer chartLayer, PointF center, float layerWidth, float layerHeight, SeriesView sv)
 		{
-			if ((sv.Style as SeriesStyleFunnelPyramid).FunnelStyle == FunnelStyle.YIsHeight)
+			if (((sv.Style as SeriesStyleFunnelPyramid)?.FunnelStyle ?? FunnelStyle.YIsHeight) == FunnelStyle.YIsHeight)
 				DrawSeriesViewYIsHeight(device, chartLayer, center, layerWidth, layerHeight, sv);
 			else
 				DrawSeriesViewYIsWidth(device, chartLayer, center, layerWidth, layerHeight, sv);
@@ -53,7 +53,7 @@ namespace GrapeCity.QuaveRen.Chart.Core.Draw
 		public override AbstractLegendItem[] CreateLegendItems(SeriesView seriesView)
 		{
 			// In YIsHeight mode legend items are forced per series instead of per point.
-			if ((seriesView.Style as SeriesStyleFunnelPyramid).FunnelStyle == FunnelStyle.YIsHeight)
+			if (((seriesView.Style as SeriesStyleFunnelPyramid)?.FunnelStyle ?? FunnelStyle.YIsHeight) == FunnelStyle.YIsHeight)
 				seriesView.LegendPerPoints = false;
 			return CreateLegendItems(seriesView, StdLegendMarkers.Bar);
 		}

@@ -31,7 +31,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 
 		protected override void DrawLabel( ChartRendererBase graphicsContainer, ChartLayer series, PointF center, float width, float height, DataSeries seriesData )
 		{
-			if ( (seriesData.Style as FunnelSeriesStyle).Form == FunnelStyle.YIsHeight )
+			if ( ((seriesData.Style as FunnelSeriesStyle)?.Form ?? FunnelStyle.YIsHeight) == FunnelStyle.YIsHeight )
 			{
 				DrawStackedSlices( graphicsContainer, series, center, width, height, seriesData );
 			}
@@ -48,7 +48,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 		/// <returns>Legend entries.</returns>
 		public override LegendEntryBase[] CreateLegendEntries(DataSeries seriesData)
 		{
-			FunnelStyle style = (seriesData.Style as FunnelSeriesStyle).Form;
+			FunnelStyle style = (seriesData.Style as FunnelSeriesStyle)?.Form ?? FunnelStyle.YIsHeight;
 			if ( style == FunnelStyle.YIsHeight )
 			{
 				seriesData.IsSelected = false;

@@ -27,7 +27,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Draw
 
 		protected override void DrawSeriesView(DrawingDevice device, ChartLayer chartLayer, PointF center, float layerWidth, float layerHeight, SeriesView sv)
 		{
-			if ((sv.Style as SeriesStyleFunnelPyramid).FunnelStyle == FunnelStyle.YIsHeight)
+			if (((sv.Style as SeriesStyleFunnelPyramid)?.FunnelStyle ?? FunnelStyle.YIsHeight) == FunnelStyle.YIsHeight)
 			{
 				DrawSeriesViewYIsHeight(device, chartLayer, center, layerWidth, layerHeight, sv);
 			}

@@ -27,6 +27,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Draw
         /// </summary>
         private float neckWidthAbs;
         private float neckHeightAbs;
+        private float neckOriginY;
 
         protected float NeckWidth
         {
@@ -46,7 +47,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Draw
 		protected override void DrawSeriesView(DrawingDevice device, ChartLayer chartLayer, PointF center, float layerWidth, float layerHeight, SeriesView sv)
 		{
 			SeriesStyleFunnelPyramid pStyle = sv.Style as SeriesStyleFunnelPyramid;
-			if (pStyle.FunnelStyle == FunnelStyle.YIsHeight)
+			if (pStyle == null || pStyle.FunnelStyle == FunnelStyle.YIsHeight)
 			{
 				this.DrawSeriesViewYIsHeight(device, chartLayer, center, layerWidth, layerHeight, sv);
 			}
@@ -99,6 +100,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Draw
 
             this.neckWidthAbs = neckWidth * layerWidthValue;
             this.neckHeightAbs = neckHeight * layerHeightValue;
+            this.neckOriginY = center.Y;
 
             float baseHeight = 0.0f;
             for (int i = 0; i < k; i++)
@@ -203,6 +205,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Draw
 
             this.neckWidthAbs = 0;
             this.neckHeightAbs = 0;
+            this.neckOriginY = center.Y;
 
             float baseHeight = 0.0f;
             for (int i = 0; i < k - 1; i++)
@@ -469,9 +472,9 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Draw
                 // treat trapezium
                 float x = this.bounds.X, y = this.bounds.Y;
                 float width = this.bounds.Width, height = this.bounds.Height;
-                // The neck values are already in device units here, so they are compared directly
-                // with the bounds' Y.
-                float neckHeight = this.funnel.NeckHeight, neckWidth = this.funnel.NeckWidth;
+                // The neck values are already in device units here. The neck height is relative to
+                // the layer top, so that top is added before comparing with the bounds' Y.
+                float neckHeight = this.funnel.neckOriginY + this.funnel.NeckHeight, neckWidth = this.funnel.NeckWidth;
 
                 PointF[] vertices;
                 // The segment lies wholly past the neck, so it is a plain trapezium.
