@@ -48,7 +48,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Draw
 			// down, so the first label fits.
 			PointF center = new PointF(layerWidth / 2, _staticExtent.Height / 2);
 			SeriesStyleFunnelPyramid seriesStyle = seriesView.Style as SeriesStyleFunnelPyramid;
-			if (seriesStyle != null && seriesStyle.OutsideLabelsPlacement == LabelsPlacement.Inside)
+			if (seriesStyle != null && seriesStyle.OutsideLabelsPlacement == LabelsPlacement.Left)
 				center.X += _staticExtent.Width;
 			DrawSeriesView(device, Layer, center, layerWidth, layerHeight, seriesView);
 		}
