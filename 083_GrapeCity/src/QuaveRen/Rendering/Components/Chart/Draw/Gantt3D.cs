@@ -59,7 +59,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Draw
 
 				shape = b;
 			}
-			else if (barStyle.BarType == BarStyle.Cylinder || barStyle.BarType == BarStyle.Pyramid || barStyle.BarType == BarStyle.Custom)
+			else if (barStyle.BarType == BarStyle.Pyramid || barStyle.BarType == BarStyle.Custom)
 				shape = CreatePyramidShape(barStyle, rcBar, backdrop, lineForThisElem);
 			else
 				shape = CreateCone3DShape(barStyle, rcBar, backdrop, lineForThisElem);
@@ -76,7 +76,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Draw
 			}
 			else {
 				// The fixed four vertices turned 45 degrees give a square-based pyramid for the
-				// Pyramid and Cylinder types.
+				// Pyramid type.
 				vertexNumber = 4;
 				rotationAngle = 45f;
 			}
