@@ -15,8 +15,13 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 
         protected override void CalculateMarkerPoint(ProjectedDeviceBase device, float x, int i, out System.Drawing.PointF markerPoint)
         {
-            // Series order here is high, low, close; unlike the base class, null values are not
-            // checked.
+            // Series order here is high, low, close; as in the base class, a point with any of
+            // them null is skipped and gets an empty marker point.
+            if (seriesData[0].IsNull(i) || seriesData[1].IsNull(i) || seriesData[2].IsNull(i))
+            {
+                markerPoint = System.Drawing.PointF.Empty;
+                return;
+            }
             double high = Layer.AxisY.ToWorldFromValue(seriesData[0][i]);
             double low = Layer.AxisY.ToWorldFromValue(seriesData[1][i]);
             double close = Layer.AxisY.ToWorldFromValue(seriesData[2][i]);

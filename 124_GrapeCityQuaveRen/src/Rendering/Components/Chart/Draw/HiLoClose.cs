@@ -18,7 +18,12 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Draw
 		protected override void drawSeriesPoint(DrawingDevice device, float x, int i, out PointF markerPoint)
 		{
 			Axis yAxis = Layer.AxisY;
-			// No null check is made here, unlike HiLo and HiLoOpenClose.
+			// As in HiLo and HiLoOpenClose, a point missing a value is skipped with an empty marker.
+			if (_dataSet[0].IsNull(i) || _dataSet[1].IsNull(i) || _dataSet[2].IsNull(i))
+			{
+				markerPoint = PointF.Empty;
+				return;
+			}
 			float high = yAxis.ToWorldFromValue(_dataSet[0][i]);
 			float low = yAxis.ToWorldFromValue(_dataSet[1][i]);
 			float close = yAxis.ToWorldFromValue(_dataSet[2][i]);

@@ -140,10 +140,13 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Draw
 		}
 
 		/// <summary>
-		/// Unlike the other variants, this one has no null check, so every point needs high, low
-		/// and close values.
+		/// A point missing any of its high, low or close values is skipped and gets an empty marker.
 		/// </summary>
 		protected override void drawSeriesPoint(DrawingDevice device, float x, int i, out PointF markerPoint) {
+			if (_dataSet[0].IsNull(i) || _dataSet[1].IsNull(i) || _dataSet[2].IsNull(i)) {
+				markerPoint = PointF.Empty;
+				return;
+			}
 			var hi_val = Layer.AxisY.ToWorldFromValue(_dataSet[0][i]);
 			var lo_val = Layer.AxisY.ToWorldFromValue(_dataSet[1][i]);
 			var close_val = Layer.AxisY.ToWorldFromValue(_dataSet[2][i]);
