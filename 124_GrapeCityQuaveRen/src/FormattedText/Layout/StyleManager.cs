@@ -133,12 +133,12 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout
                             elementPading.IfNotNull(v => v.CssText).Equals("0") && elementHeight.IfNotNull(v => v.CssText).Equals("auto") &&
                             elementMinHeight.IfNotNull(v => v.CssText).Equals("0") && elementMarginTop != null && firstChildMarginTop != null)
                         {
-                            double elementMarginValue = elementMarginTop.GetFloatValue(elementMarginTop.PrimitiveType);
-                            double firstChildMarginValue = firstChildMarginTop.GetFloatValue(firstChildMarginTop.PrimitiveType);
+                            double elementMarginValue = elementMarginTop.GetFloatValue(CssPrimitiveType.Px);
+                            double firstChildMarginValue = firstChildMarginTop.GetFloatValue(CssPrimitiveType.Px);
 
-                            // Equal margins in the declared units collapse by dropping the child's
-                            // margin, leaving the parent's in place. Unequal ones are compared in
-                            // pixels and the larger is written back in pixels.
+                            // Equal margins in pixels collapse by dropping the child's margin,
+                            // leaving the parent's in place. Unequal ones are compared in pixels
+                            // and the larger is written back in pixels.
                             if (elementMarginValue == firstChildMarginValue)
                             {
                                 firstChildElement.SetPropertyCssValues("margin-top", "0em");
@@ -174,13 +174,10 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout
                             elementFloat.IfNotNull(v => v.CssText).Equals("none") && lastChildFloat.IfNotNull(v => v.CssText).Equals("none") &&
                             lastChildClear.IfNotNull(v => v.CssText).Equals("none") && elementBorder.IfNotNull(v => v.CssText).Equals("none") &&
                             elementPading.IfNotNull(v => v.CssText).Equals("0") && elementHeight.IfNotNull(v => v.CssText).Equals("auto") &&
-                            elementMaxheight.IfNotNull(v => v.CssText).Equals("none"))
+                            elementMaxheight.IfNotNull(v => v.CssText).Equals("none") && elementMarginBottom != null && lastChildMarginBottom != null)
                         {
-                            // Nullable comparison: if either bottom margin is not an absolute
-                            // length it is null, and two nulls count as equal, so the child's
-                            // margin is simply cleared.
-                            double? elementMarginValue = elementMarginBottom?.GetFloatValue(elementMarginBottom.PrimitiveType);
-                            double? lastChildMarginValue = lastChildMarginBottom?.GetFloatValue(lastChildMarginBottom.PrimitiveType);
+                            double elementMarginValue = elementMarginBottom.GetFloatValue(CssPrimitiveType.Px);
+                            double lastChildMarginValue = lastChildMarginBottom.GetFloatValue(CssPrimitiveType.Px);
 
                             if (elementMarginValue == lastChildMarginValue)
                             {
@@ -213,8 +210,8 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout
                             elementFloat.IfNotNull(v => v.CssText).Equals("none") && nextSiblingFloat.IfNotNull(v => v.CssText).Equals("none") &&
                             nextSiblingClear.IfNotNull(v => v.CssText).Equals("none") && elementMarginBottom != null && nextSiblingMarginTop != null)
                         {
-                            double elementMarginValue = elementMarginBottom.GetFloatValue(elementMarginBottom.PrimitiveType);
-                            double nextSiblingmarginValue = nextSiblingMarginTop.GetFloatValue(nextSiblingMarginTop.PrimitiveType);
+                            double elementMarginValue = elementMarginBottom.GetFloatValue(CssPrimitiveType.Px);
+                            double nextSiblingmarginValue = nextSiblingMarginTop.GetFloatValue(CssPrimitiveType.Px);
                             if (elementMarginValue == nextSiblingmarginValue)
                             {
                                 element.SetPropertyCssValues("margin-bottom", "0em");

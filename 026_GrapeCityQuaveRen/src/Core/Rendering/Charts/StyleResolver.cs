@@ -91,11 +91,10 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                                             {
                                                 if (tmpMinHeight.IfNotNull(v => v.CssText).Equals("0") && currentMarginTop != null && firstchildTmpMarginTop != null)
                                                 {
-                                                    // Each margin is read in its own unit, so this
-                                                    // comparison is only meaningful when both margins
-                                                    // use the same unit.
-                                                    double self = currentMarginTop.GetFloatValue(currentMarginTop.PrimitiveType);
-                                                    double child = firstchildTmpMarginTop.GetFloatValue(firstchildTmpMarginTop.PrimitiveType);
+                                                    // Both margins are read in pixels, so margins given
+                                                    // in different units compare by their rendered size.
+                                                    double self = currentMarginTop.GetFloatValue(CssPrimitiveType.Px);
+                                                    double child = firstchildTmpMarginTop.GetFloatValue(CssPrimitiveType.Px);
                                                     // Equal margins keep the parent's value and drop the
                                                     // child's, so the gap is not counted twice.
                                                     if (self == child)
@@ -150,13 +149,10 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                                         {
                                             if (tmpHeight.IfNotNull(v => v.CssText).Equals("auto"))
                                             {
-                                                if (tmpMaxHeight.IfNotNull(v => v.CssText).Equals("none"))
+                                                if (tmpMaxHeight.IfNotNull(v => v.CssText).Equals("none") && tmpMarginBottom != null && lastchildTmpMarginBottom != null)
                                                 {
-                                                    // Unlike the first-child case, the null-tolerant
-                                                    // access lets a missing margin reach GetFloatValue
-                                                    // instead of failing on a null reference.
-                                                    double self = tmpMarginBottom.IfNotNull(v => v).GetFloatValue(tmpMarginBottom.IfNotNull(v => v.PrimitiveType));
-                                                    double child = lastchildTmpMarginBottom.IfNotNull(v => v).GetFloatValue(lastchildTmpMarginBottom.IfNotNull(v => v.PrimitiveType));
+                                                    double self = tmpMarginBottom.GetFloatValue(CssPrimitiveType.Px);
+                                                    double child = lastchildTmpMarginBottom.GetFloatValue(CssPrimitiveType.Px);
                                                     if (self == child)
                                                     {
                                                         last.SetPropertyCssValues("margin-bottom", "0em");
@@ -189,8 +185,8 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                 CssValue nextsiblingtmpclear = nextsiblingstyle.GetPropertyCssValue("clear");
                 if (!tmppos.IfNotNull(v => v.CssText).Equals("absolute") && !nextsiblingtmppos.IfNotNull(v => v.CssText).Equals("absolute") && tmpfloat.IfNotNull(v => v.CssText).Equals("none") && nextsiblingtmpfloat.IfNotNull(v => v.CssText).Equals("none") && nextsiblingtmpclear.IfNotNull(v => v.CssText).Equals("none") && tmpMarginBottom != null && nextsiblingtmpmargintop != null)
                 {
-                    double self = tmpMarginBottom.IfNotNull(v => v).GetFloatValue(tmpMarginBottom.IfNotNull(v => v.PrimitiveType));
-                    double nextsibling = nextsiblingtmpmargintop.IfNotNull(v => v).GetFloatValue(nextsiblingtmpmargintop.IfNotNull(v => v.PrimitiveType));
+                    double self = tmpMarginBottom.GetFloatValue(CssPrimitiveType.Px);
+                    double nextsibling = nextsiblingtmpmargintop.GetFloatValue(CssPrimitiveType.Px);
                     // When the margins are equal, the gap is carried by the sibling's top margin
                     // and this element's bottom margin is cleared.
                     if (self == nextsibling)

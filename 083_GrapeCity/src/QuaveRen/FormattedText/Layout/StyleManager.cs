@@ -91,11 +91,10 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout
                 {
                     var parent = parentMarginTop;
                     var child = firstChildMarginTop;
-                    double parentval = parent.GetFloatValue(parent.PrimitiveType);
-                    double childval = child.GetFloatValue(child.PrimitiveType);
-                    // Values are read in each margin's own unit, so 12pt and 16px never compare
-                    // equal even when they render the same size; the pixel conversion happens only
-                    // in the else branch.
+                    double parentval = parent.GetFloatValue(CssPrimitiveType.Px);
+                    double childval = child.GetFloatValue(CssPrimitiveType.Px);
+                    // Values are read in pixels, so margins given in different units compare by
+                    // their rendered size.
                     if (parentval == childval)
                     {
                         //margins fully collapsed -> set as new zero margin ->> single pass adjustment
@@ -142,13 +141,14 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout
                     parentBorder.IfNotNull(v => v.CssText).Equals("none") &&
                     parentPadding.IfNotNull(v => v.CssText).Equals("0") &&
                     parentComputedHeight.IfNotNull(v => v.CssText).Equals("auto") &&
-                    computedMaxHeight.IfNotNull(v => v.CssText).Equals("none")
+                    computedMaxHeight.IfNotNull(v => v.CssText).Equals("none") &&
+                    parentMarginBottom != null && lastChildMarginBottom != null
                     )
                 {
                     var parent = parentMarginBottom.IfNotNull(v => v);
                     var child = lastChildMarginBottom.IfNotNull(v => v);
-                    double parentval = parent.GetFloatValue(parentMarginBottom.IfNotNull(v => v.PrimitiveType));
-                    double childval = child.GetFloatValue(lastChildMarginBottom.IfNotNull(v => v.PrimitiveType));
+                    double parentval = parent.GetFloatValue(CssPrimitiveType.Px);
+                    double childval = child.GetFloatValue(CssPrimitiveType.Px);
                     if (parentval == childval)
                     {
                         //margins fully collapsed -> set as new zero margin ->> single pass adjustment
@@ -190,8 +190,8 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout
                     var parent = parentMarginBottom.IfNotNull(v => v);
                     var child = siblingMarginTop.IfNotNull(v => v);
 
-                    double parentval = parent.GetFloatValue(parentMarginBottom.IfNotNull(v => v.PrimitiveType));
-                    double childval = child.GetFloatValue(siblingMarginTop.IfNotNull(v => v.PrimitiveType));
+                    double parentval = parent.GetFloatValue(CssPrimitiveType.Px);
+                    double childval = child.GetFloatValue(CssPrimitiveType.Px);
                     if (parentval == childval)
                     {
                         //margins fully collapsed -> set as new zero margin ->> single pass adjustment

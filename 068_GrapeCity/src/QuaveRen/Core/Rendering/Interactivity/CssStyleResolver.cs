@@ -102,11 +102,10 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Interactivity
 											{
 												if (NullSafe.IfNotNull(parentMinHeight, v => v.CssText).Equals("0") && firstChildMarginTop != null && parentMarginTop != null)
 												{
-													// Margins are compared in their own units, so 1em
-													// and 16px count as different even if they render
-													// the same.
-													var firstChildMarginTopFloat = firstChildMarginTop.GetFloatValue(firstChildMarginTop.PrimitiveType);
-													var parentMarginTopFloat = parentMarginTop.GetFloatValue(parentMarginTop.PrimitiveType);
+													// Margins are compared in pixels, so 1em and 16px
+													// count as equal when they render the same.
+													var firstChildMarginTopFloat = firstChildMarginTop.GetFloatValue(CssPrimitiveType.Px);
+													var parentMarginTopFloat = parentMarginTop.GetFloatValue(CssPrimitiveType.Px);
 													// Equal margins already collapse to one, so only the
 													// child's margin is dropped.
 													if (firstChildMarginTopFloat == parentMarginTopFloat)
@@ -164,15 +163,11 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Interactivity
 										{
 											if (NullSafe.IfNotNull(parentHeight, v => v.CssText).Equals("auto"))
 											{
-												if (NullSafe.IfNotNull(parentMaxHeight, v => v.CssText).Equals("none"))
+												if (NullSafe.IfNotNull(parentMaxHeight, v => v.CssText).Equals("none") && lastChildMarginBottom != null && parentMarginBottom != null)
 												{
-													var lastChildMarginBottomFloat = lastChildMarginBottom
-														?.GetFloatValue(NullSafe.IfNotNull(lastChildMarginBottom, v => v.PrimitiveType));
-													var parentMarginBottomFloat = parentMarginBottom
-														?.GetFloatValue(NullSafe.IfNotNull(parentMarginBottom, v => v.PrimitiveType));
+													var lastChildMarginBottomFloat = lastChildMarginBottom.GetFloatValue(CssPrimitiveType.Px);
+													var parentMarginBottomFloat = parentMarginBottom.GetFloatValue(CssPrimitiveType.Px);
 
-													// Nullable floats: if both margins are missing they
-													// count as equal and the child's margin is zeroed.
 													if (lastChildMarginBottomFloat == parentMarginBottomFloat)
 													{
 														child1.SetPropertyCssValues("margin-bottom", "0em");
@@ -213,8 +208,8 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Interactivity
 					NullSafe.IfNotNull(siblingClear, v => v.CssText).Equals("none") &&
 					parentMarginBottom != null && siblingMarginTop != null)
 				{
-					var sourceMargin = NullSafe.IfNotNull(parentMarginBottom, v => v).GetFloatValue(NullSafe.IfNotNull(parentMarginBottom, v => v.PrimitiveType));
-					var targetMargin = NullSafe.IfNotNull(siblingMarginTop, v => v).GetFloatValue(NullSafe.IfNotNull(siblingMarginTop, v => v.PrimitiveType));
+					var sourceMargin = parentMarginBottom.GetFloatValue(CssPrimitiveType.Px);
+					var targetMargin = siblingMarginTop.GetFloatValue(CssPrimitiveType.Px);
 					if (sourceMargin == targetMargin)
 					{
 						element.SetPropertyCssValues("margin-bottom", "0em");
