@@ -112,5 +112,12 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.Equal(new System.DateTime(2020, 1, 2, 12, 30, 0), noon.Value);
 			Assert.Equal(new System.DateTime(2020, 1, 2, 0, 30, 0), midnight.Value);
 		}
+
+		[Fact]
+		public void NumberTooLargeForItsShortSuffixIsText()
+		{
+			var constant = ExpressionInfo.Parse("40000S", ExpressionResultType.Variant);
+			Assert.Equal(ExpressionResultType.String, constant.ResultType);
+		}
 	}
 }

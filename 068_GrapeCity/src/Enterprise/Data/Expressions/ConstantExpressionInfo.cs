@@ -247,7 +247,10 @@ namespace GrapeCity.Enterprise.Data.Expressions
 				if (workingValue <= Int16.MaxValue && workingValue >= Int16.MinValue)
 					result = Convert.ToInt16(workingValue);
 				else
-					throw new OverflowException("value too large to be a short");
+				{
+					result = 0;
+					return false;
+				}
 
 				++index;
 				if (index >= s.Length)
@@ -261,7 +264,10 @@ namespace GrapeCity.Enterprise.Data.Expressions
 				if (workingValue <= Int32.MaxValue && workingValue >= Int32.MinValue)
 					result = Convert.ToInt32(workingValue);
 				else
-					throw new OverflowException("value too large to be an int");
+				{
+					result = 0;
+					return false;
+				}
 
 				++index;
 				if (index >= s.Length)

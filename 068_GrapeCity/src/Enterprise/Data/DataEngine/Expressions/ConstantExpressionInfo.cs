@@ -283,7 +283,10 @@ namespace GrapeCity.Enterprise.Data.DataEngine.Expressions
 				if ( resultValue <= short.MaxValue && resultValue >= short.MinValue )
 					result = Convert.ToInt16( resultValue );
 				else
-					throw new OverflowException( "value too large to be a short" );
+				{
+					result = 0;
+					return false;
+				}
 				index++;
 				if ( index >= s.Length )
 					return true;
@@ -294,7 +297,10 @@ namespace GrapeCity.Enterprise.Data.DataEngine.Expressions
 				if ( resultValue <= int.MaxValue && resultValue >= int.MinValue )
 					result = Convert.ToInt32( resultValue );
 				else
-					throw new OverflowException( "value too large to be an int" );
+				{
+					result = 0;
+					return false;
+				}
 				index++;
 				if ( index >= s.Length )
 					return true;

@@ -259,12 +259,14 @@ namespace GrapeCity.Enterprise.Data.DataEngine.Expressions
             }
             if (s[index] == 's' || s[index] == 'S')
             {
-                // With an S suffix, a value outside the Int16 range throws an exception instead of
-                // returning false.
+                // With an S suffix, a value outside the Int16 range returns false.
                 if (returnval <= Int16.MaxValue && returnval >= Int16.MinValue)
                     result = Convert.ToInt16(returnval);
                 else
-                    throw new OverflowException("value too large to be a short");
+                {
+                    result = 0;
+                    return false;
+                }
 
                 index++;
                 if (index >= s.Length)
@@ -275,7 +277,10 @@ namespace GrapeCity.Enterprise.Data.DataEngine.Expressions
                 if (returnval <= Int32.MaxValue && returnval >= Int32.MinValue)
                     result = Convert.ToInt32(returnval);
                 else
-                    throw new OverflowException("value too large to be an int");
+                {
+                    result = 0;
+                    return false;
+                }
 
                 index++;
                 if (index >= s.Length)
