@@ -52,7 +52,7 @@ namespace GrapeCity.QuaveRen.PageReportModel
 			// exclude each other.
 			for (int i = 0; i < count; i++)
 			{
-				if (!string.IsNullOrEmpty(DataSetReference.DataSetName))
+				if (!string.IsNullOrEmpty(DataSetReference?.DataSetName))
 				{
 					string value = Resources.InvalidDefaultValuesElement;
 					list.Add(new ValidationEntry(Severity.Error, value, new InvalidOperationException(value), this));
@@ -92,7 +92,10 @@ namespace GrapeCity.QuaveRen.PageReportModel
 				};
 				list.AddRange(ParameterValue.ValidateParameterValue(context, value5));
 			}
-			list.AddRange(DataSetReference.Validate(context));
+			if (DataSetReference != null)
+			{
+				list.AddRange(DataSetReference.Validate(context));
+			}
 			return list.ToArray();
 		}
 

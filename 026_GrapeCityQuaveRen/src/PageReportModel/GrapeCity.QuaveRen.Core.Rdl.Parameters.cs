@@ -140,7 +140,7 @@ namespace GrapeCity.QuaveRen.PageReportModel
 			// with a named data set.
 			for (int i = 0; i < count; i++)
 			{
-				if (!string.IsNullOrEmpty(DataSetReference.DataSetName))
+				if (!string.IsNullOrEmpty(DataSetReference?.DataSetName))
 				{
 					string value = Resources.InvalidValidValuesElement;
 					list.Add(new ValidationEntry(Severity.Error, value, new InvalidOperationException(value), this));
@@ -151,7 +151,10 @@ namespace GrapeCity.QuaveRen.PageReportModel
 			{
 				list.AddRange(parameterValue.Validate(context));
 			}
-			list.AddRange(DataSetReference.Validate(context));
+			if (DataSetReference != null)
+			{
+				list.AddRange(DataSetReference.Validate(context));
+			}
 			return list.ToArray();
 		}
 

@@ -313,7 +313,7 @@ namespace GrapeCity.QuaveRen.PageReportModel
 
             // Constant defaults and a data set name exclude each other. A reference with only a
             // ValueField does not trigger this error.
-            if (Values.Count > 0 && !string.IsNullOrEmpty(this.DataSetReference.DataSetName))
+            if (Values.Count > 0 && this.DataSetReference != null && !string.IsNullOrEmpty(this.DataSetReference.DataSetName))
             {
                 string message = DdrResources.GetString(DdrResources.ResourceKey.InvalidDefaultValuesElement);
                 entries.Add(new ValidationEntry(Severity.Error, message, new System.InvalidOperationException(message), this));
@@ -357,7 +357,8 @@ namespace GrapeCity.QuaveRen.PageReportModel
             }
             // This runs even when Values is non-empty, so a half-filled data set reference is
             // reported alongside the conflict above.
-            entries.AddRange(this.DataSetReference.Validate(context));
+            if (this.DataSetReference != null)
+                entries.AddRange(this.DataSetReference.Validate(context));
 
 
             return entries.ToArray();
@@ -492,7 +493,7 @@ namespace GrapeCity.QuaveRen.PageReportModel
             List<ValidationEntry> entries = new List<ValidationEntry>();
 
             // Constant valid values and a data set name exclude each other, as in DefaultValue.
-            if (ParameterValues.Count > 0 && !string.IsNullOrEmpty(this.DataSetReference.DataSetName))
+            if (ParameterValues.Count > 0 && this.DataSetReference != null && !string.IsNullOrEmpty(this.DataSetReference.DataSetName))
             {
                 string message = DdrResources.GetString(DdrResources.ResourceKey.InvalidValidValuesElement);
                 entries.Add(new ValidationEntry(Severity.Error, message, new System.InvalidOperationException(message), this));
@@ -502,7 +503,8 @@ namespace GrapeCity.QuaveRen.PageReportModel
             // ValueKind entries that ReportParameter set.
             foreach (ParameterValue pv in ParameterValues)
                 entries.AddRange(pv.Validate(context));
-            entries.AddRange(this.DataSetReference.Validate(context));
+            if (this.DataSetReference != null)
+                entries.AddRange(this.DataSetReference.Validate(context));
             return entries.ToArray();
         }
 
