@@ -227,14 +227,14 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Draw
                     -Vector3d.OrtZ,
                     Vector3d.OrtY);
                 var sideRect = new RectangleF(0, 0, ShrinkRatio * seriesStyle.Width, endingPoint.Y - zeroPoint.Y);
-                var cp = seriesStyle.Backdrop != null ? seriesStyle.Backdrop.GraphicsBackdrop : seriesStyle.LineBackdrop.GraphicsBackdrop;
+                var cp = seriesStyle.Backdrop != null ? seriesStyle.Backdrop.GraphicsBackdrop : seriesStyle.LineBackdrop?.GraphicsBackdrop;
                 // A LeftRight gradient would run across the depth of a wall, so a solid Color2 is
                 // used instead. In the other branch the shared backdrop object is refitted, not a
                 // copy.
-                if (cp.GraphicsBackdropStyle == BackdropStyle.Gradient && cp.Gradient == GradientType.LeftRight)
+                if (cp != null && cp.GraphicsBackdropStyle == BackdropStyle.Gradient && cp.Gradient == GradientType.LeftRight)
                     cp = new Backdrop(cp.Color2);
                 else
-                    cp.FitToRectangle(sideRect);
+                    cp?.FitToRectangle(sideRect);
 
                 var rectPlane = new Rectangle(
                     seriesStyle.Line, cp,
@@ -251,18 +251,19 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Draw
                 // starting at p1.X.
                 device.SetPlane(device.LastPlaneOrigin + new Vector3d(p1.X, 0, 0), Vector3d.OrtX, -Vector3d.OrtZ);
                 var sideRect = new RectangleF(0, 0, Math.Abs(p2.X - p1.X), ShrinkRatio * seriesStyle.Width);
-                var cp = new Backdrop();
+                var source = seriesStyle.Backdrop != null ? seriesStyle.Backdrop.GraphicsBackdrop : seriesStyle.LineBackdrop?.GraphicsBackdrop;
+                var cp = source != null ? new Backdrop() : null;
                 // The backdrop is copied so that fitting it to the floor does not change the
                 // style's shared backdrop.
-                cp.CopyFrom(seriesStyle.Backdrop != null ? seriesStyle.Backdrop.GraphicsBackdrop : seriesStyle.LineBackdrop.GraphicsBackdrop);
-                if (
+                cp?.CopyFrom(source);
+                if (cp != null &&
                     cp.GraphicsBackdropStyle == BackdropStyle.Gradient &&
                     cp.Gradient == GradientType.LeftRight)
                 {
                     cp = new Backdrop(cp.Color2);
                 }
                 else
-                    cp.FitToRectangle(sideRect);
+                    cp?.FitToRectangle(sideRect);
 
                 var rectPlane = new Rectangle(
                     seriesStyle.Line, cp,

@@ -160,15 +160,15 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Draw
 					-Vector3d.OrtZ, Vector3d.OrtY);
 
 				RectangleF gradRegion = new RectangleF(0, 0, ShrinkRatio * seriesStyle.Width, maxY - minY);
-				Backdrop bd = seriesStyle.Backdrop != null ? seriesStyle.Backdrop.GraphicsBackdrop : seriesStyle.LineBackdrop.GraphicsBackdrop;
+				Backdrop bd = seriesStyle.Backdrop != null ? seriesStyle.Backdrop.GraphicsBackdrop : seriesStyle.LineBackdrop != null ? seriesStyle.LineBackdrop.GraphicsBackdrop : null;
 				// A left-right gradient would have no extent across a side face, so its second
 				// color is used as a plain fill.
-				if (bd.GraphicsBackdropStyle == BackdropStyle.Gradient && 
+				if (bd != null && bd.GraphicsBackdropStyle == BackdropStyle.Gradient && 
 					  bd.Gradient == GradientType.LeftRight)
 				{
 					bd = new Backdrop(bd.GraphicsColor2);
 				}
-				else
+				else if (bd != null)
 				{
 					bd.FitToRectangle(gradRegion);
 				}
@@ -191,13 +191,13 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Draw
 				device.SetPlane(device.LastPlaneOrigin + new Vector3d(p1.X, 0, 0), Vector3d.OrtX, -Vector3d.OrtZ);
 
 				RectangleF gradRegion = new RectangleF(0, 0, Math.Abs(p2.X - p1.X), ShrinkRatio * seriesStyle.Width);
-				Backdrop bd = seriesStyle.Backdrop != null ? seriesStyle.Backdrop.GraphicsBackdrop : seriesStyle.LineBackdrop.GraphicsBackdrop;
-				if (bd.GraphicsBackdropStyle == BackdropStyle.Gradient && 
+				Backdrop bd = seriesStyle.Backdrop != null ? seriesStyle.Backdrop.GraphicsBackdrop : seriesStyle.LineBackdrop != null ? seriesStyle.LineBackdrop.GraphicsBackdrop : null;
+				if (bd != null && bd.GraphicsBackdropStyle == BackdropStyle.Gradient && 
 					bd.Gradient == GradientType.LeftRight)
 				{
 					bd = new Backdrop(bd.GraphicsColor2);
 				}
-				else
+				else if (bd != null)
 				{
 					bd.FitToRectangle(gradRegion);
 				}
