@@ -967,6 +967,8 @@ namespace GrapeCity.QuaveRen.Document
 								asynchronousReader = new System.IO.BinaryReader(stream, System.Text.Encoding.Unicode);
 								loadState = AsynchronousLoadStates.PagesGuid;
 								loadLoop = Pages.AsynchronousLoad(asynchronousReader, finished, ref loadState);
+								if (AsynchronousLoadStates.Finish == loadState)
+									loadLoop = true;
 							}
 							else
 								loadState = AsynchronousLoadStates.Finish;

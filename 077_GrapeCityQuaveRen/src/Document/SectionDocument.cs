@@ -922,6 +922,8 @@ namespace GrapeCity.QuaveRen.Document
 								asynchronousReader = new BinaryReader(stream, System.Text.Encoding.Unicode);
 								loadState = AsynchronousLoadStates.PagesGuid;
 								repeat = this.Pages.AsynchronousLoad(asynchronousReader, finished, ref loadState);
+								if (AsynchronousLoadStates.Finish == loadState)
+									repeat = true;
 							}
 							else
 							{

@@ -516,6 +516,8 @@ namespace GrapeCity.QuaveRen.Core.Document
                                 this.asynchronousReader = new BinaryReader(stream, Encoding.Unicode);
                                 this.loadState = AsynchronousLoadStates.PagesGuid;
                                 newData = this.PagesInternal.AsynchronousLoad(this.asynchronousReader, finished, ref this.loadState, imageConverterService);
+                                if (AsynchronousLoadStates.Finish == loadState)
+                                    newData = true;
                             }
                             else
                                 this.loadState = AsynchronousLoadStates.Finish;
