@@ -204,11 +204,12 @@ namespace DataDynamics.Shared
 			var metafile = new Metafile(sFileName, hDC, metafileType);
 			g.ReleaseHdc(hDC);
 			
-			// Drawing goes into the file-backed metafile; the file content is written as this
-			// graphics is disposed.
+			// Drawing goes into the file-backed metafile; the file is completed when the
+			// metafile is disposed.
 			g = Graphics.FromImage(metafile);
 			g.DrawImageUnscaled(img,0,0);            
 			g.Dispose();
+			metafile.Dispose();
 		}
 
 		private static Graphics CreateFakeGraphics()

@@ -248,8 +248,8 @@ namespace DataDynamics.Shared
         }
 
         /// <summary>
-        /// Records the image straight into a file. The metafile object is never disposed here, so
-        /// the file is completed only when it is finalized.
+        /// Records the image straight into a file. The metafile object is disposed here, so the
+        /// file is completed before this method returns.
         /// </summary>
         public static void SaveToFile(Image img, string sFileName, EmfType metafileType)
         {
@@ -262,6 +262,7 @@ namespace DataDynamics.Shared
             aGraphics = Graphics.FromImage(m);
             aGraphics.DrawImageUnscaled(img, 0, 0);
             aGraphics.Dispose();
+            m.Dispose();
         }
 
         private static Graphics CreateFakeGraphics() => SafeGraphics.CreateReferenceGraphics();

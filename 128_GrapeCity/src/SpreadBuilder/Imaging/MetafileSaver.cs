@@ -246,6 +246,7 @@ namespace GrapeCity.SpreadBuilder.Imaging
                         g.DrawImageUnscaled(img, 0, 0);
 
                         g.Dispose();
+                        mf.Dispose();
                 }
 
                 /// <summary>

@@ -158,6 +158,7 @@ namespace GrapeCity.SpreadBuilder.Imaging
          graphics = Graphics.FromImage(metafile);
          graphics.DrawImageUnscaled(img, 0, 0);
          graphics.Dispose();
+         metafile.Dispose();
       }
 
       /// <summary>
