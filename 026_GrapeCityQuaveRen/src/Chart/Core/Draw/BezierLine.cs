@@ -64,14 +64,14 @@ namespace GrapeCity.QuaveRen.Chart.Core.Draw
                 int nonNullCount = 0;
                 for (int i = 0; i < points.Length; i++)
                 {
-                    // Empty items keep their default (0,0) slot in the array, which still takes
-                    // part in the curve.
+                    // Empty items are skipped, so they take no part in the curve.
                     if (!dataProvider.IsEmpty(i))
                     {
-                        points[i] = new PointF(i, (float)dataProvider[i]);
+                        points[nonNullCount] = new PointF(i, (float)dataProvider[i]);
                         nonNullCount++;
                     }
                 }
+                Array.Resize(ref points, nonNullCount);
                 // With fewer than two non-empty points no curve is added and the bounds of the
                 // empty path give the range.
                 if (nonNullCount > 1)

@@ -113,11 +113,13 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		// Creates curve shape.
 		protected override ChartShape CreateLineShape(SeriesStyle2 style)
 		{
-			// The style cast is not checked; any non-smooth-line style makes the next lines throw.
 			var seriesStyle = style as SmoothLineSeriesStyle;
 			var curve = new SplineShape3D();
-			curve.LineStyle = seriesStyle.Line;
-			curve.Tension = seriesStyle.Tension;
+			if (seriesStyle != null)
+			{
+				curve.LineStyle = seriesStyle.Line;
+				curve.Tension = seriesStyle.Tension;
+			}
 			return curve;
 		}
 

@@ -13,10 +13,10 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			LineSeriesStyle lineStyle = style as LineSeriesStyle;
 			// The ribbon is never wider than the layer's scaled depth, so a wide line cannot stick
 			// out of the 3D plot depth.
-			float width = Math.Min(lineStyle.Width, Layer.depth * Layer.depthScale);
+			float width = lineStyle != null ? Math.Min(lineStyle.Width, Layer.depth * Layer.depthScale) : 0f;
 			ChartShape shape = null;
 			if (lineStyle != null)
-				shape = new CurvedRibbon3D(lineStyle.Line, lineStyle.Backdrop.GraphicsBackdrop, width, lineStyle.Tension, null);
+				shape = new CurvedRibbon3D(lineStyle.Line, lineStyle.Backdrop?.GraphicsBackdrop, width, lineStyle.Tension, null);
 			return shape;
 		}
 
@@ -24,7 +24,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		{
 			CurvedRibbon3D ribbon = lineShape as CurvedRibbon3D;
 			// A ribbon needs at least two points; with none or one, nothing is drawn.
-			if (points.Length <= 1)
+			if (ribbon == null || points.Length <= 1)
 				return;
 			ribbon.PointData = points;
 			device.Draw(ribbon);

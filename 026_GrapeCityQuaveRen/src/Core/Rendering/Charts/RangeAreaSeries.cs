@@ -18,7 +18,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 
             Ribbon3D style1 = null;
             if (lineStyle != null)
-                style1 = new Ribbon3D(lineStyle.Line, lineStyle.Backdrop.GraphicsBackdrop, width, lineStyle.Thickness, null);
+                style1 = new Ribbon3D(lineStyle.Line, lineStyle.Backdrop?.GraphicsBackdrop, width, lineStyle.Thickness, null);
             return style1;
         }
 

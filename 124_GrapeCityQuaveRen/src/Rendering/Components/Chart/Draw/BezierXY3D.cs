@@ -23,10 +23,9 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Draw
                 // Thickness is capped at the layer's scaled depth so the ribbon never exceeds the
                 // 3D depth, e.g. width 20 with depth 10 and factor 1 gives 10.
                 float thickness = Math.Min(seriesStyle.Width, Layer._zDepth * Layer._zScaleFactor);
-                bezier = new Bezier3D(seriesStyle.Line, seriesStyle.Backdrop.GraphicsBackdrop, thickness, seriesStyle.Tension, null);
+                bezier = new Bezier3D(seriesStyle.Line, seriesStyle.Backdrop?.GraphicsBackdrop, thickness, seriesStyle.Tension, null);
             }
-            // Null when the style is not a Bezier3D style; DrawLineSegment then dereferences it if
-            // there are points.
+            // Null when the style is not a Bezier3D style; DrawLineSegment then draws nothing.
             return bezier;
 		}
 
@@ -34,7 +33,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Draw
         {
             Bezier3D bezier = lineShape as Bezier3D;
             // run drawing if only at least two valid points are found
-            if (points.Length > 1)
+            if (bezier != null && points.Length > 1)
             {
                 // One Bezier3D is reused across segments, so the points are reassigned each time.
                 bezier.PointData = points;

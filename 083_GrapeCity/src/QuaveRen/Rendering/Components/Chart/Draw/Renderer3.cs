@@ -92,10 +92,11 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Draw
 					if(dataProvider.IsEmpty(idx))
 						continue;
 					
-					points[idx] = new PointF(idx, (float)dataProvider[idx]);
+					points[countPoints] = new PointF(idx, (float)dataProvider[idx]);
 					countPoints++;
 				}
 
+				Array.Resize(ref points, countPoints);
 				if(countPoints > 1)
 					gpath.AddCurve(points, 0.5f);
 
@@ -152,10 +153,11 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Draw
 					if(dataProvider.IsEmpty(idx))
 						continue;
 
-					points[idx] = new PointF(idx, (float)dataProvider[idx]);
+					points[countPoints] = new PointF(idx, (float)dataProvider[idx]);
 					countPoints++;
 				}
 
+				Array.Resize(ref points, countPoints);
 				if(countPoints > 1)
 					gpath.AddCurve(points, 0.5f);
 
@@ -339,9 +341,12 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Draw
 		protected override Shape GetLineGraphicsShape(SeriesStyleBase style)
 		{
 			SeriesStyleBezier seriesStyle = style as SeriesStyleBezier;
-			var shape = new Curve { Tension = seriesStyle.Tension };
+			var shape = new Curve();
 			if(seriesStyle != null)
+			{
+				shape.Tension = seriesStyle.Tension;
 				shape.LineStyle = seriesStyle.Line;
+			}
 
 			return shape;
 		}
@@ -367,10 +372,10 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Draw
 		{
 			var seriesStyle = style as SeriesStyleBezier3D;
 			// The tube width is capped at the layer depth times the z scale factor.
-			float width = Math.Min(seriesStyle.Width, Layer._zDepth * Layer._zScaleFactor);
+			float width = seriesStyle != null ? Math.Min(seriesStyle.Width, Layer._zDepth * Layer._zScaleFactor) : 0f;
 			Shape shape = null;
 			if(seriesStyle != null)
-				shape = new GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Shapes.Bezier3D(seriesStyle.Line, seriesStyle.Backdrop.GraphicsBackdrop,
+				shape = new GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Shapes.Bezier3D(seriesStyle.Line, seriesStyle.Backdrop?.GraphicsBackdrop,
 					width, seriesStyle.Tension, null);
 
 			return shape;
@@ -381,7 +386,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Draw
 			var shape = lineShape as GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Shapes.Bezier3D;
 			// The 3D curve is drawn whenever a segment has at least two points, with no check on
 			// its line style.
-			if(points.Length > 1)
+			if(shape != null && points.Length > 1)
 			{
 				shape.PointData = points;
 				device.Draw(shape);
