@@ -133,9 +133,8 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 
 			if (totalBricks > MaxBrickCount)
 			{
-				// Integer division: the new size is a whole number, e.g. 2500 bricks gives 2, and
-				// anything below 2000 gives 1 regardless of the original box size.
-				boxSize = totalBricks / MaxBrickCount;
+				// The box size grows by the excess ratio, so roughly MaxBrickCount bricks remain.
+				boxSize *= (float)totalBricks / MaxBrickCount;
 			}
 
 			low = dataProvider[0];

@@ -155,11 +155,9 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Draw
                 z += top;
             }
 
-            // Integer division: above 1000 bricks the box size is raised so roughly 1000 remain,
-            // e.g. 2500 bricks give box 2. Up to 1999 bricks give box 1 regardless of the original
-            // size.
+            // Above 1000 bricks the box size is raised by the excess ratio so roughly 1000 remain.
             if (total > MAX_DATA_POINTS)
-                boxSize = total / MAX_DATA_POINTS;
+                boxSize *= (float)total / MAX_DATA_POINTS;
 
             open = dataProvider[0];
             close = dataProvider[0];

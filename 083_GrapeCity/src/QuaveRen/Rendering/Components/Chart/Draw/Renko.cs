@@ -128,7 +128,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Draw
             }
 
             if (pointsNum > MAX_DATA_POINTS)
-                boxSize = pointsNum / MAX_DATA_POINTS;
+                boxSize *= (float)pointsNum / MAX_DATA_POINTS;
 
             downBound = dataProvider[0];
             upBound = dataProvider[0];
