@@ -89,7 +89,7 @@ namespace GrapeCity.QuaveRen.Chart.Core.Draw
                 // signs. It is only used as a cap, and if it stays 0 no scaling happens.
                 if( minTotal < 0 && axisY.Min < 0 )
                 {
-                    minValue = Math.Max( minValue, axisY.Min );
+                    minValue = Math.Max( minValue, -axisY.Min );
                 }
                 if( maxTotal > 0 && axisY.Max > 0 )
                 {
@@ -155,7 +155,7 @@ namespace GrapeCity.QuaveRen.Chart.Core.Draw
             {
                 // Skips series that are empty at this point. The check uses >=, so when Count
                 // equals pointIndex the indexer is still called.
-                if( view.Series.Count >= pointIndex && !view.Series.IsEmpty( pointIndex ) )
+                if( view.Series.Count > pointIndex && !view.Series.IsEmpty( pointIndex ) )
                 {
                     double vall = view.Series[ pointIndex ];
                     if( axisY.IsLogarithmic )

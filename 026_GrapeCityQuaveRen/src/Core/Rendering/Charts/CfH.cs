@@ -93,7 +93,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 				double limit = 0.0;
 				if (minTotal < 0.0 && axisY.Min < 0.0)
 				{
-					limit = Math.Max(limit, axisY.Min);
+					limit = Math.Max(limit, -axisY.Min);
 				}
 				if (maxTotal > 0.0 && axisY.Max > 0.0)
 				{

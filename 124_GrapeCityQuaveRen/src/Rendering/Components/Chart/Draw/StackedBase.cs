@@ -74,7 +74,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Draw
 				double num9 = 0.0;
 				if (num5 < 0.0 && numericalAxis.Min < 0.0)
 				{
-					num9 = Math.Max(num9, numericalAxis.Min);
+					num9 = Math.Max(num9, -numericalAxis.Min);
 				}
 				if (num6 > 0.0 && numericalAxis.Max > 0.0)
 				{
@@ -144,7 +144,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Draw
 			min = (max = 0.0);
 			foreach (SeriesView seriesView in layer.Renderer.GetFilteredSeriesColl())
 			{
-				if (seriesView.Series.Count >= pointIndex && !seriesView.Series.IsEmpty(pointIndex))
+				if (seriesView.Series.Count > pointIndex && !seriesView.Series.IsEmpty(pointIndex))
 				{
 					double num = (double)seriesView.Series[pointIndex];
 					if (num > 0.0)

@@ -74,10 +74,10 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Draw
 					maxAllY = Math.Max(maxAllY, maxY);
 				}
 				// Becomes the largest positive axis end that the data can reach. A negative
-				// axis.Min never raises it above the starting 0.
+				// axis.Min contributes its magnitude.
 				double maxAxis = 0;
 				if (minAllY < 0 && axis.Min < 0)
-					maxAxis = Math.Max (maxAxis, axis.Min);
+					maxAxis = Math.Max (maxAxis, -axis.Min);
 				if (maxAllY > 0 && axis.Max > 0)
 					maxAxis = Math.Max (maxAxis, axis.Max);
 				// Skipped when neither sign's totals can reach the axis on its own side (maxAxis
@@ -133,7 +133,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Draw
 			min = max = 0;
 			IEnumerable series = layer.Renderer.GetFilteredSeriesColl ();
 			foreach (SeriesView seriesView in series)
-				if (seriesView.Series.Count >= pointIndex && ! seriesView.Series.IsEmpty(pointIndex))
+				if (seriesView.Series.Count > pointIndex && ! seriesView.Series.IsEmpty(pointIndex))
 				{
 					double val = seriesView.Series[pointIndex];
 					if (val > 0)
