@@ -28,9 +28,9 @@ namespace GrapeCity.QuaveRen.Chart.Core.Draw
 
             if( seriesStyle != null && seriesStyle.Backdrop != null && rectBar.Height > 0 )
             {
-                // This uses the style's backdrop instance directly, so FitToRectangle on it
-                // changes the shared style object per bar.
-                backDropFront = seriesStyle.Backdrop.GraphicsBackdrop;
+                // The style's backdrop is cloned before being fitted, so fitting one bar does
+                // not change the shared style.
+                backDropFront = seriesStyle.Backdrop.GraphicsBackdrop.Clone() as GrapeCity.QuaveRen.Chart.Graphics.Backdrop;
                 backDropFront.IsInvertedY = true;
                 backDropFront.FitToRectangle( rectBar );
             }

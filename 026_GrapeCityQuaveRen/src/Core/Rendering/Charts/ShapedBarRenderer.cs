@@ -31,9 +31,9 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 
 			if ( ss != null && ss.Backdrop != null && rectBar.Height > 0 )
 			{
-				// Unlike the base class, the style's own backdrop is locked and fitted here
-				// without cloning.
-				backdrop = ss.Backdrop.GraphicsBackdrop;
+				// As in the base class, the style's backdrop is cloned before being fitted, so
+				// fitting one bar does not change the shared style.
+				backdrop = ss.Backdrop.GraphicsBackdrop.Clone() as Backdrop2;
 				backdrop.IsLocked = true;
 				backdrop.FitToRectangle( rectBar );
             }

@@ -262,9 +262,9 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Draw
 			Backdrop backdrop = null;
 			if (seriesStyle != null && seriesStyle.Backdrop != null && rectBar.Height > 0)
 			{
-				// Unlike the flat bar, this backdrop is fitted in place, not cloned, so the
-				// style's backdrop object keeps the last bar's fit.
-				backdrop = seriesStyle.Backdrop.GraphicsBackdrop;
+				// As with the flat bar, the style's backdrop is cloned before being fitted, so
+				// fitting one bar does not change the shared style.
+				backdrop = seriesStyle.Backdrop.GraphicsBackdrop.Clone() as Backdrop;
 				backdrop.IsInvertedY = true;
 				backdrop.FitToRectangle(rectBar);
 			}
