@@ -201,7 +201,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics
 		/// <summary>
 		/// Gets filling image.
 		/// </summary>
-		public Image Picture { get { return picture; } set { picture = value; } }
+		public Image Picture { get { return picture; } set { if (picture != value) { picture = value; needsToRecalcGraphicsValues = true; } } }
 
 		/// <summary>
 		/// Gets image placement style.
