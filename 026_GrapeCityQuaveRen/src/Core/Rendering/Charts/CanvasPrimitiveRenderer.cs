@@ -468,7 +468,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts {
                         var p1 = (FloatPoint)fillStyle.Point1;
                         var p2 = (FloatPoint)fillStyle.Point2;
                         var pp1cp2 = p2 - p1;
-                        var pp3 = (pp1cp2.Length / 2) * !pp1cp2;
+                        var pp3 = p1 + (pp1cp2.Length / 2) * !pp1cp2;
                         var points = new[] { p1, p2, pp3 }.Select(ToVector2).ToArray();
                         System.Numerics.Matrix3x2 invert;
                         if (fillStyle.Transform.HasValue && System.Numerics.Matrix3x2.Invert(fillStyle.Transform.Value, out invert))

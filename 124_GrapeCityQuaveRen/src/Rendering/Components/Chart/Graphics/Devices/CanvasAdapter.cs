@@ -585,10 +585,10 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Devices
 				Vector2d gradientPoint2 = (Vector2d)fillStyle.Point2;
 				Vector2d gradientLine = gradientPoint2 - gradientPoint1;
 				// The operator ! is taken here as a perpendicular of the gradient line, scaled to
-				// half its length. After the transform, the end point is projected onto that
+				// half its length and set off from the start point. After the transform, the end point is projected onto that
 				// transformed perpendicular, so the gradient stays at right angles to its stripes
 				// under skew.
-				var normal = (double)(gradientLine.Length / 2) * !gradientLine;
+				var normal = gradientPoint1 + (double)(gradientLine.Length / 2) * !gradientLine;
 				var gradients = new Vector2d[] { gradientPoint1, gradientPoint2, normal }.Select(ToVector).ToArray();
 				Matrix3x2 inverse;
 				// The transform is applied only when it can be inverted; a singular matrix leaves

@@ -498,7 +498,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Devices
 				Vector2d w = v1 - v0;
 				// In this expression, !w appears to be a normalized vector. ps[2] then marks the
 				// gradient direction from v0, so the transform can be applied to it as well.
-				Vector2d center = w.Length / 2 * !w;
+				Vector2d center = v0 + w.Length / 2 * !w;
 				PointF[] ps = { v0, v1, center };
 				if (fillStyle.Transform != null && fillStyle.Transform.IsInvertible)
 					fillStyle.Transform.TransformPoints(ps);
@@ -818,9 +818,9 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Devices
 					for (int right = 0; right < 8; right++)
 					{
 						var setPixel = (mask & bit) == 0 ? false : true;
-						// The mask index is passed as x and the bit index as y. Each byte is
-						// therefore written as a column of the bitmap.
-						bmp.SetPixel(up, right, setPixel ? descriptor.ForeColor : descriptor.BackColor);
+						// The bit index is passed as x and the mask index as y. Each byte is
+						// therefore written as a row of the bitmap.
+						bmp.SetPixel(right, up, setPixel ? descriptor.ForeColor : descriptor.BackColor);
 						bit >>= 1;
 					}
 				}
