@@ -70,9 +70,10 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Devices
 
 		internal override void RegisteredDrawEnd(out Region region, out RectangleF bounds)
 		{
-			// A new Region with no arguments is infinite, not empty, while the bounds are empty;
-			// callers must not take the region as the drawn area.
+			// A new Region with no arguments is infinite, so it is made empty to match the empty
+			// bounds.
 			region = new Region();
+			region.MakeEmpty();
 			bounds = RectangleF.Empty;
 		}
 	}
