@@ -1687,6 +1687,7 @@ namespace GrapeCity.QuaveRen.Chart.Graphics.Devices
 				{
 					#region step 1: prepare all positions
 					ArrayList polygons=this.PrepareSectors(sectors);
+					if (polygons.Count==0) return;
 					#endregion
 
 					#region step 2: transform
@@ -2448,7 +2449,7 @@ namespace GrapeCity.QuaveRen.Chart.Graphics.Devices
 					// only the front edge shows over the ribbon.
 					device.DrawPolylineImplementation(lineStyle, p2, false, false);
 
-					if (device.DirectionalLightRatio > 0) DrawLightmap(device, fillStyle, p1, p2, width);
+					if (device.DirectionalLightRatio > 0 && fillStyle != null) DrawLightmap(device, fillStyle, p1, p2, width);
 					else
 					{
                         using (GraphicsPath gp = new GraphicsPath())

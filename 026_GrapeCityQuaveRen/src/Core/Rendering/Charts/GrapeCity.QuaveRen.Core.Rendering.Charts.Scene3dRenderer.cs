@@ -1390,7 +1390,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 					// top.
 					device.DrawPolylineCore(lineStyle, backLine, false, false);
 
-					if (device.DirectionalLightRatio > 0)
+					if (device.DirectionalLightRatio > 0 && fillStyle != null)
 					{
 						DrawLitSurface(device, fillStyle, frontLine, backLine, width);
 					}

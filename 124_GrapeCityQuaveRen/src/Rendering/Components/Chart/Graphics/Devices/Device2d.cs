@@ -2075,7 +2075,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Devices
 
 
                     device.DrawPolylineImplementation(lineStyle, backLine, false, false);
-                    if (device.DirectionalLightRatio > 0.0)
+                    if (device.DirectionalLightRatio > 0.0 && fillStyle != null)
                     {
                         this.DrawLightmap(device, fillStyle, frontLine, backLine, width);
                     }
@@ -2392,6 +2392,10 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Devices
                 using (var state = new StateKeeper(device))
                 {
                     ArrayList polarPolygons = this.PrepareSectors(sectors);
+                    if (polarPolygons.Count == 0)
+                    {
+                        return;
+                    }
 
                     ArrayList frontPolarPolygons = new ArrayList();
                     ArrayList backPolarPolygons = new ArrayList();

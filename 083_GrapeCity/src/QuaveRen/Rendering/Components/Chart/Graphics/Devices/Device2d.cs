@@ -395,7 +395,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Devices
 
 					device.DrawPolylineImplementation(lineStyle, backLine, false, false);
 
-					if (device.DirectionalLightRatio > 0)
+					if (device.DirectionalLightRatio > 0 && fillStyle != null)
 						DrawLightmap(device, fillStyle, frontLine, backLine, width);
 					else
 					{
@@ -662,6 +662,8 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Devices
 				using (StateKeeper sk = new StateKeeper(device))
 				{
 					ArrayList polygons = PrepareSectors(sectors);
+					if (polygons.Count == 0)
+						return;
 
 					ArrayList backPolygons = new ArrayList();
 					ArrayList frontPolygons = new ArrayList();
@@ -1378,7 +1380,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Devices
 			else
 			{
 				// A partial slice is cut at alternating silhouette boundaries: secantStart,
-				// secantEnd, secantStart+2Pi, secantEnd+4Pi, secantStart+4Pi. Pieces alternate
+				// secantEnd, secantStart+2Pi, secantEnd+2Pi, secantStart+4Pi. Pieces alternate
 				// between the first and second lists, which handles start angles up to 2*Pi and
 				// sweeps up to 2*Pi.
 				double start = polygon.StartAngle, end = polygon.EndAngle;
@@ -1416,7 +1418,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Devices
 					frontPolarPolygon.Add(new PolarPolygon(polygon, start, point));
 					start = point;
 				}
-				point = secantEnd + 4 * Math.PI;
+				point = secantEnd + 2 * Math.PI;
 				if (start < point)
 				{
 					if (end <= point)
