@@ -505,8 +505,8 @@ namespace GrapeCity.QuaveRen.Chart.Graphics
 		{
             Backdrop simplifiedFill = fillStyle;
 			// Only linear gradients are simplified here; radial ones keep their gradient.
-			// fillStyle must not be null when simplifyGradients is true.
-			if (simplifyGradients && fillStyle.GraphicsBackdropStyle == BackdropStyle.Gradient &&
+			// A null fillStyle is passed on as is.
+			if (simplifyGradients && fillStyle != null && fillStyle.GraphicsBackdropStyle == BackdropStyle.Gradient &&
 				fillStyle.Gradient != GradientType.FromCenter && fillStyle.Gradient != GradientType.FromCorner)
 			{
 				simplifiedFill = new Backdrop(fillStyle.GraphicsColor1);

@@ -451,7 +451,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 
     internal void DrawStyledRectangle(StrokeStyle lineStyle, Backdrop2 fillStyle, RectangleF bounds, bool isCentered)
     {
-      DrawRectangle(lineStyle, fillStyle, bounds, isCentered);
+      DrawRectangle(currentTranslator.Translate(lineStyle, _state.PreserveColor), currentTranslator.Translate(fillStyle, _state.PreserveColor), bounds, isCentered);
     }
 
     public abstract PointF[] TransformPoints(PointF[] points);

@@ -429,8 +429,8 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics
 			float startAngle, float sweepAngle, bool simplifyGradients)
 		{
 			Backdrop gradFill = fillStyle;
-			// Unlike DrawPolarPolygon, this does not check fillStyle for null before reading it.
-			if (simplifyGradients && fillStyle.GraphicsBackdropStyle == BackdropStyle.Gradient)
+			// Like DrawPolarPolygon, a null fillStyle is passed on as is.
+			if (simplifyGradients && fillStyle != null && fillStyle.GraphicsBackdropStyle == BackdropStyle.Gradient)
 			{
 				gradFill = new Backdrop(fillStyle.Color);
 			}
@@ -458,8 +458,8 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics
 
 		internal void DrawRectangle(Line lineStyle, Backdrop fillStyle, RectangleF bounds, bool isCentered)
 		{
-			// The only draw call that passes styles straight through without the color mapper.
-			this.DrawRectangleInternal(lineStyle, fillStyle, bounds, isCentered);
+			// Like the other draw calls, the styles are passed on through the color mapper.
+			this.DrawRectangleInternal(this.colorMapper.Translate(lineStyle, this.PreserveColorInfo), this.colorMapper.Translate(fillStyle, this.PreserveColorInfo), bounds, isCentered);
 		}
 
 		public Vector3d GetObserverPoint()

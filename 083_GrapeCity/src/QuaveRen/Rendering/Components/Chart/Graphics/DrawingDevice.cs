@@ -418,9 +418,9 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics
 		internal void DrawSector(Line lineStyle, Backdrop fillStyle, PointF center, float innerRx, float innerRy, float outerRx, float outerRy, float startAngle, float sweepAngle, bool simplifyGradients)
 		{
 			Backdrop backdrop = fillStyle;
-			// fillStyle is read without a null check when simplifyGradients is true; only
+			// A null fillStyle is passed on as is when simplifyGradients is true; only
 			// gradients that are not Center become solid.
-			if (simplifyGradients && fillStyle.GraphicsBackdropStyle == BackdropStyle.Gradient
+			if (simplifyGradients && fillStyle != null && fillStyle.GraphicsBackdropStyle == BackdropStyle.Gradient
 				&& fillStyle.Gradient != GradientType.Center && fillStyle.Gradient != GradientType.Center)
 			{
 				backdrop = new Backdrop(fillStyle.GraphicsColor1);
@@ -465,9 +465,8 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics
 		/// in page coordinate system, and we want the line to be centered on bounds).</param>
 		internal void DrawRectangle(Line lineStyle, Backdrop fillStyle, RectangleF bounds, bool isCentered)
 		{
-			// Unlike the other draw calls, the styles are passed on without going through the
-			// colour mapper.
-			DrawRectangleInternal(lineStyle, fillStyle, bounds, isCentered);
+			// Like the other draw calls, the styles are passed on through the colour mapper.
+			DrawRectangleInternal(colorMapper.Translate(lineStyle, PreserveColorInfo), colorMapper.Translate(fillStyle, PreserveColorInfo), bounds, isCentered);
 		}
 		protected abstract void DrawRectangleInternal(Line style, Backdrop fillStyle, RectangleF bounds, bool isCentered);
 		#endregion
