@@ -106,7 +106,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 
 						device.SetPlane(c, ox, -oz);
 						device.FillRingStyled(lineStyle, topStyle, new PointF(0,0),
-							0, 0, rx, ry, 0, (float)Math.PI * 2, false);
+							0, 0, topRect.Width / 2, topRect.Height / 2, 0, (float)Math.PI * 2, false);
 					}
 					// draw top
 					if (plane == topOrientation)

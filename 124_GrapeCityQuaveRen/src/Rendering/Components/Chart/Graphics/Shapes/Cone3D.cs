@@ -125,7 +125,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Shapes
 						fillStyle.FitToRectangle(bottomEllipse);
 						
 						device.SetPlane(point, ox, -oz);
-                        device.DrawSector(lineStyle, fillStyle, new PointF(0, 0), 0, 0, r, RL, 0, (float)Math.PI * 2, /*foldTopFace*/false); 
+                        device.DrawSector(lineStyle, fillStyle, new PointF(0, 0), 0, 0, bottomEllipse.Width / 2, bottomEllipse.Height / 2, 0, (float)Math.PI * 2, /*foldTopFace*/false); 
 					}
 
 					if (txtIndex == txtIndexTop)

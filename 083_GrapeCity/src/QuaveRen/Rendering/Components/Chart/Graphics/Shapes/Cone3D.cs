@@ -113,7 +113,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Shapes
 						fs.FitToRectangle(bottomRect);
 						device.SetPlane(origin, ox, -oz);
 						device.DrawSector(lineStyle, fs
-							, new PointF(0, 0), 0, 0, rx, ry, 0, 2 * (float)Math.PI, false
+							, new PointF(0, 0), 0, 0, bottomRect.Width / 2, bottomRect.Height / 2, 0, 2 * (float)Math.PI, false
 							);
 					}
 					if (drawTop == i)
