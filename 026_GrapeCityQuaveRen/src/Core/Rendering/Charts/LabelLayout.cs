@@ -120,7 +120,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                         while (!bounds.IsEmpty && i < areas.Count)
                         {
                             i++;
-                            area = new RectangleF(bounds.Left + area.Width, area.Top, area.Width, area.Height);
+                            area = new RectangleF(bounds.Left + bounds.Width, area.Top, area.Width, area.Height);
                             bounds = FindIntersection(area);
                         }
                     }

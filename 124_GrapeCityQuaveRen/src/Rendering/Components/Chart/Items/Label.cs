@@ -477,7 +477,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Items
 					{
 						++i;
 						// move label rect to the right of conflicting label
-						area = new RectangleF(conflict.Left + area.Width, area.Top, area.Width, area.Height);
+						area = new RectangleF(conflict.Left + conflict.Width, area.Top, area.Width, area.Height);
 						conflict = FindConflicts(area);
 					}
 				}

@@ -111,7 +111,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Items
 				else
 				{
 					for (int i = 0; !conflict.IsEmpty && i < labelAreasRendered.Count; i++, conflict = FindConflicts(area))
-						area = new RectangleF(conflict.Left + area.Width, area.Top, area.Width, area.Height);
+						area = new RectangleF(conflict.Left + conflict.Width, area.Top, area.Width, area.Height);
 				}
 
 			labelAreasRendered.Add(area);
