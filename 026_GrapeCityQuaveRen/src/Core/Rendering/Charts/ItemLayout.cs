@@ -246,7 +246,10 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                 // An elastic block on the cross axis fills the whole cross side; a rigid one keeps
                 // its clamped minimum and is aligned within it.
                 if (elasticitiesH[i] > 0)
+                {
+                    componentRect.Y = 0;
                     componentRect.Height = layoutOtherSideSize;
+                }
                 else
                 {
                     // set alignment

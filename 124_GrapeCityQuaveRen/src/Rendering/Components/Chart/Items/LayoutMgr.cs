@@ -302,6 +302,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Items
 
 				if (horzElasticity[i] > 0)
 				{
+					nextRect.Y = 0;
 					nextRect.Height = horzSize;
 				}
 				else

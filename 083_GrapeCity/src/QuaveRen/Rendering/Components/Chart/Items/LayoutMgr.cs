@@ -310,6 +310,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Items
 				// is aligned using Near, Center or Far.
 				if (stretch[i] > 0)
 				{
+					region_rect.Y = 0f;
 					region_rect.Height = totalRequired;
 				}
 				else
