@@ -61,11 +61,11 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			{
 				return;
 			}
-			// A NaN value is replaced by half the axis span. This is measured from zero, not from
-			// Min, so with Min=10 and Max=30 it gives 10, not the midpoint 20.
+			// A NaN value is replaced by the midpoint of the axis range; with Min=10 and Max=30 it
+			// gives 20.
 			if (double.IsNaN(Value))
 			{
-				Value = (axisY.Max - axisY.Min) / 2.0;
+				Value = axisY.Min + (axisY.Max - axisY.Min) / 2.0;
 			}
 		}
 

@@ -31,9 +31,8 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Items
             // calls keep the first computed value.
             if (Double.IsNaN(Value))
             {
-                // This is half the axis span, not the midpoint, unless Min is 0; for Min 10 and
-                // Max 30 it gives 10.
-                Value = (_axisY.Max - _axisY.Min) / 2;
+                // The midpoint of the axis range; for Min 10 and Max 30 it gives 20.
+                Value = _axisY.Min + (_axisY.Max - _axisY.Min) / 2;
             }
         }
 

@@ -42,10 +42,10 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Items
 
 			if (!this.Visible) return;
 
-			// A NaN value falls back to half the axis span, which is the midpoint only when Min is
-			// 0; e.g. Min 10, Max 50 gives 20.
+			// A NaN value falls back to the midpoint of the axis range; e.g. Min 10, Max 50 gives
+			// 30.
 			if (double.IsNaN(this.Value))
-				this.Value = (this._axisY.Max - this._axisY.Min) / 2;
+				this.Value = this._axisY.Min + (this._axisY.Max - this._axisY.Min) / 2;
 		}
 
 		public override void Draw(DrawingDevice device, IMeasurementsContext measurementsContext)
