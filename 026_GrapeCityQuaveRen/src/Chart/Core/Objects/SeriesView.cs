@@ -276,13 +276,16 @@ namespace GrapeCity.QuaveRen.Chart.Core.Objects
 
         /// <summary>
         /// Layer links are cleared before the list is emptied, while the items can still be
-        /// enumerated; this happens even without a parent layer.
+        /// enumerated; only when this collection has a parent layer.
         /// </summary>
         protected override void OnClear()
         {
-            foreach (object o in this)
+            if (parentLayer != null)
             {
-                ((SeriesView)o).Layer = null;
+                foreach (object o in this)
+                {
+                    ((SeriesView)o).Layer = null;
+                }
             }
             base.OnClear();
         }

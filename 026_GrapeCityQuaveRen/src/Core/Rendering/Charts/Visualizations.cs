@@ -667,15 +667,18 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		}
 		/// <summary>
 		/// Owners are cleared before the list is emptied, because CollectionBase.Clear does not
-		/// call OnRemoveComplete for each item. Unlike OnRemoveComplete, this also runs when there
-		/// is no parent layer.
+		/// call OnRemoveComplete for each item. Like OnRemoveComplete, this runs only when there
+		/// is a parent layer.
 		/// </summary>
 		protected override void OnClear()
 		{
-			foreach (object obj in this)
+			if (this.parentLayer != null)
 			{
-				SeriesView2 seriesView = (SeriesView2)obj;
-				seriesView.ParentLayer = null;
+				foreach (object obj in this)
+				{
+					SeriesView2 seriesView = (SeriesView2)obj;
+					seriesView.ParentLayer = null;
+				}
 			}
 			base.OnClear();
 		}

@@ -75,8 +75,9 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Items
 		{
 			// Layers are cleared before base.OnClear empties the list, because afterwards the
 			// items can no longer be enumerated.
-			foreach (SeriesView series in this)
-				series.Layer = null;
+			if (parentLayer != null)
+				foreach (SeriesView series in this)
+					series.Layer = null;
 
 			base.OnClear ();
 		}

@@ -94,8 +94,9 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Items
 		/// </summary>
 		protected override void OnClear()
 		{
-			foreach (SeriesView sv in this)
-				sv.Layer = null;
+			if (parentLayer != null)
+				foreach (SeriesView sv in this)
+					sv.Layer = null;
 			base.OnClear();
 		}
 
