@@ -123,6 +123,31 @@ namespace GrapeCity.QuaveRen.Tests
 			}
 		}
 
+		[Fact]
+		public void ChartPointWithDataLabelDrawsWhenTheFirstPointHasNoMarker()
+		{
+			// Static categories, one data point each: the first (the series' default style) has an Auto marker
+			// and no label, so the series has no marker; the second shows its data label.
+			var point = "<DataPoint><DataValues><DataValue><Value>=Sum(Fields!Amount.Value)</Value></DataValue></DataValues>{0}</DataPoint>";
+			var start = Rdlx.IndexOf("<DynamicCategories>");
+			var rdlx = Rdlx.Remove(start, Rdlx.IndexOf("</CategoryGrouping>") - start)
+				.Insert(start, "<StaticCategories><StaticMember><Label>First</Label></StaticMember><StaticMember><Label>Second</Label></StaticMember></StaticCategories>")
+				.Replace("<DataPoints><DataPoint><DataValues><DataValue><Value>=Sum(Fields!Amount.Value)</Value></DataValue></DataValues></DataPoint></DataPoints>",
+					"<DataPoints>" + string.Format(point, "<Marker><Type>Auto</Type></Marker>") + string.Format(point, "<DataLabel><Visible>true</Visible></DataLabel>") + "</DataPoints>");
+			using (var bitmap = DrawChart(rdlx, out var chart))
+				Assert.Equal(2, chart.CategoriesCount);
+		}
+
+		[Fact]
+		public void InterlacedValueAxisDrawsOnAPlotAreaWithATransparentGradient()
+		{
+			// Both gradient colours transparent: the plot area (the walls) gets no backdrop; the value axis draws strips.
+			var rdlx = Rdlx.Replace("</ChartData>", "</ChartData><ValueAxis><Axis><Interlaced>true</Interlaced></Axis></ValueAxis>"
+				+ "<PlotArea><Style><BackgroundGradientType>LeftRight</BackgroundGradientType><BackgroundGradientEndColor>Transparent</BackgroundGradientEndColor></Style></PlotArea>");
+			using (var bitmap = DrawChart(rdlx, out var chart))
+				Assert.Equal(2, chart.CategoriesCount);
+		}
+
 		/// <summary>The designer's evaluator: constants only (a field has no value at design time).</summary>
 		private sealed class ConstantEvaluator : Expressions.IExpressionEvaluatorService
 		{

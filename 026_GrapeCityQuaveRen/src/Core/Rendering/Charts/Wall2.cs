@@ -311,7 +311,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
             
             if (drawStrip)
             {
-                bool opaqueColorFound = this.Backdrop.GraphicsBackdrop.Color == Color.Empty || this.Backdrop.GraphicsBackdrop.Color == Color.Transparent;
+                bool opaqueColorFound = this.Backdrop == null || this.Backdrop.GraphicsBackdrop.Color == Color.Empty || this.Backdrop.GraphicsBackdrop.Color == Color.Transparent;
 
                 // The strip colour is 80% of the backdrop's RGB, for example (200,100,50) becomes
                 // (160,80,40), and it is opaque. An empty or transparent backdrop uses dark gray

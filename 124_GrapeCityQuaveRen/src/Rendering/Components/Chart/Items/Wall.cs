@@ -305,8 +305,8 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Items
 			{
                 Color stripColor; 
                 // Strips are 80% of the wall backdrop colour, or dark gray when it is empty or
-                // transparent; e.g. RGB 200,100,50 gives 160,80,40. Throws when Backdrop is null.
-                Color backDropColor = Backdrop.GraphicsBackdrop.Color;
+                // transparent; e.g. RGB 200,100,50 gives 160,80,40.
+                Color backDropColor = Backdrop != null ? Backdrop.GraphicsBackdrop.Color : Color.Empty;
                 if (backDropColor == Color.Empty || backDropColor == Color.Transparent)
                     stripColor = Color.DarkGray;
                 else

@@ -351,7 +351,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Items
             if (drawStrips)
             {
                 Color color;
-                Color bc = this.Backdrop.GraphicsBackdrop.Color;
+                Color bc = this.Backdrop != null ? this.Backdrop.GraphicsBackdrop.Color : Color.Empty;
                 // Strips are 80% of the wall colour, for example RGB 200,100,50 becomes 160,80,40.
                 // They are dark gray when the wall has no colour. The alpha is reset to opaque.
                 if (bc == Color.Empty || bc == Color.Transparent)
