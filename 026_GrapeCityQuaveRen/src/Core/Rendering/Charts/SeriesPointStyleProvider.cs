@@ -285,7 +285,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 					marker = this.DefaultStyle.Marker;
 					return;
 				}
-				else
+				else if (this.DefaultStyle.Marker != null)
 					marker.Type = this.DefaultStyle.Marker.Type;
 			}
 

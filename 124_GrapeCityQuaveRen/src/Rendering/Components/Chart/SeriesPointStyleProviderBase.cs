@@ -284,7 +284,8 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart
                     return;
                 }
 
-                marker.Type = DefaultStyle.Marker.Type;
+                if (DefaultStyle.Marker != null)
+                    marker.Type = DefaultStyle.Marker.Type;
             }
 
             if (_chartBuilder.IsPlainScatterChart || _chartBuilder.IsDotPlotChart)

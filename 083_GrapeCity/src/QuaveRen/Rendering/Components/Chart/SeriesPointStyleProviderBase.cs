@@ -284,7 +284,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart
 				marker = this.DefaultStyle.Marker;
 				return;
 			}
-			else
+			else if (DefaultStyle.Marker != null)
 				marker.Type = DefaultStyle.Marker.Type;
 
 			if (_chartBuilder.IsPlainScatterChart || _chartBuilder.IsDotPlotChart)
