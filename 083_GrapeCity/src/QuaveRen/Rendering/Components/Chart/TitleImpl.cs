@@ -86,9 +86,9 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart
         {
             get
             {
-                // Unlike Position this does not check for a null title, so it throws
-                // NullReferenceException when built without one.
-                return _title.Vertical;
+                // Like Position this checks for a null title and then falls back to
+                // horizontal.
+                return _title != null && _title.Vertical;
             }
         }
 
