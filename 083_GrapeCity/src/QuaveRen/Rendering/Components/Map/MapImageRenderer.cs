@@ -90,11 +90,12 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Map
                 return;
 
             var areas = CreateImageMapAreas(interactiveAreas, dpi);
+            var existingIds = area.InteractivityAreas.Where(x => x.Key != null).Select(x => x.Key.Id).ToList();
             foreach (var areaInfo in areas)
             {
-                // Skips any area whose id is already registered, so the first entry for an id wins
-                // and later ones are dropped.
-                if (area.InteractivityAreas.Count > 0 && area.InteractivityAreas.FirstOrDefault(x => x.Key.Id == areaInfo.Key.Id).Key != null)
+                // Skips any area whose id was registered before this call, so all figures of one
+                // shape are added while earlier registrations are kept.
+                if (existingIds.Contains(areaInfo.Key.Id))
                 {
                     continue;
                 }
@@ -122,8 +123,8 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Map
                 List<float> controlPointCoordinates = new List<float>();
                 foreach (var p in points)
                 {
-                    controlPointCoordinates.Add(p.Coordinate.X);
-                    controlPointCoordinates.Add(p.Coordinate.Y);
+                    controlPointCoordinates.Add(p.Coordinate.X / 1440f * dpi.Width);
+                    controlPointCoordinates.Add(p.Coordinate.Y / 1440f * dpi.Height);
                     if (p.IsLastInShape)
                     {
                         yield return new KeyValuePair<ImageMapArea, IAction>(
