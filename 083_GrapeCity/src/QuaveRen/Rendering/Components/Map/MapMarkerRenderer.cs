@@ -199,16 +199,16 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Map
     }
 
     /// <summary>
-    /// Top maps to Far and Bottom to Near; this is the inverse of GDI+ layout, and changing it
-    /// would move labels to the opposite side.
+    /// Top maps to Near and Bottom to Far, matching GDI+ layout: Near puts the text at the top edge
+    /// of the inflated area, above the marker.
     /// </summary>
     private static StringAlignment ConvertToVerticalAlignment(MapMarkerLabelPlacement placement)
     {
       switch (placement)
       {
-        case MapMarkerLabelPlacement.Top: return StringAlignment.Far;
+        case MapMarkerLabelPlacement.Top: return StringAlignment.Near;
         case MapMarkerLabelPlacement.Center: return StringAlignment.Center;
-        case MapMarkerLabelPlacement.Bottom: return StringAlignment.Near;
+        case MapMarkerLabelPlacement.Bottom: return StringAlignment.Far;
         default: return StringAlignment.Center;
       }
     }
