@@ -220,7 +220,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			var textWidth = textSize.Width;
 			var textHeight = textSize.Height;
 			// An angle within 0.1 of zero is treated as unrotated.
-			if (Math.Abs(_title.Angle - 0) > 0.1f)
+			if (Math.Abs(GetTitleAngle(_title.Angle) - 0) > 0.1f)
 			{
 				var angle = -GetTitleAngle(_title.Angle) * Math.PI / 180;
 				// This is the bounding box of the rotated text. For example, 100 × 20 at 90°
@@ -271,7 +271,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 					WrapMode = WrapModeFromString(_style.WrapMode)
 				};
 
-				if (Math.Abs(_title.Angle - 0) > 0.1f)
+				if (Math.Abs(GetTitleAngle(_title.Angle) - 0) > 0.1f)
 				{
 					try
 					{

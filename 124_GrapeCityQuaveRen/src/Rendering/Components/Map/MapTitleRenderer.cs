@@ -69,9 +69,8 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Map
             var width = size.Width;
             var height = size.Height;
             // The 0.1-degree tolerance treats tiny angles as unrotated, so layout and drawing take
-            // the plain path together. A NaN angle fails this test, since NaN comparisons are
-            // false, and so is measured unrotated even though EvaluateAngle would resolve it.
-            if (Math.Abs(_title.Angle - 0.0) > DrawingTolerance)
+            // the plain path together. A NaN angle is first resolved by EvaluateAngle.
+            if (Math.Abs(EvaluateAngle(_title.Angle) - 0.0) > DrawingTolerance)
             {
                 // Worked example: a 100 x 20 box at 90 degrees gives height |100*sin| + |20*cos| =
                 // 100 and width |100*cos| + |20*sin| = 20, so width and height swap. At 45 degrees
@@ -143,7 +142,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Map
                     WrapMode = Style.WrapMode.WrapModeFromString()
                 };
 
-                if (Math.Abs(_title.Angle - 0.0) > DrawingTolerance)
+                if (Math.Abs(EvaluateAngle(_title.Angle) - 0.0) > DrawingTolerance)
                 {
                     try
                     {

@@ -59,10 +59,9 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Map
 			var height = 0f;
 			Style.MeasureString(tm, Text, ref width, ref height);
 			
-			// Angles within 0.1 degree of zero count as unrotated. A NaN angle fails this test, so
-			// a NaN angle is measured and drawn unrotated, even though EvaluateAngle would give a
-			// default for it.
-			if (Math.Abs(_title.Angle) > 0.1f)
+			// Angles within 0.1 degree of zero count as unrotated. A NaN angle is first resolved
+			// to the default for the title's position by EvaluateAngle.
+			if (Math.Abs(EvaluateAngle(_title.Angle)) > 0.1f)
 			{
 				// Rotated bounding box of a width x height text. Example: 100 x 20 at 90 degrees
 				// gives 20 x 100; at 45 degrees each side is about (100 + 20) * 0.707, near 85.
@@ -121,7 +120,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Map
 			using (var stringFormat = canvas.CreateStringFormat(sf))
 			{
 				stringFormat.WrapMode = TextMetricsUtils.WrapModeFromString(Style.WrapMode);
-				if (Math.Abs(_title.Angle) > 0.1f)
+				if (Math.Abs(EvaluateAngle(_title.Angle)) > 0.1f)
 				{
 					try
 					{
