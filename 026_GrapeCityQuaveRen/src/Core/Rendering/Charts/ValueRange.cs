@@ -88,7 +88,15 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 					return false;
 				}
 
-				var convertible = Convert.ToDouble(value);
+				double convertible;
+				try
+				{
+					convertible = Convert.ToDouble(value);
+				}
+				catch (Exception e) when (e is FormatException || e is InvalidCastException)
+				{
+					return false;
+				}
 				// Each end is inclusive or exclusive by its own flag; e.g. with start 0 excluded
 				// and end 10 included, 0 is outside and 10 is inside.
 				if ((_startIncluded ? _start.CompareTo(convertible) <= 0 : _start.CompareTo(convertible) < 0)

@@ -83,7 +83,15 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Map
                     return false;
                 }
 
-                var val = System.Convert.ToDouble(value);
+                double val;
+                try
+                {
+                    val = System.Convert.ToDouble(value);
+                }
+                catch (Exception e) when (e is FormatException || e is InvalidCastException)
+                {
+                    return false;
+                }
 
                 // The start and end inclusion flags decide whether a value equal to a border falls
                 // inside. Adjacent ranges rely on this to avoid claiming a border twice.

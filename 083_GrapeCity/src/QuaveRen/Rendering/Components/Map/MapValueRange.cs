@@ -98,7 +98,15 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Map
                     return false;
                 }
 
-                double d = Convert.ToDouble(value);
+                double d;
+                try
+                {
+                    d = Convert.ToDouble(value);
+                }
+                catch (Exception e) when (e is FormatException || e is InvalidCastException)
+                {
+                    return false;
+                }
                 // With both flags false, [10,20] excludes 10 and 20 but includes 10.5. With start
                 // included, 10 matches.
                 var startInclusive = _startIncluded ? _start.CompareTo(d) <= 0 : _start.CompareTo(d) < 0;
