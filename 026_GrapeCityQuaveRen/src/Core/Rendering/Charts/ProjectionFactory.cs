@@ -81,11 +81,9 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 
             private PointF ProjectSinusoidal(double λ, double φ)
             {
-                // Unlike the Bonne branch, this result stays in radians and is not scaled back by
-                // 180/π.
                 double num = λ * Math.Cos(φ);
                 double y = φ;
-                return new PointF((float)num, (float)y);
+                return new PointF((float)(num * 57.29577951308232), (float)(y * 57.29577951308232));
             }
         }
         private class Eckert1Projection : ProjectionFactory.MapProjectionBase

@@ -82,9 +82,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Map
 				var x = λ * Math.Cos(φ);
 				var y = φ;
 
-				// Unlike the other branches, the result stays in radians and is not scaled by
-				// DegreesInRad, so its units differ from the general Bonne case.
-				return new PointF((float)(x), (float)(y));
+				return new PointF((float)(x * DegreesInRad), (float)(y * DegreesInRad));
 			}
 		}
 

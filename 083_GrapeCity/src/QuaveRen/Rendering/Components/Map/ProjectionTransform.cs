@@ -344,6 +344,8 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Map
 			{
 				var x = λ * System.Math.Cos(φ);
 				var y = φ;
+				x *= DegreesInRad;
+				y *= DegreesInRad;
 				return new GrapeCity.QuaveRen.Extensibility.Drawing.PointFEx((float)x, (float)y);
 			}
 		}
