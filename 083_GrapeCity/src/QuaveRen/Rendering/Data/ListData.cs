@@ -21,7 +21,7 @@ namespace GrapeCity.QuaveRen.Rendering.Data
 		public DataTree<object>.List Region { get; private set; }
 
 		public ListData(Enterprise.Data.DataEngine.Def.List def, DataTree<object>.List region, IEvaluationContext evaluationContext, IDataScope parent = null)
-			: base(def.Content, region.Scope, evaluationContext, parent)
+			: base(def.Content, region.Scope, evaluationContext, parent == null ? null : new[] { parent })
 		{
 			if (def == null)
 				throw new ArgumentNullException(nameof (def));

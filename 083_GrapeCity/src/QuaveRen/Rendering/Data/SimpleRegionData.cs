@@ -12,7 +12,7 @@ namespace GrapeCity.QuaveRen.Rendering.Data
 		private readonly string _name;
 
 		public SimpleRegionData(string name, Content content, DataTree<object>.Scope scope, IEvaluationContext evaluationContext, IDataScope parent = null, IDataScopeInternal parentLevel = null)
-			:base(content, scope, evaluationContext, parent)
+			:base(content, scope, evaluationContext, parent == null ? null : new[] { parent })
 		{
 			_name = name;
 			ParentLevel = parentLevel;

@@ -11,7 +11,7 @@ namespace GrapeCity.QuaveRen.Rendering.Data
 	internal sealed class SubreportData : DataScopeBase
 	{
 		public SubreportData(Subreport def, DataTree<object>.List region, IEvaluationContext evaluationContext, IDataScope parent)
-			: base(def.Content, region.Scope, evaluationContext, parent)
+			: base(def.Content, region.Scope, evaluationContext, new[] { parent })
 		{
 			Definition = def;
 			Region = region;
