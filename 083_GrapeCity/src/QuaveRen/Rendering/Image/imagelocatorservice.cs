@@ -193,7 +193,14 @@ namespace GrapeCity.QuaveRen.Rendering.Image
                     }
                     else
                     {
-                        bytes = File.ReadAllBytes(imageName);
+                        try
+                        {
+                            bytes = File.ReadAllBytes(imageName);
+                        }
+                        catch (Exception)
+                        {
+                            DiagContext.Data.TraceError("Utils.GetImageData: error reading image data.");
+                        }
                     }
                     break;
                 case ImageSource.Embedded:
