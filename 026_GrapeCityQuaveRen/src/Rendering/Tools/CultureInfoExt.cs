@@ -38,12 +38,12 @@ namespace GrapeCity.QuaveRen.Rendering.Tools
 				bool isCurrentCalendar;
 				var optionalCalendar = GetOptionalCalendar(culture, calendarName, out isCurrentCalendar);
 				// The culture is left as it is when the name matches none of its optional
-				// calendars, when that calendar is already in use, or when its DateTimeFormat is
-				// read-only.
-				if (optionalCalendar != null && (isCurrentCalendar == false && !culture.DateTimeFormat.IsReadOnly))
+				// calendars or when that calendar is already in use.
+				if (optionalCalendar != null && isCurrentCalendar == false)
 				{
-					// Setting the calendar on a clone keeps the caller's culture object unchanged;
-					// callers must use the returned instance.
+					// Setting the calendar on a clone, which is writable even when the culture is
+					// read-only, keeps the caller's culture object unchanged; callers must use the
+					// returned instance.
 					culture = (CultureInfo) culture.Clone();
 					culture.DateTimeFormat.Calendar = optionalCalendar;
 				}

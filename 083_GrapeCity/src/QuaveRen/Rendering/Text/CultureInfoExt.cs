@@ -21,9 +21,10 @@ namespace GrapeCity.QuaveRen.Rendering.Text
 			// Don't clone invariant culture
 			if (newCalendar != null && !isCurrentCalendar)
 			{
-				// A read-only format cannot take a new calendar, so the failure is reported and
-				// the original culture is returned.
-				if (culture.DateTimeFormat.IsReadOnly)
+				// A read-only format cannot take a new calendar, so if even the clone is read-only
+				// the failure is reported and the original culture is returned.
+				CultureInfo clone = (CultureInfo)culture.Clone();
+				if (clone.DateTimeFormat.IsReadOnly)
 				{
 					DiagContext.Layout.Fail("Can't use calendar with the specified language");
 				}
@@ -31,7 +32,7 @@ namespace GrapeCity.QuaveRen.Rendering.Text
 				{
 					// Cloning first keeps the caller's culture unchanged; only the copy gets the
 					// new calendar.
-					culture = (CultureInfo)culture.Clone();
+					culture = clone;
 					culture.DateTimeFormat.Calendar = newCalendar;
 				}
 			}
