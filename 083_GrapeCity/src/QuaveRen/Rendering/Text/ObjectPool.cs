@@ -51,7 +51,8 @@ namespace GrapeCity.QuaveRen.Rendering.Text
                     _pool[key] = new WeakReference(obj);
                     // Eviction is oldest-inserted first, not least-recently used. At most one
                     // entry is removed, which brings the count back to the limit.
-                    if (_pool.Count > _limit) RemoveOne();
+                    // The evicted object is left undisposed, since a caller may still hold it.
+                    if (_pool.Count > _limit) _pool.Remove(_queue.Dequeue());
                     return obj;
                 }
             }
