@@ -386,8 +386,9 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
             // content, and they go after the known elements.
             if (customReportItem.InnerXml != null && customReportItem.InnerXml.Length > 0)
             {
-                var xtr = new XmlTextReader(new StringReader(customReportItem.InnerXml));
-                while (xtr.Read())
+                var xtr = new XmlTextReader(customReportItem.InnerXml, XmlNodeType.Element, null);
+                xtr.Read();
+                while (!xtr.EOF)
                     writer.WriteNode(xtr, true);
                 xtr.Close();
             }

@@ -608,8 +608,9 @@ namespace GrapeCity.QuaveRen.ReportObjectModel.Rdl.Surrogates
 			// tag, whatever their position in the source.
 			if (customReportItem.InnerXml != null && customReportItem.InnerXml.Length > 0)
 			{
-				var xr = new XmlTextReader(new StringReader(customReportItem.InnerXml));
-				while (xr.Read())
+				var xr = new XmlTextReader(customReportItem.InnerXml, XmlNodeType.Element, null);
+				xr.Read();
+				while (!xr.EOF)
 					writer.WriteNode(xr, true);
 				xr.Close();
 			}
