@@ -33,8 +33,10 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
             if (reader.IsEmptyElement)
                 return dataGrouping;
 
-            while (reader.Read())
+            bool skipped = false;
+            while (skipped || reader.Read())
             {
+                skipped = false;
                 if (reader.NodeType == XmlNodeType.Element)
                 {
                     var localName = reader.LocalName;
@@ -98,6 +100,7 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
                             break;
                         default:
                             reader.Skip();
+                            skipped = true;
                             break;
                     }
                 }

@@ -42,8 +42,10 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 				return nDG;
 			}
 			
-			while (reader.Read())
+			bool skipped = false;
+			while (skipped || reader.Read())
 			{
+				skipped = false;
 				string localName = reader.LocalName;
 				switch (reader.NodeType)
 				{
@@ -115,6 +117,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 									break;
 								default:
 									reader.Skip();
+									skipped = true;
 									break;
 							}
 						}

@@ -37,8 +37,10 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 			if (reader.IsEmptyElement)
 				return dataGrouping;
 
-			while (reader.Read())
+			bool skipped = false;
+			while (skipped || reader.Read())
 			{
+				skipped = false;
 				switch (reader.NodeType)
 				{
 					case System.Xml.XmlNodeType.Element:
@@ -111,6 +113,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 								break;
 							default:
 								reader.Skip();
+								skipped = true;
 								break;
 						}
 						break;

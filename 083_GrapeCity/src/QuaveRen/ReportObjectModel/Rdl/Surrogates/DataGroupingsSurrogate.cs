@@ -74,8 +74,10 @@ protected override object OnRead(ManagedXmlReader reader)
 			if (reader.IsEmptyElement)
 				return dataGrouping;
 
-			while (reader.Read())
+			bool skipped = false;
+			while (skipped || reader.Read())
 			{
+				skipped = false;
 				if (reader.NodeType != XmlNodeType.Element)
 				{
 					if (reader.NodeType == XmlNodeType.EndElement && "DataGrouping" == reader.LocalName)
@@ -206,6 +208,7 @@ protected override object OnRead(ManagedXmlReader reader)
 					}
                     default:
                         reader.Skip();
+                        skipped = true;
                         break;
 				}
             }
