@@ -123,14 +123,19 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
 				return item;
 
 			string name = reader.LocalName;
-			while (reader.Read())
+			var skipped = false;
+			while (skipped || reader.Read())
 			{
+				skipped = false;
 				if (reader.NodeType == XmlNodeType.EndElement && reader.LocalName == name)
 					break;
 				if (reader.NodeType == XmlNodeType.Element)
 				{
 					if (!readNodeHandler(item, reader, this))
+					{
 						reader.Skip();
+						skipped = true;
+					}
 					if (reader.NodeType == XmlNodeType.EndElement && reader.LocalName == name)
 						break;
 				}

@@ -308,8 +308,11 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
             // children.
             var elementName = reader.LocalName;
 
-            while (reader.Read())
+            // Skip already leaves the reader on the next node, so that node is not read past.
+            var skipped = false;
+            while (skipped || reader.Read())
             {
+                skipped = false;
                 if (reader.NodeType == XmlNodeType.EndElement &&
                     reader.LocalName == elementName)
                 {
@@ -322,6 +325,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
                     if (!readNodeHandler(item, reader, this))
                     {
                         reader.Skip();
+                        skipped = true;
                     }
 
                     if (reader.NodeType == XmlNodeType.EndElement &&

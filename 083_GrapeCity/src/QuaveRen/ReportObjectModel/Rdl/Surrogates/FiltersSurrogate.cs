@@ -42,8 +42,10 @@ namespace GrapeCity.QuaveRen.ReportObjectModel.Rdl.Surrogates
 					// Every child element of Filters starts a new Filter, which is added once its
 					// Filter end tag is reached.
 					var filter = new Filter();
-					while (reader.Read())
+					var skipped = false;
+					while (skipped || reader.Read())
 					{
+						skipped = false;
 						if (reader.NodeType == XmlNodeType.Element)
 						{
 							_lineNumber = reader.LineNumber;
@@ -85,6 +87,7 @@ namespace GrapeCity.QuaveRen.ReportObjectModel.Rdl.Surrogates
 							// Skip passes over the whole unknown element, including its children,
 							// so they are not taken as Filter fields.
 							reader.Skip();
+							skipped = true;
 						}
 						else if (reader.NodeType == XmlNodeType.EndElement)
 						{
