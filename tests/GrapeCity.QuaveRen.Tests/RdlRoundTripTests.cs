@@ -156,6 +156,38 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.Equal("City", member.ChildMember.Group.Name);
 		}
 
+		[Fact]
+		public void MatrixRowWithEmptyFirstCellKeepsItsOtherCellsWhenSaved()
+		{
+			var report = Load(string.Format(BodyOnly, "<Matrix Name=\"Sales\"><DataSetName>OrderLines</DataSetName>"
+				+ "<MatrixColumns><MatrixColumn><Width>1in</Width></MatrixColumn><MatrixColumn><Width>1in</Width></MatrixColumn></MatrixColumns>"
+				+ "<ColumnGroupings><ColumnGrouping><Height>0.25in</Height><StaticColumns>"
+				+ "<StaticColumn><ReportItems><Textbox Name=\"Count\"><Value>Count</Value></Textbox></ReportItems></StaticColumn>"
+				+ "<StaticColumn><ReportItems><Textbox Name=\"Sum\"><Value>Sum</Value></Textbox></ReportItems></StaticColumn>"
+				+ "</StaticColumns></ColumnGrouping></ColumnGroupings>"
+				+ "<RowGroupings><RowGrouping><Width>1in</Width><DynamicRows><Grouping Name=\"Customer\"><GroupExpressions><GroupExpression>=Fields!Customer.Value</GroupExpression></GroupExpressions></Grouping>"
+				+ "<ReportItems><Textbox Name=\"CustomerName\"><Value>=Fields!Customer.Value</Value></Textbox></ReportItems></DynamicRows></RowGrouping></RowGroupings>"
+				+ "<MatrixRows><MatrixRow><Height>0.25in</Height><MatrixCells><MatrixCell />"
+				+ "<MatrixCell><ReportItems><Textbox Name=\"Amount\"><Value>=Sum(Fields!Amount.Value)</Value></Textbox></ReportItems></MatrixCell>"
+				+ "</MatrixCells></MatrixRow></MatrixRows></Matrix>"));
+
+			var cells = Load(Save(report)).Body.ReportItems.OfType<Matrix>().Single().MatrixRows[0].MatrixCells;
+			Assert.Equal(2, cells.Count);
+			Assert.Equal("Amount", cells[1].ReportItems.OfType<TextBox>().Single().Name);
+		}
+
+		[Fact]
+		public void EmptyLocalizationResourceLeavesTheRestOfTheReport()
+		{
+			var report = Load("<Report xmlns=\"http://schemas.microsoft.com/sqlserver/reporting/2005/01/reportdefinition\"><LocalizationResources>"
+				+ "<LocalizationResource Language=\"de\" />"
+				+ "<LocalizationResource Language=\"fr\"><Data><Name>Total.Value</Name><Value>Somme</Value></Data></LocalizationResource>"
+				+ "</LocalizationResources><Body><ReportItems><Textbox Name=\"Total\"><Value>Sum</Value></Textbox></ReportItems><Height>1in</Height></Body><Width>6.5in</Width></Report>");
+
+			Assert.Equal("Somme", report.LocalizationResources["fr"].GetResourceValue("Total.Value"));
+			Assert.Equal("Total", report.Body.ReportItems.OfType<TextBox>().Single().Name);
+		}
+
 		[Theory]
 		[InlineData("<Document xmlns=\"http://schemas.microsoft.com/sqlserver/reporting/2005/01/reportdefinition\" />", PersistenceException.ErrorCodes.UnrecognizedFileFormat)]
 		[InlineData("<Report><Width>1in</Width></Report>", PersistenceException.ErrorCodes.MissingNamespaceURI)]

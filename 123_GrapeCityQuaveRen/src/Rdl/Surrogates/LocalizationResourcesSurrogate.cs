@@ -61,9 +61,12 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
 		private void ReadLocalizationResources(ManagedXmlReader reader, LocalizationResourceCollection resources)
 		{
 			var startNodeName = reader.LocalName;
+			// Skip already leaves the reader on the next node, so that node is not read past.
+			var skipped = false;
 
-			while (reader.Read())
+			while (skipped || reader.Read())
 			{
+				skipped = false;
 				if (reader.NodeType == XmlNodeType.Element)
 				{
 					if (reader.LocalName == "LocalizationResource")
@@ -72,12 +75,18 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
 						// A resource with no Language attribute cannot be keyed, so it is skipped
 						// together with its contents.
 						if (string.IsNullOrEmpty(culture)) 
+						{
 							reader.Skip();
+							skipped = true;
+						}
 						else
 							ReadLocalizationResource(reader, resources[culture]);
 					}
 					else
+					{
 						reader.Skip();
+						skipped = true;
+					}
 				}
 				else if (reader.NodeType == XmlNodeType.EndElement && reader.LocalName == startNodeName)
 					break;
@@ -86,6 +95,9 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
 
 		private void ReadLocalizationResource(ManagedXmlReader reader, LocalizationResource resource)
 		{
+			// An empty resource has no end tag and holds no data.
+			if (reader.IsEmptyElement)
+				return;
 			var startNodeName = reader.LocalName;
 
 			while (reader.Read())
@@ -104,6 +116,9 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
 
 		private void ReadLocalizationResourceData(ManagedXmlReader reader, LocalizationResource resource)
 		{
+			// An empty element has no end tag and holds no data.
+			if (reader.IsEmptyElement)
+				return;
 			var startNodeName = reader.LocalName;
 
 			string name = null;

@@ -51,8 +51,11 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 		private void ReadResources(NamespaceMappingXmlReader reader, LocalizationResourceCollection resources)
 		{
 			string elementName = reader.LocalName;
-			while (reader.Read())
+			// Skip already leaves the reader on the next node, so that node is not read past.
+			bool skipped = false;
+			while (skipped || reader.Read())
 			{
+				skipped = false;
 				var nodeType = reader.NodeType;
 				if (nodeType != XmlNodeType.Element)
 				{
@@ -70,6 +73,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 					if (string.IsNullOrEmpty(language))
 					{
 						reader.Skip();
+						skipped = true;
 						continue;
 					}
 					// The collection indexer is used for each language, so two elements with the
@@ -78,11 +82,17 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 					continue;
 				}
 				reader.Skip();
+				skipped = true;
 			}
 		}
 
 		private void ReadResource(NamespaceMappingXmlReader reader, LocalizationResource resource)
 		{
+			// An empty element has no end tag and holds no data.
+			if (reader.IsEmptyElement)
+			{
+				return;
+			}
 			string elementName = reader.LocalName;
 			while (reader.Read())
 			{
@@ -106,6 +116,11 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 
 		private void ReadData(NamespaceMappingXmlReader reader, LocalizationResource resource)
 		{
+			// An empty element has no end tag and holds no data.
+			if (reader.IsEmptyElement)
+			{
+				return;
+			}
 			string elementName = reader.LocalName;
 			string name = null;
 			// Value defaults to an empty string, so a Data element missing Value still adds an

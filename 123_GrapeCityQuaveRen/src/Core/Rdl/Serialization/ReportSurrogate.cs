@@ -567,8 +567,11 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
             // it.
             if (xmlr.IsEmptyElement)
                 return;
-            while (xmlr.Read())
+            // Skip already leaves the reader on the next node, so that node is not read past.
+            var skipped = false;
+            while (skipped || xmlr.Read())
             {
+                skipped = false;
                 if (xmlr.NodeType == XmlNodeType.Element)
                 {
                     if (xmlr.LocalName == "LocalizationResource")
@@ -579,6 +582,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
                         if (string.IsNullOrEmpty(lang))
                         {
                             xmlr.Skip();
+                            skipped = true;
                             continue;
                         }
                         // The indexer is given the language and yields the resource to fill;
@@ -588,6 +592,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
                     else
                     {
                         xmlr.Skip();
+                        skipped = true;
                     }
                 }
                 else if (xmlr.NodeType == XmlNodeType.EndElement && xmlr.LocalName == name)
@@ -599,6 +604,9 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 
         void ReadLocalizationResource(NamespaceMappingXmlReader xmlr, LocalizationResource resource)
         {
+            // An empty element has no end tag and holds no data.
+            if (xmlr.IsEmptyElement)
+                return;
             var name = xmlr.LocalName;
             while (xmlr.Read())
             {
@@ -627,6 +635,9 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
             // as an empty string.
             string key = null;
             string value = string.Empty;
+            // An empty element has no end tag and holds no data.
+            if (xmlr.IsEmptyElement)
+                return;
             while (xmlr.Read())
             {
                 if (xmlr.NodeType == XmlNodeType.Element)

@@ -74,22 +74,27 @@ namespace GrapeCity.QuaveRen.ReportObjectModel.Rdl.Surrogates
 			// The reader sits on the opening LocalizationResources element; its name ends the loop
 			// below so that siblings after the closing tag are left unread.
 			string elementName = reader.LocalName;
+			// Skip already leaves the reader on the next node, so that node is not read past.
+			bool skipped = false;
 
-			while (reader.Read()) {
+			while (skipped || reader.Read()) {
+				skipped = false;
 				if (reader.NodeType == XmlNodeType.Element) {
 					switch (reader.LocalName) {
 						case "LocalizationResource":
 							string culture = reader.GetAttribute("Language");
 							// A resource without a Language attribute is skipped whole, children
 							// included, since it has no culture to file its data under.
-							if (string.IsNullOrEmpty(culture))
+							if (string.IsNullOrEmpty(culture)) {
 								reader.Skip();
-							else
+								skipped = true;
+							} else
 								ReadLocalizationResource(reader, resources[culture]);
 							break;
 						default:
 							Manager.RegisterWarning("Unexpected node for LocalizationResources: {0},", reader.LocalName);
 							reader.Skip();
+							skipped = true;
 							break;
 					}
 				} else if (reader.NodeType == XmlNodeType.EndElement && reader.LocalName == elementName) {
@@ -109,13 +114,18 @@ namespace GrapeCity.QuaveRen.ReportObjectModel.Rdl.Surrogates
 
 			Manager.RegisterVerbose("Begin ReadLocalizationResource");
 
+			// An empty resource has no end tag and holds no data.
+			if (reader.IsEmptyElement)
+				return;
+
 			string elementName = reader.LocalName;
 
 			while (reader.Read()) {
 				if (reader.NodeType == XmlNodeType.Element) {
 					switch (reader.LocalName) {
 						case "Data":
-							ReadLocalizationResourceData(reader, resource);
+							if (!reader.IsEmptyElement)
+								ReadLocalizationResourceData(reader, resource);
 							break;
 						default:
 							Manager.RegisterWarning("Unexpected node for LocalizationResource: {0},", reader.LocalName);
