@@ -173,7 +173,8 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
 					}
 					// The single item's location is reset because its position comes from its
 					// place in the matrix, not from stored coordinates.
-					ResetLocation(dynamicItem.ReportItems[0]);
+					if (dynamicItem.ReportItems.Count > 0)
+						ResetLocation(dynamicItem.ReportItems[0]);
 					break;
 				case "Visibility":
 					dynamicItem.Visibility = surr.ReadUsingSurrogate<Visibility>(reader);
@@ -275,7 +276,8 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
 					{
 						throw new ReportDefinitionException("The matrix MatrixCell contains multiple controls.  The matrix MatrixCell must contain only one control.");
 					}
-					ResetLocation(matrixCell.ReportItems[0]);
+					if (matrixCell.ReportItems.Count > 0)
+						ResetLocation(matrixCell.ReportItems[0]);
 					break;
 				default:
 					return false;
@@ -535,12 +537,10 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
 
 		void WriteMatrixCells(MatrixCellCollection matrixCells, XmlWriter writer)
 		{
-			// Only the first cell is checked. If it has no report items, the whole MatrixCells
-			// element is left out, even when later cells have items. If it has items, every cell
-			// gets a MatrixCell element, and empty cells are written as empty elements so cell
-			// positions are kept.
-			if (matrixCells == null || matrixCells.Count == 0 || matrixCells[0].ReportItems == null ||
-			    matrixCells[0].ReportItems.Count == 0)
+			// If no cell has report items, the whole MatrixCells element is left out. Otherwise
+			// every cell gets a MatrixCell element, and empty cells are written as empty elements
+			// so cell positions are kept.
+			if (matrixCells == null || !matrixCells.Any(c => c.ReportItems != null && c.ReportItems.Count > 0))
 				return;
 
 			writer.WriteStartElement("MatrixCells");

@@ -138,11 +138,10 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
                                                                 throw new ReportDefinitionException("The matrix MatrixCell contains multiple controls.  The matrix MatrixCell must contain only one control.");
                                                             }
 
-                                                            // Only reached when the collection is non-empty:
-                                                            // ReadSurrogateNamed returning null adds nothing,
-                                                            // and an empty ReportItems element would make this
-                                                            // index throw rather than report a definition error.
-                                                            RdlSerializer.ResetGeometry(matrixCell.ReportItems[0]);
+                                                            // An empty ReportItems element, or ReadSurrogateNamed
+                                                            // returning null, leaves the cell without a control.
+                                                            if (matrixCell.ReportItems.Count > 0)
+                                                                RdlSerializer.ResetGeometry(matrixCell.ReportItems[0]);
                                                             return true;
                                                         }
                                                         return false;
@@ -294,7 +293,8 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
                                 throw new ReportDefinitionException("The matrix DynamicRow or DynamicColumn contains multiple controls.  The matrix DynamicRow and DynamicColum must contain only one control.");
                             }
 
-                            RdlSerializer.ResetGeometry(dymanicrowscolumns.ReportItems[0]);
+                            if (dymanicrowscolumns.ReportItems.Count > 0)
+                                RdlSerializer.ResetGeometry(dymanicrowscolumns.ReportItems[0]);
                             return true;
 
                         case "Visibility":
@@ -641,11 +641,10 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
         void WriteMatrixCells(MatrixCellCollection matrixcells, XmlWriter writer)
         {
             if (matrixcells == null || matrixcells.Count == 0) return;
-            // Only the first cell is checked: if it is empty the whole MatrixCells element is
-            // omitted, even when later cells hold items; otherwise every cell is written, empty
-            // ones as bare MatrixCell elements, which keeps the cell count equal to the column
-            // count.
-            if (matrixcells[0].ReportItems == null || matrixcells[0].ReportItems.Count==0) return;
+            // If no cell holds items the whole MatrixCells element is omitted; otherwise every
+            // cell is written, empty ones as bare MatrixCell elements, which keeps the cell count
+            // equal to the column count.
+            if (!matrixcells.Any(c => c.ReportItems != null && c.ReportItems.Count > 0)) return;
             writer.WriteStartElement("MatrixCells");
             foreach (var matrixcell in matrixcells)
             {

@@ -445,11 +445,10 @@ namespace GrapeCity.QuaveRen.ReportObjectModel.Rdl.Surrogates
 									Manager.Context.Push(dynamicItem.ReportItems);
 									reportItemsSurr.Read(reader);
 
-									bool onlyOneReportItem = true;
+									bool onlyOneReportItem = dynamicItem.ReportItems.Count == 1;
 
 									// More than one control raises a diagnostic; with zero
-									// controls the index below would be out of range, since the
-									// flag stays true.
+									// controls the flag is false and no item is repositioned.
 									if (dynamicItem.ReportItems.Count > 1)
 									{
 										onlyOneReportItem = false;
@@ -774,7 +773,7 @@ namespace GrapeCity.QuaveRen.ReportObjectModel.Rdl.Surrogates
 												Manager.Context.Push(matrixCell.ReportItems);
 												reportItemsSurr.Read(reader);
 
-												bool onlyOneReportItem = true;
+												bool onlyOneReportItem = matrixCell.ReportItems.Count == 1;
 												if (matrixCell.ReportItems.Count > 1)
 												{
 													onlyOneReportItem = false;
@@ -1436,9 +1435,8 @@ namespace GrapeCity.QuaveRen.ReportObjectModel.Rdl.Surrogates
 				return;
 			}
 
-			// Only the first cell is checked: if it has no controls the whole MatrixCells element
-			// is left out, even when later cells hold controls.
-			if(matrixCells[0].ReportItems == null || matrixCells[0].ReportItems.Count == 0)
+			// If no cell has controls the whole MatrixCells element is left out.
+			if(!HasCellItems(matrixCells))
 			{
 				Manager.RegisterVerbose("MatixCells ReportItems are empty");
 				return;
@@ -1466,6 +1464,14 @@ namespace GrapeCity.QuaveRen.ReportObjectModel.Rdl.Surrogates
 
 			Manager.RegisterVerbose("End WriteMatrixCells");
 		} //End WriteMatrixCells
+
+		private static bool HasCellItems(MatrixCellCollection matrixCells)
+		{
+			foreach (MatrixCell cell in matrixCells)
+				if (cell.ReportItems != null && cell.ReportItems.Count > 0)
+					return true;
+			return false;
+		}
 
 		/// <summary>
 		/// Writes the matrix row groupings.
