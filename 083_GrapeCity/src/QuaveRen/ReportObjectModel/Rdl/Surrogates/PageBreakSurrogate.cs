@@ -75,6 +75,8 @@ namespace GrapeCity.QuaveRen.ReportObjectModel.Rdl.Surrogates
                             default:
                                 Manager.RegisterWarning("Unexpected node for PageBreak: {0},", reader.LocalName);
                                 reader.Skip();
+                                if (reader.NodeType == XmlNodeType.EndElement && reader.LocalName == ElementName)
+                                    goto End;
                                 break;
                         }
                         break;
