@@ -28,9 +28,9 @@ namespace GrapeCity.QuaveRen.ReportObjectModel.Rdl.Surrogates
 		{
 			var container = (Container)rectangleBase;
 
-			// Reports newer than the 2005 format start with KeepTogether off, and this reset runs
-			// on every child element, so it must come before the switch sets a read value.
-			if (reader.RdlVersion() > 2005)
+			// Reports newer than the 2005 format start with KeepTogether off; this reset runs only
+			// while the default is still on, so a value read from an earlier child element is kept.
+			if (reader.RdlVersion() > 2005 && container.KeepTogetherDefault)
 			{
 				container.KeepTogether = false;
 				container.KeepTogetherDefault = false;
