@@ -419,6 +419,9 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
             string elementName = reader.LocalName;
             ParameterValueCollection parameterValues = new ParameterValueCollection();
 
+            if (reader.IsEmptyElement)
+                return parameterValues;
+
             // Each child element is taken to be a ParameterValue; its own element name is not
             // checked.
             while (reader.Read())

@@ -482,6 +482,11 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 
 			GrapeCity.QuaveRen.PageReportModel.ParameterValueCollection values = new GrapeCity.QuaveRen.PageReportModel.ParameterValueCollection();
 
+			if (a.IsEmptyElement)
+			{
+				return values;
+			}
+
 			while (a.Read())
 			{
 				if (a.NodeType == XmlNodeType.Element)

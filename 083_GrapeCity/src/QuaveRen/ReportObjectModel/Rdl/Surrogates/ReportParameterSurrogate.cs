@@ -390,6 +390,9 @@ namespace GrapeCity.QuaveRen.ReportObjectModel.Rdl.Surrogates
             string elementName = reader.LocalName;
             ParameterValueCollection parameterValues = new ParameterValueCollection();
 
+            if (reader.IsEmptyElement)
+                return parameterValues;
+
             while (reader.Read())
             {
                 if (reader.NodeType == XmlNodeType.Element)
