@@ -20,6 +20,8 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
 			// The element name is captured before reading so the loop stops at this element's own
 			// end tag, not at the end tag of a nested child.
 			var endElementName = reader.LocalName;
+			if (reader.IsEmptyElement)
+				return;
 			while (reader.Read())
 			{
 				if (reader.NodeType == XmlNodeType.Element)
@@ -46,6 +48,8 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
 		private void ReadBorderStyle(ManagedXmlReader reader, BorderStyle parent)
 		{
 			var endElementName = reader.LocalName;
+			if (reader.IsEmptyElement)
+				return;
 			while (reader.Read())
 			{
 				if (reader.NodeType == XmlNodeType.Element)
@@ -70,6 +74,8 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
 		private void ReadBorderColor(ManagedXmlReader reader, BorderColor parent)
 		{
 			var endElementName = reader.LocalName;
+			if (reader.IsEmptyElement)
+				return;
 			while (reader.Read())
 			{
 				if (reader.NodeType == XmlNodeType.Element)

@@ -31,6 +31,8 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 			Manager.RegisterVerbose("Begin ReadBorderColorStyleWidth for {0}", reader.LocalName);
 
 			string localName = reader.LocalName;
+			if (reader.IsEmptyElement)
+				return;
 			while (reader.Read())
 			{
 				if (reader.NodeType == XmlNodeType.Element)
@@ -65,6 +67,8 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 			Manager.RegisterVerbose("Begin ReadBorderColorStyleWidth for {0}", reader.LocalName);
 
 			string localName = reader.LocalName;
+			if (reader.IsEmptyElement)
+				return;
 			while (reader.Read())
 			{
 				if (reader.NodeType == XmlNodeType.Element)
@@ -95,6 +99,8 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 			Manager.RegisterVerbose("Begin ReadBorderColorStyleWidth for {0}", reader.LocalName);
 
 			string localName = reader.LocalName;
+			if (reader.IsEmptyElement)
+				return;
 			while (reader.Read())
 			{
 				if (reader.NodeType == XmlNodeType.Element)

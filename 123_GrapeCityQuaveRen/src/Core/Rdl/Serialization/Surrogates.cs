@@ -16,6 +16,8 @@ internal sealed class ScriptSurrogate : ReportElementSerializer<Style>
         // Keep the element's own name so the loop ends at its matching end tag, not at the end of
         // a nested child.
         string localName = reader.LocalName;
+        if (reader.IsEmptyElement)
+            return;
         while (reader.Read())
         {
             if (reader.NodeType == XmlNodeType.EndElement && reader.LocalName == localName)
@@ -42,6 +44,8 @@ internal sealed class ScriptSurrogate : ReportElementSerializer<Style>
     private void PhraseBorderStyle(NamespaceMappingXmlReader reader, BorderStyle borderStyle)
     {
         string localName = reader.LocalName;
+        if (reader.IsEmptyElement)
+            return;
         while (reader.Read())
         {
             if (reader.NodeType == XmlNodeType.EndElement && reader.LocalName == localName)
@@ -66,6 +70,8 @@ internal sealed class ScriptSurrogate : ReportElementSerializer<Style>
     private void PhraseBorderColor(NamespaceMappingXmlReader reader, BorderColor borderColor)
     {
         string localName = reader.LocalName;
+        if (reader.IsEmptyElement)
+            return;
         while (reader.Read())
         {
             if (reader.NodeType == XmlNodeType.EndElement && reader.LocalName == localName)

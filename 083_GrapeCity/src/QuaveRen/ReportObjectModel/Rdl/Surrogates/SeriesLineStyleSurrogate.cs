@@ -28,6 +28,8 @@ namespace GrapeCity.QuaveRen.ReportObjectModel.Rdl.Surrogates
 			// The name is captured before reading on, because the loop stops at the end tag
 			// carrying this same name.
 			string elementName = reader.LocalName;
+			if (reader.IsEmptyElement)
+				return;
 			while (reader.Read())
 			{
 				if (reader.NodeType == XmlNodeType.Element)
@@ -60,6 +62,8 @@ namespace GrapeCity.QuaveRen.ReportObjectModel.Rdl.Surrogates
 		{
 			Manager.RegisterVerbose("Begin ReadBorderColorStyleWidth for {0}", reader.LocalName);
 			string elementName = reader.LocalName;
+			if (reader.IsEmptyElement)
+				return;
 			while (reader.Read())
 			{
 				if (reader.NodeType == XmlNodeType.Element)
@@ -90,6 +94,8 @@ namespace GrapeCity.QuaveRen.ReportObjectModel.Rdl.Surrogates
 		{
 			Manager.RegisterVerbose("Begin ReadBorderColorStyleWidth for {0}", reader.LocalName);
 			string elementName = reader.LocalName;
+			if (reader.IsEmptyElement)
+				return;
 			while (reader.Read())
 			{
 				if (reader.NodeType == XmlNodeType.Element)
