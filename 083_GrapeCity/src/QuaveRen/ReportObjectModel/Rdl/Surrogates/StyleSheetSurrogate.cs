@@ -51,7 +51,10 @@ namespace GrapeCity.QuaveRen.ReportObjectModel.Rdl.Surrogates
 		{
 			Manager.RegisterVerbose("Begin StyleSheet Surrogate OnRead");
 			StyleSheet styleSheet = new StyleSheet();
-			// A self-closing StyleSheet yields an empty sheet with AutoUpgrade left unset.
+			string startAutoUpgradeValue = reader.GetAttribute(AutoUpgradeAttributeName);
+			if (!string.IsNullOrEmpty(startAutoUpgradeValue))
+				styleSheet.AutoUpgrade = bool.Parse(startAutoUpgradeValue);
+			// A self-closing StyleSheet yields a sheet with no styles.
 			if (reader.IsEmptyElement)
 			{
 				return styleSheet;
