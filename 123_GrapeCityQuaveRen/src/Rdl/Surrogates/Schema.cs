@@ -290,10 +290,11 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
                     if (isDefaultValue(value))
                         return;
 
-                    // An enumerable value is written as a wrapper element named after the member,
-                    // holding one element per item. An enumerable with no items writes nothing.
+                    // An enumerable value other than a string is written as a wrapper element named
+                    // after the member, holding one element per item. An enumerable with no items
+                    // writes nothing.
                     var enumerable = value as System.Collections.IEnumerable;
-                    if (enumerable != null)
+                    if (enumerable != null && !(value is string))
                     {
                         object[] items = enumerable.Cast<object>().ToArray();
                         if (items.Length > 0)

@@ -214,9 +214,8 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 					var value = getter(obj);
 					if (isDefaultValue(value))
 						return;
-					// Strings also implement IEnumerable, so a string value is written as a
-					// wrapper of its chars rather than as text.
-					if (value is IEnumerable enumerable)
+					// Strings also implement IEnumerable, but a string value is written as text.
+					if (value is IEnumerable enumerable && !(value is string))
 					{
 						var items = enumerable.Cast<object>().ToArray();
 						// An empty collection writes no element at all.

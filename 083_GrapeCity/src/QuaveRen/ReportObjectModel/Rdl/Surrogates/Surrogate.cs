@@ -157,7 +157,7 @@ namespace GrapeCity.QuaveRen.ReportObjectModel.Rdl.Surrogates
 						var value = getter(obj);
 						if (isDefaultValue(value))
 							return;
-						if (value is System.Collections.IEnumerable)
+						if (value is System.Collections.IEnumerable && !(value is string))
 						{
 							var enumerable = value as System.Collections.IEnumerable;
 							var items = enumerable.Cast<object>().ToArray();
