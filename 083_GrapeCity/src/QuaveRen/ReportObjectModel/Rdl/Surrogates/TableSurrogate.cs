@@ -522,7 +522,8 @@ namespace GrapeCity.QuaveRen.ReportObjectModel.Rdl.Surrogates
                                             continue;
                                         }
                                         // Reset the cell location to a specific value
-                                        SurrogateBase.ResetLocation(tableCell.ReportItems[0]);
+                                        if (tableCell.ReportItems.Count > 0)
+                                            SurrogateBase.ResetLocation(tableCell.ReportItems[0]);
                                         break;
                                     default:
                                         Manager.RegisterWarning("Unexpected node for TableRow: {0},", reader.LocalName);
