@@ -375,7 +375,14 @@ namespace GrapeCity.QuaveRen.ReportObjectModel.Rdl.Surrogates
 							switch (reader.LocalName)
 							{
 								case "AutoMerge":
-									tablixCell.AutoMerge = reader.ReadBool();
+									try
+									{
+										tablixCell.AutoMerge = reader.ReadBool();
+									}
+									catch (FormatException)
+									{
+										SurrogateCommon.ProcessInvalidDataTypeError("AutoMerge", _lineNumber, _linePosition);
+									}
 									break;
 							}
 
