@@ -60,9 +60,11 @@ namespace GrapeCity.QuaveRen.ReportObjectModel.Rdl.Surrogates
             // tag.
             Manager.RegisterVerbose("Begin Visibility surrogate OnRead");
             PageReportModel.Visibility visibility = new PageReportModel.Visibility();
+            bool skipped = false;
 
-            while (reader.Read())
+            while (skipped || reader.Read())
             {
+                skipped = false;
                 if (reader.NodeType == XmlNodeType.Element)
                 {
                     // Position is captured before ReadString advances the reader, so validation
@@ -85,6 +87,7 @@ namespace GrapeCity.QuaveRen.ReportObjectModel.Rdl.Surrogates
                         default:
                             Manager.RegisterWarning("Unexpected node for Visibility: {0},", reader.LocalName);
                             reader.Skip();
+                            skipped = true;
                             break;
                     }
                 }
