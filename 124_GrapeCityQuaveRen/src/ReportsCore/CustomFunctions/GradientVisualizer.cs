@@ -106,7 +106,7 @@ namespace GrapeCity.QuaveRen.ReportsCore.CustomFunctions
             SizeF size = GetImageSize(area.Width, area.Height);
             if (size.IsEmpty)
                 return;
-            var gtype = GradientFromString(args[0].ToString());
+            var gtype = GradientFromString(args[0]?.ToString());
             var col1 = ColorFromStringWithDefault(args[1], Color.White);
             var col2 = ColorFromStringWithDefault(args[2], Color.Black);
             // A transparent end becomes the other colour with alpha 0, so the gradient fades out

@@ -102,7 +102,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 
                 // The three args are the gradient type name, the start colour and the end colour.
                 // The start colour defaults to white and the end colour to black.
-                GradientType gType = ConvertTypeNameToGradient(args[0].ToString());
+                GradientType gType = ConvertTypeNameToGradient(args[0]?.ToString());
 
                 Color clColor1 = ConvertToColor(args[1], Color.White);
                 Color clColor2 = ConvertToColor(args[2], Color.Black);

@@ -152,8 +152,8 @@ namespace GrapeCity.QuaveRen.ReportsCore.CustomFunctions
                 return null;
             }
 
-            // A null args[0] throws here, because only the array length was checked.
-            GradientType gradientType = GradientFromString(args[0].ToString());
+            // A null args[0] falls back to the default gradient type.
+            GradientType gradientType = GradientFromString(args[0]?.ToString());
             Color color1 = ColorFromStringWithDefault(args[1], Color.White);
             Color color2 = ColorFromStringWithDefault(args[2], Color.Black);
 
