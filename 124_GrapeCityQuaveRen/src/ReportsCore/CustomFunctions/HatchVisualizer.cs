@@ -44,7 +44,7 @@ namespace GrapeCity.QuaveRen.ReportsCore.CustomFunctions
             SizeF size = GetImageSize(area.Width, area.Height);
             if (size.IsEmpty)
                 return;
-            HatchStyleEx htype = HatchStyleFromString(args[0].ToString());
+            HatchStyleEx htype = HatchStyleFromString(args[0]?.ToString());
             Color col1 = ColorFromStringWithDefault(args[1], Color.White);
             Color col2 = ColorFromStringWithDefault(args[2], Color.Black);
             //+1 Scales to 'widen' small area to avoid gradient collapsing (e.g resulting in two colores) due to rounding.

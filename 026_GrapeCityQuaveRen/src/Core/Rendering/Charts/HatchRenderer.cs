@@ -67,7 +67,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 				// SizeF.IsEmpty is true only when both dimensions are zero, so a zero-width area
 				// with some height still gets filled.
 				if (imageSize.IsEmpty) return;
-				var style = ParseHatchStyle(args[0].ToString());
+				var style = ParseHatchStyle(args[0]?.ToString());
 				var bg = ParseColor(args[1], System.Drawing.Color.White);
 				var fg = ParseColor(args[2], System.Drawing.Color.Black);
 				// The fill extends one unit past the computed width and height.

@@ -116,8 +116,8 @@ namespace GrapeCity.QuaveRen.ReportsCore.CustomFunctions
                 return null;
             }
 
-            // A null args[0] throws here, because only the array length was checked.
-            var hatchStyle = HatchStyleFromString(args[0].ToString());
+            // A null args[0] gives the default Cross style.
+            var hatchStyle = HatchStyleFromString(args[0]?.ToString());
             var color1 = ColorFromStringWithDefault(args[1], Color.White);
             var color2 = ColorFromStringWithDefault(args[2], Color.Black);
 
