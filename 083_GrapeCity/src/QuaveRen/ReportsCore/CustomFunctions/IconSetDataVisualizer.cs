@@ -126,11 +126,14 @@ namespace GrapeCity.QuaveRen.ReportsCore.CustomFunctions
                 DiagContext.ReportObjectModel.Assert(image != null, "Unable to load BlankImage");
             }
             // A null image together with a null blank image throws here, after the assert.
-            image.Position = 0;
-            int imageLength = (int)image.Length;
-            var resultImage = new byte[imageLength];
-            image.Read(resultImage, 0, imageLength);
-            return resultImage;
+            lock (image)
+            {
+                image.Position = 0;
+                int imageLength = (int)image.Length;
+                var resultImage = new byte[imageLength];
+                image.Read(resultImage, 0, imageLength);
+                return resultImage;
+            }
         }
 
         // will return null if index is wrong or stripStream is null
