@@ -191,5 +191,19 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.Equal(GrapeCity.QuaveRen.Chart.Graphics.GradientType.Vertical,
 				editor.EditValue(null, null, GrapeCity.QuaveRen.Chart.Graphics.GradientType.Vertical));
 		}
+
+		/// <summary>The range bar panel's preview: a range bar given its own width and height is drawn that wide and that tall.</summary>
+		[Fact]
+		public void RangeBarPreviewIsDrawnWithItsWidthAndHeight()
+		{
+			var info = new GrapeCity.QuaveRen.Rendering.GraphicalRenderers.DataVisualizerInfo(GrapeCity.QuaveRen.Rendering.GraphicalRenderers.DataVisualizerType.RangeBar,
+				new object[] { 0, 10, "Red", "1in", "0.25in", 0, 10 });
+			using (var bitmap = new System.Drawing.Bitmap(GrapeCity.QuaveRen.ReportsCore.Tools.DataVisualizerInfoExtensions.GetImage(info, 200, 200, 96, 96).Stream))
+			{
+				// 1in by 0.25in at 96 dpi: the bar runs 96 px to the right through the middle of a band 24 px high.
+				Assert.Equal(System.Drawing.Color.Red.ToArgb(), bitmap.GetPixel(80, 12).ToArgb());
+				Assert.Equal(0, bitmap.GetPixel(12, 60).A);
+			}
+		}
 	}
 }

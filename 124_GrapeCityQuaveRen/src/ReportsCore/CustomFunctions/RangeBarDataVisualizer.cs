@@ -213,9 +213,7 @@ namespace GrapeCity.QuaveRen.ReportsCore.CustomFunctions
 						return size;
 					}
 
-					// The returned size takes height as its width and width as its height, so the
-					// explicit width and height arguments come out swapped.
-					return new SizeF(height.ToTwips(), width.ToTwips());
+					return new SizeF(width.ToTwips(), height.ToTwips());
 			}
 
 			if (imageWidth > 0 && imageHeight > 0)

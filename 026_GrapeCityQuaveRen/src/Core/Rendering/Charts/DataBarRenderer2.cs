@@ -244,9 +244,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                         return size;
                     }
 
-                    // Height goes into the Width slot and width into the Height slot here, unlike
-                    // the derived branch below.
-                    return new SizeF(height.ToTwips(), width.ToTwips());
+                    return new SizeF(width.ToTwips(), height.ToTwips());
 
                 default:
                     if (imageWidth <= 0 || imageHeight <= 0)

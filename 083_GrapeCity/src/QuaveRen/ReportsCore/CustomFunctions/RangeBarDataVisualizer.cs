@@ -265,9 +265,9 @@ namespace GrapeCity.QuaveRen.ReportsCore.CustomFunctions
                 if (!widthArgument.IsValid || !heightArgument.IsValid)
                     return empty;
 
-                // Note the argument order: height is passed first and width second to SizeFEx,
-                // unlike the fallback branch below.
-                return new GrapeCity.QuaveRen.Extensibility.Drawing.SizeFEx((float)heightArgument.ToInches() * 96, (float)widthArgument.ToInches() * 96);
+                // Width is passed first and height second to SizeFEx, as in the fallback branch
+                // below.
+                return new GrapeCity.QuaveRen.Extensibility.Drawing.SizeFEx((float)widthArgument.ToInches() * 96, (float)heightArgument.ToInches() * 96);
             }
 
             if (imageWidth > 0 && imageHeight > 0)
@@ -347,9 +347,9 @@ namespace GrapeCity.QuaveRen.ReportsCore.CustomFunctions
         }
 
         /// <summary>
-        /// Generate hash string from row data.
+        /// Generate hash string from row data and the available size.
         /// </summary>
-        public string GetImageHash(float width, float height) => DataVisualizerUtility.GetHash(this._functionName, this._data);
+        public string GetImageHash(float width, float height) => DataVisualizerUtility.GetHash(this._functionName, this._data) + "|" + width.ToString(CultureInfo.InvariantCulture) + "|" + height.ToString(CultureInfo.InvariantCulture);
 
         /// <inheritdoc />
         public byte[] GetImage(float width, float height) => EvalRangeBar(this._functionName, width, height, this._data);
