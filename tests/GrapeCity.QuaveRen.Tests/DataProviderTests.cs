@@ -132,6 +132,22 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.Throws<JsonDataProviderException>(() => ReadAll(missing, "$[*]"));
 		}
 
+		// A field that holds an object gives the object's JSON text, as one that holds an array does.
+		[Fact]
+		public void JsonFieldHoldingAnObjectGivesItsText()
+		{
+			using (var command = JsonConnection("6497=[{\"customer\":\"Alice\",\"address\":{\"city\":\"Oslo\"}}]").CreateCommand())
+			{
+				command.CommandText = "$[*]";
+				using (var reader = command.ExecuteReader())
+				{
+					int address = reader.GetOrdinal("address");
+					Assert.True(reader.Read());
+					Assert.Contains("Oslo", Convert.ToString(reader.GetValue(address)));
+				}
+			}
+		}
+
 		// A schema definition may refer to one declared before it at the same level, here at the
 		// schema's root. The schema's keywords are numbered strings too (1416 type, 1423
 		// properties, 1432 items, 1438 definitions, 1450 a reference, 1457 its prefix), and 6484

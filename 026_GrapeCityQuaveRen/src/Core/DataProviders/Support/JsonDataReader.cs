@@ -174,8 +174,8 @@ namespace GrapeCity.QuaveRen.Core.DataProviders.Support {
             if(token == null) return null;
             switch(token.Type) {
                 case JTokenType.Array:
-                    // Arrays are returned as their JSON text. Objects fall to the default and are
-                    // converted to string.
+                case JTokenType.Object:
+                    // Arrays and objects are returned as their JSON text.
                     return token.ToString();
                 case JTokenType.Boolean: return token.ToObject<bool>();
                 case JTokenType.Integer: return token.ToObject<long>();

@@ -68,6 +68,7 @@ namespace GrapeCity.QuaveRen.ReportsCore.Data.DataProviders.Json
                 case JTokenType.TimeSpan:
                     return jToken.ToObject<TimeSpan>();
                 case JTokenType.Array:
+                case JTokenType.Object:
                     return jToken.ToString();
                 default:
                     return jToken.ToObject<string>();
