@@ -73,14 +73,12 @@ namespace GrapeCity.QuaveRen.ReportsCore.DataBuilder
 
 		private static void RegisterMembersInteractivity( IEnumerable<TablixMember> members , Dictionary<TablixMember , Context> ctxs )
 		{
-			members.Where( m => m.TablixHeader.IfNotNull( th => th.CellContents )
-				.IfNotNull( cc => cc.ReportItem ) != null )
-			.ForEach( mbr =>
+			members.ForEach( mbr =>
 			{
 				var ri = mbr.TablixHeader.IfNotNull( th => th.CellContents )
 					.IfNotNull( cc => cc.ReportItem );
 				var ctx = ctxs[mbr];
-				if ( ctx != null )
+				if ( ri != null && ctx != null )
 				{
 					// A recursive, self-toggling member registers its header item for toggling and
 					// sorting on the group context itself; other headers only have their text
