@@ -10,7 +10,7 @@ using ChartParts = GrapeCity.QuaveRen.Rendering.Components.Chart.Items.ChartPart
 namespace GrapeCity.QuaveRen.ReportsCore.Rendering.Components.Chart.Graphics
 {
 	/// <summary>
-	/// Image map area, always a polygon. Coordinates holds four floats per rectangle: left, top,
+	/// Image map area, always a rectangle. Coordinates holds four floats per rectangle: left, top,
 	/// right, bottom.
 	/// </summary>
 	internal sealed class ChartPartArea : IImageMapArea
@@ -84,6 +84,6 @@ namespace GrapeCity.QuaveRen.ReportsCore.Rendering.Components.Chart.Graphics
 
 		public string Id => _id;
 
-		public ImageMapShape shape => ImageMapShape.Polygon;
+		public ImageMapShape shape => ImageMapShape.Rectangle;
 	}
 }
