@@ -302,7 +302,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Map.Data.Dbf
 
 						try
 						{
-							var val = GetString(index);
+							var val = GetString(index).Trim();
 
 							// A trailing '?' or an empty field means no value and yields DBNull
 							// rather than a parse error.
@@ -316,7 +316,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Map.Data.Dbf
 					case DbfType.Float:
 						try
 						{
-							var val = GetString(index);
+							var val = GetString(index).Trim();
 
 							return val.Length == 0 || val[val.Length - 1] == DbfConsts.NumericDbNull ? DBNull.Value : (object) double.Parse(val, NumberStyles.Float, CultureInfo.InvariantCulture);
 						}

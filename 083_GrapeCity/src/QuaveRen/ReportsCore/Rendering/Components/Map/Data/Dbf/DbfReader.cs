@@ -372,7 +372,7 @@ namespace GrapeCity.QuaveRen.ReportsCore.Rendering.Components.Map.Data.Dbf
 					case DbfType.Float:
 						try
 						{
-							var str = GetString(index);
+							var str = GetString(index).Trim();
 							// An empty value, or one ending in '?', is read as DBNull; spaces
 							// around the number are allowed by NumberStyles.Float.
 							return (str.Length == 0 || str[str.Length - 1] == DbfConsts.NumericDbNull)
@@ -386,7 +386,7 @@ namespace GrapeCity.QuaveRen.ReportsCore.Rendering.Components.Map.Data.Dbf
 					case DbfType.Numeric:
 						try
 						{
-							var str = GetString(index);
+							var str = GetString(index).Trim();
 							return (str.Length == 0 || str[str.Length - 1] == DbfConsts.NumericDbNull)
 								? (object)DBNull.Value
 								: decimal.Parse(str, NumberStyles.Float, CultureInfo.InvariantCulture);
