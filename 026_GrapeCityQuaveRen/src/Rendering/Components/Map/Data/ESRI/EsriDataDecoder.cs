@@ -241,9 +241,8 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Map.Data.ESRI
 
             public override void DecodeContent(byte[] data, ref int position)
             {
-                // The shape type was already read by Decode; this extra skip moves four more bytes
-                // forward.
-                position += IntSize;
+                // The shape type was already read by Decode; only the rest of the content is skipped.
+                position += Math.Max(0, ContentLength * 2 - IntSize);
             }
         }
 
@@ -356,15 +355,8 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Map.Data.ESRI
                 // in the bounds check.
                 NumPoints = ReadCount(data, ref position, 2 * DoubleSize);
 
-                var points = new List<EsriPointRecord>(NumPoints);
-                for (int i = 0; i < NumPoints; i++)
-                {
-                    // Each point is decoded from X and Y only, without a per-point record header.
-                    var point = new EsriPointRecord(ToPointType(Type));
-                    point.DecodeContent(data, ref position);
-
-                    points.Add(point);
-                }
+                // Each point is decoded from X and Y only, without a per-point record header.
+                var points = ReadPoints(data, ref position, NumPoints, ToPointType(Type), position - (11 + NumParts) * IntSize + ContentLength * 2);
                 Points = points.ToItemCollection();
             }
 
@@ -417,18 +409,10 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Map.Data.ESRI
 
                 var numPoints = ReadCount(data, ref position, IntSize);
 
-                Points = new List<EsriPointRecord>(numPoints);
-                for (int i = 0; i < numPoints; i++)
-                {
-                    // Unlike poly records, each point here is decoded as a full record with
-                    // number, length and type, and anything that does not decode as a point record
-                    // is skipped.
-                    var point = Decode(data, ref position) as EsriPointRecord;
-                    if (point != null)
-                    {
-                        Points.Add(point);
-                    }
-                }
+                // As in poly records, each point is a bare X/Y pair without a record header.
+                var pointType = Type == EsriShapeType.MultiPointZ ? EsriShapeType.PointZ
+                    : Type == EsriShapeType.MultiPointM ? EsriShapeType.PointM : EsriShapeType.Point;
+                Points = ReadPoints(data, ref position, numPoints, pointType, position - 10 * IntSize + ContentLength * 2);
             }
         }
 
@@ -498,7 +482,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Map.Data.ESRI
 
                     var linearRing = new GeoLinearRing(points);
                     // Clockwise rings start a new polygon as its outer boundary; counterclockwise
-                    // rings are holes and go to the first polygon in the queue.
+                    // rings are holes and go to the latest polygon in the queue.
                     switch (EsriDataDecoder.DetermineOrientation(points))
                     {
                         case Orientation.Clockwise:
@@ -509,7 +493,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Map.Data.ESRI
                             // A hole that comes before any outer ring has no polygon to join, so
                             // it falls through to the collinear trace and is dropped.
                             if (result.Count <= 0) break;
-                            result.Peek().Add(linearRing);
+                            result.Last().Add(linearRing);
                             continue;
                     }
 
@@ -692,6 +676,34 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Map.Data.ESRI
             }
 
             return count;
+        }
+
+        private static List<EsriPointRecord> ReadPoints(byte[] data, ref int position, int count, EsriShapeType pointType, int contentEnd)
+        {
+            // X/Y pairs come first; Z (after Zmin/Zmax) and optional M (after Mmin/Mmax) follow as separate arrays.
+            var points = new List<EsriPointRecord>(count);
+            int zStart = position + count * 2 * DoubleSize + 2 * DoubleSize;
+            int mStart = pointType == EsriShapeType.PointZ ? zStart + count * DoubleSize + 2 * DoubleSize : zStart;
+            bool hasM = pointType != EsriShapeType.Point && mStart + count * DoubleSize <= contentEnd;
+
+            for (int i = 0; i < count; i++)
+            {
+                var buffer = new byte[4 * DoubleSize];
+                Buffer.BlockCopy(data, position + i * 2 * DoubleSize, buffer, 0, 2 * DoubleSize);
+                if (pointType == EsriShapeType.PointZ)
+                    Buffer.BlockCopy(data, zStart + i * DoubleSize, buffer, 2 * DoubleSize, DoubleSize);
+                if (hasM)
+                    Buffer.BlockCopy(data, mStart + i * DoubleSize, buffer, (pointType == EsriShapeType.PointZ ? 3 : 2) * DoubleSize, DoubleSize);
+                var point = new EsriPointRecord(pointType == EsriShapeType.PointM && !hasM ? EsriShapeType.Point : pointType);
+                int offset = 0;
+                point.DecodeContent(buffer, ref offset);
+                points.Add(point);
+            }
+
+            position = hasM ? mStart + count * DoubleSize
+                : pointType == EsriShapeType.PointZ ? zStart + count * DoubleSize
+                : position + count * 2 * DoubleSize;
+            return points;
         }
 
         private static byte[] ToBytes(Stream stream)

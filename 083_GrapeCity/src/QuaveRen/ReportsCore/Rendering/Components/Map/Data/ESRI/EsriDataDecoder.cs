@@ -221,7 +221,7 @@ namespace GrapeCity.QuaveRen.ReportsCore.Rendering.Components.Map.Data.ESRI
 						return new EsriMultiPatchRecord();
 					default:
 						// An unknown type is decoded as a null record and does not fail. Its
-						// DecodeContent still advances position by 4.
+						// DecodeContent skips the rest of the record content.
 						DiagContext.Data.TraceWarning("Unknown ESRI shape type was found while decoding.");
 						return new EsriNullRecord();
 				}
@@ -258,7 +258,7 @@ namespace GrapeCity.QuaveRen.ReportsCore.Rendering.Components.Map.Data.ESRI
 			
 			public override void DecodeContent(byte[] data, ref int position)
 			{
-				position += 4; // skip type, that is already processed in base class.
+				position += Math.Max(0, ContentLength * 2 - IntSize); // skip content after type, that is already processed in base class.
 			}
 		}
 
@@ -357,16 +357,9 @@ namespace GrapeCity.QuaveRen.ReportsCore.Rendering.Components.Map.Data.ESRI
 				// Each point takes at least two doubles (16 bytes), which gives the lower bound
 				// used for this check.
 				EnsureItemCount(NumPoints, 2 * DoubleSize, data, position);
-				var points = new List<EsriPointRecord>(NumPoints);
-
-				for (int i = 0; i < NumPoints; i++)
-				{
-					// Points inside a composite record have no record header, so they are decoded
-					// directly as points of the matching dimension.
-					var point = new EsriPointRecord(ToPointType(Type));
-					point.DecodeContent(data, ref position);
-					points.Add(point);
-				}
+				// Points inside a composite record have no record header, so they are decoded
+				// directly as points of the matching dimension.
+				var points = ReadPoints(data, ref position, NumPoints, ToPointType(Type), position - (11 + NumParts) * IntSize + ContentLength * 2);
 
 				Points = points.ToItemCollection();
 			}
@@ -420,19 +413,12 @@ namespace GrapeCity.QuaveRen.ReportsCore.Rendering.Components.Map.Data.ESRI
 				base.DecodeContent(data, ref position);
 				
 				var numPoints = ReadInt(data, ref position, ByteOrder.LittleEndian);
-				// Here every point is read as a full record with its own 12-byte header (number,
-				// length, type), so 3 * IntSize is the smallest size one item can take.
-				EnsureItemCount(numPoints, 3 * IntSize, data, position);
-				Points = new List<EsriPointRecord>(numPoints);
-
-				for (int i = 0; i < numPoints; i++)
-				{
-					// Entries that do not decode as points are skipped, so Points can hold fewer
-					// than numPoints items.
-					var point = EsriShapeRecord.Decode(data, ref position) as EsriPointRecord;
-					if (point != null)
-						Points.Add(point);
-				}
+				// Every point is stored as a bare X/Y pair, so 2 * DoubleSize is the smallest size
+				// one item can take.
+				EnsureItemCount(numPoints, 2 * DoubleSize, data, position);
+				var pointType = Type == EsriShapeType.MultiPointZ ? EsriShapeType.PointZ
+					: Type == EsriShapeType.MultiPointM ? EsriShapeType.PointM : EsriShapeType.Point;
+				Points = ReadPoints(data, ref position, numPoints, pointType, position - 10 * IntSize + ContentLength * 2);
 			}
 
 			private IList<EsriPointRecord> Points { get; set; }
@@ -508,9 +494,9 @@ namespace GrapeCity.QuaveRen.ReportsCore.Rendering.Components.Map.Data.ESRI
 					else if (orientation == Orientation.Counterclockwise &&
 							 polygons.Count > 0)
 					{
-						// Queue.Peek returns the earliest enqueued polygon, so every hole is
-						// attached to the first outer ring.
-						polygons.Peek().Add(geometryRing);
+						// Queue enumeration ends with the latest enqueued polygon, so every hole is
+						// attached to the preceding outer ring.
+						polygons.Last().Add(geometryRing);
 					}
 					else
 					{
@@ -753,6 +739,34 @@ namespace GrapeCity.QuaveRen.ReportsCore.Rendering.Components.Map.Data.ESRI
 			// allowed.
 			if (count < 0 || count > (data.Length - position) / minItemSize)
 				throw new EsriDecoderException(DdrResources.GetString(DdrResources.ResourceKey.ShapeFileHasInvalidContent));
+		}
+
+		private static List<EsriPointRecord> ReadPoints(byte[] data, ref int position, int count, EsriShapeType pointType, int contentEnd)
+		{
+			// X/Y pairs come first; Z (after Zmin/Zmax) and optional M (after Mmin/Mmax) follow as separate arrays.
+			var points = new List<EsriPointRecord>(count);
+			int zStart = position + count * 2 * DoubleSize + 2 * DoubleSize;
+			int mStart = pointType == EsriShapeType.PointZ ? zStart + count * DoubleSize + 2 * DoubleSize : zStart;
+			bool hasM = pointType != EsriShapeType.Point && mStart + count * DoubleSize <= contentEnd;
+
+			for (int i = 0; i < count; i++)
+			{
+				var buffer = new byte[4 * DoubleSize];
+				Buffer.BlockCopy(data, position + i * 2 * DoubleSize, buffer, 0, 2 * DoubleSize);
+				if (pointType == EsriShapeType.PointZ)
+					Buffer.BlockCopy(data, zStart + i * DoubleSize, buffer, 2 * DoubleSize, DoubleSize);
+				if (hasM)
+					Buffer.BlockCopy(data, mStart + i * DoubleSize, buffer, (pointType == EsriShapeType.PointZ ? 3 : 2) * DoubleSize, DoubleSize);
+				var point = new EsriPointRecord(pointType == EsriShapeType.PointM && !hasM ? EsriShapeType.Point : pointType);
+				int offset = 0;
+				point.DecodeContent(buffer, ref offset);
+				points.Add(point);
+			}
+
+			position = hasM ? mStart + count * DoubleSize
+				: pointType == EsriShapeType.PointZ ? zStart + count * DoubleSize
+				: position + count * 2 * DoubleSize;
+			return points;
 		}
 
 		private static byte[] ToBytes(Stream stream)
