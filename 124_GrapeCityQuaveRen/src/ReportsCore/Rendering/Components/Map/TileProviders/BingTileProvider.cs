@@ -33,8 +33,7 @@ namespace GrapeCity.QuaveRen.ReportsCore.Rendering.Components.Map.TileProviders
 
 			public ExtendedWebClient(int timeout)
 			{
-				// Takes seconds; WebRequest.Timeout expects milliseconds.
-				_timeout = timeout * 1000; // to milliseconds
+				_timeout = timeout;
 			}
 
 			protected override WebRequest GetWebRequest(Uri address)

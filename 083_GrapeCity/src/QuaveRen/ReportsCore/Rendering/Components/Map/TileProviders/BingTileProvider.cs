@@ -214,7 +214,7 @@ namespace GrapeCity.QuaveRen.ReportsCore.Rendering.Components.Map.TileProviders
             /// <param name="timeout">The timeout.</param>
             public ExtendedWebClient(int timeout)
             {
-                _timeout = timeout * 1000;
+                _timeout = timeout;
             }
 
             /// <summary>
