@@ -23,7 +23,7 @@ namespace GrapeCity.QuaveRen.ReportsCore.Rendering.Components
             // expression; without localization resources the item's expression is used.
             var resourceValue = services.LocalizationResources != null ? PageReportModel.RomUtils.GetPropertyValue(services.LocalizationResources, item, "Value") : null;
             ValueExpression = resourceValue == null ? item.Value : ExpressionInfo.FromString(resourceValue);
-            Value = CompileExpression<object>(ValueExpression);
+            Value = CompileExpression<object>(ValueExpression, null);
 
             // Page-level functions count as delayed content too, so hasPageFn feeds both
             // Characteristics and AlwaysEvaluate.
