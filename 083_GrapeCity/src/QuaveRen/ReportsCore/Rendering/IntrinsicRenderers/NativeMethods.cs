@@ -239,10 +239,6 @@ namespace GrapeCity.QuaveRen.ReportsCore.Rendering.IntrinsicRenderers
 		[Flags]
 		public enum ETOOptions : uint
 		{
-			/// <summary>
-			/// ETO_NUMERICSLATIN and ETO_RTLREADING have the same value, so a flags value holding
-			/// it cannot show which of the two was meant.
-			/// </summary>
 			ETO_CLIPPED = 0x0004,
 			ETO_GLYPH_INDEX = 0x0010,
 			ETO_IGNORELANGUAGE = 0x1000,
@@ -250,7 +246,7 @@ namespace GrapeCity.QuaveRen.ReportsCore.Rendering.IntrinsicRenderers
 			ETO_NUMERICSLOCAL = 0x0400,
 			ETO_OPAQUE = 0x0002,
 			ETO_PDY = 0x2000,
-			ETO_RTLREADING = 0x0800,
+			ETO_RTLREADING = 0x0080,
 		}
 		#endregion
 	}
