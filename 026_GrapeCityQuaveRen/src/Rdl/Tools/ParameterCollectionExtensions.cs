@@ -85,11 +85,12 @@ namespace GrapeCity.QuaveRen.Rdl.Tools
 
         /// <summary>
         /// Walks dependencies depth first and returns true when the walk reaches parameterToMatch.
-        /// This only terminates because each parameter is checked in turn; a cycle that does not
-        /// pass through parameterToMatch is found when its own member is checked.
+        /// Each parameter is followed at most once, so a cycle that does not pass through
+        /// parameterToMatch ends the walk; it is found when its own member is checked.
         /// </summary>
-        private static bool IsDependentParameter(ReportParameter parameterToMatch, IList<ReportParameter> dependencies, IOrderedDictionary cascadParameters)
+        private static bool IsDependentParameter(ReportParameter parameterToMatch, IList<ReportParameter> dependencies, IOrderedDictionary cascadParameters, HashSet<ReportParameter> visited = null)
         {
+            visited = visited ?? new HashSet<ReportParameter>();
             foreach (var dependency in dependencies)
             {
                 var dependentParams = FindDependentParam(dependency, cascadParameters);
@@ -99,7 +100,7 @@ namespace GrapeCity.QuaveRen.Rdl.Tools
                 if (ReferenceEquals(dependency, parameterToMatch))
                     return true;
                 
-                if(IsDependentParameter(parameterToMatch, dependentParams, cascadParameters))
+                if(visited.Add(dependency) && IsDependentParameter(parameterToMatch, dependentParams, cascadParameters, visited))
                     return true;
             }
             return false;

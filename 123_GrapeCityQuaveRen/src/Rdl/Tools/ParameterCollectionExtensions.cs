@@ -124,16 +124,16 @@ namespace GrapeCity.QuaveRen.Rdl.Tools
         /// <param name="cascadParameters">Cascading parameters.</param>
         /// <returns>If it is dependent param, true; else false.</returns>
         private static bool IsDependentParameter(ReportParameter parameterToMatch,
-            IList<ReportParameter> dependencies, IOrderedDictionary cascadParameters)
+            IList<ReportParameter> dependencies, IOrderedDictionary cascadParameters, HashSet<ReportParameter> visited = null)
         {
-            // This walks the chains recursively without a visited set; it terminates only because
-            // a cycle through parameterToMatch is reported as soon as it is reached, so cycles
-            // that do not include parameterToMatch are found when their own members are checked.
+            // Each parameter is followed at most once, so a cycle that does not include
+            // parameterToMatch ends the walk; it is found when its own members are checked.
+            visited = visited ?? new HashSet<ReportParameter>();
             foreach (var reportParameter in dependencies)
             {
                 var dependParams = FindDependentParam(reportParameter, cascadParameters);
                 if (reportParameter == parameterToMatch ||
-                    IsDependentParameter(parameterToMatch, dependParams, cascadParameters))
+                    (visited.Add(reportParameter) && IsDependentParameter(parameterToMatch, dependParams, cascadParameters, visited)))
                 {
                     return true;
                 }

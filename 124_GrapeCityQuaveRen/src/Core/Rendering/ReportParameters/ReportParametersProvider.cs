@@ -140,16 +140,16 @@ namespace GrapeCity.QuaveRen.Core.Rendering.ReportParameters
 		}
 
 		/// <summary>
-		/// Depth-first search with no visited set. It ends because a cycle back to parameterToMatch
-		/// is caught when reached, but a cycle that does not pass through parameterToMatch would
-		/// recurse until the stack overflows.
+		/// Depth-first search that follows each parameter at most once, so a cycle that does not
+		/// pass through parameterToMatch ends the walk without a match.
 		/// </summary>
-		private static bool IsDependentParameter(Parameter parameterToMatch, IEnumerable dependencies)
+		private static bool IsDependentParameter(Parameter parameterToMatch, IEnumerable dependencies, HashSet<Parameter> visited = null)
 		{
+			visited = visited ?? new HashSet<Parameter>();
 			return dependencies
 				.Cast<Parameter>()
 				.Any(p => p == parameterToMatch ||
-					IsDependentParameter(parameterToMatch, p.MyDependencies));
+					(visited.Add(p) && IsDependentParameter(parameterToMatch, p.MyDependencies, visited)));
 		}
 	}
 }

@@ -181,13 +181,13 @@ namespace GrapeCity.QuaveRen.ReportsCore.Rendering.ReportParameters
     }
 
     /// <summary>
-    /// Walks the chain depth first with no visited set, so a cycle that does not pass through
-    /// parameterToMatch recurses without end; the check relies on the first parameter in such a
-    /// cycle being tested first.
+    /// Walks the chain depth first, following each parameter at most once, so a cycle that does
+    /// not pass through parameterToMatch ends the walk without a match.
     /// </summary>
-    private static bool IsDependentParameter(Parameter parameterToMatch, IEnumerable dependencies)
+    private static bool IsDependentParameter(Parameter parameterToMatch, IEnumerable dependencies, HashSet<Parameter> visited = null)
     {
-      return dependencies.Cast<Parameter>().Any(p => ReferenceEquals(p, parameterToMatch) || IsDependentParameter(parameterToMatch, p.MyDependencies));
+      visited = visited ?? new HashSet<Parameter>();
+      return dependencies.Cast<Parameter>().Any(p => ReferenceEquals(p, parameterToMatch) || (visited.Add(p) && IsDependentParameter(parameterToMatch, p.MyDependencies, visited)));
     }
 
   }

@@ -194,13 +194,18 @@ namespace GrapeCity.QuaveRen.ReportsCore.Rendering.ReportParameters
         }
 
         /// <summary>
-        /// Recursive walk over the dependency graph; it ends only because the walk stops on a
-        /// match, so it is meant to run where any cycle passes through parameterToMatch.
+        /// Recursive walk over the dependency graph; each parameter is followed at most once, so
+        /// a cycle that does not pass through parameterToMatch ends the walk without a match.
         /// </summary>
         private static bool IsDependentParameter(Parameter parameterToMatch, IEnumerable dependencies)
         {
+            return IsDependentParameter(parameterToMatch, dependencies, new HashSet<Parameter>());
+        }
+
+        private static bool IsDependentParameter(Parameter parameterToMatch, IEnumerable dependencies, HashSet<Parameter> visited)
+        {
             return dependencies.Cast<Parameter>().Any(p =>
-                p == parameterToMatch || IsDependentParameter(parameterToMatch, p.MyDependencies));
+                p == parameterToMatch || (visited.Add(p) && IsDependentParameter(parameterToMatch, p.MyDependencies, visited)));
         }
     }
 }
