@@ -44,7 +44,7 @@ namespace GrapeCity.QuaveRen.Rdl.Tools
 				return null;
 			}
 
-			using (var reader = new ReportXmlReader(new XmlTextReader(resource.Value), Manager))
+			using (var reader = new ReportXmlReader(new XmlTextReader(resource.Value) { XmlResolver = null }, Manager))
 			{
 				var surrogate = Manager.Surrogates.GetSurrogate(typeof(DataSet));
 				// Advances the reader onto the root element before the data set surrogate reads

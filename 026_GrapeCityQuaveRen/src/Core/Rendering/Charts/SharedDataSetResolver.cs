@@ -49,6 +49,10 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                 throw new ArgumentException("Unable to resolve shared data set reference");
             }
             var sharedDataSet = LoadHelper.LoadDataSet(resourceLocator, originalDataSet.SharedDataSet.SharedDataSetReference);
+            if (sharedDataSet == null)
+            {
+                throw new ArgumentException("Unable to resolve shared data set reference");
+            }
             return MergeDataSets(originalDataSet, sharedDataSet);
         }
     }

@@ -41,15 +41,15 @@ namespace GrapeCity.QuaveRen.ReportsCore.ReportObjectModel.Rdl.Persistence
         throw exception;
       }
       var resource = resourceLocator.GetResource(new ResourceInfo(dataSetReference, ResourceType.Other));
-      // A missing resource yields null rather than an exception, and ResolveSharedDataSet passes
-      // that null straight into MergeDataSets.
+      // A missing resource yields null rather than an exception, and ResolveSharedDataSet rejects
+      // that null before merging.
       if (resource.Value == null)
       {
         DiagContext.Data.TraceError("Resource not found");
         return null;
       }
 
-      using (ManagedXmlReader reader = new ManagedXmlReader(new XmlTextReader(resource.Value), Manager))
+      using (ManagedXmlReader reader = new ManagedXmlReader(new XmlTextReader(resource.Value) { XmlResolver = null }, Manager))
       {
         System.Type type = typeof (DataSet);
         SurrogateBase surrogate = Manager.Surrogates.GetSurrogate(type);
@@ -103,6 +103,8 @@ namespace GrapeCity.QuaveRen.ReportsCore.ReportObjectModel.Rdl.Persistence
         throw new ArgumentException("Unable to resolve shared data set reference");
       var dataSetReference = originalDataSet.SharedDataSet.SharedDataSetReference;
       var sharedDataSet = LoadDataSet(resourceLocator, dataSetReference);
+      if (sharedDataSet == null)
+        throw new ArgumentException("Unable to resolve shared data set reference");
       var mergedDataSet = MergeDataSets(originalDataSet, sharedDataSet);
       return mergedDataSet;
     }
