@@ -45,13 +45,20 @@ namespace GrapeCity.QuaveRen.ReportsCore.ReportObjectModel.Rdl.Surrogates
 		/// <returns></returns>
 		protected override object OnRead(ManagedXmlReader reader)
 		{
-			// Reads child elements until the Slider end tag; a self-closing Slider is not checked
-			// first.
+			// Reads child elements until the Slider end tag; a self-closing Slider has no children
+			// to read.
 			Manager.RegisterVerbose("Begin Slider surrogate OnRead");
 
 			Slider sliderObject = new Slider();
-			while (reader.Read())
+			if (reader.IsEmptyElement)
 			{
+				Manager.RegisterVerbose("End Slider surrogate OnRead");
+				return sliderObject;
+			}
+			var skipped = false;
+			while (skipped || reader.Read())
+			{
+				skipped = false;
 				System.Xml.XmlNodeType nodeType = reader.NodeType;
 				if (nodeType == System.Xml.XmlNodeType.Element)
 				{
@@ -69,6 +76,7 @@ namespace GrapeCity.QuaveRen.ReportsCore.ReportObjectModel.Rdl.Surrogates
 						default:
 							Manager.RegisterWarning("Unexpected node for Slider: {0},", reader.LocalName);
 							reader.Skip();
+							skipped = true;
 							break;
 					}
 
