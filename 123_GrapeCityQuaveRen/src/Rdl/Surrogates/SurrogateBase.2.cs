@@ -164,8 +164,7 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
 			{
 				Action<T, ManagedXmlReader, SurrogateBase<TElement>> readNodeHandler;
 				// A handler keyed by the full namespaced name wins; the bare local name is the
-				// fallback. If neither matches, the child is ignored, because the wrapping Action
-				// always reports success.
+				// fallback. If neither matches, the child is passed over with its contents.
 				XName xName = XNamespace.Get(reader.NamespaceURI).GetName(reader.LocalName);
 				if (readNodeHandlers.TryGetValue(xName, out readNodeHandler) == false)
 				{
@@ -174,6 +173,11 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
 				}
 				if (readNodeHandler != null)
 					readNodeHandler(item, reader, this);
+				else if (!reader.IsEmptyElement)
+				{
+					int depth = reader.Depth;
+					while (reader.Read() && !(reader.NodeType == XmlNodeType.EndElement && reader.Depth == depth)) { }
+				}
 			}));
 
 			return item;
@@ -192,6 +196,11 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
 				}
 				if (readNodeHandler != null)
 					readNodeHandler();
+				else if (!reader.IsEmptyElement)
+				{
+					int depth = reader.Depth;
+					while (reader.Read() && !(reader.NodeType == XmlNodeType.EndElement && reader.Depth == depth)) { }
+				}
 			}));
 		}
 

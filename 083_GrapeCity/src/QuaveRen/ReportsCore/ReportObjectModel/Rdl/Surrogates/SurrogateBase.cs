@@ -158,10 +158,15 @@ namespace GrapeCity.QuaveRen.ReportsCore.ReportObjectModel.Rdl.Surrogates
                     return;
                 }
                 key = (XName)reader.LocalName;
-                // Children matched by neither key are left unread, and the loop moves on past
-                // them.
+                // Children matched by neither key are passed over together with their contents,
+                // and the loop moves on past them.
                 if (readNodeHandlers.TryGetValue(key, out action))
                     action();
+                else if (!reader.IsEmptyElement)
+                {
+                    int depth = reader.Depth;
+                    while (reader.Read() && !(reader.NodeType == XmlNodeType.EndElement && reader.Depth == depth)) { }
+                }
             });
         }
 
