@@ -23,11 +23,13 @@ namespace GrapeCity.QuaveRen.ReportsCore.ReportObjectModel.Rdl.Surrogates
 			Manager.RegisterVerbose("Begin TabStrip surrogate OnRead");
 			var tabStrip = new TabStrip();
 			var done = false;
+			var skipped = false;
 
 			// Reading stops at the first TabStrip end tag, so end tags of nested children are
 			// passed over without ending the loop.
-			while (!done && reader.Read())
+			while (!done && (skipped || reader.Read()))
 			{
+				skipped = false;
 				switch (reader.NodeType)
 				{
 					case XmlNodeType.Element:
@@ -46,6 +48,7 @@ namespace GrapeCity.QuaveRen.ReportsCore.ReportObjectModel.Rdl.Surrogates
 								// Skip consumes the whole unknown subtree, so its descendants are
 								// neither warned about nor mistaken for TabStrip children.
 								reader.Skip();
+								skipped = true;
 								break;
 						}
 						break;
@@ -65,7 +68,7 @@ namespace GrapeCity.QuaveRen.ReportsCore.ReportObjectModel.Rdl.Surrogates
 		protected override void OnWrite(object tabStripObject, XmlWriter writer)
 		{
 			Manager.RegisterVerbose("Begin TabStrip surrogate OnWrite");
-			var tabStrip = tabStripObject as CoverFlow;
+			var tabStrip = tabStripObject as TabStrip;
 			// If the object is not of the expected type, nothing is written, not even an empty
 			// element.
 			if (tabStrip == null)
