@@ -29,7 +29,7 @@ namespace GrapeCity.QuaveRen.ReportsCore.Tools
             {
                 try
                 {
-                    var response = request.GetResponse();
+                    var response = request.EndGetResponse(ar);
                     var outputStream = new MemoryStream();
                     response.GetResponseStream().CopyTo(outputStream);
                     success(outputStream, response.ContentType);

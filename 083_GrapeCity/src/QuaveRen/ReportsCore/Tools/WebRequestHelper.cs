@@ -38,7 +38,7 @@ namespace GrapeCity.QuaveRen.ReportsCore.Tools
 			{
 				try
 				{
-					var data = request.GetResponse();
+					var data = request.EndGetResponse( ar );
 					var stream = new MemoryStream();
 					data.GetResponseStream().CopyTo( stream );
 					success( stream );
