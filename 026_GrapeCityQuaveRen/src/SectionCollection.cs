@@ -403,6 +403,8 @@ namespace GrapeCity.QuaveRen
 			else
 			{
 				section.StyleSheet = _report._styleSheet;
+				if(index > Count)
+                    index = Count;
 				List.Insert(index, section);
 			}
 			section.Controls.SetReport();

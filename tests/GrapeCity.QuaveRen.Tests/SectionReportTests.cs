@@ -188,6 +188,16 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.Contains("AR.CustomControl", SaveLayout(report));
 		}
 
+		// Job: a section made in code is inserted past the last index and is appended.
+		[Fact]
+		public void NewSectionInsertedPastTheEndIsAppended()
+		{
+			var report = MakeReport();
+			var detail = new Detail { Name = "Extra" };
+			report.Sections.Insert(report.Sections.Count + 1, detail);
+			Assert.Same(detail, report.Sections[report.Sections.Count - 1]);
+		}
+
 		// Job: a cross-section line of weight 1.5 is saved where the decimal separator is a comma,
 		// and loaded back.
 		[Fact]

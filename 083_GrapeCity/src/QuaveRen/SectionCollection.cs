@@ -404,6 +404,7 @@ namespace GrapeCity.QuaveRen
 			else
 			{
 				section.StyleSheet = _report._styleSheet;
+				if (index > Count) index = Count;
 				List.Insert(index, section);
 			}
 			section.Controls.SetReport();

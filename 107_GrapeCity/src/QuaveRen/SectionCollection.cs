@@ -462,6 +462,10 @@ namespace GrapeCity.QuaveRen
 			else
 			{
 				section.StyleSheet = _report._styleSheet;
+				if (index > base.Count)
+				{
+					index = base.Count;
+				}
 				List.Insert(index, section);
 			}
 			section.Controls.SetReport();
