@@ -410,8 +410,8 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 			{
 				IDictionaryEnumerator tempEnum = tempParams.GetEnumerator();
 				while (tempEnum.MoveNext())
-					if (this.List.Contains(tempEnum.Current))
-						this.List.Remove(tempEnum.Current);
+					if (this.List.Contains(tempEnum.Value))
+						this.List.Remove(tempEnum.Value);
 				if (Modified != null)
 					Modified (this, new ParameterCollectionModifiedEventArgs(true));
 			}
