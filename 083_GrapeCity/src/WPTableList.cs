@@ -17,19 +17,18 @@ context.bounds=bounds;context.backColor=System.Drawing.Color.Transparent;context
  void LayoutTables(float availableWidth){foreach(WPTable table in this){foreach(WPTableRow row in table.Rows){table.isDesignTime=IsDesignTime;if(row.Visible)
 {table.SetWidthAndLocation(row,availableWidth);break;}}table.ComputeRowColSpans();table.ComputePadding();table.UpdateBordersForCell();table.UpdateRowsForHTMLTables();
 }}internal void ReLayoutTables(float availableWidth){foreach(WPTable table in this){foreach(WPTableRow row in table.Rows)if(row.Visible){if(!table.NeedsReLayout)
-{break;}table.TableLayout=TableLayoutType.FixedLayout;availableWidth-=(table.BorderWidth.Left+table.BorderWidth.Right);availableWidth-=(table.CellSpacingLeft
-+table.CellSpacingRight);if(table.IsHTMLTable)table.ComputeCellWidthsForHtmlTables(availableWidth);else table.ComputeCellWidthsForRTFTables(availableWidth);
+{break;}table.TableLayout=TableLayoutType.FixedLayout;float width=availableWidth;width-=(table.BorderWidth.Left+table.BorderWidth.Right);width-=(table.CellSpacingLeft
++table.CellSpacingRight);if(table.IsHTMLTable)table.ComputeCellWidthsForHtmlTables(width);else table.ComputeCellWidthsForRTFTables(width);
 // Borders and cell spacing are subtracted before cell widths are worked out, so cells share only
-// the inner width; with several tables, each later table sees the width already reduced by earlier
-// ones.
+// the inner width; each table starts from the full available width.
 table.NeedsReLayout=false;break;}}}internal bool VerifyTableWidths(float availableWidth){bool isRelayoutRequired=false;foreach(WPTable table in this)
 {if(table.Bounds.Width>availableWidth){table.NeedsReLayout=true;isRelayoutRequired=true;}}return isRelayoutRequired;}internal void UpdateTablePositions
 (long curPos,int offset){int count=Count;if(count<=0)return;for(int i=0;i<count;i++){WPTable table=this[i];int rowCount,cellCount;if(table.cp<curPos
 &&table.endPos>curPos){rowCount=table.Rows.Count;for(int r=0;r<rowCount;r++){WPTableRow row=(WPTableRow)table.Rows[r];cellCount=row.Cells.Count;
 // A cell that contains curPos only grows at its end; cells wholly after curPos shift by offset,
-// and the table end moves once for each such cell.
-for(int c=0;c<cellCount;c++){WPTableCell cell=(WPTableCell)row.Cells[c];int startPos=cell.CurrentPosition;int endPos=cell.EndPosition;if(startPos<=curPos&&endPos>curPos){cell.EndPosition+=offset;table.endPos+=offset;}else if(startPos>=curPos&&endPos>curPos)
-{cell.CurrentPosition+=offset;cell.EndPosition+=offset;table.endPos+=offset;}}}}else if(table.
+// and the table end moves once by offset.
+for(int c=0;c<cellCount;c++){WPTableCell cell=(WPTableCell)row.Cells[c];int startPos=cell.CurrentPosition;int endPos=cell.EndPosition;if(startPos<=curPos&&endPos>curPos){cell.EndPosition+=offset;}else if(startPos>=curPos&&endPos>curPos)
+{cell.CurrentPosition+=offset;cell.EndPosition+=offset;}}}table.endPos+=offset;}else if(table.
 cp>curPos){table.cp+=offset;rowCount=table.Rows.Count;for(int r=0;r<rowCount;r++){WPTableRow row=(WPTableRow)table.Rows[r];cellCount=row.Cells.Count;
 // Tables entirely after curPos shift as a whole, with their start, every cell and their end moved
 // by offset.

@@ -170,15 +170,15 @@ namespace DataDynamics.EvviRio
                             break;
                         
                         table.TableLayout = TableLayoutType.FixedLayout;
-                        // availableWidth is not reset for each table, so each relayout leaves less
-                        // width for the next table in the list.
-                        availableWidth -= (table.BorderWidth.Left + table.BorderWidth.Right);
-                        availableWidth -= (table.CellSpacingLeft + table.CellSpacingRight);
+                        // Each table starts from the full available width.
+                        float width = availableWidth;
+                        width -= (table.BorderWidth.Left + table.BorderWidth.Right);
+                        width -= (table.CellSpacingLeft + table.CellSpacingRight);
 
                         if (table.IsHTMLTable)
-                            table.ComputeCellWidthsForHtmlTables(availableWidth);
+                            table.ComputeCellWidthsForHtmlTables(width);
                         else
-                            table.ComputeCellWidthsForRTFTables(availableWidth);
+                            table.ComputeCellWidthsForRTFTables(width);
 
                         table.NeedsReLayout = false;
                         break;
@@ -224,8 +224,8 @@ namespace DataDynamics.EvviRio
             {
                 WPTable currentTable = this[i];
 
-                // An edit inside the table moves only the cells at or after curPos and the table
-                // end, not the table start.
+                // An edit inside the table moves only the cells at or after curPos and, once, the
+                // table end, not the table start.
                 if (currentTable.CharacterPosition < curPos && currentTable.endPos > curPos)
                 {
                     int rows = currentTable.Rows.Count;
@@ -247,18 +247,18 @@ namespace DataDynamics.EvviRio
                                 {
                                     // start of the cell is before the current position
                                     cell.EndPosition += offset;
-                                    currentTable.endPos += offset;
                                 }
                                 else if (cellStartPos >= curPos && cellEndPos > curPos)
                                 {
                                     // start of the cell is after the current position
                                     cell.CurrentPosition += offset;
                                     cell.EndPosition += offset;
-                                    currentTable.endPos += offset;
                                 }
                             }
                         }
                     }
+
+                    currentTable.endPos += offset;
                 }
                 else if (currentTable.CharacterPosition > curPos)
                 {
