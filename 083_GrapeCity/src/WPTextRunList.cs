@@ -4,10 +4,10 @@ GetCachedChp(CharFormat paraChp,WpTextRun textRun){paraChp.CopyTo(m_cache);if(te
 m_cache;}public WpTextRun FindTextRun(int charPos){WpTextRun run;int count=_list.Count;int left=0;int right=count-1;while(true){int middle=(left+right)>>1;
 // Binary search over runs kept sorted by Start; an empty list gives middle -1 and returns null,
 // and a position in a gap between runs also returns null.
-if(middle==-1)return null;run=_list[middle];if(left==right){break;}if(charPos>=run.Start){if(charPos<(run.Start+run.Len))return run;if(middle!=(count-1))
+if(middle==-1)return null;run=_list[middle];if(left>=right){break;}if(charPos>=run.Start){if(charPos<(run.Start+run.Len))return run;if(middle!=(count-1))
 left=middle+1;else left=middle;}else{if(middle!=0)right=middle-1;else right=0;}}if(charPos>=run.Start&&charPos<(run.Start+run.Len))return run;return null;
 }public WpTextRun FindNextRun(int charPos){WpTextRun run=null;int count=_list.Count;int i;for(i=(count-1);i>=0;i--){run=_list[i];if(charPos>=run.Start)
-break;}i++;if(i==count)return null;return run;}public bool Format(int cp,int formatLen,WPModifierList modList,out int exIndex){exIndex=-1;int i;WpTextRun
+break;}i++;if(i==count)return null;return _list[i];}public bool Format(int cp,int formatLen,WPModifierList modList,out int exIndex){exIndex=-1;int i;WpTextRun
 run=null;int count=_list.Count;for(i=0;i<count;i++){run=_list[i];if(cp<(run.Start+run.Len))break;}if(i!=count){if(cp>=run.Start){if(cp==run.Start)
 {if((cp+formatLen)<=(run.Start+run.Len)){if(run.IsSameFormat(modList))return true;if((cp+formatLen)==(run.Start+run.Len)){if(run.m_mods==null)run.m_mods=
 new WPModifierList();run.m_mods.Merge(modList);return true;}run.Len-=formatLen;run.Start=cp+formatLen;WpTextRun nextRun=new WpTextRun(cp,formatLen);
@@ -31,7 +31,7 @@ else{WpTextRun nextRun=new WpTextRun(cp,(run.Start+run.Len)-cp);if(run.m_mods!=n
 }if(nextRun.m_mods==null){nextRun.m_mods=new WPModifierList();nextRun.m_mods.CopyFrom(modList);}else nextRun.m_mods.Merge(modList);_list.Insert(i+1,
 nextRun);i++;run.Len=cp-run.Start;formatLen-=nextRun.Len;cp=nextRun.Start+nextRun.Len;i++;}}}}count=_list.Count;for(;i<count;i++){run=GetAt(i);
 // A gap before the next run gets a run of its own covering the rest of the range.
-if(run.Start>(cp+formatLen)){WpTextRun nextRun=new WpTextRun(cp,formatLen);if(run.m_mods!=null){nextRun.m_mods=new WPModifierList();nextRun.m_mods.CopyFrom(modList);
+if(run.Start>(cp+formatLen)){WpTextRun nextRun=new WpTextRun(cp,formatLen);if(modList!=null){nextRun.m_mods=new WPModifierList();nextRun.m_mods.CopyFrom(modList);
 }_list.Insert(i,nextRun);return true;}bool same=run.IsSameFormat(modList);if(run.Start>cp){if(same){run.Len+=(run.Start-cp);run.Start=cp;}else{WpTextRun
 nextRun=new WpTextRun(cp,run.Start-cp);if(modList!=null){nextRun.m_mods=new WPModifierList();nextRun.m_mods.CopyFrom(modList);}_list.Insert(i,nextRun);
 // formatLen shrinks by exactly the gap just filled, e.g. cp 10 with the run at 14 takes 4 off, and
@@ -52,10 +52,10 @@ return;}int count=_list.Count;int left=0;int right=count-1;do{middle=(left+right
 // moves it, while text inside it lengthens it.
 if(left==right){middle=-1;run=_list[left];if(pos>=run.Start&&pos<(run.Start+run.Len))middle=left;}if(middle==-1)return;if(run.Start>pos)run.Start+=
 size;else run.Len+=size;middle++;for(;middle<count;middle++){run=GetAt(middle);run.Start+=size;}}public void AppendData(int len){WpTextRun run=_list
-[_list.Count-1];run.Len+=1;}public void DeleteData(int pos,int size){int i;WpTextRun run=null;if(size==0)return;int count=_list.Count;for(i=0;i<count;i++)
+[_list.Count-1];run.Len+=len;}public void DeleteData(int pos,int size){int i;WpTextRun run=null;if(size==0)return;int count=_list.Count;for(i=0;i<count;i++)
 {run=GetAt(i);if(pos<=(run.Start+run.Len-1)){break;}}if(i==count)return;if((pos+size-1)<run.Start){}else if(pos>=run.Start){if((pos+size)>(run.Start+
 run.Len))run.Len=pos-run.Start;else run.Len-=size;if(run.Len==0){_list.RemoveAt(i);count--;}else i++;}else{run.Len
--=(pos+size)-run.Start;run.Start=pos;if(run.Len<=0){_list.RemoveAt(i);count--;}else i++;}while(i<count){run=GetAt(i);if((run.Start+run.Len)<(pos+
+-=(pos+size)-run.Start;run.Start=pos;if(run.Len<=0){_list.RemoveAt(i);count--;}else i++;}while(i<count){run=GetAt(i);if((run.Start+run.Len)<=(pos+
 size)){_list.RemoveAt(i);count--;i--;}else break;i++;}if(i!=count&&((pos+size-1)>=run.Start)&&((pos+size-1)<=(run.Start+run.Len-1))){run.Len=(run.Start+
 run.Len)-(pos+size);run.Start=pos;i++;}while(i<count){run=GetAt(i);run.Start-=size;i++;}}private  WpTextRun GetAt(int index){return _list[index];
 }public int Count{get{return _list.Count;}}public WpTextRun this[int index]{get{return _list[index];}}public object Clone(){List<WpTextRun> runs=new 

@@ -142,7 +142,7 @@ namespace DataDynamics.EvviRio
 					return null;
 
 				textRun = _list[index];
-				if (lowBound == highBound)
+				if (lowBound >= highBound)
 					break;
 
 				if (charPos >= textRun.Start)
@@ -170,8 +170,8 @@ namespace DataDynamics.EvviRio
 		}
 
 		/// <summary>
-		/// Scans backwards for the last run starting at or before charPos; returns null when that
-		/// run is the final one or charPos precedes every run.
+		/// Scans backwards for the last run starting at or before charPos and returns the run after
+		/// it; returns null when that run is the final one.
 		/// </summary>
 		public WpTextRun FindNextRun(int charPos)
 		{
@@ -187,7 +187,7 @@ namespace DataDynamics.EvviRio
 			i++;
 			if (i == count)
 				return null;
-			return textRun;
+			return _list[i];
 		}
 
 		/// <summary>
@@ -383,7 +383,7 @@ namespace DataDynamics.EvviRio
 					if (tr.Start > (cp+formatLen) )
 					{
 						WpTextRun newTR = new WpTextRun(cp,formatLen);
-						if (tr.m_mods!=null)
+						if (modList!=null)
 						{
 							newTR.m_mods = new WPModifierList();
 							newTR.m_mods.CopyFrom(modList);
@@ -571,8 +571,8 @@ namespace DataDynamics.EvviRio
 		public void AppendData(int len)
 		{
 			int last = _list.Count;
-			// Lengthens the last run by one regardless of len; throws on an empty list.
-			_list[last-1].Len++;
+			// Lengthens the last run by len; throws on an empty list.
+			_list[last-1].Len += len;
 		}
 
 		/// <summary>
@@ -643,9 +643,9 @@ namespace DataDynamics.EvviRio
 			while (i < length)
 			{
 				textRun = GetAt(i);
-				// Stops at the first run reaching the end of the deleted range; runs ending before
-				// it are removed.
-				if ((textRun.Start + textRun.Len) >= (pos + size))
+				// Stops at the first run reaching past the end of the deleted range; runs ending
+				// within it are removed.
+				if ((textRun.Start + textRun.Len) > (pos + size))
 					break;
 
 				_list.RemoveAt(i);
