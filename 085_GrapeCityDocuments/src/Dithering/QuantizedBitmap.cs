@@ -307,6 +307,10 @@ namespace GrapeCity.Documents.Dithering
 					count--;
 				}
 			}
+			if (transparentIndex >= 0)
+			{
+				transparentIndex = Array.IndexOf<uint>(colors, 0u, 0, last + 1);
+			}
 			this._paletteCount = last + 1;
 			// A transparent entry is appended only if none came from the colour map and a byte
 			// value is still free.
@@ -518,6 +522,10 @@ namespace GrapeCity.Documents.Dithering
 					p++;
 					count--;
 				}
+			}
+			if (transparentIndex >= 0)
+			{
+				transparentIndex = Array.IndexOf<uint>(colors, 0u, 0, last + 1);
 			}
 			this._paletteCount = last + 1;
 			if (transparentIndex < 0 & transparent)
