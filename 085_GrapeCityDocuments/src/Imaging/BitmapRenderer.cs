@@ -31,6 +31,7 @@ namespace GrapeCity.Documents.Imaging
 					catch (Exception)
 					{
 						rasterizer?.Dispose();
+						rasterizer = null;
 					}
 				}
 				if (rasterizer != null)
