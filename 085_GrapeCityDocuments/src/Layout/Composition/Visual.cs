@@ -364,6 +364,7 @@ namespace GrapeCity.Documents.Layout.Composition
     {
       var anchorPoints = AnchorPoints;
       var contour = Contour;
+      var layoutRect = LayoutRect;
 
       // Sets points for visual.
       if (contour != null)
@@ -372,22 +373,31 @@ namespace GrapeCity.Documents.Layout.Composition
         if (anchorPoints != null)
           throw new Exception(Strings.L_GcUtils_BothContourAndAnchorPoints);
 
-        // Points are always mapped to the given view here, even when a layout rectangle exists;
-        // only the size depends on the rectangle.
-        points = contour.MapToView(lv);
+        // Without a layout rectangle, points are mapped to the given view; otherwise they are
+        // mapped to the rectangle.
+        if (layoutRect == null)
+          points = contour.MapToView(lv);
+        else
+          points = contour.MapToRect(layoutRect);
       }
       else if (anchorPoints != null)
       {
         int n = anchorPoints.Length;
         var ap = new PointF[n];
 
-        for (int i = 0; i < n; i++)
-          ap[i] = anchorPoints[i].MapToView(lv);
+        if (layoutRect == null)
+        {
+          for (int i = 0; i < n; i++)
+            ap[i] = anchorPoints[i].MapToView(lv);
+        }
+        else
+        {
+          for (int i = 0; i < n; i++)
+            ap[i] = anchorPoints[i].MapToRect(layoutRect);
+        }
 
         points = ap;
       }
-
-      var layoutRect = LayoutRect;
 
       if(layoutRect == null)
       {

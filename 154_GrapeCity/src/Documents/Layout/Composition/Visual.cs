@@ -302,23 +302,26 @@ namespace GrapeCity.Documents.Layout.Composition
     {
       var ap = AnchorPoints;
       var contour = Contour;
+      var lr = LayoutRect;
       if (contour != null)
       {
         if (ap != null)
           throw new System.Exception(Strings.AnchorPointsAndContourSetAtOnce);
 
-        _points = contour.MapToView(view);
+        if (lr == null)
+          _points = contour.MapToView(view);
+        else
+          _points = contour.MapToRect(lr);
       }
       else if (ap != null)
       {
         var cnt = ap.Length;
         var points = new PointF[cnt];
         for (var i = 0; i < cnt; i++)
-          points[i] = ap[i].MapToView(view);
+          points[i] = lr == null ? ap[i].MapToView(view) : ap[i].MapToRect(lr);
         _points = points;
       }
 
-      var lr = LayoutRect;
       if (lr == null)
       {
         _width = view.Width;
