@@ -304,7 +304,7 @@ internal class AppMenuButton : XRibbonDropDownBase
 	private void UpdateTextWidth()
 	{
 		RibbonControl2 ribbon = (RibbonControl2)RibbonItem.RibbonControl;
-		if (ribbon == null && IsInDesignMode())
+		if (ribbon == null)
 		{
 			return;
 		}
