@@ -34,6 +34,7 @@ internal class BackgroundBrushCache : IDisposable
             if (source == null || !source.IsGradient() || lastRect == rect)
                 return brush;
         }
+        ReleaseBrush();
         if (source == null)
             brush = null;
         else

@@ -86,6 +86,7 @@ internal class BrushCache : IDisposable
 			}
 		}
 
+		ReleaseBrush();
 		if (_brush2 == null)
 		{
 			_brush = null;
