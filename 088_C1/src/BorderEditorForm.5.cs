@@ -10,9 +10,9 @@ internal partial class BorderEditorForm : Form
 	// Methods
 	private void HandleSpreadCellClick(object sender, CellClickEventArgs e)
 	{
-		// The scale is cast to int before dividing, so a 1.5 scale divides by 1 and a 2.0 scale
-		// halves the coordinates. Every pixel test below works in these unscaled coordinates.
-		e = new CellClickEventArgs(e.View, e.Row, e.Column, e.X / (int)this.currentScale, e.Y / (int)this.currentScale, e.Button, e.ColumnHeader, e.RowHeader, e.ColumnFooter);
+		// The click is divided by the zoom scale, so a 2.0 scale halves the coordinates. Every
+		// pixel test below works in these unscaled coordinates, with view sizes divided alike.
+		e = new CellClickEventArgs(e.View, e.Row, e.Column, (int)(e.X / this.currentScale), (int)(e.Y / this.currentScale), e.Button, e.ColumnHeader, e.RowHeader, e.ColumnFooter);
 		SheetView sheet = this.SpreadView.ActiveSheet;
 		float x = e.X;
 		float y = e.Y;
@@ -48,7 +48,7 @@ internal partial class BorderEditorForm : Form
 			{
 				// The edge bands are tested before the diagonals. A click within 15 px of the
 				// preview edge toggles that edge even if it also lies on a diagonal.
-				if (e.X >= this.SpreadView.Width - sheet.Columns[4].Width - sheet.Columns[3].Width - EdgeTolerance)
+				if (e.X >= this.SpreadView.Width / this.currentScale - sheet.Columns[4].Width - sheet.Columns[3].Width - EdgeTolerance)
 				{
 					ToggleLeftBorder(sender, EventArgs.Empty);
 					return;
@@ -58,7 +58,7 @@ internal partial class BorderEditorForm : Form
 					ToggleBottomBorder(sender, EventArgs.Empty);
 					return;
 				}
-				if (e.Y >= this.SpreadView.Height - sheet.Rows[4].Height - sheet.Rows[3].Height - EdgeTolerance)
+				if (e.Y >= this.SpreadView.Height / this.currentScale - sheet.Rows[4].Height - sheet.Rows[3].Height - EdgeTolerance)
 				{
 					ToggleRightBorder(sender, EventArgs.Empty);
 					return;
@@ -104,7 +104,7 @@ internal partial class BorderEditorForm : Form
 			}
 			if (e.Column == 2 && e.Row >= 2 && e.Row <= 5)
 			{
-				if (e.X >= this.SpreadView.Width - sheet.Columns[4].Width - sheet.Columns[3].Width - EdgeTolerance)
+				if (e.X >= this.SpreadView.Width / this.currentScale - sheet.Columns[4].Width - sheet.Columns[3].Width - EdgeTolerance)
 				{
 					ToggleLeftBorder(sender, EventArgs.Empty);
 					return;
@@ -114,7 +114,7 @@ internal partial class BorderEditorForm : Form
 					ToggleBottomBorder(sender, EventArgs.Empty);
 					return;
 				}
-				if (e.Y >= this.SpreadView.Height - sheet.Rows[7].Height - sheet.Rows[6].Height - EdgeTolerance)
+				if (e.Y >= this.SpreadView.Height / this.currentScale - sheet.Rows[7].Height - sheet.Rows[6].Height - EdgeTolerance)
 				{
 					ToggleRightBorder(sender, EventArgs.Empty);
 					return;
@@ -126,8 +126,8 @@ internal partial class BorderEditorForm : Form
 				}
 				// A click that is not on a diagonal falls through to the inner horizontal line.
 				bool handled = false;
-				// Only even rows hold a cell box; odd row 3 is the gap between the two boxes.
-				if (e.Row % 2 == 0)
+				// Row 3 is the gap between the two boxes; the other rows hold a cell box.
+				if (e.Row != 3)
 				{
 					float left = sheet.Columns[0].Width + sheet.Columns[1].Width;
 					float top = sheet.Rows[0].Height + sheet.Rows[1].Height;
@@ -135,7 +135,7 @@ internal partial class BorderEditorForm : Form
 					float bottom = top + sheet.Rows[2].Height;
 					// The box for row 4 starts below gap row 3 and spans rows 4 and 5. With rows
 					// 2, 3 and 4 at 20 px and row 5 at 10 px, it runs from top+40 to top+70.
-					if (e.Row == 4)
+					if (e.Row >= 4)
 					{
 						top = bottom + sheet.Rows[3].Height;
 						bottom = top + sheet.Rows[4].Height + sheet.Rows[5].Height;
@@ -174,7 +174,7 @@ internal partial class BorderEditorForm : Form
 			}
 			if (e.Row == 2 && e.Column >= 2 && e.Column <= 5)
 			{
-				if (e.X >= this.SpreadView.Width - sheet.Columns[7].Width - sheet.Columns[6].Width - EdgeTolerance)
+				if (e.X >= this.SpreadView.Width / this.currentScale - sheet.Columns[7].Width - sheet.Columns[6].Width - EdgeTolerance)
 				{
 					ToggleLeftBorder(sender, EventArgs.Empty);
 					return;
@@ -184,7 +184,7 @@ internal partial class BorderEditorForm : Form
 					ToggleBottomBorder(sender, EventArgs.Empty);
 					return;
 				}
-				if (e.Y >= this.SpreadView.Height - sheet.Rows[4].Height - sheet.Rows[3].Height - EdgeTolerance)
+				if (e.Y >= this.SpreadView.Height / this.currentScale - sheet.Rows[4].Height - sheet.Rows[3].Height - EdgeTolerance)
 				{
 					ToggleRightBorder(sender, EventArgs.Empty);
 					return;
@@ -195,15 +195,15 @@ internal partial class BorderEditorForm : Form
 					return;
 				}
 				bool handled = false;
-				// Only even columns hold a cell box; the box for column 4 spans columns 4 and 5,
-				// past gap column 3.
-				if (e.Column % 2 == 0)
+				// Every column but gap column 3 holds a cell box; the box for columns 4 and 5
+				// lies past gap column 3.
+				if (e.Column != 3)
 				{
 					float left = sheet.Columns[0].Width + sheet.Columns[1].Width;
 					float top = sheet.Rows[0].Height + sheet.Rows[1].Height;
 					float right = left + sheet.Columns[2].Width;
 					float bottom = top + sheet.Rows[2].Height;
-					if (e.Column == 4)
+					if (e.Column >= 4)
 					{
 						left = right + sheet.Columns[3].Width;
 						right = left + sheet.Columns[4].Width + sheet.Columns[5].Width;
@@ -240,7 +240,7 @@ internal partial class BorderEditorForm : Form
 			}
 			if (e.Column >= 2 && e.Column <= 5 && e.Row >= 2 && e.Row <= 5)
 			{
-				if (e.X >= this.SpreadView.Width - sheet.Columns[7].Width - sheet.Columns[6].Width - EdgeTolerance)
+				if (e.X >= this.SpreadView.Width / this.currentScale - sheet.Columns[7].Width - sheet.Columns[6].Width - EdgeTolerance)
 				{
 					ToggleLeftBorder(sender, EventArgs.Empty);
 					return;
@@ -250,7 +250,7 @@ internal partial class BorderEditorForm : Form
 					ToggleBottomBorder(sender, EventArgs.Empty);
 					return;
 				}
-				if (e.Y >= this.SpreadView.Height - sheet.Rows[7].Height - sheet.Rows[6].Height - EdgeTolerance)
+				if (e.Y >= this.SpreadView.Height / this.currentScale - sheet.Rows[7].Height - sheet.Rows[6].Height - EdgeTolerance)
 				{
 					ToggleRightBorder(sender, EventArgs.Empty);
 					return;
@@ -261,20 +261,20 @@ internal partial class BorderEditorForm : Form
 					return;
 				}
 				bool handled = false;
-				// A click in an odd row and an odd column lies in the gap crossing and skips the
+				// A click in row 3 and column 3 lies in the gap crossing and skips the
 				// diagonal test.
-				if (e.Row % 2 == 0 || e.Column % 2 == 0)
+				if (e.Row != 3 || e.Column != 3)
 				{
 					float left = sheet.Columns[0].Width + sheet.Columns[1].Width;
 					float top = sheet.Rows[0].Height + sheet.Rows[1].Height;
 					float right = left + sheet.Columns[2].Width;
 					float bottom = top + sheet.Rows[2].Height;
-					if (e.Row == 4)
+					if (e.Row >= 4)
 					{
 						top = bottom + sheet.Rows[3].Height;
 						bottom = top + sheet.Rows[4].Height + sheet.Rows[5].Height;
 					}
-					if (e.Column == 4)
+					if (e.Column >= 4)
 					{
 						left = right + sheet.Columns[3].Width;
 						right = left + sheet.Columns[4].Width + sheet.Columns[5].Width;
@@ -295,8 +295,8 @@ internal partial class BorderEditorForm : Form
 					// The inner lines are hit-tested as ±15 px bands around the view centre. The
 					// horizontal band is tested first, so a click where both bands cross toggles
 					// the horizontal line.
-					int middleY = this.SpreadView.Height / 2;
-					int middleX = this.SpreadView.Width / 2;
+					int middleY = (int)(this.SpreadView.Height / this.currentScale / 2);
+					int middleX = (int)(this.SpreadView.Width / this.currentScale / 2);
 					if (e.Y >= middleY - 15 && e.Y <= middleY + 15)
 					{
 						ToggleHorizontalInside(sender, EventArgs.Empty);

@@ -18,9 +18,8 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon.Dialogs.LegacyStyle
         private void RalraNo1_CellClick(object sender, FarPoint.Win.Spread.CellClickEventArgs e)
         {
             // Click coordinates arrive in scaled pixels and are divided back to unscaled units so
-            // they match the column widths and row heights below. The cast truncates _scale, so a
-            // scale of 1.5 divides by 1 and a scale below 1 would divide by zero.
-            e = new FarPoint.Win.Spread.CellClickEventArgs(e.View, e.Row, e.Column, e.X / (int)_scale, e.Y / (int)_scale, e.Button, e.ColumnHeader, e.RowHeader, e.ColumnFooter);
+            // they match the column widths and row heights below; the view size is divided alike.
+            e = new FarPoint.Win.Spread.CellClickEventArgs(e.View, e.Row, e.Column, (int)(e.X / _scale), (int)(e.Y / _scale), e.Button, e.ColumnHeader, e.RowHeader, e.ColumnFooter);
 
             // Top is tested before left, so a click in the top-left corner cell sets the top line.
             if (e.Row <= 1)
@@ -50,7 +49,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon.Dialogs.LegacyStyle
                 else if (e.Column == 2 && e.Row == 2)
                 {
                     //center
-                    if (e.X >= this.RalraNo1.Width - this.RalraNo1.ActiveSheet.Columns[4].Width - this.RalraNo1.ActiveSheet.Columns[3].Width - 15f)
+                    if (e.X >= this.RalraNo1.Width / _scale - this.RalraNo1.ActiveSheet.Columns[4].Width - this.RalraNo1.ActiveSheet.Columns[3].Width - 15f)
                     {
                         // Inside the sample cell, a click within 15 units of an outer edge sets
                         // that edge. The checks run right, left, bottom, top, so a click near a
@@ -61,7 +60,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon.Dialogs.LegacyStyle
                     {
                         this.Border_Left_Click(sender, EventArgs.Empty);
                     }
-                    else if (e.Y >= this.RalraNo1.Height - this.RalraNo1.ActiveSheet.Rows[4].Height - this.RalraNo1.ActiveSheet.Rows[3].Height - 15f)
+                    else if (e.Y >= this.RalraNo1.Height / _scale - this.RalraNo1.ActiveSheet.Rows[4].Height - this.RalraNo1.ActiveSheet.Rows[3].Height - 15f)
                     {
                         this.Border_Bottom_Click(sender, EventArgs.Empty);
                     }
@@ -113,7 +112,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon.Dialogs.LegacyStyle
                 else if (e.Column == 2 && e.Row >= 2 && e.Row <= 5)
                 {
                     //center
-                    if (e.X >= this.RalraNo1.Width - this.RalraNo1.ActiveSheet.Columns[4].Width - this.RalraNo1.ActiveSheet.Columns[3].Width - 15f)
+                    if (e.X >= this.RalraNo1.Width / _scale - this.RalraNo1.ActiveSheet.Columns[4].Width - this.RalraNo1.ActiveSheet.Columns[3].Width - 15f)
                     {
                         this.Border_Right_Click(sender, EventArgs.Empty);
                     }
@@ -121,7 +120,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon.Dialogs.LegacyStyle
                     {
                         this.Border_Left_Click(sender, EventArgs.Empty);
                     }
-                    else if (e.Y >= this.RalraNo1.Height - this.RalraNo1.ActiveSheet.Rows[7].Height - this.RalraNo1.ActiveSheet.Rows[6].Height - 15f)
+                    else if (e.Y >= this.RalraNo1.Height / _scale - this.RalraNo1.ActiveSheet.Rows[7].Height - this.RalraNo1.ActiveSheet.Rows[6].Height - 15f)
                     {
                         this.Border_Bottom_Click(sender, EventArgs.Empty);
                     }
@@ -133,18 +132,18 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon.Dialogs.LegacyStyle
                     {
                         //diagonal and horizontal lines
                         bool isHandled = false;
-                        // Diagonals are only tested on even rows 2 and 4. Odd rows and misses fall
+                        // Diagonals are tested on rows 2, 4 and 5; gap row 3 and misses fall
                         // through to the horizontal inner line.
-                        if (e.Row % 2 == 0)
+                        if (e.Row != 3)
                         {
                             float topX, topY, bottomX, bottomY;
                             topX = Convert.ToSingle(this.RalraNo1.ActiveSheet.Columns[0].Width + this.RalraNo1.ActiveSheet.Columns[1].Width);
                             topY = Convert.ToSingle(this.RalraNo1.ActiveSheet.Rows[0].Height + this.RalraNo1.ActiveSheet.Rows[1].Height);
                             bottomX = topX + this.RalraNo1.ActiveSheet.Columns[2].Width;
                             bottomY = topY + this.RalraNo1.ActiveSheet.Rows[2].Height;
-                            if (e.Row == 4)
+                            if (e.Row >= 4)
                             {
-                                // On row 4 the diagonal is moved down to span rows 4 and 5, which
+                                // From row 4 on, the diagonal is moved down to span rows 4 and 5, which
                                 // together form the lower sample cell.
                                 topY = bottomY + this.RalraNo1.ActiveSheet.Rows[3].Height;
                                 bottomY = topY + this.RalraNo1.ActiveSheet.Rows[4].Height + this.RalraNo1.ActiveSheet.Rows[5].Height;
@@ -185,7 +184,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon.Dialogs.LegacyStyle
                 else if (e.Row == 2 && e.Column >= 2 && e.Column <= 5)
                 {
                     //center
-                    if (e.X >= this.RalraNo1.Width - this.RalraNo1.ActiveSheet.Columns[7].Width - this.RalraNo1.ActiveSheet.Columns[6].Width - 15f)
+                    if (e.X >= this.RalraNo1.Width / _scale - this.RalraNo1.ActiveSheet.Columns[7].Width - this.RalraNo1.ActiveSheet.Columns[6].Width - 15f)
                     {
                         this.Border_Right_Click(sender, EventArgs.Empty);
                     }
@@ -193,7 +192,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon.Dialogs.LegacyStyle
                     {
                         this.Border_Left_Click(sender, EventArgs.Empty);
                     }
-                    else if (e.Y >= this.RalraNo1.Height - this.RalraNo1.ActiveSheet.Rows[4].Height - this.RalraNo1.ActiveSheet.Rows[3].Height - 15f)
+                    else if (e.Y >= this.RalraNo1.Height / _scale - this.RalraNo1.ActiveSheet.Rows[4].Height - this.RalraNo1.ActiveSheet.Rows[3].Height - 15f)
                     {
                         this.Border_Bottom_Click(sender, EventArgs.Empty);
                     }
@@ -205,18 +204,18 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon.Dialogs.LegacyStyle
                     {
                         //diagonal and vertical lines
                         bool isHandled = false;
-                        // Diagonals are only tested on even columns 2 and 4. Other clicks set the
-                        // vertical inner line.
-                        if (e.Column % 2 == 0)
+                        // Diagonals are tested on columns 2, 4 and 5; gap column 3 and misses set
+                        // the vertical inner line.
+                        if (e.Column != 3)
                         {
                             float leftX, leftY, RightX, RightY;
                             leftX = Convert.ToSingle(this.RalraNo1.ActiveSheet.Columns[0].Width + this.RalraNo1.ActiveSheet.Columns[1].Width);
                             leftY = Convert.ToSingle(this.RalraNo1.ActiveSheet.Rows[0].Height + this.RalraNo1.ActiveSheet.Rows[1].Height);
                             RightX = leftX + this.RalraNo1.ActiveSheet.Columns[2].Width;
                             RightY = leftY + this.RalraNo1.ActiveSheet.Rows[2].Height;
-                            if (e.Column == 4)
+                            if (e.Column >= 4)
                             {
-                                // On column 4 the diagonal is moved right to span columns 4 and 5,
+                                // From column 4 on, the diagonal is moved right to span columns 4 and 5,
                                 // the second sample cell.
                                 leftX = RightX + this.RalraNo1.ActiveSheet.Columns[3].Width;
                                 RightX = leftX + this.RalraNo1.ActiveSheet.Columns[4].Width + this.RalraNo1.ActiveSheet.Columns[5].Width;
@@ -254,7 +253,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon.Dialogs.LegacyStyle
                 else if (e.Column >= 2 && e.Column <= 5 && e.Row >= 2 && e.Row <= 5)
                 {
                     //center
-                    if (e.X >= this.RalraNo1.Width - this.RalraNo1.ActiveSheet.Columns[7].Width - this.RalraNo1.ActiveSheet.Columns[6].Width - 15f)
+                    if (e.X >= this.RalraNo1.Width / _scale - this.RalraNo1.ActiveSheet.Columns[7].Width - this.RalraNo1.ActiveSheet.Columns[6].Width - 15f)
                     {
                         this.Border_Right_Click(sender, EventArgs.Empty);
                     }
@@ -262,7 +261,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon.Dialogs.LegacyStyle
                     {
                         this.Border_Left_Click(sender, EventArgs.Empty);
                     }
-                    else if (e.Y >= this.RalraNo1.Height - this.RalraNo1.ActiveSheet.Rows[7].Height - this.RalraNo1.ActiveSheet.Rows[6].Height - 15f)
+                    else if (e.Y >= this.RalraNo1.Height / _scale - this.RalraNo1.ActiveSheet.Rows[7].Height - this.RalraNo1.ActiveSheet.Rows[6].Height - 15f)
                     {
                         this.Border_Bottom_Click(sender, EventArgs.Empty);
                     }
@@ -276,21 +275,21 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon.Dialogs.LegacyStyle
 
                         bool isHandled = false;
                         // Range style has a 2x2 block of sample cells. The diagonal box is chosen
-                        // by whether the click is on row 4 and whether it is on column 4, each
+                        // by whether the click is on rows 4-5 and whether it is on columns 4-5, each
                         // axis independently.
-                        if (e.Row % 2 == 0 || e.Column % 2 == 0)
+                        if (e.Row != 3 || e.Column != 3)
                         {
                             float leftX, leftY, RightX, RightY;
                             leftX = Convert.ToSingle(this.RalraNo1.ActiveSheet.Columns[0].Width + this.RalraNo1.ActiveSheet.Columns[1].Width);
                             leftY = Convert.ToSingle(this.RalraNo1.ActiveSheet.Rows[0].Height + this.RalraNo1.ActiveSheet.Rows[1].Height);
                             RightX = leftX + this.RalraNo1.ActiveSheet.Columns[2].Width;
                             RightY = leftY + this.RalraNo1.ActiveSheet.Rows[2].Height;
-                            if (e.Row == 4)
+                            if (e.Row >= 4)
                             {
                                 leftY = RightY + this.RalraNo1.ActiveSheet.Rows[3].Height;
                                 RightY = leftY + this.RalraNo1.ActiveSheet.Rows[4].Height + this.RalraNo1.ActiveSheet.Rows[5].Height;
                             }
-                            if (e.Column == 4)
+                            if (e.Column >= 4)
                             {
                                 leftX = RightX + this.RalraNo1.ActiveSheet.Columns[3].Width;
                                 RightX = leftX + this.RalraNo1.ActiveSheet.Columns[4].Width + this.RalraNo1.ActiveSheet.Columns[5].Width;
@@ -313,12 +312,12 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon.Dialogs.LegacyStyle
                             // horizontal line, and clicks near its horizontal midline set the
                             // vertical line. Horizontal wins where the two overlap, and a click
                             // outside both bands does nothing.
-                            if (e.Y >= this.RalraNo1.Height / 2 - 15 && e.Y <= this.RalraNo1.Height / 2 + 15)
+                            if (e.Y >= this.RalraNo1.Height / _scale / 2 - 15 && e.Y <= this.RalraNo1.Height / _scale / 2 + 15)
                             {
                                 this.Border_Horizontal_Click(sender, EventArgs.Empty);
                                 return;
                             }
-                            else if (e.X >= this.RalraNo1.Width / 2 - 15 && e.X <= this.RalraNo1.Width / 2 + 15)
+                            else if (e.X >= this.RalraNo1.Width / _scale / 2 - 15 && e.X <= this.RalraNo1.Width / _scale / 2 + 15)
                             {
                                 this.Border_Vertical_Click(sender, EventArgs.Empty);
                             }
