@@ -25,9 +25,9 @@ internal class BorderPreview : Control
 	protected override void OnPaint(PaintEventArgs e)
 	{
 		Graphics graphics = e.Graphics;
-		// The bounds are the clip rectangle, not the client area. A partial repaint draws the
-		// frame and fill around only the invalidated region.
-		Rectangle bounds = e.ClipRectangle;
+		// The bounds are the client area, not the clip rectangle, so a partial repaint draws the
+		// frame and fill in the same place as a full one.
+		Rectangle bounds = this.ClientRectangle;
 		using (Pen framePen = new Pen(SystemColors.ControlDark, 4f))
 		{
 			graphics.DrawRectangle(framePen, bounds);
