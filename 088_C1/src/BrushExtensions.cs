@@ -65,10 +65,10 @@ internal static class BrushExtensions
                 double shiftAngle = centerAngle - baseAngle;
                 double shiftX = chord * Math.Cos(shiftAngle);
                 double shiftY = chord * Math.Sin(shiftAngle);
-                // This translate has no MatrixOrder, so it is prepended, unlike the appended
-                // transforms around it.
-                pathBrush.TranslateTransform((float)shiftX, (float)shiftY);
+                // This translate is appended after the rotation, like the other appended
+                // transforms.
                 pathBrush.RotateTransform(angle, System.Drawing.Drawing2D.MatrixOrder.Append);
+                pathBrush.TranslateTransform((float)shiftX, (float)shiftY, System.Drawing.Drawing2D.MatrixOrder.Append);
             }
         }
     }
