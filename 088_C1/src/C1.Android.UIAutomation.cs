@@ -356,7 +356,7 @@ internal partial class TextRangeProvider : ITextRangeProvider
             }
             int num = this._endpoint - this._start;
             this._endpoint = this._start;
-            return num;
+            return -num;
         }
         if (this._start + count >= 0)
         {
@@ -365,7 +365,7 @@ internal partial class TextRangeProvider : ITextRangeProvider
         }
         int num1 = this._start;
         this._start = 0;
-        return num1;
+        return -num1;
     }
     /// <summary>
     /// Returns the signed number of word steps taken and stops at the first step that cannot move.
@@ -434,7 +434,7 @@ internal partial class TextRangeProvider : ITextRangeProvider
         if (endpoint == TextPatternRangeEndpoint.Start)
             while (this._start > 0)
             {
-                if (Char.IsWhiteSpace(this._text[this._start]))
+                if (this._start < this._text.Length && Char.IsWhiteSpace(this._text[this._start]))
                     seenSpace = true;
                 else if (seenSpace)
                     break;
@@ -443,7 +443,7 @@ internal partial class TextRangeProvider : ITextRangeProvider
         else
             while (this._start < this._endpoint)
             {
-                if (Char.IsWhiteSpace(this._text[this._endpoint]))
+                if (this._endpoint < this._text.Length && Char.IsWhiteSpace(this._text[this._endpoint]))
                     seenSpace = true;
                 else if (seenSpace)
                     break;

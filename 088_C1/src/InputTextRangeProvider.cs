@@ -326,7 +326,7 @@ internal partial class InputTextRangeProvider : ITextRangeProvider
 			}
 			int result = itemEnd - itemStart;
 			itemEnd = itemStart;
-			return result;
+			return -result;
 		}
 		if (itemStart + count >= 0)
 		{
@@ -335,7 +335,7 @@ internal partial class InputTextRangeProvider : ITextRangeProvider
 		}
 		int result2 = itemStart;
 		itemStart = 0;
-		return result2;
+		return -result2;
 	}
 
 	private int MoveEndpointWordAware(TextPatternRangeEndpoint endpoint, int count)
@@ -419,7 +419,7 @@ internal partial class InputTextRangeProvider : ITextRangeProvider
 		{
 			while (itemStart > 0)
 			{
-				if (char.IsWhiteSpace(text[itemStart]))
+				if (itemStart < text.Length && char.IsWhiteSpace(text[itemStart]))
 				{
 					flag = true;
 				}
@@ -433,7 +433,7 @@ internal partial class InputTextRangeProvider : ITextRangeProvider
 		}
 		while (itemStart < itemEnd)
 		{
-			if (char.IsWhiteSpace(text[itemEnd]))
+			if (itemEnd < text.Length && char.IsWhiteSpace(text[itemEnd]))
 			{
 				flag = true;
 			}

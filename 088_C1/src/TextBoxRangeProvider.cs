@@ -318,7 +318,7 @@ internal partial class TextBoxRangeProvider : ITextRangeProvider
 			}
 			int result = itemEnd - itemStart;
 			itemEnd = itemStart;
-			return result;
+			return -result;
 		}
 		if (itemStart + count >= 0)
 		{
@@ -327,7 +327,7 @@ internal partial class TextBoxRangeProvider : ITextRangeProvider
 		}
 		int result2 = itemStart;
 		itemStart = 0;
-		return result2;
+		return -result2;
 	}
 
 	private int MoveEndpointWordAware(TextPatternRangeEndpoint endpoint, int count)
@@ -406,7 +406,7 @@ internal partial class TextBoxRangeProvider : ITextRangeProvider
 		{
 			while (itemStart > 0)
 			{
-				if (char.IsWhiteSpace(text[itemStart]))
+				if (itemStart < text.Length && char.IsWhiteSpace(text[itemStart]))
 				{
 					flag = true;
 				}
@@ -420,7 +420,7 @@ internal partial class TextBoxRangeProvider : ITextRangeProvider
 		}
 		while (itemStart < itemEnd)
 		{
-			if (char.IsWhiteSpace(text[itemEnd]))
+			if (itemEnd < text.Length && char.IsWhiteSpace(text[itemEnd]))
 			{
 				flag = true;
 			}
