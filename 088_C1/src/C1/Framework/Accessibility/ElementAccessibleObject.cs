@@ -181,7 +181,7 @@ namespace C1.Framework.Accessibility
                 else
                 {
                     var caa = parent as C1.Framework.Accessibility.C1ControlAccessibleObject;
-                    if (caa != null)
+                    if (caa != null && caa.ElementsHolder != null)
                         partners = caa.ElementsHolder.GetAccessibleElements();
                 }
 
