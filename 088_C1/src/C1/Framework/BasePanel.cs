@@ -246,6 +246,7 @@ namespace C1.Framework
 					// Extra space is clamped at zero, so children that overflow are never pulled
 					// back.
 					int extraSpace = Math.Max(0, r.Width - r2.Width);
+					int k = 0;
 					// In right-to-left layout the same offsets are applied toward the left.
 					if (!RightToLeft)
 					{
@@ -266,9 +267,9 @@ namespace C1.Framework
 										// The offset grows in proportion to the index, with the
 										// last child moved by the whole extra space. Example:
 										// extra space 30 over four visible children gives offsets
-										// 10, 20 and 30. Hidden children in between also count in
-										// j, so the steps are uneven when some are hidden.
-										e.Offset(extraSpace * j / (visibleCount - 1), 0);
+										// 10, 20 and 30. Hidden children in between are skipped,
+										// so the steps stay even when some are hidden.
+										e.Offset(extraSpace * ++k / (visibleCount - 1), 0);
 									}
 								}
 								break;
@@ -290,7 +291,7 @@ namespace C1.Framework
 									Element e = Children[first + j];
 									if (e.Visible)
 									{
-										e.Offset(-extraSpace * j  / (visibleCount - 1), 0);
+										e.Offset(-extraSpace * ++k / (visibleCount - 1), 0);
 									}
 								}
 								break;
@@ -336,6 +337,7 @@ namespace C1.Framework
 					// This mirrors the horizontal case, but without a right-to-left branch because
 					// vertical order does not flip.
 					int extraSpace = Math.Max(0, r.Height - r2.Height);
+					int k = 0;
 					switch (align)
 					{
 						case Alignment.Far:
@@ -350,7 +352,7 @@ namespace C1.Framework
 								Element e = Children[first + j];
 								if (e.Visible)
 								{
-									e.Offset(0, extraSpace * j / (visibleCount - 1));
+									e.Offset(0, extraSpace * ++k / (visibleCount - 1));
 								}
 							}
 							break;
