@@ -40,6 +40,24 @@ namespace GrapeCity.Win.Spread.Tests
         }
 
         [Fact]
+        public void NestedCompositeIconSurvivesSavingAndLoading()
+        {
+            var inner = new C1CompositeIcon { Size = new Size(8, 8) };
+            inner.Icons.Add(new C1PathIcon { Data = C1IconTemplate.CloseButton, Size = new Size(8, 8) });
+            var outer = new C1CompositeIcon { Size = new Size(16, 16) };
+            outer.Icons.Add(inner);
+            var text = new System.Text.StringBuilder();
+            using (var writer = System.Xml.XmlWriter.Create(text))
+                outer.WriteXml(writer);
+            var doc = new System.Xml.XmlDocument();
+            doc.LoadXml(text.ToString());
+            var loaded = new C1CompositeIcon();
+            loaded.ReadXml(doc.DocumentElement);
+            Assert.Single(loaded.Icons);
+            Assert.Single(Assert.IsType<C1CompositeIcon>(loaded.Icons[0]).Icons);
+        }
+
+        [Fact]
         public void PathDataWithoutACommandIsRefused()
         {
             Assert.Throws<FormatException>(() => PathDataParser.Parse("10 10 L 5 5"));

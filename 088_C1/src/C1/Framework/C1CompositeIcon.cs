@@ -68,8 +68,7 @@ namespace C1.Framework
                 foreach (System.Xml.XmlNode childNode in node.SelectSingleNode("icons").ChildNodes)
                 {
                     C1Icon icon = null;
-                    // Unknown element names are skipped silently. "compositeIcon" is not listed,
-                    // so nested composites are dropped on read even though WriteXml writes them.
+                    // Unknown element names are skipped silently.
                     switch (childNode.Name)
                     {
                         case "fontIcon":
@@ -83,6 +82,9 @@ namespace C1.Framework
                             break;
                         case "pathIcon":
                             icon = new C1PathIcon();
+                            break;
+                        case "compositeIcon":
+                            icon = new C1CompositeIcon();
                             break;
                     }
 
@@ -171,8 +173,8 @@ namespace C1.Framework
             C1CompositeIcon o = obj as C1CompositeIcon;
             int icons = Icons.Count;
             // Children are compared in order, so the same icons in a different order are not
-            // equal. A null Key on one side only throws.
-            if (o != null && Color.Equals(o.Color) && ((Key == null && o.Key == null) || Key.Equals(o.Key))
+            // equal.
+            if (o != null && Color.Equals(o.Color) && object.Equals(Key, o.Key)
                 && Padding.Equals(o.Padding) && Size.Equals(o.Size) && BackColor.Equals(o.BackColor)
                 && icons == o.Icons.Count)
             {
