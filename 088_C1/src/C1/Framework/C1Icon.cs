@@ -236,11 +236,11 @@ namespace C1.Framework
 				return false;
 			if (!this.Size.Equals(icon.Size))
 				return false;
-			// Font and Text are compared with instance Equals, so a null Font or Text on this icon
-			// throws instead of returning false.
-			if (!this.Font.Equals(icon.Font))
+			// Font and Text are compared with static Equals, so a null Font or Text on either icon
+			// gives a plain true or false result.
+			if (!object.Equals(this.Font, icon.Font))
 				return false;
-			if (!this.Text.Equals(icon.Text))
+			if (!string.Equals(this.Text, icon.Text))
 				return false;
 
 			return true;
