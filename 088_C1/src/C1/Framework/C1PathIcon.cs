@@ -196,9 +196,8 @@ namespace C1.Framework
 
             if (Color.Equals(o.Color))
             {
-                // A null Key on this side with a non-null Key on the other throws
-                // NullReferenceException.
-                if ((Key == null && o.Key == null) || Key.Equals(o.Key))
+                // A null Key equals only another null Key.
+                if (string.Equals(Key, o.Key))
                 {
                     if (Padding.Equals(o.Padding))
                     {
