@@ -200,9 +200,8 @@ namespace C1.Framework
 
             if (Color.Equals(o.Color))
             {
-                // If only this Key is null and the other's is not, Key.Equals throws
-                // NullReferenceException instead of returning false.
-                if ((Key == null && o.Key == null) || Key.Equals(o.Key))
+                // A null Key equals only another null Key.
+                if ((Key == null && o.Key == null) || (Key != null && Key.Equals(o.Key)))
                 {
                     if (Padding.Equals(o.Padding))
                     {
