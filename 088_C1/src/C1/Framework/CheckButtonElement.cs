@@ -80,8 +80,9 @@ namespace C1.Framework
         if (this._checkboxIndex >= 0)
           this.Children.RemoveAt(this._checkboxIndex);
         this._checkboxIndex = value;
-        // A negative value is stored but still passed to Insert.
-        this.Children.Insert(value, (Element) new CheckButtonElement.CheckboxImageContent());
+        // A negative value is stored and no checkbox child is inserted.
+        if (value >= 0)
+          this.Children.Insert(value, (Element) new CheckButtonElement.CheckboxImageContent());
       }
     }
 
