@@ -107,8 +107,9 @@ namespace C1.Framework
             foreach (C1Icon i in icons)
             {
                 IconElement child = IconElement.CreateElement(i);
-                // Layers of unsupported types come back null and are still added to the list.
-                Children.Add(child);
+                // Layers of unsupported types come back null and are not added to the list.
+                if (child != null)
+                    Children.Add(child);
             }
         }
         private void LayoutDesiredView(Graphics g)
