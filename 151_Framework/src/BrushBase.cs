@@ -31,6 +31,9 @@ internal abstract class BrushBase : GdiObject
         int radius = Math.Max(r.Width, r.Height);
         Point from = PointAt(center, radius, start);
         Point to = PointAt(center, radius, start + sweep);
+        // Coinciding radial points of a narrow slice would paint the whole ellipse.
+        if (from == to && Math.Abs(sweep) < 180)
+            return;
         if (sweep < 0)
         {
             Point swap = from;

@@ -42,6 +42,10 @@ namespace C1.Framework.Drawing.Gdi
             Point startPoint = new Point( center.X + (int)( length * Math.Cos( angleOfBeginSide * Math.PI / 180 ) ), center.Y + (int)( length * Math.Sin( angleOfBeginSide * Math.PI / 180 ) ) );
             Point endPoint = new Point( center.X + (int)( length * Math.Cos( ( angleOfBeginSide + angleBetweenSides ) * Math.PI / 180 ) ), center.Y + (int)( length * Math.Sin( ( angleOfBeginSide + angleBetweenSides ) * Math.PI / 180 ) ) );
 
+            // Coinciding radial points of a narrow slice would paint the whole ellipse.
+            if ( startPoint == endPoint && Math.Abs( angleBetweenSides ) < 180 )
+                return;
+
             IntPtr oldBrush = deviceContext.SelectObject( Handle );
             using ( Pen pen = new HollowPen() )
             {

@@ -51,6 +51,9 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi
       // truncated toward zero by the int cast.
       Point p = new Point(point.X + ((int) (num * Math.Cos((startAngle * 3.1415926535897931) / 180.0))), point.Y + ((int) (num * Math.Sin((startAngle * 3.1415926535897931) / 180.0))));
       Point point3 = new Point(point.X + ((int) (num * Math.Cos(((startAngle + sweepAngle) * 3.1415926535897931) / 180.0))), point.Y + ((int) (num * Math.Sin(((startAngle + sweepAngle) * 3.1415926535897931) / 180.0))));
+      // Coinciding radial points of a narrow slice would paint the whole ellipse.
+      if (p == point3 && Math.Abs(sweepAngle) < 180)
+        return;
       IntPtr hObject = deviceContext.SelectObject(this.Handle);
       using (Pen pen = new HollowPen())
       {
