@@ -637,7 +637,8 @@ internal abstract class DeviceContext : MarshalByRefObject, IDisposable, IDevice
         blendFunction.BlendOp = 0x0;
         blendFunction.BlendFlags = 0x0;
         // 1 blends using each source pixel's own alpha, so the source bitmap must hold per-pixel
-        // alpha. SourceConstantAlpha keeps its default here.
+        // alpha. SourceConstantAlpha is set to opaque so only the per-pixel alpha applies.
+        blendFunction.SourceConstantAlpha = 255;
         blendFunction.AlphaFormat = 0x1;//AC_SRC_ALPHA;
 
         if (!GdiNative.AlphaBlend(this.Handle,

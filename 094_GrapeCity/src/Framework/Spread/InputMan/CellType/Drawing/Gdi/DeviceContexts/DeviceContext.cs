@@ -527,6 +527,8 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi.DeviceContext
             blendFunction.BlendOp = NativeMethods.AC_SRC_OVER;
             blendFunction.BlendFlags = 0;
             // With per-pixel alpha the source bitmap is expected to hold premultiplied colours.
+            // SourceConstantAlpha is set to opaque so only the per-pixel alpha applies.
+            blendFunction.SourceConstantAlpha = 255;
             blendFunction.AlphaFormat = NativeMethods.AC_SRC_ALPHA;
 
             if (!UnsafeNativeMethods.AlphaBlend(Handle, destRectangle.X, destRectangle.Y, destRectangle.Width, destRectangle.Height, deviceContext.Handle, srcRectangle.X, srcRectangle.Y, srcRectangle.Width, srcRectangle.Height, blendFunction))
