@@ -66,12 +66,15 @@ internal sealed class GdiFont : FontBase
 		IntPtr sourceHandle = source.fj;
 		int logFontSize = Marshal.SizeOf(typeof(NativeStructs.LOGFONT));
 		NativeMethods.ag(sourceHandle, logFontSize, ref logFont);
-		// Weight is raised only when Bold is asked for. Without Bold the source weight is kept, so
-		// a bold source stays bold. Italic, strikeout and underline are set or cleared to match
-		// fontStyle.
+		// Bold sets weight 700; without Bold the weight is set to normal (400). Italic, strikeout
+		// and underline are set or cleared to match fontStyle.
 		if ((fontStyle & FontStyle.Bold) != 0)
 		{
 			logFont.lfWeight = 700;
+		}
+		else
+		{
+			logFont.lfWeight = 400;
 		}
 		if ((fontStyle & FontStyle.Italic) != 0)
 		{

@@ -58,10 +58,12 @@ internal sealed class GdiFont : GdiObject
 		NativeTypes.LOGFONT lf = new NativeTypes.LOGFONT();
 
 		NativeMethods.GetObject(font.Handle, Marshal.SizeOf(typeof(NativeTypes.LOGFONT)), ref lf);
-		// Bold only ever raises the weight to 700. Without Bold the source weight is kept, while
-		// italic, strikeout and underline are always overwritten.
+		// Bold sets weight 700 and no Bold sets normal weight 400; italic, strikeout and
+		// underline are always overwritten too.
 		if((fontStyle & FontStyle.Bold) != 0)
 			lf.lfWeight = 700;
+		else
+			lf.lfWeight = 400;
 		if((fontStyle & FontStyle.Italic) != 0)
 			lf.lfItalic = 1;
 		else

@@ -51,11 +51,14 @@ namespace C1.Framework.Drawing.Gdi
 
             NativeMethods.GetObject(font.Handle, Marshal.SizeOf(typeof(NativeTypes.LOGFONT)), ref LogFont);
 
-            // Bold is only ever added here: a bold source font stays bold even when style has no
-            // Bold bit.
+            // Bold sets weight 700; without the Bold bit the weight is set to normal (400).
             if ((style & FontStyle.Bold) != 0)
             {
                 LogFont.lfWeight = 700;
+            }
+            else
+            {
+                LogFont.lfWeight = 400;
             }
             if ((style & FontStyle.Italic) != 0)
             {
@@ -370,10 +373,8 @@ namespace C1.Framework.Drawing.Gdi
             NativeTypes.LOGFONT lf = new NativeTypes.LOGFONT();
             NativeMethods.GetObject(Handle, Marshal.SizeOf(typeof(NativeTypes.LOGFONT)), ref lf);
 
-            // The raw lfHeight is passed as the float size, so it goes through the point-to-pixel
-            // step again; at 96 DPI a height of -16 becomes -16 * 96 / 72 = -21, so the clone is
-            // not the same height.
-            return new Font(this, lf.lfHeight);
+            // The LOGFONT is used as is, so the clone keeps the same logical height.
+            return new Font(lf);
         }
 
         #endregion

@@ -50,9 +50,8 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi
         }
 
         /// <summary>
-        /// Copies the source font's LOGFONT and overrides only the style flags. Bold only ever
-        /// raises the weight to 700; a font that is already bold stays bold even without
-        /// FontStyle.Bold.
+        /// Copies the source font's LOGFONT and overrides only the style flags. Bold sets weight
+        /// 700; without FontStyle.Bold the weight is set to normal (400).
         /// </summary>
         public Font(Font font, FontStyle style)
         {
@@ -62,6 +61,10 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi
             if ((style & FontStyle.Bold) != 0)
             {
                 logFont.lfWeight = 700;
+            }
+            else
+            {
+                logFont.lfWeight = 400;
             }
             if ((style & FontStyle.Italic) != 0)
             {
