@@ -40,7 +40,14 @@ internal abstract partial class GdiObject : MarshalByRefObject, IDisposable, ICl
 
     ~GdiObject()
     {
-        Dispose(false);
+        // Runs on the finalizer thread; a failed DeleteObject is ignored here.
+        try
+        {
+            Dispose(false);
+        }
+        catch (BrushCreationException)
+        {
+        }
     }
 
     public void Dispose()

@@ -49,8 +49,14 @@ namespace C1.Framework.Drawing.Gdi
         /// </summary>
         ~GdiObject()
         {
-            // Runs on the finalizer thread; a failed DeleteObject throws from there as well.
-            Dispose(false);
+            // Runs on the finalizer thread; a failed DeleteObject is ignored here.
+            try
+            {
+                Dispose(false);
+            }
+            catch (SystemErrorException)
+            {
+            }
         }
 
         /// <summary>

@@ -14,7 +14,14 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi
 
         ~GdiObject()
         {
-            Dispose(false);
+            // Runs on the finalizer thread; a failed DeleteObject is ignored here.
+            try
+            {
+                Dispose(false);
+            }
+            catch (SystemErrorException)
+            {
+            }
         }
 
         public void Dispose()
