@@ -33,6 +33,8 @@ internal sealed class DeviceGraphics : MarshalByRefObject, IDisposable
 	private Size viewportExtent;
 	private MappingMode2 mappingMode;
 	private PageUnitKind pageUnit = PageUnitKind.Pixel;
+	private readonly Size baseWindowExtent;
+	private readonly Size baseViewportExtent;
 
 	public DrawTarget DeviceContext
 	{
@@ -51,6 +53,8 @@ internal sealed class DeviceGraphics : MarshalByRefObject, IDisposable
 		deviceContext = target;
 		windowExtent = target.WindowExtent;
 		viewportExtent = target.ViewportExtent;
+		baseWindowExtent = windowExtent;
+		baseViewportExtent = viewportExtent;
 		mappingMode = target.MappingMode;
 	}
 
@@ -297,8 +301,8 @@ internal sealed class DeviceGraphics : MarshalByRefObject, IDisposable
 		{
 			restorer.state = restorer.graphics.DeviceContext.Save();
 			restorer.graphics.Transform = transform;
-			restorer.graphics.PageUnit = (PageUnitKind)unit;
 			restorer.graphics.PageScale = scale;
+			restorer.graphics.PageUnit = (PageUnitKind)unit;
 			// Only the clip bounds are carried over, truncated to whole units. A non-rectangular
 			// clip becomes its bounding box. The overload that takes includeClip preserves the
 			// exact region.
@@ -342,8 +346,8 @@ internal sealed class DeviceGraphics : MarshalByRefObject, IDisposable
 		{
 			restorer.state = restorer.graphics.DeviceContext.Save();
 			restorer.graphics.Transform = transform;
-			restorer.graphics.PageUnit = (PageUnitKind)unit;
 			restorer.graphics.PageScale = scale;
+			restorer.graphics.PageUnit = (PageUnitKind)unit;
 			restorer.graphics.SetClip(restorer.region, CombineMode.Intersect);
 			restorer.graphics.disposeHandler = new EventHandler(restorer.RestoreAndRelease);
 		}
@@ -450,8 +454,8 @@ internal sealed class DeviceGraphics : MarshalByRefObject, IDisposable
 		// numerator and denominator small enough to fit into integer extents.
 		Fraction scaleX = (Fraction)pageScale;
 		Fraction scaleY = scaleX;
-		Fraction ratioX = new Fraction(viewportExtent.Width, windowExtent.Width);
-		Fraction ratioY = new Fraction(viewportExtent.Height, windowExtent.Height);
+		Fraction ratioX = new Fraction(baseViewportExtent.Width, baseWindowExtent.Width);
+		Fraction ratioY = new Fraction(baseViewportExtent.Height, baseWindowExtent.Height);
 		Fraction extentX, extentY;
 		switch (pageUnit)
 		{
@@ -595,11 +599,13 @@ internal sealed class DeviceGraphics : MarshalByRefObject, IDisposable
 	}
 
 	/// <summary>
-	/// Uses an int.MaxValue layout size so text placed at a point is effectively unbounded.
+	/// Uses an int.MaxValue layout width and the measured text height so text placed at a point is
+	/// effectively unbounded.
 	/// </summary>
 	public void DrawString(string text, GdiFont font, BrushBase brush, Point location, StringFormat2 format)
 	{
-		DrawString(text, font, brush, new Rectangle(location, new Size(int.MaxValue, int.MaxValue)), format);
+		Size textSize = MeasureString(text, font, new Size(int.MaxValue, int.MaxValue), format);
+		DrawString(text, font, brush, new Rectangle(location, new Size(int.MaxValue, textSize.Height)), format);
 	}
 
 	public void DrawString(string text, GdiFont font, BrushBase brush, Rectangle layout, StringFormat2 format)

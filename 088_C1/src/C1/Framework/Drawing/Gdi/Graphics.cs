@@ -38,6 +38,8 @@ namespace C1.Framework.Drawing.Gdi
 		private Size windowExtent;
 		private Size viewportExtent;
 		private MappingMode mappingMode;
+		private readonly Size baseWindowExtent;
+		private readonly Size baseViewportExtent;
 
 		/// <summary>
 		/// Captures the context's current extents and mapping mode so that IsMappingValid can later
@@ -48,6 +50,8 @@ namespace C1.Framework.Drawing.Gdi
 			this.deviceContext = deviceContext;
 			windowExtent = deviceContext.WindowExtent;
 			viewportExtent = deviceContext.ViewportExtent;
+			baseWindowExtent = windowExtent;
+			baseViewportExtent = viewportExtent;
 			mappingMode = deviceContext.MappingMode;
 		}
 
@@ -282,8 +286,8 @@ namespace C1.Framework.Drawing.Gdi
 				// unit, scale and clip set here.
 				var state = graphics1.DeviceContext.Save();
 				graphics1.Transform = transform;
-				graphics1.PageUnit = (GraphicsUnit)unit;
 				graphics1.PageScale = scale;
+				graphics1.PageUnit = (GraphicsUnit)unit;
 				// Clip bounds are truncated to whole units, so only the integer bounding box of
 				// the managed clip is kept.
 				graphics1.SetClip(new Rectangle((int)clipBounds.X, (int)clipBounds.Y, (int)clipBounds.Width, (int)clipBounds.Height), CombineMode.Intersect);
@@ -454,8 +458,8 @@ namespace C1.Framework.Drawing.Gdi
 		{
 			Fraction<int> numerator = (Fraction<int>)pageScale;
 			Fraction<int> denominator = numerator;
-			var scaleX = new Fraction<int>(viewportExtent.Width, windowExtent.Width);
-			var scaleY = new Fraction<int>(viewportExtent.Height, windowExtent.Height);
+			var scaleX = new Fraction<int>(baseViewportExtent.Width, baseWindowExtent.Width);
+			var scaleY = new Fraction<int>(baseViewportExtent.Height, baseWindowExtent.Height);
 			switch (pageUnit)
 			{
 				case GraphicsUnit.Display:
@@ -594,9 +598,10 @@ namespace C1.Framework.Drawing.Gdi
 
 		public void DrawString(string s, Font font, Brush brush, Point point, StringFormat format)
         {
-			// A point origin becomes an int.MaxValue-sized layout box, which in practice does not
-			// limit the text.
-			DrawString(s, font, brush, new Rectangle(point, new Size(int.MaxValue, int.MaxValue)), format);
+			// A point origin becomes a layout box of int.MaxValue width and the measured text
+			// height, which in practice does not limit the text.
+			Size textSize = MeasureString(s, font, new Size(int.MaxValue, int.MaxValue), format);
+			DrawString(s, font, brush, new Rectangle(point, new Size(int.MaxValue, textSize.Height)), format);
 		}
         
 		public void DrawString(string s, Font font, Brush brush, Rectangle layoutRectangle, StringFormat format)
@@ -726,7 +731,7 @@ namespace C1.Framework.Drawing.Gdi
 					throw new NotSupportedException();
 				}
 			}
-			if ((format.FormatFlags & StringFormatFlags.ExpandTabs) != 0)
+			if ((format.FormatFlags & StringFormatFlags.DirectionRightToLeft) != 0)
 			{
 				textFormat |= TextFormat.RightToLeft;
 			}

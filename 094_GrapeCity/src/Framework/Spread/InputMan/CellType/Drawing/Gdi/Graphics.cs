@@ -31,6 +31,8 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi
 		Size _viewportExtent;
 		MappingMode _mappingMode;
 		GraphicsUnit _pageUnit = GraphicsUnit.Pixel;
+		readonly Size _baseWindowExtent;
+		readonly Size _baseViewportExtent;
 		#endregion
 
 		#region property
@@ -57,6 +59,8 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi
 			this._deviceContext = deviceContext;
 			this._windowExtent = deviceContext.WindowExtent;
 			this._viewportExtent = deviceContext.ViewportExtent;
+			this._baseWindowExtent = this._windowExtent;
+			this._baseViewportExtent = this._viewportExtent;
 			this._mappingMode = deviceContext.MappingMode;
 		}
 		#endregion
@@ -272,8 +276,8 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi
 				// is disposed.
 				var state = graphics.DeviceContext.Save();
 				graphics.Transform = transform;
-				graphics.PageUnit = pageUnit;
 				graphics.PageScale = pageScale;
+				graphics.PageUnit = pageUnit;
 				// Clip bounds are truncated to whole pixels, so fractional edges can lose up to
 				// one pixel.
 				graphics.SetClip(
@@ -316,8 +320,8 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi
 				Graphics graphics = new Graphics(new GdiplusGraphicDeviceContext(gdiplusGraphics));
 				var state = graphics.DeviceContext.Save();
 				graphics.Transform = transform;
-				graphics.PageUnit = pageUnit;
 				graphics.PageScale = pageScale;
+				graphics.PageUnit = pageUnit;
 				graphics.SetClip(region, CombineMode.Intersect);
 				graphics._disposer = delegate
 				{
@@ -446,11 +450,11 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi
 			Fraction<int> ratioPageScale = (Fraction<int>)_pageScale;
 			Fraction<int> ratioPageScaleY = ratioPageScale;
 			Fraction<int> ratioViewportToWindowX = new Fraction<int>(
-				_viewportExtent.Width,
-				_windowExtent.Width);
+				_baseViewportExtent.Width,
+				_baseWindowExtent.Width);
 			Fraction<int> ratioViewportToWindowY = new Fraction<int>(
-				_viewportExtent.Height,
-				_windowExtent.Height);
+				_baseViewportExtent.Height,
+				_baseWindowExtent.Height);
 			var dc = DeviceContext;
 			switch (_pageUnit)
 			{
@@ -577,8 +581,10 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi
 		#region Text
 		public void DrawString(string s, Font font, Brush brush, Point point, StringFormat format)
 		{
-			// A layout box of maximal size lets the text run unbounded from the point.
-			DrawString(s, font, brush, new Rectangle(point, new Size(Int32.MaxValue, Int32.MaxValue)), format);
+			// A layout box of maximal width and the measured text height lets the text run
+			// unbounded from the point.
+			Size textSize = MeasureString(s, font, new Size(Int32.MaxValue, Int32.MaxValue), format);
+			DrawString(s, font, brush, new Rectangle(point, new Size(Int32.MaxValue, textSize.Height)), format);
 		}
 		public void DrawString(string s, Font font, Brush brush, Rectangle layoutRectangle, StringFormat format)
 		{
