@@ -54,9 +54,9 @@ internal abstract class GdiDrawer : FontBase
     {
         IntPtr oldPen = dc.SelectObject(this.Handle);
         Point center = new Point(rect.Left + rect.Width / 2, rect.Top + rect.Height / 2);
-        // The radius is the larger of width and height, not half of it. For example, a 40×20 rect
-        // gives a radius of 40.
-        uint radius = (uint)(rect.Width > rect.Height ? rect.Width : rect.Height);
+        // The radius is half the larger of width and height. For example, a 40×20 rect gives a
+        // radius of 20.
+        uint radius = (uint)((rect.Width > rect.Height ? rect.Width : rect.Height) / 2);
         dc.AngleArc(center, radius, startAngle, sweepAngle);
         dc.SelectObject(oldPen);
     }

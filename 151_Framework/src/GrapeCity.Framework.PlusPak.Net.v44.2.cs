@@ -64,9 +64,9 @@ internal abstract class GdiPenBase : GdiObject
 	{
 		nint oldPen = target.SelectObject(Handle);
 		Point center = new Point(rect.Left + rect.Width / 2, rect.Top + rect.Height / 2);
-		// The larger side of rect is passed as the radius, so the arc's extent can differ from
-		// rect when it is not square.
-		uint radius = (uint)(rect.Width > rect.Height ? rect.Width : rect.Height);
+		// Half the larger side of rect is passed as the radius, so the arc's extent can differ
+		// from rect when it is not square.
+		uint radius = (uint)((rect.Width > rect.Height ? rect.Width : rect.Height) / 2);
 		target.DrawArc(center, radius, startAngle, sweepAngle);
 		target.SelectObject(oldPen);
 	}

@@ -56,8 +56,8 @@ namespace C1.Framework.Drawing.Gdi
 		{
 			IntPtr oldObject = deviceContext.SelectObject(base.Handle);
 			Point point = new Point(rectangle.Left + rectangle.Width / 2, rectangle.Top + rectangle.Height / 2);
-			// The radius comes from the larger side of the rectangle, in full.
-			uint radius = (uint)((rectangle.Width > rectangle.Height) ? rectangle.Width : rectangle.Height);
+			// The radius is half the larger side of the rectangle.
+			uint radius = (uint)(((rectangle.Width > rectangle.Height) ? rectangle.Width : rectangle.Height) / 2);
 			deviceContext.DrawArc(point, radius, startAngle, sweepAngle);
 			deviceContext.SelectObject(oldObject);
 		}

@@ -86,9 +86,9 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi {
 
       // Integer division rounds toward zero; a 7 by 5 rectangle at (0,0) gives a centre of (3,2).
       Point ptCenter = new Point(rectangle.Left + rectangle.Width / 2, rectangle.Top + rectangle.Height / 2);
-      // The larger side is taken, so a 40 by 20 rectangle passes 40. A negative width or height
-      // would wrap when cast to uint.
-      uint radius = (uint)(rectangle.Width > rectangle.Height ? rectangle.Width : rectangle.Height);
+      // Half the larger side is taken, so a 40 by 20 rectangle passes 20. A negative width or
+      // height would wrap when cast to uint.
+      uint radius = (uint)((rectangle.Width > rectangle.Height ? rectangle.Width : rectangle.Height) / 2);
       deviceContext.DrawArc(ptCenter, radius, startAngle, sweepAngle);
 
       deviceContext.SelectObject(oldPen);
