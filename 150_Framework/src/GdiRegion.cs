@@ -565,7 +565,7 @@ internal sealed partial class GdiRegion : FontBase
         {
             // A sweep under π within one quadrant adds at most one corner. A larger sweep wraps
             // all the way round the rectangle.
-            if (sweepAngle < 3.1415927f)
+            if (Math.Abs(sweepAngle) < 3.1415927f)
             {
                 if (quad1 % 2 != 0)
                 {

@@ -166,9 +166,11 @@ namespace C1.Framework.Drawing.Gdi
 		//Combines this Region with the complement of the given rectangle.
 		public void Complement(Rectangle rectangle)
 		{
-			// RgnCopy returns early in CombineRegionImpl, so this call leaves the region
-			// unchanged.
-			CombineRegionImpl(rectangle, RgnCopy);
+			// The rectangle becomes a temporary region whose part outside this region is kept.
+			using (Region region = new Region(rectangle))
+			{
+				Complement(region);
+			}
 		}
 
 		//Combines this Region with the complement of the Region that is passed in as the region parameter.
@@ -176,7 +178,11 @@ namespace C1.Framework.Drawing.Gdi
 		// substutite With complement
 		public void Complement(Region region)
 		{
-			CombineRegionImpl(region.Handle, RgnCopy);
+			IntPtr hThis = Handle;
+			if (0 == NativeMethods.CombineRgn(hThis, region.Handle, hThis, RgnDiff))
+			{
+				throw new SystemErrorException();
+			}
 		}
 
 		//Creates a new region that is the current region intersected with the given rectangle
@@ -313,13 +319,13 @@ namespace C1.Framework.Drawing.Gdi
 					// reached.
 					if (_matrix != C1.Framework.Drawing.Gdi.TransformMatrix.Unit)
 					{
-						// The current handle is kept so it can be restored after the matrix is
-						// applied.
-						IntPtr temp = base.Handle;
+						// The matrix is cleared before the scan, so Scan reads the raw handle.
+						C1.Framework.Drawing.Gdi.TransformMatrix matrix = _matrix;
+						_matrix = null;
 						Rectangle[] rects = Region.Scan(this);
 
-						// MakeEmpty and the Handle setter both clear _matrix, so the loop below
-						// reads the field before those calls clear it.
+						// MakeEmpty releases the current handle through the Handle setter, and
+						// the loop below uses the local copy of the matrix.
 						this.MakeEmpty();
 
 						foreach (Rectangle rect in rects)
@@ -336,15 +342,13 @@ namespace C1.Framework.Drawing.Gdi
 								Coordinate coor = points[i];	
 								// Inverse-transformed coordinates are truncated toward zero when
 								// converted back to Point.
-								points[i] = (Point)_matrix.InverseTransform(coor);
+								points[i] = (Point)matrix.InverseTransform(coor);
 							}
 							using (Region region = CreatePolygonRegion(points))
 							{
 								this.Union(region);
 							}
 						}
-
-						this.Handle = temp;
 					}
 					else
 						_matrix = null;
@@ -579,7 +583,7 @@ namespace C1.Framework.Drawing.Gdi
 			{
 				// With both ends on the same edge, a short sweep adds only that slot's corner,
 				// while a long one walks all the way round.
-				if (sweepAngle < (float)Math.PI)
+				if (Math.Abs(sweepAngle) < (float)Math.PI)
 				{
 					if (startArea % 2 != 0)
 					{

@@ -170,7 +170,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi
         /// </summary>
         private void CombineRegion(Rectangle rectangle, int mode)
         {
-            // Copy mode is a no-op here, so both Complement overloads leave this region unchanged.
+            // Copy mode is a no-op here.
             if ((int)RegionCombineMode.Copy == mode)
             {
                 return;
@@ -225,13 +225,17 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi
         }
 
         /// <summary>
-        /// Updates this <see cref="Region"/> to the portion of its interior that does not intersect with the specified rectangular path.
+        /// Updates this <see cref="Region"/> to the portion of the specified rectangle that does not intersect with this <see cref="Region"/>.
         /// 将 <see cref="Region"/> 更新为它的只与被指定矩形路径相交不相同部分。
         /// </summary>
         /// <param name="rectangle">The <see cref="Rectangle"/> structure to exclude from this <see cref="Region"/>.</param>
         public void Complement(Rectangle rectangle)
         {
-            this.CombineRegion(rectangle, (int)RegionCombineMode.Copy);
+            // The rectangle becomes a temporary region whose part outside this region is kept.
+            using (Region region = new Region(rectangle))
+            {
+                this.Complement(region);
+            }
         }
 
         /// <summary>
@@ -241,7 +245,11 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi
         /// <param name="region">A <see cref="Region"/> object to exclude from this region.</param>
         public void Complement(Region region)
         {
-            this.CombineRegion(region.Handle, (int)RegionCombineMode.Copy);
+            IntPtr thisHandle = this.Handle;
+            if ((int)UnsafeNativeMethods.RegionType.Error == UnsafeNativeMethods.CombineRgn(thisHandle, region.Handle, thisHandle, (int)RegionCombineMode.Diff))
+            {
+                throw new SystemErrorException();
+            }
         }
 
         /// <summary>
@@ -807,7 +815,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi
                 // Sweep is never negative after the swap only in the loop logic; compared with pi,
                 // a short arc in one part adds no more than its own corner, while a long arc wraps
                 // through every corner.
-                if (sweepAngle < pi)
+                if (Math.Abs(sweepAngle) < pi)
                 {
                     if (startPart % 2 != 0)
                     {
