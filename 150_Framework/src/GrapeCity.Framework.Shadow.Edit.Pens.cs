@@ -139,7 +139,7 @@ internal sealed class GeometricPen : GdiDrawer
     private IntPtr CreateNewHandle()
     {
         IntPtr handle;
-        // Shortcut for a flat cap with join value 0. It uses the fixed style 0x10200, which is
+        // Shortcut for a flat cap with join value 0. It uses the fixed style 0x11200, which is
         // geometric, flat cap and bevel join.
         if (this.dashCapStyle == ht::DashCap.Flat && (int)this.lineJoinStyle == 0)
         {
@@ -148,7 +148,7 @@ internal sealed class GeometricPen : GdiDrawer
                 lbColor = ColorTranslator.ToWin32(this.color),
             };
 
-            handle = NativeMethods.ExtCreatePen(0x10200, this.width, ref logBrush, 0, null);
+            handle = NativeMethods.ExtCreatePen(0x11200, this.width, ref logBrush, 0, null);
         }
         else
         {

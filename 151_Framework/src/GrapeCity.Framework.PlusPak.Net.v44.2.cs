@@ -205,13 +205,13 @@ internal sealed class SolidPen : GdiPenBase
 	private nint CreatePen()
 	{
 		nint pen;
-		// A flat cap with join value 0 omits the join bits, which leaves 0 there, the same bits as
-		// JoinRound.
+		// A flat cap with join value 0 (bevel) takes its own path with the flat cap and bevel join
+		// bits.
 		if (Cap == DashCap.Flat && Join == 0)
 		{
 			NativeTypes.LogBrush brush = default(NativeTypes.LogBrush);
 			brush.Color = ColorTranslator.ToWin32(Color);
-			pen = NativeMethods.ExtCreatePen(GeometricStyle | EndCapFlat, Width, ref brush, 0, null);
+			pen = NativeMethods.ExtCreatePen(GeometricStyle | EndCapFlat | JoinBevel, Width, ref brush, 0, null);
 		}
 		else
 		{

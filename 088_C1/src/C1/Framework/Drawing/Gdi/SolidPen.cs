@@ -120,7 +120,7 @@ namespace C1.Framework.Drawing.Gdi
 			{
 				NativeTypes.bji logbrush = default(NativeTypes.bji);
 				logbrush.b = ColorTranslator.ToWin32(Color);
-				handle = NativeMethods.ae(66048, Width, ref logbrush, 0, null);
+				handle = NativeMethods.ae(65536 | 512 | 4096, Width, ref logbrush, 0, null);
 			}
 			else
 			{

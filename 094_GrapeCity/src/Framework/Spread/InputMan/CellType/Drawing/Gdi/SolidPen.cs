@@ -124,8 +124,8 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi
     //用当前属性设置创建 GDI 句柄
     private IntPtr CreateHandle() {
       IntPtr handle;
-      // Flat ends with bevel joins is the default combination, and it takes the path that does not
-      // set any cap or join bits.
+      // Flat ends with bevel joins is the default combination, and it takes its own path with the
+      // flat cap and bevel join bits.
       if (this.Cap == DashCap.Flat && this.Join == LineJoin.Bevel) {
         //如果是普通的画笔（线端平，线条相接开放），用CreatePen创建
         Platform.NativeMethods.LOGBRUSH lb;
@@ -133,7 +133,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi
         lb.Color = ColorTranslator.ToWin32(this.Color);
         // PS_GEOMETRIC lets the width apply at any size. Width 0 comes from the parameterless and
         // colour-only constructors.
-        handle = Platform.UnsafeNativeMethods.ExtCreatePen(Platform.PenStyles.PS_GEOMETRIC | Platform.PenStyles.PS_SOLID | Platform.PenStyles.PS_ENDCAP_FLAT, Width, ref lb, 0, null);
+        handle = Platform.UnsafeNativeMethods.ExtCreatePen(Platform.PenStyles.PS_GEOMETRIC | Platform.PenStyles.PS_SOLID | Platform.PenStyles.PS_ENDCAP_FLAT | Platform.PenStyles.PS_JOIN_BEVEL, Width, ref lb, 0, null);
       } else {
         // Any value besides Round or Square falls through to flat ends. The same fallback applies
         // to bevel joins below.
