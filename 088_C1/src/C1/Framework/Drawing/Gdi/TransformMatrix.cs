@@ -232,8 +232,8 @@ namespace C1.Framework.Drawing.Gdi
 		// shear the matrix by the specified x and y values using specified order.
 		public void Shear(float shearX, float shearY, TransformOrder order)
 		{
-			// The diagonal is zero, so this matrix replaces scale instead of adding shear to it.
-			TransformMatrix shearMatrix = new TransformMatrix(0, shearY, shearX, 0);
+			// The diagonal is one, so this matrix keeps the existing scale and adds shear to it.
+			TransformMatrix shearMatrix = new TransformMatrix(1, shearY, shearX, 1);
 
 			if (order == TransformOrder.Prepend)
 			{
@@ -293,8 +293,8 @@ namespace C1.Framework.Drawing.Gdi
 		// reflect the matrix by the backslask and specified order.
 		public void BackslashReflect(TransformOrder order)
 		{
-			// This matrix is the same as the one in SlashReflect.
-			TransformMatrix backslashReflectMatrix = new TransformMatrix(0f, 1f, 1f, 0f);
+			// This matrix differs from the one in SlashReflect by negative off-diagonal entries.
+			TransformMatrix backslashReflectMatrix = new TransformMatrix(0f, -1f, -1f, 0f);
 
 			if (order == TransformOrder.Prepend)
 			{

@@ -357,9 +357,9 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi
         /// </param>
         public void Shear(float shearX, float shearY, TransformOrder order)
         {
-            // The diagonal is zero, so this matrix replaces scale rather than adding shear to it:
-            // (x,y) becomes (shearX*y, shearY*x).
-            TransformMatrix matrix = new TransformMatrix(0, shearY, shearX, 0);
+            // The diagonal is one, so this matrix keeps the existing scale and adds shear to it:
+            // (x,y) becomes (x + shearX*y, shearY*x + y).
+            TransformMatrix matrix = new TransformMatrix(1, shearY, shearX, 1);
 
             if (order == TransformOrder.Prepend)
             {
