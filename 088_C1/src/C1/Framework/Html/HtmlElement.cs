@@ -275,9 +275,11 @@ namespace C1.Framework.Html
 			if (e != null)
             {
                 // Elements with no style share the single static hotkey style, so they all see the
-                // prefix change made on the next line.
+                // prefix change made below.
                 if (e.Style == null)
                     e.Style = _hotkeyStyle;
+                else
+                    e.Style = e.Style.Clone();
 				e.Style.HotkeyPrefix = System.Drawing.Text.HotkeyPrefix.Show;
 				if (e.HasChildren)
 				{
