@@ -229,6 +229,8 @@ namespace C1.Framework.Html
 
             if (temp != null && temp.Count > 0)
                 baseStyle = HtmlStyleConverter.CloneWithStyle(baseStyle, baseElement, temp);
+            else if (baseStyle != null && string.IsNullOrEmpty(baseStyle.Name) && !string.IsNullOrEmpty(classname))
+                baseStyle = baseStyle.Clone();
 
             // The class attribute becomes the style name, so descendants can match selectors of
             // the form ".class tag".
