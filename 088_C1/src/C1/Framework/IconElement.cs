@@ -218,9 +218,9 @@ namespace C1.Framework
         protected override void RescaleConstantsForDpi(int deviceDpiOld, int deviceDpiNew)
         {
             base.RescaleConstantsForDpi(deviceDpiOld, deviceDpiNew);
-            // Only a size that still equals the 96-dpi base is rescaled. A size changed since then
+            // Only a size that still equals the base scaled to the old DPI is rescaled. A size changed since then
             // is left alone. For example, base 16x16 at 144 dpi becomes 24x24.
-            if (!baseSize.IsEmpty && Size == baseSize)
+            if (!baseSize.IsEmpty && Size == DpiHelper.ScaleToDPI(baseSize, deviceDpiOld))
             {
                 Size oldSize = Size;
                 Size = DpiHelper.ScaleToDPI(baseSize, deviceDpiNew);
