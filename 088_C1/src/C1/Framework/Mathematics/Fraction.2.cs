@@ -203,7 +203,7 @@ namespace C1.Framework.Mathematics
 				decimal d = System.Math.Truncate(num);
 				num -= d;
 				int num2 = 0;
-				while (num != System.Math.Truncate(num))
+				while (num != System.Math.Truncate(num) && System.Math.Pow(10.0, num2 + 1) <= int.MaxValue)
 				{
 					// This decimal literal has scale 1, so it equals ten, giving one decimal digit
 					// per loop.
@@ -211,7 +211,7 @@ namespace C1.Framework.Mathematics
 					num2++;
 				}
 				// The denominator is 10 to the number of loop passes, matching the digits moved
-				// into num; many decimals overflow the int casts.
+				// into num; decimals beyond int range are truncated.
 				Fraction<T> fraction = new Fraction<T>((T)(object)(int)num, (T)(object)(int)System.Math.Pow(10.0, num2));
 				fraction.Simplify();
 				fraction += new Fraction<T>((T)(object)(int)d);
