@@ -58,7 +58,7 @@ namespace C1.Framework.Mathematics
 							// Cells are boxed and unboxed to the concrete type, since T has no
 							// arithmetic in C#.
 							double num2 = (double)(object)_data[j, l];
-							if (num2 != 0.0 && num2 != 1.0 && j != l)
+							if ((j == l) ? (num2 != 1.0) : (num2 != 0.0))
 							{
 								return false;
 							}
@@ -73,7 +73,7 @@ namespace C1.Framework.Mathematics
 						for (int k = 0; k < width; k++)
 						{
 							float num = (float)(object)_data[i, k];
-							if (num != 0f && num != 1f && i != k)
+							if ((i == k) ? (num != 1f) : (num != 0f))
 							{
 								return false;
 							}
