@@ -46,9 +46,8 @@ namespace C1.Framework.Mathematics
 				{
 					for (int j = 0; j < width; j++)
 					{
-						// Only off-diagonal cells are tested, and those may be 0 or 1; diagonal
-						// values are not checked at all.
-						if (_data[i, j] != 0.0 && _data[i, j] != 1.0 && i != j)
+						// Diagonal cells must be 1 and all other cells must be 0.
+						if (_data[i, j] != ((i == j) ? 1.0 : 0.0))
 						{
 							return false;
 						}
