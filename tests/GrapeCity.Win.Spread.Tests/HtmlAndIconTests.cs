@@ -58,6 +58,19 @@ namespace GrapeCity.Win.Spread.Tests
         }
 
         [Fact]
+        public void OneLineParagraphSpreadVerticallyStaysAtTheTop()
+        {
+            var paragraph = new ParagraphElement(new Style { VerticalAlignment = Alignment.Spread }, "Hello");
+            paragraph.Size = new Size(200, 100);
+            using (var bmp = new Bitmap(300, 200))
+            using (var g = Graphics.FromImage(bmp))
+            {
+                paragraph.Layout(g);
+                Assert.Equal(paragraph.ContentBounds.Top, paragraph.Children[0].Top);
+            }
+        }
+
+        [Fact]
         public void PathDataWithoutACommandIsRefused()
         {
             Assert.Throws<FormatException>(() => PathDataParser.Parse("10 10 L 5 5"));

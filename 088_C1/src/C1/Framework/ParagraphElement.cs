@@ -827,7 +827,7 @@ namespace C1.Framework
                         int end = (i + 1 < lineStarts.Count) ? (int)lineStarts[i + 1] : Children.Count;
 
                         for (int j = start; j < end; j++)
-                            Children[j].Offset(0, diff * i / (lineStarts.Count - 1));
+                            Children[j].Offset(0, diff * i / Math.Max(1, lineStarts.Count - 1));
                     }
                     break;
             }
