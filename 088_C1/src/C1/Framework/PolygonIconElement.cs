@@ -84,7 +84,10 @@ namespace C1.Framework
             // With null points, an empty path is returned and the path stays flagged dirty.
             if (points != null)
             {
-                p.AddPolygon(points);
+                if (isClosed)
+                    p.AddPolygon(points);
+                else
+                    p.AddLines(points);
                 SetPathDirty(false);
                 SetIconDirty();
             }

@@ -42,8 +42,11 @@ namespace C1.Framework
       if (points == null || points.Length == 0)
         return (GraphicsPath) null;
       GraphicsPath path = new GraphicsPath();
-      // AddPolygon always closes the figure, whatever IsClosed says.
-      path.AddPolygon(points);
+      // AddPolygon closes the figure; AddLines leaves an open polyline.
+      if (this.IsClosed)
+        path.AddPolygon(points);
+      else
+        path.AddLines(points);
       return path;
     }
   }
