@@ -55,13 +55,13 @@ namespace C1.Framework
       get => this._repeatInterval;
       set
       {
-        // Negative values are clamped to 0. Setting the timer interval to 0 throws, so 0 is passed
-        // on only while no timer exists.
+        // Negative values are clamped to 0. Setting the timer interval to 0 throws, so the timer
+        // is given at least 1.
         value = Math.Max(0, value);
         this._repeatInterval = value;
         if (this._timer == null)
           return;
-        this._timer.Interval = this._repeatInterval;
+        this._timer.Interval = Math.Max(1, this._repeatInterval);
       }
     }
 
@@ -165,7 +165,7 @@ namespace C1.Framework
       {
         this._timer = new Timer();
         this._timer.Tick += new EventHandler(this.OnTimerTick);
-        this._timer.Interval = this._repeatInterval;
+        this._timer.Interval = Math.Max(1, this._repeatInterval);
       }
       // Turning the timer off and on again restarts the current interval.
       this._timer.Enabled = false;
