@@ -194,10 +194,9 @@ namespace C1.Framework
         public static Image DecodeImage(string data)
         {
             // Invalid base64 throws FormatException before any stream is made.
-            using (MemoryStream ms = new MemoryStream(Convert.FromBase64String(data)))
-            {
-                return Image.FromStream(ms);
-            }
+            // The stream stays open for the life of the image, which reads from it on demand.
+            MemoryStream ms = new MemoryStream(Convert.FromBase64String(data));
+            return Image.FromStream(ms);
         }
     }
 }
