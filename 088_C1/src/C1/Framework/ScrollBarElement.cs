@@ -413,7 +413,7 @@ namespace C1.Framework
                 // Converts pixels to value units using _ws / _propThumbSize, both set in
                 // GetButtonSizes. Example: range 0..100 with a 200 px view (proportional) gives
                 // _ws 300. If _propThumbSize is 166, moving 10 px adds (int)(3000 / 166) = 18.
-                Value = _valueOnMouseDown + (int)((float)(dim * _ws)
+                Value = _valueOnMouseDown + (int)((float)((long)dim * _ws)
                     / (float)this._propThumbSize);
             }
             finally
@@ -613,8 +613,8 @@ namespace C1.Framework
             int r = dim - (2 * thickness) - thumbSize;
             // The page-up area grows with the value's position in the range. Math.Max keeps an
             // empty range (Max == Min) from dividing by zero.
-            buttons[1] = r * (Value - Minimum)
-                / Math.Max(1, Maximum - Minimum);
+            buttons[1] = (int)((long)r * (Value - Minimum)
+                / Math.Max(1, Maximum - Minimum));
             buttons[3] = r - buttons[1];
 
             int total = 0;
