@@ -195,6 +195,7 @@ namespace C1.Framework
 			if (hasHSp)
 			{
 				r.Height -= hscroll.Height;
+				vscroll.Enabled = cs.Height > r.Height;
 
 				// show vertical scroll bar as this panel resizes when we show horizontal bar.
 				if (!hasVSp && cs.Height > r.Height && ScrollBars == ScrollBars.Both)
