@@ -936,10 +936,11 @@ namespace C1.Framework
             // to the update region passed in wParam.
             var hdc = GetDCEx(m.HWnd, hrgnUpdate, DcxWindow | BitThirtyTwo | BitOneTwentyEight);
             // A wParam of 1 means the whole frame is to be repainted with no region, so the
-            // whole-window DC replaces the region-clipped one. The first DC is not released on
-            // this path.
+            // whole-window DC replaces the region-clipped one. The first DC is released before it
+            // is replaced.
             if (m.WParam == (IntPtr)1)
             {
+                ReleaseDC(ref m, hdc);
                 hdc = GetWindowDC(m.HWnd);
             }
 
