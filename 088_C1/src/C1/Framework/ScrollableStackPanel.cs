@@ -88,8 +88,8 @@ namespace C1.Framework
 						}
 					}
 					// A button is enabled only when scrolling that way is possible. The check
-					// depends on ContentElement being set, so an empty panel here would throw.
-					if (pos.Y > sp.Height - ContentElement.Height)
+					// is skipped when no ContentElement is set.
+					if (ContentElement != null && pos.Y > sp.Height - ContentElement.Height)
 					{
 						sb2.Enabled = sb2.Visible = true;
 						if (!ForceScrollButtons)
@@ -115,7 +115,7 @@ namespace C1.Framework
 							base.Layout(g);
 						}
 					}
-					if (pos.X > sp.Width - ContentElement.Width)
+					if (ContentElement != null && pos.X > sp.Width - ContentElement.Width)
 					{
 						sb2.Enabled = sb2.Visible = true;
 						if (!ForceScrollButtons)
