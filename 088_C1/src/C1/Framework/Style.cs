@@ -1382,9 +1382,9 @@ namespace C1.Framework
 			// only for styles without an owner. Owned styles keep sharing those objects, and only
 			// the frozen dynamic style is rebound to the clone.
 			Style s = (Style)MemberwiseClone();
-			// Unlocks the copy and, through the Locked setter, any sub-styles it still shares with
-			// this style, because the sub-styles are cloned only afterward.
-			s.Locked = false; //Clone is unlocked
+			// Unlocks only the copy itself; sub-styles it still shares with this style keep their
+			// lock state, and cloned sub-styles are unlocked by their own Clone call.
+			s._locked = false; //Clone is unlocked
 			if (_owner != null)
 			{
 				if (FrozenDS != null)
@@ -1626,13 +1626,13 @@ namespace C1.Framework
 		void Copy(Style src, bool merge)
 		{
 			// Copies every public instance property that has both a getter and a setter and is not
-			// hidden from designer serialization; Name is always skipped. Because this runs
+			// hidden from designer serialization; Name and Locked are always skipped. Because this runs
 			// through the setters, a locked target throws on the first value that actually
 			// changes.
 			object[] none = new object[0];
 			foreach (PropertyInfo pi in typeof(Style).GetProperties(BindingFlags.Instance | BindingFlags.Public))
 			{
-				if (pi.Name == "Name" || !IsSerializable(pi))
+				if (pi.Name == "Name" || pi.Name == "Locked" || !IsSerializable(pi))
 					continue;
 
 				// get source value
