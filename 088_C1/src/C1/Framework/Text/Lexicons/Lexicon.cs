@@ -273,8 +273,8 @@ namespace C1.Framework.Text.Lexicons
                         }
                     }
                 }
-                // Both the loop's early exit and the fall-through return true, so a dependency
-                // that is found or not found has the same result.
+                // An item with dependencies is accepted only when an earlier match carries one of
+                // the required IDs.
                 list = this.cut.Dependency.FindReachableEnds( new object[] { item } );
                 if ( list.Length != 0 )
                 {
@@ -285,6 +285,7 @@ namespace C1.Framework.Text.Lexicons
                             return true;
                         }
                     }
+                    return false;
                 }
                 return true;
             }
