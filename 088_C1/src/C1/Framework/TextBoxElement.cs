@@ -192,8 +192,8 @@ namespace C1.Framework
             if (this.TextBox != null)
             {
                 base.ApplyStyle();
-                // Word wrap also turns Multiline and AcceptsReturn on or off, so without wrap
-                // Return can reach the view.
+                // Word wrap also turns AcceptsReturn on or off, and Multiline unless vertical
+                // alignment needs it, so without wrap Return can reach the view.
                 ApplyTextBoxStyle();
             }
         }
@@ -207,11 +207,12 @@ namespace C1.Framework
         {
             if (TextBox != null)
             {
-                UpdateAlignment();
                 bool wordWrap = RenderStyle.WordWrap;
+                Alignment verticalAlignment = RenderStyle.VerticalAlignment;
                 TextBox.WordWrap = wordWrap;
-                TextBox.Multiline = wordWrap;
+                TextBox.Multiline = wordWrap || verticalAlignment == Alignment.Center || verticalAlignment == Alignment.Far;
                 TextBox.AcceptsReturn = wordWrap;
+                UpdateAlignment();
             }
         }
 
