@@ -369,8 +369,14 @@ namespace C1.Framework
 		private void WriteStyle(XmlWriter writer, Style style, List<Image> images, Style parentStyle)
 		{
 			PropertyInfo[] properties = GetStyleProperties();
+			// Sub-styles are written after the owner's other values, the order ReadStyle reads them in.
+			for (int pass = 0; pass < 2; pass++)
 			foreach (PropertyInfo pi in properties)
 			{
+				if ((pi.PropertyType == typeof(Style)) != (pass == 1))
+				{
+					continue;
+				}
 				// Null values are never written, so on read those properties keep the value that a
 				// new or cloned style already has.
 				object value = pi.GetValue(style, _noIndex);
