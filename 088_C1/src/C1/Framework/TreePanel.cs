@@ -37,6 +37,7 @@ namespace C1.Framework
             if (IsDirty)
             {
                 var isRightToLeft = RightToLeft;
+                _checkBoxWidth = 0;
 
                 // Step 1. Compute rows
                 PrepareRows();
@@ -426,7 +427,7 @@ namespace C1.Framework
                 }
                 int availableWidth = parentLayout == null 
                     ? -1 
-                    : this.Parent.ContentBounds.Width;
+                    : parentLayout.ContentBounds.Width;
                 // Reserves one pixel per visible column plus one, before the border width is also
                 // removed.
                 availableWidth -= visibleCount + 1;
