@@ -71,6 +71,21 @@ namespace GrapeCity.Win.Spread.Tests
         }
 
         [Fact]
+        public void GridCellSpanningPastTheLastRowLaysOut()
+        {
+            var grid = new C1.Framework.GridPanel(1, 1);
+            var cell = grid[0, 0];
+            cell.Element = new TextElement(null, "A");
+            cell.RowSpan = 2;
+            using (var bmp = new Bitmap(300, 200))
+            using (var g = Graphics.FromImage(bmp))
+            {
+                grid.Layout(g);
+                Assert.True(grid.Rows[0].Height > 0);
+            }
+        }
+
+        [Fact]
         public void PathDataWithoutACommandIsRefused()
         {
             Assert.Throws<FormatException>(() => PathDataParser.Parse("10 10 L 5 5"));

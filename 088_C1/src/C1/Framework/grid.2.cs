@@ -428,10 +428,10 @@ namespace C1.Framework
 						}
 					}
 					gridCol.SetWidth(newWidth);
-					// MinWidth keeps the smaller of the old value and the paragraph's widest
+					// MinWidth keeps the larger of the old value and the paragraph's widest
 					// child. With no paragraphs, minWidth stays -1, which the fixed-width path
 					// treats as "no minimum".
-					gridCol.MinWidth = Math.Min(minWidth, gridCol.MinWidth);
+					gridCol.MinWidth = Math.Max(minWidth, gridCol.MinWidth);
 					needDistribute = true;
 				}
 			}
@@ -622,9 +622,9 @@ namespace C1.Framework
 								child.SetFlags(Element.ElementFlags.AutoWidth, autoWidth);
 							}
 							// Each row the cell spans gets an equal share of the cell's height.
-							// This indexes rows past the current one, so a span running past the
-							// last row is not clipped.
-							for (int i = 0; i < cell.RowSpan; i++)
+							// This indexes rows past the current one, and a span running past the
+							// last row is clipped there.
+							for (int i = 0; i < cell.RowSpan && row + i < rowHigh.Length; i++)
 								rowHigh[row + i] = Math.Max(rowHigh[row + i], child.Height / cell.RowSpan);
 						}
 					}
