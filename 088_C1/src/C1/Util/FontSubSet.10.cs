@@ -520,7 +520,7 @@ namespace C1.Util
 				{
 					int size = ranges[i].EndSize - ranges[i].StartSize + 1;
 					if (index >= offset && index < offset + size)
-						return (ushort)(ranges[i].StartSize + index - offset + ranges[i].DeltaFormat);
+						return (ushort)(ranges[i].StartSize + index - offset);
 					offset += size;
 				}
 				// An index past the end of all ranges returns glyph 0, not an exception, so
@@ -609,9 +609,9 @@ namespace C1.Util
 				{
 					int size = ranges[i].EndSize - ranges[i].StartSize + 1;
 					// Same mapping as in CoverageFormat2.GetGlyph: the flat index walks the ranges
-					// in order and DeltaFormat is added to the resulting glyph.
+					// in order.
 					if (index >= offset && index < offset + size)
-						return (ushort)(ranges[i].StartSize + index - offset + ranges[i].DeltaFormat);
+						return (ushort)(ranges[i].StartSize + index - offset);
 					offset += size;
 				}
 				return 0;
