@@ -145,10 +145,12 @@ namespace C1.Util
                     AnchorTable[] exitTables = new AnchorTable[entryExitCount];
                     for (int i = 0; i < entryExitCount; i++)
                     {
-                        if (reader.ReadUInt16() != 0)
-                            entryTables[i] = GetAnchorTable(offset, reader);
-                        if (reader.ReadUInt16() != 0)
-                            exitTables[i] = GetAnchorTable(offset, reader);
+                        ushort entryAnchorOffset = reader.ReadUInt16();
+                        if (entryAnchorOffset != 0)
+                            entryTables[i] = GetAnchorTable(offset + entryAnchorOffset, reader);
+                        ushort exitAnchorOffset = reader.ReadUInt16();
+                        if (exitAnchorOffset != 0)
+                            exitTables[i] = GetAnchorTable(offset + exitAnchorOffset, reader);
                     }
                     this.AddPositioningSubtable(new CursivePosFormat1(cursiveCoverage, entryTables, exitTables));
                 }
@@ -275,7 +277,7 @@ namespace C1.Util
                             PosRule[][] posTables1 = new PosRule[posCount1][];
                             for (int i = 0; i < posCount1; i++)
                             {
-                                long posMarkOffset = reader.BaseStream.Position;
+                                long posMarkOffset = reader.BaseStream.Position + 2;
                                 long subPosOffset = reader.BaseStream.Position = offset + reader.ReadUInt16();
                                 int posTableCount1 = reader.ReadUInt16();
                                 PosRule[] posTables2 = new PosRule[posTableCount1];
@@ -351,12 +353,14 @@ namespace C1.Util
                             ChainPosRule[][] posTables1 = new ChainPosRule[posCount1][];
                             for (int i = 0; i < posCount1; i++)
                             {
+                                long ruleSetListPosition = reader.BaseStream.Position + 2;
                                 long posMarkOffset = reader.BaseStream.Position = offset + reader.ReadUInt16();
                                 int posTableCount1 = reader.ReadUInt16();
                                 ChainPosRule[] posTables2 = new ChainPosRule[posTableCount1];
                                 posTables1[i] = posTables2;
                                 for (int j2 = 0; j2 < posTableCount1; j2++)
                                     posTables2[j2] = ChainPosRule.Read(posMarkOffset + reader.ReadUInt16(), reader, markCoverage1.GetGlyphId(i));
+                                reader.BaseStream.Position = ruleSetListPosition;
                             }
                             this.AddPositioningSubtable(new ChainingContextPositioningFormat1(markCoverage1, posTables1));
                         }
@@ -373,12 +377,14 @@ namespace C1.Util
                             int classSetOffset = reader.ReadUInt16();
                             if (classSetOffset != 0)
                             {
+                                long classSetListPosition = reader.BaseStream.Position;
                                 long posMarkOffset = reader.BaseStream.Position = offset + classSetOffset;
                                 int posTableCount1 = reader.ReadUInt16();
                                 ChainPosClassRule[] classSet = new ChainPosClassRule[posTableCount1];
                                 posTables[i1] = classSet;
                                 for (int j2 = 0; j2 < posTableCount1; j2++)
                                     classSet[j2] = ChainPosClassRule.Read(posMarkOffset + reader.ReadUInt16(), reader, (ushort)i1);
+                                reader.BaseStream.Position = classSetListPosition;
                             }
                         }
                         this.AddPositioningSubtable(new ChainingContextPositioningFormat2(markCoverage, posTables, backtrackClassDef, inputClassDef, lookaheadClassDef));
@@ -559,6 +565,7 @@ namespace C1.Util
                     for (int i = 0; i < subtableCount; i++)
                     {
                         cdu[i] = KernSubtable.GetKernSubtable(subtableOffset, binaryReader);
+                        binaryReader.BaseStream.Position = subtableOffset;
                         binaryReader.ReadUInt16();
                         subtableOffset += binaryReader.ReadUInt16(); // The byte length of this subtable
                         // (including the header), for moving to next subtable
