@@ -1356,6 +1356,7 @@ namespace C1.Util
          private void LoadFormat0(BinaryReader reader)
          {
             int n = reader.ReadUInt16();
+            reader.BaseStream.Position += 6;
             uint[] pairs = new uint[n];
             short[] values = new short[n];
             for (int i = 0; i < n; i++)
