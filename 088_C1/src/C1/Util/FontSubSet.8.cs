@@ -178,10 +178,10 @@ namespace C1.Util
                     LanguageTable[] langSysTables =
                         new LanguageTable[count];
 
-                    // From here on, offset holds the stream position just after the count field,
-                    // not the start of the script table. The language record offsets below are
-                    // added to this value.
-                    offset = reader.BaseStream.Position;
+                    // The two 2-byte fields above sit at the start of the script table, so
+                    // stepping back four bytes from here gives that start. The language record
+                    // offsets below are added to this value.
+                    offset = reader.BaseStream.Position - 4;
                     for (int i = 0; i < count; i++)
                     {
                         // Each record is a 4-byte tag followed by a 2-byte offset. Unknown tags
