@@ -709,6 +709,7 @@ namespace C1.Util
                     }
                     for (int k = 0; k < ruleCount; k++)
                     {
+                        rule = (bgj)Activator.CreateInstance(rule.GetType(), true);
                         int ruleOffset = ruleOffsets[k];
                         if (ruleOffset > 0)
                         {
