@@ -359,7 +359,7 @@ namespace C1.Util
             Array.Clear(cew, 0, cew.Length);
             Array.Copy(glyphs.ToArray(), cew, cex);
             Array.Clear(cej, 0, cej.Length);
-            Array.Copy(codePoints.ToArray(), cej, cex);
+            Array.Copy(codePoints.ToArray(), cej, codePoints.Count);
         }
 
         internal static int CountCodePoints(string text)
