@@ -369,7 +369,7 @@ namespace C1.Util
                         // add/remove order used by SubstituteFeatures.
                         for (int i = list.Length - 1; i >= 0; i--)
                         {
-                            if (list[i].FeatureTag == FeatureTag.kern)
+                            if (list[i] != null && list[i].FeatureTag == FeatureTag.kern)
                             {
                                 keepKerning = list[i].Enabled;
                                 break;

@@ -657,7 +657,7 @@ namespace GrapeCity.Documents.Text
                     {
                         for (int j = fontFeatures.Length - 1; j >= 0; j--)
                         {
-                            if (fontFeatures[j].FeatureTag == FeatureTag.kern)
+                            if (fontFeatures[j] != null && fontFeatures[j].FeatureTag == FeatureTag.kern)
                             {
                                 kern = fontFeatures[j].Enabled;
                                 break;
