@@ -262,7 +262,7 @@ namespace C1.Util
         /// </summary>
         public bool BaseClass
         {
-            get { return (_flags & GlyphFlags.BaseClass) != 0; }
+            get { return (_flags & GlyphFlags.MarkClass) == GlyphFlags.BaseClass; }
         }
 
         /// <summary>
@@ -270,7 +270,7 @@ namespace C1.Util
         /// </summary>
         public bool LigatureClass
         {
-            get { return (_flags & GlyphFlags.LigatureClass) != 0; }
+            get { return (_flags & GlyphFlags.MarkClass) == GlyphFlags.LigatureClass; }
         }
 
         /// <summary>
@@ -278,8 +278,7 @@ namespace C1.Util
         /// </summary>
         public bool MarkClass
         {
-            // MarkClass must match all of its flag bits, not just any of them, unlike the other
-            // class tests.
+            // MarkClass must match all of its flag bits, not just any of them.
             get { return (_flags & GlyphFlags.MarkClass) == GlyphFlags.MarkClass; }
         }
 

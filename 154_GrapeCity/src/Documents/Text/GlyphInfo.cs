@@ -536,7 +536,7 @@ namespace GrapeCity.Documents.Text
     {
       get
       {
-        return (flags & GlyphFlags.BaseClass) != 0;
+        return (flags & GlyphFlags.MarkClass) == GlyphFlags.BaseClass;
       }
     }
 
@@ -547,7 +547,7 @@ namespace GrapeCity.Documents.Text
     {
       get
       {
-        return (flags & GlyphFlags.LigatureClass) != 0;
+        return (flags & GlyphFlags.MarkClass) == GlyphFlags.LigatureClass;
       }
     }
 
@@ -558,8 +558,7 @@ namespace GrapeCity.Documents.Text
     {
       get
       {
-        // This checks that every bit of MarkClass is set, not just any of them, unlike the other
-        // flag tests.
+        // This checks that every bit of MarkClass is set, not just any of them.
         return (flags & GlyphFlags.MarkClass) == GlyphFlags.MarkClass;
       }
     }
