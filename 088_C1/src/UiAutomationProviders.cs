@@ -956,9 +956,9 @@ internal  class EditTextProvider : UiaControl, ITextProvider,IValueProvider
 
     public ITextRangeProvider RangeFromPoint(System.Windows.Point screenLocation)
     {
-        // The point is passed straight to GetCharIndexFromPosition, and the resulting range always
-        // covers exactly one character.
-        int index = textControl.GetCharIndexFromPosition(new System.Drawing.Point((int)screenLocation.X, (int)screenLocation.Y));
+        // The screen point is converted to client coordinates for GetCharIndexFromPosition, and the
+        // resulting range always covers exactly one character.
+        int index = textControl.GetCharIndexFromPosition(textControl.PointToClient(new System.Drawing.Point((int)screenLocation.X, (int)screenLocation.Y)));
         return new InputTextRangeProvider(textControl.Text, index, index+1, textControl, BoundingRectangle);
     }
 

@@ -189,7 +189,9 @@ namespace C1.Win.Accessibility.Items
         public ITextRangeProvider RangeFromPoint(System.Windows.Point screenLocation)
         {
             // Coordinates are truncated toward zero to whole pixels.
-            var p = new System.Drawing.Point((int)screenLocation.X, (int)screenLocation.Y);
+            var p = _textBox != null
+                ? _textBox.PointToClient(new System.Drawing.Point((int)screenLocation.X, (int)screenLocation.Y))
+                : new System.Drawing.Point((int)(screenLocation.X - BoundingRectangle.Left), (int)(screenLocation.Y - BoundingRectangle.Top));
             int charIndex = _textBox != null ? _textBox.GetCharIndexFromPosition(p) : _uiaEdit.GetCharIndexFromPosition(p);
 
             // The range is one character wide at the hit index. A hit at 7 gives 7..8.
