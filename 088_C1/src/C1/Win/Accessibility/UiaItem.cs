@@ -90,7 +90,7 @@ namespace C1.Win.Accessibility
 
             SourceItem.VisibleChanged += (a, b) =>
             {
-                this.RaiseUiaEvent(new AutomationPropertyChangedEventArgs(AutomationElementIdentifiers.IsOffscreenProperty, !SourceItem.Visible, SourceItem.Visible));
+                this.RaiseUiaEvent(new AutomationPropertyChangedEventArgs(AutomationElementIdentifiers.IsOffscreenProperty, SourceItem.Visible, !SourceItem.Visible));
             };
 
             this.RaiseUiaEvent(new AutomationPropertyChangedEventArgs(AutomationElementIdentifiers.NameProperty, null, SourceItem.UiaName));
