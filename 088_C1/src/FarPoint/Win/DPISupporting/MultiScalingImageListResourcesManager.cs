@@ -32,7 +32,14 @@ namespace FarPoint.Win.DPISupporting
         public void AddImage(Assembly assembly, string resourceName)
         {
             using (Stream stream = assembly.GetManifestResourceStream(resourceName))
-                images.Add(stream == null ? new Bitmap(imageSize.Width, imageSize.Height) : new Bitmap(stream));
+            {
+                if (stream == null)
+                    images.Add(new Bitmap(imageSize.Width, imageSize.Height));
+                else
+                    // A copy holds its own pixels, so it outlives the stream disposed here.
+                    using (Bitmap source = new Bitmap(stream))
+                        images.Add(new Bitmap(source));
+            }
             lists.Clear();
         }
 

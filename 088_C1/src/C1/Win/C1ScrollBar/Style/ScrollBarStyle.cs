@@ -258,9 +258,11 @@ internal class ScrollBarStyle : IDisposable
 	static private Image FromData(string strData)
 	{
 		MemoryStream ms = new MemoryStream(Convert.FromBase64String(strData));
-		Bitmap bmp = new Bitmap(ms);
-		// The stream is disposed as soon as the bitmap is built, so this relies on Bitmap not
-		// needing its source stream afterwards.
+		Bitmap src = new Bitmap(ms);
+		Bitmap bmp = new Bitmap(src);
+		// The copy holds its own pixels, so the decoded bitmap and its source stream are disposed
+		// as soon as the copy is built.
+		src.Dispose();
 		ms.Dispose();
 
 		return bmp;
