@@ -1365,16 +1365,19 @@ namespace C1.Win.Drawing
 					end_index++;
 					this.TailTextStart = end_index;
 					this.TailTextLength = lineLength - end_index;
-					if (anyway && !this.IsAtTextStart)
+					if (!this.IsAtTextStart)
 					{
 						this.TailTextStart += this.NormalTextStart;
 					}
 				}
-				else if (lastIndex != this.NormalTextStart + count - 1)
+				else
 				{
-					// lastIndex is always 0 here, so for EndEllipsis the count becomes 1 minus the
-					// line start, or is left at 0 when the line starts at 0.
-					count = lastIndex - this.NormalTextStart + 1;
+					// For EndEllipsis single chars are added while they still fit before the
+					// ellipsis.
+					while (count < lineLength && fittedWidth + this.CalcCharWidth(count) <= maxLengthExceptPathEllipsisLength)
+					{
+						fittedWidth += this.CalcCharWidth(count++);
+					}
 				}
 				this.NormalTextLength = count;
 			}
