@@ -325,11 +325,11 @@ namespace C1.Win.Input.Base
                     HostedControl.Visible = true;
                 }
             }
-            // The base GotFocus is raised only once the hosted control holds focus; otherwise the
-            // control is repainted so its focus cues are drawn.
+            // The base GotFocus is raised only once the hosted control holds focus; otherwise focus
+            // is passed to it, and if that fails the control is repainted so its focus cues are drawn.
             if (this.HostedControl.Focused)
                 base.OnGotFocus(e);
-            if (!this.HostedControl.Focused)
+            else if (!this.HostedControl.Focus())
                 this.Invalidate();
         }
         /// <summary>
