@@ -2423,7 +2423,7 @@ namespace C1.Win.Input.Base.Editors
                         break;
                     case Keys.Enter:
                         if (!this.AcceptsReturn)
-                            return parent.IsInputKey(this, keyData) ? false :
+                            return parent.IsInputKey(this, keyData) ? true :
                                    base.IsInputKey(keyData);
                         break;
                     case Keys.Control | Keys.Enter:
