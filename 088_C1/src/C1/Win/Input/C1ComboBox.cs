@@ -113,9 +113,9 @@ namespace C1.Win.Input
           {
             // Clears the selection when the removed range covers the selected index. The range
             // check uses OldItems.Count + OldStartingIndex as an inclusive end, so the index just
-            // after the removed block also clears. For Reset, OldItems is null and
-            // OldStartingIndex is -1, so only an index of -1 matches.
-            if (_defaultSelectedIndex == e.OldStartingIndex ||
+            // after the removed block also clears. A Reset always clears the selection.
+            if (e.Action == NotifyCollectionChangedAction.Reset ||
+                _defaultSelectedIndex == e.OldStartingIndex ||
                 (e.OldItems != null && _defaultSelectedIndex >= e.OldStartingIndex &&
                  _defaultSelectedIndex <= (e.OldItems.Count + e.OldStartingIndex)))
             {
@@ -538,6 +538,7 @@ namespace C1.Win.Input
         {
           // An enum Type loads one item per enum value.
           SetItemsDataSource(Enum.GetValues(type));
+          SelectedIndex = selectedIndex;
           return;
         }
 
@@ -545,6 +546,7 @@ namespace C1.Win.Input
         if (list != null)
         {
           SetItemsDataSource(list);
+          SelectedIndex = selectedIndex;
           return;
         }
 
@@ -552,6 +554,7 @@ namespace C1.Win.Input
         if (listSource != null)
         {
           SetItemsDataSource(listSource.GetList());
+          SelectedIndex = selectedIndex;
           return;
         }
 
@@ -561,6 +564,7 @@ namespace C1.Win.Input
           SetItemsDataSource(enumerable);
         }
       }
+      SelectedIndex = selectedIndex;
     }
     #endregion // Methods
 
