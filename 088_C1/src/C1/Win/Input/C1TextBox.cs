@@ -30,9 +30,9 @@ namespace C1.Win.Input
             : base(new Internal.SimpleTextBoxBehavior())
         {
             ProviderInfo2.Validate(typeof(C1TextBox), this);
-            // MaskedTextBoxHelper is the concrete helper type here. InitHelper gets it before the
+            // TextBoxHelper is the concrete helper type here. InitHelper gets it before the
             // first ApplyStyle.
-            _helper = new MaskedTextBoxHelper();
+            _helper = new TextBoxHelper();
             InitHelper(_helper);
             ApplyStyle();
         }
