@@ -83,11 +83,11 @@ internal sealed partial class ImeDevice2
                 {
                     if (imeContext.IsValid)
                     {
-                        // One int per list is reserved, four lists of four bytes each, and this
-                        // window's own entry is read at 4 * index.
+                        // One int holds the number of candidate lists; this window's list is
+                        // visible when that number reaches past its index.
                         IntPtr p = System.Runtime.InteropServices.Marshal.AllocHGlobal(4 * base.Device.candidateWindows.Length);
                         NativeMethods.ImmGetCandidateListCount(imeContext.Handle, p);
-                        int vis = System.Runtime.InteropServices.Marshal.ReadInt32(p, 4 * this.index);
+                        int vis = System.Runtime.InteropServices.Marshal.ReadInt32(p) > this.index ? 1 : 0;
                         System.Runtime.InteropServices.Marshal.FreeHGlobal(p);
                         return vis == 0 ? false : true;
                     }
@@ -118,7 +118,7 @@ internal sealed partial class ImeDevice2
                         // The return value is used as the byte size for the full candidate list
                         // buffer.
                         int cand_size = NativeMethods.ImmGetCandidateListCount(imeContext.Handle, cand_status);
-                        int cand_visible = System.Runtime.InteropServices.Marshal.ReadInt32(cand_status, 4 * this.index);
+                        int cand_visible = System.Runtime.InteropServices.Marshal.ReadInt32(cand_status) > this.index ? 1 : 0;
                         System.Runtime.InteropServices.Marshal.FreeHGlobal(cand_status);
                         if (cand_visible == 0)
                             return ImeCandidateList.Empty;
@@ -233,7 +233,7 @@ internal sealed partial class ImeDevice2
                 {
                     IntPtr cand_status = System.Runtime.InteropServices.Marshal.AllocHGlobal(4 * base.Device.candidateWindows.Length);
                     int cand_size = NativeMethods.ImmGetCandidateListCount(imeContext.Handle, cand_status);
-                    int cand_visible = System.Runtime.InteropServices.Marshal.ReadInt32(cand_status, 4 * this.index);
+                    int cand_visible = System.Runtime.InteropServices.Marshal.ReadInt32(cand_status) > this.index ? 1 : 0;
                     System.Runtime.InteropServices.Marshal.FreeHGlobal(cand_status);
                     if (cand_visible == 0)
                         return;

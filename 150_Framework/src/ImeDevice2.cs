@@ -291,8 +291,8 @@ internal sealed partial class ImeDevice2 : IDisposable
                 hdr_dwOffset[i] = Marshal.ReadInt32(pBlock, i * sizeof(int) + sizeof(uint) * 6);
             }
             // A sentinel end offset lets the last item's length be computed like the others. For
-            // example, with size 40 and a last offset of 32, the length is 41 - 32 = 9 bytes.
-            hdr_dwOffset[hdr_dwCount] = size + 1;
+            // example, with size 40 and a last offset of 32, the length is 40 - 32 = 8 bytes.
+            hdr_dwOffset[hdr_dwCount] = size;
             var list = new string[hdr_dwCount];
             for (int i = 0; i < hdr_dwCount; i++)
             {

@@ -341,7 +341,7 @@ internal sealed partial class ImeController : IDisposable
 				// The extra entry past the last real offset lets the loop below size every
 				// candidate as next offset minus this offset, including the last one. The last
 				// candidate therefore runs to the end of the buffer.
-				offsets[count] = size + 1; /* a dummy entry to make reading strings easy */
+				offsets[count] = size; /* a dummy entry to make reading strings easy */
 				string[] candidates = new string[count];
 				/* read candidates */
 				for (int i = 0; i < count; ++i)
@@ -1765,12 +1765,11 @@ internal sealed partial class ImeController : IDisposable
 				{
 					if (ctx.IsValid)
 					{
-						// The buffer has room for one int per slot, four in all. The int at this
-						// window's index is read as its candidate list size, and zero means the
-						// list is closed.
+						// One int holds the number of candidate lists; the list is closed when
+						// that number does not reach past this window's index.
 						IntPtr counters = Marshal.AllocHGlobal(4 * Ime.candidateWindowSlots.Length);
 						NativeMethods.ImmGetCandidateListCount(ctx.Handle, counters);
-						int selOffset = Marshal.ReadInt32(counters, 4 * _Index);
+						int selOffset = Marshal.ReadInt32(counters) > _Index ? 1 : 0;
 						Marshal.FreeHGlobal(counters);
 						return selOffset != 0;
 					}
@@ -1803,7 +1802,7 @@ internal sealed partial class ImeController : IDisposable
 						// The return value is the total byte size of all candidate lists. It is
 						// used below as the buffer size for this one list.
 						int count = NativeMethods.ImmGetCandidateListCount(ctx.Handle, counter);
-						int selOffset = Marshal.ReadInt32(counter, 4 * _Index);
+						int selOffset = Marshal.ReadInt32(counter) > _Index ? 1 : 0;
 						Marshal.FreeHGlobal(counter);
 						if (selOffset == 0)
 						{
@@ -1920,7 +1919,7 @@ internal sealed partial class ImeController : IDisposable
 				{
 					IntPtr counter = Marshal.AllocHGlobal(4 * Ime.candidateWindowSlots.Length);
 					int count = NativeMethods.ImmGetCandidateListCount(ctx.Handle, counter);
-					int selOffset = Marshal.ReadInt32(counter, 4 * _Index);
+					int selOffset = Marshal.ReadInt32(counter) > _Index ? 1 : 0;
 					Marshal.FreeHGlobal(counter);
 					if (selOffset == 0)
 					{

@@ -242,10 +242,10 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Input
 					{
 						array[i] = Marshal.ReadInt32(intPtr, i * 4 + 24);
 					}
-					// An extra end offset past the buffer size lets each candidate's length be
+					// An extra end offset at the buffer size lets each candidate's length be
 					// taken as the next offset minus its own. For example, with offsets 40 and 52
-					// and a size of 64, the byte lengths are 12 and 25.
-					array[num2] = num + 1;
+					// and a size of 64, the byte lengths are 12 and 12.
+					array[num2] = num;
 					string[] array2 = new string[num2];
 					for (int j = 0; j < num2; j++)
 					{
@@ -487,7 +487,8 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Input
 			}
 
 			/// <summary>
-			/// Only a modified context needs undoing. The original context is associated with the
+			/// An unmodified context only releases the original context taken in the constructor.
+			/// A modified one is undone: the original context is associated with the
 			/// window again, and any context created here is destroyed. Reading the handle of a
 			/// Control whose handle is gone would recreate or throw, so that case is checked first.
 			/// Other hosts are guarded with a try block.
@@ -496,7 +497,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Input
 			{
 				lock (this)
 				{
-					if (_modified)
+					if (_modified || _originalHandle != IntPtr.Zero)
 					{
 						IntPtr intPtr = IntPtr.Zero;
 						if (_ime._window is Control)
@@ -518,7 +519,11 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Input
 								intPtr = IntPtr.Zero;
 							}
 						}
-						if (intPtr != IntPtr.Zero)
+						if (intPtr != IntPtr.Zero && !_modified)
+						{
+							UnsafeNativeMethods.ImmReleaseContext(intPtr, _originalHandle);
+						}
+						else if (intPtr != IntPtr.Zero)
 						{
 							if (_handle != IntPtr.Zero)
 							{
@@ -532,6 +537,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Input
 							_handle = IntPtr.Zero;
 						}
 						_modified = false;
+						_originalHandle = IntPtr.Zero;
 					}
 				}
 			}
@@ -1765,10 +1771,9 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Input
 						{
 							IntPtr intPtr = Marshal.AllocHGlobal(4 * Ime._candidateWindows.Length);
 							UnsafeNativeMethods.ImmGetCandidateListCount(imeContext.Handle, intPtr);
-							// The count for each index is read as one 32-bit value per slot, so
-							// there are four slots. A non-zero value for this index means a list
-							// exists.
-							int num = Marshal.ReadInt32(intPtr, 4 * _index);
+							// One 32-bit count of candidate lists is written; a list exists for
+							// this index when the count is above it.
+							int num = Marshal.ReadInt32(intPtr) > _index ? 1 : 0;
 							Marshal.FreeHGlobal(intPtr);
 							return num != 0;
 						}
@@ -1798,7 +1803,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Input
 						{
 							IntPtr intPtr = Marshal.AllocHGlobal(4 * Ime._candidateWindows.Length);
 							int listSize = UnsafeNativeMethods.ImmGetCandidateListCount(imeContext.Handle, intPtr);
-							int value = Marshal.ReadInt32(intPtr, 4 * _index);
+							int value = Marshal.ReadInt32(intPtr) > _index ? 1 : 0;
 							Marshal.FreeHGlobal(intPtr);
 							if (value == 0)
 							{
@@ -1923,7 +1928,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Input
 					}
 					IntPtr intPtr = Marshal.AllocHGlobal(4 * Ime._candidateWindows.Length);
 					int listSize = UnsafeNativeMethods.ImmGetCandidateListCount(imeContext.Handle, intPtr);
-					int value = Marshal.ReadInt32(intPtr, 4 * _index);
+					int value = Marshal.ReadInt32(intPtr) > _index ? 1 : 0;
 					Marshal.FreeHGlobal(intPtr);
 					if (value != 0)
 					{

@@ -266,10 +266,10 @@ namespace C1.Win.Input.GrapeCity.Framework.Input
                     {
                         offsets[i] = Marshal.ReadInt32(dataBlock, 24 + i * 4); // dwOffset[]
                     }
-                    // An end marker past the buffer, so the last item also gets a length: it runs
+                    // An end marker at the end of the buffer, so the last item also gets a length: it runs
                     // from its own offset to the end of the block, like every other item runs to
                     // the next offset.
-                    offsets[count] = bufferLength + 1;
+                    offsets[count] = bufferLength;
 
                     string[] items = new string[count];
                     for (int i = 0; i < count; ++i)
@@ -553,9 +553,9 @@ namespace C1.Win.Input.GrapeCity.Framework.Input
                 // Guards against Dispose and the finalizer running at once.
                 lock (this)
                 {
-                    // Only a context that has been toggled owns anything to undo; a plain borrowed
-                    // context needs no cleanup.
-                    if (_ownedHandle)
+                    // A toggled context has its default association to restore; a plain borrowed
+                    // context only has its default context to release.
+                    if (_ownedHandle || _defIme != IntPtr.Zero)
                     {
                         IntPtr hostWindow = IntPtr.Zero;
                         Control winCtrl = _device._hostWindow as Control;
@@ -576,7 +576,11 @@ namespace C1.Win.Input.GrapeCity.Framework.Input
                             catch { hostWindow = IntPtr.Zero; }
                         }
 
-                        if (hostWindow != IntPtr.Zero)
+                        if (hostWindow != IntPtr.Zero && !_ownedHandle)
+                        {
+                            GdiNative.ImmReleaseContext(hostWindow, _defIme);
+                        }
+                        else if (hostWindow != IntPtr.Zero)
                         {
                             if (_ime != IntPtr.Zero)
                             {
@@ -597,6 +601,7 @@ namespace C1.Win.Input.GrapeCity.Framework.Input
                         }
 
                         _ownedHandle = false;
+                        _defIme = IntPtr.Zero;
                     }
                 }
             }
@@ -2159,7 +2164,7 @@ namespace C1.Win.Input.GrapeCity.Framework.Input
                             IntPtr items = Marshal.AllocHGlobal(4 * this.Ime._candidateWindows.Length);
                             int largestCandidateWindowIndex = GdiNative.ImmGetCandidateListCount(ime.Handle, items);
 
-                            int n = (int)Marshal.ReadInt32(items, 4 * _index);
+                            int n = (int)Marshal.ReadInt32(items) > _index ? 1 : 0;
                             Marshal.FreeHGlobal(items);
                             return n != 0;
                         }
@@ -2195,7 +2200,7 @@ namespace C1.Win.Input.GrapeCity.Framework.Input
                             IntPtr items = Marshal.AllocHGlobal(4 * this.Ime._candidateWindows.Length);
                             int i = GdiNative.ImmGetCandidateListCount(ime.Handle, items);
 
-                            int n = (int)Marshal.ReadInt32(items, 4 * _index);
+                            int n = (int)Marshal.ReadInt32(items) > _index ? 1 : 0;
                             Marshal.FreeHGlobal(items);
                             if (n == 0)
                             {
@@ -2320,7 +2325,7 @@ namespace C1.Win.Input.GrapeCity.Framework.Input
                         IntPtr items = Marshal.AllocHGlobal(4 * this.Ime._candidateWindows.Length);
                         int byteLength = GdiNative.ImmGetCandidateListCount(ime.Handle, items);
 
-                        int n = (int)Marshal.ReadInt32(items, 4 * _index);
+                        int n = (int)Marshal.ReadInt32(items) > _index ? 1 : 0;
                         Marshal.FreeHGlobal(items);
                         if (n == 0)
                         {
