@@ -132,6 +132,7 @@ namespace GrapeCity.Win.Text.Filters
         /// </summary>
         protected virtual void ParseFormat(string format)
         {
+            bool tempInclude = this.Include;
             this.Include = true;
             CharType tempType = _allowTypes;
             _allowTypes = 0;
@@ -159,8 +160,8 @@ namespace GrapeCity.Win.Text.Filters
                         }
                         else
                         {
-                            // _allowTypes is not restored on this path, so it keeps whatever flags
-                            // were built up before the '^'.
+                            this._allowTypes = tempType;
+                            this.Include = tempInclude;
                             throw new ArgumentException(SR.GetString(CultureInfo.CurrentUICulture, "Exception.TextFilter.Format.Invalid"));
                         }
                         break;
@@ -234,9 +235,10 @@ namespace GrapeCity.Win.Text.Filters
                         this._allowTypes |= CharType.Surrogate;
                         break;
                     default:
-                        // Puts back the earlier flags before throwing so the filter stays usable;
-                        // Include may still have been changed by a leading '^'.
+                        // Puts back the earlier flags and Include before throwing so the filter
+                        // stays usable.
                         this._allowTypes = tempType;
+                        this.Include = tempInclude;
                         throw new ArgumentException(SR.GetString(CultureInfo.CurrentUICulture, "Exception.TextFilter.Format.Invalid"));
 
                 }

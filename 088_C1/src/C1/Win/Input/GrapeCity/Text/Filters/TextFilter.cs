@@ -233,6 +233,7 @@ namespace C1.Win.Input.GrapeCity.Text.Filters
         protected virtual void ApplyFormat(string format)
         {
             // Include is reset on every parse; only a leading caret turns it off again.
+            bool includeBackup = Include;
             Include = true;
             CharType backup = _allowTypes;
             // Flags are rebuilt from zero so characters of the old format never carry over into
@@ -268,6 +269,8 @@ namespace C1.Win.Input.GrapeCity.Text.Filters
                         }
                         else
                         {
+                            _allowTypes = backup;
+                            Include = includeBackup;
                             throw new ArgumentException(SR<Strings>.GetString(CultureInfo.CurrentUICulture, "Exception.TextFilter.Format.Invalid"));
                         }
                         break;
@@ -340,10 +343,11 @@ namespace C1.Win.Input.GrapeCity.Text.Filters
                     case 'Ｔ':
                         _allowTypes |= CharType.Surrogate;
                         break;
-                    // Any other character is invalid; the earlier flags are restored before
-                    // throwing, but Include may already have been set false by a leading caret.
+                    // Any other character is invalid; the earlier flags and Include are restored
+                    // before throwing.
                     default:
                         _allowTypes = backup;
+                        Include = includeBackup;
                         throw new ArgumentException(SR<Strings>.GetString(CultureInfo.CurrentUICulture, "Exception.TextFilter.Format.Invalid"));
                 }
             }
