@@ -74,9 +74,9 @@ namespace C1.Win.Input.Pickers.FontPicker
 			{
 				// Null, empty and unchanged values are ignored and raise no event.
 				if (string.IsNullOrEmpty(value) || _selectedFontFamily == value) return;
-				// Only a name the model finds at a positive index is kept. Anything else is
+				// Only a name the model finds at a non-negative index is kept. Anything else is
 				// dropped with no event.
-				if (_pm.FindFontFamily(value) > 0)
+				if (_pm.FindFontFamily(value) >= 0)
 				{
 					_selectedFontFamily = value;
 					OnPropertyChanged();
