@@ -73,6 +73,7 @@ namespace C1.Win.Input
             }
 
             disposedValue = true;
+            base.Dispose(disposing);
         }
 
         #endregion implement IDisposable
