@@ -66,9 +66,9 @@ internal abstract class ElementProviderBase :
   private void OnVisibleChanged(object sender, EventArgs e)
   {
     bool visible = (sender as Control).Visible;
-    // IsOffscreen is the inverse of Visible, yet the current Visible value is passed as the new
-    // value.
-    UiAutomationExt.RaiseUiaEvent((IRawElementProviderSimple) this, new AutomationPropertyChangedEventArgs(AutomationElementIdentifiers.IsOffscreenProperty, (object) !visible, (object) visible));
+    // IsOffscreen is the inverse of Visible, so the old and new offscreen values are visible and
+    // !visible.
+    UiAutomationExt.RaiseUiaEvent((IRawElementProviderSimple) this, new AutomationPropertyChangedEventArgs(AutomationElementIdentifiers.IsOffscreenProperty, (object) visible, (object) !visible));
   }
 
   private void OnControlGotFocus(object sender, EventArgs e) => UiAutomationExt.RaiseUiaEvent((IRawElementProviderSimple) this, AutomationElementIdentifiers.AutomationFocusChangedEvent, (AutomationEventArgs) null);

@@ -76,13 +76,13 @@ namespace C1.Win.Input.UIAutomation
 		void _control_VisibleChanged(object sender, EventArgs e)
 		{
 			// Offscreen is the inverse of visibility, so the reported old and new values below
-			// are, by their positions, visible before and after rather than offscreen values.
+			// are the offscreen values before and after the change.
 			var visible = (sender as Control).Visible;
 			UiAutomationExt.RaiseUiaEvent(this,
 					new AutomationPropertyChangedEventArgs(
 						AutomationElementIdentifiers.IsOffscreenProperty,
-						!visible,
-						visible));
+						visible,
+						!visible));
 		}
 
         void _control_FocusChanged(object sender, EventArgs e)
