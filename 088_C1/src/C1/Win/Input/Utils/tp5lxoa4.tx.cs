@@ -173,22 +173,19 @@ namespace C1.Win.Input.Utils
                 }
                 else if (valueType == typeof(Boolean))
                 {
-                    if (Convert.ToBoolean(value) &&
-                        (this.Checked == null ||
-                         this.Checked.GetType() != typeof(bool) ||
-                         this.Checked.GetType() != typeof(string) ||
-                         ((this.Checked.GetType() == typeof(bool) ||
-                           this.Checked.GetType() == typeof(string)) &&
-                           Convert.ToBoolean(this.Checked))))
+                    bool boolValue = Convert.ToBoolean(value);
+                    bool parsed;
+                    if ((this.Checked is bool ||
+                         (this.Checked is string && bool.TryParse((string)this.Checked, out parsed)))
+                        ? Convert.ToBoolean(this.Checked) == boolValue
+                        : boolValue)
                     {
                         returnValue = CheckState.Checked;
                     }
-                    else if (this.Unchecked == null ||
-                        this.Unchecked.GetType() != typeof(bool) ||
-                        this.Unchecked.GetType() != typeof(string) ||
-                        ((this.Unchecked.GetType() == typeof(bool) ||
-                          this.Unchecked.GetType() == typeof(string)) &&
-                          Convert.ToBoolean(this.Unchecked)))
+                    else if ((this.Unchecked is bool ||
+                              (this.Unchecked is string && bool.TryParse((string)this.Unchecked, out parsed)))
+                             ? Convert.ToBoolean(this.Unchecked) == boolValue
+                             : !boolValue)
                     {
                         returnValue = CheckState.Unchecked;
                     }
