@@ -531,10 +531,12 @@ namespace GrapeCity.QuaveRen
 		public void Escape(string code) {
 			// The buffer size is the text length plus a 2-byte length prefix plus one. For
 			// example, "ABC" gives 3 + 2 + 1 = 6; the prefix holds the text length, 3.
-			int nBytes= code.Length + Marshal.SizeOf(typeof(short)) + 1;
+			byte[] data= System.Text.Encoding.Default.GetBytes(code);
+			int nBytes= data.Length + Marshal.SizeOf(typeof(short)) + 1;
 			IntPtr ptr= Marshal.AllocHGlobal(nBytes);
 
-			Marshal.WriteInt16(ptr, (short)code.Length);
+			Marshal.WriteInt16(ptr, (short)data.Length);
+			Marshal.Copy(data, 0, new IntPtr(ptr.ToInt64() + Marshal.SizeOf(typeof(short))), data.Length);
 			SafeNativeMethods.Escape(new HandleRef(null, Hdc), 19, nBytes - 1, ptr, IntPtr.Zero);  
 
 			Marshal.FreeHGlobal(ptr);

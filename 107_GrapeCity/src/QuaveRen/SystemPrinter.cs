@@ -541,6 +541,8 @@ namespace GrapeCity.QuaveRen
             {
                 IntPtr position = ptr;
                 Marshal.WriteInt16(position, (short)code.Length);
+                byte[] codeBytes = System.Text.Encoding.ASCII.GetBytes(code);
+                Marshal.Copy(codeBytes, 0, IntPtr.Add(position, Marshal.SizeOf(typeof(short))), codeBytes.Length);
                 NativeMethods.Escape(new HandleRef(null, Hdc), (int)Escape_Commands.PASSTHROUGH, size - 1, position, IntPtr.Zero);
             }
             finally
