@@ -2147,11 +2147,20 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
 		}
 
 		/// <summary>
-		/// Skips the whole unrecognised subtree, including its children.
+		/// Moves to the end of the whole unrecognised subtree, including its children.
 		/// </summary>
 		private void UnexpectedNode(string elementName, ManagedXmlReader reader)
 		{
-			reader.Skip();
+			if (reader.IsEmptyElement)
+				return;
+			var depth = 0;
+			while (reader.Read())
+			{
+				if (reader.NodeType == XmlNodeType.Element && !reader.IsEmptyElement)
+					depth++;
+				else if (reader.NodeType == XmlNodeType.EndElement && depth-- == 0)
+					break;
+			}
 		}
 
 		/// <summary>

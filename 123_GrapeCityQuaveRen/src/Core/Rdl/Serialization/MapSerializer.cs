@@ -2195,8 +2195,18 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 
 		private void ReadUnknownElement(string owner, NamespaceMappingXmlReader reader)
 		{
-			// Skip consumes the whole subtree, leaving the reader after the unknown element.
-			reader.Skip();
+			// The reader is moved to the end of the whole subtree, so the caller's next Read gives
+			// the node after the unknown element.
+			if (reader.IsEmptyElement)
+				return;
+			var depth = 0;
+			while (reader.Read())
+			{
+				if (reader.NodeType == XmlNodeType.Element && !reader.IsEmptyElement)
+					depth++;
+				else if (reader.NodeType == XmlNodeType.EndElement && depth-- == 0)
+					break;
+			}
 		}
 
 		public void WriteElement(XmlWriter writer, string name, string value)

@@ -191,10 +191,19 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 
         private void ReportUnexpectedNode(string elementName, XmlElementReader reader)
         {
-            // Skip moves past the whole unexpected subtree, so its children are not read as
-            // fields.
+            // The reader is moved to the end of the whole unexpected subtree, so its children are
+            // not read as fields.
             Context.RegisterWarning($"Unexpected node for {elementName}: {reader.LocalName},");
-            reader.Skip();
+            if (reader.IsEmptyElement)
+                return;
+            var depth = 0;
+            while (reader.Read())
+            {
+                if (reader.NodeType == XmlNodeType.Element && !reader.IsEmptyElement)
+                    depth++;
+                else if (reader.NodeType == XmlNodeType.EndElement && depth-- == 0)
+                    break;
+            }
         }
 
         #endregion

@@ -185,13 +185,22 @@ namespace GrapeCity.QuaveRen.ReportObjectModel.Rdl.Surrogates
         }
 
         /// <summary>
-        /// The Skip call moves past the whole unexpected subtree, so its children are never fed to
-        /// a field reader.
+        /// The reader is moved to the end of the whole unexpected subtree, so its children are never
+        /// fed to a field reader.
         /// </summary>
         private void UnexpectedNode(string elementName, ManagedXmlReader reader)
         {
             Manager.RegisterWarning("Unexpected node for " + elementName + ": " + reader.LocalName + ",");
-            reader.Skip();
+            if (reader.IsEmptyElement)
+                return;
+            var depth = 0;
+            while (reader.Read())
+            {
+                if (reader.NodeType == XmlNodeType.Element && !reader.IsEmptyElement)
+                    depth++;
+                else if (reader.NodeType == XmlNodeType.EndElement && depth-- == 0)
+                    break;
+            }
         }
 
         #endregion
