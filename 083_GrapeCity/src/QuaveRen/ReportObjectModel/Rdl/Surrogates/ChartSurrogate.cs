@@ -87,6 +87,7 @@ namespace GrapeCity.QuaveRen.ReportObjectModel.Rdl.Surrogates
                             switch (reader.LocalName)
                             {
                                 case "Action":
+                                    chart.Action = ReadUsingSurrogate<Action>(reader);
                                     break;
                                 case "Bookmark":
                                     chart.Bookmark = ExpressionInfo.Parse(reader.ReadString());
