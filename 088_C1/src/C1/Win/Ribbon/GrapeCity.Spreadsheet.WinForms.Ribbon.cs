@@ -887,8 +887,7 @@ namespace C1.Win.Ribbon
         /// </summary>
         internal void ApplyScale(int oldScale, int newScale)
         {
-            lastBaseFont = null;
-            lastFont = null;
+            ClearCache();
             StyleFontDelta.FontScale scale;
             scale.scaleFactorFont = (float)newScale / (float)oldScale;
             if (HasField(FontField.SpecificFont2))
