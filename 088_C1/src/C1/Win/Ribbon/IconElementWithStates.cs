@@ -192,13 +192,11 @@ namespace C1.Win.Ribbon
 
 		private C1Icon GetIcon(IconVisualState state, Size size)
 		{
-			var icon = _iconSetWithStateMap[state].GetNextAvailableIcon(size);
-			// Falls back to the Normal set when the current state has no icon for the size. The
-			// test reads the current state rather than the state argument, so a call for another
-			// state behaves differently.
-			if (icon == null && _state != IconVisualState.Normal)
+			var icon = _iconSetWithStateMap.TryGetValue(state, out var stateSet) ? stateSet.GetNextAvailableIcon(size) : null;
+			// Falls back to the Normal set when the requested state has no icon for the size.
+			if (icon == null && state != IconVisualState.Normal && _iconSetWithStateMap.TryGetValue(IconVisualState.Normal, out var normalSet))
 			{
-				icon = _iconSetWithStateMap[IconVisualState.Normal].GetNextAvailableIcon(size);
+				icon = normalSet.GetNextAvailableIcon(size);
 			}
 			return icon;
 		}
