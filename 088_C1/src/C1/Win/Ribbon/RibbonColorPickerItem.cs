@@ -47,7 +47,7 @@ namespace C1.Win.Ribbon
 		public RibbonColorPickerItem()
 		{
 			// Fills the palette from the palette type at construction time. Setting
-			// OfficeColorPalette later does not refill Palette.
+			// OfficeColorPalette to a different value later refills Palette.
 			Palette = RibbonColorPalette.GetColorPalette(OfficeColorPalette);
 		}
 
@@ -135,7 +135,14 @@ namespace C1.Win.Ribbon
 		public OfficeColorPalette OfficeColorPalette
 		{
 			get { return _r2.officeColorPalette; }
-			set { _r2.officeColorPalette = value; }
+			set
+			{
+				if (_r2.officeColorPalette != value)
+				{
+					_r2.officeColorPalette = value;
+					Palette = RibbonColorPalette.GetColorPalette(value);
+				}
+			}
 		}
 
 		RibbonColorPickerItemXRibbonLabel _r
