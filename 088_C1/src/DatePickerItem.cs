@@ -304,7 +304,7 @@ internal class DatePickerItem : DropDownBase, ISupportUiaContainer, IUiaComboBox
 				}
 				else
 				{
-					ValueIsNull = true;
+					SetValueInternal(true, SharedPicker.Icons);
 				}
 			}
 		}

@@ -407,7 +407,7 @@ namespace C1.Win.Ribbon
                 }
                 else
                 {
-                    ValueIsNull = true;
+                    InternalSetValue(true, SDatePicker._value);
                     return;
                 }
             }
@@ -547,6 +547,7 @@ namespace C1.Win.Ribbon
       else
       {
         SDatePicker._value = value;
+        SDatePicker._valueIsNull = false;
       }
 
       InvokeValueChanged();
