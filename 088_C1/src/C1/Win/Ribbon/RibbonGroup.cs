@@ -391,7 +391,7 @@ namespace C1.Win.Ribbon
 			this.IconSet.Clear();
 			C1BitmapIcon so = new C1BitmapIcon();
 			so.ImageIndex = XmlUtil.Read(node, "smallImageIndex", -1);
-			so.ImageKey = XmlUtil.Read(node, "largeImageKey", string.Empty);
+			so.ImageKey = XmlUtil.Read(node, "smallImageKey", string.Empty);
 			so.Source = XmlUtil.ReadImage(node, "image");
 			so.Size = new SD.Size(16, 16);
 			// An index of -1 and an empty key both mean no image-list entry. The icon is added
