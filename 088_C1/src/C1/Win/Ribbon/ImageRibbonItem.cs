@@ -66,7 +66,7 @@ namespace C1.Win.Ribbon
             var smallIcon = new C1BitmapIcon
             {
                 ImageIndex = XmlUtil.Read(nd, "smallImageIndex", -1),
-                ImageKey = XmlUtil.Read(nd, "largeImageKey", string.Empty),
+                ImageKey = XmlUtil.Read(nd, "smallImageKey", string.Empty),
                 Source = XmlUtil.ReadImage(nd, "image"),
                 Size = new Size(16, 16)
             };
