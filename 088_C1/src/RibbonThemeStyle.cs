@@ -2027,9 +2027,7 @@ public class RibbonThemeStyle : IDisposable
 			BrushSet.SetColor(StyleBrush.ScrollBarButtonPressed, gray240);
 			var hot = Color.Empty;
 			var pressed = Color.Empty;
-			// itemPressed is never assigned in this branch, so the group-button, app-menu,
-			// drop-down and calendar pressed brushes below all receive Color.Empty. The toolbar
-			// and generic pressed brushes use pressed instead.
+			// itemPressed takes the accent's pressed color after the switch below.
 			var itemPressed = Color.Empty;
 			var galleryHot = Color.Empty;
 			var galleryPressed = Color.Empty;
@@ -2126,6 +2124,7 @@ public class RibbonThemeStyle : IDisposable
 					BrushSet.SetColor(StyleBrush.MenuCheckBox, Color.FromArgb(255, 244, 237, 247));
 					break;
 			}
+			itemPressed = pressed;
 			BrushSet.SetColor(StyleBrush.Hot, hot);
 			BrushSet.SetColor(StyleBrush.FormAppMenuHotButton, hot);
 			BrushSet.SetColor(StyleBrush.DropDownHotItem, hot);

@@ -1995,8 +1995,7 @@ namespace C1.Win.Ribbon
 				// These stay Empty for an accent the switch does not list.
 				Color hotColor = Color.Empty;
 				Color pressedColor = Color.Empty;
-				// groupPressedColor is never assigned in this branch, so the four brushes that use
-				// it get Color.Empty.
+				// groupPressedColor takes the accent's pressed color after the switch below.
 				Color groupPressedColor = Color.Empty;
 				Color galleryHotColor = Color.Empty;
 				Color galleryPressedColor = Color.Empty;
@@ -2094,6 +2093,7 @@ namespace C1.Win.Ribbon
 						BrushSet.SetColor(StyleBrush.MenuCheckBox, Color.FromArgb(255, 244, 237, 247));
 						break;
 				}
+				groupPressedColor = pressedColor;
 				BrushSet.SetColor(StyleBrush.Hot, hotColor);
 				BrushSet.SetColor(StyleBrush.FormAppMenuHotButton, hotColor);
 				BrushSet.SetColor(StyleBrush.DropDownHotItem, hotColor);
