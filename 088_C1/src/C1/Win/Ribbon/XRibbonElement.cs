@@ -137,8 +137,10 @@ namespace C1.Win.Ribbon
                 if (current is RibbonDropDownLayout || current is RibbonPopupLayout)
                     return false;
                 // The loop relies on TryClose changing RibbonDropDownForm.Current. If a form
-                // refuses to close, the loop would see the same form again.
+                // refuses to close, the caller does not open over it.
                 current.TryClose();
+                if (RibbonDropDownForm.Current == current)
+                    return false;
             }
         }
 
@@ -910,8 +912,14 @@ namespace C1.Win.Ribbon
                 else
                 {
                     // IsHot is set but the mouse is not over the element. The cached state is
-                    // cleared silently, without raising an event.
-                    _hot = false;
+                    // cleared and the hover ends as if the mouse had left.
+                    if (_hot)
+                    {
+                        _hot = false;
+                        UnregisterHot(this);
+                        RaiseHotStateChanged();
+                        NotifyReleased();
+                    }
                     return;
                 }
             }
