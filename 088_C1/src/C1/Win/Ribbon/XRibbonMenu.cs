@@ -168,13 +168,13 @@ namespace C1.Win.Ribbon
             }
             set
             {
-                // The second label is emptied and a re-split requested, because its old content
-                // came from splitting the previous text.
+                // Unless the second label alone shows the text, it is emptied and a re-split
+                // requested, because its old content came from splitting the previous text.
                 if (this._text != value)
                 {
                     this._text = value;
                     _textElement.Text = value;
-                    _text2Element.Text = string.Empty;
+                    _text2Element.Text = (!_textElement.Visible && _text2Element.Visible) ? value : string.Empty;
 
                     RewrapText();
                     RefreshIfVisible();
@@ -1595,6 +1595,7 @@ namespace C1.Win.Ribbon
             // The description paragraph is created only here, so code touching _descriptionElement
             // or _descriptionCell needs this layout to have been built first.
             _descriptionElement = new ParagraphElement();
+            _appliedDescription = string.Empty;
             CheckButton.Children.Add(_dockPanel);
 
 			_imageCell.Children.Add(_iconElement);
