@@ -54,5 +54,21 @@ namespace GrapeCity.Win.Spread.Tests
             Assert.Null(provider.GetLicense(LicenseManager.CurrentContext, typeof(RibbonTests), null, false));
             Assert.Throws<LicenseException>(() => provider.GetLicense(LicenseManager.CurrentContext, typeof(RibbonTests), null, true));
         }
+
+        // the numeric box's scientific format: 9999 as "E2" rounds up to a new leading digit, 1.00E+04
+        [Fact]
+        public void NumericBox_ScientificRoundingCarryRaisesTheExponent()
+        {
+            var format = new global::PatternFormatter(null, false);
+            format.Initialize(System.Globalization.CultureInfo.InvariantCulture.NumberFormat, "E2", true, true);
+            var number = new C1.Win.Ribbon.DecimalNumber2();
+            number.SetValue(9999m);
+            var state = new global::DisplayState();
+            number.Format(format, state);
+            Assert.Equal("1", state.Title);
+            Assert.Equal("00", state.Subtitle);
+            Assert.Equal("04", state.Tooltip);
+            Assert.False(state.Checked);
+        }
     }
 }

@@ -452,6 +452,7 @@ namespace C1.Win.Ribbon {
 				}
 				if (this.digitCount > significantDigits) {
 					this.Round(significantDigits - this.exponent, true);
+					scaledExponent = this.exponent + formatter.ScaleShift;
 				}
 				while (index < this.digitCount && index < formatter.DigitCount) {
 					builder.Append((char) (48 + this.digits[index]));
