@@ -550,7 +550,10 @@ namespace C1.Win.Shared.Themes
 			Image image;
 			using (Stream stream = Assembly.GetExecutingAssembly().GetManifestResourceStream(text))
 			{
-				image = Image.FromStream(stream);
+				using (Image source = Image.FromStream(stream))
+				{
+					image = new Bitmap(source);
+				}
 			}
 			return image;
 		}
