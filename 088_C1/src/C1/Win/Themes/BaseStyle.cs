@@ -78,7 +78,9 @@ namespace C1.Win.Themes
 
         public void Reset()
         {
-            Copy(DefaultStyle);
+            var ds = DefaultStyle;
+            if (ds != null)
+                Copy(ds);
         }
 
         /// <summary>
@@ -209,9 +211,9 @@ namespace C1.Win.Themes
                                 {
                                     try
                                     {
-                                        // This branch stores the parsed value under the property
-                                        // name "LoadTheme", not under this property's name.
-                                        SetProperty(Enum.Parse(prop.Info.PropertyType, theme.GetEnumString(fullName)), "LoadTheme");
+                                        // This branch stores the parsed value under this
+                                        // property's name.
+                                        WriteValue(Enum.Parse(prop.Info.PropertyType, theme.GetEnumString(fullName)), prop);
                                     }
                                     catch { }
                                 }
