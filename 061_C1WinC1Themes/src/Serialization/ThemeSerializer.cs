@@ -1166,7 +1166,7 @@ namespace C1.Win.C1Themes.Serialization
 			s_TypeInfoTable.Register(typeof(C1FilterEditorCommonStylePropBag), "C1FilterEditorCommonStyle", delegate() { return new C1FilterEditorCommonStylePropBag(); });
 			s_TypeInfoTable.Register(typeof(C1FilterEditorCombinationNodeStylePropBag), "C1FilterEditorCombinationNodeStyle", delegate() { return new C1FilterEditorCombinationNodeStylePropBag(); });
 			s_TypeInfoTable.Register(typeof(C1FilterEditorOperationNodeStylePropBag), "C1FilterEditorOperationNodeStyle", delegate() { return new C1FilterEditorOperationNodeStylePropBag(); });
-			s_TypeInfoTable.Register(typeof(C1FilterEditorTextStylePropBag), "C1FilterEditorTextStyle", delegate() { return new C1FilterEditorTextBoxStylePropBag(); });
+			s_TypeInfoTable.Register(typeof(C1FilterEditorTextStylePropBag), "C1FilterEditorTextStyle", delegate() { return new C1FilterEditorTextStylePropBag(); });
 			s_TypeInfoTable.Register(typeof(C1FilterEditorTextBoxStylePropBag), "C1FilterEditorTextBoxStyle", delegate() { return new C1FilterEditorTextBoxStylePropBag(); });
 			s_TypeInfoTable.Register(typeof(C1FilterEditorDropDownListStylePropBag), "C1FilterEditorDropDownListStyle", delegate() { return new C1FilterEditorDropDownListStylePropBag(); });
 			s_TypeInfoTable.Register(typeof(C1FilterEditorDropDownItemStylePropBag), "C1FilterEditorDropDownItemStyle", delegate() { return new C1FilterEditorDropDownItemStylePropBag(); });

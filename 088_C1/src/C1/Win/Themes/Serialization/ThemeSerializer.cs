@@ -147,7 +147,7 @@ namespace C1.Win.Themes.Serialization
 			s_TypeInfoTable.Register(typeof(C1.Win.C1DataFilter.C1FilterEditorCommonStylePropBag), "C1FilterEditorCommonStyle", delegate() { return new C1.Win.C1DataFilter.C1FilterEditorCommonStylePropBag(); });
 			s_TypeInfoTable.Register(typeof(C1.Win.C1DataFilter.C1FilterEditorCombinationNodeStylePropBag), "C1FilterEditorCombinationNodeStyle", delegate() { return new C1.Win.C1DataFilter.C1FilterEditorCombinationNodeStylePropBag(); });
 			s_TypeInfoTable.Register(typeof(C1.Win.C1DataFilter.C1FilterEditorOperationNodeStylePropBag), "C1FilterEditorOperationNodeStyle", delegate() { return new C1.Win.C1DataFilter.C1FilterEditorOperationNodeStylePropBag(); });
-			s_TypeInfoTable.Register(typeof(C1.Win.C1DataFilter.C1FilterEditorTextStylePropBag), "C1FilterEditorTextStyle", delegate() { return new C1.Win.C1DataFilter.C1FilterEditorTextBoxStylePropBag(); });
+			s_TypeInfoTable.Register(typeof(C1.Win.C1DataFilter.C1FilterEditorTextStylePropBag), "C1FilterEditorTextStyle", delegate() { return new C1.Win.C1DataFilter.C1FilterEditorTextStylePropBag(); });
 			s_TypeInfoTable.Register(typeof(C1.Win.C1DataFilter.C1FilterEditorTextBoxStylePropBag), "C1FilterEditorTextBoxStyle", delegate() { return new C1.Win.C1DataFilter.C1FilterEditorTextBoxStylePropBag(); });
 			s_TypeInfoTable.Register(typeof(C1.Win.C1DataFilter.C1FilterEditorDropDownListStylePropBag), "C1FilterEditorDropDownListStyle", delegate() { return new C1.Win.C1DataFilter.C1FilterEditorDropDownListStylePropBag(); });
 			s_TypeInfoTable.Register(typeof(C1.Win.C1DataFilter.C1FilterEditorDropDownItemStylePropBag), "C1FilterEditorDropDownItemStyle", delegate() { return new C1.Win.C1DataFilter.C1FilterEditorDropDownItemStylePropBag(); });
@@ -1276,7 +1276,7 @@ namespace C1.Win.Themes.Serialization
 
 				if (item.Ref.Name == BackImageName || item.Ref.Name == BackImageAlignmentName || item.Ref.Name == BackImageScalingName)
 				{
-					ThemePropBase movedProp = item.Ref.Parent.Children.GetItemByPath(item.Ref.Name) as ThemePropBase;
+					ThemePropBase movedProp = item.Ref.Parent.Parent.Children.GetItemByPath(item.Ref.Name) as ThemePropBase;
 					if (movedProp != null && movedProp.Hidden == false)
 					{
 						item.Ref = movedProp;
