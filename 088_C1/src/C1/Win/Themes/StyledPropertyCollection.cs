@@ -261,13 +261,17 @@ namespace C1.Win.Themes
                 else
                 {
                     // The counter is raised so that any property writes the fallback makes are not
-                    // announced while it runs. If OnGetUninitializedProperty throws, the decrement
-                    // never runs, and notifications stay suppressed until a later EndUpdate clamps
-                    // the counter.
+                    // announced while it runs. The counter is lowered again even if
+                    // OnGetUninitializedProperty throws.
                     ++_PropertyRewiringActiveCount;
-                    object v2 = OnGetUninitializedProperty(name);
-                    --_PropertyRewiringActiveCount;
-                    return v2;
+                    try
+                    {
+                        return OnGetUninitializedProperty(name);
+                    }
+                    finally
+                    {
+                        --_PropertyRewiringActiveCount;
+                    }
                 }
             }
         }
