@@ -299,7 +299,7 @@ namespace C1.Win.C1Themes
 				throw new Exception(Strings.ItemAlreadyHasOwner);
 			// The new item's name is checked against the slot it replaces, so reusing the old
 			// item's name is allowed.
-			RenameItem(this[index], item.Name);
+			RenameItem(item.Name == this[index].Name ? this[index] : item, item.Name);
 			this[index].Owner = null;
 			item.Owner = this;
 			base.SetItem(index, item);
@@ -433,8 +433,8 @@ namespace C1.Win.C1Themes
 			{
 				if (!method(item, callbackData))
 					return false;
-				if (item.HasChildren)
-					item.Children.IterateItems<T>(method, callbackData);
+				if (item.HasChildren && !item.Children.IterateItems<T>(method, callbackData))
+					return false;
 			}
 			return true;
 		}

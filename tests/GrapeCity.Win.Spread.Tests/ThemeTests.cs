@@ -149,5 +149,21 @@ namespace GrapeCity.Win.Spread.Tests
             Assert.Throws<Exception>(() => theme.GetColor(@"BaseThemeProperties\Material\Secondary"));
             Assert.Equal(Color.Blue, theme.GetColor(@"BaseThemeProperties\Material\Secondary", Color.Blue));
         }
+
+        [Fact]
+        public void AnItemReplacedByOneOfAnotherNameLeavesOnlyTheNewName()
+        {
+            var bag = new BaseThemePropertiesPropBag { Name = "Material" };
+            bag.Children.AddInt(new ColorProp { Name = "Primary", Value = Color.Red });
+            bag.Children.AddInt(new ColorProp { Name = "Secondary", Value = Color.Blue });
+
+            bag.Children.SetInt(0, new ColorProp { Name = "Accent", Value = Color.Green });
+
+            Assert.Equal(2, bag.Children.Count);
+            Assert.Equal("Accent", bag.Children[0].Name);
+            Assert.True(bag.Children.Contains("Accent"));
+            Assert.False(bag.Children.Contains("Primary"));
+            Assert.Same(bag.Children[0], bag.Children["Accent"]);
+        }
     }
 }

@@ -151,7 +151,7 @@ namespace C1.Win.Themes
 
 			// Validated against the item currently in the slot, so the replacement may reuse that
 			// item's name.
-			ValidateItemName(this[index], item.Name);
+			ValidateItemName(item.Name == this[index].Name ? this[index] : item, item.Name);
 			this[index].Owner = null;
 			item.Owner = this;
 			base.SetItem(index, item);
@@ -276,8 +276,8 @@ namespace C1.Win.Themes
 			{
 				if (method(item, callbackData) == false)
 					return false;
-				if (item.HasChildren)
-					item.Children.IterateItems<T>(method, callbackData);
+				if (item.HasChildren && !item.Children.IterateItems<T>(method, callbackData))
+					return false;
 			}
 			return true;
 		}
