@@ -9,6 +9,7 @@ namespace C1.Win.Themes.Utils
 		private StringBuilder _b;
 		private string _str;
 		private int _p = -1;
+		private bool _hasEntry;
 
 		public ValuesStore()
 		{
@@ -30,8 +31,9 @@ namespace C1.Win.Themes.Utils
 		/// </summary>
 		public void Add(string s)
 		{
-			if (_b.Length > 0)
+			if (_hasEntry || _b.Length > 0)
 				_b.Append((char)13);
+			_hasEntry = true;
 			if (s != null)
 				_b.Append(s);
 		}
