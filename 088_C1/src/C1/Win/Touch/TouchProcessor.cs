@@ -438,7 +438,7 @@ namespace C1.Win.Touch
                     case TouchProcessor.NativeTypes.MessagePointerDown:
                     case TouchProcessor.NativeTypes.MessagePointerUpdate:
                     case TouchProcessor.NativeTypes.MessagePointerUp:
-                        if (TouchProcessor.IsWindows8)
+                        if (TouchProcessor.IsWindows8 && this.enabled)
                         {
                             this.ProcessPointer(ref m);
                         }
