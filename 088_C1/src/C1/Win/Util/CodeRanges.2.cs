@@ -131,7 +131,7 @@ namespace C1.Win.Util
 
 			// replace range [firstI, lastI] with [first, last]
 
-			if(lastI==Count)
+			if(lastI>firstI)
 				--lastI;
 
 			// remove ranges inbetween
