@@ -133,12 +133,9 @@ namespace C1.Util
                 }
                 else
                 {
-                    // An insertion point at Count is past the end, so it is stepped back to the
-                    // last real entry before other entries are absorbed into first_index.
-                    if (last_index == Count)
-                    {
-                        last_index--;
-                    }
+                    // last_index is the insertion point for last, one past the last range the
+                    // span covers, so it is stepped back onto that range.
+                    last_index--;
                     for (int i = 0; i < (last_index - first_index); i++)
                     {
                         RemoveAt(first_index + 1);

@@ -129,12 +129,9 @@ namespace C1.Win.Util
                 }
                 else
                 {
-                    // Both ends fell beyond every range except those in between, so the whole tail
-                    // from a is replaced by one range.
-                    if (b == Count)
-                    {
-                        --b;
-                    }
+                    // Both ends fell outside every range, so the ranges from a up to the insertion
+                    // point for last are replaced by one range; b steps back to the last of them.
+                    --b;
 
                     for (var i = 0; i < b - a; i++)
                     {
@@ -204,7 +201,7 @@ namespace C1.Win.Util
             List<char> res = new List<char>();
             foreach (var range in this)
             {
-                for (ushort i = range._first; i <= range._last; i++)
+                for (int i = range._first; i <= range._last; i++)
                 {
                     res.Add((char)i);
                 }

@@ -179,10 +179,9 @@ namespace C1.Win.Util
                 }
                 else
                 {
-                    // An insertion point equal to Count has no range there, so step back to the
-                    // last real range before removing.
-                    if (l == Count)
-                        l--;
+                    // l is the insertion point for last, one past the last range the span
+                    // covers, so step back onto that range before removing.
+                    l--;
                     for (int i = 0; i < (l - f); i++)
                     {
                         RemoveAt(f + 1);
