@@ -191,10 +191,11 @@ namespace C1.Win.Util
                 r = (uint)(((srcpixel) & 0x00ff0000) >> 16);  //red
 
                 //calc darkest|mid|lightest channel value 
-                if (r > p) r = p;
+                if (r > p) { uint t = p; p = r; r = t; }
+                if (q > p) { uint t = p; p = q; q = t; }
                 // After these swaps p holds the maximum, r the middle value and q the minimum of
                 // the three channels.
-                if (q > r) q = r;
+                if (q > r) { uint t = q; q = r; r = t; }
 
                 //interpolate between darkest|medium|lightest and new color
                 if (r < thres)
