@@ -100,5 +100,12 @@ namespace GrapeCity.Win.Spread.Tests
             zip.Password = "secret";
             using (var r = zip.Entries["locked"].OpenReader()) Assert.Equal(Sample(2000), ReadAll(r));
         }
+
+        [Fact]
+        public void NonSeekableStreamIsNotAZipFile()
+        {
+            using (var s = new DeflateStream(new MemoryStream(), CompressionMode.Decompress))
+                Assert.False(C1ZipFile.IsZipFile(s));
+        }
     }
 }

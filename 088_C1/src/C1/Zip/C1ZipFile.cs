@@ -292,7 +292,7 @@ namespace C1.Zip
 		public static bool IsZipFile(Stream stream)
 		{
 			// Opening needs to seek from the end and needs at least the 22-byte end record.
-			if (stream == null || stream.Length < EndOfCentralDirSize || !stream.CanSeek)
+			if (stream == null || !stream.CanSeek || stream.Length < EndOfCentralDirSize)
 				return false;
 
 			var position = stream.Position;
