@@ -634,9 +634,9 @@ internal partial class C1ThemeController2 : Component, IExtenderProvider, ISuppo
         if (idx == -1)
             return null;
         // Explicit per-control settings take precedence, otherwise the applied theme's own
-        // settings are used. This throws if the entry has no applied theme yet, for example while
-        // initialization is still under way.
-        return _attachedControls[idx].Settings ?? _attachedControls[idx].Theme3.GetSettings();
+        // settings are used. This returns null if the entry has no applied theme yet, for example
+        // while initialization is still under way.
+        return _attachedControls[idx].Settings ?? _attachedControls[idx].Theme3?.GetSettings();
     }
 
     /// <summary>
@@ -832,7 +832,7 @@ internal partial class C1ThemeController2 : Component, IExtenderProvider, ISuppo
         {
             OnObjectThemeChanging(ci.Control, theme);
             ci.ThemeName = theme;
-            ci.Settings = IsDefaultTheme(theme) ? null : t.GetSettings();
+            ci.Settings = IsDefaultTheme(theme) || t == null ? null : t.GetSettings();
             OnObjectThemeChanged(ci.Control, theme);
         }
 
@@ -1434,8 +1434,9 @@ internal partial class C1ThemeController2 : Component, IExtenderProvider, ISuppo
                 WarningForm.ShowWarning(string.Format(Strings.C1ThemeController.NewerC1ThemesVersionRequired, AssemblyName, "5.0", AssemblyName), VersionWarningKey + obj.GetType().Name);
                 return false;
             }
-            if (currentVersion.FormatVersion.Major < C1Theme.CurrentVersion.FormatVersion.Major ||
-                (currentVersion.FormatVersion.Major == C1Theme.CurrentVersion.FormatVersion.Major && currentVersion.FormatVersion.Minor < C1Theme.CurrentVersion.FormatVersion.Minor))
+            if (currentVersion.FormatVersion != C1Theme.EmptyVersion.FormatVersion &&
+                (currentVersion.FormatVersion.Major < C1Theme.CurrentVersion.FormatVersion.Major ||
+                (currentVersion.FormatVersion.Major == C1Theme.CurrentVersion.FormatVersion.Major && currentVersion.FormatVersion.Minor < C1Theme.CurrentVersion.FormatVersion.Minor)))
             {
                 WarningForm.ShowWarning(string.Format(Strings.C1ThemeController.OldestC1ThemesVersionRequired, AssemblyName, "5.0", obj.GetType().Assembly.GetName().Name, currentVersion.AssemblyVersion), VersionWarningKey + obj.GetType().Name);
                 return false;
