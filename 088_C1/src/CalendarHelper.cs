@@ -59,12 +59,12 @@ internal static class CalendarHelper
     }
 
     /// <summary>
-    /// This compares the day and the month but not the year.
+    /// This compares the month and the year but not the day.
     /// </summary>
     public static bool SameMonth(DateTime first, DateTime second, Calendar calendar)
     {
-        return DayOfMonthOf(first, calendar) == DayOfMonthOf(second, calendar)
-            && MonthOf(first, calendar) == MonthOf(second, calendar);
+        return MonthOf(first, calendar) == MonthOf(second, calendar)
+            && YearOf(first, calendar) == YearOf(second, calendar);
     }
 
     public static bool SameDayOfMonth(DateTime first, DateTime second, Calendar calendar)
