@@ -75,8 +75,11 @@ internal class ComboBoxItemProvider :
 
   private void OnEditorSelectedItemChanged(object sender, EventArgs e)
   {
-    // Raised on every item provider for any selection change, not only for the entry that became
-    // selected.
+    // Called on every item provider for any selection change; only the entry that became
+    // selected raises the event. SelectedItem is compared, as SelectedIndex may still hold the
+    // previous entry while this event is raised.
+    if (this._editor.SelectedItem != this._item)
+      return;
     UiAutomationExt.RaiseUiaEvent((IRawElementProviderSimple) this, SelectionItemPattern.ElementSelectedEvent, (AutomationEventArgs) null);
   }
 
