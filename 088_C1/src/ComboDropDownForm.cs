@@ -493,13 +493,13 @@ internal class ComboDropDownForm : DropDownForm2, IComboBoxPopup, IDropDownForm
     if (!IsClosing)
     {
       var newItem = (IPopupContent)sender;
-      if ((object)newItem == _hotItem && !newItem.IsOpen)
+      if (newItem.GetComboBoxItem() == _hotItem && !newItem.IsOpen)
       {
         IsClosing = true;
         this.ResetItemMark();
         IsClosing = false;
       }
-      else if (newItem.IsOpen && (object)newItem != _hotItem)
+      else if (newItem.IsOpen && newItem.GetComboBoxItem() != _hotItem)
       {
         _hotItem = newItem.GetComboBoxItem();
         ViewContent.ScrollIntoView(newItem.GetContentElement());
