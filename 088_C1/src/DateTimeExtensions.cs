@@ -23,9 +23,8 @@ internal static class DateTimeExtensions
     if (adjustment != 0)
     {
       int year = CalendarHelper.YearOf(value, calendar);
-      // The rule is picked by a calendar year that must be after its start year, so a date in a
-      // rule's first year finds no rule.
-      TimeZoneInfo.AdjustmentRule adjustmentRule = TimeZoneInfo.Local.GetAdjustmentRules().FirstOrDefault<TimeZoneInfo.AdjustmentRule>((Func<TimeZoneInfo.AdjustmentRule, bool>) (x => year > x.DateStart.Year && year <= x.DateEnd.Year));
+      // The rule is picked by a calendar year that must fall within its start and end years.
+      TimeZoneInfo.AdjustmentRule adjustmentRule = TimeZoneInfo.Local.GetAdjustmentRules().FirstOrDefault<TimeZoneInfo.AdjustmentRule>((Func<TimeZoneInfo.AdjustmentRule, bool>) (x => year >= x.DateStart.Year && year <= x.DateEnd.Year));
       if (adjustmentRule != null && value > adjustmentRule.DateStart && value <= adjustmentRule.DateEnd)
       {
         if (adjustment == DaylightTimeAdjustment.AdvanceGMTOffsetForTheDaylightSavingTime)
