@@ -302,9 +302,9 @@ internal class DpiMetrics
 			{
 				pt2 = this.owner.LogicalToDeviceUnits(20);
 			}
-			// pt2 is already in device units and is scaled a second time here. For example, at 2x
-			// scale, 23 becomes 46, then 92, before the frame border is added.
-			this.headerHeight = this.owner.LogicalToDeviceUnits(pt2) + this.FrameBorderWidth;
+			// pt2 is already in device units. For example, at 2x scale, 23 becomes 46 before the
+			// frame border is added.
+			this.headerHeight = pt2 + this.FrameBorderWidth;
 			// In glass mode the title bar padding follows the system frame border instead of fixed
 			// logical values.
 			this.leftPadding = 0;
