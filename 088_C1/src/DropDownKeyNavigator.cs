@@ -37,6 +37,7 @@ class DropDownKeyNavigator : RibbonDropDownForm
 			// force a re-highlight.
 			if (value != _selectedElement)
 			{
+				CheckItemHot();
 				_selectedElement = value;
 				if (_selectedElement != null)
 				{
@@ -221,8 +222,10 @@ class DropDownKeyNavigator : RibbonDropDownForm
 				}
 				else if (item is CollapsibleGroupElement contents)
 				{
-					foreach (XRibbonToggleButton tb in contents.Children)
+					foreach (Element child in contents.Children)
 					{
+						if (!(child is XRibbonToggleButton tb) || !child.Visible || !child.Enabled)
+							continue;
 						keyTargets.Add(tb);
 						((XRibbonElement)tb).HotStateChanged += new EventHandler(OnItemHotStateChanged);
 					}
@@ -267,9 +270,13 @@ class DropDownKeyNavigator : RibbonDropDownForm
 					}
 
 					// Elements that cannot be clicked, such as menus and galleries, open their
-					// sub-menu the way Right does.
+					// sub-menu the way Right does, or Left does under right-to-left.
 					if (!(_selectedElement is XRibbonButton || _selectedElement is XRibbonSplitButton || _selectedElement is RibbonComboBoxItem))
+					{
+						if (rightToLeft)
+							goto case Keys.Left;
 						goto case Keys.Right;
+					}
 
 					_selectedElement.OnClickInternal();
 					e.Handled = true;
