@@ -155,7 +155,7 @@ internal class DropDownListProvider : UiaControl, IRawElementProviderFragmentRoo
 	public override object GetPatternProvider(int patternId)
 	{
 		if (patternId == SelectionPatternIdentifiers.Pattern.Id)
-			return this;
+			return null;
 
 		if (patternId == ScrollPatternIdentifiers.Pattern.Id)
 			return this;
