@@ -37,6 +37,7 @@ internal class DropDownPanel : RibbonDropDownForm
 		{
 			if ((object)value != (object)this.activeElement)
 			{
+				this.ClearActiveElement();
 				this.activeElement = value;
 				if (this.activeElement != null)
 				{
@@ -381,6 +382,10 @@ internal class DropDownPanel : RibbonDropDownForm
 					// and the cast throws for any other element type.
 					foreach (XRibbonToggleButton toggle in group.Children)
 					{
+						if (!((Element)(object)toggle).Visible || !((Element)(object)toggle).Enabled)
+						{
+							continue;
+						}
 						this.NavigableElements.Add(toggle);
 						((XRibbonElement)toggle).HotStateChanged += this.OnElementHotStateChanged;
 					}
@@ -423,18 +428,10 @@ internal class DropDownPanel : RibbonDropDownForm
 				return;
 			}
 			// Enter runs buttons, split buttons and combo items. Any other drop-down opens its
-			// submenu in left-to-right layout and goes back in right-to-left layout, matching the
-			// arrow keys.
+			// submenu in both left-to-right and right-to-left layout.
 			if (!((object)this.activeElement is XRibbonButton) && !((object)this.activeElement is XRibbonSplitButton) && !((object)this.activeElement is RibbonComboBoxItem))
 			{
-				if (!rightToLeft)
-				{
-					this.OpenSubMenu(e);
-				}
-				else
-				{
-					this.HandleBackKey(e);
-				}
+				this.OpenSubMenu(e);
 				return;
 			}
 			this.activeElement.OnClickInternal();
