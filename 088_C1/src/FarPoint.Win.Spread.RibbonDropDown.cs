@@ -340,7 +340,7 @@ internal class RibbonDropDownLayout : RibbonDropDownForm
   IRawElementProviderSimple[] ISelectionProvider.GetSelection()
   {
    // Single selection only; returns null when the view has no element.
-   IRawElementProviderSimple[] array = ((Element != null) ? new UiaItem[1] { ComboBox.SelectedItem.AccessibilityItem } : null);
+   IRawElementProviderSimple[] array = ((Element != null) ? ((ComboBox.SelectedItem != null) ? new UiaItem[1] { ComboBox.SelectedItem.AccessibilityItem } : new UiaItem[0]) : null);
    return array;
   }
  }
