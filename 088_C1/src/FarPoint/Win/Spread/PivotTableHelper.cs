@@ -187,9 +187,9 @@ namespace FarPoint.Win.Spread
                                 // The grand-total check reads the table's last column, but still
                                 // on the cell's own row.
                                 isGranTotalValue = worksheet.Cells[pivotCell.Range.Row, pivotTable.TableRange1.Column2].PivotCell.PivotCellType == PivotCellType.GrandTotal;
-                                // The data pivot field must be in row orientation here even though
+                                // The data pivot field must be in column orientation here, as
                                 // column fields are being considered.
-                                if (isGranTotalValue && dataField != null && dataField.Orientation == PivotFieldOrientation.Row && dataField.Position < colFieldsCount -
+                                if (isGranTotalValue && dataField != null && dataField.Orientation == PivotFieldOrientation.Column && dataField.Position < colFieldsCount -
                                 1)
                                 {
                                     sortFieldIndex = colFieldsCount - 1;
