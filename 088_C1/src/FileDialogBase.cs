@@ -112,10 +112,10 @@ internal abstract class FileDialogBase : IDisposable
 
         protected override void WndProc(ref Message m)
         {
-            // Only the first WM_INITDIALOG after Pending is set is handled; clearing the flag
-            // first keeps later dialogs on the same owner from attaching the hook again. The code
-            // takes LParam as the dialog's handle.
-            if (_needApply && m.Msg == Convert.ToInt32(WindowMessages.WM_INITDIALOG))
+            // Only the first WM_ACTIVATE deactivating the owner after Pending is set is handled;
+            // clearing the flag first keeps later dialogs on the same owner from attaching the hook
+            // again. The code takes LParam, the window being activated, as the dialog's handle.
+            if (_needApply && m.Msg == Convert.ToInt32(WindowMessages.WM_ACTIVATE) && ((int)m.WParam & 0xFFFF) == 0)
             {
                 _needApply = false;
 
@@ -235,9 +235,6 @@ internal abstract class FileDialogBase : IDisposable
                 // The z-order is reapplied on every position change so the control stays after
                 // insertAfterHandle.
                 NativeMethods.SetWindowPos(ownerControl.Handle, insertAfterHandle, 0, 0, 0, 0, NoMoveFlags);
-            }
-            else if (m.Msg == Convert.ToInt32(WindowMessages.WM_SIZE))
-            {
                 if (!isEmbedded && !isClosing && !m_bExpanded)
                 {
                     // convert from pointer to WINDOWPOS struct
