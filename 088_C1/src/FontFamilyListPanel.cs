@@ -142,9 +142,9 @@ internal class FontFamilyListPanel : ColumnPanel, IStyleHost, IDpiStyleable, IFo
 	{
 		if (forward)
 		{
-			// With skipUnselected and no selection, the result gets one added after the clamp.
+			// With skipUnselected and no selection, the result gets one added before the clamp.
 			// From -1 with a count of 9 it lands on 9.
-			this.selectedIndex = Math.Min(this.selectedIndex + count, this.itemCount - 1) + ((this.selectedIndex == -1 & skipUnselected) ? 1 : 0);
+			this.selectedIndex = Math.Min(this.selectedIndex + count + ((this.selectedIndex == -1 & skipUnselected) ? 1 : 0), this.itemCount - 1);
 		}
 		else
 		{
@@ -196,17 +196,21 @@ internal class FontFamilyListPanel : ColumnPanel, IStyleHost, IDpiStyleable, IFo
 			base.Style.Padding = C1.Framework.Thickness.Empty;
 			DpiHelper.ScaleToDPI(base.Style, dpi);
 		}
-		// The item style is applied even when the style is not a FontPickerStyles.
+		// The item style is applied only when the style provides one.
 		ComboBoxItemStyle comboBoxItemStyle = this.GetItemStyle(style);
-		foreach (object child in base.Children)
+		if (comboBoxItemStyle != null)
 		{
-			((ComboBoxItemElement)child).ApplyStyle((C1.Win.Themes.BaseStyle)comboBoxItemStyle, dpi);
+			foreach (object child in base.Children)
+			{
+				((ComboBoxItemElement)child).ApplyStyle((C1.Win.Themes.BaseStyle)comboBoxItemStyle, dpi);
+			}
 		}
 	}
 
 	protected ComboBoxItemStyle GetItemStyle(C1.Win.Themes.BaseStyle style)
 	{
-		return (style as FontPickerStyles).DropDown.Item;
+		FontPickerStyles fontPickerStyles = style as FontPickerStyles;
+		return fontPickerStyles != null ? fontPickerStyles.DropDown.Item : null;
 	}
 
 	public bool IsFinalized
