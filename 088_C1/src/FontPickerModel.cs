@@ -35,8 +35,9 @@ internal class FontPickerModel : IFontFamilyPicker, INotifyPropertyChanged
                 IsValidFontFamily = true;
                 NotifyPropertyChanged();
             }
-            else if (AllowInvalidFontFamily && IsValidFontFamily)
+            else if (AllowInvalidFontFamily)
             {
+                _selectedFontFamily = value;
                 IsValidFontFamily = false;
                 NotifyPropertyChanged();
             }
@@ -107,9 +108,9 @@ internal class FontPickerModel : IFontFamilyPicker, INotifyPropertyChanged
 
         int i = _sortedFontFamilyList.IndexOf(SelectedFontFamily);
 
-        // Steps back and wraps from the first entry to the last; an index of -1 would fail at the
-        // else branch.
-        if (i == 0)
+        // Steps back and wraps from the first entry to the last; an index of -1 also lands on the
+        // last entry.
+        if (i <= 0)
         {
             SelectedFontFamily = _sortedFontFamilyList[_sortedFontFamilyCount - 1];
         }
