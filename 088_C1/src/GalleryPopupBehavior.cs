@@ -763,7 +763,7 @@ internal class GalleryPopupBehavior : RibbonDropDownForm
     private void FocusPrevRow()
     {
         int index = _items.Count - 1;
-        bool isFirstLine = false;
+        bool isFirstLine = _items.Count == 0;
 
         if (_focusedItem != null)
         {
