@@ -26,6 +26,9 @@ internal class GallerySettings: SharedDropDown
         ribbonGallery.ItemSize = itemSize;
         ribbonGallery.ItemSpacing = itemSpacing;
         ribbonGallery.DefaultVisibleItems = m_visibleItems;
+        ribbonGallery.IsFocusable2 = index;
+        ribbonGallery.MaxPopupHeight = m_setDropDownHeight;
+        ribbonGallery.SelectedGroupName = keyTip;
         ribbonGallery.IsHeld = autoLayout;
         ribbonGallery.FiltersByGroup = showItemText;
         ribbonGallery.KeepsPosition = showDescription;
