@@ -75,6 +75,7 @@ internal class GradientBrushCache : IDisposable
 		{
 			return brush;
 		}
+		ReleaseBrush();
 		if (source == null)
 		{
 			brush = null;

@@ -70,6 +70,7 @@ namespace C1.Win.C1Themes.Shared
                 }
             }
 
+            ReleaseResources();
             if (_themeBrush == null)
             {
                 _brush = null;
