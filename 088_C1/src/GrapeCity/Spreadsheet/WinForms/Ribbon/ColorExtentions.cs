@@ -21,8 +21,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             var resourceManager = new ResourceManager("GrapeCity.Spreadsheet.WinForms.Ribbon.RibbonBar", typeof(ColorExtentions).Assembly);
 
             var rgbColorMap = resourceManager.GetString(@"TableDesign.TableStyles.RGBColorMap.Text");
-            // The black name is set here as a side effect and stays null until this method has
-            // run.
+            // The black name is also set here as a side effect.
             _blackName = resourceManager.GetString("TableDesign.TableStyles.RGBColorMap.Black.Name");
 
             var colorNames = rgbColorMap.Split(new char[] { ';' });
@@ -95,6 +94,8 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         /// </summary>
         static string GetColorDisplayNameWithBrightness(IWorkbook wb, Color color)
         {
+            if (_blackName == null)
+                _blackName = new ResourceManager("GrapeCity.Spreadsheet.WinForms.Ribbon.RibbonBar", typeof(ColorExtentions).Assembly).GetString("TableDesign.TableStyles.RGBColorMap.Black.Name");
             if (!color.IsEmpty())
             {
                 // The copy keeps the original tint because color.Tint is zeroed before the GDI
