@@ -1454,7 +1454,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon.Controls
 		private int GetLastDataColumnIndex(int row)
 		{
 			int column = _worksheet.ColumnCount;
-			if (column == 0)
+			if (column == 0 || row < 0)
 				return -1;
 
 			var sheet = (Worksheet)_worksheet;
@@ -1462,9 +1462,9 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon.Controls
 
 			// Get the last column of actual data
 			var nextIndex = column;
-			// Counts down from the last column. The loop condition always holds, so it ends only
-			// on a match. For a row with no match the index would go negative.
-			while ((--nextIndex) < column)
+			// Counts down from the last column and stops at column 0. For a row with no match
+			// it returns -1.
+			while ((--nextIndex) >= 0)
 			{
 				if (sheet.GetValue(row, nextIndex) != null && (sheet.Cells[row, nextIndex].Style.Name != normalStyleName))
 				{
