@@ -570,7 +570,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon.Dialogs.LegacyStyle
                             if (!bDiagonalUp && ((ComplexBorder)TopRight).DiagonalUp)
                             {
                                 bDiagonalUp = true;
-                                if (nDiagonal != LineStyle.None)
+                                if (nDiagonal == LineStyle.None)
                                     nDiagonal = (LineStyle)((ComplexBorder)TopRight).Diagonal.Style;
                                 if (clrDiagonal.IsEmpty)
                                     clrDiagonal = ((ComplexBorder)TopRight).Diagonal.Color;
@@ -578,7 +578,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon.Dialogs.LegacyStyle
                             if (!bDiagonalDown && ((ComplexBorder)TopRight).DiagonalDown)
                             {
                                 bDiagonalDown = true;
-                                if (nDiagonal != LineStyle.None)
+                                if (nDiagonal == LineStyle.None)
                                     nDiagonal = (LineStyle)((ComplexBorder)TopRight).Diagonal.Style;
                                 if (clrDiagonal.IsEmpty)
                                     clrDiagonal = ((ComplexBorder)TopRight).Diagonal.Color;
@@ -593,7 +593,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon.Dialogs.LegacyStyle
                             if (!bDiagonalUp && ((ComplexBorder)BottomLeft).DiagonalUp)
                             {
                                 bDiagonalUp = true;
-                                if (nDiagonal != LineStyle.None)
+                                if (nDiagonal == LineStyle.None)
                                     nDiagonal = (LineStyle)((ComplexBorder)BottomLeft).Diagonal.Style;
                                 if (clrDiagonal.IsEmpty)
                                     clrDiagonal = ((ComplexBorder)BottomLeft).Diagonal.Color;
@@ -601,7 +601,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon.Dialogs.LegacyStyle
                             if (!bDiagonalDown && ((ComplexBorder)BottomLeft).DiagonalDown)
                             {
                                 bDiagonalDown = true;
-                                if (nDiagonal != LineStyle.None)
+                                if (nDiagonal == LineStyle.None)
                                     nDiagonal = (LineStyle)((ComplexBorder)BottomLeft).Diagonal.Style;
                                 if (clrDiagonal.IsEmpty)
                                     clrDiagonal = ((ComplexBorder)BottomLeft).Diagonal.Color;
@@ -616,7 +616,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon.Dialogs.LegacyStyle
                             if (!bDiagonalUp && ((ComplexBorder)BottomRight).DiagonalUp)
                             {
                                 bDiagonalUp = true;
-                                if (nDiagonal != LineStyle.None)
+                                if (nDiagonal == LineStyle.None)
                                     nDiagonal = (LineStyle)((ComplexBorder)BottomRight).Diagonal.Style;
                                 if (clrDiagonal.IsEmpty)
                                     clrDiagonal = ((ComplexBorder)BottomRight).Diagonal.Color;
@@ -624,7 +624,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon.Dialogs.LegacyStyle
                             if (!bDiagonalDown && ((ComplexBorder)BottomRight).DiagonalDown)
                             {
                                 bDiagonalDown = true;
-                                if (nDiagonal != LineStyle.None)
+                                if (nDiagonal == LineStyle.None)
                                     nDiagonal = (LineStyle)((ComplexBorder)BottomRight).Diagonal.Style;
                                 if (clrDiagonal.IsEmpty)
                                     clrDiagonal = ((ComplexBorder)BottomRight).Diagonal.Color;
