@@ -32,9 +32,9 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon.Dialogs
             // GetMessagePos packs screen coordinates as x in the low 16 bits and y in the high 16
             // bits. For example, 0x00C80064 gives x = 100 and y = 200.
             int messagePos = Win32.GetMessagePos();
-            int xPos = (int)(messagePos & 0xFFFF);
+            int xPos = unchecked((short)(messagePos & 0xFFFF));
 
-            int yPos = Convert.ToInt32((messagePos & 0xFFFF0000) / 0x10000);// extracting a point size from an long
+            int yPos = unchecked((short)(messagePos >> 16));// extracting a signed point size from the high word
             PointStruct messagePoint = new PointStruct();
 
             messagePoint.x = xPos;
