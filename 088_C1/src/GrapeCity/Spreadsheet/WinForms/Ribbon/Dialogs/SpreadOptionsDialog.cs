@@ -1705,6 +1705,8 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon.Dialogs
             var engine = _spread.AsWorkbook().WorkbookSet.CalculationEngine;
             if (!isInit)
             {
+                isDirty |= (engine.MaximumIterations != (int)sht_cal_MaximumIterations.Value) ||
+                           (engine.MaximumChange != (double)sht_cal_MaximumChange.Value);
                 engine.MaximumIterations = (int)sht_cal_MaximumIterations.Value;
                 engine.MaximumChange = (double)sht_cal_MaximumChange.Value;
 
