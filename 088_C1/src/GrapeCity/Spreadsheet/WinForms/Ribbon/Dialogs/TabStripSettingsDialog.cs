@@ -270,6 +270,12 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon.Dialogs
 			else
 				defaultBackColorSwatch.BackColor = m_ts.TabStrip.DefaultSheetTab.BackColor;
 
+			activeForeColorSwatch.Tag = m_ts.TabStrip.ActiveSheetTab.ForeColor;
+			activeBackColorSwatch.Tag = m_ts.TabStrip.ActiveSheetTab.BackColor;
+			defaultForeColorSwatch.Tag = m_ts.TabStrip.DefaultSheetTab.ForeColor;
+			defaultBackColorSwatch.Tag = m_ts.TabStrip.DefaultSheetTab.BackColor;
+			backColorSwatch.Tag = m_ts.TabStrip.BackColor;
+
 			// The preview tab styles are seeded from the target. From here on they are the working
 			// copy that SavePreferences writes back.
 			previewSpread.TabStrip.ActiveSheetTab.BackColor = m_ts.TabStrip.ActiveSheetTab.BackColor;
@@ -290,7 +296,8 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon.Dialogs
 
 			// Applying the active index makes the preview highlight the same tab as the target,
 			// when that index exists in the preview.
-			previewSpread.ActiveSheetIndex = m_ts.ActiveSheetIndex;
+			if (m_ts.ActiveSheetIndex < previewSpread.Sheets.Count)
+				previewSpread.ActiveSheetIndex = m_ts.ActiveSheetIndex;
 			previewSpread.VisualStyles = m_ts.VisualStyles;
 			// The assignments above fire change handlers that enable Apply. It is disabled last so
 			// the dialog opens with nothing pending.
