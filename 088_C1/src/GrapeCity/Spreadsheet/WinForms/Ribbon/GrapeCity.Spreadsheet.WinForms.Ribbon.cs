@@ -192,7 +192,7 @@ r.Height -= sz.Height;
  }
   // Only a font created here is disposed; a passed-in font or the event's own font stays alive for
   // its owner.
-  if ((object)bfn != fn)
+  if ((object)bfn != fn && (object)bfn != f)
   {
   
 bfn.Dispose();
@@ -203,7 +203,7 @@ bfn.Dispose();
   
 Font fn2 = f ?? (fn.Bold ? new Font(fn, fn.Style & ~FontStyle.Bold) : fn);
 System.Windows.Forms.TextRenderer.DrawText(gr, t, fn2, r, a.ForeColor, System.Windows.Forms.TextFormatFlags.VerticalCenter);
- if ((object)fn2 != fn)
+ if ((object)fn2 != fn && (object)fn2 != f)
   {
   
 fn2.Dispose();
@@ -876,11 +876,11 @@ System.Array.Copy(CustomColorSchemes, ix + 1, cs, ix, b - ix - 1);
 
 cs[b - 1] = a;
 
-int cnt = q - b - 1;
+int cnt = q - b;
  if (cnt > 0)
   {
   
-System.Array.Copy(CustomColorSchemes, b + 1, cs, b, cnt);
+System.Array.Copy(CustomColorSchemes, b, cs, b, cnt);
  }
   
 GalleryItemModel rgi = rg.Items[ix];
@@ -901,7 +901,7 @@ int cnt = q - ix - 1;
  if (cnt > 0)
   {
   
-System.Array.Copy(CustomColorSchemes, ix + 1, cs, ix, q - ix - 1);
+System.Array.Copy(CustomColorSchemes, ix + 1, cs, ix + 1, q - ix - 1);
  }
   
 GalleryItemModel rgi = rg.Items[ix];
