@@ -153,7 +153,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 								// still set per cell either way.
 								if (!bEdited)
 								{
-									sheet.Cells[k + r.Row, j + r.Column].CellType = null;
+									sheet.Cells[k + r.Row, j + r.Column].CellType = cellType;
 								}
 								if (locked) 
 									sheet.Cells[k+r.Row, j+r.Column].Locked = locked;
