@@ -304,7 +304,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 					else
 					{
 						// AutoSum also needs user formulas to be allowed on the control.
-						ribbonItem.Enabled = ((!protectionMode || !this.AllowSorting) && !readOnly && hasSelection && this.Spread.AllowUserFormulas);
+						ribbonItem.Enabled = (flag && !readOnly && hasSelection && this.Spread.AllowUserFormulas);
 					}
 				}
 			}
