@@ -910,7 +910,8 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 SpreadChart chart = ActiveSpreadChart;
                 // ActiveSpreadChart is read again at close time, so the chart refreshed is
                 // whichever one is active then.
-                chart.Refresh(true);
+                if (chart != null)
+                    chart.Refresh(true);
             }
             form.Dispose();
         }
