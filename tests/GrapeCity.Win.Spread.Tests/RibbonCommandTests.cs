@@ -41,5 +41,18 @@ namespace GrapeCity.Win.Spread.Tests
             }
         }
 
+        // Increase Font Size with the legacy style behaviour, only an active cell and no selected block
+        [Fact]
+        public void FontSizeGrowsForTheActiveCellWithoutSelection()
+        {
+            using (var spread = new RalraNo(LegacyBehaviors.Style))
+            {
+                SheetView sheet = spread.ActiveSheet;
+                sheet.SetActiveCell(1, 1);
+                float before = sheet.Cells[1, 1].Font.SizeInPoints;
+                Run(Attach(spread), "ChangeFontSize", new[] { typeof(BuiltInCommands), typeof(object) }, BuiltInCommands.IncreaseFontSize, null);
+                Assert.Equal(before + 1, sheet.Cells[1, 1].Font.SizeInPoints);
+            }
+        }
     }
 }

@@ -576,10 +576,6 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         #region ChangeFontSize
         void ChangeFontSize(bool increase)
         {
-            // With nothing selected there is nothing to resize.
-            if (this.ActiveSheetView.SelectionCount == 0)
-                return;
-
             if (this.spreadControl.EditMode)
             {
                 // In edit mode the size is changed only for the text selected in a rich-text
