@@ -672,12 +672,12 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 
         private bool ExecuteGroupAction(BuiltInCommands commandType, object parameter)
         {
-            return this.ExecuteShapeAction(GrapeCity.Spreadsheet.Commands.ShapeActionsCommand.Actions.FlipVertical);
+            return this.ExecuteShapeAction(GrapeCity.Spreadsheet.Commands.ShapeActionsCommand.Actions.Group);
         }
 
         private bool ExecuteUngroupAction(BuiltInCommands commandType, object parameter)
         {
-            return this.ExecuteShapeAction(GrapeCity.Spreadsheet.Commands.ShapeActionsCommand.Actions.FlipHorizontal);
+            return this.ExecuteShapeAction(GrapeCity.Spreadsheet.Commands.ShapeActionsCommand.Actions.Ungroup);
         }
 
         private bool ExecuteDefaultShapeAction(BuiltInCommands commandType, object parameter)
