@@ -387,12 +387,16 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         private RibbonTab CreatePictureFormatTab(RibbonResourceManager a)
         {
             var ribbonTab = new RibbonTab(RibbonTabType.PictureFormat, "PictureFormat");
+            if (a == null)
+            {
+                a = CreateRibbonResources();
+            }
             var group1 = CreateAdjustGroup(ribbonTab, a);
             AddPictureStylesGroup(ribbonTab, a);
             AddArrangeGroup2(ribbonTab, a);
             var group2 = AddSizeGroup(ribbonTab, a);
-            // Resources are created only when none were passed in. The groups above still receive
-            // a null parameter.
+            // Resources are created only when none were passed in. The groups above receive the
+            // same resources.
             if (a == null)
             {
                 a = CreateRibbonResources();
