@@ -583,10 +583,10 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                             SetItemEnabled(item, hasPicture);
                             break;
                         case "ArtisticEffects":
-                            // This dereferences picture without a null check. It relies on
-                            // singularPicture being true only when a picture exists, which
-                            // FindSinglePicture does not guarantee when nothing is selected.
-                            SetItemEnabled(item, singularPicture && string.IsNullOrEmpty(picture!.Formula));
+                            // picture is checked for null because singularPicture stays true
+                            // when FindSinglePicture finds no picture, such as when nothing is
+                            // selected.
+                            SetItemEnabled(item, singularPicture && picture != null && string.IsNullOrEmpty(picture.Formula));
                             UpdateGalleryItemValues((((RibbonGallery2)item).Tag as RibbonGallery)!.Items);
                             break;
                         case "Corrections":
