@@ -150,6 +150,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon {
 			// The enumeration walks only the cells that hold notes. Rows and columns past the
 			// current sheet size are ignored.
 			DefaultSheetDataModel model = sheet.Models.Data as DefaultSheetDataModel;
+			if (model == null) return true;
 			IOptimizedEnumerationSupport2 enumerate = model.EnumNotes;
 			
 			int index = enumerate.NextNonEmptyRow(-1);
