@@ -40,7 +40,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             Tuple<ShapeStyle, Shape, object> i,
             Tuple<Shape, double> state)
         {
-            var shape = WorksheetDrawing.CreateNewShape(AutoShapeType.Rectangle, this.PreviewSheet);
+            var shape = WorksheetDrawing.CreateNewShape(AutoShapeType.RoundedRectangle, this.PreviewSheet);
             var shape2 = (IShape)shape;
             {
                 if (shape2.TextEffect != null)
@@ -97,7 +97,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                     shape.Shadow.Visible = true;
                     shape.Shadow.Style = ShadowStyle.OuterCenter;
                     shape.Shadow.Blur = 5;
-                    shape.Shadow.OffsetX = 200;
+                    shape.Shadow.OffsetX = 0;
                     shape.Shadow.OffsetY = 0;
                     // The shadow colour cycles through the seven scheme colours by style value, so
                     // styles seven apart share a colour.
