@@ -290,7 +290,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                         placement = Placement.FreeFloating;
                     }
                 }
-            } else if (spreadControl.Features.EnhancedShapeEngine) {
+            } else if (spreadControl.Features.EnhancedShapeEngine && worksheet.Drawing.GetProcessingDrawingObjects()?.Length > 0) {
                 Shape[] processingDrawingObjects = worksheet.Drawing.GetProcessingDrawingObjects();
                 // Assumes at least one processing shape exists, because the first element is read
                 // without a length check.
