@@ -565,13 +565,13 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             // The groups are added before resources are applied, so that every group receives its
             // text.
             var tab = new RibbonTab(RibbonTabType.TableDesign, "TableDesign");
+            // A missing resource manager is replaced before the groups read their strings from it.
+            if (resource == null) resource = CreateRibbonResources();
             AddTablePropertiesGroup(tab, resource);
             AddTableToolsGroup(tab, resource);
             AddTableStyleOptionsGroup(tab, resource);
             AddTableStylesGroup(tab, resource);
 
-            // A missing resource manager is replaced just before the tab resources are applied.
-            if (resource == null) resource = CreateRibbonResources();
             resource.ApplyTabResources(tab.Core);
             return tab;
         }
@@ -688,7 +688,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             if (clearItem != null)
             {
                 ITable table = ActiveTable;
-                string tableStyleName = table.TableStyleName;
+                string tableStyleName = table?.TableStyleName;
                 // Clear is enabled only when the active table has a style name.
                 clearItem.Enabled = !string.IsNullOrEmpty(tableStyleName);
             }
