@@ -255,7 +255,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             get
             {
                 var csl = FindColorSetSelector(Core, out _);
-                return csl.SelectedColor;
+                return csl == null ? Color.Empty : csl.SelectedColor;
             }
             set
             {
