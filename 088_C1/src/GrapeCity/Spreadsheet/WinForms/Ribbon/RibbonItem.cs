@@ -55,9 +55,10 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 			get { return NativeItem.Name; }
 			set
 			{
+				var oldName = NativeItem.Name;
 				NativeItem.Name = value;
 				// setting CommandName relies on Name, so it can be unassigned when we changing it; leave it the same
-				if (CommandName == null || CommandName == NativeItem.Name)
+				if (CommandName == null || CommandName == oldName)
 					CommandName = value;
 			}
 		}
