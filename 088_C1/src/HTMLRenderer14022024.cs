@@ -539,18 +539,18 @@ internal class ContentLoader {
             return text;
         }
 
-        url = url.ToLower();
-        if (url.StartsWith("res://")) {
+        var lowerUrl = url.ToLower();
+        if (lowerUrl.StartsWith("res://")) {
             using var stream = C1.Framework.ResourceLoader.GetStream(url.Substring(6));
             using System.IO.StreamReader streamReader = new System.IO.StreamReader(stream, System.Text.Encoding.Default);
             return streamReader.ReadToEnd();
         }
 
-        if (url.StartsWith("www.")) {
+        if (lowerUrl.StartsWith("www.")) {
             url = "http://" + url;
         }
 
-        if (connected && url.StartsWith("http://")) {
+        if (connected && url.ToLower().StartsWith("http://")) {
             using var httpClient = new System.Net.Http.HttpClient();
             var result = httpClient.GetAsync(url).Result;
             if (result.IsSuccessStatusCode) {
@@ -596,7 +596,9 @@ internal class ContentLoader {
                 using var stream = result.Content.ReadAsStreamAsync().Result;
                 using var downloaded = System.Drawing.Image.FromStream(stream);
                 var image = new System.Drawing.Bitmap(downloaded);
-                cache[url] = image;
+                lock (cache) {
+                    cache[url] = image;
+                }
                 return image;
             }
 
@@ -639,8 +641,8 @@ internal class ContentLoader {
         }
 
         if (baseUrl.StartsWith("http://")) {
-            var index = baseUrl.IndexOf('/', 8);
-            if (index > -1) {
+            var index = relUrl.StartsWith("/") ? baseUrl.IndexOf('/', 8) : baseUrl.LastIndexOf('/');
+            if (index > 7) {
                 baseUrl = baseUrl.Substring(0, index);
             }
 
