@@ -46,9 +46,12 @@ internal class HostPanelElement : ControlHostElement, IDisposable
 		if (Control != null)
 		{
 			Control.Enabled = IsEnabled;
-			// Colours are taken from the hosted control so the element paints to match it.
-			Style.ForeColor = Control.ForeColor;
-			Style.BackColor = Control.BackColor;
+			// Colours set on the element's style are applied to the hosted control; unset
+			// (transparent) ones leave the control's own colours.
+			if (Style.ForeColor.A != 0)
+				Control.ForeColor = Style.ForeColor;
+			if (Style.BackColor.A != 0)
+				Control.BackColor = System.Drawing.Color.FromArgb(255, Style.BackColor);
 		}
 	}
 }
