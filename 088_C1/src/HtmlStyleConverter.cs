@@ -72,6 +72,7 @@ internal class HtmlStyleConverter
 	private Hashtable tagStyles;
 	private string baseUri;
 	private bool restrictDirectory;
+	private Hashtable importsInProgress = new Hashtable();
 	private static ColorConverter colorConverter;
 
 	static HtmlStyleConverter()
@@ -498,7 +499,7 @@ internal class HtmlStyleConverter
 				{
 					case C1.Framework.ImageAlignment.LeftTop:
 					case C1.Framework.ImageAlignment.LeftBottom:
-						return C1.Framework.ImageAlignment.CenterTop;
+						return C1.Framework.ImageAlignment.LeftCenter;
 					case C1.Framework.ImageAlignment.CenterTop:
 					case C1.Framework.ImageAlignment.CenterBottom:
 						return C1.Framework.ImageAlignment.CenterCenter;
@@ -607,6 +608,12 @@ internal class HtmlStyleConverter
 	/// </summary>
 	public void LoadImport(string file)
 	{
+		if (importsInProgress.ContainsKey(file))
+		{
+			return;
+		}
+
+		importsInProgress[file] = true;
 		try
 		{
 			string style = ContentLoader.LoadTextRelative(baseUri, file, restrictDirectory);
@@ -614,6 +621,10 @@ internal class HtmlStyleConverter
 		}
 		catch (Exception)
 		{
+		}
+		finally
+		{
+			importsInProgress.Remove(file);
 		}
 
 	}
@@ -1152,9 +1163,9 @@ internal class HtmlStyleConverter
 							n.Right = n.Left = HtmlStyleConverter.ParseLengthOrDefault(arr[1], (int)n.Top);
 							break;
 						case 3:
-							n.Top = n.Bottom = HtmlStyleConverter.ParseLengthOrDefault(arr[0], 0);
-							n.Right = HtmlStyleConverter.ParseLengthOrDefault(arr[1], (int)n.Top);
-							n.Left = HtmlStyleConverter.ParseLengthOrDefault(arr[2], (int)n.Right);
+							n.Top = HtmlStyleConverter.ParseLengthOrDefault(arr[0], 0);
+							n.Right = n.Left = HtmlStyleConverter.ParseLengthOrDefault(arr[1], (int)n.Top);
+							n.Bottom = HtmlStyleConverter.ParseLengthOrDefault(arr[2], (int)n.Top);
 							break;
 						case 4:
 							n.Top = HtmlStyleConverter.ParseLengthOrDefault(arr[0], 0);
