@@ -82,7 +82,7 @@ internal sealed class IconHolder2 : IDisposable
                 this.image = value;
                 if (this.image != null)
                 {
-                    this.imageList = null;
+                    this.SetImageList(null);
                 }
                 this.UpdateIcon(null);
             }
