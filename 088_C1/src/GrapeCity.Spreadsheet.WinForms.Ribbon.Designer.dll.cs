@@ -588,11 +588,13 @@ internal static class ThemeImagePainter {
         }
         // A metafile is drawn through a bitmap copy before clipping. The copy is made once per
         // call and rasterises the metafile at its own pixel size.
+        System.Drawing.Bitmap converted = null;
         if (image is System.Drawing.Imaging.Metafile) {
-            image = new System.Drawing.Bitmap(image);
+            image = converted = new System.Drawing.Bitmap(image);
         }
         // The current clip is saved first and put back after drawing, so the intersection with
         // bounds only affects this one image and not later painting on the same Graphics.
+        using (converted)
         using (System.Drawing.Region clip = graphics.Clip) {
             graphics.IntersectClip(bounds);
             graphics.DrawImage(image, imageBounds);

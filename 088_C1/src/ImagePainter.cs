@@ -163,13 +163,15 @@ internal static class ImagePainter
 			return;
 		}
 		// A metafile is first turned into a bitmap before it is drawn under the narrowed clip. The
-		// Bitmap created here is not disposed in this method.
+		// Bitmap created here is disposed after the draw.
+		Bitmap converted = null;
 		if (image is Metafile)
 		{
-			image = new Bitmap(image);
+			image = converted = new Bitmap(image);
 		}
 		// The original clip is saved and restored, so callers see their own clip again after the
 		// draw.
+		using (converted)
 		using (Region clip = g.Clip)
 		{
 			g.IntersectClip(bounds);

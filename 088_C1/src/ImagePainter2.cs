@@ -167,12 +167,14 @@ internal static class ImagePainter2
 			graphics.DrawImage(image, imageRect);
 			return;
 		}
+		Bitmap converted = null;
 		if (image is System.Drawing.Imaging.Metafile)
 		{
-			image = new Bitmap(image);
+			image = converted = new Bitmap(image);
 		}
 		// The previous clip is saved and then restored after drawing, so the overhang is clipped
 		// only for this draw.
+		using (converted)
 		using (Region clip = graphics.Clip)
 		{
 			graphics.IntersectClip(bounds);
