@@ -377,6 +377,10 @@ internal abstract class ImeTextSourceBase : IImeHandler, IDisposable
     /// </summary>
     protected virtual void UpdateState()
     {
+        if (this.State == null)
+        {
+            this.CaptureState();
+        }
         this.State.SetText(Text, SelectionStart, SelectionLength);
     }
 
