@@ -174,7 +174,7 @@ internal sealed class ImeExtender : System.ComponentModel.Component, IExtenderPr
         bool flag = false;
         if (target is Control)
         {
-            if ((((target is MaskedTextBox) || (target is RichTextBox)) ||
+            if ((((target is TextBox) || (target is MaskedTextBox) || (target is RichTextBox)) ||
                 (((target is ComboBox) || (target is DataGridView)) ||
                 (((target is ListView) || (target is TreeView)) ||
                 (((target is PropertyGrid) || (target is ContextMenuStrip)) ||
@@ -1484,8 +1484,8 @@ internal sealed class ImeExtender : System.ComponentModel.Component, IExtenderPr
             {
                 return maps[4];
             }
-            // Native non-katakana returns index 4 whether or not full shape is set.
-            return maps[4];
+            // Native non-katakana without full shape returns index 5.
+            return maps[5];
         }
         if ((conversionMode & C1.Win.Input.GrapeCity.Framework.Input.Ime.ImeConversionMode.FullShape) != 0)
         {
