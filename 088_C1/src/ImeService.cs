@@ -44,6 +44,7 @@ internal class ImeService
             if (NativeLicenseData.CoCreateInstance(classId, null, ILicenseInfo.ClassContext.Server, new Guid(LanguageInterfaceId), out pointer) == 0)
             {
                 service = Marshal.GetObjectForIUnknown(pointer) as INativeTextService;
+                Marshal.Release(pointer);
             }
         }
         catch (Exception)
@@ -88,10 +89,11 @@ internal class ImeService
                 int hr = service.Query((int)request, (int)mode, text.Length, Marshal.StringToBSTR(text), IntPtr.Zero, out pointer);
                 while (hr == 0)
                 {
-                    // Reads the result buffer by hand: the output pointer is at offset 4 and its
-                    // 16-bit length follows one pointer size later.
-                    IntPtr output = Marshal.ReadIntPtr(pointer, 4);
-                    short length = Marshal.ReadInt16(pointer, 4 + IntPtr.Size);
+                    // Reads the result buffer by hand: the output pointer is at offset one pointer
+                    // size (after the aligned 4-byte size field) and its 16-bit length follows one
+                    // pointer size later.
+                    IntPtr output = Marshal.ReadIntPtr(pointer, IntPtr.Size);
+                    short length = Marshal.ReadInt16(pointer, IntPtr.Size + IntPtr.Size);
                     entries.Add(Marshal.PtrToStringAuto(output).Substring(0, length));
                     // Each result buffer is freed before the next query overwrites the pointer.
                     Marshal.FreeCoTaskMem(pointer);

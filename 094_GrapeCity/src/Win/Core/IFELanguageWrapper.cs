@@ -55,6 +55,7 @@ namespace GrapeCity.Win.Core
                 {
                     object o = Marshal.GetObjectForIUnknown(ppv);
                     fElan = o as IFELanguage;
+                    Marshal.Release(ppv);
                 }
             }
             catch (Exception)
@@ -106,9 +107,9 @@ namespace GrapeCity.Win.Core
                     while (ret == 0)
                     {
                         // Reads the output pointer and its length from fixed offsets in the result
-                        // block. The offset 4 assumes a 4-byte field in front of the pointer.
-                        IntPtr pOutput = Marshal.ReadIntPtr(morRslt, 4);
-                        short cchOutput = Marshal.ReadInt16(morRslt, 4 + IntPtr.Size);
+                        // block. The pointer follows a 4-byte field aligned to the pointer size.
+                        IntPtr pOutput = Marshal.ReadIntPtr(morRslt, IntPtr.Size);
+                        short cchOutput = Marshal.ReadInt16(morRslt, IntPtr.Size + IntPtr.Size);
                         dstList.Add(Marshal.PtrToStringAuto(pOutput).Substring(0, cchOutput));
                         Marshal.FreeCoTaskMem(morRslt);
                         morRslt = IntPtr.Zero;
