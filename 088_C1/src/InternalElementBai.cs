@@ -333,11 +333,15 @@ internal class ControlHostRibbonElement : XRibbonElement
                     Width = 0;
                 }
 
+                base.ApplyStyleRecursive(ss);
+
                 ApplyHeight(-1, true);
 
                 return;
             }
         }
+
+        base.ApplyStyleRecursive(ss);
 
         // Leaving compact mode restores the saved height; savedHeight is then reset so the restore
         // happens only once.
