@@ -38,7 +38,7 @@ internal class InterpolatedGradientBrush : GradientBrushBase
 	{
 		if (rect.Width == 0 || rect.Height == 0) return null;
 		PathGradientBrush brush = CreateGradientBrush(rect);
-		brush.InterpolationColors = _colorBlend;
+		if (_colorBlend != null) brush.InterpolationColors = _colorBlend;
 		return brush;
 	}
 
@@ -50,7 +50,7 @@ internal class InterpolatedGradientBrush : GradientBrushBase
 
 	public override int GetHashCode()
 	{
-		return base.CenterPoint.X ^ base.CenterPoint.Y ^ ((_colorBlend == null) ? 0 : _colorBlend.GetHashCode());
+		return base.CenterPoint.X ^ base.CenterPoint.Y;
 	}
 
 	/// <summary>
