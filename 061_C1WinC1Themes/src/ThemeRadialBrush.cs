@@ -347,7 +347,8 @@ namespace C1.Win.C1Themes
 
 			PathGradientBrush result = CreateBrush(brushRect);
 			// Unlike the two-color radial brush, no center color is set here.
-			result.InterpolationColors = interpolationColors;
+			if (interpolationColors != null)
+				result.InterpolationColors = interpolationColors;
 			return result;
 		}
 
@@ -359,7 +360,7 @@ namespace C1.Win.C1Themes
 
 		public override int GetHashCode()
 		{
-			return Center.X ^ Center.Y ^ (interpolationColors == null ? 0 : interpolationColors.GetHashCode());
+			return Center.X ^ Center.Y;
 		}
 	}
 }

@@ -54,7 +54,10 @@ internal class InterpolatedRadialGradientSettings : ThemeRadialBrushBase
 			return null;
 		}
 		PathGradientBrush pathGradientBrush = CreateEllipseBrush(bounds);
-		pathGradientBrush.InterpolationColors = interpolationColors;
+		if (interpolationColors != null)
+		{
+			pathGradientBrush.InterpolationColors = interpolationColors;
+		}
 		return pathGradientBrush;
 	}
 
@@ -79,6 +82,6 @@ internal class InterpolatedRadialGradientSettings : ThemeRadialBrushBase
 
 	public override int GetHashCode()
 	{
-		return base.CenterPoint.X ^ base.CenterPoint.Y ^ ((interpolationColors != null) ? interpolationColors.GetHashCode() : 0);
+		return base.CenterPoint.X ^ base.CenterPoint.Y;
 	}
 }
