@@ -134,7 +134,7 @@ internal class ItemViewCache : IDisposable
     // returns whether the items refs / content are unchanged.
     private bool IsSameItemViewContent(List<ComboBoxItem> items)
     {
-        // In markup modes, any available image forces a full rebuild, and so does an unchanged
+        // In markup modes, any available image forces a full rebuild, and so does a changed
         // IsDropDownEnabled value.
         bool isHtmlMode = _owner.ItemMode == ComboBoxItemMode.HtmlPattern || _owner.ItemMode == ComboBoxItemMode.Html;
         if (isHtmlMode)
@@ -145,7 +145,7 @@ internal class ItemViewCache : IDisposable
             {
                 return false;
             }
-            if (_oldRTL == _owner.IsDropDownEnabled)
+            if (_oldRTL != _owner.IsDropDownEnabled)
             {
                 return false;
             }
