@@ -23,8 +23,8 @@ internal class LabelThemeProvider : BaseThemeProvider
     defaultStyle.ForeColor = SystemColors.ControlText;
     defaultStyle.BorderColor = SystemColors.ActiveBorder;
     StateElementStyle disabledStyle = styles.Disabled;
-    // Disabled text uses the Control colour.
-    disabledStyle.ForeColor = SystemColors.Control;
+    // Disabled text uses the GrayText colour.
+    disabledStyle.ForeColor = SystemColors.GrayText;
 
     return styles;
   }
