@@ -8,6 +8,8 @@ internal class LineBuffer
 
 	private int position = -1;
 
+	private bool lineAppended = false;
+
 	public LineBuffer()
 	{
 		text = new StringBuilder();
@@ -29,10 +31,11 @@ internal class LineBuffer
 	/// </summary>
 	public void AppendLine(string line)
 	{
-		if (text.Length > 0)
+		if (text.Length > 0 || lineAppended)
 		{
 			text.Append('\r');
 		}
+		lineAppended = true;
 		if (line != null)
 		{
 			text.Append(line);
