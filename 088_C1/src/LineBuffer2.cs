@@ -9,6 +9,7 @@ internal class LineBuffer2
 	private int _valueStart = -1;
 	private StringBuilder sb;
 	private string _value;
+	private bool _hasLines;
 
 	public LineBuffer2()
 	{
@@ -27,7 +28,7 @@ internal class LineBuffer2
 
 	public void AppendLine(string value)
 	{
-		if (sb.Length > 0)
+		if (_hasLines || sb.Length > 0)
 		{
 			// The separator is written before each line except the first, so a null or empty value
 			// still occupies a line.
@@ -37,6 +38,7 @@ internal class LineBuffer2
 		{
 			sb.Append(value);
 		}
+		_hasLines = true;
 	}
 
 	public bool ReadNextLine()
