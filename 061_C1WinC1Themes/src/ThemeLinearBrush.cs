@@ -272,7 +272,7 @@ namespace C1.Win.C1Themes
 		{
 			// The angle is truncated to int here, so angles 10.2 and 10.7 hash alike while Equals
 			// tells them apart; that is allowed for a hash.
-			return (int)Angle ^ (GammaCorrection ? 1 : 0) ^ startColor.GetHashCode() ^ endColor.GetHashCode() ^ (blend == null ? 0 : blend.GetHashCode());
+			return (int)Angle ^ (GammaCorrection ? 1 : 0) ^ startColor.ToArgb() ^ endColor.ToArgb();
 		}
 
 		public override bool Equals(object obj)
@@ -375,7 +375,7 @@ namespace C1.Win.C1Themes
 
 		public override int GetHashCode()
 		{
-			return (GammaCorrection ? 1 : 0) ^ (int)Angle ^ (interpolationColors == null ? 0 : interpolationColors.GetHashCode());
+			return (GammaCorrection ? 1 : 0) ^ (int)Angle;
 		}
 
 		public override bool Equals(object obj)

@@ -98,14 +98,14 @@ namespace C1.Win.C1Themes
 
 		public override int GetHashCode()
 		{
-			return color.GetHashCode();
+			return color.ToArgb();
 		}
 
 		public override bool Equals(object obj)
 		{
 			var item = obj as ThemeSolidBrush;
 			// Compares ARGB values only, so a named color and an equal unnamed color count as
-			// equal, while GetHashCode uses Color's own hash, which can differ between the two.
+			// equal.
 			return item != null && this.color.ToArgb() == item.color.ToArgb();
 		}
 	}

@@ -746,14 +746,13 @@ internal class ThemeSolidBrush3 : ThemeBrush2 {
     }
 
     public override int GetHashCode() {
-        return this.color.GetHashCode();
+        return this.color.ToArgb();
     }
 
     public override bool Equals(System.Object obj) {
         ThemeSolidBrush3 other = obj as ThemeSolidBrush3;
         // Equality compares ARGB values, so a named colour and an unnamed colour with the same
-        // components are equal. GetHashCode uses Color's own hash, which also takes names into
-        // account.
+        // components are equal.
         return other == null ? false : this.color.ToArgb() == other.color.ToArgb();
     }
 

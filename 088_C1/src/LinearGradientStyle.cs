@@ -84,7 +84,8 @@ internal class LinearGradientStyle : GradientStyleBase
 	{
 		// The angle is truncated to an int, so angles that differ only in their fraction hash
 		// alike, which Equals still tells apart.
-		return (int)base.Angle ^ ((!base.GammaCorrection) ? 0 : 1) ^ this.startColor.GetHashCode() ^ this.endColor.GetHashCode() ^ ((this.blend == null) ? 0 : this.blend.GetHashCode());
+		// Colours hash by ARGB value and the blend is left out, matching what Equals compares.
+		return (int)base.Angle ^ ((!base.GammaCorrection) ? 0 : 1) ^ this.startColor.ToArgb() ^ this.endColor.ToArgb();
 	}
 
 	public override bool Equals(object obj)

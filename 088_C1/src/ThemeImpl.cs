@@ -154,7 +154,7 @@ internal class ThemeSolidBrush4 : ThemeBrush3
 
 	public override int GetHashCode()
 	{
-		return m_Color.GetHashCode();
+		return m_Color.ToArgb();
 	}
 
 	/// <summary>
@@ -236,8 +236,7 @@ internal class ThemeMultiColorLinearBrush3 : GradientStyleBase
 	public override int GetHashCode()
 	{
 		return (base.GammaCorrection ? 1 : 0)
-			^ (int)Angle
-			^ (mColorBlend == null ? 0 : mColorBlend.GetHashCode());
+			^ (int)Angle;
 	}
 
 	public override bool Equals(object obj)

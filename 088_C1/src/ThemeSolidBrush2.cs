@@ -61,7 +61,7 @@ internal class ThemeSolidBrush2 : ThemeBrush
 
 	public override int GetHashCode()
 	{
-		return this.color.GetHashCode();
+		return this.color.ToArgb();
 	}
 
 	public override bool Equals(object obj)

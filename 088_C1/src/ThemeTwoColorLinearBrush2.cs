@@ -91,7 +91,7 @@ internal class ThemeTwoColorLinearBrush2 : ThemeLinearBrushBase
 	{
 		// The angle is truncated to an int, so angles that differ only in the fraction hash alike.
 		// Equals still tells them apart.
-		return (int)base.Angle ^ (base.GammaCorrection ? 1 : 0) ^ this.startColor.GetHashCode() ^ this.endColor.GetHashCode() ^ ((this.blend == null) ? 0 : this.blend.GetHashCode());
+		return (int)base.Angle ^ (base.GammaCorrection ? 1 : 0) ^ this.startColor.ToArgb() ^ this.endColor.ToArgb();
 	}
 
 	public override bool Equals(object obj)
