@@ -680,6 +680,7 @@ internal class NumberFormatParser
                                 this.ExponentDigitCount++;
                                 pos++;
                             }
+                            pos--;
                         }
                         continue;
                     }
