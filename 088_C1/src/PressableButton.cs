@@ -15,6 +15,8 @@ internal abstract class PressableButton<T0> : ButtonElement, IStyleHost, IDpiSty
     /// </summary>
     private EventHandler Pressed;
 
+    private bool leftPressHere;
+
     public event EventHandler ButtonPressed
     {
         add
@@ -125,6 +127,7 @@ internal abstract class PressableButton<T0> : ButtonElement, IStyleHost, IDpiSty
         if (a.Button == MouseButtons.Left)
         {
             IsPressed = true;
+            leftPressHere = true;
             Pressed?.Invoke(this, a);
         }
     }
@@ -132,8 +135,14 @@ internal abstract class PressableButton<T0> : ButtonElement, IStyleHost, IDpiSty
     public override void OnMouseUp(MouseEventArgs a)
     {
         // A click needs the press to have started on this button with the left button.
-        if (IsPressed && a.Button == MouseButtons.Left)
-            OnClick();
+        // IsPressed stays as it is: selection panels keep the chosen item pressed.
+        if (a.Button == MouseButtons.Left)
+        {
+            bool pressedHere = leftPressHere;
+            leftPressHere = false;
+            if (IsPressed && pressedHere)
+                OnClick();
+        }
     }
 
     Element IAccessibleElement.Element
