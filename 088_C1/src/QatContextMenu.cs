@@ -192,8 +192,8 @@ internal class QatContextMenu : C1.Win.Ribbon.XRibbonMenu
             popupControl = null;
             useCustomMenu = ribbon.IsRtl;
             RibbonDropDownForm.KeyTipModeActive = true;
-            // The built-in menu raises no collapse event when it closes; only custom menus do.
-            raiseCollapseOnClose = false;
+            // The built-in menu raises the collapse event when it closes, matching the popup event.
+            raiseCollapseOnClose = true;
             isShown = true;
             IsDroppedDown = true;
         }
