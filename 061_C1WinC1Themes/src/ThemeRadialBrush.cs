@@ -260,7 +260,7 @@ namespace C1.Win.C1Themes
 
 		public override int GetHashCode()
 		{
-			return Center.X ^ Center.Y ^ centerColor.GetHashCode() ^ surroundColor.GetHashCode() ^ (blend == null ? 0 : blend.GetHashCode());
+			return Center.X ^ Center.Y ^ centerColor.ToArgb() ^ surroundColor.ToArgb();
 		}
 	}
 

@@ -145,6 +145,6 @@ internal class RadialGradientSettings : ThemeRadialBrushBase
 
 	public override int GetHashCode()
 	{
-		return base.CenterPoint.X ^ base.CenterPoint.Y ^ centerColor.GetHashCode() ^ surroundColor.GetHashCode() ^ ((blend != null) ? blend.GetHashCode() : 0);
+		return base.CenterPoint.X ^ base.CenterPoint.Y ^ centerColor.ToArgb() ^ surroundColor.ToArgb();
 	}
 }
