@@ -207,11 +207,11 @@ internal class RangeSlider : BasePanel, IRangeSliderCore, IStylable, IDisposable
                 // The start is capped at the end. For example, with an end of 100, setting 120
                 // stores 100.
                 this.rangeStart = ((this.rangeEnd < value) ? this.rangeEnd : value);
-                if (this.Minimum < this.rangeStart) {
-                    this.Minimum = this.rangeStart;
-                }
                 if (this.Maximum < this.rangeStart) {
                     this.Maximum = this.rangeStart;
+                }
+                if (this.Minimum < this.rangeStart) {
+                    this.Minimum = this.rangeStart;
                 }
                 if (oldValue != value) {
                     this.UpdateThumbPosition(this.lowerThumb);
@@ -231,11 +231,11 @@ internal class RangeSlider : BasePanel, IRangeSliderCore, IStylable, IDisposable
             if (this.rangeEnd != value) {
                 double oldValue = this.rangeEnd;
                 this.rangeEnd = ((this.rangeStart > value) ? this.rangeStart : value);
-                if (this.Maximum > this.rangeEnd) {
-                    this.Maximum = this.rangeEnd;
-                }
                 if (this.Minimum > this.rangeEnd) {
                     this.Minimum = this.rangeEnd;
+                }
+                if (this.Maximum > this.rangeEnd) {
+                    this.Maximum = this.rangeEnd;
                 }
                 if (oldValue != value) {
                     this.UpdateThumbPosition(this.lowerThumb);
@@ -863,13 +863,13 @@ internal class RangeSlider : BasePanel, IRangeSliderCore, IStylable, IDisposable
                 // value change, keeping the span within clamping.
                 double oldValue = this.lowerThumb.Value;
                 this.MoveThumbTo(position, this.lowerThumb);
-                this.MoveThumbBy(this.lowerThumb.Value - oldValue, this.upperThumb);
+                this.Maximum += this.lowerThumb.Value - oldValue;
                 this.LowerThumb = this.lowerThumb;
             }
             else {
                 double oldValue = this.upperThumb.Value;
                 this.MoveThumbTo(position, this.upperThumb);
-                this.MoveThumbBy(this.upperThumb.Value - oldValue, this.lowerThumb);
+                this.Minimum += this.upperThumb.Value - oldValue;
                 this.LowerThumb = this.upperThumb;
             }
         }
