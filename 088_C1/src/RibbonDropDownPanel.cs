@@ -240,7 +240,7 @@ internal class RibbonDropDownPanel : RibbonDropDownForm
 
 	bool SelectFirst()
 	{
-		if (_ia == null)
+		if (!Buttons.Any())
 			return false;
 		if (_ia != null && _ia.CanSelect && _ia.IsFocusable2)
 			return false;
@@ -249,7 +249,7 @@ internal class RibbonDropDownPanel : RibbonDropDownForm
 
 	bool SelectLast()
 	{
-		if (_ia == null)
+		if (!Buttons.Any())
 			return false;
 		if (_ia != null && _ia.CanSelect && _ia.IsFocusable2)
 			return false;
