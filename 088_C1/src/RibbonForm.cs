@@ -232,8 +232,16 @@ internal class RibbonForm : Form, IProductLicensing, C1.Win.Ribbon.ISupportDpi, 
 	/// </summary>
 	static RibbonForm()
 	{
-		wfClientWidth = typeof(Control).GetField("_clientWidth", BindingFlags.Instance | BindingFlags.NonPublic);
-		wfClientHeight = typeof(Control).GetField("_clientHeight", BindingFlags.Instance | BindingFlags.NonPublic);
+		wfClientWidth = typeof(Control).GetField("clientWidth", BindingFlags.Instance | BindingFlags.NonPublic);
+		if (wfClientWidth == null)
+		{
+			wfClientWidth = typeof(Control).GetField("_clientWidth", BindingFlags.Instance | BindingFlags.NonPublic);
+		}
+		wfClientHeight = typeof(Control).GetField("clientHeight", BindingFlags.Instance | BindingFlags.NonPublic);
+		if (wfClientHeight == null)
+		{
+			wfClientHeight = typeof(Control).GetField("_clientHeight", BindingFlags.Instance | BindingFlags.NonPublic);
+		}
 		formRestoredWindowBounds = typeof(Form).GetField("restoredWindowBounds", BindingFlags.Instance | BindingFlags.NonPublic);
 		if (formRestoredWindowBounds == null)
 		{
@@ -4590,18 +4598,17 @@ internal class RibbonForm : Form, IProductLicensing, C1.Win.Ribbon.ISupportDpi, 
 		else if (m.WParam.ToInt32() == 1)
 		{
 			IntPtr iconPtrLarge = m.LParam;
-			IconPainter.IconHandle = iconPtrLarge;
 			if (iconPtrLarge == IntPtr.Zero)
 			{
-				this._iconSmall = null;
+				this._iconLarge = null;
 			}
 			else
 			{
 				Icon icon = Icon.FromHandle(iconPtrLarge);
-				this._iconSmall = icon.ToBitmap();
+				this._iconLarge = icon.ToBitmap();
 				icon.Dispose();
-				if (this._iconSmall.Width != 32 || this._iconSmall.Height != 32)
-					this._iconSmall = new Bitmap(this._iconSmall, new Size(32, 32));
+				if (this._iconLarge.Width != 32 || this._iconLarge.Height != 32)
+					this._iconLarge = new Bitmap(this._iconLarge, new Size(32, 32));
 			}
 
 			if (_ribbonHost != null)
