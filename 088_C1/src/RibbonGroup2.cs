@@ -486,7 +486,7 @@ public class RibbonGroup2 : Component, IRibbonItem, ISupportDpi, C1.Win.Accessib
 		C1BitmapIcon sicon = new C1BitmapIcon
 		{
 			ImageIndex = XmlUtil.Read(node, "smallImageIndex", -1),
-			ImageKey = XmlUtil.Read(node, "largeImageKey", string.Empty),
+			ImageKey = XmlUtil.Read(node, "smallImageKey", string.Empty),
 			Source = XmlUtil.ReadImage(node, "image"),
 			Size = new Size(16, 16)
 		};
