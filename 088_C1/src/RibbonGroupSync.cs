@@ -39,10 +39,14 @@ internal class RibbonGroupSync
   internal event EventHandler MouseLeft;
 
   /// <summary>
-  /// The first copy is added directly without ApplyGroupProperties, so the icon handler is not
+  /// The first copy is added directly without ApplyGroupProperties, so the icon handler is
   /// hooked for it here; Groups already holds one entry afterwards.
   /// </summary>
-  internal RibbonGroupSync(XRibbonGroup group) => this.Groups.Add(group);
+  internal RibbonGroupSync(XRibbonGroup group)
+  {
+    this.Groups.Add(group);
+    this.icons.CollectionChanged += new NotifyCollectionChangedEventHandler(this.OnIconsChanged);
+  }
 
   /// <summary>
   /// Copies the stored values onto a new copy before adding it. The field-to-property pairing
