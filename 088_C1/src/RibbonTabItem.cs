@@ -296,7 +296,7 @@ public class RibbonTabItem : Component, IRibbonItem, ISupportDpi, ISupportUiaCon
         var bitmapIcon = new C1BitmapIcon()
         {
             ImageIndex = XmlUtil.Read(node, "smallImageIndex", -1),
-            ImageKey = XmlUtil.Read(node, "largeImageKey", String.Empty),
+            ImageKey = XmlUtil.Read(node, "smallImageKey", String.Empty),
             Source = XmlUtil.ReadImage(node, "image"),
             Size = new Size(16, 16)
         };
