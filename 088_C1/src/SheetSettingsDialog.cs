@@ -177,7 +177,7 @@ internal class SheetSettingsDialog : Form {
         this.CornerTab = new TabPage();
         this.CornerRowCount = new NumericUpDown();
         // The Corner counts share the handler with ColumnHeaderRowCount and RowHeaderColumnCount,
-        // so the two pairs keep each other in step. The Corner controls never read the sheet
+        // so the two pairs keep each other in step. The Corner counts never read the sheet
         // themselves. They get their values when loading sets the header counts and this handler
         // copies them across.
         this.CornerRowCount.ValueChanged += new EventHandler(this.HeaderCount_ValueChanged);
@@ -631,6 +631,7 @@ internal class SheetSettingsDialog : Form {
                 this.MultiSelectRadio.Checked = true;
             else if (activeSheet.OperationMode == OperationMode.ExtendedSelect)
                 this.ExtendedSelectRadio.Checked = true;
+            this.AllowTableCornerBox.Checked = activeSheet.AllowTableCorner;
             // Setting these counts fires HeaderCount_ValueChanged, which is what seeds
             // CornerRowCount and CornerColumnCount. A sheet count above 256 would throw here,
             // because the range is 0..256.

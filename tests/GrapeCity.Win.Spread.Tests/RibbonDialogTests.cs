@@ -24,5 +24,18 @@ namespace GrapeCity.Win.Spread.Tests
                 Assert.False(dialog.applyButton.Enabled);
             }
         }
+
+        [Fact]
+        public void SheetSettingsOkKeepsTheTableCorner()
+        {
+            using (var spread = new RalraNo(LegacyBehaviors.None))
+            using (var dialog = new SheetSettingsDialog(spread))
+            {
+                spread.ActiveSheet.AllowTableCorner = true;
+                dialog.Show();
+                dialog.OkButton.PerformClick();
+                Assert.True(spread.ActiveSheet.AllowTableCorner);
+            }
+        }
     }
 }
