@@ -19,10 +19,9 @@ class SingleContentDropDownPane : XRibbonDropDownPane
 
     internal override ElementList GetItemList(ItemListType type)
     {
-        // Only the Items list type is answered, and it returns the shared root elements rather
-        // than this pane's own children.
+        // Only the Items list type is answered, and it returns this pane's own children.
         if (type == ItemListType.Items)
-            return RibbonHelpers.RootElements;
+            return Children;
         return null;
     }
 
