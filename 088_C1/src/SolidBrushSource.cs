@@ -63,7 +63,8 @@ internal class LinearInterpolatedGradient : ThemeGradientBase
         // blend's stops.
         LinearGradientBrush nbrush = new LinearGradientBrush(rect, Color.White, Color.Black, this.Factor);
         nbrush.GammaCorrection = base.GammaCorrection;
-        nbrush.InterpolationColors = this.colorBlend;
+        if (this.colorBlend != null)
+            nbrush.InterpolationColors = this.colorBlend;
         return nbrush;
     }
 
@@ -77,7 +78,7 @@ internal class LinearInterpolatedGradient : ThemeGradientBase
         // Factor is truncated to int here, so angles differing only in the fraction hash alike.
         // Equals still tells them apart.
         return (int)this.Factor ^ base.GammaCorrection.GetHashCode() ^
-            (colorBlend == null ? 0 : colorBlend.GetHashCode());
+            (colorBlend == null || colorBlend.Colors == null ? 0 : colorBlend.Colors.Length);
     }
 
     public override bool Equals(object obj)
@@ -276,7 +277,7 @@ internal class LinearGradientSettings : ThemeGradientBase
     public override int GetHashCode()
     {
         return (int)base.Factor ^ base.GammaCorrection.GetHashCode() ^
-            color1.GetHashCode() ^ color2.GetHashCode() ^ (blend == null ? 0 : blend.GetHashCode());
+            color1.ToArgb() ^ color2.ToArgb() ^ (blend == null || blend.Factors == null ? 0 : blend.Factors.Length);
     }
 
     public override bool Equals(object obj)
@@ -375,7 +376,8 @@ internal class PathInterpolatedGradient : PathGradientBase
     {
         if (rect.Width == 0 || rect.Height == 0) return null;
         PathGradientBrush nbrush = CreatePathBrush(rect);
-        nbrush.InterpolationColors = this.colorBlend;
+        if (this.colorBlend != null)
+            nbrush.InterpolationColors = this.colorBlend;
         return nbrush;
     }
 
@@ -390,7 +392,7 @@ internal class PathInterpolatedGradient : PathGradientBase
     {
         return base.CenterPoint.X ^
             base.CenterPoint.Y ^
-            (colorBlend == null ? 0 : colorBlend.GetHashCode());
+            (colorBlend == null || colorBlend.Colors == null ? 0 : colorBlend.Colors.Length);
     }
 
     #endregion
@@ -496,8 +498,8 @@ internal class PathGradientSettings : PathGradientBase
     public override int GetHashCode()
     {
         return base.CenterPoint.X ^ base.CenterPoint.Y ^
-            centerColor.GetHashCode() ^ surroundColor.GetHashCode() ^
-            (blend == null ? 0 : blend.GetHashCode());
+            centerColor.ToArgb() ^ surroundColor.ToArgb() ^
+            (blend == null || blend.Factors == null ? 0 : blend.Factors.Length);
     }
 
     #endregion
