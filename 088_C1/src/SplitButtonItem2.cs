@@ -244,6 +244,8 @@ internal class SplitButtonItem2 : SharedDropDown
 		
 		sp.Text = _text;
 		
+		sp.ItemSize = _piSize;
+		
 		sp.SizeLevel = _dropDownHeight;
 		
 		sp.LayoutWidth = _dropDownWidth;
