@@ -376,7 +376,7 @@ internal class SplitDropDownForm : DropDownForm2, ISplitDropDownForm, C1.Framewo
             ISplitButtonPart splitItemContentElement = (ISplitButtonPart)a;
             // The current item closing clears the selection; an item opening by itself becomes
             // current without going through CurrentItem.
-            if (splitItemContentElement == _currentItem && !splitItemContentElement.IsOpen)
+            if (splitItemContentElement.GetDropDown() == _currentItem && !splitItemContentElement.IsOpen)
             {
                 // 取消操作
                 IsClosing = true;
@@ -385,7 +385,7 @@ internal class SplitDropDownForm : DropDownForm2, ISplitDropDownForm, C1.Framewo
                 return;
             }
 
-            if (splitItemContentElement.IsOpen && splitItemContentElement != _currentItem)
+            if (splitItemContentElement.IsOpen && splitItemContentElement.GetDropDown() != _currentItem)
             {
                 _currentItem = splitItemContentElement.GetDropDown();
                 _container.InsertElement(splitItemContentElement.GetElement());
