@@ -66,7 +66,7 @@ internal class TabButton : RadioButtonElement
         TabButton cloned = (TabButton)base.Clone();
 
         // manually clone the content element
-        cloned.TabContent = this.TabContent.Clone();
+        cloned.TabContent = this.TabContent != null ? this.TabContent.Clone() : null;
         return cloned;
     }
 }

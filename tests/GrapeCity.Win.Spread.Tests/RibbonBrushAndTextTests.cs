@@ -15,5 +15,12 @@ namespace GrapeCity.Win.Spread.Tests
             using (Brush brush = new PathInterpolatedGradient().CreateBrush(new Rectangle(0, 0, 20, 10)))
                 Assert.NotNull(brush);
         }
+
+        [Fact]
+        public void TabButtonWithoutContentClones()
+        {
+            var clone = (TabButton)new TabButton("Tab").Clone();
+            Assert.Null(clone.TabContent);
+        }
     }
 }
