@@ -83,6 +83,8 @@ internal class TextChangeTracker {
                 for (; index < prefixLimit; index++) {
                     if (originalText[index] == newText[index]) {
                         prefix++;
+                    } else {
+                        break;
                     }
                 }
             }
@@ -96,6 +98,8 @@ internal class TextChangeTracker {
                 for (; index < suffixLimit; index++) {
                     if (originalText[originalText.Length - 1 - index] == newText[newText.Length - 1 - index]) {
                         suffix++;
+                    } else {
+                        break;
                     }
                 }
             }

@@ -22,5 +22,15 @@ namespace GrapeCity.Win.Spread.Tests
             var clone = (TabButton)new TabButton("Tab").Clone();
             Assert.Null(clone.TabContent);
         }
+
+        [Fact]
+        public void TrackerPrefixStopsAtFirstDifference()
+        {
+            var tracker = new TextChangeTracker("abcd", 4, 0);
+            tracker.SetText("aXcd", 4, 0);
+            Assert.Equal(1, tracker.PrefixLength);
+            Assert.Equal("bcd", tracker.RemovedText);
+            Assert.Equal("Xcd", tracker.InsertedText);
+        }
     }
 }
