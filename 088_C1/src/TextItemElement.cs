@@ -264,12 +264,12 @@ internal class TextItemElement : LabeledButtonElement, IPopupContent, IDisposabl
                 ImageList isrc = bicon.ImageList as ImageList;
                 if (isrc != null)
                 {
-                    if (_item.ImageIndex > -1 && _item.ImageList.Images.Count < _item.ImageIndex)
+                    if (bicon.ImageIndex > -1 && isrc.Images.Count > bicon.ImageIndex)
                     {
                         // extended over the start index. forcibly replaces the index.
                         bicon.Source = isrc.Images[bicon.ImageIndex];
                     }
-                    else if (String.IsNullOrEmpty(_item.ImageKey) && _item.ImageList.Images.ContainsKey(_item.ImageKey))
+                    else if (!String.IsNullOrEmpty(bicon.ImageKey) && isrc.Images.ContainsKey(bicon.ImageKey))
                     {
                         bicon.Source = isrc.Images[bicon.ImageKey];
                     }
