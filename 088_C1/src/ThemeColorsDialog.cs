@@ -652,9 +652,9 @@ internal class ThemeColorsDialog : Form
       float num1 = (float) graphics.DpiY / 96f;
       ComponentResourceManager componentResourceManager = new ComponentResourceManager(typeof (ThemeColorsDialog));
       graphics.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
-      // Layout is based on the clip rectangle, so a partial repaint lays the panes out inside the
-      // invalidated area only.
-      RectangleF clipRectangle = (RectangleF) e.ClipRectangle;
+      // Layout is based on the client rectangle, so a partial repaint lays the panes out across the
+      // whole control.
+      RectangleF clipRectangle = (RectangleF) this.ClientRectangle;
       Workbook workbook = (Workbook) this.dialog.spread.AsWorkbook();
       ThemeColorScheme themeColorScheme = this.dialog.scheme;
       System.Drawing.Color color1 = System.Drawing.Color.FromArgb(240, 240, 240);
