@@ -669,9 +669,8 @@ namespace C1.Win.C1Themes
 				return;
 			}
 
-			// Resetting reapplies the settings of the theme itself, discarding per-control
-			// overrides.
-			this.SetThemeSettingsInternal(control, C1ThemeExtension.GetSettings(m_controlleInfo[index].Theme));
+			// Resetting passes null, which clears the per-control overrides and reapplies the theme.
+			this.SetThemeSettingsInternal(control, null);
 		}
 
 #endregion
@@ -907,6 +906,7 @@ namespace C1.Win.C1Themes
 				else
 				{
 					theme = this.GetThemeInternal(info.ThemeName);
+					info.ThemeSettings = null;
 				}
 			}
 			else

@@ -681,7 +681,7 @@ internal partial class C1ThemeController2 : Component, IExtenderProvider, ISuppo
         int idx = FindControlIndex(control);
         if (idx == -1)
             return;
-        DoSetThemeSettings(control, _attachedControls[idx].Theme3.GetSettings());
+        DoSetThemeSettings(control, null);
     }
 
     #endregion
@@ -880,7 +880,10 @@ internal partial class C1ThemeController2 : Component, IExtenderProvider, ISuppo
                 }
             }
             else
+            {
                 theme = GetTheme(ci.ThemeName);
+                ci.Settings = null;
+            }
         }
         else
         {

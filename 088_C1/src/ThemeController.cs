@@ -482,9 +482,9 @@ internal partial class ThemeController : Component, IExtenderProvider, ISupportI
             // A control without an entry has nothing to reset.
             return;
         }
-        // Resetting assigns the theme's own settings rather than null. For a named theme this
-        // stores them as explicit settings and re-applies the theme.
-        SetControlStateSettings(control, controlEntries[index].Theme2.GetSettings());
+        // Resetting assigns null, which clears any explicit settings and re-applies the theme with
+        // its own settings.
+        SetControlStateSettings(control, null);
     }
 
     /// <summary>
@@ -659,7 +659,10 @@ internal partial class ThemeController : Component, IExtenderProvider, ISupportI
             {
                 // In both cases the same theme instance is reused across controls.
                 theme = s_defaultApplicationTheme;
-                theme.ApplySettings(s_defaultApplicationThemeSettings);
+                if (theme != null)
+                {
+                    theme.ApplySettings(s_defaultApplicationThemeSettings);
+                }
             }
             else
             {
@@ -695,7 +698,7 @@ internal partial class ThemeController : Component, IExtenderProvider, ISupportI
             // For "(default)" no per-control settings are stored. The settings then always come
             // from the controller's ThemeSettings or the application settings at apply time, so
             // later changes to those still reach this control.
-            state.Settings = IsDefaultTheme(style) ? null : theme.GetSettings();
+            state.Settings = (IsDefaultTheme(style) || theme == null) ? null : theme.GetSettings();
             this.OnObjectThemeChanged(state.Control, style);
         }
         // The theme is re-applied only when the resolved C1Theme instance differs from the one
@@ -754,6 +757,7 @@ internal partial class ThemeController : Component, IExtenderProvider, ISupportI
             else
             {
                 theme = FindTheme(state.ThemeName);
+                state.Settings = null;
             }
         }
         else
