@@ -159,11 +159,13 @@ internal static class ThemeImagePainter2
 			graphics.DrawImage(image, rectangle);
 			return;
 		}
+		Bitmap converted = null;
 		if (image is System.Drawing.Imaging.Metafile)
 		{
-			image = new Bitmap(image);
+			image = converted = new Bitmap(image);
 		}
 		// The caller's clip is restored after drawing, and the saved copy is disposed.
+		using (converted)
 		using (Region clip = graphics.Clip)
 		{
 			graphics.IntersectClip(bounds);
