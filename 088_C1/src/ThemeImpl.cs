@@ -222,16 +222,19 @@ internal class ThemeMultiColorLinearBrush3 : GradientStyleBase
 	{
 		if (rect.Width == 0 || rect.Height == 0)
 			return null;
-		return new LinearGradientBrush(rect, Color.White, Color.Black, Angle)
+		var brush = new LinearGradientBrush(rect, Color.White, Color.Black, Angle)
 		{
-			GammaCorrection = base.GammaCorrection,
-			InterpolationColors = mColorBlend
+			GammaCorrection = base.GammaCorrection
 		};
+		if (mColorBlend != null)
+			brush.InterpolationColors = mColorBlend;
+		return brush;
 	}
 
 	/// <summary>
 	/// The angle is truncated to int, so angles that differ only in their fraction share a hash,
-	/// which is consistent with Equals.
+	/// which is consistent with Equals. The colour blend is left out because Equals compares its
+	/// contents.
 	/// </summary>
 	public override int GetHashCode()
 	{

@@ -44,18 +44,21 @@ internal class ThemeMultiColorLinearBrush2 : ThemeLinearBrushBase
 			return null;
 		}
 		// White and Black are placeholders only. Setting InterpolationColors replaces them.
-		return new LinearGradientBrush(bounds, Color.White, Color.Black, base.Angle)
+		LinearGradientBrush brush = new LinearGradientBrush(bounds, Color.White, Color.Black, base.Angle)
 		{
-			GammaCorrection = base.GammaCorrection,
-			InterpolationColors = this.interpolationColors
+			GammaCorrection = base.GammaCorrection
 		};
+		if (this.interpolationColors != null)
+		{
+			brush.InterpolationColors = this.interpolationColors;
+		}
+		return brush;
 	}
 
 	public override int GetHashCode()
 	{
-		// The ColorBlend hash is the default object hash, but Equals compares contents, so equal
-		// brushes may hash differently.
-		return (base.GammaCorrection ? 1 : 0) ^ (int)base.Angle ^ ((this.interpolationColors == null) ? 0 : this.interpolationColors.GetHashCode());
+		// The ColorBlend is left out of the hash because Equals compares its contents.
+		return (base.GammaCorrection ? 1 : 0) ^ (int)base.Angle;
 	}
 
 	public override bool Equals(object obj)
