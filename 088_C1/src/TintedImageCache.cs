@@ -52,9 +52,9 @@ internal class TintedImageCache : IDisposable
         // Named colours key by name and others by their channel values, so Color.Red and an ARGB
         // colour with the same channels get separate entries.
         var colorName = GetColorString(filterColor, "");
-        // The key is the source image's hash code plus the colour, so two images with equal hash
-        // codes would share tinted entries.
-        var itemName = string.Format("{0}_{1}", resourceImage.GetHashCode().ToString(), colorName);
+        // The key is the source image's hash code plus the colour and alpha mode, so two images
+        // with equal hash codes would share tinted entries.
+        var itemName = string.Format("{0}_{1}_{2}", resourceImage.GetHashCode().ToString(), colorName, preserveAlpha);
 
         // A hit returns the cached instance itself. Callers must not dispose it, because
         // ClearCache and RemoveImage do that.
@@ -119,15 +119,14 @@ internal class TintedImageCache : IDisposable
             return resourceImages[strImage];
         }
 
-        // Image.FromStream normally needs its stream to stay open for the image's lifetime, but
-        // this stream is disposed as soon as the image is stored.
-        using (var stream = OpenResourceStream(strImage))
-        {
-            // If no resource matches, the stream is null and loading throws. Nothing is cached for
-            // that name in that case.
-            resourceImages[strImage] = Image.FromStream(stream);
-            return resourceImages[strImage];
-        }
+        // Image.FromStream needs its stream to stay open for the image's lifetime, so this
+        // stream is kept open alongside the shared image.
+        var stream = OpenResourceStream(strImage);
+
+        // If no resource matches, the stream is null and loading throws. Nothing is cached for
+        // that name in that case.
+        resourceImages[strImage] = Image.FromStream(stream);
+        return resourceImages[strImage];
     }
 
     /// <summary>
@@ -158,10 +157,10 @@ internal class TintedImageCache : IDisposable
                 Items = string.Format("{0}_", resourceImage.GetHashCode().ToString()),
             };
 
-            // Keys are matched with Contains, not StartsWith, so a hash whose digits appear inside
-            // another key's hash also matches. For example, "12_" is found in "412_Red".
+            // Keys are matched with StartsWith, so only keys beginning with this image's hash
+            // match. For example, "12_" does not match "412_Red".
             var removeItems = this.tintedImages.Keys
-                                      .Where(x => x.Contains(filterImageName.Items))
+                                      .Where(x => x.StartsWith(filterImageName.Items, StringComparison.Ordinal))
                                       .ToArray();
 
             // The keys are copied to an array first, because removing entries while enumerating
