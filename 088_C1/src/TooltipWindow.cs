@@ -604,8 +604,8 @@ internal class TooltipWindow
 		int message = m.Msg;
 		if (message == WM_CREATE)
 		{
-			// WM_CREATE is answered with zero without passing it to the base procedure.
-			m.Result = IntPtr.Zero;
+			// WM_CREATE is passed to the base procedure so handle creation completes normally.
+			base.WndProc(ref m);
 		}
 		else if (message == WM_NCHITTEST && !this.HitTestVisible)
 		{
@@ -805,7 +805,7 @@ internal class TooltipWindow
 	private void OnFadeTimer(object sender, EventArgs e)
 	{
 		double value = (double)this.fadeTimer.Tag;
-		this.CurrentOpacity += value;
+		this.CurrentOpacity = value > 0 ? Math.Min(this.CurrentOpacity + value, this.Opacity) : this.CurrentOpacity + value;
 		// CurrentOpacity clamps to 0..1 but Opacity may be lower than 1. The check uses >=
 		// so the fade stops once it reaches or passes the maximum.
 		if (value > 0 && this.CurrentOpacity >= this.Opacity)
