@@ -87,7 +87,7 @@
         {
             get
             {
-                return innerPanel.Width;
+                return logicalWidth;
             }
 
             set
