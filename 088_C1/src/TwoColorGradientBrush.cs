@@ -71,7 +71,7 @@ internal class TwoColorGradientBrush : GradientBrushBase
 	public override int GetHashCode()
 	{
 		// Must stay consistent with Equals: only fields compared there are hashed.
-		return base.CenterPoint.X ^ base.CenterPoint.Y ^ _centerColor.GetHashCode() ^ _surroundColor.GetHashCode() ^ ((_blend == null) ? 0 : _blend.GetHashCode());
+		return base.CenterPoint.X ^ base.CenterPoint.Y ^ _centerColor.ToArgb() ^ _surroundColor.ToArgb();
 	}
 	/// <summary>
 	/// Hides the base point property with the center color; the base point is reached by casting to
