@@ -13,6 +13,8 @@ internal class ValueTokenizer
 
 	private string mValue;
 
+	private bool mHasAppended;
+
 	private int currentPos = -1;
 
 	#endregion
@@ -40,8 +42,9 @@ internal class ValueTokenizer
 	public void AppendValue(string value)
 	{
 		// The separator goes only between values, so the first value never starts with '\r'.
-		if (mTextBuilder.Length > 0)
+		if (mTextBuilder.Length > 0 || mHasAppended)
 			mTextBuilder.Append("\r");
+		mHasAppended = true;
 		if (value != null)
 			mTextBuilder.Append(value);
 	}
