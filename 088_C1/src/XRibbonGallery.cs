@@ -684,7 +684,7 @@ class GalleryGripPanel : RowPanel
                 // Content height only follows the drag when a gallery panel exists; otherwise its
                 // own layout keeps control of the height.
                 if (_owner.Gallery.HasGalleryPanel == true)
-                    _owner.ScrollPanel.ContentElement.Height = _innerHeightGallery + y;
+                    _owner.ScrollPanel.ContentElement.Height = _innerHeightGallery + (_owner.GripOnTop ? -y : y);
 
                 // Reset the pane width to auto (-1) so the next layout measures it again from the
                 // resized children.
