@@ -33,8 +33,7 @@ class EscapeTextFilter : TextFilter
     {
         get
         {
-            // Created lazily so the list is never null, but it is not cleared between formats, so
-            // literals accumulate across Format changes.
+            // Created lazily so the list is never null; it is cleared each time a format is applied.
             if (listedChars == null)
             {
                 listedChars = new List<char>();
@@ -51,6 +50,7 @@ class EscapeTextFilter : TextFilter
     protected override void ApplyFormat(string format)
     {
         listOnly = false;
+        CharList.Clear();
         string valid = ExtractListedChars(format);
         if (CharList.Count != 0)
         {
