@@ -174,16 +174,16 @@ namespace GrapeCity.QuaveRen.AdvancedDesigner.Controls
 					Resources.DesignerFormTitle, MessageBoxButtons.OK, MessageBoxIcon.Error);
 
 				// A failed load falls back to a new report of the current type when no file was
-				// ever loaded, so the designer is never left holding a half-loaded report.
-				if (string.IsNullOrEmpty(_reportName))
+				// ever loaded or the last good file itself fails to reload, so the designer is
+				// never left holding a half-loaded report.
+				if (string.IsNullOrEmpty(_reportName) || _reportName == fileName)
 				{
 					ReportDesigner.NewReport(ReportType);
 				}
 				else
 				{
 					// Recovery reloads the last good file by name; if that file also fails to
-					// load, this handler runs again, so a permanently broken file at _reportName
-					// keeps recursing.
+					// load, this handler runs once more and falls back to a new report.
 					TryLoadReport(_reportName);
 				}
 			}

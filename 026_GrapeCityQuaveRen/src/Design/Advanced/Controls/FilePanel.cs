@@ -162,7 +162,7 @@ namespace GrapeCity.QuaveRen.Design.Advanced.Controls
                 // After a failed load the designer is brought back to a usable state. With no
                 // earlier file it gets a new report of the current type. Otherwise the earlier
                 // file is loaded again.
-                if (string.IsNullOrEmpty(_reportName))
+                if (string.IsNullOrEmpty(_reportName) || _reportName == fileName)
                 {
                     ReportDesigner.NewReport(ReportType);
                 }
