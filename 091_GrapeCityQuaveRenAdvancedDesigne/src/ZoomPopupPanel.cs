@@ -42,21 +42,32 @@ namespace GrapeCity.QuaveRen.AdvancedDesigner.Controls
         [System.Runtime.InteropServices.DllImport("User32.dll")]
         internal static extern IntPtr GetDCEx(IntPtr hWnd, IntPtr hRgn, int flags);
 
+        [System.Runtime.InteropServices.DllImport("User32.dll")]
+        private static extern int ReleaseDC(IntPtr hWnd, IntPtr hDC);
+
         protected override void OnPaint(PaintEventArgs e)
         {
             base.OnPaint(e);
             // Draws on a window device context from GetDCEx instead of e.Graphics, so the border
             // goes around the whole window rather than staying within the client area.
-            using (Graphics graphics = Graphics.FromHdc(GetDCEx(Handle, IntPtr.Zero, (int)
-                    (DeviceContextValues.Cache | DeviceContextValues.LockWindowUpdate | DeviceContextValues.Window))))
+            IntPtr hdc = GetDCEx(Handle, IntPtr.Zero, (int)
+                    (DeviceContextValues.Cache | DeviceContextValues.LockWindowUpdate | DeviceContextValues.Window));
+            try
             {
-                // Width - 1 and Height - 1 keep the 1-pixel pen's right and bottom edges inside
-                // the window.
-                var rect = new Rectangle(0, 0, Width - 1, Height - 1);
-                using (Pen borderPen = new Pen(Color.FromArgb(224, 224, 224), 1))
+                using (Graphics graphics = Graphics.FromHdc(hdc))
                 {
-                    graphics.DrawRectangle(borderPen, rect);
+                    // Width - 1 and Height - 1 keep the 1-pixel pen's right and bottom edges inside
+                    // the window.
+                    var rect = new Rectangle(0, 0, Width - 1, Height - 1);
+                    using (Pen borderPen = new Pen(Color.FromArgb(224, 224, 224), 1))
+                    {
+                        graphics.DrawRectangle(borderPen, rect);
+                    }
                 }
+            }
+            finally
+            {
+                ReleaseDC(Handle, hdc);
             }
         }
 

@@ -22,6 +22,9 @@ namespace GrapeCity.QuaveRen.Design
         [DllImport("User32.dll")]
         internal static extern IntPtr GetDCEx(IntPtr hWnd, IntPtr hRgn, int flags);
 
+        [DllImport("User32.dll")]
+        private static extern int ReleaseDC(IntPtr hWnd, IntPtr hDC);
+
         protected override void OnPaint(PaintEventArgs e)
         {
             base.OnPaint(e);
@@ -31,13 +34,21 @@ namespace GrapeCity.QuaveRen.Design
             var color = Color.FromArgb(224, 224, 224);
             // The frame is drawn through a device context from GetDCEx rather than e.Graphics.
             // Width-1 and Height-1 keep the one-pixel pen inside the bounds.
-            using (var graphics = Graphics.FromHdc(GetDCEx(handle, hrgnClip, (int)dwExFlags)))
+            var hdc = GetDCEx(handle, hrgnClip, (int)dwExFlags);
+            try
             {
-                var rectangle = new Rectangle(0, 0, this.Width - 1, this.Height - 1);
-                using (var pen = new Pen(color, 1.0f))
+                using (var graphics = Graphics.FromHdc(hdc))
                 {
-                    graphics.DrawRectangle(pen, rectangle);
+                    var rectangle = new Rectangle(0, 0, this.Width - 1, this.Height - 1);
+                    using (var pen = new Pen(color, 1.0f))
+                    {
+                        graphics.DrawRectangle(pen, rectangle);
+                    }
                 }
+            }
+            finally
+            {
+                ReleaseDC(handle, hdc);
             }
         }
 
