@@ -216,7 +216,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Diagnostics
                 types[i] = parameters[i].GetType();
 
             // Try non-public first
-            ConstructorInfo privCtor = typeof(T).GetConstructor(BindingFlags.NonPublic,
+            ConstructorInfo privCtor = typeof(T).GetConstructor(BindingFlags.NonPublic | BindingFlags.Instance,
                 null, types, null);
             if (privCtor != null) return privCtor.Invoke(parameters);
 
