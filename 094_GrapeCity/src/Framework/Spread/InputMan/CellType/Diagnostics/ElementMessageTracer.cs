@@ -55,11 +55,13 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Diagnostics
 
         /// <summary>
         /// Compares each recorded entry with the expected entry at the same index, by message Id
-        /// and element reference. The expected array must hold at least as many entries as were
+        /// and element reference. The expected array must hold exactly as many entries as were
         /// recorded.
         /// </summary>
         public bool Validation(ElementMessageEntry[] messages)
         {
+            if (messages.Length != _messages.Count)
+                return false;
             for (int i = 0; i < _messages.Count; i++)
             {
                 if (!_messages[i].Equals(messages[i]))
@@ -73,6 +75,8 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Diagnostics
         /// </summary>
         public bool Validation(ElementMessage[] messages)
         {
+            if (messages.Length != _messages.Count)
+                return false;
             for (int i = 0; i < _messages.Count; i++)
             {
                 if (_messages[i].Message.Id != messages[i].Id)
@@ -86,6 +90,8 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Diagnostics
         /// </summary>
         public bool Validation(string[] messages)
         {
+            if (messages.Length != _messages.Count)
+                return false;
             for (int i = 0; i < _messages.Count; i++)
             {
                 if (_messages[i].Message.Name != messages[i])
