@@ -58,6 +58,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Diagnostics
             long before = GC.GetTotalMemory(true);
             object target = consume();
             long after = GC.GetTotalMemory(true);
+            GC.KeepAlive(target);
             return after - before;
         }
 
