@@ -191,12 +191,13 @@ internal static class TraceManager
     }
 
     /// <summary>
-    /// The != check uses TraceConfiguration equality, which compares values. A configuration equal
-    /// to the current one, with the same listener list, is not swapped in.
+    /// The != check uses TraceConfiguration equality, which compares values. Once settings are
+    /// initialized, a configuration equal to the current one, with the same listener list, is not
+    /// swapped in.
     /// </summary>
     private static void ApplyConfiguration(TraceConfiguration newConfiguration)
     {
-        if (TraceManager.configuration != newConfiguration)
+        if (TraceManager.configuration != newConfiguration || !TraceManager.settingsInitialized)
         {
             TraceManager.configuration = newConfiguration;
             if (!TraceManager.settingsInitialized)

@@ -380,9 +380,9 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Diagnostics
 
 		private static void InitializeSettings(DiagnosticsConfiguration config)
 		{
-			// Uses the overloaded operator, so a configuration equal in value to the current one
-			// is ignored rather than replacing it.
-			if (!(_configuration != config))
+			// Uses the overloaded operator, so once settings are initialized a configuration equal
+			// in value to the current one is ignored rather than replacing it.
+			if (!(_configuration != config) && settingsInitialized)
 				return;
 
 			_configuration = config;
