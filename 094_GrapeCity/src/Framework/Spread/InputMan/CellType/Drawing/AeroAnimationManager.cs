@@ -19,9 +19,9 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing
                 return;
             }
 
-            // Both the handle and the element must differ from the active animation's for the two
-            // to be combined.
-            if (handle != ActiveAnimation.Handle && element != ActiveAnimation.Element)
+            // The handle must match and the element must differ from the active animation's for the
+            // two to be combined.
+            if (handle == ActiveAnimation.Handle && element != ActiveAnimation.Element)
             {
                 if (bounds.Contains(ActiveAnimation.Bounds) || ActiveAnimation.Bounds.Contains(bounds))
                 {
