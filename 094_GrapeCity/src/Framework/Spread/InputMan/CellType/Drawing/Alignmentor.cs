@@ -439,10 +439,14 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing
 					aboveInter.Intersect(screenBounds);
 					int aboveIntersection = aboveShapeBounds.Height * aboveShapeBounds.Width - (aboveInter.Height * aboveInter.Width);
 
-					if (bottomIntersection < aboveIntersection)
+					if (aboveIntersection < bottomIntersection)
 					{
 						shapeBounds = aboveShapeBounds;
 					}
+				}
+				else
+				{
+					shapeBounds = aboveShapeBounds;
 				}
 			}
 			return shapeBounds;
