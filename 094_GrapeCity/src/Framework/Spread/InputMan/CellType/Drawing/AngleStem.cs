@@ -81,7 +81,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing
 			int halfHeight = bounds.Height / 2;
 			// The side toward the hot spot picks the corner; a hot spot above the shape uses the
 			// top corners.
-			if (hotSpot.Y <= bounds.Top)
+			if (hotSpot.Y < bounds.Top)
 			{
 				if (hotSpot.X <= bounds.Left + bounds.Width / 2)
 				{
@@ -125,7 +125,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing
 			}
 			else
 			{
-				// A hot spot level with the shape (below Top and up to Bottom) is rejected; this
+				// A hot spot level with the shape (from Top up to Bottom) is rejected; this
 				// also keeps the divisors above non-zero.
 				throw new ArgumentException("hotSpot can not be in this area", "hotSpot");
 			}
