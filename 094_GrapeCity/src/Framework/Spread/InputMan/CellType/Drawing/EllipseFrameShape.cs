@@ -44,7 +44,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing
 					padding.Left = padding.Right = (int)((bounds.Width * 1.41 - bounds.Width) / 2);
 					padding.Top = padding.Bottom = (int)((bounds.Height * 1.41 - bounds.Height) / 2);
 					bounds = Alignmentor.InflateRectangle(bounds, padding);
-					return Alignmentor.InflateRectangle(bounds, Padding);
+					return Alignmentor.InflateRectangle(bounds, BorderSize);
 				}
 			}
 			set
