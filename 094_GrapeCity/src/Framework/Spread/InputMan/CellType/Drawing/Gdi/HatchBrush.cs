@@ -88,8 +88,8 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi
       set
       {
         // EnumHelper.IsValid is called with the range 0 to 5, and an ArgumentException is thrown
-        // when it returns true.
-        if (EnumHelper.IsValid((int) value, 0, 5))
+        // when it returns false.
+        if (!EnumHelper.IsValid((int) value, 0, 5))
         {
           throw new ArgumentException();
         }
