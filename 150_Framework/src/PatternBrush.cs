@@ -123,7 +123,7 @@ internal sealed class PatternBrush : ColorValue
         }
         else if (this.BackColor == System.Drawing.Color.Transparent)
         {
-            System.Drawing.Color oldForeColor = dc.d(this.ForeColor);
+            System.Drawing.Color oldForeColor = dc.d(System.Drawing.Color.Black);
             System.Drawing.Color oldBackColor = dc.c(System.Drawing.Color.White);
             CopyMode oldMode = dc.pq(CopyMode.p);
             paint.Invoke();

@@ -1294,10 +1294,10 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi
 			}
 			else if (BackgroundColor == Color.Transparent)
 			{
-				// Unlike FillRectangle, the foreground is set to ForegroundColor, not black, in
-				// this AND pass. With an Empty foreground, the value saved here is still the
-				// previous colour, so restoring it later stays consistent.
-				Color oldForeColor = deviceContext.SetForegroundColor(ForegroundColor);
+				// As in FillRectangle, the foreground is set to black in this AND pass. With an
+				// Empty foreground, the value saved here is still the previous colour, so
+				// restoring it later stays consistent.
+				Color oldForeColor = deviceContext.SetForegroundColor(Color.Black);
 				Color oldBackColor = deviceContext.SetBackgroundColor(Color.White);
 				RasterOperationCode oldROP = deviceContext.SetRasterOperationCode(RasterOperationCode.PatAnd);
 				action();
