@@ -174,8 +174,12 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders
 					int x;
 					string sub;
 					Size size = Size.Empty;
-					// The start x of a run is measured with a single tab stop, which ignores
-					// tabOffset, unlike the first pass.
+					// The start x of a run is measured with the same tab stops as the first
+					// pass, counted from tabOffset.
+					if (tabSizeInPixel > 0)
+						size = Measure(deviceContext, text.Substring(0, info.Start),
+							tabSizeInPixel, tabOffset);
+					else
 					deviceContext.TabbedTextExtent(text.Substring(
 						0, info.Start),
 						new int[1] { tabSizeInPixel },
