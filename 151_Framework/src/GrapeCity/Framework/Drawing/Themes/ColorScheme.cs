@@ -409,9 +409,9 @@ namespace GrapeCity.Framework.Drawing.Themes
 
 					shadePercentage = (float)ThemeUtilities.PercentageRelativeToAbsolute(shadePercentage);
 					scheme.Shade = Color.FromArgb(GetAdjustedColor(shadePercentage, scheme.Background.R), GetAdjustedColor(shadePercentage, scheme.Background.G), GetAdjustedColor(shadePercentage, scheme.Background.B));
-					// DarkShade uses the same multiplier as Shade, so the two always come out
-					// identical in this scheme.
-					scheme.DarkShade = Color.FromArgb(GetAdjustedColor(shadePercentage, scheme.Background.R), GetAdjustedColor(shadePercentage, scheme.Background.G), GetAdjustedColor(shadePercentage, scheme.Background.B));
+					// DarkShade darkens 1.2 times as much as Shade, e.g. 0.75 gives 0.7.
+					float adjustedShadePercentage = 1f - (1f - shadePercentage) * 1.2f;
+					scheme.DarkShade = Color.FromArgb(GetAdjustedColor(adjustedShadePercentage, scheme.Background.R), GetAdjustedColor(adjustedShadePercentage, scheme.Background.G), GetAdjustedColor(adjustedShadePercentage, scheme.Background.B));
 
 					float dim = 0.9f;
 					if (scheme.Background.GetBrightness() < brightnessFactor)

@@ -421,11 +421,12 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Themes
                         Adjust255(shadePercentage, scheme.Background.R),
                         Adjust255(shadePercentage, scheme.Background.G),
                         Adjust255(shadePercentage, scheme.Background.B));
-                    float adjustedShadePercentage = shadePercentage * 1.2F;
+                    // DarkShade darkens 1.2 times as much as Shade, e.g. 0.75 gives 0.7.
+                    float adjustedShadePercentage = 1F - (1F - shadePercentage) * 1.2F;
                     scheme.DarkShade = Color.FromArgb(
-                        Adjust255(shadePercentage, scheme.Background.R),
-                        Adjust255(shadePercentage, scheme.Background.G),
-                        Adjust255(shadePercentage, scheme.Background.B));
+                        Adjust255(adjustedShadePercentage, scheme.Background.R),
+                        Adjust255(adjustedShadePercentage, scheme.Background.G),
+                        Adjust255(adjustedShadePercentage, scheme.Background.B));
 
                     // This uses the same dim rule as the system schemes, with 0.9 or 1.2 chosen by
                     // brightness.
