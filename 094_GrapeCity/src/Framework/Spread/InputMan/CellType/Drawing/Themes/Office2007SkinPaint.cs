@@ -649,7 +649,8 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Themes
             // so 13-pixel frames give y=130.
             var imgHeight = img.Height / 12;
             var rcImage = new Rectangle(0, index * imgHeight, imgWidth, imgHeight);
-            var checkbounds = Alignmentor.Align(bounds, bounds, ContentAlignment.MiddleCenter);
+            var checkbounds = new Rectangle(bounds.X + (bounds.Width - imgWidth) / 2,
+                bounds.Y + (bounds.Height - imgHeight) / 2, imgWidth, imgHeight);
             // The frame is drawn from its top-left point and is not stretched to bounds.
             graphics.DrawImage(img, checkbounds.X, checkbounds.Y, rcImage, GraphicsUnit.Pixel);
         }
