@@ -31,7 +31,7 @@ namespace GrapeCity.Win.Core.Uniscribe
             // native call succeeds or fails for another reason.
             var MaxItem = 500;
             var size = Marshal.SizeOf(typeof(Item));
-            var items_ = Marshal.AllocHGlobal(MaxItem * size);
+            var items_ = Marshal.AllocHGlobal((MaxItem + 1) * size);
             script = script ?? string.Empty;
             var status = Usp.ScriptItemize(script, script.Length, MaxItem, control, state, items_, out itemNumber);
 
@@ -39,7 +39,7 @@ namespace GrapeCity.Win.Core.Uniscribe
             {
                 MaxItem *= 2;
                 Marshal.FreeHGlobal(items_);
-                items_ = Marshal.AllocHGlobal(MaxItem * size);
+                items_ = Marshal.AllocHGlobal((MaxItem + 1) * size);
                 status = Usp.ScriptItemize(script, script.Length, MaxItem, control, state, items_, out itemNumber);
             }
 
@@ -125,10 +125,9 @@ namespace GrapeCity.Win.Core.Uniscribe
             Rectangle rectangle, ref Analysis analysis, int glyphNumber, ushort[] glyphs, int[] advance, int[] justify, Goffset goffset)
         {
             var hdc = deviceContext.GetHdc();
-            // The glyph count passed is glyphs.Length, not glyphNumber, so the array must be sized
-            // exactly to the shaped glyphs.
+            // The glyph count passed is glyphNumber, not glyphs.Length.
             var status = Usp.ScriptTextOut(hdc, ref scriptCache.Buffer, x, y, options, ref rectangle, ref analysis,
-                IntPtr.Zero, 0, glyphs, glyphs == null ? 0 : glyphs.Length, advance, justify, ref goffset);
+                IntPtr.Zero, 0, glyphs, glyphNumber, advance, justify, ref goffset);
 
             deviceContext.ReleaseHdc();
             return status == Usp.Result.Ok;

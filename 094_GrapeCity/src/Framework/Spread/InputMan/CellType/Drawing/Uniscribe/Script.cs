@@ -69,7 +69,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe
             // 1000, then 2000, and so on.
             int maxItems = 500;
             int itemSize = Marshal.SizeOf(typeof(Item));
-            IntPtr nativeItems = Marshal.AllocHGlobal(maxItems * itemSize);
+            IntPtr nativeItems = Marshal.AllocHGlobal((maxItems + 1) * itemSize);
 
             if (script == null)
                 script = string.Empty;
@@ -90,7 +90,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe
                 // The old buffer is freed before the larger one is allocated, so only one native
                 // block is held at any time.
                 Marshal.FreeHGlobal(nativeItems);
-                nativeItems = Marshal.AllocHGlobal(maxItems * itemSize);
+                nativeItems = Marshal.AllocHGlobal((maxItems + 1) * itemSize);
                 result = Usp.ScriptItemize(
                     script,
                     script.Length,
@@ -270,7 +270,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe
         {
             IntPtr dc = deviceContext.GetHdc();
             // No string is passed here (a null pointer and 0 are given), so only the glyphs are
-            // drawn. The glyph count is taken from the array length, not from glyphNumber.
+            // drawn. The glyph count is taken from glyphNumber, not from the array length.
             Usp.Result result = Usp.ScriptTextOut(
                 dc,
                 ref scriptCache.Buffer,
@@ -282,7 +282,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe
                 IntPtr.Zero,
                 0,
                 glyphs,
-                glyphs == null ? 0 : glyphs.Length,
+                glyphNumber,
                 advance,
                 justify,
                 ref goffset);
