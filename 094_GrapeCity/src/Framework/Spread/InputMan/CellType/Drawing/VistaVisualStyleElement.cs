@@ -63,8 +63,8 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing
                     }
                 }
                 /// <summary>
-                /// This uses state 2, the same state as Hot, so a focused border and a hot border
-                /// are drawn alike.
+                /// This uses state 3, the theme's focused state, so a focused border is drawn apart
+                /// from a hot one.
                 /// </summary>
                 public static VisualStyleElement Focused
                 {
@@ -72,7 +72,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing
                     {
                         if (_focused == null)
                         {
-                            _focused = VisualStyleElement.CreateElement("Edit", 6, 2);
+                            _focused = VisualStyleElement.CreateElement("Edit", 6, 3);
                         }
                         return _focused;
                     }
