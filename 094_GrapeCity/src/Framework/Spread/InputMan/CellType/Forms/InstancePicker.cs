@@ -985,14 +985,14 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Forms
                 Point location = owner.PointToScreen(Point.Empty);
                 location.Offset(0, owner.Height);
                 Rectangle screenBounds = Screen.FromControl(owner).WorkingArea;
-                if (location.Y + this.Height > screenBounds.Height)
+                if (location.Y + this.Height > screenBounds.Bottom)
                 {
                     location.Offset(0, -owner.Height - this.Height);
                 }
                 if (location.Y < screenBounds.Top)
                     location.Y = screenBounds.Top;
-                if (location.X + this.Width > screenBounds.Width)
-                    location.X = screenBounds.Width - this.Width;
+                if (location.X + this.Width > screenBounds.Right)
+                    location.X = screenBounds.Right - this.Width;
                 if (location.X < screenBounds.Left)
                     location.X = screenBounds.Left;
                 this.Location = location;
