@@ -38,7 +38,8 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Input
         [ComImport, Guid("470141a0-5186-11d2-bbb6-0060977b464c"), TypeLibType(TypeLibTypeFlags.FLicensed), InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
         private interface IACList2
         {
-            [PreserveSig]
+            void Expand([MarshalAs(UnmanagedType.LPWStr)] string pszExpand);    // Expands enumeration source based on expandString
+
             int GetOptions();											// Returns current dwFlag setting
 
             void SetOptions(
