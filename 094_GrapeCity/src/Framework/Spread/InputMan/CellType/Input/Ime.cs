@@ -1956,16 +1956,16 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Input
 				{
 					return;
 				}
-				// A notification applies to this window only if bit _index of lParam is set. 2
-				// means opening, 1 closing and 3 the content changing.
-				if ((int)m.WParam == 2)
+				// A notification applies to this window only if bit _index of lParam is set. 5
+				// means opening, 4 closing and 3 the content changing.
+				if ((int)m.WParam == 5)
 				{
 					if (((int)m.LParam & (1 << _index)) != 0)
 					{
 						RaiseOpeningEvent(EventArgs.Empty);
 					}
 				}
-				else if ((int)m.WParam == 1)
+				else if ((int)m.WParam == 4)
 				{
 					if (((int)m.LParam & (1 << _index)) != 0)
 					{
