@@ -121,7 +121,7 @@ internal sealed class GdiFont : FontBase
 		// Converts points to pixels with integer division after the cast. For example, 12pt at 96
 		// per inch gives 1152 / 72 = 16. Fractions are truncated, so 10.5pt at 96 gives 1008 / 72
 		// = 14.
-		logFont.lfHeight = (int)(size * GdiFont.LogPixelsY) / 72;
+		logFont.lfHeight = -((int)(size * GdiFont.LogPixelsY) / 72);
 		IntPtr handle = NativeMethods.dc(ref logFont);
 		if (handle == IntPtr.Zero)
 		{
@@ -391,7 +391,7 @@ internal sealed class GdiFont : FontBase
 			size *= 25.548388f;
 			break;
 		case GraphicsUnit.Pixel:
-			size *= 99f;
+			size *= GdiFont.LogPixelsY;
 			break;
 		case GraphicsUnit.World:
 			size *= 99f;

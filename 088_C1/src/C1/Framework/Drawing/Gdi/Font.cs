@@ -109,9 +109,9 @@ namespace C1.Framework.Drawing.Gdi
             NativeMethods.GetObject(font.Handle, Marshal.SizeOf(typeof(NativeTypes.LOGFONT)), ref LogFont);
 
             // Converts points to logical pixels with the screen's vertical DPI, e.g. size 12 at 96
-            // DPI gives 12 * 96 / 72 = 16. The product is truncated before the division, and the
-            // result is positive, which GDI takes as cell height rather than character height.
-            LogFont.lfHeight = (int)(size * LogPixelsY) / 72;
+            // DPI gives -(12 * 96 / 72) = -16. The product is truncated before the division, and the
+            // result is negative, which GDI takes as character height rather than cell height.
+            LogFont.lfHeight = -((int)(size * LogPixelsY) / 72);
 
             IntPtr hFont = NativeMethods.CreateFontIndirect(ref LogFont);
             if (hFont == IntPtr.Zero)
@@ -513,7 +513,7 @@ namespace C1.Framework.Drawing.Gdi
                     fontSize *= 25.548388f;
                     break;
                 case System.Drawing.GraphicsUnit.Pixel:
-                    fontSize *= 99f;
+                    fontSize *= LogPixelsY;
                     break;
                 case System.Drawing.GraphicsUnit.World:
                     fontSize *= 99f;

@@ -103,10 +103,10 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi
             Platform.NativeMethods.LOGFONT logFont = new Platform.NativeMethods.LOGFONT();
             Platform.UnsafeNativeMethods.GetObject(font.Handle, Marshal.SizeOf(typeof(Platform.NativeMethods.LOGFONT)), ref logFont);
 
-            // Points to logical units: at 96 DPI a size of 9 gives (int)(864)/72 = 12. The result
-            // is positive, so GDI matches on cell height rather than character height, and the
+            // Points to logical units: at 96 DPI a size of 9 gives -((int)(864)/72) = -12. The result
+            // is negative, so GDI matches on character height rather than cell height, and the
             // float product is truncated before dividing.
-            logFont.lfHeight = ((int)(size * DPIs)) / 72;
+            logFont.lfHeight = -(((int)(size * DPIs)) / 72);
 
             IntPtr hFont = Platform.UnsafeNativeMethods.CreateFontIndirect(ref logFont);
             if (hFont == IntPtr.Zero)
@@ -395,7 +395,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi
                     }
                 case GraphicsUnit.Pixel:
                     {
-                        size *= 99.0f;
+                        size *= (float)DPIs;
                         break;
                     }
                 case GraphicsUnit.World:
