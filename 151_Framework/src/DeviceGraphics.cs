@@ -28,7 +28,7 @@ internal sealed class DeviceGraphics : MarshalByRefObject, IDisposable
 {
 	private DrawTarget deviceContext;
 	private EventHandler disposeHandler;
-	private float pageScale;
+	private float pageScale = 1f;
 	private Size windowExtent;
 	private Size viewportExtent;
 	private MappingMode2 mappingMode;
@@ -461,8 +461,8 @@ internal sealed class DeviceGraphics : MarshalByRefObject, IDisposable
 		{
 			case PageUnitKind.Display:
 			case PageUnitKind.Pixel:
-				// Only Display and Pixel set the mapping mode here. Other units keep the existing
-				// mode and only change the extents.
+				// Display and Pixel use the text mode; other units use the anisotropic mode, so
+				// the extents take effect.
 				DeviceContext.MappingMode = MappingMode2.Text;
 				break;
 			case PageUnitKind.Inch:
@@ -509,6 +509,8 @@ internal sealed class DeviceGraphics : MarshalByRefObject, IDisposable
 			default:
 				throw new NotSupportedException();
 		}
+		if (pageUnit != PageUnitKind.Pixel && pageUnit != PageUnitKind.Display)
+			DeviceContext.MappingMode = MappingMode2.Anisotropic;
 		extentX = scaleX * ratioX;
 		extentX.Simplify();
 		extentY = scaleY * ratioY;

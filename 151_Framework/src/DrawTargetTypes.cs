@@ -24,6 +24,7 @@ internal enum GraphicsMode
 internal enum MappingMode2
 {
     Text = 1,
+    Anisotropic = 8,
 }
 
 /// <summary>Text alignment flags (TA_*); Default is TA_LEFT | TA_TOP.</summary>

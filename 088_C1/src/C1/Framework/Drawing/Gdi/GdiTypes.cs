@@ -358,5 +358,6 @@ namespace C1.Framework.Drawing.Gdi.DeviceContexts
         WordBreak = 16,
         NoFullWidthCharacterBreak = 524288,
         ExpandTabs = 64,
+        TabStop = 128,
     }
 }

@@ -34,7 +34,7 @@ namespace C1.Framework.Drawing.Gdi
 		private EventHandler deviceContextAccessing;
 		private EventHandler disposingHandler;
 		private GraphicsUnit pageUnit = GraphicsUnit.Pixel;
-		private float pageScale;
+		private float pageScale = 1.0F;
 		private Size windowExtent;
 		private Size viewportExtent;
 		private MappingMode mappingMode;
@@ -511,6 +511,8 @@ namespace C1.Framework.Drawing.Gdi
 				default:
 					throw new NotSupportedException();
 			}
+			if (pageUnit != GraphicsUnit.Pixel && pageUnit != GraphicsUnit.Display)
+				DeviceContext.MappingMode = MappingMode.Anisotropic;
 			// X and Y ratios go to the viewport and window extents separately, so non-square DPI
 			// stays exact.
 			var zoomX = numerator * scaleX;
@@ -723,7 +725,7 @@ namespace C1.Framework.Drawing.Gdi
 					// bits 8 and up of the flags.
 					if (tabs != null && tabs.Length == 1 && tabs[0] < 255 && firstTabOffset == 0)
 					{
-						textFormat = (TextFormat)((int)textFormat | (tabs[0] << 8));
+						textFormat = (TextFormat)((int)textFormat | (int)TextFormat.TabStop | (tabs[0] << 8));
 					}
 				}
 				else

@@ -26,7 +26,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi
 		DeviceContexts.DeviceContext _deviceContext;
 		EventHandler _deviceContextLock;
 		EventHandler _disposer;
-		float _pageScale;
+		float _pageScale = 1.0F;
 		Size _windowExtent;
 		Size _viewportExtent;
 		MappingMode _mappingMode;
@@ -507,6 +507,8 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi
 					// Units not handled above, including Complex, cannot be converted to extents.
 					throw new NotSupportedException();
 			}
+			if (_pageUnit != GraphicsUnit.Pixel && _pageUnit != GraphicsUnit.Display)
+				dc.MappingMode = MappingMode.Anisotropic;
 			Fraction<int> ratioFinalX = ratioPageScale * ratioViewportToWindowX;
 			ratioFinalX.Simplify();
 			Fraction<int> ratioFinalY = ratioPageScaleY * ratioViewportToWindowY;
@@ -684,7 +686,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi
 					// up of the flags, for use as the tab width. Any other tab layout leaves the
 					// default.
 					if (tabStops != null && tabStops.Length == 1 && tabStops[0] < 255 && firstTabOffset == 0)
-						textFormat |= (TextFormat)(tabStops[0] << 8);
+						textFormat |= TextFormat.TabStop | (TextFormat)(tabStops[0] << 8);
 				}
 				else
 					throw new NotSupportedException();

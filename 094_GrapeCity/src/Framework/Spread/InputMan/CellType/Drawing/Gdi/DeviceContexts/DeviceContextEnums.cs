@@ -19,6 +19,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi.DeviceContext
     internal enum MappingMode
     {
         Text = 1,
+        Anisotropic = 8,
     }
 
     /// <summary>Polygon fill modes (ALTERNATE, WINDING).</summary>
@@ -50,6 +51,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi
         WordBreak = 0x00000010,
         SingleLine = 0x00000020,
         ExpandTabs = 0x00000040,
+        TabStop = 0x00000080,
         NoClip = 0x00000100,
         NoPrefix = 0x00000800,
         EditControl = 0x00002000,
