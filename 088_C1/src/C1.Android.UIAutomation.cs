@@ -246,9 +246,9 @@ internal partial class TextRangeProvider : ITextRangeProvider
     }
 
     /// <summary>
-    /// Shifts the whole range one unit at a time, end first. If the start cannot follow, the end is
-    /// moved back and the loop stops. Only positive counts move anything; the return value is the
-    /// number of units moved.
+    /// Shifts the whole range one unit at a time, end first forward and start first backward. If
+    /// the other endpoint cannot follow, the first is moved back and the loop stops. The return
+    /// value is the signed number of units moved.
     /// </summary>
     public int Move(TextUnit unit, int count)
     {
@@ -266,6 +266,20 @@ internal partial class TextRangeProvider : ITextRangeProvider
             }
             ++num;
             --count;
+        }
+        while (count < 0)
+        {
+            int moveds = this.MoveEndpointByUnit(TextPatternRangeEndpoint.Start, unit, -1);
+            if (moveds == 0)
+                break;
+            int moved = this.MoveEndpointByUnit(TextPatternRangeEndpoint.End, unit, -1);
+            if (moved == 0)
+            {
+                this.MoveEndpointByUnit(TextPatternRangeEndpoint.Start, unit, 1);
+                break;
+            }
+            --num;
+            ++count;
         }
         return num;
     }

@@ -208,8 +208,8 @@ internal partial class InputTextRangeProvider : ITextRangeProvider
 	}
 
 	/// <summary>
-	/// Moves both endpoints one unit at a time. If the start cannot follow, the end step is undone
-	/// so the range keeps its size.
+	/// Moves both endpoints one unit at a time. If the second endpoint cannot follow, the first step
+	/// is undone so the range keeps its size.
 	/// </summary>
 	public int Move(TextUnit unit, int count)
 	{
@@ -227,6 +227,20 @@ internal partial class InputTextRangeProvider : ITextRangeProvider
 			}
 			num++;
 			count--;
+		}
+		while (count < 0)
+		{
+			if (MoveEndpointByUnit(TextPatternRangeEndpoint.Start, unit, -1) == 0)
+			{
+				break;
+			}
+			if (MoveEndpointByUnit(TextPatternRangeEndpoint.End, unit, -1) == 0)
+			{
+				MoveEndpointByUnit(TextPatternRangeEndpoint.Start, unit, 1);
+				break;
+			}
+			num--;
+			count++;
 		}
 		return num;
 	}

@@ -198,8 +198,8 @@ internal partial class TextBoxRangeProvider : ITextRangeProvider
 	}
 
 	/// <summary>
-	/// Both endpoints step together. If the start fails, the end step is undone so the range keeps
-	/// its length.
+	/// Both endpoints step together. If the second endpoint fails, the first step is undone so the
+	/// range keeps its length.
 	/// </summary>
 	public int Move(TextUnit unit, int count)
 	{
@@ -217,6 +217,20 @@ internal partial class TextBoxRangeProvider : ITextRangeProvider
 			}
 			num++;
 			count--;
+		}
+		while (count < 0)
+		{
+			if (MoveEndpointByUnit(TextPatternRangeEndpoint.Start, unit, -1) == 0)
+			{
+				break;
+			}
+			if (MoveEndpointByUnit(TextPatternRangeEndpoint.End, unit, -1) == 0)
+			{
+				MoveEndpointByUnit(TextPatternRangeEndpoint.Start, unit, 1);
+				break;
+			}
+			num--;
+			count++;
 		}
 		return num;
 	}
