@@ -35,9 +35,9 @@ internal class NumericEditorProvider : EditorProviderBase, IRangeValueProvider, 
     public override IRawElementProviderSimple[] GetEmbeddedFragmentRoots()
     {
         // Children are only exposed when the view holds exactly one element, which is read as a
-        // GridPanel. Any other layout yields null, not an empty array.
+        // GridPanel. Any other layout yields an empty array.
         if (_owner.View == null || _owner.View.Children.Count != 1)
-            return null;
+            return new IRawElementProviderSimple[0];
         C1.Framework.GridPanel gp = (C1.Framework.GridPanel)_owner.View.Children[0];
         List<IRawElementProviderSimple> children = new List<IRawElementProviderSimple>();
         // Children are collected row by row and column by column, so the array order follows the
@@ -119,7 +119,8 @@ internal class NumericEditorProvider : EditorProviderBase, IRangeValueProvider, 
             _owner.Value = Convert.ToUInt64(value);
         else if (t == typeof(float))
             _owner.Value = Convert.ToSingle(value);
-        _owner.Value = value;
+        else
+            _owner.Value = value;
     }
     
     /// <summary>
@@ -149,7 +150,8 @@ internal class NumericEditorProvider : EditorProviderBase, IRangeValueProvider, 
             _owner.Value = Convert.ToUInt64(value);
         else if (t == typeof(float))
             _owner.Value = Convert.ToSingle(value);
-        _owner.Value = value.ToString();
+        else
+            _owner.Value = value.ToString();
     }
 
     public IRawElementProviderFragment ElementProviderFromPoint(double x, double y)
