@@ -527,8 +527,8 @@ abstract class DeviceContext : MarshalByRefObject, IDisposable, IDeviceContext
 		blend = new NativeStructs.BLENDFUNCTION();
 		blend.a = 0;
 		blend.b = 0;
-		// This overload sets d and leaves c at its default of zero. The opacity overload does the
-		// reverse.
+		// Per-pixel alpha (d) with the constant alpha (c) opaque, so only the per-pixel alpha applies.
+		blend.c = 255;
 		blend.d = 1;
 
 		if (!NativeMethods.ko(Handle,
