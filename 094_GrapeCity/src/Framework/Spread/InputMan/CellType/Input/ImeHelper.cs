@@ -171,8 +171,8 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Input
                 if (0 != (conversionMode & Ime.ImeConversionMode.Katakana))
                     return tableForCurrentLanguage[0 != (conversionMode & Ime.ImeConversionMode.FullShape) ? ImeModeConversion.ImeNativeFullKatakana : ImeModeConversion.ImeNativeHalfKatakana];
                 // Native without Katakana gives full-width hiragana when FullShape is set, and
-                // slot 4 otherwise. With the Japanese table both results are Hiragana.
-                return tableForCurrentLanguage[ 0 != (conversionMode & Ime.ImeConversionMode.FullShape) ? ImeModeConversion.ImeNativeFullHiragana : ImeModeConversion.ImeNativeInput];
+                // half-width hiragana otherwise. With the Japanese table both results are Hiragana.
+                return tableForCurrentLanguage[ 0 != (conversionMode & Ime.ImeConversionMode.FullShape) ? ImeModeConversion.ImeNativeFullHiragana : ImeModeConversion.ImeNativeHalfHiragana];
             }
             return tableForCurrentLanguage[0 != (conversionMode & Ime.ImeConversionMode.FullShape) ? ImeModeConversion.ImeAlphaFull : ImeModeConversion.ImeAlphaHalf];
         }

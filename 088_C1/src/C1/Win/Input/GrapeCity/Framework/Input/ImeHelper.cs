@@ -133,9 +133,8 @@ namespace C1.Win.Input.GrapeCity.Framework.Input
                     // in the Japanese table.
                     return ((conversionMode & Ime.ImeConversionMode.FullShape) != 0) ? (array[ImeModeMapping.Katakana]) : (array[ImeModeMapping.FullShape]);
                 }
-                // Both branches give index 4, so width does not affect the result for native
-                // non-katakana input.
-                return ((conversionMode & Ime.ImeConversionMode.FullShape) != 0) ? (array[ImeModeMapping.FullShapeHiragana]) : (array[ImeModeMapping.FullShapeHiragana]);
+                // Full width reads index 4 and half width index 5 (Hangul in the Korean table).
+                return ((conversionMode & Ime.ImeConversionMode.FullShape) != 0) ? (array[ImeModeMapping.FullShapeHiragana]) : (array[ImeModeMapping.KatakanaFullShape]);
             }
             return ((conversionMode & Ime.ImeConversionMode.FullShape) != 0) ? (array[ImeModeMapping.Alphanumeric]) : (array[ImeModeMapping.HalfAlphanumeric]);
         }
