@@ -79,9 +79,9 @@ internal class MessageFilterHost : IFilterRegistry, System.Windows.Forms.IWin32W
         if (m.HWnd == (this as System.Windows.Forms.IWin32Window).Handle)
         {
             // Handlers are called in registration order, and the first that returns true eats the
-            // message. The list is not copied, so registering or removing a handler during this
-            // call would break the loop.
-            foreach (IFilterHandler hook in this.handlers)
+            // message. A copy is walked, so a handler may register or remove handlers during this
+            // call.
+            foreach (IFilterHandler hook in this.handlers.ToArray())
             {
                 if (hook.mh(ref m))
                 {

@@ -120,8 +120,8 @@ class MessageFilterWindow : IMessageProcessorHost, IWin32Window, IMessageFilter,
 		if (m.HWnd == ((IWin32Window)this).Handle)
 		{
 			// The first processor returning true consumes the message and later ones are skipped;
-			// processors must not be added or removed during this loop.
-			foreach (IMessageProcessor processor in this.processors)
+			// a copy is walked, so a processor may add or remove processors while it runs.
+			foreach (IMessageProcessor processor in this.processors.ToArray())
 			{
 				if (processor.PreProcess(ref m))
 				{

@@ -68,7 +68,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Input
             // returns true consumes the message.
             if (m.HWnd == ((IWin32Window)this).Handle)
             {
-            foreach (IMessageProcessor processor in _processors)
+            foreach (IMessageProcessor processor in _processors.ToArray())
             {
                 if (processor.PreProcess(ref m))
                 {
