@@ -167,8 +167,8 @@ class WindowMessageRouter : IMessageProcessorHost, IWin32Window, IDisposable
 	/// </summary>
 	public void Dispose()
 	{
-		// Nothing is released when no FactWindow is set, so a second call does nothing.
-		if (this.factWindow != null)
+		// Does nothing once no FactWindow is set and no hooks remain, so a second call does nothing.
+		if (this.factWindow != null || this.windowMap.Count > 0)
 		{
 			this.processors.Clear();
 			this.factWindow = null;

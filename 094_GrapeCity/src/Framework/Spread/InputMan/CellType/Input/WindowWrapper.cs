@@ -140,9 +140,9 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Input
 
 		public void Dispose()
 		{
-			// Does nothing once the window is null, so a second call or a wrapper that never had a
-			// window leaves the hooks in place.
-			if (this._factWindow != null)
+			// Does nothing once the window is null and no hooks remain, so a second call or a
+			// wrapper that never had a window does nothing.
+			if (this._factWindow != null || this._hookDictionary.Count > 0)
 			{
 				this._processors.Clear();
 				this._factWindow = null;

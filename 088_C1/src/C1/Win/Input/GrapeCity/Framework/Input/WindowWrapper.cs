@@ -135,11 +135,11 @@ namespace C1.Win.Input.GrapeCity.Framework.Input
 
         #region IDisposable Members
         /// <summary>
-        /// Nothing is released when FactWindow is null, even if hooks from earlier windows remain.
+        /// Hooks from earlier windows are released even when FactWindow is already null.
         /// </summary>
         public void Dispose()
         {
-            if (this.del != null)
+            if (this.del != null || hooks.Count > 0)
             {
                 this.preProcessors.Clear();
 				del = null;
