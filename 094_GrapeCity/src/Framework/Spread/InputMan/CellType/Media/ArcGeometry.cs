@@ -176,7 +176,10 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Media
                 // walk.
                 ArcGeometry arc = new ArcGeometry(_center, _radiusX, _radiusY, startAngle, sweepAngle);
                 bbox[startIndex] = arc.StartPoint;
-                bbox[endIndex] = arc.EndPoint;
+                // A long sweep ending in its start quadrant keeps that axis extreme; the end
+                // point already lies inside the full box.
+                if (endIndex != startIndex - 1)
+                    bbox[endIndex] = arc.EndPoint;
 
                 // Unlike a pie, the center is not a seed here, so the box holds only the arc and
                 // the extremes it crosses.

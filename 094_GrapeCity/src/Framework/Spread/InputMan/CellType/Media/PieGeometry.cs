@@ -145,7 +145,10 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Media
 
                 ArcGeometry arc = new ArcGeometry(_center, _radiusX, _radiusY, startAngle, sweepAngle);
                 bbox[startIndex] = arc.StartPoint;
-                bbox[endIndex] = arc.EndPoint;
+                // A long sweep ending in its start quadrant keeps that axis extreme; the end
+                // point already lies inside the full box.
+                if (endIndex != startIndex - 1)
+                    bbox[endIndex] = arc.EndPoint;
 
                 // Starting the extremes at the center keeps the pie's apex inside the box, which
                 // an arc alone would miss.
