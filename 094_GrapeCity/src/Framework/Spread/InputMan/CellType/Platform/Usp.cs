@@ -77,21 +77,21 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Platform
             {
                 var c = control.Value;
                 var s = state.Value;
-                // The text length is always taken from text.Length and stringLength is never used,
-                // so a shorter length passed by the caller has no effect.
-                return Usp.ScriptItemize(text, text.Length, maxItemCount, ref c, ref s, items, out itemCount);
+                // The caller's stringLength is passed through, so only that many characters of the
+                // text are itemized.
+                return Usp.ScriptItemize(text, stringLength, maxItemCount, ref c, ref s, items, out itemCount);
             }
             if (control != null)
             {
                 var c = control.Value;
-                return Usp.ScriptItemize(text, text.Length, maxItemCount, ref c, IntPtr.Zero, items, out itemCount);
+                return Usp.ScriptItemize(text, stringLength, maxItemCount, ref c, IntPtr.Zero, items, out itemCount);
             }
             if (state != null)
             {
                 var s = state.Value;
-                return Usp.ScriptItemize(text, text.Length, maxItemCount, IntPtr.Zero, ref s, items, out itemCount);
+                return Usp.ScriptItemize(text, stringLength, maxItemCount, IntPtr.Zero, ref s, items, out itemCount);
             }
-            return Usp.ScriptItemize(text, text.Length, maxItemCount, IntPtr.Zero, IntPtr.Zero, items, out itemCount);
+            return Usp.ScriptItemize(text, stringLength, maxItemCount, IntPtr.Zero, IntPtr.Zero, items, out itemCount);
         }
 
         /// <summary>
