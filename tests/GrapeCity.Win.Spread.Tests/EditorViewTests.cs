@@ -58,5 +58,14 @@ namespace GrapeCity.Win.Spread.Tests
             input.KeyPress(new KeyPressEventArgs('y'), new ElementMessageContext { Destination = editor });
             Assert.Equal("axy\r\nc", editor.Text);
         }
+
+        [Fact]
+        public void HalfWidthVoicedKanaAfterAnotherCharIsPickedAsOneCharacter()
+        {
+            int start, length;
+            Assert.True(GrapeCity.Framework.Spread.InputMan.CellType.StringHelper.PickUpCharacter("a\uff76\uff9e", 1, out start, out length));
+            Assert.Equal(1, start);
+            Assert.Equal(2, length);
+        }
     }
 }

@@ -504,7 +504,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType
 					sindex = 0;
 				}
 
-				int count = characters[i].Length - 1 + characters[i].Length - 1;
+				int count = index + characters[i].Length - sindex;
 				if (str.Length - sindex < count)
 				{
 					count = str.Length - sindex;
