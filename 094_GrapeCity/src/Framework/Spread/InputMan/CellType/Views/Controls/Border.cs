@@ -104,11 +104,15 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls
                 }
                 else
                 {
-                    // A child that exposes neither interface makes visual null here, and reading
-                    // its Size then throws.
+                    // A child that exposes neither interface makes visual null here, and it is
+                    // then skipped.
                     IVisual visual = this.Children[i].Query<IVisual>();
-                    childCount++;
-                    currentSize = visual.Size;
+
+                    if (visual != null)
+                    {
+                        childCount++;
+                        currentSize = visual.Size;
+                    }
                 }
 
                 if (maxSize.Width < currentSize.Width)
