@@ -20,5 +20,16 @@ namespace GrapeCity.Win.Spread.Tests
             Assert.Equal("fig - ", ComboBaseElement.GetCustomizedText(noPrice, nodes));
             Assert.Equal(string.Empty, ComboBaseElement.GetCustomizedText(new ListItem("fig", 2), new List<TextFormatNode>()));
         }
+
+        [Fact]
+        public void ClearingTheDropDownListResetsItsSelection()
+        {
+            var list = new GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls.ListBox();
+            list.Items.Add("fig");
+            list.SelectedIndex = 0;
+            list.Items.Clear();
+            Assert.Equal(-1, list.SelectedIndex);
+            Assert.Null(list.SelectedItem);
+        }
     }
 }

@@ -941,7 +941,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls
                             // The new range runs from SelectedIndex to the clicked item, in either
                             // direction. For example, with SelectedIndex 2 and a click on 5, items
                             // 2 to 5 are selected.
-                            min = _lastSelectedIndex > SelectedIndex ? SelectedIndex : _lastSelectedIndex;
+                            min = _lastSelectedIndex > SelectedIndex && SelectedIndex != -1 ? SelectedIndex : _lastSelectedIndex;
                             max = _lastSelectedIndex < SelectedIndex ? SelectedIndex : _lastSelectedIndex;
                             for (int i = min; i <= max; i++)
                             {
@@ -1169,8 +1169,9 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls
             /// </summary>
             public void Clear()
             {
-                // Removes all items without changing SelectedIndex.
+                // Removes all items and resets SelectedIndex to -1.
                 Owner.ItemsData.Clear();
+                Owner.InternalSetSelectedIndex(-1, true);
                 Owner.Refresh();
             }
 
