@@ -272,6 +272,8 @@ internal class MouseNavigator : NativeWindow, IDisposable
 		// left alone.
 		if ( NativeMethods.GetCapture() == this.Handle )
 			NativeMethods.ReleaseCapture();
+		if ( this.Handle == IntPtr.Zero )
+			return;
 
 		timer1.Stop();
 		DestroyHandle();

@@ -118,6 +118,8 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls
                 return;
             if (UnsafeNativeMethods.GetCapture() == this.Handle)
                 UnsafeNativeMethods.ReleaseCapture();
+            if (this.Handle == IntPtr.Zero)
+                return;
             this._repeator.Stop();
             this.DestroyHandle();
             this.OnClosed(EventArgs.Empty);
