@@ -207,6 +207,7 @@ internal class ImageBox : ControlBase
         UpdateAnimateState();
         AdjustSize();
         Refresh();
+        OnImageChanged(EventArgs.Empty);
     }
 
     private void AdjustSize()

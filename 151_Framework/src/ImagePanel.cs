@@ -246,6 +246,7 @@ internal class ImagePanel : ControlBase
 		UpdateAnimationState();
 		AdjustSize();
 		Refresh();
+		OnImageChanged(EventArgs.Empty);
 	}
 
 	/// <summary>Adjusts the size of the <see cref="T:ImagePanel" />.</summary>

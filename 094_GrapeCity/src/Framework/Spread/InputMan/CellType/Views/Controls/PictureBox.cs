@@ -184,6 +184,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls {
 			Animate();
 			AdjustSize();
 			Refresh();
+			OnImageChanged(EventArgs.Empty);
 		}
 		
 		private void AdjustSize() {
