@@ -419,11 +419,11 @@ internal class ProgressBarControl : ControlBase
                     barSize.Width = (int)(barSize.Width * percentage);
                     break;
                 case ProgressBarFillDirection.RightToLeft:
-                    barSize.Width = (int)(barSize.Width * (1 - percentage));
+                    barSize.Width = (int)(barSize.Width * percentage);
                     barSize.X = rect.Right - barSize.Width;
                     break;
                 case ProgressBarFillDirection.BottomToTop:
-                    barSize.Height = (int)(barSize.Height * (1 - percentage));
+                    barSize.Height = (int)(barSize.Height * percentage);
                     barSize.Y = rect.Bottom - barSize.Height;
                     break;
                 case ProgressBarFillDirection.TopToBottom:

@@ -338,12 +338,12 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls {
 						boundsChunk.Width = (int)(boundsChunk.Width * perc);
 						break;
 					case ProgressBarFillDirection.RightToLeft:
-						// The reverse directions are drawn with the 1 - perc length.
-						boundsChunk.Width = (int)(boundsChunk.Width * (1d - perc));
+						// The reverse directions are drawn with the same length, anchored at the far edge.
+						boundsChunk.Width = (int)(boundsChunk.Width * perc);
 						boundsChunk.X = boundsSection.Right - boundsChunk.Width;
 						break;
 					case ProgressBarFillDirection.BottomToTop:
-						boundsChunk.Height = (int)(boundsChunk.Height * (1d - perc));
+						boundsChunk.Height = (int)(boundsChunk.Height * perc);
 						boundsChunk.Y = boundsSection.Bottom - boundsChunk.Height;
 						break;
 					case ProgressBarFillDirection.TopToBottom:
