@@ -1333,6 +1333,9 @@ namespace GrapeCity.Framework.Views.Controls
 					offsetX = -e.Distance;
 				}
 				pt.Offset(offsetX, offsetY);
+				Size logicSize = AdjustLogicSize(logicScrollable.LogicSize);
+				pt.X = Math.Max(0, Math.Min(logicSize.Width - logicScrollable.LogicViewPort.Width, pt.X));
+				pt.Y = Math.Max(0, Math.Min(logicSize.Height - logicScrollable.LogicViewPort.Height, pt.Y));
 				OnMouseNavigatorScrolling(pt);
 				_mouseNavigatorSetValue = false;
 			}

@@ -1678,8 +1678,8 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls
 
         /// <summary>
         /// The navigator sends direction flags with a distance. If Up and Down are both set, Up
-        /// wins; if Left and Right are both set, Left wins. The target is not clamped here, so
-        /// overrides of OnMouseNavigatorScrolling must bound it.
+        /// wins; if Left and Right are both set, Left wins. The target is clamped to the scroll
+        /// range here before OnMouseNavigatorScrolling is called.
         /// </summary>
         private void MouseNavigator_MouseNavigate(object sender, MouseNavigator.MouseNavigateEventArgs e)
         {
@@ -1717,6 +1717,9 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls
                 }
 
                 orgLocation.Offset(xChange, yChange);
+
+                orgLocation.X = Math.Max(0, Math.Min(logicMaxWidth, orgLocation.X));
+                orgLocation.Y = Math.Max(0, Math.Min(logicMaxHeight, orgLocation.Y));
 
                 OnMouseNavigatorScrolling(orgLocation);
 
