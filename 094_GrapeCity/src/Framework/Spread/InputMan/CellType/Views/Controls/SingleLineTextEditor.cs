@@ -203,6 +203,8 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls
                 // recording an undo step.
                 this.CodeUpdateText = true;
                 this.UpdateText(value);
+                // Cleared here too in case the change was cancelled, trimmed away or empty.
+                this.CodeUpdateText = false;
             }
         }
         public override System.Drawing.Font Font
@@ -292,6 +294,10 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls
                 {
                     this.CancelOverflowTip();
                     this.MouseMoveProcessor = null;
+                }
+                else
+                {
+                    this.CodeUpdateText = false;
                 }
             }
         }
