@@ -39,10 +39,16 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls
             {
                 if (_content != value)
                 {
-                    // The old content is never removed from Children, so assigning again leaves
-                    // earlier elements in the collection.
+                    // The old content is removed from Children before the new one is added.
+                    if (_content != null)
+                    {
+                        Children.Remove(_content);
+                    }
                     _content = value;
-                    Children.Add(_content);
+                    if (_content != null)
+                    {
+                        Children.Add(_content);
+                    }
                 }
             }
         }
