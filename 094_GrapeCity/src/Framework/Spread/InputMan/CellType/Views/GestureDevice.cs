@@ -197,6 +197,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Views {
 				_target = hitTested;
 			} else if (m.Message != GestureEndMessage && !args.IsEnd && Target == null && hitTested != null) {
 				hitTested.Dispatcher.SynchronouslyDispatch(GestureBeginMessage, new GestureEventArgs(this, (uint)InputNotificationType.BEGIN, 0, 0, args.Location));
+				_target = hitTested;
 
 				ElementMessage message = null;
 				GestureEventArgs newArgs = null;
