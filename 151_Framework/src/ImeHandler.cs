@@ -58,8 +58,10 @@ internal class ImeHandler
         var ime = Ime;
         if (ime == null)
             return;
-        if (activeHandlers.TryGetValue(ime, out var active) && ReferenceEquals(active, this))
-            activeHandlers.Remove(ime);
+        // Only the active handler resets the device; another one's settings are left alone.
+        if (!activeHandlers.TryGetValue(ime, out var active) || !ReferenceEquals(active, this))
+            return;
+        activeHandlers.Remove(ime);
         // Removed first, so these setters only store the device's modes for the next Activate.
         ImeMode = ime.ImeMode;
         ImeSentenceMode = ime.ImeSentenceMode;

@@ -93,14 +93,14 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Views
         public void Inactivate()
         {
             ImeAssistant activatedImeAssistant;
-            // The table entry is removed only if this instance holds it, but the device is reset
-            // either way.
-            if (ActivatedImeAssistants.TryGetValue(Owner.Container.Ime, out activatedImeAssistant) && (object)activatedImeAssistant == (object)this)
+            // The table entry is removed and the device reset only if this instance holds it.
+            bool isHolder = ActivatedImeAssistants.TryGetValue(Owner.Container.Ime, out activatedImeAssistant) && (object)activatedImeAssistant == (object)this;
+            if (isHolder)
             {
                 ActivatedImeAssistants.Remove(Owner.Container.Ime);
             }
 
-            if (Ime != null)
+            if (isHolder && Ime != null)
             {
                 // These run after the entry is removed, so IsActive is false and the setters only
                 // store the device's current modes without writing them back. The next Activate
