@@ -446,10 +446,8 @@ internal class FlowLayout : LayoutBase
                 {
                     if (lineCount > 0)
                     {
-                        // The wrap test adds HorizontalSpace, while the item step below adds
-                        // VerticalSpace, so the same spacing values are used differently in the
-                        // test and in the placement.
-                        if (lineLength + this.HorizontalSpace + item.Height > bounds.Height || items[index - 1].FlowBreak)
+                        // The wrap test adds VerticalSpace, the same gap as the item step below.
+                        if (lineLength + this.VerticalSpace + item.Height > bounds.Height || items[index - 1].FlowBreak)
                         {
                             this.AlignColumn(bounds, items, lineStart, lineCount, lineLength, lineThickness);
                             lineStart += lineCount;
@@ -589,7 +587,7 @@ internal class FlowLayout : LayoutBase
                 {
                     if (lineCount > 0)
                     {
-                        if (lineLength + this.HorizontalSpace + item.Height > available.Height || items[index - 1].FlowBreak)
+                        if (lineLength + this.VerticalSpace + item.Height > available.Height || items[index - 1].FlowBreak)
                         {
                             lineCount = 0;
                             lineOffset += lineThickness + this.VerticalSpace;

@@ -541,7 +541,7 @@ internal class FlowLayout : ElementLayout
 				// Wrap-Contents
 				if (WrapContents && curGroupCount > 0)
 				{
-					if (curvCharacter + HorizontalSpace + elementBound.Height > ClientRectangle.Height ||
+					if (curvCharacter + VerticalSpace + elementBound.Height > ClientRectangle.Height ||
 						elementBounds[i - 1].FlowBreak)
 					{
 						AlignColumn(ClientRectangle,
@@ -705,7 +705,7 @@ internal class FlowLayout : ElementLayout
 				FlowElement elementBound = elementBounds[i];
 				if (WrapContents && curGroupCount > 0)
 				{
-					if (heightOffset + HorizontalSpace + elementBound.Height > ProposedSize.Height ||
+					if (heightOffset + VerticalSpace + elementBound.Height > ProposedSize.Height ||
 						elementBounds[i - 1].FlowBreak)
 					{
 						curGroup += curGroupCount;

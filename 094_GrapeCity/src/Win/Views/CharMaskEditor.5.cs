@@ -533,10 +533,10 @@ namespace GrapeCity.Win.Views
                         // If wrapping, see if this element and the last one can fit in the layout bounds
                         if (WrapContents && columnCount > 0)
                         {
-                            // The gap between columns uses VerticalSpace, and within a column the
-                            // wrap test uses HorizontalSpace while stacking uses VerticalSpace.
-                            // Measure repeats this exact test so the two stay consistent.
-                            if (columnExtent + HorizontalSpace + element.Height > layoutBounds.Height || elements[i - 1].FlowBreak)
+                            // The gap between columns, the wrap test within a column and stacking
+                            // all use VerticalSpace. Measure repeats this exact test so the two stay
+                            // consistent.
+                            if (columnExtent + VerticalSpace + element.Height > layoutBounds.Height || elements[i - 1].FlowBreak)
                             {
                                 // New column
                                 AlignColumn(layoutBounds, elements, columnStart, columnCount, columnExtent, columnWidth);
@@ -684,7 +684,7 @@ namespace GrapeCity.Win.Views
                         // If wrapping, see if this element and the last one can fit in the layout bounds
                         if (WrapContents && columnCount > 0)
                         {
-                            if (columnExtent + HorizontalSpace + element.Height > layoutSize.Height || elements[i - 1].FlowBreak)
+                            if (columnExtent + VerticalSpace + element.Height > layoutSize.Height || elements[i - 1].FlowBreak)
                             {
                                 // New column
                                 columnCount = 0;

@@ -326,8 +326,8 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Views.Layout
 		}
 
 		/// <summary>
-		/// Columns grow vertically. The wrap test adds HorizontalSpace as the gap, but stacking
-		/// within a column and the step between columns both use VerticalSpace.
+		/// Columns grow vertically. The wrap test, stacking within a column and the step between
+		/// columns all use VerticalSpace as the gap.
 		/// </summary>
 		private class VerticalStrategy : FlowLayoutEngine.LayoutStrategy
 		{
@@ -345,7 +345,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Views.Layout
 				for (int j = 0; j < elements.Count; j++)
 				{
 					FlowLayoutEngine.FlowElement flowElement = elements[j];
-					if (this.WrapContents && columnCount > 0 && (columnExtent + this.HorizontalSpace + flowElement.Height > layoutBounds.Height || elements[j - 1].FlowBreak))
+					if (this.WrapContents && columnCount > 0 && (columnExtent + this.VerticalSpace + flowElement.Height > layoutBounds.Height || elements[j - 1].FlowBreak))
 					{
 						this.AlignColumn(layoutBounds, elements, columnStart, columnCount, columnExtent, columnWidth);
 						columnStart += columnCount;
@@ -474,7 +474,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Views.Layout
 				for (int i = 0; i < elements.Count; i++)
 				{
 					FlowLayoutEngine.FlowElement flowElement = elements[i];
-					if (this.WrapContents && columnCount > 0 && (columnHeight + this.HorizontalSpace + flowElement.Height > layoutSize.Height || elements[i - 1].FlowBreak))
+					if (this.WrapContents && columnCount > 0 && (columnHeight + this.VerticalSpace + flowElement.Height > layoutSize.Height || elements[i - 1].FlowBreak))
 					{
 						processedCount += columnCount;
 						columnCount = 0;
