@@ -263,6 +263,10 @@ internal partial class ControlWrapper : IDisposable
 			// The handle is needed to find the control, so the event is removed before the handle
 			// is cleared.
 			System.Windows.Forms.Control control = System.Windows.Forms.Control.FromHandle(this.EmbededHandle);
+			if (control == null && this.owner != null && this.owner.ContainerElement != null)
+			{
+				control = this.owner.ContainerElement.EmbededControl;
+			}
 			if (control != null)
 			{
 				control.HandleCreated -= EmbededControl_HandleCreated;

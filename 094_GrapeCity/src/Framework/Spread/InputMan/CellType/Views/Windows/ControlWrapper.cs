@@ -261,6 +261,10 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Views.Windows
 				// Unhooks the HandleCreated event before clearing the handle, while
 				// Control.FromHandle can still find the control.
 				Control control = Control.FromHandle(this.EmbededHandle);
+				if (control == null && this._wrapper != null && this._wrapper._containerElement != null)
+				{
+					control = this._wrapper._containerElement.EmbededControl;
+				}
 				if (control != null)
 				{
 					control.HandleCreated -= this.embeddedControl_HandleCreated;
