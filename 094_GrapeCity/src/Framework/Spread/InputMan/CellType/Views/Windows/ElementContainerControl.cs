@@ -1345,7 +1345,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Views.Windows
 										element = container;
 									}
 
-									var wincaret = element.Container.Caret as WindowsCaretDevice;
+									var wincaret = element?.Container.Caret as WindowsCaretDevice;
 									if (wincaret == null)
 									{
 										wincaret = _caret as WindowsCaretDevice;
@@ -1376,7 +1376,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Views.Windows
 										element = container;
 									}
 
-									var wincaret = element.Container.Caret as WindowsCaretDevice;
+									var wincaret = element?.Container.Caret as WindowsCaretDevice;
 									if (wincaret == null)
 									{
 										wincaret = _caret as WindowsCaretDevice;
