@@ -337,17 +337,23 @@ internal sealed class CaretController : CaretBase
 				   new System.Drawing.Rectangle(System.Drawing.Point.Empty, myFace.Image.Size),
 				   System.Drawing.Imaging.ImageLockMode.ReadOnly, bmp.PixelFormat);
 				IntPtr ptr = data.Scan0;
-				// The buffer size assumes rows with no padding: width × height × bpp / 8. For
-				// example, a 2×20 image at 1 bpp gives 40/8 = 5 bytes.
-				int size = bmp.Width * bmp.Height * bitsPerPixel / 8;
+				// Rows are copied one by one, each padded to whole 16-bit words; for example a 2×20
+				// image at 1 bpp gives 20 rows of 2 bytes = 40 bytes.
+				int rowLength = (bmp.Width * bitsPerPixel + 15) / 16 * 2;
+				int size = rowLength * bmp.Height;
 				byte[] dataBuffer = new byte[size];
-				System.Runtime.InteropServices.Marshal.Copy(ptr, dataBuffer, 0, size);
+				for (int y = 0; y < bmp.Height; y++)
+				{
+					System.Runtime.InteropServices.Marshal.Copy(new IntPtr(ptr.ToInt64() + (long)y * data.Stride), dataBuffer, y * rowLength, rowLength);
+				}
 				bmp.UnlockBits(data);
 				IntPtr bmpHandle = NativeMethods.CreateBitmap(bmp.Width, bmp.Height, 1, bitsPerPixel, dataBuffer);
 				if (!NativeMethods.CreateCaret((this.Owner as System.Windows.Forms.Control).Handle, bmpHandle, 0, 0))
 				{
+					NativeMethods.DeleteObject(bmpHandle);
 					throw new BrushCreationException();
 				}
+				ReplaceCaretBitmap(bmpHandle);
 			}
 			else
 			{
@@ -358,11 +364,22 @@ internal sealed class CaretController : CaretBase
 				{
 					throw new BrushCreationException();
 				}
+				ReplaceCaretBitmap(IntPtr.Zero);
 			}
+		}
+		private IntPtr caretBitmap = IntPtr.Zero;
+		private void ReplaceCaretBitmap(IntPtr newBitmap)
+		{
+			if (caretBitmap != IntPtr.Zero)
+			{
+				NativeMethods.DeleteObject(caretBitmap);
+			}
+			caretBitmap = newBitmap;
 		}
 		internal void SystemDestroyCaret()
 		{
 			NativeMethods.DestroyCaret();
+			ReplaceCaretBitmap(IntPtr.Zero);
 		}
 		internal void SystemShowCaret()
 		{

@@ -129,17 +129,23 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Views.Windows
                 }
                 System.Drawing.Imaging.BitmapData data = bitmap.LockBits(new Rectangle(Point.Empty, imageCaretFace.Image.Size), System.Drawing.Imaging.ImageLockMode.ReadOnly, bitmap.PixelFormat);
                 IntPtr pImage = data.Scan0;
-                // Bytes copied assume packed rows; for example a 2x10 image at 16 bpp gives
-                // 2*10*16/8 = 40 bytes.
-                int length = bitmap.Width * bitmap.Height * bitsPerPixel / 8;
+                // Rows are copied one by one, each padded to whole 16-bit words; for example a 2x10
+                // image at 16 bpp gives 10 rows of 4 bytes = 40 bytes.
+                int rowLength = (bitmap.Width * bitsPerPixel + 15) / 16 * 2;
+                int length = rowLength * bitmap.Height;
                 Byte[] BitmapBits = new byte[length];
-                System.Runtime.InteropServices.Marshal.Copy(pImage, BitmapBits, 0, length);
+                for (int y = 0; y < bitmap.Height; y++)
+                {
+                    System.Runtime.InteropServices.Marshal.Copy(new IntPtr(pImage.ToInt64() + (long)y * data.Stride), BitmapBits, y * rowLength, rowLength);
+                }
                 bitmap.UnlockBits(data); //unlock the data
                 IntPtr clipArea = UnsafeNativeMethods.CreateBitmap(bitmap.Width, bitmap.Height, 1, bitsPerPixel, BitmapBits); //create a bitmap in Windows and get the pointer
                 if (!UnsafeNativeMethods.CreateCaret((Owner as Control).Handle, clipArea, 0, 0)) //generate a new caret
                 {
+                    UnsafeNativeMethods.DeleteObject(clipArea);
                     throw new SystemErrorException();
                 }
+                ReplaceCaretBitmap(clipArea);
             }
             else
             {
@@ -151,12 +157,25 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Views.Windows
                 {
                     throw new SystemErrorException();
                 }
+                ReplaceCaretBitmap(IntPtr.Zero);
             }
+        }
+
+        private IntPtr _caretBitmap = IntPtr.Zero;
+
+        private void ReplaceCaretBitmap(IntPtr newBitmap)
+        {
+            if (_caretBitmap != IntPtr.Zero)
+            {
+                UnsafeNativeMethods.DeleteObject(_caretBitmap);
+            }
+            _caretBitmap = newBitmap;
         }
 
         internal void SystemDestroyCaret()
         {
             UnsafeNativeMethods.DestroyCaret();
+            ReplaceCaretBitmap(IntPtr.Zero);
         }
 
         internal void SystemShowCaret()
