@@ -95,7 +95,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Xml.Serialization
 				{
 					indices[i] = array.GetLowerBound(i);
 				}
-				while(true)
+				while(array.Length > 0)
 				{
 					// Last index ran past its bound: carry into the first earlier dimension that
 					// is not at its upper bound, then reset every later index to its lower bound.
