@@ -115,6 +115,9 @@ internal class TypeAnalysis
                 for (int index = 0; index < members.Length; ++index)
                 {
                     MemberInfo member = members[index];
+                    // Only properties and fields are members to serialize.
+                    if (! (member is PropertyInfo) && ! (member is FieldInfo))
+                        continue;
                     // Drops indexers, and properties or fields marked as special names.
                     if (! (member is PropertyInfo) || 
                         (! (member as PropertyInfo).IsSpecialName && (member as PropertyInfo).GetIndexParameters().Length == 0))

@@ -130,6 +130,8 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Xml.Serialization
 							if ((memberInfo as FieldInfo).IsSpecialName )
 								continue;
 						}
+						else
+							continue;
 						memberAnalysisList.Add(new MemberAnalysis(memberInfo));
 					}
 					// Sorting by name places a member next to any same-named member it hides.
