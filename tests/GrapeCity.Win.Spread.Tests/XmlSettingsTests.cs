@@ -30,5 +30,46 @@ namespace GrapeCity.Win.Spread.Tests
             Assert.Equal(new object[] { "a", "b" }, read.Items.ToArray());
             Assert.Equal(40, read.Widths[1]);
         }
+
+        public class Grid
+        {
+            public int[] Marks { get; set; }
+            public int[,] Table { get; set; } = new int[0, 3];
+        }
+
+        [Fact]
+        public void NullArrayMemberIsWrittenAndReadBackAsNull()
+        {
+            var serializer = new XmlSerializer();
+            var read = (Grid)serializer.XmlToObject(serializer.ObjectToXml(new Grid { Table = new int[1, 1] }));
+            Assert.Null(read.Marks);
+        }
+
+        [Fact]
+        public void TwoDimensionalArrayWithNoRowsIsWrittenAndReadBack()
+        {
+            var serializer = new XmlSerializer();
+            var read = (Grid)serializer.XmlToObject(serializer.ObjectToXml(new Grid { Marks = new[] { 1 } }));
+            Assert.Equal(0, read.Table.GetLength(0));
+            Assert.Equal(3, read.Table.GetLength(1));
+        }
+
+        public class Tail
+        {
+            public int Count { get; set; }
+            public int[] Marks { get; set; }
+        }
+
+        [Fact]
+        public void NullArrayMemberSortedLastIsReadBackWithoutHanging()
+        {
+            var serializer = new XmlSerializer();
+            string xml = serializer.ObjectToXml(new Tail { Count = 2 });
+            Tail read = null;
+            var reading = System.Threading.Tasks.Task.Run(() => read = (Tail)serializer.XmlToObject(xml));
+            Assert.True(reading.Wait(5000), "reading back hangs");
+            Assert.Equal(2, read.Count);
+            Assert.Null(read.Marks);
+        }
     }
 }

@@ -288,7 +288,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Xml.Serialization {
 			} else
 
 																						#region Value is of same type as field
-			if (valueType.IsArray)
+			if (valueType.IsArray && value != null)
 				Serialize(value, writer, context, null, null);
 			else if (value == null)
 				writer.WriteValue(context.Helper.MakeXmlName(context.XmlKeywordPrefix, Keywords.xml_null));
@@ -669,8 +669,10 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Xml.Serialization {
 
 			while (!(reader.NodeType == XmlNodeType.EndElement && reader.Name == startElementName)) {
 
-				if (reader.NodeType != XmlNodeType.Element && reader.NodeType != XmlNodeType.Text && reader.NodeType != XmlNodeType.CDATA)
+				if (reader.NodeType != XmlNodeType.Element && reader.NodeType != XmlNodeType.Text && reader.NodeType != XmlNodeType.CDATA) {
 					context.Helper.SkipWhitespaceAndRead(reader);
+					continue;
+				}
 
 
 				// update members analysis
@@ -678,7 +680,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Xml.Serialization {
 					ReadXmlElement(o, validMembers[reader.Name], reader, context);
 				else if (memberWithXmlContent != null)
 					if (reader.NodeType == XmlNodeType.Text || reader.NodeType == XmlNodeType.CDATA) {
-						ReadXmlElement(o, memberWithXmlContent, reader, context);
+						ReadXmlContent(o, memberWithXmlContent, reader, context);
 					}
 
 
