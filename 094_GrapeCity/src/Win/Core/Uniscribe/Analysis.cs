@@ -375,14 +375,15 @@ namespace GrapeCity.Win.Core.Uniscribe
         public int TabOrigin;
 
         /// <summary>
-        /// Dispose frees the buffer but does not reset the pointer, so a copy of this struct still
-        /// holds the same address after the free.
+        /// Dispose frees the buffer and resets the pointer on this instance, but a copy of this
+        /// struct still holds the same address after the free.
         /// </summary>
         public void Dispose()
         {
             if (this._tabStopDef != IntPtr.Zero)
             {
                 Marshal.FreeHGlobal(this._tabStopDef);
+                this._tabStopDef = IntPtr.Zero;
             }
         }
 
