@@ -1,3 +1,7 @@
+using System.ComponentModel;
+using System.Drawing;
+using System.Globalization;
+using GrapeCity.Win.Spread.InputMan.CellType;
 using GrapeCity.Win.Views;
 using Xunit;
 
@@ -23,6 +27,17 @@ namespace GrapeCity.Win.Spread.Tests
             Assert.True(engine.IsExceptionStatus);
             engine.Process("C");
             Assert.Equal(0m, engine.Value);
+        }
+
+        [Fact]
+        public void ButtonStyleTextReadsBackWithItsForeAndBackColours()
+        {
+            TypeConverter converter = TypeDescriptor.GetConverter(typeof(CalculatorButtonStyleInfo));
+            string text = converter.ConvertToString(null, CultureInfo.InvariantCulture, new CalculatorButtonStyleInfo(Color.Red, Color.Blue, TextEffect.Raised));
+            var read = (CalculatorButtonStyleInfo)converter.ConvertFromString(null, CultureInfo.InvariantCulture, text);
+            Assert.Equal(Color.Red, read.ForeColor);
+            Assert.Equal(Color.Blue, read.BackColor);
+            Assert.Equal(TextEffect.Raised, read.TextEffect);
         }
     }
 }

@@ -255,12 +255,11 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
 				{
 					culture = CultureInfo.CurrentCulture;
 				}
-				// Text order follows the property order returned by GetProperties, not the
-				// fore/back/effect order ConvertFrom expects. TypeDescriptor order is usually
-				// alphabetical (BackColor, ForeColor, TextEffect), so text produced here may read
-				// back with the two colours swapped.
+				// Text order is the fore/back/effect order ConvertFrom expects. TypeDescriptor order
+				// is usually alphabetical (BackColor, ForeColor, TextEffect), so the properties are
+				// sorted into that order first.
 				string text = culture.TextInfo.ListSeparator + " ";
-				PropertyDescriptorCollection properties = this.GetProperties(value);
+				PropertyDescriptorCollection properties = this.GetProperties(value).Sort(new string[] { "ForeColor", "BackColor", "TextEffect" });
 				string[] array = new string[properties.Count];
 				for (int i = 0; i < properties.Count; i++)
 				{
