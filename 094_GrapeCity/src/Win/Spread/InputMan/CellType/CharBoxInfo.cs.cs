@@ -378,12 +378,13 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
 				else if (value.Height > 32767)
 					value.Height = 32767;
 
-				// Notifies when either _size or _cachedSize differs from the new value, then sets
-				// both to that value.
-				if( (_size != value) || (_cachedSize != value) )
-					NotifyPropertyChanged(new PropertyChangedEventArgs("Size"));
+				// Sets both _size and _cachedSize to the new value, then notifies when either of
+				// them differed from it.
+				bool changed = (_size != value) || (_cachedSize != value);
 				_size = value;
 				_cachedSize = value;
+				if (changed)
+					NotifyPropertyChanged(new PropertyChangedEventArgs("Size"));
 			}
 		}
 
@@ -566,6 +567,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
 			// MemberwiseClone shares the border and the font with the original. The border is
 			// rebuilt below from cloned lines so the two objects do not share it.
 			CharBoxInfo rv = base.MemberwiseClone() as CharBoxInfo;
+			rv.PropertyChanged = null;
 
 			// Reading Border creates the default border when none is set, so the copy always has
 			// its own border object.
