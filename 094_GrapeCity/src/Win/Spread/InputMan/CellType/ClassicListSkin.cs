@@ -37,11 +37,10 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             col.DisabledBackground = ListRender.ListData.DisabledItemStyle.BackColor;
             col.DisabledForeground = ListRender.ListData.DisabledItemStyle.ForeColor;
             Theme theme  = new StandardTheme(col);
-            Theme system = new SystemTheme();
 
-            // The system theme wins whenever it is supported; the classic colour scheme is used
-            // only when it is not.
-            return new HeaderRender(system.IsSupported ? system : theme, state, HeaderDirection.Down);
+            // The classic colour scheme is always used, whether or not the system theme is
+            // supported.
+            return new HeaderRender(theme, state, HeaderDirection.Down);
         }
 	
     }
