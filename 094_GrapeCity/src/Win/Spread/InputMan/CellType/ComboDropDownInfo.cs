@@ -232,6 +232,11 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         internal override void ResetSelf()
         {
             base.ResetSelf();
+            _autoWidth = false;
+            _allowResize = true;
+            ResetWidth();
+            ResetHeight();
+            base.Size = new Size(DEFAULT_WIDTH, DEFAULT_HEIGHT);
         }
 
         internal bool ShouldSerializeWidth()
