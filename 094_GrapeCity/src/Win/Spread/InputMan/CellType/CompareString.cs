@@ -14,6 +14,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
     {
         public CompareString()
         {
+            this.ComparedString = "";
         }
 
         private CompareStringOperator _comparedOperator;
