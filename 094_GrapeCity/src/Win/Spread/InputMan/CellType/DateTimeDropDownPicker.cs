@@ -896,7 +896,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
 
                 Children.Clear();
                 Children.Add(_datePicker.RootView);
-                UpdateDatePicker();
+                UpdateBoth();
             }
 
             private void SelectTimePicker()
@@ -906,7 +906,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
 
                 Children.Clear();
                 Children.Add(_timePicker.RootView);
-                UpdateTimePicker();
+                UpdateBoth();
             }
 
             private bool PointInTab1( Point point )
