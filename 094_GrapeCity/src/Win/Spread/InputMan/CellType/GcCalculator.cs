@@ -869,7 +869,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
 				if( Container != null )
 				{
 					Control c = Container as Control;
-					Form form = c.FindForm();
+					Form form = c != null ? c.FindForm() : null;
 					if( form != null )
 					{
 						return( form.CancelButton == null );
@@ -881,7 +881,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
 				if( Container != null )
 				{
 					Control c = Container as Control;
-					Form form = c.FindForm();
+					Form form = c != null ? c.FindForm() : null;
 					if( form != null )
 					{
 						return( form.AcceptButton == null );
