@@ -156,6 +156,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
 					// DateTime. Other properties, and other target types, pass DBNull through
 					// unchanged.
 					if (cevent.Value == System.DBNull.Value && bind.PropertyName == "SelectedDate") {
+						_setnull = true;
 						cevent.Value = DateTime.MinValue;
 						return;
 					}
