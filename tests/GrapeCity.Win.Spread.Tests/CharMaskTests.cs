@@ -1,3 +1,5 @@
+using System.IO;
+using System.Xml;
 using GrapeCity.Win.Spread.InputMan.CellType;
 using GrapeCity.Win.Views;
 using Xunit;
@@ -43,6 +45,29 @@ namespace GrapeCity.Win.Spread.Tests
 
             Assert.Equal("12", mask.Value);
             Assert.Equal(1, changed);
+        }
+
+        [Fact]
+        public void RecommendedValueForMoreThanSixBoxesSurvivesTheXmlRoundTrip()
+        {
+            var cellType = new GcCharMaskCellType();
+            cellType.CharBoxes.AddRange(new CharBoxInfo[] { new InputBoxInfo(), new InputBoxInfo() });
+            cellType.RecommendedValue = "12345678";
+            var text = new StringWriter();
+            using (var w = new XmlTextWriter(text))
+            {
+                w.WriteStartElement("CellType");
+                cellType.Serialize(w);
+                w.WriteEndElement();
+            }
+            var doc = new XmlDocument();
+            doc.LoadXml(text.ToString());
+
+            var read = new GcCharMaskCellType();
+            read.Deserialize(new XmlNodeReader(doc.DocumentElement));
+
+            Assert.Equal(8, read.CharBoxes.Count);
+            Assert.Equal("12345678", read.RecommendedValue);
         }
     }
 }

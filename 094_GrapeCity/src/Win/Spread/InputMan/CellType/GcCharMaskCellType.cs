@@ -1375,11 +1375,9 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
 								_focusPosition = SerializeHelper.DeserializeSimpleType<EditorBaseFocusCursorPosition>(r);
 								break;
 							case "FormatString":
-								// FormatString and RecommendedValue go through their setters, so
-								// the format is checked and the value trimmed against whatever
-								// boxes and format have been read so far. Boxes are only applied
-								// after the loop, so the value is cut against the boxes held
-								// before reading.
+								// FormatString goes through its setter, so the format is checked.
+								// RecommendedValue is read as stored and cut after the loop, once
+								// the stored boxes have been applied.
 								this.FormatString = SerializeHelper.DeserializeSimpleType<string>(r);
 								break;
 							case "InputDirection":
@@ -1389,7 +1387,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
 								_passwordChar = SerializeHelper.DeserializeSimpleType<char>(r);
 								break;
 							case "RecommendedValue":
-								this.RecommendedValue = SerializeHelper.DeserializeSimpleType<string>(r);
+								_recommendedValue = SerializeHelper.DeserializeSimpleType<string>(r);
 								break;
 							case "ShowRecommendedValue":
 								_showRecommendedValue = SerializeHelper.DeserializeSimpleType<bool>(r);
@@ -1428,6 +1426,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
 				_charBoxes.FieldPropertyChanged += new CharBoxInfoCollection.FieldPropertyChangeEventHandler(_charBoxes_FieldPropertyChanged);
 				_charBoxes.CollectionChanged += new CollectionChangeEventHandler(_charBoxes_CollectionChanged);
 			}
+			this.RecommendedValue = this.RecommendedValue;
 			return true;
 		}
 
