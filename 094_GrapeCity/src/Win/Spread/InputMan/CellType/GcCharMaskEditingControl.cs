@@ -286,7 +286,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
                         // Under Grid, a plain Up or Down is not kept, so it goes to the grid to
                         // move between cells. Left, Right and every Ctrl+arrow stay with the
                         // editor. Despite its name, isShift tests the Control modifier.
-                        return (!isShift || isLeftRight);
+                        return (isShift || isLeftRight);
 
                     case SuperEdit.AcceptsArrowKeys.All:
                         return true;
@@ -351,9 +351,9 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         {
             if (this.AllowClipboard == false)
             {
-                // With the clipboard off, Ctrl+Insert and Ctrl+Delete are stopped before the base
+                // With the clipboard off, Ctrl+Insert, Shift+Insert and Shift+Delete are stopped before the base
                 // handler can act on them.
-                if (e.KeyData == (Keys.Control | Keys.Insert) || e.KeyData == (Keys.Control | Keys.Delete))
+                if (e.KeyData == (Keys.Control | Keys.Insert) || e.KeyData == (Keys.Shift | Keys.Insert) || e.KeyData == (Keys.Shift | Keys.Delete))
                 {
                     return;
                 }

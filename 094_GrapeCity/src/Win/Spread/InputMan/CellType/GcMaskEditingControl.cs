@@ -259,11 +259,11 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
 
         protected override void OnKeyDown(KeyEventArgs e)
         {
-            // Ctrl+Insert and Ctrl+Delete are swallowed before the base handler when clipboard use
-            // is off.
+            // Ctrl+Insert, Shift+Insert and Shift+Delete are swallowed before the base handler when
+            // clipboard use is off.
             if (this.AllowClipboard == false)
             {
-                if ((e.KeyData == (Keys.Control | Keys.Insert)) || e.KeyData == (Keys.Control | Keys.Delete))
+                if ((e.KeyData == (Keys.Control | Keys.Insert)) || e.KeyData == (Keys.Shift | Keys.Insert) || e.KeyData == (Keys.Shift | Keys.Delete))
                 {
                     return;
                 }

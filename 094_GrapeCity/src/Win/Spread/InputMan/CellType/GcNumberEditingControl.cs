@@ -238,9 +238,9 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         {
             if (!AllowClipboard)
             {
-                // When the clipboard is disallowed, these two combinations are swallowed before
-                // the base class sees them.
-                if (e.KeyData == (Keys.Control | Keys.Insert) || e.KeyData == (Keys.Control | Keys.Delete))
+                // When the clipboard is disallowed, the copy, paste and cut combinations are
+                // swallowed before the base class sees them.
+                if (e.KeyData == (Keys.Control | Keys.Insert) || e.KeyData == (Keys.Shift | Keys.Insert) || e.KeyData == (Keys.Shift | Keys.Delete))
                 {
                     return;
                 }

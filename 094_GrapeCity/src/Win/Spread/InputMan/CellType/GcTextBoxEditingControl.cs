@@ -370,7 +370,8 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
                 // Returning without calling the base suppresses all handling of these keys,
                 // including the KeyDown event.
                 if (e.KeyData == (Keys.Control | Keys.Insert) ||
-                    e.KeyData == (Keys.Control | Keys.Delete))
+                    e.KeyData == (Keys.Shift | Keys.Insert) ||
+                    e.KeyData == (Keys.Shift | Keys.Delete))
                 {
                     return;
                 }

@@ -298,11 +298,11 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
 		#region Override onkeydown/onkeypriess
 		protected override void OnKeyDown ( KeyEventArgs e )
 		{
-			// When the clipboard is off, Ctrl+Insert and Ctrl+Delete are swallowed here, before
-			// the base control acts on them.
+			// When the clipboard is off, Ctrl+Insert, Shift+Insert and Shift+Delete are swallowed
+			// here, before the base control acts on them.
 			if(!this.AllowClipboard)
 			{
-				if (e.KeyData == (Keys.Control | Keys.Insert) || e.KeyData == (Keys.Control | Keys.Delete))
+				if (e.KeyData == (Keys.Control | Keys.Insert) || e.KeyData == (Keys.Shift | Keys.Insert) || e.KeyData == (Keys.Shift | Keys.Delete))
 				{
 					return;
 				}
