@@ -194,10 +194,11 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
                     _gcComboBox.DropDown.Height = _autoHeight;
                 }
 
-                // With no zoom, only the auto height is needed. This early return leaves layout
-                // suspended.
+                // With no zoom, only the auto height is needed. Layout is resumed before this
+                // early return.
                 if ((_zoomFactor == 1.0f) && (_downScaleFactor == 1.0f))
                 {
+                    _gcComboBox.ResumeLayout();
                     return;
                 }
 
@@ -439,7 +440,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
                             if (_initItemTemplateFonts[index1] != null)
                             {
                                 itemTemplates[index1].Font = zoomService.Zoom(_initItemTemplateFonts[index1]);
-                                if (!autoCompleteZoomService.IsDefault)
+                                if (!zoomService.IsDefault)
                                 {
                                     _zoomedFont.Add(itemTemplates[index1].Font);
                                 }
@@ -457,7 +458,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
                             if (_initItemFonts[i] != null)
                             {
                                 items[i]._font = zoomService.Zoom(_initItemFonts[i]);
-                                if (!autoCompleteZoomService.IsDefault)
+                                if (!zoomService.IsDefault)
                                 {
                                     _zoomedFont.Add(items[i].Font);
                                 }
@@ -468,7 +469,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
                     if (_initListHeaderPaneFonts != null)
                     {
                         gcComboBox.ListHeaderPane.Font = zoomService.Zoom(_initListHeaderPaneFonts);
-                        if (!autoCompleteZoomService.IsDefault)
+                        if (!zoomService.IsDefault)
                         {
                             _zoomedFont.Add(gcComboBox.ListHeaderPane.Font);
                         }
@@ -506,6 +507,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
                 // auto-filter are undone.
                 if ((_zoomFactor == 1.0f) && (_downScaleFactor == 1.0f))
                 {
+                    gcComboBox.ResumeLayout();
                     return;
                 }
 
