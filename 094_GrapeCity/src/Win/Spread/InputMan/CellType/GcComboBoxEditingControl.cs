@@ -137,7 +137,8 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
                     // The grippers are refreshed from the current device type whenever the window
                     // moves or resizes. Null arguments are acceptable because the handler ignores
                     // them.
-                    OnTouchDeviceTracker_DeviceTypeChanged(null, null);
+                    if (_touchDeviceTracker != null)
+                        OnTouchDeviceTracker_DeviceTypeChanged(null, null);
                     break;
                 default:
                     break;
@@ -337,12 +338,13 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         /// <param name="e">An KeyEventArgs that contains the event data.</param>
         protected override void OnKeyDown(KeyEventArgs e)
         {
-            // With the clipboard blocked, Ctrl+Insert and Ctrl+Delete return before the base
-            // handler runs, so they are never processed as editor keys.
+            // With the clipboard blocked, Ctrl+Insert, Shift+Insert and Shift+Delete return before
+            // the base handler runs, so they are never processed as editor keys.
             if (!AllowClipboard)
             {
                 if (e.KeyData == (Keys.Control | Keys.Insert)
-                    || e.KeyData == (Keys.Control | Keys.Delete))
+                    || e.KeyData == (Keys.Shift | Keys.Insert)
+                    || e.KeyData == (Keys.Shift | Keys.Delete))
                     return; 
             }
             base.OnKeyDown(e);
