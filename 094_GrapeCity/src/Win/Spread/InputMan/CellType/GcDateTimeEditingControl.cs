@@ -255,13 +255,13 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
           return true;
         }
       }
-      // This test uses bitwise masks, so other key codes whose bits overlap an arrow key's bits
-      // also enter this branch. Once inside, every path returns, so the clipboard and navigation
-      // lists below are never checked for those keys.
-      if ((((int)keyData & (int)Keys.Up) == (int)Keys.Up)
-          || (((int)keyData & (int)Keys.Down) == (int)Keys.Down)
-          || (((int)keyData & (int)Keys.Left) == (int)Keys.Left)
-          || (((int)keyData & (int)Keys.Right) == (int)Keys.Right))
+      // This test compares the key code, without modifiers, with the arrow keys. Once inside,
+      // every path returns, so the clipboard and navigation lists below are never checked for
+      // arrow keys.
+      if (((keyData & Keys.KeyCode) == Keys.Up)
+          || ((keyData & Keys.KeyCode) == Keys.Down)
+          || ((keyData & Keys.KeyCode) == Keys.Left)
+          || ((keyData & Keys.KeyCode) == Keys.Right))
       {
         bool allowSpin = Spin.SpinOnKeys && Spin.AllowSpin;
         // Despite its name, allowAlt tests the Control modifier, not Alt.
@@ -411,7 +411,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
     {
       if (!AllowClipboard)
       {
-        if(e.KeyData ==  (Keys.Control| Keys.Insert) || e.KeyData == (Keys.Control | Keys.Delete))
+        if(e.KeyData ==  (Keys.Control| Keys.Insert) || e.KeyData == (Keys.Shift | Keys.Insert) || e.KeyData == (Keys.Shift | Keys.Delete))
         {
           // handled by spread, dont process
           return;
