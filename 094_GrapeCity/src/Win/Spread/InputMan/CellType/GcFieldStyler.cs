@@ -969,6 +969,14 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
 					_backupFieldStyles.Remove(field);
 				}
 				SetField(fieldStyle, field);
+				if (!fieldStyle.ShouldSerializeForeColor())
+				{
+					field.ResetForeColor();
+				}
+				if (!fieldStyle.ShouldSerializeFont())
+				{
+					field.ResetFont();
+				}
 			}
 		}
 		#endregion
