@@ -694,8 +694,8 @@ internal sealed class ImeExtender : System.ComponentModel.Component, IExtenderPr
             if (control2 != null)
             {
                 // Scope is resolved from the focused descendant, including its own setting and
-                // inherited ones, then applied to this control's handle.
-                ApplyInputScope(control, this.GetValidInputScope(control2));
+                // inherited ones, then applied to that descendant's handle.
+                ApplyInputScope(control2, this.GetValidInputScope(control2));
             }
         }
         // Unlike the other setters, this one guards with ContainsKey, because an unchanged Default
@@ -1307,8 +1307,17 @@ internal sealed class ImeExtender : System.ComponentModel.Component, IExtenderPr
     {
         System.Windows.Forms.Control control = sender as System.Windows.Forms.Control;
         control.Disposed -= new EventHandler(this.TargetControl_Disposed);
-        // The output mode is kept and only the target is cleared.
-        this.SetReadingStringOutput(control, new ReadingStringOutput(null, this.GetReadingStringOutput(control).OutputMode));
+        // The output mode is kept and only the target is cleared, on each control that writes
+        // its reading to the disposed control.
+        System.Windows.Forms.Control[] sources = new System.Windows.Forms.Control[this._controls.Keys.Count];
+        this._controls.Keys.CopyTo(sources, 0);
+        foreach (System.Windows.Forms.Control source in sources)
+        {
+            if (this._controls.ContainsKey(source) && this.GetReadingStringOutput(source).TargetControl == control)
+            {
+                this.SetReadingStringOutput(source, new ReadingStringOutput(null, this.GetReadingStringOutput(source).OutputMode));
+            }
+        }
     }
 
     private void alphabetMapping_ListChanged(object sender, CollectionChangeEventArgs e)

@@ -1281,8 +1281,14 @@ internal sealed partial class GcIme : Component, IExtenderProvider
 	{
 		Control targetControl = sender as Control;
 		targetControl.Disposed -= new EventHandler(TargetControl_Disposed);
-		SetReadingStringOutput(targetControl,
-			new ReadingStringOutput(null, GetReadingStringOutput(targetControl).OutputMode));
+		var sources = new Control[_data.Keys.Count];
+		_data.Keys.CopyTo(sources, 0);
+		foreach (var source in sources)
+		{
+			if (_data.ContainsKey(source) && GetReadingStringOutput(source).TargetControl == targetControl)
+				SetReadingStringOutput(source,
+					new ReadingStringOutput(null, GetReadingStringOutput(source).OutputMode));
+		}
 	}
 
 	private void OnAlphabetReadingMappingCollectionChanged(object sender, CollectionChangeEventArgs e)
@@ -1587,7 +1593,7 @@ internal sealed partial class GcIme : Component, IExtenderProvider
 				return table[((convMode & Ime.ImeConversionMode.FullShape) != 0) ?
 					ImeModeConversion.ImeNativeFullKatakana : ImeModeConversion.ImeNativeHalfKatakana];
 			return table[((convMode & Ime.ImeConversionMode.FullShape) != 0) ?
-				ImeModeConversion.ImeNativeFullHiragana : ImeModeConversion.ImeNativeInput];
+				ImeModeConversion.ImeNativeFullHiragana : ImeModeConversion.ImeNativeHalfHiragana];
 		}
 		return table[(convMode & Ime.ImeConversionMode.FullShape) != 0 ?
 			ImeModeConversion.ImeAlphaFull : ImeModeConversion.ImeAlphaHalf];
@@ -1849,7 +1855,7 @@ internal sealed partial class GcIme : Component, IExtenderProvider
 				focus = Control.FromChildHandle(handle);
 			if (focus != null)
 			{
-				UnsafeSetInputScope(control, InternalGetInputScope(focus));
+				UnsafeSetInputScope(focus, InternalGetInputScope(focus));
 			}
 		}
 
