@@ -261,8 +261,8 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             // The Keys.Up, Down, Right, and Left keys must be in the KeyDown event not just the KeyPress event to work in Spread properly.
             // This is because this KeyDown occurs in editor and therefor Spread does not see this event.
             // The KeyDown event must be handled in IsInputKey which gets called after editor events have been called.
-            if ((keyData & Keys.Up) == Keys.Up || (keyData & Keys.Down) == Keys.Down
-              || (keyData & Keys.Left) == Keys.Left || (keyData & Keys.Right) == Keys.Right)
+            if ((keyData & Keys.KeyCode) == Keys.Up || (keyData & Keys.KeyCode) == Keys.Down
+              || (keyData & Keys.KeyCode) == Keys.Left || (keyData & Keys.KeyCode) == Keys.Right)
             {
                 // The value named isShift is true when Control is held, not Shift. Text, ShiftText
                 // and Grid all branch on Control.

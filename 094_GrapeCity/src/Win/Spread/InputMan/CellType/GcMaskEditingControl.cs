@@ -166,16 +166,15 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         protected override bool IsInputKey(Keys keyData)
         {
             // 矢印キー
-            if ((keyData & Keys.Up) == Keys.Up || (keyData & Keys.Down) == Keys.Down || ((keyData & Keys.Left) == Keys.Left || (keyData & Keys.Right) == Keys.Right))
+            if ((keyData & Keys.KeyCode) == Keys.Up || (keyData & Keys.KeyCode) == Keys.Down || ((keyData & Keys.KeyCode) == Keys.Left || (keyData & Keys.KeyCode) == Keys.Right))
             {
                 // Up and Down count as input only when spinning by keys is both turned on and
                 // allowed.
                 var nextKeyAction = Spin.SpinOnKeys && Spin.AllowSpin;
                 var ctrl = (keyData & Keys.Control) == Keys.Control;
                 var leftOrRight = (keyData & Keys.Right) == Keys.Right || (keyData & Keys.Left) == Keys.Left;
-                // Keys.Up, Down, Left and Right are not single bits, so these masked tests can
-                // also match other keys that share those bits. The policy below returns early for
-                // any such match.
+                // Only the four arrow key codes reach this point. The policy below returns early
+                // for each of them.
                 switch (_macceptsArrowKeys)
                 {
                     case SuperEdit.AcceptsArrowKeys.None: // 矢印キーは非受入

@@ -150,9 +150,9 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
                 }
             }
 
-            // Any key carrying an arrow bit is decided here by the arrow-key mode. If the mode
-            // matches none of the cases, the key falls through to the fixed lists below.
-            if ((keyData & Keys.Up) == Keys.Up || (keyData & Keys.Down) == Keys.Down || (keyData & Keys.Left) == Keys.Left || (keyData & Keys.Right) == Keys.Right)
+            // An arrow key, with or without modifiers, is decided here by the arrow-key mode. If
+            // the mode matches none of the cases, the key falls through to the fixed lists below.
+            if ((keyData & Keys.KeyCode) == Keys.Up || (keyData & Keys.KeyCode) == Keys.Down || (keyData & Keys.KeyCode) == Keys.Left || (keyData & Keys.KeyCode) == Keys.Right)
             {
                 bool isSpinAccept = Spin.SpinOnKeys && Spin.AllowSpin;
                 bool isCtrl = ((keyData & Keys.Control) == Keys.Control);
