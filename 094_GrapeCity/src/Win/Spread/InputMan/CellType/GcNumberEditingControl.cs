@@ -167,7 +167,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
                     case FarPoint.Win.SuperEdit.AcceptsArrowKeys.Spin:
                         return (!isCtrl) && (isSpinAccept || isLeftRight);
                     case FarPoint.Win.SuperEdit.AcceptsArrowKeys.Edit:
-                        return isCtrl && isLeftRight;
+                        return isLeftRight;
                     case FarPoint.Win.SuperEdit.AcceptsArrowKeys.EditRight:
                         return ((!isCtrl) && isSpinAccept) || isLeftRight;
                     case FarPoint.Win.SuperEdit.AcceptsArrowKeys.Both:
