@@ -743,7 +743,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
 
             // A handler may cancel or may rewrite OutputAddress and OutputAddressKana; the text
             // written below always comes from the event arguments.
-            if (postalArgs.Cancel)
+            if (!outputEvent || postalArgs.Cancel)
             {
                 return;
             }
