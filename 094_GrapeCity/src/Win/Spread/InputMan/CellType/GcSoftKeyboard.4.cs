@@ -368,7 +368,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
                     Size = new Size(42, 47),
                     Name = "YIHUOYUNSUANFUKeyButton",
                     Text = "^",
-                    VKCode = 222
+                    VKCode = 322
                 };
                 keyButtons.Add(YIHUOYUNSUANFUKeyButton);
 
