@@ -124,11 +124,10 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
 
                 if ((x + size.Width) > screenBounds.Right)
                 {
-                    // This fallback measures from the owner's own Location, converted through its
-                    // form, against the screen that point lies on, which can differ from
-                    // screenBounds. The owner must be on a form here, since the FindForm result is
-                    // dereferenced.
-                    Point ownerPoint = ((Control)ownerControl.FindForm()).PointToScreen(ownerControl.Location);
+                    // This fallback measures from the owner's top-left corner in screen
+                    // coordinates, against the screen that point lies on, which can differ from
+                    // screenBounds.
+                    Point ownerPoint = controlBounds.Location;
                     Rectangle ownerScreenBounds = GetScreenContainsPoint(ownerPoint).Bounds;
                     if ((ownerPoint.X - size.Width) > ownerScreenBounds.Left)
                     {
