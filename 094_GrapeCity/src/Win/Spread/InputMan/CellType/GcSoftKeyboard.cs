@@ -212,6 +212,10 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
                     item.Key.LostFocus -= ControlLostFocus;
                 }
             }
+            if (disposing && _keyboard != null)
+            {
+                _keyboard.Dispose();
+            }
             base.Dispose(disposing);
         }
         #endregion
