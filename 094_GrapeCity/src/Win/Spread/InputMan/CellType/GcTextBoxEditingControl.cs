@@ -147,9 +147,10 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         protected override void WndProc(ref Message m)
         {
             int msg = m.Msg;
-            // Every message with this ID re-reads the touch tracker's device type, so gripper
-            // visibility is refreshed before the base control processes the message.
-            if (msg == 0x47)
+            // Every message with this ID re-reads the touch tracker's device type while the
+            // tracker exists, so gripper visibility is refreshed before the base control
+            // processes the message.
+            if (msg == 0x47 && _touchDeviceTracker != null)
             {
                 OnTouchDeviceTracker_DeviceTypeChanged(null, null);
             }
