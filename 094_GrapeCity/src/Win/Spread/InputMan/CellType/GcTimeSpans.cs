@@ -196,10 +196,10 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
 		#region
 		protected override bool IsInputKey(Keys keyData)
 		{
-			// Arrow keys are tested by masking with their key codes, so any key whose bits cover
-			// 37–40 also takes this branch. A case missing from the switch below falls through to
+			// Arrow keys are tested on the key code with modifiers masked off, so only the four
+			// arrows take this branch. A case missing from the switch below falls through to
 			// the lists after it.
-			if (((int)keyData & 38) == 38 || ((int)keyData & 40) == 40 || ((int)keyData & 37) == 37 || ((int)keyData & 39) == 39)
+			if ((keyData & Keys.KeyCode) == Keys.Up || (keyData & Keys.KeyCode) == Keys.Down || (keyData & Keys.KeyCode) == Keys.Left || (keyData & Keys.KeyCode) == Keys.Right)
 			{
 				bool spinCanSpin = this.Spin.SpinOnKeys && this.Spin.AllowSpin;
 				bool controlKeyHolding = (((int)keyData & 0x20000) == 0x20000);
