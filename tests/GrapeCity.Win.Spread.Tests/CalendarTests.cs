@@ -39,5 +39,16 @@ namespace GrapeCity.Win.Spread.Tests
 
             Assert.Throws<ArgumentException>(() => ((System.Collections.IList)holidays).Add("not a holiday"));
         }
+        [Fact]
+        public void IndexRowsFollowARaisedContentRowCount()
+        {
+            var grid = new GrapeCity.Win.Spread.InputMan.CellType.Grid();
+            grid.Bounds = new System.Drawing.Rectangle(0, 0, 200, 170);
+            grid.LeftWidth = 20;
+            grid.ContentRows = 5;
+            Assert.Equal(170, grid.GetIndexRectangle(5).Bottom);
+            grid.ContentRows = 6;
+            Assert.Equal(170, grid.GetIndexRectangle(6).Bottom);
+        }
     }
 }

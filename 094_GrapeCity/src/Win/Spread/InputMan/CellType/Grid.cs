@@ -432,6 +432,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType {
                         throw new ArgumentOutOfRangeException("ContentRows", SR.GetString("ArgumentOutOfRangeException.InvalidBoundArgument", new object[] { "ContentRows", value.ToString(), 1, 6 }));
                     _contentRows = value;
                     _needsRecalc = true;
+                    _needsRecalcIndex = true;
                 }
             }
         }
