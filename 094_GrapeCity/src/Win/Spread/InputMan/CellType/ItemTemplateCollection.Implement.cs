@@ -39,9 +39,12 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         public void Remove(ItemTemplate item)
         {
             // Index is taken before the item is removed so both events report where it was; an
-            // item not in the list reports -1, still loses its Parent, and the list stays
-            // unchanged.
+            // item not in the list is left as it is and no events are raised.
             var index = this._itemTemplates.IndexOf(item);
+            if (item != null && index < 0)
+            {
+                return;
+            }
             RemoveProcess(item);
             this.OnCollectionChanging(this, new ListCollectionChangeEventArgs(ListCollectionChangeAction.Remove, index));
             this._itemTemplates.Remove(item);
