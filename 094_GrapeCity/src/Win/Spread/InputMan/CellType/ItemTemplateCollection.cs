@@ -201,16 +201,16 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         #region ICollection Members
 
         /// <summary>
-        /// Uses i both as the source and the target index, so items from position index onward land
-        /// at the same positions in the array, not starting at index.
+        /// Copies items from the start of the collection into the array, starting at position index,
+        /// and stops when the array is full.
         /// </summary>
         void ICollection.CopyTo(Array array, int index)
         {
             if(array != null)
             {
-                for(int i = index; i < array.Length && i < _itemTemplates.Count; i++)
+                for(int i = 0; index + i < array.Length && i < _itemTemplates.Count; i++)
                 {
-                    array.SetValue(this._itemTemplates[i], i);
+                    array.SetValue(this._itemTemplates[i], index + i);
                 }
             }
         }
