@@ -42,13 +42,12 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         /// <returns> Returns <c>true</c> if the value is found in the <see cref="ItemTemplateCollectionInfo"/>; otherwise, <c>false</c>.</returns>
         public bool Contains(ItemTemplateInfo item)
         {
-            // Membership is decided by the item's Parent reference, not by the list. Add, Insert
-            // and AddRange never set Parent, so an item in the list can report false here.
+            // Membership is decided by the list, not by the item's Parent reference.
             if (item == null)
             {
                 return false;
             }
-            return item.Parent == this;
+            return _itemTemplates.Contains(item);
         }
 
         /// <summary>
@@ -130,8 +129,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             }
 
 
-            // Parent links are cleared before the list is emptied, so Contains on a removed item
-            // returns false afterwards.
+            // Parent links are cleared before the list is emptied.
             for (int i = 0; i < Count; i++)
             {
                 if (this[i] != null)
