@@ -332,6 +332,10 @@ namespace GrapeCity.Win.Views
             {
                 return null;
             }
+            catch (ArgumentOutOfRangeException)
+            {
+                return null;
+            }
 
             return value;
         }

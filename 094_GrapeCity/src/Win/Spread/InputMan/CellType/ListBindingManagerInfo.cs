@@ -336,7 +336,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             object value = null;
 
             // The upper check allows index == Count, which would overflow. That case and an
-            // itemIndex past the list both rely on the IndexOutOfRangeException catch.
+            // itemIndex past the list both rely on the out-of-range catches below.
             if (_propertyDescriptors == null || itemIndex < 0
                 || bindColumnIndex > _propertyDescriptors.Count || bindColumnIndex < 0)
             {
@@ -357,6 +357,10 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
                 }
             }
             catch (IndexOutOfRangeException)
+            {
+                return null;
+            }
+            catch (ArgumentOutOfRangeException)
             {
                 return null;
             }
