@@ -38,9 +38,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         /// </summary>
         public void CopyTo(Array array, int index)
         {
-            // The cast throws InvalidCastException unless the target is a ListItemInfo array, so
-            // an object[] is rejected.
-            _listItems.CopyTo((ListItemInfo[])array, index);
+            ((ICollection)_listItems).CopyTo(array, index);
         }
 
         /// <summary>

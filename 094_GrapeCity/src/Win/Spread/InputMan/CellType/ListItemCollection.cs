@@ -693,7 +693,14 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
 
 		void System.Collections.ICollection.CopyTo(Array array, int index)
 		{
-            this.CopyTo((ListItem[])array, index);
+            if (array is ListItem[])
+            {
+                this.CopyTo((ListItem[])array, index);
+            }
+            else
+            {
+                this.ToArray().CopyTo(array, index);
+            }
 		}
 
 		int System.Collections.ICollection.Count

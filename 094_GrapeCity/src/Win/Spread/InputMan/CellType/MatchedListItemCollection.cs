@@ -28,8 +28,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
 
         public void CopyTo(Array array, int index)
         {
-            // The target array must be a ListItem[].
-            this._listItems.CopyTo((ListItem[])(array), index);
+            ((ICollection)this._listItems).CopyTo(array, index);
         }
 
         public int Count
