@@ -85,7 +85,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         internal virtual bool ShowFocusRectangle
         {
             get { return this._showFocusRectangle; }
-            set { this._showFocusRectangle = true; }
+            set { this._showFocusRectangle = value; }
         }
         #endregion
 
