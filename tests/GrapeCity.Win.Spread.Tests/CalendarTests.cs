@@ -50,5 +50,28 @@ namespace GrapeCity.Win.Spread.Tests
             grid.ContentRows = 6;
             Assert.Equal(170, grid.GetIndexRectangle(6).Bottom);
         }
+
+        [Fact]
+        public void HolidaysAfterAnEmptyWeekdaysElementAreReadBack()
+        {
+            // weekdays with nothing set stored as an empty element ahead of the holiday items
+            var holidays = new HolidayCollection();
+            holidays.Add(new Holiday("Constitution Day", 5, 3));
+            holidays.Add(new Holiday("Greenery Day", 5, 4));
+            var text = new System.IO.StringWriter();
+            using (var w = new System.Xml.XmlTextWriter(text))
+                SerializeHelper.Serialize(w, holidays, "Holidays");
+            var doc = new System.Xml.XmlDocument();
+            doc.LoadXml(text.ToString());
+            ((System.Xml.XmlElement)doc.DocumentElement.FirstChild).IsEmpty = true;
+            var r = new System.Xml.XmlNodeReader(doc);
+            r.Read();
+
+            var loaded = new HolidayCollection();
+            SerializeHelper.DeserializeList(r, loaded, "Holidays");
+            Assert.Equal(2, loaded.Count);
+            Assert.Equal("Greenery Day", ((Holiday)loaded[1]).Name);
+        }
+
     }
 }

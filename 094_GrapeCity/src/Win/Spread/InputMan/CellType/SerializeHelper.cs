@@ -215,6 +215,12 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
                 {
                     case XmlNodeType.Element:
                         PropertyDescriptor prop = properties[r.Name];
+                        if (prop == null)
+                        {
+                            r.Skip();
+                            readFlag = false;
+                            continue;
+                        }
                         if (prop != null &&
                             typeof(IList).IsAssignableFrom(prop.PropertyType))
                         {
@@ -408,12 +414,14 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
 
         public static void DeserializeList(XmlNodeReader r, IList list, string endName, bool forEncodedObject)
         {
+            bool weekdaysRead = false;
             while (true)
             {
-                if (r.IsEmptyElement || !r.Read())
+                if ((!weekdaysRead && r.IsEmptyElement) || !r.Read())
                 {
                     break;
                 }
+                weekdaysRead = false;
                 switch (r.NodeType)
                 {
                     case XmlNodeType.Element:
@@ -422,6 +430,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
                             object weekdays = Activator.CreateInstance(typeof(Weekdays));
                             Deserialize(r, weekdays, "Weekdays");
                             TypeDescriptor.GetProperties(list)["Weekdays"].SetValue(list, weekdays);
+                            weekdaysRead = true;
                             break;
                         }
                         string name = r.Name;
@@ -431,8 +440,12 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
                         {
                             if (forEncodedObject)
                             {
-                                bool decoded;
-                                obj = DeserializeDecodedObject(r, name, out decoded, false);
+                                bool decoded = false;
+                                bool encoded;
+                                if (Boolean.TryParse(r.GetAttribute("encoded"), out encoded) && encoded)
+                                {
+                                    obj = DeserializeDecodedObject(r, name, out decoded, false);
+                                }
                                 if (!decoded)
                                 {
                                     Deserialize(r, obj, name);
