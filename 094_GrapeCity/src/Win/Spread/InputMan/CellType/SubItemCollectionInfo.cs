@@ -221,7 +221,13 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
                             "index", index.ToString()));
                 }
                 else
+                {
+                    if (value == null)
+                        throw new ArgumentNullException("value");
+                    RemoveProcess(this._subItems[index]);
+                    this.AddProcess(value);
                     this._subItems[index] = value;
+                }
             }
         }
 
