@@ -42,7 +42,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
 				}
 				else
 				{
-					return value.ToString();
+					return value == null ? null : value.ToString();
 				}
 			}
 
@@ -53,6 +53,10 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
 			}
 
 			// Finally, use the target type converter, if applicable.
+			if (value == null)
+			{
+				return null;
+			}
 			Type vType = value.GetType();
 			TypeConverter vTypeConv = TypeDescriptor.GetConverter(vType);
 			if (vTypeConv != null && vTypeConv.CanConvertTo(targetType))
