@@ -49,5 +49,15 @@ namespace GrapeCity.Win.Spread.Tests
             Assert.Equal(-56.25m, segments.Value);
             Assert.Equal("-56.25", segments.Text);
         }
+
+        [Fact]
+        public void MoneyPatternSuffixWithAPeriodKeepsTheDigitsScale()
+        {
+            // the text after the colon is only appended, its period is no decimal point
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
+            var translator = new MoneyPatternTranslator("#,##0[,000:K.]");
+            Assert.True(translator.IsActive);
+            Assert.Equal("1,235K.", translator.Translate(1234567m));
+        }
     }
 }

@@ -634,7 +634,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
 
 		private void CalcReplacePos(string format, int leftBracket, int colon)
 		{
-			int pointIndex = format.IndexOf('.');
+			int pointIndex = format.IndexOf('.', 0, colon);
 			if (pointIndex != -1)
 			{
 				// _replacePos is the power of ten by which the value is shifted. A point before
