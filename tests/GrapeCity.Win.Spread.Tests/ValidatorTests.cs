@@ -26,5 +26,20 @@ namespace GrapeCity.Win.Spread.Tests
                 Assert.Empty(validator.GetInvalidMessages(box));
             }
         }
+
+        [Fact]
+        public void ValidateChecksWithoutRunningTheActions()
+        {
+            using (var validator = new GcCommonValidator())
+            using (var box = new TextBox())
+            {
+                validator.GetValidateItems(box).Add(new InvalidNumberRange { MinValue = 1, MaxValue = 10, InvalidMessage = "1 to 10" });
+                validator.GetValidateActions(box).Add(new ValueProcess(ValueProcessOption.Clear));
+                box.Text = "42";
+                validator.Validate(box);
+                Assert.Equal(new[] { "1 to 10" }, validator.GetInvalidMessages(box));
+                Assert.Equal("42", box.Text);
+            }
+        }
     }
 }

@@ -346,7 +346,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             // Only controls already registered are checked, and the check runs without actions.
             if (target != null && _validateSetting.ContainsKey(target))
             {
-                InternalValidate(target, true, false);
+                InternalValidate(target, false, false);
             }
         }
 
@@ -460,9 +460,9 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
 
         internal bool ShouldSerializeUseDefaultValidateItems(T target)
         {
-            // Only a true value is left out of serialization; ResetUseDefaultValidateItems sets
+            // Only a true value is serialized; ResetUseDefaultValidateItems sets
             // the flag back to false.
-            return !GetOrCreateControlInformation(target).UseDefaultValidateItems;
+            return GetOrCreateControlInformation(target).UseDefaultValidateItems;
         }
 
         internal void ResetUseDefaultValidateItems(T target)
