@@ -338,7 +338,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
 				if (strs.Length == 2)
 				{
 					char alphabet = (char)TypeDescriptor.GetConverter(typeof(char)).ConvertFromString(context, culture, strs[0]);
-					string reading = strs[1];
+					string reading = strs[1].Trim();
 					return new AlphabetReadingMapEntry(alphabet, reading);
 				}
 			}
