@@ -59,5 +59,13 @@ namespace GrapeCity.Win.Spread.Tests
             Assert.True(translator.IsActive);
             Assert.Equal("1,235K.", translator.Translate(1234567m));
         }
+
+        [Fact]
+        public void NewNumberHasNoValueBeforeInput()
+        {
+            var segments = new NumberSegments();
+            Assert.Null(segments.Value);
+            Assert.Equal(SegmentStatus.Empty, segments.IntegerPart.Status);
+        }
     }
 }

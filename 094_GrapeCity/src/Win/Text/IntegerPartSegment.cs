@@ -36,7 +36,7 @@ namespace GrapeCity.Win.Text
         /// A null buffer means no integer digits have been entered, and Value is then null. An
         /// empty string is a different state: it means entered but empty.
         /// </summary>
-        private string _digitsBuffer = string.Empty;
+        private string _digitsBuffer = null;
 
         /// <summary>
         /// <see cref="GrapeCity.Win.Spread.InputMan.CellType.NumberCellType"/>が使用する<see cref="GrapeCity.Win.Text.IntegerPartSegment"/>のインスタンスを初期化します。
@@ -366,7 +366,7 @@ namespace GrapeCity.Win.Text
         {
             // The selection is removed first so that the insert below starts at the collapsed
             // caret.
-            OperationResult returnValue = this.Remove();
+            OperationResult returnValue = this.RemoveCore(true);
             returnValue |= InsertOrReplaceTextCore(ref text, true);
             return returnValue;
         }
@@ -531,6 +531,7 @@ namespace GrapeCity.Win.Text
                             return OperationResult.Fail | OperationResult.BeepAndCancel;
                         }
                     }
+                    newSelPos = Math.Max(0, this.Text.Length - (preText.Length - newSelPos));
                     Select(newSelPos, newSelPos);
                 }
             }
