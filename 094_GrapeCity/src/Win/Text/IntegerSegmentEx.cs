@@ -361,7 +361,7 @@ namespace GrapeCity.Win.Text
                 int minimum = Math.Min(SelectionStart, SelectionEnd);
                 // With fixed length, leading prompts are left out of the selected text.
                 minimum = Math.Max(minimum, text.Length - CurrentLength);
-                int candidate = Math.Abs(minimum - maximum);
+                int candidate = maximum - minimum;
                 if (candidate > 0)
                 {
                     return text.Substring(minimum, candidate);
