@@ -31,5 +31,24 @@ namespace GrapeCity.Win.Spread.Tests
             dates.Value = new DateTime(1800, 1, 1);
             Assert.True(dates.IsEmptyEra);
         }
+
+        [Fact]
+        public void MonthNameTakesKeysAfterAKeywordPicksAShorterMonth()
+        {
+            var month = new GrapeCity.Win.Text.KeyEnumSegment(new[]
+            {
+                new GrapeCity.Win.Text.KeyEnumSegment.KeyEnumItem("January", 1, "01", "1"),
+                new GrapeCity.Win.Text.KeyEnumSegment.KeyEnumItem("September", 9, "09", "9"),
+                new GrapeCity.Win.Text.KeyEnumSegment.KeyEnumItem("October", 10, "10"),
+            });
+            month.RightToLeft = true;
+            string text = "September";
+            month.SetText(ref text);
+            month.Select(9, 9);
+
+            string typed = "1x";
+            month.Insert(ref typed);
+            Assert.Equal("January", month.Text);
+        }
     }
 }

@@ -488,6 +488,7 @@ namespace GrapeCity.Win.Text
                 this._keyBuffer = string.Empty;
                 // Text matching continues from the text before the caret, with prompt characters
                 // removed.
+                pos = Math.Min(pos, this.Text.Length);
                 string tempInputText = this.Text.Substring(0, pos).Trim(this.PromptChar);
                 if (tempInputText.Length > 0)
                 {
