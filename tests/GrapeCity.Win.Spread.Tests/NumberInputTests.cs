@@ -67,5 +67,16 @@ namespace GrapeCity.Win.Spread.Tests
             Assert.Null(segments.Value);
             Assert.Equal(SegmentStatus.Empty, segments.IntegerPart.Status);
         }
+
+        [Fact]
+        public void PlainTextTakesTypingAfterBeingSetToNull()
+        {
+            var segments = new Segments();
+            string text = null;
+            segments.SetText(ref text);
+            string typed = "a";
+            segments.Insert(ref typed);
+            Assert.Equal("a", segments.Text);
+        }
     }
 }

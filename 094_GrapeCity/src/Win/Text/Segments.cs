@@ -700,13 +700,13 @@ namespace GrapeCity.Win.Text
                 if ((start.SegmentIndex != -1) || (end.SegmentIndex != -1))
                 {
                     ResetDefaultSelection();
+                    return;
                 }
                 else
                 {
                     int length = Length;
                     // These clamp local copies that are applied by the Select call below. When
-                    // ResetDefaultSelection has already run, the copies differ from the new
-                    // selection and Select runs again with the old values.
+                    // ResetDefaultSelection has run, the method returns before reaching Select.
                     start.Offset = Math.Min(start.Offset, length);
                     end.Offset = Math.Min(end.Offset, length);
                 }
@@ -719,6 +719,7 @@ namespace GrapeCity.Win.Text
                     end.SegmentIndex < 0 || end.SegmentIndex >= Children.Count)
                 {
                     ResetDefaultSelection();
+                    return;
                 }
                 else
                 {
@@ -760,7 +761,7 @@ namespace GrapeCity.Win.Text
             if (!HasChildren)
             {
                 // 文字列の設定ではエラーは発生し得ない
-                _simpleText = text!;
+                _simpleText = text ?? string.Empty;
                 text = string.Empty;
                 ResetDefaultSelection();
                 return OperationResult.Success;
