@@ -69,6 +69,20 @@ namespace GrapeCity.Win.Spread.Tests
         }
 
         [Fact]
+        public void EventsResumeWhenAnEndedActionThrows()
+        {
+            SegmentsActionExecutor executor = CreateNumberEngine("##0");
+            OperationContext context = executor.BeginExecuteAction();
+            Assert.Throws<System.InvalidOperationException>(() => executor.EndExecuteAction(
+                (ActionHandler)((segments, operation) => throw new System.InvalidOperationException()), context));
+
+            int changed = 0;
+            executor.TextChanged += (sender, e) => changed++;
+            SetText(executor, "5");
+            Assert.Equal(1, changed);
+        }
+
+        [Fact]
         public void PlainTextTakesTypingAfterBeingSetToNull()
         {
             var segments = new Segments();

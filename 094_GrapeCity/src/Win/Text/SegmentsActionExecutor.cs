@@ -962,6 +962,7 @@ namespace GrapeCity.Win.Text
         /// </overload>
         public OperationContext EndExecuteAction(ISegmentsAction action, OperationContext operationContext)
         {
+            bool resumed = false;
             try
             {
                 // The action runs after BeginExecuteAction, so it runs with events suspended and
@@ -975,11 +976,16 @@ namespace GrapeCity.Win.Text
                 }
 
                 this.ResumeRaiseEvents();
+                resumed = true;
                 this.NotifySimulatedTextChangingEvent(this.Segments.Text, operationContext);
                 this.NotifyEvents(operationContext);
             }
             finally
             {
+                if (!resumed)
+                {
+                    this.ResumeRaiseEvents();
+                }
                 // 执行动作处理结束后引用计数递减
                 if (this._isActionExecutingRef <= 1)
                 {
