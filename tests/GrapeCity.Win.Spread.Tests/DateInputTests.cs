@@ -33,6 +33,20 @@ namespace GrapeCity.Win.Spread.Tests
         }
 
         [Fact]
+        public void SpinWithoutWrapStopsAtTheFieldLimit()
+        {
+            var dates = new DateTimeEntitySet();
+            var minute = new MinuteEntity(dates);
+            dates.ValidateMode = GrapeCity.Win.Spread.InputMan.CellType.ValidateModeEx.Validate;
+            dates.Value = new DateTime(2020, 1, 1, 10, 58, 0);
+
+            minute.PerformValueSpin(5, false);
+            Assert.Equal(59, minute.Value);
+            minute.PerformValueSpin(5, true);
+            Assert.Equal(4, minute.Value);
+        }
+
+        [Fact]
         public void MonthNameTakesKeysAfterAKeywordPicksAShorterMonth()
         {
             var month = new GrapeCity.Win.Text.KeyEnumSegment(new[]

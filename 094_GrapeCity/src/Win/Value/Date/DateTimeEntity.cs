@@ -489,6 +489,13 @@ namespace GrapeCity.Win.Value.Date
 				value = checked((value - minvalue + increment) % (maxvalue - minvalue + 1) + minvalue);
 			}
 
+			// Without wrap and with nowhere to carry, the value stops at the bound it passed.
+			if (carry != 0 && !wrap && !(CarryEntity != null && CarryEntity.Value != EmptyValue && CarryEntity.Value != InvalidValue && CarryEntity.IsHide == false))
+			{
+				this.UpdateValue(increment < 0 ? minvalue : maxvalue);
+				return false;
+			}
+
 			// Carry goes only to a visible part that already has a real value; otherwise this part
 			// wraps without carrying.
 			if (carry != 0 && CarryEntity != null && CarryEntity.Value != EmptyValue && CarryEntity.Value != InvalidValue && CarryEntity.IsHide == false)
