@@ -217,7 +217,7 @@ namespace GrapeCity.QuaveRen.JpCalendar
 					return eraInfo.EndTime.Day;
 			}
 
-			return GetDaysInMonth(dateTime.Year, dateTime.Month);
+			return System.DateTime.DaysInMonth(dateTime.Year, dateTime.Month);
 		}
 
 		public virtual int GetMinDay(System.DateTime dateTime)

@@ -271,7 +271,7 @@ namespace GrapeCity.Win.Value.Date
         }
         /// <summary>
         /// The day limit only narrows in the era's final month. Otherwise it is the month's real
-        /// length from this calendar.
+        /// Gregorian length.
         /// </summary>
         public virtual int GetMaxDay(DateTime dateTime)
         {
@@ -287,7 +287,7 @@ namespace GrapeCity.Win.Value.Date
                     return eraInfo.EndTime.Day;
                 }
             }
-            return GetDaysInMonth(dateTime.Year, dateTime.Month);
+            return DateTime.DaysInMonth(dateTime.Year, dateTime.Month);
         }
         public virtual int GetMinDay(DateTime dateTime)
         {
