@@ -189,13 +189,14 @@ namespace GrapeCity.Win.Views
         {
             if (string.IsNullOrEmpty(source) || string.IsNullOrEmpty(value))
                 return false;
-            // startIndex is checked against the string length but then used as an element index,
-            // so both agree only when every element is one char.
+            // startIndex counts string chars; the substring from it is split into elements, and
+            // matching then begins at its first element.
             if (startIndex < 0 || startIndex >= source.Length)
                 return false;
 
             List<CharElement> patternElements = StrToCharElements(value);
-            List<CharElement> targetElements = StrToCharElements(source);
+            List<CharElement> targetElements = StrToCharElements(source, startIndex);
+            startIndex = 0;
             // Fails when the pattern holds more elements than remain from startIndex.
             if (patternElements.Count > targetElements.Count - startIndex)
                 return false;
@@ -224,7 +225,8 @@ namespace GrapeCity.Win.Views
                 return false;
 
             List<CharElement> patternElements = StrToCharElements(value);
-            List<CharElement> targetElements = StrToCharElements(source);
+            List<CharElement> targetElements = StrToCharElements(source, startIndex);
+            startIndex = 0;
             if (patternElements.Count > targetElements.Count - startIndex)
                 return false;
             int i = 0;
