@@ -1,6 +1,7 @@
 using System.ComponentModel;
 using System.Drawing;
 using System.Globalization;
+using System.Threading;
 using GrapeCity.Win.Spread.InputMan.CellType;
 using GrapeCity.Win.Views;
 using Xunit;
@@ -38,6 +39,27 @@ namespace GrapeCity.Win.Spread.Tests
             Assert.Equal(Color.Red, read.ForeColor);
             Assert.Equal(Color.Blue, read.BackColor);
             Assert.Equal(TextEffect.Raised, read.TextEffect);
+        }
+
+        [Fact]
+        public void PopupCalculatorKeepsATypedPointUnderACommaCultureAndAPercentOverflowIsAnError()
+        {
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                var processor = new ArithmeticProcessor { UseDecimalDigit = true };
+                foreach (var key in new[] { "1", ".", "5", "*", "2", "=" }) processor.ProcessOperation(key);
+                Assert.Equal(3m, processor.GetInputingValue());
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+
+            var calculator = new ArithmeticProcessor();
+            foreach (char key in "999999999999999*999999999999999%") calculator.ProcessOperation(key.ToString());
+            Assert.Equal(OperandStatus.Error, calculator.Expression[calculator.Expression.Count - 1].Operand.Status);
         }
     }
 }

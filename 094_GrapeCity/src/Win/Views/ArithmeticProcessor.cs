@@ -60,7 +60,7 @@ namespace GrapeCity.Win.Views
 					status = OperandStatus.Normal;
 					try
 					{
-						value = Convert.ToDecimal(this._inputingString, CultureInfo.CurrentCulture);
+						value = Convert.ToDecimal(this._inputingString, CultureInfo.InvariantCulture);
 					}
 					catch
 					{
@@ -185,7 +185,7 @@ namespace GrapeCity.Win.Views
 				result = this.RoundValueToValidLength(result, 15);
 				if (shouldCheckLength)
 				{
-					string text = result.ToString(CultureInfo.CurrentCulture);
+					string text = result.ToString(CultureInfo.InvariantCulture);
 					// The limit counts fifteen digits plus one character each for the point, the
 					// minus sign and a leading "0." zero. For example, "-0.12345678901234" may be
 					// 18 characters long.
@@ -208,11 +208,11 @@ namespace GrapeCity.Win.Views
 			{
 				if (this.UseDecimalDigit)
 				{
-					this._inputingString = ArithmeticView.GetFormatedNumberString(result, this.DecimalDigit);
+					this._inputingString = result.ToString("f" + this.DecimalDigit.ToString(CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
 				}
 				else
 				{
-					this._inputingString = result.ToString(CultureInfo.CurrentCulture);
+					this._inputingString = result.ToString(CultureInfo.InvariantCulture);
 				}
 			}
 			else
@@ -306,7 +306,7 @@ namespace GrapeCity.Win.Views
 			{
 				try
 				{
-					result = Convert.ToDecimal(this._inputingString, CultureInfo.CurrentCulture);
+					result = Convert.ToDecimal(this._inputingString, CultureInfo.InvariantCulture);
 				}
 				catch
 				{
@@ -321,7 +321,7 @@ namespace GrapeCity.Win.Views
 		/// </summary>
 		public decimal RoundValueToValidLength(decimal value, int maxCount)
 		{
-			string text = value.ToString(CultureInfo.CurrentCulture);
+			string text = value.ToString(CultureInfo.InvariantCulture);
 			int num = text.IndexOf(".");
 			if (num != -1)
 			{
@@ -449,8 +449,16 @@ namespace GrapeCity.Win.Views
 					}
 					// Percent is taken of the running value. For example, a running value of 200
 					// with 15 typed gives 30.
-					decimal value = this.ValueItem.Operand.Value * inputingValue / 100m;
-					this.ResetInputingString(value, false, false);
+					try
+					{
+						decimal value = this.ValueItem.Operand.Value * inputingValue / 100m;
+						this.ResetInputingString(value, false, false);
+					}
+					catch (OverflowException)
+					{
+						this.Expression.Add(new ExpressionItem(OperatorType.None, new Operand(ErrorMessage.Overflow)));
+						this.ResetInputingString(null, false, false);
+					}
 				}
 				else
 				{
