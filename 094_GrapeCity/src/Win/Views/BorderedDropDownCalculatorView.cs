@@ -85,9 +85,9 @@ namespace GrapeCity.Win.Views
                     _flatStyle = value;
                     // The calculator gets the same flat style as the border theme, so both parts
                     // match.
-                    DropDownCalculatorView.FlatStyle = value.Value;
+                    DropDownCalculatorView.FlatStyle = value ?? System.Windows.Forms.FlatStyle.Standard;
                     FpUITheme uiTheme = null;
-                    switch (value.Value)
+                    switch (value ?? System.Windows.Forms.FlatStyle.Standard)
                     {
                         case System.Windows.Forms.FlatStyle.Flat:
                             uiTheme = new GrapeCity.Framework.Spread.InputMan.CellType.Views.FlatUITheme();
