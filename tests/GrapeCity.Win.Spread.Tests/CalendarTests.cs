@@ -39,17 +39,6 @@ namespace GrapeCity.Win.Spread.Tests
 
             Assert.Throws<ArgumentException>(() => ((System.Collections.IList)holidays).Add("not a holiday"));
         }
-        [Fact]
-        public void IndexRowsFollowARaisedContentRowCount()
-        {
-            var grid = new GrapeCity.Win.Spread.InputMan.CellType.Grid();
-            grid.Bounds = new System.Drawing.Rectangle(0, 0, 200, 170);
-            grid.LeftWidth = 20;
-            grid.ContentRows = 5;
-            Assert.Equal(170, grid.GetIndexRectangle(5).Bottom);
-            grid.ContentRows = 6;
-            Assert.Equal(170, grid.GetIndexRectangle(6).Bottom);
-        }
 
         [Fact]
         public void HolidaysAfterAnEmptyWeekdaysElementAreReadBack()
@@ -73,5 +62,31 @@ namespace GrapeCity.Win.Spread.Tests
             Assert.Equal("Greenery Day", ((Holiday)loaded[1]).Name);
         }
 
+        [Fact]
+        public void IndexRowsFollowARaisedContentRowCount()
+        {
+            var grid = new GrapeCity.Win.Spread.InputMan.CellType.Grid();
+            grid.Bounds = new System.Drawing.Rectangle(0, 0, 200, 170);
+            grid.LeftWidth = 20;
+            grid.ContentRows = 5;
+            Assert.Equal(170, grid.GetIndexRectangle(5).Bottom);
+            grid.ContentRows = 6;
+            Assert.Equal(170, grid.GetIndexRectangle(6).Bottom);
+        }
+
+        [Fact]
+        public void UnsetFirstDayOfWeekFollowsTheCurrentCulture()
+        {
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal((int)System.DayOfWeek.Monday, GrapeCity.Win.Views.CalendarHelper.SystemFirstDayOfWeek);
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
     }
 }

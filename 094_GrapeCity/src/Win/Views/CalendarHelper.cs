@@ -51,13 +51,12 @@ namespace GrapeCity.Win.Views
         {
             get
             {
-                // The day is re-read only when the culture's LCID changes. A new
-                // DateTimeFormatInfo reports the invariant default, not the current culture's
-                // value.
+                // The day is re-read only when the culture's LCID changes. It is taken from the
+                // current culture's DateTimeFormatInfo.
                 if (LCID != CultureInfo.CurrentCulture.LCID)
                 {
                     LCID = CultureInfo.CurrentCulture.LCID;
-                    DateTimeFormatInfo info = new DateTimeFormatInfo();
+                    DateTimeFormatInfo info = CultureInfo.CurrentCulture.DateTimeFormat;
                     _SystemFirstDayOfWeek = (int)info.FirstDayOfWeek;
                 }
                 return _SystemFirstDayOfWeek;
@@ -1175,9 +1174,13 @@ namespace GrapeCity.Win.Views
         private static IntPtr GetClipHandle(IntPtr Hdc)
         {
             // GetClipRgn needs an existing region to copy into. When the DC has no clip, that
-            // region is left untouched, so an empty rectangle is then reselected.
+            // region is released and a null handle is returned, so no clip is reselected.
             IntPtr oldClip = UnsafeNativeMethods.CreateRectRgn(0, 0, 0, 0);
-            UnsafeNativeMethods.GetClipRgn(Hdc, oldClip);
+            if (UnsafeNativeMethods.GetClipRgn(Hdc, oldClip) == 0)
+            {
+                UnsafeNativeMethods.DeleteObject(oldClip);
+                oldClip = IntPtr.Zero;
+            }
             return oldClip;
         }
 
@@ -1201,7 +1204,8 @@ namespace GrapeCity.Win.Views
                     return;
                 case CombineMode.Complement:
                     newClip = UnsafeNativeMethods.CreateRectRgn(rectangle.Left, rectangle.Top, rectangle.Right, rectangle.Bottom);
-                    UnsafeNativeMethods.InvertRgn(hdc, newClip);
+                    UnsafeNativeMethods.ExtSelectClipRgn(hdc, newClip, UnsafeNativeMethods.RGN_XOR);
+                    UnsafeNativeMethods.IntersectClipRect(hdc, rectangle.Left, rectangle.Top, rectangle.Right, rectangle.Bottom);
                     break;
                 case CombineMode.Exclude:
                     UnsafeNativeMethods.ExcludeClipRect(hdc, rectangle.Left, rectangle.Top, rectangle.Right, rectangle.Bottom);

@@ -117,9 +117,8 @@ namespace GrapeCity.Win.Views {
 
         internal GrapeCity.Win.Calendar.DayOfWeek InternalFirstDayOfWeek {
           get {
-            // NotSet falls back to a new DateTimeFormatInfo, which is the invariant one, so the
-            // current culture has no effect here.
-            return FirstDayOfWeek == GrapeCity.Win.Calendar.DayOfWeek.NotSet ? (GrapeCity.Win.Calendar.DayOfWeek)new DateTimeFormatInfo().FirstDayOfWeek : FirstDayOfWeek;
+            // NotSet falls back to the current culture's first day of the week.
+            return FirstDayOfWeek == GrapeCity.Win.Calendar.DayOfWeek.NotSet ? (GrapeCity.Win.Calendar.DayOfWeek)CultureInfo.CurrentCulture.DateTimeFormat.FirstDayOfWeek : FirstDayOfWeek;
           }
         }
 

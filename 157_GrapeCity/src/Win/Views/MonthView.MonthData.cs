@@ -443,10 +443,9 @@ namespace GrapeCity.Win.Views
             {
                 get
                 {
-                    // NotSet falls back to the FirstDayOfWeek of a freshly constructed
-                    // DateTimeFormatInfo, which is the invariant culture's, not the user's.
+                    // NotSet falls back to the current culture's first day of the week.
                     return FirstDayOfWeek == DayOfWeek.NotSet
-                        ? (DayOfWeek)(new DateTimeFormatInfo()).FirstDayOfWeek
+                        ? (DayOfWeek)CultureInfo.CurrentCulture.DateTimeFormat.FirstDayOfWeek
                         : FirstDayOfWeek;
                 }
             }
