@@ -933,14 +933,11 @@ namespace GrapeCity.Win.Views
 
         protected override void OnScroll(ScrollEventArgs e)
         {
-            if (e.Type == ScrollEventType.ThumbTrack)
+            if (e.Type == ScrollEventType.ThumbTrack && Parent != null && _calendarToolTip != null)
             {
                 // While the thumb is dragged, the tip text is updated only if OnStartTrack created
-                // a tip. Without one the method returns early and does not set Value or raise
-                // Scroll for this drag step.
-                if (Parent == null || _calendarToolTip == null)
-                    return;
-
+                // a tip. Without one the tip update is skipped, but Value is still set and Scroll
+                // is still raised for this drag step.
                 CalendarView view = Parent;
                 if (view.Data.CalendarType == CalendarType.MonthDay)
                 {

@@ -663,9 +663,8 @@ namespace GrapeCity.Win.Views
 			/// </summary>
 			protected override void OnScroll(ScrollEventArgs e)
 			{
-				if (e.Type == ScrollEventType.ThumbTrack)
+				if (e.Type == ScrollEventType.ThumbTrack && Parent != null && Parent is CalendarView && this._calendarToolTip != null)
 				{
-					if (!(Parent != null && Parent is CalendarView) || this._calendarToolTip == null) return;
 					var cal = (CalendarView)Parent;
 					if (cal.Data.CalendarType == CalendarType.MonthDay)
 					{
