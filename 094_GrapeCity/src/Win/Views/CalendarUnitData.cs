@@ -1881,6 +1881,10 @@ namespace GrapeCity.Win.Views
 						}
 						case ItemType.Era:
 						{
+							if (eraInfo == null)
+							{
+								continue;
+							}
 							if (headerItem.Length == 1)
 							{
 								stringBuilder.Append(eraInfo.SymbolEraName);

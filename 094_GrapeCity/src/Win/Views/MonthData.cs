@@ -3469,6 +3469,10 @@ namespace GrapeCity.Win.Views
                             case ItemType.Era:
                             {
                                 EraInfo eraInfo = calendarInfo.Calendar.GetEraInfo(date);
+                                if (eraInfo == null)
+                                {
+                                    break;
+                                }
                                 if (item.Length == 1)
                                 {
                                     text.Append(eraInfo.SymbolEraName);
