@@ -2228,6 +2228,14 @@ namespace GrapeCity.Win.Views
 
                     bg.Render();
                     bg.Dispose();
+                    if (oldEntry != null)
+                    {
+                        oldEntry.Dispose();
+                    }
+                    if (newEntry != null)
+                    {
+                        newEntry.Dispose();
+                    }
 
                     ColorMatrix headerOriginalColorMatrix = new ColorMatrix();
                     ImageAttributes headerOriginalImageAttributes = new ImageAttributes();
@@ -3956,7 +3964,7 @@ namespace GrapeCity.Win.Views
                 // forward timer otherwise. The two differences compare how far the point is past
                 // each edge.
                 if ((rectangle.Y - point.Y) >= (point.X - (rectangle.X + rectangle.Width - 1))
-                    && (rectangle.X - point.X) <= (point.Y - (rectangle.Y + rectangle.Height - 1))) // leftCorner
+                    || (rectangle.X - point.X) > (point.Y - (rectangle.Y + rectangle.Height - 1))) // leftCorner
                 {
                     this._addForOutOfControlTimer.Enabled = false;
                     this._reduceForOutOfControlTimer.Enabled = true;

@@ -711,6 +711,8 @@ namespace GrapeCity.Win.Views
                     }
                     bufGraphicsWhole.Render( );
                     bufGraphicsWhole.Dispose( );
+                    if ( monthItem != null ) monthItem.Dispose( );
+                    if ( yearItem != null ) yearItem.Dispose( );
 
                     ColorMatrix matrixHeader = new ColorMatrix( );
                     ImageAttributes headerAttrib = new ImageAttributes( );
