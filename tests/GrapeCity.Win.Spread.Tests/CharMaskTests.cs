@@ -69,5 +69,18 @@ namespace GrapeCity.Win.Spread.Tests
             Assert.Equal(8, read.CharBoxes.Count);
             Assert.Equal("12345678", read.RecommendedValue);
         }
+
+        [Fact]
+        public void PastingOverALiteralInsertsTheCharactersWhereTheInputStands()
+        {
+            var mask = new GcCharMask();
+            mask.CharBoxes.AddRange(new CharBox[] { new InputBox { AutoSize = false }, new InputBox { AutoSize = false },
+                new LiteralBox { Text = "-", AutoSize = false }, new InputBox { AutoSize = false }, new InputBox { AutoSize = false },
+                new InputBox { AutoSize = false } });
+            mask.Value = "125";
+
+            Assert.True(mask.Editor.SetCharBoxesText(2, 2, "-34"));
+            Assert.Equal("12345", mask.Value);
+        }
     }
 }

@@ -515,13 +515,14 @@ namespace GrapeCity.Win.Views
                         string s2 = FilterTextByFormat(FilterTextByAllowSpace(s1));
                         if (s2.Length > 0)
                         {
-                            // x + len is the insert position, because skipped literal text also
-                            // advanced x.
-                            if (!SetChars(x + len, x + len, s2))
+                            // len is the insert position. It advances only by the characters
+                            // actually inserted.
+                            if (!SetChars(len, len, s2))
                             {
                                 _characters = characters;
                                 return false;
                             }
+                            len += s2.Length;
                             ++num6;
                         }
                         else
@@ -583,7 +584,7 @@ namespace GrapeCity.Win.Views
                         }
                     }
                 }
-                for (int charBoxIndex3 = charBoxIndex2; num8 < text.Length; --charBoxIndex3)
+                for (int charBoxIndex3 = charBoxIndex2; num8 < text.Length && charBoxIndex3 >= 0; --charBoxIndex3)
                 {
                     if (CharBoxes[charBoxIndex3].Inputable)
                     {
