@@ -356,16 +356,19 @@ namespace GrapeCity.Win.Views
                             bool isLeft = true;
                             if (index >= editor.CharBoxes.Count || index < 0)
                             {
-                                ss = selectionEnd;
+                                se = ss = selectionEnd;
 
                             }
-                            while (editor.CharBoxes[index].Inputable == false)
+                            else
                             {
-                                index = isLeft ? index +=1 : index += (-1);
-                                if (index >= editor.CharBoxes.Count) isLeft = false;
-                                if (index < 0) isLeft = true;
+                                while (editor.CharBoxes[index].Inputable == false)
+                                {
+                                    index = isLeft ? index +=1 : index += (-1);
+                                    if (index >= editor.CharBoxes.Count) { isLeft = false; index = editor.CharBoxes.Count - 1; }
+                                    if (index < 0) { isLeft = true; index = 0; }
+                                }
+                                se = ss = editor.CharBoxIndexToSelectionPosition(index, MappingOption.Left);
                             }
-                            se = ss = editor.CharBoxIndexToSelectionPosition(index, MappingOption.Left);
                         }
                     }
                 }
