@@ -141,14 +141,14 @@ namespace GrapeCity.Win.Views
         }
 
         /// <summary>
-        /// Moves the highlight back to the previous index, then restores LastHighlightIndex, which
-        /// the setter had overwritten with the index just left.
+        /// Moves the highlight back to the previous index. LastHighlightIndex then holds the index
+        /// just left, so a second call moves the highlight forward again.
         /// </summary>
         public void RollbackHighLight()
         {
-            int nowHighlightIndex = this.LastHighlightIndex;
+            int nowHighlightIndex = this.CurrentHighlightIndex;
 
-            this.CurrentHighlightIndex = nowHighlightIndex;
+            this.CurrentHighlightIndex = this.LastHighlightIndex;
 
             this.LastHighlightIndex = nowHighlightIndex;
         }
