@@ -1050,7 +1050,7 @@ namespace GrapeCity.Win.Views
             // reported.
             if (ModifiedTextByUIOperationOrMethod)
             {
-                OperatedTextByUIOrMethodEventArgs args = new OperatedTextByUIOrMethodEventArgs(_oldText, this.Text);
+                OperatedTextByUIOrMethodEventArgs args = new OperatedTextByUIOrMethodEventArgs(_oldText, this.Text, _uiOrMethodOperationType);
 
                 OnOperatedTextByUIOperationOrMethod(this, args);
             }
