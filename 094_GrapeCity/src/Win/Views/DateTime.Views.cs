@@ -252,7 +252,10 @@ namespace GrapeCity.Win.Views
 			dropDownCalendar.CalendarTypeChanged -= new EventHandler(this.DropDownCalendar_CalendarTypeChanged);
 			dropDownCalendar.CalendarDimensionsChanging -= new EventHandler(this.DropDownCalendar_CalendarDimensionsChanging);
 			dropDownCalendar.CalendarDimensionsChanged -= new EventHandler(this.DropDownCalendar_CalendarDimensionsChanged);
-			this.UnWireCalendarViewEvents();
+			if (dropDownCalendar.GetCalendarView() != null)
+			{
+				this.UnWireCalendarViewEvents();
+			}
 		}
 		private void SyncDataForDropDownOpening()
 		{
