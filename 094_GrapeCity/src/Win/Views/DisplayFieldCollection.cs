@@ -75,7 +75,9 @@ namespace GrapeCity.Win.Views
         protected override void OnSetComplete(int index, object oldValue, object newValue)
         {
             this.Owner.Children.Remove(oldValue as IElement);
-            this.Owner.Children.Add(newValue as IElement);
+            IElement newElement = newValue as IElement;
+            this.Owner.Children.Add(newElement);
+            this.Owner.Children[newElement] = index;
 
             base.OnSetComplete(index, oldValue, newValue);
 
