@@ -76,7 +76,7 @@ namespace GrapeCity.Win.Views.Documents
 		}
 
 		internal TextInputSelectionCommand(bool causeByCode, bool canBeCanceled, int selectionStart, int selectionEnd, params TextChanging[] changings)
-			: base(causeByCode, changings)
+			: base(causeByCode, canBeCanceled, changings)
 		{
 			SelectionStart = selectionStart;
 			SelectionEnd = selectionEnd;
