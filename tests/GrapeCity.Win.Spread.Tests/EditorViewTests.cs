@@ -2,6 +2,7 @@ using System.Windows.Forms;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views;
 using GrapeCity.Win.Spread.InputMan.CellType;
 using GrapeCity.Win.Views;
+using GrapeCity.Win.Views.Documents;
 using Xunit;
 
 namespace GrapeCity.Win.Spread.Tests
@@ -66,6 +67,21 @@ namespace GrapeCity.Win.Spread.Tests
             Assert.True(GrapeCity.Framework.Spread.InputMan.CellType.StringHelper.PickUpCharacter("a\uff76\uff9e", 1, out start, out length));
             Assert.Equal(1, start);
             Assert.Equal(2, length);
+        }
+
+        [Fact]
+        public void UndoMergesAdjacentChangingsAndAReplaceBeforeADeleteMovesItsStart()
+        {
+            var merged = Undo.MergeChangings(new[] { new TextInputCommand.TextChanging(0, 0, "a"), new TextInputCommand.TextChanging(1, 0, "b") });
+            Assert.Equal("ab", merged.Text);
+
+            // a deletion of "cd" at 5, then "ab" replaced just before it: the one undo step starts at 3
+            var undo = new Undo();
+            undo.Push(UndoActionType.Delete, 5, 2, "cd");
+            undo.Push(UndoActionType.Replace, 3, 2, "ab");
+            UndoAction step = undo.Pop();
+            Assert.Equal(3, step.Start);
+            Assert.Equal("abcd", step.Text);
         }
     }
 }

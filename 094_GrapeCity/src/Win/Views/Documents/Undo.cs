@@ -109,11 +109,11 @@ namespace GrapeCity.Win.Views.Documents
             resultStart = changings[0].Start;
             resultLength = changings[0].Length;
             resultText = changings[0].Text;
-            // resultEnd stays at resultStart and is never widened, so later changings are tested
-            // only against the first start.
-            int resultEnd = resultStart;
+            // resultEnd is the end of the merged text, recomputed before each changing is tested.
+            int resultEnd;
             for( i = 1; i < n; i++ )
             {
+                resultEnd = resultStart + ( resultText == null ? 0 : resultText.Length );
                 int currentStart = changings[i].Start;
                 // Changings with null text are skipped without ending the merge.
                 if( changings[i].Text != null )
@@ -285,6 +285,7 @@ namespace GrapeCity.Win.Views.Documents
                             {
                                 uaLast.Action = UndoActionType.Replace;
                                 uaLast.Text = uaNew.Text + uaLast.Text;
+                                uaLast.Start = uaNew.Start;
                                 uaLast.Length = uaNew.Length;
                                 return true;
                             }

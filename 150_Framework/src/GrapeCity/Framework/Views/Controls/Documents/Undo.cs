@@ -89,10 +89,10 @@ namespace GrapeCity.Framework.Views.Controls.Documents {
 				index = changing[0].Start;
 				length = changing[0].Length;
 				text = changing[0].Text;
-				// end begins equal to index and is never moved, so the continue and break tests
-				// compare against the first start only.
-				int end = index;
+				// end is the end of the merged text, recomputed before each change is tested.
+				int end;
 				for (int i = 1, count = changing.Length; i < count; i++) {
+					end = index + (text == null ? 0 : text.Length);
 					int start = changing[i].Start;
 					if (changing[i].Text == null) continue;
 					if (start > index && start < end) continue;
@@ -212,6 +212,7 @@ namespace GrapeCity.Framework.Views.Controls.Documents {
                                 } else if (before.Start == after.Start + after.Length) {
                                     before.Action = UndoActionKind.Delete;
                                     before.Text = after.Text + before.Text;
+                                    before.Start = after.Start;
                                     before.Length = after.Length;
                                     return true;
                                 }

@@ -55,17 +55,18 @@ namespace GrapeCity.Framework.Views.Controls.Documents
             start = changings[0].Start;
             length = changings[0].Length;
             text = changings[0].Text;
-            int firstStart = start;
+            int end;
             for (int count = changings.Length, k = 1; k < count; k++)
             {
+                end = start + (text == null ? 0 : text.Length);
                 int i = changings[k].Start;
                 if (changings[k].Text != null)
                 {
-                    // Entries with null Text are skipped. An entry starting after firstStart ends
-                    // the merge, and so does one ending before the current start.
-                    if (i <= start || i >= firstStart)
+                    // Entries with null Text are skipped. An entry starting after the end of the
+                    // merged text ends the merge, and so does one ending before the current start.
+                    if (i <= start || i >= end)
                     {
-                        if (i > firstStart)
+                        if (i > end)
                             break;
                         if (i < start)
                         {
@@ -239,6 +240,7 @@ namespace GrapeCity.Framework.Views.Controls.Documents
                             {
                                 undoPrev.Action = ChangeKind.d;
                                 undoPrev.Text = undoNext.Text + undoPrev.Text;
+                                undoPrev.Start = undoNext.Start;
                                 undoPrev.Length = undoNext.Length;
                                 return true;
                             }

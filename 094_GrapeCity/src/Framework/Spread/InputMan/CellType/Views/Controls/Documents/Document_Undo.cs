@@ -135,7 +135,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls.Documents
 
         /// <summary>
         /// Folds a sequence of changes into one. It stops at the first change that starts past the
-        /// first change's start, or that ends before the merged start.
+        /// end of the merged text, or that ends before the merged start.
         /// </summary>
         public static TextChanging MergeChangings(params TextChanging[] changings)
         {
@@ -151,9 +151,10 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls.Documents
             length = changings[0].Length;
             text = changings[0].Text;
 
-            int correspondEnd = start;
+            int correspondEnd;
             for (int i = 1, end = changings.Length; i < end; i++)
             {
+                correspondEnd = start + (text == null ? 0 : text.Length);
                 int currentStart = changings[i].Start;
                 if (changings[i].Text == null)
                     continue;
@@ -332,6 +333,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls.Documents
                             {
                                 uaLast.Action = UndoActionType.Replace;
                                 uaLast.Text = uaNew.Text + uaLast.Text;
+                                uaLast.Start = uaNew.Start;
                                 uaLast.Length = uaNew.Length;
                                 return true;
                             }
