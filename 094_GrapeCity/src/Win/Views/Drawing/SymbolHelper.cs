@@ -432,6 +432,7 @@ namespace GrapeCity.Win.Views.Drawing; using SolidPen = GrapeCity.Framework.Spre
  // The direction index is moved into the enum's direction bits by shifting it left 8. Index 0 is
  // Arrow (left), 1 is Up, 2 is Right and 3 is Down. Odd indexes are vertical, which is why callers
  // test direction % 2.
+ SolidBrush brush = new SolidBrush(color);
  switch ((ButtonSymbols)(direction << 8))
  {
  case ButtonSymbols.Arrow:
@@ -439,21 +440,21 @@ namespace GrapeCity.Win.Views.Drawing; using SolidPen = GrapeCity.Framework.Spre
  // and 7 tall, with the tip on the left and a box of (depth+1) by (2·depth+1).
  for (int j = 0; j <= depth; j++)
  {
- graphics.FillRectangle(new SolidBrush(color), new Rectangle(new Point(x + j, y + depth - j), new Size(1, (j + j) + 1)));
+ graphics.FillRectangle(brush, new Rectangle(new Point(x + j, y + depth - j), new Size(1, (j + j) + 1)));
  }
  break;
 
  case ButtonSymbols.Up:
  for (int k = 0; k <= depth; k++)
  {
- graphics.FillRectangle(new SolidBrush(color), new Rectangle(new Point(x + depth - k, y + k), new Size((k + k) + 1, 1)));
+ graphics.FillRectangle(brush, new Rectangle(new Point(x + depth - k, y + k), new Size((k + k) + 1, 1)));
  }
  break;
 
  case ButtonSymbols.Right:
  for (int i = 0; i <= depth; i++)
  {
- graphics.FillRectangle(new SolidBrush(color), new Rectangle(new Point(x + depth - i, y + depth - i), new Size(1, (i + i) + 1)));
+ graphics.FillRectangle(brush, new Rectangle(new Point(x + depth - i, y + depth - i), new Size(1, (i + i) + 1)));
  }
  break;
 
@@ -462,10 +463,11 @@ namespace GrapeCity.Win.Views.Drawing; using SolidPen = GrapeCity.Framework.Spre
  {
  // Each row shrinks by 2 and is indented by 1, so the widest row (2·depth+1) is on top and the tip
  // is at the bottom.
- graphics.FillRectangle(new SolidBrush(color), new Rectangle(new Point(x + l, y + l), new Size((depth + depth) - (l + l) + 1, 1)));
+ graphics.FillRectangle(brush, new Rectangle(new Point(x + l, y + l), new Size((depth + depth) - (l + l) + 1, 1)));
  }
  break;
  }
+ brush.Dispose();
  }
  private static void DrawArrowLine(Graphics paraGraphics, int paraX, int paraY, int paraLen, int paraD, Boolean paraTopBottom, Color paraColor)
  {
