@@ -838,6 +838,11 @@ namespace GrapeCity.Win.Views.Drawing
 
 						if (x > textSize.Width)
 						{
+							if (length - startIndex <= UniscribeMeasureAPILimit)
+							{
+								textContext.Dispose();
+								break;
+							}
 							//指定された位置20480文字に計算が達していない場合、最大の20480文字までで切れるので、分割してインデックスをずらして計算する
 							var attributes = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.Text.GetLogicalAttributes(textContext);
 							var widths = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.Text.GetLogicalWidths(textContext);
