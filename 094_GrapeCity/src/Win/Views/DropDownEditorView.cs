@@ -218,7 +218,8 @@ namespace GrapeCity.Win.Views
 		protected override bool CanShowTouchToolBarWhenTap()
 		{
 			System.Windows.Forms.Control control = Container as System.Windows.Forms.Control;
-			var editBase = OwnerElement.Container as EditBase;
+			IElement ownerElement = OwnerElement;
+			var editBase = ownerElement != null ? ownerElement.Container as EditBase : null;
 			if (control == null || editBase == null)
 			{
 				return false;
