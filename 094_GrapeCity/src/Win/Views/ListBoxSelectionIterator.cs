@@ -744,7 +744,8 @@ namespace GrapeCity.Win.Views
                 case Keys.Shift:
                     if (CurrentIndex == index)
                     {
-                        // A Shift click on the focused entry starts from the existing selection.
+                        // A Shift click on the focused entry starts from the existing selection, which is
+                        // trimmed below so the range replaces it.
                         MouseSelectingIndices.AddRange(SelectedIndices);
                     }
 
@@ -754,6 +755,7 @@ namespace GrapeCity.Win.Views
                     foreach (int i in SelectedIndices)
                     {
                         SetHighlight(i, false);
+                        MouseSelectingIndices.Remove(i);
                     }
 
                     // Without an anchor the range shrinks to the pressed entry alone.
