@@ -722,6 +722,8 @@ namespace GrapeCity.Win.Views
             graphics.TranslateTransform(-this.InnerRectangle.X, -this.InnerRectangle.Y);
             graphics.TranslateTransform(-this.Location.X, -this.Location.Y);
             graphics.Clip = clip;
+            clip.Dispose();
+            graphics.Dispose();
         }
 
         /// <summary>
@@ -1217,6 +1219,10 @@ namespace GrapeCity.Win.Views
             for (int i = 0; i < _dirtyItems.Count; i++)
             {
                 int index = _dirtyItems[i];
+                if (index >= this.Items.Count)
+                {
+                    continue;
+                }
                 DrawItem(index, e, GetItemRectangle(index));
                 this.Items[index].Dirty = false;
             }
