@@ -648,7 +648,7 @@ namespace GrapeCity.Win.Views
             int curIndex = this.View.ListData.ListSelector.CurrentIndex;
             if (e.VerticalRollSteps > 0) // scroll down
             {
-                    roll = curIndex;
+                    roll = curIndex < 0 ? 0 : curIndex;
                 for (int i = roll; i < count; i++)
                 {
                     ListItem item = listItems[i];
