@@ -882,14 +882,14 @@ namespace GrapeCity.Win.Views
 				Size size;
 
 				// A width of -1 means the cache is stale. The first call after invalidation fills
-				// the cache but still returns Size.Empty. Only the next call returns the real
-				// size.
+				// the cache and returns the computed size. Without a list it returns Size.Empty.
 				if (_logicSize.Width < 0)
 				{
 					if (ListData != null)
 					{
 						//get the logic size of list which exceed the viewport's height
 						_logicSize = GetActualLogicSize();
+						return _logicSize;
 					}
 
 					return Size.Empty;
