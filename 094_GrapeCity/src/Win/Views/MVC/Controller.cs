@@ -291,12 +291,11 @@ namespace GrapeCity.Win.Views.MVC
             OnMouseWheel( module, arguments );
         }
         /// <summary>
-        /// MouseEnter is routed to OnMouseHover, so an override of OnMouseEnter is not reached
-        /// through this interface.
+        /// MouseEnter is routed to OnMouseEnter.
         /// </summary>
         void IController.MouseEnter( INotifyObject module, EventArgs arguments )
         {
-            OnMouseHover( module, arguments );
+            OnMouseEnter( module, arguments );
         }
         void IController.MouseHover( INotifyObject module, EventArgs arguments )
         {
@@ -339,12 +338,11 @@ namespace GrapeCity.Win.Views.MVC
             return NonclientHitTest( point );
         }
         /// <summary>
-        /// GestureNotify is routed to OnGestureBegin, so an override of OnGestureNotify is not
-        /// reached through this interface.
+        /// GestureNotify is routed to OnGestureNotify.
         /// </summary>
         void IController.GestureNotify( INotifyObject module, GestureEventArgs arguments )
         {
-            OnGestureBegin( module, arguments );
+            OnGestureNotify( module, arguments );
         }
         void IController.GestureBegin( INotifyObject module, GestureEventArgs arguments )
         {
