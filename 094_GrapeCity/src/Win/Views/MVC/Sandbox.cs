@@ -85,12 +85,13 @@ namespace GrapeCity.Win.Views.MVC
                     if (value != null)
                         this.Specialities.Add(value);
 
-                    // Runs even when the new view is null, in which case this line throws.
-                    _view.Context = _context;
+                    // Skipped when the new view is null.
+                    if (_view != null)
+                        _view.Context = _context;
 
                     // The view's Module setter asks the context for a full refresh, so the context
                     // has to be set first.
-                    if (Module != null)
+                    if (Module != null && _view != null)
                         _view.Module = Module;
 
                     if (Controller != null)
@@ -107,9 +108,10 @@ namespace GrapeCity.Win.Views.MVC
                 if (_controller != value)
                 {
                     _controller = value;
-                    _controller.Owner = this;
+                    if (_controller != null)
+                        _controller.Owner = this;
 
-                    if (View != null)
+                    if (View != null && Controller != null)
                         Controller.View = View;
                 }
             }
@@ -276,9 +278,9 @@ namespace GrapeCity.Win.Views.MVC
 
             public virtual void MouseDown(MouseEventArgs arguments, ElementMessageContext context)
             {
-                // Computed before the null checks, so it needs the sandbox and its controller to
-                // exist; a hit in the non-client area leaves focus alone and skips the repaint.
-                bool hitVisibleArea = !this._sandBox.Controller.NonclientHitTest(this._sandBox.PointToElement(arguments.Location));
+                // False when the sandbox or its controller is missing; a hit in the non-client
+                // area leaves focus alone and skips the repaint.
+                bool hitVisibleArea = this._sandBox != null && this._sandBox._controller != null && !this._sandBox.Controller.NonclientHitTest(this._sandBox.PointToElement(arguments.Location));
 
                 bool notifyController = false;
 
