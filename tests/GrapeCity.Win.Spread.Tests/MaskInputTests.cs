@@ -26,5 +26,14 @@ namespace GrapeCity.Win.Spread.Tests
             Assert.Equal("1234567", editor.Value);
             Assert.Equal("123-4567", editor.Text);
         }
+
+        [Fact]
+        public void PasswordRevelationModeChangesOnAnEditorWithoutRevealButton()
+        {
+            var editor = new MaskEditor();
+            editor.PasswordRevelationMode = PasswordRevelationMode.ShowEyeButton;
+            editor.PasswordRevelationMode = PasswordRevelationMode.None;
+            Assert.Equal(PasswordRevelationMode.None, editor.PasswordRevelationMode);
+        }
     }
 }

@@ -188,7 +188,7 @@ namespace GrapeCity.Win.Views
 
       if (this.PasswordRevelationMode == PasswordRevelationMode.ShowEyeButton)
       {
-        this.RevealButtonContainer.HideRevealButton();
+        this.RevealButtonContainer?.HideRevealButton();
       }
     }
 
@@ -486,7 +486,7 @@ namespace GrapeCity.Win.Views
 
           if (this._passwordRevelationMode != PasswordRevelationMode.ShowEyeButton)
           {
-            this.RevealButtonContainer.HideRevealButton();
+            this.RevealButtonContainer?.HideRevealButton();
           }
         }
       }
