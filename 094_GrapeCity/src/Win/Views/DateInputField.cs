@@ -376,7 +376,8 @@ namespace GrapeCity.Win.Views
                         int num7 = Math.Max(0, (num + selectionLength) - str.Length);
                         // The second piece starts where the first ends, measured in the same font.
                         int x = string.IsNullOrEmpty(str) ? 0 : new MeasuredTextSizeCache(str, this.Font).Size.Width;
-                        Font font = this.Font.Underline ? this.Font : FontHelper.CreateFont(this.Font, this.Font.Style | FontStyle.Underline);
+                        using Font createdFont = this.Font.Underline ? null : FontHelper.CreateFont(this.Font, this.Font.Style | FontStyle.Underline);
+                        Font font = createdFont ?? this.Font;
                         SafeFontHandle safeFont = new SafeFontHandle(font);
                         IntPtr prevObject = graphics.SelectObject(safeFont.Handle);
                         Color oldColor = graphics.SetForegroundColor(GetRenderedRecommendedValueForeColor());
@@ -398,7 +399,8 @@ namespace GrapeCity.Win.Views
                         int num3 = Math.Min(num, str.Length);
                         int num4 = Math.Min(num + selectionLength, str.Length);
                         int num5 = 0;
-                        Font font = this.Font.Underline ? this.Font : FontHelper.CreateFont(this.Font, this.Font.Style | FontStyle.Underline);
+                        using Font createdFont = this.Font.Underline ? null : FontHelper.CreateFont(this.Font, this.Font.Style | FontStyle.Underline);
+                        Font font = createdFont ?? this.Font;
                         SafeFontHandle safeFont = new SafeFontHandle(font);
                         IntPtr prevObject = graphics.SelectObject(safeFont.Handle);
                         Color oldColor = graphics.SetForegroundColor(GetRenderedRecommendedValueForeColor());

@@ -356,7 +356,8 @@ namespace GrapeCity.Win.Views
                 }
                 // The recommendation is drawn underlined, reusing Font when it already has an
                 // underline.
-                Font drawFont = Font.Underline ? Font : FontHelper.CreateFont(Font, Font.Style | FontStyle.Underline);
+                using Font createdFont = Font.Underline ? null : FontHelper.CreateFont(Font, Font.Style | FontStyle.Underline);
+                Font drawFont = createdFont ?? Font;
                 var safeFont = new SafeFontHandle(drawFont);
                 var oldObj = deviceContext.SelectObject(safeFont.Handle);
                 var oldColor = deviceContext.SetForegroundColor(GetRenderedRecommendedValueForeColor());

@@ -657,7 +657,8 @@ namespace GrapeCity.Win.Views
 
                 // The base font is reused when it is already underlined; otherwise an underlined
                 // copy is made so suggested characters stand apart from typed ones.
-                Font recommendedFont = this.Font.Underline ? this.Font : FontHelper.CreateFont(this.Font, this.Font.Style | FontStyle.Underline);
+                using Font createdRecommendedFont = this.Font.Underline ? null : FontHelper.CreateFont(this.Font, this.Font.Style | FontStyle.Underline);
+                Font recommendedFont = createdRecommendedFont ?? this.Font;
                 using SafeFontHandle recommendedGdiFont = new SafeFontHandle(recommendedFont);
                 Color recommendedGdiColor = this.GetRenderedRecommendedValueForeColor();
                 for (int i = 0; i < textRanges.Length; i++)

@@ -609,8 +609,9 @@ namespace GrapeCity.Win.Views
 					int pEnd = Math.Max(0, selStart + selLength - d.Length);
 					int sw = string.IsNullOrEmpty(d) ? 0 : new MeasuredTextSizeCache(d, Font).Size.Width;
 
-					System.Drawing.Font newFont = Font.Underline ? Font
+					using System.Drawing.Font createdFont = Font.Underline ? null
 						: FontHelper.CreateFont(Font, Font.Style | System.Drawing.FontStyle.Underline);
+					System.Drawing.Font newFont = createdFont ?? Font;
 
 					using (SafeFontHandle fontInDisplayValue = new SafeFontHandle(newFont))
 					{
