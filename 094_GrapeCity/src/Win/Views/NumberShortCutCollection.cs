@@ -61,7 +61,7 @@ namespace GrapeCity.Win.Views
 			}
 			set
 			{
-				if (!Enum.IsDefined(typeof(KeyActions), value))
+				if (!IsValidAction(value))
 				
 					throw new InvalidEnumArgumentException("value", (int)value, typeof(KeyActions));
 				
