@@ -499,8 +499,8 @@ namespace GrapeCity.Win.Views
                 switch (this.ToolBarDockPosition)
                 {
                     case GrapeCity.Win.Spread.InputMan.CellType.ToolBarDockPositionStyle.Top:
-                        // The Top and Left cases do not set the host's location. They rely on it
-                        // staying at the origin.
+                        // The Top and Left cases place the host at the origin.
+                        this._toolStripHost.Location = new Point(0, 0);
                         this._toolStripHost.Size = new Size(this.Width, this.InnerToolStrip.Height);
                         this.InnerToolStrip.LayoutStyle = ToolStripLayoutStyle.HorizontalStackWithOverflow;
                         this.InnerToolStrip.Dock = DockStyle.Top;
@@ -511,6 +511,7 @@ namespace GrapeCity.Win.Views
                     case GrapeCity.Win.Spread.InputMan.CellType.ToolBarDockPositionStyle.Left:
                         this.InnerToolStrip.LayoutStyle = ToolStripLayoutStyle.VerticalStackWithOverflow;
                         this.InnerToolStrip.Dock = DockStyle.Left;
+                        this._toolStripHost.Location = new Point(0, 0);
                         this._toolStripHost.Size = new Size(this.InnerToolStrip.Width, this.Height);
                         this._border.Location = new Point(this.InnerToolStrip.Width, 0);
                         this._border.Size = new Size(this.Width - this.InnerToolStrip.Width, this.Height);
