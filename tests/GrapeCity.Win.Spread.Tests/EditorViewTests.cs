@@ -83,5 +83,22 @@ namespace GrapeCity.Win.Spread.Tests
             Assert.Equal(3, step.Start);
             Assert.Equal("abcd", step.Text);
         }
+
+        private class FixedRoller : Roller
+        {
+            public int Distance;
+            protected override int GetVerticalDistance() { return Distance; }
+            public void Tick() { OnTick(); }
+        }
+
+        [Fact]
+        public void NonSmoothRollGoesUpForANegativeDistance()
+        {
+            var roller = new FixedRoller { Distance = -7, VerticalStepSpace = 10, VerticalSmooth = false, HorizontalRollEnabled = false };
+            int steps = 0;
+            roller.Roll += (sender, e) => steps = e.VerticalRollSteps;
+            roller.Tick();
+            Assert.Equal(-1, steps);
+        }
     }
 }

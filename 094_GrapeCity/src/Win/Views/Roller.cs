@@ -86,7 +86,7 @@ namespace GrapeCity.Win.Views
                 {
                     // Non-smooth mode rounds away from zero on every tick: 7 with a step space of
                     // 10 gives 1, and -7 gives -1. Any nonzero distance rolls at least one step.
-                    horizontalRollSteps = GetHorizontalDistance() / HorizontalStepSpace + ((GetHorizontalDistance() % HorizontalStepSpace) != 0 ? 1 : 0);
+                    horizontalRollSteps = GetHorizontalDistance() / HorizontalStepSpace + Math.Sign(GetHorizontalDistance() % HorizontalStepSpace);
                 }
             }
             int verticalRollSteps = 0;
@@ -108,7 +108,7 @@ namespace GrapeCity.Win.Views
                 }
                 else
                 {
-                    verticalRollSteps = GetVerticalDistance() / VerticalStepSpace + ((GetVerticalDistance() % VerticalStepSpace) != 0 ? 1 : 0);
+                    verticalRollSteps = GetVerticalDistance() / VerticalStepSpace + Math.Sign(GetVerticalDistance() % VerticalStepSpace);
                 }
             }
             // Ticks with no step on either axis raise no event.
