@@ -232,7 +232,8 @@ namespace GrapeCity.Win.Views
                     }
                     // Adding Items.Count before the modulo keeps a negative offset from yielding a
                     // negative index, for example (0 + 12 - 1) % 12 = 11.
-                    _selectedIndex = (_selectedIndex + Items.Count + offset) % Items.Count;
+                    _selectedIndex = _loop ? (_selectedIndex + Items.Count + offset) % Items.Count
+                        : Math.Max(0, Math.Min(Items.Count - 1, _selectedIndex + offset));
                 }
                 else
                 {
@@ -679,19 +680,21 @@ namespace GrapeCity.Win.Views
         }
 
         /// <summary>
-        /// Matches by text, so with duplicate labels the first one wins; if none matches it falls
-        /// back to row 3.
+        /// Matches by text, so with duplicate labels the one nearest the middle row wins; if none
+        /// matches it falls back to row 3.
         /// </summary>
         private int GetSelectedIndexInVisableItems()
         {
+            var middle = ScrollField.VISABLECOUNT / 2 + 1;
+            var found = -1;
             for (var i = 0; i < VisableItems.Count; i++)
             {
-                if (VisableItems[i] == Items[_selectedIndex])
+                if (VisableItems[i] == Items[_selectedIndex] && (found < 0 || Math.Abs(i - middle) < Math.Abs(found - middle)))
                 {
-                    return i;
+                    found = i;
                 }
             }
-            return ScrollField.VISABLECOUNT / 2 + 1;
+            return found < 0 ? middle : found;
         }
     }
 }
