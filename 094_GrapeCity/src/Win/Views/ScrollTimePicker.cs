@@ -65,11 +65,11 @@ namespace GrapeCity.Win.Views
 
         protected override void InitVlues()
         {
-            // This reads the DateTime getter, which itself reads the columns. It depends on the
+            // This reads the stored value directly rather than the columns. It depends on the
             // base class having filled ScrollFields before this runs.
-            ScrollFields[0].Value = DateTime.Hour.ToString();
-            ScrollFields[1].Value = DateTime.Minute.ToString();
-            ScrollFields[2].Value = DateTime.Second.ToString();
+            ScrollFields[0].Value = _dateTime.Hour.ToString();
+            ScrollFields[1].Value = _dateTime.Minute.ToString();
+            ScrollFields[2].Value = _dateTime.Second.ToString();
         }
 
         /// <summary>
