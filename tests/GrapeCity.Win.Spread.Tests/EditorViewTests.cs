@@ -61,15 +61,6 @@ namespace GrapeCity.Win.Spread.Tests
         }
 
         [Fact]
-        public void HalfWidthVoicedKanaAfterAnotherCharIsPickedAsOneCharacter()
-        {
-            int start, length;
-            Assert.True(GrapeCity.Framework.Spread.InputMan.CellType.StringHelper.PickUpCharacter("a\uff76\uff9e", 1, out start, out length));
-            Assert.Equal(1, start);
-            Assert.Equal(2, length);
-        }
-
-        [Fact]
         public void UndoMergesAdjacentChangingsAndAReplaceBeforeADeleteMovesItsStart()
         {
             var merged = Undo.MergeChangings(new[] { new TextInputCommand.TextChanging(0, 0, "a"), new TextInputCommand.TextChanging(1, 0, "b") });
@@ -82,6 +73,15 @@ namespace GrapeCity.Win.Spread.Tests
             UndoAction step = undo.Pop();
             Assert.Equal(3, step.Start);
             Assert.Equal("abcd", step.Text);
+        }
+
+        [Fact]
+        public void TrackedChangeEndsTheSamePrefixAtTheFirstDifference()
+        {
+            var tracker = new TextChangedTracker("abcd", 4, 0);
+            tracker.Update("xbcd", 4, 0);
+            Assert.Equal("abcd", tracker.ChangedOldText);
+            Assert.Equal("xbcd", tracker.ChangedNewText);
         }
 
         private class FixedRoller : Roller
@@ -99,6 +99,15 @@ namespace GrapeCity.Win.Spread.Tests
             roller.Roll += (sender, e) => steps = e.VerticalRollSteps;
             roller.Tick();
             Assert.Equal(-1, steps);
+        }
+
+        [Fact]
+        public void HalfWidthVoicedKanaAfterAnotherCharIsPickedAsOneCharacter()
+        {
+            int start, length;
+            Assert.True(GrapeCity.Framework.Spread.InputMan.CellType.StringHelper.PickUpCharacter("a\uff76\uff9e", 1, out start, out length));
+            Assert.Equal(1, start);
+            Assert.Equal(2, length);
         }
     }
 }

@@ -101,11 +101,14 @@ namespace GrapeCity.Win.Views
                 int left = _changedPosition == -1 ? boundary : Math.Min(_changedPosition, boundary);
                 for (int i = 0; i < left; ++i)
                 {
-                    // Matches are counted rather than stopping at the first mismatch, so a
-                    // mismatch inside the range does not end the prefix.
+                    // Matches are counted up to the first mismatch, which ends the prefix.
                     if (oldText[i] == newText[i])
                     {
                         ++sameCount;
+                    }
+                    else
+                    {
+                        break;
                     }
                 }
                 // 後方位置
@@ -120,6 +123,10 @@ namespace GrapeCity.Win.Views
                     if (oldText[oldText.Length - 1 - i] == newText[newText.Length - 1 - i])
                     {
                         ++sameCount2;
+                    }
+                    else
+                    {
+                        break;
                     }
                 }
                 _changedPosition = sameCount;
