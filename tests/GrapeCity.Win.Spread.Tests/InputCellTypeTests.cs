@@ -210,6 +210,16 @@ namespace GrapeCity.Win.Spread.Tests
             Assert.Equal(new TimeSpan(3, 12, 30, 0), sheet.Cells[0, 0].Value);
             Assert.Throws<ArgumentOutOfRangeException>(() => cellType.MinValue = TimeSpan.FromDays(11));
         }
+
+        [Fact]
+        public void TimeSpanDayFieldTakesTheDaysOfANegativeSpan()
+        {
+            var field = new GrapeCity.Win.Views.TimeSpanDayField();
+            TimeSpan? value = new TimeSpan(-3, -4, 0, 0);
+            field.AssignValue(ref value);
+            Assert.Equal(3, field.Value);
+            Assert.Equal(TimeSpan.FromHours(-4), value);
+        }
     
         [Fact]
         public void TextBoxCellTypeDropDownSettingsCloneApartAndKeepThroughSerialization()

@@ -452,7 +452,7 @@ namespace GrapeCity.Win.Views
 
 				// Stores the magnitude only. For example, -3 days is kept as 3, with the sign held
 				// elsewhere.
-				if (decimalPart >= MinValue && decimalPart <= MaxValue)
+				if (Math.Abs(decimalPart) >= MinValue && Math.Abs(decimalPart) <= MaxValue)
 					_segment.Update(Math.Abs(decimalPart));
 				else
 					throw new ArgumentOutOfRangeException();
