@@ -76,7 +76,7 @@ namespace GrapeCity.Win.Views
                     if (index < 0 || index > 12)
                     {
                         // Switching to fiscal years scrolls back one year, and switching to
-                        // Gregorian scrolls forward one year, when a view is attached.
+                        // Gregorian scrolls forward one year; without a view, Value moves instead.
                         if (base.CalendarYear == CalendarYear.Fiscal)
                         {
                             //bug441653:[InputMan]西暦とカレンダー年が異なる場合にCalendarの年数を数える方法で"年度"を選択すると正しく表示できない
@@ -95,6 +95,7 @@ namespace GrapeCity.Win.Views
                                 {
                                     value2 = this.MinDate;
                                 }
+                                this.Value = value2;
                             }
                         }
                         else
@@ -115,6 +116,7 @@ namespace GrapeCity.Win.Views
                                 {
                                     value2 = this.MaxDate;
                                 }
+                                this.Value = value2;
                             }
                         }
                     }

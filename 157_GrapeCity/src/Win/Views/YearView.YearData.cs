@@ -110,8 +110,8 @@ namespace GrapeCity.Win.Views
                                 }
                                 else
                                 {
-                                    // When the data is not attached to a view, the result is
-                                    // computed but not stored.
+                                    // When the data is not attached to a view, Value itself
+                                    // moves back one year.
                                     DateTime current = (DateTime)Value;
                                     try
                                     {
@@ -121,6 +121,7 @@ namespace GrapeCity.Win.Views
                                     {
                                         current = MinDate;
                                     }
+                                    Value = current;
                                 }
                             }
                             else
@@ -143,6 +144,7 @@ namespace GrapeCity.Win.Views
                                     {
                                         current = MaxDate;
                                     }
+                                    Value = current;
                                 }
                             }
                         }
