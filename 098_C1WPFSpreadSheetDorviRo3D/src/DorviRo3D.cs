@@ -227,10 +227,9 @@ namespace C1.WPF.SpreadSheet.DorviRo3D
 			_view = GetTemplateChild("view") as Chart3DView;
 			if (_view != null)
 			{
-				// Assigning the same value does not raise CanvasChanged. A canvas the view already
-				// had before this handler was attached is therefore not passed to _view3D by this
-				// line.
-				_view.Canvas = _view.Canvas;
+				// A canvas the view already had before the handler below was attached is passed
+				// to _view3D here.
+				_view3D.Canvas = _view.Canvas;
 				// From now on, each new canvas in the view is handed to View3D, which Render
 				// needs.
 				_view.CanvasChanged += (s, e) => _view3D.Canvas = _view.Canvas;
@@ -533,7 +532,7 @@ namespace C1.WPF.SpreadSheet.DorviRo3D
             {
                 newLegend.Chart = chart;
                 if (chart.legendContainer != null)
-                    chart.legendContainer.Content = newLegend;
+                    chart.UpdateLegendPosition();
             }
 		}
 
