@@ -282,7 +282,7 @@ namespace C1.WPF.SpreadSheet.DorviRo3D
             // The wireframe contour type shows only lines, so the face is not drawn.
             if (ct != Chart3DType.SurfaceWireframeContour)
             {
-                list.Add(new PathProjection(data, stroke, fill, zorder + 0.001));
+                list.Add(new PathProjection(data, stroke, fill, zIndex));
             }
             double value1 = Point1._c;
             double value2 = Point2._c;
