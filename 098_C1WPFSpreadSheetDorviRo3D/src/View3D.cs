@@ -219,7 +219,8 @@ namespace C1.WPF.SpreadSheet.DorviRo3D
 
                     // Handlers stay attached to each canvas assigned here, so every size change of
                     // that canvas raises Render.
-                    _canvas.SizeChanged += (s, e) => { OnRender(); };
+                    if (_canvas != null)
+                        _canvas.SizeChanged += (s, e) => { OnRender(); };
                 }
             }
         }
