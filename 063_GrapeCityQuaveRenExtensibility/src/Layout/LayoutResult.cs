@@ -190,11 +190,11 @@ namespace GrapeCity.QuaveRen.Extensibility.Layout
 		}
 
 		/// <summary>
-		/// The area is dropped, so the returned result always has a null LayoutArea.
+		/// Sets the range of contents of the result.
 		/// </summary>
 		public LayoutResult SetRange(ContentRange range)
 		{
-			return new LayoutResult(range, LayoutStatus, ActualSize);
+			return new LayoutResult(area, range, LayoutStatus, ActualSize);
 		}
 
 		#endregion

@@ -206,6 +206,6 @@ namespace GrapeCity.QuaveRen.Extensibility.Layout
 		/// <summary>
 		/// Sets the range of contents of the result.
 		/// </summary>
-		public LayoutResult SetRange(ContentRange range) => new LayoutResult(range, LayoutStatus, ActualSize);
+		public LayoutResult SetRange(ContentRange range) => new LayoutResult(area, range, LayoutStatus, ActualSize);
 	}
 }

@@ -346,12 +346,11 @@ namespace GrapeCity.QuaveRen.Extensibility.Layout
 
 
 		/// <summary>
-		/// Keeps status and size but drops the layout area, since the three-argument constructor
-		/// passes a null area.
+		/// Keeps the layout area, status and size.
 		/// </summary>
 		public LayoutResult SetRange(ContentRange range)
 		{
-			return new LayoutResult(range, LayoutStatus, ActualSize);
+			return new LayoutResult(area, range, LayoutStatus, ActualSize);
 		}
 	}
 
