@@ -222,5 +222,16 @@ namespace GrapeCity.QuaveRen.Tests
 				Environment.SetEnvironmentVariable("LC_PAPER", paper);
 			}
 		}
+
+		[Fact]
+		public void VirtualPrinterReadsBackThePaperKindSet()
+		{
+			// An empty printer name makes the printer virtual; the kind set is the one read and saved.
+			using (var printer = new GrapeCity.QuaveRen.Extensibility.Printing.Printer { PrinterName = "" })
+			{
+				printer.PaperKind = PaperKind.A4;
+				Assert.Equal(PaperKind.A4, printer.PaperKind);
+			}
+		}
 	}
 }

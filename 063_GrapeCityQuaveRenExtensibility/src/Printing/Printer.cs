@@ -41,8 +41,8 @@ namespace GrapeCity.QuaveRen.Extensibility.Printing
         PaperSize _defaultPaperSize;
 
         /// <summary>
-        /// Cached until PaperSize is set on a real printer; a virtual printer takes the first table
-        /// entry, Letter.
+        /// Cached until PaperSize is set on a real printer, the printer name changes or Reinitialize
+        /// is called; a virtual printer takes the first table entry, Letter.
         /// </summary>
         PaperSize DefaultPaperSize
         {
@@ -86,6 +86,7 @@ namespace GrapeCity.QuaveRen.Extensibility.Printing
         public void Reinitialize()
         {
             _paperSizeDirty = true;
+            _defaultPaperSize = null;
             _landscapeDirty = true;
             _printerSettingsDirty = true;
             _isVirtualDirty = true;
@@ -116,8 +117,8 @@ namespace GrapeCity.QuaveRen.Extensibility.Printing
         {
             get
             {
-                // A real name counts as virtual when a fresh PrintDocument reports invalid
-                // settings, which means no default printer is usable.
+                // A real name counts as virtual when a fresh PrintDocument set to that name
+                // reports invalid settings, which means no such printer is installed.
                 if (_isVirtualDirty)
                 {
                     _isVirtual = IsVirtualName;
@@ -125,6 +126,7 @@ namespace GrapeCity.QuaveRen.Extensibility.Printing
                     {
                         using (PrintDocument printDoc = new PrintDocument())
                         {
+                            printDoc.PrinterSettings.PrinterName = PrinterName;
                             _isVirtual = !printDoc.PrinterSettings.IsValid;
                         }
                     }
@@ -167,12 +169,13 @@ namespace GrapeCity.QuaveRen.Extensibility.Printing
                         PrinterSettings.PrinterName = value;
                     }
 
-                    // Runs only when _printerSettingsDirty is set, so after the first check a
-                    // later name change does not refresh validity.
+                    // Validity is recomputed for the new name.
+                    _printerSettingsDirty = true;
                     EnsurePrinterSettingsValid();
 
                     //Invalidating settings. They will be initialized a bit later
                     _paperSizeDirty = true;
+                    _defaultPaperSize = null;
                     _landscapeDirty = true;
                 }
             }
@@ -356,6 +359,11 @@ namespace GrapeCity.QuaveRen.Extensibility.Printing
         {
             get
             {
+                if (IsVirtual)
+                {
+                    DDPaperSize dd = PaperSize as DDPaperSize;
+                    return dd != null ? dd.Kind : PaperSize.Kind;
+                }
                 return DefaultPaperSize.Kind;
             }
             set

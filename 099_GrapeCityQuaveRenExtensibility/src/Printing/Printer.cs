@@ -128,6 +128,7 @@ namespace GrapeCity.QuaveRen.Extensibility.Printing
 		public void Reinitialize()
 		{
 			_paperSizeDirty = true;
+			_defaultPaperSize = null;
 			_landscapeDirty = true;
 	
 			_printerSettingsDirty = true;
@@ -168,6 +169,7 @@ namespace GrapeCity.QuaveRen.Extensibility.Printing
 						// PrintDocument reports its printer settings as not valid.
 						using (PrintDocument doc = new PrintDocument())
 						{
+							doc.PrinterSettings.PrinterName = PrinterName;
 							_isVirtual = !doc.PrinterSettings.IsValid;
 						}
 					}
@@ -208,8 +210,10 @@ namespace GrapeCity.QuaveRen.Extensibility.Printing
 					if (!IsVirtual)
 						PrinterSettings.PrinterName = value;
 					// invalidate flags
+					_printerSettingsDirty = true;
 					EnsurePrinterSettingsValid();
 					_paperSizeDirty = true;
+					_defaultPaperSize = null;
 					_landscapeDirty = true;
 				}
 			}
@@ -425,6 +429,11 @@ namespace GrapeCity.QuaveRen.Extensibility.Printing
 		{
 			get
 			{
+				if (IsVirtual)
+				{
+					DDPaperSize dd = PaperSize as DDPaperSize;
+					return dd != null ? dd.Kind : PaperSize.Kind;
+				}
 				return DefaultPaperSize.Kind;
 			}
 

@@ -90,11 +90,14 @@ namespace GrapeCity.QuaveRen.Win.Printing
                 // the system.
                 _isVirtual = IsVirtualName;
 
-                // For other names, the printer counts as virtual when a fresh PrintDocument
-                // reports its default printer settings as invalid.
+                // For other names, the printer counts as virtual when a fresh PrintDocument set
+                // to that name reports its printer settings as invalid.
                 if (!_isVirtual)
                     using (var pd = new PrintDocument())
+                    {
+                        pd.PrinterSettings.PrinterName = PrinterName;
                         _isVirtual = !pd.PrinterSettings.IsValid;
+                    }
 
                 // The result stays cached until PrinterName changes or Reinitialize is called.
                 _isVirtualDirty = false;
@@ -126,6 +129,7 @@ namespace GrapeCity.QuaveRen.Win.Printing
                 if (!IsVirtualName)
                     PrinterSettings.PrinterName = value;
 
+                _printerSettingsDirty = true;
                 EnsurePrinterSettingsValid();
 
                 _landscapeDirty = true;
@@ -407,7 +411,7 @@ namespace GrapeCity.QuaveRen.Win.Printing
 
         public PaperKind PaperKind
         {
-            get { return DefaultPaperSize.Kind; }
+            get { return IsVirtual ? (PaperSize as DDPaperSize)?.Kind ?? PaperSize.Kind : DefaultPaperSize.Kind; }
             set { PaperSize = GetPaperSizeByKind(value); }
         }
 

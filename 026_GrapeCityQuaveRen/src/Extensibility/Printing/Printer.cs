@@ -47,8 +47,9 @@ namespace GrapeCity.QuaveRen.Extensibility.Printing
 		RectangleF _defaultBounds = RectangleF.Empty;
 		bool _isVirtualDirty = true;
         /// <summary>
-        /// Cached until PaperSize is set on a real printer. For a virtual printer it is the first
-        /// built-in entry, Letter, not the current _paperSize.
+        /// Cached until PaperSize is set on a real printer, the printer name changes or Reinitialize
+        /// is called. For a virtual printer it is the first built-in entry, Letter, not the current
+        /// _paperSize.
         /// </summary>
         private PaperSize DefaultPaperSize
         {
@@ -92,6 +93,7 @@ namespace GrapeCity.QuaveRen.Extensibility.Printing
 		public void Reinitialize()
 		{
 			_paperSizeDirty = true;
+			_defaultPaperSize = null;
 			_landscapeDirty = true;
 			_printerSettingsDirty = true;
 			_isVirtualDirty = true;
@@ -127,8 +129,9 @@ namespace GrapeCity.QuaveRen.Extensibility.Printing
 						// in order to verify that it contains IsValid, and is often time-consuming.
 using(PrintDocument doc = new PrintDocument())
 {
-						// A new PrintDocument targets the system default printer. If that is not
-						// valid, no real printer is assumed, even when a name is set.
+						// The new PrintDocument is pointed at the named printer. If that is not
+						// valid, no real printer is assumed.
+						doc.PrinterSettings.PrinterName = PrinterName;
 						_isVirtual = !doc.PrinterSettings.IsValid;
 }
 					}
@@ -165,10 +168,11 @@ using(PrintDocument doc = new PrintDocument())
 					_isVirtualDirty = true;
 					if(!IsVirtualName)
 						PrinterSettings.PrinterName = value;
-					// Validity is only recomputed when _printerSettingsDirty is set. The setter
-					// does not set it, so the earlier result stays unless Reinitialize was called.
+					// Validity is recomputed for the new name.
+					_printerSettingsDirty = true;
 					EnsurePrinterSettingsValid();
 					_paperSizeDirty = true;
+					_defaultPaperSize = null;
 					_landscapeDirty = true;
 				}
             }
@@ -366,8 +370,12 @@ using(PrintDocument doc = new PrintDocument())
 		{
             get
             {
-				// Reads DefaultPaperSize, not PaperSize. On a virtual printer this is always
-				// PaperSizes[0] and does not follow later assignments.
+				// On a virtual printer the kind of the chosen PaperSize is returned.
+				if(IsVirtual)
+				{
+					DDPaperSize dd = PaperSize as DDPaperSize;
+					return dd != null ? dd.Kind : PaperSize.Kind;
+				}
 				return DefaultPaperSize.Kind;
             }
 			// Picks the first supported size of the given kind and throws if none exists. On a

@@ -46,6 +46,7 @@ namespace GrapeCity.QuaveRen.Extensibility.Printing
 		public void Reinitialize()
 		{
 			_paperSizeDirty = _landscapeDirty = _printerSettingsDirty = _isVirtualDirty = true;
+			_defaultPaperSize = null;
 		}
 
 		private void EnsurePrinterSettingsValid()
@@ -65,15 +66,15 @@ namespace GrapeCity.QuaveRen.Extensibility.Printing
 			{
 				if (_isVirtualDirty)
 				{
-					// The check uses a fresh PrintDocument, so it tests the default printer
-					// settings rather than the named printer. A non-virtual name still counts as
-					// virtual when those settings are invalid.
+					// The check uses a fresh PrintDocument set to the named printer. A non-virtual
+					// name still counts as virtual when those settings are invalid.
 					_isVirtual = IsVirtualName;
 
 					if (!_isVirtual)
 					{
 						using (var doc = new PrintDocument())
 						{
+							doc.PrinterSettings.PrinterName = PrinterName;
 							_isVirtual = !doc.PrinterSettings.IsValid;
 						}
 					}
@@ -105,11 +106,13 @@ namespace GrapeCity.QuaveRen.Extensibility.Printing
 					if (!IsVirtualName)
 						PrinterSettings.PrinterName = value;
 
+					_printerSettingsDirty = true;
 					EnsurePrinterSettingsValid();
 
 					// Paper size and orientation are fetched from the printer again on their next
 					// read.
 					_paperSizeDirty = true;
+					_defaultPaperSize = null;
 					_landscapeDirty = true;
 				}
 			}
@@ -337,7 +340,7 @@ namespace GrapeCity.QuaveRen.Extensibility.Printing
 
 		public PaperKind PaperKind
 		{
-			get => DefaultPaperSize.Kind;
+			get => IsVirtual ? (PaperSize as DDPaperSize)?.Kind ?? PaperSize.Kind : DefaultPaperSize.Kind;
 			set
 			{
 				// The first entry of the requested kind wins. If no entry matches, the method
@@ -554,8 +557,8 @@ namespace GrapeCity.QuaveRen.Extensibility.Printing
 		// Printer settings
 		private bool _landscape;
 		/// <summary>
-		/// Cached until the PaperSize setter clears it. In virtual mode it is the first built-in
-		/// size, Letter.
+		/// Cached until the PaperSize setter, a new printer name or Reinitialize clears it. In virtual
+		/// mode it is the first built-in size, Letter.
 		/// </summary>
 		private PaperSize DefaultPaperSize => _defaultPaperSize ?? (_defaultPaperSize = IsVirtual ? PaperSizes[0] : DefaultPageSettings.PaperSize);
 		private static PrinterSettings.PaperSizeCollection __paperSizes;
