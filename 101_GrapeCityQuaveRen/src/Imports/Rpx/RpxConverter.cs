@@ -104,6 +104,7 @@ namespace GrapeCity.QuaveRen.Imports.Rpx
                 // The controls map must be reset here because both ConvertReportItems and
                 // ConvertCharts union into it, and every later step reads it.
                 _convertedControls = new Dictionary<ARControl, ReportItem>();
+                _ophs.Clear();
                 BandedList bandedList = null;
                 ConvertDeclaredReportParameters();
                 ConvertCalculatedFields();
@@ -226,12 +227,11 @@ namespace GrapeCity.QuaveRen.Imports.Rpx
                         {
                             // A leading '=' is removed so the formula can be spliced into the
                             // control's expression. For String fields, '+' becomes '&', the string
-                            // concatenation operator of the expression language. That replacement
-                            // overwrites DataField with the formula itself, and the field name is
-                            // then substituted into it.
+                            // concatenation operator of the expression language. The field name in
+                            // DataField is then replaced by the formula.
                             var fieldValue = _calculatedField.Formula.StartsWith("=") ? _calculatedField.Formula.Substring(1) : _calculatedField.Formula;
                             if (_calculatedField.FieldType == GrapeCity.QuaveRen.Data.FieldTypeEnum.String)
-                                control.DataField = fieldValue.Replace('+', '&');
+                                fieldValue = fieldValue.Replace('+', '&');
                             control.DataField = control.DataField.Replace(_calculatedField.Name, fieldValue);
                             // Only the first calculated field whose name occurs in a control's
                             // DataField is expanded for that control. Because Contains is a
