@@ -141,8 +141,8 @@ namespace GrapeCity.QuaveRen.Serializer.Internal
 			= new Dictionary<string, string>
 			{
 				{ "", "" },
-				{ "{Value:#.00}", "f0" },
-				{ "{Value:#}", "f" },
+				{ "{Value:#.00}", "f" },
+				{ "{Value:#}", "f0" },
 				{ "{Pct:#}%", "p" },
 				{ "{PPct:#}%", "p0" }
 			};
@@ -557,8 +557,8 @@ namespace GrapeCity.QuaveRen.Serializer.Internal
 					axis.Plots.Add(plot.Name);
 					dvChart.PlotArea.Axes.Add(axis);
 				}
-				var dvLegend = CreateLegend(series.Legend);
-				dvChart.PlotArea.Legends.Add(dvLegend);
+				if (series.Legend != null)
+					dvChart.PlotArea.Legends.Add(CreateLegend(series.Legend));
 				ConvertGlobalLegend(dvChart.Legend, series.Legend);
 				dvChart.Plots.Add(plot);
 			}

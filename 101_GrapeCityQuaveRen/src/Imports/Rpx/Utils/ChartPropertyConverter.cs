@@ -463,11 +463,11 @@ namespace GrapeCity.QuaveRen.Imports.Rpx.Utils
                     dvChart.PlotArea.Axes.Add(axis);
                 }
 
-                var legend = CreateLegend(series.Legend);
-                dvChart.PlotArea.Legends.Add(legend);
+                var legend = series.Legend != null ? CreateLegend(series.Legend) : null;
+                if (legend != null)
+                    dvChart.PlotArea.Legends.Add(legend);
                 // The global legend is overwritten by every series, so the last series' legend
-                // settings win. A null legend is skipped there, but CreateLegend above
-                // dereferences it.
+                // settings win. A null legend is skipped there, as it is above.
                 ConvertGlobalLegend(dvChart.Legend, series.Legend);
                 dvChart.Plots.Add(plot);
             }
@@ -1285,8 +1285,8 @@ namespace GrapeCity.QuaveRen.Imports.Rpx.Utils
             new Dictionary<string, string>
             {
                 {"", ""},
-                {"{Value:#.00}", "f0"},
-                {"{Value:#}", "f"},
+                {"{Value:#.00}", "f"},
+                {"{Value:#}", "f0"},
                 {"{Pct:#}%", "p"},
                 {"{PPct:#}%", "p0"}
             };
