@@ -87,6 +87,17 @@ namespace GrapeCity.QuaveRen.Tests
 		}
 
 		[Fact]
+		public void RpxOleDbQueryParametersFollowTheirPlaceholdersAndMayRepeat()
+		{
+			// OLE DB binds by position: a usage before a declaration, and one usage twice, each get a ? and a parameter in order.
+			var file = Path.Combine(NewDir(), "orders.rpx");
+			File.WriteAllText(file, Rpx("Customer", "Area").Replace("Region = '&lt;%Area%&gt;'", "Zone = &lt;%param:Zone%&gt; AND Region = '&lt;%Area%&gt;' AND Alt = &lt;%param:Zone%&gt;"));
+			var dataSet = new GrapeCity.QuaveRen.Imports.Rpx.RpxConverter().ConvertToRdl(new FileInfo(file)).Report.DataSets.Single();
+			Assert.Equal("SELECT * FROM Orders WHERE Zone = ? AND Region = ? AND Alt = ?", dataSet.Query.CommandText.Expression);
+			Assert.Equal(new[] { "Zone", "Area", "Zone" }, dataSet.Query.QueryParameters.Select(p => p.Name));
+		}
+
+		[Fact]
 		public void HelpMissingInputUnknownFormatAndRpxTargetAreReported()
 		{
 			var dir = NewDir();

@@ -16,6 +16,10 @@ namespace GrapeCity.QuaveRen.Imports.Rpx.Utils
         internal static void ProcessQueryParameters(ref string query, DataSource dataSource, DataSet dataSet)
         {
             Dictionary<string, string> replacementMap = new Dictionary<string, string>();
+            var parameterProcessing = new SortedDictionary<int, System.Action>();
+            // A repeated parameter text becomes a second "?" for ODBC and OLEDB, which needs its own query
+            // parameter; a named "@" parameter is reused.
+            var isPositional = dataSource.ConnectionProperties.DataProvider == "ODBC" || dataSource.ConnectionProperties.DataProvider == "OLEDB";
 
             // Regular expression for SQL parameters in the form <% parameter_name%>. The name mustn't contain the
             // prefix param, which is used for the parameters with usage.
@@ -23,9 +27,15 @@ namespace GrapeCity.QuaveRen.Imports.Rpx.Utils
             foreach (Match match in sqlTemplateVariableRegex.Matches(query))
             {
                 var parameterName = match.Result("$2");
-                ProcessParameterDeclaration(dataSet, parameterName);
-                var replacementName = ParameterNameFromDeclaration(parameterName);
-                replacementMap.Add(match.ToString(), replacementName);
+                var matchText = match.ToString();
+                parameterProcessing.Add(match.Index, () =>
+                {
+                    if (replacementMap.ContainsKey(matchText) && !isPositional)
+                        return;
+                    ProcessParameterDeclaration(dataSet, parameterName);
+                    var replacementName = ParameterNameFromDeclaration(parameterName);
+                    replacementMap[matchText] = replacementName;
+                });
             }
 
             // Regular expression for SQL parameters in the form <%param:first_name%>.
@@ -33,9 +43,20 @@ namespace GrapeCity.QuaveRen.Imports.Rpx.Utils
             foreach (Match match in sqlTemplateVariableUsageRegex.Matches(query))
             {
                 var parameterName = match.Result("$2");
-                ProcessParameterUsage(dataSet, parameterName);
-                var replacementName = ParameterNameFromUsage(parameterName);
-                replacementMap.Add(match.ToString(), replacementName);
+                var matchText = match.ToString();
+                parameterProcessing.Add(match.Index, () =>
+                {
+                    if (replacementMap.ContainsKey(matchText) && !isPositional)
+                        return;
+                    ProcessParameterUsage(dataSet, parameterName);
+                    var replacementName = ParameterNameFromUsage(parameterName);
+                    replacementMap[matchText] = replacementName;
+                });
+            }
+
+            foreach (var processParameter in parameterProcessing.Values)
+            {
+                processParameter();
             }
 
             switch (dataSource.ConnectionProperties.DataProvider)
