@@ -658,7 +658,7 @@ namespace GrapeCity.QuaveRen.Serializer.Internal
 			string expressionWithoutSpaces = expressionWithoutStrings.Replace( " ", string.Empty );
 
 			//separate first expression part
-			string firstExpressionPart = Regex.Replace( expressionWithoutSpaces, @"(xpath:\w*?)/(\w)*", @"$1|$2" );
+			string firstExpressionPart = Regex.Replace( expressionWithoutSpaces, @"(xpath:\w*?)/(\w*)", @"$1|$2" );
 
 			// Only tokens that start with a letter or '@' count as names, so numbers and leftover
 			// brackets drop out.

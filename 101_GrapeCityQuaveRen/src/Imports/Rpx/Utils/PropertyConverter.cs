@@ -145,7 +145,7 @@ namespace GrapeCity.QuaveRen.Imports.Rpx.Utils
       {
         // An empty summary group scopes the subtotal to "DataSet1".
         var group = String.IsNullOrEmpty(summaryGroup) ? "DataSet1" : summaryGroup;
-        return ExpressionInfo.FromString("=RunningValue(" + summaryField + "," + summaryFunc + ", " + group + ")");
+        return ExpressionInfo.FromString("=RunningValue(" + summaryField + "," + summaryFunc + ", \"" + group + "\")");
       }
       return dataField;
     }
@@ -672,7 +672,7 @@ namespace GrapeCity.QuaveRen.Imports.Rpx.Utils
 
         if (!embeddedImages.Any(img => img.Name == embeddedImage.Name))
         {
-          embeddedImage.MIMEType = GetMimeType(Path.GetExtension(embeddedImage.Name));
+          embeddedImage.MIMEType = GetMimeType(Path.GetExtension(image.Key));
           embeddedImage.ImageData = Convert.ToBase64String(image.Value);
 
           embeddedImages.Add(embeddedImage);
@@ -790,7 +790,7 @@ namespace GrapeCity.QuaveRen.Imports.Rpx.Utils
       expression = expression.Replace(" ", String.Empty);
       // The xpath slash is swapped for '|' so the split on '/' does not break an xpath name; it is
       // restored below.
-      expression = Regex.Replace(expression, @"(xpath:\w*?)/(\w)*", @"$1|$2");
+      expression = Regex.Replace(expression, @"(xpath:\w*?)/(\w*)", @"$1|$2");
 
       var names = expression.Split(new[] { '+', '-', '*', '/', '&', '!', '>', '<', '=' }, StringSplitOptions.RemoveEmptyEntries)
         .Where(s => Char.IsLetter(s[0]) || s[0] == '@').ToArray();
