@@ -178,7 +178,7 @@ namespace GrapeCity.QuaveRen.Serializer.Internal
                 if (string.IsNullOrEmpty(control.DataField)) continue;
 
                 var fieldNames = ReportConverter.GetFieldNamesFromExpression(control.DataField);
-                if (isXmlDatasource)
+                if (isXmlDatasource && fieldNames.Any())
                 {
                     // For XML only the last name in a binding expression is kept as the field.
                     fieldNames = new[] { fieldNames.Last() };

@@ -135,7 +135,7 @@ namespace GrapeCity.QuaveRen.Imports.Rpx.Utils
                 {
                     var fieldNames = PropertyConverter.GetFieldNamesFromExpression(control.DataField);
 
-                    if (isXmlDatasource)
+                    if (isXmlDatasource && fieldNames.Any())
                     {
                         fieldNames = new string[] {fieldNames.Last()};
                     }

@@ -863,7 +863,7 @@ namespace GrapeCity.QuaveRen.Imports.Rpx.Utils
       }
 
       var fieldNames = GetFieldNamesFromExpression(dataField);
-      if (isXmlDatasource)
+      if (isXmlDatasource && fieldNames.Any())
       {
         //if the datasource is xml, the user may have set a node tree as the data field.
         fieldNames = new[] { fieldNames.Last() };
