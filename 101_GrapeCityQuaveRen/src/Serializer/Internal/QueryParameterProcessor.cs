@@ -23,17 +23,31 @@ namespace GrapeCity.QuaveRen.Serializer.Internal
         internal static void ProcessQueryParameters(ref string query, DataSource dataSource, DataSet dataSet)
         {
             var parameterPlaceholders = new Dictionary<string, string>();
+            // Markers are processed in the order they stand in the query, so the query parameters
+            // follow the order of the positional ? placeholders.
+            var parameterProcessing = new SortedDictionary<int, System.Action>();
+            // A repeated marker text becomes a second ? for ODBC and OLE DB, which needs its own
+            // query parameter; a named @name placeholder reuses the first one.
+            var isPositional = dataSource.ConnectionProperties.DataProvider == "ODBC" || dataSource.ConnectionProperties.DataProvider == "OLEDB";
             // Declarations are markers that do not start with "param"; an optional quote or # on
             // either side is taken into the match so it is removed with the marker.
             var declarationPattern = new Regex(@"([',""#]?<%)(?!param)(.+?)(%>[',""#]?)");
 
             foreach (Match match in declarationPattern.Matches(query))
             {
+                var matchText = match.ToString();
                 var declaration = match.Result("$2");
-                ProcessParameterDeclaration(dataSet, declaration);
-                var name = ParameterNameFromDeclaration(declaration);
-                // Dictionary.Add throws if the same declaration text occurs twice in one query.
-                parameterPlaceholders.Add(match.ToString(), name);
+                parameterProcessing.Add(match.Index, () =>
+                {
+                    // A repeated declaration text reuses the parameter added for its first occurrence.
+                    if (parameterPlaceholders.ContainsKey(matchText) && !isPositional)
+                    {
+                        return;
+                    }
+                    ProcessParameterDeclaration(dataSet, declaration);
+                    var name = ParameterNameFromDeclaration(declaration);
+                    parameterPlaceholders[matchText] = name;
+                });
             }
             
             var usagePattern = new Regex(@"([',""]?<%param:)(.+?)(%>[',""]?)");
@@ -41,13 +55,26 @@ namespace GrapeCity.QuaveRen.Serializer.Internal
             // bound to it.
             foreach (Match match in usagePattern.Matches(query))
             {
+                var matchText = match.ToString();
                 var usage = match.Result("$2");
-                ProcessParameterUsage(dataSet, usage);
-                var name = ParameterNameFromUsage(usage);
-                parameterPlaceholders.Add(match.ToString(), name);
+                parameterProcessing.Add(match.Index, () =>
+                {
+                    if (parameterPlaceholders.ContainsKey(matchText) && !isPositional)
+                    {
+                        return;
+                    }
+                    ProcessParameterUsage(dataSet, usage);
+                    var name = ParameterNameFromUsage(usage);
+                    parameterPlaceholders[matchText] = name;
+                });
+            }
+
+            foreach (var processParameter in parameterProcessing.Values)
+            {
+                processParameter();
             }
             // SQL gets named @name placeholders; ODBC and OLE DB get positional ?, so parameter
-            // order follows the order they were added, declarations before usages.
+            // order follows the order of the markers in the query.
             switch (dataSource.ConnectionProperties.DataProvider)
             {
                 case "SQL":
