@@ -107,7 +107,7 @@ namespace GrapeCity.QuaveRen.Serializer.Internal
 					// A subtotal with no group name runs over the whole report, which uses the
 					// DataSet1 scope.
 					var dataSetName = string.IsNullOrEmpty( summaryGroup ) ? "DataSet1" : summaryGroup; //for whole report DataSet1 is used
-					return "=RunningValue(" + field + "," + summaryFunc + ", " + dataSetName + ")";
+					return "=RunningValue(" + field + "," + summaryFunc + ", \"" + dataSetName + "\")";
 				}
 			}
 			return dataField;
@@ -352,10 +352,12 @@ namespace GrapeCity.QuaveRen.Serializer.Internal
 			fx = y == 0 ? 0 : x / y;
 			var ros = Math.Sign( line.Y1 - line.Y2 );
 			var ron = Math.Sign( line.Y2 - line.Y1 );
+			var cos = Math.Sign( line.X1 - line.X2 );
+			var con = Math.Sign( line.X2 - line.X1 );
 			(line.X1, line.Y1) = GetPointInBounds( line.X1, line.Y1, fy * ros );
-			(line.Y1, line.X1) = GetPointInBounds( line.Y1, line.X1, fx * ron );
+			(line.Y1, line.X1) = GetPointInBounds( line.Y1, line.X1, fx * cos );
 			(line.X2, line.Y2) = GetPointInBounds( line.X2, line.Y2, fy * ron );
-			(line.Y2, line.X2) = GetPointInBounds( line.Y2, line.X2, fx * ros );
+			(line.Y2, line.X2) = GetPointInBounds( line.Y2, line.X2, fx * con );
 		}
 
 		/// <summary>
@@ -727,7 +729,7 @@ namespace GrapeCity.QuaveRen.Serializer.Internal
 				{
 					//in case of XmlDataSource first parameter is 'from' and the last is 'path'
 					//all other parameters are 'predicate'
-					parameters = new[] {parameters.Last()};
+					parameters = parameters.Length > 0 ? new[] {parameters.Last()} : parameters;
 				}
 
 				//select parameters that contain x-paths to data fields and parameters
@@ -777,9 +779,9 @@ namespace GrapeCity.QuaveRen.Serializer.Internal
 		{
 			if ( double.IsNaN( value ) )
 				return ExpressionInfo.EmptyString;
-			// Uses the current culture, so the decimal separator follows the machine's settings.
+			// Uses the invariant culture, so the decimal separator is always a period.
 			// NaN becomes an empty expression.
-			return ExpressionInfo.FromString( value.ToString() );
+			return ExpressionInfo.FromString( value.ToString( CultureInfo.InvariantCulture ) );
 		}
 
 		internal static string ReportParameterNameFromKey( string parameterKey )

@@ -410,11 +410,12 @@ namespace GrapeCity.QuaveRen.Imports.Rpx.Utils
       var xClipCoef = width == 0 ? 0 : height / width;
       var yClipCoef = height == 0 ? 0 : width / height;
       int xClipSign = Math.Sign(line.Y1 - line.Y2), yClipSign = Math.Sign(line.Y2 - line.Y1);
+      int x1ClipSign = Math.Sign(line.X1 - line.X2), x2ClipSign = Math.Sign(line.X2 - line.X1);
 
       (line.X1, line.Y1) = GetPointInBounds(line.X1, line.Y1, xClipCoef * xClipSign);
-      (line.Y1, line.X1) = GetPointInBounds(line.Y1, line.X1, yClipCoef * yClipSign);
+      (line.Y1, line.X1) = GetPointInBounds(line.Y1, line.X1, yClipCoef * x1ClipSign);
       (line.X2, line.Y2) = GetPointInBounds(line.X2, line.Y2, xClipCoef * yClipSign);
-      (line.Y2, line.X2) = GetPointInBounds(line.Y2, line.X2, yClipCoef * xClipSign);
+      (line.Y2, line.X2) = GetPointInBounds(line.Y2, line.X2, yClipCoef * x2ClipSign);
     }
 
     /// <summary>
@@ -904,13 +905,13 @@ namespace GrapeCity.QuaveRen.Imports.Rpx.Utils
     }
 
     /// <summary>
-    /// NaN maps to an empty expression. Other values are formatted with the current culture.
+    /// NaN maps to an empty expression. Other values are formatted with the invariant culture.
     /// </summary>
     internal static ExpressionInfo DoubleToExpression(double value)
     {
       return double.IsNaN(value)
         ? ExpressionInfo.EmptyString
-        : ExpressionInfo.FromString(value.ToString());
+        : ExpressionInfo.FromString(value.ToString(CultureInfo.InvariantCulture));
     }
 
     /// <summary>
