@@ -68,14 +68,14 @@ namespace GrapeCity.QuaveRen.Serializer.Internal
 							break;
 					}
 					// The running list height uses the section's untrimmed height; for page
-					// reports the check against the maximum sets the maximum first, but newHeight
-					// is assigned straight after it.
+					// reports it is capped at the maximum.
 					Length newHeight = context.BandedList.Height + ReportConverter.InchesToLength(section.Height);
 					if((reportType == ReportType.Page) && (newHeight > maxHeigth))
 					{
 						context.BandedList.Height = maxHeigth;
 					}
-					context.BandedList.Height = newHeight;
+					else
+						context.BandedList.Height = newHeight;
 				}
 			}
 			if(reportType == ReportType.Page)
