@@ -82,9 +82,11 @@ namespace C1.Silverlight.SpreadSheet.Resources
                 {
                     try
                     {
-                        // A null result from the application resources is returned as is and does
-                        // not fall back to the component resources.
-                        return _resMgrApp.GetString(name, culture);
+                        // A null result from the application resources falls back to the component
+                        // resources.
+                        var appValue = _resMgrApp.GetString(name, culture);
+                        if (appValue != null)
+                            return appValue;
                     }
                     catch
                     {
