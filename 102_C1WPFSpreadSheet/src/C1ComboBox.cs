@@ -418,6 +418,7 @@ namespace C1.WPF.SpreadSheet
           {
             if (_changed)
             {
+              _changed = false;
               this.OnSelectionCommitted();              
             }
           }
