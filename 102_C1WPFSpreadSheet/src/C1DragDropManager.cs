@@ -333,7 +333,7 @@ namespace C1.WPF.SpreadSheet
             // Only registered sources start a drag. The threshold uses the sum of the absolute X
             // and Y movement. For example, 5 + 4 = 9 exceeds the default 8 and starts the drag,
             // while 4 + 4 = 8 does not.
-            if (_sources.TryGetValue(sender as UIElement, out info))
+            if (_sources.TryGetValue(sender as UIElement, out info) && (Keyboard.Modifiers & info.Keys) == info.Keys)
             {
                 // dragged far enough?
                 if (Math.Abs(e.CumulativeTranslation.X) + Math.Abs(e.CumulativeTranslation.Y) > DragThreshold)
