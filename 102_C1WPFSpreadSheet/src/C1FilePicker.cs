@@ -225,7 +225,8 @@ namespace C1.WPF.SpreadSheet
 			// Must come after the two property resets. Setting SelectedFile to null runs
 			// UpdateText, which would refill the box from the dialog's remembered file name. This
 			// line overwrites that text with an empty string.
-			this._elementText.Text = string.Empty;
+			if (this._elementText != null)
+				this._elementText.Text = string.Empty;
 
 			// Raised once, after every piece of state has been reset.
 			this.OnSelectedFilesChanged(new EventArgs());
@@ -237,6 +238,10 @@ namespace C1.WPF.SpreadSheet
 			// false, which leaves the selection, text and flag untouched and raises no event.
 			if (this._fileDialog.ShowDialog().Value)
 			{
+				// Placed before the try/catch so an accepted dialog counts as a selection whether
+				// or not a SecurityException occurred, and listeners see the new value.
+				this._hasSelectedFiles = true;
+
 				try
 				{
 					if (this.Multiselect)
@@ -260,10 +265,6 @@ namespace C1.WPF.SpreadSheet
 					// the dialog still holds.
 					this.UpdateText();
 				}
-
-				// Placed after the try/catch so an accepted dialog counts as a selection whether
-				// or not a SecurityException occurred.
-				this._hasSelectedFiles = true;
 
 				this.OnSelectedFilesChanged(new EventArgs());
 			}
