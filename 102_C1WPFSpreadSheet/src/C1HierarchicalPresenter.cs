@@ -196,6 +196,7 @@ namespace C1.WPF.SpreadSheet
                 // GetContainer is called on startPresenter, the presenter that owns the item,
                 // because only that presenter's generator knows its containers.
                 C1HierarchicalPresenter match = startPresenter.GetContainer(item);
+                if (match == null) continue;
                 action(match, tag);
                 ForEach(action, tag, match);
             }
@@ -212,6 +213,7 @@ namespace C1.WPF.SpreadSheet
             foreach (object item in startPresenter.Items)
             {
                 C1HierarchicalPresenter match = startPresenter.GetContainer(item);
+                if (match == null) continue;
                 if (criteria(match, tag))
                 {
                     firstItem = match;
@@ -543,14 +545,15 @@ namespace C1.WPF.SpreadSheet
 
         /// <summary>
         /// Collects every match in depth-first pre-order and keeps descending below a match, so
-        /// nested matches are included too. Unlike ForEach and First, containers are looked up
-        /// through this presenter's generator instead of startPresenter's.
+        /// nested matches are included too. Like ForEach and First, containers are looked up
+        /// through startPresenter's generator.
         /// </summary>
         private void All(List<C1HierarchicalPresenter> matchingItems, Func<C1HierarchicalPresenter, object, bool> criteria, object tag, C1HierarchicalPresenter startPresenter)
         {
             foreach (object item in startPresenter.Items)
             {
-                C1HierarchicalPresenter match = GetContainer(item);
+                C1HierarchicalPresenter match = startPresenter.GetContainer(item);
+                if (match == null) continue;
                 if (criteria(match, tag))
                 {
                     matchingItems.Add(match);
