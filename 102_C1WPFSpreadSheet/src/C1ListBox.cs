@@ -430,7 +430,6 @@ namespace C1.WPF.SpreadSheet
       {
         // Setting SelectedItem replaces any multiple selection with this single item; an item not
         // in Items gets index -1 from IndexOf.
-        _selectedItems = new List<object> { SelectedItem };
 
         // Stops the manager's change events from syncing once per step; one sync follows at the
         // end.
@@ -477,14 +476,14 @@ namespace C1.WPF.SpreadSheet
       {
         // Cast copies the caller's collection, so later changes to it are not seen; null means an
         // empty selection.
-        _selectedItems = SelectedItems != null
+        var newSelectedItems = SelectedItems != null
           ? new List<object>(SelectedItems.Cast<object>())
           : new List<object>();
 
         _updatingSelectionManager = true;
         _selectionManager.ClearSelection();
 
-        foreach (var item in _selectedItems)
+        foreach (var item in newSelectedItems)
         {
           int index = Items.IndexOf(item);
           // Items not found in the list are skipped, not selected.
