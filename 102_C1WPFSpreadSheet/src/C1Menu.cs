@@ -95,9 +95,9 @@ namespace C1.WPF.SpreadSheet
 
         void SetCustomDefaultValues()
         {
-            // The menu element itself cannot take focus, but it stays a tab stop. With
+            // The menu element itself takes focus and is a tab stop. With
             // TabNavigation set to Once, Tab enters the menu once and not each item.
-            Focusable = false;
+            Focusable = true;
             C1.Util.Licensing.LicenseHelper.License(typeof(C1.WPF.SpreadSheet.C1Menu), this);
             IsTabStop = true;
             KeyboardNavigation.SetTabNavigation(this, KeyboardNavigationMode.Once);
