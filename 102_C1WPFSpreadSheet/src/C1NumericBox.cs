@@ -441,9 +441,8 @@ namespace C1.WPF.SpreadSheet
     }
 
     /// <summary>
-    /// Sets up a one-time-looking handler that, on focus, replaces the text with the typed
-    /// character that started editing. The handler is never removed, so it runs on every later
-    /// focus too.
+    /// Sets up a one-time handler that, on focus, replaces the text with the typed
+    /// character that started editing. The handler removes itself after its first run.
     /// </summary>
     internal bool BeginEdit(TextCompositionEventArgs inputEventArgs)
     {
@@ -452,6 +451,7 @@ namespace C1.WPF.SpreadSheet
       RoutedEventHandler getFocus = null;
       getFocus = delegate(object s, RoutedEventArgs innerArgs)
       {
+        GotFocus -= getFocus;
         Select(keyChar.Length, 0);
         _elementText.Text = keyChar;
       };
