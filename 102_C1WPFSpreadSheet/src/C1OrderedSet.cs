@@ -234,7 +234,7 @@ namespace C1.WPF.SpreadSheet
 
                     if (range.LowerBound < addedRange.LowerBound)
                     {
-                        allocatedRanges = (range.UpperBound <= addedRange.LowerBound) ?
+                        allocatedRanges = (range.UpperBound <= addedRange.UpperBound) ?
                             new[] { new Range<int>(range.LowerBound, addedRange.LowerBound - 1) } :
                             new[] { new Range<int>(range.LowerBound, range.UpperBound - addedRange.Length) };
                     }
