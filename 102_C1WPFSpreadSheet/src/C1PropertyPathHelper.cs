@@ -98,10 +98,10 @@ namespace C1.WPF.SpreadSheet
 				{
 					// An int indexer is tried first; a string indexer is only tried when no int
 					// indexer is found.
-					Expression indexProperty = MakeIndexPropertyAccess(type, propertyAccess, propertyParts[i], typeof(int), ref nullCheck);
+					Expression indexProperty = MakeIndexPropertyAccess(propertyAccess.Type, propertyAccess, propertyParts[i], typeof(int), ref nullCheck);
 					if (indexProperty == null)
 					{
-						indexProperty = MakeIndexPropertyAccess(type, propertyAccess, propertyParts[i], typeof(string), ref nullCheck);
+						indexProperty = MakeIndexPropertyAccess(propertyAccess.Type, propertyAccess, propertyParts[i], typeof(string), ref nullCheck);
 					}
 
 					propertyAccess = indexProperty;
