@@ -244,7 +244,7 @@ namespace C1.WPF.SpreadSheet
             }
             else
             {
-                if (!(SelectedItems.Count <= 0 && !SelectedItems[0].Equals(index)))
+                if (SelectedItems.Count > 0)
                 {
                     C1OrderedSet removedItems = new C1OrderedSet(SelectedItems);
                     C1OrderedSet addedItems = new C1OrderedSet();
