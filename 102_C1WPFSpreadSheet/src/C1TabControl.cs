@@ -1453,9 +1453,11 @@ namespace C1.WPF.SpreadSheet
             if (tabItem != null && !tabItem.CanUserClose)
                 return;
 
-            if (index == Items.Count - 1 && index > 0 && tabItem.IsSelected)
+            if (index == Items.Count - 1 && index > 0 && tabItem != null && tabItem.IsSelected)
             {
-                TabItemFromIndex(index - 1).Focus();
+                C1TabItem previousItem = TabItemFromIndex(index - 1);
+                if (previousItem != null)
+                    previousItem.Focus();
             }
             UpdateCloseButtons();
 
