@@ -1153,7 +1153,8 @@ namespace C1.WPF.SpreadSheet
 				{
 					// With current 1, destination 4 and selected 3, removing index 1 shifts the
 					// selected tab down to 2, which is selectedIndex - 1.
-					if (selectedIndex <= destinationIndex)
+					if (selectedIndex > currentIndex
+						&& selectedIndex <= destinationIndex)
 						selectionChanged = selectedIndex - 1;
 				}
 				// when other tab moves after current and the current index in dragInfo is <= than the destinationIndex.
