@@ -27,6 +27,7 @@ namespace C1.WPF.SpreadSheet
         UIElement _element;
         bool _handledEventsToo;
         Point _lastPos;
+        Point _lastDoubleTapPos;
         DateTime _lastTime;
 
         EventHandler<C1TappedEventArgs> _tapped;
@@ -148,24 +149,24 @@ namespace C1.WPF.SpreadSheet
                 // press is only recorded.
                 if (time.Subtract(_lastTime).TotalMilliseconds <= DoubleClickTime)
                 {
-                    var xDif = _lastPos.X - point.X;
-                    var yDif = _lastPos.Y - point.Y;
+                    var xDif = _lastDoubleTapPos.X - point.X;
+                    var yDif = _lastDoubleTapPos.Y - point.Y;
 
                     if (xDif * xDif + yDif * yDif <= DoubleClickDistance)
                     {
                         _doubleTapped(_element, new C1TappedEventArgs(e));
                         // Clearing the state makes a third tap start a new pair instead of firing
                         // again.
-                        _lastPos = default(Point);
+                        _lastDoubleTapPos = default(Point);
                         _lastTime = default(DateTime);
                         return;
                     }
                 }
                 // 1st pointer down
                 _lastTime = time;
-                // _lastPos is shared with the single-tap logic, so this also changes what the next
-                // release is compared against.
-                _lastPos = point;
+                // The double-tap position is kept apart from the single-tap logic, so the touch-down
+                // handler does not overwrite it.
+                _lastDoubleTapPos = point;
             }
         }
         #endregion
