@@ -1527,8 +1527,10 @@ namespace C1.WPF.SpreadSheet
                 // The wrap stops when the walk returns to the starting item, which ends the loop
                 // after one full cycle. When a single character is searched, the current item
                 // itself is never tested.
-                while (item != null && item != current)
+                bool testCurrent = search.Length > 1;
+                while (item != null && (testCurrent || item != current))
                 {
+                    testCurrent = false;
                     string header = item.Header != null ? GetHeaderText(item) : "";
 
                     if (!string.IsNullOrEmpty(header) && header.StartsWith(search, StringComparison.InvariantCultureIgnoreCase))
