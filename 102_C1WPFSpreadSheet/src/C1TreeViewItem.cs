@@ -701,8 +701,14 @@ namespace C1.WPF.SpreadSheet
         private void C1TreeViewItem_LostFocus(object sender, RoutedEventArgs e)
         {
             // Finds the focused element of the active window; with no active window
-            // SingleOrDefault returns null and GetValue throws.
-            var focusedElement = (Application.Current.Windows.OfType<Window>().SingleOrDefault(x => x.IsActive)).GetValue(FocusManager.FocusedElementProperty) as FrameworkElement;
+            // focus has left the application, so the edit is finished.
+            var activeWindow = Application.Current.Windows.OfType<Window>().SingleOrDefault(x => x.IsActive);
+            if (activeWindow == null)
+            {
+                FinishEditing(false);
+                return;
+            }
+            var focusedElement = activeWindow.GetValue(FocusManager.FocusedElementProperty) as FrameworkElement;
 
             // Editing is committed only when focus goes outside this item and all its descendants,
             // so moving focus into the editor's own controls does not end the edit.
