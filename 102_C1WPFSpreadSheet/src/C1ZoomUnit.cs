@@ -150,7 +150,7 @@ namespace C1.WPF.SpreadSheet {
 		public override string ToString() {
 			switch (_type) {
 				case C1ZoomUnitType.Fixed:
-					return string.Format("{0}", _value);
+					return string.Format(CultureInfo.InvariantCulture, "{0}", _value);
 				case C1ZoomUnitType.Fill:
 					return "Fill";
 				case C1ZoomUnitType.OneItem:
