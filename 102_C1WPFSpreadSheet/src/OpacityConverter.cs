@@ -13,9 +13,9 @@ namespace C1.WPF.SpreadSheet
     {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            // True gives 1 and false gives 0, both as a boxed int. A null or non-bool value throws
+            // True gives 1 and false gives 0, both as a boxed double. A null or non-bool value throws
             // on the cast.
-            return (bool)value ? 1 : 0;
+            return (bool)value ? 1.0 : 0.0;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
