@@ -107,17 +107,14 @@ namespace C1.WPF.SpreadSheet
 
 		public void OnRemoved(int index, int count) {
 			for (int i = 0; i < count; i++) {
-				int rank = rankFromIndex[i + index];
-				indexFromRank.RemoveAt(rank);
+				indexFromRank.Remove(i + index);
 			}
 			rankFromIndex.RemoveRange(index, count);
-			for (int i = 0; i < rankFromIndex.Count; i++) {
-				if (index <= rankFromIndex[i]) {
-					rankFromIndex[i] -= count;
-				}
+			for (int i = 0; i < indexFromRank.Count; i++) {
 				if (index <= indexFromRank[i]) {
 					indexFromRank[i] -= count;
 				}
+				rankFromIndex[indexFromRank[i]] = i;
 			}
 			CheckInvariant();
 		}
