@@ -216,6 +216,7 @@ namespace C1.WPF.SpreadSheet
 			{
 				_dragHelper.FinalizeDrag();
 			}
+			_listenDragGesture = false;
 
 			if (ScrollViewer != null)
 			{
