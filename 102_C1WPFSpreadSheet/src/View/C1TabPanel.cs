@@ -219,6 +219,7 @@ namespace C1.WPF.SpreadSheet
                     tabItem.RootIsVisible = false;
                     continue;
                 }
+                tabItem.RootIsVisible = true;
                 tabItem.Measure(finalSize);
 
                 if (tabItem.Visibility == Visibility.Visible)
