@@ -30,8 +30,10 @@ namespace Valtatia.BusinessCentral
                     // The key is passed as a parameter, so it is never spliced into the query
                     // text.
                     command.Parameters.Add("@fldConfigKey", System.Data.SqlDbType.VarChar).Value = strConfigKey;
-                    // If no row matches, ExecuteScalarAsync yields null before the conversion.
-                    return Conversions.ToString(await command.ExecuteScalarAsync());
+                    // If no row matches, ExecuteScalarAsync yields null before the conversion; a
+                    // NULL value is read as an empty string.
+                    object objValue = await command.ExecuteScalarAsync();
+                    return objValue is DBNull ? string.Empty : Conversions.ToString(objValue);
                 }
             }
         }

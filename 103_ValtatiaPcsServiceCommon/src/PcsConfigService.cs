@@ -31,9 +31,10 @@ namespace Valtatia.PcsService.Common
 					{
 						// The key is sent as a parameter, never joined into the query text.
 						cmdSql.Parameters.Add("@fldConfigKey", System.Data.SqlDbType.VarChar).Value = strConfigKey;
-						// Conversions.ToString turns a DBNull or missing row into an empty string,
+						// A DBNull or missing row is returned as an empty string,
 						// so an unknown key reads the same as an empty value.
-						return Conversions.ToString(await cmdSql.ExecuteScalarAsync());
+						object objValue = await cmdSql.ExecuteScalarAsync();
+						return objValue == null || objValue is DBNull ? string.Empty : Conversions.ToString(objValue);
 					}
 				}
 			}
