@@ -27,9 +27,9 @@ namespace Valtatia.PcsServicePlugins.WelvaLix
                 {
                     while (drTemp.Read())
                     {
-                        // Conversions.ToString turns a DBNull column into an empty string, so a
+                        // A DBNull column is mapped to an empty string, so a
                         // null stored value comes back as "" and not null.
-                        strValue = Conversions.ToString(drTemp[0]);
+                        strValue = drTemp.IsDBNull(0) ? "" : Conversions.ToString(drTemp[0]);
                     }
                     drTemp.Close();
                 }
