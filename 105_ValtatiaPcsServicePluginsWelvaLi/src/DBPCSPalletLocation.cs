@@ -45,7 +45,7 @@ namespace Valtatia.PcsServicePlugins.WelvaLix
                 // leading CRLF.
                 if (string.IsNullOrEmpty(strFunResult))
                 {
-                    strFunResult = Conversions.ToString(dr["fldPalletLocationDescription"]);
+                    strFunResult = Conversions.ToString(Operators.ConcatenateObject("", dr["fldPalletLocationDescription"]));
                 }
                 else
                 {
@@ -71,7 +71,10 @@ namespace Valtatia.PcsServicePlugins.WelvaLix
                 SqlDataReader sqlRead = sqlCmd.ExecuteReader();
                 while (sqlRead.Read())
                 {
-                    funcResult = Conversions.ToString(sqlRead[0]);
+                    if (sqlRead[0] != (object)System.DBNull.Value)
+                    {
+                        funcResult = Conversions.ToString(sqlRead[0]);
+                    }
                 }
                 sqlRead.Close();
             }
