@@ -473,7 +473,7 @@ namespace Valtatia.PcsServicePlugins.WelvaLix
                     {
                         // Each row overwrites price, so if the code matched more than one row, the
                         // last row read is returned.
-                        price = Convert.ToDecimal(reader["fldProductPrice"]);
+                        if (!(reader["fldProductPrice"] is DBNull)) { price = Convert.ToDecimal(reader["fldProductPrice"]); }
                     }
                     // The using block would also close the reader. The explicit Close only ends it
                     // earlier, before the command is disposed.
@@ -520,7 +520,7 @@ namespace Valtatia.PcsServicePlugins.WelvaLix
                     {
                         // The column is read by position because its name changes with the level.
                         // If more than one row matched, the last one read would win.
-                        price = Convert.ToDecimal(reader[0]);
+                        if (!reader.IsDBNull(0)) { price = Convert.ToDecimal(reader[0]); }
                     }
                     reader.Close();
                 }
