@@ -23,7 +23,7 @@ namespace Valtatia.PcsServicePlugins.WelvaLix
             decimal dCost = 0;
             Guid guidProductRetailSpecialID = new Guid();
             //Format Date to a fixed time of day..
-            DateTime dtSearchDate = Conversions.ToDate(Strings.Format(dtDate, "dd/MM/yyyy 12:00:00"));
+            DateTime dtSearchDate = dtDate.Date.AddHours(12);
             strSQL = "SELECT fldProductCode, fldProductRetailSpecialCompanyID, fldProductRetailSpecialStartDate, fldProductRetailSpecialEndDate, ";
             strSQL = strSQL + "fldProductRetailSpecialPrice, fldProductRetailSpecialDateDependent, fldProductRetailSpecialActive, fldProductRetailSpecialCost, ";
             strSQL = strSQL + "ProductRetailNormalPrice, ProductRetailNormalCost, ProductRetailSpecialPrice, ProductRetailSpecialCost, ProductRetailSpecialModified, ProductRetailSpecialID, ProductRetailDescriptionID FROM ProductRetailSpecial ";
