@@ -15,7 +15,7 @@ namespace Valtatia.PcsServicePlugins.WelvaLix
         {
             try
             {
-                string strSQL = "SELECT [fldfldProductTypeID], [fldProductTypeDescription], [fldProductTypeActive], [fldProductTypeOrder] FROM [PRODUCTTYPE]";
+                string strSQL = "SELECT [fldProductTypeID], [fldProductTypeDescription], [fldProductTypeActive], [fldProductTypeOrder] FROM [PRODUCTTYPE]";
                 using (var scCommand = new SqlCommand(strSQL, scConnection))
                 {
                     scCommand.CommandTimeout = 30;
