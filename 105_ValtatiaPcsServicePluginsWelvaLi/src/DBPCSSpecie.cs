@@ -102,9 +102,8 @@ namespace Valtatia.PcsServicePlugins.WelvaLix
                 // Insert a record.
 
                 string strSQL = "SET IDENTITY_INSERT [Specie] ON;";
-                // This column list names fldSpecieID, while the lookup and the table load use
-                // fldSpecieCode.
-                strSQL += " INSERT INTO [Specie] ([fldSpecieID], [fldSpecieDescription], [fldSpecieActive]) VALUES (@fldSpecieID, @fldSpecieDescription, @fldSpecieActive)";
+                // This column list names fldSpecieCode, as the lookup and the table load do.
+                strSQL += " INSERT INTO [Specie] ([fldSpecieCode], [fldSpecieDescription], [fldSpecieActive]) VALUES (@fldSpecieID, @fldSpecieDescription, @fldSpecieActive)";
                 // IDENTITY_INSERT is session-wide and allowed on one table at a time, so it is
                 // turned back off in the same batch.
                 strSQL += " SET IDENTITY_INSERT [Specie] OFF;";
