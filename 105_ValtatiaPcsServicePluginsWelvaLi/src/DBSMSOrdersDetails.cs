@@ -527,7 +527,7 @@ namespace Valtatia.PcsServicePlugins.WelvaLix
 
                     if (!decItemQuantityOriginal.HasValue)
                     {
-                        cmd.Parameters.Add("@ItemQuantityOriginal", SqlDbType.Decimal).Value = false;
+                        cmd.Parameters.Add("@ItemQuantityOriginal", SqlDbType.Decimal).Value = System.DBNull.Value;
                     }
                     else
                     {
@@ -536,7 +536,7 @@ namespace Valtatia.PcsServicePlugins.WelvaLix
 
                     if (strOrdersDetailEANCode == null)
                     {
-                        cmd.Parameters.Add("@OrdersDetailEANCode", SqlDbType.NVarChar).Value = false;
+                        cmd.Parameters.Add("@OrdersDetailEANCode", SqlDbType.NVarChar).Value = System.DBNull.Value;
                     }
                     else
                     {
@@ -545,7 +545,7 @@ namespace Valtatia.PcsServicePlugins.WelvaLix
 
                     if (strOrdersDetailItemRefNo == null)
                     {
-                        cmd.Parameters.Add("@OrdersDetailItemRefNo", SqlDbType.NVarChar).Value = false;
+                        cmd.Parameters.Add("@OrdersDetailItemRefNo", SqlDbType.NVarChar).Value = System.DBNull.Value;
                     }
                     else
                     {
@@ -554,7 +554,7 @@ namespace Valtatia.PcsServicePlugins.WelvaLix
 
                     if (strOrdersDetailItemVendorRefNo == null)
                     {
-                        cmd.Parameters.Add("@OrdersDetailItemVendorRefNo", SqlDbType.NVarChar).Value = false;
+                        cmd.Parameters.Add("@OrdersDetailItemVendorRefNo", SqlDbType.NVarChar).Value = System.DBNull.Value;
                     }
                     else
                     {
@@ -563,7 +563,7 @@ namespace Valtatia.PcsServicePlugins.WelvaLix
 
                     if (strOrdersDetailUOM == null)
                     {
-                        cmd.Parameters.Add("@OrdersDetailUOM", SqlDbType.NVarChar).Value = false;
+                        cmd.Parameters.Add("@OrdersDetailUOM", SqlDbType.NVarChar).Value = System.DBNull.Value;
                     }
                     else
                     {
@@ -572,7 +572,7 @@ namespace Valtatia.PcsServicePlugins.WelvaLix
 
                     if (!intOrdersDetailUnitPerLayer.HasValue)
                     {
-                        cmd.Parameters.Add("@OrdersDetailUnitPerLayer", SqlDbType.Int).Value = false;
+                        cmd.Parameters.Add("@OrdersDetailUnitPerLayer", SqlDbType.Int).Value = System.DBNull.Value;
                     }
                     else
                     {
@@ -581,7 +581,7 @@ namespace Valtatia.PcsServicePlugins.WelvaLix
 
                     if (!intOrdersDetailLayerPerPallet.HasValue)
                     {
-                        cmd.Parameters.Add("@OrdersDetailLayerPerPallet", SqlDbType.Int).Value = false;
+                        cmd.Parameters.Add("@OrdersDetailLayerPerPallet", SqlDbType.Int).Value = System.DBNull.Value;
                     }
                     else
                     {
