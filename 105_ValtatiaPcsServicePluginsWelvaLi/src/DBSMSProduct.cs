@@ -971,7 +971,10 @@ namespace Valtatia.PcsServicePlugins.WelvaLix
                 {
                     while (myReader.Read())
                     {
-                        tempGetCost = Conversions.ToDecimal(myReader[0]);
+                        if (myReader[0] != DBNull.Value)
+                        {
+                            tempGetCost = Conversions.ToDecimal(myReader[0]);
+                        }
                     }
                     myReader.Close();
                 }
