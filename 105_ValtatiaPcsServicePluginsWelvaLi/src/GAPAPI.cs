@@ -16,20 +16,21 @@ namespace Valtatia.PcsServicePlugins.WelvaLix
         private HttpClient m_hcClient;
         
         /// <summary>
-        /// Returns the response body whatever the HTTP status, so an error page or message reaches
-        /// the JSON parsing in the callers, which treat a parse failure as an empty result.
+        /// Returns the response body; a status outside the success range throws
+        /// HttpRequestException, so an error page or message never reaches the callers' parsing.
         /// </summary>
         async private Task<string> GetData(string strRequestURL)
         {
             HttpResponseMessage hrmDataResponse = await m_hcClient.GetAsync(strRequestURL);
+            hrmDataResponse.EnsureSuccessStatusCode();
             string strResult = await hrmDataResponse.Content.ReadAsStringAsync();
 
             return strResult;
         }
 
         /// <summary>
-        /// Returns 0 both when nothing changed and when the response could not be parsed, so
-        /// callers cannot tell the two apart.
+        /// Returns 0 when nothing changed; a response that cannot be parsed throws, so callers
+        /// can tell the two apart.
         /// </summary>
         async public Task<int> GetProductCounts(DateTime dtmLastSyncGAPProduct, string strStoreID = "", string strDepartmentCode = "", string strSubDepartmentCode = "")
         {
@@ -55,7 +56,7 @@ namespace Valtatia.PcsServicePlugins.WelvaLix
             }
             catch (Exception e)
             {
-
+                throw;
             }
             return intCount;
 
@@ -77,7 +78,7 @@ namespace Valtatia.PcsServicePlugins.WelvaLix
         }
 
         /// <summary>
-        /// Returns an empty list, never null, when the response has no list or fails to parse.
+        /// Returns an empty list, never null, when the response has no list; a parse failure throws.
         /// </summary>
         async public Task<List<Valtatia.PcsServicePlugins.WelvaLix.Model.Product>> GetProducts(DateTime dtmLastSyncGAPProduct, string strStoreID = "", string strDepartmentCode = "", string strSubDepartmentCode = "", int intSkip = -1, int intTake = -1)
         {
@@ -103,7 +104,7 @@ namespace Valtatia.PcsServicePlugins.WelvaLix
             }
             catch (Exception e)
             {
-
+                throw;
             }
             return lstProducts;
 
@@ -156,15 +157,15 @@ namespace Valtatia.PcsServicePlugins.WelvaLix
                     foreach(Valtatia.PcsServicePlugins.WelvaLix.Model.GAPOrder guOrder in lstOrders) 
                     {
                         // Details are fetched one order at a time, in sequence, so N open orders
-                        // cost N+1 requests. A failure while parsing the list or reading any
-                        // order's details returns the list as filled so far.
+                        // cost N+1 requests. A failure while parsing the list or fetching any
+                        // order's details is passed on to the caller.
                         guOrder.details = await GetOrderDetails(guOrder.orderID);
                     }
                 }
             }
             catch (Exception e)
             {
-
+                throw;
             }
             return lstOrders;
 

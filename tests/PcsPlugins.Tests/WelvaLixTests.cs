@@ -40,11 +40,20 @@ namespace PcsPlugins.Tests
         }
 
         [Fact]
-        public async Task FailingApiCallGivesNoOrders()
+        public async Task FailingApiCallIsNotTakenForNoOrders()
         {
             using (LocalApi api = new LocalApi(r => (500, "<html>error</html>")))
             {
-                Assert.Empty(await new GAPAPI(api.BaseUrl, "user", "pass").GetOrders());
+                await Assert.ThrowsAsync<System.Net.Http.HttpRequestException>(() => new GAPAPI(api.BaseUrl, "user", "pass").GetOrders());
+            }
+        }
+
+        [Fact]
+        public async Task UnreadableProductCountIsNotTakenForNoChanges()
+        {
+            using (LocalApi api = new LocalApi(r => (200, "{\"totalCount\":")))
+            {
+                await Assert.ThrowsAnyAsync<Exception>(() => new GAPAPI(api.BaseUrl, "user", "pass").GetProductCounts(new DateTime(2024, 3, 5)));
             }
         }
     }
