@@ -346,9 +346,9 @@ namespace Valtatia.PcsServicePlugins.WelvaLix
                     {
                         if (blnWithDoubleQuote)
                         {
-                            // Strings are wrapped in quotes, but quotes inside them are not
+                            // Strings are wrapped in quotes, and quotes inside them are
                             // doubled. DBNull values write as empty fields.
-                            text = text + string.Join(",", dtData.Rows[i].ItemArray.Select((object rw) => rw is string ? $"\"{(object)rw}\"" : rw.ToString()).ToArray()) + "\r\n";
+                            text = text + string.Join(",", dtData.Rows[i].ItemArray.Select((object rw) => rw is string ? "\"" + ((string)rw).Replace("\"", "\"\"") + "\"" : rw.ToString()).ToArray()) + "\r\n";
                         }
                         else
                         {
@@ -868,7 +868,10 @@ namespace Valtatia.PcsServicePlugins.WelvaLix
             }
             else
             {
-                result = "Data Source=" + strServerName + "; Initial Catalog=" + strDBName + "; User ID=" + strUsername + "; Password=" + strUserPass + ";Connection Timeout=" + strConnectionTimeout;
+                SqlConnectionStringBuilder credentials = new SqlConnectionStringBuilder();
+                credentials.UserID = strUsername ?? "";
+                credentials.Password = strUserPass ?? "";
+                result = "Data Source=" + strServerName + "; Initial Catalog=" + strDBName + "; " + credentials.ConnectionString + ";Connection Timeout=" + strConnectionTimeout;
             }
             return result;
         }
@@ -1040,8 +1043,8 @@ namespace Valtatia.PcsServicePlugins.WelvaLix
 
         public static DateTime GetDateOfPreviousWeek(DateTime dtmCurrentDate, DayOfWeek day)
         {
-            // A Sunday target is moved to 7, but a Sunday current date stays 0. Example: from a
-            // Wednesday to Monday is 1 - 3 - 7 = -9 days.
+            // A Sunday target or a Sunday current date is moved to 7, as in the next-week method.
+            // Example: from a Wednesday to Monday is 1 - 3 - 7 = -9 days.
             int num = (int)day;
             int num2 = (int)dtmCurrentDate.DayOfWeek;
             if (day == DayOfWeek.Sunday)
@@ -1050,6 +1053,10 @@ namespace Valtatia.PcsServicePlugins.WelvaLix
                 {
                     num = 7;
                 }
+            }
+            else if (dtmCurrentDate.DayOfWeek == DayOfWeek.Sunday)
+            {
+                num2 = 7;
             }
             int num3 = num - num2 - 7;
             return dtmCurrentDate.AddDays((double)num3);

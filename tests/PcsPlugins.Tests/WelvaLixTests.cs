@@ -56,5 +56,24 @@ namespace PcsPlugins.Tests
                 await Assert.ThrowsAnyAsync<Exception>(() => new GAPAPI(api.BaseUrl, "user", "pass").GetProductCounts(new DateTime(2024, 3, 5)));
             }
         }
+
+        [Fact]
+        public void CsvExportDoublesQuotesInsideText()
+        {
+            System.Data.DataTable dtData = new System.Data.DataTable();
+            dtData.Columns.Add("Name", typeof(string));
+            dtData.Columns.Add("Qty", typeof(int));
+            dtData.Rows.Add("12\" ruler", 2);
+            string strPath = System.IO.Path.GetTempFileName();
+            try
+            {
+                GeneralMethods.ExportTableToCSV(strPath, dtData);
+                Assert.Equal("Name,Qty\r\n\"12\"\" ruler\",2\r\n", System.IO.File.ReadAllText(strPath));
+            }
+            finally
+            {
+                System.IO.File.Delete(strPath);
+            }
+        }
     }
 }
