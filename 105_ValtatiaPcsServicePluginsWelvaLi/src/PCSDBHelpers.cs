@@ -275,9 +275,11 @@ namespace Valtatia.PcsServicePlugins.WelvaLix
                         else
                         {
                             // When the APN is not numeric and the PLU is not numeric either, the
-                            // barcode keeps the value left from the previous product.
+                            // barcode is set to 0.
                             if (Versioned.IsNumeric(strProductCode))
                                 lngProductEANBarcode = (long)(100000000000L + GeneralMethods.ParseLong(strProductCode, 0L));
+                            else
+                                lngProductEANBarcode = 0;
                         }
 
                         strProductOrderType = "EACH";

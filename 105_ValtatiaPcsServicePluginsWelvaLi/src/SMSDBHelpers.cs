@@ -818,6 +818,8 @@ namespace Valtatia.PcsServicePlugins.WelvaLix
                             }
                             else if (Information.IsNumeric(strPLUCode))
                                 lngBarcode = checked((100000000000) + GeneralMethods.ParseLong(strPLUCode));
+                            else
+                                lngBarcode = 0;
 
                             // UOM is always "EACH", so ProductTypeOrder becomes the full name
                             // mapped to "EACH" when the abbreviation table has it, otherwise
