@@ -83,7 +83,7 @@ namespace EldeRaProcessor
             catch (Exception e)
             {
                 Console.WriteLine("Error: " + e.Message);
-                Environment.ExitCode = 0;
+                Environment.ExitCode = 1;
             }
             finally
             {
