@@ -399,7 +399,7 @@ namespace GrapeCity.BI.Data.DataProviders
 				new DataTypeMapping( "binary", typeof (byte[]), MaxBinarySize ),
 				new DataTypeMapping( "varbinary", typeof (byte[]), MaxBinarySize ) {IsLargeType = true },
 
-				new DataTypeMapping( "float", typeof (float), MaxPrecision, false ),
+				new DataTypeMapping( "float", typeof (double), MaxPrecision, false ),
 				new DataTypeMapping( "decimal", typeof (decimal), MaxPrecision, true ),
 				new DataTypeMapping( "numeric", typeof (decimal), MaxPrecision, true ),
 			};
