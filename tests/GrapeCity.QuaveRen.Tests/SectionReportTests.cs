@@ -229,6 +229,15 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.Throws<ReportException>(() => report.SaveLayout((XmlWriter)null));
 		}
 
+		// Job: a rich text box's text is searched with case matching, and for a whole word.
+		[Fact]
+		public void RichTextFindWithMatchCaseFindsTextInsideAWord()
+		{
+			var box = new RichTextBox { Text = "abcd ab" };
+			Assert.Equal(0, box.Find("ab", 0, RichTextBox.FindOptions.MatchCase));
+			Assert.Equal(5, box.Find("ab", 0, RichTextBox.FindOptions.WholeWord));
+		}
+
 		/// <summary>
 		/// Under Mono, GDI+ fonts and brushes the runs left to the finalizer crash the test host
 		/// when they are finalized while the test domain unloads; they are finalized here instead.

@@ -2172,6 +2172,7 @@ namespace DataDynamics.EvviRio
 				CreateOptimizedModList(  cp, mod );
 				m_textRuns.FormatEx( cp, len, mod, index);
 			}
+			ResetCachedData();
 		}
 
 		public object GetProtected(int cp,int len)
@@ -2850,11 +2851,7 @@ namespace DataDynamics.EvviRio
 			None = 0,
 			MatchCase = 1,
 			Reverse = 2,
-			/// <summary>
-			/// WholeWord is 3, which is the same bits as MatchCase | Reverse, so it cannot be
-			/// combined with the other flags as a separate bit.
-			/// </summary>
-			WholeWord = 3,
+			WholeWord = 4,
 		}
 
 		internal enum IndentType

@@ -1008,7 +1008,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 		[DescriptionRes("Desc_RichTextBox_Find")]
 		public int Find(string str, int start, FindOptions findOptions)
 		{
-			return _evvirio.Find(str, start, (DataDynamics.EvviRio.RichText.FindOptions)findOptions);
+			return _evvirio.Find(str, start, findOptions == FindOptions.WholeWord ? DataDynamics.EvviRio.RichText.FindOptions.WholeWord : (DataDynamics.EvviRio.RichText.FindOptions)findOptions);
 		}
 
 		[DescriptionRes("Desc_RichTextBox_Clear")]

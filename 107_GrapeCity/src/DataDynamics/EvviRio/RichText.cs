@@ -1715,7 +1715,7 @@ namespace DataDynamics.EvviRio
             // Specifies that the search is from the end of the document to the start.
             Reverse = 2,
             // Specifies that the search only matches whole words.
-            WholeWord = 3
+            WholeWord = 4
         }
 
         public int Find(char[] characterSet)
@@ -2020,6 +2020,7 @@ namespace DataDynamics.EvviRio
 				CreateOptimizedModList(cp, mod);
 				m_textRuns.FormatEx(cp, len, mod, textRunIndex);
 			}
+			ResetCachedData();
 		}
 
 		public object GetProtected(int cp, int len)
