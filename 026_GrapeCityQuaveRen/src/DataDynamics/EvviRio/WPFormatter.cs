@@ -307,10 +307,10 @@ namespace DataDynamics.EvviRio
             if (index >= _colorTable.Count)
                 return Color.Black;
             var c = _colorTable[index];
-            // The colour 0x010101 is mapped to 0 (black). The colour table's integers are passed
+            // The colour 0x010101 is mapped to opaque black. The colour table's integers are passed
             // to Color.FromArgb unchanged, so alpha comes from the high byte.
             if (c == 0x010101)
-                c = 0;
+                c = unchecked((int)0xFF000000);
             return Color.FromArgb(c);
         }
 
@@ -752,6 +752,12 @@ namespace DataDynamics.EvviRio
                     // overrides the paragraph's justification inside table cells.
                     if (_cellAlignment != 6 && _genTableStripes)
                     {
+                        if (ReferenceEquals(currentParaFormat, _styleSheet[curPap.m_styleIndex].m_pap))
+                        {
+                            var cellFormat = new ParaFormat();
+                            currentParaFormat.CopyTo(cellFormat);
+                            currentParaFormat = cellFormat;
+                        }
                         currentParaFormat.jc = _cellAlignment;
                     }
                     switch (currentParaFormat.jc)
@@ -804,7 +810,7 @@ namespace DataDynamics.EvviRio
                         }
                         table.SuspendLayout();
 
-                        curPos = FormatTableRegion(table, origin, docWidth - currentParaFormat.dxaRight, curPos, -1, false, true);
+                        curPos = FormatTableRegion(table, origin, docWidth - currentParaFormat.dxaRight/TwipsPerInch, curPos, -1, false, true);
                         // The table ends the paragraph but the text of the paragraph is not finished yet
                         if (_textBuffer.GetChar(curPos) == 0x0006)
                         {
@@ -835,7 +841,7 @@ namespace DataDynamics.EvviRio
                         // The second pass generates the cell lines. FormatTableRegion removes them
                         // again from _lines, so only the table placeholder line remains in the
                         // page line list.
-                        curPos = FormatTableRegion(table, origin, docWidth - currentParaFormat.dxaRight, curPos, -1, true, true);
+                        curPos = FormatTableRegion(table, origin, docWidth - currentParaFormat.dxaRight/TwipsPerInch, curPos, -1, true, true);
                         if (_textBuffer.GetChar(curPos) == 0x0006)
                         {
                             curPos++;
@@ -1251,7 +1257,8 @@ namespace DataDynamics.EvviRio
 								// bMultiline false) over the text after the tab up to the next tab
 								// or paragraph mark. Only its width is used, so no line
 								// descriptors are appended to _lines.
-								var sizeTextIn = FormatRegion(pt, docWidth - currentParaFormat.dxaRight - x, curPos + tabIndex + 1, endIndexOfNextTabChar, false, false); 
+								var lastIndex = (endIndexOfNextTabChar <= endFormatPos && (_textBuffer.GetChar(endIndexOfNextTabChar) == '\t' || _textBuffer.GetChar(endIndexOfNextTabChar) == '\r')) ? endIndexOfNextTabChar - 1 : endIndexOfNextTabChar;
+								var sizeTextIn = FormatRegion(pt, docWidth - currentParaFormat.dxaRight/TwipsPerInch - x, curPos + tabIndex + 1, lastIndex, false, false); 
 
 								// The right-hand text is pulled left so that it ends at the tab
 								// position. If it is wider than the room left, x stays where it is
@@ -1341,7 +1348,7 @@ namespace DataDynamics.EvviRio
                                 var pt = origin;
 								pt.X = x;
 
-								var sizeTextIn = FormatRegion(pt, docWidth - currentParaFormat.dxaRight - x, curPos + tabIndex + 1, endIndexOfNextTabChar, false, false);
+								var sizeTextIn = FormatRegion(pt, docWidth - currentParaFormat.dxaRight/TwipsPerInch - x, curPos + tabIndex + 1, endIndexOfNextTabChar, false, false);
 
                                 // Beginning of the layout area for the next text fragment to layout starting after TAB stop
                                 if (sizeTextIn.Width/2f <= rightHandTextWidth - x)
@@ -1380,8 +1387,8 @@ namespace DataDynamics.EvviRio
 
 								var curPt = origin;
 								curPt.X = x;
-								var sizeTextIn = bFind ? FormatRegion(curPt, docWidth - currentParaFormat.dxaRight - x, curPos + tabIndex + 1, nextIndex+1, false, false) : 
-														FormatRegion(curPt, docWidth - currentParaFormat.dxaRight - x, curPos + tabIndex + 1, intTabIndex, false, false);
+								var sizeTextIn = bFind ? FormatRegion(curPt, docWidth - currentParaFormat.dxaRight/TwipsPerInch - x, curPos + tabIndex + 1, nextIndex+1, false, false) : 
+														FormatRegion(curPt, docWidth - currentParaFormat.dxaRight/TwipsPerInch - x, curPos + tabIndex + 1, intTabIndex, false, false);
 
 								if (sizeTextIn.Width <= rightHandTextWidth - x)
 									x = rightHandTextWidth - sizeTextIn.Width;

@@ -402,7 +402,7 @@ namespace DataDynamics.EvviRio
 			// unchanged.
 			if( rgb == 0x00010101 /* wmfAuto*/ )
 			{
-				rgb = 0x00000000;
+				rgb = unchecked( (int) 0xFF000000 );
 			}
 			// The table entry is passed straight to FromArgb, so its top byte becomes the alpha
 			// channel.
@@ -709,8 +709,8 @@ namespace DataDynamics.EvviRio
 						}
 					}
 					// Without a paragraph override the style's ParaFormat object is used directly
-					// and not copied. Later writes to pFormat.jc from a cell alignment therefore
-					// change the style itself.
+					// and not copied. A cell alignment is written to a copy of it, not to the
+					// style itself.
 					if ( pap.m_papmod == null ) // mod non existent
 						pFormat = _styleSheet[pap.m_styleIndex].m_pap;
 					else
@@ -865,9 +865,17 @@ namespace DataDynamics.EvviRio
 						sf.FormatFlags |= StringFormatFlags.NoWrap;
 					sf.Alignment = StringAlignment.Near;
 
-					// This writes into pFormat, which can be the shared style object.
+					// A shared style object is copied before the cell alignment is written into it.
 					if ( _cellAlignment != 6 && _genTableStripes )
+					{
+						if ( ReferenceEquals( pFormat, _styleSheet[pap.m_styleIndex].m_pap ) )
+						{
+							var cellFormat = new ParaFormat();
+							pFormat.CopyTo( cellFormat );
+							pFormat = cellFormat;
+						}
 						pFormat.jc = _cellAlignment;
+					}
 
 					switch ( pFormat.jc )
 					{
@@ -905,9 +913,9 @@ namespace DataDynamics.EvviRio
 						}
 
 						table.SuspendLayout();
-						// docWidth is in inches while dxaRight is in twips; the value is passed
-						// through as it stands.
-						textPos = FormatTableRegion( table, origin, docWidth - pFormat.dxaRight,
+						// docWidth is in inches while dxaRight is in twips, so dxaRight is
+						// converted to inches first.
+						textPos = FormatTableRegion( table, origin, docWidth - pFormat.dxaRight / TwipsPerInch,
 													 textPos, -1, false, true );
 						// Character 0x06 closes a table. Reaching it means the whole table was
 						// walked, so the scan is rewound to the table start for the second pass.
@@ -941,7 +949,7 @@ namespace DataDynamics.EvviRio
 							break;
 
 						_genTableStripes = true;
-						textPos = FormatTableRegion( table, origin, docWidth - pFormat.dxaRight,
+						textPos = FormatTableRegion( table, origin, docWidth - pFormat.dxaRight / TwipsPerInch,
 													 textPos, -1, true, true );
 						// The second pass has to end on the closing 0x06. After it, layout
 						// continues past the table and texty grows by the table's laid-out height.
@@ -1307,8 +1315,9 @@ namespace DataDynamics.EvviRio
 						        fmtSafeOrigin.X = lineLeft;
 						        // This measuring call uses bGenStripes false, so it produces no
 						        // lines and does not restart the line list.
-						        SizeF szNextPiece = FormatRegion( fmtSafeOrigin, docWidth - pFormat.dxaRight - lineLeft,
-						                                   textPos + iPosition + 1, i2, false, false );
+						        int i2Last = ( i2 <= endFormatPos && ( _textBuffer.GetChar( i2 ) == '\t' || _textBuffer.GetChar( i2 ) == '\r' ) ) ? i2 - 1 : i2;
+						        SizeF szNextPiece = FormatRegion( fmtSafeOrigin, docWidth - pFormat.dxaRight / TwipsPerInch - lineLeft,
+						                                   textPos + iPosition + 1, i2Last, false, false );
 						        if ( szNextPiece.Width <= tabPos - lineLeft )
 						        {
 						            if ( tabLead != 0 ) // fill in a blank with leader chars
@@ -1383,7 +1392,7 @@ namespace DataDynamics.EvviRio
 						        float tabPos = tabStopPos - lineStart;
 						        PointF fmtSafeOrigin = origin;
 						        fmtSafeOrigin.X = lineLeft;
-						        SizeF szNextPiece = FormatRegion( fmtSafeOrigin, docWidth - pFormat.dxaRight - lineLeft,
+						        SizeF szNextPiece = FormatRegion( fmtSafeOrigin, docWidth - pFormat.dxaRight / TwipsPerInch - lineLeft,
 						                                   textPos + iPosition + 1, i2, false, false );
 						        if ( szNextPiece.Width / 2.0f <= tabPos - lineLeft )
 						        {
@@ -1421,7 +1430,7 @@ namespace DataDynamics.EvviRio
 						        float tabPos = tabStopPos - lineStart;
 						        PointF fmtSafeOrigin = origin;
 						        fmtSafeOrigin.X = lineLeft;
-						        SizeF szNextPiece = FormatRegion( fmtSafeOrigin, docWidth - pFormat.dxaRight - lineLeft,
+						        SizeF szNextPiece = FormatRegion( fmtSafeOrigin, docWidth - pFormat.dxaRight / TwipsPerInch - lineLeft,
 						                                   textPos + iPosition + 1, decimalPointFound ? i3 + 1 : i2, false,
 						                                   false );
 						        if ( szNextPiece.Width <= tabPos - lineLeft )
