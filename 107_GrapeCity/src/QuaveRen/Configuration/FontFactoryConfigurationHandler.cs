@@ -185,20 +185,26 @@ namespace GrapeCity.QuaveRen.Configuration
 
 					// Normalises the path through Uri; this throws for paths Uri cannot parse, and
 					// that exception is not caught here.
-					path = new Uri(path).AbsolutePath;
+					path = new Uri(path).LocalPath;
 					if (Directory.Exists(path) && !folders.Contains(path))
 					{
 						folders.Add(path);
 						if (exploreSubfolders?.ToLowerInvariant() == "true")
 						{
-							// Recursive enumeration can throw on inaccessible subfolders, which
-							// would abort the whole section.
-							foreach (string subfolder in Directory.GetDirectories(path, "*", SearchOption.AllDirectories))
+							// Recursive enumeration can throw on inaccessible subfolders; the
+							// subfolders of this folder are then skipped.
+							try
 							{
-								if (!folders.Contains(subfolder))
+								foreach (string subfolder in Directory.GetDirectories(path, "*", SearchOption.AllDirectories))
 								{
-									folders.Add(subfolder);
+									if (!folders.Contains(subfolder))
+									{
+										folders.Add(subfolder);
+									}
 								}
+							}
+							catch (UnauthorizedAccessException)
+							{
 							}
 						}
 					}

@@ -171,9 +171,17 @@ namespace GrapeCity.QuaveRen.Internal
                 // value, adds just the folder itself.
                 if (recurse?.ToLowerInvariant() != "true")
                     continue;
-                // This walks the whole subtree at once. An unreadable subfolder throws out of the
-                // handler.
-                string[] directories = Directory.GetDirectories(path, "*", SearchOption.AllDirectories);
+                // This walks the whole subtree at once. An unreadable subfolder skips the
+                // subfolders of this folder.
+                string[] directories;
+                try
+                {
+                    directories = Directory.GetDirectories(path, "*", SearchOption.AllDirectories);
+                }
+                catch (UnauthorizedAccessException)
+                {
+                    continue;
+                }
                 for (var j = 0; j < directories.Length; j++)
                 {
                     string folder = directories[j];
