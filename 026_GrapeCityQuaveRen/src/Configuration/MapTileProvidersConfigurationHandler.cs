@@ -51,7 +51,7 @@ namespace GrapeCity.QuaveRen.Configuration
 							// key/value) format.
 							NameValueSectionHandler nameValueSectionHandler = new NameValueSectionHandler();
 							var nameValueCollection =
-								(NameValueCollection) nameValueSectionHandler.Create(parent, configContext, settings_element);
+								(NameValueCollection) nameValueSectionHandler.Create(null, configContext, settings_element);
 						provider.Settings.SetFrom(nameValueCollection);
 					}
 				}

@@ -68,7 +68,7 @@ namespace GrapeCity.QuaveRen.Configuration
                         // The standard name/value handler parses the add/remove/clear entries
                         // inside Settings into a NameValueCollection.
                         var handler = new NameValueSectionHandler();
-                        var settings = (NameValueCollection)handler.Create(parent, configContext, settingsSectionNode);
+                        var settings = (NameValueCollection)handler.Create(null, configContext, settingsSectionNode);
                         info.Settings.SetFrom(settings);
                     }
                 }

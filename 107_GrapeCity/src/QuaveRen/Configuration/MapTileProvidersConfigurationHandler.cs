@@ -53,7 +53,7 @@ namespace GrapeCity.QuaveRen.Configuration
 							// Settings uses the standard name/value format, with add, remove and
 							// clear child elements, through the framework handler.
 							NameValueSectionHandler handler = new NameValueSectionHandler();
-							var configurationSettings = (System.Collections.Specialized.NameValueCollection)handler.Create(parent, configContext, providerSettings);
+							var configurationSettings = (System.Collections.Specialized.NameValueCollection)handler.Create(null, configContext, providerSettings);
 							NameValueCollectionExtension.SetFrom(tileProviderInfo.Settings, configurationSettings);
 						}
 					}
