@@ -238,6 +238,30 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.Equal(5, box.Find("ab", 0, RichTextBox.FindOptions.WholeWord));
 		}
 
+		// Job: a report over a CSV file is run a second time (a preview, then a print).
+		[Fact]
+		public void CsvReportRunAgainGivesItsRowsAgain()
+		{
+			var file = Path.Combine(Path.GetTempPath(), "quaveren-orders-" + Guid.NewGuid().ToString("N") + ".csv");
+			File.WriteAllText(file, "Region,Customer,Amount\r\nEast,Customer 0,10\r\nWest,Customer 1,11\r\n");
+			try
+			{
+				var report = MakeReport();
+				report.DataSource = new GrapeCity.QuaveRen.Data.CsvDataSource
+				{
+					ConnectionString = new GrapeCity.BI.Data.DataProviders.Csv.CsvConnectionString { Path = file, ColumnsSeparator = ",", RowsSeparator = "\r\n", HasHeaders = true }.ToString()
+				};
+				RunBehindLicenceCheck(report);
+				Assert.Contains("Customer 1", Texts(report.Document.Pages[0]));
+				RunBehindLicenceCheck(report);
+				Assert.Contains("Customer 1", Texts(report.Document.Pages[0]));
+			}
+			finally
+			{
+				File.Delete(file);
+			}
+		}
+
 		/// <summary>
 		/// Under Mono, GDI+ fonts and brushes the runs left to the finalizer crash the test host
 		/// when they are finalized while the test domain unloads; they are finalized here instead.

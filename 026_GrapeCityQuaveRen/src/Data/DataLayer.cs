@@ -355,6 +355,7 @@ namespace GrapeCity.QuaveRen.Data
 							}
 							catch (Exception e)
 							{
+								conn.Dispose();
 								throw e;
 							}
 						}
@@ -364,7 +365,15 @@ namespace GrapeCity.QuaveRen.Data
 							_report.Parameters.ClearQueryCreated();
 							var cmd = new System.Data.OleDb.OleDbCommand(dsDS.SQL, conn);
 							cmd.CommandTimeout = dsDS.CommandTimeout;
-							_dataReader = cmd.ExecuteReader();
+							try
+							{
+								_dataReader = cmd.ExecuteReader();
+							}
+							catch
+							{
+								conn.Dispose();
+								throw;
+							}
 							_connToClose = conn;
 							_disposeReader = true;
 						}
@@ -407,6 +416,7 @@ namespace GrapeCity.QuaveRen.Data
 							}
 							catch (Exception e)
 							{
+								conn.Dispose();
 								throw e;
 							}
 						}
@@ -416,7 +426,15 @@ namespace GrapeCity.QuaveRen.Data
 							_report.Parameters.ClearQueryCreated();
 							var cmd = new System.Data.Odbc.OdbcCommand(dsDS.SQL, conn);
 							cmd.CommandTimeout = dsDS.CommandTimeout;
-							_dataReader = cmd.ExecuteReader();
+							try
+							{
+								_dataReader = cmd.ExecuteReader();
+							}
+							catch
+							{
+								conn.Dispose();
+								throw;
+							}
 							_connToCloseOdbc = conn;
 							_disposeReader = true;
 						}
@@ -459,6 +477,7 @@ namespace GrapeCity.QuaveRen.Data
 						}
 						catch (Exception e)
 						{
+							conn.Dispose();
                             throw e;
 						}
 					}
@@ -712,6 +731,7 @@ namespace GrapeCity.QuaveRen.Data
 				else if (_dataSource is CsvDataSource)
 				{
 					((CsvDataSource)_dataSource).Dispose();
+					_dataReader = null;
 				}
 			}
 

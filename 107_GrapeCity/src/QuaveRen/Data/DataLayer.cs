@@ -377,6 +377,9 @@ namespace GrapeCity.QuaveRen.Data
                             }
                             catch (Exception ex)
                             {
+                                conn.Close();
+                                conn.Dispose();
+                                _connToClose = null;
                                 throw ex;
                             }
                         }
@@ -384,8 +387,18 @@ namespace GrapeCity.QuaveRen.Data
                         {
                             _report.Parameters.ClearQueryCreated();
 
-                            _dataReader = dataSource.CreateCommand(null).ExecuteReader();
-                            _disposeReader = true;
+                            try
+                            {
+                                _dataReader = dataSource.CreateCommand(null).ExecuteReader();
+                                _disposeReader = true;
+                            }
+                            catch
+                            {
+                                conn.Close();
+                                conn.Dispose();
+                                _connToClose = null;
+                                throw;
+                            }
                         }
                     }
                 }
@@ -639,7 +652,10 @@ namespace GrapeCity.QuaveRen.Data
                 if (_dataSource is XMLDataSource)
                     ((XMLDataSource)_dataSource).Reset();
                 if (_dataSource is CsvDataSource)
+                {
                     ((CsvDataSource)_dataSource).Dispose();
+                    _dataReader = null;
+                }
                 // The JSON reader belongs to the source, so it is released along with it.
                 if (_dataSource is JsonDataSource)
                 {
