@@ -229,15 +229,6 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.Throws<ReportException>(() => report.SaveLayout((XmlWriter)null));
 		}
 
-		// Job: a rich text box's text is searched with case matching, and for a whole word.
-		[Fact]
-		public void RichTextFindWithMatchCaseFindsTextInsideAWord()
-		{
-			var box = new RichTextBox { Text = "abcd ab" };
-			Assert.Equal(0, box.Find("ab", 0, RichTextBox.FindOptions.MatchCase));
-			Assert.Equal(5, box.Find("ab", 0, RichTextBox.FindOptions.WholeWord));
-		}
-
 		// Job: a report over a CSV file is run a second time (a preview, then a print).
 		[Fact]
 		public void CsvReportRunAgainGivesItsRowsAgain()
@@ -260,6 +251,27 @@ namespace GrapeCity.QuaveRen.Tests
 			{
 				File.Delete(file);
 			}
+		}
+
+		// Job: a field is added to a container without a name.
+		[Fact]
+		public void FieldAddedToAContainerWithoutANameIsSited()
+		{
+			IComponent field = new GrapeCity.QuaveRen.Data.Field();
+			using (var container = new Container())
+			{
+				container.Add(field);
+				Assert.Same(container, field.Site.Container);
+			}
+		}
+
+		// Job: a rich text box's text is searched with case matching, and for a whole word.
+		[Fact]
+		public void RichTextFindWithMatchCaseFindsTextInsideAWord()
+		{
+			var box = new RichTextBox { Text = "abcd ab" };
+			Assert.Equal(0, box.Find("ab", 0, RichTextBox.FindOptions.MatchCase));
+			Assert.Equal(5, box.Find("ab", 0, RichTextBox.FindOptions.WholeWord));
 		}
 
 		/// <summary>

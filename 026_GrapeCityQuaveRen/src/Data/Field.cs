@@ -60,7 +60,8 @@ namespace GrapeCity.QuaveRen.Data
 				site = value;
 				if (site != null)
 				{
-					OnFieldRename(site.Name);
+					if (site.Name != null)
+						OnFieldRename(site.Name);
 					SubscribleRenameEvent(site);
 				}
 			}

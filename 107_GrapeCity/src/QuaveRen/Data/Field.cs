@@ -130,9 +130,10 @@ namespace GrapeCity.QuaveRen.Data
                 site = value;
                 if (site != null)
                 {
-                    // On joining a site, the field takes the site's name, which replaces any name
-                    // it had before.
-                    this.OnFieldRename(site.Name);
+                    // On joining a site, the field takes the site's name, if it has one, which
+                    // replaces any name it had before.
+                    if (site.Name != null)
+                        this.OnFieldRename(site.Name);
                     this.SubscribleRenameEvent(site);
                 }
             }
