@@ -239,7 +239,7 @@ namespace GrapeCity.QuaveRen.Data
 
 		public Boolean IsDBNull(Int32 i)
 		{
-			return false;
+			return GetColumnValue(_columns[i]) == null;
 		}
 
 		public Int32 FieldCount
@@ -316,6 +316,8 @@ namespace GrapeCity.QuaveRen.Data
 
 		internal static T ParseValue<T>(Object value) where T : struct
 		{
+			if (value is T)
+				return (T)value;
 			// The type's static TryParse(string, out T) is found by reflection; after a successful
 			// call the parsed value is in args[1].
 			object[] args = new object[2] { value, default(T) };

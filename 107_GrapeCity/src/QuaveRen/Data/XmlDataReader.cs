@@ -226,7 +226,7 @@ namespace GrapeCity.QuaveRen.Data
 
         public bool IsDBNull(int i)
         {
-            return false;
+            return GetColumnValue(_columns[i]) == null;
         }
 
         public int FieldCount
@@ -306,12 +306,15 @@ namespace GrapeCity.QuaveRen.Data
         }
 
         /// <summary>
-        /// Calls T.TryParse(string, out T) by reflection; a non-string value makes the call fail,
+        /// A value already of type T is returned as is; otherwise calls T.TryParse(string, out T) by
+        /// reflection; a non-string value makes the call fail,
         /// and a failed parse or a type without TryParse throws InvalidCastException.
         /// </summary>
         internal static T ParseValue<T>(object value)
             where T : struct
         {
+            if (value is T)
+                return (T)value;
             object[] parameters = { value, default(T) };
             var methodInfo = typeof(T).GetMethod("TryParse", new[] { typeof(string), typeof(T).MakeByRefType() });
             if (methodInfo != null && (bool)methodInfo.Invoke(null, parameters))
