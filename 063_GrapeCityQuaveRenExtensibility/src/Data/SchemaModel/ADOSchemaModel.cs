@@ -156,8 +156,8 @@ namespace GrapeCity.QuaveRen.Extensibility.Data.SchemaModel
 			// unchecked lets the multiply and xor wrap on overflow instead of throwing.
 			unchecked
 			{
-				return ((Name != null ? Name.GetHashCode() : 0) * 397) ^
-					   (Schema != null ? Schema.GetHashCode() : 0);
+				return ((Name != null ? StringComparer.InvariantCultureIgnoreCase.GetHashCode(Name) : 0) * 397) ^
+					   (Schema != null ? StringComparer.InvariantCultureIgnoreCase.GetHashCode(Schema) : 0);
 			}
 		}
 	}

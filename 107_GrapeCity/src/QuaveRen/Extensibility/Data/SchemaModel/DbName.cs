@@ -85,7 +85,7 @@ namespace GrapeCity.QuaveRen.Extensibility.Data.SchemaModel
         {
             // The factor 397 mixes Name into the higher bits, so swapping Name and Schema usually
             // gives a different hash.
-            return ((Name != null ? Name.GetHashCode() : 0) * 397) ^ (Schema != null ? Schema.GetHashCode() : 0);
+            return ((Name != null ? StringComparer.InvariantCultureIgnoreCase.GetHashCode(Name) : 0) * 397) ^ (Schema != null ? StringComparer.InvariantCultureIgnoreCase.GetHashCode(Schema) : 0);
         }
 
     }
