@@ -35,5 +35,13 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.Equal("Error", first.GetType().GetProperty("Severity").GetValue(first).ToString());
 			Assert.Equal(2, (int)first.GetType().GetProperty("LineNumber").GetValue(first));
 		}
+
+		// Job: an old script naming the root namespace's SectionType is updated.
+		[Fact]
+		public void OldSectionTypeNameIsUpdatedToTheDocumentSectionType()
+		{
+			Assert.Equal("var type = GrapeCity.QuaveRen.Document.Section.SectionType.Detail;",
+				GrapeCity.QuaveRen.General.ScriptUpdater.UpdateScript("var type = DataDynamics.QuaveRen.SectionType.Detail;"));
+		}
 	}
 }

@@ -81,6 +81,7 @@ namespace GrapeCity.QuaveRen.General
 
 				// Section report model
 				{"DataDynamics.QuaveRen.ARControl", "GrapeCity.QuaveRen.SectionReportModel.ARControl"},
+				{"DataDynamics.QuaveRen.SectionType", "GrapeCity.QuaveRen.Document.Section.SectionType"},
 				{"DataDynamics.QuaveRen.Section", "GrapeCity.QuaveRen.SectionReportModel.Section"},
 				{"DataDynamics.QuaveRen.TextBox", "GrapeCity.QuaveRen.SectionReportModel.TextBox"},
 				{"DataDynamics.QuaveRen.Label", "GrapeCity.QuaveRen.SectionReportModel.Label"},
@@ -470,7 +471,7 @@ namespace GrapeCity.QuaveRen.General
 			// the bare class names.
 			code = RegexMatchAndReplace(code, RegexToMatchAR3);
 			code = RegexMatchAndReplace(code, RegexToMatchAR);
-			return ReplaceDataDynamicsNames(code);
+			return ReplaceDataDynamicsNames(code, oldAssemblyAlias, newAssemblyAlias);
 		}
 
 		public static string UpdateImplicitAssignments(string code)

@@ -54,6 +54,7 @@ namespace GrapeCity.QuaveRen.General
 			{ "DataDynamics.QuaveRen.Web.ExportOptions", "GrapeCity.QuaveRen.Web.ExportOptions" },
 
 			{ "DataDynamics.QuaveRen.ARControl", "GrapeCity.QuaveRen.SectionReportModel.ARControl" },
+			{ "DataDynamics.QuaveRen.SectionType", "GrapeCity.QuaveRen.Document.Section.SectionType" },
 			{ "DataDynamics.QuaveRen.Section", "GrapeCity.QuaveRen.SectionReportModel.Section" },
 			{ "DataDynamics.QuaveRen.TextBox", "GrapeCity.QuaveRen.SectionReportModel.TextBox" },
 			{ "DataDynamics.QuaveRen.Label", "GrapeCity.QuaveRen.SectionReportModel.Label" },
@@ -485,9 +486,9 @@ namespace GrapeCity.QuaveRen.General
 			// ActiveReport3" into "SectionReport3".
 			code = RegexMatchAndReplace(code, RegexToMatchAR3);
 			code = RegexMatchAndReplace(code, RegexToMatchAR);
-			// The aliases are not passed on here, so names are always rewritten without an alias
-			// prefix.
-			code = ReplaceDataDynamicsNames(code);
+			// The aliases are passed on here, so alias-qualified names are rewritten with the new
+			// alias prefix.
+			code = ReplaceDataDynamicsNames(code, oldAssemblyAlias, newAssemblyAlias);
 			code = ReplaceBarcodeEnumNamespace(code);
 			// GDI types are swapped last so that they see the chart and namespace names that the
 			// earlier steps produce.
