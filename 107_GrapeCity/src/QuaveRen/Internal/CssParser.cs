@@ -562,7 +562,7 @@ namespace GrapeCity.QuaveRen.Internal
             int tableIndex = CssParser.SearchKeywordTable(aKeyword, CssTables.kColorKTable);
             if (tableIndex > 0)
             {
-              int knownColor = CssTables.kColorKTable[tableIndex + 1];
+              int knownColor = CssTables.kColorKTable[tableIndex];
               aValue.SetColorValue(eCSSUnit.Color_System, Color.FromArgb((int) ColorHelper.KnownColorToArgb((KnownColor) knownColor)), this.m_tCurrentToken.m_sIdent);
               return true;
             }
@@ -613,8 +613,8 @@ namespace GrapeCity.QuaveRen.Internal
     /// Reads one token and accepts it as the first kind in aVariantMask that it matches, in this
     /// fixed priority: auto/inherit/none/normal, table keyword, dimension, percent, number,
     /// integer, URL, colour, string, identifier. Because NUMBER is tested before INTEGER, a mask
-    /// with both yields a float. On failure the token is not pushed back, except where the colour
-    /// path ungets it for ParseColor.
+    /// with both yields a float. On failure the token is pushed back, so the caller can try
+    /// something else with it.
     /// </summary>
     private bool ParseVariant(
       ref int nErrorCode,
@@ -723,6 +723,7 @@ namespace GrapeCity.QuaveRen.Internal
         return false;
       if ((aVariantMask & 4096) != 0 && eCSSToken.Function == this.m_tCurrentToken.m_ttType && this.m_tCurrentToken.m_sIdent == "attr" && this.ParseAttr(ref nErrorCode, ref aValue))
         return true;
+      this.UngetToken();
       return false;
     }
 
@@ -1726,7 +1727,7 @@ namespace GrapeCity.QuaveRen.Internal
           else if (eCSSUnit.Inherit == values[4].Unit)
             values[5].SetInheritValue();
           else
-            values[5].SetPercentValue(50f);
+            values[5].SetPercentValue(0.5f);
         }
         else
         {
@@ -1786,9 +1787,9 @@ namespace GrapeCity.QuaveRen.Internal
         }
       }
       if ((choice & 1) == 0)
-        values[0].SetIntValue(1, eCSSUnit.Enumerated);
+        values[0].SetNoneValue();
       if ((choice & 2) == 0)
-        values[1].SetNoneValue();
+        values[1].SetIntValue(1, eCSSUnit.Enumerated);
       if ((choice & 4) == 0)
         values[2].SetIntValue(3, eCSSUnit.Enumerated);
       if ((choice & 8) == 0)
