@@ -532,7 +532,7 @@ namespace GrapeCity.QuaveRen.Internal
 				}
 				else
 				{
-					rule.TextDecoration ^= ddTextDecorationTypes.Linethrough;
+					rule.TextDecoration &= ~ddTextDecorationTypes.Linethrough;
 				}
 			}
 			if (oldFont.Underline != newFont.Underline)
@@ -543,7 +543,7 @@ namespace GrapeCity.QuaveRen.Internal
 				}
 				else
 				{
-					rule.TextDecoration ^= ddTextDecorationTypes.Underline;
+					rule.TextDecoration &= ~ddTextDecorationTypes.Underline;
 				}
 			}
 			if (oldFont.Name != newFont.Name)
