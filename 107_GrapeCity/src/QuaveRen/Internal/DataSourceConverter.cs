@@ -2,6 +2,8 @@ using System;
 using System.Collections;
 using System.ComponentModel;
 using System.ComponentModel.Design.Serialization;
+using System.Globalization;
+using System.Reflection;
 using GrapeCity.QuaveRen;
 using GrapeCity.QuaveRen.Data;
 
@@ -26,6 +28,32 @@ namespace GrapeCity.QuaveRen.Internal
 			}
 
 			return base.CanConvertTo(context, destinationType);
+		}
+
+		public override object ConvertTo(ITypeDescriptorContext context, CultureInfo culture, object value, Type destinationType)
+		{
+			if (destinationType == typeof(InstanceDescriptor) && value != null)
+			{
+				PropertyDescriptorCollection props = TypeDescriptor.GetProperties(value);
+				if (value is OleDBDataSource || value is OdbcDataSource || value is SqlDBDataSource)
+				{
+					ConstructorInfo ctor = value.GetType().GetConstructor(new Type[] { typeof(string), typeof(string), typeof(int) });
+					if (ctor != null)
+					{
+						return new InstanceDescriptor(ctor, new object[] { props["ConnectionString"].GetValue(value), props["SQL"].GetValue(value), props["CommandTimeout"].GetValue(value) });
+					}
+				}
+				else if (value is XMLDataSource)
+				{
+					ConstructorInfo ctor = value.GetType().GetConstructor(new Type[] { typeof(string), typeof(string) });
+					if (ctor != null)
+					{
+						return new InstanceDescriptor(ctor, new object[] { props["FileURL"].GetValue(value), props["RecordsetPattern"].GetValue(value) });
+					}
+				}
+			}
+
+			return base.ConvertTo(context, culture, value, destinationType);
 		}
 
 		public override bool GetCreateInstanceSupported(ITypeDescriptorContext context)
