@@ -54,5 +54,22 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.True(Parse(divide));
 			Assert.Throws<DivideByZeroException>(() => Execute(divide));
 		}
+
+		[Fact]
+		public void RealLiteralsUseAPeriodWhateverTheCulture()
+		{
+			var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+			System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+			try
+			{
+				var total = Create("Qty * 1.5", "Qty", 2);
+				Assert.True(Parse(total));
+				Assert.Equal(3.0, Execute(total));
+			}
+			finally
+			{
+				System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+			}
+		}
 	}
 }

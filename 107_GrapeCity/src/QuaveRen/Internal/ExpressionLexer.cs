@@ -721,14 +721,13 @@ namespace GrapeCity.QuaveRen.Internal
                     return TokType.Integer;
                 case 'f':
                 case 'F':
-                    // Parsing uses the current culture, so where the decimal separator is not '.'
-                    // a text like "1.5" may fail or be read differently.
+                    // Parsing uses the invariant culture, so '.' is always the decimal separator.
                     string stmp = sdec ?? "";
                     if ( sfrac != null) stmp += "." + sfrac;
                     if ( sexp != null ) stmp += sexp;
                     this.m_curPos ++;
                     float ftmp;
-                    if (!float.TryParse(stmp, out ftmp))
+                    if (!float.TryParse(stmp, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out ftmp))
                         return TokType.Error;
                     this.m_tokenValue = ftmp;
                     return TokType.Real;
@@ -739,7 +738,7 @@ namespace GrapeCity.QuaveRen.Internal
                     if ( sexp != null ) stmp += sexp;
                     this.m_curPos ++;
                     double dtmp;
-                    if (!double.TryParse(stmp, out dtmp))
+                    if (!double.TryParse(stmp, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out dtmp))
                         return TokType.Error;
                     this.m_tokenValue = dtmp;
                     return TokType.Real;
@@ -754,7 +753,7 @@ namespace GrapeCity.QuaveRen.Internal
                     }
                     this.m_curPos ++;
                     decimal dectmp;
-                    if (!decimal.TryParse(stmp, out dectmp))
+                    if (!decimal.TryParse(stmp, NumberStyles.Number, CultureInfo.InvariantCulture, out dectmp))
                         return TokType.Error;
                     this.m_tokenValue = dectmp;
                     return TokType.Real;
@@ -767,7 +766,7 @@ namespace GrapeCity.QuaveRen.Internal
                         stmp = sdec ?? "";
                         if ( sfrac != null) stmp += "." + sfrac;
                         if ( sexp != null ) stmp += sexp;
-                        this.m_tokenValue = double.Parse(stmp);
+                        this.m_tokenValue = double.Parse(stmp, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture);
                         return TokType.Real;
                     }
                     
