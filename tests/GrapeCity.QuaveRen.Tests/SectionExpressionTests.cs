@@ -56,6 +56,22 @@ namespace GrapeCity.QuaveRen.Tests
 		}
 
 		[Fact]
+		public void ElementAccessIndexedByAFieldEvaluates()
+		{
+			var item = Create("Items[Index]", "Items", new[] { 10, 20, 30 }, "Index", 1);
+			Assert.True(Parse(item));
+			Assert.Equal(20, Execute(item));
+		}
+
+		[Fact]
+		public void ParenthesizedElementAccessEvaluates()
+		{
+			var sum = Create("(Items[1] + 1) * 2", "Items", new[] { 10, 20, 30 });
+			Assert.True(Parse(sum));
+			Assert.Equal(42, Convert.ToInt32(Execute(sum)));
+		}
+
+		[Fact]
 		public void RealLiteralsUseAPeriodWhateverTheCulture()
 		{
 			var culture = System.Threading.Thread.CurrentThread.CurrentCulture;

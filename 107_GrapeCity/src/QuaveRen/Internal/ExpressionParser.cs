@@ -705,6 +705,7 @@ namespace GrapeCity.QuaveRen.Internal
 			if (tok == ExpressionLexer.TokType.OpenBracket)
 			{
 				m_lexer.GetToken();
+				ResolveIDStack();
 				int listCount;
 				if (ParseExpressionList(out listCount) == false)
 					return false;
@@ -714,9 +715,8 @@ namespace GrapeCity.QuaveRen.Internal
 					AddSyntaxError("Expecting ] in element access");
 					return false;
 				}
-				// The indexed target is resolved after the index expressions are parsed, and
+				// The indexed target is resolved before the index expressions are parsed, and
 				// PushArrayAccess receives the number of indices given.
-				ResolveIDStack();
 				m_eval.PushArrayAccess(listCount);
 				tok = m_lexer.Peek();
 			}
@@ -1094,7 +1094,7 @@ namespace GrapeCity.QuaveRen.Internal
 		private bool ParseType(out Type type)
 		{
 			// Returns true or throws. An unknown type name leaves type null, so every caller
-			// checks type as well as the result. A '[' after the type throws, so array types are
+			// checks type as well as the result. A '[' after a known type throws, so array types are
 			// not accepted.
 			type = null;
 			ExpressionLexer.TokType tok = m_lexer.Peek();
@@ -1166,7 +1166,7 @@ namespace GrapeCity.QuaveRen.Internal
 					break;
 			}
 			tok = m_lexer.Peek();
-			if (tok == ExpressionLexer.TokType.OpenBracket)
+			if (tok == ExpressionLexer.TokType.OpenBracket && type != null)
 				throw new Exception(Resources.DDExpressionException4);
 			return (true);
 		}

@@ -703,6 +703,9 @@ namespace DataDynamics.JaldaFen.DDExpression
 			if (tok == Lexer.TokType.OpenBracket)
 			{
 				m_lexer.GetToken();
+				// The pending identifiers must be emitted before the index expressions so that the
+				// indexed object is already on the evaluator stack.
+				this.ResolveIDStack();
 				int listCount;
 				if (false == ParseExpressionList(out listCount))
 					return false;
@@ -712,9 +715,6 @@ namespace DataDynamics.JaldaFen.DDExpression
 					AddSyntaxError("Expecting ] in element access");
 					return false;
 				}
-				// The pending identifiers must be emitted before the array access op so that the
-				// indexed object is already on the evaluator stack.
-				this.ResolveIDStack();
 				m_eval.PushArrayAccess(listCount);
 				tok = m_lexer.Peek();
 			}
@@ -1177,7 +1177,7 @@ namespace DataDynamics.JaldaFen.DDExpression
 			}
 
 			//Multi-dimension arrays isn't supported.
-			if (m_lexer.Peek() == Lexer.TokType.OpenBracket)
+			if (m_lexer.Peek() == Lexer.TokType.OpenBracket && type != null)
 				throw new Exception(GrapeCity.QuaveRen.Resources.DDExpressionException4);
 
 			// This returns true even when no type token was present. Callers check the type for

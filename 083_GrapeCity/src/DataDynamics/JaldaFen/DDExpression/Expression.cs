@@ -745,6 +745,7 @@ namespace DataDynamics.JaldaFen.DDExpression
 			if (Token == Lexer.TokType.OpenBracket)			// Element access
 			{
 				m_lexer.GetToken();
+				ResolveIDStack();
 
 				int ListCount;
 				if (!ParseExpressionList(out ListCount))
@@ -755,7 +756,6 @@ namespace DataDynamics.JaldaFen.DDExpression
 					AddSyntaxError("Expecting ] in element access");
 					return false;
 				}
-				ResolveIDStack();
 				m_eval.PushArrayAccess(ListCount);
 				Token = m_lexer.Peek();
 			}
@@ -1163,7 +1163,7 @@ namespace DataDynamics.JaldaFen.DDExpression
 					type = ResolveTypeName(strClassName);
 					break;
 			}
-			if (m_lexer.Peek() == Lexer.TokType.OpenBracket)
+			if (m_lexer.Peek() == Lexer.TokType.OpenBracket && type != null)
 				throw new System.Exception(GrapeCity.QuaveRen.Resources.DDExpressionException4);
 			return true;
 		}
