@@ -183,9 +183,13 @@ namespace GrapeCity.QuaveRen.Configuration
 						continue;
 					}
 
-					// Normalises the path through Uri; this throws for paths Uri cannot parse, and
-					// that exception is not caught here.
-					path = new Uri(path).LocalPath;
+					// Normalises the path through Uri; a path Uri cannot parse, such as a relative
+					// one, is skipped.
+					if (!Uri.TryCreate(path, UriKind.Absolute, out var uri))
+					{
+						continue;
+					}
+					path = uri.LocalPath;
 					if (Directory.Exists(path) && !folders.Contains(path))
 					{
 						folders.Add(path);

@@ -161,9 +161,11 @@ namespace GrapeCity.QuaveRen.Internal
                     continue;
                 }
                 // The path is normalised through Uri, which accepts both "file:" URIs and absolute
-                // local paths. A relative path makes the Uri constructor throw, and this throw is
-                // not caught here.
-                path = new Uri(path).LocalPath;
+                // local paths. A relative path cannot be parsed this way, and the entry is
+                // skipped.
+                if (!Uri.TryCreate(path, UriKind.Absolute, out var uri))
+                    continue;
+                path = uri.LocalPath;
                 if (!Directory.Exists(path) || result.Contains(path))
                     continue;
                 result.Add(path);
