@@ -51,6 +51,20 @@ namespace GrapeCity.QuaveRen.Internal
 		}
 
 		/// <summary>
+		/// Converts a PointF object to the given type.
+		/// </summary>
+		public override object ConvertTo(ITypeDescriptorContext context, CultureInfo culture, object value, Type destinationType)
+		{
+			if (destinationType == typeof(InstanceDescriptor) && value is PointF pt)
+			{
+				ConstructorInfo ctor = typeof(PointF).GetConstructor(new Type[] { typeof(float), typeof(float) });
+				return new InstanceDescriptor(ctor, new object[] { pt.X, pt.Y });
+			}
+
+			return base.ConvertTo(context, culture, value, destinationType);
+		}
+
+		/// <summary>
 		/// Tries to convert a given object into a PointF object using the arguments passed as a filter.
 		/// </summary>
 		public override object ConvertFrom(ITypeDescriptorContext context, CultureInfo culture, object value)
