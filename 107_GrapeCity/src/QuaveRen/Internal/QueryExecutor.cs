@@ -73,16 +73,19 @@ namespace GrapeCity.QuaveRen.Internal
 
         public IDataReader GetReader(ConnectionProperties connectionProperties, Query query, Tuple<string,string> credentials)
         {
-            // The command is disposed when this method returns.
-            using (var cmd = CreateCommand(connectionProperties, query, credentials))
+            // The command is disposed here only when no reader is returned.
+            var cmd = CreateCommand(connectionProperties, query, credentials);
+            var returned = false;
+            try
             {
                 cmd.Connection.Open();
                 try
                 {
-                    // The reader is returned after the finally block has closed its connection and
-                    // the using block has disposed the command, so a caller may find it no longer
-                    // readable.
-                    return cmd.ExecuteReader(CommandBehavior.SingleResult);
+                    // The connection stays open for the returned reader; closing the reader
+                    // closes the connection.
+                    var reader = cmd.ExecuteReader(CommandBehavior.SingleResult | CommandBehavior.CloseConnection);
+                    returned = true;
+                    return reader;
                 }
                 catch (Exception e)
                 {
@@ -90,8 +93,14 @@ namespace GrapeCity.QuaveRen.Internal
                 }
                 finally
                 {
-                    cmd.Connection.Close();
+                    if (!returned)
+                        cmd.Connection.Close();
                 }
+            }
+            finally
+            {
+                if (!returned)
+                    cmd.Dispose();
             }
         }
 
@@ -318,7 +327,8 @@ namespace GrapeCity.QuaveRen.Internal
         /// <returns></returns>
         public IEnumerable<DbParameter> GetStoredProcedureParameters(ConnectionProperties connectionProperties, string spName, Tuple<string, string> credentials, int? timeout)
         {
-            using (var conn = _factory.CreateConnection(connectionProperties, null, _resourceLocator, credentials))
+            var mConnectionProperties = EvaluateConnectionProperties(connectionProperties);
+            using (var conn = _factory.CreateConnection(mConnectionProperties, null, _resourceLocator, credentials))
             {
                 conn.Open();
 
