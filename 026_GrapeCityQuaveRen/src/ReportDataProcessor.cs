@@ -25,7 +25,12 @@ namespace GrapeCity.QuaveRen
 	{
 		public static ReportDataSnapshot FetchData(PageReport report, bool handleEmptyGroups = true)
 		{
-			return FetchData(report, MakeContext(report), new ReportStore(report.Report, report.ResourceLocator), null, CancellationToken.None, handleEmptyGroups: handleEmptyGroups);
+			// A subreport's context is built from its own definition and the parameter values
+			// passed to it.
+			var reportStore = new ReportStore(report.Report, report.ResourceLocator);
+			return FetchData(report, MakeContext(report), reportStore,
+				(pageReport, parameters, reportName) => DataTreeBuilder.CreateReportEvaluationContext(reportStore.GetReport(reportName), report.ResourceLocator, parameters, null, new Expressions.ReportInformationService(report.ReportFolder, reportName)),
+				CancellationToken.None, handleEmptyGroups: handleEmptyGroups);
 		}
 
 		public static IEvaluationContext MakeContext(PageReport pageReport)
@@ -52,9 +57,9 @@ namespace GrapeCity.QuaveRen
 			return EngineDataProcessor.FetchData(reportQuery,
 				reportName => new EngineDataProcessor.DataExecutionContext()
 				{
-					DataSets = reportDef.DataSets.OfType<DataSet>().ToArray(),
-					DataSources = reportDef.DataSources.OfType<DataSource>().ToArray(),
-					ReportParameters = reportDef.ReportParameters.OfType<ReportParameter>().ToArray()
+					DataSets = reportStore.GetReport(reportName).DataSets.OfType<DataSet>().ToArray(),
+					DataSources = reportStore.GetReport(reportName).DataSources.OfType<DataSource>().ToArray(),
+					ReportParameters = reportStore.GetReport(reportName).ReportParameters.OfType<ReportParameter>().ToArray()
 				},
 				resourceLocator,
 				(def, dataParams) => def.Name == reportQuery.Name ? evaluationContext : makeContext(pageReport, dataParams, def.Name), token, null,

@@ -25,11 +25,17 @@ namespace GrapeCity.QuaveRen
 		public delegate IEvaluationContext MakeContextFn(PageReport pageReport, DataParameter[] parameters, string reportName);
 
 		/// <summary>
-		/// Convenience overload: builds a fresh context and store, has no nested-report context
-		/// factory and cannot be cancelled.
+		/// Convenience overload: builds a fresh context and store, gives a nested report a context of
+		/// its own definition and parameter values, and cannot be cancelled.
 		/// </summary>
 		public static ReportDataSnapshot FetchData(PageReport report, bool handleEmptyGroups = true)
-			=> FetchData(report, MakeContext(report), new ReportStore(report.Report, report.ResourceLocator), null, CancellationToken.None, handleEmptyGroups: handleEmptyGroups);
+		{
+			var reportStore = new ReportStore(report.Report, report.ResourceLocator);
+			return FetchData(report, MakeContext(report), reportStore,
+				(pageReport, parameters, reportName) => DataTreeBuilder.CreateReportEvaluationContext(reportStore.GetReport(reportName), report.ResourceLocator, parameters, null,
+					new GrapeCity.QuaveRen.Core.Rendering.ReportInformationService(report.ReportFolder, reportName)),
+				CancellationToken.None, handleEmptyGroups: handleEmptyGroups);
+		}
 
 		public static IEvaluationContext MakeContext(PageReport pageReport)
 			=> GrapeCity.QuaveRen.Core.Rendering.ReportEval.MakeContext(
@@ -67,9 +73,9 @@ namespace GrapeCity.QuaveRen
 				reportQuery,
 				reportName => new EngineDataProcessor.DataExecutionContext
 				{
-					DataSets = reportDef.DataSets.OfType<DataSet>().ToArray(),
-					DataSources = reportDef.DataSources.OfType<DataSource>().ToArray(),
-					ReportParameters = reportDef.ReportParameters.OfType<ReportParameter>().ToArray()
+					DataSets = reportStore.GetReport(reportName).DataSets.OfType<DataSet>().ToArray(),
+					DataSources = reportStore.GetReport(reportName).DataSources.OfType<DataSource>().ToArray(),
+					ReportParameters = reportStore.GetReport(reportName).ReportParameters.OfType<ReportParameter>().ToArray()
 				},
 				resourceLocator,
 				(def, dataParams) => def.Name == reportQuery.Name

@@ -22,14 +22,15 @@ namespace GrapeCity.QuaveRen.Internal
     internal static class ReportDataFetcher
     {
         /// <summary>
-        /// Passes a null context factory, so any dataset whose definition name differs from the
-        /// main query's name would call a null delegate.
+        /// Passes a context factory that builds, for any dataset whose definition name differs from
+        /// the main query's name, a context of that report's own definition and parameter values.
         /// </summary>
         public static ReportDataSnapshot FetchData(PageReport report, bool handleEmptyGroups = true)
         {
             // A fresh ReportStore is built from the report and its resource locator on every call,
             // and the default token means this overload cannot be cancelled.
-            return FetchData(report, MakeContext(report), new ReportStore(report.Report, report.ResourceLocator), null,default,null, handleEmptyGroups);
+            var reportStore = new ReportStore(report.Report, report.ResourceLocator);
+            return FetchData(report, MakeContext(report), reportStore, (pageReport, parameters, reportName) => DataTreeBuilder.CreateReportEvaluationContext(reportStore.GetReport(reportName), report.ResourceLocator, parameters, null, new ReportInformationService(report.ReportFolder, reportName)),default,null, handleEmptyGroups);
         }
 
         public static IEvaluationContext MakeContext(PageReport pageReport)
@@ -67,9 +68,9 @@ namespace GrapeCity.QuaveRen.Internal
             return EngineDataProcessor.FetchData(queryDef, reportName => 
                     new EngineDataProcessor.DataExecutionContext
                     {
-                        DataSets      = reportDef.DataSets.OfType<DataSet>().ToArray(),
-                        DataSources   = reportDef.DataSources.OfType<DataSource>().ToArray(),
-                        ReportParameters = reportDef.ReportParameters.OfType<ReportParameter>().ToArray()
+                        DataSets      = reportStore.GetReport(reportName).DataSets.OfType<DataSet>().ToArray(),
+                        DataSources   = reportStore.GetReport(reportName).DataSources.OfType<DataSource>().ToArray(),
+                        ReportParameters = reportStore.GetReport(reportName).ReportParameters.OfType<ReportParameter>().ToArray()
                     },
                 locator,
                 (def, dataParams) => def.Name == queryDef.Name ? evaluationContext : makeContext(pageReport, dataParams, def.Name),
