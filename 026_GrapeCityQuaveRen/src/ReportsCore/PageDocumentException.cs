@@ -146,9 +146,8 @@ namespace GrapeCity.QuaveRen.ReportsCore
 		{
 			switch (e.ErrorCode)
 			{
-				// Takes its message from the CommandTextIsEmpty resource.
 				case QuaveRen.Rendering.EraConfigurationException.ErrorCodes.ValueNotMatchPattern:
-					return new ReportException(CommonResources.CommandTextIsEmpty, e)
+					return new ReportException(e.Message, e)
 					{
 						ErrorCode = ReportProcessingError.InvalidReport
 					};

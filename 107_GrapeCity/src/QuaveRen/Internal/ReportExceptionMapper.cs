@@ -162,7 +162,7 @@ namespace GrapeCity.QuaveRen.Internal
             switch (e.ErrorCode)
             {
                 case GrapeCity.QuaveRen.Rendering.EraConfigurationException.ErrorCodes.ValueNotMatchPattern:
-                    return new ReportException(ReportsCore.AssemblyResources.CommonResources.CommandTextIsEmpty, e) { ErrorCode = ReportProcessingError.InvalidReport };
+                    return new ReportException(e.Message, e) { ErrorCode = ReportProcessingError.InvalidReport };
                 case GrapeCity.QuaveRen.Rendering.EraConfigurationException.ErrorCodes.InvalidStartDateFormat:
                     return new ReportException(ReportsCore.AssemblyResources.CommonResources.InvalidStartDateFormat, e) { ErrorCode = ReportProcessingError.InternalError };
                 case GrapeCity.QuaveRen.Rendering.EraConfigurationException.ErrorCodes.EmptyShortcutKey:
