@@ -102,6 +102,7 @@ namespace GrapeCity.QuaveRen.Internal
 					}
 
 					_report.CloseDataLayer();
+					opened = false;
 					_fieldsCached = true;
 					_cachedNames = data;
 
