@@ -277,7 +277,7 @@ namespace GrapeCity.QuaveRen.Layout
 								if (groupIndex >= 0 && groupIndex < m_process.groupCount)
 								{
 									m_process.FixupGroupPageCounts(piece.m_instanceID - 1, -1, true);
-									m_process.FixupGroupPageCounts(piece.m_instanceID - 1, piece.pSection.m_groupIndex, false);
+									m_process.FixupGroupPageCounts(piece.m_instanceID - 1, groupIndex, false);
 								}
 							}
 						}

@@ -583,7 +583,7 @@ namespace GrapeCity.QuaveRen.Layout
 								{
 									m_process.FixupGroupPageCounts(pPiece.m_instanceID - 1, -1, true);
 									m_process.FixupGroupPageCounts(pPiece.m_instanceID - 1,
-										pPiece.pSection.m_groupIndex, false);
+										groupIndex, false);
 								}
 							}
 						}

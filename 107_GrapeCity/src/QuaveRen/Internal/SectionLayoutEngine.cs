@@ -276,7 +276,7 @@ namespace GrapeCity.QuaveRen.Internal
 								if (groupIndex >= 0 && groupIndex < this.m_process.groupCount)
 								{
 									this.m_process.FixupGroupPageCounts(fy.m_instanceID - 1U, -1, true);
-									this.m_process.FixupGroupPageCounts(fy.m_instanceID - 1U, fy.pSection.m_groupIndex, false);
+									this.m_process.FixupGroupPageCounts(fy.m_instanceID - 1U, groupIndex, false);
 								}
 								num2++;
 							}
