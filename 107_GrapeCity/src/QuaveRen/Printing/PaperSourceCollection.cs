@@ -40,13 +40,13 @@ namespace GrapeCity.QuaveRen.Printing
         /// Copies the items of the collection to the Array, starting at a particular Array index.
         /// </summary>
         /// <param name="array">Target array.</param>
-        /// <param name="index">Index of the first item in the collection that should be copied to the output array.</param>
+        /// <param name="index">Index in the target array at which copying begins.</param>
         public void CopyTo(System.Array array, int index)
         {
-            // Here index is read as an offset into this collection, and copying always starts at
-            // position 0 of the target. For example, with 5 items and index 2, items 2 to 4 go
-            // into target slots 0 to 2.
-            System.Array.Copy(_array, index, array, 0, _array.Length - index);
+            // Here index is read as an offset into the target array, and all items of this
+            // collection are copied. For example, with 5 items and index 2, items 0 to 4 go
+            // into target slots 2 to 6.
+            System.Array.Copy(_array, 0, array, index, _array.Length);
         }
         /// <summary>
         /// Gets the number of items in the collection.
