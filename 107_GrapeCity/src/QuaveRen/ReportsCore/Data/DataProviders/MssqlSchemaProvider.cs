@@ -335,7 +335,7 @@ namespace GrapeCity.QuaveRen.ReportsCore.Data.DataProviders
 				new DataTypeInfo("binary", typeof(byte[]), MaxBinarySize),
 				new DataTypeInfo("varbinary", typeof(byte[]), MaxBinarySize) { IsLargeType = true },
 
-				new DataTypeInfo("float", typeof(float), MaxPrecision, false),
+				new DataTypeInfo("float", typeof(double), MaxPrecision, false),
 				new DataTypeInfo("decimal", typeof(decimal), MaxPrecision, true),
 				new DataTypeInfo("numeric", typeof(decimal), MaxPrecision, true)
 			};
