@@ -170,5 +170,26 @@ namespace GrapeCity.QuaveRen.Tests
 			}
 			Assert.Equal(new[] { "Ann", "Ben" }, names);
 		}
+
+		// The SQLite schema provider reads a composite primary key: pragma table_info numbers its
+		// columns 1, 2, ..., and every one of them is a key column.
+		[Fact]
+		public void SqliteSchemaMarksEveryColumnOfACompositePrimaryKey()
+		{
+			using (var connection = new System.Data.Odbc.OdbcConnection("Driver=SQLite3;Database=" + Path.Combine(_folder, "keys.db")))
+			{
+				connection.Open();
+				using (var command = connection.CreateCommand())
+				{
+					command.CommandText = "create table Lines (OrderId integer, LineNo integer, Item text, primary key (OrderId, LineNo))";
+					command.ExecuteNonQuery();
+				}
+				var keys = new List<string>();
+				foreach (var column in new ReportsCore.Data.DataProviders.SQLiteSchemaProvider().GetSchema(connection).Tables[0].Columns)
+					if (column.IsPrimaryKey)
+						keys.Add(column.Name);
+				Assert.Equal(new[] { "OrderId", "LineNo" }, keys);
+			}
+		}
 	}
 }

@@ -41,7 +41,7 @@ namespace GrapeCity.QuaveRen.ReportsCore.Data.DataProviders
                         TableType = (GrapeCity.QuaveRen.Extensibility.Data.SchemaModel.TableType)Enum.Parse(typeof(GrapeCity.QuaveRen.Extensibility.Data.SchemaModel.TableType), @record.GetString(TableSchemaQueries.Type), true),
                         Name = @record.GetString(TableSchemaQueries.Name),
                         Column = @record.GetString(TableSchemaQueries.ColumnName),
-                        IsPrimary = @record.GetString(TableSchemaQueries.ConstraintType) == "1",
+                        IsPrimary = @record.GetString(TableSchemaQueries.ConstraintType) != "0",
                         DataType = MapDataType(@record.GetString(TableSchemaQueries.DataType)),
                     }).ToList();
 
@@ -55,9 +55,9 @@ namespace GrapeCity.QuaveRen.ReportsCore.Data.DataProviders
                             gg.Column, gg.DataType, gg.IsPrimary)).ToList()))
                         .ToList();
 
-                    // This query stays lazy and is only materialized after the reader is disposed,
-                    // if at all. First throws when a key names a table or column missing from the
-                    // table list.
+                    // This query is materialized by the DataSchema constructor below, while the
+                    // reader is still open. First throws when a key names a table or column missing
+                    // from the table list.
                     var foreignKeys = reader2.ReadAll().Select(@record => new
                     {
                         FirstTableName = new GrapeCity.QuaveRen.Extensibility.Data.SchemaModel.DbName(@record.GetString(ForeignKeyQueries.FirstTable), ""),
@@ -117,8 +117,8 @@ namespace GrapeCity.QuaveRen.ReportsCore.Data.DataProviders
         {
             /// <summary>
             /// The pk value is the column's position in the primary key, starting at 1, or 0 when
-            /// not part of it. Only the value "1" counts as primary, so the second column of a
-            /// composite key is not marked.
+            /// not part of it. Any value other than "0" counts as primary, so every column of a
+            /// composite key is marked.
             /// </summary>
             public const string Query = @"SELECT m.name as table_name, m.type as tableType, p.name as column_name, p.type, p.pk 
 					FROM sqlite_master AS m JOIN pragma_table_info(m.name) AS p WHERE m.type = 'table' or m.type = 'view' 
