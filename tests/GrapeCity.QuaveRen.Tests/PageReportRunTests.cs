@@ -171,5 +171,18 @@ namespace GrapeCity.QuaveRen.Tests
 				Assert.Equal("LastPageLessStartPage", error.Message);
 			}
 		}
+
+		// A combined report asks each report's own locator for a resource that is none of its reports: a report
+		// without a locator is passed over, and a resource no locator has comes back empty.
+		[Fact]
+		public void ReportCombinerLocatorPassesOverAReportWithoutLocator()
+		{
+			var combiner = new ReportsCore.Tools.ReportCombiner();
+			combiner.AddReport(new PageReport(new StringReader(OneTextRdlx)) { ResourceLocator = null });
+			combiner.AddReport(new PageReport(new StringReader(Rdlx)) { ResourceLocator = new MemoryLocator() });
+			var locator = combiner.BuildReport().ResourceLocator;
+			Assert.NotNull(locator.GetResource(new ResourceInfo("orders.csv", ResourceType.Csv)).Value);
+			Assert.Null(locator.GetResource(new ResourceInfo("logo.png", ResourceType.Image)).Value);
+		}
 	}
 }

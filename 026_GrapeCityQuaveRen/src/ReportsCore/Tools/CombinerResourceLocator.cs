@@ -23,6 +23,8 @@ namespace GrapeCity.QuaveRen.ReportsCore.Tools
       // Give a chance to report stored in the subreport
       foreach (var reportInfo in _reports.Values)
       {
+        if (reportInfo.ResourceLocator == null)
+          continue;
         var resource = reportInfo.ResourceLocator.GetResource(resourceInfo);
         if (resource.Value != null)
           return resource;

@@ -21,6 +21,10 @@ namespace GrapeCity.QuaveRen.ReportsCore.Tools
 
             foreach (var pageReport in _reports.Values)
             {
+                if (pageReport.ResourceLocator == null)
+                {
+                    continue;
+                }
                 var result = pageReport.ResourceLocator.GetResource(resourceInfo);
                 if (result.Value != null)
                 {
