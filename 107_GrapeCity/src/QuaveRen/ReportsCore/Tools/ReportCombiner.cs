@@ -32,7 +32,7 @@ namespace GrapeCity.QuaveRen.ReportsCore.Tools
 			{ "Avg", 1 },
 			{ "Count", 1 },
 			{ "CountDistinct", 1 },
-			{ "CountRows", 1 },
+			{ "CountRows", 0 },
 			{ "DistinctSum", 2 },
 			{ "First", 1 },
 			{ "Last", 1 },
