@@ -18,12 +18,12 @@ namespace GrapeCity.QuaveRen.ReportsCore.Tools
       // name.
       PropertyInfo pi = dataProviderFactoryType
         .GetProperty(propFldName, BindingFlags.Static | BindingFlags.Public);
-      if (pi != null && typeof(T).IsAssignableFrom(pi.ReflectedType))
+      if (pi != null && typeof(T).IsAssignableFrom(pi.PropertyType))
         return (T) pi.GetValue(null, null);
 
       FieldInfo fi = dataProviderFactoryType
         .GetField(propFldName, BindingFlags.Static | BindingFlags.Public);
-      if (fi != null && typeof(T).IsAssignableFrom(fi.ReflectedType))
+      if (fi != null && typeof(T).IsAssignableFrom(fi.FieldType))
         return (T) fi.GetValue(null);
 
       // Returns default of T, null for reference types, when neither member matches.

@@ -12,13 +12,13 @@ namespace GrapeCity.QuaveRen.Web.Viewer.Implementation.Extensions
 		public static T GetStaticVal<T>(this Type dataProviderFactoryType, string propFldName)
 		{
 			PropertyInfo property = dataProviderFactoryType.GetProperty(propFldName, BindingFlags.Static | BindingFlags.Public);
-			if (property != null && typeof(T).IsAssignableFrom(property.ReflectedType))
+			if (property != null && typeof(T).IsAssignableFrom(property.PropertyType))
 			{
 				return (T)property.GetValue(null, null);
 			}
 
 			FieldInfo field = dataProviderFactoryType.GetField(propFldName, BindingFlags.Static | BindingFlags.Public);
-			if (field != null && typeof(T).IsAssignableFrom(field.ReflectedType))
+			if (field != null && typeof(T).IsAssignableFrom(field.FieldType))
 			{
 				return (T)field.GetValue(null);
 			}

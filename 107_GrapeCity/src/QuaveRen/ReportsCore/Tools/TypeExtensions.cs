@@ -11,15 +11,14 @@ namespace GrapeCity.QuaveRen.ReportsCore.Tools
         public static T GetStaticVal<T>(this global::System.Type dataProviderFactoryType, string propFldName)
         {
             var prop = dataProviderFactoryType.GetProperty(propFldName, BindingFlags.Static | BindingFlags.Public);
-            // The check tests the declaring type, not the value's type, so the cast can still
-            // throw.
-            if (prop != null && typeof(T).IsAssignableFrom(prop.ReflectedType))
+            // The check tests the member's declared type before casting.
+            if (prop != null && typeof(T).IsAssignableFrom(prop.PropertyType))
             {
                 return (T) prop.GetValue(null, null);
             }
 
             var field = dataProviderFactoryType.GetField(propFldName, BindingFlags.Static | BindingFlags.Public);
-            if (field != null && typeof(T).IsAssignableFrom(field.ReflectedType))
+            if (field != null && typeof(T).IsAssignableFrom(field.FieldType))
             {
                 return (T) field.GetValue(null);
             }
