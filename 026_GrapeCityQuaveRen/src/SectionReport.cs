@@ -1322,7 +1322,8 @@ namespace GrapeCity.QuaveRen
                         XmlDocument layoutDoc = new XmlDocument();
                         SaveXmlLayout(layoutDoc);
                         layoutDoc.Save(fileName);
-                        ResourceLocator.BaseUri = new Uri(fileName);
+                        if (ResourceLocator != null)
+                            ResourceLocator.BaseUri = new Uri(fileName);
                     }
                     break;
                 default:

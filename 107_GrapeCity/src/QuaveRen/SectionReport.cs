@@ -158,7 +158,7 @@ namespace GrapeCity.QuaveRen
           doc.Save(fileName);
           // The base URI follows the saved file only when the name forms a valid URI. Saving still
           // succeeds when it does not.
-          if (Uri.TryCreate(fileName, UriKind.RelativeOrAbsolute, out var res))
+          if (this.ResourceLocator != null && Uri.TryCreate(fileName, UriKind.RelativeOrAbsolute, out var res))
           {
             this.ResourceLocator.BaseUri = res;
           }
