@@ -418,7 +418,7 @@ namespace GrapeCity.QuaveRen.Chart.Drawing.Drawing2D
         {
           // Each old segment now runs from its own end back to the previous segment's end. A
           // Bézier's control points are swapped to match.
-          this.segments.Add(previous.Kind == SegmentType.BezierTo ? PathSegment.CreateBezierTo(previous.SecondPoint, previous.Point, segment.EndPoint) : (previous.Kind == SegmentType.LineTo ? PathSegment.CreateLineTo(segment.Point) : PathSegment.CreateMoveTo(segment.Point)));
+          this.segments.Add(previous.Kind == SegmentType.BezierTo ? PathSegment.CreateBezierTo(previous.SecondPoint, previous.Point, segment.EndPoint) : (previous.Kind == SegmentType.LineTo ? PathSegment.CreateLineTo(segment.EndPoint) : PathSegment.CreateMoveTo(segment.EndPoint)));
           previous = segment;
         }
       }
@@ -490,6 +490,7 @@ namespace GrapeCity.QuaveRen.Chart.Drawing.Drawing2D
           case SegmentType.MoveTo:
             context.lastVertex = new PointF?(segment.Point);
             figureStart = context.lastVertex;
+            context.crossingCount = 0;
             continue;
           case SegmentType.LineTo:
             if (context.lastVertex.HasValue)
@@ -823,7 +824,7 @@ namespace GrapeCity.QuaveRen.Chart.Drawing.Drawing2D
       // Only the first piece places its start point. It joins the current figure with a LineTo
       // when one is open, otherwise it starts a new figure with a MoveTo.
       if (startFigure)
-        this.segments.Add(this.segments.Count > 0 && !this.segments.Last().IsClosed ? PathSegment.CreateLineTo(new PointF((float) startX, (float) startY)) : PathSegment.CreateMoveTo(new PointF((float) startX, (float) startY)));
+        this.segments.Add(this.segments.Count > 0 && this.segments.Last().Kind != SegmentType.FigureEnd ? PathSegment.CreateLineTo(new PointF((float) startX, (float) startY)) : PathSegment.CreateMoveTo(new PointF((float) startX, (float) startY)));
       this.segments.Add(PathSegment.CreateBezierTo(new PointF((float) ((double) centerX + (double) radiusX * (cosStart - factor * sinStart)), (float) ((double) centerY + (double) radiusY * (sinStart + factor * cosStart))), new PointF((float) ((double) centerX + (double) radiusX * (cosEnd + factor * sinEnd)), (float) ((double) centerY + (double) radiusY * (sinEnd - factor * cosEnd))), new PointF((float) ((double) centerX + (double) radiusX * cosEnd), (float) ((double) centerY + (double) radiusY * sinEnd))));
     }
 
@@ -1071,7 +1072,7 @@ namespace GrapeCity.QuaveRen.Chart.Drawing.Drawing2D
       // This flatness test compares the squared sum of both control-point distances from the chord
       // against precision times the squared chord length. When it passes, only the curve midpoint
       // is emitted; the caller adds the end point itself.
-      if ((distance1 + distance2) * (distance1 + distance2) < precision * (dx * dx + dy * dy))
+      if ((distance1 + distance2) * (distance1 + distance2) <= precision * (dx * dx + dy * dy))
       {
         addPoint(new PointF(x6, y6));
       }
