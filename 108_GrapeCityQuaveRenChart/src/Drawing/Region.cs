@@ -86,10 +86,10 @@ namespace GrapeCity.QuaveRen.Chart.Drawing
 				if (entity.Action != EntityAction.Include)
 					continue;
 
-				// The first included rectangle is returned at once, and no other entity is
-				// considered. Excluded and intersected entities never affect the bounds.
+				// Every included entity contributes its bounds to the extent.
+				// Excluded and intersected entities never affect the bounds.
 				if (entity.Kind == EntityType.Rectangle)
-					return entity.Rectangle2;
+					extentRectangles.Add(entity.Rectangle2);
 				if (entity.Kind == EntityType.Path)
 					extentRectangles.Add(entity.Path2.GetBounds());
 				if(entity.Kind == EntityType.Region)
