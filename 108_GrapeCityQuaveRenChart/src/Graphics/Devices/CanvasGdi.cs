@@ -93,9 +93,10 @@ namespace GrapeCity.QuaveRen.Chart.Graphics.Devices
 						var p2=points[i];
 						var vx=p2.X-p1.X;
 						var vy=p2.Y-p1.Y;
-						// A zero-length segment (two equal consecutive points) gives length 0, so
-						// vnx and vny become NaN and that segment's box is not a usable polygon.
+						// A zero-length segment (two equal consecutive points) gives length 0 and
+						// has no direction, so it adds no box.
 						var length= (float) Math.Sqrt(vx*vx+vy*vy);
+						if (length==0) continue;
 						var vnx=-vy/length;
 						var vny=vx/length;
 						var boxPts=new PointF[4];

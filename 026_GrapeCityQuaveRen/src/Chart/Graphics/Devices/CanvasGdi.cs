@@ -81,9 +81,11 @@ namespace GrapeCity.QuaveRen.Chart.Graphics.Devices {
 						var p2 = polyline[i];
 						var dx = p2.X - p1.X;
 						var dy = p2.Y - p1.Y;
-						// Two equal consecutive points give n = 0, and the normal then becomes NaN
-						// or infinite.
+						// Two equal consecutive points give n = 0 and no direction, so they add
+						// no band.
 						var n = (float)Math.Sqrt(dx * dx + dy * dy);
+						if (n == 0)
+							continue;
 						var nx = -dy / n;
 						var ny = dx / n;
 						var p = new PointF[4];

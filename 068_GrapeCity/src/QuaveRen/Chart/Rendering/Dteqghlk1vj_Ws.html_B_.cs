@@ -81,8 +81,10 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
                             float dx = end.X - start.X;
                             float dy = end.Y - start.Y;
                             float length = (float) Math.Sqrt(dx * dx + dy * dy);
-                            // Two equal consecutive points give a zero length, and the resulting
-                            // NaN normals spoil that band.
+                            // Two equal consecutive points give a zero length and no direction,
+                            // so they add no band.
+                            if (length == 0)
+                                continue;
                             float normalX = -dy / length;
                             float normalY = dx / length;
                             System.Drawing.PointF[] corners = new System.Drawing.PointF[4];
