@@ -62,9 +62,12 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 		public override void Layout(ChartRendererBase renderer, RectangleF bounds)
 		{
 			base.Layout(renderer, bounds);
-			// Assumes a non-null backdrop; the picture or gradient is fitted to the laid-out
+			// When a backdrop is set, the picture or gradient is fitted to the laid-out
 			// bounds.
-			this.backdrop.FitToRectangle(this.Bounds);
+			if (this.backdrop != null)
+			{
+				this.backdrop.FitToRectangle(this.Bounds);
+			}
 		}
 
 		#region ICloneable Members

@@ -71,8 +71,9 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		{
 			base.SetBoundRect( device, rc );
 			// The backdrop is refitted to the stored rectangle each time the bounds change. A null
-			// backdrop throws here even though Draw tolerates it.
-			backdrop.FitToRectangle( BoundRect );
+			// backdrop is skipped, as Draw tolerates it.
+			if (backdrop != null)
+				backdrop.FitToRectangle( BoundRect );
 		}
 	}
 }

@@ -53,9 +53,9 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 		public override void __n3114c4ff5dc468eb97abec67(ChartRendererBase renderer, RectangleF bounds)
 		{
 			base.__n3114c4ff5dc468eb97abec67(renderer, bounds);
-			// Throws when no backdrop is set; the fill is refitted each time the bounds are laid
-			// out.
-			backdrop.FitToRectangle(Bounds);
+			// When a backdrop is set, the fill is refitted each time the bounds are laid out.
+			if (backdrop != null)
+				backdrop.FitToRectangle(Bounds);
 		}
 		#region ICloneable Members
 
