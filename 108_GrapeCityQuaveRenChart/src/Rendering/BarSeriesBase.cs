@@ -38,10 +38,12 @@ namespace GrapeCity.QuaveRen.Chart.Rendering {
             var visible = this.GetVisibleSeries ();
             var seriesIndex = 0;
             foreach (LegendItem3 series in visible) {
-                // An empty series does not take a series index, so the next series uses its
+                // An empty series still takes a series index, so the next series keeps its own
                 // position.
-                if (series.FirstPoint == null || series.FirstPoint.Count == 0)
+                if (series.FirstPoint == null || series.FirstPoint.Count == 0) {
+                    seriesIndex++;
                     continue;
+                }
                 var count = Math.Min (series.FirstPoint.Count - this.startIndex, this.pointCount);
                 for (var offset = 0; offset < count; offset++) {
                     var pointIndex = this.startIndex + offset;
@@ -93,7 +95,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering {
             this.seriesCount = 0;
             foreach (LegendItem3 series in this.GetVisibleSeries ()) {
                 this.seriesCount++;
-                maxCount = Math.Max (maxCount, series.FirstPoint.Count);
+                maxCount = Math.Max (maxCount, series.FirstPoint?.Count ?? 0);
             }
             if (this.seriesCount == 0)
                 return;

@@ -293,8 +293,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 
             foreach (DataSeries series in this.GetSeries())
             {
-                // Series with no points do not take a slot, so seriesIndex counts only non-empty
-                // series. ComputeLayout, however, counts every series.
+                // Series with no points still take a slot, as ComputeLayout counts every series.
                 if (series.FirstPoint != null && series.FirstPoint.Count != 0)
                 {
                     // Clamped for series shorter than the visible window.
@@ -324,9 +323,9 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
                             }
                         }
                     }
-
-                    seriesIndex++;
                 }
+
+                seriesIndex++;
             }
 
             var
