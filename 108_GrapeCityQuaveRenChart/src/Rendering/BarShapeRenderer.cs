@@ -31,8 +31,8 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
                 settings != null && settings.StrokeLine != null ? settings.StrokeLine : null;
 
             GrapeCity.QuaveRen.Chart.Graphics.Backdrop backdrop = null;
-            // Only bars with positive height are filled; negative or zero height gets no backdrop.
-            if( settings != null && settings.Fill != null && bounds.Height > 0 )
+            // Bars with nonzero height (positive or negative) are filled; zero height gets no backdrop.
+            if( settings != null && settings.Fill != null && bounds.Height != 0 )
             {
                 backdrop = settings.Fill.Backdrop;
                 backdrop.ede = true;
