@@ -383,7 +383,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 		
 		internal void DrawStyledText(TextStyle textStyle, PointF location, string text, Line border, Backdrop backdrop, bool flag=true)
 		{
-			this.OnDrawText(this.resolver.CopyTextStyle(textStyle,this.CacheEnabled),location,text,border,this.resolver.CopyBackdrop(backdrop,this.CacheEnabled),flag);
+			this.OnDrawText(this.resolver.CopyTextStyle(textStyle,this.CacheEnabled),location,text,this.resolver.CopyLine(border,this.CacheEnabled),this.resolver.CopyBackdrop(backdrop,this.CacheEnabled),flag);
 		}
 		protected abstract void OnDrawText(TextStyle textStyle, PointF location, string text, Line border, Backdrop backdrop, bool flag);
 

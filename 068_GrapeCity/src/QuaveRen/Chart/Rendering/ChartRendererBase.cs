@@ -486,7 +486,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 
 		internal void DrawTextAt(Shape2 a, PointF b, string c, Line d, Backdrop e)
 		{
-			DrawText(transformer.Apply(a, ShouldTransform), b, c, d, transformer.Apply(e, ShouldTransform));
+			DrawText(transformer.Apply(a, ShouldTransform), b, c, transformer.Apply(d, ShouldTransform), transformer.Apply(e, ShouldTransform));
 		}
 
 		public Vector GetPosition()
