@@ -44,7 +44,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 			FunnelSettings impl = series.Defaults as FunnelSettings;
 			// Any shape other than YIsHeight is laid out horizontally, with widths taken from the
 			// values. YIsHeight is laid out vertically, with heights taken from the values.
-			if (impl.Shape != FunnelStyle.YIsHeight) this.DrawHorizontalFunnel(g, engine, center, width, height, series);
+			if (impl != null && impl.Shape != FunnelStyle.YIsHeight) this.DrawHorizontalFunnel(g, engine, center, width, height, series);
 			else this.DrawVerticalFunnel(g, engine, center, width, height, series);
 		}
 
