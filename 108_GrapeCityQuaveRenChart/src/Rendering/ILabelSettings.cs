@@ -168,6 +168,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 				}
 			}
 			result.Position = bp;
+			textBounds = GeometryUtil.GetQuadBounds(renderer.OnGetCurvePoints(result, false));
 			return result;
 		}
 		/// <summary>
@@ -178,6 +179,8 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 		{
 			DataPointMarker marker = series.fiz[index].Marker ?? series.fiy;
 			ILabelSettings label = marker.Label;
+			if (label.style == null)
+				return System.Drawing.RectangleF.Empty;
 			string text = series.fjg.FormatLabel(series, index, label.Format) ;
 			System.Drawing.RectangleF textBounds;
 

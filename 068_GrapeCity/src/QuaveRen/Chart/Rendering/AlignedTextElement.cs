@@ -113,7 +113,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
                 else if (f.Top   > o.Y + m.Height * j) o.Y = f.Top    - m.Height * j;
             }
             h.Position = o;
-            g = tmp;
+            g = a.__neac246d156cce3167223053c (h).azen;
             return h;
         }
 
@@ -125,6 +125,8 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
         {
             var f = d.Presentation[b].Descriptor ?? d.Marker;
             AlignedTextElement g = f.Decoration;
+            if (g.Style == null)
+                return RectangleF.Empty;
             string h = d.Owner.FormatLabelText (d, b, g.Text);
             TextLabel j = CreateLabel (a, g, c, h, f.Size, e, out _);
             PointF[] k = a.TransformPoints (new PointF[] { j.Position });
