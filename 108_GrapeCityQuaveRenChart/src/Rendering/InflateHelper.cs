@@ -447,8 +447,17 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 			/// </summary>
 			internal void ReadRaw(byte[] a, int b, int e)
             {
-                int num = _stream.Read(a, b, e);
-                Position += num << 3;
+                while (e > 0)
+                {
+                    int num = _stream.Read(a, b, e);
+                    if (num <= 0)
+                    {
+                        throw new EndOfStreamException();
+                    }
+                    Position += num << 3;
+                    b += num;
+                    e -= num;
+                }
             }
 		}
 
