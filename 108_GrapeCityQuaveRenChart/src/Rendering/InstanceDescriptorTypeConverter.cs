@@ -534,10 +534,10 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 			{
 				foreach( AxisBase ax in axes )
 				{
-					// Filters by Axis, so other AxisBase kinds in the collection are left out;
+					// Filters by ObjectType, so other AxisBase kinds in the collection are left out;
 					// CustomAxisReferenceConverter reuses this same filter and only changes
 					// ObjectType.
-					if( ax is Axis )
+					if( ObjectType.IsInstanceOfType( ax ) )
 						al.Add( ax );
 				}
 			}
@@ -561,7 +561,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 		#region Overriden members from GraphReferenceConverter
 		protected override Type ObjectType
 		{
-			// Only the reported type changes here, so the candidate list is still every Axis in
+			// Only the reported type changes here, so the candidate list is every CustomAxis in
 			// the nearest AxesCollection.
 			get { return typeof( CustomAxis ); }
 		}
