@@ -60,7 +60,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 
                 // StartCap fills when yGapBottom is the smaller value, EndCap otherwise.
                 BackdropElement shapeTop = this.yGapBottom < this.yGapTop ? this.markers.StartCap : this.markers.EndCap;
-                if (shapeTop != null)
+                if (shapeTop != null && shapeTop.Backdrop != null)
                 {
                     shapeTop.Backdrop.FillMode = true;
                     RectangleF rect = new RectangleF(this.x - halfIconWidth, System.Math.Min(this.yGapBottom, this.yGapTop), this.markers.Offset, System.Math.Abs(this.yGapTop - this.yGapBottom));
