@@ -282,6 +282,38 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.Equal(3, lefts[0].Count);
 			Assert.Equal(lefts[0], lefts[1]);
 		}
+		[Fact]
+		public void BezierValueAxisSkipsAnEmptyPoint()
+		{
+			var chart = new SharpGraphCore();
+			var area = new ChartArea(true);
+			chart.ChartAreas.Add(area);
+			var series = new Series { Type = ChartType.Bezier, ChartArea = area, AxisX = area.Axes[0], AxisY = area.Axes[2], Line = new GrapeCity.QuaveRen.Chart.Graphics.Line(BarColor, 3) };
+			series.Points.AddY(100);
+			series.Points.AddY(110);
+			series.Points.Add(new DataPoint(null, new DoubleArray(new[] { 0.0 }), true));
+			series.Points.AddY(105);
+			series.Points.AddY(108);
+			chart.Series.Add(series);
+			using (var bmp = new Bitmap(400, 300))
+			using (var g = System.Drawing.Graphics.FromImage(bmp))
+			{
+				g.Clear(Color.White);
+				chart.DrawContent(g, new Rectangle(0, 0, 400, 300));
+				// The empty point takes no part in the value range, so the axis spans about 100 to
+				// 110 and the curve from 100 to 110 runs over most of the plot's height.
+				int top = -1, bottom = -1;
+				for (int y = 0; y < bmp.Height; y++)
+					if (BarRuns(bmp, y).Count > 0)
+					{
+						if (top < 0)
+							top = y;
+						bottom = y;
+					}
+				Assert.True(top >= 0, "no curve drawn");
+				Assert.True(bottom - top > 120, "curve from y " + top + " to " + bottom);
+			}
+		}
 	}
 
 	/// <summary>

@@ -40,9 +40,10 @@ namespace GrapeCity.QuaveRen.Chart.Rendering {
                 var count = 0;
                 for (var index = 0; index < pb.Length; index++)
                     if (!range.ContainsIndex (index)) {
-                        pb[index] = new PointF (index, (float) range[index]);
+                        pb[count] = new PointF (index, (float) range[index]);
                         count++;
                     }
+                Array.Resize (ref pb, count);
                 // With fewer than two assigned points no curve is added.
                 if (count > 1)
                     path.AddCurve (pb, 0.5f);

@@ -40,9 +40,8 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 
 		/// <summary>
 		/// Returns the Y extent of a curve with tension 0.5 through (i, a[i]). Only indices where
-		/// IsVisible is false are set; all other entries stay at (0,0) and are still part of the
-		/// curve. When one point or none is set, no curve is added and both results come from the
-		/// empty path's bounds.
+		/// IsVisible is false are part of the curve. When one point or none is set, no curve is
+		/// added and both results come from the empty path's bounds.
 		/// </summary>
 		internal static void CalculateBounds(IAxisValues a, out double b, out double c)
 		{
@@ -54,10 +53,11 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 				{
 					if (!a.IsVisible(i))
 					{
-						array[i] = new PointF((float)i, (float)a[i]);
+						array[num] = new PointF((float)i, (float)a[i]);
 						num++;
 					}
 				}
+				Array.Resize(ref array, num);
 				if (num > 1)
 				{
 					path.AddCurve(array, 0.5f);
