@@ -17,26 +17,26 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
         {
             add
             {
-                ItemEventHandler obj;
+                ItemEventHandler obj, value2;
                 // Lock-free subscribe. Re-read and retry until no other thread has swapped the
                 // delegate in between, so no concurrent add is lost.
                 do
                 {
                     obj = this.drawingHandler;
-                    ItemEventHandler value2 = (ItemEventHandler)Delegate.Combine(obj, value);
+                    value2 = (ItemEventHandler)Delegate.Combine(obj, value);
                 }
                 while (System.Threading.Interlocked.CompareExchange(
                     ref this.drawingHandler, value2, obj) != obj);
             }
             remove
             {
-                ItemEventHandler obj;
+                ItemEventHandler obj, value2;
                 // Same compare-and-swap retry as add, so a concurrent add or remove is never
                 // overwritten.
                 do
                 {
                     obj = this.drawingHandler;
-                    ItemEventHandler value2 = (ItemEventHandler)Delegate.Remove(obj, value);
+                    value2 = (ItemEventHandler)Delegate.Remove(obj, value);
                 }
                 while (System.Threading.Interlocked.CompareExchange(
                     ref this.drawingHandler, value2, obj) != obj);
@@ -47,23 +47,23 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
         {
             add
             {
-                ItemEventHandler obj;
+                ItemEventHandler obj, value2;
                 // Same retry pattern as the Drawing event, applied to the Drawn handler.
                 do
                 {
                     obj = this.drawnHandler;
-                    ItemEventHandler value2 = (ItemEventHandler)Delegate.Combine(obj, value);
+                    value2 = (ItemEventHandler)Delegate.Combine(obj, value);
                 }
                 while (System.Threading.Interlocked.CompareExchange(
                     ref this.drawnHandler, value2, obj) != obj);
             }
             remove
             {
-                ItemEventHandler obj;
+                ItemEventHandler obj, value2;
                 do
                 {
                     obj = this.drawnHandler;
-                    ItemEventHandler value2 = (ItemEventHandler)Delegate.Remove(obj, value);
+                    value2 = (ItemEventHandler)Delegate.Remove(obj, value);
                 }
                 while (System.Threading.Interlocked.CompareExchange(
                     ref this.drawnHandler, value2, obj) != obj);
