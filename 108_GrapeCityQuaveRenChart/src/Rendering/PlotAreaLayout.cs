@@ -1166,12 +1166,14 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 				firstXAxis.AnchorFlipEnabled = (secondYAxis.AnchorFlipEnabled = true);
 				float horizontalLength = ((!IsVertical) ? ((float)plotBar.Width) : ((float)plotBar.Height));
 				float verticalLength = ((!IsVertical) ? ((float)plotBar.Height) : ((float)plotBar.Width));
-				float[] previous;
+				float[] previous = null;
+				float[] earlier;
 				// Axis label sizes depend on axis length, and the layout depends on the label
-				// sizes. The loop repeats until both lengths change by no more than 1 unit. No
-				// iteration limit is applied.
+				// sizes. The loop repeats until both lengths change by no more than 1 unit, or
+				// until both return to within 1 unit of their values from two rounds before.
 				do
 				{
+					earlier = previous;
 					previous = new float[2]
 					{
 						horizontalLength,
@@ -1191,7 +1193,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 					horizontalLength = ((!IsVertical) ? ((float)plotBar.Width) : ((float)plotBar.Height));
 					verticalLength = ((!IsVertical) ? ((float)plotBar.Height) : ((float)plotBar.Width));
 				}
-				while (!(Math.Abs(previous[0] - horizontalLength) <= 1f && Math.Abs(previous[1] - verticalLength) <= 1f));
+				while (!(Math.Abs(previous[0] - horizontalLength) <= 1f && Math.Abs(previous[1] - verticalLength) <= 1f) && !(earlier != null && Math.Abs(earlier[0] - horizontalLength) <= 1f && Math.Abs(earlier[1] - verticalLength) <= 1f));
 				// Crossing positions can only be mapped to plot coordinates once the axis lengths
 				// have settled.
 				if (xCategoryAxis.can)

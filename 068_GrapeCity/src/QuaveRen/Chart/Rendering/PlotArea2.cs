@@ -1232,10 +1232,13 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
                 // so lange wiederholen, bis sich die Größe des Quaders nicht mehr ändert...
                 float width = !isVertical ? bar.Width : bar.Height;
                 float height = !isVertical ? bar.Height : bar.Width;
-                float lastWidth, lastHeight;
+                // ...or until it returns to within 1 unit of its size from two rounds before.
+                float lastWidth = float.NaN, lastHeight = float.NaN, earlierWidth, earlierHeight;
 
                 do
                 {
+                    earlierWidth = lastWidth;
+                    earlierHeight = lastHeight;
                     lastWidth = width;
                     lastHeight = height;
 
@@ -1257,7 +1260,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 
                     width = !isVertical ? bar.Width : bar.Height;
                     height = !isVertical ? bar.Height : bar.Width;
-                } while (Math.Abs(lastWidth - width) > 1f || Math.Abs(lastHeight - height) > 1f);
+                } while ((Math.Abs(lastWidth - width) > 1f || Math.Abs(lastHeight - height) > 1f) && !(Math.Abs(earlierWidth - width) <= 1f && Math.Abs(earlierHeight - height) <= 1f));
 
                 // An axis that crosses inside the opposing range gets its tick length from the
                 // position of its crossing value on that axis. This needs the bounds settled by
