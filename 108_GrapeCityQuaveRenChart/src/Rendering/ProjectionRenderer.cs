@@ -533,7 +533,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
         /// Splits an arc into front pieces (primary) and back pieces (secondary) at the two
         /// projected silhouette angles [start, end]. The constructor wraps StartAngle into [0, 2π)
         /// and caps the sweep at 2π, so EndAngle stays below 4π. Walking the boundaries start, end,
-        /// start+2π, end+4π, start+4π in order is therefore enough to cover the arc. Example: start
+        /// start+2π, end+2π, start+4π in order is therefore enough to cover the arc. Example: start
         /// = 1, end = 3, arc 0.5..5 gives primary 0.5..1, secondary 1..3, primary 3..5.
         /// </summary>
         private void SplitArc(ArcShape arc, ArrayList primary, ArrayList secondary)
@@ -592,7 +592,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
                 primary.Add(new ArcShape(arc, current, limit));
                 current = limit;
             }
-            limit = end + 12.566370614359172;
+            limit = end + 6.283185307179586;
             if (current < limit)
             {
                 if (last <= limit)
@@ -1783,9 +1783,10 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
                     {
                         Vector3 start = this.owner.origin + this.owner.xAxis * source[0].X + this.owner.yAxis * source[0].Y;
                         Vector3 span = this.owner.xAxis * (source[source.Length - 1].X - source[0].X) + this.owner.yAxis * (source[source.Length - 1].Y - source[0].Y);
-                        span /= span.efh;
+                        float length = span.efh;
+                        span /= length;
                         Backdrop fitted = backdrop.Clone() as Backdrop;
-                        bounds = new RectangleF(0f, 0f, span.efh, thickness);
+                        bounds = new RectangleF(0f, 0f, length, thickness);
                         fitted.FitToRectangle(bounds);
                         renderer.SetCoordinates(start, span, -this.owner.normal);
                         transform = renderer.GetBackdropTransform(fitted);
@@ -2137,6 +2138,10 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
                 using (new ChartRendererBase.StateScope(this.renderer))
                 {
                     ArrayList arcs = this.BuildArcs(elements);
+                    if (arcs.Count == 0)
+                    {
+                        return;
+                    }
                     ArrayList primary = new ArrayList();
                     ArrayList secondary = new ArrayList();
                     foreach (ArcShape arc in arcs)
