@@ -314,6 +314,45 @@ namespace GrapeCity.QuaveRen.Tests
 				Assert.True(bottom - top > 120, "curve from y " + top + " to " + bottom);
 			}
 		}
+
+		[Fact]
+		public void BubbleChartScalesItsValueAxisToTheYValues()
+		{
+			var chart = new SharpGraphCore();
+			var area = new ChartArea(true);
+			chart.ChartAreas.Add(area);
+			// Each point holds its Y value and then its bubble size: the Y values, not the sizes,
+			// set the value axis, so the bubbles stand at the heights of 100, 300 and 200.
+			var series = new Series { Type = ChartType.Bubble, ChartArea = area, AxisX = area.Axes[0], AxisY = area.Axes[2], Backdrop = new GrapeCity.QuaveRen.Chart.Graphics.Backdrop(BarColor) };
+			series.Points.AddY(100, 1);
+			series.Points.AddY(300, 1);
+			series.Points.AddY(200, 1);
+			chart.Series.Add(series);
+			using (var bmp = new Bitmap(400, 300))
+			using (var g = System.Drawing.Graphics.FromImage(bmp))
+			{
+				g.Clear(Color.White);
+				chart.DrawContent(g, new Rectangle(0, 0, 400, 300));
+				// The top row of each bubble, left to right.
+				var tops = new List<int>();
+				bool inBubble = false;
+				for (int x = 0; x < bmp.Width; x++)
+				{
+					int top = -1;
+					for (int y = 0; y < bmp.Height && top < 0; y++)
+						if (IsBar(bmp.GetPixel(x, y)))
+							top = y;
+					if (top >= 0 && !inBubble)
+						tops.Add(top);
+					else if (top >= 0)
+						tops[tops.Count - 1] = Math.Min(tops[tops.Count - 1], top);
+					inBubble = top >= 0;
+				}
+				Assert.Equal(3, tops.Count);
+				Assert.True(tops[1] < tops[2] - 20 && tops[2] < tops[0] - 20, "bubble tops " + string.Join(", ", tops));
+			}
+		}
+
 	}
 
 	/// <summary>

@@ -21,11 +21,11 @@ namespace GrapeCity.QuaveRen.Chart.Rendering {
 
         /// <summary>
         /// The index range runs from the axis minimum, floored at 0, to the axis maximum minus 1,
-        /// capped at the point count. Example: min 0, max 5 and 10 points give 0..4.
+        /// capped at the last point index. Example: min 0, max 5 and 10 points give 0..4.
         /// </summary>
         protected override void GetIndexRange (LegendItem3 series, out int first, out int last) {
             first = Math.Max ((int) this.Context.PrimaryAxis.Minimum, 0);
-            last = Math.Min ((int) this.Context.PrimaryAxis.Maximum - 1, series.FirstPoint.Count);
+            last = Math.Min ((int) this.Context.PrimaryAxis.Maximum - 1, series.FirstPoint.Count - 1);
         }
 
         public override int MapSeriesIndex (SeriesIndexes kind) {
@@ -38,7 +38,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering {
                 index = 1;
                 break;
             case SeriesIndexes.YValue:
-                index = 1;
+                index = 0;
                 break;
             }
             return index;

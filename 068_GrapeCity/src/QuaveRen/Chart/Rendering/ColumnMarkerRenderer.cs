@@ -37,7 +37,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
     }
 
     /// <summary>
-    /// High and Close both map to view 1, the size view.
+    /// YValue maps to view 0, the Y view, and Value to view 1, the size view.
     /// </summary>
     public override int MapSeriesIndex(SeriesIndexes a)
     {
@@ -51,7 +51,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
           num = 1;
           break;
         case SeriesIndexes.YValue:
-          num = 1;
+          num = 0;
           break;
         default:
           num = -1;
