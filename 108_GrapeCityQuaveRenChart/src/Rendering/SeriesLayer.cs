@@ -233,7 +233,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 				return string.Empty;
 			}
 
-			if (this.Renderer == null && index >= line.PointCount && line.Values.Count < this.Renderer.GetSeriesIndex(SeriesIndexes.Count))
+			if (this.Renderer == null || index >= line.PointCount || line.Values.Count < this.Renderer.GetSeriesIndex(SeriesIndexes.Count))
 			{
 				return string.Empty;
 			}
@@ -247,7 +247,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 			ChartUtilities.StringList names = new ChartUtilities.StringList();
 			// Each placeholder's name, including its hashes, becomes a key; names collect the
 			// distinct ones used.
-			MatchCollection matches = new Regex("#(?:CU?R|V[XYUIR]|S[XYUIR]|[PT]C|A[XYUIRC]|T\\.\\w+|\\w+)#").Matches(format);
+			MatchCollection matches = new Regex("(#(?:CU?R|V[XYUIR]|S[XYUIR]|[PT]C|A[XYUIRC]|T\\.\\w+|\\w+))#").Matches(format);
 			int matchIndex = matches.Count;
 			while (--matchIndex >= 0)
 			{
@@ -377,7 +377,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 				{
 					// Known placeholders become composite format indexes, e.g. "#VX#" with VX in
 					// slot 4 becomes "{4}".
-					formatted = formatted.Substring(0, matches[matchIndex].Index + 1) + position.ToString(System.Globalization.CultureInfo.InvariantCulture) + formatted.Substring(matches[matchIndex].Length + matches[matchIndex].Index - 1);
+					formatted = formatted.Substring(0, matches[matchIndex].Index) + "{" + position.ToString(System.Globalization.CultureInfo.InvariantCulture) + "}" + formatted.Substring(matches[matchIndex].Length + matches[matchIndex].Index);
 				}
 				else
 				{

@@ -272,7 +272,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
             // With no IndexMap or an empty template there is nothing to format.
             if (IndexMap == null || c == null || c.Length == 0) return string.Empty;
 
-            if (b < a.MinimumValue && a.Points.Count < IndexMap.MapSeriesIndex (SeriesIndexes.Count))
+            if (b >= a.MinimumValue || a.Points.Count < IndexMap.MapSeriesIndex (SeriesIndexes.Count))
                 return string.Empty;
 
             var colNames = new ChartExtensions.StringCollection2 ();
