@@ -185,7 +185,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 				RectangleShape shape;
 				renderer.SetCoordinates(renderer.Origin + new Orientation2(end.X, start.Y, 0f), -Orientation2.OrtZ, Orientation2.OrtY);
 				var bounds = new RectangleF(0, 0, style.Spacing, MaxY - MinY);
-				backdrop = style.Fill.Backdrop;
+				backdrop = style.Fill != null ? style.Fill.Backdrop : style.Brush.Backdrop;
 				// A vertical gradient is replaced by its plain color, since stretching it across a
 				// thin wall would not match the face; other backdrops are fitted to the wall.
 				if (backdrop.Style == BackdropStyle.Gradient && backdrop.Gradient == GradientStyle.Vertical)
@@ -209,7 +209,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 				RectangleShape shape;
 				renderer.SetCoordinates(renderer.Origin + new Orientation2(start.X, 0f, 0f), Orientation2.OrtX, -Orientation2.OrtZ);
 				var bounds = new RectangleF(0, 0, Math.Abs(end.X - start.X), style.Spacing);
-				backdrop = style.Fill.Backdrop;
+				backdrop = style.Fill != null ? style.Fill.Backdrop : style.Brush.Backdrop;
 				if (backdrop.Style == BackdropStyle.Gradient && backdrop.Gradient == GradientStyle.Vertical)
 				{
 					backdrop = new Backdrop(backdrop.Color);
