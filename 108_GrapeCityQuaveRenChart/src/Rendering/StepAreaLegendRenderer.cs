@@ -180,7 +180,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
                 // extrusion depth and its height the step height.
                 renderer.SetCoordinates(renderer.Origin + renderer.XAxis * end.X + renderer.YAxis * start.Y, -renderer.Normal, renderer.YAxis);
                 RectangleF bounds = new RectangleF(0, 0, flx * style.Spacing, MaxY - MinY);
-                Backdrop backdrop = style.Fill.fbv;
+                Backdrop backdrop = style.Fill != null ? style.Fill.fbv : style.Brush.fbv;
                 // A gradient style with no gradient direction falls back to a plain backdrop built
                 // from edh; anything else is refitted to the panel.
                 if (backdrop.edf == BackdropStyle.Gradient && backdrop.Gradient == BackdropGradient.None)
@@ -203,7 +203,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
                 // and extrudes back by the depth.
                 renderer.SetCoordinates(renderer.Origin + renderer.XAxis * start.X + renderer.YAxis * start.Y, renderer.XAxis, -renderer.Normal);
                 RectangleF bounds = new RectangleF(0, 0, Math.Abs(end.X - start.X), flx * style.Spacing);
-                Backdrop backdrop = style.Fill.fbv;
+                Backdrop backdrop = style.Fill != null ? style.Fill.fbv : style.Brush.fbv;
                 if (backdrop.edf == BackdropStyle.Gradient && backdrop.Gradient == BackdropGradient.None)
                 {
                     backdrop = new Backdrop(backdrop.edh);
