@@ -25,9 +25,9 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
             // The sign flips the direction: 1 applies the layout's margins inward, -1 applies them
             // outward.
             int cMod = shrink ? 1 : -1;
-            rect.Offset(fill.Left * cMod, fill.Right * cMod);
-            rect.Width -= (fill.Left + fill.Top) * cMod;
-            rect.Height -= (fill.Right + fill.Bottom) * cMod;
+            rect.Offset(fill.Left * cMod, fill.Top * cMod);
+            rect.Width -= (fill.Left + fill.Right) * cMod;
+            rect.Height -= (fill.Top + fill.Bottom) * cMod;
         }
 
 		protected override void DrawContent(ChartRendererBase renderer)
