@@ -41,7 +41,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 
 			System.Collections.ArrayList all =	new System.Collections.ArrayList();
 
-			float max, my = max = (float)ds[0];
+			float max, my = max = (float)ds[startPos];
 	
 			for (int i=1; i<endPos; i++)
 			{ 
