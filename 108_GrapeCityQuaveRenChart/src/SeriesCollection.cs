@@ -205,6 +205,9 @@ namespace GrapeCity.QuaveRen.Chart
 			//add the object to the series and attaches it
             CheckName((Series)newValue);
             ((IGraphItem)newValue).AttachParent(this);
+            if (oldValue != null)
+                ((Series)oldValue).ValueChanged -= SeriesCollectionChangedHandler_;
+            ((Series)newValue).ValueChanged += SeriesCollectionChangedHandler_;
 
 		}
 
@@ -446,8 +449,11 @@ namespace GrapeCity.QuaveRen.Chart
         /// </summary>
         protected override void OnClearComplete()
         {
-            // The snapshot is dropped here, and Clear does not unsubscribe from XYValueChanged on
-            // the removed series.
+            // The removed series are unsubscribed from ValueChanged, then the snapshot is dropped.
+            if (deleteList != null)
+                foreach (Series s in deleteList)
+                    if (s != null)
+                        s.ValueChanged -= SeriesCollectionChangedHandler_;
             deleteList = null;
             ((IGraphItem)this).IsDirty = true;
             base.OnClearComplete();

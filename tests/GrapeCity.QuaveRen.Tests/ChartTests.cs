@@ -250,38 +250,6 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.Equal(typeof(int), series.Properties.GetProperties()["ReversalAmount"].PropertyType);
 			Assert.Null(series.Properties["ReversalAmount"]);
 		}
-
-		[Fact]
-		public void EmptyBarSeriesKeepsItsSlotSoTheNextSeriesStaysInPlace()
-		{
-			// The second series' bars, drawn beside a first series with points and beside an empty
-			// first series: both times they stand in the second slot of each category.
-			var lefts = new List<int>[2];
-			for (int run = 0; run < 2; run++)
-			{
-				var chart = new SharpGraphCore();
-				var area = new ChartArea(true);
-				chart.ChartAreas.Add(area);
-				var first = new Series { Type = ChartType.Bar2D, ChartArea = area, AxisX = area.Axes[0], AxisY = area.Axes[2], Backdrop = new GrapeCity.QuaveRen.Chart.Graphics.Backdrop(Color.Blue) };
-				if (run == 0)
-					foreach (var value in Values)
-						first.Points.AddY(value);
-				var second = new Series { Type = ChartType.Bar2D, ChartArea = area, AxisX = area.Axes[0], AxisY = area.Axes[2], Backdrop = new GrapeCity.QuaveRen.Chart.Graphics.Backdrop(BarColor) };
-				foreach (var value in Values)
-					second.Points.AddY(value);
-				chart.Series.Add(first);
-				chart.Series.Add(second);
-				using (var bmp = new Bitmap(400, 300))
-				using (var g = System.Drawing.Graphics.FromImage(bmp))
-				{
-					g.Clear(Color.White);
-					chart.DrawContent(g, new Rectangle(0, 0, 400, 300));
-					lefts[run] = BarRuns(bmp, BarBase(bmp) - 2).ConvertAll(bar => bar.From);
-				}
-			}
-			Assert.Equal(3, lefts[0].Count);
-			Assert.Equal(lefts[0], lefts[1]);
-		}
 		[Fact]
 		public void BezierValueAxisSkipsAnEmptyPoint()
 		{
@@ -351,6 +319,51 @@ namespace GrapeCity.QuaveRen.Tests
 				Assert.Equal(3, tops.Count);
 				Assert.True(tops[1] < tops[2] - 20 && tops[2] < tops[0] - 20, "bubble tops " + string.Join(", ", tops));
 			}
+		}
+
+		[Fact]
+		public void SeriesPutInThroughTheIndexerForwardItsValueChanges()
+		{
+			var chart = NewBarChart(out var first);
+			var senders = new List<object>();
+			chart.Series.SeriesCollectionChangedHandler += (sender, e) => senders.Add(sender);
+			var second = new Series { Type = ChartType.Bar2D };
+			chart.Series[0] = second;
+			second.ValueMemberX = " ";
+			first.ValueMemberX = " ";
+			Assert.Equal(new object[] { second }, senders);
+		}
+
+		[Fact]
+		public void EmptyBarSeriesKeepsItsSlotSoTheNextSeriesStaysInPlace()
+		{
+			// The second series' bars, drawn beside a first series with points and beside an empty
+			// first series: both times they stand in the second slot of each category.
+			var lefts = new List<int>[2];
+			for (int run = 0; run < 2; run++)
+			{
+				var chart = new SharpGraphCore();
+				var area = new ChartArea(true);
+				chart.ChartAreas.Add(area);
+				var first = new Series { Type = ChartType.Bar2D, ChartArea = area, AxisX = area.Axes[0], AxisY = area.Axes[2], Backdrop = new GrapeCity.QuaveRen.Chart.Graphics.Backdrop(Color.Blue) };
+				if (run == 0)
+					foreach (var value in Values)
+						first.Points.AddY(value);
+				var second = new Series { Type = ChartType.Bar2D, ChartArea = area, AxisX = area.Axes[0], AxisY = area.Axes[2], Backdrop = new GrapeCity.QuaveRen.Chart.Graphics.Backdrop(BarColor) };
+				foreach (var value in Values)
+					second.Points.AddY(value);
+				chart.Series.Add(first);
+				chart.Series.Add(second);
+				using (var bmp = new Bitmap(400, 300))
+				using (var g = System.Drawing.Graphics.FromImage(bmp))
+				{
+					g.Clear(Color.White);
+					chart.DrawContent(g, new Rectangle(0, 0, 400, 300));
+					lefts[run] = BarRuns(bmp, BarBase(bmp) - 2).ConvertAll(bar => bar.From);
+				}
+			}
+			Assert.Equal(3, lefts[0].Count);
+			Assert.Equal(lefts[0], lefts[1]);
 		}
 
 	}

@@ -111,6 +111,9 @@ namespace GrapeCity.QuaveRen.Chart
 			// series is already in the list.
 			CheckName((Series)newValue);
 			((IGraphItem)newValue).AttachParent(this); // for newValue only, the oldValue must exist and attachParent-ed
+			if (oldValue != null)
+				((Series)oldValue).ValueChangedEvent -= new XYValueChangedEventHandler(OnSeriesXChange);
+			((Series)newValue).ValueChangedEvent += new XYValueChangedEventHandler(OnSeriesXChange);
 		}
         
 		private const int MAX_NAME_COUNT = 1000;
@@ -298,6 +301,10 @@ namespace GrapeCity.QuaveRen.Chart
 
 		protected override void OnClearComplete() 
 		{
+			if (this.deleteList != null)
+				foreach (Series s in this.deleteList)
+					if (s != null)
+						s.ValueChangedEvent -= new XYValueChangedEventHandler(OnSeriesXChange);
 			this.deleteList = null;       
 			((IGraphItem)this).IsDirty = true;
 			base.OnClearComplete();
