@@ -1868,6 +1868,7 @@ namespace GrapeCity.QuaveRen.Chart
 
 				lastOverObject.OnMouseLeave(lastOverArea);
 			}
+			base.OnMouseLeave(e);
 		}
 
 		#region License validation

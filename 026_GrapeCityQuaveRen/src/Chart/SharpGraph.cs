@@ -1981,6 +1981,7 @@ namespace GrapeCity.QuaveRen.Chart
 					}
 				}
 			}
+			base.OnMouseLeave(e);
 		}
 		#endregion
 
