@@ -1039,8 +1039,9 @@ namespace GrapeCity.QuaveRen.Chart
           un.UserID = m_cr.UserName;
           un.Password = m_cr.Password;
 
-          return new SqlCommand(con.CommandText, new 
-            SqlConnection(un.ConnectionString));
+          SqlCommand cmd = con.Clone();
+          cmd.Connection = new SqlConnection(un.ConnectionString);
+          return cmd;
         }
 
         return null;

@@ -1635,7 +1635,9 @@ namespace GrapeCity.QuaveRen.Chart
 					SqlConnectionStringBuilder stringBuilder = new SqlConnectionStringBuilder(originalCommand.Connection.ConnectionString);
 					stringBuilder.UserID = _cachedCredentials.UserName;
 					stringBuilder.Password = _cachedCredentials.Password;
-					return new SqlCommand(originalCommand.CommandText, new SqlConnection(stringBuilder.ConnectionString));
+					SqlCommand command = originalCommand.Clone();
+					command.Connection = new SqlConnection(stringBuilder.ConnectionString);
+					return command;
 				}
 				return null;
 			}

@@ -1130,18 +1130,26 @@ namespace GrapeCity.QuaveRen.Chart
         }
 
         /// <summary>
-        /// When a SqlCommand with a connection is the source and credentials are saved, a new
-        /// command is built whose connection string carries the saved user and password. Otherwise
+        /// When a SqlCommand with a connection is the source and credentials are saved, a copy of
+        /// the command is built whose connection string carries the saved user and password. Otherwise
         /// this is null and callers fall back to the raw source. Each read builds a fresh command
         /// and connection, and nothing here disposes them.
         /// </summary>
-        private object ReportDataSource => !(_dataSource is SqlCommand dataSource) || dataSource.Connection == null || _dbCredentials.IsEmpty
-            ? null
-            : new SqlCommand(dataSource.CommandText, new SqlConnection(
-                new SqlConnectionStringBuilder(dataSource.Connection.ConnectionString)
-                {
-                    UserID = _dbCredentials.UserName, Password = _dbCredentials.Password,
-                }.ConnectionString));
+        private object ReportDataSource
+        {
+            get
+            {
+                if (!(_dataSource is SqlCommand dataSource) || dataSource.Connection == null || _dbCredentials.IsEmpty)
+                    return null;
+                SqlCommand command = dataSource.Clone();
+                command.Connection = new SqlConnection(
+                    new SqlConnectionStringBuilder(dataSource.Connection.ConnectionString)
+                    {
+                        UserID = _dbCredentials.UserName, Password = _dbCredentials.Password,
+                    }.ConnectionString);
+                return command;
+            }
+        }
 
         /// <summary>
         /// Determines whether the chart requires refreshing. Use <see cref="Invalidate"/> method to actually refresh it.
