@@ -131,9 +131,9 @@ namespace GrapeCity.QuaveRen.Chart.Win.Descriptors
 			int requiredCnt = config.RequiredSeriesCount + ( config.IsXY ? 0 : 1 );
 
 
-			// This is compared with the literal "(none)", while the Y panels are compared with the
-			// localized none text.
-			series.ValueMemberX = panels[ 0 ].MemberComboBox.Text == CDATAMEMBER_NONE ? String.Empty : panels[ 0 ].MemberComboBox.Text;
+			// This is compared with both the literal "(none)" and the localized none text, while the
+			// Y panels are compared with the localized none text.
+			series.ValueMemberX = panels[ 0 ].MemberComboBox.Text == CDATAMEMBER_NONE || panels[ 0 ].MemberComboBox.Text == strings.mvcnone ? String.Empty : panels[ 0 ].MemberComboBox.Text;
 
 			bool allEmpty = true;
 			string valueMembersY = String.Empty;
