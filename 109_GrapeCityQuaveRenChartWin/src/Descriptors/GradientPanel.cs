@@ -108,20 +108,21 @@ namespace GrapeCity.QuaveRen.Chart.Win.Descriptors {
       if (ClientRectangle.Width == 0) _bounds.Width += 1;
       if (ClientRectangle.Height == 0) _bounds.Height += 1;
 
-      // With equal colors the direction makes no visible difference. This overwrites the field, so
-      // GradientMode reads Vertical after such a paint.
+      // With equal colors the direction makes no visible difference. Only a local copy is changed,
+      // so GradientMode keeps its value.
+      LinearGradientMode _mode = _gradientMode;
       if (_startColor == _endColor)
-        _gradientMode = LinearGradientMode.Vertical;
+        _mode = LinearGradientMode.Vertical;
 
       using (GraphicsPath gp = CreateRoundedPath()) {
-        using (LinearGradientBrush _brush = new LinearGradientBrush(_bounds, _startColor, _endColor, _gradientMode)) {
+        using (LinearGradientBrush _brush = new LinearGradientBrush(_bounds, _startColor, _endColor, _mode)) {
           g.FillPath(_brush, gp);
         }
         switch (_borderStyle) {
           case BorderStyle.FixedSingle:
-            // The single border uses the start color at BorderWidth and follows the same rounded
+            // The single border uses BorderColor at BorderWidth and follows the same rounded
             // path as the fill.
-            using (Pen _pen = new Pen(_startColor, _borderWidth)) {
+            using (Pen _pen = new Pen(_borderColor, _borderWidth)) {
               g.DrawPath(_pen, gp);
             }
             break;
