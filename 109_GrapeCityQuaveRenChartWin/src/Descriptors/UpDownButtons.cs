@@ -61,10 +61,11 @@ namespace GrapeCity.QuaveRen.Chart.Win.Descriptors
             switch (m.Msg)
             {
                 case NativeMethods.WM_PAINT:
-                    // The buttons are drawn before the native paint runs, and this Graphics is
-                    // never disposed.
-                    OnPaintButtons(Graphics.FromHwnd(m.HWnd));
-                    break;
+                    // The native paint runs first, then the buttons are drawn over it.
+                    base.WndProc(ref m);
+                    using (Graphics g = Graphics.FromHwnd(m.HWnd))
+                        OnPaintButtons(g);
+                    return;
                 case NativeMethods.WM_MOUSEMOVE:
                     // lParam packs x in the low word and y in the high word, in client
                     // coordinates.

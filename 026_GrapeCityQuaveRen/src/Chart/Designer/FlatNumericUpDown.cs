@@ -147,7 +147,8 @@ namespace GrapeCity.QuaveRen.Chart.Designer
 			switch ( m.Msg )
 			{
 				case Win.WM_PAINT:
-					onPaint( Graphics.FromHwnd( m.HWnd ) );
+					using ( Graphics g = Graphics.FromHwnd( m.HWnd ) )
+						onPaint( g );
 					break;
 				case Win.WM_MOUSEMOVE:
 					// LParam holds client x in the low word and y in the high word.
