@@ -51,7 +51,7 @@ namespace GrapeCity.QuaveRen.Chart.Win.Designer.Controls
                     switch (m.Msg)
                     {
                         case NativeMethods.WM_ERASEBKGND:
-                            NativeMethods.SendMessageA(this.Handle, NativeMethods.WM_ERASEBKGND, hDC, IntPtr.Zero);
+                            base.WndProc(ref m);
                             // Border is drawn after the background erase so the erase cannot
                             // overwrite it.
                             PaintFlatControlBorder(this, g);
