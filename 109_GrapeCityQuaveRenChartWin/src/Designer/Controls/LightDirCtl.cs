@@ -47,6 +47,7 @@ namespace GrapeCity.QuaveRen.Chart.Win.Designer.Controls
 		internal void SetCanvasFactory(Func<System.Drawing.Graphics, Canvas> canvasFactory)
 		{
 			this._canvasFactory = canvasFactory;
+			sgrph.SetCanvasFactory(canvasFactory);
 		}
 
 
