@@ -389,7 +389,7 @@ namespace GrapeCity.QuaveRen.Chart.Win.Designer.Toolbars
             this.choosePatternToolBtnDropDownButton.Visible = newStyle == Chart.Graphics.BackdropStyle.Pattern;
             // Transparency is offered exactly when the first colour is. For example, SolidColor
             // shows Color1 and Alpha, while Picture shows neither.
-            this.chooseAlphaLevelDropDownButton.Visible = this.chooseColor1ToolBtnDropDownButton.Visible;
+            this.chooseAlphaLevelDropDownButton.Visible = this.chooseColor1ToolBtnDropDownButton.Available;
 
             this.choosePictureDropDownButton.Visible = this.choosePicturePutDropDownButton.Visible = newStyle == Chart.Graphics.BackdropStyle.Picture;
             // Each separator copies the visibility of the item just before it. A hidden button
@@ -399,7 +399,7 @@ namespace GrapeCity.QuaveRen.Chart.Win.Designer.Toolbars
             {
                 ToolStripSeparator sep = tbarFillStyle.Items[i] as ToolStripSeparator;
                 if (sep != null)
-                    sep.Visible = this.tbarFillStyle.Items[i - 1].Visible;
+                    sep.Visible = this.tbarFillStyle.Items[i - 1].Available;
             }
             this.dropDownChooseStyle.OnObjectChanged();
             tbarFillStyle.ResumeLayout(true);

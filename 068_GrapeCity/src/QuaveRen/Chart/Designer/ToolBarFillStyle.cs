@@ -483,7 +483,7 @@ namespace GrapeCity.QuaveRen.Chart.Designer
                 fillStyle == Graphics.BackdropStyle.Pattern;
             // Transparency applies only to styles that use Color1, namely Solid, Gradient and
             // Pattern. For Transparent and Picture it stays hidden together with Color1.
-            chooseAlphaLevelDropDownButton.Visible = chooseColor1ToolBtnDropDownButton.Visible;
+            chooseAlphaLevelDropDownButton.Visible = chooseColor1ToolBtnDropDownButton.Available;
             choosePictureDropDownButton.Visible = choosePicturePutDropDownButton.Visible =
                 fillStyle == Graphics.BackdropStyle.Picture;
             // Each separator takes the visibility of the item just before it, so a hidden button
@@ -493,7 +493,7 @@ namespace GrapeCity.QuaveRen.Chart.Designer
             {
                 ToolStripSeparator currSep = tbarFillStyle.Items[btn] as ToolStripSeparator;
                 if(currSep != null)
-                    currSep.Visible = tbarFillStyle.Items[btn - 1].Visible;
+                    currSep.Visible = tbarFillStyle.Items[btn - 1].Available;
             }
 
             // The style picker is notified before currentBackdrop.Style is assigned, so at that

@@ -376,7 +376,7 @@ namespace GrapeCity.QuaveRen.Chart.Win.Designer.Toolbars
       choosePatternToolBtnDropDownButton.Visible = (style == BackdropStyle.Pattern);
       // Transparency is offered exactly when the first colour is, that is for Solid, Gradient and
       // Pattern fills; Picture and Transparent fills get no alpha button.
-      chooseAlphaLevelDropDownButton.Visible = chooseColor1ToolBtnDropDownButton.Visible;
+      chooseAlphaLevelDropDownButton.Visible = chooseColor1ToolBtnDropDownButton.Available;
       choosePictureDropDownButton.Visible = choosePicturePutDropDownButton.Visible = (style == BackdropStyle.Picture);
       
       // Each separator copies the visibility of the item just before it, so hiding a button also
@@ -387,7 +387,7 @@ namespace GrapeCity.QuaveRen.Chart.Win.Designer.Toolbars
       {
         ToolStripSeparator sep = tbarFillStyle.Items[i] as ToolStripSeparator;
         if (sep != null)
-          sep.Visible = tbarFillStyle.Items[i - 1].Visible;
+          sep.Visible = tbarFillStyle.Items[i - 1].Available;
       }
 
       dropDownChooseStyle.OnObjectChanged();
