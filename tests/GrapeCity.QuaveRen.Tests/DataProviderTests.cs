@@ -171,6 +171,23 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.Equal(new[] { "Ann", "Ben" }, names);
 		}
 
+		// A command whose reader has been closed can be run again.
+		[Fact]
+		public void CsvCommandRunsAgainAfterItsReaderIsClosed()
+		{
+			var file = Path.Combine(_folder, "orders.csv");
+			File.WriteAllText(file, "Customer,Amount\r\nAlice,10\r\n");
+			var connection = CsvDataProviderFactory.Instance.CreateConnection();
+			connection.ConnectionString = "Path=" + file + ";ColumnsSeparator=,;RowsSeparator=\r\n;TextQualifier=\";HasHeaders=True";
+			((IResourceLocatorEnabled)connection).ResourceLocator = File.OpenRead;
+			using (var command = connection.CreateCommand())
+			{
+				for (int run = 0; run < 2; run++)
+					using (var reader = command.ExecuteReader())
+						Assert.True(reader.Read());
+			}
+		}
+
 		// The SQLite schema provider reads a composite primary key: pragma table_info numbers its
 		// columns 1, 2, ..., and every one of them is a key column.
 		[Fact]

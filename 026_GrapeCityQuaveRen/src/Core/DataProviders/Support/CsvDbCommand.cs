@@ -10,8 +10,8 @@ namespace GrapeCity.QuaveRen.Core.DataProviders.Support
   internal sealed class CsvDbCommand : TextDbCommand, IExDbCommand
   {
     /// <summary>
-    /// Only one reader per command; the reader reference is never cleared here, so a second
-    /// execution always throws.
+    /// Only one open reader per command; once the previous reader is closed, a new one may be
+    /// created.
     /// </summary>
     const string OpenReaderMessage = "There is already an open DataReader associated with this Command which must be closed first";
     CsvDataReader reader = null;
@@ -28,7 +28,7 @@ namespace GrapeCity.QuaveRen.Core.DataProviders.Support
 
     protected override DbDataReader ExecuteDbDataReader(System.Data.CommandBehavior behavior)
     {
-      if (this.reader!=null){
+      if (this.reader!=null && !this.reader.IsClosed){
         throw new InvalidOperationException("There is already an open DataReader associated with this Command which must be closed first");
       }
       this.reader = new CsvDataReader(base.Connection.ConnectionString,this.OpenDataSource);

@@ -55,12 +55,12 @@ namespace GrapeCity.QuaveRen.Core.DataProviders.Compression
 		/// <seealso cref="P:System.Data.CommandBehavior.CloseConnection" />
 		protected override DbDataReader ExecuteDbDataReader(CommandBehavior behavior)
 		{
-			if (m_reader != null)
+			if (m_reader != null && !m_reader.IsClosed)
 			{
 				throw new InvalidOperationException(DatareaderAlreadyOpenErrorMessage);
 			}
-			// Only one reader is allowed per command; m_reader is never cleared here, so a second
-			// execute always throws.
+			// Only one open reader is allowed per command; once the previous reader is closed,
+			// a new one may be created.
 			m_reader = new CsvDataReader(Connection.ConnectionString, OpenStream);
 			return m_reader;
 		}

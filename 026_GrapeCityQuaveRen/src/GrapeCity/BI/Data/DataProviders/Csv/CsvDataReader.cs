@@ -23,6 +23,7 @@ namespace GrapeCity.BI.Data.DataProviders.Csv
         private readonly CultureInfo culture;
         private readonly Func<string, Stream> streamProvider;
         private readonly bool hasRows;
+        private bool isClosed;
 
         public CsvDataReader(string connectionString, Func<string, Stream> getStream = null)
         {
@@ -214,6 +215,7 @@ namespace GrapeCity.BI.Data.DataProviders.Csv
         public override void Close()
         {
             parser?.Close();
+            isClosed = true;
         }
 
         protected override void Dispose(bool disposing)
@@ -221,7 +223,10 @@ namespace GrapeCity.BI.Data.DataProviders.Csv
             if (disposing)
                 parser?.Dispose();
             parser = null;
+            isClosed = true;
         }
+
+        public override bool IsClosed => isClosed;
 
         public override int FieldCount
         {
