@@ -29,7 +29,7 @@ internal class CsvReader : IDisposable
 			Delimiters = source.Delimiters ?? CsvOptions.Default.Delimiters,
 			Prefix = source.Prefix ?? CsvOptions.Default.Prefix,
 			ColumnIndexes = source.ColumnIndexes,
-			SkipRows = source.SkipRows,
+			SkipLines = source.SkipLines,
 			EscapeChar = source.EscapeChar,
 			IgnoreCase = source.IgnoreCase,
 			TrimValues = source.TrimValues
@@ -51,7 +51,7 @@ internal class CsvReader : IDisposable
 
 	public void SkipRecords()
 	{
-		for (int i = 0; i < options.SkipRows; i++)
+		for (int i = 0; i < options.SkipLines; i++)
 		{
 			ReadRawLine();
 		}
