@@ -78,10 +78,10 @@ namespace GrapeCity.QuaveRen.Core.DataProviders.Compression
 		}
 
 		/// <summary>
-		/// Equality compares only the name, while GetHashCode also uses the type. Two keys with the
-		/// same name but different types are therefore equal yet can hash differently.
+		/// Equality compares both the name and the type, consistent with GetHashCode. Two keys with the
+		/// same name but different types are therefore not equal.
 		/// </summary>
-		private bool Equals(ColumnKey other) => other.Name == Name;
+		private bool Equals(ColumnKey other) => other.Name == Name && other.Type == Type;
 
 		public override int GetHashCode() => Name.GetHashCode() + Type.GetHashCode();
 	}
