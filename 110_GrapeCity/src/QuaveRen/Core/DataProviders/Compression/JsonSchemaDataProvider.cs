@@ -31,11 +31,11 @@ namespace GrapeCity.QuaveRen.Core.DataProviders.Compression
         public const string DefaultFieldName = "Field1";
         private const string InvalidFieldIndexMessage = "Invalid field index!";
         private readonly IFieldSource m_parent;
-        public int FieldCount => m_parent.FieldsByIndex.Count;
+        public int FieldCount => m_fields.Count;
         
         /// <summary>
-        /// Starts as a copy of the parent's fields; fields added here never reach the parent, yet
-        /// FieldCount still reads the parent's count.
+        /// Starts as a copy of the parent's fields; fields added here never reach the parent, and
+        /// FieldCount counts them here.
         /// </summary>
         private readonly IDictionary<int, FieldDescriptor> m_fields = new Dictionary<int, FieldDescriptor>();
         private readonly IDictionary<string, int> m_fieldsMapping = new Dictionary<string, int>();
