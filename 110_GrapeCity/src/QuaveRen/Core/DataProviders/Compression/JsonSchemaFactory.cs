@@ -51,7 +51,7 @@ namespace GrapeCity.QuaveRen.Core.DataProviders.Compression
         if (schemaProperties.Definitions.ValueKind == JsonValueKind.Object)
         {
           foreach (JsonProperty jsonProperty in schemaProperties.Definitions.EnumerateObject())
-            elements1[jsonProperty.Name] = JsonSchemaFactory.Deserialize(jsonProperty.Value, "", prevElements);
+            elements1[jsonProperty.Name] = JsonSchemaFactory.Deserialize(jsonProperty.Value, "", elements1);
         }
       }
       if (schemaProperties.ElementType == JsonSchemaElementType.Object)
