@@ -23,6 +23,7 @@ namespace GrapeCity.QuaveRen.Core.DataProviders.Compression
                 case JTokenType.Float:
                     return typeof(double);
                 case JTokenType.Date:
+                case JTokenType.Datetime:
                     return typeof(DateTime);
                 case JTokenType.TimeSpan:
                     return typeof(TimeSpan);
