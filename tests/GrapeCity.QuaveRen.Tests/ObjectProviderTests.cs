@@ -114,5 +114,12 @@ namespace GrapeCity.QuaveRen.Tests
 				Assert.Equal(-1, reader.GetOrdinal("Number"));
 			}
 		}
+
+		[Fact]
+		public void ReaderOverItemsHasRows()
+		{
+			using (var reader = Command(() => new Shop().Orders).ExecuteReader())
+				Assert.True(reader.HasRows);
+		}
 	}
 }

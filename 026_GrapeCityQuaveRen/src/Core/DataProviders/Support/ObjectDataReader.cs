@@ -72,6 +72,7 @@ namespace GrapeCity.QuaveRen.Core.DataProviders.Support
 			else
 			{
 				endOfData = !enumerator.MoveNext();
+				hasRows = !endOfData;
 				if (!endOfData)
 				{
 					// Every row is assumed to share the first item's type; property lookups from
@@ -714,13 +715,15 @@ namespace GrapeCity.QuaveRen.Core.DataProviders.Support
 
 			object IConvertible.ToType(Type conversionType, IFormatProvider provider)
 			{
-				// The converter is asked for a Type object, not for conversionType, so this branch
-				// rarely applies and Convert.ChangeType does most of the work.
-				if (!TryConvert<Type>(out var result, provider))
+				if (converter.CanConvertTo(conversionType))
 				{
-					return Convert.ChangeType(value, conversionType, provider);
+					if (provider is CultureInfo cultureInfo)
+					{
+						return converter.ConvertTo(null, cultureInfo, value, conversionType);
+					}
+					return converter.ConvertTo(value, conversionType);
 				}
-				return result;
+				return Convert.ChangeType(value, conversionType, provider);
 			}
 
 			public override string ToString()

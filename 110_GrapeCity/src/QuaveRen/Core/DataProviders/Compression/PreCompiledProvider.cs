@@ -97,6 +97,7 @@ namespace GrapeCity.QuaveRen.Core.DataProviders.Compression
 			// The enumerator is advanced once here so the element type can be taken from the first
 			// item. Read then works one element behind the enumerator.
 			_endReached = !_itr.MoveNext();
+			_hasRows = !_endReached;
 
 			if (!_endReached)
 			{
@@ -748,7 +749,14 @@ namespace GrapeCity.QuaveRen.Core.DataProviders.Compression
 
 			object IConvertible.ToType(Type conversionType, IFormatProvider provider)
 			{
-				return TryConvert<Type>(out var val, provider) ? val : Convert.ChangeType(_rawValue, conversionType, provider);
+				if (_converter.CanConvertTo(conversionType))
+				{
+					return provider is CultureInfo ci
+						? _converter.ConvertTo(null, ci, _rawValue, conversionType)
+						: _converter.ConvertTo(_rawValue, conversionType);
+				}
+
+				return Convert.ChangeType(_rawValue, conversionType, provider);
 			}
 
 			public override string ToString()
