@@ -46,6 +46,10 @@ namespace GrapeCity.QuaveRen.Core.DataProviders.Json
                 {
                     items = JsonSerializer.Deserialize<JsonSchemaElement>(ref reader, options);
                 }
+                else
+                {
+                    reader.Skip();
+                }
             }
 
             // Missing fields keep their defaults: an empty name, the default type, and null for

@@ -44,6 +44,8 @@ namespace GrapeCity.QuaveRen.Core.DataProviders.Compression
                     else if (text == ("items"))
                         items = System.Text.Json.JsonSerializer
                             .Deserialize<JsonSchemaElement>(ref reader, options);
+                    else
+                        reader.Skip();
                 }
             }
             
