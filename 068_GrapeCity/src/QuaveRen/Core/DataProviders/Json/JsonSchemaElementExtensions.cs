@@ -138,7 +138,7 @@ namespace GrapeCity.QuaveRen.Core.DataProviders.Json
                 {
                     // For a prefix-matched path, only the second segment is used as the property
                     // name to look for.
-                    return FindTillRelationalSign(schemaElement, tmp[1]);
+                    return FindTillRelationalSign(schemaElement, tmp.Length > 1 ? tmp[1] : tmp[0]);
                 }
 
                 var pathElements = JsonPathParser.ParsePath(schemaElement.Name, true);

@@ -138,7 +138,7 @@ namespace GrapeCity.QuaveRen.Core.DataProviders.Compression
             {
                 // A rooted path matches by the second segment name anywhere in the tree, not by a
                 // walk from the root, e.g. "$.a.b" finds every "b".
-                return ExtractFieldsOnRow(self, expectedPath[1]);
+                return ExtractFieldsOnRow(self, expectedPath.Length > 1 ? expectedPath[1] : expectedPath[0]);
             }
 
             string[] actualPath = PathParser.SplitPath(self.Name, true);
