@@ -153,6 +153,8 @@ namespace GrapeCity.QuaveRen.Core.DataProviders.Compression
     /// </summary>
     private static void MergeDescriptors(NodeDescription source, NodeDescription target)
     {
+      target.HasText = target.HasText || source.HasText;
+      target.IsLeaf = target.IsLeaf && source.IsLeaf;
       foreach (System.Collections.Generic.KeyValuePair<string, NodeDescription> keyValuePair in source.Children)
       {
         NodeDescription existing;
