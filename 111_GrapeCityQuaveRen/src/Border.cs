@@ -32,7 +32,7 @@ namespace GrapeCity.QuaveRen
             BorderThickness.None,
             BorderThickness.Solid, BorderThickness.Solid, BorderThickness.Solid, BorderThickness.Solid, BorderThickness.Solid, BorderThickness.Solid,
             BorderThickness.ThickSolid, BorderThickness.ThickSolid, BorderThickness.ThickSolid, BorderThickness.ThickSolid, BorderThickness.ThickSolid, BorderThickness.ThickSolid,
-            BorderThickness.ExtraThickSolid,
+            BorderThickness.ExtraThickSolid, BorderThickness.Solid,
         };
 
         /// <summary>

@@ -78,7 +78,8 @@ namespace GrapeCity.QuaveRen
             /* BorderLineStyle.ThickDashDot */ BorderThickness.ThickSolid,
             /* BorderLineStyle.ThickDashDotDot */ BorderThickness.ThickSolid,
             /* BorderLineStyle.ThickDouble */ BorderThickness.ThickSolid,
-            /* BorderLineStyle.ExtraThickSolid */ BorderThickness.ExtraThickSolid
+            /* BorderLineStyle.ExtraThickSolid */ BorderThickness.ExtraThickSolid,
+            /* BorderLineStyle.Single */ BorderThickness.Solid
         };
 
 		internal static DashStyle[] m_bPenStyle = new DashStyle[]

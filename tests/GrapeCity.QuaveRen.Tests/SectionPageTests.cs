@@ -141,5 +141,11 @@ namespace GrapeCity.QuaveRen.Tests
 			var settings = new GrapeCity.QuaveRen.PageSettings { PaperKind = System.Drawing.Printing.PaperKind.Prc16KRotated };
 			Assert.True(settings.PaperWidth > settings.PaperHeight);
 		}
+
+		[Fact]
+		public void SingleBorderLineHasAThickness()
+		{
+			Assert.Equal(Border.GetBorderThickness(BorderLineStyle.Solid), Border.GetBorderThickness(BorderLineStyle.Single));
+		}
 	}
 }

@@ -28,10 +28,10 @@ namespace GrapeCity.QuaveRen
     };
     /// <summary>
     /// Maps a BorderLineStyle value, used as the index, to a width class; the width is the enum
-    /// value cast to int. It holds 14 entries, so styles 0-13 are valid and a larger style value
+    /// value cast to int. It holds 15 entries, so styles 0-14 are valid and a larger style value
     /// throws IndexOutOfRangeException in GetBorderLineWidth.
     /// </summary>
-    private static readonly SectionKind[] lineWidths = new SectionKind[14]
+    private static readonly SectionKind[] lineWidths = new SectionKind[15]
     {
       SectionKind.None,
       SectionKind.Thin,
@@ -46,12 +46,12 @@ namespace GrapeCity.QuaveRen
       SectionKind.Medium,
       SectionKind.Medium,
       SectionKind.Medium,
-      SectionKind.Thick
+      SectionKind.Thick,
+      SectionKind.Thin
     };
     /// <summary>
-    /// Maps a BorderLineStyle value, used as the index, to a GDI+ dash pattern. It has 15 entries
-    /// against 14 in lineWidths, so a style of 14 gets a dash style here but still fails when its
-    /// width is looked up.
+    /// Maps a BorderLineStyle value, used as the index, to a GDI+ dash pattern. It has 15 entries,
+    /// as lineWidths has.
     /// </summary>
     internal static System.Drawing.Drawing2D.DashStyle[] dashStyles = new System.Drawing.Drawing2D.DashStyle[15]
     {
