@@ -121,7 +121,7 @@ namespace GrapeCity.QuaveRen.Core.Document.CanvasSerialization
                             strRet += ",";
 
                         strRet +=
-                            string.Format("TopColor={0}", System.ComponentModel.TypeDescriptor.GetConverter(typeof(System.Drawing.Color)).ConvertToString(b.TopColor));
+                            string.Format("TopColor={0}", ColorToString(b.TopColor));
                     }
 
                     if (b.BottomStyle != BorderLineStyle.None)
@@ -138,7 +138,7 @@ namespace GrapeCity.QuaveRen.Core.Document.CanvasSerialization
                             strRet += ",";
 
                         strRet +=
-                            string.Format("BottomColor={0}", System.ComponentModel.TypeDescriptor.GetConverter(typeof(System.Drawing.Color)).ConvertToString(b.BottomColor));
+                            string.Format("BottomColor={0}", ColorToString(b.BottomColor));
                     }
 
                     if (b.LeftStyle != BorderLineStyle.None)
@@ -154,7 +154,7 @@ namespace GrapeCity.QuaveRen.Core.Document.CanvasSerialization
                             strRet += ",";
 
                         strRet +=
-                            string.Format("LeftColor={0}", System.ComponentModel.TypeDescriptor.GetConverter(typeof(System.Drawing.Color)).ConvertToString(b.LeftColor));
+                            string.Format("LeftColor={0}", ColorToString(b.LeftColor));
                     }
 
                     if (b.RightStyle != BorderLineStyle.None)
@@ -171,7 +171,7 @@ namespace GrapeCity.QuaveRen.Core.Document.CanvasSerialization
                             strRet += ",";
 
                         strRet +=
-                            string.Format("RightColor={0}", System.ComponentModel.TypeDescriptor.GetConverter(typeof(System.Drawing.Color)).ConvertToString(b.RightColor));
+                            string.Format("RightColor={0}", ColorToString(b.RightColor));
                     }
                 }
                 else
@@ -185,6 +185,14 @@ namespace GrapeCity.QuaveRen.Core.Document.CanvasSerialization
             }
 
             return base.ConvertTo(context, culture, value, destinationType);
+        }
+
+        // Unnamed colors are written as a single hex ARGB value so the text holds no comma.
+        private static string ColorToString(System.Drawing.Color c)
+        {
+            if (c.IsNamedColor || c.IsEmpty)
+                return System.ComponentModel.TypeDescriptor.GetConverter(typeof(System.Drawing.Color)).ConvertToString(c);
+            return "#" + c.ToArgb().ToString("X8", CultureInfo.InvariantCulture);
         }
     }
 }
