@@ -103,5 +103,27 @@ namespace GrapeCity.QuaveRen.Tests
 				Assert.Equal(2, document.ConvertToFilteredDocument().FilterByPageRange("1,99999999999").PagesCount);
 			}
 		}
+
+		[Fact]
+		public void HashOfAStreamReadInSmallPiecesCoversAllOfIt()
+		{
+			var data = new byte[200];
+			for (int i = 0; i < data.Length; i++)
+				data[i] = (byte)i;
+			using (var stream = new SmallReadStream(data))
+			{
+				Assert.Equal(GrapeCity.QuaveRen.Rendering.Tools.HashCalculator.ComputeMD5(data), GrapeCity.QuaveRen.Rendering.Tools.HashCalculator.ComputeMD5(stream));
+			}
+		}
+
+		private sealed class SmallReadStream : MemoryStream
+		{
+			public SmallReadStream(byte[] data) : base(data) { }
+
+			public override int Read(byte[] buffer, int offset, int count)
+			{
+				return base.Read(buffer, offset, Math.Min(count, 10));
+			}
+		}
 	}
 }

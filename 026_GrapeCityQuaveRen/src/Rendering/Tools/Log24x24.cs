@@ -287,9 +287,14 @@ namespace GrapeCity.QuaveRen.Rendering.Tools
 			int bytesRead;
 			while (true)
 			{
-				// Any read shorter than BlockSize is taken as the last one, and its bytes stay in
-				// buffer for Finalize.
-				bytesRead = stream.Read(buffer, 0, BlockSize);
+				// Reads repeat until the block is full or the stream reports its end; a short
+				// block stays in buffer for Finalize.
+				bytesRead = 0;
+				int n;
+				while (bytesRead < BlockSize && (n = stream.Read(buffer, bytesRead, BlockSize - bytesRead)) > 0)
+				{
+					bytesRead += n;
+				}
 				if (bytesRead == BlockSize)
 				{
 					md5 = transform(md5, buffer);

@@ -135,13 +135,16 @@ namespace GrapeCity.QuaveRen.Document.Section
 			var inputBlock = new byte[BlockSize];
 
 			int bytesRead;
-			// Only a full block is transformed inside the loop. The first short read ends the
+			// Only a full block is transformed inside the loop. The first short block ends the
 			// loop, and those bytes are handled by the padding below. If the stream length is a
 			// multiple of 64, the final read returns 0 and the padding forms a block of its own.
 			do
 			{
-				// The count passed here is 64, the same value as BlockSize.
-				bytesRead = stream.Read(inputBlock, 0, 64);
+				// Reads repeat until the block is full or the stream reports its end.
+				bytesRead = 0;
+				int n;
+				while (bytesRead < BlockSize && (n = stream.Read(inputBlock, bytesRead, BlockSize - bytesRead)) > 0)
+					bytesRead += n;
 
 				if (bytesRead == BlockSize)
 					transform(ref md5, inputBlock);

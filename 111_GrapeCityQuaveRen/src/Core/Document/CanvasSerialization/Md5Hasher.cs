@@ -201,8 +201,11 @@ namespace GrapeCity.QuaveRen.Core.Document.CanvasSerialization
             int read;
             do
             {
-                // The first read shorter than BlockSize is taken as the end of input.
-                read = stream.Read(block2, 0, BlockSize);
+                // Reads repeat until the block is full or the stream reports its end.
+                read = 0;
+                int n;
+                while (read < BlockSize && (n = stream.Read(block2, read, BlockSize - read)) > 0)
+                    read += n;
                 if (read == BlockSize)
                     val = block(val, block2);
                 length += (uint)(read * 8);
