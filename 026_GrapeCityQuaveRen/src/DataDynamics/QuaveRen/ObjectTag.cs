@@ -113,8 +113,7 @@ namespace DataDynamics.QuaveRen
       else if (m_theTag is System.Boolean)
       {
         writer.Write((short)TagTypes.VT_BOOL);
-        // BinaryWriter writes a bool as one byte, while Load reads two bytes for this tag.
-        writer.Write((bool)m_theTag);
+        writer.Write((short)((bool)m_theTag ? 1 : 0));
       }
       else if (m_theTag is System.String)
       {
@@ -122,10 +121,9 @@ namespace DataDynamics.QuaveRen
 
         if (fileVersion < 3)
         {
-          // The length is the character count, whereas Load halves the value it reads; a length
-          // above 32767 overflows the short.
+          // The length is the UTF-16 byte count, which Load halves to get the char count.
           short len = (short)(((string)m_theTag).Length);
-          writer.Write(len);
+          writer.Write((short)(len * 2));
           writer.Write(((string)m_theTag).ToCharArray());
         }
         else

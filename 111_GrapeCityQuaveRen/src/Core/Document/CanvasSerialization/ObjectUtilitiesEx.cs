@@ -295,17 +295,17 @@ namespace GrapeCity.QuaveRen.Core.Document.CanvasSerialization
             else if (m_theTag is bool)
             {
                 writer.Write((ushort)TagTypes.VT_BOOL);
-                writer.Write((bool)m_theTag);
+                writer.Write((short)((bool)m_theTag ? 1 : 0));
             }
             else if (m_theTag is string)
             {
                 writer.Write((ushort)TagTypes.VT_BSTR);
                 if (3 > fileVersion)
                 {
-                    // Older versions write the char count, while the old reader treats this value
-                    // as a byte count and reads half as many chars.
+                    // Older versions write the UTF-16 byte count, which the old reader halves to
+                    // get the char count.
                     short numChars = (short)(((string)m_theTag).Length);
-                    writer.Write(numChars);
+                    writer.Write((short)(numChars * 2));
                     writer.Write(((string)m_theTag).ToCharArray());
                 }
                 else
