@@ -105,6 +105,8 @@ namespace GrapeCity.QuaveRen.Core.Document.CanvasSerialization
 							height = reader.ReadInt16();
 							width = reader.ReadInt16();
 							break;
+						case 0x0000:  // 0x0 is end-of-file record 
+							return new WmfDimensions(width, height, dpiX, dpiY);
 						case 0x0410:  // 0x410 is ScaleWindowExt (1040) 
 						case 0x0940: // 0x940 is DIBBitBlt (2368) 
 						case 0xB41: // 0xB41 is DIBStretchBlt (2881) 
