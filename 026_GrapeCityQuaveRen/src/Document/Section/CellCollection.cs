@@ -459,7 +459,7 @@ namespace GrapeCity.QuaveRen.Document.Section
 			{
 				if (table.RunTime)
 				{
-					if (cell.Attributes.Border == null)
+					if (cell.Attributes.Border == null && row != null)
 					{
 						// At run time the cell shares the row's border object rather than a copy,
 						// so changing one changes the other.

@@ -352,9 +352,9 @@ namespace GrapeCity.QuaveRen.Document.Section
 				if(table.RunTime)
 				{
 					// At run time a borderless cell takes the row's own Border object, not a copy,
-					// so edits to it show on both; row must be set whenever table is set at run
-					// time.
-					if(tableCell.Attributes.Border == null)
+					// so edits to it show on both; a collection without a row (a clone) leaves
+					// the border unset.
+					if(tableCell.Attributes.Border == null && row != null)
 						tableCell.Attributes.Border = row.Attributes.Border;
 				}
 				else

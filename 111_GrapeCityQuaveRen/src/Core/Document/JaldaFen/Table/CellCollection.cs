@@ -543,7 +543,7 @@ namespace GrapeCity.QuaveRen.Core.Document.JaldaFen.Table
 			if (table != null)
 				if (table.RunTime)
 				{
-					if (cell.Attributes.Border == null)
+					if (cell.Attributes.Border == null && row != null)
 						cell.Attributes.Border = row.Attributes.Border;
 				}
 				else
