@@ -147,5 +147,26 @@ namespace GrapeCity.QuaveRen.Tests
 		{
 			Assert.Equal(Border.GetBorderThickness(BorderLineStyle.Solid), Border.GetBorderThickness(BorderLineStyle.Single));
 		}
+
+		[Fact]
+		public void PageSavedOverALongerFileLeavesNoOldBytes()
+		{
+			var file = Path.GetTempFileName();
+			try
+			{
+				File.WriteAllBytes(file, new byte[100000]);
+				using (var page = MakePage())
+				using (var stream = new MemoryStream())
+				{
+					Assert.True(page.Save(stream));
+					Assert.True(page.Save(file));
+					Assert.Equal(stream.Length, new FileInfo(file).Length);
+				}
+			}
+			finally
+			{
+				File.Delete(file);
+			}
+		}
 	}
 }

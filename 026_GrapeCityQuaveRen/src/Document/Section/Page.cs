@@ -1628,7 +1628,7 @@ namespace GrapeCity.QuaveRen.Document.Section
 		#region public save and reading methods
 		public bool Save(string strFileName)
 		{
-			FileStream stmReport = new FileStream(strFileName, System.IO.FileMode.OpenOrCreate, System.IO.FileAccess.Write, System.IO.FileShare.Read);
+			FileStream stmReport = new FileStream(strFileName, System.IO.FileMode.Create, System.IO.FileAccess.Write, System.IO.FileShare.Read);
 			bool bFlag = Save(stmReport);
 			stmReport.Close();
 			return bFlag;

@@ -1325,7 +1325,7 @@ namespace GrapeCity.QuaveRen.Core.Document
         /// <returns>bool</returns>
         public bool Save(string strFileName)
         {
-            FileStream theStream = new FileStream(strFileName, FileMode.OpenOrCreate,
+            FileStream theStream = new FileStream(strFileName, FileMode.Create,
               FileAccess.Write, FileShare.Read);
             bool num = Save(theStream);
             theStream.Close();

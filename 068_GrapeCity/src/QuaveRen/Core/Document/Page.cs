@@ -1319,9 +1319,7 @@ namespace GrapeCity.QuaveRen.Core.Document
     /// <returns>True if saved successfully.</returns>
     public bool Save(string strFileName)
     {
-      // OpenOrCreate does not truncate the file, so saving over a longer file leaves its old
-      // trailing bytes in place.
-      FileStream fileStream = new FileStream(strFileName, FileMode.OpenOrCreate, FileAccess.Write, FileShare.Read);
+      FileStream fileStream = new FileStream(strFileName, FileMode.Create, FileAccess.Write, FileShare.Read);
       bool result = Save(fileStream);
       fileStream.Close();
       return result;
