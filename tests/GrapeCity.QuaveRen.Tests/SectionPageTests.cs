@@ -143,12 +143,6 @@ namespace GrapeCity.QuaveRen.Tests
 		}
 
 		[Fact]
-		public void SingleBorderLineHasAThickness()
-		{
-			Assert.Equal(Border.GetBorderThickness(BorderLineStyle.Solid), Border.GetBorderThickness(BorderLineStyle.Single));
-		}
-
-		[Fact]
 		public void PageSavedOverALongerFileLeavesNoOldBytes()
 		{
 			var file = Path.GetTempFileName();
@@ -167,6 +161,33 @@ namespace GrapeCity.QuaveRen.Tests
 			{
 				File.Delete(file);
 			}
+		}
+
+		[Fact]
+		public void LineAnnotationWithoutTextIsSaved()
+		{
+			using (var stream = new MemoryStream())
+			{
+				using (var document = new SectionDocument())
+				{
+					var page = MakePage();
+					page.Annotations.Add(new AnnotationLine { X = 1f, Y = 5f, Width = 4f, Height = 0.5f, Text = null });
+					document.Pages.Add(page);
+					document.Save(stream);
+				}
+				stream.Position = 0;
+				using (var loaded = new SectionDocument())
+				{
+					loaded.Load(stream);
+					Assert.Equal(string.Empty, ((AnnotationLine)loaded.Pages[0].Annotations[0]).Text);
+				}
+			}
+		}
+
+		[Fact]
+		public void SingleBorderLineHasAThickness()
+		{
+			Assert.Equal(Border.GetBorderThickness(BorderLineStyle.Solid), Border.GetBorderThickness(BorderLineStyle.Single));
 		}
 	}
 }

@@ -477,7 +477,7 @@ namespace GrapeCity.QuaveRen.Document.Section.Annotations
 			// removing or reordering a write shifts every later field in the stream.
 			base.Save(writer, version);
 
-			writer.Write(textValue);
+			writer.Write(textValue ?? string.Empty);
 
 			var sf = new SerializedFont(fontValue);
 			sf.Save(writer, version);

@@ -506,7 +506,7 @@ namespace GrapeCity.QuaveRen.Document.Section.Annotations
 		internal override void Save( BinaryWriter bw, short version )
 		{
 			base.Save(bw, version);
-			bw.Write( text );
+			bw.Write( text ?? string.Empty );
 			// The font is stored as a FontRecord, not as a Font object, and is rebuilt with
 			// CreateFont on read.
 			new FontRecord( this.font ).Write( bw, version );
