@@ -253,11 +253,15 @@ namespace GrapeCity.QuaveRen.Document.Section
             get => attributes;
             set
             {
-                // The event fires only when a different instance is assigned. The handler stays
-                // attached to the old attributes object and is never attached to the new one.
+                // The event fires only when a different instance is assigned. The handler is
+                // detached from the old attributes object and attached to the new one.
                 if (!ReferenceEquals(attributes, value))
                 {
+                    if (attributes != null)
+                        attributes.PropertyChanged -= PropertyChangedHandler;
                     attributes = value;
+                    if (attributes != null)
+                        attributes.PropertyChanged += PropertyChangedHandler;
                     PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(attributes)));
                 }
             }
@@ -277,7 +281,7 @@ namespace GrapeCity.QuaveRen.Document.Section
         {
             PageCell copy = new PageCell();
             if (attributes != null)
-                copy.attributes = attributes.Clone();
+                copy.Attributes = attributes.Clone();
             return copy;
         }
 
@@ -518,10 +522,10 @@ namespace GrapeCity.QuaveRen.Document.Section
             writer.Write(bounds.Height);
 
             var headerImages = new Dictionary<int, int>();
-            // This uses the page field directly, so it throws if Page has never been read and page
-            // is still null. Header images are collected into headerImages while the stream is
+            // This uses the Page property, so the page is created if it has never been read.
+            // Header images are collected into headerImages while the stream is
             // built.
-            MemoryStream image = page.CreateCanvasItemStream(fileVersion, headerImages);
+            MemoryStream image = Page.CreateCanvasItemStream(fileVersion, headerImages);
 
             int itemCount = Page.CanvasItemsInternal.Count;
             // From version 3 onward, the count also includes the header images written into the
@@ -722,10 +726,10 @@ namespace GrapeCity.QuaveRen.Document.Section
             if (Attributes.RowSpan % splitRowIntoRows != 0)
                 rowSpanValue++;
 
-            Attributes.RowSpan = rowSpanValue;
+            // The extra count uses the original RowSpan, before it is reduced.
+            rowCountAddToCellsOnRightBottom = rowSpanValue * splitRowIntoRows - Attributes.RowSpan;
 
-            // The extra count here uses ColSpan instead of RowSpan.
-            rowCountAddToCellsOnRightBottom = rowSpanValue * splitRowIntoRows - Attributes.ColSpan;
+            Attributes.RowSpan = rowSpanValue;
             insertRowCount = splitRowIntoRows - 1;
 
             //Add the remaining cells below this cell

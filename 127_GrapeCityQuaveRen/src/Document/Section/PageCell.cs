@@ -234,7 +234,11 @@ namespace GrapeCity.QuaveRen.Document.Section
 			{
 				if (!ReferenceEquals(attributes, value))
 				{
+					if (attributes != null)
+						attributes.PropertyChanged -= new PropertyChangedEventHandler(PropertyChangedHandler);
 					attributes = value;
+					if (attributes != null)
+						attributes.PropertyChanged += new PropertyChangedEventHandler(PropertyChangedHandler);
 					if (ih != null)
 						ih(this, new PropertyChangedEventArgs("attributes"));
 				}
@@ -256,7 +260,7 @@ namespace GrapeCity.QuaveRen.Document.Section
 			// Only attributes are copied. Page content, bounds and layout data start fresh.
 			var cell = new PageCell();
 			if (attributes != null)
-				cell.attributes = attributes.Clone();
+				cell.Attributes = attributes.Clone();
 			return cell;
 		}
 		#endregion 
@@ -712,8 +716,8 @@ namespace GrapeCity.QuaveRen.Document.Section
 			if (Attributes.RowSpan % splitRowIntoRows != 0)
 				existingDivision++;
 
+			excessDivision = (existingDivision * splitRowIntoRows) - Attributes.RowSpan;
 			Attributes.RowSpan = existingDivision;
-			excessDivision = (existingDivision * splitRowIntoRows) - Attributes.ColSpan;
 
 			int TakeOutColumnIndex = splitRowIntoRows - 1;
 
