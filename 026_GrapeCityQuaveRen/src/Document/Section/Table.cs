@@ -157,6 +157,7 @@ namespace GrapeCity.QuaveRen.Document.Section
 				bounds.Width = reader.ReadSingle();
 				bounds.Height = reader.ReadSingle();
 			}
+			Bounds = bounds;
 			
 			// Border lines are cleared first so a repeated Read does not add to old ones.
 			table.BorderLines.Clear();

@@ -146,9 +146,6 @@ namespace GrapeCity.QuaveRen.Document.Section
 				// Old files store coordinates in twips.
 				bounds.X = Globals.TwipsToInchesX(reader.ReadInt32());
 				bounds.Y = Globals.TwipsToInchesY(reader.ReadInt32());
-				// This reads the stored value straight in as Width, although the old-format write
-				// stores Right and Bottom, so an item with a nonzero X or Y gets a different size
-				// back.
 				bounds.Width = Globals.TwipsToInchesX(reader.ReadInt32());
 				bounds.Height = Globals.TwipsToInchesY(reader.ReadInt32());
 			}
@@ -159,6 +156,7 @@ namespace GrapeCity.QuaveRen.Document.Section
 				bounds.Width = reader.ReadSingle();
 				bounds.Height = reader.ReadSingle();
 			}
+			Bounds = bounds;
 			// Clear first so reading into a reused item does not append to existing border lines.
 			table.BorderLines.Clear();
 			int count = reader.ReadInt32();

@@ -175,6 +175,7 @@ namespace GrapeCity.QuaveRen.Document.Section
 				bounds.Width = reader.ReadSingle();
 				bounds.Height = reader.ReadSingle();
 			}
+			Bounds = bounds;
 			// Cleared first so that reading never appends to border lines that are already there.
 			table.BorderLines.Clear();
 			var bordersCount = reader.ReadInt32();

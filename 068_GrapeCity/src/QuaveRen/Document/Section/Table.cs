@@ -174,13 +174,12 @@ namespace GrapeCity.QuaveRen.Document.Section
             }
             else 
             {
-                // Read assigns tblBounds directly, so unlike the Bounds setter it does not update
-                // the table's AvailableWidth and AvailableHeight.
                 this.tblBounds.X = reader.ReadSingle();
                 this.tblBounds.Y = reader.ReadSingle();
                 this.tblBounds.Width = reader.ReadSingle();
                 this.tblBounds.Height = reader.ReadSingle();
             }
+            this.Bounds = this.tblBounds;
 			// Clearing first makes a read replace any border lines already present instead of
 			// adding to them.
 			_table.BorderLines.Clear();
