@@ -85,11 +85,11 @@ namespace GrapeCity.QuaveRen.Core.Document.Drawing.Gc.Gdi
 			byte r1 = (byte)(rgb1 & 0xFF);
 			byte g1 = (byte)((rgb1 >> 8) & 0xFF);
 			byte b1 = (byte)((rgb1 >> 16) & 0xFF);
-			c1 = Color.FromArgb(g1, b1, r1);
+			c1 = Color.FromArgb(b1, g1, r1);
 			byte r2 = (byte)(rgb2 & 0xFF);
 			byte g2 = (byte)((rgb2 >> 8) & 0xFF);
 			byte b2 = (byte)((rgb2 >> 16) & 0xFF);
-			c2 = Color.FromArgb(g2, b2, r2);
+			c2 = Color.FromArgb(b2, g2, r2);
 			return true;
 		}
 
