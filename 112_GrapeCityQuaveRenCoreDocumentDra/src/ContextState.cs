@@ -107,18 +107,20 @@ namespace GrapeCity.QuaveRen.Core.Document.Drawing.Gc.Gdi
     {
       if (this.handleTableStack.Count > 0)
       {
-        // Every object in the current table is disposed before the saved list replaces it. That
-        // includes objects shared with the saved copy, which is why the entries restored by Pop
-        // may already have been disposed.
+        // Every object in the current table that is not shared with the saved copy is disposed
+        // before the saved list replaces it, so the restored entries stay usable.
+        ArrayList saved = this.handleTableStack.Pop();
         foreach (object obj in m_handleTable)
         {
+          if (saved.Contains(obj))
+            continue;
           IDisposable disposable = obj as IDisposable;
           if (disposable != null)
           {
             disposable.Dispose();
           }
         }
-        m_handleTable = this.handleTableStack.Pop();
+        m_handleTable = saved;
       }
     }
 
