@@ -94,5 +94,38 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.Equal("7", e.Message);
 			Assert.Throws<ArgumentNullException>(() => new PdfExport().Export((SectionDocument)null, new MemoryStream()));
 		}
+
+		[Fact]
+		public void JpegWithTheQuarterTurnTagIsConvertedTurned()
+		{
+			byte[] jpeg;
+			using (var bmp = new Bitmap(40, 20))
+			using (var ms = new MemoryStream())
+			{
+				using (var g = Graphics.FromImage(bmp))
+				{
+					g.Clear(Color.Red);
+					g.FillRectangle(Brushes.Blue, 20, 0, 20, 20);
+				}
+				bmp.Save(ms, System.Drawing.Imaging.ImageFormat.Jpeg);
+				jpeg = ms.ToArray();
+			}
+			// Orientation 6, the usual tag of an upright photo from a camera held on its side: the
+			// picture is turned a quarter clockwise, so it is seen 20 wide and 40 high, with the
+			// stored left half (red) on top and the right half (blue) below.
+			byte[] exif = { 0xFF, 0xE1, 0, 34, (byte)'E', (byte)'x', (byte)'i', (byte)'f', 0, 0, (byte)'I', (byte)'I', 42, 0, 8, 0, 0, 0,
+				1, 0, 0x12, 0x01, 3, 0, 1, 0, 0, 0, 6, 0, 0, 0, 0, 0, 0, 0 };
+			var bytes = jpeg.Take(2).Concat(exif).Concat(jpeg.Skip(2)).ToArray();
+
+			var data = new GrapeCity.QuaveRen.Core.Document.Drawing.Gc.GcImageConverterService(null).Convert(new MemoryStream(bytes),
+				new[] { GrapeCity.QuaveRen.Document.Drawing.Imaging.ImageFormat.Jpeg }, true);
+			using (var image = new Bitmap(data.MemoryStream))
+			{
+				Assert.Equal(20, image.Width);
+				Assert.Equal(40, image.Height);
+				Color top = image.GetPixel(10, 10), bottom = image.GetPixel(10, 30);
+				Assert.True(top.R > top.B && bottom.B > bottom.R, "top " + top + ", bottom " + bottom);
+			}
+		}
 	}
 }

@@ -49,7 +49,7 @@ namespace GrapeCity.Documents.Imaging
                 var p = new ExifProfile();
                 var orientation = exif.GetValue(global::SixLabors.ImageSharp.Metadata.Profiles.Exif.ExifTag.Orientation);
                 if (orientation != null)
-                    p.Orientation = (ExifOrientation)orientation.Value;
+                    p.Orientation = (ExifOrientation)(orientation.Value - 1);
                 var description = exif.GetValue(global::SixLabors.ImageSharp.Metadata.Profiles.Exif.ExifTag.ImageDescription);
                 if (description != null)
                     p.ImageDescription = description.Value;
@@ -82,7 +82,7 @@ namespace GrapeCity.Documents.Imaging
             if (ExifProfile != null && ExifProfile.HasValue(ExifTag.Orientation))
             {
                 var exif = new global::SixLabors.ImageSharp.Metadata.Profiles.Exif.ExifProfile();
-                exif.SetValue(global::SixLabors.ImageSharp.Metadata.Profiles.Exif.ExifTag.Orientation, (ushort)ExifProfile.Orientation);
+                exif.SetValue(global::SixLabors.ImageSharp.Metadata.Profiles.Exif.ExifTag.Orientation, (ushort)(ExifProfile.Orientation + 1));
                 metadata.ExifProfile = exif;
             }
         }

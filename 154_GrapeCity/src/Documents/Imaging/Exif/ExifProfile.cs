@@ -112,9 +112,9 @@ namespace GrapeCity.Documents.Imaging.Exif
                 case ExifOrientation.TopRight: return FlipRotateAction.FlipHorizontal;
                 case ExifOrientation.BottomRight: return FlipRotateAction.Rotate180;
                 case ExifOrientation.BottomLeft: return FlipRotateAction.FlipVertical;
-                case ExifOrientation.LeftTop: return FlipRotateAction.Rotate90 | FlipRotateAction.FlipHorizontal;
+                case ExifOrientation.LeftTop: return FlipRotateAction.FlipHRotate270;
                 case ExifOrientation.RightTop: return FlipRotateAction.Rotate90;
-                case ExifOrientation.RightBottom: return FlipRotateAction.Rotate270 | FlipRotateAction.FlipHorizontal;
+                case ExifOrientation.RightBottom: return FlipRotateAction.FlipHRotate90;
                 case ExifOrientation.LeftBottom: return FlipRotateAction.Rotate270;
                 default: return FlipRotateAction.None;
             }

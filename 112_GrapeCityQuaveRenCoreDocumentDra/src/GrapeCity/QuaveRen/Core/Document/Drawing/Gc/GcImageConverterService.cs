@@ -71,7 +71,7 @@ namespace GrapeCity.QuaveRen.Core.Document.Drawing.Gc
                                 return new ImageData(imageStream, ImageFormat.Jpeg);
 
                             var newStream = new MemoryStream();
-                            rawBitmap.SaveAsJpeg(newStream, null, 95);
+                            fixedBitmap.SaveAsJpeg(newStream, null, 95);
                             newStream.Position = 0;
                             return new ImageData(newStream, ImageFormat.Jpeg);
                         }
