@@ -142,13 +142,17 @@ namespace GrapeCity.QuaveRen.Core.Document.Drawing.Gc
 			{
 				// Bold and italic map to the matching FontStyle flags; at 8pt the size only serves
 				// the lookup.
+				if (_fonts == null)
+				{
+					return null;
+				}
 				using (var font = new Font(familyName, 8.0f, (isBold || isItalic) ? (FontStyle)((isBold ? FontStyle.Bold : 0) | (isItalic ? FontStyle.Italic : 0)) : FontStyle.Regular))
 				{
 					return _fonts.GetFonts(font);
 				}
 			}
 
-			public FontFallbackScope Scope => _fonts.Scope;
+			public FontFallbackScope Scope => _fonts != null ? _fonts.Scope : default(FontFallbackScope);
 		}
 	}
 }
