@@ -42,9 +42,9 @@ namespace GrapeCity.QuaveRen.Core.Document.Drawing.Gc.Gdi
 				return pen;
 			}
 			pen._width = reader.ReadInt32();
-			// Pens whose type bits equal PenTypeGeometric always get width 1, whatever width the
+			// Pens whose type bits are not PenTypeGeometric always get width 1, whatever width the
 			// record holds.
-			if (((int)(uint)pen._style & PenTypeMask) == PenTypeGeometric)
+			if (((int)(uint)pen._style & PenTypeMask) != PenTypeGeometric)
 				pen._width = 1;
 			pen._brushStyle = (Win32BrushStyle) reader.ReadUInt32();
 			pen._color = reader.ReadInt32();
