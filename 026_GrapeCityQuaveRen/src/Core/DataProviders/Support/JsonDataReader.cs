@@ -29,7 +29,10 @@ namespace GrapeCity.QuaveRen.Core.DataProviders.Support {
             command = locator;
             // A non-null first source is parsed right away to build the schema; when it is null
             // there is no field source, and LoadTokens is called at once.
-            JsonSchemaElement schemaElement = uriObject == null ? null : SchemaElementBuilder.FromJObject(Newtonsoft.Json.Linq.JObject.Load(JsonSourceReader.CreateReader(uriObject, streamGetter)));
+            JsonSchemaElement schemaElement = null;
+            if(uriObject != null)
+                using(var schemaReader = JsonSourceReader.CreateReader(uriObject, streamGetter))
+                    schemaElement = SchemaElementBuilder.FromJObject(Newtonsoft.Json.Linq.JObject.Load(schemaReader));
             this.commandBehavior = commandBehavior;
             if(schemaElement == null) {
                 LoadTokens();

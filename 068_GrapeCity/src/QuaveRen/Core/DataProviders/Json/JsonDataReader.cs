@@ -42,9 +42,10 @@ namespace GrapeCity.QuaveRen.Core.DataProviders.Json
             this.locator = dataSourceLocator;
             // The schema source is parsed eagerly; when there is a schema the data is left
             // unloaded until the first Read.
-            JsonSchemaElement? jsonSchema = schemaSource != null
-                ? SchemaParser.Parse(JsonSourceReader.OpenReader(schemaSource, openStream))
-                : null;
+            JsonSchemaElement? jsonSchema = null;
+            if (schemaSource != null)
+                using (var schemaReader = JsonSourceReader.OpenReader(schemaSource, openStream))
+                    jsonSchema = SchemaParser.Parse(schemaReader);
             this.commandBehavior = commandBehavior;
             if (jsonSchema != null)
             {

@@ -50,7 +50,9 @@ namespace GrapeCity.QuaveRen.Core.DataProviders.Compression
             this.resourceLocator = resourceLocator;
             this.command = command;
             // The schema source is fetched with the command timeout, the same as the data.
-            schema = schemaSource != null ? JsonSchemaFactory.ReadSchema(OpenReader(schemaSource, resourceLocator, this.command.CommandTimeout)) : null;
+            if (schemaSource != null)
+                using (var schemaReader = OpenReader(schemaSource, resourceLocator, this.command.CommandTimeout))
+                    schema = JsonSchemaFactory.ReadSchema(schemaReader);
             this.behavior = behavior;
             if (schema == null)
             {
