@@ -302,8 +302,8 @@ namespace GrapeCity.QuaveRen.Win.Internal
 
 			bodyStart = new char[] { '<', 'h', 't', 'm', 'l', 'R', 'o', 'o', 't', '>' };
 			bodyEnd = new char[] { '<', '/', 'h', 't', 'm', 'l', 'R', 'o', 'o', 't', '>' };
-			byte[] bRootStart = Encoding.UTF8.GetBytes(bodyStart);
-			byte[] bRootEnd = Encoding.UTF8.GetBytes(bodyEnd);
+			byte[] bRootStart = (encoding ?? Encoding.UTF8).GetBytes(bodyStart);
+			byte[] bRootEnd = (encoding ?? Encoding.UTF8).GetBytes(bodyEnd);
 			Encoding encodingReader = encoding;
 			if (encodingReader == null)
 				encoding = Encoding.UTF8;
@@ -2056,8 +2056,11 @@ namespace GrapeCity.QuaveRen.Win.Internal
 			{
 				if (_table != null && _cell == null)
 				{
-					_table.Attributes.Width.Value = width;
-					_table.Attributes.Width.Type = UnitType.Points;
+					if (width != -1)
+					{
+						_table.Attributes.Width.Value = width;
+						_table.Attributes.Width.Type = UnitType.Points;
+					}
 					_table.RealWidth.Value = (float)_width;
 					_table.RealWidth.Type = UnitType.Points;
 					_table.Attributes.Height.Value = (float)height;
@@ -2541,7 +2544,7 @@ namespace GrapeCity.QuaveRen.Win.Internal
 			{
 				if (input.EndsWith("em"))
 				{
-					return 20 * float.Parse(input.Substring(0, input.IndexOf("em")), CultureInfo.InvariantCulture);
+					return ConvertHTagsFontSizeToRtfFontSizeInPoints(BASE_FONT_SIZE) * 10 * float.Parse(input.Substring(0, input.IndexOf("em")), CultureInfo.InvariantCulture);
 				}
 				else if (input.EndsWith("%"))
 				{
@@ -2736,7 +2739,7 @@ namespace GrapeCity.QuaveRen.Win.Internal
 				else
 				{
 					val = float.Parse(input, CultureInfo.InvariantCulture);
-					return (int)(val * TWIPS_PER_INCH);
+					return (int)(val * charFormat.fontSizeH * 10);
 				}
 				return (int)val;
 			}

@@ -286,8 +286,8 @@ namespace DataDynamics.EvviRio.Decoder
         private bool Init(Stream stream, Encoding encoding)
         {
             // Prepare strings to wrap it
-            byte[] head = Encoding.UTF8.GetBytes("<htmlRoot>");
-            byte[] tail = Encoding.UTF8.GetBytes("</htmlRoot>");
+            byte[] head = (encoding ?? Encoding.UTF8).GetBytes("<htmlRoot>");
+            byte[] tail = (encoding ?? Encoding.UTF8).GetBytes("</htmlRoot>");
 
             if (encoding == null)
             {
@@ -2644,8 +2644,11 @@ namespace DataDynamics.EvviRio.Decoder
             }
             else if (tagName == "table" && _table != null && _cell == null)
             {
-                _table.Attributes.Width.Value = cellWidth;
-                _table.Attributes.Width.Type = UnitType.Inches;
+                if (cellWidth != -1)
+                {
+                    _table.Attributes.Width.Value = cellWidth;
+                    _table.Attributes.Width.Type = UnitType.Inches;
+                }
                 _table.RealWidth.Value = _width;
                 _table.RealWidth.Type = UnitType.Inches;
 
@@ -3265,7 +3268,7 @@ namespace DataDynamics.EvviRio.Decoder
             try
             {
                 if (input.EndsWith("em"))
-                    return POINT_TO_TWIPS * ParseNumberBeforeUnit(input, "em");
+                    return ConvertHTagsFontSizeToRtfFontSizeInPoints(BASE_FONT_SIZE) * 10 * ParseNumberBeforeUnit(input, "em");
 
                 if (input.EndsWith("%"))
                     return baseSizeUnit * ParseNumberBeforeUnit(input, "%") / 100f;
@@ -3460,7 +3463,7 @@ namespace DataDynamics.EvviRio.Decoder
             {
                 try
                 {
-                    return (int) (float.Parse(input, CultureInfo.InvariantCulture) * TWIPS_PER_INCH);
+                    return (int) (float.Parse(input, CultureInfo.InvariantCulture) * charFormat.fontSizeH * 10);
                 }
                 catch (FormatException)
                 {

@@ -217,8 +217,8 @@ namespace DataDynamics.EvviRio.Decoder
         private bool Init(Stream stream, Encoding encoding)
         {
 
-            var htmlRootStart = Encoding.UTF8.GetBytes("<htmlRoot>");
-            var htmlRootEnd = Encoding.UTF8.GetBytes("</htmlRoot>");
+            var htmlRootStart = (encoding ?? Encoding.UTF8).GetBytes("<htmlRoot>");
+            var htmlRootEnd = (encoding ?? Encoding.UTF8).GetBytes("</htmlRoot>");
             if (encoding == null)
                 encoding = Encoding.UTF8;
             var defaultStream = new MemoryStream();
@@ -1954,8 +1954,11 @@ namespace DataDynamics.EvviRio.Decoder
             }
             if (("table" == tagName) && (_table != null) && (_cell == null))
             {
-                _table.Attributes.Width.Value = width;
-                _table.Attributes.Width.Type = GrapeCity.QuaveRen.UnitType.Inches;
+                if (width != -1)
+                {
+                    _table.Attributes.Width.Value = width;
+                    _table.Attributes.Width.Type = GrapeCity.QuaveRen.UnitType.Inches;
+                }
                 _table.RealWidth.Value = _width;
                 _table.RealWidth.Type = GrapeCity.QuaveRen.UnitType.Inches;
                 _table.Attributes.Height.Value = height;
@@ -2376,8 +2379,8 @@ namespace DataDynamics.EvviRio.Decoder
             try
             {
                 if (input.EndsWith("em"))
-                    // 1em ~= 20 twips
-                    return 20 * float.Parse(
+                    // 1em is the base font size
+                    return ConvertHTagsFontSizeToRtfFontSizeInPoints(BASE_FONT_SIZE) * 10 * float.Parse(
                                     input.Substring(0, input.IndexOf("em")), CultureInfo.InvariantCulture);
                 else if (input.EndsWith("%"))
                 {
@@ -2550,7 +2553,7 @@ namespace DataDynamics.EvviRio.Decoder
                 try
                 {
                     length = float.Parse(input, CultureInfo.InvariantCulture);
-                    convertedVal = (int)(length * TWIPS_PER_INCH);
+                    convertedVal = (int)(length * charFormat.fontSizeH * 10);
                 }
                 catch (FormatException)
                 {

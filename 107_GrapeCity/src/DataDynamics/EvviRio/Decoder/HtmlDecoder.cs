@@ -138,8 +138,8 @@ namespace DataDynamics.EvviRio.Decoder
 
 		private bool Init(Stream stream, Encoding encoding)
 		{
-			Byte[] openingTag = Encoding.UTF8.GetBytes("<htmlRoot>");
-			Byte[] closingTag = Encoding.UTF8.GetBytes("</htmlRoot>");
+			Byte[] openingTag = (encoding ?? Encoding.UTF8).GetBytes("<htmlRoot>");
+			Byte[] closingTag = (encoding ?? Encoding.UTF8).GetBytes("</htmlRoot>");
 			if (encoding == null)
 			{
 				encoding = Encoding.UTF8;
@@ -2057,8 +2057,11 @@ namespace DataDynamics.EvviRio.Decoder
 			}
 			else if(tagName == "table" && this._table != null && this._cell == null)
 			{
-				this._table.Attributes.Width.Value = cellWidth;
-				this._table.Attributes.Width.Type = UnitType.Inch;
+				if(cellWidth != -1)
+				{
+					this._table.Attributes.Width.Value = cellWidth;
+					this._table.Attributes.Width.Type = UnitType.Inch;
+				}
 				this._table.RealWidth.Value = _width;
 				this._table.RealWidth.Type = UnitType.Inch;
 
@@ -2588,7 +2591,7 @@ namespace DataDynamics.EvviRio.Decoder
 			{
 				if (input.EndsWith("em"))
 				{
-					return 20 * float.Parse(input.Substring(0, input.IndexOf("em")), CultureInfo.InvariantCulture);
+					return ConvertHTagsFontSizeToRtfFontSizeInPoints(BASE_FONT_SIZE) * 10 * float.Parse(input.Substring(0, input.IndexOf("em")), CultureInfo.InvariantCulture);
 				}
 				else if (input.EndsWith("%"))
 				{
@@ -2789,7 +2792,7 @@ namespace DataDynamics.EvviRio.Decoder
 				try
 				{
 					retVal = float.Parse(input, CultureInfo.InvariantCulture);
-					return (int)(retVal * TWIPS_PER_INCH);
+					return (int)(retVal * charFormat.fontSizeH * 10);
 				}
 				catch (FormatException)
 				{
