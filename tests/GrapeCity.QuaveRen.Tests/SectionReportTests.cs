@@ -274,6 +274,14 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.Equal(5, box.Find("ab", 0, RichTextBox.FindOptions.WholeWord));
 		}
 
+		// Job: rich text whose Unicode characters carry no ANSI fallback (\uc0) is shown in a box.
+		[Fact]
+		public void RichTextWithoutUnicodeFallbackKeepsTheTextAfterIt()
+		{
+			var box = new RichTextBox { RTF = @"{\rtf1\ansi\uc0\u1055 abc}" };
+			Assert.Contains("\u041Fabc", box.Text);
+		}
+
 		/// <summary>
 		/// Under Mono, GDI+ fonts and brushes the runs left to the finalizer crash the test host
 		/// when they are finalized while the test domain unloads; they are finalized here instead.

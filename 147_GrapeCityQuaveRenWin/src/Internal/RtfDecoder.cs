@@ -590,6 +590,7 @@ namespace GrapeCity.QuaveRen.Win.Internal
 
 			m_bLeadByteProcessing=false;		
 			m_unicodeCP=0;
+			m_curUnicodeSkipCount = -1;
 
 
 			m_bRTFKeywordParsed = false;
@@ -810,7 +811,7 @@ namespace GrapeCity.QuaveRen.Win.Internal
 									}
 
 									--cbHex;
-									if (cbHex != 0)
+									if (cbHex == 0)
 									{
 										if ((ec = ecParseChar((char)floatingFX)) != RTFResCode.ecOK)
 											ThrowRTFException(ec);
@@ -1124,6 +1125,8 @@ namespace GrapeCity.QuaveRen.Win.Internal
 					return ecChangeDest(cks.Id);
 				
 				case KeywordType.kwdSpec:
+					if (cks.Id == IPROP.ipfnBin)
+						cbBin = param;
 					return ecParseSpecialKeyword(ref cks);
 				
 				case KeywordType.kwdGlobal:
@@ -1285,10 +1288,10 @@ namespace GrapeCity.QuaveRen.Win.Internal
 			switch (iprop)
 			{
 				case IPROP.ipropBold:
-					// With the default value 1 the flag is toggled. Any other value, such as \b0,
+					// With the default value 1 the flag is set. Any other value, such as \b0,
 					// clears it.
 					if(val == 1)
-						chp.bBold = !chp.bBold;
+						chp.bBold = true;
 					else
 						chp.bBold = false;
 					SetChpDirty();
@@ -1296,7 +1299,7 @@ namespace GrapeCity.QuaveRen.Win.Internal
 
 				case IPROP.ipropItalic:
 					if(val == 1)
-						chp.bItalic = !chp.bItalic;
+						chp.bItalic = true;
 					else
 						chp.bItalic = false;
 					SetChpDirty();
@@ -1391,7 +1394,7 @@ namespace GrapeCity.QuaveRen.Win.Internal
 					// them back. For example -4064 & 0xFFFF = 61472.
 					ushort val2 = (ushort)(val & 0xffff);
 					ecPrintChar(Convert.ToChar(val2));
-					if(m_curUnicodeSkipCount == 0)
+					if(m_curUnicodeSkipCount < 0)
 					{
 						char ch = Convert.ToChar(val2);
 						System.Text.UnicodeEncoding en = new UnicodeEncoding();
@@ -2246,13 +2249,13 @@ namespace GrapeCity.QuaveRen.Win.Internal
 							m_Row.BorderWidth.Top = (float)borderWidth/1440;
 							break;
 						case TopLeftBotRight.Left:
-							m_Row.BorderWidth.Top = (float)borderWidth/1440;
+							m_Row.BorderWidth.Left = (float)borderWidth/1440;
 							break;
 						case TopLeftBotRight.Bottom:
-							m_Row.BorderWidth.Top = (float)borderWidth/1440;
+							m_Row.BorderWidth.Bottom = (float)borderWidth/1440;
 							break;
 						case TopLeftBotRight.Right:
-							m_Row.BorderWidth.Top = (float)borderWidth/1440;
+							m_Row.BorderWidth.Right = (float)borderWidth/1440;
 							break;
 					}
 					break;
@@ -3274,7 +3277,16 @@ namespace GrapeCity.QuaveRen.Win.Internal
 				default:
 					int cp = GetCodePageFromCharSet(fontEntry.charSet);
 					// Single-byte code pages never have lead bytes.
-					if(Encoding.GetEncoding(cp).IsSingleByte)
+					Encoding enc;
+					try
+					{
+						enc = Encoding.GetEncoding(cp);
+					}
+					catch (ArgumentException)
+					{
+						enc = Encoding.GetEncoding(1252);
+					}
+					if(enc.IsSingleByte)
 						return false;
 					
 					_doubleBytesCodePage = cp;

@@ -486,6 +486,7 @@ namespace DataDynamics.EvviRio.Decoder
             m_ris = RIS.risNorm;
             m_bLeadByteProcessing = false;
             m_unicodeCP = 0;
+            m_curUnicodeSkipCount = -1;
             m_floatingRed = -1;
             m_floatingGreen = -1;
             m_floatingBlue = -1;
@@ -1031,6 +1032,8 @@ namespace DataDynamics.EvviRio.Decoder
                 case KeywordType.kwdDest:
                     return ecChangeDest(keyword.m_id);
                 case KeywordType.kwdSpec:
+                    if (keyword.m_id == IPROP.ipfnBin)
+                        cbBin = param;
                     return ecParseSpecialKeyword(ref keyword);
                 case KeywordType.kwdGlobal:
                     switch (keyword.m_id)
@@ -1160,14 +1163,14 @@ namespace DataDynamics.EvviRio.Decoder
 
                 case IPROP.ipropBold:
                     if (val == 1)
-                        chp.bBold = !chp.bBold;
+                        chp.bBold = true;
                     else
                         chp.bBold = false;
                     SetChpDirty();
                     break;
                 case IPROP.ipropItalic:
                     if (val == 1)
-                        chp.bItalic = !chp.bItalic;
+                        chp.bItalic = true;
                     else
                         chp.bItalic = false;
                     SetChpDirty();
@@ -1243,7 +1246,7 @@ namespace DataDynamics.EvviRio.Decoder
                 case IPROP.ipropUnicode:
                     UInt16 unicode = (UInt16)(val & 0xFFFF);
                     ecPrintChar(Convert.ToChar(unicode));
-                    if (m_curUnicodeSkipCount == 0)
+                    if (m_curUnicodeSkipCount < 0)
                     {
                         char unicodeChar = Convert.ToChar(unicode);
 

@@ -534,6 +534,7 @@ namespace DataDynamics.EvviRio.Decoder
 			m_bLeadByteProcessing = false;
 
             m_unicodeCP = 0;
+            m_curUnicodeSkipCount = -1;
 
 			m_floatingRed = -1;
 			m_floatingGreen = -1;
@@ -1063,6 +1064,8 @@ namespace DataDynamics.EvviRio.Decoder
 					case KeywordType.kwdDest:
 						return ecChangeDest(keywordItem.m_id);
 					case KeywordType.kwdSpec:
+                        if (keywordItem.m_id == IPROP.ipfnBin)
+                            cbBin = param;
                         return ecParseSpecialKeyword(ref keywordItem);
                     case KeywordType.kwdGlobal:
 						switch (keywordItem.m_id)
@@ -1197,17 +1200,17 @@ namespace DataDynamics.EvviRio.Decoder
 			switch (iprop)
 			{
                 case IPROP.ipropBold:
-                    // A value of 1 toggles bold, and any other value turns it off. \b0 therefore
+                    // A value of 1 turns bold on, and any other value turns it off. \b0 therefore
                     // always clears bold.
                     if (val == 1)
-                        chp.bBold = !chp.bBold;
+                        chp.bBold = true;
                     else
                         chp.bBold = false;
                     SetChpDirty();
                     break;
                 case IPROP.ipropItalic:
                     if(val == 1)
-                        chp.bItalic = !chp.bItalic;
+                        chp.bItalic = true;
                     else
                         chp.bItalic = false;
                     SetChpDirty();
@@ -1291,7 +1294,7 @@ namespace DataDynamics.EvviRio.Decoder
                 case IPROP.ipropUnicode:
                     ushort ch = (ushort)(val & 0xffff);
                     ecPrintChar(Convert.ToChar(ch));
-                    if (m_curUnicodeSkipCount == 0)
+                    if (m_curUnicodeSkipCount < 0)
                     {
                         char ch1 = Convert.ToChar(ch);
                         UnicodeEncoding uni = new UnicodeEncoding();

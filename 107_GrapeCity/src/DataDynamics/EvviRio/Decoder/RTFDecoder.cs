@@ -580,6 +580,7 @@ namespace DataDynamics.EvviRio.Decoder
 			m_ris = RIS.risNorm;
 			m_bLeadByteProcessing  = false;
 			m_unicodeCP = 0;
+			m_curUnicodeSkipCount = -1;
 
 			m_floatingRed = -1;
 			m_floatingGreen = -1;
@@ -1122,6 +1123,8 @@ namespace DataDynamics.EvviRio.Decoder
                         return ecChangeDest(keywordItem.m_id);
 
                     case KeywordType.kwdSpec:
+                        if (keywordItem.m_id == IPROP.ipfnBin)
+                            cbBin = param;
                         return ecParseSpecialKeyword(ref keywordItem);
 
                     case KeywordType.kwdGlobal:
@@ -1296,7 +1299,7 @@ namespace DataDynamics.EvviRio.Decoder
                 case IPROP.ipropBold:
                     if (val == 1)
                     {
-                        chp.bBold = !chp.bBold;
+                        chp.bBold = true;
                     }
                     else
                     {
@@ -1309,7 +1312,7 @@ namespace DataDynamics.EvviRio.Decoder
                 case IPROP.ipropItalic:
                     if (val == 1)
                     {
-                        chp.bItalic = !chp.bItalic;
+                        chp.bItalic = true;
                     }
                     else
                     {
@@ -1415,7 +1418,7 @@ namespace DataDynamics.EvviRio.Decoder
                     {
                         ushort wideChar = (ushort)(val & 0xffff);
                         ecPrintChar(Convert.ToChar(wideChar));
-                        if (m_curUnicodeSkipCount == 0)
+                        if (m_curUnicodeSkipCount < 0)
                         {
                             char unickChar = Convert.ToChar(wideChar);
                             System.Text.UnicodeEncoding ue = new System.Text.UnicodeEncoding();
