@@ -2116,7 +2116,7 @@ namespace GrapeCity.QuaveRen.Layout
 					else if (pInfo.groupIndex != -1)
 					{
 						if (pInfo.groupIndex > 0)
-							pFixUp.pageCountIncomplete = (uint)(1 << pInfo.groupIndex);
+							pFixUp.pageCountIncomplete |= (uint)(1 << pInfo.groupIndex);
 						else
 							pFixUp.pageCountIncomplete |= 1;
 					}
