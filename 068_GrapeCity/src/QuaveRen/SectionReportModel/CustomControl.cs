@@ -57,6 +57,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 				return;
 			}
 			_control = CreateControl(_type);
+			_isDerivedFromARControl = _type.IsSubclassOf(typeof(ARControl));
 		}
 
 		/// <summary>
@@ -87,6 +88,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 					return;
 				}
 				_control = CreateControl(_type);
+				_isDerivedFromARControl = _type.IsSubclassOf(typeof(ARControl));
 			}
 		}
 

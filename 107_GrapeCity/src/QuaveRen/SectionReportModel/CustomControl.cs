@@ -49,6 +49,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 				return;
 
 			this._control = CreateControl(this._type);
+			this._isDerivedFromARControl = this._type.IsSubclassOf(typeof(ARControl));
 		}
 
 		/// <summary>
@@ -75,6 +76,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 				if (_type == null)
 					return;
 				_control = CreateControl(_type);
+				_isDerivedFromARControl = _type.IsSubclassOf(typeof(ARControl));
 			}
 		}
 
