@@ -97,7 +97,7 @@ namespace GrapeCity.QuaveRen
         public Duplex Duplex
         {
             get { return PrinterSettings.Duplex; }
-            set { _printerSettings.Duplex = value; }
+            set { PrinterSettings.Duplex = value; }
         }
 
         /// <summary>
