@@ -359,8 +359,8 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 		{
 			Backdrop fill=backdrop;
 			// Only linear gradient types are simplified; FromCenter and FromCorner keep the
-			// original backdrop. backdrop must not be null here.
-			if(simplifyGradient && backdrop.edf==BackdropStyle.Gradient
+			// original backdrop. A null backdrop draws the line only.
+			if(simplifyGradient && backdrop!=null && backdrop.edf==BackdropStyle.Gradient
 				&& backdrop.Gradient!= GradientType.FromCenter
 				&& backdrop.Gradient!=GradientType.FromCorner)
 			{

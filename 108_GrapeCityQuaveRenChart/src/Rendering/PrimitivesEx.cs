@@ -1125,7 +1125,10 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 		{
 			// Backdrop is fitted to the ellipse bounding box so a gradient spans the shape.
 			// Example: centre (5,5) with radii 10 gives the box (-5,-5,20,20).
-			this._backdrop.FitToRectangle(new RectangleF(this._center.X - this._radiusX, this._center.Y - this._radiusY, 2f * this._radiusX, 2f * this._radiusY));
+			if (this._backdrop != null)
+			{
+				this._backdrop.FitToRectangle(new RectangleF(this._center.X - this._radiusX, this._center.Y - this._radiusY, 2f * this._radiusX, 2f * this._radiusY));
+			}
 			t.DrawBackdropShape(this.Line, this.Backdrop, this.Center, this.OffsetX, this.OffsetY, this.RadiusX, this.RadiusY, this.StartAngle, this.SweepAngle, true);
 		}
 	}

@@ -466,8 +466,8 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 			Backdrop backdrop = b;
 
 			// Only when j is set, linear gradients are replaced by a solid first colour; centre
-			// and corner gradients are kept. Requires b to be non-null.
-			if (j && b.GraphicsBackdropStyle == BackdropStyle.Gradient &&
+			// and corner gradients are kept. A null b draws the line only.
+			if (j && b != null && b.GraphicsBackdropStyle == BackdropStyle.Gradient &&
 				b.Gradient != GradientType.FromCenter &&
 				b.Gradient != GradientType.FromCorner)
 			{

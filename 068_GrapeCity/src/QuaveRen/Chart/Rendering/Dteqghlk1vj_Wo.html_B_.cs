@@ -103,11 +103,12 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 
         protected override void Render(ChartRendererBase renderer)
         {
-            // The gradient is fitted to the full ellipse box, not to the swept arc; this needs a
-            // non-null Backdrop.
-            _backdrop.FitToRectangle(
-                new System.Drawing.RectangleF(_center.X - _radiusX, _center.Y - _radiusY, 2 * _radiusX,
-                    2 * _radiusY));
+            // The gradient is fitted to the full ellipse box, not to the swept arc; a null
+            // Backdrop draws the line only.
+            if (_backdrop != null)
+                _backdrop.FitToRectangle(
+                    new System.Drawing.RectangleF(_center.X - _radiusX, _center.Y - _radiusY, 2 * _radiusX,
+                        2 * _radiusY));
             renderer.FillGradientOval(this.Line, this.Backdrop, Center, OffsetX, OffsetY, RadiusX, RadiusY, StartAngle,
                 SweepAngle, true);
         }
