@@ -333,7 +333,7 @@ namespace GrapeCity.QuaveRen.Chart
 			get
 			{
 				if (_properties == null)
-					return 0;
+					return null;
 
 				PatchPropertyName(ref propertyName);				
 				PropertyDescriptor pd = _properties[propertyName];
