@@ -103,6 +103,7 @@ namespace GrapeCity.QuaveRen.Chart.Designer
 		}
 
 		FontInfo font;
+		bool isRedisplaying;
 		object textObject;
 		PropertyInfo textAlignmentProperty;
 
@@ -178,7 +179,10 @@ namespace GrapeCity.QuaveRen.Chart.Designer
 			dropDownChooseTextColor.Color = font.Color;
 			dropDownChooseAngle.Angle = (int)font.Angle;
 			tbFontFace.FontName = font.Font.Name;
+			// The size handler skips this change, so a size such as 10.5 is not cut to 10.
+			isRedisplaying = true;
 			tbFontSize.FontSize = (int)font.Font.Size;
+			isRedisplaying = false;
 			tbFontBold.Checked = font.Font.Bold;
 			tbFontItalic.Checked = font.Font.Italic;
 			tbFontUnderline.Checked = font.Font.Underline;
@@ -400,7 +404,7 @@ namespace GrapeCity.QuaveRen.Chart.Designer
 		/// </summary>
 		private void TbFontSize_SelectedIndexChanged(object sender, System.EventArgs e)
 		{
-			if (font == null)
+			if (font == null || isRedisplaying)
 				return;
 			// The old font is kept so it can be restored if the constructor throws, for example
 			// when the face does not support the requested style.

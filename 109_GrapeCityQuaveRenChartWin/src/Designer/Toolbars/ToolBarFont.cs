@@ -29,6 +29,8 @@ internal class ToolBarFont : UserControl, IDisplayedObjectEditor
 
 	private FontInfo font;
 
+	private bool isRedisplaying;
+
 	private object textObject;
 
 	private PropertyInfo textAlignmentProperty;
@@ -217,8 +219,11 @@ internal class ToolBarFont : UserControl, IDisplayedObjectEditor
 		// The angle is cast to int, so any fractional part is dropped from what is displayed.
 		dropDownChooseAngle.Angle = (int)font.Angle;
 		tbFontFace.FontName = font.Font.Name;
-		// The size is cast to int, so a size such as 10.5 is displayed as 10.
+		// The size is cast to int, so a size such as 10.5 is displayed as 10; the size handler
+		// skips this change, so the bound font keeps its size.
+		isRedisplaying = true;
 		tbFontSize.FontSize = (int)font.Font.Size;
+		isRedisplaying = false;
 		tbFontBold.Checked = font.Font.Bold;
 		tbFontItalic.Checked = font.Font.Italic;
 		tbFontUnderline.Checked = font.Font.Underline;
@@ -374,7 +379,7 @@ internal class ToolBarFont : UserControl, IDisplayedObjectEditor
 
 	private void TbFontSize_SelectedIndexChanged(object sender, EventArgs e)
 	{
-		if ((object)this.font == null)
+		if ((object)this.font == null || isRedisplaying)
 		{
 			return;
 		}

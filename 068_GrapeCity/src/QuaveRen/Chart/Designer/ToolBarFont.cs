@@ -42,6 +42,7 @@ namespace GrapeCity.QuaveRen.Chart.Designer {
 		private AngleToolBtn dropDownChooseAngle = new AngleToolBtn();
 		private ChooseColorToolBtn dropDownChooseTextColor = new ChooseColorToolBtn();
 		private FontInfo font = null;
+		private bool isRedisplaying;
 
 		private object textObject = null;
 		private PropertyInfo textAlignmentProperty = null;
@@ -184,8 +185,11 @@ namespace GrapeCity.QuaveRen.Chart.Designer {
 			// A fractional angle is truncated for the picker, e.g. 45.7 shows as 45.
 			this.dropDownChooseAngle.Angle =  (int)font.Angle;
 			this.tbFontFace.FontName = font.Font.Name;
-			// The size box takes whole points, e.g. 9.75 pt shows as 9.
+			// The size box takes whole points, e.g. 9.75 pt shows as 9. The size handler skips this
+			// change, so the bound font keeps its size.
+			isRedisplaying = true;
 			this.tbFontSize.FontSize = (int)font.Font.Size;
+			isRedisplaying = false;
 			// Changing Checked raises CheckedChanged. Its handler rebuilds font.Font with the
 			// style already shown, so the result is an equal new Font.
 			this.tbFontBold.Checked = font.Font.Bold;
@@ -406,7 +410,7 @@ namespace GrapeCity.QuaveRen.Chart.Designer {
 
 		private void TbFontSize_SelectedIndexChanged(object sender, EventArgs e)
 		{
-			if(font == null){return;}
+			if(font == null || isRedisplaying){return;}
 			// Font is immutable, so each handler builds a new one. Only the edited attribute comes
 			// from the toolbar; name, size, unit, charset and the other style flags come from the
 			// current font.

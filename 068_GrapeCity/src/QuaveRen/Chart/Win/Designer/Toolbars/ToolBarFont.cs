@@ -36,6 +36,7 @@ namespace GrapeCity.QuaveRen.Chart.Win.Designer.Toolbars
 
         //this Text Font belongs to
         private FontInfo font = null;
+        private bool isRedisplaying;
 
         private object textObject = null;
         private PropertyInfo textAlignmentProperty = null;
@@ -180,8 +181,11 @@ namespace GrapeCity.QuaveRen.Chart.Win.Designer.Toolbars
             // The angle is truncated to a whole number for the angle picker; 45.7 shows as 45.
             dropDownChooseAngle.Angle = (int)font.Angle;
             tbFontFace.FontName = font.Font.Name;
-            // Sizes are shown as whole points; a 9.75 pt font selects 9 in the size box.
+            // Sizes are shown as whole points; a 9.75 pt font selects 9 in the size box. The size
+            // handler skips this change, so the bound font keeps its size.
+            isRedisplaying = true;
             tbFontSize.FontSize = (int)font.Font.Size;
+            isRedisplaying = false;
             // Assigning Checked raises CheckedChanged when the state differs, which runs the
             // matching style handler and rebuilds the font from the current font.
             tbFontBold.Checked = font.Font.Bold;
@@ -345,7 +349,7 @@ namespace GrapeCity.QuaveRen.Chart.Win.Designer.Toolbars
 
         private void TbFontSize_SelectedIndexChanged( object sender, EventArgs e )
         {
-            if ( this.font == null )
+            if ( this.font == null || isRedisplaying )
                 return;
             // Every font handler follows the same pattern: keep the current font, build a
             // replacement that changes only one attribute, and restore the kept font if
