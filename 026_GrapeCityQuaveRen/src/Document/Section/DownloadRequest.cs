@@ -152,6 +152,7 @@ namespace GrapeCity.QuaveRen.Document.Section
 					m_theRequest = null;
 				}
 
+				m_theFinishedEvent.Reset();
 				m_theRequest = WebRequest.Create(theUri);
 
 				if (m_theRequest == null)
@@ -310,8 +311,8 @@ namespace GrapeCity.QuaveRen.Document.Section
 		private byte[] m_abBuffer = new byte[m_nBufferSize];
 		private const int m_nBufferSize = 65536;
 		/// <summary>
-		/// Manual reset: once set by completion or Abort, Wait returns at once for every later
-		/// caller.
+		/// Manual reset: set by completion or Abort and reset when a new download starts, so Wait
+		/// waits for the current download.
 		/// </summary>
 		private System.Threading.ManualResetEvent m_theFinishedEvent = new ManualResetEvent(false);
 	}

@@ -122,6 +122,7 @@ namespace GrapeCity.QuaveRen.Core.Document.CanvasSerialization
 					}
 					_request = null;
 				}
+				_done.Reset();
 				_request = WebRequest.Create(tmpUri);
 				if (_request == null)
 				{

@@ -47,6 +47,7 @@ namespace GrapeCity.QuaveRen.Core.Document.Support
 					this.request = null;
 				}
 
+				this.mre.Reset();
 				this.request = WebRequest.Create( u );
 				if ( null == this.request )
 					return false;
@@ -76,8 +77,8 @@ namespace GrapeCity.QuaveRen.Core.Document.Support
 
 		public bool Wait()
 		{
-			// Blocks until the download ends or Cancel is called; the event is never reset, so
-			// after the first completion later waits return at once.
+			// Blocks until the download ends or Cancel is called; StartDownload resets the event
+			// for each new download.
 			return this.mre.WaitOne();
 		}
 
