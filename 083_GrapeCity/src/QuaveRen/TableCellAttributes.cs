@@ -442,9 +442,9 @@ namespace GrapeCity.QuaveRen
 			attr.rowSpan = rowSpan;
 			
 			if (height != null)
-				attr.height = height.Clone();
+				attr.Height = height.Clone();
 			if (width != null)
-				attr.width = width.Clone();
+				attr.Width = width.Clone();
 			// Uses this.Font so the new font matches name, size and style; a null font would throw
 			// here.
 			attr.font = new Font(this.font.Name, this.font.Size, this.Font.Style);

@@ -474,8 +474,8 @@ namespace GrapeCity.QuaveRen.Document.Section
 			attrib.colSpan = colSpan;
 			attrib.rowSpan = rowSpan;
 
-			if (height != null) attrib.height = height.Clone();
-			if (width != null) attrib.width = width.Clone();
+			if (height != null) attrib.Height = height.Clone();
+			if (width != null) attrib.Width = width.Clone();
 			
 			attrib.font = new System.Drawing.Font(font.Name, font.Size, Font.Style);
 			attrib.cellAlign = cellAlign;

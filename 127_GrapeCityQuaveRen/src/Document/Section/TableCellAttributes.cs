@@ -434,9 +434,9 @@ namespace GrapeCity.QuaveRen.Document.Section
 			cloned.colSpan = this.colSpan;
 			cloned.rowSpan = this.rowSpan;
 			if (this.height != null)
-				cloned.height = this.height.Clone();
+				cloned.Height = this.height.Clone();
 			if (this.width != null)
-				cloned.width = this.width.Clone();
+				cloned.Width = this.width.Clone();
 			cloned.font = new System.Drawing.Font(this.font.Name, this.font.Size, this.Font.Style);
 			cloned.cellAlign = this.cellAlign;
 			cloned.cellVAlign = this.cellVAlign;

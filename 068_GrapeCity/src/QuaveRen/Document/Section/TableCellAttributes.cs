@@ -513,10 +513,10 @@ namespace GrapeCity.QuaveRen.Document.Section
 			clone.rowSpan = rowSpan;
 
 			if (height != null)
-				clone.height = this.height.Clone();
+				clone.Height = this.height.Clone();
 
 			if (width != null)
-				clone.width = this.width.Clone();
+				clone.Width = this.width.Clone();
 
 			// A new Font is built so that disposing one instance's font cannot affect the other.
 			clone.font = new Font(font.Name,font.Size,this.Font.Style);

@@ -519,9 +519,9 @@ namespace GrapeCity.QuaveRen.Core.Document.JaldaFen.Table
             attrs.colSpan = colSpan;
             attrs.rowSpan = rowSpan;
             if (height != null)
-                attrs.height = height.Clone();
+                attrs.Height = height.Clone();
             if (width != null)
-                attrs.width = width.Clone();
+                attrs.Width = width.Clone();
             // The original font name is preferred when present, so a substituted face is not
             // carried into the copy.
             attrs.font = new Font(string.IsNullOrEmpty(font.OriginalFontName) ? font.Name : font.OriginalFontName, font.Size, this.Font.Style);

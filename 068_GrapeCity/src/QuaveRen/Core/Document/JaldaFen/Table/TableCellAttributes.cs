@@ -384,11 +384,11 @@ namespace GrapeCity.QuaveRen.Core.Document.JaldaFen.Table
 			cellAttributesNew.rowSpan = this.rowSpan;
 			if (height != null)
 			{
-				cellAttributesNew.height = height.Clone();
+				cellAttributesNew.Height = height.Clone();
 			}
 			if (width != null)
 			{
-				cellAttributesNew.width = width.Clone();
+				cellAttributesNew.Width = width.Clone();
 			}
 			// The style is read through the Font property, which returns the same field as font.
 			cellAttributesNew.font = new Font(font.Name, font.Size, Font.Style);
