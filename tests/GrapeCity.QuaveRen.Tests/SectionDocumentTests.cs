@@ -105,6 +105,29 @@ namespace GrapeCity.QuaveRen.Tests
 		}
 
 		[Fact]
+		public void LinkKeepsItsTitleThroughRdf()
+		{
+			using (var stream = new MemoryStream())
+			{
+				using (var document = new SectionDocument())
+				{
+					var page = new Page();
+					page.Font = new Font(FontFamily.GenericSansSerif, 12f);
+					page.DrawText("Orders", 1f, 1f, 3f, 0.5f, "http://example.com/orders");
+					document.Pages.Add(page);
+					document.Save(stream);
+				}
+				stream.Position = 0;
+				using (var loaded = new SectionDocument())
+				{
+					loaded.Load(stream);
+					var link = loaded.Pages[0].CanvasItems.OfType<DrawTextLink>().Single();
+					Assert.Equal("Orders", link.Title);
+				}
+			}
+		}
+
+		[Fact]
 		public void HashOfAStreamReadInSmallPiecesCoversAllOfIt()
 		{
 			var data = new byte[200];

@@ -174,14 +174,14 @@ namespace GrapeCity.QuaveRen.Document.Section
 					_strText = msg.ToString();
 				}
 
-				// Skips the terminator after the text.
-				reader.ReadChar();
+				// Skips the 2-byte terminator after the text.
+				reader.ReadInt16();
 
 				m_nTextLen = reader.ReadInt16();
 				// The link length counts a terminator, which is skipped as after the text.
 				var cLink = reader.ReadChars(m_nTextLen - 1);
 				_link = new string(cLink);
-				reader.ReadChar();
+				reader.ReadInt16();
 			}
 			else
 			{
@@ -191,9 +191,10 @@ namespace GrapeCity.QuaveRen.Document.Section
 				var nHeight = reader.ReadSingle();
 				_strText = reader.ReadString();
 				_link = reader.ReadString();
-				// Title is not stored, so after reading it stays null.
 				_bounds = new RectangleF(nLeft, nTop, nWidth, nHeight);
 			}
+			// Title is not stored; it is the text, as in the constructor.
+			_title = _strText;
 		}
 
 		internal override void Write(BinaryWriter writer, short fileVersion)

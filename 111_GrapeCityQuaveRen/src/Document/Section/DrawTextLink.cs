@@ -137,14 +137,13 @@ namespace GrapeCity.QuaveRen.Document.Section
 					}
 					_strText = sb.ToString();
 				}
-				// Skips one terminator char, while Write emits a 2-byte short here, so this only
-				// stays aligned when one char takes two bytes in the reader's encoding.
-				reader.ReadChar(); // null terminated
+				// Skips the 2-byte short terminator that Write emits here.
+				reader.ReadInt16(); // null terminated
 				// Write stores the link length plus one for the terminator, which is skipped.
 				m_nTextLen = reader.ReadInt16();
 				char[] achLink = reader.ReadChars(m_nTextLen - 1);
 				_link = new string(achLink);
-				reader.ReadChar(); // null terminated
+				reader.ReadInt16(); // null terminated
 			}
 			else
 			{
@@ -156,6 +155,7 @@ namespace GrapeCity.QuaveRen.Document.Section
 				_link = reader.ReadString();
 				_bounds = new RectangleF(left, top, width, height);
 			}
+			_title = _strText;
 		}
 
 		internal override void Write(BinaryWriter writer, short fileVersion)

@@ -165,12 +165,12 @@ namespace GrapeCity.QuaveRen.Document.Section
 					_strText = textLines.ToString();
 				}
 				// skip terminating char
-				reader.ReadChar();
+				reader.ReadInt16();
 				m_nTextLen = reader.ReadInt16();
 				text = reader.ReadChars(m_nTextLen - 1);
 				_link = new string(text);
 				// skip terminating char
-				reader.ReadChar();
+				reader.ReadInt16();
 			}
 			else
 			{
@@ -184,6 +184,7 @@ namespace GrapeCity.QuaveRen.Document.Section
 			// Both branches end here. In the legacy branch this repeats the bounds already set
 			// above.
 			_bounds = new RectangleF(left, top, width, height);
+			_title = _strText;
 		}
 		internal override void Write(BinaryWriter writer, Int16 fileVersion)
 		{

@@ -54,7 +54,7 @@ namespace GrapeCity.QuaveRen.Document.Section
 				}
 				_text = sb.ToString();
 			}
-			// The tooltip title is the composed display text. Read does not restore it.
+			// The tooltip title is the composed display text, which Read restores too.
 			_title = _text;
 			_link = link;
 		}
@@ -173,11 +173,11 @@ namespace GrapeCity.QuaveRen.Document.Section
                     this._text = sb.ToString();
                 }
 
-                char terminatingChar = reader.ReadChar();
+                reader.ReadInt16(); //reading terminating character
                 this._charCountRect = reader.ReadInt16();
                 char[] tempChars = reader.ReadChars((int)this._charCountRect - 1);
                 this._link = new string(tempChars);
-                reader.ReadChar(); //reading terminating character
+                reader.ReadInt16(); //reading terminating character
 		}
             else
             {
@@ -189,6 +189,7 @@ namespace GrapeCity.QuaveRen.Document.Section
                 this._link = reader.ReadString();
                 this._locRect = new RectangleF(x, y, width, height);
             }
+            this._title = this._text;
 		}
 
 		internal override void Write(BinaryWriter writer, short fileVersion)
