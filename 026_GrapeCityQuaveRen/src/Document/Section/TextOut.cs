@@ -126,12 +126,12 @@ namespace GrapeCity.QuaveRen.Document.Section
 		}
 
 		/// <summary>
-		/// Returns the left offset of this <see cref="CanvasItem"/>.
+		/// Returns the top offset of this <see cref="CanvasItem"/>.
 		/// </summary>
-		/// <returns>The left offset.</returns>
+		/// <returns>The top offset.</returns>
 		public override float PageOffset()
 		{
-			return m_fX;
+			return m_fY;
 		}
 
 		/// <summary>

@@ -95,8 +95,8 @@ namespace GrapeCity.QuaveRen.Document.Section
 
 		public override float PageOffset()
 		{
-			// Returns X, whereas the other items return their top.
-			return m_fX;
+			// Returns the top, like the other items.
+			return m_fY;
 		}
 		internal override bool IsTextSearchable
 		{

@@ -125,12 +125,12 @@ namespace GrapeCity.QuaveRen.Document.Section
 		}
 
 		/// <summary>
-		/// Horizontal position of the text output.
+		/// Vertical position of the text output.
 		/// </summary>
-		/// <returns>Horizontal position</returns>
+		/// <returns>Vertical position</returns>
 		public override float PageOffset()
 		{
-			return m_fX;
+			return m_fY;
 		}
 
 		internal override bool IsTextSearchable { get {return true;} }

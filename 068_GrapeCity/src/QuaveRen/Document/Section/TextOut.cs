@@ -135,12 +135,12 @@ namespace GrapeCity.QuaveRen.Document.Section
         }
 
 		/// <summary>
-		/// Returns the X coordinate of this item.
+		/// Returns the Y coordinate of this item.
 		/// </summary>
-		/// <returns>The X coordinate of this item.</returns>
+		/// <returns>The Y coordinate of this item.</returns>
 		public override float PageOffset()
 		{
-			return x;
+			return y;
 		}
 
 		#region Search
