@@ -11,6 +11,7 @@ namespace GrapeCity.QuaveRen.Core.Document.Drawing.Gc.Gdi
       Identity = 1,
       LeftMultiply = 2,
       RightMultiply = 3,
+      Set = 4,
     };
 
     private readonly Matrix3x2 transform;
@@ -37,7 +38,7 @@ namespace GrapeCity.QuaveRen.Core.Document.Drawing.Gc.Gdi
 
     public override void Render(RenderDevice renderDevice)
     {
-      // Any mode value outside the three known ones does nothing.
+      // Any mode value outside the four known ones does nothing.
       switch (mode)
       {
         // RightMultiply passes true and LeftMultiply passes false to MultiplyTransform.
@@ -49,6 +50,9 @@ namespace GrapeCity.QuaveRen.Core.Document.Drawing.Gc.Gdi
           break;
         case ModifyWorldTransformMode.Identity:
           renderDevice.SetTransform(Matrix3x2.Identity);
+          break;
+        case ModifyWorldTransformMode.Set:
+          renderDevice.SetTransform(transform);
           break;
       }
     }

@@ -157,7 +157,8 @@ namespace DataDynamics.GDI.Metafiles.Records
         {
             Identity = 0x0001,
             LeftMultiply = 0x0002,
-            RightMultiply = 0x0003
+            RightMultiply = 0x0003,
+            Set = 0x0004
         };
         #endregion
 
@@ -197,8 +198,12 @@ namespace DataDynamics.GDI.Metafiles.Records
 
                 case ModifyWorldTransformMode.LeftMultiply:
                     // LeftMultiply prepends, so the record's matrix is applied before the existing
-                    // transform. A mode value outside the three cases changes nothing.
+                    // transform. A mode value outside the four cases changes nothing.
                     renderDevice.MultiplyTransform(xform, MatrixOrder.Prepend);
+                    break;
+
+                case ModifyWorldTransformMode.Set:
+                    renderDevice.SetTransform(xform);
                     break;
             }
         }
