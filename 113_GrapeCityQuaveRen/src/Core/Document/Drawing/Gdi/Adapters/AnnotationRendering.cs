@@ -288,7 +288,8 @@ namespace GrapeCity.QuaveRen.Core.Document.Drawing.Gdi.Adapters
 				return;
 			}
 
-			var img = Utility.ImageUtils.FixRotation(Image.FromStream(new MemoryStream(Annotation.BackgroundImage.Data)));
+			using var srcImg = Image.FromStream(new MemoryStream(Annotation.BackgroundImage.Data));
+			using var img = Utility.ImageUtils.FixRotation(srcImg);
 
 			// The pixel size is scaled by the surface DPI over the reference DPI. On a surface
 			// with twice the reference DpiX, a 200 px wide image becomes 400 units wide.
