@@ -132,10 +132,14 @@ namespace GrapeCity.QuaveRen.Core.Drawing.Gc.Brushes
 						tl.JustifiedSpaceExtension = 0f;
 						break;
 					case TextJustify.Condensed:
-					// These modes leave TextAlignment and the justify extensions unchanged. On a
-					// pooled layout they keep whatever values the last build set.
+					// These modes use the default TextAlignment and justify extensions of a new
+					// TextLayout, so a pooled layout does not keep values from the last build.
 					case TextJustify.AutoTrim:
 					case TextJustify.None:
+						var defaultLayout = new TextLayout(_resolution);
+						tl.TextAlignment = defaultLayout.TextAlignment;
+						tl.JustifiedTextExtension = defaultLayout.JustifiedTextExtension;
+						tl.JustifiedSpaceExtension = defaultLayout.JustifiedSpaceExtension;
 						break;
 				}
 			}
