@@ -292,7 +292,7 @@ namespace GrapeCity.QuaveRen.Drawing.Core
 
 			// Only GcPath instances get stored in Path here, so this cast matches what the device
 			// creates.
-			return ((GcPath)pathCatcher.Path).Path;
+			return ((GcPath)pathCatcher.Path)?.Path ?? new PathEx();
 		}
 
 		/// <summary>
