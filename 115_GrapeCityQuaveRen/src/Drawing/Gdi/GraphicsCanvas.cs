@@ -265,9 +265,8 @@ namespace GrapeCity.QuaveRen.Drawing.Gdi
                             using (var imageEx = context.CreateImage(svgImage.ImageData))
                             {
                                 // The target size is doubled to fill the double-resolution bitmap.
-                                // The SVG's opacity is applied here, and it is applied again when
-                                // the PNG is drawn.
-                                context.DrawImage(imageEx, 0, 0, svgImage.Size.Width * 2, svgImage.Size.Height * 2, opacity);
+                                // The SVG's opacity is applied once, when the PNG is drawn.
+                                context.DrawImage(imageEx, 0, 0, svgImage.Size.Width * 2, svgImage.Size.Height * 2, 100);
                             }
 
                             using (var ms = new MemoryStream())
@@ -599,7 +598,7 @@ namespace GrapeCity.QuaveRen.Drawing.Gdi
                 // focus point.
                 brushTransform = new Matrix3x2(
                     brushTransform.Value.M11, brushTransform.Value.M12, brushTransform.Value.M21,
-                    brushTransform.Value.M22, brushTransform.Value.M31 / brushBounds.Value.Width, brushTransform.Value.M32 / brushBounds.Value.Height);
+                    brushTransform.Value.M22, brushTransform.Value.M31 / (brushBounds?.Width).GetValueOrDefault(1), brushTransform.Value.M32 / (brushBounds?.Height).GetValueOrDefault(1));
                 path.Transform(brushTransform.Value);
                 brushTransform.Value.TransformPoints(focusPoints);
             }
