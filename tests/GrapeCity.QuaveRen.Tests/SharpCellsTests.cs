@@ -241,5 +241,21 @@ namespace GrapeCity.QuaveRen.Tests
 
 			Assert.Throws<ArgumentOutOfRangeException>(() => new SCWorkbook(path));
 		}
+
+		/// <summary>A workbook file that also holds an empty storage (no child entry) is read.</summary>
+		[Fact]
+		public void WorkbookWithAnEmptyStorageIsReadBySharpCells()
+		{
+			string saved = Save(MakeWorkbook(), "sales.xls");
+			string path = Path.Combine(folder, "with-storage.xls");
+			NPOI.POIFS.FileSystem.POIFSFileSystem document;
+			using (Stream file = File.OpenRead(saved))
+				document = new NPOI.POIFS.FileSystem.POIFSFileSystem(file);
+			document.Root.CreateDirectory("Empty");
+			using (Stream file = File.Create(path))
+				document.WriteFileSystem(file);
+
+			Assert.Equal("North", new SCWorkbook(path).Worksheets["Sales"].Range["A2"].Value);
+		}
 	}
 }

@@ -56,11 +56,11 @@ namespace GrapeCity.CompoundDocument.Managed
                     }
                     document.MiniStream.Position = 0;
                 }
-                if (directoryHeaders[header.Child].Type == EntryType.Storage)
+                if (header.Child != uint.MaxValue && directoryHeaders[header.Child].Type == EntryType.Storage)
                 {
                     this.childs.Add(new Directory(directoryHeaders[header.Child], directoryHeaders, this, document, br));
                 }
-                else if (directoryHeaders[header.Child].Type == EntryType.Stream)
+                else if (header.Child != uint.MaxValue && directoryHeaders[header.Child].Type == EntryType.Stream)
                 {
                     this.childs.Add(new Stream(directoryHeaders[header.Child], directoryHeaders, this, document, br));
                 }
@@ -195,7 +195,7 @@ namespace GrapeCity.CompoundDocument.Managed
                     this.current = this.root;
                     return true;
                 }
-                else if (this.currentChildEnumerator.MoveNext())
+                else if (this.currentChildEnumerator != null && this.currentChildEnumerator.MoveNext())
                 {
                     this.current = this.currentChildEnumerator.Current;
                     return true;
