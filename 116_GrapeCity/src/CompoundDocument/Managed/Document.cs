@@ -137,12 +137,9 @@ namespace GrapeCity.CompoundDocument.Managed
                 if(FatSectors[I] == uint.MaxValue)
 					break;
 				br.BaseStream.Position = (1 + FatSectors[I]) * sectorSize;
-				for (int i = 0; i < 128; i++)
+				for (int i = 0; i < sectorSize / 4; i++)
 				{
-					if ((SectorNumber = br.ReadUInt32()) == uint.MaxValue)
-					{
-						break;
-					}
+					SectorNumber = br.ReadUInt32();
 					TemporaryFat.Add(SectorNumber);
 				}
 			}
@@ -167,10 +164,7 @@ namespace GrapeCity.CompoundDocument.Managed
 						for (int j = 0; j < sectorSize / 4; j++)
 						{
 							SectorNumber = br.ReadUInt32();
-							if (SectorNumber != uint.MaxValue)
-							{
-								TemporaryFat.Add(SectorNumber);
-							}
+							TemporaryFat.Add(SectorNumber);
 						}
 					}
 					br.BaseStream.Position = X_pos;

@@ -130,11 +130,9 @@ namespace GrapeCity.CompoundDocument.Managed
                 if (sectors[c] == uint.MaxValue)
                     break;
                 br.BaseStream.Position = sectorSize * (1 + sectors[c]);
-                for (int d = 0; d < 128; d++)
+                for (int d = 0; d < sectorSize / 4; d++)
                 {
                     uint item = br.ReadUInt32();
-                    if (item == uint.MaxValue)
-                        break;
                     fatList.Add(item);
                 }
             }
@@ -159,8 +157,7 @@ namespace GrapeCity.CompoundDocument.Managed
                         for (int c = 0; c < sectorSize/4; c++)
                         {
                             uint item = br.ReadUInt32();
-                            if (item != 0xFFFFFFFF)
-                                fatList.Add(item);
+                            fatList.Add(item);
                         }
                     }
                     br.BaseStream.Position = pos;
