@@ -69,6 +69,7 @@ namespace GrapeCity.CompoundDocument.Managed
                     stream.Write(_br.ReadBytes(document.miniSectorSize), 0, document.miniSectorSize);
 				}
 			}
+			stream.SetLength(header.SizeLow + header.SizeHigh);
 			stream.Position = 0;
 		}
 

@@ -83,6 +83,7 @@ namespace GrapeCity.CompoundDocument.Managed
                 }
 
             }
+            this.stream.SetLength(header.SizeLow + header.SizeHigh);
             this.stream.Position = 0;
         }
 
