@@ -43,7 +43,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Excel.Page.Internal
 				^ (Underline ? 1 : 2) << 12
 				^ (Strikethrough ? 1 : 2) << 16
 				^ (DoubleUnderline ? 1 : 2) << 20
-				^ Color.GetHashCode();
+				^ Color.ToArgb();
 		}
 
 		public override bool Equals(object obj)
