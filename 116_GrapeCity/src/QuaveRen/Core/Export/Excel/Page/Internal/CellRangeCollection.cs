@@ -49,9 +49,10 @@ namespace GrapeCity.QuaveRen.Core.Export.Excel.Page.Internal
 			for (var i = _ranges.Count - 1; i >= 0; i--)
 			{
 				var range = _ranges[i];
-				// A range shrunk to a single column, or fewer, is no longer a merge and is
+				// A range left with no column, or shrunk to a single cell, is no longer a merge and is
 				// dropped.
-				if (range.DeleteColumn(columnNumber) && range.StartColumnNumber >= range.EndColumnNumber)
+				if (range.DeleteColumn(columnNumber) && (range.StartColumnNumber > range.EndColumnNumber
+					|| (range.StartColumnNumber == range.EndColumnNumber && range.StartRowNumber >= range.EndRowNumber)))
 				{
 					_ranges.RemoveAt(i);
 				}
@@ -63,8 +64,9 @@ namespace GrapeCity.QuaveRen.Core.Export.Excel.Page.Internal
 			for (var i = _ranges.Count - 1; i >= 0; i--)
 			{
 				var range = _ranges[i];
-				// Same rule for rows: a range left one row high or less is removed.
-				if (range.DeleteRow(rowNumber) && range.StartRowNumber >= range.EndRowNumber)
+				// Same rule for rows: a range left with no row, or reduced to a single cell, is removed.
+				if (range.DeleteRow(rowNumber) && (range.StartRowNumber > range.EndRowNumber
+					|| (range.StartRowNumber == range.EndRowNumber && range.StartColumnNumber >= range.EndColumnNumber)))
 				{
 					_ranges.RemoveAt(i);
 				}

@@ -61,9 +61,10 @@ namespace GrapeCity.QuaveRen.Export.Excel.DDR.Core.ExcelWrappers.OpenXml
 				var cellRange = _list[i];
 				if (!cellRange.DeleteColumn(columnNumber))
 					continue;
-				// A range that no longer spans more than one column is dropped, since it no longer
-				// merges anything.
-				if (cellRange.StartColumnNumber >= cellRange.EndColumnNumber)
+				// A range left with no column, or shrunk to a single cell, is dropped, since it no
+				// longer merges anything.
+				if (cellRange.StartColumnNumber > cellRange.EndColumnNumber
+					|| (cellRange.StartColumnNumber == cellRange.EndColumnNumber && cellRange.StartRowNumber >= cellRange.EndRowNumber))
 					_list.RemoveAt(i);
 			}
 		}
@@ -75,8 +76,9 @@ namespace GrapeCity.QuaveRen.Export.Excel.DDR.Core.ExcelWrappers.OpenXml
 				var cellRange = _list[i];
 				if (!cellRange.DeleteRow(rowNumber))
 					continue;
-				// As with columns, a range left spanning a single row or none is removed.
-				if (cellRange.StartRowNumber >= cellRange.EndRowNumber)
+				// As with columns, a range left with no row, or reduced to a single cell, is removed.
+				if (cellRange.StartRowNumber > cellRange.EndRowNumber
+					|| (cellRange.StartRowNumber == cellRange.EndRowNumber && cellRange.StartColumnNumber >= cellRange.EndColumnNumber))
 					_list.RemoveAt(i);
 			}
 		}
