@@ -245,5 +245,11 @@ namespace GrapeCity.QuaveRen.Tests
 				Assert.Null(workbook.GetSheetAt(0).GetRow(0));
 			}
 		}
+		public void ADateFormatWithTheEraBecomesTheSpreadsheetsThreeLetterEra()
+    <Textbox Name=""EraBox""><Top>0in</Top><Left>0in</Left><Height>0.25in</Height><Width>2in</Width><Value>=Today()</Value>
+      <Style><Format>gg yyyy</Format></Style></Textbox>
+				var formats = doc.WorkbookPart.WorkbookStylesPart.Stylesheet.NumberingFormats.Elements<NumberingFormat>().Select(f => f.FormatCode.Value).ToList();
+				// "gg" is the era, written "ggg", not expanded a second time to nine letters.
+				Assert.Contains(formats, f => f.EndsWith("ggg yyyy") && !f.Contains("gggg"));
 	}
 }

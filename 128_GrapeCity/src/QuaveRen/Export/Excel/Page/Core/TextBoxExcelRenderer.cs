@@ -361,12 +361,12 @@ namespace GrapeCity.QuaveRen.Export.Excel.Page.Core
 			sb.Append(";");
 			sb.Append(numberFormatInfo.CurrencyNegativePattern < negativeCurrencyPatterns.Length ?
 					  negativeCurrencyPatterns[numberFormatInfo.CurrencyNegativePattern] : negativeCurrencyPatterns[0]);
-			// Placeholders are replaced in order: symbol, then sign, then number. For en-US
-			// positive pattern 0 and negative pattern 0, "$n;($n)" becomes
-			// "$#,##0{0};($#,##0{0})".
+			// Placeholders are replaced in order: number, then symbol, then sign, so an "n" inside
+			// the symbol or sign is not turned into digits. For en-US positive pattern 0 and
+			// negative pattern 0, "$n;($n)" becomes "$#,##0{0};($#,##0{0})".
+			sb.Replace("n", "#,##0{0}");
 			sb.Replace("$", numberFormatInfo.CurrencySymbol);
 			sb.Replace("-", numberFormatInfo.NegativeSign);
-			sb.Replace("n", "#,##0{0}");
 			return sb.ToString();
 		}
 
@@ -506,12 +506,16 @@ namespace GrapeCity.QuaveRen.Export.Excel.Page.Core
 				// "g", and "tt" precedes "t", so the longer token is matched first.
 				IList<FormatReplacement> formatReplacements = new List<FormatReplacement>
                     {
-                        new FormatReplacement("gg", "ggg"),
+                        new FormatReplacement("gg", "g"),
                         new FormatReplacement( "g" , "ggg" ),
                         new FormatReplacement( "f" , "0" ),
                         new FormatReplacement( "F" , "0" ),
                         new FormatReplacement( "M" , "m" ),
-                        new FormatReplacement( "H" , "h" )
+                        new FormatReplacement( "H" , "h" ),
+                        // Separators come before the AM/PM designators so the slash in those
+                        // markers is not altered.
+                        new FormatReplacement(":", dtfi.TimeSeparator),
+                        new FormatReplacement("/", dtfi.DateSeparator)
                     };
 
 				// Cultures without designators drop the AM/PM tokens entirely.
@@ -526,9 +530,6 @@ namespace GrapeCity.QuaveRen.Export.Excel.Page.Core
 					formatReplacements.Add(new FormatReplacement("t", "A/P"));
 				}
 
-				// Separators come last so the culture's characters replace the .NET placeholders.
-				formatReplacements.Add(new FormatReplacement(":", dtfi.TimeSeparator));
-				formatReplacements.Add(new FormatReplacement("/", dtfi.DateSeparator));
 				return formatReplacements;
 			}
 

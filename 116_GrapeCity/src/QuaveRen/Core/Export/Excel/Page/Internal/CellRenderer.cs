@@ -462,6 +462,8 @@ namespace GrapeCity.QuaveRen.Core.Export.Excel.Page.Internal
 			pattern.Append(info.CurrencyNegativePattern < negativeCurrencyPatterns.Length
 						   ? negativeCurrencyPatterns[info.CurrencyNegativePattern]
 						   : negativeCurrencyPatterns[0]);
+			// Replaced first so an "n" inside the symbol or sign is not turned into digits.
+			pattern.Replace("n", "#,##0{0}");
 			// The currency symbol is single-quoted and later turned into a double-quoted literal;
 			// each minus becomes the culture's negative sign escaped with a backslash.
 			pattern.Replace("$",
@@ -470,10 +472,6 @@ namespace GrapeCity.QuaveRen.Core.Export.Excel.Page.Internal
 			pattern.Replace("-",
 							string.Format("\\{0}",
 										  info.NegativeSign));
-			// Replaced last so an "n" inside the symbol or sign is already quoted or escaped...
-			// note this still replaces any "n" in them, as the replacement runs over the whole
-			// string.
-			pattern.Replace("n", "#,##0{0}");
 			return pattern.ToString();
 		}
 
@@ -602,12 +600,17 @@ namespace GrapeCity.QuaveRen.Core.Export.Excel.Page.Internal
 			IList<DateFormatReplacement> replacements = new List<DateFormatReplacement>();
 			// Order matters: two-letter tokens must be replaced before their single letters, or
 			// "tt" would become "A/PA/P".
-			replacements.Add(new DateFormatReplacement("gg", "ggg"));
+			replacements.Add(new DateFormatReplacement("gg", "g"));
 			replacements.Add(new DateFormatReplacement("g", "ggg"));
 			replacements.Add(new DateFormatReplacement("f", "0")); // fractional seconds not supported.
 			replacements.Add(new DateFormatReplacement("F", "0"));
 			replacements.Add(new DateFormatReplacement("M", "m")); // Excel uses lower case m for Month instead of M
 			replacements.Add(new DateFormatReplacement("H", "h")); // Excel uses lower case h for 24 hour format instead of H
+
+			// Separators run before the AM/PM designators so the slash in those markers is not
+			// altered by them.
+			replacements.Add(new DateFormatReplacement(":", info.TimeSeparator));
+			replacements.Add(new DateFormatReplacement("/", info.DateSeparator));
 
 			if (string.IsNullOrEmpty(info.AMDesignator) && string.IsNullOrEmpty(info.PMDesignator))
 			{
@@ -620,10 +623,6 @@ namespace GrapeCity.QuaveRen.Core.Export.Excel.Page.Internal
 				replacements.Add(new DateFormatReplacement("t", "A/P"));
 			}
 
-			// Separators run last so the colon and slash added by earlier entries are not altered
-			// by them.
-			replacements.Add(new DateFormatReplacement(":", info.TimeSeparator));
-			replacements.Add(new DateFormatReplacement("/", info.DateSeparator));
 			return replacements;
 		}
 

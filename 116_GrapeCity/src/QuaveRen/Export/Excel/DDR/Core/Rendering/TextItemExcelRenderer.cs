@@ -431,13 +431,14 @@ namespace GrapeCity.QuaveRen.Export.Excel.DDR.Core.Rendering
 				? negativeCurrencyPatterns[numberFormatInfo.CurrencyNegativePattern]
 				: negativeCurrencyPatterns[0]);
 
+			// The {0} slot receives the decimal digits later in MapNumberFormat. Replaced first so an
+			// "n" inside the symbol or sign is not turned into digits.
+			builder.Replace("n", "#,##0{0}");
 			// The symbol is quoted so it is shown as a literal; ReplaceSingleQuotes later turns
 			// the quotes into double quotes.
 			builder.Replace("$", String.Format("'{0}'", numberFormatInfo.CurrencySymbol));
 			// The negative sign is escaped with a backslash so it is shown as a literal.
 			builder.Replace("-", String.Format(@"\{0}", numberFormatInfo.NegativeSign));
-			// The {0} slot receives the decimal digits later in MapNumberFormat.
-			builder.Replace("n", "#,##0{0}");
 
 			return builder.ToString();
 		}
@@ -548,7 +549,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.DDR.Core.Rendering
 		{
 			IList<FormatReplacement> l = new List<FormatReplacement>();
 
-			l.Add(new FormatReplacement("gg", "ggg"));
+			l.Add(new FormatReplacement("gg", "g"));
 			l.Add(new FormatReplacement("g", "ggg"));
 
 			l.Add(new FormatReplacement("f", "0"));
@@ -559,6 +560,11 @@ namespace GrapeCity.QuaveRen.Export.Excel.DDR.Core.Rendering
 			l.Add(new FormatReplacement("M", "m"));
 
 			l.Add(new FormatReplacement("H", "h"));
+
+			// Separators run before the AM/PM designators so the slash in those markers is not
+			// altered by them.
+			l.Add(new FormatReplacement(":", dtfi.TimeSeparator));
+			l.Add(new FormatReplacement("/", dtfi.DateSeparator));
 
 			// Cultures without AM/PM designators drop the t specifiers, so times stay in 24-hour
 			// form.
@@ -572,8 +578,6 @@ namespace GrapeCity.QuaveRen.Export.Excel.DDR.Core.Rendering
 				l.Add(new FormatReplacement("tt", "AM/PM"));
 				l.Add(new FormatReplacement("t", "A/P"));
 			}
-			l.Add(new FormatReplacement(":", dtfi.TimeSeparator));
-			l.Add(new FormatReplacement("/", dtfi.DateSeparator));
 			return l;
 		}
 
