@@ -22,6 +22,10 @@ namespace GrapeCity.SharpCells.Implementation.Biff
 			{
 				headerSerializer.Read(manager, context);
 			}
+			else
+			{
+				manager.BinaryReader.BaseStream.Seek(-2, System.IO.SeekOrigin.Current);
+			}
 		}
 
 		#endregion

@@ -148,6 +148,8 @@ namespace GrapeCity.QuaveRen.Core.Export.Excel.Page.Internal
             // Id 4098 is left for the chart reader rather than read as a header.
             if ( id != 4098 && serializer != null )
                 serializer.Read( manager, context );
+            else
+                manager.BinaryReader.BaseStream.Seek( -2, SeekOrigin.Current );
         }
 
         public virtual void ReadChart ( SerializationManager manager, PageContext context )
