@@ -21,7 +21,8 @@ namespace GrapeCity.QuaveRen.Core.Export.Excel.Page.Internal
             var lab1 = colorA.To<LabColor>();
             var lab2 = colorB.To<LabColor>();
             var deltaL = lab1.L - lab2.L;
-            var H = Math.Atan2(lab1.B, lab1.A);
+            var H = Math.Atan2(lab1.B, lab1.A) * 180 / Math.PI;
+            if (H < 0) H += 360;
             var C1 = Math.Sqrt(lab1.A * lab1.A + lab1.B * lab1.B);
             var C2 = Math.Sqrt(lab2.A * lab2.A + lab2.B * lab2.B);
             var deltaC = C1 - C2;
@@ -30,9 +31,9 @@ namespace GrapeCity.QuaveRen.Core.Export.Excel.Page.Internal
                                    deltaC * deltaC);
             // c is C1 to the fourth power.
             var c = C1 * C1 * (C1 * C1);
-            var F = (0.36 + Math.Abs(0.4 * Math.Cos(H + 35)));
-            if ((164 <= H) || (H >= 345))
-                F = 0.56 + Math.Abs(0.2 * Math.Cos(H + 168));
+            var F = (0.36 + Math.Abs(0.4 * Math.Cos((H + 35) * Math.PI / 180)));
+            if ((164 <= H) && (H <= 345))
+                F = 0.56 + Math.Abs(0.2 * Math.Cos((H + 168) * Math.PI / 180));
             // For example, C1 = 0 gives R_T = 0, so S_H equals S_C.
             var R_T = Math.Sqrt(c / (c + 1900));
             // Below L = 16 the lightness scale is fixed at 0.511.
