@@ -360,7 +360,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Excel.Page.Internal
             // On an exact clash the existing sheet is renamed as well. For example, an existing
             // "Report" becomes "Report1" and the new sheet becomes "Report2". After that, later
             // adds named "Report" take the numbered branch below.
-            if (firstSheet != null)
+            if (firstSheet != null && !Worksheets.Any(x => x.Name == sheetName + "1" || x.Name == sheetName + "2"))
             {
                 const string sheetNumberSuffix = "1";
                 return new[]
