@@ -114,11 +114,9 @@ namespace GrapeCity.QuaveRen.Core.Export.Excel.Page.Internal
                 case Pattern.Up:
                     return PatternValues.DarkUp;
                 case Pattern.Checker:
-                    return PatternValues.DarkTrellis;
+                    return PatternValues.DarkGrid;
                 case Pattern.Semigray75:
-                    // Semigray75 shares DarkGray with Gray75, and Grid shares DarkTrellis with
-                    // Checker, so these pairs cannot be told apart after conversion.
-                    return PatternValues.DarkGray;
+                    return PatternValues.DarkTrellis;
                 case Pattern.LightHorizontal:
                     return PatternValues.LightHorizontal;
                 case Pattern.LightVertical:
@@ -128,7 +126,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Excel.Page.Internal
                 case Pattern.LightUp:
                     return PatternValues.LightUp;
                 case Pattern.Grid:
-                    return PatternValues.DarkTrellis;
+                    return PatternValues.LightGrid;
                 case Pattern.CrissCross:
                     return PatternValues.LightTrellis;
                 case Pattern.Gray16:
