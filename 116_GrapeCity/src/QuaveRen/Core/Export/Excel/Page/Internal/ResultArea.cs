@@ -613,7 +613,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Excel.Page.Internal
 				range.Cell1 = new CellAddress2.Cell( container.Column, Row );
 				range.Cell2 = new CellAddress2.Cell( container.Column + colOffset - 1, Row + Height - 1 );
 				// The range of the formula must be exapanded
-				if ( ((FormulaContent)formula).Row >= container.Row + container.Row )
+				if ( ((FormulaContent)formula).Row >= container.Row + container.Height )
 				{
 					formula.Formula.ShiftReferences( container.Height - templateArea.Height, ShiftDirection.Right );
 
