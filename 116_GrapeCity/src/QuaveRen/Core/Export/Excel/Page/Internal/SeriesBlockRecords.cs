@@ -62,7 +62,10 @@ namespace GrapeCity.QuaveRen.Core.Export.Excel.Page.Internal
                     case RecordId.Ai:
                         LinkRecord.Read(series, br);
                         break;
+                    case RecordId.End:
+                        break;
                     default:
+                        br.ReadBytes((int)br.ReadUInt16());
                         break;
                 }
             } while (opcode != RecordId.End);
@@ -150,9 +153,8 @@ namespace GrapeCity.QuaveRen.Core.Export.Excel.Page.Internal
             if (series.XValuesNumbers != null)
             {
                 catCount = series.XValuesNumbers.Count;
-                // Only the first category decides the type, so an empty XValuesNumbers throws
-                // here.
-                if (series.XValuesNumbers[0].GetType() == typeof(string))
+                // Only the first category decides the type; an empty XValuesNumbers stays numeric.
+                if (series.XValuesNumbers.Count > 0 && series.XValuesNumbers[0].GetType() == typeof(string))
                 {
                     CatType = 3;
                 }
