@@ -257,7 +257,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Excel.Page.Internal
             {
                 DataSource = (DataSource) parameters.DataSource[DataTable.Default];
 
-                ColumnNameIndex = DataSource.GetColumnIndex(fullInfo[0]);
+                ColumnNameIndex = DataSource != null ? DataSource.GetColumnIndex(fullInfo[0]) : -1;
                 if (ColumnNameIndex != -1)
                 {
                     return new ColumnTag(parameters, DataSource, ColumnNameIndex);
@@ -296,8 +296,12 @@ namespace GrapeCity.QuaveRen.Core.Export.Excel.Page.Internal
                         }
                         tag.Parameters.Add(ReadTagNode(reader));
                     }
-                    // The closing ')' is not consumed here; the caller's loop sees it and stops
-                    // its own argument list.
+                    // The closing ')' is consumed here so the caller's loop can read further
+                    // arguments.
+                    if (currentChar == ')')
+                    {
+                        reader.Read();
+                    }
                     break;
                 }
                 if (currentChar == '%' || currentChar == ' ')
