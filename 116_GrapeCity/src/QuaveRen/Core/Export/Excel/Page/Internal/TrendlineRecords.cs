@@ -29,6 +29,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Excel.Page.Internal
             //  Content
             switch (trendline.Type)
             { 
+                case TrendlineType.Linear:
                 case TrendlineType.Polynomial:
                     bw.Write((byte)0);
                     break;
@@ -45,7 +46,8 @@ namespace GrapeCity.QuaveRen.Core.Export.Excel.Page.Internal
                     bw.Write((byte)4);
                     break;
             }
-            bw.Write((byte)trendline.Order);
+            // A linear trendline is a polynomial of order 1.
+            bw.Write((byte)(trendline.Type == TrendlineType.Linear ? 1 : trendline.Order));
             if (trendline.InterceptIsAuto == false && !double.IsNaN(trendline.Intercept))
             { 
                 bw.Write(trendline.Intercept);
@@ -113,6 +115,8 @@ namespace GrapeCity.QuaveRen.Core.Export.Excel.Page.Internal
                     break;
             }	
             byte order = br.ReadByte();
+            if (type == TrendlineType.Polynomial && order < 2)
+                type = TrendlineType.Linear;
             // The "no intercept" marker written by WriteItem comes back here as a double, not as
             // NaN.
             double intercept = br.ReadDouble();
