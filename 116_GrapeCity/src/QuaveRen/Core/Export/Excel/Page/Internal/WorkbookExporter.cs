@@ -355,8 +355,8 @@ namespace GrapeCity.QuaveRen.Core.Export.Excel.Page.Internal
 
       writer.WriteStartElement(new Columns());
       // One Column instance is reused for every entry. The outline attributes are set only when
-      // OutLevel > 0 and are never cleared, so a later entry with no outline level still carries
-      // the values of the last outlined entry.
+      // OutLevel > 0 and are cleared after each entry is written, so they do not carry over to a
+      // later entry with no outline level.
       var excelColumn = new Column();
       foreach (var info in worksheet.ColumnInfos)
       {
@@ -369,6 +369,9 @@ namespace GrapeCity.QuaveRen.Core.Export.Excel.Page.Internal
         }
 
         writer.WriteElement(excelColumn);
+        excelColumn.OutlineLevel = null;
+        excelColumn.Hidden = null;
+        excelColumn.Collapsed = null;
       }
 
       writer.WriteEndElement();
