@@ -486,7 +486,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Excel.Page.Internal
 		{
 			string hash = string.Empty;
 			System.Drawing.SizeF size = System.Drawing.SizeF.Empty;
-			if (image != null)
+			if (image != null && image.Stream != null)
 			{
 				try
 				{
@@ -553,7 +553,6 @@ namespace GrapeCity.QuaveRen.Core.Export.Excel.Page.Internal
             int row = matrix.RowGroupings.Count, col = matrix.ColumnGroupings.Count;
             AddGroupsHeaders(Enumerable.Repeat(row, matrix.ColumnGroupings.Count).ToList(), matrix.ColumnMemberCollection, c => c.ColumnSpan, c => c.RowSpan, coordinatesAdapter.SetCellAt);
             AddGroupsHeaders(Enumerable.Repeat(col, matrix.RowGroupings.Count).ToList(), matrix.RowMemberCollection, c => c.RowSpan, c => c.ColumnSpan, coordinatesAdapter.SetCellAtTransposed);
-            AddMemberCells(matrix, excelC, coordinatesAdapter.cellsMatrix);
             if (matrix.CellCollection != null)
             {
                 col = matrix.ColumnGroupings.Count;
@@ -575,6 +574,8 @@ namespace GrapeCity.QuaveRen.Core.Export.Excel.Page.Internal
                 }
             }
 
+
+            AddMemberCells(matrix, excelC, coordinatesAdapter.cellsMatrix);
 
             using ( var sheet = workbook.AddWorkSheet(matrix.Name, cellsMatrix.GetLength(0), excelC, 0, 0))
             {
@@ -726,12 +727,18 @@ namespace GrapeCity.QuaveRen.Core.Export.Excel.Page.Internal
                 cellWidths.Reverse();
                 var lengthOfGrid = reportItems.GetLength(1);
 
-                // Each row is mirrored in place, so cells in the right half read from positions
-                // already overwritten. The right half ends up as a copy of the left half mirrored,
-                // not as the original left cells.
+                // Each row is mirrored through a buffer; a cell spanning columns starts at the
+                // mirror of its last column.
+                var mirrored = new MatrixCell[lengthOfGrid];
                 for (int r = 0; r < reportItems.GetLength(0); r++)
+                {
+                    Array.Clear(mirrored, 0, lengthOfGrid);
                     for (int c = 0; c < lengthOfGrid; c++)
-                        reportItems[r, c] = reportItems[r, lengthOfGrid - c - 1];
+                        if (reportItems[r, c].Cell != null)
+                            mirrored[Math.Max(0, lengthOfGrid - c - Math.Max(1, reportItems[r, c].ColSpan))] = reportItems[r, c];
+                    for (int c = 0; c < lengthOfGrid; c++)
+                        reportItems[r, c] = mirrored[c];
+                }
             }
 		}
 		#endregion
@@ -1035,15 +1042,14 @@ namespace GrapeCity.QuaveRen.Core.Export.Excel.Page.Internal
                     //Mark the positions covered by the cell spans
                     var currentRowSpan = rs[rw][cl].Item1;
                     var currentColSpan = rs[rw][cl].Item2;
-                    // When a cell spans in both directions, the extra rows are marked from column
-                    // cl rather than the shifted columnIndex, and the cell's first row is marked
-                    // from rw.
+                    // When a cell spans in both directions, the extra rows are marked from the
+                    // shifted columnIndex, and the cell's first row is marked from rw.
                     if (currentRowSpan > 1 && currentColSpan > 1)
                     {
                         //L way grid merge
                         for (int i = 1; i < currentRowSpan; i++)
                         {
-                            controlGrid[rowIndex + i, cl] = 1;
+                            controlGrid[rowIndex + i, columnIndex] = 1;
                             for (int j = 1; j < currentColSpan; j++)
                             {
                                 controlGrid[rw, columnIndex + j] = 1;
@@ -1352,9 +1358,17 @@ namespace GrapeCity.QuaveRen.Core.Export.Excel.Page.Internal
                 cellWidths.Reverse();
                 var lengthOfGrid = reportItems.GetLength(1);
 
+                // A cell spanning columns starts at the mirror of its last column.
+                var mirrored = new TablixCell[lengthOfGrid];
                 for (int r = 0; r < reportItems.GetLength(0); r++)
+                {
+                    Array.Clear(mirrored, 0, lengthOfGrid);
                     for (int c = 0; c < lengthOfGrid; c++)
-                        reportItems[r, c] = reportItems[r, lengthOfGrid - c - 1];
+                        if (reportItems[r, c].Cell != null)
+                            mirrored[Math.Max(0, lengthOfGrid - c - Math.Max(1, reportItems[r, c].ColSpan))] = reportItems[r, c];
+                    for (int c = 0; c < lengthOfGrid; c++)
+                        reportItems[r, c] = mirrored[c];
+                }
             }
         }
 
