@@ -58,7 +58,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Excel.Page.Internal
 
 			// A slot may hold a styled cell without a value; that cell is wrapped in a Cell2
 			// instead of being returned as-is.
-			return _cells[colIndex] as ICell ?? new Cell2(_cells[colIndex]);
+			return _cells[colIndex] as ICell ?? (ICell)(_cells[colIndex] = new Cell2(_cells[colIndex]));
 		}
 
 		public void SplitColumn(int colIndex)
