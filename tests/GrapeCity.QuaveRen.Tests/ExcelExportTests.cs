@@ -251,5 +251,48 @@ namespace GrapeCity.QuaveRen.Tests
 				var formats = doc.WorkbookPart.WorkbookStylesPart.Stylesheet.NumberingFormats.Elements<NumberingFormat>().Select(f => f.FormatCode.Value).ToList();
 				// "gg" is the era, written "ggg", not expanded a second time to nine letters.
 				Assert.Contains(formats, f => f.EndsWith("ggg yyyy") && !f.Contains("gggg"));
+
+		// As Export above, for a report of the test's own.
+		private static MemoryStream Export(string rdlx, NameValueCollection settings)
+		{
+			using (var report = new PageReport(new StringReader(rdlx)))
+			{
+				report.ConfigurationProvider = new PageReportRunTests.HostConfiguration();
+				var excel = new ExcelRenderingExtension();
+				Assert.Throws<LicenseException>(() => report.Document.Render(excel, new MemoryStreamProvider(), settings));
+				var run = (IReport)typeof(Document.PageDocument).GetMethod("GetRenderableReport", BindingFlags.NonPublic | BindingFlags.Instance,
+					null, new[] { typeof(bool), typeof(bool) }, null).Invoke(report.Document, new object[] { false, false });
+				var streams = new MemoryStreamProvider();
+				excel.Render(run, streams, settings);
+				var output = new MemoryStream();
+				using (var stream = streams.GetPrimaryStream().OpenStream())
+				{
+					stream.Position = 0;
+					stream.CopyTo(output);
+				}
+				output.Position = 0;
+				return output;
+			}
+		}
+
+		[Fact]
+		public void AHyperlinkAlreadyPercentEncodedKeepsItsAddress()
+		{
+			const string rdlx = @"<?xml version=""1.0"" encoding=""utf-8""?>
+<Report xmlns=""http://schemas.microsoft.com/sqlserver/reporting/2005/01/reportdefinition"">
+  <Body><ReportItems>
+    <Textbox Name=""LinkBox""><Top>0in</Top><Left>0in</Left><Height>0.25in</Height><Width>2in</Width><Value>=""Link""</Value>
+      <Action><Hyperlink>http://example.com/a%20b</Hyperlink></Action></Textbox>
+  </ReportItems><Height>1in</Height></Body>
+  <Width>6.5in</Width>
+</Report>";
+			using (var doc = SpreadsheetDocument.Open(Export(rdlx, new NameValueCollection()), false))
+			{
+				var sheet = doc.WorkbookPart.Workbook.Sheets.Elements<Sheet>().First();
+				var link = Assert.Single(((WorksheetPart)doc.WorkbookPart.GetPartById(sheet.Id)).HyperlinkRelationships);
+				// The same address, not one whose percent sign is escaped again (a%2520b).
+				Assert.Equal("http://example.com/a%20b", link.Uri.AbsoluteUri);
+			}
+		}
 	}
 }

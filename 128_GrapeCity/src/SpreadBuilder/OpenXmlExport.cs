@@ -132,7 +132,8 @@ namespace GrapeCity.SpreadBuilder
 			{
 				// Backslashes become slashes, so Windows paths turn into URI paths. Any parse
 				// failure returns null, and callers treat null as an invalid link.
-				uriStr = Uri.EscapeUriString(uriStr.Replace('\\', '/'));
+				// Existing percent-escapes are kept rather than escaped again.
+				uriStr = Regex.Replace(Uri.EscapeUriString(uriStr.Replace('\\', '/')), "%25([0-9A-Fa-f]{2})", "%$1");
 				uri = new Uri(uriStr, UriKind.RelativeOrAbsolute);
 			}
 			catch

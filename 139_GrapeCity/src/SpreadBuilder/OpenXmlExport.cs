@@ -180,7 +180,8 @@ namespace GrapeCity.SpreadBuilder
                 // Backslashes become forward slashes before escaping, so Windows-style paths form
                 // a usable URI. Any failure yields null, and callers then write an error tooltip
                 // instead of a relationship.
-                uriStr = Uri.EscapeUriString(uriStr.Replace('\\','/'));  
+                // Existing percent-escapes are kept rather than escaped again.
+                uriStr = Regex.Replace(Uri.EscapeUriString(uriStr.Replace('\\','/')), "%25([0-9A-Fa-f]{2})", "%$1");
                 uri = new Uri(uriStr, UriKind.RelativeOrAbsolute);
             }
             catch { }

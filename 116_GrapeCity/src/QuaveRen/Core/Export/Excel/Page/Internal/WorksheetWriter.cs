@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Text;
+using System.Text.RegularExpressions;
 using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Drawing;
 using DocumentFormat.OpenXml.Drawing.Spreadsheet;
@@ -486,8 +487,8 @@ namespace GrapeCity.QuaveRen.Core.Export.Excel.Page.Internal
     private static Uri createUri(string hyperlink)
     {
       // Backslashes are turned into forward slashes so that Windows-style paths can form a URI.
-      // Escaping lets spaces and other characters parse.
-      hyperlink = Uri.EscapeUriString(hyperlink.Replace('\\', '/'));
+      // Escaping lets spaces and other characters parse, while existing percent-escapes are kept.
+      hyperlink = Regex.Replace(Uri.EscapeUriString(hyperlink.Replace('\\', '/')), "%25([0-9A-Fa-f]{2})", "%$1");
       Uri uri;
       return (Uri.TryCreate(hyperlink, UriKind.RelativeOrAbsolute, out uri))
         ? uri

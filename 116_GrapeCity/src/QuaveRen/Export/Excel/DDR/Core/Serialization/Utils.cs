@@ -26,7 +26,8 @@ namespace GrapeCity.QuaveRen.Export.Excel.DDR.Core.Serialization
 
 			try
 			{
-				uriStr = Uri.EscapeUriString(uriStr.Replace('\\', '/'));
+				// Existing percent-escapes are kept rather than escaped again.
+				uriStr = System.Text.RegularExpressions.Regex.Replace(Uri.EscapeUriString(uriStr.Replace('\\', '/')), "%25([0-9A-Fa-f]{2})", "%$1");
 				if (Uri.TryCreate(uriStr, UriKind.RelativeOrAbsolute, out uri))
 					return uri;
 			}
