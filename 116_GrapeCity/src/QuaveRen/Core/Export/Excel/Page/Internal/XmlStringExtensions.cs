@@ -25,6 +25,11 @@ namespace GrapeCity.QuaveRen.Core.Export.Excel.Page.Internal
 				{
 					stringBuilder?.Append(c);
 				}
+				else if (char.IsHighSurrogate(c) && i + 1 < text.Length && XmlConvert.IsXmlSurrogatePair(text[i + 1], c))
+				{
+					stringBuilder?.Append(c).Append(text[i + 1]);
+					i++;
+				}
 				else
 				{
 					if (stringBuilder == null)
