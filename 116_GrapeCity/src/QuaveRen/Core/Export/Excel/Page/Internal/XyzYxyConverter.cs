@@ -20,7 +20,8 @@ namespace GrapeCity.QuaveRen.Core.Export.Excel.Page.Internal
         internal static IRgbColor YxyToRgb(IYxyColor yxy)
         {
             // This inverts RgbToYxy: X = x·Y/y and Z = (1 − x − y)·Y/y.
-            XyzColor xyz = new XyzColor { X = yxy.X * (yxy.Y1 / yxy.Y2), Y = yxy.Y1, Z = (1 - yxy.X - yxy.Y2) * (yxy.Y1 / yxy.Y2) };
+            double ratio = yxy.Y2.NearlyEquals(0) ? 0 : yxy.Y1 / yxy.Y2;
+            XyzColor xyz = new XyzColor { X = yxy.X * ratio, Y = yxy.Y1, Z = (1 - yxy.X - yxy.Y2) * ratio };
             return xyz.ToRgb();
         }
     }
