@@ -233,6 +233,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Excel.Page.Internal
         public FormulaExpression Read ( SerializationManager manager, WorkbookData workbook, int formulaSize, int fullSize, bool parsedState )
         {
             BinaryReader r = manager.BinaryReader;
+            long start = r.BaseStream.Position;
             if ( parsedState )
             {
                 try
@@ -250,10 +251,11 @@ namespace GrapeCity.QuaveRen.Core.Export.Excel.Page.Internal
                 catch ( ApplicationException )
                 {
                     //Add this to skip parsing error when reading xls file.
+                    r.BaseStream.Seek( start, SeekOrigin.Begin );
                 }
             }
-            // After a failed parse the stream may already be past the start, so these bytes can
-            // differ from the formula's own bytes.
+            // After a failed parse the stream is moved back to the start, so these bytes are the
+            // formula's own bytes.
             byte[] data = r.ReadBytes( fullSize );
             return new FormulaExpression( new FormulaData( manager.BiffVersion, formulaSize, data ), workbook );
         }
