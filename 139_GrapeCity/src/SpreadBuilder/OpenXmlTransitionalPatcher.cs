@@ -278,6 +278,11 @@ namespace GrapeCity.SpreadBuilder
 
             public override Stream PatchFileInaternal(string name, Stream inputStream)
             {
+                if (name == null || name.TrimStart('/') != ContentTypesName)
+                {
+                    return inputStream;
+                }
+
                 return this.PatchFileCore(name, inputStream);
             }
             

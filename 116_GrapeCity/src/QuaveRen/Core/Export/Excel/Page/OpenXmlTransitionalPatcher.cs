@@ -263,6 +263,11 @@ namespace GrapeCity.QuaveRen.Core.Export.Excel.Page
 
             public override Stream PatchFileInaternal(string name, Stream inputStream)
             {
+                if (name == null || name.TrimStart('/') != ContentTypesName)
+                {
+                    return inputStream;
+                }
+
                 return PatchFileCore(name, inputStream);
             }
 

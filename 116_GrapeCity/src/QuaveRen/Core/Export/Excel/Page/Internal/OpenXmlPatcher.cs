@@ -240,6 +240,10 @@ namespace GrapeCity.QuaveRen.Core.Export.Excel.Page.Internal
 
 			public override Stream PatchFileInaternal(string name, Stream inputStream)
 			{
+				if (name == null || name.TrimStart('/') != ContentTypesName)
+				{
+					return inputStream;
+				}
 				return this.TransformPart(name, inputStream);
 			}
 
