@@ -62,8 +62,8 @@ namespace GrapeCity.QuaveRen.Export.Excel.DDR.Core.ExcelWrappers.OpenXml
       this.GetList(colIndex);
       if (this._cells[colIndex] == null)
         this._cells[colIndex] = (IStyledCell) new ExcelCell();
-      // A slot that holds a style-only cell is wrapped rather than replaced.
-      return (this._cells[colIndex] as IExcelCell) ?? (IExcelCell) new ExcelCell(this._cells[colIndex]);
+      // A slot that holds a style-only cell is wrapped, and the wrapper is stored in that slot.
+      return (this._cells[colIndex] as IExcelCell) ?? (IExcelCell) (this._cells[colIndex] = (IStyledCell) new ExcelCell(this._cells[colIndex]));
     }
 
     public void SplitColumn(int colIndex)
