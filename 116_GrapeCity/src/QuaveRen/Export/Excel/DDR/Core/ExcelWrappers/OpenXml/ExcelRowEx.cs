@@ -50,12 +50,12 @@ namespace GrapeCity.QuaveRen.Export.Excel.DDR.Core.ExcelWrappers.OpenXml
         public int Index { get; }
 
     /// <summary>
-    /// This non-generic enumerator goes straight to the row, so it yields the raw slots, nulls
-    /// included, with no wrapping.
+    /// This non-generic enumerator yields the same extended cells as the generic one, skipping
+    /// null slots.
     /// </summary>
     public IEnumerator GetEnumerator()
     {
-      return (IEnumerator) this._row.GetEnumerator();
+      return (IEnumerator) ((IEnumerable<IExcelCellEx>) this).GetEnumerator();
     }
   }
 }
