@@ -249,9 +249,10 @@ namespace GrapeCity.QuaveRen.Export.Excel.DDR.Core.ExcelWrappers.OpenXml
             var alreadyExistingSheet = Worksheets.FirstOrDefault(x => x.Name == preferredSheetName);
 
             // On an exact clash both sheets are renamed, the existing one to name+"1" and the new
-            // one to name+"2". After that, later clashes go through the numeric-suffix branch
-            // below.
-            if (alreadyExistingSheet != null)
+            // one to name+"2", unless either of those names is already taken. Other clashes go
+            // through the numeric-suffix branch below.
+            if (alreadyExistingSheet != null
+                && !Worksheets.Any(x => x.Name == preferredSheetName + "1" || x.Name == preferredSheetName + "2"))
             {
                 return new[]
                 {
@@ -268,7 +269,8 @@ namespace GrapeCity.QuaveRen.Export.Excel.DDR.Core.ExcelWrappers.OpenXml
                 };
             }
 
-            // Reached only when no sheet has exactly the preferred name. It matches sheets named
+            // Reached when no sheet has exactly the preferred name, or when the "1" or "2" suffix is
+            // already taken. It matches sheets named
             // the preferred name plus digits, e.g. "Sales3", and the escaping keeps characters in
             // the name from being read as pattern syntax.
             var regExp = new Regex("^" + Regex.Escape(preferredSheetName) + @"\d+$");
