@@ -28,7 +28,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.Page.Core
 			var calendar = GetOptionalCalendar(currentCulture, reportItem.Style, out var isCurrentCalendar);
 			// Return the culture unchanged when the style names a calendar this culture does not
 			// offer, or one it already uses.
-			if (calendar == null || isCurrentCalendar || currentCulture.DateTimeFormat.IsReadOnly)
+			if (calendar == null || isCurrentCalendar)
 				return currentCulture;
 
 			// The calendar is set on a clone so that the culture from the lookup, which may be

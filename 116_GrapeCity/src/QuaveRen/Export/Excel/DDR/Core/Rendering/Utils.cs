@@ -154,7 +154,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.DDR.Core.Rendering
 				var calendar = GetOptionalCalendar(culture, style, out isCurrentCalendar);
 				// A read-only format cannot take a calendar, so the culture is cloned first; the
 				// calendar is only swapped when it differs from the current one.
-				if (calendar != null && !isCurrentCalendar && !culture.DateTimeFormat.IsReadOnly)
+				if (calendar != null && !isCurrentCalendar)
 				{
 					culture = (CultureInfo) culture.Clone();
 					culture.DateTimeFormat.Calendar = calendar;
