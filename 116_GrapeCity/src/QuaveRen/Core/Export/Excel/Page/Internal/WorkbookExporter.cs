@@ -290,14 +290,14 @@ namespace GrapeCity.QuaveRen.Core.Export.Excel.Page.Internal
       if (fitToPage || !rowSummaryBelow)
       {
         writer.WriteStartElement(new SheetProperties());
-        if (fitToPage)
-        {
-          writer.WriteElement(new PageSetupProperties { FitToPage = true });
-        }
-
         if (!rowSummaryBelow)
         {
           writer.WriteElement(new OutlineProperties { SummaryBelow = false });
+        }
+
+        if (fitToPage)
+        {
+          writer.WriteElement(new PageSetupProperties { FitToPage = true });
         }
 
         writer.WriteEndElement();

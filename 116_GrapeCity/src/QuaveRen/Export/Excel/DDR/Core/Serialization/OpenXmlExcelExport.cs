@@ -329,14 +329,14 @@ namespace GrapeCity.QuaveRen.Export.Excel.DDR.Core.Serialization
             {
                 writer.WriteStartElement(new SheetProperties());
 
-                if (fitToPage)
-                {
-                    writer.WriteElement(new PageSetupProperties { FitToPage = true });
-                }
-
                 if (!summaryBelow)
                 {
                     writer.WriteElement(new OutlineProperties { SummaryBelow = false });
+                }
+
+                if (fitToPage)
+                {
+                    writer.WriteElement(new PageSetupProperties { FitToPage = true });
                 }
 
                 writer.WriteEndElement();
@@ -423,6 +423,10 @@ namespace GrapeCity.QuaveRen.Export.Excel.DDR.Core.Serialization
                 }
 
                 writer.WriteElement(column);
+
+                column.OutlineLevel = null;
+                column.Hidden = null;
+                column.Collapsed = null;
             }
             writer.WriteEndElement();
         }
