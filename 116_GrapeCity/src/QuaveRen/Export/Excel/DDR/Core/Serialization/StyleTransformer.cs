@@ -118,12 +118,11 @@ namespace GrapeCity.QuaveRen.Export.Excel.DDR.Core.Serialization
 					return PatternValues.DarkDown;
 				case Pattern.Up:
 					return PatternValues.DarkUp;
-				// Checker and Grid both map to darkTrellis, and Semigray75 shares darkGray with
-				// Gray75, so these pairs cannot be told apart after export.
+				// Checker maps to darkGrid, Semigray75 to darkTrellis and Grid to lightGrid.
 				case Pattern.Checker:
-					return PatternValues.DarkTrellis;
+					return PatternValues.DarkGrid;
 				case Pattern.Semigray75:
-					return PatternValues.DarkGray;
+					return PatternValues.DarkTrellis;
 				case Pattern.LightHorizontal:
 					return PatternValues.LightHorizontal;
 				case Pattern.LightVertical:
@@ -133,7 +132,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.DDR.Core.Serialization
 				case Pattern.LightUp:
 					return PatternValues.LightUp;
 				case Pattern.Grid:
-					return PatternValues.DarkTrellis;
+					return PatternValues.LightGrid;
 				case Pattern.CrissCross:
 					return PatternValues.LightTrellis;
 				// Gray16 and Gray8 map to the gray125 and gray0625 patterns.
