@@ -204,6 +204,8 @@ namespace GrapeCity.QuaveRen.Export.Excel
 
 			public override Stream PatchFileInaternal(string name, Stream inputStream)
 			{
+				if (name == null || name.TrimStart('/') != ContentTypesName)
+					return inputStream;
 				return PatchFileCore(name, inputStream);
 			}
 			protected override Stream PatchFileCore(string name, Stream inputStream)

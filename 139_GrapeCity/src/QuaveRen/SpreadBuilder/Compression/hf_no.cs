@@ -197,6 +197,10 @@ namespace GrapeCity.QuaveRen.SpreadBuilder.Compression {
             }
 
             public override Stream PatchFileInaternal(string name, Stream inputStream) {
+                if (name == null || name.TrimStart('/') != ContentTypesName) {
+                    return inputStream;
+                }
+
                 return TransformContent(name, inputStream);
             }
 
