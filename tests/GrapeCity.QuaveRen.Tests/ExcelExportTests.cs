@@ -294,5 +294,21 @@ namespace GrapeCity.QuaveRen.Tests
 				Assert.Equal("http://example.com/a%20b", link.Uri.AbsoluteUri);
 			}
 		}
+		public void DataOnlyCsvDoublesTheQuotesOfAFieldThatAlsoHoldsADelimiter()
+			using (var report = new PageReport(new StringReader(PageReportRunTests.Rdlx.Replace("<Value>=\"Line\"</Value>", "<Value>=\"Line, \"\"x\"\"\"</Value>"))))
+				report.ConfigurationProvider = new PageReportRunTests.HostConfiguration();
+				report.ResourceLocator = new PageReportRunTests.MemoryLocator();
+				var device = new ExcelTransformationDevice();
+				Assert.Throws<LicenseException>(() => report.Document.Render(device, new MemoryStreamProvider()));
+				var run = (IReport)typeof(Document.PageDocument).GetMethod("GetRenderableReport", BindingFlags.NonPublic | BindingFlags.Instance,
+					null, new[] { typeof(bool), typeof(bool) }, null).Invoke(report.Document, new object[] { false, false });
+				var csv = new MemoryStreamProvider();
+				device.Render(run, csv, new NameValueCollection { { "FileFormat", "Csv" } });
+				using (var reader = new StreamReader(Assert.Single(csv.GetSecondaryStreams()).OpenStream()))
+				{
+					reader.BaseStream.Position = 0;
+					// The text Line, "x" is one quoted field with its quotes doubled.
+					Assert.Contains("\"Line, \"\"x\"\"\",20", reader.ReadToEnd().Split(new[] { '\r', '\n' }, System.StringSplitOptions.RemoveEmptyEntries));
+				}
 	}
 }

@@ -25,13 +25,12 @@ namespace GrapeCity.QuaveRen.Export.Excel.Page.TablesExport.CSV
 			if (_settings.NoHeader && _header)
 				return;
 			contentValue = contentValue ?? string.Empty;
-			bool hasQuotationSymbol = false;
-			// The assignment inside the condition only runs when no delimiter matched, because ||
-			// short-circuits. So hasQuotationSymbol can be false even when quotes are present, and
-			// the quotes then stay undoubled.
+			bool hasQuotationSymbol = contentValue.Contains(_settings.QuotationSymbol);
+			// hasQuotationSymbol is computed before the condition, so quotes are doubled
+			// whenever they are present, whether or not a delimiter matched.
 			if (contentValue.Contains(_settings.ColumnsDelimiter) ||
 			    contentValue.Contains(_settings.RowsDelimiter) ||
-			    (hasQuotationSymbol = contentValue.Contains(_settings.QuotationSymbol)))
+			    hasQuotationSymbol)
 			{
 				if(hasQuotationSymbol)
 					contentValue = contentValue.Replace(_settings.QuotationSymbol, _settings.QuotationSymbol + _settings.QuotationSymbol);
