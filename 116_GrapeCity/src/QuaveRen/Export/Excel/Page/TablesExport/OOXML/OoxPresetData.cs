@@ -457,6 +457,8 @@ namespace GrapeCity.QuaveRen.Export.Excel.Page.TablesExport.OOXML
 			// Backslashes become slashes so that Windows-style paths form valid URIs.
 			// RelativeOrAbsolute accepts both kinds.
 			uriStr = System.Uri.EscapeUriString(uriStr.Replace('\\', '/'));
+			// Existing percent-encoded sequences are kept as they were.
+			uriStr = System.Text.RegularExpressions.Regex.Replace(uriStr, "%25([0-9A-Fa-f]{2})", "%$1");
 			if (System.Uri.TryCreate(uriStr, UriKind.RelativeOrAbsolute, out Uri uri))
 				return uri;
 			return null;
