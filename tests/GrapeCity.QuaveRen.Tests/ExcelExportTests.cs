@@ -310,5 +310,37 @@ namespace GrapeCity.QuaveRen.Tests
 					// The text Line, "x" is one quoted field with its quotes doubled.
 					Assert.Contains("\"Line, \"\"x\"\"\",20", reader.ReadToEnd().Split(new[] { '\r', '\n' }, System.StringSplitOptions.RemoveEmptyEntries));
 				}
+
+		[Fact]
+		public void DataOnlyXlsxGivesACustomNumberFormatAnIdPastTheBuiltInOnes()
+		{
+			var rdlx = PageReportRunTests.Rdlx.Replace("<Textbox Name=\"AmountBox\">", "<Textbox Name=\"AmountBox\"><Style><Format>0.000</Format></Style>");
+			using (var report = new PageReport(new StringReader(rdlx)))
+			{
+				report.ConfigurationProvider = new PageReportRunTests.HostConfiguration();
+				report.ResourceLocator = new PageReportRunTests.MemoryLocator();
+				var device = new ExcelTransformationDevice();
+				Assert.Throws<LicenseException>(() => report.Document.Render(device, new MemoryStreamProvider()));
+				var run = (IReport)typeof(Document.PageDocument).GetMethod("GetRenderableReport", BindingFlags.NonPublic | BindingFlags.Instance,
+					null, new[] { typeof(bool), typeof(bool) }, null).Invoke(report.Document, new object[] { false, false });
+				var xlsx = new MemoryStreamProvider();
+				device.Render(run, xlsx, new NameValueCollection { { "FileFormat", "Xlsx" } });
+				var output = new MemoryStream();
+				using (var stream = xlsx.GetPrimaryStream().OpenStream())
+				{
+					stream.Position = 0;
+					stream.CopyTo(output);
+				}
+				using (var doc = SpreadsheetDocument.Open(output, false))
+				{
+					// Ids below 164 are Excel's built-in formats (1 is "0"), so a custom format takes 164 or more.
+					var styles = doc.WorkbookPart.WorkbookStylesPart.Stylesheet;
+					var format = Assert.Single(styles.NumberingFormats.Elements<NumberingFormat>(), f => f.FormatCode.Value == "0.000");
+					Assert.True(format.NumberFormatId.Value >= 164, "numFmtId " + format.NumberFormatId.Value);
+					var sheet = doc.WorkbookPart.Workbook.Sheets.Elements<Sheet>().Single();
+					var cell = ((WorksheetPart)doc.WorkbookPart.GetPartById(sheet.Id)).Worksheet.Descendants<Cell>().First(c => Text(doc, c) == "20");
+					var cellFormat = styles.CellFormats.Elements<DocumentFormat.OpenXml.Spreadsheet.CellFormat>().ElementAt((int)cell.StyleIndex.Value);
+					Assert.Equal(format.NumberFormatId.Value, cellFormat.NumberFormatId.Value);
+				}
 	}
 }

@@ -23,6 +23,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.Page.TablesExport.OOXML
         internal const int PreservedCellFormatCount = 1;
         private const int PreservedFillsCount = 2;
         private const int StartFormatsIndex = 1;
+        private const int CustomNumberFormatsStartId = 164;
 
         private readonly Stream _stream;
         private readonly float _charsPerInch;
@@ -244,7 +245,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.Page.TablesExport.OOXML
 
                 cellFormat.FontId = (uint)format.Item1;
                 cellFormat.FillId = (uint)format.Item2;
-                cellFormat.NumberFormatId = (uint)format.Item3;
+                cellFormat.NumberFormatId = format.Item3 == 0 ? 0u : (uint)(CustomNumberFormatsStartId + format.Item3 - 1);
 
                 cellFormat.BorderId = (uint)format.Item4;
                 if (ApplyAlignment(cellFormat, format.Item5))
@@ -385,7 +386,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.Page.TablesExport.OOXML
             }
 
             sse.NumberingFormats = new NumberingFormats { Count = (uint)(formats.Count - 1) };
-            var formatId = 1; // always preserve "@" format at 0-th index
+            var formatId = CustomNumberFormatsStartId; // always preserve "@" format at 0-th index
             foreach (var format in formats.Skip(1))
             {
                 var nf = sse.NumberingFormats.AppendChild(new NumberingFormat());
