@@ -245,12 +245,6 @@ namespace GrapeCity.QuaveRen.Tests
 				Assert.Null(workbook.GetSheetAt(0).GetRow(0));
 			}
 		}
-		public void ADateFormatWithTheEraBecomesTheSpreadsheetsThreeLetterEra()
-    <Textbox Name=""EraBox""><Top>0in</Top><Left>0in</Left><Height>0.25in</Height><Width>2in</Width><Value>=Today()</Value>
-      <Style><Format>gg yyyy</Format></Style></Textbox>
-				var formats = doc.WorkbookPart.WorkbookStylesPart.Stylesheet.NumberingFormats.Elements<NumberingFormat>().Select(f => f.FormatCode.Value).ToList();
-				// "gg" is the era, written "ggg", not expanded a second time to nine letters.
-				Assert.Contains(formats, f => f.EndsWith("ggg yyyy") && !f.Contains("gggg"));
 
 		// As Export above, for a report of the test's own.
 		private static MemoryStream Export(string rdlx, NameValueCollection settings)
@@ -294,8 +288,31 @@ namespace GrapeCity.QuaveRen.Tests
 				Assert.Equal("http://example.com/a%20b", link.Uri.AbsoluteUri);
 			}
 		}
+
+		[Fact]
+		public void ADateFormatWithTheEraBecomesTheSpreadsheetsThreeLetterEra()
+		{
+			const string rdlx = @"<?xml version=""1.0"" encoding=""utf-8""?>
+<Report xmlns=""http://schemas.microsoft.com/sqlserver/reporting/2005/01/reportdefinition"">
+  <Body><ReportItems>
+    <Textbox Name=""EraBox""><Top>0in</Top><Left>0in</Left><Height>0.25in</Height><Width>2in</Width><Value>=Today()</Value>
+      <Style><Format>gg yyyy</Format></Style></Textbox>
+  </ReportItems><Height>1in</Height></Body>
+  <Width>6.5in</Width>
+</Report>";
+			using (var doc = SpreadsheetDocument.Open(Export(rdlx, new NameValueCollection()), false))
+			{
+				var formats = doc.WorkbookPart.WorkbookStylesPart.Stylesheet.NumberingFormats.Elements<NumberingFormat>().Select(f => f.FormatCode.Value).ToList();
+				// "gg" is the era, written "ggg", not expanded a second time to nine letters.
+				Assert.Contains(formats, f => f.EndsWith("ggg yyyy") && !f.Contains("gggg"));
+			}
+		}
+
+		[Fact]
 		public void DataOnlyCsvDoublesTheQuotesOfAFieldThatAlsoHoldsADelimiter()
+		{
 			using (var report = new PageReport(new StringReader(PageReportRunTests.Rdlx.Replace("<Value>=\"Line\"</Value>", "<Value>=\"Line, \"\"x\"\"\"</Value>"))))
+			{
 				report.ConfigurationProvider = new PageReportRunTests.HostConfiguration();
 				report.ResourceLocator = new PageReportRunTests.MemoryLocator();
 				var device = new ExcelTransformationDevice();
@@ -310,6 +327,8 @@ namespace GrapeCity.QuaveRen.Tests
 					// The text Line, "x" is one quoted field with its quotes doubled.
 					Assert.Contains("\"Line, \"\"x\"\"\",20", reader.ReadToEnd().Split(new[] { '\r', '\n' }, System.StringSplitOptions.RemoveEmptyEntries));
 				}
+			}
+		}
 
 		[Fact]
 		public void DataOnlyXlsxGivesACustomNumberFormatAnIdPastTheBuiltInOnes()
@@ -342,5 +361,56 @@ namespace GrapeCity.QuaveRen.Tests
 					var cellFormat = styles.CellFormats.Elements<DocumentFormat.OpenXml.Spreadsheet.CellFormat>().ElementAt((int)cell.StyleIndex.Value);
 					Assert.Equal(format.NumberFormatId.Value, cellFormat.NumberFormatId.Value);
 				}
+			}
+		}
+
+		[Fact]
+		public void DataOnlyXlsxMirrorsARightToLeftMatrix()
+		{
+			const string matrix = @"<Matrix Name=""SalesMatrix""><DataSetName>OrderLines</DataSetName><LayoutDirection>RTL</LayoutDirection>
+      <Corner><ReportItems><Textbox Name=""CornerBox""><Value>Who</Value></Textbox></ReportItems></Corner>
+      <ColumnGroupings><ColumnGrouping><Height>0.25in</Height><StaticColumns>
+        <StaticColumn><ReportItems><Textbox Name=""SumHead""><Value>Sum</Value></Textbox></ReportItems></StaticColumn>
+        <StaticColumn><ReportItems><Textbox Name=""CountHead""><Value>Count</Value></Textbox></ReportItems></StaticColumn>
+      </StaticColumns></ColumnGrouping></ColumnGroupings>
+      <RowGroupings><RowGrouping><Width>1in</Width><DynamicRows>
+        <Grouping Name=""ByCustomer""><GroupExpressions><GroupExpression>=Fields!Customer.Value</GroupExpression></GroupExpressions></Grouping>
+        <ReportItems><Textbox Name=""CustomerBox""><Value>=Fields!Customer.Value</Value></Textbox></ReportItems>
+      </DynamicRows></RowGrouping></RowGroupings>
+      <MatrixColumns><MatrixColumn><Width>1in</Width></MatrixColumn><MatrixColumn><Width>1in</Width></MatrixColumn></MatrixColumns>
+      <MatrixRows><MatrixRow><Height>0.25in</Height><MatrixCells>
+        <MatrixCell><ReportItems><Textbox Name=""SumBox""><Value>=Sum(Fields!Amount.Value)</Value></Textbox></ReportItems></MatrixCell>
+        <MatrixCell><ReportItems><Textbox Name=""CountBox""><Value>=Count(Fields!Amount.Value)</Value></Textbox></ReportItems></MatrixCell>
+      </MatrixCells></MatrixRow></MatrixRows></Matrix>";
+			var table = PageReportRunTests.Rdlx;
+			var start = table.IndexOf("<Table ", System.StringComparison.Ordinal);
+			var end = table.IndexOf("</Table>", System.StringComparison.Ordinal) + "</Table>".Length;
+			using (var report = new PageReport(new StringReader(table.Substring(0, start) + matrix + table.Substring(end))))
+			{
+				report.ConfigurationProvider = new PageReportRunTests.HostConfiguration();
+				report.ResourceLocator = new PageReportRunTests.MemoryLocator();
+				var device = new ExcelTransformationDevice();
+				Assert.Throws<LicenseException>(() => report.Document.Render(device, new MemoryStreamProvider()));
+				var run = (IReport)typeof(Document.PageDocument).GetMethod("GetRenderableReport", BindingFlags.NonPublic | BindingFlags.Instance,
+					null, new[] { typeof(bool), typeof(bool) }, null).Invoke(report.Document, new object[] { false, false });
+				var xlsx = new MemoryStreamProvider();
+				device.Render(run, xlsx, new NameValueCollection { { "FileFormat", "Xlsx" } });
+				var output = new MemoryStream();
+				using (var stream = xlsx.GetPrimaryStream().OpenStream())
+				{
+					stream.Position = 0;
+					stream.CopyTo(output);
+				}
+				using (var doc = SpreadsheetDocument.Open(output, false))
+				{
+					var sheet = doc.WorkbookPart.Workbook.Sheets.Elements<Sheet>().Single();
+					var rows = ((WorksheetPart)doc.WorkbookPart.GetPartById(sheet.Id)).Worksheet.Descendants<Row>()
+						.Select(r => string.Join(",", r.Elements<Cell>().OrderBy(c => c.CellReference.Value.Length).ThenBy(c => c.CellReference.Value)
+							.Select(c => Text(doc, c)))).ToList();
+					// Right to left: the row headers and the corner are the last column, the columns in reverse order.
+					Assert.Equal(new[] { "Count,Sum,Who", "1,10,Alice", "2,30,Bob" }, rows.Skip(1));
+				}
+			}
+		}
 	}
 }

@@ -522,8 +522,6 @@ namespace GrapeCity.QuaveRen.Export.Excel.Page.TablesExport
 				member => member.ColumnSpan,
 				(level, index, cell, span, spanOrt) => { cellsMatrix[index, level] = new MatrixCellDescriptor() { RowSpan = span, ColSpan = spanOrt, Cell = cell }; });
 
-			ProcessMatrixDirection(matrix, colSizes, cellsMatrix);
-
 			if (matrix.CellCollection != null)
 			{
 				columnHeaderLevel = matrix.ColumnGroupings.Count;
@@ -544,6 +542,9 @@ namespace GrapeCity.QuaveRen.Export.Excel.Page.TablesExport
 					}
 				}
 			}
+
+			// Body cells are placed first, so the whole layout is mirrored with the widths.
+			ProcessMatrixDirection(matrix, colSizes, cellsMatrix);
 
 			using (var worksheet = _workBook.AddWorkSheet(matrix.Name, cellsMatrix.GetLength(0), colSizes, 0, 0))
 			{
@@ -719,12 +720,16 @@ namespace GrapeCity.QuaveRen.Export.Excel.Page.TablesExport
 			columnWidths.Reverse();
 
 			int x = input.GetLength(1);
+			var row = new MatrixCellDescriptor[x];
 			for (int i = 0; i < input.GetLength(0); i++)
 			{
+				// A cell spanning columns starts at the mirror of its last column.
+				Array.Clear(row, 0, x);
 				for (int j = 0; j < x; j++)
-				{
-					input[i, j] = input[i, x - j - 1];
-				}
+					if (input[i, j].Cell != null)
+						row[Math.Max(0, x - j - Math.Max(1, input[i, j].ColSpan))] = input[i, j];
+				for (int j = 0; j < x; j++)
+					input[i, j] = row[j];
 			}
 		}
 
@@ -1383,7 +1388,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.Page.TablesExport
 				}
 				for (int j = 0; j < rowHeaderCount; j++)
 				{
-					input[i, rowHeaderCount + j] = temp[j];
+					input[i, position + j] = temp[j];
 				}
 			}
 		}
@@ -1396,12 +1401,16 @@ namespace GrapeCity.QuaveRen.Export.Excel.Page.TablesExport
 			columnWidths.Reverse();
 
 			var maxCount = input.GetLength(1);
+			var row = new TablixCellDescriptor[maxCount];
 			for (int i = 0; i < input.GetLength(0); i++)
 			{
+				// A cell spanning columns starts at the mirror of its last column.
+				Array.Clear(row, 0, maxCount);
 				for (int j = 0; j < maxCount; j++)
-				{
-					input[i, j] = input[i, maxCount - j - 1];
-				}
+					if (input[i, j].Cell != null)
+						row[Math.Max(0, maxCount - j - Math.Max(1, input[i, j].ColSpan))] = input[i, j];
+				for (int j = 0; j < maxCount; j++)
+					input[i, j] = row[j];
 			}
 		}
 
