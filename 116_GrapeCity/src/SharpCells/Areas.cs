@@ -37,6 +37,8 @@ namespace GrapeCity.SharpCells
 		{
 			get
 			{
+				if (areas[index - 1] is Range)
+					return (Range)areas[index - 1];
 				MSApi.Range mnativeRange = (MSApi.Range)areas[index - 1];
 				return new Range(mnativeRange);
 			}
@@ -73,6 +75,8 @@ namespace GrapeCity.SharpCells
 			{
 				get
 				{
+					if (enumerator.Current is Range)
+						return enumerator.Current;
 					return new Range((MSApi.Range)enumerator.Current);
 				}
 			}
