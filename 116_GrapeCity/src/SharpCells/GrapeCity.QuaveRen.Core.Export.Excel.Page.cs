@@ -768,12 +768,11 @@ namespace GrapeCity.SharpCells {
     }
 
     /// <summary>
-    /// Deletes every chart while enumerating the same workbook collection the deletions remove
-    /// from.
+    /// Deletes every chart, last first.
     /// </summary>
     public void Delete() {
-      foreach (object o in this)
-        ((Chart)o).Delete();
+      for (int i = Count; i >= 1; i--)
+        this[i].Delete();
     }
   }
 
@@ -839,7 +838,7 @@ namespace GrapeCity.SharpCells {
           // Substring(1), then parsed as a range; only the top-left cell's value is read. Each
           // read refreshes impl.Text from the referenced cell, so the getter also writes.
           Range r = new Range(MSApi.Range.Parse(impl.Workbook, impl.TextReference.ToString().Substring(1), GrapeCity.SharpCells.Implementation.CellReference.Cell.TopLeft));
-          impl.Text = r.Value.ToString();
+          impl.Text = System.Convert.ToString(r.Value);
         }
 
         return impl.Text; 
@@ -852,7 +851,7 @@ namespace GrapeCity.SharpCells {
         if (value is Range)
         {
           Range r = (Range)value;
-          impl.Text = r.Value.ToString();
+          impl.Text = System.Convert.ToString(r.Value);
           // The address is built absolute and external, relative to A1 of the same sheet, and
           // given a leading "=" so Formula.Parse accepts it as a formula.
           impl.TextReference = GrapeCity.SharpCells.Implementation.Formula.Parse("=" + r.Address(true, true, ReferenceStyle.A1, true, r.Worksheet.Range["A1"]), r.Worksheet.wsImpl.Workbook, r.Worksheet.wsImpl, ReferenceStyle.A1, 0, 0);
