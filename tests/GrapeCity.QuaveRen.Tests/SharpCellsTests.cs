@@ -257,5 +257,11 @@ namespace GrapeCity.QuaveRen.Tests
 
 			Assert.Equal("North", new SCWorkbook(path).Worksheets["Sales"].Range["A2"].Value);
 		}
+		/// <summary>A block whose cells differ in bold reads as undefined, not as its first cell's value.</summary>
+		public void MixedBoldOfBlockReadsUndefined()
+			Worksheet sheet = NewWorkbook().Worksheets[1];
+			sheet.Range["A1"].Font.Bold = true;
+			sheet.Range["B1"].Font.Bold = false;
+			Assert.Null(sheet.Range["A1:B1"].Font.Bold);
 	}
 }

@@ -947,13 +947,13 @@ namespace GrapeCity.SharpCells.Implementation
 			{
 				get
 				{
-					// The loop rereads the top-left cell on each pass rather than cell (i, j).
+					// The loop compares each cell (i, j) with the top-left cell.
 					BooleanWrapper source = area.ws.GetCell( area.row, area.column, true ).CellXf.Font.Bold;
 					for( int i = area.row; i < area.row + area.height; i++ )
 					{
 						for( int j = area.column; j < area.column + area.width; j++ )
 						{
-							if( source != area.ws.GetCell( area.row, area.column, true ).CellXf.Font.Bold )
+							if( source != area.ws.GetCell( i, j, true ).CellXf.Font.Bold )
 							{
 								return null;
 							}
@@ -1055,7 +1055,7 @@ namespace GrapeCity.SharpCells.Implementation
 					{
 						for( int j = area.column; j < area.column + area.width; j++ )
 						{
-							if( val != area.ws.GetCell( area.row, area.column, true ).CellXf.Font.Italic )
+							if( val != area.ws.GetCell( i, j, true ).CellXf.Font.Italic )
 							{
 								return null;
 							}
@@ -1085,7 +1085,7 @@ namespace GrapeCity.SharpCells.Implementation
 					{
 						for( int j = area.column; j < area.column + area.width; j++ )
 						{
-							if( val != area.ws.GetCell( area.row, area.column, true ).CellXf.Font.OutlineFont )
+							if( val != area.ws.GetCell( i, j, true ).CellXf.Font.OutlineFont )
 							{
 								return null;
 							}
@@ -1115,7 +1115,7 @@ namespace GrapeCity.SharpCells.Implementation
 					{
 						for( int j = area.column; j < area.column + area.width; j++ )
 						{
-							if( val != area.ws.GetCell( area.row, area.column, true ).CellXf.Font.Shadow )
+							if( val != area.ws.GetCell( i, j, true ).CellXf.Font.Shadow )
 							{
 								return null;
 							}
@@ -1176,7 +1176,7 @@ namespace GrapeCity.SharpCells.Implementation
 					{
 						for( int j = area.column; j < area.column + area.width; j++ )
 						{
-							if( val != area.ws.GetCell( area.row, area.column, true ).CellXf.Font.Strikethrough )
+							if( val != area.ws.GetCell( i, j, true ).CellXf.Font.Strikethrough )
 							{
 								return null;
 							}
@@ -1206,7 +1206,7 @@ namespace GrapeCity.SharpCells.Implementation
 					{
 						for( int j = area.column; j < area.column + area.width; j++ )
 						{
-							if( val != area.ws.GetCell( area.row, area.column, true ).CellXf.Font.Subscript )
+							if( val != area.ws.GetCell( i, j, true ).CellXf.Font.Subscript )
 							{
 								return null;
 							}
@@ -1236,7 +1236,7 @@ namespace GrapeCity.SharpCells.Implementation
 					{
 						for( int j = area.column; j < area.column + area.width; j++ )
 						{
-							if( val != area.ws.GetCell( area.row, area.column, true ).CellXf.Font.Superscript )
+							if( val != area.ws.GetCell( i, j, true ).CellXf.Font.Superscript )
 							{
 								return null;
 							}
