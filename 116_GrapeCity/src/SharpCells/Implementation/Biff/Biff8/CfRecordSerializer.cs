@@ -331,9 +331,8 @@ namespace GrapeCity.SharpCells.Implementation.Biff.Biff8
 			UInt16 fdata = br.ReadUInt16();
 			fc.Interior.Pattern = (Pattern)( ( fdata & 0xFC00 ) >> 10 );
 			Int16 cdata2 = br.ReadInt16();
-			// The pattern color is kept as the raw 7-bit value, while the background color goes
-			// through TransformIndexFromBiff.
-			fc.Interior.PatternColorIndex = cdata2 & 127;
+			// Both the pattern color and the background color go through TransformIndexFromBiff.
+			fc.Interior.PatternColorIndex = Colors.TransformIndexFromBiff( cdata2 & 127 );
 			fc.Interior.ColorIndex = (byte)Colors.TransformIndexFromBiff( ( cdata2 & 0x3F80 ) >> 7 );
 		}
 
