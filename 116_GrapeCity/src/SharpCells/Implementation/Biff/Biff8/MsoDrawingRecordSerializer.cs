@@ -12,6 +12,7 @@ namespace GrapeCity.SharpCells.Implementation.Biff.Biff8
         private const uint flipVertFlag = 0x80;
         private static readonly ushort[] containers = new ushort[] { 0xf000, 0xf002, 0xf003, 0xf005 };
         private const int unitsPerPoint = 0x319c;
+        [ThreadStatic]
         private static bool shouldAdd;
 
         public MsoDrawingRecordSerializer() : base(RecordId.MsoDrawing)
@@ -32,7 +33,7 @@ namespace GrapeCity.SharpCells.Implementation.Biff.Biff8
         private static void WriteDrawingOptions(BinaryWriter bw, int n, int index)
         {
             uint value = (uint) n;
-            value |= ((uint) index) << 9;
+            value |= ((uint) index) << 10;
             bw.Write(value);
         }
 
@@ -290,6 +291,10 @@ namespace GrapeCity.SharpCells.Implementation.Biff.Biff8
                 size -= 8;
                 if (IsContainer(id))
                 {
+                    if (id == 0xf002)
+                    {
+                        shouldAdd = false;
+                    }
                     ReadContainer(br, sheet, ref size);
                 }
                 else if (id == 0xf004)
