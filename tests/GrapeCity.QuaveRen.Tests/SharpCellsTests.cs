@@ -263,5 +263,14 @@ namespace GrapeCity.QuaveRen.Tests
 			sheet.Range["A1"].Font.Bold = true;
 			sheet.Range["B1"].Font.Bold = false;
 			Assert.Null(sheet.Range["A1:B1"].Font.Bold);
+		/// <summary>A cell with only an up diagonal keeps its line style and colour.</summary>
+		public void UpDiagonalBorderIsReadBack()
+			var diagonal = book.Worksheets[1].Range["B2"].Borders[BordersIndex.DiagonalUp];
+			diagonal.LineStyle = SCBorderLineStyle.Dashed;
+			diagonal.Color = Color.Red;
+			string path = Save(book, "diagonal.xls");
+			var read = new SCWorkbook(path).Worksheets[1].Range["B2"].Borders[BordersIndex.DiagonalUp];
+			Assert.Equal(SCBorderLineStyle.Dashed, read.LineStyle);
+			Assert.Equal(Color.Red.ToArgb(), read.Color.ToArgb());
 	}
 }

@@ -233,11 +233,12 @@ namespace GrapeCity.SharpCells.Implementation.Biff.Biff8
 
 		private uint Borders2(IXf xf)
 		{
+			BordersIndex diagonal = xf.Borders.GetLineStyle(BordersIndex.DiagonalDown) != BorderLineStyle.None ? BordersIndex.DiagonalDown : BordersIndex.DiagonalUp;
+			bool hasDiagonal = diagonal == BordersIndex.DiagonalDown ? hasDiagonalDown : hasDiagonalUp;
 			int rv = 0 | ((Colors.ExtendedTransformIndexToBiff(xf.Borders.GetColorIndex(BordersIndex.EdgeTop), hasTop) & 0x7F))
 				| ((Colors.ExtendedTransformIndexToBiff(xf.Borders.GetColorIndex(BordersIndex.EdgeBottom), hasBottom) & 0x7F) << 7)
-				| ((Colors.ExtendedTransformIndexToBiff(xf.Borders.GetColorIndex(BordersIndex.DiagonalDown), hasDiagonalDown) & 0x7F) << 14)
-				| ((Colors.ExtendedTransformIndexToBiff(xf.Borders.GetColorIndex(BordersIndex.DiagonalUp), hasDiagonalUp) & 0x7F) << 14)
-					| (int)(xf.Borders.GetLineStyle(BordersIndex.DiagonalDown)) << 21;
+				| ((Colors.ExtendedTransformIndexToBiff(xf.Borders.GetColorIndex(diagonal), hasDiagonal) & 0x7F) << 14)
+					| (int)(xf.Borders.GetLineStyle(diagonal)) << 21;
 
 			uint pat = (uint)xf.Interior.Pattern;
 			// When a fill color is set but there is no pattern, a solid pattern is written so that
