@@ -25,7 +25,7 @@ namespace GrapeCity.SharpCells.Implementation.Biff
 			switch (sheet.Type)
 			{
 				case SheetType.Worksheet:
-					type ^= 2;
+					type = 0;
 					break;
 				case SheetType.Excel4MacroSheet:
 					type ^= 1;
@@ -33,7 +33,6 @@ namespace GrapeCity.SharpCells.Implementation.Biff
 				default:
 					break;
 			}
-			manager.BinaryWriter.Write(type);
 
 			byte visibility = 0;
 			switch (sheet.Visible)
@@ -48,6 +47,7 @@ namespace GrapeCity.SharpCells.Implementation.Biff
 					break;
 			}
 			manager.BinaryWriter.Write(visibility);
+			manager.BinaryWriter.Write(type);
 
 			Utility.WriteN1UnicodeString(manager.BinaryWriter, sheet.CodeName);
 		}
