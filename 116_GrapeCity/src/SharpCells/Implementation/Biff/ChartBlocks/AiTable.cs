@@ -91,7 +91,7 @@ namespace GrapeCity.SharpCells.Implementation.Biff.ChartBlocks
 
 			// A SeriesText record is written only when the name differs from the default, for
 			// example "Series3" when Index is 2.
-			if(index ==0 && series.Name.ToString() != string.Format(CultureInfo.InvariantCulture, "Series{0}", series.Index + 1))
+			if(index ==0 && series.Name != null && series.Name.ToString() != string.Format(CultureInfo.InvariantCulture, "Series{0}", series.Index + 1))
 			{
 				if(series.NameReference==null)
 				{
@@ -158,7 +158,7 @@ namespace GrapeCity.SharpCells.Implementation.Biff.ChartBlocks
 			byte linkId = br.ReadByte();
 			byte refType = br.ReadByte();
 			br.ReadInt16();//unused
-			br.ReadInt32();
+			br.ReadInt16();
 			ushort length = br.ReadUInt16();//length
 			FormulaFormatter formatter = new FormulaFormatter();
 			SerializationManager m_sm = SerializationManager.GetManager( FileFormat.WorkbookNormal, br.BaseStream );
