@@ -161,12 +161,12 @@ namespace GrapeCity.SharpCells.Implementation.Biff.ChartBlocks
 					LineFormatProcessor.ReadItem( axis.MinorGridlines.Border, br );
 					break;
 				case 3:
-					// Value and type 0 axes read into the walls border here, while writing takes
+					// Series and type 0 axes read into the walls border here, and writing takes
 					// the value axis line from the floor.
-					if( axis.Type == AxisType.Value || axis.Type == 0 )
+					if( axis.Type == AxisType.SeriesAxis || axis.Type == 0 )
 					{
 						LineFormatProcessor.ReadItem( axis.Chart.Walls.Border, br );
-					}else if( axis.Type == AxisType.SeriesAxis )
+					}else if( axis.Type == AxisType.Value )
 					{
 						LineFormatProcessor.ReadItem( axis.Chart.Floor.Border, br );
 					}	
