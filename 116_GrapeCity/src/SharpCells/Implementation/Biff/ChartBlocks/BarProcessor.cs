@@ -96,9 +96,9 @@ namespace GrapeCity.SharpCells.Implementation.Biff.ChartBlocks
 			{
 				chart.Overlap = br.ReadInt16();
 				chart.GapWidth = br.ReadInt16();
-				// The value is matched against the flags as written, so a value with the shadow
-				// bit set (8 or more) leaves the chart type unchanged.
-				switch (br.ReadInt16())
+				// The shadow bit (8) is masked off before the value is matched against the type
+				// flags.
+				switch (br.ReadInt16() & 7)
 				{
 					case 0:
 						chart.ChartType = ChartType.ColumnClustered;
