@@ -16,6 +16,7 @@ namespace GrapeCity.SharpCells.Implementation.Biff.ChartBlocks
 			bw.Write((ushort)0);
 			switch (trendline.Type)
 			{
+				case TrendlineType.Linear:
 				case TrendlineType.Polynomial:
 					bw.Write((byte)Biff8Records.SerAuxTrend.TrendType.Polynomial);
 					break;
@@ -32,8 +33,9 @@ namespace GrapeCity.SharpCells.Implementation.Biff.ChartBlocks
 					bw.Write((byte)Biff8Records.SerAuxTrend.TrendType.MovingAvg);
 					break;
 			}
-			// The order is written as one byte, so values above 255 wrap.
-			bw.Write((byte)trendline.Order);
+			// The order is written as one byte, so values above 255 wrap; a linear trendline is a
+			// polynomial of order 1.
+			bw.Write((byte)(trendline.Type == TrendlineType.Linear ? 1 : trendline.Order));
 			if (!trendline.InterceptIsAuto && !double.IsNaN(trendline.Intercept))
 			{
 				bw.Write((double)trendline.Intercept);
@@ -59,17 +61,16 @@ namespace GrapeCity.SharpCells.Implementation.Biff.ChartBlocks
 			{
 				bw.Write((byte)0);
 			}
-			// The forward and backward periods are written with their own widths; ReadItem reads
-			// them back as 8-byte values.
-			bw.Write(trendline.Forward);
-			bw.Write(trendline.Backward);
+			// The forward and backward periods are 8-byte floating-point values.
+			bw.Write((double)trendline.Forward);
+			bw.Write((double)trendline.Backward);
 			// Patches the length word reserved after the record id.
 			trendlineLabel.WriteInt16(bw);
 		}
 
 		/// <summary>
-		/// Types not matched below read as Linear. Nothing is written for Linear, so that byte is
-		/// missing on write.
+		/// Types not matched below read as Linear. Linear is written as a polynomial of order 1
+		/// and read back as Linear.
 		/// </summary>
 		public static void ReadItem(Series series, int seriesParent, BinaryReader br)
 		{
@@ -97,11 +98,13 @@ namespace GrapeCity.SharpCells.Implementation.Biff.ChartBlocks
 					break;
 			}
 			byte order = br.ReadByte();
+			if (type == TrendlineType.Polynomial && order < 2)
+				type = TrendlineType.Linear;
 			double intercept = br.ReadDouble();
 			bool DisplayEquation = br.ReadByte() == 0 ? false : true;
 			bool DisplayRSquared = br.ReadByte() == 0 ? false : true;
-			long forward = br.ReadInt64();
-			long backward = br.ReadInt64();
+			long forward = (long)br.ReadDouble();
+			long backward = (long)br.ReadDouble();
 			IBorders oldBorder = series.Border;
 			// SerParent is one-based, so parent 1 means index 0. Out-of-range parents drop the
 			// trendline.
