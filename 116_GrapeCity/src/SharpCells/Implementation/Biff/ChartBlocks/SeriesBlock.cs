@@ -31,8 +31,8 @@ namespace GrapeCity.SharpCells.Implementation.Biff.ChartBlocks
 		{
 			int seriesParent = 0;
 			RecordId rid = RecordId.Unrecognized;
-			// Loops until the End record. Records not handled here are skipped without consuming
-			// their bodies.
+			// Loops until the End record. Records not handled here are skipped along with their
+			// bodies and any Begin/End group that follows them.
 			while (rid != RecordId.End)
 			{
 				rid = (RecordId)br.ReadUInt16();
@@ -54,6 +54,10 @@ namespace GrapeCity.SharpCells.Implementation.Biff.ChartBlocks
 						if (rid == RecordId.SerAuxTrend)
 						{
 							SerAuxTrendProcessor.ReadItem(series, seriesParent, br);
+						}
+						else if (rid != RecordId.End)
+						{
+							UnknownBlock.Read(br);
 						}
 						break;
 				}
@@ -132,8 +136,8 @@ namespace GrapeCity.SharpCells.Implementation.Biff.ChartBlocks
 			{
 				xn = ((Series)series).XValuesNumbers.Count;
 
-				// Only the first X value sets the data type, so the list must not be empty.
-				if (((Series)series).XValuesNumbers[0].GetType() == typeof(string))
+				// Only the first X value sets the data type; an empty list keeps the numeric type.
+				if (((Series)series).XValuesNumbers.Count > 0 && ((Series)series).XValuesNumbers[0].GetType() == typeof(string))
 				{
 					dt = 3;
 				}
