@@ -166,7 +166,10 @@ namespace GrapeCity.SharpCells.Implementation.Biff.ChartBlocks
 					switch(info.LinkedTo)
 					{
 						case 1:
-							chart.ChartTitle.font = chart.Workbook.FontTable[info.FontX];
+							if(info.FontX != 65535)
+							{
+								chart.ChartTitle.font = chart.Workbook.FontTable[info.FontX];
+							}
 							chart.HasTitle = true;
 							chart.ChartTitle.border = info.Border;
 							chart.ChartTitle.interior = info.Interior;
@@ -181,7 +184,10 @@ namespace GrapeCity.SharpCells.Implementation.Biff.ChartBlocks
 							break;
 						case 2:
 							chart.Axes(AxisType.Value).HasTitle = true;
-							chart.Axes(AxisType.Value).AxisTitle.font = chart.Workbook.FontTable[info.FontX];
+							if(info.FontX != 65535)
+							{
+								chart.Axes(AxisType.Value).AxisTitle.font = chart.Workbook.FontTable[info.FontX];
+							}
 							chart.Axes(AxisType.Value).AxisTitle.border = info.Border;
 							chart.Axes(AxisType.Value).AxisTitle.interior = info.Interior;
 							chart.Axes(AxisType.Value).AxisTitle.Text = info.Text;
@@ -191,7 +197,8 @@ namespace GrapeCity.SharpCells.Implementation.Biff.ChartBlocks
 							break;
 						case 3:
 							chart.Axes(AxisType.Category).HasTitle = true;
-							success = false;
+							// No FontX record read (65535) leaves the font as it was.
+							success = info.FontX == 65535;
 							// On an IndexOutOfRangeException the font index is lowered one step at
 							// a time until the lookup succeeds. At index 0 the exception is
 							// rethrown. For example, with index 9 and a font table of 7 entries,
@@ -225,7 +232,10 @@ namespace GrapeCity.SharpCells.Implementation.Biff.ChartBlocks
 							break;
 						case 7:
 							chart.Axes(AxisType.SeriesAxis).HasTitle = true;
-							chart.Axes(AxisType.SeriesAxis).AxisTitle.font = chart.Workbook.FontTable[info.FontX];
+							if(info.FontX != 65535)
+							{
+								chart.Axes(AxisType.SeriesAxis).AxisTitle.font = chart.Workbook.FontTable[info.FontX];
+							}
 							chart.Axes(AxisType.SeriesAxis).AxisTitle.border = info.Border;
 							chart.Axes(AxisType.SeriesAxis).AxisTitle.interior = info.Interior;
 							chart.Axes(AxisType.SeriesAxis).AxisTitle.Text = info.Text;
