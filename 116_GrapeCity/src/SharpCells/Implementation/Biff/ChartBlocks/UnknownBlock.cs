@@ -33,6 +33,7 @@ namespace GrapeCity.SharpCells.Implementation.Biff.ChartBlocks
 					{
 						ushort len1 = br.ReadUInt16();
 						br.ReadBytes(len1);
+						br.BaseStream.Position -= 4 + len1;
 						ReadBlockContents(br);
 					}
 					else
