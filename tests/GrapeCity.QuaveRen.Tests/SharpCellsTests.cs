@@ -272,5 +272,19 @@ namespace GrapeCity.QuaveRen.Tests
 			var read = new SCWorkbook(path).Worksheets[1].Range["B2"].Borders[BordersIndex.DiagonalUp];
 			Assert.Equal(SCBorderLineStyle.Dashed, read.LineStyle);
 			Assert.Equal(Color.Red.ToArgb(), read.Color.ToArgb());
+
+		/// <summary>Page numbers and other field codes of a footer are read back as written.</summary>
+		[Fact]
+		public void FooterFieldCodesAreReadBack()
+		{
+			SCWorkbook book = NewWorkbook();
+			book.Worksheets[1].PageSetup.CenterFooter = "Page &P of &N";
+			book.Worksheets[1].PageSetup.RightHeader = "&D";
+			string path = Save(book, "footer.xls");
+
+			var read = new SCWorkbook(path).Worksheets[1].PageSetup;
+			Assert.Equal("Page &P of &N", read.CenterFooter);
+			Assert.Equal("&D", read.RightHeader);
+		}
 	}
 }

@@ -38,7 +38,7 @@ namespace GrapeCity.SharpCells.Implementation.Biff
 
 		/// <summary>
 		/// Splits text on the &amp;L, &amp;C and &amp;R markers into the left, centre and right
-		/// parts. Other &amp;-codes are dropped together with the character after the ampersand.
+		/// parts. Other &amp;-codes are kept as written in the current part.
 		/// Text before the first marker is discarded, because pos starts as a space.
 		/// </summary>
 		void ParseString(string footer, out string c, out string l, out string r)
@@ -74,6 +74,13 @@ namespace GrapeCity.SharpCells.Implementation.Biff
 							pos = 'r';
 							continue;
 						default:
+							if(ch != -1)
+							{
+								string code = "&" + ((char) ch).ToString();
+								if(pos == 'c') c += code;
+								else if(pos == 'l') l += code;
+								else if(pos == 'r') r += code;
+							}
 							continue;
 					}
 
