@@ -195,12 +195,13 @@ namespace GrapeCity.SharpCells.Implementation.Biff
 
         /// <summary>
         /// When parsedState is set, tokens are parsed up to formulaSize bytes. If that throws an
-        /// ApplicationException, the stream is not rewound, so the raw read that follows starts
-        /// wherever the parse stopped.
+        /// ApplicationException, the stream is rewound to where the formula began before the raw
+        /// read that follows.
         /// </summary>
         public Formula Read(SerializationManager manager, WorkbookData workbook, int formulaSize, int fullSize, bool parsedState)
         {
             BinaryReader br = manager.BinaryReader;
+            long start = br.BaseStream.Position;
             if (parsedState)
             {
                 // If next byte indicates BOOL/ERR value - it is NOT a formula.
@@ -220,6 +221,7 @@ namespace GrapeCity.SharpCells.Implementation.Biff
                     //Some formula exception.
                     // Possibly value cell with some style or something else, which is treated as fomulaCell
                 {
+                    br.BaseStream.Seek(start, SeekOrigin.Begin);
                 }
             }
 
