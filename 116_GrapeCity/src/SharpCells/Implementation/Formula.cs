@@ -188,11 +188,8 @@ namespace GrapeCity.SharpCells.Implementation
 		private int ToStream(Stream stream, int biffVersion)
 		{
 			SerializationManager m = SerializationManager.GetManager(biffVersion, stream);
-			long before = m.BinaryWriter.BaseStream.Position;
-			m.FormulaFormatter.Write(m, this);
-			// Returns only the number of bytes written by this call, measured from the stream
-			// position at the start.
-			return (int) (m.BinaryWriter.BaseStream.Position - before);
+			// Returns the length of the tokens; the data after them is not part of it.
+			return m.FormulaFormatter.Write(m, this);
 		}
 
 		private static FormulaImplementation Unparse(Formula formula, int biffVersion)

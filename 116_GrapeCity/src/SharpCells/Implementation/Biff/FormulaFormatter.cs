@@ -16,18 +16,46 @@ namespace GrapeCity.SharpCells.Implementation.Biff
         const char charEnter = '\n';
 
         #region Writing
-        public void Write(SerializationManager manager, Formula formula)
+        /// <summary>
+        /// Writes the tokens, then the data that array constants and MemArea tokens keep after
+        /// them; returns the length of the tokens alone, the formula length of the record.
+        /// </summary>
+        public int Write(SerializationManager manager, Formula formula)
         {
             if (formula.IsParsed)
-                WriteParsedFormula(manager, formula);
-            else
-                WriteUnparsedFormula(manager, formula);
+                return WriteParsedFormula(manager, formula);
+            WriteUnparsedFormula(manager, formula);
+            return formula.Data.FormulaLength;
         }
 
-        void WriteParsedFormula(SerializationManager manager, Formula formula)
+        int WriteParsedFormula(SerializationManager manager, Formula formula)
         {
 			FormulaSerializationContext context = new FormulaSerializationContext();
+            long start = manager.BinaryWriter.BaseStream.Position;
             WriteTokens(manager, context, formula.Tokens);
+            int length = (int)(manager.BinaryWriter.BaseStream.Position - start);
+            WritePostData(manager, formula.Tokens);
+            return length;
+        }
+
+        /// <summary>
+        /// Post data goes in the order of the tokens in the stream, the order reading takes it in.
+        /// </summary>
+        void WritePostData(SerializationManager manager, IList tokens)
+        {
+            foreach (Token token in tokens)
+                if (token is IfOperatorToken)
+                {
+                    WritePostData(manager, ((IfOperatorToken)token).TrueTokens);
+                    WritePostData(manager, ((IfOperatorToken)token).FalseTokens);
+                }
+                else if (token is ChooseOperatorToken)
+                {
+                    foreach (IList option in ((ChooseOperatorToken)token).TokensArrays)
+                        WritePostData(manager, option);
+                }
+                else if (token is ArrayToken || token is MemAreaToken)
+                    ((PostDataFormulaTokenSerializer)manager.GetFormulaTokenSerializer(token.Id)).WritePostData(manager.BinaryWriter, token);
         }
         void WriteUnparsedFormula(SerializationManager manager, Formula formula)
         {

@@ -41,7 +41,7 @@ namespace GrapeCity.SharpCells.Implementation.Biff
             long posFormulaLength = bw.BaseStream.Position;
             bw.Write((short)0);
 
-            manager.FormulaFormatter.Write(manager, cell.FormulaInternal);
+            int formulaLength = manager.FormulaFormatter.Write(manager, cell.FormulaInternal);
 
             // End of formula.
             long posEnd = bw.BaseStream.Position;
@@ -52,12 +52,8 @@ namespace GrapeCity.SharpCells.Implementation.Biff
 
             // Write formula length.
             bw.BaseStream.Seek(posFormulaLength, SeekOrigin.Begin);
-            // A parsed formula gets the number of bytes actually written. Raw data keeps its
-            // stored formula length, because the bytes written can include trailing data.
-            if (cell.FormulaInternal.IsParsed)
-                bw.Write((short)(posEnd - posFormulaLength - 2));
-            else
-                bw.Write((short)(cell.FormulaInternal.Data.FormulaLength));
+            // The formula length leaves out the data written after the tokens.
+            bw.Write((short)formulaLength);
 
             // Go to end of record data.
             bw.BaseStream.Seek(posEnd, SeekOrigin.Begin);

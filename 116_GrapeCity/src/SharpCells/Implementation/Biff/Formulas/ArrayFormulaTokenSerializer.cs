@@ -19,7 +19,6 @@ namespace GrapeCity.SharpCells.Implementation.Biff.Formulas
             // Four reserved bytes, skipped when reading.
             byte[] empty = new byte[4];
             bw.Write(empty);
-            WritePostData(bw, at);
         }
 
         public override Token Read(SerializationManager manager, FormulaSerializationContext context, FormulaTokenId id)
