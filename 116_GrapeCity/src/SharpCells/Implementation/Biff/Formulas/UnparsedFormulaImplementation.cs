@@ -87,6 +87,7 @@ namespace GrapeCity.SharpCells.Implementation.Biff.Formulas
 						tokenProcessors.Add( new AreaTokenProcessor( formulaData.Data, fs.CurrentPosition + 1) );
 						break;
 					case FormulaTokenId.Ref3d:
+					case FormulaTokenId.Ref3dV:
 					case FormulaTokenId.Ref3dA:
 						Ref3dTokenProcessor r3d = new Ref3dTokenProcessor( formulaData.Data, fs.CurrentPosition + 1 );
 						// The sheet is resolved once here, so later ChangeSheet3d and
