@@ -16,10 +16,10 @@ namespace GrapeCity.SharpCells.Implementation.Biff
 			WorksheetContext rc=(WorksheetContext)context;
 			BinaryReader binaryReader=manager.BinaryReader;
 			binaryReader.ReadInt16();
-			// Row and column are read as signed shorts here, unlike MulRk, so indexes above 32767
-			// would become negative.
-			int rw=binaryReader.ReadInt16();
-			int col=binaryReader.ReadInt16();
+			// Row and column are read as unsigned shorts here, as in MulRk, so indexes above 32767
+			// stay positive.
+			int rw=(int)binaryReader.ReadUInt16();
+			int col=(int)binaryReader.ReadUInt16();
 			int xf =(int)binaryReader.ReadUInt16();
 			double rkValue = Utility.RkToDouble(binaryReader.ReadInt32());
 			Cell cell=rc.Worksheet.GetCell(rw, col);
