@@ -286,5 +286,22 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.Equal("Page &P of &N", read.CenterFooter);
 			Assert.Equal("&D", read.RightHeader);
 		}
+
+		/// <summary>A sheet's paper size, orientation and zoom are read back as saved.</summary>
+		[Fact]
+		public void PageSetupIsReadBack()
+		{
+			SCWorkbook book = NewWorkbook();
+			var setup = book.Worksheets[1].PageSetup;
+			setup.PaperSize = GrapeCity.SharpCells.PaperSize.Letter;
+			setup.PageOrientation = PageOrientation.Landscape;
+			setup.Zoom = 75;
+			string path = Save(book, "setup.xls");
+
+			var read = new SCWorkbook(path).Worksheets[1].PageSetup;
+			Assert.Equal(GrapeCity.SharpCells.PaperSize.Letter, read.PaperSize);
+			Assert.Equal(PageOrientation.Landscape, read.PageOrientation);
+			Assert.Equal(75, read.Zoom);
+		}
 	}
 }

@@ -84,9 +84,9 @@ namespace GrapeCity.SharpCells.Implementation.Biff
 			PageSetupData pSetup=cs.Sheet.PageSetup;
 			ushort grBit=0x0000;
 
-			if(cs.Sheet.Type==SheetType.Worksheet)
+			if(pSetup.NoPls)
 			{
-				// The NoPls flag is set for every worksheet, so on read those sheets get the fixed
+				// The NoPls flag is set only when the sheet has it, so on read only those sheets get the fixed
 				// printer values.
 				grBit|=0x0004;/*NoPls*/
 			}
