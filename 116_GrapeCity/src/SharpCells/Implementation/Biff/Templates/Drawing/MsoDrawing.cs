@@ -11,7 +11,8 @@ namespace GrapeCity.SharpCells.Implementation.Biff.Templates.Drawing
     internal class MsoDrawing
     {
         private static ushort[] containers = new ushort[] { 0xF000, 0xF002, 0xF003, 0xF005 };
-        private static bool shouldAdd = false;
+        [ThreadStatic]
+        private static bool shouldAdd;
         /// <summary>
         /// Writes four zero Int32 values, so the group shape's coordinate box runs from 0,0 to 0,0.
         /// </summary>
@@ -191,17 +192,19 @@ namespace GrapeCity.SharpCells.Implementation.Biff.Templates.Drawing
                 WriteOption(bw, 0x01FF, 0x00000000);
             }
 
-            // For shapes that are not images, start stays 0, and this back-patch writes over the
-            // first 4 bytes of the stream.
+            // For shapes that are not images, start stays 0, and no length is back-patched.
             long position = bw.BaseStream.Position;
 
             ls = position - start - 4;
 
-            bw.BaseStream.Position = start;
+            if (shape.ShapeType == ShapeType.Image)
+            {
+                bw.BaseStream.Position = start;
 
-            bw.Write((uint)ls);
+                bw.Write((uint)ls);
 
-            bw.BaseStream.Position = position;
+                bw.BaseStream.Position = position;
+            }
 
             WriteClientAnchor(bw, shape);
         }
@@ -339,15 +342,20 @@ namespace GrapeCity.SharpCells.Implementation.Biff.Templates.Drawing
 
                 if (IsContainer(type))
                 {
+                    // A sheet's drawing starts with its 0xF002 container, whose first 0xF004 (the
+                    // group shape) is skipped.
+                    if (type == 0xF002)
+                    {
+                        shouldAdd = false;
+                    }
                     ReadContainer(br, sheet, ref totalSize);
                 }
                 else
                 {
                     if (type == 0xF004)
                     {
-                        // shouldAdd is static and is never reset here, so it keeps its state
-                        // across sheets and calls. The first 0xF004 seen in the process (the group
-                        // shape) is skipped.
+                        // shouldAdd is kept per thread and is reset at each sheet's 0xF002
+                        // container. The first 0xF004 seen in each sheet (the group shape) is skipped.
                         if (shouldAdd)
                         {
                             CheckLength(length, totalSize);
