@@ -70,9 +70,9 @@ namespace GrapeCity.SharpCells.Implementation.Biff.Templates.Drawing
 		{
 			if (context.UniqueImages.Count > 0)
 			{
-				// The instance field of the image store header holds the image count ORed with
-				// version 15.
-				WriteCommonHeader(bw, 15 | context.UniqueImages.Count, 61441, 0);
+				// The instance field of the image store header holds the image count, shifted above
+				// the version bits, ORed with version 15.
+				WriteCommonHeader(bw, 15 | (context.UniqueImages.Count << 4), 61441, 0);
 				Label label = new Label(bw.BaseStream.Position - 4);
 				for (int i = 0; i < context.UniqueImages.Count; i++)
 				{
