@@ -662,7 +662,7 @@ namespace GrapeCity.SharpCells.Implementation.Biff.Templates
                 reference.Cell1 = new CellReference.Cell(container.Column, this.Row);
                 reference.Cell2 = new CellReference.Cell(container.Column + dcol - 1, this.Row + Height - 1);
 
-                if (cell.Row >= container.Row + container.Row)
+                if (cell.Row >= container.Row + container.Height)
                 {
                     cell.Formula.ShiftReferences(container.Height - area.Height, ShiftDirection.Right);
                     if (cell.Formula.ContainsSheet3d(this.Worksheet.ExternalSheet))
