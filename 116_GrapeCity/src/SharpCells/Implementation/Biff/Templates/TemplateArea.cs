@@ -197,14 +197,16 @@ namespace GrapeCity.SharpCells.Implementation.Biff.Templates
 
         /// <summary>
         /// Besides its direct strings, this adds strings nested two or more levels deep whose
-        /// ancestor, reached by walking up ParentIndex, has the level sub-area's data source name.
+        /// ancestor, reached by walking up ParentIndex, has the data source name of those direct strings.
         /// </summary>
         private void AddMasterDetailInfoToLevelSubArea(System.Collections.Hashtable levelInfo, TemplateArea levelSubArea)
         {
+            string childSourceName = null;
             foreach (System.Collections.DictionaryEntry de in levelInfo)
             {
                 foreach (TemplateString ts in (System.Collections.ArrayList)de.Value)
                 {
+                    childSourceName = ts.DataSource.Name;
                     levelSubArea.Add(ts);
                 }
             }
@@ -225,7 +227,7 @@ namespace GrapeCity.SharpCells.Implementation.Biff.Templates
                         {
                             barDs = this.context.DataSource[barDs.ParentIndex];
                         }
-                        if (barDs.Name == levelSubArea.DataSource.Name)
+                        if (barDs.Name == childSourceName)
                         {
                             foreach (System.Collections.DictionaryEntry barBarLevelInfoDe in barBarLevelInfo)
                             {
