@@ -265,7 +265,7 @@ namespace GrapeCity.SharpCells.Implementation.Biff.Templates
 			else
 			{
 				this.DataSource = (RandomAccessDataSource)context.DataSource[GrapeCity.SharpCells.Templates.DataSource.Default];
-				this.ColumnNameIndex = this.DataSource.GetColumnIndex(tagSpecifiers[0]);
+				this.ColumnNameIndex = this.DataSource != null ? this.DataSource.GetColumnIndex(tagSpecifiers[0]) : -1;
 
 				if (this.ColumnNameIndex != -1)
 				{
@@ -312,6 +312,7 @@ namespace GrapeCity.SharpCells.Implementation.Biff.Templates
 							sr.Read();
 						}
 					}
+					sr.Read();
 				}
 				else
 				{
