@@ -307,8 +307,8 @@ namespace GrapeCity.SharpCells.Implementation.Biff
 		private static bool Is30BitInteger(double d)
 		{
 			int num = (int)d;
-			// The top two bits must be clear, so only 0 to 2^30-1 pass; negatives are rejected.
-			if ((num & 0xC0000000u) == 0)
+			// The top three bits must be clear, so only 0 to 2^29-1 pass; negatives are rejected.
+			if ((num & 0xE0000000u) == 0)
 			{
 				return (double)num == d;
 			}
