@@ -697,12 +697,11 @@ namespace GrapeCity.SharpCells.Implementation
 				}
 				set
 				{
-					// This writes straight into the array held by the shared entry, not through
-					// the table. Other cells that use the same entry see the change as well.
-					BorderWeight[] weights = xf.impl.BorderWeights;
+					// Each border entry goes through the table, so other cells that use the same
+					// entry keep their weights.
 					for ( int i = 0; i < 8; i++ )
 					{
-						weights[ i ] = value;
+						xf.impl = xf.table.SetBorderWeight( xf.impl, (BordersIndex)i, value );
 					}
 				}
 			}
