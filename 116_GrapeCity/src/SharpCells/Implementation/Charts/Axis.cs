@@ -137,10 +137,10 @@ namespace GrapeCity.SharpCells.Implementation.Charts
 		bool maximumScaleIsAuto = true;
 		double minimumScale;
 		/// <summary>
-		/// Unlike the other Auto flags this one starts false, so the minimum scale counts as fixed
-		/// at 0 until set.
+		/// Like the other Auto flags this one starts true, so the minimum scale is automatic
+		/// until set.
 		/// </summary>
-		bool minimumScaleIsAuto;
+		bool minimumScaleIsAuto = true;
 		Gridlines minorGridlines;
 		TickMark minorTickMark;
 		double minorUnit;
