@@ -335,6 +335,7 @@ namespace GrapeCity.SharpCells.Implementation.Charts
 						// still 0, so points exploded by hand keep their value.
 						if (chartType == GrapeCity.SharpCells.ChartType.Pie3DExploded || chartType == GrapeCity.SharpCells.ChartType.DoughnutExploded || chartType == GrapeCity.SharpCells.ChartType.PieExploded)
 						{
+							if (seriesCollection != null)
 							foreach (Series s in seriesCollection)
 								s.Explosion = 50;
 						}
@@ -353,6 +354,7 @@ namespace GrapeCity.SharpCells.Implementation.Charts
 						break;
 
 					case GrapeCity.SharpCells.ChartType.XYScatterLinesNoMarkers:
+						if (seriesCollection != null)
 						foreach (Series s in seriesCollection)
 							s.MarkerStyle = GrapeCity.SharpCells.Common.MarkerStyle.None;
 						break;
@@ -360,6 +362,7 @@ namespace GrapeCity.SharpCells.Implementation.Charts
 					case GrapeCity.SharpCells.ChartType.Line:
 					case GrapeCity.SharpCells.ChartType.LineStacked:
 					case GrapeCity.SharpCells.ChartType.LineStacked100:
+						if (seriesCollection != null)
 						foreach (Series s in seriesCollection)
 							s.MarkerStyle = GrapeCity.SharpCells.Common.MarkerStyle.None;
 						break;
@@ -367,6 +370,7 @@ namespace GrapeCity.SharpCells.Implementation.Charts
 					case GrapeCity.SharpCells.ChartType.XYScatterSmoothNoMarkers:
 						// Smooth lines without markers need both settings on every series, so they
 						// are set together in one pass.
+						if (seriesCollection != null)
 						foreach (Series s in seriesCollection) {
 							s.MarkerStyle = GrapeCity.SharpCells.Common.MarkerStyle.None;
 							s.Smooth = true;
@@ -376,6 +380,7 @@ namespace GrapeCity.SharpCells.Implementation.Charts
 					case GrapeCity.SharpCells.ChartType.XYScatter:
 						// Plain scatter shows markers only. Each series' connecting line is hidden
 						// through its border style.
+						if (seriesCollection != null)
 						foreach (Series s in seriesCollection)
 							s.Border.LineStyle = BorderLineStyle.None;
 						break;
@@ -388,6 +393,7 @@ namespace GrapeCity.SharpCells.Implementation.Charts
 
 					case GrapeCity.SharpCells.ChartType.Bubble3DEffect:
 						bubbleScale = 100;
+						if (seriesCollection != null)
 						foreach (Series s in seriesCollection)
 							s.Has3DEffect = true;
 						break;
@@ -448,6 +454,7 @@ namespace GrapeCity.SharpCells.Implementation.Charts
 		{
 			if (Axes(AxisType.SeriesAxis) == null)
 				Axes().NewAxis(AxisType.SeriesAxis, AxisGroup.Primary);
+			if (seriesCollection != null)
 			foreach (Series s in seriesCollection)
 				s.BarShape = barShape;
 		}
@@ -1856,7 +1863,7 @@ namespace GrapeCity.SharpCells.Implementation.Charts
 		}
 
 		/// <summary>
-		/// Setting this property replaces the values with an empty list and rebuilds the points to
+		/// Setting this property replaces the values with the given list and rebuilds the points to
 		/// match it.
 		/// </summary>
 		public ArrayList ValuesNumbers
@@ -1867,7 +1874,7 @@ namespace GrapeCity.SharpCells.Implementation.Charts
 			}
 			set
 			{
-				valuesNumber = new System.Collections.ArrayList();
+				valuesNumber = value != null ? value : new System.Collections.ArrayList();
 				points= new Points(valuesNumber, workbook, this);
 			}
 		}
