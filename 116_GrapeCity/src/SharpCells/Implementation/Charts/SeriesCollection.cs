@@ -35,6 +35,7 @@ namespace GrapeCity.SharpCells.Implementation.Charts
 		{
 			Series s = new Series(source as ArrayList, workbook, this);
 			series.Add(s);
+			if (s.Name != null) names[s.Name] = s;
 		}
 
 		internal void Delete(Series series)
@@ -46,6 +47,7 @@ namespace GrapeCity.SharpCells.Implementation.Charts
 		internal void Add(Series series)
 		{
 			this.series.Add(series);
+			if (series.Name != null) names[series.Name] = series;
 		}
 
 		public Series this[int n]
@@ -68,7 +70,9 @@ namespace GrapeCity.SharpCells.Implementation.Charts
 		{
 			Series s=new Series(workbook, this);
 			
-			s.Name=string.Format(System.Globalization.CultureInfo.CurrentCulture, "Series{0}", series.Count+1);
+			int n = series.Count+1;
+			while (names.ContainsKey(string.Format(System.Globalization.CultureInfo.CurrentCulture, "Series{0}", n))) n++;
+			s.Name=string.Format(System.Globalization.CultureInfo.CurrentCulture, "Series{0}", n);
 
 			series.Add(s);
 			names.Add(s.Name, s);
