@@ -124,7 +124,7 @@ namespace GrapeCity.SharpCells.Implementation
 			ExternalSheet sheet = workbook.ExternalData.GetExternalSheet(updated.Name);
 			if (sheet != null)
 			{
-				impl.Insert3d(deleted, shift, false, sheet);
+				impl.Delete3d(deleted, shift, sheet);
 			}
 		}
 
