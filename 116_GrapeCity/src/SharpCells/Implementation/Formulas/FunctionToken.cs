@@ -92,7 +92,7 @@ namespace GrapeCity.SharpCells.Implementation.Formulas
 			if ( ExcelFunctionNumber == ExcelFunctionNumber.ErrorType )
 				name = "ERROR.TYPE";
 			else
-				name = Enum.GetName( typeof( ExcelFunctionNumber ), ExcelFunctionNumber ).ToUpper( culture );
+				name = Enum.GetName( typeof( ExcelFunctionNumber ), ExcelFunctionNumber ).ToUpperInvariant();
 			return name;
 		}
 	}
