@@ -303,5 +303,28 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.Equal(PageOrientation.Landscape, read.PageOrientation);
 			Assert.Equal(75, read.Zoom);
 		}
+		/// <summary>Operators of equal precedence are grouped left to right, as another reader evaluates them.</summary>
+		public void RepeatedSubtractionIsGroupedLeftToRight()
+			book.Worksheets[1].Name = "Calc";
+			book.Worksheets[1].Range["A1"].Formula = "=10-4-3";
+			string path = Save(book, "calc.xls");
+			IWorkbook read;
+			using (Stream file = File.OpenRead(path))
+				read = WorkbookFactory.Create(file);
+			ICell a1 = read.GetSheet("Calc").GetRow(0).GetCell(0);
+			Assert.Equal(3.0, read.GetCreationHelper().CreateFormulaEvaluator().Evaluate(a1).NumberValue);
+		/// <summary>A formula over whole rows given by their numbers is a reference, not a number.</summary>
+		public void WholeRowReferenceInFormulaIsReference()
+			Worksheet sheet = book.Worksheets[1];
+			sheet.Name = "Rows";
+			sheet.Range["A2"].Value = 1.0;
+			sheet.Range["C3"].Value = 2.0;
+			sheet.Range["A5"].Formula = "=SUM(2:3)";
+			string path = Save(book, "rows.xls");
+			IWorkbook read;
+			using (Stream file = File.OpenRead(path))
+				read = WorkbookFactory.Create(file);
+			ICell a5 = read.GetSheet("Rows").GetRow(4).GetCell(0);
+			Assert.Equal(3.0, read.GetCreationHelper().CreateFormulaEvaluator().Evaluate(a5).NumberValue);
 	}
 }

@@ -575,7 +575,7 @@ namespace GrapeCity.SharpCells.Implementation.Formulas.Parsing
 		private void ProcessFloat( string operand, StringCollection preSpaces )
 		{
 			Token	floatOperand	= new NumToken(
-				Convert.ToDouble( operand, context.Workbook.CultureInfo ) );
+				Convert.ToDouble( operand, CultureInfo.InvariantCulture ) );
 			floatOperand.PreWhitespaces = preSpaces;
 			tokens.Add( floatOperand );
 		}
@@ -749,15 +749,17 @@ namespace GrapeCity.SharpCells.Implementation.Formulas.Parsing
 
 		/// <summary>
 		/// Shunting-yard step: pops and emits every stacked operator whose Precedence value is
-		/// lower than the new one, so a lower number binds tighter. Equal values stay stacked, so
-		/// operators of equal precedence are emitted right to left.
+		/// lower than the new one, so a lower number binds tighter. Equal values are also emitted
+		/// unless the new operator is a prefix one, so operators of equal precedence are emitted
+		/// left to right.
 		/// </summary>
 		private void AddOperator( Operator op )
 		{
 			while( operators.Count > 0 )
 			{
 				Operator	oldOp	= (Operator)operators.Pop();
-				if( oldOp.Precedence < op.Precedence )
+				if( oldOp.Precedence < op.Precedence
+					|| ( oldOp.Precedence == op.Precedence && op.Type != OperatorType.Prefix ) )
 				{
 					Token	newToken = oldOp.CreateToken();
 					newToken.PreWhitespaces = oldOp.PreWhitespaces;
@@ -847,10 +849,10 @@ namespace GrapeCity.SharpCells.Implementation.Formulas.Parsing
 		/// The pattern ends at a bare 'e' because operand reading stops at '+' or '-', so "1e-5"
 		/// first arrives here as "1e" and must be completed by FixFloatOperand.
 		/// </summary>
-		private static Regex	isFloatCandidate = new Regex(@"^(\d+|\d*\.\d+|\d+.\d*)e$",
+		private static Regex	isFloatCandidate = new Regex(@"^(\d+|\d*\.\d+|\d+\.\d*)e$",
 													RegexOptions.IgnoreCase
                                                     | RegexOptions.Compiled);
-		private	static Regex	isFloat			= new Regex( @"^(\d*\.\d+|\d+.\d*)(e(\+|-)?\d+)?$",
+		private	static Regex	isFloat			= new Regex( @"^(\d*\.\d+|\d+\.\d*)(e(\+|-)?\d+)?$",
 													RegexOptions.IgnoreCase
                                                     | RegexOptions.Compiled);
 		/// <summary>
@@ -947,8 +949,8 @@ namespace GrapeCity.SharpCells.Implementation.Formulas.Parsing
 
 			static RCRefUtil()
 			{
-				isRCRefCandidate = new Regex(@".*((R\d{1,5}|R\[[\-+]?\d{1,5}\])?(C\d{1,3}|C\[[-+]?\d{1,3}\])?)?$",
-					RegexOptions.Compiled);
+				isRCRefCandidate = new Regex(@"^R(\d{1,5}|\[[\-+]?\d{1,5}\])?C(\d{1,3}|\[[-+]?\d{1,3}\])?$",
+					RegexOptions.IgnoreCase | RegexOptions.Compiled);
 			}
 
 			public override bool IsReference(string part)
