@@ -326,5 +326,19 @@ namespace GrapeCity.QuaveRen.Tests
 				read = WorkbookFactory.Create(file);
 			ICell a5 = read.GetSheet("Rows").GetRow(4).GetCell(0);
 			Assert.Equal(3.0, read.GetCreationHelper().CreateFormulaEvaluator().Evaluate(a5).NumberValue);
+		/// <summary>A file whose first sheet is hidden and a later one visible opens.</summary>
+		[Fact]
+		public void FileWithHiddenFirstSheetOpens()
+		{
+			string path = Path.Combine(folder, "hidden.xls");
+			NPOI.HSSF.UserModel.HSSFWorkbook written = new NPOI.HSSF.UserModel.HSSFWorkbook();
+			written.CreateSheet("Data").CreateRow(0).CreateCell(0).SetCellValue("hidden");
+			written.CreateSheet("Report").CreateRow(0).CreateCell(0).SetCellValue("shown");
+			written.SetActiveSheet(1);
+			written.SetSelectedTab(1);
+			written.SetSheetHidden(0, SheetState.Hidden);
+			using (Stream file = File.Create(path))
+				written.Write(file);
+			Assert.Equal("shown", new SCWorkbook(path).Worksheets["Report"].Range["A1"].Value);
 	}
 }

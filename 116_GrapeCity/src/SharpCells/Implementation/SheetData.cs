@@ -105,7 +105,8 @@ namespace GrapeCity.SharpCells.Implementation
 			}
 		}
 
-		SheetVisibility visible = SheetVisibility.SheetVisible;
+		// Set directly when a file is read, where a hidden sheet may come before the visible ones.
+		internal SheetVisibility visible = SheetVisibility.SheetVisible;
 		internal SheetVisibility Visible
 		{
 			get
@@ -114,14 +115,14 @@ namespace GrapeCity.SharpCells.Implementation
 			}
 			set
 			{
-				// Hiding is allowed only while some sheet in the workbook, this one included, is
+				// Hiding is allowed only while some other sheet in the workbook is
 				// still visible; otherwise it throws.
 				bool check = false;
 				if (value != SheetVisibility.SheetVisible)
 				{
 					foreach (SheetData sd in Workbook.Sheets)
 					{
-						if(sd.Visible == SheetVisibility.SheetVisible)
+						if(sd != this && sd.Visible == SheetVisibility.SheetVisible)
 						{
 							check = true;
 						}

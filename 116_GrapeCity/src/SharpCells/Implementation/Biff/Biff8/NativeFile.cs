@@ -124,13 +124,13 @@ namespace GrapeCity.SharpCells.Implementation.Biff.Biff8
             dt.Name = name;
             // Values 1 and 2 map to hidden and very hidden; any other byte is treated as visible.
             if ( visibility == 1 ) {
-                dt.Visible = SheetVisibility.SheetHidden;
+                dt.visible = SheetVisibility.SheetHidden;
             }
             else if ( visibility == 2 ) {
-                dt.Visible = SheetVisibility.SheetVeryHidden;
+                dt.visible = SheetVisibility.SheetVeryHidden;
             }
             else {
-                dt.Visible = SheetVisibility.SheetVisible;
+                dt.visible = SheetVisibility.SheetVisible;
             }
             tempContext.SheetPositions.Add( dt.CodeName, pos );
         }
