@@ -60,8 +60,11 @@ namespace GrapeCity.SharpCells.Implementation
 		/// </summary>
 		private void Redefine(string name)
 		{
+			StyleData normal = this["Normal"];
+			if (normal == (StyleData)names[name])
+				return;
 			Remove(name);
-			Create(name, this["Normal"]);
+			Create(name, normal);
 		}
 
 		/// <summary>Create a new user defined style</summary>
