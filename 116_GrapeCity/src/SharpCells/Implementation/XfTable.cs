@@ -192,9 +192,11 @@ namespace GrapeCity.SharpCells.Implementation
         {
             lock (_sync)
             {
-                // The index is removed without reindexing, so later entries keep their old Index
-                // values.
-                table.RemoveAt(styleXfData.Index);
+                // Later entries shift down by one, so their Index values are rewritten.
+                int index = styleXfData.Index;
+                table.RemoveAt(index);
+                for (int iPos = index; iPos < this.table.Count; ++iPos)
+                    ((XfData)table[iPos]).Index = iPos;
             }
         }
 
@@ -1086,7 +1088,7 @@ namespace GrapeCity.SharpCells.Implementation
                     this.MergeCells == other.MergeCells &&
                     this.NumberFormat.Equals(other.NumberFormat) &&
                     this.Orientation == other.Orientation &&
-                    this.Parent.Equals(other.Parent) &&
+                    object.Equals(this.Parent, other.Parent) &&
                     this.Protection == other.Protection &&
                     this.ShrinkToFit == other.ShrinkToFit &&
                     this.UsedAttrib == other.UsedAttrib &&
@@ -1174,9 +1176,9 @@ namespace GrapeCity.SharpCells.Implementation
                 xf.BorderLineStyles = (BorderLineStyle[])BorderLineStyles.Clone();
                 xf.BorderWeights = (BorderWeight[])BorderWeights.Clone();
                 xf.Count = 0;
-                // The clone keeps the cached hash. Property setters that call InvalidateHash clear
-                // it when the clone is later changed through them.
-                xf.isHashCodeValid = isHashCodeValid;
+                // The clone does not keep the cached hash, because its public fields may be
+                // changed directly without calling InvalidateHash.
+                xf.isHashCodeValid = false;
                 xf.hashCode = hashCode;
                 return xf;
             }
