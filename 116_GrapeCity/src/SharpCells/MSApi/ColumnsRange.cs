@@ -113,7 +113,7 @@ namespace GrapeCity.SharpCells.MSApi
 
         public override int Count
         {
-            get { return WorksheetLimits.MaxRowNumber; }
+            get { return Width * Height; }
         }
 
         /// <summary>

@@ -54,7 +54,7 @@ namespace GrapeCity.SharpCells.MSApi
 		{
 			get
 			{
-                return WorksheetLimits.MaxColumnNumber;
+                return Width * Height;
 			}
 		}
 
