@@ -29,10 +29,9 @@ namespace GrapeCity.SharpCells.MSApi
 				{
 					WorksheetData wsData = (WorksheetData)data;
 
-					// Removes the break only from the sheet its location belongs to, even though
-					// Add put the same object on every worksheet.
-					if (wsData.HPageBreaks.Contains(hPageBreak.impl) &&
-						wsData == hPageBreak.Location.Worksheet)
+					// Removes the break from every worksheet that holds it, since Add put the
+					// same object on every worksheet.
+					if (wsData.HPageBreaks.Contains(hPageBreak.impl))
 						wsData.HPageBreaks.Remove(hPageBreak.impl);
 				}
 			}

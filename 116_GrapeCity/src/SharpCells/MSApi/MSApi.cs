@@ -1116,8 +1116,8 @@ namespace GrapeCity.SharpCells.MSApi
 		}
 
 		/// <summary>
-		/// Removes the break from every worksheet that holds it and is the worksheet the wrapper
-		/// refers to.
+		/// Removes the break from every worksheet that holds it, since Add put the same object on
+		/// every worksheet.
 		/// </summary>
 		public void Remove(VPageBreak vPageBreak)
 		{
@@ -1126,7 +1126,7 @@ namespace GrapeCity.SharpCells.MSApi
 				if (sheet is GrapeCity.SharpCells.Implementation.WorksheetData)
 				{
 					WSE.WorksheetData ws = (WSE.WorksheetData)sheet;
-					if (ws.VPageBreaks.Contains(vPageBreak.impl) && vPageBreak.Location.Worksheet == ws)
+					if (ws.VPageBreaks.Contains(vPageBreak.impl))
 					{
 						ws.VPageBreaks.Remove(vPageBreak.impl);
 					}
