@@ -1190,7 +1190,7 @@ namespace GrapeCity.SharpCells.MSApi
 		{
 			WSE.WorksheetData ws = null;
 
-			GrapeCity.SharpCells.Implementation.VPageBreak vpb = new GrapeCity.SharpCells.Implementation.VPageBreak(location.Row);
+			GrapeCity.SharpCells.Implementation.VPageBreak vpb = new GrapeCity.SharpCells.Implementation.VPageBreak(location.Column);
 			foreach (GrapeCity.SharpCells.Implementation.SheetData sheet in _sheets)
 			{
 				if (sheet is GrapeCity.SharpCells.Implementation.WorksheetData)
