@@ -103,16 +103,15 @@ namespace GrapeCity.SharpCells.MSApi
 		}
 
 		/// <summary>
-		/// Compares stored values by reference against the passed object; since the indexers hand
-		/// out new wrappers, a wrapper obtained from them does not equal the stored implementation
-		/// value.
+		/// Compares stored keys against the passed wrapper's name, since the indexers hand out new
+		/// wrappers over the stored implementation values.
 		/// </summary>
 		public override int IndexOf(Name name)
 		{
 			int index = 0;
 			foreach (DictionaryEntry de in names)
 			{
-				if (de.Value == name)
+				if (name != null && string.Equals(de.Key as string, name.TheName))
 				{
 					return index;
 				}
