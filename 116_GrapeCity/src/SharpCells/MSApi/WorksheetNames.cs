@@ -105,7 +105,8 @@ namespace GrapeCity.SharpCells.MSApi
 			int index = 0;
 			foreach (DictionaryEntry entry in this)
 			{
-				if (entry.Value == name)
+				Name tmp = entry.Value as Name;
+				if (tmp == name || (tmp != null && name != null && tmp.TheName == name.TheName && tmp.SheetName == name.SheetName))
 				{
 					return index;
 				}
