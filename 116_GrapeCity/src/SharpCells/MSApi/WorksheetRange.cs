@@ -124,7 +124,8 @@ namespace GrapeCity.SharpCells.MSApi
           // row.
           this.columnEnumerator = ((SortedList<int, Cell>) this.rowEnumerator.Current).Values.GetEnumerator();
           this.columnEnumerator.Reset();
-          return this.columnEnumerator.MoveNext();
+          if (this.columnEnumerator.MoveNext())
+            return true;
         }
         // Once the current row is used up, rows whose cell lists are empty are skipped until a row
         // yields a cell.
