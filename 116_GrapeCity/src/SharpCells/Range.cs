@@ -519,9 +519,10 @@ namespace GrapeCity.QuaveRen.Core.Export.Excel.Page.Internal
                 }
                 else if (value is System.Collections.ICollection)
                 {
-                    // A plain collection replaces the cached values but leaves any earlier formula
-                    // in place, so a later read rebuilds the values from that formula.
+                    // A plain collection replaces the cached values and drops any earlier formula,
+                    // so a later read returns these values.
                     System.Collections.ICollection enumerable = (System.Collections.ICollection)value;
+                    this.series.sizeFormula = null;
                     this.series.BubbleSizeValues = new System.Collections.ArrayList();
                     foreach (object item in enumerable)
                     {
