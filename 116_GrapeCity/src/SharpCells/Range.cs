@@ -685,6 +685,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Excel.Page.Internal
                 else if (value is System.Collections.ICollection)
                 {
                     System.Collections.ICollection enumerable = (System.Collections.ICollection)value;
+                    this.series.valuesFormula = null;
                     this.series.ValuesNumbers = new System.Collections.ArrayList();
                     foreach (object item in enumerable)
                     {
@@ -726,6 +727,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Excel.Page.Internal
                 else if (value is System.Collections.ICollection)
                 {
                     System.Collections.ICollection enumerable = (System.Collections.ICollection)value;
+                    this.series.xValuesFormula = null;
                     this.series.XValuesNumbers = new System.Collections.ArrayList();
                     foreach (object item in enumerable)
                     {

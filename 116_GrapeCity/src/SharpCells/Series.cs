@@ -54,8 +54,8 @@ namespace GrapeCity.SharpCells
 			set
 			{
 				// A Range stores both a snapshot of its cell values and an absolute A1 reference
-				// formula. Other collections replace only the values, and any types other than
-				// these are ignored.
+				// formula. Other collections replace the values and drop any reference, and any
+				// types other than these are ignored.
 				if (value is Range)
 				{
 					Range range = (value as Range);
@@ -69,12 +69,12 @@ namespace GrapeCity.SharpCells
 				}
 				else if (value is ICollection)
 				{
-					// The reference is not cleared here, so a later read refreshes from the old
-					// range and overwrites these values.
+					// The reference is cleared here, so a later read returns these values.
 					ICollection collection = (value as ICollection);
 					impl.BubbleSizeValues = new ArrayList();
 					foreach (object item in collection)
 						impl.BubbleSizeValues.Add(item);
+					impl.BubbleReference = null;
 				}
 			}
 		}
@@ -176,9 +176,9 @@ namespace GrapeCity.SharpCells
 				}
 				else
 				{
-					// The name reference is left as it is, so a later get replaces this text with
-					// the referenced cell's value.
+					// The name reference is cleared, so a later get returns this text.
 					impl.Name = value.ToString();
+					impl.NameReference = null;
 				}
 			}
 		}
@@ -233,6 +233,7 @@ namespace GrapeCity.SharpCells
 					impl.ValuesNumbers = new ArrayList();
 					foreach (object item in collection)
 						impl.ValuesNumbers.Add(item);
+					impl.ValuesReference = null;
 				}
 			}
 		}
@@ -268,6 +269,7 @@ namespace GrapeCity.SharpCells
 					impl.XValuesNumbers = new ArrayList();
 					foreach (object item in collection)
 						impl.XValuesNumbers.Add(item);
+					impl.XValuesReference = null;
 				}
 			}
 		}
