@@ -18,10 +18,12 @@ namespace GrapeCity.SharpCells.Templates
         // Methods
         public DataSourceCollection()
         {
+            this.items = this.InnerList;
         }
 
         public void Remove(string name)
         {
+            name = name.ToLower(CultureInfo.InvariantCulture);
             object ds = this.itemNames[name];
             this.itemNames.Remove(name);
             this.items.Remove(ds);
