@@ -10,15 +10,19 @@ namespace GrapeCity.SharpCells.Templates
     internal class DataSourceFactory
     {
         /// <summary>
-        /// Checks run in order and the first match wins. DataTable is matched by exact type, so
-        /// subclasses fall through to the later checks. A null data throws NullReferenceException.
+        /// Checks run in order and the first match wins. DataTable and its subclasses are matched
+        /// first, and a DataView is read as a table. A null data throws NullReferenceException.
         /// </summary>
         public static DataSource Create(string name, object data)
         {
             Type dataType = data.GetType();
-            if (typeof(DataTable) == dataType)
+            if (typeof(DataTable).IsAssignableFrom(dataType))
             {
                 return new DataTableSource(data);
+            }
+            if (data is DataView)
+            {
+                return new DataTableSource(((DataView)data).ToTable());
             }
             if (IsIList(dataType))
             {
