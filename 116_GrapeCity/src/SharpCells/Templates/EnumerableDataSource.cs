@@ -27,7 +27,7 @@ namespace GrapeCity.SharpCells.Templates
                 first = i.Current;
 
             // Get all of the properties of this object
-            this.properties = first.GetType().GetProperties();
+            this.properties = first == null ? new PropertyInfo[0] : first.GetType().GetProperties();
 
             // Setup column names collection
             for (int i = 0; i < properties.Length; ++i)
