@@ -23,7 +23,7 @@ namespace GrapeCity.SharpCells.Templates
 
             foreach (string[] var in data)
             {
-                this.ColumnTypes[i] = var[1].GetType();
+                this.ColumnTypes[i] = var[1] == null ? typeof(object) : var[1].GetType();
                 i++;
             }
         }

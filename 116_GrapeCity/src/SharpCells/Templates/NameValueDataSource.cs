@@ -20,7 +20,7 @@ namespace GrapeCity.SharpCells.Templates
                 this.ColumnNames.Add(k.ToString());
 
             for (int i = 0; i < this.ColumnTypes.Length; i++)
-                this.ColumnTypes[i] = source[this.ColumnNames[i]].GetType();
+                this.ColumnTypes[i] = source[this.ColumnNames[i]] == null ? typeof(object) : source[this.ColumnNames[i]].GetType();
         }
 
         public override object GetValue(object row, int columnIndex)
