@@ -18,7 +18,7 @@ namespace GrapeCity.SharpCells.Templates
             if (this.ParentIndex != -1)
             {
                 // Recurses up the ParentIndex chain. A column name already present from a parent
-                // makes the Add below throw.
+                // is overridden by this source's value below.
                 dict = new Hashtable(((RandomAccessDataSource)dsc[this.ParentIndex]).GetColumnValues(dsc));
             }
             else
@@ -27,7 +27,7 @@ namespace GrapeCity.SharpCells.Templates
             }
 
             for (int i = 0; i < this.columnNames.Count; i++)
-                dict.Add(this.ColumnNames[i], this.GetValue(this[this.CurrentRow], i));
+                dict[this.ColumnNames[i]] = this.GetValue(this[this.CurrentRow], i);
 
             return dict;
         }
