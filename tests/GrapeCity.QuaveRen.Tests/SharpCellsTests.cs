@@ -257,21 +257,6 @@ namespace GrapeCity.QuaveRen.Tests
 
 			Assert.Equal("North", new SCWorkbook(path).Worksheets["Sales"].Range["A2"].Value);
 		}
-		/// <summary>A block whose cells differ in bold reads as undefined, not as its first cell's value.</summary>
-		public void MixedBoldOfBlockReadsUndefined()
-			Worksheet sheet = NewWorkbook().Worksheets[1];
-			sheet.Range["A1"].Font.Bold = true;
-			sheet.Range["B1"].Font.Bold = false;
-			Assert.Null(sheet.Range["A1:B1"].Font.Bold);
-		/// <summary>A cell with only an up diagonal keeps its line style and colour.</summary>
-		public void UpDiagonalBorderIsReadBack()
-			var diagonal = book.Worksheets[1].Range["B2"].Borders[BordersIndex.DiagonalUp];
-			diagonal.LineStyle = SCBorderLineStyle.Dashed;
-			diagonal.Color = Color.Red;
-			string path = Save(book, "diagonal.xls");
-			var read = new SCWorkbook(path).Worksheets[1].Range["B2"].Borders[BordersIndex.DiagonalUp];
-			Assert.Equal(SCBorderLineStyle.Dashed, read.LineStyle);
-			Assert.Equal(Color.Red.ToArgb(), read.Color.ToArgb());
 
 		/// <summary>Page numbers and other field codes of a footer are read back as written.</summary>
 		[Fact]
@@ -303,29 +288,68 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.Equal(PageOrientation.Landscape, read.PageOrientation);
 			Assert.Equal(75, read.Zoom);
 		}
+
+		/// <summary>A cell with only an up diagonal keeps its line style and colour.</summary>
+		[Fact]
+		public void UpDiagonalBorderIsReadBack()
+		{
+			SCWorkbook book = NewWorkbook();
+			var diagonal = book.Worksheets[1].Range["B2"].Borders[BordersIndex.DiagonalUp];
+			diagonal.LineStyle = SCBorderLineStyle.Dashed;
+			diagonal.Color = Color.Red;
+			string path = Save(book, "diagonal.xls");
+
+			var read = new SCWorkbook(path).Worksheets[1].Range["B2"].Borders[BordersIndex.DiagonalUp];
+			Assert.Equal(SCBorderLineStyle.Dashed, read.LineStyle);
+			Assert.Equal(Color.Red.ToArgb(), read.Color.ToArgb());
+		}
+
+		/// <summary>A block whose cells differ in bold reads as undefined, not as its first cell's value.</summary>
+		[Fact]
+		public void MixedBoldOfBlockReadsUndefined()
+		{
+			Worksheet sheet = NewWorkbook().Worksheets[1];
+			sheet.Range["A1"].Font.Bold = true;
+			sheet.Range["B1"].Font.Bold = false;
+
+			Assert.Null(sheet.Range["A1:B1"].Font.Bold);
+		}
+
 		/// <summary>Operators of equal precedence are grouped left to right, as another reader evaluates them.</summary>
+		[Fact]
 		public void RepeatedSubtractionIsGroupedLeftToRight()
+		{
+			SCWorkbook book = NewWorkbook();
 			book.Worksheets[1].Name = "Calc";
 			book.Worksheets[1].Range["A1"].Formula = "=10-4-3";
 			string path = Save(book, "calc.xls");
+
 			IWorkbook read;
 			using (Stream file = File.OpenRead(path))
 				read = WorkbookFactory.Create(file);
 			ICell a1 = read.GetSheet("Calc").GetRow(0).GetCell(0);
 			Assert.Equal(3.0, read.GetCreationHelper().CreateFormulaEvaluator().Evaluate(a1).NumberValue);
+		}
+
 		/// <summary>A formula over whole rows given by their numbers is a reference, not a number.</summary>
+		[Fact]
 		public void WholeRowReferenceInFormulaIsReference()
+		{
+			SCWorkbook book = NewWorkbook();
 			Worksheet sheet = book.Worksheets[1];
 			sheet.Name = "Rows";
 			sheet.Range["A2"].Value = 1.0;
 			sheet.Range["C3"].Value = 2.0;
 			sheet.Range["A5"].Formula = "=SUM(2:3)";
 			string path = Save(book, "rows.xls");
+
 			IWorkbook read;
 			using (Stream file = File.OpenRead(path))
 				read = WorkbookFactory.Create(file);
 			ICell a5 = read.GetSheet("Rows").GetRow(4).GetCell(0);
 			Assert.Equal(3.0, read.GetCreationHelper().CreateFormulaEvaluator().Evaluate(a5).NumberValue);
+		}
+
 		/// <summary>A file whose first sheet is hidden and a later one visible opens.</summary>
 		[Fact]
 		public void FileWithHiddenFirstSheetOpens()
@@ -339,6 +363,28 @@ namespace GrapeCity.QuaveRen.Tests
 			written.SetSheetHidden(0, SheetState.Hidden);
 			using (Stream file = File.Create(path))
 				written.Write(file);
+
 			Assert.Equal("shown", new SCWorkbook(path).Worksheets["Report"].Range["A1"].Value);
+		}
+
+		/// <summary>A tag sorted descending orders the filled rows by its column, largest first.</summary>
+		[Fact]
+		public void TemplateRowsSortDescendingByTheTagsColumn()
+		{
+			SCWorkbook template = NewWorkbook();
+			Worksheet sheet = template.Worksheets[1];
+			sheet.Name = "Report";
+			sheet.Range["A1"].Value = "%%Sales.Region";
+			sheet.Range["B1"].Value = "%%Sales.Amount,sort(0;desc)";
+
+			string outputPath = FillTemplate(Save(template, "template.xls"), Sales());
+
+			Worksheet filled = new SCWorkbook(outputPath).Worksheets["Report"];
+			Assert.Equal("North", filled.Range["A1"].Value);
+			Assert.Equal(1250.5, filled.Range["B1"].Value);
+			Assert.Equal("East", filled.Range["A2"].Value);
+			Assert.Equal("South", filled.Range["A3"].Value);
+			Assert.Equal(-3.0, filled.Range["B3"].Value);
+		}
 	}
 }

@@ -136,6 +136,7 @@ namespace GrapeCity.SharpCells.Templates
 					if (colIndex < 0)
 					{
 						dir = false;
+						colIndex = -colIndex;
 					}
 
 					var itemx = this.source.GetValue(col, colIndex);
@@ -178,6 +179,7 @@ namespace GrapeCity.SharpCells.Templates
 					if (colIndex < 0)
 					{
 						dir = false;
+						colIndex = -colIndex;
 					}
 
 					var itemx = this.source.GetValue(rowx, colIndex);
