@@ -128,7 +128,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page
 							// The content id must match how the HTML refers to the resource.
 							// Absolute URIs are turned into a path relative to the main page's
 							// URI; relative URIs are used as they are.
-							ContentId = otherStream.Uri.IsAbsoluteUri ? otherStream.Uri.MakeRelativeUri(mainStream.Uri).ToString() : otherStream.Uri.ToString()
+							ContentId = otherStream.Uri.IsAbsoluteUri ? mainStream.Uri.MakeRelativeUri(otherStream.Uri).ToString() : otherStream.Uri.ToString()
 						};
 						mail.LinkedResources.Add(linkedResource);
 					}
