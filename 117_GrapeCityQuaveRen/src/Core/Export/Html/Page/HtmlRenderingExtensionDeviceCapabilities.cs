@@ -36,10 +36,10 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page
 		/// </summary>
 		public void SetPageInfo(IReport report, bool paginated, HtmlSettings settings, bool isMailMessageMode)
 		{
-			_supportedFeatures.Add(Features.CssPageBreak, new DeviceCapabilities(settings != null));
-			_supportedFeatures.Add(Features.RotatedElements, new DeviceCapabilities(true));
-			_supportedFeatures.Add(Features.EllipseElement, new DeviceCapabilities(true));
-			_supportedFeatures.Add(Features.TocPages, new DeviceCapabilities(!isMailMessageMode && (settings?.PreviewSettings.WebViewer ?? false)));
+			_supportedFeatures[Features.CssPageBreak] = new DeviceCapabilities(settings != null);
+			_supportedFeatures[Features.RotatedElements] = new DeviceCapabilities(true);
+			_supportedFeatures[Features.EllipseElement] = new DeviceCapabilities(true);
+			_supportedFeatures[Features.TocPages] = new DeviceCapabilities(!isMailMessageMode && (settings?.PreviewSettings.WebViewer ?? false));
 			if (!paginated || settings == null || isMailMessageMode)
 			{
 				_supportedFeatures.Remove(Features.Page);
@@ -53,7 +53,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page
 
 
 
-			_supportedFeatures.Add(Features.Page, new DeviceCapabilities(true, limits));
+			_supportedFeatures[Features.Page] = new DeviceCapabilities(true, limits);
 		}
 
 		public DeviceCapabilities this[Features feature]
