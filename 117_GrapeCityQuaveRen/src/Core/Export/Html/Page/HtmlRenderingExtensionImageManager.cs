@@ -247,8 +247,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page
         }
 
         /// <summary>
-        /// Unlike the other path, a cache hit returns the key rather than the stored src, while a
-        /// miss returns the src itself.
+        /// A cache hit returns the stored src, while a miss stores and returns the new src.
         /// </summary>
         public string GetImageSrc(ImageInfo drawImage, SizeF imageSize, IPageRenderingContext context)
         {
@@ -256,7 +255,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page
             drawImage.Stream.Position = 0;
             if (_images.Contains(imageName))
             {
-                return imageName;
+                return (string)_images[imageName];
             }
 
             if (!context.MainContext.IsMailMessageMode)
