@@ -24,6 +24,11 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page
             get { return _context; }
         }
 
+        IHtmlRenderingExtensionContextInternal IPageRenderingContext.MainContext
+        {
+            get { return _context; }
+        }
+
         private readonly StreamWrapper _head;
         private readonly StreamWrapper _body;
         private readonly RenderingExtensionContext _context;
