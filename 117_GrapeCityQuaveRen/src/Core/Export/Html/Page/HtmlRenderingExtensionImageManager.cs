@@ -117,7 +117,11 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page
             // and the size then comes from the layout area rather than the decoded picture.
             if (string.IsNullOrEmpty(imageMimeType) || imageMimeType == MimeTypeSvg)
             {
-                var imageRenderer = context.MainContext.GetImageRenderer(layoutArea);
+                var imageRenderer = layoutArea == null ? null : context.MainContext.GetImageRenderer(layoutArea);
+                if (imageRenderer == null)
+                {
+                    return string.Empty;
+                }
                 imageMimeType = HtmlUtils.GetMimeType(context);
                 var imageInfo = imageRenderer.RenderBackground(layoutArea, imageMimeType, new SizeF(96, 96));
                 drawImage = imageInfo.Stream;

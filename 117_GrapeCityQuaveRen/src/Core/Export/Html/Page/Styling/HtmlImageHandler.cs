@@ -117,7 +117,11 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page.Styling
             // read.
             if (string.IsNullOrEmpty(mimeType) || mimeType == MimeTypeSvg)
             { // Svg image can't be rendered to HTml
-                var renderer = context.MainContext.GetImageRenderer(layoutArea);
+                var renderer = layoutArea == null ? null : context.MainContext.GetImageRenderer(layoutArea);
+                if (renderer == null)
+                {
+                    return string.Empty;
+                }
                 mimeType = HtmlStyleHelper.GetContentMimeType(context);
                 var renderedImage = renderer.RenderBackground(layoutArea, mimeType, new SizeF(96, 96));
                 stream = renderedImage.Stream;
@@ -240,8 +244,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page.Styling
         }
 
         /// <summary>
-        /// Unlike the key-based lookups, this returns the cached key on a repeat hit but the data
-        /// URI or src on first registration.
+        /// Returns the data URI or src both on first registration and on a repeat hit.
         /// </summary>
         public string GetImageSrc(ImageInfo drawImage, SizeF imageSize, IPageContext context)
         {
@@ -249,7 +252,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page.Styling
             drawImage.Stream.Position = 0;
             if (_imageSources.Contains(key))
             {
-                return key;
+                return _imageSources[key] as string;
             }
 
             if (!context.MainContext.IsMailMessageMode && (context.MainContext.HtmlSettings == null || (context.MainContext.HtmlSettings.EmbedImages && !context.MainContext.HtmlSettings.MhtOutput)))
