@@ -212,5 +212,28 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.Equal("GrapeCity.Documents.OpenType.LicenseException: Invalid license key.", e.GetType().FullName + ": " + e.Message);
 			Assert.Throws<ArgumentNullException>(() => new Export.Svg.Page.SvgRenderingExtension().Render(null, new MemoryStreamProvider(), null, null));
 		}
+		public void HtmlExportImportsAStyleSheetAtAnAbsoluteAddressFromAPageAtARelativeOne()
+			using (var report = new PageReport(new StringReader(PageReportRunTests.Rdlx)))
+			{
+				report.ConfigurationProvider = new PageReportRunTests.HostConfiguration();
+				report.ResourceLocator = new PageReportRunTests.MemoryLocator();
+				Assert.Throws<System.ComponentModel.LicenseException>(() => report.Document.Render(new Export.Html.Page.HtmlRenderingExtension(), new MemoryStreamProvider()));
+				var run = (IReport)typeof(Document.PageDocument).GetMethod("GetRenderableReport", BindingFlags.NonPublic | BindingFlags.Instance,
+					null, new[] { typeof(bool), typeof(bool) }, null).Invoke(report.Document, new object[] { false, false });
+				var streams = new ResourcesOnAServerStreams();
+				new Export.Html.Page.HtmlRenderingExtension().Render(run, streams, new NameValueCollection());
+				var html = Encoding.UTF8.GetString(((MemoryStream)streams.GetPrimaryStream().OpenStream()).ToArray());
+				Assert.False(streams.GetPrimaryStream().Uri.IsAbsoluteUri);
+				var css = Assert.Single(streams.GetSecondaryStreams());
+				Assert.True(css.Uri.IsAbsoluteUri);
+				Assert.Contains("@import \"" + css.Uri + "\"", html);
+			}
+		// The pages stay in memory under relative names; every other stream gets an absolute address on a server.
+		private sealed class ResourcesOnAServerStreams : MemoryStreamProvider
+			protected override Uri GetStreamUri(string extension)
+			{
+				var uri = base.GetStreamUri(extension);
+				return extension.TrimStart('.') == "html" ? uri : new Uri("http://cdn.example.com/" + uri.OriginalString);
+			}
 	}
 }

@@ -89,7 +89,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page.Styling
             // output folder as a whole.
             if (PageUri.IsAbsoluteUri)
                 return PageUri.MakeRelativeUri(toUri).ToString();
-            return !toUri.IsAbsoluteUri ? toUri.ToString() : PageUri.ToString();
+            return toUri.ToString();
         }
         internal void WriteStyleImport(System.Uri uri)
         {
