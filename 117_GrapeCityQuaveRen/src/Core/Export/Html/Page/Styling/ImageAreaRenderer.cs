@@ -57,7 +57,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page.Styling
 				// A chart on an HtmlPage set to stream output gets only the wrapper element,
 				// bookmarks and links here; no image is rendered, and the wrapper is closed at
 				// once.
-				var isChartStream = area.ReportItem is IChart && context is HtmlPage && context.MainContext.HtmlSettings.OutputChart == DataOutputType.Stream;
+				var isChartStream = area.ReportItem is IChart && context is HtmlPage && context.MainContext.HtmlSettings?.OutputChart == DataOutputType.Stream;
             	var imageName = context.MainContext.GetImageName(area.ContentRange.Owner.Name, context);
 				var renderer = _renderersFactory.GetRenderer<IImageRenderer>(area.ReportItem);
 				var attributes = new NameValueCollection();

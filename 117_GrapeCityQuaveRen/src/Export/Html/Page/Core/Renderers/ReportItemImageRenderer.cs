@@ -36,7 +36,7 @@ namespace GrapeCity.QuaveRen.Export.Html.Page.Core.Renderers
             {
                 // Charts are written as data only when chart output is set to Stream; then no
                 // picture is rendered and the container holds just the anchors.
-                var isReportItemChart = layoutArea.ReportItem is GrapeCity.QuaveRen.Extensibility.Rendering.Components.DV.IChart && context is PageRenderingContext && ((PageRenderingContext)context).MainContext.HtmlSettings.OutputChart == DataOutputType.Stream;
+                var isReportItemChart = layoutArea.ReportItem is GrapeCity.QuaveRen.Extensibility.Rendering.Components.DV.IChart && context is PageRenderingContext && ((PageRenderingContext)context).MainContext.HtmlSettings?.OutputChart == DataOutputType.Stream;
 
                 string imageName = context.MainContext.GetImageName(layoutArea.ContentRange.Owner.Name, context);
                 var renderer = _renderersFactory.GetRenderer<IImageRenderer>(layoutArea.ReportItem);
