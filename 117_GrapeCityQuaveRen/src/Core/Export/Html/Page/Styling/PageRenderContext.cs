@@ -20,14 +20,13 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page.Styling
 		public IMainRenderContext MainContext => _mainContext;
 		/// <summary>
 		/// Builds a link target relative to this page. With an absolute page URI a relative path is
-		/// derived; otherwise an absolute target collapses to the page URI itself and a relative
-		/// one passes through as given.
+		/// derived; otherwise the target, absolute or relative, passes through as given.
 		/// </summary>
 		public string GetRelativeUri(Uri toUri)
 		{
 			if (_activeUri.IsAbsoluteUri)
 				return _activeUri.MakeRelativeUri(toUri).ToString();
-			return toUri.IsAbsoluteUri ? _activeUri.ToString() : toUri.ToString();
+			return toUri.ToString();
 		}
 
 		public HtmlWriter BodyWriter => _bodyWriter;
