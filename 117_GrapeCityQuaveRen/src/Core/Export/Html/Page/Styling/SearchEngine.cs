@@ -229,7 +229,12 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page.Styling
                     break;
                 }
 
-                searchStrings.Add(searchString.Substring(startIndex, foundSpaceIndex - startIndex).Trim());
+                string piece = searchString.Substring(startIndex, foundSpaceIndex - startIndex).Trim();
+
+                if (piece.Length > 0)
+                {
+                    searchStrings.Add(piece);
+                }
 
                 startIndex = foundSpaceIndex;
             }
