@@ -107,9 +107,8 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page
         }
 
         /// <summary>
-        /// If this page has an absolute URI, the target is made relative to it. A relative target
-        /// is returned unchanged. Otherwise the page's own relative URI is returned, not the
-        /// target.
+        /// If this page has an absolute URI, the target is made relative to it. Otherwise the
+        /// target, relative or absolute, is returned unchanged.
         /// </summary>
         public string GetRelativeUri(Uri toUri)
         {
@@ -118,12 +117,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page
                 return Uri.MakeRelativeUri(toUri).ToString();
             }
 
-            if (!toUri.IsAbsoluteUri)
-            {
-                return toUri.ToString();
-            }
-
-            return this.Uri.ToString();
+            return toUri.ToString();
         }
 
         internal void WriteImportedStyle(Uri styleUri)

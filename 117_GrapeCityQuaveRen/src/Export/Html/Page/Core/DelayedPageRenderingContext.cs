@@ -29,14 +29,14 @@ namespace GrapeCity.QuaveRen.Export.Html.Page.Core
 		public string GetRelativeUri(Uri toUri)
 		{
 			// With an absolute active URI the result is relative to it; a relative target is
-			// returned as is; an absolute target against a relative active URI yields the active
+			// returned as is; an absolute target against a relative active URI yields the target
 			// URI itself.
 			if (_activeUri.IsAbsoluteUri)
 				return _activeUri.MakeRelativeUri(toUri).ToString();
 			else if (!toUri.IsAbsoluteUri)
 				return toUri.ToString();
 			else
-				return _activeUri.ToString();
+				return toUri.ToString();
 		}
 
 		public XhtmlTextWriter BodyWriter => _xhtmlTextWriter;
