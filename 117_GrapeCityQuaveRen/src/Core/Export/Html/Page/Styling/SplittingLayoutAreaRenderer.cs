@@ -51,8 +51,12 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page.Styling
             if (isPartOfSplittedRectangle)
             {
                 // The split path opens and closes its own elements, so it returns here instead of
-                // reaching the shared EndElement below.
+                // reaching the shared EndElement below; a deferred id goes on a wrapping div.
+                if (properties["id"] != null)
+                    context.BodyWriter.StartDivWithAttributes(new NameValueCollection { { "id", properties["id"] } });
                 RenderPartOfSplittedRectangle(context, layoutArea, options);
+                if (properties["id"] != null)
+                    context.BodyWriter.EndElement();
                 return;
             }
             else

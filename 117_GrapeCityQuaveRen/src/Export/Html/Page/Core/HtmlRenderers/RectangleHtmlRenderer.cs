@@ -44,8 +44,8 @@ namespace GrapeCity.QuaveRen.Export.Html.Page.Core.HtmlRenderers
 
             if (context is PageRenderingContext pageContext)
             {
-                // Registered as deferred content before either branch runs, but the id is written
-                // only on the non-split path.
+                // Registered as deferred content before either branch runs; the split path writes the
+                // id on a wrapping div.
                 if (context?.MainContext.DeferredContents != null && layoutArea.ReportItem.IsDelayedHidded())
                 {
                     var id = context?.MainContext.DeferredContents.Add(layoutArea, renderInfo, context.PageNumber);
@@ -56,7 +56,11 @@ namespace GrapeCity.QuaveRen.Export.Html.Page.Core.HtmlRenderers
             var splitted = _allowSplitting && HtmlUtils.IsReportItemSplittedInCpl(layoutArea);
             if (splitted)
             {
+                if (attributes["id"] != null)
+                    context.BodyWriter.WriteCustomDivTag(new NameValueCollection { { "id", attributes["id"] } });
                 RenderSplittedRectangle(context, layoutArea, renderInfo);
+                if (attributes["id"] != null)
+                    context.BodyWriter.RenderEndTag();
             }
             else
             {
