@@ -169,7 +169,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page.Styling
                         }
                     }
                 }, ((IReportItem)tocItem).Action, ((IReportItem)tocItem).Bookmark, null, null,
-                string.IsNullOrEmpty(textAlign) ? null : $"text-align:{textAlign};width: 100%; height: 100%; display: {(useFlex ? "flex; overflow: hidden;" : "block;")}", false);
+                (string.IsNullOrEmpty(textAlign) ? "" : $"text-align:{textAlign};") + $"width: 100%; height: 100%; display: {(useFlex ? "flex; overflow: hidden;" : "block;")}", false);
             }
             context.BodyWriter.EndElement();
         }

@@ -124,8 +124,8 @@ namespace GrapeCity.QuaveRen.Export.Html.Page.Core.HtmlRenderers
                             writer.RenderEndTag();
                         }
                     }
-                }, tocItem.Action, tocItem.Bookmark, null, null, string.IsNullOrEmpty(horizontalAlignment) ? null : $"text-align:{horizontalAlignment}" +
-                    $";width: 100%; height: 100%; display: {(useFlex ? "flex; overflow: hidden;" : "block;")}", false);
+                }, tocItem.Action, tocItem.Bookmark, null, null, (string.IsNullOrEmpty(horizontalAlignment) ? "" : $"text-align:{horizontalAlignment};") +
+                    $"width: 100%; height: 100%; display: {(useFlex ? "flex; overflow: hidden;" : "block;")}", false);
             }
             
             context.BodyWriter.RenderEndTag();
