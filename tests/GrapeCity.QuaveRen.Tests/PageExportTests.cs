@@ -235,5 +235,12 @@ namespace GrapeCity.QuaveRen.Tests
 				var uri = base.GetStreamUri(extension);
 				return extension.TrimStart('.') == "html" ? uri : new Uri("http://cdn.example.com/" + uri.OriginalString);
 			}
+		public void HtmlExportFromAStartPageWithNoEndPageWritesThePagesToTheLast()
+			// EndPage keeps its default (-1: no end), so the range runs from the start page to the report's last page
+			var html = Encoding.UTF8.GetString(Export(new Export.Html.Page.HtmlRenderingExtension(), new NameValueCollection { { "StartPage", "1" } }));
+			var pages = html.Split(new[] { "class=\"page\"" }, StringSplitOptions.None);
+			Assert.Equal(3, pages.Length);
+			Assert.Contains("Alice", pages[1]);
+			Assert.Contains("Bob", pages[2]);
 	}
 }

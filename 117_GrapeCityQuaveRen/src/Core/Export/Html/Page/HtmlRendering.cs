@@ -373,7 +373,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page
 			// Example: StartPage 3, EndPage 2 gives end 3, so only the third page (index 2) is
 			// yielded.
 			var start = htmlSettings?.StartPage ?? 0;
-			var end = Math.Max(htmlSettings?.StartPage ?? 0, htmlSettings?.EndPage ?? 0);
+			var end = (htmlSettings?.EndPage ?? 0) > 0 ? Math.Max(htmlSettings.StartPage, htmlSettings.EndPage) : 0;
 			var index = -1;
 
 			foreach (ILayoutPage page in pages)

@@ -351,7 +351,7 @@ namespace GrapeCity.QuaveRen.Export.Html.Page.Core
 			if (htmlSettings != null)
 			{
 				int start = htmlSettings.StartPage;
-				int end = Math.Max(htmlSettings.StartPage, htmlSettings.EndPage);
+				int end = htmlSettings.EndPage > 0 ? Math.Max(htmlSettings.StartPage, htmlSettings.EndPage) : 0;
 
 				if (start > 0 || end > 0)
 				{
