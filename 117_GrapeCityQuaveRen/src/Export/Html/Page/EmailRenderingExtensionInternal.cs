@@ -152,7 +152,7 @@ namespace GrapeCity.QuaveRen.Export.Html.Page
               // The content id should match the reference the page uses for the resource; an
               // absolute URI is turned into a relative one against the first page's URI, a
               // relative one is used as is.
-              ContentId = nextStream.Uri.IsAbsoluteUri ? nextStream.Uri.MakeRelativeUri(firstHtmlStream.Uri).ToString() : nextStream.Uri.ToString()
+              ContentId = nextStream.Uri.IsAbsoluteUri ? firstHtmlStream.Uri.MakeRelativeUri(nextStream.Uri).ToString() : nextStream.Uri.ToString()
             };
             altView.LinkedResources.Add(attachment);
           };
