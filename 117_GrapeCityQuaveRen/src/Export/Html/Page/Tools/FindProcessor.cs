@@ -164,6 +164,8 @@ namespace GrapeCity.QuaveRen.Export.Html.Page.Tools
             // Trimming means that a blank search string yields an empty list, so no links are
             // written.
             text = text.Trim();
+            if (text.Length == 0)
+                return ret;
 
             int pos = 0;
 

@@ -214,6 +214,10 @@ namespace GrapeCity.QuaveRen.Core.Export.Html.Page.Styling
             List<string> searchStrings = new List<string>();
 
             searchString = searchString.Trim();
+            if (searchString.Length == 0)
+            {
+                return searchStrings;
+            }
 
             int startIndex = 0;
 
