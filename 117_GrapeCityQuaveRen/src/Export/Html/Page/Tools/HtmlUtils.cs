@@ -405,7 +405,7 @@ namespace GrapeCity.QuaveRen.Export.Html.Page.Tools
 
 		public static BorderHtmlStyle ConvertBorderStyle(BorderDrawingStyle? lineStyle)
 		{
-			if (lineStyle == null || lineStyle == BorderDrawingStyle.Undefined)
+			if (lineStyle == null)
 				return BorderHtmlStyle.None;
 			switch ((BorderDrawingStyle)lineStyle)
 			{
