@@ -62,6 +62,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Pdf.EldeRa.Tags
 				// instead of nesting a new one.
 				if (Equals(state.Contents.Peek().LayoutArea?.ContentRange.Owner, layoutArea.ContentRange.Owner))
 				{
+					_currentTag.Push(null);
 					return;
 				}
 			}
@@ -83,7 +84,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Pdf.EldeRa.Tags
 			}
 			// Pops the tag pushed by the matching PreRender; an extra PostRender on an empty stack
 			// throws.
-			_currentTag.Peek().PostRender(layoutArea, page);
+			_currentTag.Peek()?.PostRender(layoutArea, page);
 			_currentTag.Pop();
 		}
 
