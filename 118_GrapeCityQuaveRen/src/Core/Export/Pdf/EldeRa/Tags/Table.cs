@@ -60,8 +60,8 @@ namespace GrapeCity.QuaveRen.Core.Export.Pdf.EldeRa.Tags
 		public override void PreRender(ILayoutArea area, Page page, StructElement parentstr = null)
 		{
 			// Header cells are identified by the name of the first report item in each header
-			// cell; a header cell with no items throws.
-			IEnumerable<string> headerCellsNames = ((ITable)_table.ContentRange.Owner).Header.SelectMany(x => x.Cells.Select(b => b.ReportItems.First().Name));
+			// cell; header cells with no items are skipped.
+			IEnumerable<string> headerCellsNames = ((ITable)_table.ContentRange.Owner).Header.SelectMany(x => x.Cells.Where(b => b.ReportItems.Any()).Select(b => b.ReportItems.First().Name));
 			int headerCount = ((System.Collections.ICollection)((ITable)_table.ContentRange.Owner).Header).Count;
 			StructElement struc = _state.Contents.Peek().StructElement;
 			var currentRow = LastRowIndex(struc);
