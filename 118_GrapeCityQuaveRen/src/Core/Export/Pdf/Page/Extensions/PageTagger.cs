@@ -59,7 +59,10 @@ namespace GrapeCity.QuaveRen.Core.Export.Pdf.Page.Extensions
                 //Если элемент уже был отрисован на этой странице (при выводе нескольких колонок на одной странице)
                 //то добавлять его в структуру тегов не нужно, тк иначе он получит лишние теги
                 if (Equals(pageContentStack.Contents.Peek().LayoutArea?.ContentRange.Owner, layoutArea.ContentRange.Owner))
+                {
+                    renderers.Push(null);
                     return;
+                }
             }
 
             var render = TagRendererFactory.Create(layoutArea, pageContentStack);
@@ -77,7 +80,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Pdf.Page.Extensions
               page.Doc != document)
                 return;
 
-            renderers.Peek().PostRender(layoutArea, page);
+            renderers.Peek()?.PostRender(layoutArea, page);
             renderers.Pop();
         }
 
