@@ -120,7 +120,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Pdf.Page.Extensions
 				// When streaming, pages have been written since StartDoc in Init, so only EndDoc
 				// runs here. Font embed overrides, merging, signing and Save are not applied on
 				// this path.
-				if (_renderingInfo.OptimizeLargeDocument)
+				if (_renderingInfo.OptimizeLargeDocument && !IsSigned)
 				{
 					_document.EndDoc();
 				}
