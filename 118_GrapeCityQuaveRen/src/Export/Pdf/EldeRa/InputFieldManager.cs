@@ -31,7 +31,7 @@ namespace GrapeCity.QuaveRen.Export.Pdf.EldeRa
                 case CheckStyle.Check:
                     // These single characters are check glyph codes used as the button caption;
                     // styles not listed keep the widget's default caption.
-                    return "l";
+                    return "4";
                 case CheckStyle.Cross:
                     return "8";
                 case CheckStyle.Diamond:
@@ -39,7 +39,7 @@ namespace GrapeCity.QuaveRen.Export.Pdf.EldeRa
                 case CheckStyle.Square:
                     return "n";
                 case CheckStyle.Circle:
-                    return "H";
+                    return "l";
                 default:
                     return null;
             }

@@ -247,7 +247,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Pdf.Page.Extensions
 				case CheckStyle.Circle:
 					return "n";
 				case CheckStyle.Square:
-					return "H";
+					return "n";
 				default:
 					// An unlisted check style returns null, which leaves the button caption as it
 					// was.
