@@ -242,5 +242,23 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.Equal(3, pages.Length);
 			Assert.Contains("Alice", pages[1]);
 			Assert.Contains("Bob", pages[2]);
+
+		[Fact]
+		public void PdfExportOutlineEntryPointsAtTheTopOfItsItem()
+		{
+			// a box with a document map label 1in below the top of a letter page: its outline entry's XYZ destination takes
+			// PDF's bottom-up y, 792 - 72 = 720 points, not its offset from the top
+			const string rdlx = @"<?xml version=""1.0"" encoding=""utf-8""?>
+<Report xmlns=""http://schemas.microsoft.com/sqlserver/reporting/2005/01/reportdefinition"">
+  <Body><ReportItems><Textbox Name=""Title""><Value>=""Orders""</Value><Label>=""Orders""</Label><Top>1in</Top><Left>0.5in</Left><Height>0.5in</Height><Width>3in</Width></Textbox></ReportItems><Height>2in</Height></Body>
+  <Width>6.5in</Width><PageWidth>8.5in</PageWidth><PageHeight>11in</PageHeight>
+  <LeftMargin>0in</LeftMargin><RightMargin>0in</RightMargin><TopMargin>0in</TopMargin><BottomMargin>0in</BottomMargin>
+</Report>";
+			var pdf = Export(new Export.Pdf.Page.PdfRenderingExtension(), new NameValueCollection(), out _, rdlx);
+
+			var document = new EldeRaDocument();
+			document.Load(new MemoryStream(pdf));
+			var outline = document.Outlines.Single(o => o.Title == "Orders");
+			Assert.Equal(720f, (float?)outline.Dest.GetType().GetProperty("PdfTop").GetValue(outline.Dest));
 	}
 }

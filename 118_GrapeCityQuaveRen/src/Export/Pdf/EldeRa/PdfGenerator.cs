@@ -83,7 +83,7 @@ namespace GrapeCity.QuaveRen.Export.Pdf.EldeRa
 		}
 
 		/// <summary>
-		/// All output is written here. With OptimizeLargeDocument the pages were already streamed
+		/// All output is written here. With OptimizeLargeDocument and no certificate the pages were already streamed
 		/// since Init, so only EndDoc runs and the font overrides, merges and signing below are
 		/// skipped. Otherwise fonts are adjusted and other PDFs merged before the single save or
 		/// sign.
@@ -92,7 +92,7 @@ namespace GrapeCity.QuaveRen.Export.Pdf.EldeRa
 		{
 			if (_document != null)
 			{
-				if (_renderingInfo.OptimizeLargeDocument)
+				if (_renderingInfo.OptimizeLargeDocument && !_signPdf)
 				{
 					_document.EndDoc();
 				}
@@ -391,7 +391,7 @@ namespace GrapeCity.QuaveRen.Export.Pdf.EldeRa
 		void IGenerator.StartOutline(string key, string parentKey, int targetPage, RectangleF targetArea, string name)
 		{
 			// targetPage is 1-based; destinations use 0-based page indices.
-			var outline = new OutlineNode(name, new DestinationXYZ(targetPage - 1, left: targetArea.Top.ToValue()), false);
+			var outline = new OutlineNode(name, new DestinationXYZ(targetPage - 1, left: targetArea.Left.ToValue(),/* top:*/ _document.Pages[targetPage - 1].Size.Height - targetArea.Top.ToValue()), false);
 			// An unknown parentKey puts the node at the top level. A repeated key replaces the map
 			// entry, and the earlier node stays in the tree.
 			if (_outlines.TryGetValue(parentKey, out var parent))

@@ -467,8 +467,8 @@ namespace GrapeCity.QuaveRen.Core.Export.Pdf.Page.Extensions
 
 		void IGenerator.StartOutline(string id, string parentId, int page, RectangleF coords, string title)
 		{
-			// Pages arrive 1-based, and DestinationXYZ takes a 0-based index.
-			var outline = new OutlineNode(title, new DestinationXYZ(page - 1, Converter.ToValue(coords.Top, PointsPerInch)));
+			// Pages arrive 1-based, and DestinationXYZ takes a 0-based index and PDF's bottom-up y.
+			var outline = new OutlineNode(title, new DestinationXYZ(page - 1, _document.Pages[page - 1].Size.Height - Converter.ToValue(coords.Top, PointsPerInch)));
 			// A parent must be started before its children. An unknown parentId puts the node at
 			// the root, and reusing an id replaces its entry.
 			if (_outlineNodes.TryGetValue(parentId, out var parentOutline))
