@@ -159,10 +159,10 @@ namespace GrapeCity.QuaveRen.Core.Export.Pdf.Section
 		{
 			switch (checkStyle)
 			{
-				case InputCheckStyle.Check: return "l";
+				case InputCheckStyle.Check: return "4";
 				case InputCheckStyle.Cross: return "8";
 				case InputCheckStyle.Diamond: return "u";
-				case InputCheckStyle.Circle: return "n";
+				case InputCheckStyle.Circle: return "l";
 				case InputCheckStyle.Star: return "H";
 				default: return null;
 			}

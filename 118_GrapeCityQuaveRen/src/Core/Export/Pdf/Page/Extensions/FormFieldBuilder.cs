@@ -239,13 +239,13 @@ namespace GrapeCity.QuaveRen.Core.Export.Pdf.Page.Extensions
 			switch (checkStyle)
 			{
 				case CheckStyle.Check:
-					return "l";
+					return "4";
 				case CheckStyle.Cross:
 					return "8";
 				case CheckStyle.Diamond:
 					return "u";
 				case CheckStyle.Circle:
-					return "n";
+					return "l";
 				case CheckStyle.Square:
 					return "n";
 				default:
