@@ -45,7 +45,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Svg.Internal.DocumentGenerator
 			_getStream = getStream;
 			_renderersFactory = renderersFactory;
 			_fonts = fonts;
-			_linkProvider = linkProvider;
+			_linkProvider = linkProvider ?? new DefaultLinkProvider();
 			_images = new ImageManager(converterService);
 			// Text metrics are required, while a null link provider still gets a default one for
 			// the interactivity renderer.
@@ -162,8 +162,8 @@ namespace GrapeCity.QuaveRen.Core.Export.Svg.Internal.DocumentGenerator
 				if (targetPageInfo.InteractivityElements.Any(i => string.Equals(i.ID, id, StringComparison.InvariantCultureIgnoreCase)))
 					return;
 
-				// The offset is taken from the source page but applied to the target area.
-				var voffset = GetVOffset(sourcePage);
+				// The offset is taken from the target page and applied to the target area.
+				var voffset = GetVOffset(targetPage);
 				targetArea.Y += voffset;
 				SvgElement bookmarkTargetElement = SvgInteractivityFactory.CreateInteractiveViewElement(id, Converter.ToRect(targetArea, PixelsPerInch));
 
