@@ -188,7 +188,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Svg.Page.Interactivity
 				if (targetPage.InteractivityElements.Any(p => string.Equals(p.ID, targetId, StringComparison.InvariantCultureIgnoreCase)))
 					return;
 
-				targetArea.Y = targetArea.Y + GetPageOffset(pageNumber);
+				targetArea.Y = targetArea.Y + GetPageOffset(target);
 
 				var element = SvgElementFactory.CreateElement(targetId, GrapeCity.QuaveRen.Drawing.Core.Canvas.Converter.ToRect(targetArea, PixelsPerInch));
 
