@@ -260,5 +260,16 @@ namespace GrapeCity.QuaveRen.Tests
 			document.Load(new MemoryStream(pdf));
 			var outline = document.Outlines.Single(o => o.Title == "Orders");
 			Assert.Equal(720f, (float?)outline.Dest.GetType().GetProperty("PdfTop").GetValue(outline.Dest));
+
+		[Fact]
+		public void CsvExportAddsTheFieldsOfASingleDataElementToTheTablesRowsWithoutRowsOfTheirOwn()
+		{
+			// a rectangle written as a data element of its own beside the table: its field joins each table row
+			var csv = System.Text.Encoding.UTF8.GetString(Export(new Export.Text.Page.CsvRenderingExtension(),
+				new NameValueCollection { { "ColumnsDelimiter", ";" } }, out _, PageReportRunTests.Rdlx.Replace("</Table>",
+					"</Table><Rectangle Name=\"Heading\"><DataElementOutput>Output</DataElementOutput><Top>1.5in</Top><Height>0.3in</Height><Width>2in</Width>"
+					+ "<ReportItems><Textbox Name=\"HeadingBox\"><Value>=First(Fields!Customer.Value, \"OrderLines\")</Value></Textbox></ReportItems></Rectangle>")));
+			Assert.Equal("\uFEFFHeadingBox;CustomerBox;SumBox;AmountBox\r\nAlice;Alice;10;20\r\nAlice;Bob;30;50\r\nAlice;Bob;30;10\r\n", csv);
+		}
 	}
 }

@@ -51,7 +51,7 @@ namespace GrapeCity.QuaveRen.Export.Text.Page
                     {
                         // Each row of a nested collection gets this object's fields prepended, so
                         // parent values repeat on every row.
-                        yield return DataMember.Collection(null, objectChild.SelectMany(c => c.Children.Select(subCol => DataMember.Object(null,fields.Concat(subCol.Children)))));
+                        yield return DataMember.Collection(null, objectChild.Where(x => x.Type == DataType.Collection).SelectMany(c => c.Children.Select(subCol => DataMember.Object(null,fields.Concat(subCol.Children)))));
                     }
                     else
                     {
