@@ -52,6 +52,10 @@ namespace GrapeCity.QuaveRen.Export.Xml.Page {
                     return false;
                 }
 
+                if(!BandIsEmpty(context, group.GroupFooter)) {
+                    return false;
+                }
+
                 if(!DetailsIsEmpty(context, group.Details)) {
                     return false;
                 }
