@@ -40,10 +40,9 @@ namespace GrapeCity.QuaveRen.Export.Xml.Page {
                 // The SeriesMembers come all before the CategoryMembers in the data published by the chart.
                 // The collection element is started only once, for the first dynamic member.
                 var showHiddenMatrixMembers = !serieMemberRow.Hidden || context.XmlExportSettings.OutputHiddenMatrixMembers;
-                // A ContentsOnly member stops the whole level, so no later sibling is written; the
-                // collection element may then be left open.
+                // A ContentsOnly member is skipped; later siblings are still written.
                 if (serieMemberRow.DataElementOutput == DataElementOutput.ContentsOnly) {
-                    return;
+                    continue;
                 }
 
                 // The collection element opens once, before the first visible dynamic member;
@@ -106,7 +105,7 @@ namespace GrapeCity.QuaveRen.Export.Xml.Page {
                 // This will match against the first Category i.e. <Chart1><CategoryGroup1>
                 var showHiddenMatrixMembers = !categoryMemberRow.Hidden || context.XmlExportSettings.OutputHiddenMatrixMembers;
                 if (categoryMemberRow.DataElementOutput == DataElementOutput.ContentsOnly) {
-                    return;
+                    continue;
                 }
 
                 if(writeStart && !categoryMemberRow.IsStatic && showHiddenMatrixMembers) {
