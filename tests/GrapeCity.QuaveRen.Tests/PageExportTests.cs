@@ -212,7 +212,50 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.Equal("GrapeCity.Documents.OpenType.LicenseException: Invalid license key.", e.GetType().FullName + ": " + e.Message);
 			Assert.Throws<ArgumentNullException>(() => new Export.Svg.Page.SvgRenderingExtension().Render(null, new MemoryStreamProvider(), null, null));
 		}
+
+		[Fact]
+		public void CsvExportAddsTheFieldsOfASingleDataElementToTheTablesRowsWithoutRowsOfTheirOwn()
+		{
+			// a rectangle written as a data element of its own beside the table: its field joins each table row
+			var csv = System.Text.Encoding.UTF8.GetString(Export(new Export.Text.Page.CsvRenderingExtension(),
+				new NameValueCollection { { "ColumnsDelimiter", ";" } }, out _, PageReportRunTests.Rdlx.Replace("</Table>",
+					"</Table><Rectangle Name=\"Heading\"><DataElementOutput>Output</DataElementOutput><Top>1.5in</Top><Height>0.3in</Height><Width>2in</Width>"
+					+ "<ReportItems><Textbox Name=\"HeadingBox\"><Value>=First(Fields!Customer.Value, \"OrderLines\")</Value></Textbox></ReportItems></Rectangle>")));
+			Assert.Equal("\uFEFFHeadingBox;CustomerBox;SumBox;AmountBox\r\nAlice;Alice;10;20\r\nAlice;Bob;30;50\r\nAlice;Bob;30;10\r\n", csv);
+		}
+
+		[Fact]
+		public void XmlExportLeavesOutANoOutputChartAndWritesAContentsOnlyChartsDataWithoutItsElement()
+		{
+			XElement Chart(string output) => XDocument.Load(new MemoryStream(Export(new Export.Xml.Page.XmlRenderingExtension(), new NameValueCollection(), out _,
+				PageReportRunTests.Rdlx.Replace("</Table>", "</Table><Chart Name=\"AmountChart\"><DataSetName>OrderLines</DataSetName><DataElementOutput>" + output
+					+ "</DataElementOutput><Type>Column</Type><Top>1.5in</Top><Width>4in</Width><Height>2in</Height><CategoryGroupings><CategoryGrouping><DynamicCategories>"
+					+ "<Grouping Name=\"ChartCustomer\"><GroupExpressions><GroupExpression>=Fields!Customer.Value</GroupExpression></GroupExpressions></Grouping>"
+					+ "<Label>=Fields!Customer.Value</Label></DynamicCategories></CategoryGrouping></CategoryGroupings><ChartData><ChartSeries><DataPoints><DataPoint>"
+					+ "<DataValues><DataValue><Value>=Sum(Fields!Amount.Value)</Value></DataValue></DataValues></DataPoint></DataPoints></ChartSeries></ChartData></Chart>")))).Root;
+
+			Assert.Equal(new[] { "OrdersTable", "AmountChart" }, Chart("Output").Elements().Select(e => e.Name.LocalName));
+			Assert.Equal(new[] { "OrdersTable" }, Chart("NoOutput").Elements().Select(e => e.Name.LocalName));
+			var contents = Chart("ContentsOnly");
+			Assert.Null(contents.Element("AmountChart"));
+			Assert.Equal(new[] { "10", "30" }, contents.Element("Series0").Descendants("ChartCustomer").Select(c => (string)c.Attribute("DataValue0")));
+		}
+
+		[Fact]
+		public void HtmlExportFromAStartPageWithNoEndPageWritesThePagesToTheLast()
+		{
+			// EndPage keeps its default (-1: no end), so the range runs from the start page to the report's last page
+			var html = Encoding.UTF8.GetString(Export(new Export.Html.Page.HtmlRenderingExtension(), new NameValueCollection { { "StartPage", "1" } }));
+
+			var pages = html.Split(new[] { "class=\"page\"" }, StringSplitOptions.None);
+			Assert.Equal(3, pages.Length);
+			Assert.Contains("Alice", pages[1]);
+			Assert.Contains("Bob", pages[2]);
+		}
+
+		[Fact]
 		public void HtmlExportImportsAStyleSheetAtAnAbsoluteAddressFromAPageAtARelativeOne()
+		{
 			using (var report = new PageReport(new StringReader(PageReportRunTests.Rdlx)))
 			{
 				report.ConfigurationProvider = new PageReportRunTests.HostConfiguration();
@@ -222,26 +265,24 @@ namespace GrapeCity.QuaveRen.Tests
 					null, new[] { typeof(bool), typeof(bool) }, null).Invoke(report.Document, new object[] { false, false });
 				var streams = new ResourcesOnAServerStreams();
 				new Export.Html.Page.HtmlRenderingExtension().Render(run, streams, new NameValueCollection());
+
 				var html = Encoding.UTF8.GetString(((MemoryStream)streams.GetPrimaryStream().OpenStream()).ToArray());
 				Assert.False(streams.GetPrimaryStream().Uri.IsAbsoluteUri);
 				var css = Assert.Single(streams.GetSecondaryStreams());
 				Assert.True(css.Uri.IsAbsoluteUri);
 				Assert.Contains("@import \"" + css.Uri + "\"", html);
 			}
+		}
+
 		// The pages stay in memory under relative names; every other stream gets an absolute address on a server.
 		private sealed class ResourcesOnAServerStreams : MemoryStreamProvider
+		{
 			protected override Uri GetStreamUri(string extension)
 			{
 				var uri = base.GetStreamUri(extension);
 				return extension.TrimStart('.') == "html" ? uri : new Uri("http://cdn.example.com/" + uri.OriginalString);
 			}
-		public void HtmlExportFromAStartPageWithNoEndPageWritesThePagesToTheLast()
-			// EndPage keeps its default (-1: no end), so the range runs from the start page to the report's last page
-			var html = Encoding.UTF8.GetString(Export(new Export.Html.Page.HtmlRenderingExtension(), new NameValueCollection { { "StartPage", "1" } }));
-			var pages = html.Split(new[] { "class=\"page\"" }, StringSplitOptions.None);
-			Assert.Equal(3, pages.Length);
-			Assert.Contains("Alice", pages[1]);
-			Assert.Contains("Bob", pages[2]);
+		}
 
 		[Fact]
 		public void PdfExportOutlineEntryPointsAtTheTopOfItsItem()
@@ -260,16 +301,6 @@ namespace GrapeCity.QuaveRen.Tests
 			document.Load(new MemoryStream(pdf));
 			var outline = document.Outlines.Single(o => o.Title == "Orders");
 			Assert.Equal(720f, (float?)outline.Dest.GetType().GetProperty("PdfTop").GetValue(outline.Dest));
-
-		[Fact]
-		public void CsvExportAddsTheFieldsOfASingleDataElementToTheTablesRowsWithoutRowsOfTheirOwn()
-		{
-			// a rectangle written as a data element of its own beside the table: its field joins each table row
-			var csv = System.Text.Encoding.UTF8.GetString(Export(new Export.Text.Page.CsvRenderingExtension(),
-				new NameValueCollection { { "ColumnsDelimiter", ";" } }, out _, PageReportRunTests.Rdlx.Replace("</Table>",
-					"</Table><Rectangle Name=\"Heading\"><DataElementOutput>Output</DataElementOutput><Top>1.5in</Top><Height>0.3in</Height><Width>2in</Width>"
-					+ "<ReportItems><Textbox Name=\"HeadingBox\"><Value>=First(Fields!Customer.Value, \"OrderLines\")</Value></Textbox></ReportItems></Rectangle>")));
-			Assert.Equal("\uFEFFHeadingBox;CustomerBox;SumBox;AmountBox\r\nAlice;Alice;10;20\r\nAlice;Bob;30;50\r\nAlice;Bob;30;10\r\n", csv);
 		}
 	}
 }

@@ -11,18 +11,23 @@ namespace GrapeCity.QuaveRen.Export.Xml.Page {
         public override DataElementOutputResults Render(XmlExportContext context, IReportItem reportItem) {
             var chart = (IChart)reportItem;
 
-            if(chart.DataElementOutput == DataElementOutput.ContentsOnly) {
+            if(chart.DataElementOutput == DataElementOutput.NoOutput) {
                 return DataElementOutputResults.NoContent;
             }
+            var writeElement = chart.DataElementOutput != DataElementOutput.ContentsOnly;
 
-            context.Writer.WriteStartElement(System.Xml.XmlConvert.EncodeLocalName(chart.DataElementName));
+            if(writeElement) {
+                context.Writer.WriteStartElement(System.Xml.XmlConvert.EncodeLocalName(chart.DataElementName));
+            }
 
             // With NoRows set, only the empty chart element is written.
             if(!chart.NoRows) {
                 RenderChartSeriesMembers(context, chart.SeriesMemberCollection, chart);
             }
 
-            context.Writer.WriteEndElement();
+            if(writeElement) {
+                context.Writer.WriteEndElement();
+            }
             return DataElementOutputResults.Default;
         }
 

@@ -14,18 +14,23 @@ namespace GrapeCity.QuaveRen.Export.Xml.Page {
         {
             var chart = (IChart)reportItem;
 
-            if (chart.DataElementOutput == DataElementOutput.ContentsOnly) {
+            if (chart.DataElementOutput == DataElementOutput.NoOutput) {
                 return DataElementOutputResults.NoContent;
             }
+            var writeElement = chart.DataElementOutput != DataElementOutput.ContentsOnly;
 
 
-            context.Writer.WriteStartElement(System.Xml.XmlConvert.EncodeLocalName(chart.DataElementName));
+            if (writeElement) {
+                context.Writer.WriteStartElement(System.Xml.XmlConvert.EncodeLocalName(chart.DataElementName));
+            }
 
             if (!chart.NoRows) {
                 RenderChartSeriesMembers(context, chart);
             }
 
-            context.Writer.WriteEndElement();
+            if (writeElement) {
+                context.Writer.WriteEndElement();
+            }
             return DataElementOutputResults.Default;
         }
 
