@@ -217,10 +217,9 @@ namespace GrapeCity.QuaveRen.Core.Export.Word
 		{
 			var DocxBorder = new Border();
 			DocxBorder.Val = BorderStyleToBorderValues(border.Style);
-			DocxBorder.Color = border.Color.ToString();
-			// The cast applies before the multiply, so points are truncated first: 1.5pt gives 8,
-			// not 12.
-			DocxBorder.Size = (uint)new Length(border.Width.Expression).ToPoints() * 8;
+			DocxBorder.Color = HexColor(border.Color.ToString());
+			// The multiply applies before the cast, so points are scaled first: 1.5pt gives 12.
+			DocxBorder.Size = (uint)(new Length(border.Width.Expression).ToPoints() * 8);
 			return DocxBorder;
 		}
 

@@ -437,10 +437,9 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
 		{
 			var result = new Border();
 			result.Val = BorderStyleToBorderValues((string)border.Style);
-			result.Color = border.Color.ToString();
-			// Width is converted to whole points, and only then multiplied by 8; the cast binds
-			// before the multiply, so 1.5pt gives 8 rather than 12.
-			result.Size = (uint)new GrapeCity.QuaveRen.PageReportModel.Length(border.Width.Expression).ToPoints() * 8;
+			result.Color = HexColor(border.Color.ToString());
+			// Points are scaled before the cast, so 1.5pt gives 12.
+			result.Size = (uint)(new GrapeCity.QuaveRen.PageReportModel.Length(border.Width.Expression).ToPoints() * 8);
 			return result;
 		}
 
