@@ -88,8 +88,8 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Layout.Converters
 		{
 			var firstGroup = groups?.FirstOrDefault();
 			var lastGroup = groups?.LastOrDefault();
-			// A group whose band enumeration is empty stops the whole loop, so later sibling
-			// groups produce no bands.
+			// A group whose band enumeration is empty is skipped, so later sibling
+			// groups still produce bands.
 			foreach (var group in groups)
 			{
 				// AllButFirst breaks before every group except the first and after every group
@@ -100,7 +100,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Layout.Converters
 				var bandsEnumerator = GetBands(group).GetEnumerator();
 				if (!bandsEnumerator.MoveNext())
 				{
-					break;
+					continue;
 				}
 				var finished = false;
 				do
