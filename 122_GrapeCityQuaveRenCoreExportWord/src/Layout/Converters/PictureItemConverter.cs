@@ -106,7 +106,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Layout.Converters
 				}
 
 				// special case for vector images
-				if (image.MimeType == "image/svg+xml")
+				if (rFactory != null && image.MimeType == "image/svg+xml")
 				{
 					var renderer = rFactory.GetRenderer<IImageRenderer>(reportItem);
 					if (renderer == null)
