@@ -49,7 +49,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Layout
             {
                 // A single undefined column takes the report item's width, then the parent's
                 // width, when InheritReportItemSize is set.
-                if (ColumnWidths.Length == 1 && ColumnWidths[0].IsUndefined && InheritReportItemSize && ReportItem != null)
+                if (_columnWidths.Length == 1 && _columnWidths[0].IsUndefined && InheritReportItemSize && ReportItem != null)
                 {
                     if (!ReportItem.Width.IsUndefined)
                     {
