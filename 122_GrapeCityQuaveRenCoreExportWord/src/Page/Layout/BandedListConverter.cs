@@ -109,9 +109,9 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
 					g.PageBreak() == PageBreakLocation.StartAndEnd ||
 					g.PageBreak() == PageBreakLocation.Between && !Equals(g, first);
 				var bands = GetGroupBands(g).GetEnumerator();
-				// A group that yields no bands stops the whole sequence, so no later group is
+				// A group that yields no bands is skipped, and later groups are still
 				// emitted.
-				if (!bands.MoveNext()) yield break;
+				if (!bands.MoveNext()) continue;
 				bool done = false;
 				do
 				{
