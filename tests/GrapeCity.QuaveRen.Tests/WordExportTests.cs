@@ -164,5 +164,16 @@ namespace GrapeCity.QuaveRen.Tests
 			// The extension refuses a missing report before it writes.
 			Assert.Throws<ArgumentException>(() => new WordRenderingExtension().Render(null, new MemoryStreamProvider()));
 		}
+
+		[Fact]
+		public void BookmarkIdsAreTheDecimalNumbersWordReads()
+		{
+			using (var doc = WordprocessingDocument.Open(Export(Docx(), TitledRdlx.Replace("<Value>Order lines</Value>", "<Value>Order lines</Value><Bookmark>Lines</Bookmark>")), false))
+			{
+				Assert.Contains(doc.MainDocumentPart.Document.Body.Descendants<BookmarkStart>(), b => b.Name == "Lines");
+				Assert.Empty(new OpenXmlValidator(DocumentFormat.OpenXml.FileFormatVersions.Office2013).Validate(doc)
+					.Where(e => e.Node is BookmarkStart || e.Node is BookmarkEnd).Select(e => e.Description));
+			}
+		}
 	}
 }

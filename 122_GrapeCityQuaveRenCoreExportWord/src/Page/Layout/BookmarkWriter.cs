@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.Threading;
 using DocumentFormat.OpenXml;
 using D = DocumentFormat.OpenXml.Wordprocessing;
 
@@ -11,6 +13,12 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
 	/// </summary>
 	internal static class BookmarkWriter
 	{
+		private static int _lastBookmarkId;
+
+		private static string NextBookmarkId()
+		{
+			return Interlocked.Increment(ref _lastBookmarkId).ToString(CultureInfo.InvariantCulture);
+		}
 		internal static void InsertBookmark(string bookmarkName, OpenXmlElement element)
 		{
 			if (string.IsNullOrEmpty(bookmarkName))
@@ -18,9 +26,9 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
 				return;
 			}
 
-			// Each call gets a fresh 32-character hex id, so two bookmarks never share a start/end
+			// Each call gets a fresh decimal integer id, so two bookmarks never share a start/end
 			// pairing.
-			var bookmarkId = Guid.NewGuid().ToString("N");
+			var bookmarkId = NextBookmarkId();
 
 			InsertBookmarkAround(bookmarkName, element, bookmarkId);
 		}
@@ -47,7 +55,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
 				return;
 			}
 
-			var bookmarkId = Guid.NewGuid().ToString("N");
+			var bookmarkId = NextBookmarkId();
 
 			var bookmarkStart = new D.BookmarkStart() {Name = bookmarkName, Id = bookmarkId};
 

@@ -20,7 +20,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
   internal static partial class MainDocumentWriter
   {
     public const string FirstPageRefId = "A4077B1411954AA08F418DC4532AB007";
-    public const string FirstPageRefBookmarkId = "1ef217ec3478435d962ece5bff3d16ef";
+    public const string FirstPageRefBookmarkId = "0"; // decimal, below the ids BookmarkWriter hands out
     /// <summary>
     /// Writes every visible section in report order into a new body, then sets the document
     /// background from the first section. Hidden sections are skipped but still count toward the
