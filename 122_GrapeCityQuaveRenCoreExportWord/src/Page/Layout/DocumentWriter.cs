@@ -109,7 +109,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
 				style.StyleRunProperties.Strike = new Strike();
 			Do(reportStyle.CharacterSpacing, value => style.StyleRunProperties.Spacing = new Spacing { Val = int.Parse(new Length(value).ToDocxTwips()) });
 			Do(reportStyle.TextAlign, value => style.StyleParagraphProperties.Justification = new Justification { Val = StyleConverter.GetJustification(value) });
-			Do(reportStyle.LineSpacing, value => style.StyleParagraphProperties.SpacingBetweenLines = new SpacingBetweenLines { LineRule = LineSpacingRuleValues.Exact, Line = value });
+			Do(reportStyle.LineSpacing, value => style.StyleParagraphProperties.SpacingBetweenLines = new SpacingBetweenLines { LineRule = LineSpacingRuleValues.Exact, Line = new Length(value).ToDocxTwips() });
 			var borders = new OpenXmlElement[]
 			{
 				GetBorder<TopBorder>(reportStyle.TopBorder, reportStyle.Border),
