@@ -23,7 +23,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
     public const string FirstPageRefBookmarkId = "0"; // decimal, below the ids BookmarkWriter hands out
     /// <summary>
     /// Writes every visible section in report order into a new body, then sets the document
-    /// background from the first section. Hidden sections are skipped but still count toward the
+    /// background from the first section. Hidden sections are skipped and do not count toward the
     /// last-section check.
     /// </summary>
     public static void Write(WordprocessingDocument wordDocument, ReportBase report, WordExportSettings wordSettings, IRenderersFactory rendersFactory, CancellationToken cancel, GrapeCity.QuaveRen.Drawing.IFontNameResolver fontNameResolver = null)
@@ -54,10 +54,9 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
         // Only a non-empty label gets a bookmark id. The evaluation message is passed only when
         // the license level is not Full.
         var sectionWriter = new PageContext(wordSettings, wordDocument.MainDocumentPart, report.LicenseLevel != LicenseLevel.Professional && report.LicenseLevel != LicenseLevel.Ultimate ? report.GetEvaluationMessage(true) : null, rendersFactory, cancel, section.Label, string.IsNullOrEmpty(section.Label) ? null : bookmarkId, fontNameResolver: fontNameResolver);
-        // isLast is based on the last section index, not the last visible section. If the final
-        // section is hidden, no section is written as last, so every page's properties go on a
-        // paragraph.
-        var isLast = i == report.ReportSections.Count - 1;
+        // isLast marks the last visible section, so hidden trailing sections do not stop the final
+        // page's properties from going directly in the body.
+        var isLast = !report.ReportSections.Skip(i + 1).Any(s => !s.Hidden);
         if (tocDictionary.Count > 0)
         {
             sectionWriter.IsFirstItemRendered = false;
@@ -138,8 +137,8 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
       // properties. The final section's properties go directly in the body as its last child.
       if (!isLast)
       {
-        var par = mainBody.OfType<Paragraph>().LastOrDefault();
-        // A new paragraph is added when there is none, or when the last one already closes an
+        var par = mainBody.LastChild as Paragraph;
+        // A new paragraph is added when the body does not end with one, or when it already closes an
         // earlier section. Reusing it would overwrite that section's properties.
         if (par == null || par.ParagraphProperties?.SectionProperties != null)
           mainBody.AppendChild(par = ParagraphFactory.EmptyParagraph("1"));
@@ -287,7 +286,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
         {
           var toc = FindToc(item);
           if (toc != null &&
-              toc.Contents.SelectMany(content => content.ReportItems).Select(ri => ri as ITextBox).ToList() is { } textBoxes)
+              toc.Contents.SelectMany(content => content.ReportItems).OfType<ITextBox>().ToList() is { } textBoxes)
           {
             for (int codeIndex = 0; codeIndex < textBoxes.Count; codeIndex++)
             {
