@@ -44,6 +44,13 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Layout.Converters
 					_mergedCells[gridCellIndex] = new Tuple<GridCell, ITextBox>(gridCell, box);
 				}
 			}
+			else
+			{
+				for (int i = gridCellIndex; i < gridCellIndex + gridCell.ColumnSpan; i++)
+				{
+					_mergedCells[i] = null;
+				}
+			}
 			return mergableItem;
 		}
 

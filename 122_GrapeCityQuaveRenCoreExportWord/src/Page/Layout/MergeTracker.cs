@@ -36,6 +36,11 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
         else
           lastCells[gridCellIndex] = new CellTextPair<TableCell2, ITextBox>(gridCell, textBox);
       }
+      else
+      {
+        for (int index = gridCellIndex; index < gridCellIndex + gridCell.ColumnSpan; index++)
+          lastCells[index] = default;
+      }
       return merged;
     }
 
