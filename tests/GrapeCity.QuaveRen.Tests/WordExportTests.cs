@@ -175,5 +175,24 @@ namespace GrapeCity.QuaveRen.Tests
 					.Where(e => e.Node is BookmarkStart || e.Node is BookmarkEnd).Select(e => e.Description));
 			}
 		}
+
+		[Fact]
+		public void TextBeyondTheBasicPlaneKeepsItsSurrogatePairs()
+		{
+			using (var doc = WordprocessingDocument.Open(Export(Docx(), TitledRdlx.Replace("<Value>Order lines</Value>", "<Value>Order lines \U0001F600</Value>")), false))
+				Assert.Contains(doc.MainDocumentPart.Document.Body.Elements<Paragraph>(), p => p.InnerText == "Order lines \U0001F600");
+		}
+
+		[Fact]
+		public void APageNumberWithAHyperlinkIsAPageFieldInsideTheHyperlinkField()
+		{
+			var rdlx = TitledRdlx.Replace("<Value>Orders by customer</Value>", "<Value>=Globals!PageNumber</Value><Action><Hyperlink>http://example.com/</Hyperlink></Action>");
+			using (var doc = WordprocessingDocument.Open(Export(Docx(), rdlx), false))
+			{
+				var fields = doc.MainDocumentPart.HeaderParts.SelectMany(h => h.Header.Descendants<SimpleField>()).ToList();
+				Assert.NotEmpty(fields);
+				Assert.All(fields, f => Assert.Contains(f.Parent.Elements<Run>().SelectMany(r => r.Elements<FieldCode>()), c => c.Text == "HYPERLINK \"http://example.com/\""));
+			}
+		}
 	}
 }

@@ -417,9 +417,9 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
                     Run run3 = new Run(new OpenXmlElement[] { new FieldChar() { FieldCharType = FieldCharValues.End } });
                     // The field begins before the first run. Each InsertBeforeSelf returns the
                     // inserted run, so the chain builds Begin, Code, Separate from the end
-                    // backwards. This needs at least one run in the paragraph, and AppendText
-                    // always adds one.
-                    p.GetFirstChild<Run>().InsertBeforeSelf(run2).InsertBeforeSelf(run1).InsertBeforeSelf(run);
+                    // backwards. This needs at least one content element in the paragraph, and
+                    // AppendText always adds one.
+                    p.ChildElements.First(e => !(e is ParagraphProperties)).InsertBeforeSelf(run2).InsertBeforeSelf(run1).InsertBeforeSelf(run);
                     // End goes after the last child, which also covers any bookmarks inserted
                     // later and the runs added by AppendText.
                     p.LastChild.InsertAfterSelf(run3);
@@ -485,6 +485,11 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
                 if (XmlConvert.IsXmlChar(ch))
                 {
                     sb?.Append(ch);
+                }
+                else if (i + 1 < text.Length && XmlConvert.IsXmlSurrogatePair(text[i + 1], ch))
+                {
+                    i++;
+                    sb?.Append(ch).Append(text[i]);
                 }
                 else
                 {
