@@ -61,9 +61,8 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Layout
 
         public Length Height
         {
-            // An undefined height fills the parent from Top down; ReportItem must not be null
-            // here.
-            get { return ReportItem.Height.IsUndefined && Parent != null ? Parent.Height - Top : _height; }
+            // An undefined height fills the parent from Top down.
+            get { return ReportItem != null && ReportItem.Height.IsUndefined && Parent != null ? Parent.Height - Top : _height; }
             set => _height = value;
         }
 

@@ -119,7 +119,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
 			{
 				// An undefined height stretches to the parent's bottom edge in the same way.
 				// Example: parent height 10in and Top 2in give 8in.
-				if ( reportItem.Height.IsUndefined )
+				if ( reportItem != null && reportItem.Height.IsUndefined )
 				{
 					if ( Parent != null )
 					{
