@@ -118,7 +118,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
 									"image/png"
 								);
 					}
-                    else if (image.MimeType == "image/svg+xml")
+                    else if (rf != null && image.MimeType == "image/svg+xml")
                     {
                         var r = rf.GetRenderer<IImageRenderer>(reportItem);
 						if (r == null) return null;
