@@ -105,7 +105,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
                 // A single undefined column inherits size. The report item's width is used if it
                 // has one. If it is undefined, the parent's width is used, and only when a parent
                 // exists. Otherwise the column widths are summed.
-                if (ColumnWidths.Length == 1 && ColumnWidths[0].IsUndefined)
+                if (colWidths.Length == 1 && colWidths[0].IsUndefined)
                 {
                     // look like inheritance
                     if (InheritReportItemSize && ReportItem != null )
@@ -780,7 +780,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
                     var end = endIndex + rowSpan - value;
                     // When the span shrinks, the cells it releases become independent first cells
                     // again. The grid indexer throws if this range reaches past the last row.
-                    for (var i = endIndex; i <= end; i++)
+                    for (var i = endIndex; i < end; i++)
                     {
                         var cell = parentRow.Grid[i, col];
                         cell.isGrowsVertically = false;
