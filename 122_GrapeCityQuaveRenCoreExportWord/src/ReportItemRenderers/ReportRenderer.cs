@@ -27,9 +27,8 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.ReportItemRenderers
 			if (body.Columns > 1)
 			{
 				// Width of one column in points. Example: 468pt with 2 columns and 36pt spacing
-				// gives 468/2 - 1*36 = 198pt. The spacing is subtracted in full, not divided among
-				// the columns.
-				layoutWidth = new Length(layoutWidth.ToPoints() / body.Columns - (body.Columns - 1) * body.ColumnSpacing.ToPoints(), Length.Unit.Point);
+				// gives (468 - 1*36)/2 = 216pt.
+				layoutWidth = new Length((layoutWidth.ToPoints() - (body.Columns - 1) * body.ColumnSpacing.ToPoints()) / body.Columns, Length.Unit.Point);
 			}
 			FlowLayout layout = LayoutManager.LayoutAsFlow(body.ReportItems, context.Cancel);
 			layout.Width = layoutWidth;

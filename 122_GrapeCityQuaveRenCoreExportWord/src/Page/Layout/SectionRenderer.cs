@@ -25,10 +25,10 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
 		{
 			var reportWidth = pageSize.Width - pageSize.LeftMargin - pageSize.RightMargin;
 			// Each column gets an equal share of the width, less the spacing between columns.
-			// Example: 600pt, 2 columns, 20pt spacing gives 600/2 - 1*20 = 280pt.
+			// Example: 600pt, 2 columns, 20pt spacing gives (600 - 1*20)/2 = 290pt.
 			if (body.Columns > 1)
 			{
-				reportWidth = new PageReportModel.Length(reportWidth.ToPoints() / body.Columns - (body.Columns - 1) * body.ColumnSpacing.ToPoints(), PageReportModel.Length.Unit.Point);
+				reportWidth = new PageReportModel.Length((reportWidth.ToPoints() - (body.Columns - 1) * body.ColumnSpacing.ToPoints()) / body.Columns, PageReportModel.Length.Unit.Point);
 			}
 			var layout = PageLayout.LayoutAsFlow(body.ReportItems, context.Cancel);
 			layout.Width = reportWidth;
