@@ -99,7 +99,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
 					return ReportItemImageRenderer.Render(
 						item.ReportItem,
 						reportRender,
-						new SizeF(item.Width.ToTwips(), item.Height.ToTwips()), new SizeF(context.WordSettings.DpiX, context.WordSettings.DpiY), "image/png").Stream;
+						new SizeF(item.Width.ToTwips(), item.Height.ToTwips()), new SizeF(dpiX, dpiY), "image/png").Stream;
 				}
 
 				return imageStream;
