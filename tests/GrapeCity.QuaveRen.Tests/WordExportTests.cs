@@ -194,5 +194,25 @@ namespace GrapeCity.QuaveRen.Tests
 				Assert.All(fields, f => Assert.Contains(f.Parent.Elements<Run>().SelectMany(r => r.Elements<FieldCode>()), c => c.Text == "HYPERLINK \"http://example.com/\""));
 			}
 		}
+
+		[Fact]
+		public void HiddenColumnsUnderASpanningCellShortenItsSpanByEachOne()
+		{
+			var rdlx = PageReportRunTests.Rdlx
+				.Replace("<TableColumn><Width>2in</Width></TableColumn><TableColumn><Width>2in</Width></TableColumn>",
+					"<TableColumn><Width>2in</Width></TableColumn><TableColumn><Width>2in</Width></TableColumn>"
+					+ "<TableColumn><Width>1in</Width><Visibility><Hidden>true</Hidden></Visibility></TableColumn><TableColumn><Width>1in</Width><Visibility><Hidden>true</Hidden></Visibility></TableColumn>")
+				.Replace("<TableCell><ReportItems><Textbox Name=\"SumBox\">", "<TableCell><ColSpan>3</ColSpan><ReportItems><Textbox Name=\"SumBox\">")
+				.Replace("</Textbox></ReportItems></TableCell>\n      </TableCells></TableRow></TableRows></Details>",
+					"</Textbox></ReportItems></TableCell><TableCell><ReportItems><Textbox Name=\"NoteBox\"><Value>x</Value></Textbox></ReportItems></TableCell>"
+					+ "<TableCell><ReportItems><Textbox Name=\"MoreBox\"><Value>y</Value></Textbox></ReportItems></TableCell>\n      </TableCells></TableRow></TableRows></Details>");
+			using (var doc = WordprocessingDocument.Open(Export(Docx(), rdlx), false))
+			{
+				var rows = doc.MainDocumentPart.Document.Body.Descendants<Table>().Single().Elements<TableRow>().ToList();
+				Assert.Equal(new[] { "Alice|10", "Line|20", "Bob|30", "Line|50", "Line|10" },
+					rows.Select(r => string.Join("|", r.Elements<TableCell>().Select(c => c.InnerText))));
+				Assert.All(rows, r => Assert.Equal(2, r.Elements<TableCell>().Sum(c => c.TableCellProperties?.GridSpan?.Val?.Value ?? 1)));
+			}
+		}
 	}
 }

@@ -133,7 +133,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Layout.Converters
                     : (table.Details.Any()
                         ? table.Details.Where(d => !d.Hidden).SelectMany((d, i) => GetDescriptors(d, i, table.Details.Count))
                         : new List<RowDescriptor>());
-                return headerDescriptors
+                return (headerDescriptors ?? Enumerable.Empty<RowDescriptor>())
                     .Union(groupRowsDescriptors)
                     .Union(table.Footer.Select(r => new RowDescriptor { Row = r }));
             }
@@ -166,7 +166,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Layout.Converters
                     : (group.Details.Any()
                         ? group.Details.Where(d => !d.Hidden).SelectMany((d, i) => GetDescriptors(d, i, group.Details.Count))
                         : new List<RowDescriptor>());
-                var rows = headerDescriptors
+                var rows = (headerDescriptors ?? Enumerable.Empty<RowDescriptor>())
                     .Union(groupRowsDescriptors)
                     .Union(group.Footer.Select(r => new RowDescriptor { Row = r }))
                     .ToList();
@@ -302,7 +302,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Layout.Converters
                     // found wins.
                     for (int i = rowIndex - 1; i >= 0; i--)
                     {
-                        if (result[i, colCount] != null && ((result[i, colCount].ActualRowSpan ?? result[i, colCount].Cell.RowSpan + i) > rowCount))
+                        if (result[i, colCount] != null && (((result[i, colCount].ActualRowSpan ?? result[i, colCount].Cell.RowSpan) + i) > rowCount))
                         {
                             parentRow = i;
                         }
@@ -323,7 +323,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Layout.Converters
                             if (currentRowCell != null)
                             {
                                 result[rowIndex, colCount] = currentRowCell;
-                                result[rowIndex, colCount].ActualRowSpan = currentRowCell.Cell.RowSpan - 1;
+                                result[rowIndex, colCount].ActualRowSpan = (currentRowCell.ActualRowSpan ?? currentRowCell.Cell.RowSpan) - 1;
                             }
                         }
                         else
@@ -370,7 +370,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Layout.Converters
                     {
                         var parentCell = parentCol >= 0 ? result[rowCount, parentCol] : null;
 
-                        if (parentCell != null && ((parentCell.ActualColSpan ?? parentCell.Cell.ColSpan + parentCol) > colCount))
+                        if (parentCell != null && (((parentCell.ActualColSpan ?? parentCell.Cell.ColSpan) + parentCol) > colCount))
                         {
                             result[rowCount, parentCol].ActualColSpan = (parentCell.ActualColSpan ?? parentCell.Cell.ColSpan) - 1;
                         }
@@ -386,7 +386,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Layout.Converters
                             if (currentColCell != null)
                             {
                                 result[rowCount, colIndex] = currentColCell;
-                                result[rowCount, colIndex].ActualColSpan = currentColCell.Cell.ColSpan - 1;
+                                result[rowCount, colIndex].ActualColSpan = (currentColCell.ActualColSpan ?? currentColCell.Cell.ColSpan) - 1;
                                 parentCol = colIndex;
                                 colIndex++;
                                 // The next input column is consumed here, because the carried cell

@@ -193,10 +193,9 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
                         for (int row = targetRow - 1; row >= 0; row--)
                         {
                             // Scans upward without stopping, so the topmost row whose span still
-                            // reaches the removed row is the one shortened. The null-coalescing
-                            // binds looser than the addition: a stored ActualRowSpan is compared
-                            // as is, while a raw RowSpan is offset by its row.
-                            if (result[row, column].Cell != null && (result[row, column].ActualRowSpan ?? result[row, column].Cell.RowSpan + row) > sourceRow)
+                            // reaches the removed row is the one shortened. The span, whether a
+                            // stored ActualRowSpan or a raw RowSpan, is offset by its row.
+                            if (result[row, column].Cell != null && ((result[row, column].ActualRowSpan ?? result[row, column].Cell.RowSpan) + row) > sourceRow)
                             {
                                 spanningRow = row;
                             }
@@ -223,7 +222,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
                                 if (current.Cell != null)
                                 {
                                     result[targetRow, column] = current;
-                                    result[targetRow, column].ActualRowSpan = current.Cell.RowSpan - 1;
+                                    result[targetRow, column].ActualRowSpan = (current.ActualRowSpan ?? current.Cell.RowSpan) - 1;
                                 }
                             }
                             else
@@ -270,7 +269,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
                         // A cell to the left whose span reaches across the removed column loses
                         // one column of span. Example: a cell at column 1 with ColSpan 3 covers
                         // columns 1 to 3; removing column 2 leaves ColSpan 2.
-                        if (previous.Cell != null && (previous.ActualColSpan ?? previous.Cell.ColSpan + lastFilledColumn) > sourceColumn)
+                        if (previous.Cell != null && ((previous.ActualColSpan ?? previous.Cell.ColSpan) + lastFilledColumn) > sourceColumn)
                         {
                             result[row, lastFilledColumn].ActualColSpan = (previous.ActualColSpan ?? previous.Cell.ColSpan) - 1;
                         }
@@ -290,7 +289,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
                                 // A cell that sat in the removed column shifts left into its place
                                 // with one column less of span, and the following source column is
                                 // skipped because it has already been consumed.
-                                result[row, targetColumn].ActualColSpan = current.Cell.ColSpan - 1;
+                                result[row, targetColumn].ActualColSpan = (current.ActualColSpan ?? current.Cell.ColSpan) - 1;
 
                                 lastFilledColumn = targetColumn;
                                 targetColumn++;
@@ -419,7 +418,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
 
                 // Union removes duplicates by reference. Every RowEntry is a new object, so no
                 // rows are dropped and the order is header, body, footer.
-                return headerRows.Union(bodyRows).Union(table.Footer.Select(row => new RowEntry { Row = row }));
+                return (headerRows ?? Enumerable.Empty<RowEntry>()).Union(bodyRows).Union(table.Footer.Select(row => new RowEntry { Row = row }));
             }
 
             internal static IEnumerable<RowEntry> GetDetailRows(SRT.ITableDetail detail, int index, int count)
@@ -468,7 +467,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
                 var headerRows = GetGroupHeaderRows(group);
                 // A group's rows are its header, then its subgroups, or else its details, then its
                 // footer. Nested groups recurse through here.
-                var rows = headerRows.Union(context.subGroups.Count > 0 ? context.subGroups.Where(subGroup => !(subGroup as SRI.IToggleReceiver).Hidden)
+                var rows = (headerRows ?? Enumerable.Empty<RowEntry>()).Union(context.subGroups.Count > 0 ? context.subGroups.Where(subGroup => !(subGroup as SRI.IToggleReceiver).Hidden)
                     .SelectMany((subGroup, subIndex) => GetGroupRows(subGroup, subIndex, context.subGroups.Count)) : (context.details.Count > 0 ? context.details.Where(detail => !(detail as SRI.IToggleReceiver).Hidden)
                     .SelectMany((detail, subIndex) => GetDetailRows(detail, subIndex, context.details.Count)) : new List<RowEntry>()))
                     .Union(group.Footer.Select(row => new RowEntry { Row = row })).ToList();
