@@ -107,10 +107,10 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Layout.Converters
                 }
                 else
                 {
-                    // Only a non-collection member with a header takes up a header column, so its
-                    // children move one column right.
+                    // Only a non-collection member with a header takes up header columns, so its
+                    // children move right by the header's span.
                     var isCollection = !tableMember.IsCollection && tableMember.TablixHeader != null;
-                    rowOffset = FillRows(tablix, visibleColumns, tableMember.Children, rowIdx, isCollection ? colIdx + 1 : colIdx, result, cancel, autoMerge);
+                    rowOffset = FillRows(tablix, visibleColumns, tableMember.Children, rowIdx, isCollection ? colIdx + tableMember.TablixHeader.SpanCount : colIdx, result, cancel, autoMerge);
                 }
 
                 // Members that produced no rows get no header cell and no page break flags.

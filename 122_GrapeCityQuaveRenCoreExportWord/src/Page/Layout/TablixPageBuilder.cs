@@ -114,10 +114,10 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
 				}
 				else
 				{
-					// A non-collection member with a header takes up one header column, so its
-					// children start one column to the right.
+					// A non-collection member with a header takes up its header's span of columns,
+					// so its children start that many columns to the right.
 					bool skip = !member.IsCollection && member.TablixHeader != null;
-					memberRowsCount = TablixPageBuilder.ConvertMembers(i, columnIndexes, member.Children, rowIndex, skip ? columnIndex + 1 : columnIndex, matrix, ct, hashMerging);
+					memberRowsCount = TablixPageBuilder.ConvertMembers(i, columnIndexes, member.Children, rowIndex, skip ? columnIndex + member.TablixHeader.SpanCount : columnIndex, matrix, ct, hashMerging);
 				}
 
 				if (memberRowsCount != 0)
