@@ -20,14 +20,14 @@ namespace GrapeCity.QuaveRen.Core.Export.Word
 		{
 			using (var zip = new ZipArchive(stream, ZipArchiveMode.Update, true))
 			{
-				// Replacements are plain text over the whole entry, so any other "/word" or
-				// "/media" text changes as well.
+				// Replacements are plain text over the whole entry; in the part relationships only
+				// targets are rewritten, so external addresses stay as they are.
 				ReplaceString(zip, Rels, "/word", "word");
 				// This must run before the "/media" rewrite, which would otherwise see
 				// "/word/media" already turned into "media".
-				ReplaceString(zip, DocRels, "/word/", string.Empty);
-				ReplaceString(zip, DocRels, "/media", "../media");
-				ReplaceString(zip, HeaderRels, "/media", "../media");
+				ReplaceString(zip, DocRels, "Target=\"/word/", "Target=\"");
+				ReplaceString(zip, DocRels, "Target=\"/media", "Target=\"../media");
+				ReplaceString(zip, HeaderRels, "Target=\"/media", "Target=\"../media");
 			}
 		}
 

@@ -22,9 +22,9 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
                 // order matters: the document part's "/word/" prefix is stripped before its
                 // "/media" targets are made relative.
                 Patch(zip, Rels, "/word", "word");
-                Patch(zip, DocRels, "/word/", string.Empty);
-                Patch(zip, DocRels, "/media", "../media");
-                Patch(zip, HeaderRels, "/media", "../media");
+                Patch(zip, DocRels, "Target=\"/word/", "Target=\"");
+                Patch(zip, DocRels, "Target=\"/media", "Target=\"../media");
+                Patch(zip, HeaderRels, "Target=\"/media", "Target=\"../media");
             }
         }
 
