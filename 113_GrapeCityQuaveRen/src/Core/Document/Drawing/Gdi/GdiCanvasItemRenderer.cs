@@ -292,7 +292,7 @@ namespace GrapeCity.QuaveRen.Core.Document.Drawing.Gdi
 
             // Background, check mark and border use device units. Text gets the inch bounds,
             // because RText does its own conversion.
-            var deviceBounds = InchesToDevice(bounds);
+            var deviceBounds = base.InchesToDevice(bounds);
             // draw background
             if (this.State.BackColor != System.Drawing.Color.Transparent && this.State.BackColor != System.Drawing.Color.Empty)
             {
@@ -309,7 +309,7 @@ namespace GrapeCity.QuaveRen.Core.Document.Drawing.Gdi
                     break;
             }
             // draw border
-            RenderInputBorder(inputFieldItem, InchesToDevice(bounds));
+            RenderInputBorder(inputFieldItem, deviceBounds);
         }
 
         private void RenderInputFieldTextItem(InputFieldTextItem canvasItem, RectangleF bounds)
