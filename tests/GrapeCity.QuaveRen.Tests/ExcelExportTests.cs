@@ -17,9 +17,11 @@ namespace GrapeCity.QuaveRen.Tests
 	// PageReportRunTests' table (two customer groups, a page break after each).
 	public class ExcelExportTests
 	{
-		private static MemoryStream Export(NameValueCollection settings)
+		private static MemoryStream Export(NameValueCollection settings) => Export(PageReportRunTests.Rdlx, settings);
+
+		private static MemoryStream Export(string rdlx, NameValueCollection settings)
 		{
-			using (var report = new PageReport(new StringReader(PageReportRunTests.Rdlx)))
+			using (var report = new PageReport(new StringReader(rdlx)))
 			{
 				report.ConfigurationProvider = new PageReportRunTests.HostConfiguration();
 				report.ResourceLocator = new PageReportRunTests.MemoryLocator();
@@ -30,15 +32,37 @@ namespace GrapeCity.QuaveRen.Tests
 					null, new[] { typeof(bool), typeof(bool) }, null).Invoke(report.Document, new object[] { false, false });
 				var streams = new MemoryStreamProvider();
 				excel.Render(run, streams, settings);
-				var output = new MemoryStream();
-				using (var stream = streams.GetPrimaryStream().OpenStream())
-				{
-					stream.Position = 0;
-					stream.CopyTo(output);
-				}
-				output.Position = 0;
-				return output;
+				return Primary(streams);
 			}
+		}
+
+		// The data-only export of a report, behind the licence check as in DataOnlyExportWritesTheTableRegionToXlsxAndCsv.
+		private static MemoryStreamProvider DataOnly(string rdlx, string fileFormat)
+		{
+			using (var report = new PageReport(new StringReader(rdlx)))
+			{
+				report.ConfigurationProvider = new PageReportRunTests.HostConfiguration();
+				report.ResourceLocator = new PageReportRunTests.MemoryLocator();
+				var device = new ExcelTransformationDevice();
+				Assert.Throws<LicenseException>(() => report.Document.Render(device, new MemoryStreamProvider()));
+				var run = (IReport)typeof(Document.PageDocument).GetMethod("GetRenderableReport", BindingFlags.NonPublic | BindingFlags.Instance,
+					null, new[] { typeof(bool), typeof(bool) }, null).Invoke(report.Document, new object[] { false, false });
+				var streams = new MemoryStreamProvider();
+				device.Render(run, streams, new NameValueCollection { { "FileFormat", fileFormat } });
+				return streams;
+			}
+		}
+
+		private static MemoryStream Primary(MemoryStreamProvider streams)
+		{
+			var output = new MemoryStream();
+			using (var stream = streams.GetPrimaryStream().OpenStream())
+			{
+				stream.Position = 0;
+				stream.CopyTo(output);
+			}
+			output.Position = 0;
+			return output;
 		}
 
 		private static string Text(SpreadsheetDocument doc, Cell cell)
@@ -246,29 +270,6 @@ namespace GrapeCity.QuaveRen.Tests
 			}
 		}
 
-		// As Export above, for a report of the test's own.
-		private static MemoryStream Export(string rdlx, NameValueCollection settings)
-		{
-			using (var report = new PageReport(new StringReader(rdlx)))
-			{
-				report.ConfigurationProvider = new PageReportRunTests.HostConfiguration();
-				var excel = new ExcelRenderingExtension();
-				Assert.Throws<LicenseException>(() => report.Document.Render(excel, new MemoryStreamProvider(), settings));
-				var run = (IReport)typeof(Document.PageDocument).GetMethod("GetRenderableReport", BindingFlags.NonPublic | BindingFlags.Instance,
-					null, new[] { typeof(bool), typeof(bool) }, null).Invoke(report.Document, new object[] { false, false });
-				var streams = new MemoryStreamProvider();
-				excel.Render(run, streams, settings);
-				var output = new MemoryStream();
-				using (var stream = streams.GetPrimaryStream().OpenStream())
-				{
-					stream.Position = 0;
-					stream.CopyTo(output);
-				}
-				output.Position = 0;
-				return output;
-			}
-		}
-
 		[Fact]
 		public void AHyperlinkAlreadyPercentEncodedKeepsItsAddress()
 		{
@@ -311,22 +312,12 @@ namespace GrapeCity.QuaveRen.Tests
 		[Fact]
 		public void DataOnlyCsvDoublesTheQuotesOfAFieldThatAlsoHoldsADelimiter()
 		{
-			using (var report = new PageReport(new StringReader(PageReportRunTests.Rdlx.Replace("<Value>=\"Line\"</Value>", "<Value>=\"Line, \"\"x\"\"\"</Value>"))))
+			var csv = DataOnly(PageReportRunTests.Rdlx.Replace("<Value>=\"Line\"</Value>", "<Value>=\"Line, \"\"x\"\"\"</Value>"), "Csv");
+			using (var reader = new StreamReader(Assert.Single(csv.GetSecondaryStreams()).OpenStream()))
 			{
-				report.ConfigurationProvider = new PageReportRunTests.HostConfiguration();
-				report.ResourceLocator = new PageReportRunTests.MemoryLocator();
-				var device = new ExcelTransformationDevice();
-				Assert.Throws<LicenseException>(() => report.Document.Render(device, new MemoryStreamProvider()));
-				var run = (IReport)typeof(Document.PageDocument).GetMethod("GetRenderableReport", BindingFlags.NonPublic | BindingFlags.Instance,
-					null, new[] { typeof(bool), typeof(bool) }, null).Invoke(report.Document, new object[] { false, false });
-				var csv = new MemoryStreamProvider();
-				device.Render(run, csv, new NameValueCollection { { "FileFormat", "Csv" } });
-				using (var reader = new StreamReader(Assert.Single(csv.GetSecondaryStreams()).OpenStream()))
-				{
-					reader.BaseStream.Position = 0;
-					// The text Line, "x" is one quoted field with its quotes doubled.
-					Assert.Contains("\"Line, \"\"x\"\"\",20", reader.ReadToEnd().Split(new[] { '\r', '\n' }, System.StringSplitOptions.RemoveEmptyEntries));
-				}
+				reader.BaseStream.Position = 0;
+				// The text Line, "x" is one quoted field with its quotes doubled.
+				Assert.Contains("\"Line, \"\"x\"\"\",20", reader.ReadToEnd().Split(new[] { '\r', '\n' }, System.StringSplitOptions.RemoveEmptyEntries));
 			}
 		}
 
@@ -334,33 +325,16 @@ namespace GrapeCity.QuaveRen.Tests
 		public void DataOnlyXlsxGivesACustomNumberFormatAnIdPastTheBuiltInOnes()
 		{
 			var rdlx = PageReportRunTests.Rdlx.Replace("<Textbox Name=\"AmountBox\">", "<Textbox Name=\"AmountBox\"><Style><Format>0.000</Format></Style>");
-			using (var report = new PageReport(new StringReader(rdlx)))
+			using (var doc = SpreadsheetDocument.Open(Primary(DataOnly(rdlx, "Xlsx")), false))
 			{
-				report.ConfigurationProvider = new PageReportRunTests.HostConfiguration();
-				report.ResourceLocator = new PageReportRunTests.MemoryLocator();
-				var device = new ExcelTransformationDevice();
-				Assert.Throws<LicenseException>(() => report.Document.Render(device, new MemoryStreamProvider()));
-				var run = (IReport)typeof(Document.PageDocument).GetMethod("GetRenderableReport", BindingFlags.NonPublic | BindingFlags.Instance,
-					null, new[] { typeof(bool), typeof(bool) }, null).Invoke(report.Document, new object[] { false, false });
-				var xlsx = new MemoryStreamProvider();
-				device.Render(run, xlsx, new NameValueCollection { { "FileFormat", "Xlsx" } });
-				var output = new MemoryStream();
-				using (var stream = xlsx.GetPrimaryStream().OpenStream())
-				{
-					stream.Position = 0;
-					stream.CopyTo(output);
-				}
-				using (var doc = SpreadsheetDocument.Open(output, false))
-				{
-					// Ids below 164 are Excel's built-in formats (1 is "0"), so a custom format takes 164 or more.
-					var styles = doc.WorkbookPart.WorkbookStylesPart.Stylesheet;
-					var format = Assert.Single(styles.NumberingFormats.Elements<NumberingFormat>(), f => f.FormatCode.Value == "0.000");
-					Assert.True(format.NumberFormatId.Value >= 164, "numFmtId " + format.NumberFormatId.Value);
-					var sheet = doc.WorkbookPart.Workbook.Sheets.Elements<Sheet>().Single();
-					var cell = ((WorksheetPart)doc.WorkbookPart.GetPartById(sheet.Id)).Worksheet.Descendants<Cell>().First(c => Text(doc, c) == "20");
-					var cellFormat = styles.CellFormats.Elements<DocumentFormat.OpenXml.Spreadsheet.CellFormat>().ElementAt((int)cell.StyleIndex.Value);
-					Assert.Equal(format.NumberFormatId.Value, cellFormat.NumberFormatId.Value);
-				}
+				// Ids below 164 are Excel's built-in formats (1 is "0"), so a custom format takes 164 or more.
+				var styles = doc.WorkbookPart.WorkbookStylesPart.Stylesheet;
+				var format = Assert.Single(styles.NumberingFormats.Elements<NumberingFormat>(), f => f.FormatCode.Value == "0.000");
+				Assert.True(format.NumberFormatId.Value >= 164, "numFmtId " + format.NumberFormatId.Value);
+				var sheet = doc.WorkbookPart.Workbook.Sheets.Elements<Sheet>().Single();
+				var cell = ((WorksheetPart)doc.WorkbookPart.GetPartById(sheet.Id)).Worksheet.Descendants<Cell>().First(c => Text(doc, c) == "20");
+				var cellFormat = styles.CellFormats.Elements<DocumentFormat.OpenXml.Spreadsheet.CellFormat>().ElementAt((int)cell.StyleIndex.Value);
+				Assert.Equal(format.NumberFormatId.Value, cellFormat.NumberFormatId.Value);
 			}
 		}
 
@@ -385,31 +359,14 @@ namespace GrapeCity.QuaveRen.Tests
 			var table = PageReportRunTests.Rdlx;
 			var start = table.IndexOf("<Table ", System.StringComparison.Ordinal);
 			var end = table.IndexOf("</Table>", System.StringComparison.Ordinal) + "</Table>".Length;
-			using (var report = new PageReport(new StringReader(table.Substring(0, start) + matrix + table.Substring(end))))
+			using (var doc = SpreadsheetDocument.Open(Primary(DataOnly(table.Substring(0, start) + matrix + table.Substring(end), "Xlsx")), false))
 			{
-				report.ConfigurationProvider = new PageReportRunTests.HostConfiguration();
-				report.ResourceLocator = new PageReportRunTests.MemoryLocator();
-				var device = new ExcelTransformationDevice();
-				Assert.Throws<LicenseException>(() => report.Document.Render(device, new MemoryStreamProvider()));
-				var run = (IReport)typeof(Document.PageDocument).GetMethod("GetRenderableReport", BindingFlags.NonPublic | BindingFlags.Instance,
-					null, new[] { typeof(bool), typeof(bool) }, null).Invoke(report.Document, new object[] { false, false });
-				var xlsx = new MemoryStreamProvider();
-				device.Render(run, xlsx, new NameValueCollection { { "FileFormat", "Xlsx" } });
-				var output = new MemoryStream();
-				using (var stream = xlsx.GetPrimaryStream().OpenStream())
-				{
-					stream.Position = 0;
-					stream.CopyTo(output);
-				}
-				using (var doc = SpreadsheetDocument.Open(output, false))
-				{
-					var sheet = doc.WorkbookPart.Workbook.Sheets.Elements<Sheet>().Single();
-					var rows = ((WorksheetPart)doc.WorkbookPart.GetPartById(sheet.Id)).Worksheet.Descendants<Row>()
-						.Select(r => string.Join(",", r.Elements<Cell>().OrderBy(c => c.CellReference.Value.Length).ThenBy(c => c.CellReference.Value)
-							.Select(c => Text(doc, c)))).ToList();
-					// Right to left: the row headers and the corner are the last column, the columns in reverse order.
-					Assert.Equal(new[] { "Count,Sum,Who", "1,10,Alice", "2,30,Bob" }, rows.Skip(1));
-				}
+				var sheet = doc.WorkbookPart.Workbook.Sheets.Elements<Sheet>().Single();
+				var rows = ((WorksheetPart)doc.WorkbookPart.GetPartById(sheet.Id)).Worksheet.Descendants<Row>()
+					.Select(r => string.Join(",", r.Elements<Cell>().OrderBy(c => c.CellReference.Value.Length).ThenBy(c => c.CellReference.Value)
+						.Select(c => Text(doc, c)))).ToList();
+				// Right to left: the row headers and the corner are the last column, the columns in reverse order.
+				Assert.Equal(new[] { "Count,Sum,Who", "1,10,Alice", "2,30,Bob" }, rows.Skip(1));
 			}
 		}
 	}

@@ -22,7 +22,7 @@ namespace GrapeCity.QuaveRen.Tests
 			return Export(export, settings, out _);
 		}
 
-		private static byte[] Export(IRenderingExtension export, NameValueCollection settings, out MemoryStreamProvider streams, string rdlx = PageReportRunTests.Rdlx)
+		private static byte[] Export(IRenderingExtension export, NameValueCollection settings, out MemoryStreamProvider streams, string rdlx = PageReportRunTests.Rdlx, MemoryStreamProvider into = null)
 		{
 			using (var report = new PageReport(new StringReader(rdlx)))
 			{
@@ -31,7 +31,7 @@ namespace GrapeCity.QuaveRen.Tests
 				Assert.Throws<System.ComponentModel.LicenseException>(() => report.Document.Render(export, new MemoryStreamProvider()));
 				var run = (IReport)typeof(Document.PageDocument).GetMethod("GetRenderableReport", BindingFlags.NonPublic | BindingFlags.Instance,
 					null, new[] { typeof(bool), typeof(bool) }, null).Invoke(report.Document, new object[] { false, false });
-				streams = new MemoryStreamProvider();
+				streams = into ?? new MemoryStreamProvider();
 				export.Render(run, streams, settings);
 				return ((MemoryStream)streams.GetPrimaryStream().OpenStream()).ToArray();
 			}
@@ -256,22 +256,13 @@ namespace GrapeCity.QuaveRen.Tests
 		[Fact]
 		public void HtmlExportImportsAStyleSheetAtAnAbsoluteAddressFromAPageAtARelativeOne()
 		{
-			using (var report = new PageReport(new StringReader(PageReportRunTests.Rdlx)))
-			{
-				report.ConfigurationProvider = new PageReportRunTests.HostConfiguration();
-				report.ResourceLocator = new PageReportRunTests.MemoryLocator();
-				Assert.Throws<System.ComponentModel.LicenseException>(() => report.Document.Render(new Export.Html.Page.HtmlRenderingExtension(), new MemoryStreamProvider()));
-				var run = (IReport)typeof(Document.PageDocument).GetMethod("GetRenderableReport", BindingFlags.NonPublic | BindingFlags.Instance,
-					null, new[] { typeof(bool), typeof(bool) }, null).Invoke(report.Document, new object[] { false, false });
-				var streams = new ResourcesOnAServerStreams();
-				new Export.Html.Page.HtmlRenderingExtension().Render(run, streams, new NameValueCollection());
+			var streams = new ResourcesOnAServerStreams();
+			var html = Encoding.UTF8.GetString(Export(new Export.Html.Page.HtmlRenderingExtension(), new NameValueCollection(), out _, PageReportRunTests.Rdlx, streams));
 
-				var html = Encoding.UTF8.GetString(((MemoryStream)streams.GetPrimaryStream().OpenStream()).ToArray());
-				Assert.False(streams.GetPrimaryStream().Uri.IsAbsoluteUri);
-				var css = Assert.Single(streams.GetSecondaryStreams());
-				Assert.True(css.Uri.IsAbsoluteUri);
-				Assert.Contains("@import \"" + css.Uri + "\"", html);
-			}
+			Assert.False(streams.GetPrimaryStream().Uri.IsAbsoluteUri);
+			var css = Assert.Single(streams.GetSecondaryStreams());
+			Assert.True(css.Uri.IsAbsoluteUri);
+			Assert.Contains("@import \"" + css.Uri + "\"", html);
 		}
 
 		// The pages stay in memory under relative names; every other stream gets an absolute address on a server.
