@@ -80,7 +80,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
             // Without RunFonts there is no hint to set, so the text stays in a single run with
             // cloned properties.
             if (props.RunFonts == null)
-                return new[] {new Run(new Text(text)) {RunProperties = (RunProperties) props.Clone()}};
+                return new[] {new Run(new Text(text) {Space = preserveSpace || (!string.IsNullOrEmpty(text) && (char.IsWhiteSpace(text[0]) || char.IsWhiteSpace(text[text.Length - 1]))) ? new EnumValue<SpaceProcessingModeValues>(SpaceProcessingModeValues.Preserve) : null}) {RunProperties = (RunProperties) props.Clone()}};
             // Each segment gets its own clone, because the hint set on it must not leak into the
             // shared props.
             return SplitString(text).Select(item => {
