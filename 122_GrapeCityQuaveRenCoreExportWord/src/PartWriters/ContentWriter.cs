@@ -94,8 +94,8 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.PartWriters
 			// paragraph, while the final section's properties are a direct child of the body.
 			if (!isLast)
 			{
-				var pars = body.OfType<Paragraph>();
-				var lastPar = pars.LastOrDefault();
+				var pars = body.ChildElements;
+				var lastPar = pars.LastOrDefault() as Paragraph;
 				// If the last paragraph already ends an earlier section, a new empty paragraph is
 				// added, so that section break is not overwritten.
 				if (lastPar == null || lastPar.ParagraphProperties?.SectionProperties != null)
