@@ -176,7 +176,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.PartWriters
                     new SpacingBetweenLines()
                     {
                         LineRule = LineSpacingRuleValues.Exact,
-                        Line = v
+                        Line = new Length(v).ToDocxTwips()
                     });
             OpenXmlElement[] borderElements =
             {
