@@ -213,8 +213,9 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.ReportItemRenderers
 				if (pageBreakBefore)
 				{
 					// The break is attached to the cell's first paragraph. If the cell does not
-					// start with a paragraph, an empty one is inserted at the front.
-					Paragraph par = (newCell.ChildElements.First() as Paragraph) ??  newCell.InsertAt(new Paragraph(), 0) ;
+					// start with a paragraph, an empty one is inserted ahead of its content.
+					var firstContent = newCell.ChildElements.First(e => !(e is TableCellProperties));
+					Paragraph par = (firstContent as Paragraph) ??  newCell.InsertBefore(new Paragraph(), firstContent) ;
 					if (par.ParagraphProperties != null)
 					{
 						par.ParagraphProperties.AppendChild(new PageBreakBefore());
