@@ -38,7 +38,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.ReportItemRenderers
 				.SkipLastIf(x =>
 				{
 					W.Break pageBreak = x.GetFirstChild<W.Run>()?.GetFirstChild<W.Break>();
-					return pageBreak != null && pageBreak.Type.Value == W.BreakValues.Page;
+					return pageBreak != null && pageBreak.Type != null && pageBreak.Type.Value == W.BreakValues.Page;
 				})
 				.Or(OXml.EmptyParagraph("1"));
 		}

@@ -39,7 +39,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
 				.SkipLastIf(i =>
 				{
 					var b = i.GetFirstChild<D.Run>()?.GetFirstChild<D.Break>();
-					return b != null && b.Type == D.BreakValues.Page;
+					return b?.Type != null && b.Type == D.BreakValues.Page;
 				})
 				.Or(new[] { ParagraphFactory.EmptyParagraph("1") });
 		}
