@@ -80,7 +80,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.ReportItemRenderers
 				}));
 
 			var runList = new List<OpenXmlElement>();
-			if (tocList.Contents.Any())
+			if (tocList.Contents.SelectMany(x => x.ReportItems).Any())
 			{
 				// Entries that are not ITextBox become null and would fail when read below.
 				var result = tocList.Contents.SelectMany(x => x.ReportItems).Select(x => x as ITextBox).ToList();

@@ -51,7 +51,7 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
             List<OpenXmlElement> toReturn = new List<OpenXmlElement>();
             // With no contents, the first paragraph holds the whole field, from Begin to End, and
             // nothing else.
-            if (toc.Contents.Any())
+            if (toc.Contents.SelectMany(j => j.ReportItems).Any())
             {
                 var tocitems = toc.Contents.SelectMany(j => j.ReportItems).Select(j => j as ITextBox).ToList();
                 // The first entry shares a paragraph with the field start, and the others each get
