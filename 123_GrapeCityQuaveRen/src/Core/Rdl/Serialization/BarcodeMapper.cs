@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using GrapeCity.QuaveRen.Rdl.Json.Mapper;
 using GrapeCity.Enterprise.Data.Expressions;
 
@@ -217,7 +218,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
                 .AddIfNotNullOrEmpty(Symbology, barcode.Symbology)
                 .AddIfNotNullOrEmpty(Value, barcode.Value)
                 .AddIfNotNullOrEmpty(NarrowBarWidth, barcode.NarrowBarWidth)
-                .AddIfNotNullOrEmpty(NWRatio, barcode.NWRation.ToString())
+                .AddIfNotNullOrEmpty(NWRatio, Convert.ToString(barcode.NWRation, CultureInfo.InvariantCulture))
                 .AddIfNotNullOrEmpty(Rotation, barcode.Rotation)
                 .AddIfNotNullOrEmpty(CaptionGrouping, barcode.CaptionGrouping.ToString())
                 .AddIfNotNullOrEmpty(CaptionLocation, barcode.CaptionLocation)
@@ -274,7 +275,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
                 .SetIfNotNullAndRemove(Symbology, x=>barcode.Symbology = x)
                 .SetIfNotNullAndRemove(Value, x=>barcode.Value = x)
                 .SetIfNotNullAndRemove(NarrowBarWidth, x=>barcode.NarrowBarWidth = x.NormalizeLengthExpression())
-                .SetIfNotNullAndRemove(NWRatio, x=>barcode.NWRation = float.Parse(x))
+                .SetIfNotNullAndRemove(NWRatio, x=>barcode.NWRation = float.Parse(x, CultureInfo.InvariantCulture))
                 .SetIfNotNullAndRemove(Rotation, x=>barcode.Rotation = x)
                 .SetIfNotNullAndRemove(CaptionGrouping, x=>barcode.CaptionGrouping = x.ToBoolean(ReportDefaults2.CaptionGrouping))
                 .SetIfNotNullAndRemove(CaptionLocation, x=>barcode.CaptionLocation = x)
