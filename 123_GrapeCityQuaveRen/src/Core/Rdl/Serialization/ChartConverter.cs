@@ -573,8 +573,8 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 						{
 							Items =
 							{
-								{"lower", new FieldItem(series.DataPoints[0].ChartDataPointValues.High ?? ExpressionInfo.EmptyString)},
-								{"upper", new FieldItem(series.DataPoints[0].ChartDataPointValues.Low ?? ExpressionInfo.EmptyString)}
+								{"lower", new FieldItem(series.DataPoints[0].ChartDataPointValues.Low ?? ExpressionInfo.EmptyString)},
+								{"upper", new FieldItem(series.DataPoints[0].ChartDataPointValues.High ?? ExpressionInfo.EmptyString)}
 							}
 						};
 					}
