@@ -177,11 +177,14 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 		{
 			CustomPaletteColorsCollection customPaletteColorsCollection = new CustomPaletteColorsCollection();
 			string name = a.LocalName;
+			if (a.IsEmptyElement)
+			{
+				return customPaletteColorsCollection;
+			}
 			while (a.Read())
 			{
 				// On the first self-closing element met, reading stops and the colours gathered so
-				// far are returned. An empty ChartCustomPaletteColors therefore gives an empty
-				// collection.
+				// far are returned.
 				if (a.IsEmptyElement)
 				{
 					return customPaletteColorsCollection;
