@@ -34,8 +34,10 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 			if (reader.IsEmptyElement) 
 				return collection;
 			string name;
-			while (reader.Read())
+			bool advanced = false;
+			while (advanced ? !reader.EOF : reader.Read())
 			{
+				advanced = false;
 				name = reader.LocalName;
 				if (reader.NodeType == XmlNodeType.Element)
 				{
@@ -45,6 +47,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 					if (serializer == null)
 					{
 						reader.Skip();
+						advanced = true;
 					}
 					else
 					{
