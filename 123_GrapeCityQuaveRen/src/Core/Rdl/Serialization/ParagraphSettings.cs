@@ -115,11 +115,14 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
                     {
                         int num = _stack.Peek().Level;
                         // Opens one list for each missing level, e.g. from level 1 to 3 this opens
-                        // two lists, each recording this paragraph's level.
+                        // two lists, each recording its own level.
                         do
                         {
+                            int count = _stack.Count;
                             this.StartList(settings);
                             ++num;
+                            if (_stack.Count > count)
+                                _stack.Push(new ListEntry(_stack.Pop().Style, num));
                         }
                         while (settings.ListLevel > num);
                     }
