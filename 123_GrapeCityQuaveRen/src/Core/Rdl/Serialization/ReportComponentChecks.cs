@@ -418,16 +418,15 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 				return;
 			}
 
-			// owner, report and reportSection are dereferenced here, before the null check on
-			// owner inside the loop.
+			// owner may be null here; the loop adds the in-scope error for that case.
 			var owner = context.ComponentStack.Current;
-			var parentSection = owner.GetParentSection();
+			var parentSection = owner?.GetParentSection();
 
-			var report = owner.GetReportFromComponent();
-			var reportSection = owner.GetReportSectionFromComponent();
-			var pageHeader = reportSection != null ? reportSection.Page.PageHeader : report.PageHeader;
-			var pageFooter = reportSection != null ? reportSection.Page.PageFooter : report.PageFooter;
-			var body = reportSection != null ? reportSection.Body : report.Body;
+			var report = owner?.GetReportFromComponent();
+			var reportSection = owner?.GetReportSectionFromComponent();
+			var pageHeader = reportSection != null ? reportSection.Page.PageHeader : report?.PageHeader;
+			var pageFooter = reportSection != null ? reportSection.Page.PageFooter : report?.PageFooter;
+			var body = reportSection != null ? reportSection.Body : report?.Body;
 
 			foreach (var item in references)
 			{
