@@ -103,6 +103,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
             if (reportItem is RdlShape)
             {
                 if (reportItem.Style == null
+                    || reportItem.Style.BorderStyle.Default == null
                     || string.Equals(reportItem.Style.BorderStyle.Default.Expression, "Inherit"))
                     style.BorderStyle.Default = PmExpression.FromString("None");
             }

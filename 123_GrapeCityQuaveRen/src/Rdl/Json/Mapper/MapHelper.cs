@@ -147,7 +147,7 @@ namespace GrapeCity.QuaveRen.Rdl.Json.Mapper
 			var style = source.Style ?? new Style();
 			if (source is Design.Shape shape)
             {
-                if (source.Style == null || string.Equals(source.Style.BorderStyle.Default.Expression, "Inherit"))
+                if (source.Style == null || source.Style.BorderStyle.Default == null || string.Equals(source.Style.BorderStyle.Default.Expression, "Inherit"))
                 {
 					style.BorderStyle.Default = ExpressionInfo.FromString("None");
 				}
