@@ -23,15 +23,16 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 		/// </summary>
 		public ReportItemJsonConverter()
 		{
-			_typeToName = new Dictionary<Type, TypeInfo>();
+			var typeToName = new Dictionary<Type, TypeInfo>();
 			foreach (var info in _nameToType)
 			{
 				var type = info.Value.WriteType;
-				if (!_typeToName.ContainsKey(type))
+				if (!typeToName.ContainsKey(type))
 				{
-					_typeToName.Add(type, info.Value);
+					typeToName.Add(type, info.Value);
 				}
 			}
+			_typeToName = typeToName;
 		}
 
 		/// <summary>
