@@ -228,5 +228,15 @@ namespace GrapeCity.QuaveRen.Tests
 			copy.Style.Color = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo.FromString("Blue");
 			Assert.Same(red, template.Style.Color);
 		}
+
+		[Fact]
+		public void CodeModulesAfterAnEmptyOneAreSaved()
+		{
+			var report = Load(string.Format(BodyOnly, "<Textbox Name=\"Total\"><Value>Sum</Value></Textbox>"));
+			report.CodeModules.Add("");
+			report.CodeModules.Add("System.Web");
+
+			Assert.Contains("System.Web", Load(Save(report)).CodeModules.Cast<string>());
+		}
 	}
 }

@@ -955,9 +955,8 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
         {
             if (modules == null || modules.Count == 0)
                 return;
-            // If the first module is empty, no CodeModules element is written, even when later
-            // entries are not empty.
-            if (modules[0].Length == 0)
+            // If every module is empty, no CodeModules element is written.
+            if (modules.Cast<string>().All(m => m.Length == 0))
                 return;
 
             writer.WriteStartElement("CodeModules");
