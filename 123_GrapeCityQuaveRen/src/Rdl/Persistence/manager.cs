@@ -81,8 +81,7 @@ namespace GrapeCity.QuaveRen.Rdl.Persistence
 			_surrogates = new SurrogateFactory(this);
 			_contextStack = new Stack();
 			_workingNamespaceUriIdentifier = RdlTools.GetNamespaceUriIdentifier(namespaceUri);
-			// Only these three identifiers count as AR. Ar2023_04 is included here but not in
-			// IsArRdlNamespace.
+			// Only these three identifiers count as AR, here and in IsArRdlNamespace.
 			_isArRdl = _workingNamespaceUriIdentifier == NamespaceUriIdentifier.Ar2022 ||
 				_workingNamespaceUriIdentifier == NamespaceUriIdentifier.Ar2023_04 ||
 				_workingNamespaceUriIdentifier == NamespaceUriIdentifier.Ar2023_08;
@@ -411,6 +410,7 @@ namespace GrapeCity.QuaveRen.Rdl.Persistence
 		public bool IsArRdlNamespace(string namespaceURI)
 		{
 			return string.Equals(GetNamespaceUri(NamespaceUriIdentifier.Ar2022), namespaceURI, StringComparison.OrdinalIgnoreCase) ||
+				string.Equals(GetNamespaceUri(NamespaceUriIdentifier.Ar2023_04), namespaceURI, StringComparison.OrdinalIgnoreCase) ||
 				string.Equals(GetNamespaceUri(NamespaceUriIdentifier.Ar2023_08), namespaceURI, StringComparison.OrdinalIgnoreCase);
 		}
 

@@ -399,9 +399,9 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
         public bool IsDDRdlExtensionNamespace(string namespaceURI) => string.Equals(GetNamespaceUri(NamespaceUriIdentifier.RdlExtension), namespaceURI, StringComparison.OrdinalIgnoreCase);
 
         /// <summary>
-        /// Ar2023_04 is not accepted here, although the constructor treats it as an AR namespace.
+        /// Accepts the same AR namespaces that the constructor treats as AR.
         /// </summary>
-        public bool IsArRdlNamespace(string namespaceURI) => string.Equals(GetNamespaceUri(NamespaceUriIdentifier.Ar2022), namespaceURI, StringComparison.OrdinalIgnoreCase) || string.Equals(GetNamespaceUri(NamespaceUriIdentifier.Ar2023_08), namespaceURI, StringComparison.OrdinalIgnoreCase);
+        public bool IsArRdlNamespace(string namespaceURI) => string.Equals(GetNamespaceUri(NamespaceUriIdentifier.Ar2022), namespaceURI, StringComparison.OrdinalIgnoreCase) || string.Equals(GetNamespaceUri(NamespaceUriIdentifier.Ar2023_04), namespaceURI, StringComparison.OrdinalIgnoreCase) || string.Equals(GetNamespaceUri(NamespaceUriIdentifier.Ar2023_08), namespaceURI, StringComparison.OrdinalIgnoreCase);
 
         /// <summary>
         /// The Conditional attribute removes calls to these methods, and the evaluation of their
