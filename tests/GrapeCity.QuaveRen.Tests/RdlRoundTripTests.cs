@@ -238,5 +238,13 @@ namespace GrapeCity.QuaveRen.Tests
 
 			Assert.Contains("System.Web", Load(Save(report)).CodeModules.Cast<string>());
 		}
+
+		[Fact]
+		public void EmptyBorderColorLeavesTheStyleSettingsAfterIt()
+		{
+			var report = Load(string.Format(BodyOnly, "<Textbox Name=\"Total\"><Value>Sum</Value><Style><BorderColor /><Color>Red</Color></Style></Textbox>"));
+
+			Assert.Equal("Red", report.Body.ReportItems[0].Style.Color.ToString());
+		}
 	}
 }

@@ -338,6 +338,8 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
         private void ReadBorderWidth(NamespaceMappingXmlReader xr, BorderWidth b)
         {
             string tagName = xr.LocalName;
+            if (xr.IsEmptyElement)
+                return;
 
             while (xr.Read())
             {
@@ -389,6 +391,8 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
         private void ReadBorderStyle(NamespaceMappingXmlReader xr, BorderStyle b)
         {
             string tagName = xr.LocalName;
+            if (xr.IsEmptyElement)
+                return;
 
             while (xr.Read())
             {
@@ -454,6 +458,8 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
         private void ReadBorderColor(NamespaceMappingXmlReader xr, BorderColor b)
         {
             string tagName = xr.LocalName;
+            if (xr.IsEmptyElement)
+                return;
 
             while (xr.Read())
             {
@@ -492,6 +498,8 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
         private void ReadBackgroundImage(NamespaceMappingXmlReader xr, BackgroundImage bi)
         {
             string tagName = xr.LocalName;
+            if (xr.IsEmptyElement)
+                return;
 
             while (xr.Read())
             {
