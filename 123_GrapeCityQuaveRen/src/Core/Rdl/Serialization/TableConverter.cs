@@ -250,12 +250,17 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
         /// remain, in row order. Missing spans count as 1.
         /// </summary>
         public static IEnumerable<TableCell> ConvertTableCells(Json.Design.TableCell[] tableCells) =>
-            tableCells.Where(a => a != null).Select(a => new TableCell
+            tableCells.Where(a => a != null).Select(a =>
             {
-                RowSpan = a.RowSpan.GetValueOrDefault(1),
-                ColSpan = a.ColSpan.GetValueOrDefault(1),
-                AutoMergeMode = a.AutoMergeMode.GetValueOrDefault(),
-                ReportItems = { a.Item },
+                var cell = new TableCell
+                {
+                    RowSpan = a.RowSpan.GetValueOrDefault(1),
+                    ColSpan = a.ColSpan.GetValueOrDefault(1),
+                    AutoMergeMode = a.AutoMergeMode.GetValueOrDefault(),
+                };
+                if (a.Item != null)
+                    cell.ReportItems.Add(a.Item);
+                return cell;
             });
 
         /// <summary>

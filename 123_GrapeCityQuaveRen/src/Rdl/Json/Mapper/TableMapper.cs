@@ -233,9 +233,9 @@ namespace GrapeCity.QuaveRen.Rdl.Json.Mapper
                                  converted.RowSpan = tableCell.RowSpan ?? 1;
                                  converted.ColSpan = tableCell.ColSpan ?? 1;
                                  converted.AutoMergeMode = tableCell.AutoMergeMode.GetValueOrDefault();
-                                 // The item is added even when it is null, so each cell holds
-                                 // exactly one report-item entry.
-                                 converted.ReportItems.Add(tableCell.Item);
+                                 // An empty cell has no item and gets no report-item entry.
+                                 if (tableCell.Item != null)
+                                     converted.ReportItems.Add(tableCell.Item);
                                  return converted;
                              });
         }
