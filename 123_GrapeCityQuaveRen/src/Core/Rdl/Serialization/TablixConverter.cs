@@ -261,7 +261,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 
             result.TablixHeader = member.Header == null ? null : new TablixHeader()
             {
-                Size = levelCount > 1 ? Enumerable.Range(0, levelCount).Select(i => levelSizes[level + i]).Sum() : levelSizes[level],
+                Size = levelCount > 1 ? Enumerable.Range(0, levelCount).Select(i => levelSizes[level + i]).Sum() : levelCount == 1 ? levelSizes[level] : Length.Zero,
                 CellContents = Convert(member.Header.Item, null, null),
                 Parent = result
             };

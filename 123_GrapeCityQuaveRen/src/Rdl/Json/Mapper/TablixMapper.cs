@@ -263,7 +263,7 @@ namespace GrapeCity.QuaveRen.Rdl.Json.Mapper
                     {
                         Size = levelCount > 1
                             ? Enumerable.Range(0, levelCount).Select(i => levelSizes[level + i]).Sum()
-                            : levelSizes[level],
+                            : levelCount == 1 ? levelSizes[level] : PageReportModel.Length.Zero,
                         CellContents = new PageReportModel.CellContents()
                         {
                             ReportItem = member.Header.Item
