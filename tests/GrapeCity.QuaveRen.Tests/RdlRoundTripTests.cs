@@ -246,5 +246,14 @@ namespace GrapeCity.QuaveRen.Tests
 
 			Assert.Equal("Red", report.Body.ReportItems[0].Style.Color.ToString());
 		}
+
+		[Fact]
+		public void UserSortWithoutSortExpressionIsSaved()
+		{
+			var report = Load(string.Format(BodyOnly, "<Textbox Name=\"Total\"><Value>Sum</Value></Textbox>"));
+			((TextBox)report.Body.ReportItems[0]).UserSort = new UserSort { SortExpression = null, SortExpressionScope = "Customer" };
+
+			Assert.Contains("<SortExpressionScope>Customer</SortExpressionScope>", Save(report));
+		}
 	}
 }

@@ -338,7 +338,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
       if (a == null || (a.SortExpression == null || a.SortExpression.IsEmptyString) && ((a.SortExpressionScope == null || a.SortExpressionScope.Length == 0) && (a.SortTarget == null || a.SortTarget.Length == 0)))
         return;
       b.WriteStartElement("UserSort");
-      if (!a.SortExpression.IsEmptyString)
+      if (a.SortExpression != null && !a.SortExpression.IsEmptyString)
         b.WriteElementString("SortExpression", (string) a.SortExpression);
       if (a.SortExpressionScope != null && a.SortExpressionScope.Length > 0)
         b.WriteElementString("SortExpressionScope", a.SortExpressionScope);
