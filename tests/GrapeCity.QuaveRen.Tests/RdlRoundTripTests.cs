@@ -255,5 +255,14 @@ namespace GrapeCity.QuaveRen.Tests
 
 			Assert.Contains("<SortExpressionScope>Customer</SortExpressionScope>", Save(report));
 		}
+
+		[Fact]
+		public void ToggledItemWithEmptyHiddenIsSavedAndLoaded()
+		{
+			var report = Load(string.Format(BodyOnly, "<Textbox Name=\"Total\"><Value>Sum</Value></Textbox><Textbox Name=\"Detail\"><Value>Amount</Value></Textbox>"));
+			report.Body.ReportItems[1].Visibility = new Visibility { Hidden = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo.EmptyString, ToggleItem = "Total" };
+
+			Assert.Equal("Total", Load(Save(report)).Body.ReportItems[1].Visibility.ToggleItem);
+		}
 	}
 }

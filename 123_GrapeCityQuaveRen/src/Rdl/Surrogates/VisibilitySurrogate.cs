@@ -45,7 +45,8 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
 			writer.WriteStartElement("Visibility");
 			// A false Hidden is never written. Any casing of true is normalised, so "True" becomes
 			// "true". Other expressions are written verbatim.
-			if (string.Compare(hiddenString, bool.FalseString, true, CultureInfo.InvariantCulture) != 0)
+			if (string.Compare(hiddenString, bool.FalseString, true, CultureInfo.InvariantCulture) != 0
+				&& visibility.Hidden != ExpressionInfo.EmptyString)
 			{
 				if (string.Compare(hiddenString, bool.TrueString, true, CultureInfo.InvariantCulture) == 0)
 					writer.WriteElementString("Hidden", "true");

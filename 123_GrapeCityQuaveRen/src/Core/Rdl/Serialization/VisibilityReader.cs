@@ -46,7 +46,8 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 
 			// A false Hidden is never written; a literal true is normalised to lowercase "true",
 			// any other expression is written as is.
-			if (string.Compare(s, bool.FalseString, true, CultureInfo.InvariantCulture) != 0)
+			if (string.Compare(s, bool.FalseString, true, CultureInfo.InvariantCulture) != 0
+				&& element.Hidden != ExpressionInfo.EmptyString)
 			{
 				if (string.Compare(s, bool.TrueString, true, CultureInfo.InvariantCulture) == 0)
 				{
