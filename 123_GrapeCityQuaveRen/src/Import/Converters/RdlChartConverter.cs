@@ -577,8 +577,8 @@ namespace GrapeCity.QuaveRen.Import.Converters
             {
               Items =
               {
-                {"lower", new FieldItem(series.DataPoints[0].ChartDataPointValues.High ?? ExpressionInfo.EmptyString)},
-                {"upper", new FieldItem(series.DataPoints[0].ChartDataPointValues.Low ?? ExpressionInfo.EmptyString)}
+                {"lower", new FieldItem(series.DataPoints[0].ChartDataPointValues.Low ?? ExpressionInfo.EmptyString)},
+                {"upper", new FieldItem(series.DataPoints[0].ChartDataPointValues.High ?? ExpressionInfo.EmptyString)}
               }
             };
           }
