@@ -58,7 +58,7 @@ namespace GrapeCity.QuaveRen.PageReportModel
 				if (value)
 					PageBreak.BreakLocation = PageBreak.BreakLocation == BreakLocation.End ? BreakLocation.StartAndEnd : BreakLocation.Start;
 				else
-					PageBreak.BreakLocation = PageBreak.BreakLocation == BreakLocation.StartAndEnd ? BreakLocation.End : BreakLocation.None;
+					PageBreak.BreakLocation = PageBreak.BreakLocation == BreakLocation.StartAndEnd || PageBreak.BreakLocation == BreakLocation.End ? BreakLocation.End : BreakLocation.None;
 			}
 		}
 		/// <summary>
@@ -82,7 +82,7 @@ namespace GrapeCity.QuaveRen.PageReportModel
 				if (value)
 					PageBreak.BreakLocation = PageBreak.BreakLocation == BreakLocation.Start ? BreakLocation.StartAndEnd : BreakLocation.End;
 				else
-					PageBreak.BreakLocation = PageBreak.BreakLocation == BreakLocation.StartAndEnd ? BreakLocation.Start : BreakLocation.None;
+					PageBreak.BreakLocation = PageBreak.BreakLocation == BreakLocation.StartAndEnd || PageBreak.BreakLocation == BreakLocation.Start ? BreakLocation.Start : BreakLocation.None;
 			}
 		}
 
