@@ -37,7 +37,7 @@ namespace GrapeCity.QuaveRen.PageReportModel
 				if (value)
 					PageBreak.BreakLocation = PageBreak.BreakLocation == BreakLocation.End ? BreakLocation.StartAndEnd : BreakLocation.Start;
 				else
-					PageBreak.BreakLocation = PageBreak.BreakLocation == BreakLocation.StartAndEnd ? BreakLocation.End : BreakLocation.None;
+					PageBreak.BreakLocation = PageBreak.BreakLocation == BreakLocation.StartAndEnd ? BreakLocation.End : PageBreak.BreakLocation == BreakLocation.Start ? BreakLocation.None : PageBreak.BreakLocation;
 			}
 		}
 		/// <summary>
@@ -59,7 +59,7 @@ namespace GrapeCity.QuaveRen.PageReportModel
 				if (value)
 					PageBreak.BreakLocation = PageBreak.BreakLocation == BreakLocation.Start ? BreakLocation.StartAndEnd : BreakLocation.End;
 				else
-					PageBreak.BreakLocation = PageBreak.BreakLocation == BreakLocation.StartAndEnd ? BreakLocation.Start : BreakLocation.None;
+					PageBreak.BreakLocation = PageBreak.BreakLocation == BreakLocation.StartAndEnd ? BreakLocation.Start : PageBreak.BreakLocation == BreakLocation.End ? BreakLocation.None : PageBreak.BreakLocation;
 			}
 		}
 
