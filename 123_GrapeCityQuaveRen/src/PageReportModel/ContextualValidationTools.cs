@@ -401,9 +401,9 @@ namespace GrapeCity.QuaveRen.PageReportModel
             ReportSection reportSectionFromComponent = RomUtils.GetReportSectionFromComponent(current);
             // The page header, footer and body come from the section when there is one, otherwise
             // from the report.
-            PageHeaderFooter pageHeader = (reportSectionFromComponent != null) ? reportSectionFromComponent.Page.PageHeader : reportFromComponent.PageHeader;
-            PageHeaderFooter pageFooter = (reportSectionFromComponent != null) ? reportSectionFromComponent.Page.PageFooter : reportFromComponent.PageFooter;
-            Body body = (reportSectionFromComponent != null) ? reportSectionFromComponent.Body : reportFromComponent.Body;
+            PageHeaderFooter pageHeader = (reportSectionFromComponent != null) ? reportSectionFromComponent.Page.PageHeader : (reportFromComponent != null ? reportFromComponent.PageHeader : null);
+            PageHeaderFooter pageFooter = (reportSectionFromComponent != null) ? reportSectionFromComponent.Page.PageFooter : (reportFromComponent != null ? reportFromComponent.PageFooter : null);
+            Body body = (reportSectionFromComponent != null) ? reportSectionFromComponent.Body : (reportFromComponent != null ? reportFromComponent.Body : null);
             string[] array = referencedReportItems;
             bool reportItemInScope;
             foreach (string soughtReportItem in array)
