@@ -412,8 +412,7 @@ namespace GrapeCity.QuaveRen.PageReportModel
 					num++;
 					if (entries != null)
 					{
-						// This throws if a counted Group element has no Name attribute.
-						string message = string.Format(Resources.ChildGroupHasNewSectionSet, Name, xmlNode.Attributes["Name"].Value);
+						string message = string.Format(Resources.ChildGroupHasNewSectionSet, Name, xmlNode.Attributes["Name"]?.Value ?? "");
 						entries.Add(new ValidationEntry(Severity.Information, message, this));
 					}
 				}

@@ -404,7 +404,7 @@ namespace GrapeCity.QuaveRen.PageReportModel
                     groupCount++;
                     if (entries != null)
                     {
-                        string message = string.Format(AssemblyResources.Resources.DataReg_Warn_NewSectionInsideCustomWithGrp, Name, node.Attributes["Name"].Value);
+                        string message = string.Format(AssemblyResources.Resources.DataReg_Warn_NewSectionInsideCustomWithGrp, Name, node.Attributes["Name"]?.Value ?? "");
                         entries.Add(new ValidationEntry(Severity.Information, message, this));
                     }
                 }
