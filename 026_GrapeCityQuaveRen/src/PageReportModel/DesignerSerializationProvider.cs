@@ -66,7 +66,7 @@ namespace GrapeCity.QuaveRen.PageReportModel
 			{
 				return new CustomTypeSerializer<ReportParameter>();
 			}
-            return new DesignerSerialization(this._report.Invoke(), objectType);
+            return new DesignerSerialization(this._report?.Invoke(), objectType);
 		}
 
 		private sealed class DesignerSerialization : IComponentSerializationService
@@ -85,27 +85,32 @@ namespace GrapeCity.QuaveRen.PageReportModel
 			void IComponentSerializationService.Serialize(object sourceObject, Stream toStream)
 			{
 				ReportObjectSerializer.SkipCellProcessing = true;
-				if (sourceObject == null)
+				try
 				{
-					throw new ArgumentNullException(nameof(sourceObject));
-				}
-				if (toStream == null)
-					throw new ArgumentNullException(nameof(toStream));
+					if (sourceObject == null)
+					{
+						throw new ArgumentNullException(nameof(sourceObject));
+					}
+					if (toStream == null)
+						throw new ArgumentNullException(nameof(toStream));
 
-				if (sourceObject is ReportItem item)
-				{
-					SerializeReportItem(item, toStream);
+					if (sourceObject is ReportItem item)
+					{
+						SerializeReportItem(item, toStream);
+					}
+					else if (sourceObject is PageHeaderFooter header)
+					{
+						SerializePageHeaderFooter(header, toStream);
+					}
+					else
+					{
+						throw new ArgumentException(@"Can serialize only ReportItems and PageHeaders/Footer", nameof(sourceObject));
+					}
 				}
-				else if (sourceObject is PageHeaderFooter header)
+				finally
 				{
-					SerializePageHeaderFooter(header, toStream);
+					ReportObjectSerializer.SkipCellProcessing = false;
 				}
-				else
-				{
-					throw new ArgumentException(@"Can serialize only ReportItems and PageHeaders/Footer", nameof(sourceObject));
-				}
-
-				ReportObjectSerializer.SkipCellProcessing = false;
 			}
 
 			private void SerializeReportItem(ReportItem reportItem, Stream toStream)

@@ -18,8 +18,8 @@ namespace GrapeCity.QuaveRen.PageReportModel
 		/// <summary>Constructs an instance of the <see cref="DesignerSerializationProvider"/> class.</summary>
 		/// <param name="report">The delegate function to get report.</param>
 		public DesignerSerializationProvider(Func<Report> report) {
-			// With the parameterless constructor _report stays null, and GetSerializer then fails
-			// for types that need DesignerSerialization.
+			// With the parameterless constructor _report stays null, and GetSerializer then passes
+			// no report to DesignerSerialization.
 			if (report == null) {
 				throw new ArgumentNullException(nameof(report));
 			}
@@ -51,7 +51,7 @@ namespace GrapeCity.QuaveRen.PageReportModel
 				return new CustomTypeSerializer<ReportSection>();
 			}
 
-			return new DesignerSerialization(_report(), objectType);
+			return new DesignerSerialization(_report?.Invoke(), objectType);
 		}
 
 		private sealed class DesignerSerialization : IComponentSerializationService
@@ -67,25 +67,28 @@ namespace GrapeCity.QuaveRen.PageReportModel
 			}
 
 			void IComponentSerializationService.Serialize(object sourceObject, Stream toStream) {
-				// The flag is static and shared, and it is not reset if an exception is thrown
-				// below.
+				// The flag is static and shared, and it is reset once serialization finishes,
+				// including when an exception is thrown below.
 				RdlSerializer.SkipCellProcessing = true;
-				if (sourceObject == null) {
-					throw new ArgumentNullException(nameof(sourceObject));
+				try {
+					if (sourceObject == null) {
+						throw new ArgumentNullException(nameof(sourceObject));
+					}
+					if (toStream == null) {
+						throw new ArgumentNullException(nameof(toStream));
+					}
+					ReportItem reportItem = sourceObject as ReportItem;
+					PageHeaderFooter pageHeaderFooter = sourceObject as PageHeaderFooter;
+					if (reportItem != null) {
+						SerializeReportItem(reportItem, toStream);
+					} else if (pageHeaderFooter != null) {
+						SerializePageHeaderFooter(pageHeaderFooter, toStream);
+					} else {
+						throw new ArgumentException("Can serialize only ReportItems and PageHeaders/Footer", nameof(sourceObject));
+					}
+				} finally {
+					RdlSerializer.SkipCellProcessing = false;
 				}
-				if (toStream == null) {
-					throw new ArgumentNullException(nameof(toStream));
-				}
-				ReportItem reportItem = sourceObject as ReportItem;
-				PageHeaderFooter pageHeaderFooter = sourceObject as PageHeaderFooter;
-				if (reportItem != null) {
-					SerializeReportItem(reportItem, toStream);
-				} else if (pageHeaderFooter != null) {
-					SerializePageHeaderFooter(pageHeaderFooter, toStream);
-				} else {
-					throw new ArgumentException("Can serialize only ReportItems and PageHeaders/Footer", nameof(sourceObject));
-				}
-				RdlSerializer.SkipCellProcessing = false;
 			}
 
 			/// <summary>
