@@ -60,7 +60,7 @@ namespace GrapeCity.QuaveRen.PageReportModel
 			// The prefix match is case-sensitive, so item names must match exactly.
 			lock ( syncRoot )
 				return _values.Where(
-					x => x.Key.StartsWith( string.Format( KeyFormat, itemName, string.Empty ), StringComparison.InvariantCulture ) );
+					x => x.Key.StartsWith( string.Format( KeyFormat, itemName, string.Empty ), StringComparison.InvariantCulture ) ).ToList();
 		}
 
 		/// <summary>Removes resource.</summary>

@@ -35,10 +35,10 @@ namespace GrapeCity.QuaveRen.PageReportModel
 		/// <summary>Get list of values marked with name of some element</summary>
 		public IEnumerable<KeyValuePair<string,string>> GetResourcesByItemName(string itemName) {
 			lock (syncRoot) {
-				// The query is lazy, so it runs after the lock is released, when enumeration
-				// starts. The prefix is itemName followed by a dot, e.g. "Text1." matches
+				// The matches are copied while the lock is held, so enumeration does not read
+				// the dictionary. The prefix is itemName followed by a dot, e.g. "Text1." matches
 				// "Text1.Value".
-				return _values.Where(x => x.Key.StartsWith(string.Format(LocalizationResource.KeyFormat, itemName, string.Empty), StringComparison.InvariantCulture));
+				return _values.Where(x => x.Key.StartsWith(string.Format(LocalizationResource.KeyFormat, itemName, string.Empty), StringComparison.InvariantCulture)).ToList();
 			}
 		}
 

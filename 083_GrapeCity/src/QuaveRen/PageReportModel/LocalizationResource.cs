@@ -66,9 +66,9 @@ namespace GrapeCity.QuaveRen.PageReportModel
 			lock (syncRoot)
 			{
 				// With an empty property name, KeyFormat gives the prefix "itemName.", so item
-				// "Text1" matches "Text1.Value" but not "Text10.Value". The Where query is lazy,
-				// so the lock only covers building it, not enumerating it.
-				return _values.Where(x => x.Key.StartsWith(String.Format(KeyFormat, itemName, string.Empty), StringComparison.InvariantCulture));
+				// "Text1" matches "Text1.Value" but not "Text10.Value". The matches are copied
+				// while the lock is held.
+				return _values.Where(x => x.Key.StartsWith(String.Format(KeyFormat, itemName, string.Empty), StringComparison.InvariantCulture)).ToList();
 			}
 		}
 
