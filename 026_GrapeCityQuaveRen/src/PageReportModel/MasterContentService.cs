@@ -258,7 +258,7 @@ namespace GrapeCity.QuaveRen.PageReportModel
 			// Ownership is decided against the master dataset with the given name, compared
 			// without case.
 			DataSet dataSet = GetDataSetByName( dataSetName );
-			return GetFieldOwner( dataSet, field );
+			return dataSet == null ? ItemOwners.Child : GetFieldOwner( dataSet, field );
 		}
 
 		private ItemOwners GetFieldOwner( IDataSet dataSet, Field field )
@@ -282,7 +282,7 @@ namespace GrapeCity.QuaveRen.PageReportModel
 			if ( !masterReport.IsMaster || filter == null )
 				return ItemOwners.None;
 			DataSet dataSet = GetDataSetByName( dataSetName );
-			return GetFilterOwner( dataSet, filter );
+			return dataSet == null ? ItemOwners.Child : GetFilterOwner( dataSet, filter );
 		}
 
 		/// <summary>

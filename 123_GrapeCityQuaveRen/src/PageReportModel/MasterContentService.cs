@@ -183,15 +183,14 @@ namespace GrapeCity.QuaveRen.PageReportModel
 		}
 
 		/// <summary>
-		/// If no master data set has this name, GetDataSetByName returns null and GetFieldOwner
-		/// dereferences it.
+		/// If no master data set has this name, the field is owned by the child.
 		/// </summary>
 		public ItemOwners GetOwner(string dataSetName, Field field)
 		{
 			if (!masterReport.IsMaster || field == null)
 				return ItemOwners.None;
 			var masterDataSet = GetDataSetByName(dataSetName);
-			return GetFieldOwner(masterDataSet, field);
+			return masterDataSet == null ? ItemOwners.Child : GetFieldOwner(masterDataSet, field);
 		}
 
 		private ItemOwners GetFieldOwner(IDataSet dataSet, Field field)
@@ -209,7 +208,7 @@ namespace GrapeCity.QuaveRen.PageReportModel
 			if (!masterReport.IsMaster || filter == null)
 				return ItemOwners.None;
 			var masterDataSet = GetDataSetByName(dataSetName);
-			return GetFilterOwner(masterDataSet, filter);
+			return masterDataSet == null ? ItemOwners.Child : GetFilterOwner(masterDataSet, filter);
 		}
 
 		/// <summary>

@@ -189,7 +189,7 @@ namespace GrapeCity.QuaveRen.PageReportModel
             // Fields and filters are matched only against the master data set with that name,
             // compared without regard to case.
             DataSet master = this.GetDataSetByName(dataSetName);
-            return this.GetFieldOwner(master, field);
+            return master == null ? ItemOwners.Child : this.GetFieldOwner(master, field);
         }
 
         private ItemOwners GetFieldOwner(IDataSet dataSet, Field field)
@@ -210,7 +210,7 @@ namespace GrapeCity.QuaveRen.PageReportModel
                 return ItemOwners.None;
 
             DataSet master = this.GetDataSetByName(dataSetName);
-            return this.GetFilterOwner(master, filter);
+            return master == null ? ItemOwners.Child : this.GetFilterOwner(master, filter);
         }
 
         /// <summary>
