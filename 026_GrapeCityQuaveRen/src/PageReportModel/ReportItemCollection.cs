@@ -26,11 +26,13 @@ namespace GrapeCity.QuaveRen.PageReportModel
         public ReportItem this[int index]
         {
             get { return _list[index]; }
-            // Replacing an item raises only ItemAdded at the same index. The item that was
-            // replaced gets no ItemRemoved notice.
+            // Replacing an item raises ItemRemoved for the replaced item, then ItemAdded at the
+            // same index.
             set
             {
+                var oldItem = _list[index];
                 _list[index] = value;
+                OnItemRemoved(new ReportItemCollectionEventArgs(index, oldItem));
                 OnItemAdded(new ReportItemCollectionEventArgs(index, value));
             }
         }

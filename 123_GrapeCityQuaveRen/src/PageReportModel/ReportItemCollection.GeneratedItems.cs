@@ -158,8 +158,8 @@ namespace GrapeCity.QuaveRen.PageReportModel
         /// <returns></returns>
         object IList.this[int index]
         {
-            // Routed through the typed indexer, so setting raises ItemAdded. A value that is not a
-            // ReportItem throws InvalidCastException.
+            // Routed through the typed indexer, so setting raises ItemRemoved and ItemAdded. A value
+            // that is not a ReportItem throws InvalidCastException.
             get { return this[index]; }
             set { this[index] = (ReportItem) value; }
         }

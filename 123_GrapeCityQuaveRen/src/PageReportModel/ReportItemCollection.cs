@@ -43,8 +43,11 @@ namespace GrapeCity.QuaveRen.PageReportModel
             get { return _list[index]; }
             set
             {
-                // A replacement is reported to subscribers only as an add at the same index.
+                // A replacement is reported to subscribers as a removal of the old item followed
+                // by an add at the same index.
+                ReportItem oldItem = _list[index];
                 _list[index] = value;
+                OnItemRemoved(new ReportItemCollectionEventArgs(index, oldItem));
                 OnItemAdded(new ReportItemCollectionEventArgs(index, value));
             }
         }
