@@ -56,12 +56,12 @@ namespace GrapeCity.QuaveRen.PageReportModel
 
         public ReportSlicer Clone()
         {
-            // MultiValue is not set here, so a clone always has MultiValue false whatever the
-            // source holds.
+            // MultiValue is copied, so a clone keeps whatever value the source holds.
             return new ReportSlicer()
             {
                 Name = this.Name,
                 DefaultValue = this.DefaultValue?.Clone(),
+                MultiValue = this.MultiValue,
             };
         }
 
