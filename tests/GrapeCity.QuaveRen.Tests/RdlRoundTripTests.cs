@@ -264,5 +264,11 @@ namespace GrapeCity.QuaveRen.Tests
 
 			Assert.Equal("Total", Load(Save(report)).Body.ReportItems[1].Visibility.ToggleItem);
 		}
+
+		[Fact]
+		public void EmptyTableCellIsValid()
+		{
+			Assert.Empty(new TableCell().Validate(new ValidationContext(ValidationMode.DesignTime)));
+		}
 	}
 }

@@ -588,8 +588,8 @@ namespace GrapeCity.QuaveRen.PageReportModel
 
             var errors = new List<ValidationEntry>();
 
-			// Validate only one Item is enforced.
-			if (this.ReportItems.Count != 1)
+			// At most one item is allowed; an empty cell is a valid placeholder.
+			if (this.ReportItems.Count > 1)
 			{
 				string message = Resources.InvalidTableCellReportItems;
                 errors.Add(new ValidationEntry(Severity.Error, message, new InvalidOperationException(message), this));

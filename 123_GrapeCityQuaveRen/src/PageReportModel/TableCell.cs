@@ -56,9 +56,9 @@ namespace GrapeCity.QuaveRen.PageReportModel
             if (context == null)
                 throw new ArgumentNullException("context");
             var entries = new List<ValidationEntry>();
-            // Exactly one report item is required. An empty cell is reported as an error here just
-            // like a cell with several items; several items must go inside one container item.
-            if (ReportItems.Count != 1)
+            // At most one report item is allowed; an empty cell is a valid placeholder.
+            // Several items must go inside one container item.
+            if (ReportItems.Count > 1)
             {
                 var message = Resources.InvalidTableCellReportItems;
                 entries.Add(new ValidationEntry(Severity.Error, message, new InvalidOperationException(message), this));

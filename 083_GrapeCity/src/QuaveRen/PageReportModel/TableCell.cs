@@ -56,9 +56,8 @@ namespace GrapeCity.QuaveRen.PageReportModel
 
 			List<ValidationEntry> list = new List<ValidationEntry>();
 
-			// A cell must hold exactly one report item; both an empty cell and a cell with two or
-			// more items produce the same error.
-			if (ReportItems.Count != 1)
+			// A cell holds at most one report item; an empty cell is a valid placeholder.
+			if (ReportItems.Count > 1)
 			{
 				string message = DdrResources.GetString(DdrResources.ResourceKey.InvalidTableCellReportItems);
 				// The entry carries an exception only as a description; Validate reports problems
