@@ -270,5 +270,22 @@ namespace GrapeCity.QuaveRen.Tests
 		{
 			Assert.Empty(new TableCell().Validate(new ValidationContext(ValidationMode.DesignTime)));
 		}
+
+		[Fact]
+		public void TablixHierarchyOfEqualBranchesInCentimetresIsValid()
+		{
+			TablixMember Member(string size, params TablixMember[] children)
+			{
+				var member = new TablixMember { TablixHeader = new TablixHeader { Size = size } };
+				foreach (var child in children)
+					member.TablixMembers.Add(child);
+				return member;
+			}
+			var hierarchy = new TablixHierarchy();
+			hierarchy.TablixMembers.Add(Member("1cm", Member("1cm")));
+			hierarchy.TablixMembers.Add(Member("2cm"));
+			hierarchy.TablixMembers.Add(Member("1.5cm", Member("0.5cm")));
+			Assert.Empty(hierarchy.Validate(new ValidationContext(ValidationMode.DesignTime)));
+		}
 	}
 }

@@ -98,10 +98,8 @@ namespace GrapeCity.QuaveRen.PageReportModel
 			{
 				var row = _tablixRows[ rowIndex ];
 				var colIndex = 0;
-				while( colIndex < TablixColumns.Count )
+				while( colIndex < TablixColumns.Count && colIndex < row.TablixCells.Count )
 				{
-					// Reads cells by column index, so a row with fewer cells than columns throws
-					// even though it was already reported above.
 					var cell = row.TablixCells[ colIndex ];
 					// Cells covered by an earlier span must be empty; cells not covered must have
 					// contents.
@@ -124,12 +122,12 @@ namespace GrapeCity.QuaveRen.PageReportModel
 						{
 							// Marks only the first column downward and the first row rightward, so
 							// a 2x2 span leaves the diagonal cell unmarked.
-							for( var lcv = 1 ; lcv < cell.CellContents.RowSpan ; lcv++ )
+							for( var lcv = 1 ; lcv < cell.CellContents.RowSpan && rowIndex + lcv < rowCount ; lcv++ )
 							{
 								mergedCells[ rowIndex + lcv, colIndex ] = true;
 							}
 
-							for( var lcv = 1 ; lcv < cell.CellContents.ColSpan ; lcv++ )
+							for( var lcv = 1 ; lcv < cell.CellContents.ColSpan && colIndex + lcv < TablixColumns.Count ; lcv++ )
 							{
 								mergedCells[ rowIndex, colIndex + lcv ] = true;
 							}

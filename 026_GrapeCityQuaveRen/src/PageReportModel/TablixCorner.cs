@@ -77,7 +77,7 @@ namespace GrapeCity.QuaveRen.PageReportModel
             for (int r = 0; r < rows; r++)
             {
                 var row = TablixCornerRows[r];
-                for (int c = 0; c < cols; c++)
+                for (int c = 0; c < cols && c < row.TablixCornerCell.Count; c++)
                 {
                     var cell = row.TablixCornerCell[c];
                     // A cell already covered by an earlier span must be empty; if it has contents,
@@ -94,8 +94,8 @@ namespace GrapeCity.QuaveRen.PageReportModel
                     else if (cell.CellContents != null)
                     {
                         // Populate occupation array for subsequent entries
-                        for (int rowspan = 1; rowspan < cell.CellContents.RowSpan; rowspan++) occupation[r + rowspan, c] = true;
-                        for (int colspan = 1; colspan < cell.CellContents.ColSpan; colspan++) occupation[r, c + colspan] = true;
+                        for (int rowspan = 1; rowspan < cell.CellContents.RowSpan && r + rowspan < rows; rowspan++) occupation[r + rowspan, c] = true;
+                        for (int colspan = 1; colspan < cell.CellContents.ColSpan && c + colspan < cols; colspan++) occupation[r, c + colspan] = true;
 
                         // A page break inside a corner cell is not applied, so it is reported as a
                         // warning, not an error.

@@ -62,16 +62,16 @@ namespace GrapeCity.QuaveRen.PageReportModel
 		}
 
 		/// <summary>
-		/// Yields, for each leaf, the header sizes summed in twips along its path from the root,
-		/// e.g. headers of 720 and 360 give 1080.
+		/// Yields, for each leaf, the header sizes summed along its path from the root and rounded
+		/// to whole twips, e.g. headers of 720 and 360 give 1080.
 		/// </summary>
-		private static IEnumerable<int> GetBranchSizes( IEnumerable<TablixMember> tablixMembers, int start )
+		private static IEnumerable<int> GetBranchSizes( IEnumerable<TablixMember> tablixMembers, double start )
 		{
 			foreach( var tablixMember in tablixMembers )
 			{
 				var nextStart = start;
 				if( tablixMember.TablixHeader != null )
-					nextStart += (int)tablixMember.TablixHeader.Size.ToTwips();
+					nextStart += tablixMember.TablixHeader.Size.ToTwips();
 				// Members with children pass their running total down; only leaves yield a value.
 				if( tablixMember.TablixMembers.Any() )
 				{
@@ -80,7 +80,7 @@ namespace GrapeCity.QuaveRen.PageReportModel
 				}
 				else
 				{
-					yield return nextStart;
+					yield return (int)Math.Round( nextStart );
 				}
 			}
 		}

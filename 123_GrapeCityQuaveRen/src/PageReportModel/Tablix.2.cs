@@ -68,17 +68,17 @@ namespace GrapeCity.QuaveRen.PageReportModel
                 entries.Add(new ValidationEntry(Severity.Error, message, new InvalidOperationException(message), this));
             }
             int rowCount = TablixCornerRows.Count;
-            // Reads the first row to size the grid, so an empty TablixCornerRows throws here even
-            // after the row-count error above was recorded. Column count is taken from the first
-            // row only; a longer later row is not walked past this width.
-            int colCount = TablixCornerRows[0].TablixCornerCell.Count;
+            // Reads the first row, if any, to size the grid. Column count is taken from the first
+            // row only; a longer later row is not walked past this width, and a shorter one is
+            // walked only to its own width.
+            int colCount = rowCount > 0 ? TablixCornerRows[0].TablixCornerCell.Count : 0;
             // Marks grid positions covered by a span from an earlier cell; a covered position must
             // hold no contents of its own.
             var cells = new bool[rowCount, colCount];
             for (int r = 0; r < rowCount; r++)
             {
                 TablixCornerRow tcr = TablixCornerRows[r];
-                for (int c = 0; c < colCount; c++)
+                for (int c = 0; c < colCount && c < tcr.TablixCornerCell.Count; c++)
                 {
                     TablixCornerCell cell = tcr.TablixCornerCell[c];
                     if (cells[r, c])
@@ -93,12 +93,11 @@ namespace GrapeCity.QuaveRen.PageReportModel
                     {
                         if (cell.CellContents != null)
                         {
-                            // A RowSpan or ColSpan that reaches past the grid edge throws
-                            // IndexOutOfRangeException instead of producing a validation entry. A
-                            // span of 1 or less marks nothing.
-                            for (int i = 1; i < cell.CellContents.RowSpan; i++)
+                            // Positions of a RowSpan or ColSpan that lie past the grid edge are not
+                            // marked. A span of 1 or less marks nothing.
+                            for (int i = 1; i < cell.CellContents.RowSpan && r + i < rowCount; i++)
                                 cells[r + i, c] = true;
-                            for (int i = 1; i < cell.CellContents.ColSpan; i++)
+                            for (int i = 1; i < cell.CellContents.ColSpan && c + i < colCount; i++)
                                 cells[r, c + i] = true;
                             // The check that flags a page break inside a data region reports it
                             // with the empty-cell warning text.
@@ -428,16 +427,15 @@ namespace GrapeCity.QuaveRen.PageReportModel
 
         /// <summary>
         /// Yields, for each leaf member, the summed header sizes in whole twips from the root down
-        /// to it. Each header size is truncated to int before adding, so fractions of a twip are
-        /// dropped per level.
+        /// to it. The sizes are added unrounded and only the sum is rounded to the nearest twip.
         /// </summary>
-        private static IEnumerable<int> GetBranchSizes(IEnumerable<TablixMember> tablixMembers, int start)
+        private static IEnumerable<int> GetBranchSizes(IEnumerable<TablixMember> tablixMembers, double start)
         {
             foreach (var m in tablixMembers)
             {
                 var tlxStart = start;
                 if (m.TablixHeader != null)
-                    tlxStart += (int)m.TablixHeader.Size.ToTwips();
+                    tlxStart += m.TablixHeader.Size.ToTwips();
 
                 // Assumes TablixMembers is never null, which the TablixMember constructor and
                 // private setter guarantee.
@@ -448,7 +446,7 @@ namespace GrapeCity.QuaveRen.PageReportModel
                 }
                 else
                 {
-                    yield return tlxStart;
+                    yield return (int)Math.Round(tlxStart);
                 }
             }
         }
@@ -925,11 +923,10 @@ namespace GrapeCity.QuaveRen.PageReportModel
             for (int r = 0; r < rowCount; r++)
             {
                 TablixRow tr = this._tablixRows[r];
-                for (int c = 0; c < colCount; c++)
+                for (int c = 0; c < colCount && c < tr.TablixCells.Count; c++)
                 {
-                    // Indexes cells by body column count, so a row shorter than TablixColumns
-                    // throws ArgumentOutOfRange-style errors even after the shorter-row error is
-                    // recorded above.
+                    // Walks the row up to the body column count or its own cell count, whichever
+                    // is smaller.
                     TablixCell tc = tr.TablixCells[c];
                     if (cells[r, c])
                     {
@@ -949,11 +946,10 @@ namespace GrapeCity.QuaveRen.PageReportModel
                         }
                         else
                         {
-                            // Spans reaching beyond the last row or column throw
-                            // IndexOutOfRangeException instead of producing an entry.
-                            for (int i = 1; i < tc.CellContents.RowSpan; i++)
+                            // Span positions beyond the last row or column are not marked.
+                            for (int i = 1; i < tc.CellContents.RowSpan && r + i < rowCount; i++)
                                 cells[r + i, c] = true;
-                            for (int i = 1; i < tc.CellContents.ColSpan; i++)
+                            for (int i = 1; i < tc.CellContents.ColSpan && c + i < colCount; i++)
                                 cells[r, c + i] = true;
                             if (checkCells && ReportComponentChecks.HasPageBreakInDataRegion(tc.CellContents))
                             {
