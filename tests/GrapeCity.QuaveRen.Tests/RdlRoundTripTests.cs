@@ -287,5 +287,11 @@ namespace GrapeCity.QuaveRen.Tests
 			hierarchy.TablixMembers.Add(Member("1.5cm", Member("0.5cm")));
 			Assert.Empty(hierarchy.Validate(new ValidationContext(ValidationMode.DesignTime)));
 		}
+
+		[Fact]
+		public void UserSortWithScopeButNoExpressionIsValidated()
+		{
+			Assert.Empty(new UserSort { SortExpression = null, SortExpressionScope = "Group1" }.Validate(new ValidationContext(ValidationMode.DesignTime)));
+		}
 	}
 }

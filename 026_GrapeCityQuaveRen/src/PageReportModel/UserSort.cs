@@ -54,10 +54,10 @@ namespace GrapeCity.QuaveRen.PageReportModel
 					return entries.ToArray();
 			}
 
-		    // When the expression is null but a scope or target is set, it is still read from here
-		    // on.
 		    ReportValidationHelpers.AddExpressionWarning(SortExpression, entries, context, "InvalidUnnamedElementExpression", new object[] { "UserSort", "SortExpression", SortExpression }, this);
 
+		    if (SortExpression == null)
+		        return entries.ToArray();
 		    var aggregateInfos = SortExpression.GetAggregates();
 		    // The scope is only required when the expression holds aggregates and none of them
 		    // names its own scope.

@@ -58,7 +58,7 @@ namespace GrapeCity.QuaveRen.PageReportModel
 
 			// An aggregate in the sort expression needs a scope, either inside the expression or
 			// in SortExpressionScope; otherwise an error is reported.
-			if (SortExpression.ContainsAggregates() && !SortExpression.ContainsAggregatesWithScope() &&
+			if (SortExpression != null && SortExpression.ContainsAggregates() && !SortExpression.ContainsAggregatesWithScope() &&
 				String.IsNullOrEmpty(SortExpressionScope))
 			{
 				var
