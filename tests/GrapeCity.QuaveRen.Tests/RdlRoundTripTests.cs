@@ -293,5 +293,20 @@ namespace GrapeCity.QuaveRen.Tests
 		{
 			Assert.Empty(new UserSort { SortExpression = null, SortExpressionScope = "Group1" }.Validate(new ValidationContext(ValidationMode.DesignTime)));
 		}
+
+		[Fact]
+		public void ImportedListThatStartsDeepAndRisesKeepsItsItemsInLists()
+		{
+			var rdl = "<Report xmlns=\"http://schemas.microsoft.com/sqlserver/reporting/2008/01/reportdefinition\"><Body><ReportItems><Textbox Name=\"Notes\"><Paragraphs>"
+				+ "<Paragraph><TextRuns><TextRun><Value>deep</Value></TextRun></TextRuns><ListStyle>Bulleted</ListStyle><ListLevel>2</ListLevel></Paragraph>"
+				+ "<Paragraph><TextRuns><TextRun><Value>top</Value></TextRun></TextRuns><ListStyle>Bulleted</ListStyle><ListLevel>1</ListLevel></Paragraph>"
+				+ "</Paragraphs><Height>1in</Height><Width>2in</Width></Textbox></ReportItems><Height>1in</Height></Body><Width>6.5in</Width></Report>";
+			var options = new GrapeCity.QuaveRen.Rdl.Import.ImportOptions();
+			options.TextBoxOptions.ConversionType = GrapeCity.QuaveRen.Rdl.Import.TextBoxConversionType.SmartConvert;
+			var item = (CustomReportItem)new GrapeCity.QuaveRen.Rdl.Import.ReportImporter().ImportRdl(new StringReader(rdl), options).Body.ReportItems.Single();
+			var html = item.CustomProperties.Single(p => p.Name == "Html").Value.ToString();
+			Assert.Equal(2, html.Split(new[] { "<ul>" }, System.StringSplitOptions.None).Length - 1);
+			Assert.Equal(2, html.Split(new[] { "</li>" }, System.StringSplitOptions.None).Length - 1);
+		}
 	}
 }

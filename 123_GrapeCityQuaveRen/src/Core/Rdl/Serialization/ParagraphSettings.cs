@@ -110,6 +110,10 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
                         // paragraph's level.
                         for (int num = _stack.Peek().Level; settings.ListLevel < num; --num)
                             this.CloseList();
+                        // A list paragraph whose only open list was deeper gets a new list of its
+                        // own.
+                        if (_stack.Count == 0 && settings.ListLevel > 0)
+                            this.StartList(settings);
                     }
                     if (_stack.Count > 0 && settings.ListLevel > _stack.Peek().Level)
                     {

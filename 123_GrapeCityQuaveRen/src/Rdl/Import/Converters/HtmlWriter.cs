@@ -71,9 +71,14 @@ namespace GrapeCity.QuaveRen.Rdl.Import.Converters
 				{
 					// Closes lists until the top level is no deeper than this paragraph, e.g. top
 					// level 3 and paragraph level 1 closes two lists.
-					for (int i = listsStack.Peek().Level; settings.ListLevel < i; i--)
+					while (listsStack.Count > 0 && settings.ListLevel < listsStack.Peek().Level)
 					{
 						CloseList();
+					}
+					// A list paragraph whose only open list was deeper gets a new list of its own.
+					if (listsStack.Count == 0 && settings.ListLevel > 0)
+					{
+						StartList(settings);
 					}
 				}
 				// Opens one list for each missing level, so going from level 1 to level 3 pushes
@@ -83,8 +88,13 @@ namespace GrapeCity.QuaveRen.Rdl.Import.Converters
 					int i = listsStack.Peek().Level;
 					do
 					{
+						int count = listsStack.Count;
 						StartList(settings);
 						i++;
+						if (listsStack.Count > count)
+						{
+							listsStack.Push(new ListInfo(listsStack.Pop().Style, i));
+						}
 					}
 					while (settings.ListLevel > i);
 				}
