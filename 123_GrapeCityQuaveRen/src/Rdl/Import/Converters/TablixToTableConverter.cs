@@ -137,6 +137,7 @@ namespace GrapeCity.QuaveRen.Rdl.Import.Converters
 						table.TableGroups.Add(group);
 						curHeader = group.Header;
 						curFooter = group.Footer;
+						headerRows.Add(row);
 					}
 					else
 					{
