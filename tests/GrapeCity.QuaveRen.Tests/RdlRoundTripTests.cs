@@ -308,5 +308,21 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.Equal(2, html.Split(new[] { "<ul>" }, System.StringSplitOptions.None).Length - 1);
 			Assert.Equal(2, html.Split(new[] { "</li>" }, System.StringSplitOptions.None).Length - 1);
 		}
+
+		[Fact]
+		public void JsonSavedOverALongerFileLoadsAgain()
+		{
+			var file = new FileInfo(Path.GetTempFileName());
+			try
+			{
+				File.WriteAllText(file.FullName, new string(' ', 100000) + "x");
+				ReportJsonSerializer.Save(Load(File.ReadAllText(DataFile("Orders.rdlx"))), file);
+				Assert.Equal("OrderLines", ReportJsonSerializer.Load(file).DataSets.Single().Name);
+			}
+			finally
+			{
+				file.Delete();
+			}
+		}
 	}
 }

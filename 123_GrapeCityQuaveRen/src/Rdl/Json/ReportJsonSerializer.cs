@@ -50,12 +50,12 @@ namespace GrapeCity.QuaveRen.Rdl.Json
         }
 
         /// <summary>
-        /// OpenWrite does not truncate: writing a shorter report over a longer file leaves the old
-        /// tail bytes after the new JSON.
+        /// The file is truncated before writing, so no bytes of any previous content remain after
+        /// the new JSON.
         /// </summary>
         public static void Save(Report report, FileInfo file)
         {
-            using var stream = file.OpenWrite();
+            using var stream = file.Open(FileMode.Create, FileAccess.Write);
             Save(report, stream);
         }
 
