@@ -324,5 +324,23 @@ namespace GrapeCity.QuaveRen.Tests
 				file.Delete();
 			}
 		}
+
+		[Fact]
+		public void JsonTemplateEmbedsAnExternalImage()
+		{
+			var path = Path.GetTempFileName();
+			try
+			{
+				File.WriteAllBytes(path, new byte[] { 1, 2, 3 });
+				var report = new Report();
+				report.Body.ReportItems.Add(new Image { Name = "Logo", Source = ImageSource.External, Value = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo.FromString(path) });
+				var images = ReportJsonTemplateBuilder.BuildReportTemplate(report, new DefaultResourceLocator()).Resources.Images;
+				Assert.Equal("AQID", images[path].Value);
+			}
+			finally
+			{
+				File.Delete(path);
+			}
+		}
 	}
 }

@@ -114,9 +114,9 @@ namespace GrapeCity.QuaveRen.Rdl.Json
                     mimeType = item.Style.BackgroundImage.MIMEType.ToString();
                 }
 
-                // Only values in the Database source that are not http or https URLs are fetched
+                // Only values in the External source that are not http or https URLs are fetched
                 // through the locator; an empty value skips the lookup.
-                if (imageSource == ImageSource.Database && IsExternalUri(value))
+                if (imageSource == ImageSource.External && IsExternalUri(value))
                 {
                     using (var imgResource = resourceLocator.GetResource(new ResourceInfo(value, ResourceType.Image)).Value)
                     {
