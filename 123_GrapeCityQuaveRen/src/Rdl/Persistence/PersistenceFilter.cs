@@ -62,8 +62,11 @@ namespace GrapeCity.QuaveRen.Rdl.Persistence
                     // this filter.
                     if (_masterContentService == null)
                     {
-                        var masterReport = GetMasterReport(LocateMasterReport(report.MasterReport, _resourceLocator));
-                        _masterContentService = new MasterContentService(masterReport, report);
+                        using (var masterReportStream = LocateMasterReport(report.MasterReport, _resourceLocator))
+                        {
+                            var masterReport = GetMasterReport(masterReportStream);
+                            _masterContentService = new MasterContentService(masterReport, report);
+                        }
                     }
 
                     return MasterMerge.UnmergeCombinedReport(report, _masterContentService);
@@ -84,8 +87,8 @@ namespace GrapeCity.QuaveRen.Rdl.Persistence
                 if (resourceLocator != null)
                 {
                     // Called only to check that the master can be found; it throws
-                    // MasterReportNotFoundException when it cannot, and the stream is discarded.
-                    LocateMasterReport(report.MasterReport, resourceLocator);
+                    // MasterReportNotFoundException when it cannot, and the stream is then disposed.
+                    LocateMasterReport(report.MasterReport, resourceLocator).Dispose();
                 }
             }
 
@@ -334,15 +337,17 @@ namespace GrapeCity.QuaveRen.Rdl.Persistence
 
                 if (_resourceLocator != null)
                 {
-                    var masterReportStream = LocateMasterReport(masterPath, _resourceLocator);
-                    var masterReport = GetMasterReport(masterReportStream);
-                    // Content is merged into the master copy, which then becomes the returned
-                    // report; the original _report is left as the source.
-                    MasterMerge.MergeSourceIntoTarget(masterReport, combinedReport);
-                    // The stream is loaded again to give the service a separate, unmerged master
-                    // alongside the combined report.
-                    UpdateMasterContentService(masterReportStream, masterReport);
-                    combinedReport = masterReport;
+                    using (var masterReportStream = LocateMasterReport(masterPath, _resourceLocator))
+                    {
+                        var masterReport = GetMasterReport(masterReportStream);
+                        // Content is merged into the master copy, which then becomes the returned
+                        // report; the original _report is left as the source.
+                        MasterMerge.MergeSourceIntoTarget(masterReport, combinedReport);
+                        // The stream is loaded again to give the service a separate, unmerged master
+                        // alongside the combined report.
+                        UpdateMasterContentService(masterReportStream, masterReport);
+                        combinedReport = masterReport;
+                    }
                 }
             }
 
@@ -406,9 +411,11 @@ namespace GrapeCity.QuaveRen.Rdl.Persistence
 
                 if (_resourceLocator != null)
                 {
-                    var masterReportStream = LocateMasterReport(masterPath, _resourceLocator);
-                    var masterReport = GetMasterReport(masterReportStream);
-                    MasterMerge.CopyContentPlaceHolders(masterReport, combinedReport);
+                    using (var masterReportStream = LocateMasterReport(masterPath, _resourceLocator))
+                    {
+                        var masterReport = GetMasterReport(masterReportStream);
+                        MasterMerge.CopyContentPlaceHolders(masterReport, combinedReport);
+                    }
                 }
             }
 
