@@ -54,7 +54,7 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
                 switch (reader.NodeType)
                 {
                     case XmlNodeType.Element:
-                        var surrogate = Manager.Surrogates.GetSurrogate(localName, NamespaceURI);
+                        var surrogate = Manager.Surrogates.GetSurrogate(localName, ns);
                         // An element with no surrogate, or one whose read gives no TI, is skipped
                         // together with its whole subtree.
                         if (surrogate == null)
