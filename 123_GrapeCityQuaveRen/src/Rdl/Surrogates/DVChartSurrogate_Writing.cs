@@ -425,14 +425,12 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
 				writer.WriteElementString("DetailLevel", overlay.DetailLevel.ToString());
 			if (overlay.AggregateType != Manager.Defaults.OverlayReferenceLineAggregateTypeDefault)
 				writer.WriteElementString("AggregateType", overlay.AggregateType.ToString());
-			// Start, End, Order, Period and Intercept are formatted with ToString in the current
-			// culture, but the reader parses Start, End and Intercept with the invariant culture.
-			// Under a culture that uses a decimal comma, a fractional value is read back with a
-			// different value.
+			// Start, End and Intercept are formatted with the invariant culture, which the reader
+			// also uses.
 			if (overlay.Start != Manager.Defaults.OverlayStartEndDefault)
-				writer.WriteElementString("Start", overlay.Start.ToString());
+				writer.WriteElementString("Start", System.Convert.ToString(overlay.Start, System.Globalization.CultureInfo.InvariantCulture));
 			if (overlay.End != Manager.Defaults.OverlayStartEndDefault)
-				writer.WriteElementString("End", overlay.End.ToString());
+				writer.WriteElementString("End", System.Convert.ToString(overlay.End, System.Globalization.CultureInfo.InvariantCulture));
 			if (overlay.Order != Manager.Defaults.OverlayOrderPeriodDefault)
 				writer.WriteElementString("Order", overlay.Order.ToString());
 			if (overlay.Period != Manager.Defaults.OverlayOrderPeriodDefault)
@@ -442,7 +440,7 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
 			if (overlay.BackwardForecastPeriod != Manager.Defaults.OverlayForecastPeriodDefault)
 				writer.WriteElementString("BackwardForecastPeriod", overlay.BackwardForecastPeriod.ToString());
 			if (overlay.Intercept.HasValue)
-				writer.WriteElementString("Intercept", overlay.Intercept.ToString());
+				writer.WriteElementString("Intercept", System.Convert.ToString(overlay.Intercept, System.Globalization.CultureInfo.InvariantCulture));
 
 			writer.WriteEndElement();
 		}
