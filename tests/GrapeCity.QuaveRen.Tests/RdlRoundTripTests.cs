@@ -342,5 +342,15 @@ namespace GrapeCity.QuaveRen.Tests
 				File.Delete(path);
 			}
 		}
+
+		[Fact]
+		public void CustomItemKeepsEveryNestedDataGrouping()
+		{
+			var report = Load(string.Format(BodyOnly, "<CustomReportItem Name=\"Gauge\"><Type>Gauge</Type><CustomData><DataSetName>OrderLines</DataSetName><DataColumnGroupings><DataGroupings><DataGrouping><Static>true</Static>"
+				+ "<DataGroupings><DataGrouping><Static>true</Static></DataGrouping><DataGrouping><Static>true</Static></DataGrouping></DataGroupings>"
+				+ "</DataGrouping></DataGroupings></DataColumnGroupings></CustomData></CustomReportItem>"));
+
+			Assert.Equal(2, report.Body.ReportItems.OfType<CustomReportItem>().Single().CustomData.DataColumnGroupings[0].DataGroupings.Count);
+		}
 	}
 }

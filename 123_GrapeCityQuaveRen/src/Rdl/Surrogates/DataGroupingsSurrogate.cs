@@ -76,9 +76,9 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
                             var dataGroupingCollection = Manager.Surrogates.GetSurrogate(localName, Manager.NamespaceUri).Read(reader) as DataGroupingCollection;
                             if (dataGroupingCollection != null && dataGroupingCollection.Count > 0)
                             {
-                                // Only the first grouping of a nested DataGroupings element is
-                                // kept; any others read with it are dropped.
-                                dataGrouping.DataGroupings.Add(dataGroupingCollection[0]);
+                                // Every grouping of a nested DataGroupings element is kept.
+                                foreach (DataGrouping nested in dataGroupingCollection)
+                                    dataGrouping.DataGroupings.Add(nested);
                             }
 
                             break;

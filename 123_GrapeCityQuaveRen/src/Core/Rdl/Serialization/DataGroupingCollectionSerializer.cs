@@ -89,12 +89,10 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 								case "DataGroupings":
 									//inner recursion, read the DataGroupings inside this DataGrouping
 									DataGroupingCollection dsCollection = Manager2.Surrogates.GetSurrogate(reader.LocalName, Manager2.NamespaceUri).Read(reader) as DataGroupingCollection;
-									// Only the first nested grouping is kept; any further siblings
-									// in the inner DataGroupings are dropped.
+									// Every grouping of the inner DataGroupings is kept.
 									if (dsCollection != null && dsCollection.Count > 0)
 									{
-										//get the first, if it's there
-										nDG.DataGroupings.Add(dsCollection[0]);
+										nDG.DataGroupings.AddRange(dsCollection);
 									}
 									break;
 								case "Container":
