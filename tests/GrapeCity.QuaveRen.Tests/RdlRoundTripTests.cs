@@ -352,5 +352,14 @@ namespace GrapeCity.QuaveRen.Tests
 
 			Assert.Equal(2, report.Body.ReportItems.OfType<CustomReportItem>().Single().CustomData.DataColumnGroupings[0].DataGroupings.Count);
 		}
+
+		[Fact]
+		public void ListGroupPageBreakAtStartStaysWhenPageBreakAtEndIsFalse()
+		{
+			var report = Load(string.Format(BodyOnly, "<List Name=\"Orders\"><DataSetName>OrderLines</DataSetName><Grouping Name=\"Customer\"><GroupExpressions><GroupExpression>=Fields!Customer.Value</GroupExpression></GroupExpressions>"
+				+ "<PageBreakAtStart>true</PageBreakAtStart><PageBreakAtEnd>false</PageBreakAtEnd></Grouping></List>"));
+
+			Assert.Equal(BreakLocation.Start, report.Body.ReportItems.OfType<List>().Single().Grouping.PageBreak.BreakLocation);
+		}
 	}
 }

@@ -95,7 +95,7 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
 			else
 				grouping.PageBreak.BreakLocation = grouping.PageBreak.BreakLocation == BreakLocation.StartAndEnd
 					? BreakLocation.Start
-					: BreakLocation.None;
+					: grouping.PageBreak.BreakLocation == BreakLocation.End ? BreakLocation.None : grouping.PageBreak.BreakLocation;
 		}
 
 		/// <summary>
@@ -111,7 +111,7 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
 			else
 				grouping.PageBreak.BreakLocation = grouping.PageBreak.BreakLocation == BreakLocation.StartAndEnd
 					? BreakLocation.End
-					: BreakLocation.None;
+					: grouping.PageBreak.BreakLocation == BreakLocation.Start ? BreakLocation.None : grouping.PageBreak.BreakLocation;
 		}
 		/// <summary>
 		/// Every child element becomes one expression, whatever its name. Reading stops at the

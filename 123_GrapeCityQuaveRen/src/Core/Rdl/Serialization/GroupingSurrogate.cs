@@ -94,7 +94,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 			else
 				grouping.PageBreak.BreakLocation = grouping.PageBreak.BreakLocation == BreakLocation.StartAndEnd
 					? BreakLocation.Start
-					: BreakLocation.None;
+					: grouping.PageBreak.BreakLocation == BreakLocation.End ? BreakLocation.None : grouping.PageBreak.BreakLocation;
 		}
 
 		/// <summary>
@@ -110,7 +110,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 			else
 				grouping.PageBreak.BreakLocation = grouping.PageBreak.BreakLocation == BreakLocation.StartAndEnd
 					? BreakLocation.End
-					: BreakLocation.None;
+					: grouping.PageBreak.BreakLocation == BreakLocation.Start ? BreakLocation.None : grouping.PageBreak.BreakLocation;
 		}
 
 		/// <summary>Every child element becomes one expression, whatever its name.</summary>
