@@ -361,5 +361,13 @@ namespace GrapeCity.QuaveRen.Tests
 
 			Assert.Equal(BreakLocation.Start, report.Body.ReportItems.OfType<List>().Single().Grouping.PageBreak.BreakLocation);
 		}
+
+		[Fact]
+		public void MatrixCornerWithEmptyReportItemsIsLoaded()
+		{
+			var report = Load(string.Format(BodyOnly, "<Matrix Name=\"Sales\"><Corner><ReportItems /></Corner><DataSetName>OrderLines</DataSetName></Matrix>"));
+
+			Assert.Equal("OrderLines", report.Body.ReportItems.OfType<Matrix>().Single().DataSetName);
+		}
 	}
 }

@@ -206,7 +206,8 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
 					{
 						throw new ReportDefinitionException("The matrix StaticRow or StaticColumn contains multiple controls.  The matrix StaticRow or StaticColum must contain only one control.");
 					}
-					ResetLocation(staticItem.ReportItems[0]);
+					if (staticItem.ReportItems.Count > 0)
+						ResetLocation(staticItem.ReportItems[0]);
 					break;
 				default:
 					return false;
@@ -229,7 +230,8 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
 					{
 						throw new ReportDefinitionException("The matrix Corner contains multiple controls.  The matrix Corner must contain only one control.");
 					}
-					ResetLocation(corner.ReportItems[0]);
+					if (corner.ReportItems.Count > 0)
+						ResetLocation(corner.ReportItems[0]);
 					break;
 				default:
 					return false;
@@ -324,7 +326,8 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
 					{
 						throw new ReportDefinitionException("The matrix Subtotal contains an invalid report item.  The matrix Subtotal must contain only one textbox.");
 					}
-					ResetLocation(subtotal.ReportItems[0]);
+					if (subtotal.ReportItems.Count > 0)
+						ResetLocation(subtotal.ReportItems[0]);
 					break;
 				case "Style":
 					subtotal.Style = surr.ReadUsingSurrogate<Style>(reader);

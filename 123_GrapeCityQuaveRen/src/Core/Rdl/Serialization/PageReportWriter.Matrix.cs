@@ -331,7 +331,8 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
                                 throw new ReportDefinitionException("The matrix StaticRow or StaticColumn contains multiple controls.  The matrix StaticRow or StaticColum must contain only one control.");
                             }
 
-                            RdlSerializer.ResetGeometry(staticRowColumn.ReportItems[0]);
+                            if (staticRowColumn.ReportItems.Count > 0)
+                                RdlSerializer.ResetGeometry(staticRowColumn.ReportItems[0]);
                             return true;
                         }
                         return false;
@@ -356,7 +357,8 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
                             throw new ReportDefinitionException("The matrix Corner contains multiple controls.  The matrix Corner must contain only one control.");
                         }
 
-                        RdlSerializer.ResetGeometry(corner.ReportItems[0]);
+                        if (corner.ReportItems.Count > 0)
+                            RdlSerializer.ResetGeometry(corner.ReportItems[0]);
                         return true;
                     }
                     return false;
@@ -384,7 +386,8 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 
                             // The single control's position and size are reset because the matrix
                             // layout, not the item's own geometry, decides where it is placed.
-                            RdlSerializer.ResetGeometry(subtotal.ReportItems[0]);
+                            if (subtotal.ReportItems.Count > 0)
+                                RdlSerializer.ResetGeometry(subtotal.ReportItems[0]);
                             return true;
 
                         case "Style":
