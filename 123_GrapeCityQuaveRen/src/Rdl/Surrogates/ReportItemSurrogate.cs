@@ -64,6 +64,9 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
 				case "Style":
 					reportItem.Style = surr.ReadUsingSurrogate<Style>(reader);
 					break;
+				case "LayerName":
+					reportItem.LayerName = reader.ReadString();
+					break;
 				default:
 					return false;
 			}
