@@ -1086,9 +1086,8 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
 			if (codeModules == null || codeModules.Count == 0)
 				return;
 
-			// If the first module is empty, the whole CodeModules element is left out, even if
-			// later modules have text.
-			if (codeModules[0].Length == 0)
+			// If every module is empty, the whole CodeModules element is left out.
+			if (codeModules.Cast<string>().All(m => m.Length == 0))
 				return;
 
 			writer.WriteStartElement("CodeModules");
