@@ -53,9 +53,12 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
             {
                 surrogate.Read(reader, obj);
             }
-            else
+            else if (!reader.IsEmptyElement)
             {
-                reader.Skip();
+                var depth = reader.Depth;
+                while (reader.Read() && (reader.NodeType != XmlNodeType.EndElement || reader.Depth != depth))
+                {
+                }
             }
         }
 
@@ -204,14 +207,17 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
             if (reader.IsEmptyElement)
                 return;
 
-            while (reader.Read())
+            var skipped = false;
+            while (skipped || reader.Read())
             {
+                skipped = false;
                 switch (reader.NodeType)
                 {
                     case XmlNodeType.Element:
                         if (!elementHandler())
                         {
                             reader.Skip();
+                            skipped = true;
                         }
                         break;
 
@@ -302,7 +308,7 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
                             writer.WriteStartElement(name.LocalName, name.NamespaceName);
                             foreach (var item in items)
                             {
-                                _element._schema.Write(writer, item);
+                                _element._schema.Write(writer, itemName, item);
                             }
                             writer.WriteEndElement();
                         }
@@ -318,7 +324,13 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
                     // A property with a public setter is read as a whole value and then assigned.
                     // A read-only property is filled in place: enumerables through ReadCollection,
                     // other objects through the schema.
-                    if (setter != null)
+                    if (setter != null && typeof(TValue) != typeof(string) && typeof(System.Collections.IEnumerable).IsAssignableFrom(typeof(TValue)) && typeof(TValue).GetConstructor(Type.EmptyTypes) != null)
+                    {
+                        var list = Activator.CreateInstance(typeof(TValue));
+                        _element.ReadCollection(reader, list, itemName);
+                        setter(obj, (TValue)list);
+                    }
+                    else if (setter != null)
                     {
                         var value = _element._schema.Read<TValue>(reader, name);
                         setter(obj, value);
