@@ -55,7 +55,15 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
 									styleSheet.Add(style);
 								break;
 							default:
-								reader.Skip();
+								// Leave the reader on the end of the unknown element so the loop's
+								// Read moves to the following sibling.
+								if (!reader.IsEmptyElement)
+								{
+									var depth = reader.Depth;
+									while (reader.Read() && !(reader.NodeType == XmlNodeType.EndElement && reader.Depth == depth))
+									{
+									}
+								}
 								break;
 						}
 					}

@@ -394,8 +394,11 @@ internal sealed class SharedDataSetSurrogate : ReportElementSerializer<StyleShee
             }
         }
         
-        while (reader.Read())
+        // Skip already leaves the reader on the next node, so that node is not read past.
+        var skipped = false;
+        while (skipped || reader.Read())
         {
+            skipped = false;
             if (reader.NodeType == XmlNodeType.EndElement && ElementName == reader.LocalName)
             {
                 return;
@@ -426,6 +429,7 @@ internal sealed class SharedDataSetSurrogate : ReportElementSerializer<StyleShee
             else
             {
                 reader.Skip();
+                skipped = true;
             }
         }
     }
