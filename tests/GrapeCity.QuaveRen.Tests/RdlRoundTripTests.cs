@@ -369,5 +369,14 @@ namespace GrapeCity.QuaveRen.Tests
 
 			Assert.Equal("OrderLines", report.Body.ReportItems.OfType<Matrix>().Single().DataSetName);
 		}
+
+		[Fact]
+		public void TableGroupPageBreakAtStartStaysWhenPageBreakAtEndIsFalse()
+		{
+			var report = Load(string.Format(BodyOnly, "<Table Name=\"Orders\"><DataSetName>OrderLines</DataSetName><TableGroups><TableGroup><Grouping Name=\"Customer\"><GroupExpressions><GroupExpression>=Fields!Customer.Value</GroupExpression></GroupExpressions>"
+				+ "<PageBreakAtStart>true</PageBreakAtStart><PageBreakAtEnd>false</PageBreakAtEnd></Grouping></TableGroup></TableGroups><TableColumns><TableColumn><Width>1in</Width></TableColumn></TableColumns></Table>"));
+
+			Assert.Equal(BreakLocation.Start, report.Body.ReportItems.OfType<Table>().Single().TableGroups[0].Grouping.PageBreak.BreakLocation);
+		}
 	}
 }

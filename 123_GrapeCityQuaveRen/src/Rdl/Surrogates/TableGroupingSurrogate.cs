@@ -26,14 +26,14 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
                     ? BreakLocation.StartAndEnd
                     : BreakLocation.Between;
             else
-                grouping.PageBreak.BreakLocation = grouping.PageBreak.BreakLocation == BreakLocation.StartAndEnd
+                grouping.PageBreak.BreakLocation = grouping.PageBreak.BreakLocation == BreakLocation.StartAndEnd || grouping.PageBreak.BreakLocation == BreakLocation.Start
                     ? BreakLocation.Start
                     : BreakLocation.None;
         }
 
         /// <summary>
         /// True adds Start and counts End or Between as an end break, giving StartAndEnd; false
-        /// removes Start, so StartAndEnd becomes End and any other value becomes None.
+        /// removes Start, so StartAndEnd becomes End, Start becomes None and an end break stays.
         /// </summary>
         protected override void ReadPageBreakAtStart(Grouping grouping, ManagedXmlReader reader)
         {
@@ -44,7 +44,7 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
             else
                 grouping.PageBreak.BreakLocation = grouping.PageBreak.BreakLocation == BreakLocation.StartAndEnd
                     ? BreakLocation.End
-                    : BreakLocation.None;
+                    : grouping.PageBreak.BreakLocation == BreakLocation.Start ? BreakLocation.None : grouping.PageBreak.BreakLocation;
         }
     }
 }

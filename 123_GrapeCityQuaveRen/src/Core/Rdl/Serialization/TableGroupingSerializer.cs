@@ -17,7 +17,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
         /// <summary>
         /// Folds a true or false flag into BreakLocation together with the other flag handler. True
         /// turns Start into StartAndEnd and any other value into Between. False turns StartAndEnd
-        /// into Start and clears every other value to None.
+        /// into Start, keeps Start and clears every other value to None.
         /// </summary>
         protected override void __n8b9794607bbcacfe485db95b(GrapeCity.QuaveRen.PageReportModel.Grouping groupingResult, NamespaceMappingXmlReader reader)
         {
@@ -33,7 +33,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
             else
             {
                 BreakLocation location;
-                if (groupingResult.PageBreak.BreakLocation != BreakLocation.StartAndEnd)
+                if (groupingResult.PageBreak.BreakLocation != BreakLocation.StartAndEnd && groupingResult.PageBreak.BreakLocation != BreakLocation.Start)
                     location = BreakLocation.None;
                 else
                     location = BreakLocation.Start;
@@ -44,8 +44,8 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
         
         /// <summary>
         /// Folds the start-side flag into BreakLocation. True turns End or Between into StartAndEnd
-        /// and anything else into Start. False turns StartAndEnd into End and clears every other
-        /// value to None, so a read order of end-flag true, then this flag true, gives StartAndEnd.
+        /// and anything else into Start. False turns StartAndEnd into End, Start into None and keeps
+        /// an end break, so a read order of end-flag true, then this flag true, gives StartAndEnd.
         /// </summary>
         protected override void __n54f6c2c8befae0d0c8ac7725(GrapeCity.QuaveRen.PageReportModel.Grouping groupingResult, NamespaceMappingXmlReader reader)
         {
@@ -61,10 +61,12 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
             else
             {
                 BreakLocation location;
-                if (groupingResult.PageBreak.BreakLocation != BreakLocation.StartAndEnd)
+                if (groupingResult.PageBreak.BreakLocation == BreakLocation.Start)
                     location = BreakLocation.None;
-                else
+                else if (groupingResult.PageBreak.BreakLocation == BreakLocation.StartAndEnd)
                     location = BreakLocation.End;
+                else
+                    location = groupingResult.PageBreak.BreakLocation;
                 groupingResult.PageBreak.BreakLocation = location;
             }
         }
