@@ -269,7 +269,7 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
                     tableGroup.Header = ((TableSurrogate)surr).ReadHeader(reader);
                     break;
                 case "Sorting":
-                    tableGroup.Sorting.AddRange(surr.ReadUsingSurrogate<SortByCollection>("Sorting", reader));
+                    tableGroup.Sorting.AddRange(surr.ReadUsingSurrogate<SortByCollection>("Sorting", reader) ?? Enumerable.Empty<SortBy>());
                     break;
                 case "Visibility":
                     tableGroup.Visibility = surr.ReadUsingSurrogate<Visibility>(reader);
