@@ -264,7 +264,7 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
 				textbox.Value = "";
 			else if (expValues.Any(p => p.Any(s => s.StartsWith("="))))
 				textbox.Value = "=" + String.Join(" & \"\n\" & ",
-					expValues.Select(p => String.Join(" & ", Array.ConvertAll(p, input => input.TrimStart('='))))
+					expValues.Select(p => String.Join(" & ", Array.ConvertAll(p, input => input.StartsWith("=") ? input.TrimStart('=') : "\"" + input.Replace("\"", "\"\"") + "\"")))
 						.ToArray());
 			else
 				textbox.Value =
