@@ -162,8 +162,8 @@ namespace GrapeCity.QuaveRen.Rdl.Tools
 
         /// <summary>
         /// For Value or Name access, the report item is taken from the qualifier, so
-        /// ReportItems!TextBox1.Value yields the reference behind ReportItems!TextBox1. The cast
-        /// throws if FindReference returns something other than a string.
+        /// ReportItems!TextBox1.Value yields the reference behind ReportItems!TextBox1. The found
+        /// reference is evaluated as a constant string, and null is returned if none is found.
         /// </summary>
         public static string ResolveReportItemReference(ExpressionInfo expression)
         {
@@ -175,9 +175,9 @@ namespace GrapeCity.QuaveRen.Rdl.Tools
                 && (string.Equals(identifier.Identifier, "Value", StringComparison.OrdinalIgnoreCase)
                     || string.Equals(identifier.Identifier, "Name", StringComparison.OrdinalIgnoreCase)))
             {
-                return (string)identifier.Qualifier.FindReference(ExpressionReferenceType.ReportItems);
+                return identifier.Qualifier.FindReference(ExpressionReferenceType.ReportItems)?.EvalConstString();
             }
-            return (string)expression.FindReference(ExpressionReferenceType.ReportItems);
+            return expression.FindReference(ExpressionReferenceType.ReportItems)?.EvalConstString();
         }
 
         /// <summary>
