@@ -337,7 +337,7 @@ namespace GrapeCity.QuaveRen.Rdl.Tools.ReportUpgrade
                 return null;
             }
 
-            var breakLocation = grouping.PageBreak.BreakLocation;
+            var breakLocation = grouping.PageBreak?.BreakLocation ?? BreakLocation.None;
             if (grouping.PageBreak == null)
             {
                 grouping.PageBreak = new PageBreak {BreakLocation = breakLocation};
