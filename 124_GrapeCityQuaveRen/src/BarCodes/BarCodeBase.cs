@@ -186,9 +186,9 @@ namespace GrapeCity.QuaveRen.BarCodes
 			{
 				return;
 			}
-			// Cleared before the rebuild, so if a step below throws, the next call reuses the
-			// partly set up barcode instead of trying again.
-			m_IsDirty = false;
+			// Kept set until the rebuild below finishes, so if a step throws, the next call
+			// tries again instead of reusing the partly set up barcode.
+			m_IsDirty = true;
 			m_BarCode = OnCreateBarCode();
 			m_BarCode.IsAutoModuleSize = IsAutoModuleSize;
 			m_BarCode.FixedMoudleSize = FixedModuleSize;
@@ -216,6 +216,7 @@ namespace GrapeCity.QuaveRen.BarCodes
 			}
 			m_BarCode.CheckDigit = m_CheckDigit;
 			m_BarCode.ConvertCode();
+			m_IsDirty = false;
 		}
 
 		private string m_Value = string.Empty;

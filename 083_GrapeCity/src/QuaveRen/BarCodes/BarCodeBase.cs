@@ -187,7 +187,7 @@ namespace GrapeCity.QuaveRen.BarCodes
 			if (m_BarCode != null && !m_IsDirty)
 				return;
 
-			m_IsDirty = false;
+			m_IsDirty = true;
 			// A new encoder is built each time so settings left on the previous one cannot carry
 			// over.
 			m_BarCode = OnCreateBarCode();
@@ -197,6 +197,7 @@ namespace GrapeCity.QuaveRen.BarCodes
 			m_BarCode.CheckDigit = m_CheckDigit;
 			// Conversion runs last, after value, check digit and module size are set.
 			m_BarCode.ConvertCode();
+			m_IsDirty = false;
 		}
 
 		private string m_Value = string.Empty;
