@@ -113,6 +113,7 @@ namespace GrapeCity.QuaveRen.BarCodes.GC
 			set
 			{
 				m_IsBinary = true;
+				_converted = false;
 				m_Symbol = value;
 			}
 		}
