@@ -97,7 +97,7 @@ namespace GrapeCity.QuaveRen.BarCodes.GC
 					}
 					X = X + CalcBarRatio(InnerModuleSize);
 				}
-				ScaleY = ScaleY + CalcBarRatio(Y2_line);
+				ScaleY = ScaleY + Y2_line;
 			}
 		}
 	}

@@ -101,7 +101,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 					}
 					left += this.ApplyBarRatio(this.InnerModuleSize);
 				}
-				y += this.ApplyBarRatio(rowHeight);
+				y += rowHeight;
 			}
 		}
 	}
