@@ -463,13 +463,16 @@ namespace GrapeCity.QuaveRen.BarCodes.GC
 		/// Encodes _ccaValue into _ccaCodeWords. It writes a leading method prefix, either for a
 		/// date and lot pattern or for an AI 90 pattern, then compacts the rest of the data. Next
 		/// it pads up to the chosen capacity, packs the bits into base-928 codewords and appends
-		/// error correction. It has to run on a fresh instance: bits, codewords and the encoding
-		/// mode accumulate and are never reset. position counts characters of the value already
-		/// covered by the prefix, and compaction continues from there in _ccaSymbol.
+		/// error correction. The bits and the encoding mode start afresh on each run. position
+		/// counts characters of the value already covered by the prefix, and compaction continues
+		/// from there in _ccaSymbol.
 		/// </summary>
 		public void CodeConv()
 		{
 			string ccaValue = _ccaValue;
+			_binaryString = new int[197];
+			_putBitsCount = 0;
+			_encMode = ENC_MODE.Numeric;
 			int position = 0;
 			Match match = null;
 			int purposeSymbolSize;

@@ -178,6 +178,9 @@ namespace GrapeCity.QuaveRen.BarCodes.GC
     {
       // ★対象CCBテキストを取得
       string ccbVal = _ccbValue;
+      _binaryString = new int[197];
+      _putBitsCount = 0;
+      _encMode = ENC_MODE.Numeric;
       // ★パースして各データを格納
 
       int ccbValPos = 0;

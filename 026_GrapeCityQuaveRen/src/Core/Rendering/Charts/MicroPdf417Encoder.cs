@@ -146,6 +146,9 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		public void GenerateBinaryString()
 		{
 			var ValueStr = _ccbValue;
+			_EccBinaryStr = new int[197];
+			_BinaryStringLength = 0;
+			_encMode = ENC_MODE.Numeric;
 			var pos = 0;
 
 			// A leading AI 11 or 17 with six date digits, or a bare AI 10, gets the compact date

@@ -455,6 +455,9 @@ namespace GrapeCity.QuaveRen.BarCodes.GC
 
 		public void CodeConv()
 		{
+			_binaryString = new int[197];
+			_putBitsCount = 0;
+			_encMode = ENC_MODE.Numeric;
 			int position = 0;
 			Match match = null;
 			if ((match = Regex.Match(_ccaValue, "^(?<DateAI>(((?<ProductDate>11)|(?<ExpireDate>17))[0-9]{6}|(?<NoDate>10)))(?<LotNumber>(10)[^" + '\u2000' + "]+)?")).Success)

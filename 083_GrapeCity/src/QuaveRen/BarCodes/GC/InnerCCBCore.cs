@@ -171,6 +171,9 @@ namespace GrapeCity.QuaveRen.BarCodes.GC
         public void GenerateBinaryString()
         {
             string content = _ccbValue;
+            _binaryString = new int[197];
+            _putBitsCount = 0;
+            _encMode = ENC_MODE.Numeric;
             int offset = 0;
             Match m = null;
 
