@@ -49,7 +49,7 @@ namespace GrapeCity.QuaveRen.BarCodes.GC
 		protected override string OnProcessValue(string value)
 		{
 			// Null or empty input is returned unchanged, without validation.
-			return string.IsNullOrEmpty(value) ? value : ValidateAndClearCode(Value);
+			return string.IsNullOrEmpty(value) ? value : ValidateAndClearCode(value);
 		}
 
 		/// <summary>
