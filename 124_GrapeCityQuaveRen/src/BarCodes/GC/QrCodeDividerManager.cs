@@ -2730,8 +2730,9 @@ namespace GrapeCity.QuaveRen.BarCodes.GC
 					return;
 
 				// Each character is charged to exactly one class, tested in the order digit,
-				// full-width, symbol, then anything else as binary.
-				if (CharHelper.IsDigit(symbol))
+				// full-width, symbol, then anything else as binary. In forced binary mode digits
+				// and symbols are charged as binary.
+				if (!forceBinaryMode && CharHelper.IsDigit(symbol))
 				{
 					capacity.DigitalQuantity--;
 				}
@@ -2741,7 +2742,7 @@ namespace GrapeCity.QuaveRen.BarCodes.GC
 					iskanji = true;
 					capacity.KanjiQuantity--;
 				}
-				else if (CharHelper.IsSymbol(symbol))
+				else if (!forceBinaryMode && CharHelper.IsSymbol(symbol))
 				{
 					capacity.SymbolsQuantity--;
 				}
@@ -2769,7 +2770,7 @@ namespace GrapeCity.QuaveRen.BarCodes.GC
 					if (EstimateSize(bytes, maxLengthBits) > capacity.DataBits)
 					{
 						int total = 0;
-						if (InnerQRCode.DetermineShortestEncodingPlan(bytes, 0, capacity.DataBits, (int)sourceVersion, ref total, false) > capacity.DataBits)
+						if (forceBinaryMode || InnerQRCode.DetermineShortestEncodingPlan(bytes, 0, capacity.DataBits, (int)sourceVersion, ref total, false) > capacity.DataBits)
 						{
 							break;
 						}
