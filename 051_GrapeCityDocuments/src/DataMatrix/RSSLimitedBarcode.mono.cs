@@ -119,6 +119,8 @@ namespace GrapeCity.Documents.DataMatrix
 			long value = long.Parse(eciNo);
 			if (Gs1Mode)
 				value += 10000000000000;
+			if (value >= 4537077L * 4537077L)
+				throw new BarCodeException(BarCodeException.EnumErrorCode.TooBigValue);
 
 			// The value is split into four character values of 0..1596 each. Example: 4537077 =
 			// 1597*2841, so uiOuter1 stays in 0..2840 and uiOuter2 in 0..1596, matching the last

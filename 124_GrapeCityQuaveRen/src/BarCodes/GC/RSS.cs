@@ -186,6 +186,8 @@ namespace GrapeCity.QuaveRen.BarCodes.GC
 				// With Linkage set, 10^13 is added on top of the 14-digit value before splitting.
 				const long LinkFlagValue = 10000000000000L;
 				val += LinkFlagValue;
+				if (val >= 4537077L * 4537077L)
+					throw new BarCodeException(BarCodeException.ErrorCodes.TooBigValue);
 			}
 
 			// 4537077 is 1597 * 2841, so left and right each split into an outside value below

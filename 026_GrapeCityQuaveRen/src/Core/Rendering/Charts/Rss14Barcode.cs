@@ -107,6 +107,8 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			// leading digit is limited to 0 or 1.
 			if (CompositeSymbolUsed)
 				label += 10000000000000L;
+			if (label >= 4537077L * 4537077L)
+				throw new BarCodeException(BarCodeException.ErrorCodes.TooBigValue);
 
 			// 4537077 = 1597 * 2841, so divisorL/divisorH split into an outside value under 2841
 			// and an inside value under 1597. Example: 1597*2841+5 gives divisorLH 1, modulusLH 0,
