@@ -291,13 +291,12 @@ namespace GrapeCity.QuaveRen
 		}
 
 		/// <summary>
-		/// The loop body returns at once, so it acts as an if; the tail is taken lazily through the
-		/// | operator.
+		/// The loop body returns at once, so it acts as an if; the tail is taken lazily.
 		/// </summary>
 		public static LazyList<T> Take<T>(this LazyList<T> list, int count)
 		{
 			while (list != null && count > 0)
-				return list.Head | list.Tail.Take(count - 1);
+				return list.Head.Cons(() => list.Tail.Take(count - 1));
 
 			return null;
 		}

@@ -615,10 +615,10 @@ namespace GrapeCity.QuaveRen
         /// from the beginning of the input sequence.</returns>
         public static LazyList<T> Take<T>(this LazyList<T> list, int count)
         {
-            // The | operator joins the head with the tail being taken. A count of zero or less
-            // gives the empty list.
+            // The head is joined with the tail taken lazily. A count of zero or less gives the
+            // empty list.
             return list != null && count > 0 ?
-                list.Head | list.Tail.Take(count - 1) : null;
+                Cons(list.Head, () => list.Tail.Take(count - 1)) : null;
         }
 
         /// <summary>

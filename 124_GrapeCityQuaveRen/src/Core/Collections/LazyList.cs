@@ -483,7 +483,7 @@ namespace GrapeCity.QuaveRen.Core.Collections
         public static LazyList<T> Take<T>(this LazyList<T> list, int count) =>
             list == null || count <= 0 ?
                 Nil<T>() :
-                list.Head | list.Tail.Take(count - 1);
+                Cons(list.Head, () => list.Tail.Take(count - 1));
 
         #endregion
 

@@ -308,9 +308,9 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
         public static LazyList<T> Take<T>(this LazyList<T> list, int count)
         {
             // The loop body always returns, so this acts as an if; the rest of the taken part is
-            // built eagerly, but with count cells at most.
+            // built lazily.
             while (list != null && count > 0)
-                return list.Head.Cons(list.Tail.Take(count - 1));
+                return Cons(list.Head, () => list.Tail.Take(count - 1));
             return null;
         }
 
