@@ -152,7 +152,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.ReportParameters
 
 				// With nothing chosen, a nullable or single-value parameter gets one empty value,
 				// which is an empty string for a non-nullable string that allows blanks.
-				if (paramValues.Count == 0)
+				if (paramValues.Count == 0 && parameter.CurrentValue == null)
 				{
 					if (parameter.Nullable || !parameter.MultiValue)
 					{
