@@ -220,6 +220,8 @@ namespace GrapeCity.QuaveRen.Core.Rendering.ReportParameters
 
 					if (p != null && p.Value != null && p.Value != DBNull.Value)
 					{
+						try
+						{
 						switch (dt)
 						{
 							case ParameterType.String:
@@ -258,6 +260,11 @@ namespace GrapeCity.QuaveRen.Core.Rendering.ReportParameters
 								}
 
 								break;
+						}
+						}
+						catch (FormatException)
+						{
+							// Values that cannot be converted are skipped
 						}
 
 						if (_valid)
