@@ -10,7 +10,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Svg
 {
 	/// <summary>
 	/// Length and position helpers for paths made of MoveTo and LineTo segments; curve segments are
-	/// not counted.
+	/// not counted, except by GetTotalLength, which flattens a copy of the path first.
 	/// </summary>
 	internal static class PathExExtension
 	{
@@ -19,12 +19,13 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Svg
 		public static float GetTotalLength(this PathEx path)
 		{
 			//using the clone object cause the original CustomPath will be modofied.
-			path.Clone().Flatten(SplineApproximatePrecision);
+			var flattened = path.Clone();
+			flattened.Flatten(SplineApproximatePrecision);
 			float total = 0;
 			Vector2 lastPoint = Vector2.Zero;
 			// Only MoveTo and LineTo segments are summed, and the jump made by a MoveTo adds no
 			// length.
-			foreach (var segment in path.Segments)
+			foreach (var segment in flattened.Segments)
 			{
 				switch (segment.Type)
 				{
