@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Net;
+using System.Threading;
 
 namespace GrapeCity.QuaveRen.ReportsCore.Tools
 {
@@ -25,7 +26,7 @@ namespace GrapeCity.QuaveRen.ReportsCore.Tools
             if (timeoutMilliseconds > 0) request.Timeout = timeoutMilliseconds;
             // The callback runs on a thread-pool thread. Exceptions thrown by success are also
             // passed to error, and the stream given to success is positioned at its end.
-            request.BeginGetResponse(ar =>
+            var asyncResult = request.BeginGetResponse(ar =>
             {
                 try
                 {
@@ -39,6 +40,9 @@ namespace GrapeCity.QuaveRen.ReportsCore.Tools
                     error(e);
                 }
             }, null);
+            // Timeout is ignored by asynchronous requests, so the request is aborted when it runs out.
+            if (timeoutMilliseconds > 0)
+                ThreadPool.RegisterWaitForSingleObject(asyncResult.AsyncWaitHandle, (state, timedOut) => { if (timedOut) request.Abort(); }, null, timeoutMilliseconds, true);
         }
     }
 }

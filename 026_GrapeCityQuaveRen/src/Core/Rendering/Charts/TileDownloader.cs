@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Net;
+using System.Threading.Tasks;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {
@@ -43,6 +44,9 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			try
 			{
 				client.DownloadDataAsync(new Uri(url), userState);
+				// Timeout is ignored by asynchronous requests, so the download is cancelled when it runs out.
+				if (timeout > 0)
+					Task.Delay(timeout).ContinueWith(_ => client.CancelAsync());
 			}
 			catch (Exception e) when (e is UriFormatException || e is WebException || e is NotSupportedException)
 			{

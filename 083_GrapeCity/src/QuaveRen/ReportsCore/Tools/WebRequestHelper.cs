@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
+using System.Threading;
 using System.Text;
 using GrapeCity.QuaveRen.Tools;
 using Newtonsoft.Json;
@@ -34,7 +35,7 @@ namespace GrapeCity.QuaveRen.ReportsCore.Tools
 
 			// Runs on the request callback thread. An exception thrown by success itself is also
 			// passed to error.
-			request.BeginGetResponse( ar =>
+			var asyncResult = request.BeginGetResponse( ar =>
 			{
 				try
 				{
@@ -48,6 +49,9 @@ namespace GrapeCity.QuaveRen.ReportsCore.Tools
 					error( exc );
 				}
 			}, null );
+			// Timeout is ignored by asynchronous requests, so the request is aborted when it runs out.
+			if( timeoutMilliseconds > 0 )
+				ThreadPool.RegisterWaitForSingleObject( asyncResult.AsyncWaitHandle, ( state, timedOut ) => { if( timedOut ) request.Abort(); }, null, timeoutMilliseconds, true );
 		}
 
 		public static Stream GetRequest(string url, string method = "", string headers = "", string data = "")

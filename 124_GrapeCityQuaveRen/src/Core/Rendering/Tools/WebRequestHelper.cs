@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Net;
+using System.Threading;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Tools
 {
@@ -26,7 +27,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Tools
 			if (timeoutMilliseconds > 0)
 				request.Timeout = timeoutMilliseconds;
 
-			request.BeginGetResponse(
+			var asyncResult = request.BeginGetResponse(
 				ar =>
 				{
 					try
@@ -55,6 +56,18 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Tools
 					}
 				},
 				null);
+
+			if (timeoutMilliseconds > 0)
+				ThreadPool.RegisterWaitForSingleObject(
+					asyncResult.AsyncWaitHandle,
+					(state, timedOut) =>
+					{
+						if (timedOut)
+							request.Abort();
+					},
+					null,
+					timeoutMilliseconds,
+					true);
 		}
 	}
 }
