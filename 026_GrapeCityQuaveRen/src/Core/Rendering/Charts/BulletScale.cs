@@ -358,8 +358,11 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 				{
 					int sourceWordLength = 0;
 					{
-						// scaleMin and scaleMax are read directly here, so this gives zeros unless
-						// Min, Max, Interval or Direction has been read first.
+						// Makes sure scaleMin and scaleMax are calculated before they are read.
+						if (!isScaleCalculated)
+						{
+							CalculateScale();
+						}
 						double absMin = Math.Abs(scaleMin);
 
 						double value;

@@ -399,8 +399,9 @@ namespace GrapeCity.QuaveRen.Dashboard.Rendering.Bullet
 				{
 					int minSymbolLength = 0;
 
-					// Reads _min and _max without CalculateLimits, so they are still zero unless a
-					// limit getter ran first.
+					// Makes sure _min and _max are calculated before they are read.
+					if (!_isLimitsCalculated)
+						CalculateLimits();
 					var value = Math.Abs(_min);
 					if (value > 1)
 						minSymbolLength = Math.Max(minSymbolLength, (int)Math.Ceiling(Math.Log10(value)));
