@@ -214,15 +214,14 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 				var orientValue = _chart.Min ?? _dashboardItem.Min;
 				var v1 = _dashboardItem.Direction == Dashboard.Rendering.Bullet.Direction.Forward ? orientValue : _dashboardItem.Value;
 				var v2 = _dashboardItem.Direction == Dashboard.Rendering.Bullet.Direction.Forward ? _dashboardItem.Value : orientValue;
-				if (v1 < v2)
-					if (_dashboardItem.Direction == Dashboard.Rendering.Bullet.Direction.Forward)
-					{
+				if ((v1 < v2) == (_dashboardItem.Direction == Dashboard.Rendering.Bullet.Direction.Forward))
+				{
 
-						var tempVal = v1;
-						v1 = v2;
-						v2 = tempVal;
+					var tempVal = v1;
+					v1 = v2;
+					v2 = tempVal;
 
-					}
+				}
 
 				RectangleF entry;
 				if (_dashboardItem.IsHorizontal)

@@ -234,9 +234,9 @@ namespace GrapeCity.QuaveRen.Dashboard.Rendering.Bullet
 			var left = _chart.Direction == Direction.LeftToRight ? min : value;
 			var right = _chart.Direction == Direction.LeftToRight ? value : min;
 
-			// With left-to-right direction the two ends are swapped when left is smaller, so the
-			// rectangle helpers receive the larger value first.
-			if (left < right && _chart.Direction == Direction.LeftToRight)
+			// The two ends are swapped as needed so the rectangle helpers receive them in plot
+			// order for the current direction.
+			if ((left < right) == (_chart.Direction == Direction.LeftToRight))
 			{
 				var t = left;
 				left = right;
