@@ -415,9 +415,10 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
         {
             PointF[] points = new PointF[sparkline.Series.Count + 2];
 
-            // The fill closes along zero, or along the range minimum when every value is positive.
+            // The fill closes along zero, or along the nearer range limit when every value is
+            // positive or every value is negative.
             // The polygon is the value points plus one closing point at each end.
-            float y1 = ToCanvasY(Math.Max(rangeMin, 0));
+            float y1 = ToCanvasY(Math.Min(Math.Max(rangeMin, 0), rangeMax));
             float y2 = ToCanvasY(Math.Max(rangeMax, 0));
 
             for (int i = 0; i < sparkline.Series.Count; i++)

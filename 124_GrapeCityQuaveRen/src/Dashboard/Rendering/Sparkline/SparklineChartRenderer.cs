@@ -405,9 +405,9 @@ namespace GrapeCity.QuaveRen.Dashboard.Rendering.Sparkline
 			// Two extra points close the polygon down to the baseline at the first and last X.
 			var points = new PointF[_chart.Series.Count + 2];
 
-			// Baseline is zero when zero is in range, otherwise the minimum, so all-positive data
-			// fills down to the bottom edge.
-			var x0 = YToGlobal(Math.Max(_minY, 0));
+			// Baseline is zero when zero is in range, otherwise the nearer limit, so all-positive data
+			// fills down to the bottom edge and all-negative data up to the top edge.
+			var x0 = YToGlobal(Math.Min(Math.Max(_minY, 0), _maxY));
 			var x1 = YToGlobal(Math.Max(_maxY, 0));
 
 			for (var i = 0; i < _chart.Series.Count; i++)
