@@ -57,6 +57,9 @@ namespace GrapeCity.QuaveRen.Drawing
             }
 
             Vector2 startPoint = Vector2.Zero;
+            Vector2 figureStart = Vector2.Zero;
+            Vector2 quadControl = Vector2.Zero;
+            int quadEnd = -1;
             for (int i = 0; i < cmdParts.Count; i++)
             {
                 switch (cmdParts[i])
@@ -136,15 +139,16 @@ namespace GrapeCity.QuaveRen.Drawing
                         i += 7;
                         continue;
                     case "T":
-                        // "T" reflects a control point taken from the four tokens just before it,
-                        // so it depends on the previous command's textual layout. It fails if
-                        // fewer than four tokens precede it.
-                        float conStartX = float.Parse(cmdParts[i - 2], CultureInfo.InvariantCulture);
-                        float conStartY = float.Parse(cmdParts[i - 1], CultureInfo.InvariantCulture);
-                        float firstControl1X = float.Parse(cmdParts[i - 4], CultureInfo.InvariantCulture);
-                        float firstControl1Y = float.Parse(cmdParts[i - 3], CultureInfo.InvariantCulture);
+                        // "T" reflects the previous quadratic control point about the current point.
+                        // If the previous command was not "Q" or "T", the current point is used.
+                        float conStartX = startPoint.X;
+                        float conStartY = startPoint.Y;
+                        float firstControl1X = quadEnd == i - 1 ? quadControl.X : conStartX;
+                        float firstControl1Y = quadEnd == i - 1 ? quadControl.Y : conStartY;
                         float reflectedX = conStartX + (conStartX - firstControl1X);
                         float reflectedY = conStartY + (conStartY - firstControl1Y);
+                        quadControl = new Vector2(reflectedX, reflectedY);
+                        quadEnd = i + 2;
                         float endX1 = float.Parse(cmdParts[i + 1], CultureInfo.InvariantCulture);
                         float endY1 = float.Parse(cmdParts[i + 2], CultureInfo.InvariantCulture);
                         path.SegmentsInternal.Add(ConvertToCubicBezier(conStartX, conStartY, reflectedX, reflectedY, endX1, endY1));
@@ -152,22 +156,24 @@ namespace GrapeCity.QuaveRen.Drawing
                         i += 2;
                         continue;
                     case "Q":
-                        // "Q" takes its start point from the two tokens just before the letter,
-                        // not from startPoint.
-                        float conStartX1 = float.Parse(cmdParts[i - 2], CultureInfo.InvariantCulture);
-                        float conStartY1 = float.Parse(cmdParts[i - 1], CultureInfo.InvariantCulture);
+                        // "Q" takes its start point from startPoint.
+                        float conStartX1 = startPoint.X;
+                        float conStartY1 = startPoint.Y;
                         float conPoint1X = float.Parse(cmdParts[i + 1], CultureInfo.InvariantCulture);
                         float conPoint1Y = float.Parse(cmdParts[i + 2], CultureInfo.InvariantCulture);
                         float endX2 = float.Parse(cmdParts[i + 3], CultureInfo.InvariantCulture);
                         float endY2 = float.Parse(cmdParts[i + 4], CultureInfo.InvariantCulture);
                         path.SegmentsInternal.Add(ConvertToCubicBezier(conStartX1, conStartY1, conPoint1X, conPoint1Y, endX2, endY2));
                         startPoint = new Vector2(endX2, endY2);
+                        quadControl = new Vector2(conPoint1X, conPoint1Y);
+                        quadEnd = i + 4;
                         i += 4;
                         continue;
                     case "M":
                         float startX1 = float.Parse(cmdParts[i + 1], CultureInfo.InvariantCulture);
                         float startY1 = float.Parse(cmdParts[i + 2], CultureInfo.InvariantCulture);
                         path.SegmentsInternal.Add(PathEx.Segment.MoveTo(startPoint = new Vector2(startX1, startY1)));
+                        figureStart = startPoint;
                         i += 2;
                         continue;
                     case "m":
@@ -175,6 +181,7 @@ namespace GrapeCity.QuaveRen.Drawing
                         float yDistance = float.Parse(cmdParts[i + 2], CultureInfo.InvariantCulture);
                         startPoint = new Vector2(xDistance + startPoint.X, yDistance + startPoint.Y);
                         path.SegmentsInternal.Add(PathEx.Segment.MoveTo(startPoint));
+                        figureStart = startPoint;
                         i += 2;
                         continue;
                     case "L":
@@ -209,10 +216,9 @@ namespace GrapeCity.QuaveRen.Drawing
                         if (path.Segments.Last().Type != PathEx.SegmentType.FigureEnd)
                         {
                             path.SegmentsInternal.Add(PathEx.Segment.FigureEnd(true));
-                            // After a close, startPoint resets to the origin rather than to the
-                            // figure's start, so a following relative command is measured from
-                            // (0,0).
-                            startPoint = Vector2.Zero;
+                            // After a close, startPoint returns to the figure's start, so a
+                            // following relative command is measured from that point.
+                            startPoint = figureStart;
                         }
                         continue;
                 }

@@ -38,6 +38,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			string[] input = data.Split(' ').Where(x => !string.IsNullOrEmpty(x)).ToArray();
 			// Relative commands offset from the last point, which starts at the origin.
 			var last = Vector2.Zero;
+			var figureStart = Vector2.Zero;
 			for (int i = 0; i < input.Length; i++)
 			{
 				// Unknown tokens, including other commands, fall through and are skipped one at a
@@ -49,7 +50,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 							// Numbers use the invariant culture so a decimal point parses the same
 							// in every locale.
 							var point = new Vector2(float.Parse(input[i+1], CultureInfo.InvariantCulture), float.Parse(input[i+2], CultureInfo.InvariantCulture));
-							last = point;
+							figureStart = last = point;
 							yield return PathEx.Segment.MoveTo(point);
 							// Skips the two coordinates just consumed; the loop increment moves
 							// past the command.
@@ -59,7 +60,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 					case "m":
 						{
 							var point = new Vector2(float.Parse(input[i + 1], CultureInfo.InvariantCulture), float.Parse(input[i + 2], CultureInfo.InvariantCulture));
-							last = new Vector2(point.X + last.X, point.Y + last.Y);
+							figureStart = last = new Vector2(point.X + last.X, point.Y + last.Y);
 							yield return PathEx.Segment.MoveTo(last);
 							i += 2;
 							break;
@@ -100,8 +101,8 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 					case "z":
 						{
 							// After closing a figure, relative coordinates restart from the
-							// origin, not from the figure's start point.
-							last = Vector2.Zero;
+							// figure's start point.
+							last = figureStart;
 							yield return PathEx.Segment.FigureEnd(true);
 							break;
 						}
