@@ -202,10 +202,15 @@ namespace GrapeCity.QuaveRen.Drawing
 
                             if (_scale != 1f)
                             {
-                                cx *= _scale;
-                                cy *= _scale;
-                                rx *= _scale;
-                                ry *= _scale;
+                                if (element.Attribute("cx") != null)
+                                    cx = origin.X + (cx - origin.X) * _scale;
+                                if (element.Attribute("cy") != null)
+                                    cy = origin.Y + (cy - origin.Y) * _scale;
+                                if (element.Attribute("r") != null)
+                                {
+                                    rx *= _scale;
+                                    ry *= _scale;
+                                }
                             }
 
                             return drawingCanvas.CreateRadialGradientBrush(new PointF(cx, cy), rx, ry, innerColor,

@@ -185,14 +185,18 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                             }
 
                         // The path bounds are already scaled, but the gradient attributes are raw,
-                        // so they are scaled here. The default values taken from the bounds are
-                        // also multiplied again.
+                        // so only the values taken from them are scaled here.
                         if (scaleFactor != 1)
                         {
-                            cx *= scaleFactor;
-                            cy *= scaleFactor;
-                            rx *= scaleFactor;
-                            ry *= scaleFactor;
+                            if (grad.Attribute("cx") != null)
+                                cx = basePt.X + (cx - basePt.X) * scaleFactor;
+                            if (grad.Attribute("cy") != null)
+                                cy = basePt.Y + (cy - basePt.Y) * scaleFactor;
+                            if (grad.Attribute("r") != null)
+                            {
+                                rx *= scaleFactor;
+                                ry *= scaleFactor;
+                            }
                         }
 
                         return drawingCanvas.CreateRadialGradientBrush(new PointF(cx, cy), rx, ry, innerColor, outerColor);
