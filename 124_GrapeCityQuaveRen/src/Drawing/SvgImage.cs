@@ -57,7 +57,7 @@ namespace GrapeCity.QuaveRen.Drawing
         {
             var xdoc = XDocument.Load(_reader);
             var resources = new Dictionary<string, XElement>();
-            var defs = xdoc.Root.Elements("defs");
+            var defs = xdoc.Root.Elements().Where(e => e.Name.LocalName == "defs");
             if (defs != null)
                 foreach (var element in defs.Elements())
                 {
@@ -67,11 +67,10 @@ namespace GrapeCity.QuaveRen.Drawing
                         resources[element.Attribute("id").Value] = element;
                 }
 
-            // Only direct children of the root are drawn. Names are matched without a namespace,
-            // so elements under an xmlns default namespace match neither branch.
+            // Only direct children of the root are drawn.
             foreach (var xelement in xdoc.Root.Elements())
             {
-                if (xelement.Name == "path")
+                if (xelement.Name.LocalName == "path")
                 {
                     var fillAttr = xelement.Attribute("fill");
                     // The d attribute is required; without it this throws.
@@ -100,7 +99,7 @@ namespace GrapeCity.QuaveRen.Drawing
                             context.DrawAndFillPath(pen, brush, path);
                     };
                 }
-                else if (xelement.Name == "circle")
+                else if (xelement.Name.LocalName == "circle")
                 {
                     // cx, cy and r are required and are parsed with the invariant culture.
                     var cx = float.Parse(xelement.Attribute("cx").Value, CultureInfo.InvariantCulture);
@@ -160,7 +159,7 @@ namespace GrapeCity.QuaveRen.Drawing
                     var id = fillAttr.Substring(5).TrimEnd(')');
                     if (resources.TryGetValue(id, out XElement element))
                     {
-                        if (element.Name == "radialGradient")
+                        if (element.Name.LocalName == "radialGradient")
                         {
                             // cx and cy are offsets from the bounds origin, or from 0 with
                             // userSpaceOnUse. They are parsed as plain numbers, so a percentage
@@ -192,7 +191,7 @@ namespace GrapeCity.QuaveRen.Drawing
                             // Middle stops and offsets are ignored, and with no stops both colors
                             // stay Empty.
                             foreach (var stop in element.Elements())
-                                if (stop.Name == "stop")
+                                if (stop.Name.LocalName == "stop")
                                 {
                                     var color = stop.Attribute("stop-color").Value.ToColor();
                                     if (innerColor.IsEmpty)

@@ -69,7 +69,7 @@ namespace GrapeCity.QuaveRen.Drawing
             reader.Close();
 
             Dictionary<string, XElement> resources = new Dictionary<string, XElement>();
-            var defs = x.Root.Elements("defs");
+            var defs = x.Root.Elements().Where(el => el.Name.LocalName == "defs");
             // Elements() never returns null, so this check is always true. Only direct children of
             // defs that have an id are registered as resources.
             if (defs != null)
@@ -87,7 +87,7 @@ namespace GrapeCity.QuaveRen.Drawing
             // are skipped.
             foreach (XElement e in x.Root.Elements())
             {
-                if (e.Name == "path")
+                if (e.Name.LocalName == "path")
                 {
                     var d = e.Attribute("d");
                     var path = PathBuilder.FromString(d.Value);
@@ -114,7 +114,7 @@ namespace GrapeCity.QuaveRen.Drawing
                         }
                     };
                 }
-                else if (e.Name == "circle")
+                else if (e.Name.LocalName == "circle")
                 {
                     float cx = float.Parse(e.Attribute("cx").Value, CultureInfo.InvariantCulture);
                     float cy = float.Parse(e.Attribute("cy").Value, CultureInfo.InvariantCulture);
@@ -172,9 +172,9 @@ namespace GrapeCity.QuaveRen.Drawing
                 XElement res;
                 if (resources.TryGetValue(resId, out res))
                 {
-                    if (res.Name == "radialGradient")
+                    if (res.Name.LocalName == "radialGradient")
                     {
-                        var origin = bounds.Location;
+                        var origin = new PointF(bounds.X / _scale, bounds.Y / _scale);
                         // With userSpaceOnUse, cx and cy are absolute; otherwise they are offsets
                         // from the bounds' top-left corner. When absent, the center defaults to
                         // the bounds' center.
@@ -184,10 +184,10 @@ namespace GrapeCity.QuaveRen.Drawing
                         }
                         float? cx = null, cy = null, r = null;
 
-                        float gcx = bounds.X + bounds.Width / 2f;
-                        float gcy = bounds.Y + bounds.Height / 2f;
-                        float gr_x = bounds.Width / 2f;
-                        float gr_y = bounds.Height / 2f;
+                        float gcx = (bounds.X + bounds.Width / 2f) / _scale;
+                        float gcy = (bounds.Y + bounds.Height / 2f) / _scale;
+                        float gr_x = bounds.Width / 2f / _scale;
+                        float gr_y = bounds.Height / 2f / _scale;
 
                         if (res.Attribute("cx") != null)
                         {
@@ -214,7 +214,7 @@ namespace GrapeCity.QuaveRen.Drawing
                         // offsets are ignored. A stop without stop-color throws.
                         foreach (var stopElement in res.Elements())
                         {
-                            if (stopElement.Name == "stop")
+                            if (stopElement.Name.LocalName == "stop")
                             {
                                 var color = stopElement.Attribute("stop-color").Value.ToColor();
                                 if (startColor.IsEmpty)

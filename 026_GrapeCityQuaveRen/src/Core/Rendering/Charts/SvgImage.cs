@@ -53,7 +53,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
             var resources = new Dictionary<string, System.Xml.Linq.XElement>();
             // Only children of top-level defs with an id can be referenced by fill="url(#id)"; a
             // repeated id keeps the last definition.
-            foreach (var defs in doc.Root.Elements("defs"))
+            foreach (var defs in doc.Root.Elements().Where(e => e.Name.LocalName == "defs"))
                 foreach (var def in defs.Elements())
                     if (def.Attribute("id") != null)
                         resources[def.Attribute("id").Value] = def;
@@ -62,7 +62,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
             // drawn.
             foreach (var el in doc.Root.Elements())
             {
-                if (el.Name == "path")
+                if (el.Name.LocalName == "path")
                 {
                     var stroke = el.Attribute("stroke");
                     var fillAttr = el.Attribute("fill");
@@ -93,7 +93,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                     continue;
                 }
 
-                if (el.Name == "circle")
+                if (el.Name.LocalName == "circle")
                 {
                     // cx, cy and r are required; a missing attribute throws when the actions are
                     // built.
@@ -155,7 +155,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                 // "url(#g1)" gives the id "g1".
                 string id = fillAttr.Substring(5).TrimEnd(')');
                 if (resources.TryGetValue(id, out var grad))
-                    if (grad.Name == "radialGradient")
+                    if (grad.Name.LocalName == "radialGradient")
                     {                        
                         // By default the gradient cx, cy and r are offsets from the shape bounds;
                         // userSpaceOnUse makes them absolute.
@@ -176,7 +176,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                         // ignored.
                         Color innerColor = Color.Empty, outerColor = Color.Empty;
                         foreach (var stop in grad.Elements())
-                            if (stop.Name == "stop")
+                            if (stop.Name.LocalName == "stop")
                             {
                                 var color = stop.Attribute("stop-color").Value.ToColor();
                                 if (innerColor.IsEmpty)
