@@ -260,9 +260,9 @@ namespace GrapeCity.QuaveRen.Expressions.ExpressionObjectModel
             {
                 if (_validValues.Count > 0)
                     return true;
-                // Reaching here assumes _rdlParameter is set; a parameter made through Create with
-                // no valid values would dereference null.
-                if (_rdlParameter.ValidValues != null)
+                // A parameter made through Create has no RDL definition and so defines no further
+                // valid values here.
+                if (_rdlParameter?.ValidValues != null)
                 {
                     var dataSetReference = _rdlParameter.ValidValues.DataSetReference;
                     if (dataSetReference != null)
