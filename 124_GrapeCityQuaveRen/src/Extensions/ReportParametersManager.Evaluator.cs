@@ -77,6 +77,7 @@ namespace GrapeCity.QuaveRen.Extensions
         iteratorThread.Start();
 
         var handles = new WaitHandle[] { readyEvent, stopEvent };
+        var waitResult = 0;
 
         do
         {
@@ -86,7 +87,10 @@ namespace GrapeCity.QuaveRen.Extensions
           // up by the final drain after stopEvent.
           readyEvent.Reset();
         }
-        while (WaitHandle.WaitAny(handles, TimeSpan.FromMinutes(10)) == 0);
+        while ((waitResult = WaitHandle.WaitAny(handles, TimeSpan.FromMinutes(10))) == 0);
+
+        if (waitResult == WaitHandle.WaitTimeout)
+          throw new TimeoutException();
 
         while (buffer.Count > 0 && buffer.TryDequeue(out T val2))
           yield return val2;

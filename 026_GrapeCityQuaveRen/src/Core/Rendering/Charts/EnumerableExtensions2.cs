@@ -86,8 +86,9 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 					stopEvent
 				};
 				// Index 0 means items are ready; a set stop event or the ten-minute timeout ends
-				// the loop.
-				while (WaitHandle.WaitAny(waitHandles, 600000) == 0)
+				// the loop, and the timeout is reported rather than ending the items early.
+				int waitResult;
+				while ((waitResult = WaitHandle.WaitAny(waitHandles, 600000)) == 0)
 				{
 					T item;
 					while (buffer.Count > 0 && buffer.TryDequeue(out item))
@@ -98,6 +99,8 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 					// the next wake.
 					readyEvent.Reset();
 				}
+				if (waitResult == WaitHandle.WaitTimeout)
+					throw new TimeoutException();
 				if (iteratorException != null)
 				{
 					throw iteratorException;
