@@ -363,7 +363,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 							if (isSuperscript && !isSubscript)
 								height = Math.Max(height, boundsHolder.Height + SupShift);
 							else if (isSuperscript && isSubscript)
-								height = Math.Max(height, inlineBounds.Height + SupShift);
+								height = Math.Max(height, boundsHolder.Height + SupShift);
 						}
 					}
 					else if (!el.IsReplaced && !el.IsOutOfFlow && isSuperscript)

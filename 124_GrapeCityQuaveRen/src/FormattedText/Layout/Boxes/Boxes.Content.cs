@@ -381,7 +381,7 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout.Boxes
                             }
                             else if (HasSupShift && HasSubShift)
                             {
-                                height = Math.Max(height, (mArea.Height + SupShift));
+                                height = Math.Max(height, (_oldArea.Height + SupShift));
                             }
                         }
                     }

@@ -335,7 +335,7 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout.Boxes
                             }
                             else if (this.HasSupShift && this.HasSubShift)
                             {
-                                height = Math.Max(height, mArea.Height + this.SupShift);
+                                height = Math.Max(height, _oldArea.Height + this.SupShift);
                             }
                         }
                     }
