@@ -807,7 +807,7 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout.Boxes
                     canvas.StartElement(new AccessibleList());
                 if (LocalName.ToLower() == "p")
                     canvas.StartElement(new AccessibleParagraph());
-                if (LocalName.ToLower().StartsWith("h"))
+                if (LocalName.ToLower().StartsWith("h") && accessibleTags.Contains(LocalName.ToLower()))
                 {
                     int level = 1;
                     int.TryParse(LocalName.Substring(1), out level);
