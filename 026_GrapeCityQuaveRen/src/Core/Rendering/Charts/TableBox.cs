@@ -51,9 +51,8 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                 var bottomRight = LayoutBox2.GetBottomRightOffset(decoration);
 
                 // This is the space left for children after the decoration on both sides is
-                // subtracted from MaxSize.
+                // subtracted from MaxSize, whose width already excludes it.
                 size.Height -= topLeft.Height + bottomRight.Height;
-                size.Width -= topLeft.Width + bottomRight.Width;
 
                 return size;
             }
@@ -185,6 +184,8 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                         while (enumerator.MoveNext())
                         {
                             current = enumerator.Current;
+                            if (current == null)
+                                continue;
                             if (current is TableBox2)
                             {
                                 anonymousRow.NormalizeChildren();
@@ -745,11 +746,12 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 
 
         /// <summary>
-        /// The grid index is the child index plus the index inside an InlineContainerBox. For
-        /// example, an inline container at position 1 holding 3 rows supplies indices 1, 2 and 3.
+        /// The grid index counts rows in order, those inside an InlineContainerBox included. For
+        /// example, a row followed by an inline container holding 3 rows supplies indices 0 to 3.
         /// </summary>
         internal static BlockBox2 GetRowAt(ContainerBox box, int index)
         {
+            var rowNumber = 0;
             for (var i = 0; i < box.Children.Count; i++)
             {
                 var child = box.Children[i];
@@ -757,7 +759,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 
                 if (row != null)
                 {
-                    if (i == index)
+                    if (rowNumber++ == index)
                         return row;
                     continue;
                 }
@@ -770,7 +772,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 
                         if (grandChild is BlockBox2)
                         {
-                            if (i + j == index)
+                            if (rowNumber++ == index)
                                 return grandChild as BlockBox2;
                         }
                     }
@@ -782,6 +784,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 
         internal static int GetRowIndex(ContainerBox box, BlockBox2 row)
         {
+            var rowNumber = 0;
             for (var i = 0; i < box.Children.Count; i++)
             {
                 var child = box.Children[i];
@@ -789,7 +792,8 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                 if (child is BlockBox2)
                 {
                     if (child == row)
-                        return i;
+                        return rowNumber;
+                    rowNumber++;
                     continue;
                 }
 
@@ -802,7 +806,8 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                         if (grandChild is BlockBox2)
                         {
                             if (grandChild == row)
-                                return i + j;
+                                return rowNumber;
+                            rowNumber++;
                         }
                     }
                 }
@@ -1191,7 +1196,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                     {
                         // If the cell is alone in its row, and spans more than one via its
                         // rowspan attribute, its bottom border otherwise will be non-existent.
-                        row = rows[rowIndex + c.RowSpan - 1] as BlockBox2;
+                        row = rows[Math.Min(rowIndex + c.RowSpan, rows.Count) - 1] as BlockBox2;
                     }
 
                     c_w = new BorderEdge(c.Edges, BoxSide.Bottom);

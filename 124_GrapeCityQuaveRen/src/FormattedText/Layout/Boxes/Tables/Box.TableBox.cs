@@ -53,7 +53,6 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout.Boxes.Tables
 				SizeF topOffset = CalculateTopLeftOffset();
 				SizeF bottomOffset = CalculateRightBottomOffset();
 				size.Height -= topOffset.Height + bottomOffset.Height;
-				size.Width -= topOffset.Width + bottomOffset.Width;
 
 				return size;
 			}
@@ -199,6 +198,7 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout.Boxes.Tables
 					while (creator.MoveNext())
 					{
 						currentBox = creator.Current;
+						if (currentBox == null) continue;
 						if (currentBox is TableCaptionBox)
 						{
 							// The caption ends the anonymous row here, and the row is appended at
@@ -793,27 +793,28 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout.Boxes.Tables
 		}
 
 		/// <summary>
-		/// In RowByIndex and RowIndex, a group's rows are numbered i + j, where i counts top-level
-		/// children. The index therefore matches a flat row count only when no more than one
-		/// preceding child is a group. A group child that is not a row is never skipped, and the
+		/// In RowByIndex and RowIndex, rows are numbered consecutively across top-level rows and
+		/// the rows of groups. A group child that is not a row is never skipped, and the
 		/// inner loop does not advance past it.
 		/// </summary>
 		internal static TableRowBox RowByIndex(IContainer box, int index)
 		{
 			int i = 0;
+			int rowNumber = 0;
 			while (box.Children.Count > i)
 			{
 				Box unknown = box.Children[i];
 				if ((object)unknown is TableRowBox)
 				{
 					TableRowBox row = unknown as TableRowBox;
-					if (i == index)
+					if (rowNumber == index)
 					{
 						return row;
 					}
 					else
 					{
 						i++;
+						rowNumber++;
 					}
 				}
 				else if ((object)unknown is TableRowGroupBox)
@@ -826,13 +827,14 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout.Boxes.Tables
 						if ((object)unknown2 is TableRowBox)
 						{
 							TableRowBox row = (TableRowBox)unknown2;
-							if (i + j == index)
+							if (rowNumber == index)
 							{
 								return row;
 							}
 							else
 							{
 								j++;
+								rowNumber++;
 							}
 						}
 					}
@@ -846,6 +848,7 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout.Boxes.Tables
 		internal static int RowIndex(IContainer box, TableRowBox row)
 		{
 			int i = 0;
+			int rowNumber = 0;
 			while (box.Children.Count > i)
 			{
 				Box unknown = box.Children[i];
@@ -853,11 +856,12 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout.Boxes.Tables
 				{
 					if ((object)unknown == row)
 					{
-						return i;
+						return rowNumber;
 					}
 					else
 					{
 						i++;
+						rowNumber++;
 					}
 
 				}
@@ -872,11 +876,12 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout.Boxes.Tables
 						{
 							if ((object)unknown2 == row)
 							{
-								return i + j;
+								return rowNumber;
 							}
 							else
 							{
 								j++;
+								rowNumber++;
 							}
 						}
 					}
@@ -1100,7 +1105,7 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout.Boxes.Tables
 						// For a row-spanning cell, the bottom edge belongs to the last row it
 						// covers. row is restored afterwards so that the next cell uses the
 						// current row.
-						row = rows[i + cell.RowSpan - 1] as TableRowBox;
+						row = rows[Math.Min(i + cell.RowSpan, rows.Count) - 1] as TableRowBox;
 					}
 					TableElementBorder bottomCellBorder = new TableElementBorder(cell.BoxInfo, BoxSide.Bottom);
 					if (i + cell.RowSpan - 1 >= rows.Count - 1)

@@ -26,7 +26,7 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout.Boxes.Tables
 
 		/// <summary>
 		/// Space left for rows once the containing-block offsets on both sides are taken from
-		/// MaxSize.
+		/// MaxSize, whose width already excludes them.
 		/// </summary>
 		public SizeF ChildSize
 		{
@@ -37,8 +37,6 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout.Boxes.Tables
 				var offsetRightBottom = ContainingBlock.CalculateRightBottomOffset(_boxInfo);
 				size.Height -= offsetTopLeft.Height;
 				size.Height -= offsetRightBottom.Height;
-				size.Width -= offsetTopLeft.Width;
-				size.Width -= offsetRightBottom.Width;
 				return size;
 			}
 		}
@@ -119,6 +117,8 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout.Boxes.Tables
 			while (boxes.MoveNext())
 			{
 				box = boxes.Current;
+				if (box == null)
+					continue;
 				if (box is TableCaptionBox)
 				{
 					if (_captionBox == null)
@@ -149,6 +149,8 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout.Boxes.Tables
 					while (boxes.MoveNext())
 					{
 						box = boxes.Current;
+						if (box == null)
+							continue;
 						if (box is TableCaptionBox)
 						{
 							// A caption here replaces any caption kept earlier, and the finished
@@ -588,17 +590,17 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout.Boxes.Tables
 		}
 
 		/// <summary>
-		/// The index is the top-level position plus the position inside a row group. A whole group
-		/// moves the top-level count by one.
+		/// The index counts rows in order, those inside row groups included.
 		/// </summary>
 		internal static TableRowBox RowByIndex(IContainer box, int index)
 		{
 			var count = 0;
+			var rowNumber = 0;
 			while (box.Children.Count > count)
 			{
 				var child = box.Children[count];
 				if (child is TableRowBox)
-					if (count == index)
+					if (rowNumber++ == index)
 						return child as TableRowBox;
 					else
 						count++;
@@ -610,7 +612,7 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout.Boxes.Tables
 					{
 						var childgo = group.Children[gcount];
 						if (childgo is TableRowBox)
-							if (count + gcount == index)
+							if (rowNumber++ == index)
 								return childgo as TableRowBox;
 							else
 								gcount++;
@@ -627,14 +629,18 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout.Boxes.Tables
 		internal static int RowIndex(IContainer box, TableRowBox row)
 		{
 			var count = 0;
+			var rowNumber = 0;
 			while (box.Children.Count > count)
 			{
 				var child = box.Children[count];
 				if (child is TableRowBox)
 					if (child == row)
-						return count;
+						return rowNumber;
 					else
+					{
 						count++;
+						rowNumber++;
+					}
 				else if (child is TableRowGroupBox)
 				{
 					var group = child as TableRowGroupBox;
@@ -644,9 +650,12 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout.Boxes.Tables
 						var childgo = group.Children[gcount];
 						if (childgo is TableRowBox)
 							if (childgo == row)
-								return count + gcount;
+								return rowNumber;
 							else
+							{
 								gcount++;
+								rowNumber++;
+							}
 					}
 					count++;
 				}
@@ -889,7 +898,7 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout.Boxes.Tables
 					var bottomRow = row;
 					// A cell spanning rows takes its bottom border from the last row it covers.
 					if (cell.RowSpan > 1)
-						bottomRow = rows[h + cell.RowSpan - 1] as TableRowBox;
+						bottomRow = rows[Math.Min(h + cell.RowSpan, rows.Count) - 1] as TableRowBox;
 					// нижний борд клетки
 					border = new TableElementBorder(cell.BoxInfo, BoxSide.Bottom);
 					// нижня клетка
