@@ -374,6 +374,8 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                 while (e.MoveNext())
                 {
                     current = e.Current;
+                    if (current == null)
+                        continue;
                     // A cell ends the current run. The gathered cell is added first, then the real
                     // cell, which keeps document order.
                     if (current is TableCellBox)
@@ -383,7 +385,6 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                         Children.Add(current);
                         break;
                     }
-                    cell.Children.Add(current);
                     box = LayoutBox.Create(current.Content, cell, RenderContext);
                     cell.Children.Add(box);
                 }

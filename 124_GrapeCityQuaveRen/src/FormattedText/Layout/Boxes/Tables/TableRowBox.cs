@@ -394,6 +394,10 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout.Boxes.Tables
 							while (boxes.MoveNext())
 							{
 								box = boxes.Current;
+								if (box == null)
+								{
+									continue;
+								}
 								if (box is TableCellBox)
 								{
 									// A real cell ends the current run: the synthetic cell is
@@ -403,7 +407,6 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout.Boxes.Tables
 									Children.Add(box);
 									break;
 								}
-								cellBox.Children.Add(box);
 								contentBox = Box.Create(box.Content, cellBox, Context);
 								cellBox.Children.Add(contentBox);
 							}

@@ -298,6 +298,8 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout.Boxes.Tables
             while (childCreator.MoveNext())
             {
                 Box child = childCreator.Current;
+                if (child == null)
+                    continue;
                 if (child is TableCellBox)
                     this.Children.Add(child);
                 else
@@ -306,14 +308,15 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout.Boxes.Tables
                     // style, and it stays open until the next real cell arrives.
                     bool cellNotClosed = true;
                     TableCellBox notClosedCell = new TableCellBox(ComputedStyle(), this);
-                    // Each loose box is added twice, once wrapped in a new box and once as
-                    // created.
+                    // Each loose box is added as a new box created from its content.
                     Box child2 = Box.Create(child.Content, notClosedCell);
                     notClosedCell.Children.Add(child2);
 
                     while (childCreator.MoveNext())
                     {
                         child = childCreator.Current;
+                        if (child == null)
+                            continue;
                         if (child is TableCellBox)
                         {
                             this.Children.Add(notClosedCell);
@@ -323,7 +326,6 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout.Boxes.Tables
                         }
                         else
                         {
-                            notClosedCell.Children.Add(child);
                             child2 = Box.Create(child.Content, notClosedCell);
                             notClosedCell.Children.Add(child2);
                         }
