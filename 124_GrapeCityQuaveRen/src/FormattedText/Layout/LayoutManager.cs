@@ -1017,8 +1017,8 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout
 
 						if (column.MaximumWidth - column.Width <= tableSpaceLeft)
 						{
-							column.Width = column.MaximumWidth + borderWidths;
 							tableSpaceLeft -= column.MaximumWidth - column.Width;
+							column.Width = column.MaximumWidth + borderWidths;
 						}
 						else
 						{

@@ -999,9 +999,9 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 						{
 							if ((curCol.AutoWidthValue - curCol.ColumnWidthValue) <= totalWidthDifferenceForCells)
 							{
-								curCol.ColumnWidthValue = curCol.AutoWidthValue + curCol.TopBorderValue + curCol.BottomBorderValue;
-
 								totalWidthDifferenceForCells -= (curCol.AutoWidthValue - curCol.ColumnWidthValue);
+
+								curCol.ColumnWidthValue = curCol.AutoWidthValue + curCol.TopBorderValue + curCol.BottomBorderValue;
 							}
 							else
 							{
