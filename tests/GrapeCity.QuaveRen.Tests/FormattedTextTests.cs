@@ -35,5 +35,13 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.True(three.Height > 2 * one.Height);
 			Assert.True(wrapped.Height > one.Height);
 		}
+
+		[Fact]
+		public void EmojiBeforeAnotherTextBoxLaysOut()
+		{
+			var size = Measure("<html><body><p>\U0001F600 sales <b>up</b></p></body></html>");
+
+			Assert.True(size.Height > 0);
+		}
 	}
 }

@@ -1691,6 +1691,14 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                 return;
             }
 
+            // PreProcess counts UTF-16 units, but types holds one entry per code point, so the map
+            // is moved to code points first: after an emoji and a space a box starts at 2, not 3.
+            var points = new int[sourceText.Length + 1];
+            for (var i = 0; i < sourceText.Length; i++)
+                points[i + 1] = points[i] + (i > 0 && char.IsLowSurrogate(sourceText[i]) && char.IsHighSurrogate(sourceText[i - 1]) ? 0 : 1);
+            for (var i = 0; i < map.Count; i++)
+                map[i] = new MapEntry(points[map[i].Start], points[map[i].Start + map[i].Length] - points[map[i].Start]);
+
             var resolvedTypes = BiDiHelper.ResolveEmbeddingLevels(new List<CharType>(types), overrideState, map);
             ApplyBidiReordering(Children, map, resolvedTypes, RenderContext);
         }
@@ -1719,8 +1727,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 
                 // Figure out appropriate portion of new type array to apply to box
                 var currentMapEntry = map[0];
-                // The slice of resolved types for this box; its length in CharType entries can be
-                // smaller than the map length when surrogate pairs are present.
+                // The slice of resolved types for this box.
                 var subset = ExtractArray(types, currentMapEntry.Start, currentMapEntry.Length);
 
                 var newBoxes = ProcessTextBoxForDirectionality(subset, textBox, context);
@@ -1745,10 +1752,8 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
         }
 
         /// <summary>
-        /// Copies types starting at startIndex until charCount UTF-16 units are covered; an entry
-        /// holding a surrogate pair counts as two units, so e.g. charCount 3 over "a", pair, "b"
-        /// yields two entries if the pair is in one entry. It reads past the array end if charCount
-        /// exceeds what remains.
+        /// Copies charCount types starting at startIndex; a surrogate pair is one entry. It reads
+        /// past the array end if charCount exceeds what remains.
         /// </summary>
         private static CharType[] ExtractArray(CharType[] types, int startIndex, int charCount)
         {
@@ -1758,11 +1763,6 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
             while (count < charCount)
             {
                 CharType type = types[i];
-                if (char.IsSurrogatePair(type.Value, 0))
-                {
-                    count++;
-                }
-
                 subset.Add(type);
                 count++;
                 i++;

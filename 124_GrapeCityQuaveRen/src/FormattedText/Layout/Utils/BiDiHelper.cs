@@ -1108,9 +1108,25 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout.Utils
                 string boxText = ((TextBox)box).PrepareText(null);
                 // The start is the length before the append, so it counts any marks written so
                 // far. ResolveEmbeddingLevels corrects this when it removes those marks.
-                map.Add(new MapEntry(text.Length, boxText.Length));
+                map.Add(new MapEntry(CountCodePoints(text), CountCodePoints(boxText)));
                 text += boxText;
             }
+        }
+
+        /// <summary>
+        /// Counts code points the same way CreateCharTypesFromText steps through the text.
+        /// </summary>
+        private static int CountCodePoints(string text)
+        {
+            int count = 0;
+            for (int i = 0; i < text.Length;)
+            {
+                text.GetUnicodeChar(ref i);
+                count++;
+                i++;
+            }
+
+            return count;
         }
 
         /// <summary>

@@ -1018,12 +1018,27 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout.Utils
 				if (box is TextBox)
 				{
 					string boxText = ((TextBox)box).PrepareText(null, null);
-					// The entry records where this box's text starts in the combined string and
-					// how long it is. The marks sit between entries and belong to none.
-					map.Add(new MapEntry(text.Length, boxText.Length));
+					// The entry records, in code points, where this box's text starts in the
+					// combined string and how long it is. The marks sit between entries and belong
+					// to none.
+					map.Add(new MapEntry(CountCodePoints(text), CountCodePoints(boxText)));
 					text += boxText;
 				}
 			}
+		}
+
+		/// <summary>
+		/// Counts the entries CreateCharTypesFromText makes for text, a surrogate pair being one.
+		/// </summary>
+		private static int CountCodePoints(string text)
+		{
+			int count = 0;
+			for (int i = 0; i < text.Length; i++, count++)
+			{
+				if (TextHelper.CharIsHighSurrogate(text[i]))
+					i++;
+			}
+			return count;
 		}
 
 		/// <summary>
