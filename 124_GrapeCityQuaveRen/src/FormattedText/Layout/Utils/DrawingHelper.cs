@@ -1431,7 +1431,7 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout.Utils
 			{
 				// Only paged children with their own children consume a child state; other
 				// children are tested by position alone, so j and i advance independently.
-				if (block.SortedChildren[i] is IPaged child && child.SortedChildren.Count > 0 && boxStatus.HasChildren && boxStatus.ChildStates.Count > j)
+				if (block.SortedChildren[i] is IPaged child && child.SortedChildren.Count > 0 && boxStatus.HasChildren && j >= 0 && boxStatus.ChildStates.Count > j)
 				{
 					var childState = boxStatus.ChildStates[j];
 					// A child fully laid out earlier or not laid out at all on this page is

@@ -1202,13 +1202,13 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout.Utils
 		internal static Box LastBoxHandled(IPaged block, BoxStatus boxStatus)
 		{
 			IPaged innerBlock;
-			// If ChildStates is empty, this starts at -1. The Count > childStates guard then stops
+			// If ChildStates is empty, this starts at -1. The childStates >= 0 guard then stops
 			// any index from being used.
 			var childStates = boxStatus.ChildStates.Count - 1;
 			for (var i = block.SortedChildren.Count - 1; i >= 0; i--)
 			{
 				innerBlock = block.SortedChildren[i] as IPaged;
-				if (innerBlock != null && innerBlock.SortedChildren.Count > 0 && boxStatus.HasChildren && boxStatus.ChildStates.Count > childStates)
+				if (innerBlock != null && innerBlock.SortedChildren.Count > 0 && boxStatus.HasChildren && childStates >= 0 && boxStatus.ChildStates.Count > childStates)
 				{
 					BoxStatus innerStatus = boxStatus.ChildStates[childStates];
 					if (innerStatus.LayoutStatus == BoxLayoutStatus.Complete || innerStatus.LayoutStatus == BoxLayoutStatus.None)
