@@ -43,5 +43,14 @@ namespace GrapeCity.QuaveRen.Tests
 
 			Assert.True(size.Height > 0);
 		}
+
+		[Fact]
+		public void BackslashFollowedByABreaksNoPreLineText()
+		{
+			var path = Measure("<html><body><p style=\"white-space:pre-line\">C:\\Apps</p></body></html>");
+			var plain = Measure("<html><body><p style=\"white-space:pre-line\">C:/Apps</p></body></html>");
+
+			Assert.Equal(plain.Height, path.Height);
+		}
 	}
 }

@@ -149,7 +149,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
         internal static string NormalizeNewlines(string text)
         {
             int start = 0;
-            int lineEndIndex = FindNextUnixLineEnd(start, text);
+            int lineEndIndex = text.IndexOf('\n', start);
             while (lineEndIndex != -1)
             {
                 if (lineEndIndex + 1 > text.Length)
@@ -161,7 +161,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                 // Searching resumes just past the inserted line feed, so the text rebuilt before
                 // it is never scanned again.
                 start = before.Length + 1;
-                lineEndIndex = FindNextUnixLineEnd(start, text);
+                lineEndIndex = text.IndexOf('\n', start);
             }
             return text;
         }

@@ -235,7 +235,7 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout.Utils
         internal static string RemoveSpaceAroundLinefeeds(string text)
         {
             int start = 0;
-            int index = NextLineFeedChar(start, text);
+            int index = text.IndexOf('\n', start);
             while (index != NoActionRequired)
             {
                 // Resumes scanning just after the LF that was kept, so the same one is not matched
@@ -251,7 +251,7 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout.Utils
                 text = pre + "\n" + post;
                 // Scanning resumes after the kept LF.
                 start = pre.Length + 1;
-                index = NextLineFeedChar(start, text);
+                index = text.IndexOf('\n', start);
             }
             return text;
         }

@@ -292,14 +292,14 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout.Utils
 
     #region RemoveSpaceAroundLinefeeds
     /// <summary>
-    /// Removes all whitespace that's next to a linefeed or paragraph seperator character
+    /// Removes all whitespace that's next to a linefeed character
     /// </summary>
     /// <param name="text"></param>
     /// <returns></returns>
     internal static string RemoveSpaceAroundLinefeeds(string text)
     {
       int index = 0;
-      int nextLine = NextLineFeedChar(index, text);
+      int nextLine = text.IndexOf('\n', index);
 
       while (nextLine != -1)
       {
@@ -313,7 +313,7 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout.Utils
         // Resumes after the inserted "\n" so the same break is not found again.
         index = first.Length + 1;
 
-        nextLine = NextLineFeedChar(index, text);
+        nextLine = text.IndexOf('\n', index);
         if (nextLine + 1 > text.Length)
           break;
       }
