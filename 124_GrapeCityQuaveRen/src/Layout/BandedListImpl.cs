@@ -30,7 +30,7 @@ namespace GrapeCity.QuaveRen.Layout
                 }
             }
             var slicer = new Slicer();
-            if (list.Footer != null && list.Groups.Count > 0 && list.Groups[0].GroupFooter != null)
+            if (list.Footer != null && list.Groups?.Count > 0 && list.Groups[0].GroupFooter != null)
             {
                 var hf = list.Footer;
                 var gf = list.Groups[0].GroupFooter!;
