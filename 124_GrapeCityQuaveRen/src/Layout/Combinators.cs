@@ -85,12 +85,12 @@ namespace GrapeCity.QuaveRen.Layout
                         if (head.Count == 0)
                             return LResult.PageBreak<LFunc<IFragment>>(Cols(col.Tail, options), EndSection.PageBreak);
 
-                        // else add a filler column to make sure the next row starts
+                        // else add filler columns to make sure the next row starts
                         // with its first item, which has to be on the next page
-                        head.Add(EmptyCol(options, height));
-                        // After the filler column the loop continues from the content that follows
-                        // the page break.
+                        while (head.Count < options.Count) head.Add(EmptyCol(options, height));
+                        // The next row starts with the content that follows the page break.
                         tail = col.Tail;
+                        break;
                     }
                     else
                     {

@@ -229,15 +229,15 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 						break;
 					height = Math.Max( column.Size, height );
 					// A page break before any column exists defers the whole row to the next page.
-					// A later break closes the current column with an empty box of the row's
-					// height.
+					// A later break fills the rest of the row with empty boxes of the row's height.
 					if ( column.IsPageBreak )
 					{
 						if ( columns.Count == 0 )
 							return ResultFactory.PageBreak<PageRemainder<LayoutItem>>( CreateColumns( column.Tail, options ) );
-						columns.Add( CreateEmptyColumn( options, height ) );
+						while ( columns.Count < options.Count )
+							columns.Add( CreateEmptyColumn( options, height ) );
 						remaining = column.Tail;
-						continue;
+						break;
 					}
 					// FillColumns slices the piece at column width and appends to columns. A
 					// non-null result means the column count was reached with content left over,
