@@ -28,10 +28,21 @@ namespace GrapeCity.QuaveRen.Layout
 				{
 					sections[rowIndex] = region;
 				}
+				if (isReverse)
+				{
+					rowIndex += g.Cells.Sum(cell => cell.RowSpan);
+				}
 				foreach (var child in isReverse ? g.Cells.Reverse() : g.Cells)
 				{
+					if (isReverse)
+					{
+						rowIndex -= child.RowSpan;
+					}
 					CollectionRowSections(child, sections, rowIndex, isReverse);
-					rowIndex += child.RowSpan;
+					if (!isReverse)
+					{
+						rowIndex += child.RowSpan;
+					}
 				}
 			}
 		}

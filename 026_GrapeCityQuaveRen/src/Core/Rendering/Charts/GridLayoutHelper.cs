@@ -27,15 +27,19 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                     if (i.Item is ISectionRegion sd && sd.NewSection)
                         sections[rowIndex] = sd;
 
-                    // In the reversed pass, row indexes build up from the last cell, not the
-                    // first.
+                    // The reversed pass visits the cells from the last, each at its own row index.
                     var iCells = isReverse
                         ? i.Cells.Reverse()
                         : i.Cells;
+                    if (isReverse)
+                        rowIndex += i.Cells.Sum(c => c.RowSpan);
 
                     foreach (var v in iCells) {
+                        if (isReverse)
+                            rowIndex -= v.RowSpan;
                         CollectionRowSections(v, sections, rowIndex, isReverse);
-                        rowIndex += v.RowSpan;
+                        if (!isReverse)
+                            rowIndex += v.RowSpan;
                     }
                     break;
                 }
