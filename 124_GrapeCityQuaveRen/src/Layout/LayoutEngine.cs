@@ -391,7 +391,7 @@ namespace GrapeCity.QuaveRen.Layout
 			return layout.SliceAll(pageHeight ?? int.MaxValue, startPageIndex)
 				.Select(band => band.SliceAll(pageWidth ?? int.MaxValue, startPageIndex))
 				.SelectManyTransposed()
-				.Select((item, idx) => makeResult(idx, 0, item));
+				.Select((item, idx) => makeResult(startPageIndex + idx, 0, item));
 		}
 
         public static IEnumerable<TI> SliceAll<TI>(this LFunc<TI> content, int pageSize, int startPageIndex = 0)
