@@ -203,9 +203,8 @@ namespace GrapeCity.QuaveRen.Layout
             var reportItem = columnMember.ReportItem;
             if (reportItem != null)
             {
-                // The header width is the narrowest body column under the span, so the header
-                // never overflows any column it covers.
-                var width = _bodyColumnWidths.Skip(columnIndex).Take(count).Min();
+                // The header width is the summed width of the body columns under the span.
+                var width = _bodyColumnWidths.Skip(columnIndex).Take(count).Sum();
                 var height = columnMember.Height.ToLayoutUnits();
                 var layout = ReportItemImpl.ComposeLayout(_context, reportItem, width, height);
                 var cellSpan = columnMember.RowSpan;

@@ -276,8 +276,8 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			var stripes = children.CellsStripes;
 			if (columnMember.ReportItem != null)
 			{
-				// The layout uses the narrowest of the spanned column widths, not their sum.
-				var width = _colSizes.Skip(columnIndex).Take(columnSpan).Min();
+				// The layout uses the summed width of the spanned columns.
+				var width = _colSizes.Skip(columnIndex).Take(columnSpan).Sum();
 				var height = ReportItemExtensions2.ToLayoutUnits(columnMember.Height);
 				var layout = ItemLayouts.ComposeLayout(_renderingContext, columnMember.ReportItem, width, height);
 				var rowSpan = columnMember.RowSpan;
