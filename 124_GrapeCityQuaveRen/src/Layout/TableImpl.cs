@@ -360,7 +360,7 @@ namespace GrapeCity.QuaveRen.Layout
 			{
 				var col = table.Columns[i];
 				// Hidden columns add no width.
-				width += col.Hidden ? 0f : col.Width.ToTwips();
+				width += col.Hidden ? 0f : col.Width.ToLayoutUnits();
 			}
 
 			return (int) width;

@@ -372,8 +372,8 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
         }
 
         /// <summary>
-        /// Widths are added only over visible columns, in twips, and cut to an int at the end.
-        /// Example: 1440 + hidden + 720 gives 2160.
+        /// Widths are added only over visible columns, in layout units as the grid's column widths
+        /// are. Example: 1440 + hidden + 720 gives 2160.
         /// </summary>
         int GetCellWidth(ITableCell cell, int startColumn)
         {
@@ -381,7 +381,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
             for (var i = startColumn; i < startColumn + cell.ColSpan; i++)
             {
                 var c = table.Columns[i];
-                result += c.Hidden ? 0 : c.Width.ToTwips();
+                result += c.Hidden ? 0 : ReportItemExtensions2.ToLayoutUnits(c.Width);
             }
             return (int)result;
         }
