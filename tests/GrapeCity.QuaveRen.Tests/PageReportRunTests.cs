@@ -184,5 +184,31 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.NotNull(locator.GetResource(new ResourceInfo("orders.csv", ResourceType.Csv)).Value);
 			Assert.Null(locator.GetResource(new ResourceInfo("logo.png", ResourceType.Image)).Value);
 		}
+
+		// A tablix row whose first cell spans both columns (the second cell has no contents) and can shrink.
+		[Fact]
+		public void TablixRowWithAMergedCellRunsToItsPage()
+		{
+			var start = Rdlx.IndexOf("<Table ");
+			var rdlx = Rdlx.Remove(start, Rdlx.IndexOf("</Table>") + "</Table>".Length - start).Insert(start,
+				@"<Tablix Name=""Merged""><DataSetName>OrderLines</DataSetName><Width>4in</Width><Height>0.25in</Height>
+  <TablixBody><TablixColumns><TablixColumn><Width>2in</Width></TablixColumn><TablixColumn><Width>2in</Width></TablixColumn></TablixColumns>
+    <TablixRows><TablixRow><Height>0.25in</Height><TablixCells>
+      <TablixCell><CellContents><Textbox Name=""WideBox""><Value>=Fields!Customer.Value</Value><CanShrink>true</CanShrink></Textbox><ColSpan>2</ColSpan></CellContents></TablixCell>
+      <TablixCell /></TablixCells></TablixRow></TablixRows></TablixBody>
+  <TablixColumnHierarchy><TablixMembers><TablixMember /><TablixMember /></TablixMembers></TablixColumnHierarchy>
+  <TablixRowHierarchy><TablixMembers><TablixMember><Group Name=""Details"" /></TablixMember></TablixMembers></TablixRowHierarchy>
+</Tablix>");
+			using (var report = new PageReport(new StringReader(rdlx)))
+			{
+				report.ConfigurationProvider = new HostConfiguration();
+				report.ResourceLocator = new MemoryLocator();
+				var run = (IReport)typeof(Document.PageDocument).GetMethod("GetRenderableReport", BindingFlags.NonPublic | BindingFlags.Instance,
+					null, new[] { typeof(bool), typeof(bool) }, null).Invoke(report.Document, new object[] { false, false });
+				var pages = new PageTextExtension();
+				pages.Render(run, new MemoryStreamProvider());
+				Assert.Equal(new[] { "Alice", "Bob", "Bob" }, Assert.Single(pages.Pages));
+			}
+		}
 	}
 }

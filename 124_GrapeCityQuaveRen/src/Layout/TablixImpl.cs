@@ -77,7 +77,7 @@ namespace GrapeCity.QuaveRen.Layout
 					else
 					{
 						// Cell is to be merged.
-						if (i > 1 && _columnMap[i - 1].Value)
+						if (i > 0 && _columnMap[i - 1].Value)
 						{
 							// Resolve cell to apply fillers if we need to.
 							for (var j = i - 1; j >= 0; j--)
@@ -448,7 +448,7 @@ namespace GrapeCity.QuaveRen.Layout
 				var trow = _tablix.Body.RowCollection[cellIdx];
 				// currently we could not define if report item allows shrinking from its details
 				// so it should be possible for single cell or when tablix is in fpl, or any shrink-prohibitng related property is set
-				var canShrink = !_context.InsideCell && trow.Cells.All(x => (x.CellContents.ReportItem as ITextBox)?.CanShrink == true);
+				var canShrink = !_context.InsideCell && trow.Cells.All(x => x.CellContents == null || (x.CellContents.ReportItem as ITextBox)?.CanShrink == true);
 				// Cell width sums the visible column widths from Ordinal over Span. For example,
 				// Ordinal 1 and Span 2 with widths [10, 20, 30] give 50.
 				body = _cells.GetCells(cellIdx)

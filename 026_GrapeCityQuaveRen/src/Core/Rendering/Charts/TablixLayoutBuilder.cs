@@ -658,10 +658,10 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
             if (canDoTablixRow) //has data
             {
                 var trow = tablix.Body.RowCollection[rowIndex];
-                // Shrinking is allowed only when every cell holds a text box that can shrink and
+                // Shrinking is allowed only when every cell with contents holds a text box that can shrink and
                 // the tablix is not nested inside another cell.
                 var canShrink = !context.InsideCell &&
-                                trow.Cells.All(x => x.CellContents.ReportItem is GrapeCity.QuaveRen.Extensibility.Rendering.Components.ITextBox textBox && textBox.CanShrink);
+                                trow.Cells.All(x => x.CellContents == null || x.CellContents.ReportItem is GrapeCity.QuaveRen.Extensibility.Rendering.Components.ITextBox textBox && textBox.CanShrink);
                 body =
                     LazyListExtensions.Select(
                         LazyListExtensions.Select(
@@ -1085,7 +1085,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                             Ordinal = ordinal
                         };
                     }
-                    else if (i > 1 && columns[i - 1].Value)
+                    else if (i > 0 && columns[i - 1].Value)
                     {
                         for (var n = i - 1; n >= 0; n--)
                         {
