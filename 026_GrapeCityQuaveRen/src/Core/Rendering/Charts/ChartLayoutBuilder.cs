@@ -417,9 +417,9 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                 if (double.IsNaN(rl.Value) && !_chartData.IsDesignTimeEnvironment)
                     rl.Visible = false;
 
-                // The legend entry is added only when the line is still visible after the NaN
-                // check.
-                if (rl.Visible && !string.IsNullOrEmpty(referenceLineDefinition.LegendLabel))
+                // The legend entry is added only when the chart has a legend and the line is
+                // still visible after the NaN check.
+                if (legend != null && rl.Visible && !string.IsNullOrEmpty(referenceLineDefinition.LegendLabel))
                 {
                     var legendItem = new LegendItem3();
                     legendItem.Text = referenceLineDefinition.LegendLabel;

@@ -344,14 +344,13 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart
 				{
 					region.Visible = false;
 				}
-				if (region.Visible && !string.IsNullOrEmpty(referenceLineDefinition.LegendLabel))
+				if (legend != null && region.Visible && !string.IsNullOrEmpty(referenceLineDefinition.LegendLabel))
 				{
 					var customLegendItem = new CustomLegendItem();
 					customLegendItem.Text = referenceLineDefinition.LegendLabel;
 					customLegendItem.Style = StdLegendMarkers.Line;
 					customLegendItem.Line = region.Line;
-					// This assumes a legend exists; when the chart has no legend, a visible
-					// labelled reference line would fail on the null legend.
+					// A legend item is added only when the chart has a legend.
 					if (legend.CustomLegendItems == null)
 					{
 						legend.CustomLegendItems = new CustomLegendItemCollection();
