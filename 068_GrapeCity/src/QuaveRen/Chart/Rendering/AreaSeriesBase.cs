@@ -8,9 +8,8 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 		#region Fields (2)
 
 		/// <summary>
-		/// The range starts inverted so that the first point processed sets both bounds. These
-		/// values are never reset within this class, so they keep widening over every segment this
-		/// instance outlines.
+		/// The range starts inverted so that the first point processed sets both bounds. They are
+		/// reset for each filled segment, so they cover only the segment being outlined.
 		/// </summary>
 		protected float minY = float.MaxValue;
 		protected float maxY = float.MinValue;
@@ -58,6 +57,8 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 
 					int
 						index = points.Count;
+					minY = float.MaxValue;
+					maxY = float.MinValue;
 					while (--index >= 0)
 					{
 						polygon[index] = (System.Drawing.PointF)points[index];
@@ -66,8 +67,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 					}
 
 					// The bounds assume the points run from the first X to the last X. The
-					// vertical extent comes from the accumulated minY and maxY, not only from this
-					// segment.
+					// vertical extent comes from this segment's minY and maxY.
 					var
 						bounds = new System.Drawing.RectangleF( polygon[0].X, minY, polygon[points.Count - 1].X - polygon[0].X, maxY - minY );
 					var

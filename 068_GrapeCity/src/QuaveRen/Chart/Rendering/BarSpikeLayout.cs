@@ -171,9 +171,8 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 
 				float x = 0, y = 0;
 				float width = this.StackScale * style.Blur;
-				// The gradient height uses the accumulated minY and maxY, so faces of different
-				// heights share one gradient scale.
-				float height = maxY - minY;
+				// The fill is fitted to the face itself, not to the Y bounds of an earlier segment.
+				float height = end.Y - start.Y;
 
 				var
 					bounds = new System.Drawing.RectangleF( x, y, width, height );

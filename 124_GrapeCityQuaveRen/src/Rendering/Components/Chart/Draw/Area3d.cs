@@ -16,8 +16,8 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Draw
     internal class Area : PlotLine
     {
         /// <summary>
-        /// Running Y bounds of the filled path. They are fields and are never reset here, so they
-        /// keep widening across every fillArea call on the same instance.
+        /// Running Y bounds of the filled path. They are fields and are reset at the start of each
+        /// fillArea call that fills a backdrop, so they cover only the current path.
         /// </summary>
         protected float minY = float.MaxValue;
         protected float maxY = float.MinValue;
@@ -40,6 +40,8 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Draw
                 if (seriesStyle.Backdrop != null)
                 {
                     var pointArray = new PointF[fillPath.Count];
+                    minY = float.MaxValue;
+                    maxY = float.MinValue;
                     // Copies the path into an array for the device calls and widens minY/maxY on
                     // the way. An empty fillPath would make pointArray[0] below throw.
                     for (int i = fillPath.Count; --i >= 0;)
