@@ -60,10 +60,10 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Draw
             }
             else
             {
-                // A Bar that is not simple never reaches this branch. Pyramid and Custom use the
-                // polygonal prism; anything else, for example Cone, uses a cone.
+                // A Bar that is not simple never reaches this branch. Pyramid, Rectangle and Custom
+                // use the polygonal prism; anything else, for example Cone, uses a cone.
                 shape = seriesStyle3D.BarType == BarStyle.Bar || seriesStyle3D.BarType == BarStyle.Pyramid ||
-                        seriesStyle3D.BarType == BarStyle.Custom
+                        seriesStyle3D.BarType == BarStyle.Rectangle || seriesStyle3D.BarType == BarStyle.Custom
                             ? CreatePyramidShape(seriesStyle3D, rect, backdrop, line)
                             : CreateCone3DShape(seriesStyle3D, rect, backdrop, line);
             }
