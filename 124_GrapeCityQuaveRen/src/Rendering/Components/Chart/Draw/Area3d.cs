@@ -132,7 +132,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Draw
 
             // Thickness and Width are assigned again after construction, so the constructor
             // arguments alone are not relied on.
-            var line3D = new Line3D(seriesStyle.Line, backdrop, ShrinkRatio * seriesStyle.Width, seriesStyle.Thickness, pointArray);
+            var line3D = new Graphics.Shapes.Line3D(seriesStyle.Line, backdrop, ShrinkRatio * seriesStyle.Width, seriesStyle.Thickness, pointArray);
             line3D.Thickness = seriesStyle.Thickness;
             line3D.Width = ShrinkRatio * seriesStyle.Width;
 

@@ -54,7 +54,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Draw
 			public KagiLine3D(Line lineStyle, Backdrop fillStyle, float width, PointF[] points)
 			{
 				RectangleF rect = GraphicUtils.GetPolygonBounds(points);
-				shape = new Line3D(lineStyle, fillStyle, width, 0, points);
+				shape = new global::GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Shapes.Line3D(lineStyle, fillStyle, width, 0, points);
 				// The center of the points' bounding box, offered through ICenter.
 				center = new PointF(rect.X + rect.Width / 2, rect.Y + rect.Height / 2);
 			}
