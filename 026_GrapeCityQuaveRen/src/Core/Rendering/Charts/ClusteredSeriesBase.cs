@@ -108,7 +108,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                                             if (!isResizeAxisX)
                                                 linePath.Add(new PointF(previousPoint.X, axisY.ToWorldFromValue(actualHoleValue)));
                                             else
-                                                linePath.Add(new PointF(axisY.ToWorldFromValue(actualHoleValue), previousPoint.X));
+                                                linePath.Add(new PointF(axisY.ToWorldFromValue(actualHoleValue), previousPoint.Y));
                                         }
 
                                         try
@@ -143,7 +143,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                                             // Opens the fill outline at the baseline below the
                                             // first point.
                                             if (actualHoleValue != nullableValue)
-                                                linePath.Add(new PointF(previousPoint.X, axisY.ToWorldFromValue(actualHoleValue)));
+                                                linePath.Add(isResizeAxisX ? new PointF(axisY.ToWorldFromValue(actualHoleValue), previousPoint.Y) : new PointF(previousPoint.X, axisY.ToWorldFromValue(actualHoleValue)));
                                             isFirstPoint = false;
                                         }
                                         PlaceMarker(seriesNo, j, previousPoint);

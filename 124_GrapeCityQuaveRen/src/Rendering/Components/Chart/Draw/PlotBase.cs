@@ -128,7 +128,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Draw
 								}
 								else
 								{
-									fillPath.Add( new PointF( axisY.ToWorldFromValue( holdValue ), lastPoint.X ) );
+									fillPath.Add( new PointF( axisY.ToWorldFromValue( holdValue ), lastPoint.Y ) );
 								}
 							}
 							// The fill uses the closed polygon, while the line uses only the data
@@ -161,7 +161,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Draw
 								// fill starts at the axis.
 								if ( lastVal != holdValue )
 								{
-									fillPath.Add( new PointF( lastPoint.X, axisY.ToWorldFromValue( holdValue ) ) );
+									fillPath.Add( swapXY ? new PointF( axisY.ToWorldFromValue( holdValue ), lastPoint.Y ) : new PointF( lastPoint.X, axisY.ToWorldFromValue( holdValue ) ) );
 								}
 								firstFill = false;
 							}
