@@ -126,7 +126,7 @@ namespace GrapeCity.QuaveRen.Chart.Core.Draw
             PointF markerCenter;
 
             // create callout line
-            if (pointStyle.OutsideLabels)
+            if (pointStyle != null && pointStyle.OutsideLabels)
             {
                 PointF[] callout = new PointF[2];
                 if (pointStyle.OutsideLabelsPlacement == LabelsPlacement.Right)

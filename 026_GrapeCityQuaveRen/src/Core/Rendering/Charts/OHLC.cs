@@ -349,8 +349,9 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			TextAnchor anchor;
 			PointF pointF;
 			// Outside labels read OutsideLabels from the style passed in; the caller passes the
-			// series style cast to FunnelSeriesStyle.
-			if (pointStyle.OutsideLabels)
+			// series style cast to FunnelSeriesStyle, which is null when only per-point styles
+			// exist, and the labels are then placed inside the segment.
+			if (pointStyle != null && pointStyle.OutsideLabels)
 			{
 				PointF[] array = new PointF[2];
 				if (pointStyle.OutsideLabelsPlacement == LabelsPlacement.Right)

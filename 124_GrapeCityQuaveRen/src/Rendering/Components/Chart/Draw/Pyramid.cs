@@ -128,8 +128,8 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Draw
 
             TextAnchor anchor;
             PointF pos;
-            // Callers may pass a null pointStyle, which is dereferenced here without a check.
-            if (pointStyle.OutsideLabels)
+            // Callers may pass a null pointStyle; labels are then placed inside the segment.
+            if (pointStyle != null && pointStyle.OutsideLabels)
             {
                 PointF[] points = new PointF[2];
                 if (pointStyle.OutsideLabelsPlacement == LabelsPlacement.Right)

@@ -91,7 +91,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Draw
             TextAnchor anchor;
             PointF labelPosition;
             // giving label anchor & label position with reference to the Funnel/Pyramid Label Placement
-            if (pointStyle.OutsideLabels)
+            if (pointStyle != null && pointStyle.OutsideLabels)
             {
                 PointF[] coOrd = new PointF[2];
 
