@@ -406,9 +406,9 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 				BackdropElement boxUpswingBackdrop = style.BoxUpswingBackdrop;
 				if (boxUpswingBackdrop != null)
 				{
-					// Unlike the base renderer, this uses the style's backdrop instance directly,
-					// so FitToRectangle below acts on that object.
-					backdrop = boxUpswingBackdrop.GraphicsBackdrop;
+					// As in the base renderer, the style's backdrop is copied, so each box keeps
+					// its own fitted bounds.
+					backdrop.CopyFrom(boxUpswingBackdrop.GraphicsBackdrop);
 				}
 				else
 				{
@@ -421,7 +421,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 				BackdropElement boxDownswingBackdrop = style.BoxDownswingBackdrop;
 				if (boxDownswingBackdrop != null)
 				{
-					backdrop = boxDownswingBackdrop.GraphicsBackdrop;
+					backdrop.CopyFrom(boxDownswingBackdrop.GraphicsBackdrop);
 				}
 				else
 				{

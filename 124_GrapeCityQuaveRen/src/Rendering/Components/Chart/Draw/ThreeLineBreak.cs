@@ -153,8 +153,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Draw
         }
 
         /// <summary>
-        /// This version fits the style's own backdrop object in place rather than fitting a copy of
-        /// it.
+        /// This version fits a copy of the style's backdrop, so each box keeps its own bounds.
         /// </summary>
         protected override GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Shape CreateLineBox(RectangleF bounds, Direction direction, SeriesView sv, int itemIndex)
         {
@@ -166,13 +165,13 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Draw
             {
                 styleBackdrop = style.BoxDownswingBackdrop;
                 if (styleBackdrop == null) backdrop.Color = Color.Coral;
-                else backdrop = styleBackdrop.GraphicsBackdrop;
+                else backdrop.CopyFrom(styleBackdrop.GraphicsBackdrop);
             }
             else
             {
                 styleBackdrop = style.BoxUpswingBackdrop;
                 if (styleBackdrop == null) backdrop.Color = Color.Blue;
-                else backdrop = styleBackdrop.GraphicsBackdrop;
+                else backdrop.CopyFrom(styleBackdrop.GraphicsBackdrop);
             }
             backdrop.FitToRectangle(bounds);
 
