@@ -15,6 +15,8 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics
 		{
             m_color = backdrop.m_color;
             m_color2 = backdrop.m_color2;
+            m_sourceColor = backdrop.m_sourceColor;
+            m_sourceColor2 = backdrop.m_sourceColor2;
             this.gradientType = backdrop.gradientType;
             this.hatchStyle = backdrop.hatchStyle;
             this.style = backdrop.style;
@@ -81,6 +83,8 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics
 
 		private Color m_color = Color.White;
 		private Color m_color2 = Color.White;
+		private Color m_sourceColor = Color.White;
+		private Color m_sourceColor2 = Color.White;
 		private bool m_needsToRecalcGraphicsValues = true;
 		private RectangleF m_bounds = RectangleF.Empty;
 
@@ -145,9 +149,10 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics
 				}
 				// Compared by ARGB, so a named color and an equal unnamed one do not mark the
 				// values stale.
-				if (m_color.ToArgb() != value.ToArgb())
+				if (m_sourceColor.ToArgb() != value.ToArgb())
 				{
 					m_color = value;
+					m_sourceColor = value;
 					m_needsToRecalcGraphicsValues = true;
 				}
 			}
@@ -166,9 +171,10 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics
 				{
 					return;
 				}
-				if (m_color2 != value)
+				if (m_sourceColor2 != value)
 				{
 					m_color2 = value;
+					m_sourceColor2 = value;
 					m_needsToRecalcGraphicsValues = true;
 				}
 			}
@@ -398,7 +404,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics
 				m_color = Color.Transparent;
 				graphicsBackdropStyle = BackdropStyle.Transparent;
 			}
-			else if (style == BackdropStyle.Solid && Color == Color.Transparent)
+			else if (style == BackdropStyle.Solid && m_sourceColor == Color.Transparent)
 			{
 				m_color = Color.Transparent;
 				graphicsBackdropStyle = BackdropStyle.Transparent;
@@ -406,11 +412,11 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics
 			else
 			{
 				graphicsBackdropStyle = style;
-				// Because m_color is overwritten with the folded value, a later rebuild folds
-				// alpha in again. For example, alpha 128 on A 255 gives 127 the first time and 63
-				// the second.
-				Color effectiveColor = GetEffectiveColor(alpha, Color);
-				Color effectiveColor2 = GetEffectiveColor(alpha, Color2);
+				// Alpha is folded into the assigned colors kept in m_sourceColor and
+				// m_sourceColor2, so every rebuild gives the same result. For example, alpha 128
+				// on A 255 gives 127 each time.
+				Color effectiveColor = GetEffectiveColor(alpha, m_sourceColor);
+				Color effectiveColor2 = GetEffectiveColor(alpha, m_sourceColor2);
 
 				if (style == BackdropStyle.Solid)
 				{
