@@ -2380,7 +2380,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Devices
             /// Pie drawing order: the hidden lids, back parts sorted far to near, front parts
             /// sorted near to far and then reversed, and the visible lids. The silhouette angles of
             /// the first polygon are used for all of them, so every sector must share the same
-            /// plane and axis. This throws if every sector was skipped as invisible.
+            /// plane and axis. Nothing is drawn if every sector was skipped as invisible.
             /// </summary>
             public void DrawSectors(ICollection sectors)
             {
