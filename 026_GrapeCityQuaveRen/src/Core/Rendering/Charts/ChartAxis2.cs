@@ -635,7 +635,10 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                 float adw = maxWidth - distClientAxis;
                 labelsExtent += adw;
                 if (labelLayout == AxisLabelLayout.Staggered)
+                {
                     labelsExtent += labelHeight;
+                    width += labelHeight;
+                }
                 width += adw;
                 return;
             }

@@ -639,7 +639,10 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Items
                 heightAccumulator -= labelsHeight;
                 _labelsExtent += heightAccumulator;
                 if (_labelLayout == AxisLabelLayout.Staggered)
+                {
                     _labelsExtent += _labelFontHeight;
+                    _thickness += _labelFontHeight;
+                }
                 _thickness += heightAccumulator;
                 return;
             }
