@@ -234,8 +234,10 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
             // The loop stops at the first end tag whose local name matches, and the namespace is
             // ignored. A nested child with the same local name that a handler does not consume can
             // therefore end the parent's read early.
-            while (reader.Read())
+            var skipped = false;
+            while (skipped || reader.Read())
             {
+                skipped = false;
                 if (reader.NodeType == XmlNodeType.EndElement &&
                     reader.LocalName == elementName.LocalName)
                 {
@@ -249,6 +251,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
                     if (!readNodeHandler())
                     {
                         reader.Skip();
+                        skipped = true;
                     }
 
                     // A handler may finish on the parent's own end tag, for example when it reads
@@ -365,7 +368,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
         /// <summary>
         /// Does main loop over the children of the element being read
         /// and uses the specific handlers to read supported nodes.
-        /// Nodes without a handler are ignored.
+        /// Nodes without a handler are skipped.
         /// </summary>
         /// <param name="item">instance of object that is being
         /// deserialized.</param>
@@ -388,7 +391,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
                 readAttributes(item, reader);
             }
 
-            this.ReadElementWithAction(
+            this.ReadChildElements(
                 reader,
                 elementName,
                 () =>
@@ -401,16 +404,17 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
                         out matchingHandler))
                     {
                         matchingHandler(item, reader, this);
-                        return;
+                        return true;
                     }
 
                     // The local name is converted to an XName with no namespace. A child with no
-                    // handler is not skipped here, because the wrapper always reports the child as
-                    // handled.
+                    // handler is reported as unhandled, so it is skipped.
                     if (readNodeHandlers.TryGetValue(reader.LocalName, out matchingHandler))
                     {
                         matchingHandler(item, reader, this);
+                        return true;
                     }
+                    return false;
                 });
 
             return item;
@@ -419,7 +423,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
         /// <summary>
         /// Does main loop over the children of the element being read
         /// and uses the specific handlers to read supported nodes.
-        /// Nodes without a handler are ignored.
+        /// Nodes without a handler are skipped.
         /// </summary>
         /// <param name="reader">Instance of XmlReader that is being
         /// read.</param>
@@ -430,7 +434,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
         /// that do the actual reading.</param>
         protected void ReadChildrenWithActions(XmlReader reader, XName elementName, Dictionary<XName, Action> readNodeHandlers)
         {
-            this.ReadElementWithAction(reader, elementName, () =>
+            this.ReadChildElements(reader, elementName, () =>
             {
                 Action matchingHandler;
                 // The lookup order is the same as in ReadItemWithHandlers: the qualified name
@@ -440,13 +444,15 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
                     out matchingHandler))
                 {
                     matchingHandler();
-                    return;
+                    return true;
                 }
 
                 if (readNodeHandlers.TryGetValue(reader.LocalName, out matchingHandler))
                 {
                     matchingHandler();
+                    return true;
                 }
+                return false;
             });
         }
 
