@@ -378,5 +378,16 @@ namespace GrapeCity.QuaveRen.Tests
 
 			Assert.Equal(BreakLocation.Start, report.Body.ReportItems.OfType<Table>().Single().TableGroups[0].Grouping.PageBreak.BreakLocation);
 		}
+
+		[Fact]
+		public void CustomItemRowWithoutCellsKeepsTheRowsAfterIt()
+		{
+			var report = Load(string.Format(BodyOnly, "<CustomReportItem Name=\"Gauge\"><Type>Gauge</Type><CustomData><DataRows><DataRow />"
+				+ "<DataRow><DataCells><DataCell /><DataCell /></DataCells></DataRow></DataRows></CustomData></CustomReportItem>"));
+
+			var rows = report.Body.ReportItems.OfType<CustomReportItem>().Single().CustomData.DataRows;
+			Assert.Equal(2, rows.Count);
+			Assert.Equal(2, rows[1].DataCells.Count);
+		}
 	}
 }

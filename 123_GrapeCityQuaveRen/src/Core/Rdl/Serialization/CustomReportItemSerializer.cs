@@ -309,6 +309,8 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 		private DataRow ReadDataRow(NamespaceMappingXmlReader reader)
 		{
 			DataRow temp2 = new DataRow();
+			if (reader.IsEmptyElement)
+				return temp2;
 			while (reader.Read())
 			{
 				if (reader.NodeType == System.Xml.XmlNodeType.EndElement && "DataRow" == reader.LocalName)
@@ -361,6 +363,8 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 		private DataCell ReadDataCell(NamespaceMappingXmlReader reader)
 		{
 			DataCell temp = new DataCell();
+			if (reader.IsEmptyElement)
+				return temp;
 			while (reader.Read())
 			{
 				if (reader.NodeType == System.Xml.XmlNodeType.EndElement && "DataCell" == reader.LocalName)
