@@ -73,11 +73,10 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 
 		public void Write(XmlWriter writer, XName name, object value)
 		{
-			// TryWriteType returns false for null, so a null value goes to Write(writer, value)
-			// and its GetType call.
+			// TryWriteType returns false for null; a null value writes nothing.
 			if (_map.TryWriteType(value, out string stringValue, true))
 				writer.WriteElementString(name.LocalName, name.NamespaceName, stringValue);
-			else
+			else if (value != null)
 			{
 				Write(writer, value);
 			}
@@ -306,8 +305,11 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 			var name = reader.LocalName;
 			if (!reader.IsEmptyElement)
 			{
-				while (reader.Read())
+				// Skip already leaves the reader on the next node, so that node is not read past.
+				var skipped = false;
+				while (skipped || reader.Read())
 				{
+					skipped = false;
 					var type = reader.NodeType;
 					if (type == XmlNodeType.Element)
 					{
@@ -316,6 +318,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 						if (!readElement())
 						{
 							reader.Skip();
+							skipped = true;
 						}
 					}
 					else if (type == XmlNodeType.EndElement && reader.LocalName == name)
@@ -368,9 +371,8 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 		public void Enum<T>(T defval, bool ignoreCase)
 		{
 			var type = typeof(T);
-			// The declared default is written as an empty string; reading "" back fails
-			// Enum.Parse.
-			_map.Add(type, new Surrogate(s => System.Enum.Parse(type, s, ignoreCase), value => value.Equals(defval) ? "" : value.ToString()));
+			// The declared default is written as an empty string and read back as the default.
+			_map.Add(type, new Surrogate(s => s.Length == 0 ? defval : System.Enum.Parse(type, s, ignoreCase), value => value.Equals(defval) ? "" : value.ToString()));
 		}
 		public void Enum<T>(T defval) => Enum<T>(defval, true);
 
