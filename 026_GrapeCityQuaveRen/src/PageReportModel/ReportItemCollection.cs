@@ -75,11 +75,11 @@ namespace GrapeCity.QuaveRen.PageReportModel
 
         public bool Remove(ReportItem value)
         {
-            // The index is taken before removing. If the item is absent, ItemRemoved still fires,
-            // with index -1 and a result of false.
+            // The index is taken before removing. If the item is absent, no ItemRemoved fires.
             var index = _list.IndexOf(value);
             var result = _list.Remove(value);
-            OnItemRemoved(new ReportItemCollectionEventArgs(index, value));
+            if (result)
+                OnItemRemoved(new ReportItemCollectionEventArgs(index, value));
             return result;
         }
 

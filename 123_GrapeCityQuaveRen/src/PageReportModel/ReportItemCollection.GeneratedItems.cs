@@ -59,10 +59,11 @@ namespace GrapeCity.QuaveRen.PageReportModel
         public bool Remove(ReportItem value)
         {
             // The index is captured before removal, since afterwards IndexOf can no longer find
-            // the item.
+            // the item. An item that was not in the collection raises no ItemRemoved.
             int index = _list.IndexOf(value);
             bool result = _list.Remove(value);
-            OnItemRemoved(new ReportItemCollectionEventArgs(index, value));
+            if (result)
+                OnItemRemoved(new ReportItemCollectionEventArgs(index, value));
             return result;
         }
 
