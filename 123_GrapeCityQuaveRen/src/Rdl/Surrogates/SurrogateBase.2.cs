@@ -87,8 +87,10 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
 			if (reader.IsEmptyElement)
 				return;
 
-			while (reader.Read())
+			var skipped = false;
+			while (skipped || reader.Read())
 			{
+				skipped = false;
 				if (reader.NodeType == XmlNodeType.EndElement && reader.LocalName == name.LocalName)
 					break;
 				if (reader.NodeType == XmlNodeType.Element)
@@ -96,7 +98,10 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
 					// A false result means the child was not consumed, so Skip moves past its
 					// whole subtree.
 					if (!readNodeHandler())
+					{
 						reader.Skip();
+						skipped = true;
+					}
 					// A handler or Skip may leave the reader on the end tag already; without this
 					// check the next Read would step past it into the parent.
 					if (reader.NodeType == XmlNodeType.EndElement && reader.LocalName == name.LocalName)
