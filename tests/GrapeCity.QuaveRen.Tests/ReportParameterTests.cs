@@ -83,5 +83,18 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.Null(parameters["Year"]);
 			Assert.Same(parameters[0], parameters["Region"]);
 		}
+
+		[Fact]
+		public void ADefaultReferringToTwoLaterParametersIsValid()
+		{
+			var report = new Report();
+			var total = new ReportParameter { Name = "Total", DataType = ReportParameterDataType.Integer };
+			total.DefaultValue.Values.Add(ExpressionInfo.Parse("=Parameters!A.Value + Parameters!B.Value"));
+			report.ReportParameters.Add(total);
+			foreach (var name in new[] { "A", "B" })
+				report.ReportParameters.Add(new ReportParameter { Name = name, DataType = ReportParameterDataType.Integer });
+
+			Assert.DoesNotContain(report.Validate(new ValidationContext(ValidationMode.DesignTime)), e => e.Severity == Severity.Error && e.Owner == total.DefaultValue);
+		}
 	}
 }

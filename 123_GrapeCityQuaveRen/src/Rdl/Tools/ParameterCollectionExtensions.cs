@@ -40,19 +40,23 @@ namespace GrapeCity.QuaveRen.Rdl.Tools
                 List<ReportParameter> dependentParams = new List<ReportParameter>();
                 foreach (var validValue in parameter.ValidValues.ParameterValues)
                 {
-                    var dependentParam = Find(validValue.Value, parameters);
-                    if (dependentParam != null && !dependentParams.Contains(dependentParam))
+                    foreach (var dependentParam in Find(validValue.Value, parameters))
                     {
-                        dependentParams.Add(dependentParam);
+                        if (!dependentParams.Contains(dependentParam))
+                        {
+                            dependentParams.Add(dependentParam);
+                        }
                     }
                 }
 
                 foreach (var defaultValue in parameter.DefaultValue.Values)
                 {
-                    var dependentParam = Find(defaultValue, parameters);
-                    if (dependentParam != null && !dependentParams.Contains(dependentParam))
+                    foreach (var dependentParam in Find(defaultValue, parameters))
                     {
-                        dependentParams.Add(dependentParam);
+                        if (!dependentParams.Contains(dependentParam))
+                        {
+                            dependentParams.Add(dependentParam);
+                        }
                     }
                 }
                 // Parameters are used as dictionary keys by reference, so two distinct objects
@@ -65,29 +69,25 @@ namespace GrapeCity.QuaveRen.Rdl.Tools
 
 
         /// <summary>
-        /// Gets referenced parameter.
+        /// Gets referenced parameters.
         /// </summary>
         /// <param name="expParam">Parameter expression.</param>
         /// <param name="parameters">Parameters.</param>
-        /// <returns>Referenced parameter.</returns>
-        private static ReportParameter Find(ExpressionInfo expParam,
+        /// <returns>Referenced parameters.</returns>
+        private static IEnumerable<ReportParameter> Find(ExpressionInfo expParam,
             ReportParameterCollection parameters)
         {
             // Extracts referenced parameters from a valid values or default values.
             var referenecedParamNames = expParam.GetReferencedParameters();
-            // Only the first referenced name that matches a parameter in the collection is
-            // returned; further references in the same expression are not recorded as
-            // dependencies.
+            // Every referenced name that matches a parameter in the collection is returned.
             foreach (var refparam in referenecedParamNames)
             {
                 var match = parameters.FirstOrDefault(n => n.Name == refparam);
                 if (match != null)
                 {
-                    return match;
+                    yield return match;
                 }
             }
-
-            return null;
         }
 
 
