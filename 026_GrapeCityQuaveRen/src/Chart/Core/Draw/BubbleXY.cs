@@ -299,7 +299,7 @@ namespace GrapeCity.QuaveRen.Chart.Core.Draw
                     index = 1;
                     break;
                 case SeriesIndexes.YValue:
-                    index = 1;
+                    index = 0;
                     break;
             }
             return index;

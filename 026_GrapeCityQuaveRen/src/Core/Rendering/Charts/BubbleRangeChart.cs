@@ -57,12 +57,12 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 				// Only Y and size come from the series set, so two series are enough.
 				case SeriesIndexes.Count:
 					return 2;
-				// Value and YValue both map to index 1, the same index used for the sizes in
-				// CalculateMaxAndZRatio.
+				// Value maps to index 1, the same index used for the sizes in
+				// CalculateMaxAndZRatio; YValue maps to index 0, the Y values.
 				case SeriesIndexes.Value:
 					return 1;
 				case SeriesIndexes.YValue:
-					return 1;
+					return 0;
 				default:
 					return -1;
 			}

@@ -49,7 +49,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Draw
                     index = 1;
                     break;
                 case SeriesIndexes.YValue:
-                    index = 1;
+                    index = 0;
                     break;
             }
             return index;
