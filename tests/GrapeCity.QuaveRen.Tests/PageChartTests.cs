@@ -201,5 +201,25 @@ namespace GrapeCity.QuaveRen.Tests
 				}
 			}
 		}
+
+		[Fact]
+		public void PercentStackedColumnsOfSmallValuesFillTheValueAxis()
+		{
+			// Sums of 0.1 and 0.3 scale by 1000 and 333 to fill the 100% axis: each column is drawn in full.
+			var rdlx = Rdlx.Replace("<Type>Column</Type>", "<Type>Column</Type><Subtype>PercentStacked</Subtype>")
+				.Replace("=Sum(Fields!Amount.Value)", "=Sum(Fields!Amount.Value) / 100");
+			using (var bitmap = DrawChart(rdlx, out _))
+			{
+				var coloured = 0;
+				for (var x = 0; x < bitmap.Width; x += 2)
+					for (var y = 0; y < bitmap.Height; y += 2)
+					{
+						var pixel = bitmap.GetPixel(x, y);
+						if (pixel.R != pixel.G || pixel.G != pixel.B)
+							coloured++;
+					}
+				Assert.True(coloured > 5000, "column pixels drawn: " + coloured);
+			}
+		}
 	}
 }

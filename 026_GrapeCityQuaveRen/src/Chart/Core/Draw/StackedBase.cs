@@ -112,7 +112,7 @@ namespace GrapeCity.QuaveRen.Chart.Core.Draw
 
                     if( negSum != 0 || posSum != 0 )
                     {
-                        double scale = 100;
+                        double scale = double.MaxValue;
                         // Scale is the smallest factor that keeps each signed sum inside its axis
                         // limit. For posSum 50 and Max 100 this gives 2.
                         if( negSum < 0 && axisY.Min < 0 )
@@ -122,7 +122,7 @@ namespace GrapeCity.QuaveRen.Chart.Core.Draw
 
                         // If no limit applied, scale 0 lets line 1025's cap decide, but Math.Min
                         // with 0 then makes every value 0.
-                        if( scale == 100 )
+                        if( scale == double.MaxValue )
                         {
                             scale = 0;
                         }

@@ -124,9 +124,9 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 					// zero below.
 					if (negativeSum != 0.0 || positiveSum != 0.0)
 					{
-						// 100 acts as a sentinel for "no axis bound applied". For example, a
-						// positive sum of 40 against AxisY.Max 100 gives 2.5.
-						double scale = 100.0;
+						// double.MaxValue acts as a sentinel for "no axis bound applied". For
+						// example, a positive sum of 40 against AxisY.Max 100 gives 2.5.
+						double scale = double.MaxValue;
 						if (negativeSum < 0.0 && axisY.Min < 0.0)
 						{
 							scale = Math.Min(scale, axisY.Min / negativeSum);
@@ -137,7 +137,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 						}
 						// If neither side produced a bound, the scale falls back to 0. The Min
 						// below then keeps it at 0.
-						if (scale == 100.0)
+						if (scale == double.MaxValue)
 						{
 							scale = 0.0;
 						}

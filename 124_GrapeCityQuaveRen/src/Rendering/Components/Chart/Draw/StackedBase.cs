@@ -105,7 +105,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Draw
 					{
 						continue;
 					}
-					double num12 = 100.0;
+					double num12 = double.MaxValue;
 					if (num10 < 0.0 && numericalAxis.Min < 0.0)
 					{
 						num12 = Math.Min(num12, numericalAxis.Min / num10);
@@ -116,7 +116,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Draw
 					}
 					// If neither axis bound constrained the scale, the factor is reset to 0 before
 					// the final cap is applied.
-					if (num12 == 100.0)
+					if (num12 == double.MaxValue)
 					{
 						num12 = 0.0;
 					}

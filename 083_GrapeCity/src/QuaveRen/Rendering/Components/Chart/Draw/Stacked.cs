@@ -97,14 +97,14 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Draw
 					// also keeps the division below from using a zero span.
 					if (minPoint != 0 || maxPoint != 0)
 					{
-						double factor = 100.0;
+						double factor = double.MaxValue;
 						if (minPoint < 0 && axis.Min < 0)
 							factor = Math.Min (factor, axis.Min / minPoint);
 						if (maxPoint > 0 && axis.Max > 0)
 							factor = Math.Min (factor, axis.Max / maxPoint);
-						// The factor stays 100.0 only when no side limited it, so such a category
-						// is collapsed to zero instead of being scaled 100x.
-						if (factor == 100.0)
+						// The factor stays double.MaxValue only when no side limited it, so such a
+						// category is collapsed to zero.
+						if (factor == double.MaxValue)
 							factor = 0.0;
 						// Also caps the stack height at maxAxis. Example: axis 0..100 with a
 						// positive total of 40 gives factor 100/40 = 2.5, so the stack fills the
