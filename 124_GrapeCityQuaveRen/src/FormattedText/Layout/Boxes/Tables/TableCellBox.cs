@@ -267,9 +267,10 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout.Boxes.Tables
 
                 if (table != null && table.HasAttribute("border"))
                 {
-                    // A table border attribute above zero gives each side a solid 1-pixel
-                    // (15-twip) black border, unless the cell already has a side that outranks it.
-                    if (Convert.ToDouble(table.GetAttribute("border"), CultureInfo.InvariantCulture) > 0)
+                    // A table border attribute above zero or not a number (border="", as the table's
+                    // own style reads it) gives each side a solid 1-pixel (15-twip) black border,
+                    // unless the cell already has a side that outranks it.
+                    if (!double.TryParse(table.GetAttribute("border"), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out var tableBorder) || tableBorder > 0)
                     {
                         var border = BorderStyle.Solid;
                         var color = Color.Black;
