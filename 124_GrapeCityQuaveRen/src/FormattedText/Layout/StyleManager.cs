@@ -39,8 +39,8 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout
         /// </summary>
         private static void ResetTableContentMargins(CssXmlElement element, ICssStyleDeclaration style)
         {
-            var parentStyledElement = DetermineStyledElement(element.ParentNode);
-            if (!element.LocalName.Equals("ol", StringComparison.InvariantCultureIgnoreCase) && !element.LocalName.Equals("ul", StringComparison.InvariantCultureIgnoreCase) &&
+            var parentStyledElement = element.ParentNode is XmlDocument ? null : DetermineStyledElement(element.ParentNode);
+            if (parentStyledElement != null && !element.LocalName.Equals("ol", StringComparison.InvariantCultureIgnoreCase) && !element.LocalName.Equals("ul", StringComparison.InvariantCultureIgnoreCase) &&
                 (parentStyledElement.LocalName.Equals("td", StringComparison.InvariantCultureIgnoreCase) || parentStyledElement.LocalName.Equals("th", StringComparison.InvariantCultureIgnoreCase)))
             {
                 if (CheckIsUserAgentProperty(style, "margin-left"))
