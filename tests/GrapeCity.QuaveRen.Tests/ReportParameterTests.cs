@@ -96,5 +96,20 @@ namespace GrapeCity.QuaveRen.Tests
 
 			Assert.DoesNotContain(report.Validate(new ValidationContext(ValidationMode.DesignTime)), e => e.Severity == Severity.Error && e.Owner == total.DefaultValue);
 		}
+
+		[Fact]
+		public void AParameterDependingOnTwoParametersThatReferToEachOtherIsRefused()
+		{
+			var report = new Report();
+			foreach (var (name, expression) in new[] { ("Total", "=Parameters!A.Value & Parameters!B.Value"), ("A", "=Parameters!B.Value"), ("B", "=Parameters!A.Value") })
+			{
+				var parameter = new ReportParameter { Name = name, DataType = ReportParameterDataType.String };
+				parameter.DefaultValue.Values.Add(ExpressionInfo.Parse(expression));
+				report.ReportParameters.Add(parameter);
+			}
+
+			var error = Assert.Throws<TargetInvocationException>(() => Build(report)).InnerException;
+			Assert.Equal(ReportParameterException.ErrorCodes.CyclicParameter, Assert.IsType<ReportParameterException>(error).ErrorCode);
+		}
 	}
 }

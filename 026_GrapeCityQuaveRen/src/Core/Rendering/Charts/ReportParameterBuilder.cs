@@ -218,12 +218,14 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		/// </summary>
 		/// <param name="parameterToMatch">Parameter to match.</param>
 		/// <param name="dependencies"> Parameters that this parameter depends on.</param>
-		private static bool MatchRefParameter(Expressions.ExpressionObjectModel.Parameter parameterToMatch, System.Collections.IEnumerable dependencies)
+		private static bool MatchRefParameter(Expressions.ExpressionObjectModel.Parameter parameterToMatch, System.Collections.IEnumerable dependencies, HashSet<Expressions.ExpressionObjectModel.Parameter> visited = null)
 		{
-			// Searches the dependency graph depth-first; true means parameterToMatch can be
-			// reached from its own dependencies, i.e. it is part of a cycle.
+			// Searches the dependency graph depth-first, following each parameter at most once;
+			// true means parameterToMatch can be reached from its own dependencies, i.e. it is part
+			// of a cycle.
+			visited = visited ?? new HashSet<Expressions.ExpressionObjectModel.Parameter>();
 			return dependencies.Cast<Expressions.ExpressionObjectModel.Parameter>().Any(
-				p => ReferenceEquals(p, parameterToMatch) || MatchRefParameter(parameterToMatch, p.MyDependencies));
+				p => ReferenceEquals(p, parameterToMatch) || (visited.Add(p) && MatchRefParameter(parameterToMatch, p.MyDependencies, visited)));
 		}
 	}
 }
