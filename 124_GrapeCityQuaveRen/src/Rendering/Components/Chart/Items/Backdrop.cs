@@ -47,8 +47,9 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Items
 		public override void SetBoundRect(MeasuringDevice device, RectangleF rc)
 		{
 			base.SetBoundRect (device, rc);
-			// Throws when the backdrop is null, although Draw tolerates a null backdrop.
-			backdrop.FitToRectangle(BoundRect);
+			// A null backdrop is skipped, as Draw draws nothing for it.
+			if (backdrop != null)
+				backdrop.FitToRectangle(BoundRect);
 		}
 
 		#endregion
