@@ -146,7 +146,8 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Items
 					MarkerData md;
 					if (firstPointDrawn)
 					{
-						if (!GetMarkerInfo(i + 1, firstDataItem, seriesIndex, sv, out m, out md))
+						if (i >= (pointCount - 1) ||
+							!GetMarkerInfo(i + 1, firstDataItem, seriesIndex, sv, out m, out md))
 							continue;
 					}
 					else if ((i < (pointCount - 1) ) &&
