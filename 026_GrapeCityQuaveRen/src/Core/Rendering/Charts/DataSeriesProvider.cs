@@ -609,7 +609,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                     if (p <= p2 - reversalQuantity)
                     {
                         tmp.Add(p2);
-                        outIndexes.Add(i);
+                        outIndexes.Add(localIndex);
                         goingUpDef = false;
                     }
                 }
@@ -624,7 +624,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                     if (p >= p2 + reversalQuantity)
                     {
                         tmp.Add(p2);
-                        outIndexes.Add(i);
+                        outIndexes.Add(localIndex);
                         goingUpDef = true;
                     }
                 }

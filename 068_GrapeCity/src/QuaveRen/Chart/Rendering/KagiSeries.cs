@@ -130,7 +130,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 					if ( val <= endvalue - seriesThreshold )
 					{
 						list1.Add( endvalue );
-						list2.Add( i );
+						list2.Add( labelvalue );
 						thresholdByValues = false;
 					}
 				}
@@ -144,7 +144,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 					if ( val >= endvalue + seriesThreshold )
 					{
 						list1.Add( endvalue );
-						list2.Add( i );
+						list2.Add( labelvalue );
 						thresholdByValues = true;
 					}
 				}

@@ -340,7 +340,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart
                     if (checkedValue <= lastReference - reversalAmount)
                     {
                         seriesData.Add(lastReference);
-                        seriesIndexes.Add(i);
+                        seriesIndexes.Add(lastCheckedIndex);
                         isUpswing = false;
                     }
                 }
@@ -351,7 +351,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart
                     if (checkedValue >= lastReference + reversalAmount)
                     {
                         seriesData.Add(lastReference);
-                        seriesIndexes.Add(i);
+                        seriesIndexes.Add(lastCheckedIndex);
                         isUpswing = true;
                     }
                 }
