@@ -46,14 +46,10 @@ internal static class ChartStyleMapper {
         if (site != null) {
             var service = site.GetService(typeof(GrapeCity.QuaveRen.Extensibility.Rendering.IImageLocatorService)) as
                 GrapeCity.QuaveRen.Extensibility.Rendering.IImageLocatorService;
-            // With a site but no image locator or no canvas, the method returns null and never
-            // reaches the colour fallback below. With no site at all, it goes straight to the
-            // colour fallback, so callers can get null only in this branch.
-            if (service == null || canvas == null) {
-                return null;
-            }
+            // With a site but no image locator or no canvas, no image is looked up and the colour
+            // fallback below is used.
             GrapeCity.QuaveRen.Extensibility.Rendering.ImageInfo imageData =
-                service.GetImageData(style, false);
+                (service == null || canvas == null) ? null : service.GetImageData(style, false);
             // An image entry without a stream counts as no image, so the colour or gradient
             // backdrop is used instead.
             if (imageData != null && imageData.Stream != null) {

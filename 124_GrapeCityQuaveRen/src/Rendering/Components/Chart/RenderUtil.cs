@@ -50,11 +50,9 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart
 			if ( site != null )
 			{
 				IImageLocatorService imageService = site.GetService( typeof( IImageLocatorService ) ) as IImageLocatorService;
-				// When a site is supplied but has no image service, or there is no canvas, the
-				// method returns null at once and never falls back to a color backdrop.
-				if( imageService == null || canvas == null )
-					return null;
-                ImageInfo imgInfo = imageService.GetImageData(style, false);
+				// When a site is supplied but has no image service, or there is no canvas, no
+				// image is looked up and the color backdrop below is used.
+                ImageInfo imgInfo = ( imageService == null || canvas == null ) ? null : imageService.GetImageData(style, false);
 
                 // An image with a stream takes precedence, so background color and gradient
                 // settings are ignored whenever one is found.
