@@ -221,5 +221,36 @@ namespace GrapeCity.QuaveRen.Tests
 				Assert.True(coloured > 5000, "column pixels drawn: " + coloured);
 			}
 		}
+
+		[Fact]
+		public void UnlabeledSeriesAreNamedByTheirIndexInTheLegend()
+		{
+			// Two series without a label: the second one's legend text is "Series 2", not a second "Series 1".
+			var rdlx = Rdlx.Replace("orders.csv", "costs.csv").Replace("Columns=Customer,Amount(Float)", "Columns=Customer,Amount(Float),Cost(Float)")
+				.Replace("</Fields>", @"<Field Name=""Cost""><DataField>Cost</DataField></Field></Fields>")
+				.Replace("</ChartSeries></ChartData>", @"</ChartSeries><ChartSeries><DataPoints><DataPoint><DataValues><DataValue><Value>=Sum(Fields!Cost.Value)</Value></DataValue></DataValues></DataPoint></DataPoints></ChartSeries></ChartData>");
+			using (var report = new PageReport(new StringReader(rdlx)))
+			{
+				report.ConfigurationProvider = new HostConfiguration();
+				report.ResourceLocator = new MemoryLocator();
+				var run = (IReport)typeof(Document.PageDocument).GetMethod("GetRenderableReport", BindingFlags.NonPublic | BindingFlags.Instance,
+					null, new[] { typeof(bool), typeof(bool) }, null).Invoke(report.Document, new object[] { false, false });
+				using (var metrics = new TextMetricsProvider())
+				using (var layout = LayoutEngineFactory.GetLayoutEngine().Layout(run, metrics, PageReportModel.TargetDeviceKind.Paper, InteractivityType.None))
+				{
+					var chart = (IChart)FindChart(layout.Pages.First().BodyArea).ContentRange.Owner;
+					// The chart engine's builder, as the graphical renderer makes it for a page chart.
+					var assembly = typeof(PageReport).Assembly;
+					var data = Activator.CreateInstance(assembly.GetType("GrapeCity.QuaveRen.Rendering.Components.Chart.CoreChartData", true),
+						BindingFlags.NonPublic | BindingFlags.Instance, null, new object[] { chart }, null);
+					var builder = Activator.CreateInstance(assembly.GetType("GrapeCity.QuaveRen.Core.Rendering.Charts.ChartProviders", true), chart, data, null);
+					var provider = builder.GetType().GetMethod("CreateSeriesPointStyleProvider", BindingFlags.NonPublic | BindingFlags.Instance)
+						.Invoke(builder, new object[] { ChartType.Column, ChartSubtype.Plain, 1 });
+					var style = provider.GetType().GetProperty("DefaultStyle").GetValue(provider);
+					var seriesStyle = style.GetType().GetProperty("SeriesStyle").GetValue(style);
+					Assert.Equal("Series 2", seriesStyle.GetType().GetProperty("LegendText").GetValue(seriesStyle));
+				}
+			}
+		}
 	}
 }

@@ -21,9 +21,9 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
         protected override string GetLegendText(int plainSeriesIndex)
         {
             // The legend text comes from the series member's label. A null or empty label falls
-            // back to "Series 1" for every series index.
+            // back to a name numbered by the series index, e.g. "Series 2" for index 1.
             var memberName = BuildCategoryLabel(Chart.PlainSeriesMembers[plainSeriesIndex]);
-            return string.IsNullOrEmpty(memberName) ? "Series 1" : memberName;
+            return string.IsNullOrEmpty(memberName) ? "Series " + (plainSeriesIndex + 1) : memberName;
         }
 
         protected override IChartDataPoint GetDataPoint(int categoryMemberIndex, int plainSeriesIndex)

@@ -25,9 +25,9 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart
             string aLabel = GetFullMemberLabel(Chart.PlainSeriesMembers[plainSeriesIndex]);
 
             // A series with no label still needs legend text, so an empty or null label falls back
-            // to a fixed name.
+            // to a name numbered by the series index.
             if (string.IsNullOrEmpty(aLabel))
-                aLabel = "Series 1";
+                aLabel = "Series " + (plainSeriesIndex + 1);
 
             return aLabel;
         }
