@@ -808,18 +808,22 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 					switch (kv.Key)
 					{
 						case "ReversalAmount":
+							CandlestickStyle2.ReversalAmountType reversalType;
+							float reversalAmount;
 							if (value.EndsWith("%"))
 							{
-								kagiStyle.ReversalType = CandlestickStyle2.ReversalAmountType.Percentage;
-								kagiStyle.ReversalAmount = Convert.ToSingle(value.TrimEnd('%'));
+								reversalType = CandlestickStyle2.ReversalAmountType.Percentage;
+								reversalAmount = Convert.ToSingle(value.TrimEnd('%'));
 							}
 							else
 							{
-								kagiStyle.ReversalType = CandlestickStyle2.ReversalAmountType.Fixed;
-								kagiStyle.ReversalAmount = Convert.ToSingle(value);
+								reversalType = CandlestickStyle2.ReversalAmountType.Fixed;
+								reversalAmount = Convert.ToSingle(value);
 							}
-							if (kagiStyle.ReversalAmount < Single.Epsilon)
+							if (reversalAmount < Single.Epsilon)
 								throw new InvalidOperationException("invalid ReversalAmount value");
+							kagiStyle.ReversalType = reversalType;
+							kagiStyle.ReversalAmount = reversalAmount;
 							break;
 						default:
 							Trace.TraceWarning("SeriesPointStyleProvider.GetKagiStyle: unexpected property name '{0}'", kv.Key);
@@ -885,9 +889,10 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 					switch (kv.Key)
 					{
 						case "BoxSize":
-							renkoStyle.BoxSize = Convert.ToSingle(value);
-							if (renkoStyle.BoxSize < Single.Epsilon)
+							float boxSize = Convert.ToSingle(value);
+							if (boxSize < Single.Epsilon)
 								throw new InvalidOperationException("invalid BoxSize value");
+							renkoStyle.BoxSize = boxSize;
 							break;
 						default:
 							Trace.TraceWarning("SeriesPointStyleProvider.GetRenkoStyle: unexpected property name '{0}'", kv.Key);
@@ -951,9 +956,10 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 					switch (kv.Key)
 					{
 						case "BoxSize":
-							pointAndFigureStyle.BoxSize = Convert.ToSingle(value);
-							if (pointAndFigureStyle.BoxSize < Single.Epsilon)
+							float boxSize = Convert.ToSingle(value);
+							if (boxSize < Single.Epsilon)
 								throw new InvalidOperationException("invalid BoxSize value");
+							pointAndFigureStyle.BoxSize = boxSize;
 							break;
 						case "ReversalAmount":
 							pointAndFigureStyle.ReversalAmount = GetNumberValue(value, 1, 100);

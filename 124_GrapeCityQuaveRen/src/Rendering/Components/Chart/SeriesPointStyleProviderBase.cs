@@ -805,21 +805,25 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart
                 {
                     if (valuePair.Key == "ReversalAmount")
                     {
+                        SeriesStyleKagi.ReversalAmountType reversalType;
+                        float reversalAmount;
                         if (valStr.EndsWith("%"))
                         {
-                            ssKagi.ReversalType = SeriesStyleKagi.ReversalAmountType.Percentage;
-                            ssKagi.ReversalAmount = Convert.ToSingle(valStr.TrimEnd(new char[] {'%'}));
+                            reversalType = SeriesStyleKagi.ReversalAmountType.Percentage;
+                            reversalAmount = Convert.ToSingle(valStr.TrimEnd(new char[] {'%'}));
                         }
                         else
                         {
-                            ssKagi.ReversalType = SeriesStyleKagi.ReversalAmountType.Fixed;
-                            ssKagi.ReversalAmount = Convert.ToSingle(valStr);
+                            reversalType = SeriesStyleKagi.ReversalAmountType.Fixed;
+                            reversalAmount = Convert.ToSingle(valStr);
                         }
 
-                        // A rejected value is not rolled back, because the field was already
-                        // assigned before this check.
-                        if (ssKagi.ReversalAmount < Single.Epsilon)
+                        // A rejected value is never assigned, so the default or an earlier valid
+                        // value stays in place.
+                        if (reversalAmount < Single.Epsilon)
                             throw new InvalidOperationException("invalid ReversalAmount value");
+                        ssKagi.ReversalType = reversalType;
+                        ssKagi.ReversalAmount = reversalAmount;
                     }
                 }
                 catch (FormatException) {
@@ -863,11 +867,12 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart
                 {
                     if (valuePair.Key == "BoxSize")
                     {
-                        ssRenko.BoxSize = Convert.ToSingle(strVal);
+                        float boxSize = Convert.ToSingle(strVal);
                         // A box size of zero or less would never fill a box. The value is flagged
-                        // here, but it is not rolled back: the field keeps what was just assigned.
-                        if (ssRenko.BoxSize < Single.Epsilon)
+                        // here and is not assigned, so the field keeps its previous value.
+                        if (boxSize < Single.Epsilon)
                             throw new InvalidOperationException("invalid BoxSize value");
+                        ssRenko.BoxSize = boxSize;
                     }
                 }
                 catch (FormatException) {
@@ -919,9 +924,10 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart
                     switch (valuePair.Key)
                     {
                         case "BoxSize":
-                            ssPointFigure.BoxSize = Convert.ToSingle(strVal);
-                            if (ssPointFigure.BoxSize < Single.Epsilon)
+                            float boxSize = Convert.ToSingle(strVal);
+                            if (boxSize < Single.Epsilon)
                                 throw new InvalidOperationException("invalid BoxSize value");
+                            ssPointFigure.BoxSize = boxSize;
                             break;
                         case "ReversalAmount":
                             // The reversal count must be a whole number of boxes between 1 and
