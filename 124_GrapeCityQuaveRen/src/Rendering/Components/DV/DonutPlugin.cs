@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Numerics;
 using System.Drawing;
+using System.Globalization;
 using GrapeCity.QuaveRen.Rendering.Tools;
 using Point = GrapeCity.DataVisualization.Chart.Point;
 using Size = GrapeCity.DataVisualization.Chart.Size;
@@ -275,15 +276,10 @@ namespace GrapeCity.QuaveRen.Rendering.Components.DV
             // Uses the same 15-times pixel-to-twips scale as toTwips.
             var pathEx = PathBuilder.FromString(((_Path)path).expression, $"scale({multiplier},{multiplier})");
             pathEx.Translate(_area.X, _area.Y);
-            var brush = GetFillBrush();
-            var pen = GetPen();
-            // Without a pen, the path is neither stroked nor filled, and the brush created above
-            // is not disposed.
-            if (pen != null)
-            {
-                using (pen)
-                    _canvas.DrawAndFillPath(pen, brush, pathEx);
-            }
+            // Without a pen, the path is filled but not stroked.
+            using (var brush = GetFillBrush())
+            using (var pen = GetPen())
+                _canvas.DrawAndFillPath(pen, brush, pathEx);
         }
 
         public void drawPolygon(List<double> xs, List<double> ys, IRegion region = null, IMatrix transform = null)
@@ -479,8 +475,8 @@ namespace GrapeCity.QuaveRen.Rendering.Components.DV
                 if (fillColor.color.ToString().IndexOf("rgba", StringComparison.OrdinalIgnoreCase) >= 0)
                 {
                     var colorstr = fillColor.color.ToString().Replace("(", "").Replace(")", "").Replace("rgba", "").Split(',');
-                    if (double.Parse(colorstr[3]) <= 1)
-                        color = System.Drawing.Color.FromArgb((int)(255 * double.Parse(colorstr[3])), int.Parse(colorstr[0]), int.Parse(colorstr[1]), int.Parse(colorstr[2]));
+                    if (double.Parse(colorstr[3], CultureInfo.InvariantCulture) <= 1)
+                        color = System.Drawing.Color.FromArgb((int)(255 * double.Parse(colorstr[3], CultureInfo.InvariantCulture)), int.Parse(colorstr[0]), int.Parse(colorstr[1]), int.Parse(colorstr[2]));
                     else
                         color = System.Drawing.Color.FromArgb((int)(int.Parse(colorstr[3]) * op), int.Parse(colorstr[0]), int.Parse(colorstr[1]), int.Parse(colorstr[2]));
                 }
