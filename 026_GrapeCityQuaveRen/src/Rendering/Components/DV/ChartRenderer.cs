@@ -979,12 +979,14 @@ namespace GrapeCity.QuaveRen.Rendering.Components.DV
             // The hit strip for a wick is 3 px wide, centred by stepping 1 px left of the candle
             // body's middle.
             float centerX = (float) (item.Left + (item.Right - item.Left) / 2) - 1F;
-            if (open < high)
+            double bodyTop = Math.Max(open, close);
+            double bodyBottom = Math.Min(open, close);
+            if (bodyTop < high && open != close)
             {
-                // The upper wick's height scales the body's pixel height by (high - open) / |open
-                // - close|. For example, a 20 px body with open 10, close 20 and high 25 gives a
-                // 30 px strip above the top. When open equals close the divisor is zero.
-                float y = (float)(item.Top - Math.Abs(item.Top - item.Bottom) * (high - open) / Math.Abs(open - close));
+                // The upper wick's height scales the body's pixel height by (high - max(open,
+                // close)) / |open - close|. For example, a 20 px body with open 10, close 20 and
+                // high 25 gives a 10 px strip above the top. When open equals close no wick is added.
+                float y = (float)(item.Top - Math.Abs(item.Top - item.Bottom) * (high - bodyTop) / Math.Abs(open - close));
                 path.AddRectangle(new RectangleF(
                     centerX * TwipsPerPx + area.Left,
                     y * TwipsPerPx + area.Top,
@@ -992,11 +994,11 @@ namespace GrapeCity.QuaveRen.Rendering.Components.DV
                     ((float)item.Top - y) * TwipsPerPx));
             }
 
-            if (close > low)
+            if (bodyBottom > low && open != close)
             {
-                // The lower wick mirrors the upper one and uses (close - low) against the same
-                // body ratio. The strip runs down from the body's bottom edge.
-                float y = (float)(item.Bottom + Math.Abs(item.Top - item.Bottom) * (close - low) / Math.Abs(open - close));
+                // The lower wick mirrors the upper one and uses (min(open, close) - low) against
+                // the same body ratio. The strip runs down from the body's bottom edge.
+                float y = (float)(item.Bottom + Math.Abs(item.Top - item.Bottom) * (bodyBottom - low) / Math.Abs(open - close));
                 path.AddRectangle(new RectangleF(
                     centerX * TwipsPerPx + area.Left,
                     (float)item.Bottom * TwipsPerPx + area.Top,

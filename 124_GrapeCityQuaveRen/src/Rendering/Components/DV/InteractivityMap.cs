@@ -431,31 +431,33 @@ namespace GrapeCity.QuaveRen.Rendering.Components.DV
 
                 var high = stockPoint.high;
                 var low = stockPoint.low;
+                var bodyTop = Math.Max(openValue, closeValue);
+                var bodyBottom = Math.Min(openValue, closeValue);
 
                 // The wick's x is the horizontal middle of the body, moved left by one pixel.
                 var x = (float)(shape.leftTop.x + ((shape.rightTop.x - shape.leftTop.x) / 2)) - 1;
 
-                if (openValue < high)
+                if (bodyTop < high && openValue != closeValue)
                 {
                     var top = shape.leftTop.y;
                     var heightValue = Math.Abs(shape.leftTop.y - shape.rightBottom.y);
                     // Wick above the body: the body's pixel height is scaled by the ratio (high -
-                    // open) / |open - close|. Example: body 20 px, open 10, close 14, high 16
-                    // gives 20 * 6 / 4 = 30 px. When open equals close the divisor is zero.
-                    var valueChangedByAxis = heightValue * (high - openValue);
+                    // max(open, close)) / |open - close|. Example: body 20 px, open 10, close 14,
+                    // high 16 gives 20 * 2 / 4 = 10 px. When open equals close no wick is added.
+                    var valueChangedByAxis = heightValue * (high - bodyTop);
                     var correspondingRegionValue = valueChangedByAxis / Math.Abs(openValue - closeValue);
                     var y = (float)(top - correspondingRegionValue);
                     // The rectangle width of 45 is already in twips, so it is not multiplied by
                     // TwipsPerPx.
                     path.AddRectangle(new RectangleF((x * TwipsPerPx) + area.Left, (y * TwipsPerPx) + area.Top, 45, ((float)shape.leftTop.y - y) * TwipsPerPx));
                 }
-                if (closeValue > low)
+                if (bodyBottom > low && openValue != closeValue)
                 {
                     var top = shape.rightBottom.y;
                     var heightValue = Math.Abs(shape.leftTop.y - shape.rightBottom.y);
-                    // Wick below the body, scaled the same way by (close - low) / |open - close|
-                    // and drawn down from the bottom edge of the body.
-                    var valueChangedByAxis = heightValue * (closeValue - low);
+                    // Wick below the body, scaled the same way by (min(open, close) - low) /
+                    // |open - close| and drawn down from the bottom edge of the body.
+                    var valueChangedByAxis = heightValue * (bodyBottom - low);
                     var correspondingRegionValue = valueChangedByAxis / Math.Abs(openValue - closeValue);
                     var y = (float)(top + correspondingRegionValue);
                     path.AddRectangle(new RectangleF((x * TwipsPerPx) + area.Left, ((float)shape.rightBottom.y * TwipsPerPx) + area.Top, 45, (y - (float)shape.rightBottom.y) * TwipsPerPx));
