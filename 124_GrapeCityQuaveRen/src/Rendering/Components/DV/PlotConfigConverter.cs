@@ -85,9 +85,9 @@ namespace GrapeCity.QuaveRen.Rendering.Components.DV
                 }
                 else
                 {
-                    // Stroke width is given in twips here, the same unit the style branch above
+                    // Stroke width is given in pixels here, the same unit the style branch above
                     // gets from StyleConverter.
-                    style.strokeWidth = new Length("1pt").ToTwips();
+                    style.strokeWidth = new Length("1pt").ToTwips() / InteractivityMap.TwipsPerPx;
                     style.stroke = new _CssColorOption { color = "Black" };
                     style.strokeDasharray = "1";
                     style.strokeOpacity = 1.0;
