@@ -51,7 +51,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.DV
             {
                 color = style.Color,
                 fontFamily = style.FontFamily,
-                fontSize = style.FontSize.ToPoints().ToString() + "pt",
+                fontSize = style.FontSize.ToPoints().ToString(System.Globalization.CultureInfo.InvariantCulture) + "pt",
                 fontStyle = fontStyle,
                 fontWeight = GetFontWeight(fontWeight),
                 textDecoration = GetTextDecorationOption(style),
