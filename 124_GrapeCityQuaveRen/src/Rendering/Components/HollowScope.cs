@@ -29,7 +29,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components
         public static IDataScopeInternal IncreaseRowNumber(IDataScopeInternal source)
         {
             var scope = source.Scope;
-            var newValues = new object[scope.Values.Length];
+            var newValues = scope.Values.ToArray();
             var rowNumbers = new Dictionary<GrapeCity.Enterprise.Data.Expressions.ExpressionInfo, int>();
             var allRowNumbers = GetAllRowNumberExpressions(source).Distinct();
             // With no RowNumber expressions the source itself is returned and no copy is made.
@@ -48,7 +48,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components
                     // 5.
                     var index = source.DataContent.IndexOfField(expression);
                     int value = System.Convert.ToInt32(scope.Values[index], CultureInfo.InvariantCulture) + 1;
-                    // Slots of fields that contain no RowNumber stay null in the new values.
+                    // Slots of fields that contain no RowNumber keep their source values.
                     newValues[index] = value;
                     rowNumbers.Add(expression, value);
                 }
