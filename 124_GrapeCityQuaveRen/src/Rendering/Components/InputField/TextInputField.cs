@@ -31,7 +31,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.InputField
         /// </summary>
         public int MaxLength => _reportItemDefinition.GetCustomPropertyAsInteger(InputFieldProperties.MaxLength, default);
 
-        public string DataElementValue => Value.ToString();
+        public string DataElementValue => Value?.ToString();
 
         /// <summary>
         /// Null and DBNull become an empty string and strings pass through unformatted; other
