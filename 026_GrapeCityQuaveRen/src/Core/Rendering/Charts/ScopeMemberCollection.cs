@@ -35,10 +35,10 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			// Materialised once so that each member evaluates the bindings in the same order,
 			// which keeps key positions aligned.
 			var template = bindings.ToArray();
-			// ToDictionary throws if two members evaluate to the same composite key.
-			_members = ExpandScopes(layerScope).ToDictionary(
-				m => GetKey(m, template),
-				m => m);
+			// When two members evaluate to the same composite key, the first one is used.
+			_members = ExpandScopes(layerScope).GroupBy(m => GetKey(m, template)).ToDictionary(
+				g => g.Key,
+				g => g.First());
 			_defaultMember = layerScope;
 		}
 

@@ -22,9 +22,8 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Map.Data
             if (bindings == null) throw new ArgumentNullException(nameof(bindings));
 
             var template = bindings.ToArray();
-            // ToDictionary throws when two rows produce equal keys, so the binding values must be
-            // unique per row.
-            _scopes = GetMembers(layerScope).ToDictionary(m => MakeKey(m, template), m => m);
+            // When two rows produce equal keys, the first row with that key is used.
+            _scopes = GetMembers(layerScope).GroupBy(m => MakeKey(m, template)).ToDictionary(g => g.Key, g => g.First());
             _commonScope = layerScope;
         }
 
