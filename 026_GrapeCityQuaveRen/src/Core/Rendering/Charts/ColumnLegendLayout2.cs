@@ -47,7 +47,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 
                 float allowedWidthConstraint = leftSpace.Width;
                 if (Legend.EquallySpacedItems)
-                    allowedWidthConstraint -= (col.Width - totalWidth) * (columns.Count - 1);
+                    allowedWidthConstraint -= (totalWidth - col.Width) * (columns.Count - 1);
 
                 if (col.Height + totalHeight <= constraints.Height && totalWidth <= allowedWidthConstraint)
                 {

@@ -42,7 +42,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Map.Legend
 				var width = subColumns.Sum();
 				var space = leftSpace.Width;
 				if (Legend.EquallySpacedItems)
-					space -= (column.Width - width) * (columns.Count - 1);
+					space -= (width - column.Width) * (columns.Count - 1);
 				if (column.Height + itemHeight <= constraints.Height && width <= space)
 				{
 					column.NumberOfRows++;
