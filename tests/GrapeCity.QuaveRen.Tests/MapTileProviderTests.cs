@@ -1,8 +1,11 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
+using GrapeCity.Enterprise.Data.Expressions;
+using GrapeCity.QuaveRen.Expressions;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Map;
 using GrapeCity.QuaveRen.Rendering.GraphicalRenderers.Map.TileProviders;
 using Xunit;
@@ -61,6 +64,30 @@ namespace GrapeCity.QuaveRen.Tests
 				Assert.Equal("image/png", tile.Image.MimeType);
 				Assert.Equal(new byte[] { 1, 2, 3 }, ((MemoryStream)tile.Image.Stream).ToArray());
 			}
+		}
+
+		/// <summary>The map's expression service as far as a rule asks: constants evaluate to their text.</summary>
+		private sealed class ConstantEvaluator : IExpressionEvaluatorService
+		{
+			public object Evaluate(ExpressionInfo expression) => expression.IsConstant ? expression.Expression : null;
+			public bool IsValid(ExpressionInfo expression) => expression.Validate().IsValid;
+		}
+
+		// A colour range rule of equal intervals over data whose values are all equal: the grouping gives a single bound,
+		// one range in a colour.
+		[Fact]
+		public void ColorRangeRuleOverEqualValuesGivesOneColoredRange()
+		{
+			var model = new PageReportModel.MapColorRangeRule
+			{
+				DataValue = ExpressionInfo.FromString("=Fields!Sales.Value"),
+				DistributionType = ExpressionInfo.FromString("EqualInterval")
+			};
+			var type = typeof(PageReportModel.MapColorRangeRule).Assembly.GetType("GrapeCity.QuaveRen.Core.Rendering.Charts.RangeColorRule", true);
+			var rule = Activator.CreateInstance(type, model, new object[] { 7.0, 7.0, 7.0 }, new ConstantEvaluator());
+
+			var range = Assert.Single(((System.Collections.IEnumerable)type.GetProperty("Ranges").GetValue(rule)).Cast<object>());
+			Assert.NotNull(range.GetType().GetProperty("Value").GetValue(range));
 		}
 	}
 }

@@ -164,9 +164,8 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 					IItemCollection<double> bounds = MapRuleClassifier.Group(data.Cast<IConvertible>().Select(x => x.ToDouble(CultureInfo.InvariantCulture)), rule.BucketCount, rule.StartValue, rule.EndValue, rule.DistributionType).ToItemCollection();
 					if (bounds.Count <= 0)
 						return Enumerable.Empty<ValueRange<T>>();
-					// A single bound yields one degenerate range but CreateValues(0) may return
-					// nothing, so values[0] can fail.
-					return GetRanges(bounds, rule.CreateValues(bounds.Count - 1).ToItemCollection());
+					// A single bound yields one degenerate range, which still takes one value.
+					return GetRanges(bounds, rule.CreateValues(Math.Max(bounds.Count - 1, 1)).ToItemCollection());
 				}
 
 				private static IEnumerable<ValueRange<T>> GetRanges(IItemCollection<double> bounds, IItemCollection<T> values)
@@ -176,7 +175,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 					{
 						// A single bound means all data share one value; the range is closed at
 						// both ends so that value still matches.
-						yield return ValueRange<T>.Create(bounds[0], bounds[0], true, true, values[0]);
+						yield return ValueRange<T>.Create(bounds[0], bounds[0], true, true, values.Count > 0 ? values[0] : default);
 						yield break;
 					}
 					for (var i = 0; i < count - 1; i++)

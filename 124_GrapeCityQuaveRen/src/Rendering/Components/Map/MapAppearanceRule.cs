@@ -179,7 +179,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Map
                             return Enumerable.Empty<MapValueRange<T>>();
                         // N bounds define N-1 intervals, so one value is needed per interval; for
                         // example bounds 0,10,20,30 need 3 colours.
-                        var values = rule.ResolveValues(bounds.Count - 1).ToItemCollection();
+                        var values = rule.ResolveValues(Math.Max(bounds.Count - 1, 1)).ToItemCollection();
                         return CreateRanges(bounds, values);
                     }
 
@@ -194,10 +194,10 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Map
                 {
                     int count = bounds.Count;
                     // A single bound becomes one closed range that matches only that exact value,
-                    // and it needs values[0] to exist.
+                    // and it takes values[0] when one exists.
                     if (count == 1)
                     {
-                        yield return MapValueRange<T>.Create(bounds[0], bounds[0], true, true, values[0]);
+                        yield return MapValueRange<T>.Create(bounds[0], bounds[0], true, true, values.Count > 0 ? values[0] : default(T));
                         yield break;
                     }
 
