@@ -347,7 +347,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 				// apart.
 				var step = mapColorScale.LabelInterval > 1 ? rangeWidth * mapColorScale.LabelInterval : rangeWidth;
 				if (mapColorScale.HideEndLabels)
-					ticksStartX += step;
+					ticksStartX += rangeWidth;
 				var labels = GetFormattedLabels();
 				RenderTicksAndLabels(canvas, mapColorScale, ticksStartX, ticksY1, ticksY2, tickMarkLength, step, step, labels, borderPen);
 			}

@@ -315,7 +315,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Map
         // Hidden end labels skip the first position, so the first label shown lines up with the
         // second boundary.
         if (mapColorScale.HideEndLabels)
-          startX += labelsStep;
+          startX += rangeWidth;
         var tickMarkLengths = tickMarkLength;
         var formattedRangeLabels = GetFormattedRangeLabels();
         // Draw and position ticks.
