@@ -483,11 +483,11 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			{
 				var rect = FixCoordinates(GetLayoutContext(mapSubItem, viewBounds, availableRect));
 				if (IsTopPosition(mapSubItem.Position))
-					topMargin = Math.Max(topMargin, rect.Top + rect.Height);
+					topMargin = Math.Max(topMargin, rect.Top + rect.Height - availableRect.Top);
 				if (IsBottomPosition(mapSubItem.Position))
 					bottomMargin = Math.Max(bottomMargin, availableRect.Top + availableRect.Height - rect.Top);
 				if (IsLeftPosition(mapSubItem.Position))
-					leftMargin = Math.Max(leftMargin, rect.Left + rect.Width);
+					leftMargin = Math.Max(leftMargin, rect.Left + rect.Width - availableRect.Left);
 				if (IsRightPosition(mapSubItem.Position))
 					rightMargin = Math.Max(rightMargin,
 						availableRect.Left + availableRect.Width - rect.Left);

@@ -399,10 +399,9 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Map
                 var rect = LayoutItem(CreateLayoutContext(mapSubItem, viewBounds, availableRect));
                 if (IsTopSide(mapSubItem.Position))
                 {
-                    // Top and left record the far edge as an absolute coordinate, while bottom and
-                    // right record their distance from the far edge. All four start at 0, so this
-                    // subtraction assumes availableRect starts at the origin.
-                    topMostSideCoord = Math.Max(topMostSideCoord, rect.Top + rect.Height);
+                    // All four sides record the thickness taken up from their own edge of
+                    // availableRect, measured relative to that edge.
+                    topMostSideCoord = Math.Max(topMostSideCoord, rect.Top + rect.Height - availableRect.Top);
                 }
                 else if (IsBottomSide(mapSubItem.Position))
                 {
@@ -412,7 +411,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Map
                 }
                 else if (IsLeftSide(mapSubItem.Position))
                 {
-                    leftMostSideCoord = Math.Max(leftMostSideCoord, rect.Left + rect.Width);
+                    leftMostSideCoord = Math.Max(leftMostSideCoord, rect.Left + rect.Width - availableRect.Left);
                 }
                 else if (IsRightSide(mapSubItem.Position))
                 {
