@@ -227,7 +227,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			points[9] = new Vector2(point.X + width / 4, point.Y - height / 2);
 			points[10] = new Vector2(point.X + width / stemDivisor, point.Y - height / 2);
 
-			var rotation = MatrixEx.RotateAt(Matrix3x2.Identity, rotationAngle, points[0], MatrixOrderEx.Prepend);
+			var rotation = MatrixEx.RotateAt(Matrix3x2.Identity, rotationAngle * (float)Math.PI / 180, points[0], MatrixOrderEx.Prepend);
 
 			MatrixEx.TransformPoints(rotation, points);
 			// Winding fill keeps the overlapping stem and head sub-figures filled solid instead of

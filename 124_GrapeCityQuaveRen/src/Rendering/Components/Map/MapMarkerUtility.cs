@@ -216,7 +216,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Map
 
 			// Rotating about the tip by -30 degrees tilts the pin while keeping the tip on the
 			// mapped location; the rotation must happen before the points are used below.
-			MatrixEx.TransformPoints(MatrixEx.RotateAt(Matrix3x2.Identity, -30, points[0], MatrixOrderEx.Prepend), points);
+			MatrixEx.TransformPoints(MatrixEx.RotateAt(Matrix3x2.Identity, -30 * (float)Math.PI / 180, points[0], MatrixOrderEx.Prepend), points);
 
 			// Winding fill keeps the overlapping needle and head bands filled solid where they
 			// share edges.
