@@ -848,6 +848,9 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Map
             private static IEnumerable<double> GetGridLinesPositions(double interval, double fromPosition, double toPosition)
             {
                 var lines = new List<double>();
+                // A zero interval marks hidden grid lines, so no positions are produced.
+                if (Math.Abs(interval) < float.Epsilon)
+                    return lines;
                 // When the range straddles zero, lines are anchored at 0 and stepped outward both
                 // ways, so 0 is always a grid line. For -25 to 25 with interval 10, this gives 0,
                 // 10, 20, -10, -20.
