@@ -190,7 +190,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Map.Rendering
                 {
                     // dist is zero right after a break, and the builder is empty at the start.
                     // Whitespace in those places is skipped, so no line begins with blank space.
-                    if (char.IsWhiteSpace(ch) && (dist != 0 || wrapped.Length <= 0))
+                    if (char.IsWhiteSpace(ch) && (dist == 0 || char.IsWhiteSpace(wrapped[wrapped.Length - 1])))
                     {
                         continue;
                     }
