@@ -53,8 +53,8 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Matrix
 				// toggle or a MatrixMember grandparent add nothing.
 				for (var ancestor = Parent; ancestor is MatrixMember parentMatrixMember; ancestor = ancestor.Parent)
 				{
-					var parentToggleItem = parentMatrixMember.ReportItem.ToggleItem;
-					if (string.IsNullOrEmpty(parentToggleItem) || !(ancestor.Parent is MatrixMember grandParentMatrixMember))
+					var parentToggleItem = parentMatrixMember.ReportItem?.ToggleItem;
+					if (string.IsNullOrEmpty(parentToggleItem) || !(ancestor.Parent is MatrixMember grandParentMatrixMember) || grandParentMatrixMember.ReportItem == null)
 						continue;
 
 					var scopeId = ((IDataScopeInternal)grandParentMatrixMember.ReportItem).Scope.Id;
@@ -233,7 +233,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Matrix
 		public string ToggleItem
 		{
 			// Static members never report a toggle item.
-			get { return IsStatic ? null : Definition.Visibility.ToggleItem; }
+			get { return IsStatic ? null : Definition.Visibility?.ToggleItem; }
 		}
 
 		public override PageBreakLocation PageBreak
