@@ -155,7 +155,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 					case PageReportModel.DataElementStyle.AttributeNormal:
 						return DataElementStyle.AttributeNormal;
 					case PageReportModel.DataElementStyle.ElementNormal:
-						return DataElementStyle.AttributeNormal;
+						return DataElementStyle.ElementNormal;
 					case PageReportModel.DataElementStyle.ElementCentric:
 						return DataElementStyle.ElementNormal;
 					default:
