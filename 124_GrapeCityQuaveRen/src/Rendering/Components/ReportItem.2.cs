@@ -108,12 +108,11 @@ namespace GrapeCity.QuaveRen.Rendering.Components
                 }
             }
             // With no parent hiding the item, its own toggle decides: a changed toggle inverts
-            // Program.Hidden, otherwise Program.Hidden is returned as is.
+            // the initial hidden state, otherwise the initial hidden state is returned as is.
             var isToggleStateChanged =
                 DataScope.IsToggleStateChanged(RenderingContext, ReportItemDefinition, this.ReportItemDefinition.Visibility.ToggleItem);
-            // Program.Hidden is called again here rather than reusing initialHiddenState, so the
-            // result follows the program's evaluation.
-            return isToggleStateChanged ? !Program.Hidden(DataScope) : Program.Hidden(DataScope);
+            // initialHiddenState is reused here, so visibility is evaluated only once.
+            return isToggleStateChanged ? !initialHiddenState : initialHiddenState;
         }
 
         public virtual Extensibility.Rendering.Components.IAction Action

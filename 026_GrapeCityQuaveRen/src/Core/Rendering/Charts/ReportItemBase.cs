@@ -137,12 +137,13 @@ internal abstract class ReportItemBase<T0, T1> : RenderComponentBase, Expression
 			}
 		}
 		// Only reached when no parent hides the item. A changed state for the item's own toggle
-		// inverts the program's hidden result; otherwise that result stands as is.
+		// inverts the initial hidden state; otherwise that state stands as is, so the Hidden
+		// expression is evaluated only once.
 		if (DataScope.IsToggleStateChanged(RenderingContext, ReportItemDefinition, ReportItemDefinition.Visibility.ToggleItem))
 		{
-			return !Program.Hidden.Invoke(DataScope);
+			return !initialHiddenState;
 		}
-		return Program.Hidden.Invoke(DataScope);
+		return initialHiddenState;
 	}
 
 	public virtual IAction Action
