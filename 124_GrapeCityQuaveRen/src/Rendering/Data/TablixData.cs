@@ -53,7 +53,7 @@ namespace GrapeCity.QuaveRen.Rendering.Data
 			var rowMember = tablixDataMembers.First();
 			if (!rowMember.Members.Any() || !IsMemberValuesExist(rowMember.Members))
 			{
-				if (!rowMember.Header.Scope.Values.Any())
+				if (!rowMember.Header.Scope.Values.Any(val => val != null))
 				{
 					if (!rowMember.Data.Header.Regions.OfType<DataTree.Tablix>().Any(r =>
 						r.Body.Any(row => row.Cells.Any(cell => cell.Values.Any(value => value != null)))))
