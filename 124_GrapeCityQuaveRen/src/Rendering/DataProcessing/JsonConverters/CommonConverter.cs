@@ -66,17 +66,21 @@ namespace GrapeCity.QuaveRen.Rendering.DataProcessing.JsonConverters
                     continue;
                 }
 
-                // Properties that match no member are skipped without being read, so their value
-                // token is then passed over by the loop's Read/continue.
+                // Properties that match no member have their whole value skipped, including any
+                // nested objects or arrays.
                 var members = GetMembers(type);
+                var matched = false;
                 foreach (var memberData in members)
                 {
                     if (memberData.Name != propertyName)
                         continue;
                     memberData.Value = JsonSerializer.Deserialize(ref reader, memberData.Type, options);
                     values.Add(memberData);
+                    matched = true;
                     break;
                 }
+                if (!matched)
+                    reader.Skip();
             }
 
             return CreateInstance(type, values);
