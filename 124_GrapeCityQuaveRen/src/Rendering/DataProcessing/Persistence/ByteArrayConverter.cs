@@ -12,7 +12,10 @@ namespace GrapeCity.QuaveRen.Rendering.DataProcessing.Persistence
     {
         public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
         {
-            return serializer.Deserialize(reader, objectType);
+            if (reader.TokenType == JsonToken.Null)
+                return null;
+            var jo = JObject.Load(reader);
+            return Convert.FromBase64String((string)jo["$value"]);
         }
 
         public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
