@@ -219,8 +219,10 @@ namespace GrapeCity.QuaveRen.Rendering.DataProcessing.Persistence
                     // read and the result construction below still have an array to walk.
                     if (columnMembers == null)
                         columnMembers = new Member[0];
-                    // The deferred body is read only here, once both member arrays are known;
-                    // rowMembers is still null at this point if "RowMembers" never appeared.
+                    // The same applies to a tablix with no "RowMembers" property.
+                    if (rowMembers == null)
+                        rowMembers = new Member[0];
+                    // The deferred body is read only here, once both member arrays are known.
                     if (jsonBody != null)
                         rows = ReadBody(jsonBody.CreateReader(), serializer, cellFns, columnMembers, rowMembers);
                     return new DataTree<T>.Tablix(scope, columnMembers.Select(m => m.MakeMember()).ToArray(), rowMembers.Select(m => m.MakeMember()).ToArray(), rows, def.Name);
