@@ -12,7 +12,14 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
     {
         public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
         {
-            return serializer.Deserialize(reader, objectType);
+            // Deserializing through the same serializer would pick this converter again; the
+            // "$type" name written below picks the type, as JObject.FromObject wrote the rest.
+            if (reader.TokenType == JsonToken.Null)
+                return null;
+            var jObj = JObject.Load(reader);
+            var typeToken = jObj["$type"];
+            jObj.Remove("$type");
+            return jObj.ToObject(typeToken != null ? Type.GetType((string)typeToken, true) : objectType);
         }
 
         public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)

@@ -16,7 +16,15 @@ namespace GrapeCity.QuaveRen.Rendering.DataProcessing.Persistence
 
 		public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
 		{
-			return serializer.Deserialize(reader, objectType);
+			if (reader.TokenType == JsonToken.Null)
+				return null;
+			// Read back as written: the "$type" name picks the type, and the rest goes through a
+			// default serializer, as JObject.FromObject in WriteJson, so this converter is not hit again.
+			JObject obj = JObject.Load(reader);
+			JToken typeToken = obj["$type"];
+			Type type = typeToken != null ? Type.GetType((string)typeToken, true) : objectType;
+			obj.Remove("$type");
+			return obj.ToObject(type);
 		}
 
 		public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
