@@ -29,7 +29,6 @@ namespace GrapeCity.QuaveRen.Rendering.DataProcessing.Persistence
 
 		public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
 		{
-			reader.MustRead();
 			return Variant.FromObject(reader.Value);
 		}
 
