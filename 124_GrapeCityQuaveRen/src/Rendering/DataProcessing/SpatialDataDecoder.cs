@@ -95,8 +95,11 @@ namespace GrapeCity.QuaveRen.Rendering.DataProcessing
                     else
                         return pointShape.Points.First();
                 case OpenGisType.LineString:
-                    return new GeoLineString(shape.Figures.First().Points);
+                    var lineFigure = shape.Figures?.FirstOrDefault();
+                    return new GeoLineString(lineFigure is null ? Enumerable.Empty<GeoPoint>() : lineFigure.Points);
                 case OpenGisType.Polygon:
+                    if (shape.Figures is null)
+                        return new GeoPolygon(Enumerable.Empty<GeoLinearRing>());
                     // The exterior ring may sit anywhere in the figure list. It is moved to the
                     // front because the first ring of a GeoPolygon is the outer one.
                     var externalHint = shape.Figures.FirstOrDefault(x => x.Figure.Attributes.IsPolygonExteriorRing);
