@@ -121,7 +121,7 @@ namespace GrapeCity.QuaveRen.Rendering.Export
                 if (reportCanvas != null)
                     reportCanvas.DrawDelayedString(str, e.Font, e.Brush, layoutRectangle, e.Format, e.TextBox);
                 else
-                    canvas.DrawString(str, e.Font, e.Brush, e.LayoutRectangle, e.Format);
+                    canvas.DrawString(str, e.Font, e.Brush, layoutRectangle, e.Format);
                 canvas.PopState();
                 // Each entry's cloned brush is released right after that entry is drawn.
                 e.Dispose();
