@@ -142,7 +142,7 @@ namespace GrapeCity.QuaveRen.Rendering.Export
 			{
 				areaRenderer.RenderInteractiveArea(area);
 			}
-			else if (_graphics is GraphicsCanvas)
+			else if (_graphics is GraphicsCanvas || !(_graphics is IInteractiveAreaRenderer))
 			{
 				RenderAction(area.Action, area.Region.GetBounds(), area.PageNumber);
 			}
