@@ -360,9 +360,8 @@ namespace GrapeCity.QuaveRen.Rendering.Export
                     var newPageItem = new PageItem<TPage>(pageContent, MakeMatrixFn(pageSize, stepCounter - 1));
                     items.Add(newPageItem);
 
-                    // Sheet breaks are keyed on pageIndex, not stepCounter, so when StartPage is
-                    // not aligned to the sheet size the first sheet ends early.
-                    if ((pageIndex % numPagesOnSheet) == 0)
+                    // Sheet breaks are keyed on stepCounter, so sheets fill from StartPage onwards.
+                    if (stepCounter == numPagesOnSheet)
                     {
                         yield return new Page<TPage>(items.ToArray(), Settings.PageWidth, Settings.PageHeight);
                         stepCounter = 0;
