@@ -129,7 +129,7 @@ namespace GrapeCity.QuaveRen.Rendering.RenderingTree.Components.FormattedText.Sh
             // These properties never take the attribute fallbacks below and always resolve through
             // the base rules.
             if (propertyName == "font-family" || propertyName == "font-weight" || propertyName == "font-style"
-                || propertyName == "text-decoration" || propertyName == "white-space"
+                || propertyName == "text-decoration"
                 || propertyName == "background-image")
             {
                 return base.GetPropertyCssValue(propertyName);
