@@ -113,10 +113,10 @@ namespace GrapeCity.QuaveRen.Rendering.RenderingTree
 			// A missing external style maps to an empty name, so every key has a non-null name
 			// that Equals and GetHashCode can call without a null check.
 			var styleProgramKey = new StyleProgramKey(style, (object)externalStyle != null ? externalStyle.Name : string.Empty);
-			if (!_stylePrograms.TryGetValue(styleProgramKey, out var styleProgram))
+			StyleProgram styleProgram;
 			{
-				// Double-checked lookup: the first TryGetValue runs without the lock, so the check
-				// is repeated under the lock to avoid adding the same key twice.
+				// The lookup and the insert both run under the lock, so a reader never sees the
+				// dictionary while another thread adds to it.
 				lock (_syncRoot)
 					if (!_stylePrograms.TryGetValue(styleProgramKey, out styleProgram))
 					{
