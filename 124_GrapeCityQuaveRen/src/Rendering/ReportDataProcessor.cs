@@ -248,7 +248,7 @@ namespace GrapeCity.QuaveRen.Rendering
         {
             if (!CanCacheDbCommand(command, dataSet.Fields))
             {
-                return RecordsAdapter.GetRecords(command, dataSet, expressionContext, token, null);
+                return RecordsAdapter.GetRecords(command, dataSet, expressionContext, token, getNestedDataSets);
             }
 
             var key = BuildDbCommandCacheKey(command, dataSet.Fields);
