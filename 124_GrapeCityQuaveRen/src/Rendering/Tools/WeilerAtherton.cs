@@ -346,16 +346,17 @@ namespace GrapeCity.QuaveRen.Rendering.Tools
 				if (!intersections.Any())
 				{
 					// With no crossings, either one outline holds the other or they are disjoint;
-					// only the first clip point is tested for containment.
+					// only the first point of each outline is tested for containment in the other.
 					var inner = IsInnerPoint(subject, clip.First());
+					var subjectInner = !inner && IsInnerPoint(clip, subject.First());
 					switch (operation)
 					{
 						case Operation.Union:
-							return inner ? new List<PointF[]> { subject } : new List<PointF[]> { subject, clip };
+							return inner ? new List<PointF[]> { subject } : subjectInner ? new List<PointF[]> { clip } : new List<PointF[]> { subject, clip };
 						case Operation.Intersect:
-							return inner ? new List<PointF[]> { clip } : new List<PointF[]>();
+							return inner ? new List<PointF[]> { clip } : subjectInner ? new List<PointF[]> { subject } : new List<PointF[]>();
 						case Operation.Exclude:
-							return new List<PointF[]> { subject };
+							return subjectInner ? new List<PointF[]>() : new List<PointF[]> { subject };
 					}
 				}
 				// Snaps near-equal nodes to the exact intersection value, because later lookups
