@@ -54,10 +54,10 @@ namespace GrapeCity.QuaveRen.ReportsCore.CustomFunctions
 					{
 						//Load image
 						iconStripImage = canvas.CreateImage( new ImageInfo( stream, "image/png" ) );
-						// For an external strip the tile size becomes the whole strip size; the
-						// height is also the scale basis in GetAreaTransform, because each icon is
-						// assumed square (width == height).
-						singleIconSize = iconStripImage.Size;
+						// For an external strip the tile size becomes one square icon of the strip
+						// height; the height is also the scale basis in GetAreaTransform, because
+						// each icon is assumed square (width == height).
+						singleIconSize = new SizeF( iconStripImage.Size.Height, iconStripImage.Size.Height );
 					}
 				}
 

@@ -84,14 +84,14 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                                 var resource = resourceLocator.GetResource(new ResourceInfo(name, ResourceType.Other));
                                 // The built-in shapes are laid out for a 360-unit square, which is
                                 // why iconSize defaults to 360. A strip that loads replaces it
-                                // with the strip image's own size.
+                                // with one square icon of the strip image's height.
                                 var stripStream = resource.Value;
                                 if (stripStream != null)
                                 {
                                     // The strip is decoded as PNG. It is disposed in the finally
                                     // block only after the canvas state has been popped.
                                     containingImage = canvas.CreateImage(new ImageInfo(stripStream, "image/png"));
-                                    iconSize = containingImage.Size;
+                                    iconSize = new SizeF(containingImage.Size.Height, containingImage.Size.Height);
                                 }
                             }
 
