@@ -61,8 +61,9 @@ namespace GrapeCity.QuaveRen.ReportsCore.DataBuilder
 			// One serialization provider is shared by every cell copy built below.
 			var copyFn = MakeCopyFn(report);
 
-			return new MatrixBody(columns, rowMembers.Flatten(t => t.Children).Where(t => t.IsLeaf)
-				.Select(member => new { member, subtotal = member.Subtotal })
+			var rma = rowMembers.ToArray();
+			return new MatrixBody(columns, rma.Flatten(t => t.Children).Where(t => t.IsLeaf)
+				.Select(member => new { member, subtotal = GetSubtotal(rma, member) })
 				.Select(row => new { row, proto = matrix.MatrixRows[row.member.BodyIndex] })
 				.Select(t =>
 				{

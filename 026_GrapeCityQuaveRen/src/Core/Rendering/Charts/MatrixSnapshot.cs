@@ -46,12 +46,13 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			// One serializer provider is created here and shared by every cell copy.
 			var copyFn = CopyFn(report);
 
-			// Rows only use the leaf member's own subtotal, with no walk up to parents as columns
-			// get. Each row takes its cells in the order of the leaf columns above, so cell order
-			// follows column order rather than body order.
-			return new MatrixLayout2(columns, rowMembers
+			// Rows take the nearest subtotal of the leaf or its parents, as columns do. Each row
+			// takes its cells in the order of the leaf columns above, so cell order follows column
+			// order rather than body order.
+			var rows = rowMembers.ToArray();
+			return new MatrixLayout2(columns, rows
 				.Flatten(t => t.Children)
-				.Where(t => t.IsLeaf).Select(member => new { member, subtotal = member.Subtotal })
+				.Where(t => t.IsLeaf).Select(member => new { member, subtotal = FindSubtotal(rows, member) })
 				.Select(b => new { b.member, subtotal = b.subtotal, row = matrix.MatrixRows[b.member.BodyIndex] })
 				.Select(b => new MatrixRow(
 					b.row.Height,
