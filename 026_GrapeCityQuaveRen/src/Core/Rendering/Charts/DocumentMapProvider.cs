@@ -40,8 +40,9 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
         public void Reset()
         {
             // A fresh Lazy makes the next DocumentMap access rebuild the outline. Dropping the
-            // enumerator keeps searches from walking the discarded outline.
+            // enumerator and the registered entries keeps searches off the discarded outline.
             documentMap = new Lazy<DocumentMapNode>(buildDocumentMap);
+            nodesByItem.Clear();
             nodeEnumerator = null;
             DocumentMapChanged?.Invoke(this, EventArgs.Empty);
         }

@@ -50,8 +50,9 @@ namespace GrapeCity.QuaveRen.ReportsCore.Rendering.Components.ToC
         public void Reset()
         {
             // A new Lazy defers rebuilding until DocumentMap is next read; the iterator is dropped
-            // so later walks cover the new contents. Recorded entries are not cleared here.
+            // so later walks cover the new contents. Recorded entries are cleared here.
             _documentMap = new Lazy<DocumentMapNode>(_buildDocumentMap);
+            _itemMap.Clear();
             _documentMapIterator = null;
             DocumentMapChanged?.Invoke(this, EventArgs.Empty);
         }
