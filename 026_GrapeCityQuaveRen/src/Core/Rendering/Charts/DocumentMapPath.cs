@@ -166,9 +166,9 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
         public string LeadingChar => this.data.LeadingChar;
 
         /// <summary>
-        /// An empty level array gives level 0; otherwise the first number in the array is returned.
+        /// An empty level array gives level 0; otherwise the depth, the sum of the level steps.
         /// </summary>
-        public int Level => this.data.Levels.Length == 0 ? this.data.Levels.Length : this.data.Levels[0];
+        public int Level => this.data.Levels.Sum();
 
         public ITocLevel TocLevel => this.data.LevelDef;
 

@@ -386,9 +386,9 @@ namespace GrapeCity.QuaveRen.ReportsCore.Rendering.Components.ToC
         public string Text => _data.Label;
         public string LeadingChar => _data.LeadingChar;
         /// <summary>
-        /// Empty Levels gives 0. Otherwise the result is the first number, not the depth.
+        /// Empty Levels gives 0. Otherwise the result is the depth, the sum of the level steps.
         /// </summary>
-        public int Level => _data.Levels.Length == 0 ? _data.Levels.Length : _data.Levels[0];
+        public int Level => _data.Levels.Sum();
         public ITocLevel TocLevel => _data.LevelDef;
         public bool IsLicenceBanner => _data.IsLicenseBanner;
 
