@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -88,6 +89,17 @@ namespace GrapeCity.QuaveRen.Tests
 
 			var range = Assert.Single(((System.Collections.IEnumerable)type.GetProperty("Ranges").GetValue(rule)).Cast<object>());
 			Assert.NotNull(range.GetType().GetProperty("Value").GetValue(range));
+		}
+
+		// A map grid line's length over a straight stretch, sampled at nine inner points: the samples reach the stretch's end.
+		[Fact]
+		public void GridLineLengthOfAStraightStretchReachesItsEnd()
+		{
+			var sampler = typeof(PageReportModel.MapColorRangeRule).Assembly.GetType("GrapeCity.QuaveRen.Core.Rendering.Charts.FunctionSampler", true);
+			var length = sampler.GetMethod("Length", new[] { typeof(Func<float, PointF>), typeof(float), typeof(float), typeof(int) })
+				.Invoke(null, new object[] { (Func<float, PointF>)(x => new PointF(x, 0)), 0f, 1f, 9 });
+
+			Assert.Equal(1f, (float)length, 4);
 		}
 	}
 }

@@ -117,8 +117,8 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 				yield break;
 
 			var step = (rangeEnd - rangeStart) / (pointsCount + 1);
-			for (float x = rangeStart; x <= rangeEnd; x += step)
-				yield return x;
+			for (int i = 0; i <= pointsCount + 1; i++)
+				yield return i == pointsCount + 1 ? rangeEnd : rangeStart + i * step;
 		}
 
 		static float LengthPointsList(IEnumerable<PointF> points)

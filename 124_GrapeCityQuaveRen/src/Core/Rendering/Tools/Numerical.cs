@@ -171,11 +171,10 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Tools
 				yield break;
 
 			// pointsCount + 1 intervals. For example 0..10 with 4 points gives step 2 and yields
-			// 0, 2, 4, 6, 8, 10, which is the end points plus pointsCount inner points, as far as
-			// float rounding allows.
+			// 0, 2, 4, 6, 8, 10, which is the end points plus pointsCount inner points.
 			float step = (rangeEnd - rangeStart) / (pointsCount + 1);
-			for (float x = rangeStart; x <= rangeEnd; x += step)
-				yield return x;
+			for (int i = 0; i <= pointsCount + 1; i++)
+				yield return i == pointsCount + 1 ? rangeEnd : rangeStart + i * step;
 		}
 
 

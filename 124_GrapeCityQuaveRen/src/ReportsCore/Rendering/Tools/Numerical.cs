@@ -140,8 +140,8 @@ namespace GrapeCity.QuaveRen.ReportsCore.Rendering.Tools
                 yield break;
 
             float deltaX = (rangeEnd - rangeStart) / (pointsCount + 1);
-            for (float x = rangeStart; x <= rangeEnd; x += deltaX)
-                yield return x;
+            for (int i = 0; i <= pointsCount + 1; i++)
+                yield return i == pointsCount + 1 ? rangeEnd : rangeStart + i * deltaX;
         }
 
         /// <summary>
