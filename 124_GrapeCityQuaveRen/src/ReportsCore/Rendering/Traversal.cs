@@ -199,7 +199,7 @@ namespace GrapeCity.QuaveRen.ReportsCore.Rendering
 
 			private static IEnumerable<IRenderTreeItem> Details(IEnumerable<ITableDetail> details)
 			{
-				return details
+				return (details ?? Enumerable.Empty<ITableDetail>())
 					.SelectMany(d => d.Rows, (d, row) => new RowImpl(row))
 					.Select(r => (IRenderTreeItem)r);
 			}

@@ -124,8 +124,8 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 
 			private static IEnumerable<IRenderTreeItem> GatherChildren(IEnumerable<ITableDetail> details)
 			{
-				// Unlike the row overload, a null details collection is not checked here.
-				return details.SelectMany(d => d.Rows, (d, row) => new RowImpl(row));
+				// As with the row overload, a null details collection yields no rows.
+				return (details ?? Enumerable.Empty<ITableDetail>()).SelectMany(d => d.Rows, (d, row) => new RowImpl(row));
 			}
 		}
 
