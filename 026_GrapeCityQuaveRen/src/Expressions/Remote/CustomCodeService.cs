@@ -165,6 +165,9 @@ namespace GrapeCity.QuaveRen.Expressions.Remote
             var vars = GetVars(customCode);
 
             var code = GetCodeInstance(customCode, modules);
+            // The cached object is shared by every report with this code, so each report fills its own.
+            if (code != null)
+                code = CreateInstance(code.GetType(), false);
             if (code != null && vars.Count > 0)
             {
                 foreach (var prop in code.GetType().GetProperties().Where(p => p.CanWrite && vars.ContainsKey(p.Name)))

@@ -189,7 +189,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Remote
 
         private object GetCodeInstance(CustomCode customCode, List<Assembly> modules)
         {
-            var hash = ComputeHash(customCode.Code);
+            var hash = ComputeHash(customCode.Code ?? string.Empty);
             Func<object> codeFunc = () =>
             {
                 var asmDictionary = new HashSet<string>(StringComparer.InvariantCultureIgnoreCase)
@@ -205,7 +205,8 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Remote
 
                 return CompileInternal(customCode.Code, asmDictionary.ToArray());
             };
-            return customCodeDictionary.GetOrAdd(hash, _ => codeFunc());
+            var cached = customCodeDictionary.GetOrAdd(hash, _ => codeFunc());
+            return cached == null ? null : CreateInstance(cached.GetType(), false);
         }
 
         private object CompileInternal(string code, string[] refAssemblies)
