@@ -14,7 +14,7 @@ namespace GrapeCity.QuaveRen.Core.Scripting.I
     {
         /// <summary>
         /// Shared across all hosts and keyed by the hash of the code text, so identical report code
-        /// compiles once per process and every report reuses the same Code instance.
+        /// compiles once per process and every report gets its own instance of the same compiled Code type.
         /// </summary>
         private static readonly ConcurrentDictionary<string, object> customCodeDictionary = new ConcurrentDictionary<string, object>();
 
@@ -104,8 +104,9 @@ namespace GrapeCity.QuaveRen.Core.Scripting.I
             // Empty code is cached as null under the hash of the empty string. The key holds only
             // the code, so code first compiled with one set of modules is reused even if later
             // modules differ.
-            return customCodeDictionary.GetOrAdd(codeHashKey, key => string.IsNullOrEmpty(customCode.Code) ? null :
+            var cachedCode = customCodeDictionary.GetOrAdd(codeHashKey, key => string.IsNullOrEmpty(customCode.Code) ? null :
                 CreateInstanceFromCode(referencedAssemblies.ToArray(), customCode.Code));
+            return cachedCode == null ? null : CreateInstance(cachedCode.GetType(), false);
         }
 
         private object GetTypeAndCreateInstance(string className)
