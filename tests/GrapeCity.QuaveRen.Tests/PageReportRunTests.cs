@@ -210,5 +210,26 @@ namespace GrapeCity.QuaveRen.Tests
 				Assert.Equal(new[] { "Alice", "Bob", "Bob" }, Assert.Single(pages.Pages));
 			}
 		}
+
+		// A class instance declared as "Notes" is reached in another case, as report expressions ignore case.
+		[Fact]
+		public void CodeClassInstanceIsFoundWhateverItsCase()
+		{
+			const string rdlx = @"<?xml version=""1.0"" encoding=""utf-8""?>
+<Report xmlns=""http://schemas.microsoft.com/sqlserver/reporting/2005/01/reportdefinition"">
+  <Classes><Class><ClassName>System.Text.StringBuilder</ClassName><InstanceName>Notes</InstanceName></Class></Classes>
+  <Body><ReportItems><Textbox Name=""Capacity""><Value>=Code.notes.Capacity</Value><Height>0.25in</Height><Width>2in</Width></Textbox></ReportItems><Height>1in</Height></Body>
+  <Width>4in</Width>
+</Report>";
+			using (var report = new PageReport(new StringReader(rdlx)))
+			{
+				report.ConfigurationProvider = new HostConfiguration();
+				var run = (IReport)typeof(Document.PageDocument).GetMethod("GetRenderableReport", BindingFlags.NonPublic | BindingFlags.Instance,
+					null, new[] { typeof(bool), typeof(bool) }, null).Invoke(report.Document, new object[] { false, false });
+				var pages = new PageTextExtension();
+				pages.Render(run, new MemoryStreamProvider());
+				Assert.Equal(new[] { "16" }, Assert.Single(pages.Pages));
+			}
+		}
 	}
 }

@@ -30,7 +30,7 @@ namespace GrapeCity.QuaveRen.Core.Scripting.Remote
           IDynamicObject module)
         {
             _instance = instance;
-            _instances = instances.ToDictionary(t => t.Key, t => ProxyObject.Wrap(t.Value));
+            _instances = instances.ToDictionary(t => t.Key, t => ProxyObject.Wrap(t.Value), StringComparer.OrdinalIgnoreCase);
             _module = module;
         }
 

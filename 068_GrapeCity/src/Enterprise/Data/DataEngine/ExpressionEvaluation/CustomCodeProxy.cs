@@ -20,7 +20,7 @@ namespace GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation
             _instance = instance;
             // Each value is wrapped so it can cross the application domain boundary. Duplicate
             // keys make ToDictionary throw.
-            _instances = instances.ToDictionary(t => t.Key, t => ProxyObject.Wrap(t.Value));
+            _instances = instances.ToDictionary(t => t.Key, t => ProxyObject.Wrap(t.Value), StringComparer.OrdinalIgnoreCase);
             _module = module;
         }
 
