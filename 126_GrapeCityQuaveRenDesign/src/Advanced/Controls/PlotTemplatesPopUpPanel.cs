@@ -74,7 +74,7 @@ namespace GrapeCity.QuaveRen.Design.Advanced.Controls
 			rangeGroup.AddButton(CommonResources.DvChartBar, DvChartTemplateType.RangeBar, CommonResources.RangeBar, action);
 			rangeGroup.AddButton(CommonResources.DvChartColumn, DvChartTemplateType.RangeColumn, CommonResources.RangeColumn, action);
 			// The interval is the hover pause in milliseconds. The timer stays off until an arrow
-			// key moves the selection between groups.
+			// key moves the selection.
 			_timer = new Timer
 			{
 				Interval = 500
@@ -102,7 +102,11 @@ namespace GrapeCity.QuaveRen.Design.Advanced.Controls
 				// Hover is blocked before the key is handled so the mouse cannot pull the
 				// selection back. BlockTimerEventHandler lifts the block.
 				innerPanel.Controls.OfType<PlotTemplatesGroup>().ForEach(g => { g.BlockMouseMove = true; });
-				if (currentGroup.ProcessedInsideGroup(keyData)) return true;
+				if (currentGroup.ProcessedInsideGroup(keyData))
+				{
+					_timer.Enabled = true;
+					return true;
+				}
 				// Every child of innerPanel must be a PlotTemplatesGroup, because the neighbour
 				// lookups below cast by index with as.
 				int num = innerPanel.Controls.IndexOf(currentGroup);
