@@ -318,7 +318,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.DesignerSurface
             if (result.Top < BoundsTopConstraint)
             {
                 // For example, a top of -900 is 100 above -800, so delta.Height rises by 100.
-                delta.Height -= BoundsTopConstraint - result.Top;
+                delta.Height += BoundsTopConstraint - result.Top;
             }
             if (result.Bottom > BoundsBottomConstraint)
             {

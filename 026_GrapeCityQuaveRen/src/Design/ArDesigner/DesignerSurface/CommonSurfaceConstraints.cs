@@ -361,7 +361,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.DesignerSurface
 
             if (controlBounds.Top < VisibleRectangle.Top)
             {
-                delta.Height -= VisibleRectangle.Top - controlBounds.Top;
+                delta.Height += VisibleRectangle.Top - controlBounds.Top;
             }
 
             if (controlBounds.Bottom > VisibleRectangle.Bottom)
