@@ -440,5 +440,17 @@ namespace GrapeCity.QuaveRen.Tests
 				Assert.Contains("19185", error.Message);
 			}
 		}
+
+		/// <summary>A section report chart's areas as the designer's area collection editor lists them (copied into a plain list): the list holds the chart's area.</summary>
+		[Fact]
+		public void DesignersAreaListHoldsTheChartsArea()
+		{
+			var chart = new GrapeCity.QuaveRen.SectionReportModel.ChartControl();
+			var area = new ChartArea(true);
+			chart.ChartAreas.Add(area);
+			var areas = (System.Collections.ICollection)Activator.CreateInstance(typeof(ChartArea).Assembly.GetType("GrapeCity.QuaveRen.Design.ArDesigner.Designers.ChartAreasCollection", true),
+				System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic, null, new object[] { chart }, null);
+			Assert.Contains(area, new System.Collections.ArrayList(areas).ToArray());
+		}
 	}
 }

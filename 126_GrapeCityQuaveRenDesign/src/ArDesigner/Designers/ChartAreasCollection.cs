@@ -89,6 +89,9 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Designers
 		{
 			if(array is ChartArea[])
 				_chart.ChartAreas.CopyTo( array as ChartArea[] , index );
+			else
+				for(int i = 0; i < _chart.ChartAreas.Count; i++)
+					array.SetValue(_chart.ChartAreas[i], index + i);
 		}
 
 		[Browsable(false)]

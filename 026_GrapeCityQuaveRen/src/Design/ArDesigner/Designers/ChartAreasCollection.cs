@@ -143,10 +143,11 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Designers
 		/// <param name="index">The zero-based index in array at which copying begins. </param>
 		public void CopyTo(Array array, int index)
 		{								
-			// Arrays of any other element type are skipped silently, and nothing is copied into
-			// them.
 			if(array is ChartArea[])
 				_chart.ChartAreas.CopyTo(array as ChartArea[], index);
+			else
+				for(int i = 0; i < _chart.ChartAreas.Count; i++)
+					array.SetValue(_chart.ChartAreas[i], index + i);
 		}
 		/// <summary>
 		/// Always returns null.
