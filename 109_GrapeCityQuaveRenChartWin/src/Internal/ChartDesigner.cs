@@ -137,7 +137,7 @@ namespace GrapeCity.QuaveRen.Chart.Win.Internal
           this.sg.DataSourceDirect = null;
           this.ClearInvalidBindings();
           this.sg.DataSourceDirect = ds;
-          this.sg.DataSourceDirect = null;
+          this.sg.DataSource = null;
         }
       }
     }

@@ -190,7 +190,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Designers
 				s.DataSourceDirect = null; // to prevent recursion
 				ClearInvalidBindings();
 				s.DataSourceDirect = dataSource;
-				s.DataSourceDirect = null;
+				s.DataSource = null;
 			}
 		}
 
