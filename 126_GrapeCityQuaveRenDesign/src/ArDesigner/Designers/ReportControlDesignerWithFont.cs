@@ -233,9 +233,8 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Designers
 					}
 				}
 			}
-			// In CodeDOM mode, and for subclasses that opt out, the CSS style rule is not kept in
-			// step.
-			if (!this.IsCodeDOM && this.RequiredFontInternalStyle)
+			// For subclasses that opt out, the CSS style rule is not kept in step.
+			if (this.RequiredFontInternalStyle)
 			{
 				this.EnsureStyle();
 				this._style.Font = font;
