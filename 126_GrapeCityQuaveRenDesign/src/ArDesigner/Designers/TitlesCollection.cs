@@ -99,10 +99,15 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Designers
 
         public void CopyTo(Array array, int index)
         {
-            // Only a Title[] destination is copied into; any other array type is left untouched
-            // without error.
+            // A Title[] destination is copied into directly; any other array type is filled
+            // element by element.
             if (array is Title[])
                 this.chart.Titles.CopyTo(array as Title[], index);
+            else
+            {
+                for (int i = 0; i < this.chart.Titles.Count; i++)
+                    array.SetValue(this.chart.Titles[i], index + i);
+            }
         }
 
         [Browsable(false)]

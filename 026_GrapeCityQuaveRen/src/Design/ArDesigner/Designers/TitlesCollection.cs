@@ -132,9 +132,11 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Designers
 		/// <param name="index">The zero-based index in array at which copying begins. </param>
 		public void CopyTo(Array array, int index)
 		{								
-			// Arrays of other element types are ignored.
 			if(array is GrapeCity.QuaveRen.Chart.Title[])
                 chart.Titles.CopyTo(array as GrapeCity.QuaveRen.Chart.Title[], index);
+			else
+				for(int i = 0; i < chart.Titles.Count; i++)
+					array.SetValue(chart.Titles[i], index + i);
 		}
 		/// <summary>
 		/// Always returns null.
