@@ -84,5 +84,22 @@ namespace GrapeCity.QuaveRen.Tests
 			adapter.GetType().GetProperty("FontSize").SetValue(adapter, "0");
 			Assert.Equal(size, label.Font.Size);
 		}
+
+		/// <summary>The report's parameter list as the collection editor reads it: finding a parameter is no change of the report (no dirty mark, no undo step).</summary>
+		[Fact]
+		public void FindingAParameterIsNoChangeOfTheReport()
+		{
+			var asm = typeof(Designer).Assembly;
+			var host = DesignerJobTests.NewHost();
+			DesignerJobTests.Load(host, Activator.CreateInstance(asm.GetType("GrapeCity.QuaveRen.Design.ArDesigner.EndUserDesignerLoader", true)));
+			var report = (SectionReport)host.RootComponent;
+			var parameter = new Parameter { Key = "Region" };
+			report.Parameters.Add(parameter);
+			var parameters = (System.Collections.IList)Activator.CreateInstance(asm.GetType("GrapeCity.QuaveRen.Design.ArDesigner.ReportDesigner.ParameterCollection", true), report);
+			var changes = 0;
+			((IComponentChangeService)host).ComponentChanged += (sender, e) => changes++;
+			Assert.Equal(0, parameters.IndexOf(parameter));
+			Assert.Equal(0, changes);
+		}
 	}
 }

@@ -195,16 +195,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.ReportDesigner
 
         public int IndexOf(object value)
         {
-            IComponentChangeService componentChangeService = ComponentChangeService;
-            if (componentChangeService != null)
-            {
-                componentChangeService.OnComponentChanging(_rpt, _pdParameters);
-            }
             var result = _rpt.Parameters.IndexOf(value as Parameter);
-            if (componentChangeService != null)
-            {
-                componentChangeService.OnComponentChanged(_rpt, _pdParameters, null, null);
-            }
             return result;
         }
 

@@ -128,18 +128,9 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.ReportDesigner
                 changeService.OnComponentChanged(_rpt, _pdParameters, null, null);
         }
 
-        /// <summary>
-        /// The lookup raises change notifications even though it does not modify the list.
-        /// </summary>
         public int IndexOf(object value)
         {
-            var changeService = ComponentChangeService;
-            if (changeService != null)
-                changeService.OnComponentChanging(_rpt, _pdParameters);
-            int index = _rpt.Parameters.IndexOf(value as Parameter);
-            if (changeService != null)
-                changeService.OnComponentChanged(_rpt, _pdParameters, null, null);
-            return index;
+            return _rpt.Parameters.IndexOf(value as Parameter);
         }
 
         public int Add(object value)
