@@ -38,13 +38,14 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.TypeEditors
 		/// <summary>
 		/// Marshalled in declaration order, so the fields must not be reordered.
 		/// </summary>
-		[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Pack=1, CharSet=System.Runtime.InteropServices.CharSet.Auto)]
+		[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, CharSet=System.Runtime.InteropServices.CharSet.Auto)]
 		[System.Runtime.InteropServices.ComVisible(false)]
 		public class TV_HITTESTINFO 
 		{
 			public int pt_x;
 			public int pt_y;
 			public int flags;
+			public IntPtr hItem;
 			public TV_HITTESTINFO() 
 			{
 				flags = 0;

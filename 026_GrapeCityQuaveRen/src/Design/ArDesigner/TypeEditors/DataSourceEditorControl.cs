@@ -347,13 +347,14 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.TypeEditors
 		[DllImport("user32.dll", CharSet = CharSet.Auto)]
 		public static extern IntPtr SendMessage(IntPtr hwnd, int msg, int wparam, TV_HITTESTINFO lparam);
 
-		[StructLayout(LayoutKind.Sequential, Pack = 1, CharSet = CharSet.Auto)]
+		[StructLayout(LayoutKind.Sequential, CharSet = CharSet.Auto)]
 		[System.Runtime.InteropServices.ComVisible(false)]
 		public class TV_HITTESTINFO
 		{
 			public int pt_x;
 			public int pt_y;
 			public int flags;
+			public IntPtr hItem;
 
 			public TV_HITTESTINFO()
 			{
