@@ -205,5 +205,14 @@ namespace GrapeCity.QuaveRen.Tests
 				Assert.Equal(0, bitmap.GetPixel(12, 60).A);
 			}
 		}
+
+		/// <summary>A section report's data source written as code: the designer's converter gives the construction of the source's own type.</summary>
+		[Fact]
+		public void ReportDataSourceConvertsToTheConstructionOfItsType()
+		{
+			var descriptor = (System.ComponentModel.Design.Serialization.InstanceDescriptor)new GrapeCity.QuaveRen.Design.ArDesigner.TypeEditors.DataSourceTypeConverter().ConvertTo(
+				null, CultureInfo.InvariantCulture, new GrapeCity.QuaveRen.Data.OleDBDataSource(), typeof(System.ComponentModel.Design.Serialization.InstanceDescriptor));
+			Assert.IsType<GrapeCity.QuaveRen.Data.OleDBDataSource>(descriptor.Invoke());
+		}
 	}
 }

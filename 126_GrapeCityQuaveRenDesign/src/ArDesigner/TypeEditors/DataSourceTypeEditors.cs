@@ -225,6 +225,19 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.TypeEditors
             return base.CanConvertTo(context, destinationType);
         }
 
+        public override object ConvertTo(ITypeDescriptorContext context, System.Globalization.CultureInfo culture, object value, Type destinationType)
+        {
+            if (destinationType == typeof(InstanceDescriptor) && value != null)
+            {
+                // A bare parameterless construction of the data source's own type is written, and
+                // the properties are serialized separately because isComplete is false.
+                ConstructorInfo info = value.GetType().GetConstructor(Type.EmptyTypes);
+                if (info != null)
+                    return new InstanceDescriptor(info, null, false);
+            }
+            return base.ConvertTo(context, culture, value, destinationType);
+        }
+
     	/// <summary>
     	/// Returning true makes the property grid rebuild the whole data source through
     	/// CreateInstance whenever one of its expanded properties is edited, rather than setting
