@@ -223,7 +223,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.TypeEditors
 			}
 			if (fromBarcodeOptionsControl != null)
 			{
-				noneEcl = Enum.Parse(typeof(GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Barcode.MicroQRErrorLevel), "None");
+				noneEcl = Enum.Parse(typeof(GrapeCity.QuaveRen.BarCodes.MicroQRCodeErrorLevel), "None");
 				lEcl = Enum.Parse(typeof(GrapeCity.QuaveRen.BarCodes.MicroQRCodeErrorLevel), "L");
 				mEcl = Enum.Parse(typeof(GrapeCity.QuaveRen.BarCodes.MicroQRCodeErrorLevel), "M");
 				qEcl = Enum.Parse(typeof(GrapeCity.QuaveRen.BarCodes.MicroQRCodeErrorLevel), "Q");
