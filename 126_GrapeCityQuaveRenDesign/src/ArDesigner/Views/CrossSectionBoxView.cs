@@ -81,7 +81,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Views
 		/// Converts the value to whole pixels.
 		/// </summary>
 		protected static int ToPixels(float? points, float dpi) {
-			return (int)(points ?? 0 * dpi);
+			return (int)((points ?? 0) * dpi / 72);
 		}
 
 		protected virtual void Draw(IRenderContext context, Rectangle rect, CornersRadius r) {

@@ -99,7 +99,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Views
 
 		protected static int ToPixels(float? points, float dpi)
 		{
-			return (int)(points ?? 0f * dpi);
+			return (int)((points ?? 0f) * dpi / 72f);
 		}
 
 		protected override IEnumerable<Adornment> GetAdornments()
