@@ -161,7 +161,8 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Views
 		{
 			switch (hitTestPoints)
 			{
-				// Dragging by a HitMove handle yields no moving points.
+				// Dragging by a HitMove handle or the border yields the fixed points.
+				case HitTestPoints.HitMove:
 				case HitTestPoints.HitBorder:
 					return GetFixedPoints();
 
