@@ -54,7 +54,7 @@ namespace GrapeCity.QuaveRen.Design.Controls.JsonDataSourceEditor
 				// Captured here, on the calling thread, so that deferred callbacks can be
 				// marshalled back to it.
 				Dispatcher dispatcher = Dispatcher.CurrentDispatcher;
-				// When not deferred, the dispatcher is null, callbacks run on the caller's thread,
+				// When not deferred, the dispatcher is null, callbacks are not marshalled,
 				// and Wait blocks until the request ends.
 				if (deferred)
 					_uriValidator.Execute(() => ValidateWebQueryAsync(url, parameters, dispatcher, onError, onSuccess));
@@ -122,7 +122,7 @@ namespace GrapeCity.QuaveRen.Design.Controls.JsonDataSourceEditor
 				{
 					var data = Encoding.UTF8.GetBytes(parameters.Body);
 					using (var stream = request.GetRequestStream())
-						await stream.WriteAsync(data, 0, data.Length);
+						await stream.WriteAsync(data, 0, data.Length).ConfigureAwait(false);
 				}
 				var result = GetResponseAsync(request);
 				// request.Timeout does not cover GetResponseAsync, so racing a delay enforces the
@@ -175,7 +175,7 @@ namespace GrapeCity.QuaveRen.Design.Controls.JsonDataSourceEditor
 		private static async Task GetResponseAsync(HttpWebRequest request)
 		{
 			// Only reachability is checked. The response body is never parsed as JSON.
-			using (var response = await request.GetResponseAsync()) ;
+			using (var response = await request.GetResponseAsync().ConfigureAwait(false)) ;
 		}
 
 		private static bool ValidateResource(ResourceLocator resourceLocator, string resourceName, out string errorMessage)
