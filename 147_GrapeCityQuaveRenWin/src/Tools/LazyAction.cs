@@ -42,14 +42,20 @@ namespace GrapeCity.QuaveRen.Win.Tools
             Task.Run(() => DoActionAsync(token));
         }
 
-        /// <summary>
-        /// async void: an exception thrown by the action is not observed by the caller of Execute.
-        /// </summary>
         private async void DoActionAsync(CancellationToken token)
         {
             await Task.Delay(_delay).ConfigureAwait(false);
             if(!token.IsCancellationRequested && _action != null)
-                await _action().ConfigureAwait(false);
+            {
+                try
+                {
+                    await _action().ConfigureAwait(false);
+                }
+                catch (Exception ex)
+                {
+                    System.Diagnostics.Debug.WriteLine(ex);
+                }
+            }
         }
     }
 }

@@ -37,7 +37,16 @@ namespace GrapeCity.QuaveRen.Design.Controls.JsonDataSourceEditor
             // The action is read from the field after the delay, so the most recently passed
             // action is the one that runs.
             if (_action != null)
-                await _action().ConfigureAwait(false);
+            {
+                try
+                {
+                    await _action().ConfigureAwait(false);
+                }
+                catch (Exception ex)
+                {
+                    System.Diagnostics.Debug.WriteLine(ex);
+                }
+            }
         }
     }
 }
