@@ -214,5 +214,23 @@ namespace GrapeCity.QuaveRen.Tests
 				null, CultureInfo.InvariantCulture, new GrapeCity.QuaveRen.Data.OleDBDataSource(), typeof(System.ComponentModel.Design.Serialization.InstanceDescriptor));
 			Assert.IsType<GrapeCity.QuaveRen.Data.OleDBDataSource>(descriptor.Invoke());
 		}
+
+		/// <summary>The section designer's style name box: closing its list without a pick keeps the style name it held.</summary>
+		[Fact]
+		public void StyleNameListClosedWithoutAPickKeepsTheStyleName()
+		{
+			var editor = (System.Drawing.Design.UITypeEditor)Activator.CreateInstance(
+				typeof(EnumExpressionInfoConverter).Assembly.GetType("GrapeCity.QuaveRen.Design.Controls.StyleNameEditor", true));
+			Assert.Equal("Heading1", editor.EditValue(null, new DropDownHost(), "Heading1"));
+		}
+
+		/// <summary>The drop-down host of the style name box, closed by the user without a pick.</summary>
+		private sealed class DropDownHost : IServiceProvider, System.Windows.Forms.Design.IWindowsFormsEditorService
+		{
+			public object GetService(Type serviceType) => serviceType == typeof(System.Windows.Forms.Design.IWindowsFormsEditorService) ? this : null;
+			public void CloseDropDown() { }
+			public void DropDownControl(System.Windows.Forms.Control control) { }
+			public System.Windows.Forms.DialogResult ShowDialog(System.Windows.Forms.Form dialog) => System.Windows.Forms.DialogResult.Cancel;
+		}
 	}
 }

@@ -47,7 +47,7 @@ namespace GrapeCity.QuaveRen.Design.Controls
                     }
 
                     // If the value is not among the listed names, assigning it leaves no
-                    // selection, so closing without a pick returns null rather than the old value.
+                    // selection, so closing without a pick returns the old value.
                     listBox.SelectedItem = value == null ? string.Empty : value.ToString();
 
                     listBox.Click += (a, b) => editorService.CloseDropDown();
@@ -61,7 +61,7 @@ namespace GrapeCity.QuaveRen.Design.Controls
 
                     // Whatever is selected when the drop-down closes is returned, including the
                     // starting selection if the user just dismisses it.
-                    return listBox.SelectedItem;
+                    return listBox.SelectedItem ?? value;
                 }
             }
             else
