@@ -21,6 +21,7 @@ namespace GrapeCity.QuaveRen.Design.Controls
 				return;
 			Bounds = new Rectangle(0, 0, _waitImage.Width, _waitImage.Height);
 			ImageAnimator.Animate(_waitImage, FrameChangedHandler);
+			_currentlyAnimating = true;
 		}
 
 		private void FrameChangedHandler(object sender, EventArgs e)
