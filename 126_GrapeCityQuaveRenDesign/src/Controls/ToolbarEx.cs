@@ -245,10 +245,7 @@ namespace GrapeCity.QuaveRen.Design.Controls
 					// which keeps the sort stable.
 					for (targetIndex = index; (targetIndex > 0) && ((int)item.Alignment < (int)items[targetIndex - 1].Alignment); targetIndex--)
 					{
-						if (items[targetIndex - 1].Visible)
-						{
-							items[targetIndex] = items[targetIndex - 1];
-						}
+						items[targetIndex] = items[targetIndex - 1];
 					}
 					items[targetIndex] = item;
 				}
@@ -309,6 +306,15 @@ namespace GrapeCity.QuaveRen.Design.Controls
 						isRightShifted = true;
 					}
 					left += item.Bounds.Width + this.Renderer.ItemSpacing;
+				}
+			}
+
+			if (!isRightShifted && (items[itemIndex].Alignment == LeftRightAlignment.Right))
+			{
+				int availableWidth = this.ClientSize.Width - this.GetTotalItemWidth();
+				if (availableWidth > 0)
+				{
+					left += availableWidth;
 				}
 			}
 
