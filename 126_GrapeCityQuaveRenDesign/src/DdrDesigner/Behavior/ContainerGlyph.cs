@@ -86,9 +86,9 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Behavior
                 try
                 {
                     // Moves the origin to the item's corner so the grid is drawn relative to the
-                    // item. The grid's size comes from the clip rectangle.
+                    // item. The grid's size comes from the item's bounds.
                     pe.Graphics.TranslateTransform(Bounds.Left, Bounds.Top);
-                    DesignerHelpers.DrawGrid(pe.Graphics, new Rectangle(0, 0, pe.ClipRectangle.Width, pe.ClipRectangle.Height), _designer.ReportDesigner, DesignerHelpers.GetBackgroundColor(_designer), _designer.ConversionService, DesignerHelpers.NeedsMajorLines(_designer.Component));
+                    DesignerHelpers.DrawGrid(pe.Graphics, new Rectangle(0, 0, Bounds.Width, Bounds.Height), _designer.ReportDesigner, DesignerHelpers.GetBackgroundColor(_designer), _designer.ConversionService, DesignerHelpers.NeedsMajorLines(_designer.Component));
                 }
                 finally
                 {
