@@ -659,6 +659,8 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.BandedList
 		{
 			var param = new ApplyParameter();
 			param.Name = reader.GetAttribute("Name");
+			if (reader.IsEmptyElement)
+				return param;
 			var elementName = reader.LocalName;
 			while (reader.Read())
 			{
@@ -800,6 +802,8 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.BandedList
 		{
 			var param = new Slicer();
 			param.Name = reader.GetAttribute("Name");
+			if (reader.IsEmptyElement)
+				return param;
 			var elementName = reader.LocalName;
 			while (reader.Read())
 			{
