@@ -360,5 +360,16 @@ namespace GrapeCity.QuaveRen.Tests
 			SetProperty(map, "ShadowIntensity", "40");
 			Assert.Contains("<ShadowIntensity>40</ShadowIntensity>", Save(loader));
 		}
+
+		/// <summary>A table of contents made on the design surface (so with its designer) is refused by a banded list.</summary>
+		[Fact]
+		public void BandedListRefusesATableOfContents()
+		{
+			var host = NewReport(out _);
+			var listTool = Asm.GetType("GrapeCity.QuaveRen.Design.DdrDesigner.Designers.BandedList.BandedListDesigner", true);
+			var designer = Designer(host, Call(Get(Designer(host, ((PageReport)host.RootComponent).Report.Body), "Designers"), "Add", listTool));
+			var toc = (TableOfContents)host.CreateComponent(typeof(TableOfContents));
+			Assert.False((bool)designer.GetType().GetMethod("CanAccept", new[] { typeof(ReportItem) }).Invoke(designer, new object[] { toc }));
+		}
 	}
 }

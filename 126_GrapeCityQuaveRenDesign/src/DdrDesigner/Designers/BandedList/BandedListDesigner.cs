@@ -312,7 +312,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.BandedList
             if (reportItem == null)
                 return false;
 
-            if (!CanAccept(reportItem.GetType()) && (reportItemDesigner == null || !CanAccept(reportItemDesigner.GetType())))
+            if (!CanAccept(reportItem.GetType()) || reportItemDesigner == null || !CanAccept(reportItemDesigner.GetType()))
                 return false;
 
             if (reportItem is IRdlContainer container)

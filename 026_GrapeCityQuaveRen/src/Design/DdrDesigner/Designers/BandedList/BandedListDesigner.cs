@@ -321,10 +321,10 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.BandedList
 		public bool CanAccept(ReportItem reportItem)
 		{
 			// reportItem is used below to look up its designer, so a null value is not reached
-			// here. itemDesigner is also used without a null check when the size is compared.
+			// here. An item without a designer is refused, as its size cannot be compared.
 			var hosts = _bandedListComponent.Site.GetService(typeof(IDesignerHost)) as IDesignerHost;
 			var itemDesigner = hosts.GetDesigner(reportItem) as ReportItemDesigner;
-			if (reportItem == null || (!CanAccept(reportItem.GetType()) && (itemDesigner == null || !CanAccept(itemDesigner.GetType()))))
+			if (reportItem == null || !CanAccept(reportItem.GetType()) || itemDesigner == null || !CanAccept(itemDesigner.GetType()))
 				return false;
 
 			var rdlContainer = reportItem as IRdlContainer;
