@@ -394,10 +394,9 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.BandedList
 		}
 
 		/// <summary>
-		/// Valid index is 1 to Count-1. RemoveAt runs OnRemove, which also removes the group from
-		/// the model and raises ItemDeleted. InnerList.Insert skips those hooks, so the model is
-		/// rebuilt afterwards. Example: with Count 3, MoveUp(2) raises ItemMoved with new index 1
-		/// and old index 2.
+		/// Valid index is 1 to Count-1. InnerList.RemoveAt and InnerList.Insert skip the hooks and
+		/// raise no event, so the model is rebuilt afterwards. Example: with Count 3, MoveUp(2)
+		/// raises ItemMoved with new index 1 and old index 2.
 		/// </summary>
 		public void MoveUp(int index)
 		{
@@ -411,7 +410,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.BandedList
 			{
 				return;
 			}
-			RemoveAt(index);
+			InnerList.RemoveAt(index);
 			InnerList.Insert(index - 1, item);
 			
 			UpdateRealCollection();
@@ -431,7 +430,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.BandedList
 			object item = InnerList[index];
 			if (item == null)
 				return;
-			RemoveAt(index);
+			InnerList.RemoveAt(index);
 			InnerList.Insert(index + 1, item);
 			
 			UpdateRealCollection();

@@ -63,10 +63,9 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.BandedList.SmartPanel
             var temp = InnerList[index];
             if (temp == null)
                 return;
-            // RemoveAt also removes the group from the real collection and raises ItemDeleted. The
-            // reinsert goes through InnerList, which raises no event, so listeners see a delete
-            // followed by a move.
-            RemoveAt(index);
+            // The removal and reinsert go through InnerList, which raises no event, and the real
+            // collection is then rebuilt, so listeners see only a move.
+            InnerList.RemoveAt(index);
             InnerList.Insert(index - 1, temp);
             UpdateRealCollection();
             if (ListChanged == null)
@@ -83,7 +82,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.BandedList.SmartPanel
             var temp = InnerList[index];
             if (temp == null)
                 return;
-            RemoveAt(index);
+            InnerList.RemoveAt(index);
             InnerList.Insert(index + 1, temp);
             UpdateRealCollection();
 
