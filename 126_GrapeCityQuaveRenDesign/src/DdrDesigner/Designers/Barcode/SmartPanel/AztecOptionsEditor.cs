@@ -25,9 +25,9 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Barcode.SmartPanel
 		{
 			LabelText = BarcodeSmartPanel.AztecOptions;
 			// The prefix is placed directly before the option name with no separator, so a report
-			// barcode edits "Aztec" plus the option name and a page barcode edits the bare option
-			// name.
-			var prefix = _isPageBarcode ? string.Empty : nameof(GrapeCity.QuaveRen.Extensibility.Rendering.Components.Barcode.BarCode.Aztec);
+			// barcode edits the bare option name through its parent property and a page barcode
+			// edits "Aztec" plus the option name.
+			var prefix = _isPageBarcode ? nameof(GrapeCity.QuaveRen.Extensibility.Rendering.Components.Barcode.BarCode.Aztec) : string.Empty;
 			// The grid is 2 by 4 but only three cells are filled; error correction and layers
 			// share the first index-1 slot, encoding sits in the next.
 			Editors[0, 0] = new TypedValueEditor(ServiceProvider, LayoutStyle.LabelAbove, BarcodeSmartPanel.AztecOptionsErrorCorrection, owner, prefix + nameof(GrapeCity.QuaveRen.Extensibility.Rendering.Components.Barcode.AztecOptions.ErrorCorrection), _parentPropertyName) { Indentions = 1, Dock = DockStyle.Top };

@@ -21,7 +21,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Barcode.SmartPanel {
         protected override void CreateControls(object owner) {
             this.LabelText = BarcodeSmartPanel.GS1QRCodeOptions;
 
-            var propertyNamePrefix = _isPageBarcode ? string.Empty : "QRCode";
+            var propertyNamePrefix = _isPageBarcode ? "QRCode" : string.Empty;
             this.Editors[0, 0] = new TypedValueEditor(ServiceProvider, LayoutStyle.LabelAbove, BarcodeSmartPanel.QRCodeOptionsErrorLevel, owner, $"{propertyNamePrefix}ErrorLevel", _parentPropertyName){Indentions = 1, Dock = System.Windows.Forms.DockStyle.Fill};
             this.Editors[1, 0] = new TypedValueEditor(ServiceProvider, LayoutStyle.LabelAbove, BarcodeSmartPanel.QRCodeOptionsMask, owner, $"{propertyNamePrefix}Mask", _parentPropertyName){Indentions = 1, Dock = System.Windows.Forms.DockStyle.Fill};
             this.Editors[0, 1] = new TypedValueEditor(ServiceProvider, LayoutStyle.LabelAbove, BarcodeSmartPanel.QRCodeOptionsEncoding, owner, $"{propertyNamePrefix}EncodingCodePage", _parentPropertyName){Indentions = 1, Dock = System.Windows.Forms.DockStyle.Fill};

@@ -15,7 +15,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Barcode.SmartPanel {
         }
         protected override void CreateControls(object owner) {
             this.LabelText = BarcodeSmartPanel.MicroQRCodeOptions;
-            var propertyNamePrefix = _isPageBarcode ? string.Empty : "MicroQRCode";
+            var propertyNamePrefix = _isPageBarcode ? "MicroQRCode" : string.Empty;
             // Both editors are kept in locals because the version handler below reads the version
             // text and resets or disables the error level.
             var errorLevelEditor = new TypedValueEditor(ServiceProvider, LayoutStyle.LabelAbove, BarcodeSmartPanel.QRCodeOptionsErrorLevel, owner, $"{propertyNamePrefix}ErrorLevel", _parentPropertyName){Indentions = 1, Dock = DockStyle.Fill};

@@ -20,8 +20,8 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Barcode.SmartPanel {
         /// </summary>
         public QRCodeOptionsEditor(IServiceProvider serviceProvider, object owner, bool isPageBarcode) : base(serviceProvider, owner, isPageBarcode: false, 2, 4){
             _isPageBarcode = isPageBarcode;
-            // Page barcodes bind to flat, unprefixed properties with no parent; other barcodes
-            // bind to QRCode-prefixed properties nested under the QRCode parent.
+            // Page barcodes bind to QRCode-prefixed properties with no parent; other barcodes
+            // bind to unprefixed properties nested under the QRCode parent.
             _parentPropertyName = isPageBarcode ? string.Empty : "QRCode";
             InitializeComponent();
             // Runs once after the editors exist so the connection-number editor starts enabled or
@@ -32,7 +32,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Barcode.SmartPanel {
         }
         protected override void CreateControls(object owner) {
             this.LabelText = BarcodeSmartPanel.QRCodeOptions;
-            var propertyNamePrefix = _isPageBarcode ? string.Empty : "QRCode";
+            var propertyNamePrefix = _isPageBarcode ? "QRCode" : string.Empty;
             this.Editors[0, 0] = _connectionCheckbox = new TypedValueEditor(ServiceProvider, LayoutStyle.LabelAbove, BarcodeSmartPanel.QRCodeOptionsConnection, owner, $"{propertyNamePrefix}Connection", _parentPropertyName){
                 Indentions = 1,
                 Dock = DockStyle.Fill
