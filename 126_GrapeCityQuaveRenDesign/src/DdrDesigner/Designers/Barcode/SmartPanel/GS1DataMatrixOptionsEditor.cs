@@ -12,8 +12,8 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Barcode.SmartPanel {
         /// </summary>
         public GS1DataMatrixOptionsEditor(IServiceProvider serviceProvider, object owner, bool isPageBarcode) : base(serviceProvider, owner, isPageBarcode: false, 2, 4) {
             _isPageBarcode = isPageBarcode;
-            // Page barcodes use unprefixed property names with no parent; others use
-            // DataMatrix-prefixed names under the DataMatrix parent, the same parent the plain
+            // Page barcodes use DataMatrix-prefixed property names with no parent; others use
+            // unprefixed names under the DataMatrix parent, the same parent the plain
             // Data Matrix settings use.
             _parentPropertyName = isPageBarcode ? string.Empty : "DataMatrix";
             InitializeComponent();
@@ -22,7 +22,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Barcode.SmartPanel {
         protected override void CreateControls(object owner) {
             this.LabelText = BarcodeSmartPanel.GS1DataMatrixOptions;
 
-            var propertyNamePrefix = _isPageBarcode ? string.Empty : "DataMatrix";
+            var propertyNamePrefix = _isPageBarcode ? "DataMatrix" : string.Empty;
             this.Editors[0, 0] = new TypedValueEditor(ServiceProvider, LayoutStyle.LabelAbove, BarcodeSmartPanel.DataMatrixOptionsEccMode, owner, $"{propertyNamePrefix}EccMode", _parentPropertyName){Indentions = 1, Dock = System.Windows.Forms.DockStyle.Fill};
             this.Editors[1, 0] = new TypedValueEditor(ServiceProvider, LayoutStyle.LabelAbove, BarcodeSmartPanel.DataMatrixOptionsEcc200SymbolSize, owner, $"{propertyNamePrefix}Ecc200SymbolSize", _parentPropertyName){Indentions = 1, Dock = System.Windows.Forms.DockStyle.Fill};
             this.Editors[0, 1] = new TypedValueEditor(ServiceProvider, LayoutStyle.LabelAbove, BarcodeSmartPanel.DataMatrixOptionsEcc200EncodingMode, owner, $"{propertyNamePrefix}Ecc200EncodingMode", _parentPropertyName){Indentions = 1, Dock = System.Windows.Forms.DockStyle.Fill};
