@@ -124,13 +124,13 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 		public int CompareTo(IBorderColor other)
 		{
 			// Compares in the order Default, Left, Right, Top, Bottom, and the first non-zero
-			// result decides. When this side's value is null, the result is -1 without looking at
-			// the other object.
-			int result = Default == null ? -1 : Default.CompareTo(other.Default);
-			result = result == 0 ? (Left == null ? -1 : Left.CompareTo(other.Left)) : result;
-			result = result == 0 ? (Right == null ? -1 : Right.CompareTo(other.Right)) : result;
-			result = result == 0 ? (Top == null ? -1 : Top.CompareTo(other.Top)) : result;
-			result = result == 0 ? (Bottom == null ? -1 : Bottom.CompareTo(other.Bottom)) : result;
+			// result decides. When this side's value is null, the result is 0 if the other value is
+			// also null, and -1 otherwise.
+			int result = Default == null ? (other.Default == null ? 0 : -1) : Default.CompareTo(other.Default);
+			result = result == 0 ? (Left == null ? (other.Left == null ? 0 : -1) : Left.CompareTo(other.Left)) : result;
+			result = result == 0 ? (Right == null ? (other.Right == null ? 0 : -1) : Right.CompareTo(other.Right)) : result;
+			result = result == 0 ? (Top == null ? (other.Top == null ? 0 : -1) : Top.CompareTo(other.Top)) : result;
+			result = result == 0 ? (Bottom == null ? (other.Bottom == null ? 0 : -1) : Bottom.CompareTo(other.Bottom)) : result;
 			return result;
 		}
 
