@@ -148,12 +148,12 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 		public int CompareTo(IBorderStyle other)
 		{
 			// Compares field by field in the order Default, Left, Right, Top, Bottom. The first
-			// non-zero result wins, and a null on this side yields -1.
-			int result = Default == null ? -1 : Default.CompareTo(other.Default);
-			result = result == 0 ? (Left == null ? -1 : Left.CompareTo(other.Left)) : result;
-			result = result == 0 ? (Right == null ? -1 : Right.CompareTo(other.Right)) : result;
-			result = result == 0 ? (Top == null ? -1 : Top.CompareTo(other.Top)) : result;
-			result = result == 0 ? (Bottom == null ? -1 : Bottom.CompareTo(other.Bottom)) : result;
+			// non-zero result wins, and a null on this side yields -1 unless the other side is null too.
+			int result = Default == null ? (other.Default == null ? 0 : -1) : Default.CompareTo(other.Default);
+			result = result == 0 ? (Left == null ? (other.Left == null ? 0 : -1) : Left.CompareTo(other.Left)) : result;
+			result = result == 0 ? (Right == null ? (other.Right == null ? 0 : -1) : Right.CompareTo(other.Right)) : result;
+			result = result == 0 ? (Top == null ? (other.Top == null ? 0 : -1) : Top.CompareTo(other.Top)) : result;
+			result = result == 0 ? (Bottom == null ? (other.Bottom == null ? 0 : -1) : Bottom.CompareTo(other.Bottom)) : result;
 			return result;
 		}
 
