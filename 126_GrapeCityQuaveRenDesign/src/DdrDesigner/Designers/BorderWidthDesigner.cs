@@ -89,20 +89,20 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 		}
 		/// <summary>
 		/// Compares Default, Left, Right, Top, Bottom in that order and stops at the first
-		/// difference. A null width here yields -1 even when the other's is also null, so a
-		/// designer with any null width never equals another.
+		/// difference. A null width here compares equal to a null width and yields -1 against a
+		/// non-null one.
 		/// </summary>
 		public int CompareTo(IBorderWidth other)
 		{
-			var result = Default == null ? -1 : Default.CompareTo(other.Default);
+			var result = Default == null ? (other.Default == null ? 0 : -1) : Default.CompareTo(other.Default);
 			if (result == 0)
-				result = Left == null ? -1 : Left.CompareTo(other.Left);
+				result = Left == null ? (other.Left == null ? 0 : -1) : Left.CompareTo(other.Left);
 			if (result == 0)
-				result = Right == null ? -1 : Right.CompareTo(other.Right);
+				result = Right == null ? (other.Right == null ? 0 : -1) : Right.CompareTo(other.Right);
 			if (result == 0)
-				result = Top == null ? -1 : Top.CompareTo(other.Top);
+				result = Top == null ? (other.Top == null ? 0 : -1) : Top.CompareTo(other.Top);
 			if (result == 0)
-				result = Bottom == null ? -1 : Bottom.CompareTo(other.Bottom);
+				result = Bottom == null ? (other.Bottom == null ? 0 : -1) : Bottom.CompareTo(other.Bottom);
 			return result;
 		}
 		public override bool Equals(object obj)
