@@ -10,6 +10,8 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 	/// </summary>
 	static internal class Categories
 	{
+		// Declared first so that it runs before the category field initializers below.
+		private static readonly bool resourcesInjected = InjectResources();
 		public static CategoryAttribute Appearance = new CategoryAttribute(CommonResources.CategoryAppearance);
 		public static CategoryAttribute Behavior = new CategoryAttribute(CommonResources.CategoryBehavior);
 		public static CategoryAttribute Layout = new CategoryAttribute(CommonResources.CategoryLayout);
@@ -41,9 +43,16 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 		/// </summary>
 		static Categories()
 		{
+			// The embedded resources are registered by the first field initializer, before any
+			// localized category text is read.
+		}
+
+		private static bool InjectResources()
+		{
 			// Registers the embedded resources with CommonResources so that its localized category
 			// texts can be loaded.
 			EmbeddedResourceManager.InjectTo(typeof(CommonResources));
+			return true;
 		}
 	}
 }
