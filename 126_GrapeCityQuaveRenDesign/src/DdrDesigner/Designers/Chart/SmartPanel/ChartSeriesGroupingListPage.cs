@@ -90,7 +90,11 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Chart.SmartPanel
 
 		public void UpdateChart(PageReportModel.Grouping grouping)
 		{
-			Chart.SeriesGroupings[_listGroupings.SelectedIndex].DynamicSeries.Grouping = grouping;
+			DesignSeriesGrouping selGrouping = (DesignSeriesGrouping)_listGroupings.SelectedItem;
+			int index = selGrouping == null ? -1 : GetIndexOfGroupingByName(selGrouping.Name);
+			if (index < 0)
+				return;
+			Chart.SeriesGroupings[index].DynamicSeries.Grouping = grouping;
 		}
 
 		public void SetInitialValues()

@@ -107,9 +107,11 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Chart.SmartPanel
 
 		public void UpdateChart(Grouping grouping)
 		{
-			// SelectedIndex is a position in the non-static list but indexes the full collection
-			// here, so both agree only when no static grouping comes before the selected one.
-			Chart.SeriesGroupings[_listGroupings.SelectedIndex].DynamicSeries.Grouping = grouping;
+			var selGrouping = (DesignSeriesGrouping)_listGroupings.SelectedItem; // Item selected in non-static list
+			int index = selGrouping == null ? -1 : GetIndexOfGroupingByName(selGrouping.Name);
+			if (index < 0)
+				return;
+			Chart.SeriesGroupings[index].DynamicSeries.Grouping = grouping;
 		}
 
 		#region ISortableCollectionEditor Members
