@@ -282,7 +282,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Chart.SmartPanel
             get
             {
                 // This is false when the last row is selected.
-                return lstChartSeries.SelectedIndex < lstChartSeries.Items.Count - 1;
+                return lstChartSeries.SelectedIndex >= 0 && lstChartSeries.SelectedIndex < lstChartSeries.Items.Count - 1;
             }
         }
 

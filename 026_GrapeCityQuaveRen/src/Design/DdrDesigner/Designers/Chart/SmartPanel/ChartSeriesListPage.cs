@@ -333,7 +333,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Chart.SmartPanel
 		{
 			get
 			{
-				return lstChartSeries.SelectedIndex < lstChartSeries.Items.Count - 1;
+				return lstChartSeries.SelectedIndex >= 0 && lstChartSeries.SelectedIndex < lstChartSeries.Items.Count - 1;
 			}
 		}
 
