@@ -150,7 +150,9 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Chart.SmartPanel
 			SetChildPanelEnabledState();
 			OnItemChanged();
 			int selectedIndex = _listAxes.SelectedIndex;
-			// Expects a selected axis; the index is used directly.
+			// With no selected axis the pages keep their current axis.
+			if (selectedIndex < 0)
+				return;
 			var selectedAxis = _axes[selectedIndex];
 			foreach (var p in _subPages)
 			{

@@ -178,6 +178,8 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Chart.SmartPanel
             SetChildPanelEnabledState();
             OnItemChanged();
             int selectedIndex = _listAxes.SelectedIndex;
+            if (selectedIndex < 0)
+                return;
             var axis = _axes[selectedIndex];
             foreach (ChartAxisPageBase subPage in _subPages)
             {
