@@ -30,7 +30,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 
 		/// <summary>
 		/// Only digits are accepted, so inputs such as "-1", "2.5" or " 3" are rejected before
-		/// int.Parse runs.
+		/// the text is parsed.
 		/// </summary>
 		private static readonly Regex MatchValidValue = new Regex(@"^[0-9]+$", RegexOptions.IgnoreCase | RegexOptions.Compiled | RegexOptions.Singleline);
 
@@ -131,8 +131,8 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 			}
 			else
 			{
-				int value = int.Parse(_numericNumberOfColumns.Text);
-				isValid = value >= _numericNumberOfColumns.Minimum && value <= _numericNumberOfColumns.Maximum;
+				isValid = int.TryParse(_numericNumberOfColumns.Text, out int value)
+					&& value >= _numericNumberOfColumns.Minimum && value <= _numericNumberOfColumns.Maximum;
 				e.Cancel = !isValid;
 			}
 

@@ -20,7 +20,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 	{
 		/// <summary>
 		/// Accepts only unsigned digit strings, so a sign, separator or blank text fails before
-		/// int.Parse is reached.
+		/// the text is parsed.
 		/// </summary>
 		private static readonly Regex MatchValidValue = new Regex( "^[0-9]+$", RegexOptions.Compiled | RegexOptions.IgnoreCase | RegexOptions.Singleline );
 
@@ -201,8 +201,8 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 			bool valueIsValid = MatchValidValue.IsMatch( _numericNumberOfColumns.Text );
 			if( valueIsValid )
 			{
-				int newValue = int.Parse( _numericNumberOfColumns.Text );
-				valueIsValid = newValue >= _numericNumberOfColumns.Minimum && newValue <= _numericNumberOfColumns.Maximum;
+				valueIsValid = int.TryParse( _numericNumberOfColumns.Text, out int newValue ) &&
+					newValue >= _numericNumberOfColumns.Minimum && newValue <= _numericNumberOfColumns.Maximum;
 			}
 
 			// If validation failed, to keep the focus within
