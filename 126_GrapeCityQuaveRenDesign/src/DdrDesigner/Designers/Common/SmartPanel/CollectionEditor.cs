@@ -41,9 +41,10 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Common.SmartPanel
 			var changeService = ServiceProvider.FindService<IComponentChangeService>();
 			if (changeService != null)
 			{
+				_changeService = changeService;
 				// Only refreshes list text when a member of this collection changes and that
 				// member is one of the displayed columns; other changes are ignored.
-				changeService.ComponentChanged += (sender, args) =>
+				_componentChangedHandler = (sender, args) =>
 				{
 					if (!((IEnumerable<object>)_collection).Contains(args.Component))
 						return;
@@ -51,6 +52,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Common.SmartPanel
 						return;
 					UpdateSelectedItems();
 				};
+				changeService.ComponentChanged += _componentChangedHandler;
 			}
 		}
 
@@ -318,6 +320,8 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Common.SmartPanel
 		private readonly DesignCollection<TItem, TDesigner> _collection;
 		private System.Windows.Forms.ListView _listView;
 		private Control[] _itemEditors;
+		private IComponentChangeService _changeService;
+		private ComponentChangedEventHandler _componentChangedHandler;
 
 		public void Delete()
 		{
@@ -362,6 +366,10 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Common.SmartPanel
 			if (_collection != null)
 			{
 				_collection.ListChanged -= OnCollectionChanged;
+			}
+			if (_changeService != null)
+			{
+				_changeService.ComponentChanged -= _componentChangedHandler;
 			}
 		}
 	}
