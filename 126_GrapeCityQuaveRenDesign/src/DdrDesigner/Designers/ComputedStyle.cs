@@ -248,9 +248,9 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 					return false;
 
 				return Source.Equals(o.Source) &&
-					   Value.Equals(o.Value) &&
-					   MIMEType.Equals(o.MIMEType) &&
-					   BackgroundRepeat.Equals(o.BackgroundRepeat);
+					   object.Equals(Value, o.Value) &&
+					   object.Equals(MIMEType, o.MIMEType) &&
+					   object.Equals(BackgroundRepeat, o.BackgroundRepeat);
 			}
 		}
 
