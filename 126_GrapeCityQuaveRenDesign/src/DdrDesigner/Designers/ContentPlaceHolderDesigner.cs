@@ -162,7 +162,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
                 IDataSet ds = navigator.GetObject() as IDataSet;
                 DataFieldInfo field = null;
 
-                if (ds != null || navigator.Nodes.Count > 0)
+                if (ds != null && navigator.Nodes.Count > 0)
                 {
                     // Only the first child node is used. If it is not a DataFieldInfo, nothing is
                     // assigned.

@@ -355,10 +355,9 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 			{
 				GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure.ReportData.ISchemaField schemaField = null;
 				var ds = navigator.GetObject() as GrapeCity.QuaveRen.PageReportModel.IDataSet;
-				// When the dragged object is a dataset or has child nodes, the first child node is
-				// taken as the field. If ds is non-null but Nodes is empty, indexing Nodes[0]
-				// throws.
-				if (ds != null || navigator.Nodes.Count > 0)
+				// When the dragged object is a dataset with child nodes, the first child node is
+				// taken as the field.
+				if (ds != null && navigator.Nodes.Count > 0)
 					schemaField = navigator.Nodes[0].GetObject() as GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure.ReportData.ISchemaField;
 
 				if (schemaField != null)
