@@ -41,10 +41,10 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSet.SmartPanel
 			if (string.IsNullOrEmpty(prompt) || isRepeatedRequest)
 				return credentials ?? new Credentials(string.Empty, string.Empty);
 
-			// Providers other than OLEDB with no login information in the connection get empty
-			// credentials instead of a dialog.
+			// Providers other than OLEDB with no login information in the connection get the stored
+			// credentials, or empty ones, instead of a dialog.
 			if (hasLoginInfo == HasLoginResult.False && dataSource?.ConnectionProperties?.DataProvider != "OLEDB")
-				return new Credentials(string.Empty, string.Empty);
+				return credentials ?? new Credentials(string.Empty, string.Empty);
 
 			if (!credentials.HasValue || credentials.Value.AreEmpty)
 			{

@@ -40,11 +40,11 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSet.SmartPanel
             var connectionString = new ConnectionString(dataSource.ConnectionProperties.ConnectString);
 
             var hasLoginResult = connectionString.HasLoginInformation(dataSource.ConnectionProperties.DataProvider);
-            // The provider reports no login is needed, so empty credentials are returned and
-            // neither the cache nor the user is consulted.
+            // The connection string carries no login, so the cached credentials, or empty ones,
+            // are returned and the user is not asked.
             if (hasLoginResult == HasLoginResult.False)
             {
-                return new Credentials(string.Empty, string.Empty);
+                return credentialsService?.GetCredentials(dataSource) ?? new Credentials(string.Empty, string.Empty);
             }
 
             // Values embedded in the connection string win over anything cached.
