@@ -71,5 +71,15 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.Equal("=\"Server=\" & Parameters!Host.Value",
 				builder.GetType().GetProperty("ConnectionString").GetValue(builder).ToString());
 		}
+
+		[Fact]
+		public void AnAnalysisServicesValueWithAnEqualsSignIsKeptWhole()
+		{
+			var type = typeof(EnumExpressionInfoConverter).Assembly.GetType(
+				"GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource.SmartPanel.AnalysisServicesConnectionBuilder", true);
+			var builder = Activator.CreateInstance(type, ExpressionInfo.FromString("Data Source=olap1;Password=c2VjcmV0MQ=="), new ConstantEvaluator());
+
+			Assert.Equal("c2VjcmV0MQ==", Get(builder, "Password"));
+		}
 	}
 }

@@ -165,11 +165,11 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource.SmartPanel
 	        var keyValues = connStr.Split(';');
 	        foreach (var kv in keyValues)
 	        {
-		        // Pairs without '=' are dropped. A value that itself contains '=' gives more than
-		        // two tokens, so it is stored as an empty string: "a=b=c" becomes a="".
+		        // Pairs without '=' are dropped. A pair is split on its first '=' only, so "a=b=c"
+		        // becomes a="b=c".
 		        if (kv.Contains("="))
 		        {
-			        var tokens = kv.Split('=');
+			        var tokens = kv.Split(new[] { '=' }, 2);
 			        if (tokens.Length == 0) continue;
 			        var key = tokens[0];
 			        var value = tokens.Length == 2 ? tokens[1] : string.Empty;

@@ -166,14 +166,14 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource.SmartPanel.
                 return;
             }
 
-            // Pairs are split on ';' and '=' with no quote handling. "A=1;B=x=y" keeps A=1, but B
-            // gets an empty value because its split has three parts.
+            // Pairs are split on ';' and on the first '=' with no quote handling. "A=1;B=x=y" keeps
+            // A=1, and B gets the value "x=y".
             string[] keyValuePairs = _eval.Evaluate(connectionString).ToString().Split(';');
             foreach (var s in keyValuePairs)
             {
                 if (s.Contains("="))
                 {
-                    var keyVal = s.Split('=');
+                    var keyVal = s.Split(new[] { '=' }, 2);
                     if (keyVal.Length == 0)
                     {
                         continue;
