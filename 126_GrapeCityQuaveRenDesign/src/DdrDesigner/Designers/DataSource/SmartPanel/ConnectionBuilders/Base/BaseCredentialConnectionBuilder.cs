@@ -561,8 +561,8 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource.SmartPanel.
 			{
 				if (ConnectionStringBuilder != null)
 				{
-					// GetValue must not be null here, or ToString throws.
-					var value = descriptor.GetValue(this).ToString();
+					// A reset to a null default gives a null value, which matches a null built-in value.
+					var value = descriptor.GetValue(this)?.ToString();
 					var builtInPropertyDescriptor = GetAdvancedProperties().FirstOrDefault(x => x.Name == descriptor.DisplayName).Value;
 					string builtInPropertyDescriptorValue = null;
 					if (builtInPropertyDescriptor != null)
@@ -581,11 +581,11 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource.SmartPanel.
 					// defaults out of the string.
 					if (builtInPropertyDescriptorValue == value)
 					{
-						ConnectionStringBuilder.RemoveKey(descriptor.DisplayName);
+						ConnectionStringBuilder.RemoveKey(key);
 					}
 					else
 					{
-						ConnectionStringBuilder.UpdateKey(descriptor.DisplayName, value);
+						ConnectionStringBuilder.UpdateKey(key, value);
 					}
 				}
 			}
