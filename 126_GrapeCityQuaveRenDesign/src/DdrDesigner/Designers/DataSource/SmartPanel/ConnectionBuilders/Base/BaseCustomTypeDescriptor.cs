@@ -173,11 +173,12 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource.SmartPanel.
 
             public override void ResetValue(object component)
             {
-                // Resetting raises no ValueChanged, so the owner's connection string is not
+                // Resetting raises ValueChanged, so the owner's connection string is
                 // updated by a reset.
                 if (_defaultValue != _value)
                 {
                     _value = _defaultValue;
+                    this.OnValueChanged(this, EventArgs.Empty);
                 }
             }
 
