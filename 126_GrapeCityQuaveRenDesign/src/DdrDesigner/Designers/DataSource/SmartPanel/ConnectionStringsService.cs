@@ -23,7 +23,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource.SmartPanel
 		/// <summary>
 		/// Alias connection string name to provider name
 		/// </summary>
-		private static Dictionary<string, string> _providersRenamed = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+		private readonly Dictionary<string, string> _providersRenamed = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 
 		private IList<ConnectionStringSettings> _connectionStringsSettings { get; }
 
