@@ -97,6 +97,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource.SmartPanel
 					{
 						_dataSource.ConnectionProperties.ConnectString = ExpressionInfo.EmptyString;
 						_dataSource.ConnectionProperties.ConnectStringType = ConnectStringType.Embedded;
+						_dataSource.DataSourceReference = null;
 						// Transaction is forced on only when switching to Embedded.
 						_dataSource.Transaction = true;
 					}
