@@ -126,11 +126,14 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource.SmartPanel
 
 		private void OnAfterSelect(TreeViewEventArgs e)
 		{
-			// When a node has no SchemaItemViewModel tag, the query is cleared first. In
+			// When a node has no SchemaItemViewModel tag, the query is only cleared. In
 			// multi-dataset mode, selecting a node passes the inverse of its checked state and
 			// asks ProcessSelection to write it back, so selecting a node toggles its check.
 			if ((e.Node?.Tag as SchemaItemViewModel) is null)
+			{
 				_viewModel.Query = string.Empty;
+				return;
+			}
 			ProcessSelection(e.Node?.Tag as SchemaItemViewModel, !jsonTree.SelectedNodeCheked, _viewModel.EnableMultiDataSets);
 		}
 
@@ -141,7 +144,10 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource.SmartPanel
 				return;
 
 			if ((e.Tag as SchemaItemViewModel) is null)
+			{
 				_viewModel.Query = string.Empty;
+				return;
+			}
 
 			ProcessSelection(e.Tag as SchemaItemViewModel, e.Checked);
 		}
