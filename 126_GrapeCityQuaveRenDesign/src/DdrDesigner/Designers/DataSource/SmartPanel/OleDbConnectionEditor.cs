@@ -223,9 +223,8 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource.SmartPanel
 		private void OnTextBoxPassword_TextChanged(object sender, EventArgs e)
 		{
 			_oleDbConnectionBuilder.StorePassword(_textBoxPassword.Text);
-			// Uses the fixed "Password" key, not GetPasswordKey, so for Jet and ACE this can write
-			// a different key than the one Validated writes.
-			UpdatePropertyValue(_textBoxPassword.Text, _passwordKey);
+			// Uses the same provider-specific key that Validated writes.
+			UpdatePropertyValue(_textBoxPassword.Text, _oleDbConnectionBuilder.GetPasswordKey());
 		}
 
 		private void OnDbProviderChanged(object sender, EventArgs e)
