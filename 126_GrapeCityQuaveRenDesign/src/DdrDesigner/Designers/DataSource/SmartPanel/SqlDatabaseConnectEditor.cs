@@ -142,7 +142,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource.SmartPanel
             // The file text boxes write on Validated, that is on leaving the box, not on every
             // keystroke.
             if (sender.Equals((object) this._textBoxLogicalName))
-                this.UpdatePropertyValue(this._textBoxLogicalName.Text, "Initial Catalog");
+                this.UpdatePropertyValue(this._textBoxLogicalName.Text, "Workstation ID");
             else if (sender.Equals((object) this._textBoxDatabaseFile))
                 this.UpdatePropertyValue(this._textBoxDatabaseFile.Text, "Initial File Name");
         }
@@ -157,9 +157,10 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource.SmartPanel
             };
             if (openFileDialog.ShowDialog((IWin32Window) this) != DialogResult.OK)
                 return;
-            // Setting the text does not by itself update the builder; the path is written when the
-            // text box is validated or when the file option is selected.
+            // Setting the text does not by itself update the builder, so the path is written to the
+            // builder here as well.
             this._textBoxDatabaseFile.Text = openFileDialog.FileName;
+            this.UpdatePropertyValue(this._textBoxDatabaseFile.Text, "Initial File Name");
         }
 
         private void OnDatabaseChanged(object sender, EventArgs e)

@@ -150,7 +150,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource.SmartPanel
 		private void OnControlValidated(object sender, EventArgs e)
 		{
 			if (sender.Equals(_textBoxLogicalName))
-				UpdatePropertyValue(_textBoxLogicalName.Text, "Initial Catalog");
+				UpdatePropertyValue(_textBoxLogicalName.Text, "Workstation ID");
 			else if (sender.Equals(_textBoxDatabaseFile))
 				UpdatePropertyValue(_textBoxDatabaseFile.Text, "Initial File Name");
 		}
@@ -163,7 +163,10 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource.SmartPanel
 			dlgOpenFile.Filter = DataSourceSmartPanel.MicrosoftSQLServerDatabasesFilterString;
 
 			if (dlgOpenFile.ShowDialog(this) == DialogResult.OK)
+			{
 				_textBoxDatabaseFile.Text = dlgOpenFile.FileName;
+				UpdatePropertyValue(_textBoxDatabaseFile.Text, "Initial File Name");
+			}
 		}
 
 		private void OnDatabaseChanged(object sender, EventArgs e)
