@@ -120,6 +120,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource.SmartPanel
 				case TreeQueryEditorViewModel.Ready _:
 					_waitPanel.Visible = false;
 					jsonTree.Visible = true;
+					jsonTree.Nodes.Clear();
 					PopulateTree(jsonTree.Nodes, _viewModel.Fields);
 					jsonTree.ExpandAll();
 					break;
