@@ -50,7 +50,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
             _descriptor = descriptor;
             _report = report;
             // When assemblies is null, the list starts empty.
-            _realCollection = assemblies;
+            _realCollection = assemblies ?? new StringCollection();
             if (assemblies != null)
                 foreach (string assembly in assemblies)
                     InnerList.Add(CreateDesignWrapper(assembly));

@@ -58,7 +58,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
             _report = report;
             // The same collection instance is kept and changed in place; wrappers are created in
             // the same order so indexes line up.
-            _realCollection = assemblies;
+            _realCollection = assemblies ?? new StringCollection();
             if (assemblies != null)
                 foreach (string item in assemblies)
                     InnerList.Add(CreateDesignWrapper(item));
