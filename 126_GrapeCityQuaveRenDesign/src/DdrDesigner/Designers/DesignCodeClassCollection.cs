@@ -73,7 +73,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
             using (new ComponentUpdate(_report, _descriptor)) {
                 // The cast passes the wrapped instance, so the report's collection and the wrapper
                 // share one object. List.Add then raises ItemAdded.
-                _realCollection.Add((CodeClass)codeClass);
+                _realCollection?.Add((CodeClass)codeClass);
             }
             return List.Add(codeClass);
         }
@@ -108,7 +108,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
             using (new ComponentUpdate(_report, _descriptor)) {
                 // Empties the report's collection as one recorded change. No ListChanged is raised
                 // for a clear.
-                _realCollection.Clear();
+                _realCollection?.Clear();
             }
             base.OnClear();
         }
@@ -122,7 +122,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
         {
             using (new ComponentUpdate(_report, _descriptor)) {
                 // The wrapper's index is applied as-is to the report's collection.
-                _realCollection.RemoveAt(index);
+                _realCollection?.RemoveAt(index);
             }
             base.OnRemove(index, value);
         }
@@ -211,7 +211,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
             using (new ComponentUpdate(_report, _descriptor)) {
                 // The report's entry is added before List.Add, so both lists hold the row at the
                 // same index when ItemAdded is raised.
-                _realCollection.Add((CodeClass)newCd);
+                _realCollection?.Add((CodeClass)newCd);
             }
             List.Add(newCd);
 

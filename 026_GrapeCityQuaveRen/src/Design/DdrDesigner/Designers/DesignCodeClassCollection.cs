@@ -58,7 +58,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
             _report = report;
             // The report's collection is kept and changed in place; wrappers are added in the same
             // order so indexes match.
-            _realCollection = codeClasses;
+            _realCollection = codeClasses ?? new CodeClassCollection();
             if (codeClasses != null)
                 foreach (CodeClass item in codeClasses)
                     InnerList.Add(CreateDesignWrapper(item));
