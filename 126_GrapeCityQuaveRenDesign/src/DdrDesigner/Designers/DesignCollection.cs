@@ -149,6 +149,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
             if (index < 0 || index >= Count - 1) throw new ArgumentOutOfRangeException(nameof(index));
             var designer = _designers[index]; _designers.RemoveAt(index); _designers.Insert(index + 1, designer);
             var item = designer.Component; _collection.RemoveAt(index); _collection.Insert(index + 1, item);
+            for (var i = index; i <= index + 1; i++) _designers[i].Site.Name = i.ToString(CultureInfo.InvariantCulture);
             // ItemMoved carries the new index, then the old one. Moving entry 2 down reports new 3
             // and old 2.
             ListChanged?.Invoke(this, new ListChangedEventArgsWithItem<TDesigner>(ListChangedType.ItemMoved, index + 1, index, designer));
@@ -162,6 +163,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
             if (index <= 0 || index >= Count) throw new ArgumentOutOfRangeException(nameof(index));
             var designer = _designers[index]; _designers.RemoveAt(index); _designers.Insert(index - 1, designer);
             var item = designer.Component; _collection.RemoveAt(index); _collection.Insert(index - 1, item);
+            for (var i = index - 1; i <= index; i++) _designers[i].Site.Name = i.ToString(CultureInfo.InvariantCulture);
             // Moving entry 2 up reports new 1 and old 2.
             ListChanged?.Invoke(this, new ListChangedEventArgsWithItem<TDesigner>(ListChangedType.ItemMoved, index - 1, index, designer));
         }

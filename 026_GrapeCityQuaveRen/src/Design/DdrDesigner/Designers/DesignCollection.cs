@@ -233,8 +233,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 
 		public void MoveDown(int index)
 		{
-			// The last item cannot move down. Moves do not rename sites, so site names no longer
-			// match positions afterwards.
+			// The last item cannot move down.
 			if (index < 0 || index >= Count - 1)
 			{
 				throw new ArgumentOutOfRangeException(nameof(index));
@@ -247,6 +246,10 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 			var item = designer.Component;
 			_collection.RemoveAt(index);
 			_collection.Insert(index + 1, item);
+			for (var i = index; i <= index + 1; i++)
+			{
+				_designers[i].Site.Name = i.ToString(CultureInfo.InvariantCulture);
+			}
 
 			ListChanged?.Invoke(this, new ListChangedEventArgsWithItem<TDesigner>(ListChangedType.ItemMoved, index + 1, index, designer));
 		}
@@ -265,6 +268,10 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 			var item = designer.Component;
 			_collection.RemoveAt(index);
 			_collection.Insert(index - 1, item);
+			for (var i = index - 1; i <= index; i++)
+			{
+				_designers[i].Site.Name = i.ToString(CultureInfo.InvariantCulture);
+			}
 
 
 
