@@ -49,6 +49,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
         {
             Values.ClearWithNotify();
             DataSetReference.ValueField = null;
+            DataSetReference.Component.LabelField = null;
             DataSetReference.DataSetName = null;
         }
     }
