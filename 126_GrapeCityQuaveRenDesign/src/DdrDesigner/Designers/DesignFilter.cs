@@ -27,7 +27,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 
 		public DesignFilter()
 		{
-			_inValues = null;
+			_inValues = new ExpressionInfoCollection();
 		}
 
 		public DesignFilter(PageReportModel.Filter filter)
