@@ -58,7 +58,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 				ms.Dispose();
 				try
 				{
-					var targetImage = ImageUtils.FixRotation(Image.FromStream(stream));
+					var targetImage = ImageUtils.FixRotation(Image.FromStream(new MemoryStream(bts)));
 
 					if (targetImage is Metafile metafile)
 						image = new DesignMetafileImage(metafile);
