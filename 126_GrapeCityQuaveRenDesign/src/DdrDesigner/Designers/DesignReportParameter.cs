@@ -33,8 +33,8 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
         }
 
         /// <summary>
-        /// A null reportParameter only marks the wrapper as new. The owner is required because most
-        /// setters reach owner.Report and owner.PropertyDescriptor.
+        /// A null reportParameter marks the wrapper as new and wraps a new parameter. The owner is
+        /// required because most setters reach owner.Report and owner.PropertyDescriptor.
         /// </summary>
         public DesignReportParameter(Report report, DesignReportParameterCollection owner, ReportParameter reportParameter, bool isReadOnly)
         {
@@ -53,6 +53,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
             else
             {
                 isNew = true;
+                _realReportParameter = new ReportParameter();
             }
 
             _isReadonly = isReadOnly;

@@ -33,7 +33,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
         }
 
         /// <summary>
-        /// A null reportParameter marks the wrapper as new and leaves the wrapped parameter unset.
+        /// A null reportParameter marks the wrapper as new and wraps a new parameter.
         /// </summary>
         public DesignReportParameter(DesignReportParameterCollection owner, ReportParameter reportParameter, bool isReadOnly)
         {
@@ -48,7 +48,10 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
                 _realReportParameter = reportParameter;
             }
             else
+            {
                 isNew = true;
+                _realReportParameter = new ReportParameter();
+            }
 
             _isReadonly = isReadOnly;
         }
