@@ -371,5 +371,21 @@ namespace GrapeCity.QuaveRen.Tests
 			var toc = (TableOfContents)host.CreateComponent(typeof(TableOfContents));
 			Assert.False((bool)designer.GetType().GetMethod("CanAccept", new[] { typeof(ReportItem) }).Invoke(designer, new object[] { toc }));
 		}
+
+		/// <summary>A report theme moved up in the themes list: a bound list is told of one move only, and the report keeps both themes.</summary>
+		[Fact]
+		public void ThemeMovedUpIsReportedAsAMove()
+		{
+			var report = new Report();
+			new System.ComponentModel.Container().Add(report);
+			report.Themes.AddRange(new[] { "Blue.rdlx-theme", "Red.rdlx-theme" });
+			var themes = (IBindingList)Activator.CreateInstance(Asm.GetType("GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DesignReportThemesCollection", true),
+				report, TypeDescriptor.GetProperties(report)["Themes"], report.Themes);
+			var changes = new System.Collections.Generic.List<ListChangedType>();
+			themes.ListChanged += (s, e) => changes.Add(e.ListChangedType);
+			Call(themes, "MoveUp", 1);
+			Assert.Equal(ListChangedType.ItemMoved, Assert.Single(changes));
+			Assert.Equal(new[] { "Red.rdlx-theme", "Blue.rdlx-theme" }, report.Themes.Cast<string>());
+		}
 	}
 }

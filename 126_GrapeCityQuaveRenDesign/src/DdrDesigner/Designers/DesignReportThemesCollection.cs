@@ -230,10 +230,9 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 			// A null entry is left where it is and nothing changes.
 			if (listItem == null)
 				return;
-			// base.RemoveAt runs the OnRemove hooks, which remove the item from the real
-			// collection and raise ItemDeleted. The reinsert below uses InnerList, which skips the
-			// hooks, so the real collection has to be rebuilt afterwards.
-			base.RemoveAt(index);
+			// The removal and reinsert below use InnerList, which skips the hooks, so no
+			// ItemDeleted or ItemAdded is raised and the real collection has to be rebuilt afterwards.
+			base.InnerList.RemoveAt(index);
 			base.InnerList.Insert(index - 1, listItem);
 			UpdateRealCollection();	
 			if (this.ListChanged != null)
@@ -262,8 +261,8 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 			object listItem = base.InnerList[index];
 			if (listItem == null)
 				return;
-			base.RemoveAt(index);
-			// Same order of steps as MoveUp: the hooked removal, then an unhooked reinsert, then a
+			base.InnerList.RemoveAt(index);
+			// Same order of steps as MoveUp: an unhooked removal and reinsert, then a
 			// full rebuild of the real collection.
 			base.InnerList.Insert(index + 1, listItem);
 			UpdateRealCollection();

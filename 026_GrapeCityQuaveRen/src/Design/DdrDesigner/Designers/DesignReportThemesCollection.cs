@@ -152,11 +152,9 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
             if (value == null)
                 return;
 
-            // RemoveAt goes through OnRemove, so the real collection briefly loses the item;
-            // UpdateRealCollection then restores the full order.
-            RemoveAt(index);
-            // InnerList.Insert bypasses the insert hooks, so no ItemAdded event fires, and only
-            // ItemMoved is raised below.
+            // InnerList.RemoveAt and InnerList.Insert bypass the hooks, so no ItemDeleted or
+            // ItemAdded event fires, and only ItemMoved is raised below.
+            InnerList.RemoveAt(index);
             InnerList.Insert(index - 1, value);
 
             UpdateRealCollection();
@@ -177,7 +175,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
             if (value == null)
                 return;
 
-            RemoveAt(index);
+            InnerList.RemoveAt(index);
             InnerList.Insert(index + 1, value);
 
             UpdateRealCollection();
