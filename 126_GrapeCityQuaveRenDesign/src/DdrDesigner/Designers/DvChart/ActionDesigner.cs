@@ -32,7 +32,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart
 
 		public ReportItem Parent { get; }
 
-		public DrillthroughDesigner Drillthrough { get; }
+		public DrillthroughDesigner Drillthrough { get; private set; }
 
 		public PropertyDescriptor DrillthroughProp { get; }
 
@@ -61,7 +61,8 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart
 					// The new designer is built over the now-empty parameters and takes the place
 					// of the one made in the constructor.
 					var drillthroughDesigner = new DrillthroughDesigner(Component.Drillthrough, Parent);
-					DrillthroughProp.SetValue(Drillthrough, drillthroughDesigner);
+					Drillthrough = drillthroughDesigner;
+					SetSite(DrillthroughProp, () => Drillthrough);
 				}
 			}
 		}
