@@ -72,11 +72,10 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart
 				if (Equals(Component, value))
 					return;
 				Component.Value = value;
-				// When sited, the list slot is replaced by a new FieldItem built from the value
-				// alone.
+				// When sited, the list slot is set to the designer's component.
 				if (Index >= 0)
 				{
-					_expressions[Index] = new PageReportModel.DV.FieldItem(value);
+					_expressions[Index] = Component;
 				}
 			}
 		}
