@@ -98,6 +98,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart
 		}
 		public double? DoubleValue
 		{
+			get { return Component.Value as double?; }
 			set { Component.Value = value; }
 		}
 
