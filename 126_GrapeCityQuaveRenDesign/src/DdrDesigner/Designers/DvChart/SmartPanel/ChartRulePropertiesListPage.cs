@@ -84,6 +84,10 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart.SmartPanel
 			// Unhooked before clearing so that selection changes raised while the controls are
 			// torn down do not reach the editors.
 			_ruleProperties.SelectedIndexChanged -= OnSelectedRulePropertyIndexChanged;
+			if (_isEditorsInitialized)
+			{
+				DiscardEditors();
+			}
 			using (new SuspendLayoutTransaction(this))
 			{
 				Controls.Clear();
@@ -301,9 +305,8 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart.SmartPanel
 		}
 		public bool CanMoveDown
 		{
-			// With no selection (-1) this is true for any non-empty list; MoveDown then reads
-			// index -1.
-			get { return _ruleProperties.SelectedIndex < _ruleProperties.Items.Count - 1; }
+			// With no selection (-1) there is nothing to move.
+			get { return _ruleProperties.SelectedIndex >= 0 && _ruleProperties.SelectedIndex < _ruleProperties.Items.Count - 1; }
 		}
 
 		public void AddItem()
