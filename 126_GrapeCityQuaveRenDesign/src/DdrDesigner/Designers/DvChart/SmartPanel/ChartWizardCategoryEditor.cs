@@ -91,7 +91,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart.SmartPanel
         private void AsDesignerActionPage_IsActiveChanged(object sender, EventArgs e)
         {
             // Work is done only when the page becomes active, not when it is deactivated.
-            if (!(Parent as DesignerActionPage).IsActive)
+            if (!(Parent is DesignerActionPage page) || !page.IsActive)
                 return;
             // ApplyProperties may have cleared the values; the missing slot is re-added and the
             // field editor rebuilt, because the old one is bound to the removed value.
