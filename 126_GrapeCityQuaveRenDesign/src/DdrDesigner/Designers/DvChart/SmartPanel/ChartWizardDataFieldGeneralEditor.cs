@@ -306,9 +306,8 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart.SmartPanel
             get
             {
                 Assert.IsNotNull(_dataFields);
-                // With nothing selected (-1) and at least one item, this returns true; MoveDown
-                // then indexes Values with -1.
-                return _dataFields.SelectedIndex < _dataFields.Items.Count - 1;
+                // With nothing selected (-1), this returns false.
+                return _dataFields.SelectedIndex >= 0 && _dataFields.SelectedIndex < _dataFields.Items.Count - 1;
             }
         }
 
@@ -410,10 +409,10 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart.SmartPanel
                 if (Values[0].Value.Count > 0)
                 {
                     var componentName = Values[0].Value[0].Component.Value.GetDisplayName();
-                    // FirstOrDefault can return null when no series axis holds this plot; the
-                    // following line dereferences the result without a check.
+                    // FirstOrDefault can return null when no series axis holds this plot; in that
+                    // case no title is changed.
                     var seriesAxis = Chart.PlotArea.Axes.FirstOrDefault(x => x.Type == AxisType.Series && x.Plots.Contains(ChartDesigner.SelectedPlot.Name));
-                    if (seriesAxis.Title == "Value")
+                    if (seriesAxis != null && seriesAxis.Title == "Value")
                         seriesAxis.Title = ExpressionInfo.FromString(componentName);
                 }
             }
