@@ -233,8 +233,8 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart.SmartPanel
         }
 
         /// <summary>
-        /// Places the label, values, category and details editors top to bottom with a 6 pixel gap
-        /// and returns the stacked size. The result is cached until a caller clears _cachedSize.
+        /// Places the label, values, category, details, pointer and gauge label editors top to bottom
+        /// with a 6 pixel gap and returns the stacked size. The result is cached until a caller clears _cachedSize.
         /// </summary>
         private Size DoLayout()
         {
@@ -260,6 +260,16 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart.SmartPanel
                     // still lines up when the category editor is absent.
                     _detailsEditor.SetBounds(0, Math.Max(_dateFieldEditor?.Bottom ?? 0, _categoryEditor?.Bottom ?? 0) + 6, ClientSize.Width, 0);
                     top = _detailsEditor?.Bottom ?? 0;
+                }
+                if (_pointerEditor != null && _pointerEditor.Parent == this)
+                {
+                    _pointerEditor.SetBounds(0, top + 6, ClientSize.Width, 0);
+                    top = _pointerEditor.Bottom;
+                }
+                if (_gaugeLabeleEditor != null && _gaugeLabeleEditor.Parent == this)
+                {
+                    _gaugeLabeleEditor.SetBounds(0, top + 6, ClientSize.Width, 0);
+                    top = _gaugeLabeleEditor.Bottom;
                 }
                 // The height is the bottom of the last editor placed, e.g. a details editor ending
                 // at 420 gives a size of the client width by 420.
