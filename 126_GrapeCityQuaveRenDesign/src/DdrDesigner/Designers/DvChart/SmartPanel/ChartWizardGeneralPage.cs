@@ -147,10 +147,10 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart.SmartPanel
 
         private DvChartTemplateType ResolveCurrentTemplateType()
         {
-            // The plot may be null, but its Name is read inside the Where filter below.
+            // The plot may be null; then no axis matches in the Where filter below.
             var plot = this.ChartDesigner.SelectedPlot?.Component;
             var axes = this.ChartDesigner.PlotArea.Axes
-                .Where(axis => axis.Component.Plots.Contains(plot.Name) && axis.Component.Type == AxisType.Y)
+                .Where(axis => plot != null && axis.Component.Plots.Contains(plot.Name) && axis.Component.Type == AxisType.Y)
                 .Select(x => x.Component);
             return TemplateManager.ResolveTemplateType(plot, axes);
         }
