@@ -223,7 +223,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart.SmartPanel
     {
       if (_buttonsPanel is not null)
       {
-        foreach (Control control in _buttonsPanel.Controls)
+        foreach (Control control in _buttonsPanel.Controls.Cast<Control>().ToArray())
         {
           if (control is LinkLabel linkLabel)
           {
@@ -286,12 +286,12 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart.SmartPanel
         {
           if (IsActive && _currentAffectedProperty == "Bounds")
           {
-            var imageAttributes = new ImageAttributes();
+            using var imageAttributes = new ImageAttributes();
             var previewImage =
               new Bitmap(_previewBox.Width, _previewBox.Height, PixelFormat.Format32bppArgb);
-            var graph = Graphics.FromImage(previewImage);
+            using var graph = Graphics.FromImage(previewImage);
 
-            var renderedImage = ((ChartBodyGlyph)ChartDesigner.ControlGlyph).RenderChartToBitmap(
+            using var renderedImage = ((ChartBodyGlyph)ChartDesigner.ControlGlyph).RenderChartToBitmap(
               new Rectangle(0, 0, _previewBox.Width, _previewBox.Height), ChartDesigner.DesignTimeChart);
 
             var color = ChartDesigner.BorderStyles.GetColor(ReportComponentDesigner.Border.Top);
@@ -307,7 +307,9 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart.SmartPanel
 
             GdiRenderer.RenderBorder(graph, innerRect, style, width, color);
 
+            var oldImage = _previewBox.Image;
             _previewBox.Image = previewImage;
+            oldImage?.Dispose();
           }
         }
       }
