@@ -178,9 +178,9 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart.SmartPanel
                 int selectedIndex = _dataFields.SelectedIndex;
                 if (Values != null)
                 {
-                    // A selected index equal to Count gets past this check. With no selection
+                    // A selected index at or past Count yields no range. With no selection
                     // (-1), entry 0 is used, so a non-empty list always yields an editable range.
-                    if ((Values.Count == 0) || (selectedIndex > Values.Count))
+                    if ((Values.Count == 0) || (selectedIndex >= Values.Count))
                         return null;
                     else
                         return Values[selectedIndex != -1 ? selectedIndex : 0];
