@@ -330,10 +330,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart.SmartPanel
                 labelsListStep.Visible = false;
                 // labelsStep is still visible at this point (only the gauge branch hides it), so
                 // this sets the visibility explicitly rather than relying on the default.
-                if (IsLabelsSupported(templateType))
-                {
-                    labelsStep.Visible = true;
-                }
+                labelsStep.Visible = IsLabelsSupported(templateType);
             }
 
 
