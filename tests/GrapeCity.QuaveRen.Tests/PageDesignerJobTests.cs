@@ -372,6 +372,32 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.False((bool)designer.GetType().GetMethod("CanAccept", new[] { typeof(ReportItem) }).Invoke(designer, new object[] { toc }));
 		}
 
+		/// <summary>A DV line chart's encodings panel painted and its last group (size) opened by a click on its header, then the chart made
+		/// a column chart (no shape or size groups): painted again, the panel opens its last remaining group (color).</summary>
+		[Fact]
+		public void DvChartEncodingsPanelKeepsAnOpenGroupWhenGroupsGo()
+		{
+			var host = NewReport(out _);
+			var designer = Designer(host, AddToBody<GrapeCity.QuaveRen.PageReportModel.DV.Chart>(host));
+			var templates = Asm.GetType("GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart.DvChartTemplateType", true);
+			Call(designer, "SetTemplate", Enum.Parse(templates, "Line"));
+			var glyph = Get(Get(designer, "DataAdorner"), "EncodingsGlyph");
+			// The panel's header icon is an image resource not in the sources: a blank icon stands in for it.
+			glyph.GetType().BaseType.GetField("_image", All).SetValue(glyph, new System.Drawing.Bitmap(16, 16));
+			using (var bitmap = new System.Drawing.Bitmap(400, 400))
+			using (var graphics = System.Drawing.Graphics.FromImage(bitmap))
+			{
+				var paint = new System.Windows.Forms.PaintEventArgs(graphics, new System.Drawing.Rectangle(0, 0, 400, 400));
+				Call(glyph, "Paint", paint);
+				var size = (System.Drawing.Rectangle)Get(((IEnumerable)Get(glyph, "_menu")).Cast<object>().Last(), "Bounds");
+				Call(glyph, "GetObjectAtPoint", new System.Drawing.Point(size.Left + 2, size.Top + 2));
+				Assert.Equal("Size", Get(glyph, "ActiveMenu").ToString());
+				Call(designer, "SetTemplate", Enum.Parse(templates, "Column"));
+				Call(glyph, "Paint", paint);
+			}
+			Assert.Equal("Color", Get(glyph, "ActiveMenu").ToString());
+		}
+
 		/// <summary>A report theme moved up in the themes list: a bound list is told of one move only, and the report keeps both themes.</summary>
 		[Fact]
 		public void ThemeMovedUpIsReportedAsAMove()

@@ -172,6 +172,8 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart.UI
 
             //draw adorner background
             _menu = GetMenu();
+            if (_activeMenuIndex >= _menu.Count)
+                _activeMenuIndex = _menu.Count - 1;
             // DrawHeader returns the area left below the header, and only that area gets the
             // background and rows.
             adornerRectangle = DrawHeader(pe.Graphics, adornerRectangle);

@@ -192,6 +192,8 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart.UI
             // The menu is rebuilt here so the counts, labels and hit-test bounds follow the
             // current plot state.
             _menu = GetMenu();
+            if (_activeMenuIndex >= _menu.Count)
+                _activeMenuIndex = _menu.Count - 1;
 
             rect = DrawHeader(pe.Graphics, rect);
 
