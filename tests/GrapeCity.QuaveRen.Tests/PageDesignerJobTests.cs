@@ -413,5 +413,22 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.Equal(ListChangedType.ItemMoved, Assert.Single(changes));
 			Assert.Equal(new[] { "Red.rdlx-theme", "Blue.rdlx-theme" }, report.Themes.Cast<string>());
 		}
+
+		/// <summary>An image row added in the embedded images grid, filled and then cancelled: it leaves the report.</summary>
+		[Fact]
+		public void CancelledNewEmbeddedImageLeavesTheReport()
+		{
+			var report = new Report();
+			new System.ComponentModel.Container().Add(report);
+			var images = (IBindingList)Activator.CreateInstance(Asm.GetType("GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DesignEmbeddedImageCollection", true),
+				report, TypeDescriptor.GetProperties(report)["EmbeddedImages"], report.EmbeddedImages, new MasterContentService(report, report));
+			var row = (IEditableObject)images.AddNew();
+			row.BeginEdit();
+			SetProperty(row, "Name", "Logo");
+			SetProperty(row, "ImageData", "iVBORw0KGgo=");
+			SetProperty(row, "MIMEType", "image/png");
+			row.CancelEdit();
+			Assert.Empty(report.EmbeddedImages);
+		}
 	}
 }

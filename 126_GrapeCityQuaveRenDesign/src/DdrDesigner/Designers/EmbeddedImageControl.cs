@@ -242,9 +242,9 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
       object innerList = InnerList[index];
       if (innerList == null)
         return;
-      // RemoveAt also removes the model entry and raises ItemDeleted. InnerList.Insert then skips
-      // the insert hooks, so UpdateRealCollection rebuilds the model order from the wrappers.
-      RemoveAt(index);
+      // InnerList.RemoveAt and InnerList.Insert skip the remove and insert hooks, so
+      // UpdateRealCollection rebuilds the model order from the wrappers.
+      InnerList.RemoveAt(index);
       InnerList.Insert(index - 1, innerList);
       UpdateRealCollection();
       listChanged?.Invoke(this, new ListChangedEventArgs(ListChangedType.ItemMoved, index - 1, index));
@@ -258,7 +258,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
       object innerList = InnerList[index];
       if (innerList == null)
         return;
-      RemoveAt(index);
+      InnerList.RemoveAt(index);
       InnerList.Insert(index + 1, innerList);
       UpdateRealCollection();
       listChanged?.Invoke(this, new ListChangedEventArgs(ListChangedType.ItemMoved, index + 1, index));
@@ -331,12 +331,12 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
     object IBindingList.AddNew() => AddNew();
 
     /// <summary>
-    /// Appends a blank, editable image to both lists. It stays until EndEdit or CancelEdit drops it
-    /// as incomplete.
+    /// Appends a blank, editable image to both lists. It stays until CancelEdit drops it, or EndEdit
+    /// drops it as incomplete.
     /// </summary>
     public DesignEmbeddedImage AddNew()
     {
-      DesignEmbeddedImage designEmbeddedImage = CreateDesignWrapper(new EmbeddedImage(), false);
+      DesignEmbeddedImage designEmbeddedImage = new DesignEmbeddedImage(this);
       using (new ComponentUpdate(_report, _descriptor))
         _realCollection.Add((EmbeddedImage) designEmbeddedImage);
       List.Add((object) designEmbeddedImage);

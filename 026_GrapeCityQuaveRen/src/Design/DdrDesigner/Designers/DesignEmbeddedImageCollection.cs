@@ -94,10 +94,9 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 			{
 				return;
 			}
-			// RemoveAt goes through OnRemove, which drops the item from the report's list at this
-			// index, so both lists hold one fewer item until UpdateRealCollection rebuilds the
-			// report's list in the new order.
-			RemoveAt(index);
+			// InnerList.RemoveAt and InnerList.Insert skip the remove and insert hooks, so
+			// UpdateRealCollection rebuilds the report's list in the new order.
+			InnerList.RemoveAt(index);
 			InnerList.Insert(index - 1, found);
 			UpdateRealCollection();
 			if (ListChanged != null)
@@ -121,7 +120,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 			}
 			// The upper bound check is Count - 1 because the last item cannot move down; with 4
 			// items only indexes 0 to 2 are accepted.
-			RemoveAt(index);
+			InnerList.RemoveAt(index);
 			InnerList.Insert(index + 1, found);
 			UpdateRealCollection();
 			if (ListChanged != null)
@@ -227,7 +226,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 		public DesignEmbeddedImage AddNew()
 		{
 			// New images are always editable, whatever the master report holds.
-			var embeddedImage = CreateDesignWrapper(new EmbeddedImage(), isReadonly: false);
+			var embeddedImage = new DesignEmbeddedImage(this);
 			using (new ComponentUpdate(_report, _descriptor))
 			{
 				_realCollection.Add((EmbeddedImage)embeddedImage);
