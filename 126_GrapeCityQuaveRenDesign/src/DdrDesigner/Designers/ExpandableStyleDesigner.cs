@@ -139,9 +139,9 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 			var other = obj as IBackgroundImage;
 			return other != null
 				   && Source.Equals(other.Source)
-				   && Value.Equals(other.Value)
-				   && MIMEType.Equals(other.MIMEType)
-				   && BackgroundRepeat.Equals(other.BackgroundRepeat);
+				   && object.Equals(Value, other.Value)
+				   && object.Equals(MIMEType, other.MIMEType)
+				   && object.Equals(BackgroundRepeat, other.BackgroundRepeat);
 		}
 	}
 
@@ -227,10 +227,10 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 		{
 			var other = obj as IPadding;
 			return other != null
-				   && Left.Equals(other.Left)
-				   && Right.Equals(other.Right)
-				   && Top.Equals(other.Top)
-				   && Bottom.Equals(other.Bottom);
+				   && object.Equals(Left, other.Left)
+				   && object.Equals(Right, other.Right)
+				   && object.Equals(Top, other.Top)
+				   && object.Equals(Bottom, other.Bottom);
 		}
 	}
 
@@ -311,10 +311,10 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 		{
 			var other = obj as IFont;
 			return other != null
-					&& FontStyle.Equals(other.FontStyle)
-					&& FontFamily.Equals(other.FontFamily)
-					&& FontSize.Equals(other.FontSize)
-					&& FontWeight.Equals(other.FontWeight);
+					&& object.Equals(FontStyle, other.FontStyle)
+					&& object.Equals(FontFamily, other.FontFamily)
+					&& object.Equals(FontSize, other.FontSize)
+					&& object.Equals(FontWeight, other.FontWeight);
 		}
 
 		/// <summary>
