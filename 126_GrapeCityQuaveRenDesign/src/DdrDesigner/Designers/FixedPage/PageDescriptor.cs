@@ -90,7 +90,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.FixedPage
 		[ShadowProperty("PropertyHidden", "PropertyHiddenDescription"), Category("Appearance")]
 		private ExpressionInfo Hidden
 		{
-			get { return _designer.ActivePage.Visibility.Hidden; }
+			get { return _designer.ActivePage != null ? _designer.ActivePage.Visibility.Hidden : null; }
 			set
 			{
 				QuaveRen.PageReportModel.Visibility visibility = _designer.ActivePage.Visibility;
