@@ -398,6 +398,21 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.Equal("Color", Get(glyph, "ActiveMenu").ToString());
 		}
 
+		/// <summary>The mail-merge fields of a formatted text, stored after its reserved "html" entry: the field removed from the
+		/// field list is the one removed from the item.</summary>
+		[Fact]
+		public void MailMergeFieldRemovedFromTheListLeavesTheOthers()
+		{
+			var item = new CustomReportItem();
+			new System.ComponentModel.Container().Add(item);
+			var stored = new CustomPropertyDefinitionCollection();
+			foreach (var name in new[] { "html", "Name", "City" })
+				stored.Add(new CustomPropertyDefinition(name, ExpressionInfo.FromString(string.Empty)));
+			var fields = (IList)Activator.CreateInstance(Asm.GetType("GrapeCity.QuaveRen.Design.DdrDesigner.Designers.FormattedText.DesignMailMergeFields", true), stored, item);
+			fields.RemoveAt(1);
+			Assert.Equal(new[] { "html", "Name" }, stored.Select(f => f.Name));
+		}
+
 		/// <summary>A report theme moved up in the themes list: a bound list is told of one move only, and the report keeps both themes.</summary>
 		[Fact]
 		public void ThemeMovedUpIsReportedAsAMove()

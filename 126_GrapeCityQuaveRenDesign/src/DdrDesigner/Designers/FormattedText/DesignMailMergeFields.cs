@@ -85,8 +85,11 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.FormattedText
             // update DesemblerDocument field value
             using (new ComponentUpdate(_reportItem, _propertyDescriptor))
             {
-                _realCollection.Clear();
+                for (int i = _realCollection.Count - 1; i >= 0; i--)
+                    if (i != _indexOfHtmlProperty && i != _indexOfEncodeProperty)
+                        _realCollection.RemoveAt(i);
             }
+            Synchronize();
             base.OnClear();
         }
 
@@ -94,14 +97,20 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.FormattedText
         {
             //Не даем удалить свойство "html" и "EncodeMailMergeFields"
             var i = index;
-            // Steps the index forward while it lands on a reserved slot; with html at 0, grid
+            // Steps the index forward past each reserved slot at or before it; with html at 0, grid
             // index 0 removes real entry 1.
-            for (; i == _indexOfHtmlProperty || i == _indexOfEncodeProperty; i++) ;
+            for (int r = 0; r <= i; r++)
+                if (r == _indexOfHtmlProperty || r == _indexOfEncodeProperty)
+                    i++;
             // update DesemblerDocument field value
             using (new ComponentUpdate(_reportItem, _propertyDescriptor))
             {
                 _realCollection.RemoveAt(i);
             }
+            if (_indexOfHtmlProperty > i)
+                _indexOfHtmlProperty--;
+            if (_indexOfEncodeProperty > i)
+                _indexOfEncodeProperty--;
             base.OnRemove(i, value);
         }
         #endregion

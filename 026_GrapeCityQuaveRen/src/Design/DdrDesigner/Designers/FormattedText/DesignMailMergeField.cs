@@ -252,8 +252,15 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.FormattedText
 		{
 			using (new ComponentUpdate(_reportItem, _propertyDescriptor))
 			{
-				_realCollection.Clear();
+				for (int i = _realCollection.Count - 1; i >= 0; i--)
+				{
+					if (i != _indexOfHtmlProperty && i != _indexOfEncodeProperty)
+					{
+						_realCollection.RemoveAt(i);
+					}
+				}
 			}
+			Synchronize();
 			base.OnClear();
 		}
 
@@ -264,14 +271,26 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.FormattedText
 		/// <param name="value">The value of item to remove.</param>
 		protected override void OnRemove(int index, object value)
 		{
-			// offset the index to skip the 'Html' property
+			// offset the index past each reserved 'Html' or 'EncodeMailMergeFields' slot at or before it
 			int fixedIndex = index;
-			for ( ; fixedIndex == _indexOfHtmlProperty || fixedIndex == _indexOfEncodeProperty; fixedIndex ++)
+			for (int r = 0; r <= fixedIndex; r++)
 			{
+				if (r == _indexOfHtmlProperty || r == _indexOfEncodeProperty)
+				{
+					fixedIndex++;
+				}
 			}
 			using (new ComponentUpdate(_reportItem, _propertyDescriptor))
 			{
 				_realCollection.RemoveAt(fixedIndex);
+			}
+			if (_indexOfHtmlProperty > fixedIndex)
+			{
+				_indexOfHtmlProperty--;
+			}
+			if (_indexOfEncodeProperty > fixedIndex)
+			{
+				_indexOfEncodeProperty--;
 			}
 			// The shifted index is passed on, so ItemDeleted may report a different index than the
 			// one removed from this list.
