@@ -98,7 +98,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.FormattedText
         private void SetInitialValues()
         {
             // When the shadow property is not a CustomPropertyDefinitionCollection,
-            // _fieldsCollection stays null and the methods that read Count on it will throw.
+            // _fieldsCollection stays null and the list stays empty.
             var val = _designer.ShadowProperties["MailMergeFields"].GetValue(_designer) as CustomPropertyDefinitionCollection;
             if (val != null)
                 _fieldsCollection = new DesignMailMergeFields(val, _customReportItem);
@@ -145,7 +145,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.FormattedText
 
         private void SetChildEnableState()
         {
-            _childPanel.Enabled = _fieldsCollection.Count > 0;
+            _childPanel.Enabled = _fieldsCollection != null && _fieldsCollection.Count > 0;
         }
 
         public void Delete()

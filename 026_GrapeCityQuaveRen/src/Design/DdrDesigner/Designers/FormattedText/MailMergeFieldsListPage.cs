@@ -149,9 +149,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.FormattedText
 
         private void SetChildEnableState()
         {
-            // _fieldsCollection is dereferenced without a null check, so binding assumes
-            // SetInitialValues found a collection.
-            _childPanel.Enabled = (_fieldsCollection.Count > 0);
+            _childPanel.Enabled = _fieldsCollection != null && _fieldsCollection.Count > 0;
         }
 
         public void Delete()
