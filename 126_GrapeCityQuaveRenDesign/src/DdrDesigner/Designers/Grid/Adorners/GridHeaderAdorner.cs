@@ -426,7 +426,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Grid.Adorners
                 foreach (var row in ViewModel.Rows)
                 {
                     int h = 0;
-                    if ((h = ViewModel.Designer.ConversionService.HorizontalLengthToDisplayUnits(row.Height)) > 0)
+                    if ((h = ViewModel.Designer.ConversionService.VerticalLengthToDisplayUnits(row.Height)) > 0)
                     {
                         var rowBounds = new Rectangle(Bounds.Left, currPos, Bounds.Width, h);
                         if (ViewModel.SelectedRows.Contains(row))

@@ -431,9 +431,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Grid.Adorners
                 foreach (Row row in ViewModel.Rows)
                 {
                     var height = 0;
-                    // Row height goes through HorizontalLengthToDisplayUnits here, while hit
-                    // testing uses VerticalLengthToDisplayUnits.
-                    if ((height = ViewModel.Designer.ConversionService.HorizontalLengthToDisplayUnits(row.Height)) > 0)
+                    if ((height = ViewModel.Designer.ConversionService.VerticalLengthToDisplayUnits(row.Height)) > 0)
                     {
                         var rect = new Rectangle(Bounds.Left, topEdge, Bounds.Width, height);
 
