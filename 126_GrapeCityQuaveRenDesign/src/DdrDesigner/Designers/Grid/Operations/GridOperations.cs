@@ -19,7 +19,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Grid.Operations
             {
                 // A cell that extends past the insertion column widens by one instead of getting a
                 // new neighbour, so a cell spanning the gap stays whole.
-                if (cell.EndColumnIndex > curIndex || cell.StartColumnIndex < curIndex)
+                if (index > 0 && cell.EndColumnIndex > curIndex)
                 {
                     cell.ColSpan++;
                     continue;

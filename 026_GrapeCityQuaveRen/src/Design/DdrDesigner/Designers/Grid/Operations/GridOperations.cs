@@ -28,7 +28,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Grid.Operations
 			{
 				// A cell that reaches past the boundary already covers the insertion point, so it
 				// is widened instead of gaining a neighbour.
-				if (cell.EndColumnIndex > columnIndex || cell.StartColumnIndex < columnIndex)
+				if (index > 0 && cell.EndColumnIndex > columnIndex)
 				{
 					cell.ColSpan++;
 				}
