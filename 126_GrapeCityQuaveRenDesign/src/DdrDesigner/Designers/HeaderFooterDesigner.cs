@@ -150,7 +150,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 				new DisplayNameAttribute(Rs.PropertyPrintOnLastPage));
 
 			// For dashboard reports the Size property is registered as not browsable.
-			if (Component.IsDashboardReport())
+			if (Component != null && Component.IsDashboardReport())
 			{
 				ShadowProperties["ComponentSize"] = new ShadowProperty(TypeDescriptor.CreateProperty(typeof(HeaderFooterDesigner), "ComponentSize", typeof(DesignSize),
 						new BrowsableAttribute(false),
