@@ -84,8 +84,9 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map.SmartPanel
                     _listView.SelectedIndices.Add(e.NewIndex);
                     break;
                 default:
-                    // Any other change, such as a reset, appends every item again without clearing
-                    // the list first.
+                    // Any other change, such as a reset, clears the list and appends every item
+                    // again.
+                    _listView.Items.Clear();
                     UpdateListView();
                     break;
             }

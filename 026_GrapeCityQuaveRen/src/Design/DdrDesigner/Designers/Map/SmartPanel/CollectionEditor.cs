@@ -86,8 +86,8 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map.SmartPanel
                     break;
 
                 default:
-                    // Other change types append every item without clearing the list first, so
-                    // existing rows appear again.
+                    // Other change types clear the list and append every item again.
+                    _listView.Items.Clear();
                     UpdateListView();
                     break;
             }
