@@ -226,12 +226,15 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map.SmartPanel
                     Controls.Remove(editorControl);
                 }
 
-                // Layer and All add nothing here. They get only the zoom editor below.
+                // All adds nothing here. It gets only the zoom editor below.
                 switch (viewType)
                 {
                     case ViewTypes.Custom:
                         _currentEditorControls.Add(AddEditor(R.ViewportViewCenterXLabel, designer, designer.CenterXProperty.Name));
                         _currentEditorControls.Add(AddEditor(R.ViewportViewCenteryLabel, designer, designer.CenterYProperty.Name));
+                        break;
+                    case ViewTypes.Layer:
+                        _currentEditorControls.Add(AddEditor(R.ViewportViewLayerLabel, designer, designer.LayerNameProperty.Name));
                         break;
                     case ViewTypes.Element:
                         _currentEditorControls.Add(AddEditor(R.ViewportViewLayerLabel, designer, designer.LayerNameProperty.Name));

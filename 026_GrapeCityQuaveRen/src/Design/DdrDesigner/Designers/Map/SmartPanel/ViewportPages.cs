@@ -196,7 +196,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map.SmartPanel
 
       /// <summary>
       /// Removes the previous view editors, then adds those for the new type: center X/Y for
-      /// Custom, layer name and binding fields for Element, nothing extra for Layer or All.
+      /// Custom, layer name for Layer, layer name and binding fields for Element, nothing extra for All.
       /// </summary>
       private void UpdateViewEditors(ViewportViewDesigner designer, ViewTypes viewType)
       {
@@ -209,6 +209,10 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map.SmartPanel
         {
           _currentEditorControls.Add(AddEditor(MapSmartPanel.ViewportViewCenterXLabel, designer, designer.CenterXProperty.Name));
           _currentEditorControls.Add(AddEditor(MapSmartPanel.ViewportViewCenteryLabel, designer, designer.CenterYProperty.Name));
+        }
+        else if (viewType == ViewTypes.Layer)
+        {
+          _currentEditorControls.Add(AddEditor(MapSmartPanel.ViewportViewLayerLabel, designer, designer.LayerNameProperty.Name));
         }
         else if (viewType == ViewTypes.Element)
         {
