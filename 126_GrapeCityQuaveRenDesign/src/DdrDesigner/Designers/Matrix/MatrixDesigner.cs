@@ -173,7 +173,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Matrix
 					// The matrix takes the dataset of the first field dropped on it and keeps it
 					// afterwards.
 					if (string.IsNullOrEmpty(ReportItem.DataSetName))
-						SetShadowProperty(nameof(ReportItem.DataSetName), fieldString);
+						SetShadowProperty(nameof(ReportItem.DataSetName), dataSetName);
 
 					if (cellType == MatrixCellType.DynamicColumnGroup)
 					{
