@@ -917,13 +917,12 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 						return;
 					}
 
-					//prevent the child from being moved
-					if (!(Parent is IReportItemCompositeDesigner icd))
-						return;
+					//a composite parent may need to accommodate the child
+					var icd = Parent as IReportItemCompositeDesigner;
 
 					// Parent accommodation is skipped while SuppressValidation is set, that is,
 					// during the designer-driven syncs that write shadow properties themselves.
-					if (!SuppressValidation && DesignerHelpers.ShouldAccommodateChildren(Parent))
+					if (!SuppressValidation && icd != null && DesignerHelpers.ShouldAccommodateChildren(Parent))
 						icd.SetBounds(new DesignPoint(ComponentLeft, ComponentTop), new DesignSize(ComponentWidth, ComponentHeight));
 
 					SynchronizeWithComponent(e.Member.GetSynchLocation(), e.Member.GetSynchSize());
@@ -986,7 +985,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 							for (var i = parentDesigner.Controls.Count - 1; i >= 0; i--)
 							{
 								var item = parentDesigner.Controls[i] as ReportItemDesigner;
-								if (item != null && item.ReportItem != null && item != containerDesigner &&
+								if (item != null && item.ReportItem != null && item != this && item != containerDesigner &&
 									item.ReportItem.ZIndex >= ReportItem.ZIndex)
 								{
 									if (i < parentDesigner.Controls.Count - 1)
