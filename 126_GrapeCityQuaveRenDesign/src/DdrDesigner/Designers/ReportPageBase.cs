@@ -96,7 +96,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 			if (pd == null)
 				return;
 
-			var nestedObject = pd.GetValue(Report);
+			var nestedObject = shadowPropertyNames.Length > 1 ? pd.GetValue(Report) : Report;
 			if (nestedObject == null)
 				return;
 

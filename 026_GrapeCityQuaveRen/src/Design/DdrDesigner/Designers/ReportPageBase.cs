@@ -95,9 +95,9 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
             if (pd == null)
                 return;
 
-            // The first value is read from the report, while the single-name setter writes to the
-            // designer's component.
-            var comp = pd.GetValue(Report); // get component, property is applied to
+            // With one name the property is set on the report itself; with more, the first value
+            // is read from the report.
+            var comp = shadowPropertyNames.Length > 1 ? pd.GetValue(Report) : Report; // get component, property is applied to
 
             if (comp == null)
                 return;
