@@ -373,7 +373,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
             get
             {
                 return
-                    _listParameters.SelectedIndex < _listParameters.Items.Count - 1 && !SelectedReportParameter.IsReadonly;
+                    _listParameters.SelectedIndex >= 0 && _listParameters.SelectedIndex < _listParameters.Items.Count - 1 && !SelectedReportParameter.IsReadonly;
             }
         }
 

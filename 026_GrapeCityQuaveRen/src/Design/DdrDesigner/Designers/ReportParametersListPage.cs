@@ -426,7 +426,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
             get
             {
                 // A read-only parameter stays in place and cannot be moved down.
-                return _listParameters.SelectedIndex < _listParameters.Items.Count - 1 && !SelectedReportParameter.IsReadonly;
+                return _listParameters.SelectedIndex >= 0 && _listParameters.SelectedIndex < _listParameters.Items.Count - 1 && !SelectedReportParameter.IsReadonly;
             }
         }
         
