@@ -220,11 +220,11 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
                 if (cursor == null) return;
                 if (glyph == null) return;
                 _lastClickedGlyph = glyph;
-                glyph.Behavior.OnMouseDown(glyph, e.Button, new Point(e.X, e.Y));
+                glyph.Behavior?.OnMouseDown(glyph, e.Button, new Point(e.X, e.Y));
                 // For a double press, the glyph gets OnMouseDown first and then
                 // OnMouseDoubleClick, at the same point.
                 if (e.Clicks == 2)
-                    glyph.Behavior.OnMouseDoubleClick(glyph, e.Button, new Point(e.X, e.Y));
+                    glyph.Behavior?.OnMouseDoubleClick(glyph, e.Button, new Point(e.X, e.Y));
 
                 // The cursor is set only when a glyph was hit.
                 Cursor = cursor;
@@ -276,7 +276,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
                 try
                 {
                     if (_lastClickedGlyph != null)
-                        _lastClickedGlyph.Behavior.OnMouseUp(_lastClickedGlyph, e.Button);
+                        _lastClickedGlyph.Behavior?.OnMouseUp(_lastClickedGlyph, e.Button);
 
                     BehaviorService.Invalidate();
                 }

@@ -223,12 +223,12 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 				}
 
 				_lastClickedGlyph = activeGlyph;
-				activeGlyph.Behavior.OnMouseDown(activeGlyph, mouseEventArgs.Button, new System.Drawing.Point(mouseEventArgs.X, mouseEventArgs.Y));
+				activeGlyph.Behavior?.OnMouseDown(activeGlyph, mouseEventArgs.Button, new System.Drawing.Point(mouseEventArgs.X, mouseEventArgs.Y));
 
 				// A double click still gets OnMouseDown first, then OnMouseDoubleClick.
 				if (mouseEventArgs.Clicks == 2)
 				{
-					activeGlyph.Behavior.OnMouseDoubleClick(activeGlyph, mouseEventArgs.Button, new System.Drawing.Point(mouseEventArgs.X, mouseEventArgs.Y));
+					activeGlyph.Behavior?.OnMouseDoubleClick(activeGlyph, mouseEventArgs.Button, new System.Drawing.Point(mouseEventArgs.X, mouseEventArgs.Y));
 				}
 
 				Cursor = hitCursor;
@@ -283,7 +283,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 				{
 					if (_lastClickedGlyph != null)
 					{
-						_lastClickedGlyph.Behavior.OnMouseUp(_lastClickedGlyph, e.Button);
+						_lastClickedGlyph.Behavior?.OnMouseUp(_lastClickedGlyph, e.Button);
 					}
 
 					BehaviorService.Invalidate();
