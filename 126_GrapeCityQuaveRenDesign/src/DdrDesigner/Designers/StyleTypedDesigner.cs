@@ -27,7 +27,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
             get { return base.Site; }
             // The inner StyleDesigner gets the same site, so both designers resolve services from
             // one container.
-            set { base.Site = _styleDesigner.Site = value; }
+            set { base.Site = value; if (_styleDesigner != null) _styleDesigner.Site = value; }
         }
 
         public string Name
