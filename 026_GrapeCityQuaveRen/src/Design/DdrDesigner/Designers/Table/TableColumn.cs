@@ -151,10 +151,17 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Table
 			get { return new DesignVisibility(column.Visibility.Hidden, column.Visibility.ToggleItem); }
 			set
 			{
-				designer.StartTableTransaction();
-				column.Visibility.Hidden = value.Hidden;
-				column.Visibility.ToggleItem = value.ToggleItem;
-				designer.EndTransaction();
+				var tableDesigner = Designer as TableDesigner;
+				tableDesigner?.StartTableTransaction();
+				try
+				{
+					column.Visibility.Hidden = value.Hidden;
+					column.Visibility.ToggleItem = value.ToggleItem;
+				}
+				finally
+				{
+					tableDesigner?.EndTransaction();
+				}
 			}
 		}
 
