@@ -485,7 +485,9 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Tablix.Operations
             }
             target.Size = subNodesSizes[0];
             subNodesSizes.RemoveAt(0);
-            target.Children = new[] { GetMainNodeChildren(subNodesSizes, generateSatellite, target.Children.ToArray()) };
+            var mainChild = GetMainNodeChildren(subNodesSizes, generateSatellite, target.Children.ToArray());
+            if (mainChild != null)
+                target.Children = new[] { mainChild };
         }
 
         /// <summary>

@@ -541,7 +541,9 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Tablix.Operations
 
 			target.Size = sizes[0];
 			sizes.RemoveAt(0);			
-			target.Children = new[] { GetMainNodeChildren(sizes, generateSatellite, target.Children.ToArray()) };
+			var mainChild = GetMainNodeChildren(sizes, generateSatellite, target.Children.ToArray());
+			if (mainChild != null)
+				target.Children = new[] { mainChild };
 		}
 
 		/// <summary>
