@@ -123,8 +123,10 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Tablix
 
                     var updatedSize = designer.RestrictToMinMaxSize(new DesignSize(designer.ComponentWidth + delta, designer.ComponentHeight));
                     // Shrinking is always applied. Growth is applied only if the min/max
-                    // restriction lets the component grow.
-                    if (delta < Length.Zero || updatedSize.Width > designer.ComponentWidth)
+                    // restriction lets the component grow, or if the other columns of a
+                    // grid were resized above to make room for it.
+                    if (delta < Length.Zero || updatedSize.Width > designer.ComponentWidth
+                        || (designer.IsParentGrid && DesignerHelpers.ApproxGreater(componentWidth, column.Width)))
                     {
                         _viewModel.ResizeColumn(column, delta, zeroLength);
 

@@ -144,8 +144,9 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Tablix
 						new DesignSize(designer.ComponentWidth + deltaWidthLength, designer.ComponentHeight)
 					);
 					// A growth that the designer's size limits would not allow is dropped without
-					// touching the columns.
-					if (deltaWidthLength >= Length.Zero && size.Width <= designer.ComponentWidth)
+					// touching the columns, unless the other columns of a grid made room for it.
+					if (deltaWidthLength >= Length.Zero && size.Width <= designer.ComponentWidth
+						&& !(designer.IsParentGrid && Utils.ApproxGreater(oldWidth, diff)))
 						return;
 					_viewModel.ResizeColumn(column, deltaWidthLength, zeroLen);
 					if (designer.IsParentGrid)
