@@ -121,7 +121,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart
 		internal System.Drawing.Bitmap RenderChartToBitmap(Rectangle bounds, GrapeCity.QuaveRen.Extensibility.Rendering.Components.DV.IChart chart)
 		{
 			var image = new System.Drawing.Bitmap(bounds.Width, bounds.Height, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
-			var imageGraphics = Graphics.FromImage(image);
+			using var imageGraphics = Graphics.FromImage(image);
 			
 			var scaleIndependent = _designer.ConversionService.ScalingFactor;
 			imageGraphics.ScaleTransform(scaleIndependent, scaleIndependent);

@@ -117,7 +117,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart
             // The bitmap is sized in device pixels from the glyph bounds; below, the same bounds
             // are turned into twips for the chart renderer.
             var result = new Bitmap((int)bounds.Width, (int)bounds.Height, PixelFormat.Format32bppArgb);
-            var g = Graphics.FromImage(result);
+            using var g = Graphics.FromImage(result);
 
             var factor = _designer.ConversionService.ScalingFactor;
             g.ScaleTransform(factor, factor);
