@@ -503,9 +503,10 @@ namespace GrapeCity.QuaveRen.Chart.Core.Draw
                         catch (Exception)
                         {
                         }
-                        // Only fillPath is cleared; linePath keeps points across gaps.
+                        // Both paths are cleared so the next segment starts fresh after a gap.
                         newSegment = true;
                         fillPath.Clear();
+                        linePath.Clear();
                     }
 
                     if (j == _itemCount)
