@@ -118,7 +118,7 @@ namespace GrapeCity.QuaveRen.Chart.Core.Draw
 			{
 				// Every non-empty point gets an entry; unstyled points use the series style and
 				// marker.
-				if(seriesView.Layer != null && seriesView.Point.HasPerPointStyles)
+				if(seriesView.Layer != null)
 				{
 					for(int i = 0; i < seriesView.PointCount; i++)
 					{
