@@ -47,8 +47,8 @@ namespace GrapeCity.QuaveRen.Chart.Core.Draw
 
             var shapes = new ArrayList();
             float lastPrice, lastMin;
-            // The running range starts from series[0], not series[from].
-            lastPrice = lastMin = (float)series[0];
+            // The running range starts from series[from], the first visible price.
+            lastPrice = lastMin = (float)series[from];
             for (int icnt = 1; icnt < to; icnt++)
             {
                 float itemPrice = (float)series[from + icnt];
