@@ -168,9 +168,10 @@ namespace GrapeCity.QuaveRen.Chart.Core.Objects
 					// Maps the pointer's user X into range units, then subtracts half the window
 					// so the thumb centre follows the pointer.
 					double pos = (e.UserX - parent.ScrollPos)*(parent.rangeMax - parent.rangeMin)/parent.ScrollLen + parent.rangeMin - parent.ScrollLen/2;
-					// Only the lower bound is clamped here; the upper end is left to the value as
-					// computed.
+					// Clamped to the lower bound, then to rangeMax - ScrollLen so the window ends
+					// inside the range.
 					pos = Math.Max(parent.rangeMin, pos);
+					pos = Math.Min(pos, parent.rangeMax - parent.ScrollLen);
 
 					// IEEERemainder returns a value in [-step/2, step/2], so pos snaps to the
 					// nearest multiple of ScrollStepSize from rangeMin. Example: min 0, step 10,
