@@ -302,9 +302,9 @@ namespace GrapeCity.QuaveRen.Chart.Core.Objects
 			int sc = sv.SeriesSet.Count;
 			int labelDpSc = (sv.LabelsDataProviders!=null)? sv.LabelsDataProviders.Length: 0;
 			// Slot layout: 0..sc-1 hold Value0..Value{sc-1}; slots from sc on hold the named
-			// fields. The 6 + 2 extra slots cover Index, Name, Value, XValue, YValue and the two
-			// total/percent pairs. For example, sc = 3 with no label providers gives 11 slots.
-			object[] obj = new object[6 + sc + 2 + labelDpSc];
+			// fields. The 7 + 2 extra slots cover Index, Name, Value, XValue, YValue and the two
+			// total/percent pairs. For example, sc = 3 with no label providers gives 12 slots.
+			object[] obj = new object[7 + sc + 2 + labelDpSc];
 
 			CoreUtil.StringArray ops = new CoreUtil.StringArray();
 			// Finds tokens such as {Value} or {Pct:0.0} and captures the name before the closing
