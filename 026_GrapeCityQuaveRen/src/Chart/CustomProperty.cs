@@ -61,7 +61,7 @@ namespace GrapeCity.QuaveRen.Chart
             CustomProperties cp = (CustomProperties)base.Clone();
 
             cp._pdc = new PropertyDescriptorCollection(new PropertyDescriptor[0]);
-            foreach (CustomProperty cprop in _pdc)
+            foreach (CustomProperty cprop in GetAllProperties())
             {
                 CustomProperty newProp = (CustomProperty)cprop.Clone();
                 cp._pdc.Add(newProp);
