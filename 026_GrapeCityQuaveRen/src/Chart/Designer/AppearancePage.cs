@@ -436,6 +436,8 @@ namespace GrapeCity.QuaveRen.Chart.Designer
 		{
 			// The palette is written to the chart even while dontResetPalette is set; only the
 			// series reset below is skipped.
+			if (listBoxChartPalette.SelectedItem == null)
+				return;
 			graphControl.ColorPalette = (ColorPalette)listBoxChartPalette.SelectedItem;
 			if (!dontResetPalette)
 			{
