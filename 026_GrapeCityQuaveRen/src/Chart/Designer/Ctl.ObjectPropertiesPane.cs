@@ -258,7 +258,16 @@ namespace GrapeCity.QuaveRen.Chart.Designer
 			int controlIndex = panelProperties.Controls.Count;
 			// Removes the existing editors from last to first so that the indexes stay valid.
 			while (--controlIndex >= 0)
+			{
+				Control oldEditor = panelProperties.Controls[controlIndex];
 				panelProperties.Controls.RemoveAt(controlIndex);
+				// Disposed after the current event finishes, since the removed pane may be the
+				// one raising DrillDown.
+				if (IsHandleCreated)
+					BeginInvoke(new MethodInvoker(oldEditor.Dispose));
+				else
+					oldEditor.Dispose();
+			}
 
 			if (selectedObject is Series)
 			{

@@ -228,7 +228,14 @@ namespace GrapeCity.QuaveRen.Chart.Win.Designer.Controls
             // remove all controls if any
             for (int i = this.panelProperties.Controls.Count - 1; i >= 0; i--)
             {
+                Control oldEditor = this.panelProperties.Controls[i];
                 this.panelProperties.Controls.RemoveAt(i);
+                // Disposed after the current event finishes, since the removed pane may be the
+                // one raising DrillDown.
+                if (this.IsHandleCreated)
+                    this.BeginInvoke(new MethodInvoker(oldEditor.Dispose));
+                else
+                    oldEditor.Dispose();
             }
 
             // and reassamble panelProperties
