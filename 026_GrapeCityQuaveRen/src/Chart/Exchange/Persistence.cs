@@ -154,9 +154,8 @@ namespace GrapeCity.QuaveRen.Chart.Exchange
             document.XmlResolver = null;
             document.Load(fileName);
 
-            // The first child must be the root element; a leading declaration or comment would
-            // make this cast fail.
-            XmlElement rootElement = (XmlElement)document.FirstChild;
+            // The document element is the root, whatever declaration or comment precedes it.
+            XmlElement rootElement = document.DocumentElement;
             FromXml(sharpChartControl, rootElement, includeData);
         }
 	}
