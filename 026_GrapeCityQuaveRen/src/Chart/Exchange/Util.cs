@@ -344,6 +344,7 @@ namespace GrapeCity.QuaveRen.Chart.Exchange
                 else if (obj is IDictionary)
                 {
                     IDictionary ht = (IDictionary)obj;
+                    ht.Clear();
 
                     foreach (XmlNode node1 in node.ChildNodes)
                     {

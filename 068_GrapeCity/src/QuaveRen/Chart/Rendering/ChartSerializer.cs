@@ -276,6 +276,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
             }
             else if (obj is IDictionary dict)
             {
+                dict.Clear();
                 foreach (XmlNode child in node.ChildNodes)
                 {
                     var keyAttr = child.Attributes["Key"];
