@@ -366,6 +366,13 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.Equal(lefts[0], lefts[1]);
 		}
 
+		[Fact]
+		public void EqualPointsAreFoundAsKeys()
+		{
+			var points = new HashSet<GrapeCity.QuaveRen.Chart.Graphics.Point2d> { new GrapeCity.QuaveRen.Chart.Graphics.Point2d(4, 7) };
+			Assert.True(points.Contains(new GrapeCity.QuaveRen.Chart.Graphics.Point2d(4, 7)));
+		}
+
 	}
 
 	/// <summary>

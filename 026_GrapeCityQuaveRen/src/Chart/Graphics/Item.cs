@@ -453,12 +453,12 @@ namespace GrapeCity.QuaveRen.Chart.Graphics
 		}
 
 		/// <summary>
-		/// Uses the base hash rather than X and Y, so equal points are not guaranteed to share a
+		/// Combines X and Y, the members that Equals compares, so equal points share a
 		/// hash code.
 		/// </summary>
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			return X.GetHashCode() ^ Y.GetHashCode();
 		}
 		#endregion
 

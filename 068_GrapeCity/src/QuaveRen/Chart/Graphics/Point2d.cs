@@ -148,7 +148,7 @@ namespace GrapeCity.QuaveRen.Chart.Graphics
 
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			return this.X.GetHashCode() ^ this.Y.GetHashCode();
 		}
 
 		/// <summary>
