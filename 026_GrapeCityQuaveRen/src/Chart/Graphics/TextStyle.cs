@@ -4,8 +4,8 @@ namespace GrapeCity.QuaveRen.Chart.Graphics
 	using System.Drawing;
 
 	/// <summary>
-	/// Clone copies by member, so a clone shares the same Font instance; disposing either disposes
-	/// the font for both.
+	/// Clone copies by member and gives the clone its own copy of the Font; disposing either leaves
+	/// the other's font intact.
 	/// </summary>
 	internal sealed class TextStyle : ICloneable, IDisposable
 	{
@@ -79,7 +79,12 @@ namespace GrapeCity.QuaveRen.Chart.Graphics
 
 		public object Clone()
 		{
-			return MemberwiseClone();
+			var clone = (TextStyle)MemberwiseClone();
+			if (font != null)
+			{
+				clone.font = (Font)font.Clone();
+			}
+			return clone;
 		}
 	}
 }
