@@ -96,11 +96,11 @@ namespace GrapeCity.QuaveRen.Chart
 		/// </summary>
 		public PlaneItem( AntiAliasMode antiAliasMode, Backdrop backdrop, bool visible, float width, System.Windows.Forms.ContextMenuStrip contextMenu ) : base( antiAliasMode )
 		{
-			// Unlike the other constructors, this one writes the fields directly, so Width is not
-			// range-checked and the backdrop is not given this item as parent.
-			this.backdrop = backdrop;
-			this.visible  = visible;
-			this.width    = width;
+			// Like the other constructors, this one goes through the setters, so Width is
+			// range-checked and the backdrop is given this item as parent.
+			this.Backdrop = backdrop;
+			this.Visible  = visible;
+			this.Width    = width;
 			this.ContextMenu = contextMenu;
 		}
 

@@ -148,11 +148,11 @@ namespace GrapeCity.QuaveRen.Chart
 		public PlaneItem(AntiAliasMode antiAliasMode, Backdrop backdrop, bool visible, float width, object contextMenu)
 			: base(antiAliasMode)
 		{
-			// Fields are set directly, skipping the Width range check, the backdrop attach and the
-			// dirty flag.
-			this.backdrop = backdrop;
-			this.visible = visible;
-			this.width = width;
+			// Like the other constructors, this one goes through the properties, so Width is
+			// range-checked and the backdrop is given this item as parent.
+			Backdrop = backdrop;
+			Visible = visible;
+			Width = width;
 			ContextMenu = contextMenu;
 		}
 
