@@ -28,7 +28,16 @@ namespace GrapeCity.QuaveRen.Chart
 
 		public int Count
 		{
-			get { return 1 + (int)((_end - _start) / _step); }
+			get
+			{
+				double steps = (_end - _start) / _step;
+				double nearest = Math.Round(steps);
+				if (Math.Abs(steps - nearest) < 1e-9)
+				{
+					steps = nearest;
+				}
+				return 1 + (int)steps;
+			}
 		}
 
 		public object this[int index]
