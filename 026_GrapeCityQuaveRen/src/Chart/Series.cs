@@ -2212,6 +2212,7 @@ namespace GrapeCity.QuaveRen.Chart
 			public string processLabelFormat(string formatString, object dataSource, SeriesCollection series)
 			{
 				string s = formatString;
+				int shift = 0;
 				foreach (Match match in regex.Matches(formatString))
 				{
 					string fstr = match.Groups[1].Value;
@@ -2252,7 +2253,9 @@ namespace GrapeCity.QuaveRen.Chart
 					// "{Price:" starts at 0 and is 7 long, so the first 1 character ("{") and
 					// everything from 6 on (":C}") are kept around the new name. The terminator
 					// that closed the match therefore survives.
-					s = s.Substring(0, match.Index + 1) + "DataBind" + index + s.Substring(match.Length + match.Index - 1);
+					string bindName = "DataBind" + index;
+					s = s.Substring(0, match.Index + shift + 1) + bindName + s.Substring(match.Length + match.Index + shift - 1);
+					shift += bindName.Length - (match.Length - 2);
 				}
 				return s;
 			}
@@ -2533,7 +2536,10 @@ namespace GrapeCity.QuaveRen.Chart
 			{
 				get
 				{
-					return typeof(DateTime).IsAssignableFrom(parent.CachedData[0].YValues[yIndex].GetType());
+					return parent.CachedData != null && parent.CachedData.Length > 0 &&
+						parent.CachedData[0].YValues.Length > yIndex &&
+						parent.CachedData[0].YValues[yIndex] != null &&
+						typeof(DateTime).IsAssignableFrom(parent.CachedData[0].YValues[yIndex].GetType());
 				}
 			}
 			#endregion

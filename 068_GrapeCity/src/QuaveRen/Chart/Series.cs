@@ -2624,9 +2624,12 @@ namespace GrapeCity.QuaveRen.Chart
 			{
 				get
 				{
-					// The first point is assumed to exist and to have a non-null value at this
-					// index. Otherwise this throws.
-					return typeof(DateTime).IsAssignableFrom(this.series.BoundData[0].YValues[this.valueIndex].GetType());
+					PointData[] data = this.series.BoundData;
+					if (data == null || data.Length == 0 || data[0].YValues.Length <= this.valueIndex || data[0].YValues[this.valueIndex] == null)
+					{
+						return false;
+					}
+					return typeof(DateTime).IsAssignableFrom(data[0].YValues[this.valueIndex].GetType());
 				}
 			}
 		}
