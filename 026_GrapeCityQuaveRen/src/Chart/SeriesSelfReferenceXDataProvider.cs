@@ -58,6 +58,21 @@ namespace GrapeCity.QuaveRen.Chart
 			_yIndex = yIndex;
 		}
 
+		public override int Count
+		{
+			get
+			{
+				if (_partiallyCalculatedPointData != null)
+				{
+					return base.Count;
+				}
+				else
+				{
+					return 0;
+				}
+			}
+		}
+
 		public override object this[int index]
 		{
 			get

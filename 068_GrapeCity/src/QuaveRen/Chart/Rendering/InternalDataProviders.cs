@@ -112,6 +112,17 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 			_valueIndex=valueIndex;
 		}
 
+		public override int Count
+		{
+			get
+			{
+				if (pointData!=null)
+					return base.Count;
+
+			    return 0;
+			}
+		}
+
 		public override object this[int index]
 		{
 			// 忽略index,系列内只有一个点
