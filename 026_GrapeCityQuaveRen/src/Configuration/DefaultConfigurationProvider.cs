@@ -244,9 +244,9 @@ namespace GrapeCity.QuaveRen.Configuration
                     return null;
                 }
 
-                // A null argument is passed to MapPath; whatever folder that maps to becomes the
+                // The application root is passed to MapPath; the folder it maps to becomes the
                 // base path for the config file.
-                return serverContext.GetType().InvokeMember("MapPath", BindingFlags.InvokeMethod, null, serverContext, new object[] { null }) as string;
+                return serverContext.GetType().InvokeMember("MapPath", BindingFlags.InvokeMethod, null, serverContext, new object[] { "~/" }) as string;
             }
             catch (SecurityException)
             {

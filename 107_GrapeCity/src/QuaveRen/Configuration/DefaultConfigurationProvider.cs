@@ -221,9 +221,9 @@ namespace GrapeCity.QuaveRen.Configuration
                 var server = c.GetType().GetProperty("Server").GetValue(c, null);
                 if (server == null) return null; // Not available
 
-                // MapPath is passed null, which here is the way to ask for the application's
-                // physical root.
-                return server.GetType().InvokeMember("MapPath", BindingFlags.InvokeMethod, null, server, new object?[] { null })
+                // MapPath is passed the application root, so the application's physical root is
+                // returned.
+                return server.GetType().InvokeMember("MapPath", BindingFlags.InvokeMethod, null, server, new object?[] { "~/" })
                     as string;
             }
 			catch (System.Security.SecurityException)
