@@ -197,7 +197,16 @@ namespace GrapeCity.QuaveRen.Controls
                 }
                 // The fill uses the stretched rectangle, so it is clipped exactly like the
                 // outline.
-                var rect = new RectangleF(ctrlX, ctrlY, ctrlW, ctrlH);
+                var rect = new RectangleF(
+                    ConvertUnitsToInches(page.Units, ctrlX),
+                    ConvertUnitsToInches(page.Units, ctrlY),
+                    ConvertUnitsToInches(page.Units, ctrlW),
+                    ConvertUnitsToInches(page.Units, ctrlH));
+                delta = ConvertUnitsToInches(page.Units, delta);
+                radiusTl = ConvertUnitsToInches(page.Units, radiusTl);
+                radiusTr = ConvertUnitsToInches(page.Units, radiusTr);
+                radiusBr = ConvertUnitsToInches(page.Units, radiusBr);
+                radiusBl = ConvertUnitsToInches(page.Units, radiusBl);
                 backitems.Add(new BackColor(_backColor));
                 backitems.Add(new PenWidth((short)_lineWeight));
                 backitems.Add(new PenStyle(PenStyles.Transparent));

@@ -161,7 +161,14 @@ namespace GrapeCity.QuaveRen.Controls
                             ConvertUnitsToInches(page.Units, width + 2 * ClipDelta),
                             ConvertUnitsToInches(page.Units, clipHeight))));
                     }
-                    var rectBrush = new RectangleF(x, y1, width, height);
+                    // The fill is given in inches too, like its clip.
+                    var rectBrush = new RectangleF(ConvertUnitsToInches(page.Units, x), ConvertUnitsToInches(page.Units, y1),
+                        ConvertUnitsToInches(page.Units, width), ConvertUnitsToInches(page.Units, height));
+                    edge = ConvertUnitsToInches(page.Units, edge);
+                    rt = ConvertUnitsToInches(page.Units, rt);
+                    rtr = ConvertUnitsToInches(page.Units, rtr);
+                    rbr = ConvertUnitsToInches(page.Units, rbr);
+                    rbl = ConvertUnitsToInches(page.Units, rbl);
                     backitems.Add(new BackColor(_backColor));
                     backitems.Add(new PenWidth((short)_lineWeight));
                     // The fill is drawn without an outline; the border was already drawn.
