@@ -134,15 +134,21 @@ namespace GrapeCity.QuaveRen.Controls
         static byte[] ReadFirstNBytesFromStream(Stream stream, int bytesToRead)
         {
             var data = new byte[bytesToRead];
-            // A single Read call may return fewer bytes than asked for, and any bytes it does not
-            // fill are left as zero.
-            stream.Read(data, 0, bytesToRead);
+            // Read is called until the array is full or the stream ends, since a single Read call
+            // may return fewer bytes than asked for.
+            var offset = 0;
+            while (offset < bytesToRead)
+            {
+                var read = stream.Read(data, offset, bytesToRead - offset);
+                if (read == 0) break;
+                offset += read;
+            }
             return data;
         }
 
         static byte[] ReadWholeStream(Stream stream)
         {
-            return ReadFirstNBytesFromStream(stream, (int)stream.Length);
+            return ReadFirstNBytesFromStream(stream, (int)(stream.Length - stream.Position));
         }
 
         public static Image FromStream(Stream stream)

@@ -165,23 +165,28 @@ namespace GrapeCity.QuaveRen.Controls
 		}
 
 		/// <summary>
-		/// The return value of Read is not checked, so a short read leaves the tail of the array
-		/// zero.
+		/// Read is called until the array is full or the stream ends, since a single Read call may
+		/// return fewer bytes than asked for.
 		/// </summary>
 		private static byte[] ReadFirstNBytesFromStream(Stream stream, int bytesToRead)
 		{
 			byte[] array = new byte[bytesToRead];
-			stream.Read(array, 0, bytesToRead);
+			var offset = 0;
+			while (offset < bytesToRead)
+			{
+				var read = stream.Read(array, offset, bytesToRead - offset);
+				if (read == 0) break;
+				offset += read;
+			}
 			return array;
 		}
 
 		/// <summary>
-		/// Reads from the current position for Length bytes, so the stream must be positioned at
-		/// its start.
+		/// Reads from the current position to the end of the stream.
 		/// </summary>
 		private static byte[] ReadWholeStream(Stream stream)
 		{
-			return ReadFirstNBytesFromStream(stream, (int)stream.Length);
+			return ReadFirstNBytesFromStream(stream, (int)(stream.Length - stream.Position));
 		}
 
 		public static Image FromStream(IImagePersistenceService imagePersistenceService, Stream stream)

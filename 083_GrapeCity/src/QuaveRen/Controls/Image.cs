@@ -138,17 +138,23 @@ namespace GrapeCity.QuaveRen.Controls
 		private static byte[] ReadFirstNBytesFromStream(Stream stream, int bytesToRead)
 		{
 			byte[] imageBytes = new byte[bytesToRead];
-			// A single Read call may return fewer bytes than requested; the rest of the array
-			// stays zero.
-			stream.Read(imageBytes, 0, bytesToRead);
+			// Read is called until the array is full or the stream ends, since a single Read call
+			// may return fewer bytes than requested.
+			var offset = 0;
+			while (offset < bytesToRead)
+			{
+				var read = stream.Read(imageBytes, offset, bytesToRead - offset);
+				if (read == 0) break;
+				offset += read;
+			}
 			return imageBytes;
 		}
 
 		private static byte[] ReadWholeStream(Stream stream)
 		{
-			// Reads from the current position, so the stream is expected to be at its start;
-			// streams longer than int range overflow the cast.
-			return ReadFirstNBytesFromStream(stream, (int)stream.Length);
+			// Reads from the current position to the end; streams longer than int range overflow
+			// the cast.
+			return ReadFirstNBytesFromStream(stream, (int)(stream.Length - stream.Position));
 		}
 
     	public static Image FromStream(Stream stream)
