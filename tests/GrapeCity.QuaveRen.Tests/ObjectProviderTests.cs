@@ -121,5 +121,17 @@ namespace GrapeCity.QuaveRen.Tests
 			using (var reader = Command(() => new Shop().Orders).ExecuteReader())
 				Assert.True(reader.HasRows);
 		}
+
+		// A command naming a member reads it again on each run, so a second run sees the data as
+		// it is then.
+		[Fact]
+		public void CommandReadsItsMemberAgainOnEachRun()
+		{
+			var shop = new Shop();
+			var command = Command(() => shop, "LargeOrders");
+			Assert.Equal(new[] { "Alice" }, Read(command, "Customer"));
+			shop.Orders.Add(new Order { Number = 3, Customer = "Carol", Amount = 40m });
+			Assert.Equal(new[] { "Alice", "Carol" }, Read(command, "Customer"));
+		}
 	}
 }

@@ -44,6 +44,8 @@ namespace GrapeCity.QuaveRen.Core.DataProviders.Support
 					throw new InvalidOperationException(ResourceStrings.ajjr(7657));
 			}
 
+			object result = dataSource;
+
 			// A property of that name wins over a method of the same name.
 			if (CommandText.Length > 0)
 			{
@@ -55,7 +57,7 @@ namespace GrapeCity.QuaveRen.Core.DataProviders.Support
 					// Property has no parameters?
 					if (property.GetIndexParameters().Length == 0)
 					{
-						dataSource = property.GetValue(dataSource, null);
+						result = property.GetValue(dataSource, null);
 					}
 					else
 					{
@@ -74,7 +76,7 @@ namespace GrapeCity.QuaveRen.Core.DataProviders.Support
 						// Method has no parameters?
 						if (method.GetParameters().Length == 0)
 						{
-							dataSource = method.Invoke(dataSource, null);
+							result = method.Invoke(dataSource, null);
 						}
 						else
 						{
@@ -85,7 +87,7 @@ namespace GrapeCity.QuaveRen.Core.DataProviders.Support
 			}
 
 			// Whatever is finally reached must be enumerable; a non-enumerable result throws here.
-			var enumerable = dataSource as System.Collections.IEnumerable;
+			var enumerable = result as System.Collections.IEnumerable;
 
 			if (enumerable == null)
 				throw new NotSupportedException(ResourceStrings.ajjr(7465));
