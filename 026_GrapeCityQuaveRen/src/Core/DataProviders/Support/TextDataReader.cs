@@ -33,6 +33,7 @@ namespace GrapeCity.QuaveRen.Core.DataProviders.Support
 		{
 			this.reader = reader;
 			ReadHeader();
+			hasRows = reader.Peek() > -1;
 		}
 
 		private void ReadHeader()
