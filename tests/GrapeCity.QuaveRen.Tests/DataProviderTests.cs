@@ -208,5 +208,14 @@ namespace GrapeCity.QuaveRen.Tests
 				Assert.Equal(new[] { "OrderId", "LineNo" }, keys);
 			}
 		}
+
+		// An attribute of a record's child element is a column holding the attribute's value.
+		[Fact]
+		public void XmlChildElementAttributeGivesItsValue()
+		{
+			var connection = XmlDataProviderFactory.Instance.CreateConnection();
+			connection.ConnectionString = "XmlData=<Orders><Order><Customer vip=\"yes\">Alice</Customer></Order></Orders>";
+			Assert.Equal(new[] { "Order=Alice", "Customer=Alice", "@vip=yes" }, ReadAll(connection, "//Order")[0]);
+		}
 	}
 }

@@ -44,6 +44,8 @@ namespace GrapeCity.QuaveRen.Core.DataProviders.Support
             var checkForEmpty = records.Clone();
             if (checkForEmpty.MoveNext()) _current = checkForEmpty.Current;  
 
+            _hasRows = _current != null;
+
             // Columns are gathered from every record up front, so FieldCount covers fields seen in
             // any record, not just the first.
             foreach (XPathNavigator item in records)
@@ -90,7 +92,7 @@ namespace GrapeCity.QuaveRen.Core.DataProviders.Support
                     if (_sMap.ContainsKey(atrPath))
                         continue;
                     _iMap[_iMap.Count] = new XmlColumnDescriptor(OrdinalMapKind.SimpleValue,
-                                                        rec.Compile(isRoot ? "@" + rec.LocalName : rPath + parentPath1 + "/" + rec.LocalName),
+                                                        rec.Compile(isRoot ? "@" + rec.LocalName : rPath + parentPath1 + "/@" + rec.LocalName),
                                                         rec.Value.GetType(), atrPath);
                     _sMap[atrPath] = _iMap.Count - 1;
                 }
