@@ -30,7 +30,6 @@ namespace GrapeCity.QuaveRen.Core.Drawing.Gc.Pooling
             if (!_items.TryTake(out var obj))
             {
                 obj = _create();
-                _items.Add(obj);
             }
             else
             {
