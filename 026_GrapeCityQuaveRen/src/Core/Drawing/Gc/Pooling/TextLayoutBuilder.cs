@@ -27,6 +27,7 @@ namespace GrapeCity.QuaveRen.Core.Drawing.Gc.Pooling
 
         private readonly ObjectPool<TextLayout> _pool;
         private readonly float _defaultTabStops;
+        private static readonly int DefaultEllipsisCharCode = new TextLayout().EllipsisCharCode;
 
         public TextLayoutBuilder(float resolution, GrapeCity.QuaveRen.Drawing.Core.IFontsFactory fontsFactory, bool fontStyleEmulation, bool usePool = false)
         {
@@ -97,6 +98,10 @@ namespace GrapeCity.QuaveRen.Core.Drawing.Gc.Pooling
             if (!HasEllipsis(format.Trimming))
             {
                 tl.EllipsisCharCode = 0;
+            }
+            else
+            {
+                tl.EllipsisCharCode = DefaultEllipsisCharCode;
             }
 
             if (format.IsJustified)
