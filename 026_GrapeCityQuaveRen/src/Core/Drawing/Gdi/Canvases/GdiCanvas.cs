@@ -378,9 +378,9 @@ namespace GrapeCity.QuaveRen.Core.Drawing.Gdi.Canvases
             }
             else
             {
-                // The rich-text path reads the colour from a SolidBrush, so any other brush type
-                // throws a NullReferenceException here.
-                var color = (brush as SolidBrush).Color;
+                // The rich-text path draws in a single colour, so a brush that is not solid
+                // contributes its main colour.
+                var color = GetBrushColor(brush);
                 var richText = TextLayoutHelper.CreateRText(text, state.Font, color, format);
                 using (var nativeFormat = StringFormatExtensions.ToNative(format))
                 {
@@ -407,6 +407,18 @@ namespace GrapeCity.QuaveRen.Core.Drawing.Gdi.Canvases
             state.Graphics.PageUnit = originalPageUnit;
             state.Graphics.PageScale = originalPageScale;
             state.Graphics.Transform = originalTransform;
+        }
+
+        private static Color GetBrushColor(Brush brush)
+        {
+            switch (brush)
+            {
+                case SolidBrush solid: return solid.Color;
+                case HatchBrush hatch: return hatch.ForegroundColor;
+                case LinearGradientBrush linear: return linear.LinearColors[0];
+                case PathGradientBrush path: return path.CenterColor;
+                default: return Color.Black;
+            }
         }
 
         private static float TwipsToInches(float twips)
