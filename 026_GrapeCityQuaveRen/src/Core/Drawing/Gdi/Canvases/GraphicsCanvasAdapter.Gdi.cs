@@ -99,11 +99,11 @@ namespace GrapeCity.QuaveRen.Core.Drawing.Gdi.Canvases
 		}
 
 		/// <summary>
-		/// Center and radii are passed through without scaling, unlike the linear gradient brush.
+		/// Center and radii are scaled, like the linear gradient brush.
 		/// </summary>
 		public BrushEx CreateRadialGradientBrush(PointF centerPoint, float radiusX, float radiusY, Color centerColor, Color surroundingColor)
 		{
-			return _canvas.CreateRadialGradientBrush(centerPoint, radiusX, radiusY, centerColor, surroundingColor);
+			return _canvas.CreateRadialGradientBrush(_(centerPoint), radiusX * _scale, radiusY * _scale, centerColor, surroundingColor);
 		}
 
 		public BrushEx CreateHatchBrush(HatchStyleEx hatchStyle, Color foreColor, Color backColor)
