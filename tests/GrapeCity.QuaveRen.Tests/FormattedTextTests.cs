@@ -1,5 +1,6 @@
 using System.Drawing;
 using System.Linq;
+using GrapeCity.QuaveRen.Drawing;
 using GrapeCity.QuaveRen.Drawing.Gdi;
 using GrapeCity.QuaveRen.FormattedText.Layout.Boxes;
 using Xunit;
@@ -51,6 +52,17 @@ namespace GrapeCity.QuaveRen.Tests
 			var plain = Measure("<html><body><p style=\"white-space:pre-line\">C:/Apps</p></body></html>");
 
 			Assert.Equal(plain.Height, path.Height);
+		}
+
+		// Justified text broken at a line break keeps one logical line for each paragraph.
+		[Fact]
+		public void JustifiedTextKeepsItsParagraphs()
+		{
+			using (var font = new Font("Arial", 10))
+			{
+				RTextExtensions.GetLines("Quarterly\r\nsales", font, 4f, new StringFormatEx { IsJustified = true }, out var lines, out _);
+				Assert.Equal(new[] { "Quarterly", "sales" }, lines);
+			}
 		}
 	}
 }

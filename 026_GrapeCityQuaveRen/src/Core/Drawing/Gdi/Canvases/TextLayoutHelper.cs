@@ -17,11 +17,12 @@ namespace GrapeCity.QuaveRen.Core.Drawing.Gdi.Canvases
 			}
 			public void FixLineEnds()
 			{
-				// Clears the paragraph-start mark on the first line when the text after it does
-				// not begin with a line break, i.e. the first line ended by wrapping.
+				// Clears the paragraph-start mark on the first line when the first line ended by
+				// wrapping, i.e. the second line starts no paragraph; the first line's text keeps
+				// its own line break.
 				if (m_lines is { } && m_lines.Count > 1 && m_lines[0].IsParaStart)
 				{
-					if (!Text.Substring(m_lines[0].GetText().Length).TrimStart().TrimStart('\r').StartsWith("\n"))
+					if (!m_lines[1].IsParaStart)
 					{
 						m_lines[0].IsParaStart = false;
 					}
