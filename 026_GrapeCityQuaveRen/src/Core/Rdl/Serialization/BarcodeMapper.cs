@@ -4,6 +4,7 @@ using GrapeCity.QuaveRen.Rdl.Json.Design;
 using GrapeCity.QuaveRen.Rdl.Json.Mapper;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 {
@@ -213,6 +214,14 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
         private const string SymbologyKey = "dd:Symbology";
         private const string ValueKey = "dd:Value";
 
+        private static float ParseRatio(string text)
+        {
+            float value;
+            if (float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out value))
+                return value;
+            return float.Parse(text);
+        }
+
 
         /// <summary>
         /// Builds the generic custom item from a barcode. Common report item settings are copied
@@ -234,7 +243,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
                 .AddIfNotNullOrEmpty(SymbologyKey, (GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo)barcode.Symbology)
                 .AddIfNotNullOrEmpty(ValueKey, barcode.Value)
                 .AddIfNotNullOrEmpty(NarrowBarWidthKey, (GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo)barcode.NarrowBarWidth)
-                .AddIfNotNullOrEmpty(NwRatioKey, (GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo)barcode.NWRation.ToString())
+                .AddIfNotNullOrEmpty(NwRatioKey, (GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo)barcode.NWRation.ToString(CultureInfo.InvariantCulture))
                 .AddIfNotNullOrEmpty(RotationKey, (GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo)barcode.Rotation)
                 .AddIfNotNullOrEmpty(CaptionGroupingKey,
                     (GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo)barcode.CaptionGrouping
@@ -302,7 +311,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
                 .SetIfNotNull(SymbologyKey, (prop) => barcode.Symbology = (string)prop)
                 .SetIfNotNull(ValueKey, (prop) => barcode.Value = prop)
                 .SetIfNotNull(NarrowBarWidthKey, (prop) => barcode.NarrowBarWidth = (string)prop.NormalizeLengthExpression())
-                .SetIfNotNull(NwRatioKey, (prop) => barcode.NWRation = float.Parse((string)prop))
+                .SetIfNotNull(NwRatioKey, (prop) => barcode.NWRation = ParseRatio((string)prop))
                 .SetIfNotNull(RotationKey, (prop) => barcode.Rotation = (string)prop)
                 .SetIfNotNull(CaptionGroupingKey, (prop) => barcode.CaptionGrouping = prop.ToBoolean(DefaultValues3.CaptionGrouping))
                 .SetIfNotNull(CaptionLocationKey, (prop) => barcode.CaptionLocation = (string)prop)
