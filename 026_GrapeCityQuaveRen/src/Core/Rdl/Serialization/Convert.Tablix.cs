@@ -246,7 +246,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 				Grouping = ReportConverter2.ConvertGrouping(member.Group),
 				TablixHeader = member.Header == null ? null : new PageReportModel.TablixHeader
 				{
-					Size = levelCount > 1 ? Enumerable.Range(0, levelCount).Select(i => levelSizes[level + i]).Sum() : levelSizes[level],
+					Size = levelCount > 1 ? Enumerable.Range(0, levelCount).Select(i => levelSizes[level + i]).Sum() : levelCount == 1 ? levelSizes[level] : Length.Zero,
 					CellContents = new CellContents { ReportItem = member.Header.Item }
 				},
 				Visibility = member.Visibility ?? new Visibility(),
