@@ -51,6 +51,8 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 				switch ( reader.NodeType )
 				{
 					case XmlNodeType.Element:
+						if ( reader.LocalName == element )
+							break;
 					DataValue dataValue = new DataValue();
 
 						// Consumes one DataValue up to its end tag; unknown children are logged as
