@@ -46,6 +46,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 				return values;
 
 			bool done = false;
+			reader.Read();
 			do
 			{
 				switch ( reader.NodeType )
