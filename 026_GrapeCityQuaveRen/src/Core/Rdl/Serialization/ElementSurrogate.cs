@@ -87,8 +87,10 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
             // An empty element has no end tag to find, so reading on would consume the parent's
             // following nodes.
             if (reader.IsEmptyElement) return;
-            while (reader.Read())
+            var skipped = false;
+            while (skipped || reader.Read())
             {
+                skipped = false;
                 switch (reader.NodeType)
                 {
                     // Only the local name is compared, so a nested end tag of the same local name
@@ -99,13 +101,14 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
                     case XmlNodeType.Element:
                         if (readNodeHandler())
                             continue;
-                        // An unhandled child logs a warning, skips that child and stops reading
-                        // the whole element, so later siblings are left for the caller.
+                        // An unhandled child logs a warning, skips that child and goes on with
+                        // the later siblings.
                         Manager.RegisterWarning("Unexpected node for {0}: {1},", name, reader.LocalName);
-                        // Skip moves past the child's subtree; the return leaves the reader inside
-                        // this element before its end tag.
+                        // Skip moves past the child's subtree onto the next node, which is
+                        // handled without another Read.
                         reader.Skip();
-                        return;
+                        skipped = true;
+                        continue;
                 }
             }
         }
@@ -128,12 +131,14 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
             // The name is captured before Read moves the reader, so the loop can find this
             // element's matching end tag.
             var itemName = reader.LocalName;
-            while (reader.Read())
+            var skipped = false;
+            while (skipped || reader.Read())
             {
+                skipped = false;
                 if (reader.NodeType == XmlNodeType.EndElement && reader.LocalName == itemName)
                     break;
 
-                // Unlike ReadElement, an unhandled child here is skipped and reading goes on with
+                // As in ReadElement, an unhandled child here is skipped and reading goes on with
                 // the next sibling.
                 if (reader.NodeType == XmlNodeType.Element
                     && !readNodeHandler(item, reader, this))
@@ -142,6 +147,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
                     // the parent item.
                     Manager.RegisterWarning("Unexpected node for {0}: {1},", reader.Name, reader.LocalName);
                     reader.Skip();
+                    skipped = true;
                     // Skip already positions the reader on the next node, so calling Read again
                     // could pass over a sibling or this item's end tag.
                     continue;
@@ -256,7 +262,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
             ReadElement(reader, itemName, () =>
             {
                 // A child other than the item element throws, unless ignoreSerializationExceptions
-                // is set; then ReadElement logs it and stops reading the collection.
+                // is set; then ReadElement logs it, skips it and goes on reading the collection.
                 if (reader.LocalName != itemElementName.LocalName)
                 {
                     if (!ignoreSerializationExceptions)
