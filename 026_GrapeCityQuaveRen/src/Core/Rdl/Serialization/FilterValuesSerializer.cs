@@ -21,14 +21,20 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 		protected override void ReadContent(ReportXmlReader reader, ExpressionInfoCollection list)
 		{
 			var name = reader.LocalName;
-			// Scans forward until the end tag with the starting element's name, so nested
-			// FilterValue tags need no handling of their own.
+			// Scans forward until the end tag with the starting element's name; each FilterValue
+			// element is read whole, so an empty one still yields a value.
 			while (reader.Read())
 			{
 				switch (reader.NodeType)
 				{
+					case XmlNodeType.Element:
 					case XmlNodeType.Text:
 					{
+						if (reader.NodeType == XmlNodeType.Element && reader.LocalName != "FilterValue")
+						{
+							break;
+						}
+						
 						var value = reader.ReadString();
 						// If the text is a reference to a whole parameter, ".Value" is appended so
 						// the parameter's value is compared; for example "=Parameters!Region"
@@ -44,7 +50,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 						
 						// Text that matches no form, such as one already ending in ".Value", is
 						// parsed as it stands.
-						list.Add(ExpressionInfo.Parse(value));
+						list.Add(value.Length == 0 ? ExpressionInfo.EmptyString : ExpressionInfo.Parse(value));
 					}
 					break;
 					case XmlNodeType.EndElement:
