@@ -391,6 +391,11 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
             Manager.RegisterVerbose("Begin ReadParameterValues", new object[0]);
             var strLocalName = reader.LocalName;
             var result = new GrapeCity.QuaveRen.PageReportModel.ParameterValueCollection();
+            // A self-closing element has no end tag. Without this check the loop below would read
+            // past it into sibling elements.
+            if (reader.IsEmptyElement) {
+                return result;
+            }
             while (reader.Read()) {
                 if (reader.NodeType != XmlNodeType.Element) {
                     if (reader.NodeType != XmlNodeType.EndElement || reader.LocalName != strLocalName) {
