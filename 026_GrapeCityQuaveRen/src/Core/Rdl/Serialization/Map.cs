@@ -259,8 +259,10 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 					// The inner loop ends at the first end tag named elementName. Child elements
 					// the fieldReader rejects are logged and skipped with their whole subtree, so
 					// their contents cannot end the loop early.
-					while (reader.Read())
+					bool skipped = false;
+					while (skipped || reader.Read())
 					{
+						skipped = false;
 						nodeType = reader.NodeType;
 						if (nodeType != System.Xml.XmlNodeType.Element)
 						{
@@ -273,6 +275,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 						if (!fieldReader(reader, item))
 						{
 							ReportUnexpectedNode(elementName, reader);
+							skipped = true;
 						}
 					}
 				}
