@@ -29,7 +29,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
                 {
                     case "LayerName":
                         map.LayerName = reader.ReadString();
-                        break;
+                        return true;
                     default:
                         return false;
                 }
