@@ -188,7 +188,10 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 					}
 					// Position is cleared so the control is laid out by the static header cell
 					// rather than by its own coordinates.
-					ReportObjectSerializer.ClearPosition(staticItem.ReportItems[0]);
+					if (staticItem.ReportItems.Count == 1)
+					{
+						ReportObjectSerializer.ClearPosition(staticItem.ReportItems[0]);
+					}
 					return true;
 			}
 			return false;
@@ -550,10 +553,10 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 				Manager.RegisterVerbose("MatrixCells object pass in is null or empty");
 				return;
 			}
-			// Only the first cell is checked here. If it has no controls, the whole MatrixCells
-			// element for this row is omitted, even when later cells do have controls.
-			if (matrixCells[0].ReportItems == null
-				|| matrixCells[0].ReportItems.Count == 0)
+			// If no cell in this row has controls, the whole MatrixCells element for this row is
+			// omitted.
+			if (matrixCells.Cast<MatrixCell>().All(c => c.ReportItems == null
+				|| c.ReportItems.Count == 0))
 			{
 				Manager.RegisterVerbose("MatixCells ReportItems are empty");
 				return;
