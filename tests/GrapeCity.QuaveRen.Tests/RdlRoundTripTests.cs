@@ -389,5 +389,15 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.Equal(2, rows.Count);
 			Assert.Equal(2, rows[1].DataCells.Count);
 		}
+
+		[Fact]
+		public void EmptyCodeClassKeepsTheClassAfterIt()
+		{
+			var report = Load("<Report xmlns=\"http://schemas.microsoft.com/sqlserver/reporting/2005/01/reportdefinition\"><Classes><Class />"
+				+ "<Class><ClassName>Tools</ClassName><InstanceName>tools</InstanceName></Class></Classes><Body><Height>1in</Height></Body><Width>6.5in</Width></Report>");
+
+			Assert.Equal(2, report.Classes.Count);
+			Assert.Equal("Tools", report.Classes[1].ClassName);
+		}
 	}
 }

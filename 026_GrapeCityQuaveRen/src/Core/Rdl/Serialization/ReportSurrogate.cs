@@ -310,6 +310,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 					// The inner loop ends at the end element named Class, whatever the outer child
 					// element was called. Each outer child produces exactly one CodeClass, even if
 					// it is empty.
+					if (!reader.IsEmptyElement)
 					while (reader.Read())
 					{
 						nodeType = reader.NodeType;

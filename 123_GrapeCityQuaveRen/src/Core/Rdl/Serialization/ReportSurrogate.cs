@@ -337,6 +337,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
                 // A Class element with no ClassName or InstanceName still adds a CodeClass with
                 // both left unset.
                 CodeClass codeclass = new CodeClass();
+                if (!xmlr.IsEmptyElement)
                 while (xmlr.Read())
                 {
                     if (xmlr.NodeType != XmlNodeType.Element)
