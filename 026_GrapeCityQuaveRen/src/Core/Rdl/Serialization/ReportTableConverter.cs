@@ -240,12 +240,19 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
             // Dropping them restores the source list, where each cell holds only its owner
             // position.
             return tableCells.Where(x => x != null)
-                .Select(tableCell => new GrapeCity.QuaveRen.PageReportModel.TableCell
+                .Select(tableCell =>
                 {
-                    RowSpan = tableCell.RowSpan ?? 1,
-                    ColSpan = tableCell.ColSpan ?? 1,
-                    AutoMergeMode = tableCell.AutoMergeMode.GetValueOrDefault(),
-                    ReportItems = { tableCell.Item }
+                    var tableCell2 = new GrapeCity.QuaveRen.PageReportModel.TableCell
+                    {
+                        RowSpan = tableCell.RowSpan ?? 1,
+                        ColSpan = tableCell.ColSpan ?? 1,
+                        AutoMergeMode = tableCell.AutoMergeMode.GetValueOrDefault()
+                    };
+                    if (tableCell.Item != null)
+                    {
+                        tableCell2.ReportItems.Add(tableCell.Item);
+                    }
+                    return tableCell2;
                 });
         }
 
