@@ -368,6 +368,8 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
       Manager.RegisterVerbose("Begin ReadBorderColorStyleWidth for {0}",
                               reader.LocalName);
       string outerElementName = reader.LocalName;
+      if (reader.IsEmptyElement)
+        goto BreakForLoop;
 
       while (reader.Read())
       {
@@ -432,6 +434,8 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
       Manager.RegisterVerbose("Begin ReadBorderColorStyleWidth for {0}",
                               reader.LocalName);
       string outerElementName = reader.LocalName;
+      if (reader.IsEmptyElement)
+        goto BreakForLoop;
 
       while (reader.Read())
       {
@@ -480,6 +484,8 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
       Manager.RegisterVerbose("Begin ReadBorderColorStyleWidth for {0}",
                               reader.LocalName);
       string outerElementName = reader.LocalName;
+      if (reader.IsEmptyElement)
+        goto BreakForLoop;
 
       while (reader.Read())
       {
@@ -531,6 +537,8 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
     {
       Manager.RegisterVerbose("Begin ReadBackgroundImage");
       string outerElementName = reader.LocalName;
+      if (reader.IsEmptyElement)
+        goto BreakForLoop;
 
       while (reader.Read())
       {
