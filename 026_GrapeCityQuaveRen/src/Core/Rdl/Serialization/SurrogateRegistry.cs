@@ -93,7 +93,10 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 			// Type lookup uses the exact runtime type, so a subclass without its own registration
 			// finds nothing, even if its base type is registered.
 			if (!(this.objectTypeSurrogates[type] is ReportObjectSerializer result))
+			{
 				this.owner.RegisterError("No surrogate found for [{0}].", type);
+				return null;
+			}
 			return result;
 		}
 
