@@ -84,10 +84,11 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
         public void Write(XmlWriter writer, XName name, object value)
         {
             // Simple values become one element holding their text. Other values go to their
-            // registered surrogate, and a value of an unregistered type writes nothing.
+            // registered surrogate, and a null value or one of an unregistered type writes
+            // nothing.
             if (_simpleTypes.TryConvert(value, out var text, true))
                 writer.WriteElementString(name.LocalName, name.NamespaceName, text);
-            else
+            else if (value != null)
                 Write(writer, value);
         }
 
@@ -170,9 +171,10 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
             ReadElements(reader, () =>
             {
                 Property property;
-                // Child elements are matched to properties by local name only. A child that
-                // doesn't match is skipped by ReadElements.
-                if (_elements.TryGetValue(reader.LocalName, out property))
+                // Child elements are matched to properties by local name only; attribute
+                // properties are written as child elements too. A child that doesn't match is
+                // skipped by ReadElements.
+                if (_elements.TryGetValue(reader.LocalName, out property) || _attributes.TryGetValue(reader.LocalName, out property))
                 {
                     property.Read(reader, obj);
                     return true;

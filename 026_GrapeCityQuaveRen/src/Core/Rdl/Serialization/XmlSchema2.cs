@@ -39,8 +39,11 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 			var element = FindElement(obj.GetType());
 			if (element != null)
 				element.Read(reader, obj);
-			else
-				reader.Skip();
+			else if (!reader.IsEmptyElement)
+			{
+				var depth = reader.Depth;
+				while (reader.Read() && reader.Depth > depth) { }
+			}
 		}
 
 		public T Read<T>(XmlReader reader, XName name)
@@ -64,11 +67,10 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 		public void Write(XmlWriter writer, XName name, object value)
 		{
 			string s;
-			// Null values are not converted and go through the element path, whose type lookup
-			// throws on null.
+			// Null values are not converted and write nothing.
 			if (converters.TryWriteValue(value, out s, true))
 				writer.WriteElementString(name.LocalName, name.NamespaceName, s);
-			else
+			else if (value != null)
 				Write(writer, value);
 		}
 
@@ -166,7 +168,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 					// attribute every value is written.
 					if (isDefaultValue(value)) return;
 
-					var items = value as System.Collections.IEnumerable;
+					var items = value is string || value is byte[] ? null : value as System.Collections.IEnumerable;
 					if (items != null)
 					{
 						var itemsArray = items.Cast<object>().ToArray();
@@ -269,9 +271,9 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 			ReadElements(reader, () =>
 			{
 				PropertyAccessor p;
-				// Only child elements are matched on read; attribute properties are written but
-				// never read back here.
-				if (elementProperties.TryGetValue(reader.LocalName, out p))
+				// Only child elements are matched on read; attribute properties are written as
+				// child elements too, so they are matched here as well.
+				if (elementProperties.TryGetValue(reader.LocalName, out p) || attributeProperties.TryGetValue(reader.LocalName, out p))
 				{
 					p.Read(reader, obj);
 					return true;
@@ -314,8 +316,11 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 					case XmlNodeType.Element:
 						// Unhandled children are skipped whole, so unknown elements and their
 						// subtrees are ignored.
-						if (!elementHandler())
-							reader.Skip();
+						if (!elementHandler() && !reader.IsEmptyElement)
+						{
+							var depth = reader.Depth;
+							while (reader.Read() && reader.Depth > depth) { }
+						}
 						break;
 
 					case XmlNodeType.EndElement:
@@ -389,9 +394,9 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 		public void Enum<T>(T defval, bool ignoreCase)
 		{
 			var type = typeof(T);
-			// The default enum value writes as an empty string; reading that empty string makes
-			// Enum.Parse throw.
-			converters.Add(type, new ValueConverter(s => System.Enum.Parse(type, s, ignoreCase), v => Equals(v, defval) ? "" : v.ToString()));
+			// The default enum value writes as an empty string; reading that empty string gives
+			// the default value back.
+			converters.Add(type, new ValueConverter(s => string.IsNullOrEmpty(s) ? (object)defval : System.Enum.Parse(type, s, ignoreCase), v => Equals(v, defval) ? "" : v.ToString()));
 		}
 
 		public void Enum<T>(T defval)
