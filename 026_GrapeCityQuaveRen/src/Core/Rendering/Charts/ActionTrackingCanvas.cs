@@ -70,9 +70,8 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
         void IDrawingCanvasEx.DrawStringWithDelayedContent(FontInfo font, BrushEx brush, RectangleF layoutRectangle, StringFormatEx format, ITextItem textBox)
         {
             (_canvas as IDrawingCanvasEx)?.DrawStringWithDelayedContent(font, brush, layoutRectangle, format, textBox);
-            // Unlike the other paths, this one assumes a delayed content renderer was supplied; a
-            // null one throws here.
-            _delayedContentRenderer.AddDelayedContent(this, _canvas.Transform, font, brush, layoutRectangle, format, textBox);
+            // Delayed content is recorded only when a delayed content renderer was supplied.
+            _delayedContentRenderer?.AddDelayedContent(this, _canvas.Transform, font, brush, layoutRectangle, format, textBox);
         }
 
         void IDrawingCanvasEx.DrawDelayedString(string value, FontInfo font, BrushEx brush, RectangleF layoutRectangle, StringFormatEx format, ITextItem textBox)
