@@ -89,8 +89,8 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 				{
 					// At the outer level no height is reserved, since nothing sits below this
 					// footer; the slice flag is kept.
-					slicer = new ShiftSlice(0, slicer.Slice);
-					footer = PlaceAtEnd(footer, slicer);
+					var outerSlicer = new ShiftSlice(0, slicer.Slice);
+					footer = PlaceAtEnd(footer, outerSlicer);
 				}
 			}
 
