@@ -181,9 +181,8 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 				// A new value always invalidates the cached conversion. This includes null, so
 				// ConvertCode runs PrepareValue again.
 				this.isConverted = false;
-				// A null value leaves the previous EncodedBytes in place. PrepareValue then checks
-				// those old bytes.
-				if (this.valueText == null) { return; }
+				// A null value clears EncodedBytes, so PrepareValue reports the missing value.
+				if (this.valueText == null) { this.EncodedBytes = null; return; }
 				this.ValueChanged = false;
 				// Subclass preprocessing runs before encoding, so any placeholder characters it
 				// inserts reach ToEncodedBytes.
