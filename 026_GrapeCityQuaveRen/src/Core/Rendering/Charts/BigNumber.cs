@@ -341,16 +341,15 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 					d.Groups[i] = d.Groups[i] % GroupBase;
 				}
 			}
-			// Zero groups at the top are trimmed. If the product is zero, l reaches 0 and Groups
-			// becomes empty.
-			for (int i = l - 1; i >= 0 && d.Groups[i] == 0; --i, --l);//桁数を工夫（位が０の数を無視する）
+			// Zero groups at the top are trimmed. If the product is zero, one zero group is kept.
+			for (int i = l - 1; i > 0 && d.Groups[i] == 0; --i, --l);//桁数を工夫（位が０の数を無視する）
 			if (d.Groups.Count == l){}
 			else
 				d.Groups.RemoveRange(l, d.Groups.Count - l);//桁数が減った部分だけ配列を修正
 
-			// The result is negative only when the two operand signs differ, and this also applies
-			// when the product is zero.
-			d.IsNegative = !(a.IsNegative == b.IsNegative);//左辺値と右辺値の符号が一致した時だけ答えの符号が＋になる。
+			// The result is negative only when the two operand signs differ and the product is not
+			// zero.
+			d.IsNegative = !(a.IsNegative == b.IsNegative) && d.Groups.Any(g => g != 0);//左辺値と右辺値の符号が一致した時だけ答えの符号が＋になる。
 			return d;
 		}
 
@@ -905,7 +904,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			}
 			// High zero groups left after subtracting are removed so the magnitude comparisons
 			// stay correct.
-			for (int i = a1 - 1; i >= 0 && c.Groups[i] == 0; --i, --a1);
+			for (int i = a1 - 1; i > 0 && c.Groups[i] == 0; --i, --a1);
 				if (c.Groups.Count == a1)
 				{
 				}
@@ -973,9 +972,9 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			}
 
 			BigNumber d = flg ? Ans : c;
-			// The quotient and the remainder both take the sign from the two operands' signs
-			// differing.
-			d.IsNegative = !(a.IsNegative == b.IsNegative);
+			// The quotient takes the sign from the two operands' signs differing, the remainder
+			// takes the dividend's sign, and a zero result is never negative.
+			d.IsNegative = (flg ? !(a.IsNegative == b.IsNegative) : a.IsNegative) && d.Groups.Any(g => g != 0);
 			return d;
 		}
 		#endregion
