@@ -150,6 +150,11 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			var serviceClient = new BingTileUrlResolver(string.Format(serviceUrl, GetTileStyleName(Style)), Timeout);
 			
 			var urlFormat = serviceClient.GetTileUrlFormat(culture);
+			if (urlFormat == null)
+			{
+				error(new InvalidOperationException("Tile URL format could not be resolved from imagery metadata."));
+				return;
+			}
 			var tileUrl = string.Format(urlFormat, tileKey.ToQuadKey());
 			TileDownloader.DownloadDataAsync(tileUrl, Timeout,
 				(stream, contentType) => success(new EmbeddedMapTile(tileKey, new ImageInfo(stream, contentType))), ProcessResponseError, null);

@@ -291,7 +291,13 @@ namespace GrapeCity.QuaveRen.ReportsCore.Rendering.Components.Map.TileProviders
             var tileUrlFormatProvider = new TileUrlFormatProvider(string.Format(string.Format(ServiceUrlFormat, UseSecureConnection ? "https" : "http", "{0}", AppId), GetTileType(TileStyle)), Timeout);
             // The metadata request runs synchronously here, so its key error throws from GetTile
             // instead of reaching error; only the tile download is asynchronous.
-            WebRequestHelper.DownloadDataAsync(string.Format(tileUrlFormatProvider.GetTileUrlFormat(cultureInfo), tileKey.ToQuadKey()), Timeout, (stream, contentType) =>
+            var tileUrlFormat = tileUrlFormatProvider.GetTileUrlFormat(cultureInfo);
+            if (tileUrlFormat == null)
+            {
+                error(new InvalidOperationException("Tile URL format could not be resolved from imagery metadata."));
+                return;
+            }
+            WebRequestHelper.DownloadDataAsync(string.Format(tileUrlFormat, tileKey.ToQuadKey()), Timeout, (stream, contentType) =>
                 success(new MapTile(tileKey, new GrapeCity.QuaveRen.Extensibility.Rendering.ImageInfo(stream, contentType))), e =>
                 {
                     if (e is WebException && ((WebException) e).Status == WebExceptionStatus.ProtocolError)

@@ -309,8 +309,12 @@ namespace GrapeCity.QuaveRen.ReportsCore.Rendering.Components.Map.TileProviders
             var template = string.Format(ServiceUrlFormat, UseSecureConnection ? "https" : "http", "{0}", AppId);
             var urlFormatProvider = new TileUrlFormatProvider(string.Format(template, GetTileType(TileStyle)), Timeout);
             var uriFormat = urlFormatProvider.GetTileUrlFormat(culture);
-            // If the metadata lookup failed, uriFormat is null and string.Format throws before any
-            // download starts.
+            // If the metadata lookup failed, uriFormat is null and the error callback is told.
+            if (uriFormat == null)
+            {
+                error(new InvalidOperationException("Tile URL format could not be resolved from imagery metadata."));
+                return;
+            }
             var tileUrl = string.Format(uriFormat, tileKey.ToQuadKey());
             WebRequestHelper.DownloadDataAsync(tileUrl, Timeout,
                 stream => success(new MapTile(tileKey, stream)),
