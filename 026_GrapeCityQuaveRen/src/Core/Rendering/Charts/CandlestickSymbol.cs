@@ -65,7 +65,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 				};
 				// Open below close picks the upswing backdrop; equal values use the downswing one.
 				BackdropElement bk = open < close ? style.BodyUpswingBk : style.BodyDownswingBk;
-				if (bk != null)
+				if (bk != null && bk.GraphicsBackdrop != null)
 				{
 					bk.GraphicsBackdrop.IsLocked = true;
 					var boundRect = new RectangleF(
