@@ -327,14 +327,15 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
           bool skipHeader = false,
           bool firstPass = true)
         {
-            // The first call has firstPass true and skipHeader false. The header columns are taken
-            // from the columns list, and only the columns after them are laid out as body.
+            // The first call has firstPass true and skipHeader false. The header columns are laid
+            // out first, followed by the columns after them.
             // Continuation pages put the header back in front of the remaining columns.
             return new PageRemainder<TR>(space =>
             {
                 int headerColumnCount = options.HeaderColumnCount;
-                LazyList<Stripe<TI>> columns1 = skipHeader ? columns
-                    : LazyListExtensions.Skip(columns, headerColumnCount);
+                LazyList<Stripe<TI>> columns1 = skipHeader
+                    ? LazyListExtensions.Skip(columns, headerColumnCount)
+                    : columns;
                 return ColumnLayout.Layout<TI, TR>(columns1, options,
                     (size, lastStripeSplits, breakAfter, taken, remained) =>
                     {
