@@ -541,8 +541,8 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
             else
                 layout.AddComponent(plotArea).AddComponent(legendBlock, options);
 
-            // The plot area is added to the chart area layout a second time after the orientation
-            // layout is built; this call runs whatever the legend layout was.
+            // The plot area is already a component of the chart area layout, so this call adds
+            // nothing and only sets its alignment to Near, whatever the legend layout was.
             chartArea.Layout.AddComponent(plotArea, ItemLayout.Alignment.Near);
         }
 
@@ -1048,6 +1048,8 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                         if (!isEmpty)
                             break;
                     }
+                    if (!isEmpty)
+                        break;
                 }
 
                 // add series to layer
