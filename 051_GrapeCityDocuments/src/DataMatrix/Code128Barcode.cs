@@ -237,7 +237,7 @@ namespace GrapeCity.Documents.DataMatrix
                             {
                                 // Shift is chosen when the next character after this one needs set
                                 // A again, so only one character leaves set A.
-                                if (position + 1 < encodedData.Length && IsControlCode(encodedData[index + 1]))
+                                if (position + 1 < encodedData.Length && IsControlCode(encodedData[index + 1]) && extendedCount == 0)
                                 {
                                     useShift = true;
                                 }
@@ -251,7 +251,7 @@ namespace GrapeCity.Documents.DataMatrix
                         case StartBCode:
                             if (codeSet == StartACode)
                             {
-                                if (position + 1 < encodedData.Length && IsLowerCaseCode(encodedData[index + 1]))
+                                if (position + 1 < encodedData.Length && IsLowerCaseCode(encodedData[index + 1]) && extendedCount == 0)
                                 {
                                     useShift = true;
                                 }

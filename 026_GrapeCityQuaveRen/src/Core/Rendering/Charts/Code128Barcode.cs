@@ -256,7 +256,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 						{
 							if (code == StartBCode)
 							{
-								if (((index + 1) < EncodedBytes.Length) && IsControlCharacter(EncodedBytes[offset + 1]))
+								if (((index + 1) < EncodedBytes.Length) && IsControlCharacter(EncodedBytes[offset + 1]) && extended == 0)
 								{
 									shift = true;
 								}
@@ -277,7 +277,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 						{
 							if (code == StartACode)
 							{
-								if ((index + 1) < EncodedBytes.Length && IsLowerCaseCharacter(EncodedBytes[offset + 1]))
+								if ((index + 1) < EncodedBytes.Length && IsLowerCaseCharacter(EncodedBytes[offset + 1]) && extended == 0)
 								{
 									shift = true;
 								}
