@@ -160,9 +160,9 @@ namespace GrapeCity.QuaveRen.Layout
 		public static ITextContentRange AsSingleLine(this ITextContentRange source)
 		{
 			if (source is CompleteTextRange)
-				return new CompleteTextRange((ITextItem)source.Owner, source.Width, source.Height, true);
+				return new CompleteTextRange((ITextItem)source.Owner, source.Width, source.Height, true, source.ScaleX);
 
-			return new TextContentRange(source, 0, source.StartPosition, source.EndPosition, true);
+			return new TextContentRange(source, 0, source.StartPosition, source.EndPosition, true, source.ScaleX);
 		}
 
 		public static ITextContentRange Scale(this ITextContentRange source, float scaleX)

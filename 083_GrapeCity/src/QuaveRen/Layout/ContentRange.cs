@@ -237,9 +237,9 @@ namespace GrapeCity.QuaveRen.Layout
 		{
 			if (source is CompleteTextRange)
 			{
-				return new CompleteTextRange((ITextItem)source.Owner, source.Width, source.Height, isSingleLine: true);
+				return new CompleteTextRange((ITextItem)source.Owner, source.Width, source.Height, isSingleLine: true, scaleX: source.ScaleX);
 			}
-			return new TextContentRange(source, 0, source.StartPosition, source.EndPosition, isSingleLine: true);
+			return new TextContentRange(source, 0, source.StartPosition, source.EndPosition, isSingleLine: true, scaleX: source.ScaleX);
 		}
 		/// <summary>
 		/// A complete range passes scaleX through its clamp; a partial range stores it unchanged

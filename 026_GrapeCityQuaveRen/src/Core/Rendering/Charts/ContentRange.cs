@@ -196,10 +196,10 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		{
 			if (source is FullTextRange)
 			{
-				return new FullTextRange((ITextItem)source.Owner, source.Width, source.Height, true);
+				return new FullTextRange((ITextItem)source.Owner, source.Width, source.Height, true, source.ScaleX);
 			}
 
-			return new OffsetTextRange(source, 0, source.StartPosition, source.EndPosition, true);
+			return new OffsetTextRange(source, 0, source.StartPosition, source.EndPosition, true, source.ScaleX);
 		}
 
 		public static ITextContentRange Scale(this ITextContentRange source, float scaleX)
