@@ -480,6 +480,11 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			{
 				throw new BarCodeException(BarCodeException.ErrorCodes.TooBigValue);
 			}
+			// The requested structure number lies beyond the symbols the data needs.
+			if (units == null)
+			{
+				throw new BarCodeException(BarCodeException.ErrorCodes.BadValue);
+			}
 
 			if (Ecc200SymbolSize < 0)
 			{
