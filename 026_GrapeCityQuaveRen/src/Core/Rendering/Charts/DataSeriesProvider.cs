@@ -168,7 +168,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                 var ptCount = Count;
                 for (var i = 0; i < ptCount; i++)
                 {
-                    var value = _owner.DataPointCollection[_seriesIndex, 0].DataValues[_valueIndex];
+                    var value = _owner.DataPointCollection[_seriesIndex, i].DataValues[_valueIndex];
                     if (value == null) continue;
                     return value is DateTime;
                 }
@@ -208,7 +208,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
             }
             return _textLayoutService != null
                 ? ((IFormattingService)_textLayoutService).Format(value, format)
-                : value.ToString();
+                : value?.ToString() ?? string.Empty;
         }
     }
 

@@ -42,8 +42,8 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart
 
             if (_textLayoutService == null)
             {
-                // With no layout service the format string is ignored; a null value throws here.
-                return value.ToString();
+                // With no layout service the format string is ignored; a null value gives "".
+                return value?.ToString() ?? string.Empty;
             }
 
             // The extended service also receives the chart style, so culture and other style

@@ -330,7 +330,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart
             }
             // Without the service, the value's own ToString is used and the format is ignored.
             if (_textLayoutService == null)
-                return value.ToString();
+                return value?.ToString() ?? string.Empty;
             return _textLayoutService.Format(value, format);
         }
     }
