@@ -132,9 +132,9 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 
       for (int idx = 0; idx < sharedLength; idx++)
       {
-        // This compares references, and idx, depth, NodeType and pseudoSelector are boxed on their
-        // own, so two separately built keys fail here even when their values match.
-        if (this.keyValues[idx] != that.keyValues[idx])
+        // This compares values, so two separately built keys with matching values are equal even
+        // though idx, depth, NodeType and pseudoSelector are boxed on their own.
+        if (!object.Equals(this.keyValues[idx], that.keyValues[idx]))
           return false;
       }
 
