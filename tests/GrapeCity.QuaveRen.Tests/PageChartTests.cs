@@ -252,5 +252,16 @@ namespace GrapeCity.QuaveRen.Tests
 				}
 			}
 		}
+
+		// A half-transparent backdrop keeps its colour when another of its settings changes.
+		[Fact]
+		public void BackdropAlphaIsAppliedOnce()
+		{
+			var type = typeof(PageReport).Assembly.GetType("GrapeCity.QuaveRen.Core.Rendering.Charts.Backdrop2", true);
+			var backdrop = Activator.CreateInstance(type, Color.Red, (byte)128);
+			var painted = (Color)type.GetProperty("Color").GetValue(backdrop);
+			type.GetProperty("Color2").SetValue(backdrop, Color.Blue);
+			Assert.Equal(painted, (Color)type.GetProperty("Color").GetValue(backdrop));
+		}
 	}
 }

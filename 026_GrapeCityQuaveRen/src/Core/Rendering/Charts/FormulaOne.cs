@@ -8,8 +8,8 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 	using HatchStyle = System.Drawing.Drawing2D.HatchStyle;
 	using TextMeasure = GrapeCity.QuaveRen.Core.Rendering.Charts.TextMeasurement2;
 	/// <summary>
-	/// Chart background fill description. The stored colours are lazily replaced by alpha-adjusted
-	/// values whenever any setting changes, and EffectiveStyle reports the style that is actually
+	/// Chart background fill description. The painted colours are lazily recalculated with alpha
+	/// applied whenever any setting changes, and EffectiveStyle reports the style that is actually
 	/// painted.
 	/// </summary>
 	internal sealed class Backdrop2 : ICloneable
@@ -83,6 +83,8 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		private BackdropStyle	paintingStyle;
 		private Color		color			= Color.White;
 		private Color		color2			= Color.White;
+		private Color		paintColor		= Color.White;
+		private Color		paintColor2		= Color.White;
 		private bool		isColorChanged	= true;
 
 		RectangleF	adornRect = RectangleF.Empty;
@@ -182,7 +184,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		{
 			// Reading the colour first brings it up to date, so callers get the alpha-adjusted
 			// value rather than the raw one that was set.
-			get { calculateColors(); return this.color; }
+			get { calculateColors(); return this.paintColor; }
 			set 
 			{
 				// Empty colours are ignored, and the previous colour is kept.
@@ -216,7 +218,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		/// <c>White</c>.</value>
 		public Color Color2
 		{
-			get { calculateColors(); return this.color2; }
+			get { calculateColors(); return this.paintColor2; }
 			set 
 			{
 				if( value.IsEmpty )
@@ -512,28 +514,29 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		}
 
 		/// <summary>
-		/// Rewrites the colour fields in place with the alpha already applied, and decides
+		/// Recalculates the painted colours with the alpha applied, and decides
 		/// paintingStyle. A Transparent style, or a Solid style whose colour is Color.Transparent,
 		/// paints as Transparent and skips the alpha step.
 		/// </summary>
 		private void updateColors()
 		{
-			// The flag must be cleared before the Color and Color2 getters are read below. Those
-			// getters call calculateColors, so clearing it later would make them re-enter this
-			// method without end.
+			// The flag is cleared first so that the Color and Color2 getters, which call
+			// calculateColors, do not re-enter this method.
 			isColorChanged = false;
+			paintColor = color;
+			paintColor2 = color2;
 
 			switch( this.style )
 			{
 				case BackdropStyle.Transparent:
-					color = Color.Transparent;
+					paintColor = Color.Transparent;
 					paintingStyle = BackdropStyle.Transparent;
 					return;
 
 				case BackdropStyle.Solid:
-					if( this.style == BackdropStyle.Solid && Color == Color.Transparent )
+					if( this.style == BackdropStyle.Solid && color == Color.Transparent )
 					{
-						color = Color.Transparent;
+						paintColor = Color.Transparent;
 						paintingStyle = BackdropStyle.Transparent;
 						return;
 					}
@@ -541,18 +544,18 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			}
 
 			paintingStyle = this.style;
-			Color cl1 = BackdropAlpha( alpha, Color );
-			Color cl2 = BackdropAlpha( alpha, Color2 );
+			Color cl1 = BackdropAlpha( alpha, color );
+			Color cl2 = BackdropAlpha( alpha, color2 );
 
 			switch( this.paintingStyle )
 			{
 				case BackdropStyle.Solid:
-					this.color = cl1;
+					this.paintColor = cl1;
 					break;
 
 				case BackdropStyle.Pattern:
-					this.color = cl1;
-					this.color2 = cl2;
+					this.paintColor = cl1;
+					this.paintColor2 = cl2;
 					break;
 
 				default:
@@ -562,13 +565,13 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 						// the same result as the else branch.
 						if( Gradient == GradientType.Center )
 						{
-							this.color  = Gradient == GradientType.Center ? cl1 : cl2;
-							this.color2 = Gradient == GradientType.Center ? cl2 : cl1;
+							this.paintColor  = Gradient == GradientType.Center ? cl1 : cl2;
+							this.paintColor2 = Gradient == GradientType.Center ? cl2 : cl1;
 						}
 						else
 						{
-							this.color = cl1;
-							this.color2 = cl2;
+							this.paintColor = cl1;
+							this.paintColor2 = cl2;
 						}
 					}
 					break;
