@@ -29,8 +29,8 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		protected override void DrawSeries(
 			ProjectedDeviceBase device, ChartLayer2 chartLayer, PointF center, float layerWidth, float layerHeight, SeriesView2 sv)
 		{
-			// Assumes the view's style is a FunnelSeriesStyle; any other style throws here.
-			if ((sv.Style as FunnelSeriesStyle).FunnelStyle == FunnelStyle.YIsHeight)
+			// Views without a FunnelSeriesStyle are drawn as the value-width funnel.
+			if ((sv.Style as FunnelSeriesStyle)?.FunnelStyle == FunnelStyle.YIsHeight)
 			{
 				DrawYHeightFunnel(device, chartLayer, center, layerWidth, layerHeight, sv);
 			}
@@ -308,7 +308,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 
 			TextAnchor textAnchor;
 			PointF position;
-			if (pointStyle.OutsideLabels)
+			if (pointStyle != null && pointStyle.OutsideLabels)
 			{
 				var ad = new PointF[2];
 				if (pointStyle.OutsideLabelsPlacement == LabelsPlacement.Right)
@@ -386,7 +386,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 
 			TextAnchor textAnchor;
 			PointF position;
-			if (pointStyle.OutsideLabels)
+			if (pointStyle != null && pointStyle.OutsideLabels)
 			{
 				var ad = new PointF[2];
 				if (pointStyle.OutsideLabelsPlacement == LabelsPlacement.Right)
