@@ -125,12 +125,11 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 					return;
 				}
 
-				// Pyramid, Cone and Custom all use the polygon shape; any other non-bar type uses
+				// Pyramid and Custom use the polygon shape; Cone and any other non-bar type use
 				// the cone shape.
 				switch (series.BarType)
 				{
 					case BarStyle.Pyramid:
-					case BarStyle.Cone:
 					case BarStyle.Custom:
 						shape = CreatePyramidShape(series, rcBar, backdrop, borderLine);
 						break;
