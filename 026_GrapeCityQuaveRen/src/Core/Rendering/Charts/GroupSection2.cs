@@ -48,7 +48,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			}
 			// When the only child is a collection member, its children are used instead, so that
 			// each instance becomes a group or detail band rather than the wrapper.
-			var memberCollection = dataMember.Members.Count == 1 & dataMember.Members[0].IsCollection ? dataMember.Members[0].Members : dataMember.Members;
+			var memberCollection = dataMember.Members.Count == 1 && dataMember.Members[0].IsCollection ? dataMember.Members[0].Members : dataMember.Members;
 			var subGroup = dataGrouping.DataGroupings.FirstOrDefault();
 			// A sub-grouping with group expressions means another group level; otherwise the
 			// children become detail rows.
