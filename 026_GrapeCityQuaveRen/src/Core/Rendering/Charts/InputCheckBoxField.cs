@@ -113,7 +113,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
         /// Value.ToString() with no formatting, unlike ContentValue, which applies the style
         /// format.
         /// </summary>
-        public string DataElementValue => Value.ToString();
+        public string DataElementValue => Value?.ToString();
 
         /// <summary>
         /// Null and DBNull become empty text and strings pass through unchanged; only other values
