@@ -99,7 +99,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components
         /// </summary>
         public static float GetDefaultRoundingForArea(this ILayoutArea area)
         {
-            var shape = area.ContentRange.Owner as IShape;
+            var shape = area.ContentRange?.Owner as IShape;
             if (shape == null)
                 return 0f;
             return shape.RoundingRadius.Default.ToTwips();
@@ -111,7 +111,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components
         /// </summary>
         public static SizeF GetCornerRoundingsForArea(this ILayoutArea area, BorderType border, float defaultRadius)
         {
-            var shape = area.ContentRange.Owner as IShape;
+            var shape = area.ContentRange?.Owner as IShape;
             if (shape == null)
                 return Size.Empty;
             if (shape.RoundingRadius == null)
@@ -208,7 +208,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components
                 pathEx.AddRectangle(clientRect);
                 return pathEx;
             }
-            var shape = area.ContentRange.Owner as IShape;
+            var shape = area.ContentRange?.Owner as IShape;
             if (shape == null)
                 return null;
             if (shape.ShapeStyle == ShapeStyle.Ellipse)

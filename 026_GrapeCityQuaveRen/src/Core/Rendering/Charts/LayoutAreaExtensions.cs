@@ -78,7 +78,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		public static float GetDefaultRoundingForArea(this ILayoutArea area)
 		{
 			// Owners that are not shapes have no rounding, so the result is 0.
-			var shape = area.ContentRange.Owner as IShape;
+			var shape = area.ContentRange?.Owner as IShape;
 			return shape == null ? 0f : shape.RoundingRadius.Default.ToTwips();
 		}
 
@@ -144,7 +144,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		/// </summary>
 		public static SizeF GetCornerRoundingsForArea(this ILayoutArea area, BorderType border, float defaultRadius)
 		{
-			var shape = area.ContentRange.Owner as IShape;
+			var shape = area.ContentRange?.Owner as IShape;
 
 			if (shape == null)
 			{
@@ -215,7 +215,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 				}
 			}
 
-			var shape = area.ContentRange.Owner as IShape;
+			var shape = area.ContentRange?.Owner as IShape;
 
 			if (shape == null)
 			{
