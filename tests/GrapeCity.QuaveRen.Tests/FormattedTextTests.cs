@@ -64,5 +64,18 @@ namespace GrapeCity.QuaveRen.Tests
 				Assert.Equal(new[] { "Quarterly", "sales" }, lines);
 			}
 		}
+
+		// A right-to-left run whose brackets are mirrored keeps all its text after emoji.
+		[Fact]
+		public void MirroredRightToLeftTextAfterEmojiKeepsItsTail()
+		{
+			var emoji = string.Concat(Enumerable.Repeat("\U0001F600", 600));
+			var tail = " (" + string.Concat(Enumerable.Repeat("\u05D1\u05D2 ", 200)) + ")";
+			var both = Measure("<html><body><p>\u05D0" + emoji + tail + "\u05D0</p></body></html>");
+			var emojiOnly = Measure("<html><body><p>\u05D0" + emoji + "\u05D0</p></body></html>");
+			var tailOnly = Measure("<html><body><p>\u05D0" + tail + "\u05D0</p></body></html>");
+
+			Assert.True(both.Height >= emojiOnly.Height + tailOnly.Height / 2);
+		}
 	}
 }

@@ -1865,7 +1865,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
             TextBox2 replacement = null;
             if (string.Compare(box.ResolveDisplayText(null), text, false, System.Globalization.CultureInfo.InvariantCulture) != 0)
             {
-                replacement = LayoutBox.Create(new UnboundTextContentRange(text, 0, types.Length, box.Content.Element), box.Container, context) as TextBox2;
+                replacement = LayoutBox.Create(new UnboundTextContentRange(text, 0, text.Length, box.Content.Element), box.Container, context) as TextBox2;
                 TextLayoutHelper.CopyLayoutState(replacement, box);
             }
 

@@ -2177,7 +2177,7 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout.Boxes
             if (String.Compare(box.PrepareText(null), text, false, CultureInfo.InvariantCulture) != 0)
             {
                 textBox = Create(
-                    new UnboundTextContentRange(text, 0, types.Length,
+                    new UnboundTextContentRange(text, 0, text.Length,
                                                 box.Content.Element), box.Container, context) as TextBox;
                 TextHelper.CopyProperties(textBox, box);
             }
