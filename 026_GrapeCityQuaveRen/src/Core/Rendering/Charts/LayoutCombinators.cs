@@ -92,16 +92,18 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 						// Accepts leading results only while they are complete and still fit. The
 						// first result that fails this test stops the loop, and its item is then
 						// handled sequentially.
+						var prev = e;
 						while (layouts != null && layouts.Head.IsCompleted && totalSize + layouts.Head.Size <= space)
 						{
 							list = layouts.Head | list;
 							totalSize += layouts.Head.Size;
+							prev = e;
 							e = ~e;
 							layouts = ~layouts;
 						}
-						// The whole batch was accepted, and e already points past it. Continuing
-						// advances e one more time.
-						if (layouts == null) continue;
+						// The whole batch was accepted. e is set back to its last item, so that
+						// continuing advances e to the first item after the batch.
+						if (layouts == null) { e = prev; continue; }
 					}
 					// The item is evaluated against whatever space the accepted items have left
 					// over.
@@ -829,18 +831,18 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 				var isComplete = result.IsCompleted && !flag;
 				// A complete slice resets attempts to 0 once attempts is 1 or less. Otherwise
 				// attempts grows, and while it is non-zero the header stops repeating.
-				attempts = attempts <= 1 & isComplete ? 0 : attempts + 1;
+				var nextAttempts = attempts <= 1 & isComplete ? 0 : attempts + 1;
 
 				if (!result.IsCompleted || !rs2.IsCompleted)
 					return ResultFactory.Split (
 						totalSize,
 						a,
 						Repeat (
-							result.Tail ?? (attempts == 0 ? header : null),
+							result.Tail ?? (nextAttempts == 0 ? header : null),
 							rs2.Tail ?? body,
 							makeResult,
 							takeAllSpace,
-							attempts));
+							nextAttempts));
 				return rs2.IsPageBreakAfter ? ResultFactory.PageBreakAfter (totalSize, a) : ResultFactory.Complete (totalSize, a);
 			});
 		}
