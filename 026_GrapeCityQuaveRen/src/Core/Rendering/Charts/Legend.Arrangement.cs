@@ -137,11 +137,12 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 					}
 				}
 				case MapLegendMarkerStyle.Image:
-					// Without a canvas the image cannot be loaded, so the case falls through to an
-					// empty size and only the padding is measured.
-					if (canvas != null)
+					// Without a canvas or a loaded image, the case falls through to an empty size
+					// and only the padding is measured.
+					var markerImage = canvas != null ? MarkerImage?.Image : null;
+					if (markerImage != null)
 					{
-						using (var image = canvas.CreateImage(MarkerImage.Image))
+						using (var image = canvas.CreateImage(markerImage))
 						{
 							return image.Size;
 						}

@@ -57,11 +57,11 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Map
                     }
                     break;
                 case MapLegendMarkerStyle.Image:
-                    // Without a canvas an image marker cannot be loaded, so it measures as empty;
-                    // MarkerImage must be set when a canvas is present.
-                    if (canvas == null)
+                    // Without a canvas or a loaded image, an image marker measures as empty.
+                    var markerImage = canvas != null ? MarkerImage?.Image : null;
+                    if (markerImage == null)
                         return SizeF.Empty;
-                    using (var img = canvas.CreateImage(MarkerImage.Image))
+                    using (var img = canvas.CreateImage(markerImage))
                         return img.Size;
                 default:
                     w = h = Size == null ? fontSize : Size.Value;
