@@ -108,7 +108,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 						// are reset from it, centring the font in the line.
 						if (box.Size.Height != originalSize.Height)
 						{
-							float newHeight = DetermineLineHeight(style, box.Content.Element, PseudoState);
+							float newHeight = DetermineLineHeight(style, box.Content == null ? null : box.Content.Element, PseudoState);
 							if (newHeight < box.Size.Height)
 								inlineBounds.Height = box.Size.Height;
 							else
@@ -160,7 +160,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 				{
 					if (verticalAlign is CssLengthValue)
 					{
-						shift += ((CssLengthValue)verticalAlign).GetFloatValueEx();
+						shift -= ((CssLengthValue)verticalAlign).GetFloatValueEx();
 					}
 					else
 						switch (verticalAlign.CssText)
@@ -438,14 +438,14 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 
 		/// <summary>
 		/// Line height in twentieths of a point: normal is 1.1 times font size, and % and numbers
-		/// are factors. A null line-height falls to the last branch.
+		/// are factors. A null line-height counts as normal.
 		/// </summary>
 		public static float DetermineLineHeight(CssStyle style, XmlNode node, PseudoSelectors selectors)
 		{
 			CssValue lineHeight = style.GetPropertyCssValue("line-height");
 
 			float heightFactor, fontSize;
-			if (lineHeight != null && lineHeight.CssText == "normal")
+			if (lineHeight == null || lineHeight.CssText == "normal")
 			{
 				heightFactor = 1.1f;
 			}

@@ -120,7 +120,7 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout.Boxes
                         // line then takes the larger of the CSS line height and the box height.
                         if (box.Size.Height != boxSize.Height)
                         {
-                            var lineHeight = DetermineLineHeight(style, box.Content.Element, PseudoSelectors);
+                            var lineHeight = DetermineLineHeight(style, box.Content == null ? null : box.Content.Element, PseudoSelectors);
                             if (lineHeight < box.Size.Height)
                                 mArea.Height = box.Size.Height;
                             else
@@ -238,10 +238,10 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout.Boxes
             //determine value for vertical-align if defined
             if (cssVerticalAlign != null)
             {
-                // A length value is used directly as the vertical shift in twips. Keyword values
+                // A positive length value raises the box by that many twips. Keyword values
                 // go through GetCssOffset.
                 if (cssVerticalAlign is CssPrimitiveLengthValue)
-                    cssOffset += (cssVerticalAlign as CssPrimitiveLengthValue).ToTwips();
+                    cssOffset -= (cssVerticalAlign as CssPrimitiveLengthValue).ToTwips();
 
                 else
                 {
@@ -461,10 +461,10 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout.Boxes
         {
             float lineHeight = 0;
             ICssValue Value = style.GetPropertyCssValue("line-height");
-            // "normal" counts as 1.1 times the font size. A percentage is turned into a factor, so
+            // "normal" or no value counts as 1.1 times the font size. A percentage is turned into a factor, so
             // 150% becomes 1.5. Anything else that is not a number is read as ems. This assumes
             // every non-"normal" value is a CssPrimitiveValue.
-            if (Value.CssText == "normal")
+            if (Value == null || Value.CssText == "normal")
             {
                 lineHeight = 1.1f;
             }

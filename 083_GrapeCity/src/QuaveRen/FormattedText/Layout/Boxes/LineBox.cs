@@ -126,7 +126,7 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout.Boxes
                             if (box.Size.Height != oldSize.Height)
                             {
                                 // if added box is bigger than previous boxes increase the lineheight
-                                Single height = DetermineLineHeight(boxStyle, box.Content.Element, PseudoSelectors);
+                                Single height = DetermineLineHeight(boxStyle, box.Content == null ? null : box.Content.Element, PseudoSelectors);
                                 if (height < box.Size.Height) // test for leading too small
                                     mArea.Height = box.Size.Height;
                                 else
@@ -178,7 +178,7 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout.Boxes
                 {
                     if (cssValue is CssPrimitiveLengthValue)
                     {
-                        verticalOffset += ((CssPrimitiveLengthValue)cssValue).ToTwips();
+                        verticalOffset -= ((CssPrimitiveLengthValue)cssValue).ToTwips();
                     }
                     else
                     {
@@ -412,14 +412,14 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout.Boxes
 		}
         /// <summary>
         /// Returns the line height in twips: the factor times the font size. normal counts as 1.1,
-        /// so 150% at 12 pt gives 1.5 × 240 = 360. The line-height value must be present.
+        /// so 150% at 12 pt gives 1.5 × 240 = 360. A missing line-height counts as normal.
         /// </summary>
         public static Single DetermineLineHeight(ICssStyleDeclaration style, XmlNode node, PseudoSelectors selectors)
         {
             float lineheight = 0;
             ICssValue lineHeightValue = style.GetPropertyCssValue("line-height");
             //calculating `lineheight`. in modes ("number" or "%") (according to lib) combine them with ("em"),will give only line-delta
-            if (lineHeightValue.CssText == "normal")
+            if (lineHeightValue == null || lineHeightValue.CssText == "normal")
                 lineheight = 1.1f;
             else if (((CssPrimitiveValue)lineHeightValue).PrimitiveType == CssPrimitiveType.Percentage)
                 lineheight = (float)(((CssPrimitiveValue)lineHeightValue).GetFloatValue(CssPrimitiveType.Percentage) / 100);
