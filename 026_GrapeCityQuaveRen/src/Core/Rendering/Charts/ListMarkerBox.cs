@@ -129,8 +129,8 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                     {
                         // Left-to-right only: shift by the gap between the widest marker and this
                         // one, then center what is left of the box over the widest width.
-                        layoutRectangle.X += ListItemBox.GetMaxMarkerWidth(this.Container) - this.markerSize.Width;
-                        layoutRectangle.X += (this.Size.Width - ListItemBox.GetMaxMarkerWidth(this.Container)) / 2f;
+                        layoutRectangle.X += ListItemBox.GetMaxMarkerWidth(this.Container.Parent) - this.markerSize.Width;
+                        layoutRectangle.X += (this.Size.Width - ListItemBox.GetMaxMarkerWidth(this.Container.Parent)) / 2f;
                     }
                     if (context.MetricsProvider == null || string.IsNullOrEmpty(text))
                         break;

@@ -121,8 +121,8 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout.Boxes
 					{
 						// Together these two lines move the text by the shared marker width minus
 						// the text width, plus half of Size.Width minus the shared width.
-						textBounds.X = textBounds.X + (ListItemBox.ListItemMarkerWidth(Container) - this._contentSize.Width);
-						textBounds.X = textBounds.X + (this.Size.Width - ListItemBox.ListItemMarkerWidth(Container)) / 2.0f;
+						textBounds.X = textBounds.X + (ListItemBox.ListItemMarkerWidth(Container.Parent) - this._contentSize.Width);
+						textBounds.X = textBounds.X + (this.Size.Width - ListItemBox.ListItemMarkerWidth(Container.Parent)) / 2.0f;
 					}
 					var ftContext = content.FormattedText.FormattedTextContext;
 					if (ftContext.TextMetricsProvider == null || string.IsNullOrEmpty(text))
