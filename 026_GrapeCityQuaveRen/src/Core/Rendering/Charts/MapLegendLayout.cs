@@ -356,7 +356,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			var colWidths = GetSubCellWidths(tm, canvas, constraints);
 			isFit = true;
 			var leftSpace = constraints;
-			float width = colWidths.Sum();
+			float width = colWidths != null ? colWidths.Sum() : 0;
 			float height = 0;
 			foreach (var h in Rows.Select(item => item.MeasuredSize.Height))
 			{
