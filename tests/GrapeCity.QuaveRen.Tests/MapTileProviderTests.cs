@@ -101,5 +101,32 @@ namespace GrapeCity.QuaveRen.Tests
 
 			Assert.Equal(1f, (float)length, 4);
 		}
+
+		/// <summary>A zoom-based tile layer whose zoom range holds every zoom.</summary>
+		private sealed class ZoomBasedTileLayer : IMapTileLayer
+		{
+			public string Name => "Tiles";
+			public double MinZoom => 0;
+			public double MaxZoom => 1000;
+			public double Transparency => 0;
+			public MapVisibilityMode VisibilityMode => MapVisibilityMode.ZoomBased;
+			public string TileLanguage => "en";
+			public MapTileStyle TileStyle => MapTileStyle.Road;
+			public string Provider => "OpenStreetMap";
+			public bool UseSecureConnection => false;
+			public System.Collections.Generic.IEnumerable<IEmbeddedMapTile> EmbeddedTiles => null;
+		}
+
+		// A zoom-based tile layer in its zoom range is shown under the Mercator projection, the tiles' own, and under no other.
+		[Fact]
+		public void ZoomBasedTileLayerIsShownOnlyUnderMercator()
+		{
+			var type = typeof(PageReportModel.MapColorRangeRule).Assembly.GetType("GrapeCity.QuaveRen.Core.Rendering.Charts.MapRenderer2", true);
+			var renderer = System.Runtime.Serialization.FormatterServices.GetUninitializedObject(type);
+			type.GetProperty("Projection").SetValue(renderer, MapProjection.Mercator);
+			Assert.True((bool)type.GetMethod("IsLayerVisible").Invoke(renderer, new object[] { new ZoomBasedTileLayer() }));
+			type.GetProperty("Projection").SetValue(renderer, MapProjection.Equirectangular);
+			Assert.False((bool)type.GetMethod("IsLayerVisible").Invoke(renderer, new object[] { new ZoomBasedTileLayer() }));
+		}
 	}
 }

@@ -193,11 +193,12 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 				case MapVisibilityMode.Hidden:
 					return false;
 				case MapVisibilityMode.ZoomBased:
-					return layer.MinZoom <= Zoom && Zoom <= layer.MaxZoom;
+					return !(layer is IMapTileLayer && this.Projection != MapProjection.Mercator) &&
+						layer.MinZoom <= Zoom && Zoom <= layer.MaxZoom;
 			}
 
-			// Tiles are only drawn under the Mercator projection, unless a layer is hidden or
-			// zoom-based, which is decided above.
+			// Tiles are only drawn under the Mercator projection; hidden and zoom-based layers
+			// are decided above.
 			if (layer is IMapTileLayer && this.Projection != MapProjection.Mercator)
 			{
 				return false;
@@ -414,7 +415,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 								tileLayer, tileProvider,
 								this.CanvasViewRect,
 								this.mapViewport.MapLimits,
-								this.mapViewport.MapView.Zoom);
+								this.Zoom);
 
 							if (!string.IsNullOrEmpty(tileProvider.Copyright))
 							{

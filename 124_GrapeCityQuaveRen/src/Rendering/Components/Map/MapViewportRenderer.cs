@@ -239,7 +239,8 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Map
                 case MapVisibilityMode.Hidden:
                     return false;
                 case MapVisibilityMode.ZoomBased:
-                    return layer.MinZoom <= Zoom && Zoom <= layer.MaxZoom;
+                    return !(layer is IMapTileLayer && Projection != MapProjection.Mercator) &&
+                        layer.MinZoom <= Zoom && Zoom <= layer.MaxZoom;
                 default:
                     // In the default mode, tile layers only show under Mercator. The tiles are
                     // only drawn for that projection.
@@ -445,10 +446,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Map
                     try
                     {
                         var tileProvider = _tileProviderFactory.CreateProvider(tileLayer);
-                        // This reads MapView.Zoom directly. MapView must be non-null whenever a
-                        // visible tile layer exists, or this throws and the failure is recorded as
-                        // a tile error.
-                        MapTileLayerRenderer.Render(device, this, tileLayer, tileProvider, CanvasViewRect, _viewport.MapLimits, _viewport.MapView.Zoom);
+                        MapTileLayerRenderer.Render(device, this, tileLayer, tileProvider, CanvasViewRect, _viewport.MapLimits, Zoom);
                         if (!string.IsNullOrEmpty(tileProvider.Copyright))
                         {
                             _tileCopyrights.Add(tileProvider.Copyright);
