@@ -142,7 +142,9 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 
 			if (marker.MarkerStyle == MapMarkerStyle.Image)
 			{
-				var imageInfo = MarkerShapes.CreateMarkerImageShadow(marker.MarkerImage, canvas, size, transparency, shadowColor);
+				var imageInfo = marker.MarkerImage == null
+					? null
+					: MarkerShapes.CreateMarkerImageShadow(marker.MarkerImage, canvas, size, transparency, shadowColor);
 
 				if (imageInfo == null)
 				{
@@ -209,7 +211,9 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 
 			if (marker.MarkerStyle == MapMarkerStyle.Image)
 			{
-				var imageInfo = MarkerShapes.CreateMarkerImage(marker.MarkerImage, canvas, size, transparency);
+				var imageInfo = marker.MarkerImage == null
+					? null
+					: MarkerShapes.CreateMarkerImage(marker.MarkerImage, canvas, size, transparency);
 
 				if (imageInfo == null)
 				{
