@@ -263,5 +263,15 @@ namespace GrapeCity.QuaveRen.Tests
 			type.GetProperty("Color2").SetValue(backdrop, Color.Blue);
 			Assert.Equal(painted, (Color)type.GetProperty("Color").GetValue(backdrop));
 		}
+
+		[Fact]
+		public void ThreeDMatrixThatSwapsYAndZIsItsOwnInverse()
+		{
+			// The second pivot of this matrix is zero: the inverse needs a row swap there.
+			var type = typeof(PageReport).Assembly.GetType("GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Matrix3d", true);
+			var swap = Activator.CreateInstance(type, new object[] { new float[] { 1, 0, 0, 0, 0, 0, 1, 0, 0, 1, 0, 0, 0, 0, 0, 1 } });
+			var inverse = type.GetMethod("Inverse").Invoke(swap, null);
+			Assert.Equal(new[] { 0f, 1f, 1f, 0f }, new[] { "M22", "M23", "M32", "M33" }.Select(n => (float)type.GetProperty(n).GetValue(inverse)));
+		}
 	}
 }

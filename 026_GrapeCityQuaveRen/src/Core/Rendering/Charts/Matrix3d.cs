@@ -509,9 +509,25 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics
 			  SubtractRow(inv, i, j, her[i,j]);
 			  SubtractRow(her, i, j, her[i,j]);
 			}
+			// A zero pivot is replaced by a later row, reduced the same way, that has a nonzero
+			// entry in this column.
+			for(int k = i + 1; k < 4 && her[i,i] == 0; k++)
+			{
+			  for(int j = 0; j < i; j++)
+			  {
+				SubtractRow(inv, k, j, her[k,j]);
+				SubtractRow(her, k, j, her[k,j]);
+			  }
+			  if(her[k,i] != 0)
+			  {
+				SwapRows(her, i, k);
+				SwapRows(inv, i, k);
+				det = det * (-1);
+			  }
+			}
+			det = det * her[i,i];
 			if(her[i,i] != 0)
 			{
-			  det = det * her[i,i];
 			  DivideRow(inv, i, her[i,i]);
 			  DivideRow(her, i, her[i,i]);
 			}
