@@ -192,7 +192,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			return context.Interactivity.ToggleStates.IsToggleStateChanged(new ReportItemKey(dataScope.Id, toggleItem, context.ReportInternalName));
 		}
 
-		public string ToggleItem => IsStatic ? null : Definition.Visibility.ToggleItem;
+		public string ToggleItem => IsStatic || Definition.Visibility == null ? null : Definition.Visibility.ToggleItem;
 
 		public override bool PageBreakAtStart
 		{
