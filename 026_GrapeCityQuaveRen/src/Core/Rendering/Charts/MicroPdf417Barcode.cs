@@ -129,9 +129,9 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 
 					x = x + ApplyBarRatio(InnerModuleSize);
 				}
-				// length already went through ApplyBarRatio once and is ratioed again here. The
-				// vertical step therefore differs from the bar height unless the ratio is one.
-				y = y + ApplyBarRatio(length);
+				// length already went through ApplyBarRatio once, so the vertical step equals
+				// the bar height.
+				y = y + length;
 			}
 		}
 	}
