@@ -111,7 +111,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                     xm += ApplyBarRatio(this.InnerModuleSize);
                 }
 
-                j += ApplyBarRatio(rowHeight);
+                j += rowHeight;
             }
         }
 
@@ -122,7 +122,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
             encoder.SegmentIndex = this.SegmentIndex;
             this.encoder.FileID = this.FileID;
             this.encoder.OptionInformation = this.OptionInformation;
-            this.encoder.LinkageStatus = MicroPdf417Encoder2.Linkage.None;
+            this.encoder.LinkageStatus = this.LinkageStatus;
             this.encoder.SymbolVersion = this.SymbolVersion;
             this.encoder.CompactionMode = CompactionMode;
             encoder.Encoding = base.Encoding;
