@@ -27,9 +27,8 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 
         public SeriesDataAdapter(SeriesValues dataProvider)
         {
-            // Unlike the setter, this assigns the argument directly, so a null passed here is
-            // stored as is.
-            this.dataProvider = dataProvider;
+            // Like the setter, a null passed here is replaced by the shared empty series.
+            this.dataProvider = dataProvider == null ? EmptyDataSeries.Instance : dataProvider;
         }
 
         internal virtual void GetMinMax(out double minValue, out double maxValue)

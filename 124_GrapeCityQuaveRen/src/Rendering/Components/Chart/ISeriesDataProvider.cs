@@ -153,9 +153,8 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart
 
         public SeriesDataProxy(ISeriesDataProvider dataProvider)
         {
-            // The constructor stores its argument as given; passing null here skips the
-            // null-provider substitution that the setter performs.
-            this.dataProvider = dataProvider;
+            // Like the setter, a null passed here is replaced by the null provider.
+            this.dataProvider = (dataProvider == null) ? NullDataProvider.Instance : dataProvider;
         }
 
         internal virtual void CalcMinMaxValue(out double minValue, out double maxValue)
