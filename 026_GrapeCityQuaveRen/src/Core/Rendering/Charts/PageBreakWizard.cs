@@ -568,7 +568,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		public void ApplyAutoScale(double min, double max, AutoScaleType autoScale)
 		{
 			double num;
-			if ((autoScale & AutoScaleType.Optimal) != 0)
+			if ((autoScale & AutoScaleType.Optimal) != 0 || MajorTick == null)
 			{
 				num = 1.0;
 			}
