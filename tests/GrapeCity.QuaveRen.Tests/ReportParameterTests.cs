@@ -111,5 +111,18 @@ namespace GrapeCity.QuaveRen.Tests
 			var error = Assert.Throws<TargetInvocationException>(() => Build(report)).InnerException;
 			Assert.Equal(ReportParameterException.ErrorCodes.CyclicParameter, Assert.IsType<ReportParameterException>(error).ErrorCode);
 		}
+
+		[Fact]
+		public void AMultiValueSelectionIsMatchedPastAValidValueThatIsNotANumber()
+		{
+			var report = new Report();
+			var year = new ReportParameter { Name = "Year", DataType = ReportParameterDataType.Integer, MultiValue = true };
+			year.DefaultValue.Values.Add(ExpressionInfo.Parse("=2020"));
+			year.ValidValues.ParameterValues.Add(new RdlParameterValue { Value = ExpressionInfo.Parse("none") });
+			year.ValidValues.ParameterValues.Add(new RdlParameterValue { Value = ExpressionInfo.Parse("=2020") });
+			report.ReportParameters.Add(year);
+
+			Assert.Equal(ParameterState.HasValidValue, Build(report).Parameters["Year"].State);
+		}
 	}
 }

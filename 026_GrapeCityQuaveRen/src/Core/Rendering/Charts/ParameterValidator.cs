@@ -152,6 +152,8 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
             }
             if (parameterValue1 != null && parameterValue1.Value != null && !(parameterValue1.Value is DBNull))
             {
+              try
+              {
               switch (parameterType)
               {
                 case ParameterType.Boolean:
@@ -191,6 +193,10 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                     break;
                   }
                   break;
+              }
+              }
+              catch (FormatException)
+              {
               }
               // The first match ends the inner search, and the selected value takes the label of
               // the valid value it matched.
