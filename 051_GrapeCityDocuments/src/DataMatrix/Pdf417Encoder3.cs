@@ -595,7 +595,13 @@ namespace GrapeCity.Documents.DataMatrix
                         inp++;
                     }
 
-                    t += Bit900((BigNumber)val, t);
+                    int count = Bit900((BigNumber)val, t);
+                    if (count < 5)
+                    {
+                        Array.Copy(str_codewords, t, str_codewords, t + 5 - count, count);
+                        Array.Clear(str_codewords, t, 5 - count);
+                    }
+                    t += 5;
                 }
                 for (; inp < ptr; inp++)
                 {
@@ -663,6 +669,7 @@ namespace GrapeCity.Documents.DataMatrix
             //コードワードの決定
             //基本的にバイトコードよりも数値、テキストコード圧縮のほうが小さかったら圧縮データをコードワードに決定する。
             str_codewords = new short[PDF417_WIDTH + encodedData.Length];
+            state_then_text = STATE_TEXT_MAJ;
 
             // The symbol starts in text mode, so an initial text run needs no 900 latch.
             short nextcode = _900;//最初の値はテキストモードにする

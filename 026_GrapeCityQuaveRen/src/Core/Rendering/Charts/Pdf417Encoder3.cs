@@ -573,7 +573,13 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                     {
                         num = num * 256 + EncodedBytes[posSymbol + i + j];
                     }
-                    posCode += AppendBase900((BigNumber)num, posCode);
+                    int n = AppendBase900((BigNumber)num, posCode);
+                    if (n < 5)
+                    {
+                        Array.Copy(codewords, posCode, codewords, posCode + 5 - n, n);
+                        Array.Clear(codewords, posCode, 5 - n);
+                    }
+                    posCode += 5;
                 }
                 for (; i < len; i++)
                 {
@@ -649,6 +655,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
         {
             base.PrepareValue();
             this.codewords = new short[CodewordCount + EncodedBytes.Length];
+            textSubmode = Upper;
             // Compute
             int i = 0, j = 1;
             short mode = TextLatch; // Default
