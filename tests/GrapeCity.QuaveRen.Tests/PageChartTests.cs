@@ -273,5 +273,25 @@ namespace GrapeCity.QuaveRen.Tests
 			var inverse = type.GetMethod("Inverse").Invoke(swap, null);
 			Assert.Equal(new[] { 0f, 1f, 1f, 0f }, new[] { "M22", "M23", "M32", "M33" }.Select(n => (float)type.GetProperty(n).GetValue(inverse)));
 		}
+
+		[Fact]
+		public void SmallPieChartDrawsItsSlices()
+		{
+			// A pie a quarter inch square, no legend: its radius is under 200 twips, and its slices are still drawn.
+			var rdlx = Rdlx.Replace("<Type>Column</Type><Width>4in</Width><Height>2in</Height>", "<Type>Pie</Type><Width>0.25in</Width><Height>0.25in</Height>")
+				.Replace("</ChartData>", "</ChartData><Legend><Visible>false</Visible></Legend>");
+			using (var bitmap = DrawChart(rdlx, out _))
+			{
+				var coloured = 0;
+				for (var x = 0; x < bitmap.Width; x++)
+					for (var y = 0; y < bitmap.Height; y++)
+					{
+						var pixel = bitmap.GetPixel(x, y);
+						if (pixel.R != pixel.G || pixel.G != pixel.B)
+							coloured++;
+					}
+				Assert.True(coloured > 100, "slice pixels drawn: " + coloured);
+			}
+		}
 	}
 }

@@ -62,9 +62,9 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			float radius = Math.Min((width / 2f - labelSize.Width) / (1f + radiusExtent.Width),
 				(height / 2f - labelSize.Height) / (1f + radiusExtent.Height));
 
-			// Slices are drawn only when the radius exceeds 200 world units; the markers are still
+			// Slices are drawn only when the radius is positive; the markers are still
 			// drawn.
-			if (radius > 200f)
+			if (radius > 0f)
 			{
 				int seriesNo = 0;
 				foreach (SeriesView2 seriesView in seriesViews)
