@@ -496,7 +496,7 @@ namespace GrapeCity.QuaveRen.Chart.Core.Draw
                 }
 
                 // A block spans categories i-1 and i, so there are count-1 blocks. Only the first
-                // and last get end caps. With count == 2 the single block is marked left only.
+                // and last get end caps. With count == 2 the single block is marked left and right.
                 if( i != 0 )
                 {
                     StackedBlock block = new StackedBlock( xValues[ i - 1 ], xValues[ i ], yValues[ i - 1 ], yValues[ i ], width );
@@ -504,7 +504,7 @@ namespace GrapeCity.QuaveRen.Chart.Core.Draw
                     {
                         block.IsLeft = true;
                     }
-                    else if( i == count - 1 )
+                    if( i == count - 1 )
                     {
                         block.IsRight = true;
                     }

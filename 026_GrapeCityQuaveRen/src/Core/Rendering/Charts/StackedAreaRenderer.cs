@@ -76,10 +76,10 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 				{
 					AreaSegment newSide = new AreaSegment( virtCoordsX[ k - 1 ], virtCoordsX[ k ], virtCoordsY[ k - 1 ], virtCoordsY[ k ], step );
 					// Only the outermost segments get end caps. When there are exactly two points,
-					// the single segment is marked left but never right.
+					// the single segment is marked left and right.
 					if( k == 1 )
 						newSide.IsLeft = true;
-					else if( k == pointCount - 1 )
+					if( k == pointCount - 1 )
 						newSide.IsRight = true;
 
 					sides.Add( newSide );
