@@ -153,8 +153,8 @@ namespace GrapeCity.QuaveRen.Chart.Core.Draw
 
             foreach( SeriesView view in layer.Renderer.GetFilteredSeriesColl() )
             {
-                // Skips series that are empty at this point. The check uses >=, so when Count
-                // equals pointIndex the indexer is still called.
+                // Skips series that are empty at this point. The check uses >, so the indexer
+                // is only called when the series has a point at pointIndex.
                 if( view.Series.Count > pointIndex && !view.Series.IsEmpty( pointIndex ) )
                 {
                     double vall = view.Series[ pointIndex ];
