@@ -967,7 +967,10 @@ namespace GrapeCity.QuaveRen.Chart.Core.Objects
 				// Min, labelling starts one step earlier so the partly shown category still gets
 				// its label.
 				if (labelValue < Max && this is CategoricalAxis && labelValue - Min > 0.5 * _majorTick.Step)
+				{
 					labelValue -= _majorTick.Step;
+					--valueIndex;
+				}
 				float horMargin;
 				bool turnoverFlag = false;
 				label.TextValue = "1";
