@@ -628,7 +628,7 @@ namespace GrapeCity.QuaveRen.Chart.Graphics
 			get
 			{
 				// The blend is built once from the effective colours at the time of the first
-				// read. A later property change does not reset it.
+				// read. A later property change resets it.
 				if (this.graphicsColorBlend == null)
 				{
 					this.graphicsColorBlend = new ColorBlend(2);
@@ -921,6 +921,7 @@ namespace GrapeCity.QuaveRen.Chart.Graphics
 		{
 			base.NotifyOnAnyPropertyChange(newValue);
 			this.needsToRecalcGraphicsValues = true;
+			this.graphicsColorBlend = null;
 		}
 
 		private void recalcGraphicsValues()

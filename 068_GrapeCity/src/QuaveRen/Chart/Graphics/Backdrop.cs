@@ -320,8 +320,8 @@ namespace GrapeCity.QuaveRen.Chart.Graphics
             get
             {
                 // The blend is built lazily from the derived colors, with 0 mapped to
-                // GraphicsColor1 and 1 mapped to GraphicsColor2. Once it exists it is not rebuilt
-                // when the colors change. It is rebuilt only after the setter assigns null.
+                // GraphicsColor1 and 1 mapped to GraphicsColor2. Any property change drops it, so
+                // it is rebuilt from the new colors.
                 if (graphicsColorBlend == null)
                 {
                     graphicsColorBlend = new ColorBlend(2);
@@ -582,9 +582,10 @@ namespace GrapeCity.QuaveRen.Chart.Graphics
         /// <param name="backdrop">Backdrop specifying properties to copy.</param>
         public void CopyFrom(Backdrop backdrop)
         {
-            // Copies the user-facing settings only. bounds, InvertedY, the cached blend and the
-            // render cache are left as they are. The picture reference is shared with the source,
-            // not cloned, so disposing either backdrop affects the other.
+            // Copies the user-facing settings only. bounds, InvertedY and the render cache are
+            // left as they are; the cached blend is dropped by the notification below. The
+            // picture reference is shared with the source, not cloned, so disposing either
+            // backdrop affects the other.
             color1 = backdrop.color1;
             color2 = backdrop.color2;
             gradientType = backdrop.gradientType;
@@ -1032,6 +1033,7 @@ namespace GrapeCity.QuaveRen.Chart.Graphics
             // The base notification runs first, and then the derived graphics values are marked
             // stale. Every public setter and CopyFrom go through here.
             needsToRecalcGraphicsValues = true;
+            graphicsColorBlend = null;
         }
 
         #endregion Base overrides

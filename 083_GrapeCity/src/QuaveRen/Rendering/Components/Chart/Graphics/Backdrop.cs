@@ -282,7 +282,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics
 		{
 			get
 			{
-				if (graphicsColorBlend == null)
+				if (graphicsColorBlend == null || needsToRecalcGraphicsValues)
 				{
 					graphicsColorBlend = new ColorBlend(2);
 					graphicsColorBlend.Colors = new Color[] { GraphicsColor1, GraphicsColor2 };
