@@ -460,8 +460,8 @@ namespace GrapeCity.QuaveRen.Chart.Graphics.Devices
 				}
 				#endregion
 
-				#region part 4th, up to phi2+4*PI, back.
-				currThreshold=phi2+4*Math.PI;
+				#region part 4th, up to phi2+2*PI, back.
+				currThreshold=phi2+2*Math.PI;
 
 				if (currAngle<currThreshold)
 				{
