@@ -977,6 +977,15 @@ namespace GrapeCity.QuaveRen.Chart.Wizard
 				membersChartType = currentSeries.Type;
 
 				Designer.DataUtil.DisplayBindingData(seriesConfig, currentSeries, bindPanels);
+
+				if (tabControl1.SelectedTab == tabPagePointData)
+				{
+					displayPointsData();
+				}
+				else
+				{
+					isPointDataDisplayDelayed = true;
+				}
 			}
 		}
 

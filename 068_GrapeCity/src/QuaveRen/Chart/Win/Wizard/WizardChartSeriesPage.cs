@@ -937,6 +937,11 @@ namespace GrapeCity.QuaveRen.Chart.Win.Wizard
 				DataBindingHelper.PopulateFieldComboBoxes( wizardForm.PreviewControl, seriesConfig, this.bindPanels);
 				this.membersChartType = currentSeries.Type;
 				DataBindingHelper.ConfigureSeriesLabels( seriesConfig, currentSeries, this.bindPanels);
+
+				if ( tabControl1.SelectedTab == this.tabPagePointData)
+					displayPointsData();
+				else
+					isPointDataDisplayDelayed = true;
 			}
 		}
 
