@@ -373,6 +373,17 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.True(points.Contains(new GrapeCity.QuaveRen.Chart.Graphics.Point2d(4, 7)));
 		}
 
+		[Fact]
+		public void WallRangeOnAYAxisIsCloned()
+		{
+			var area = new ChartArea(true);
+			var range = new WallRange();
+			range.AdjacentAxes.Add(area.Axes[2]);
+			var copy = (WallRange)range.Clone();
+			Assert.Same(area.Axes[2], copy.AdjacentAxes[0]);
+			Assert.Equal(1, ((AxesCollection)range.AdjacentAxes.Clone()).Count);
+		}
+
 	}
 
 	/// <summary>

@@ -295,9 +295,8 @@ namespace GrapeCity.QuaveRen.Chart
 
         public object Clone()
         {
-            // The clone is created with standard-axis control on, so cloning a collection built
-            // with control off can reject items whose order breaks the five-axis rule.
-            AxesCollection clone = new AxesCollection();
+            // The clone is created with the same standard-axis control setting as this collection.
+            AxesCollection clone = new AxesCollection(this.controlStdAxes);
 
             foreach (AxisBase item in this)
             {
@@ -805,7 +804,7 @@ namespace GrapeCity.QuaveRen.Chart
         }
 
         /// <summary>
-        /// Unlike Remove, this does not mark the collection dirty.
+        /// Like Remove, this marks the collection dirty.
         /// </summary>
         public void RemoveAt(int index)
         {

@@ -45,9 +45,8 @@ namespace GrapeCity.QuaveRen.Chart
 		/// <include file='Doc\ICloneable.uex' path='docs/doc[@for="AxesCollection.Clone"]/*' />
 		public object Clone()
 		{
-			// The clone always uses the default mode and rebuilds through Add. Axes are therefore
-			// renamed by position, and custom axes must come after all five standard ones.
-			var c = new AxesCollection();
+			// The clone keeps this collection's mode and rebuilds through Add.
+			var c = new AxesCollection( this.controlStdAxes );
 			foreach ( AxisBase fr in this )
 			{
 				c.Add( (AxisBase)fr.Clone() );

@@ -45,7 +45,7 @@ namespace GrapeCity.QuaveRen.Chart
 
             // A new collection is required because the base clone would leave the copy pointing at
             // this instance's collection, whose parent is the original range.
-            clonedWallRange.adjacentAxes = new AxesCollection();
+            clonedWallRange.adjacentAxes = new AxesCollection(false);
             ((IGraphItem)clonedWallRange.adjacentAxes).AttachParent(clonedWallRange);
 
             // Axes are added by reference, so the clone and the original refer to the same axis
