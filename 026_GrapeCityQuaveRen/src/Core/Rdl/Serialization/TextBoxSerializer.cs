@@ -478,7 +478,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 				    (userSort.SortTarget == null || userSort.SortTarget.Length == 0))
 					return;
 				writer.WriteStartElement("UserSort");
-				if (!userSort.SortExpression.IsEmptyString)
+				if (userSort.SortExpression != null && !userSort.SortExpression.IsEmptyString)
 					writer.WriteElementString("SortExpression", (string) userSort.SortExpression);
 				if (userSort.SortExpressionScope != null && userSort.SortExpressionScope.Length > 0)
 					writer.WriteElementString("SortExpressionScope", userSort.SortExpressionScope);
