@@ -399,5 +399,16 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.Equal(2, report.Classes.Count);
 			Assert.Equal("Tools", report.Classes[1].ClassName);
 		}
+
+		[Fact]
+		public void CustomItemCellKeepsItsReportItems()
+		{
+			var report = Load(string.Format(BodyOnly, "<CustomReportItem Name=\"Gauge\"><Type>Gauge</Type><CustomData><DataRows><DataRow><DataCells><DataCell>"
+				+ "<dd:Container xmlns:dd=\"http://schemas.datadynamics.com/reporting/2005/02/reportdefinition\"><ReportItems><Textbox Name=\"Needle\"><Value>Speed</Value></Textbox></ReportItems></dd:Container>"
+				+ "</DataCell></DataCells></DataRow></DataRows></CustomData></CustomReportItem>"));
+
+			var cell = report.Body.ReportItems.OfType<CustomReportItem>().Single().CustomData.DataRows[0].DataCells[0];
+			Assert.Equal("Needle", cell.ReportItems.Single().Name);
+		}
 	}
 }

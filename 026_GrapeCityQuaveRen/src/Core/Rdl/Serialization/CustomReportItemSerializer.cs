@@ -366,6 +366,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
                         // Cell report items use the same context handoff as the item's own
                         // Container, and WriteDataCell writes them with the same dd:Container
                         // layout.
+                        reader.ReadToDescendant("ReportItems");
                         this.Manager.Context.Push(dataCell.ReportItems);
                         this.Manager.Surrogates.GetSurrogate("ReportItems", this.Manager.NamespaceUri).Read(reader);
                         break;

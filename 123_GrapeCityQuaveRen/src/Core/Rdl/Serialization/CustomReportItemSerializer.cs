@@ -387,6 +387,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 							}
 							break;
 						case "Container":
+							reader.ReadToDescendant("ReportItems");
 							Manager2.Context.Push(temp.ReportItems);
 							Manager2.Surrogates.GetSurrogate("ReportItems", Manager2.NamespaceUri).Read(reader);
 							break;

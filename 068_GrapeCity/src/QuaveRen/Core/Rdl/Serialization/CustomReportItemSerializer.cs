@@ -429,6 +429,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 							case "Container":
 								// Push the ReportItemCollection of the dataCell onto the stack because the ReportItemSurrogate will be reading the collection through the
 								// ReportItemsSurrogate, which reads the items into it.
+								reader.ReadToDescendant("ReportItems");
 								SurrogateContext.Context.Push(dataCell.ReportItems);
 								SurrogateContext.Surrogates.GetSurrogate("ReportItems", SurrogateContext.NamespaceUri).Read(reader);
 								break;
