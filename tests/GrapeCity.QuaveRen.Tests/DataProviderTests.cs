@@ -217,5 +217,17 @@ namespace GrapeCity.QuaveRen.Tests
 			connection.ConnectionString = "XmlData=<Orders><Order><Customer vip=\"yes\">Alice</Customer></Order></Orders>";
 			Assert.Equal(new[] { "Order=Alice", "Customer=Alice", "@vip=yes" }, ReadAll(connection, "//Order")[0]);
 		}
+
+		// A JSON reader over a result with rows says so before the first Read.
+		[Fact]
+		public void JsonReaderOverRowsHasRows()
+		{
+			using (var command = JsonConnection("6497=[{\"a\":1}]").CreateCommand())
+			{
+				command.CommandText = "$[*]";
+				using (var reader = command.ExecuteReader())
+					Assert.True(reader.HasRows);
+			}
+		}
 	}
 }

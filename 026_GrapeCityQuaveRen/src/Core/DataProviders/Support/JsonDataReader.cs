@@ -20,7 +20,7 @@ namespace GrapeCity.QuaveRen.Core.DataProviders.Support {
         private readonly string resultSelector;
         private readonly JsonFieldSource fieldSource;
         private readonly CommandBehavior commandBehavior;
-        private readonly bool hasRows;
+        private bool hasRows;
 
         internal JsonDataReader(JsonSource uriObject, JsonSource schemaUriObject, string resultSelector, Func<string, Stream> streamGetter, JsonDbCommand locator, CommandBehavior commandBehavior) {
             this.resultSelector = resultSelector;
@@ -51,6 +51,7 @@ namespace GrapeCity.QuaveRen.Core.DataProviders.Support {
         internal JsonDataReader(IEnumerable<JToken> tokens, JsonFieldSchema schema) {
             if(tokens == null) throw new ArgumentNullException(ResourceStrings.ajjr(6310));
             tokens = tokens.Select(t => t.DeepClone()).ToArray();
+            hasRows = tokens.Any();
             this.schema = schema;
             tokenEnumerator = tokens.GetEnumerator();
             isLoaded = true;
@@ -74,8 +75,10 @@ namespace GrapeCity.QuaveRen.Core.DataProviders.Support {
                 case CommandBehavior.SingleRow when fieldSource != null:
                     try {
                         var token = JToken.Parse(ResourceStrings.ajjr(6318));
-                        tokenEnumerator = token.SelectTokens(resultSelector).GetEnumerator();
-                        return;
+                        var rows = token.SelectTokens(resultSelector).ToList();
+                        hasRows = rows.Count > 0;
+                        tokenEnumerator = rows.GetEnumerator();
+                        break;
                     } catch(JsonException ex) {
                         throw new DataException(ResourceStrings.ajjr(6323), ex);
                     }
@@ -98,7 +101,9 @@ namespace GrapeCity.QuaveRen.Core.DataProviders.Support {
                     using(reader) j = JToken.Load(reader);
                     // Each selected token is cloned, so the rows do not share parents with the
                     // loaded document.
-                    tokenEnumerator = j.SelectTokens(resultSelector).Select(t => t.DeepClone()).GetEnumerator();
+                    var selected = j.SelectTokens(resultSelector).Select(t => t.DeepClone()).ToList();
+                    hasRows = selected.Count > 0;
+                    tokenEnumerator = selected.GetEnumerator();
                     break;
             }
             // Set only after a successful load; if loading throws, the next Read tries again.
@@ -127,7 +132,12 @@ namespace GrapeCity.QuaveRen.Core.DataProviders.Support {
 
         public override int FieldCount => schema.FieldCount;
 
-        public override bool HasRows => hasRows;
+        public override bool HasRows {
+            get {
+                LoadTokens();
+                return hasRows;
+            }
+        }
 
         public override object GetValue(int fieldIndex) {
             var token = tokenEnumerator.Current;

@@ -24,9 +24,9 @@ namespace GrapeCity.QuaveRen.Core.DataProviders.Json
         private readonly IDataProviderSchema? schema;
         private readonly CommandBehavior commandBehavior;
         /// <summary>
-        /// Never assigned, so HasRows always reports false.
+        /// Set when the rows are loaded.
         /// </summary>
-        private readonly bool hasRows;
+        private bool hasRows;
 
         internal JsonDataReader(
             JsonDataSource? schemaSource,
@@ -65,7 +65,9 @@ namespace GrapeCity.QuaveRen.Core.DataProviders.Json
             if (data == null)
                 throw new ArgumentNullException(ResourceStrings.GetString(36603));
             this.columnMap = columnMap;
-            this.rows = data.GetEnumerator();
+            var list = data.ToList();
+            this.hasRows = list.Count > 0;
+            this.rows = list.GetEnumerator();
             this.loaded = true;
         }
 
@@ -96,7 +98,9 @@ namespace GrapeCity.QuaveRen.Core.DataProviders.Json
                 {
                     string text = ResourceStrings.GetString(36595);
                     JsonElement root = JsonDocument.Parse(text, default(JsonDocumentOptions)).RootElement;
-                    this.rows = JsonExtensions.SelectTokens(root.Clone(), this.jsonPath, false).GetEnumerator();
+                    var selected = JsonExtensions.SelectTokens(root.Clone(), this.jsonPath, false).ToList();
+                    this.hasRows = selected.Count > 0;
+                    this.rows = selected.GetEnumerator();
                 }
                 catch (JsonException e)
                 {
@@ -135,7 +139,9 @@ namespace GrapeCity.QuaveRen.Core.DataProviders.Json
             var jsonData = JsonDocument.Parse(json, new JsonDocumentOptions()
                 {AllowTrailingCommas = true}).RootElement;
             // Clone detaches the rows from the JsonDocument, which is not disposed here.
-            this.rows = JsonExtensions.SelectTokens(jsonData.Clone(), this.jsonPath, false).GetEnumerator();
+            var found = JsonExtensions.SelectTokens(jsonData.Clone(), this.jsonPath, false).ToList();
+            this.hasRows = found.Count > 0;
+            this.rows = found.GetEnumerator();
 
             this.loaded = true;
         }
@@ -179,7 +185,11 @@ namespace GrapeCity.QuaveRen.Core.DataProviders.Json
 
         public override bool HasRows
         {
-            get { return this.hasRows; }
+            get
+            {
+                this.EnsureData();
+                return this.hasRows;
+            }
         }
 
         public override object GetValue(int fieldIndex)

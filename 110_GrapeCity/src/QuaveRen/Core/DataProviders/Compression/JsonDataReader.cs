@@ -37,7 +37,7 @@ namespace GrapeCity.QuaveRen.Core.DataProviders.Compression
 
         private JsonSchemaElement schema;
 
-        private readonly bool hasRows;
+        private bool hasRows;
 
         /// <summary>
         /// With a schema, columns are known up front and the JSON is only loaded on the first Read.
@@ -84,7 +84,9 @@ namespace GrapeCity.QuaveRen.Core.DataProviders.Compression
             this.schema = schema;
             jsonPath = path;
             this.fields = fields;
-            rows = elements.GetEnumerator();
+            var list = elements.ToList();
+            hasRows = list.Count > 0;
+            rows = list.GetEnumerator();
             // Marked initialized so that Read never tries to load JSON for a child reader.
             initialized = true;
             this.behavior = behavior;
@@ -126,9 +128,10 @@ namespace GrapeCity.QuaveRen.Core.DataProviders.Compression
             }
             try
             {
-                // The enumerator is lazy, so some path errors may only show up on MoveNext and not
-                // inside this try.
-                return root.SelectTokens(jsonPath, false).GetEnumerator();
+                // The rows are selected at once, so HasRows is known before the first Read.
+                var list = root.SelectTokens(jsonPath, false).ToList();
+                hasRows = list.Count > 0;
+                return list.GetEnumerator();
             }
             catch (JsonException ex)
             {
@@ -342,7 +345,14 @@ namespace GrapeCity.QuaveRen.Core.DataProviders.Compression
 
         public override int FieldCount => fields?.FieldCount ?? 0;
 
-        public override bool HasRows => hasRows;
+        public override bool HasRows
+        {
+            get
+            {
+                EnsureInitialized();
+                return hasRows;
+            }
+        }
 
         public override object GetValue(int ordinal)
         {
