@@ -34,8 +34,8 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
       internal BoxDecoration(CssStyle style, LayoutBox box)
         {
           // These four locals are reused for margins, paddings and border widths in turn. They are
-          // reset before the paddings, so a padding side whose property is missing or not a
-          // primitive value is zero; a border side keeps its padding value.
+          // reset before the paddings and before the border widths, so a side whose property is
+          // missing or not a primitive value is zero.
           float value = 0;
           float value2 = 0;
           float value3 = 0;
@@ -175,6 +175,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                 }
             }
           Paddings = new[] { value, value4, value3, value2 };
+          value = value2 = value3 = value4 = 0;
 
           // Styles are stored at index 0 for top, 3 for left, 2 for bottom and 1 for right,
           // matching the width and margin order.

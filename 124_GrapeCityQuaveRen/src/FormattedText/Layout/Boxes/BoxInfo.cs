@@ -152,14 +152,15 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout.Boxes
 			}
 			// Built before the padding_ variables are reused below as border-width scratch values.
 			PaddingWidths = new float[] { padding_top, padding_right, padding_bottom, padding_left };
+			padding_top = padding_right = padding_bottom = padding_left = 0f;
 
 			// From here the padding_ variables hold border widths; changing this order would
 			// corrupt PaddingWidths.
 			BorderStyles = new BorderStyle[4];
 			string style_top = style.GetPropertyValue("border-top-style");
 			BorderStyles[0] = StyleFromString(style_top);
-			// Only a visible style reads a width; with no usable width value the side keeps its
-			// padding value as the border width.
+			// Only a visible style reads a width; with no usable width value the side's border
+			// width is zero.
 			if (BorderStyles[0] != Boxes.BorderStyle.None && BorderStyles[0] != Boxes.BorderStyle.Hidden)
 			{
 				cssValue = style.GetPropertyCssValue("border-top-width");

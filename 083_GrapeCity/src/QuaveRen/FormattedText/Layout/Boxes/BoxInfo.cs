@@ -170,6 +170,7 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout.Boxes
 					rightWidth = 0;
 			}
 			PaddingWidths = new float[] { topWidth, rightWidth, bottomWidth, leftWidth };
+			topWidth = rightWidth = bottomWidth = leftWidth = 0f;
 
 			// Index 0 is top, 1 right, 2 bottom, 3 left.
 			BorderStyles = new BorderStyle[4];
@@ -179,8 +180,7 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout.Boxes
 			// sheet gives.
 			if (BorderStyles[0] != BorderStyle.None && BorderStyles[0] != BorderStyle.Hidden)
 			{
-				// If the width value is missing or not primitive, the side keeps the padding value
-				// left in the local, not zero.
+				// If the width value is missing or not primitive, the side's width is zero.
 				value = style.GetPropertyCssValue("border-top-width");
 				if (value != null && value.CssValueType == CssValueType.PrimitiveValue)
 				{
