@@ -1572,10 +1572,13 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 
             GetFirstTick(tick, out double tickValue, out int tickNumber);
             bool isMajor = tick == majorTickStore;
+            // A descending axis (Min > Max) steps its ticks down toward Max, as the labels do.
+            bool descending = Min > Max && tick.Step > 0;
+            double step = descending ? -tick.Step : tick.Step;
             // Only major ticks go through GetNextTickValue, which derived axes may override for
             // uneven steps; minor ticks use a fixed step rounded to 10 digits so float drift
             // cannot add or drop a tick at Max.
-            for (; tickValue <= Max; tickValue = isMajor ? GetNextTickValue(tickValue, tickNumber, tick.Step) : GetNextRoundedTick(tickValue, tick.Step), ++tickNumber)
+            for (; descending ? tickValue >= Max : tickValue <= Max; tickValue = isMajor ? GetNextTickValue(tickValue, tickNumber, step) : GetNextRoundedTick(tickValue, step), ++tickNumber)
             {
                 float posX = (float)Math.Round(ToWorldFromValue(tickValue), 0);
                 tickLine.Points[0] = new PointF(posX, verticalOffset);
