@@ -1466,7 +1466,7 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout
 			{
 				orphanMinimum = pagedBox.OrphanMinimum;
 				widowMinimum = pagedBox.WidowMinimum;
-				pageBreakAvoid &= pagedBox.PageBreakInside == Boxes.PageBreak.Avoid;
+				pageBreakAvoid = pagedBox.PageBreakInside == Boxes.PageBreak.Avoid && !firstBoxOnPage;
 			}
 
 			bool checkOrphanWidow = false;

@@ -1434,9 +1434,9 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			{
 				orphanLimit = pagedBox.OrphanMinimum;
 				widowLimit = pagedBox.WidowMinimum;
-				// avoidBreak starts false, so the &= leaves it false whatever PageBreakInside
-				// holds.
-				avoidBreak &= (pagedBox.PageBreakInside == PageBreak.Avoid);
+				// avoidBreak follows the PageBreakInside setting of the box, except on a page that
+				// starts with it, which keeps a box from being deferred for ever.
+				avoidBreak = (pagedBox.PageBreakInside == PageBreak.Avoid) && !justSplit;
 			}
 
 			bool forcedBreakEncountered = false;
