@@ -23,7 +23,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 
 		/// <summary>
 		/// The Y range starts inverted at float.MaxValue/-MaxValue so the first point always
-		/// narrows it; it is a field, so it keeps widening across calls and series.
+		/// narrows it; it is reset to that state at the start of each fill.
 		/// </summary>
 		protected float minY = (float)3.4028234663852886E+38D;
 		protected float maxY = (float)-3.4028234663852886E+38D;
@@ -41,6 +41,8 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 					var pntPoints = new PointF[fillPath.Count];
 					// Copies points while tracking the Y extent, so the backdrop rectangle spans
 					// the whole filled outline.
+					minY = (float)3.4028234663852886E+38D;
+					maxY = (float)-3.4028234663852886E+38D;
 					for (int n = fillPath.Count; --n >= 0; )
 					{
 						pntPoints[n] = fillPath[n];
@@ -206,7 +208,8 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 					var rc = new RectangleF(left, top, shapeWidth, shapeHeight);
 
 					// Create gradient.
-					var backdrop = seriesStyle.Backdrop != null ? seriesStyle.Backdrop.GraphicsBackdrop : seriesStyle.LineBackdrop.GraphicsBackdrop;
+					var backdrop = new Backdrop2();
+					backdrop.CopyFrom(seriesStyle.Backdrop != null ? seriesStyle.Backdrop.GraphicsBackdrop : seriesStyle.LineBackdrop.GraphicsBackdrop);
 					// A left-right gradient has no meaning on a wall seen edge-on, so its second
 					// colour is used as a solid fill.
 					if (backdrop.EffectiveStyle == BackdropStyle.Gradient &&

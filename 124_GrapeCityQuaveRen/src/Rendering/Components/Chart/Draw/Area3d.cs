@@ -229,10 +229,9 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Draw
                     -Vector3d.OrtZ,
                     Vector3d.OrtY);
                 var sideRect = new RectangleF(0, 0, ShrinkRatio * seriesStyle.Width, endingPoint.Y - zeroPoint.Y);
-                var cp = seriesStyle.Backdrop != null ? seriesStyle.Backdrop.GraphicsBackdrop : seriesStyle.LineBackdrop?.GraphicsBackdrop;
+                var cp = (seriesStyle.Backdrop != null ? seriesStyle.Backdrop.GraphicsBackdrop : seriesStyle.LineBackdrop?.GraphicsBackdrop)?.Clone() as Backdrop;
                 // A LeftRight gradient would run across the depth of a wall, so a solid Color2 is
-                // used instead. In the other branch the shared backdrop object is refitted, not a
-                // copy.
+                // used instead. In the other branch a copy is refitted, not the shared backdrop.
                 if (cp != null && cp.GraphicsBackdropStyle == BackdropStyle.Gradient && cp.Gradient == GradientType.LeftRight)
                     cp = new Backdrop(cp.Color2);
                 else

@@ -30,8 +30,10 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Draw
 				// for proper backdops fit
 				PointF[] pts=new PointF[fillPath.Count];
 
-				// minY and maxY are fields and are never reset here, so they accumulate across
-				// series and calls; the 3D side faces reuse them for their gradient height.
+				// minY and maxY are fields, reset here for each fill; the 3D side faces reuse them
+				// for their gradient height.
+				minY = float.MaxValue;
+				maxY = float.MinValue;
 				int i = fillPath.Count;
 				while(--i >= 0)
 				{

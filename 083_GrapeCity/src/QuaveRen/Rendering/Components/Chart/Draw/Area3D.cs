@@ -160,7 +160,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Draw
 					-Vector3d.OrtZ, Vector3d.OrtY);
 
 				RectangleF gradRegion = new RectangleF(0, 0, ShrinkRatio * seriesStyle.Width, maxY - minY);
-				Backdrop bd = seriesStyle.Backdrop != null ? seriesStyle.Backdrop.GraphicsBackdrop : seriesStyle.LineBackdrop != null ? seriesStyle.LineBackdrop.GraphicsBackdrop : null;
+				Backdrop bd = (seriesStyle.Backdrop != null ? seriesStyle.Backdrop.GraphicsBackdrop : seriesStyle.LineBackdrop != null ? seriesStyle.LineBackdrop.GraphicsBackdrop : null)?.Clone() as Backdrop;
 				// A left-right gradient would have no extent across a side face, so its second
 				// color is used as a plain fill.
 				if (bd != null && bd.GraphicsBackdropStyle == BackdropStyle.Gradient && 
@@ -191,7 +191,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Draw
 				device.SetPlane(device.LastPlaneOrigin + new Vector3d(p1.X, 0, 0), Vector3d.OrtX, -Vector3d.OrtZ);
 
 				RectangleF gradRegion = new RectangleF(0, 0, Math.Abs(p2.X - p1.X), ShrinkRatio * seriesStyle.Width);
-				Backdrop bd = seriesStyle.Backdrop != null ? seriesStyle.Backdrop.GraphicsBackdrop : seriesStyle.LineBackdrop != null ? seriesStyle.LineBackdrop.GraphicsBackdrop : null;
+				Backdrop bd = (seriesStyle.Backdrop != null ? seriesStyle.Backdrop.GraphicsBackdrop : seriesStyle.LineBackdrop != null ? seriesStyle.LineBackdrop.GraphicsBackdrop : null)?.Clone() as Backdrop;
 				if (bd != null && bd.GraphicsBackdropStyle == BackdropStyle.Gradient && 
 					bd.Gradient == GradientType.LeftRight)
 				{
