@@ -238,7 +238,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Tablix
 					// With Shift, the rectangle is added to the selection captured at mouse down.
 					// Otherwise it replaces the selection.
 					service.SetSelectedComponents(GetIntermediateCells(_startCell, cell,
-																	(Control.ModifierKeys == Keys.Shift && _prevSelectedCells != null) ? _prevSelectedCells : new List<object>()),
+																	(Control.ModifierKeys == Keys.Shift && _prevSelectedCells != null) ? new List<object>(_prevSelectedCells) : new List<object>()),
 						SelectionTypes.Replace);
 					_lastCell = cell;
 					return true;

@@ -253,7 +253,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Tablix
 					selectionService.SetSelectedComponents(GetIntermediateCells(_startCell, cell,
 						(Control.ModifierKeys != Keys.Shift || _prevSelectedCells == null)
 							? new List<object>()
-							: _prevSelectedCells), SelectionTypes.Replace);
+							: new List<object>(_prevSelectedCells)), SelectionTypes.Replace);
 					_lastCell = cell;
 					return true;
 				}
