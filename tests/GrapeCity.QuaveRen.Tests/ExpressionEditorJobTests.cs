@@ -126,5 +126,22 @@ namespace GrapeCity.QuaveRen.Tests
 			};
 			Assert.Same(value, typeEditor.EditValue(row, row, value));
 		}
+
+		/// <summary>
+		/// The expression editors (page report and data visualizer), resized with their dialog, lay out again: their
+		/// docked panes fill them.
+		/// </summary>
+		[Theory]
+		[InlineData("ExpressionEditor")]
+		[InlineData("DVExpressionEditor")]
+		public void ExpressionEditorFillsItsNewSize(string editorName)
+		{
+			var editorType = typeof(GrapeCity.QuaveRen.Design.DdrDesigner.Editors.DVExpressionEditor).Assembly.GetType("GrapeCity.QuaveRen.Design.DdrDesigner.Editors." + editorName, true);
+			using (var editor = (Control)Activator.CreateInstance(editorType, new ServiceContainer()))
+			{
+				editor.Size = new System.Drawing.Size(640, 480);
+				Assert.Equal(editor.ClientSize, editor.Controls.OfType<SplitContainer>().Single().Size);
+			}
+		}
 	}
 }

@@ -199,6 +199,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Editors
             pnlTop.ResumeLayout(false);
             pnlButtonbar.PerformLayout();
             ResumeLayout(false);
+            ResumeLayout(false);
         }
 
         private void tvFields_AfterSelect(object sender, TreeViewEventArgs e)

@@ -207,6 +207,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Editors
             this.pnlTop.ResumeLayout(false);
             this.pnlButtonbar.PerformLayout();
             this.ResumeLayout(false);
+            this.ResumeLayout(false);
         }
         #endregion
 

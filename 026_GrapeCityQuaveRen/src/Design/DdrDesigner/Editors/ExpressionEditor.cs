@@ -404,6 +404,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Editors
         this.pnlButtonbar.PerformLayout();
         ((System.ComponentModel.ISupportInitialize)(this.exprHelp)).EndInit();
         this.ResumeLayout(false);
+        this.ResumeLayout(false);
         }
         #endregion
 
