@@ -54,8 +54,8 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI.Controls
 				// A cell with no value shows DefaultNewRowValue, which is null here, so the editor
 				// starts with empty text.
 				comboboxEditingControl.Text = (string)base.GetValue(rowIndex) ?? (string)DefaultNewRowValue;
-				// Runs on every edit start, and Init subscribes to MessageClosed each time, so a
-				// reused editing control gains one more handler per edit.
+				// Runs on every edit start; Init drops any earlier MessageClosed handler before
+				// subscribing, so a reused editing control keeps only one.
 				comboboxEditingControl.Init(((DataGridColorColumn)base.OwningColumn)._serviceProvider);
 			}
 
@@ -150,8 +150,11 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI.Controls
 			public void Init(IServiceProvider provider)
 			{
 				_serviceProvider = provider;
-				// The message provider is optional; without one, SetErrorMessage fails on the call
-				// to SetMessage.
+				// The message provider is optional; without one, no message is shown.
+				if (_userMessageProvider != null)
+				{
+					_userMessageProvider.MessageClosed -= OnErrorClosed;
+				}
 				_userMessageProvider = (_serviceProvider.GetService(typeof(IUserMessageProvider)) as IUserMessageProvider);
 				if (_userMessageProvider != null)
 				{
@@ -283,7 +286,10 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI.Controls
 				// An empty message sets the default kind, which clears any message shown before.
 				MessageKind kind = errorMessage.Length > 0 ? MessageKind.Error : default(MessageKind);
 				UserMessage message = new UserMessage(kind, errorMessage, this);
-				_userMessageProvider.SetMessage(message);
+				if (_userMessageProvider != null)
+				{
+					_userMessageProvider.SetMessage(message);
+				}
 				_hasError = (kind == MessageKind.Error);
 				if (_hasError)
 				{
@@ -353,13 +359,16 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI.Controls
 				_hasError = false;
 				// The error row may be gone by the time the message closes; only a row still in
 				// range is reset.
-				if (_errorRow < 0 || _errorRow >= EditingControlDataGridView.RowCount)
+				int errorRow = _errorRow;
+				_errorRow = -1;
+				if (errorRow < 0 || errorRow >= EditingControlDataGridView.RowCount)
 				{
 					return;
 				}
-				// Uses the current row's item, not _errorRow; the two match only if the selection
-				// has not moved.
-				ComponentProperty.Create(GetDataItem(), ColumnPropertyName).SetValue(DefaultColor);
+				// Uses the item of the row that held the error, even if the selection has moved.
+				IList list = EditingControlDataGridView.DataSource as IList;
+				object item = EditingControlDataGridView.Rows[errorRow].DataBoundItem ?? (list != null ? list[errorRow] : null);
+				ComponentProperty.Create(item, ColumnPropertyName).SetValue(DefaultColor);
 				EditingControlValueChanged = true;
 				EditingControlDataGridView.NotifyCurrentCellDirty(dirty: true);
 			}

@@ -48,8 +48,8 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI.Controls
 				// A null cell value falls back to DefaultNewRowValue, which is itself null, so the
 				// editor starts empty.
 				editor.Text = (string)GetValue(rowIndex) ?? (string)DefaultNewRowValue;
-				// Init runs on every edit start against the same hosted control, so each call
-				// subscribes to MessageClosed again.
+				// Init runs on every edit start against the same hosted control; it drops any
+				// earlier MessageClosed handler, so only one stays subscribed.
 				editor.Init(((DataGridColorColumn)OwningColumn)._serviceProvider);
 			}
 
@@ -79,6 +79,8 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI.Controls
 			{
 				_serviceProvider = provider;
 
+				if (_userMessageProvider != null)
+					_userMessageProvider.MessageClosed -= OnErrorClosed;
 				_userMessageProvider = _serviceProvider.GetService(typeof(IUserMessageProvider)) as IUserMessageProvider;
 				if (_userMessageProvider != null)
 				{
@@ -220,7 +222,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI.Controls
 				}
 
 				var msg = new UserMessage(kind, errorMessage, this, true);
-				_userMessageProvider.SetMessage(msg);
+				_userMessageProvider?.SetMessage(msg);
 				_hasError = kind == MessageKind.Error;
 				if (_hasError)
 				{
@@ -290,16 +292,19 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI.Controls
 			}
 
 			/// <summary>
-			/// Closing the error message replaces the property value of the current row with
-			/// DefaultColor.
+			/// Closing the error message replaces the property value of the row that held the
+			/// error with DefaultColor, once.
 			/// </summary>
 			private void OnErrorClosed(object sender, EventArgs e)
 			{
 				_hasError = false;
-				if (_errorRow < 0 || _errorRow >= EditingControlDataGridView.RowCount)
+				var errorRow = _errorRow;
+				_errorRow = -1;
+				if (errorRow < 0 || errorRow >= EditingControlDataGridView.RowCount)
 					return;
 
-				var componentProperty = ComponentProperty.Create(GetDataItem(), ColumnPropertyName);
+				var dataItem = EditingControlDataGridView.Rows[errorRow].DataBoundItem ?? (EditingControlDataGridView.DataSource as IList)?[errorRow];
+				var componentProperty = ComponentProperty.Create(dataItem, ColumnPropertyName);
 				componentProperty.SetValue(DefaultColor);
 				EditingControlValueChanged = true;
 				EditingControlDataGridView.NotifyCurrentCellDirty(true);
