@@ -253,6 +253,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI.Controls
             {
                 var e = new MeasureItemEventArgs(CreateGraphics(), i);
                 OnMeasureItem(e);
+                e.Graphics.Dispose();
 
                 int actualHeight = (int)SendMessage(Handle, LB_GETITEMHEIGHT, new IntPtr(i), new IntPtr(0));
                 // A message is sent only when the height changed, which avoids needless work for
