@@ -212,9 +212,9 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI.Controls
             LayoutItem(list, e.Graphics, out Rectangle iconRectangle, out Rectangle textRectangle, out Rectangle subtextRectangle);
 
             // For example, a 15-pixel title at Y 2 ends at 17. A subtitle at Y 18 that is 11
-            // pixels tall plus 2 of padding ends at 31. That gives a height of 33, or 34 with a
-            // 32-pixel icon.
-            e.ItemHeight = listItemPadding + Math.Max(iconRectangle.Height, Math.Max(textRectangle.Bottom, subtextRectangle.Bottom));
+            // pixels tall plus 2 of padding ends at 31. That gives a height of 33, or 38 with a
+            // 32-pixel icon at Y 4.
+            e.ItemHeight = listItemPadding + Math.Max(iconRectangle.Bottom, Math.Max(textRectangle.Bottom, subtextRectangle.Bottom));
             // The title rectangle always reaches list.Width - 2, so that is normally the width.
             e.ItemWidth = Math.Max(textRectangle.Right, subtextRectangle.Right);
         }

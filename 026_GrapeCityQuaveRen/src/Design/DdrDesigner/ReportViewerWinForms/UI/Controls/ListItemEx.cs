@@ -212,7 +212,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI.Controls
         }
 
         /// <summary>
-        /// Height is the tallest of image height, title bottom and subtitle bottom plus padding.
+        /// Height is the largest of image bottom, title bottom and subtitle bottom plus padding.
         /// For example, a 16 px image with text ending at 20 gives 2 + 20 = 22.
         /// </summary>
         internal virtual void OnMeasureItem(ListBoxEx list, MeasureItemEventArgs e)
@@ -227,7 +227,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI.Controls
             Rectangle subtextBounds;
             LayoutItem(list, e.Graphics, out imageBounds, out textBounds, out subtextBounds);
             e.ItemHeight = listItemPadding + System.Math.Max(
-                imageBounds.Height,
+                imageBounds.Bottom,
                 System.Math.Max(subtextBounds.Bottom, textBounds.Bottom));
             e.ItemWidth = System.Math.Max(subtextBounds.Right, textBounds.Right);
         }
