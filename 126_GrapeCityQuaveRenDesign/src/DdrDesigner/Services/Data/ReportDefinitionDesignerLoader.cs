@@ -56,6 +56,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.Data
 		private bool _downgradeReportBeforeSave;
 		private bool _isDirty;
 		private bool _isWritingDocData;
+		private Exception _loadError;
 
 		/// <summary>
 		/// Fired when IsDirty state changes
@@ -315,6 +316,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.Data
 
 		private void LoadDesignerFromDocData()
 		{
+			_loadError = null;
 			try
 			{
 				// While this is set, SetSyncState and UpdateIsDirty do nothing. The load therefore
@@ -370,8 +372,9 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.Data
 					} while (loadReport);
 				}
 			}
-			catch (Exception)
+			catch (Exception ex)
 			{
+				_loadError = ex;
 			}
 			finally
 			{
@@ -485,6 +488,12 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.Data
 			var designerName = _pageReport.GetType().FullName;
 
 			LoadDesignerFromDocData();
+			if (_loadError != null)
+			{
+				errors.Add(_loadError);
+				_host.EndLoad(designerName, false, errors);
+				return;
+			}
 
 			// upgrade to multi sectional
 			if (_pageReport.Report.ReportSections.Count == 0)
