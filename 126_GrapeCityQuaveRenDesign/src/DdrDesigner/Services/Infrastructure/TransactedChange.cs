@@ -149,7 +149,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure
 
             // Matching by site name finds the page even after its descriptor object has been
             // rebuilt.
-            var pageDescriptor = designer.PageDescriptors.FirstOrDefault(x => x.Site.Name == _pageName);
+            var pageDescriptor = designer.PageDescriptors.FirstOrDefault(x => x.Site != null && x.Site.Name == _pageName);
 
             if (pageDescriptor == null || pageDescriptor.Page == null)
                 return;

@@ -198,7 +198,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure
 
 			// Descriptors are matched by site name, because the one seen at construction may have
 			// been replaced.
-			PageDescriptor descriptor = fixedPageDesigner.PageDescriptors.FirstOrDefault(x => x.Site.Name == this._pageName);
+			PageDescriptor descriptor = fixedPageDesigner.PageDescriptors.FirstOrDefault(x => x.Site != null && x.Site.Name == this._pageName);
 			if (descriptor == null || descriptor.Page == null)
 				return;
 
