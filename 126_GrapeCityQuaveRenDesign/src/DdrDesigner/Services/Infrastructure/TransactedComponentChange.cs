@@ -43,7 +43,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure {
 					_parentContainer = designer.Parent.Component as IReportComponentContainer;
 				}
 			}
-			if (_parentContainer.Site != null)
+			if (_parentContainer != null && _parentContainer.Site != null)
 			{
 				_parentContainerName = _parentContainer.Site.Name;
 			}

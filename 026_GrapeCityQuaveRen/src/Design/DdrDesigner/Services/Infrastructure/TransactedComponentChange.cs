@@ -40,7 +40,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure
 
 			this._parentContainer = component.Parent;
 			// Falls back to the designer's parent when the model parent is missing or has no
-			// designer; if both fail, the next dereference throws.
+			// designer; if both fail, the record keeps no parent.
 			if (this._parentContainer == null || this._host.GetDesigner(this._parentContainer) == null)
 			{
 				ReportComponentDesigner compDesigner = this._host.GetDesigner(component) as ReportComponentDesigner;
@@ -48,7 +48,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure
 					this._parentContainer = compDesigner.Parent.Component as IReportComponentContainer;
 			}
 
-			if (this._parentContainer.Site != null)
+			if (this._parentContainer != null && this._parentContainer.Site != null)
 				this._parentContainerName = this._parentContainer.Site.Name;
 
 			this._selectionService = component.Site.GetService(typeof(ICoreSelectionTrackService)) as ICoreSelectionTrackService;

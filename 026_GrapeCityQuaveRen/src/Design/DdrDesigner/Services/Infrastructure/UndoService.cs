@@ -1092,7 +1092,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure
                 return null;
             }
 
-            var parentDesigner = host.GetDesigner(parentContainer) as IReportItemCompositeDesigner;
+            var parentDesigner = parentContainer != null ? host.GetDesigner(parentContainer) as IReportItemCompositeDesigner : null;
             if (parentDesigner != null)
             {
                 parentDesigner.ReplaceItem(forComponent as ReportItem, newItem);
