@@ -43,7 +43,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI
         /// The ?? caches only a non-null result, so while the service is absent it is looked up
         /// again on every access.
         /// </summary>
-        private IMenuCommandService MenuService => _menuService ?? (_menuService = _serviceContainer.GetService(typeof(IMenuCommandService)) as IMenuCommandService);
+        private IMenuCommandService MenuService => _menuService ?? (_menuService = _serviceContainer?.GetService(typeof(IMenuCommandService)) as IMenuCommandService);
         private ArDesigner.IARDesignerService EUDService => _eudService ?? (_eudService = _serviceProvider.GetService(typeof(ArDesigner.IARDesignerService)) as ArDesigner.IARDesignerService);
 
         internal RichTextBox GetInPlaceEditor(ReportComponentDesigner forComponentDesigner)

@@ -47,7 +47,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI
 			get
 			{
 				return _menuService ??
-					   (_menuService = _serviceContainer.GetService(typeof(IMenuCommandService)) as IMenuCommandService);
+					   (_menuService = _serviceContainer?.GetService(typeof(IMenuCommandService)) as IMenuCommandService);
 			}
 		}
 
