@@ -179,11 +179,12 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Con
 
         protected override void OnBindingContextChanged(EventArgs e)
         {
+            var actionType = _action.ActionType;
             base.OnBindingContextChanged(e);
 
             // The combo box data source binds only once a binding context exists, so the stored
             // action type is reapplied here.
-            _actionTypeComboBox.SelectedValue = _action.ActionType;
+            _actionTypeComboBox.SelectedValue = actionType;
         }
 
         private void ActionTypeComboBoxOnSelectedValueChanged(object sender, EventArgs e)
