@@ -236,10 +236,10 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Con
 
             Rectangle r = ClientRectangle;
             Point pt = r.Location;
-            // The title starts at the left edge of the leftmost right-aligned button, Add if
+            // The title ends at the left edge of the leftmost right-aligned button, Add if
             // present and otherwise Remove, and is centred vertically.
             r = _btnAdd == null ? _btnRemove.Bounds : _btnAdd.Bounds;
-            pt.X = r.Left;
+            pt.X = r.Left - (int)e.Graphics.MeasureString(_titleText, Font).Width;
             pt.Y += (ClientSize.Height - Font.Height) / 2;
             e.Graphics.DrawString(_titleText, Font, SystemBrushes.ControlText, pt);
         }
