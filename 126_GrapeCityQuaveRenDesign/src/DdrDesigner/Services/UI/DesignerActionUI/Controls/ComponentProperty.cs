@@ -138,6 +138,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Con
 
 				var valueNew = _parentProperty.TypeConverter.CreateInstance(dictionaryValues);
 				_parentProperty.SetValue(valueNew);
+				_component = _parentProperty.GetValue();
 			}
 			else
 			{

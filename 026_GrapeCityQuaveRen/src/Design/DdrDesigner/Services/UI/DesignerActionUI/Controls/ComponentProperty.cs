@@ -172,6 +172,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Con
                 propertyValues[_property.Name] = value;
                 var result = _parentProperty.TypeConverter.CreateInstance(propertyValues);
                 _parentProperty.SetValue(result);
+                _component = _parentProperty.GetValue();
             }
             else
             {
