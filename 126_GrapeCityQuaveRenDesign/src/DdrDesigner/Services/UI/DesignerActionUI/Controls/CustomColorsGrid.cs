@@ -276,7 +276,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Con
 			{
 				_color = color;
 				_serviceProvider = serviceProvider;
-				isNew = false;
+				isNew = color == null;
 			}
 
 			[TypeConverter(typeof(ColorAlphaExpressionInfoConverter))]

@@ -376,7 +376,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Con
             public const string CustomColorProperty = "Color";
 
             /// <summary>
-            /// isNew is only ever set to false, so IsNew always reads false in the code here.
+            /// A row added through the grid starts with no color and stays new until EndEdit.
             /// </summary>
             bool isNew = false;    
 
@@ -384,7 +384,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Con
             {
                 _color = color;
                 _serviceProvider = serviceProvider;
-                isNew = false;
+                isNew = color == null;
             }
             
             [TypeConverter(typeof(ColorAlphaExpressionInfoConverter))]
