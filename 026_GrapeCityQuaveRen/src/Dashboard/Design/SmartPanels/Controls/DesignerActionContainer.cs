@@ -150,12 +150,13 @@ namespace GrapeCity.QuaveRen.Dashboard.Design.SmartPanels.Controls {
 			// For example, with an available width of 300, a client width of 280 and Left of 10,
 			// the width becomes 30.
 			availableSize.Width -= (this.ClientSize.Width - this.Left);
-			// This expects at least one child, because BottomControl returns null on an empty
-			// container and the next line then throws. Nested containers are followed down through
+			// An empty container asks for no height. Nested containers are followed down through
 			// their bottom child, adding each Top offset along the way.
 			Control currentControl = this.BottomControl;
+			if (currentControl == null)
+				return new Size(availableSize.Width, 0);
 			int desiredHeight = currentControl.Top;
-			while (currentControl is ILayoutContainer) {
+			while (currentControl is ILayoutContainer && ((ILayoutContainer)currentControl).BottomControl != null) {
 				currentControl = ((ILayoutContainer)currentControl).BottomControl;
 				desiredHeight += currentControl.Top;
 			}

@@ -115,7 +115,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Con
             // Height is the bottom child's Top plus the Top of each nested container's bottom
             // child, then the innermost control's own height.
             var height = control.Top;
-            while (control is ILayoutContainer container)
+            while (control is ILayoutContainer container && container.BottomControl != null)
             {
                 control = container.BottomControl;
                 height += control.Top;

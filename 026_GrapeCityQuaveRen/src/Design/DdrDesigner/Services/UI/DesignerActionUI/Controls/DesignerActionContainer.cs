@@ -151,12 +151,14 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Con
 			// e.g. 300 available, client width 250, Left 10 gives 300 - 240 = 60.
 			availableSize.Width = availableSize.Width - (ClientSize.Width - Left);
 
-			// Throws if the panel has no children, because BottomControl is then null.
+			// An empty panel asks for no height.
 			Control bottomControl = BottomControl;
+			if (bottomControl == null)
+				return new System.Drawing.Size(availableSize.Width, 0);
 			var top = bottomControl.Top;
 			// Child Top values add up while walking into nested containers, giving the offset of
 			// the innermost bottom control relative to this panel.
-			while (bottomControl is ILayoutContainer)
+			while (bottomControl is ILayoutContainer && ((ILayoutContainer)bottomControl).BottomControl != null)
 			{
 				bottomControl = ((ILayoutContainer)bottomControl).BottomControl;
 				top += bottomControl.Top;
