@@ -439,7 +439,12 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Con
                 // put the old value back in
                 Expression = oldExpression;
                 Value = oldValue;
-                Operator = oldOperator;
+                int oldIndex = Array.FindIndex(filterOperators, key => GetString(key) == oldOperator);
+                if (oldIndex >= 0 && (FilterOperator) oldIndex != _realFilter.Operator)
+                {
+                    _realFilter.Operator = (FilterOperator) oldIndex;
+                    RaiseItemChanged();
+                }
             }
 
             /// <summary>
