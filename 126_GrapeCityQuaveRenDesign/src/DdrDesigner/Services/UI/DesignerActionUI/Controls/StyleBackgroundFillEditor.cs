@@ -77,6 +77,8 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Con
             _fillLabel = new ControlGroupHeadingLabel(_serviceProvider);
             _fillColor = new TypedValueEditor(_serviceProvider, ReportItemSmartPanel.LayoutStyle.LabelAbove, ChartDataSmartPanel.BackgroundFillLabel, _styleDesigner, "BackgroundColor");
 
+            _fillGradient = null;
+            _fillGradientEndColor = null;
             var gradientBackground = _styleDesigner.GetProperties().Find("BackgroundGradientType", true);
             if (gradientBackground != null)
             {
