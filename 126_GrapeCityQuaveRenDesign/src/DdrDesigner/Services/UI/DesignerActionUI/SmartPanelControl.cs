@@ -210,7 +210,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI
 			_frm.TooltipClosed += OnTooltipClosed;
 			_frm.Owner = GetOwnerForm();
 			// _hasUserMessage is set only when the tooltip is actually shown.
-			if (_frm.Owner.Visible)
+			if (_frm.Owner != null && _frm.Owner.Visible)
 			{
 				_frm.ShowWithoutFocus();
 				_hasUserMessage = true;
@@ -538,16 +538,17 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI
 			if (tabControl.SelectedIndex < 0)
 				return;
 
-			// A tab switch is accepted only if the current page validates. Otherwise the selection
-			// goes back to CurrentStepIndex.
+			// A tab switch is accepted only if the shown page validates. Otherwise the selection
+			// goes back to the tab of the shown page.
 			var cancel = new CancelEventArgs();
-			this.WizardGroup.CurrentStep?.Page?.ValidatePage(cancel);
+			_selectedPanel?.ValidatePage(cancel);
 			if (cancel.Cancel)
 			{
 				// Resetting the index raises this handler again. The equality check then stops any
 				// further reset.
-				if (this.WizardGroup.CurrentStepIndex != tabControl.SelectedIndex)
-					tabControl.SelectedIndex = this.WizardGroup.CurrentStepIndex;
+				var shownIndex = this.IndexOfStepPage(_selectedPanel);
+				if (shownIndex >= 0 && shownIndex != tabControl.SelectedIndex)
+					tabControl.SelectedIndex = shownIndex;
 				return;
 			}
 
@@ -556,6 +557,16 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI
 
 			var parentClientSize = this.GetParentClientSize(_selectedPanel);
 			_selectedPanel.SetBounds(padding, padding, parentClientSize.Width - (padding + padding), parentClientSize.Height - (padding + padding));
+		}
+
+		private int IndexOfStepPage(DesignerActionPage page)
+		{
+			for (var index = 0; index < this.WizardGroup.Steps.Count; index++)
+			{
+				if (this.WizardGroup.Steps[index].Page == page)
+					return index;
+			}
+			return -1;
 		}
 
 		private void NavigationPanelSelectedIndexChanged(object sender, EventArgs e)
