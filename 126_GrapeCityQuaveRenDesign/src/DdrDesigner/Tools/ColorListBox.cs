@@ -217,7 +217,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 			Rectangle textBounds = new Rectangle(fillBounds.Right + ColorBoxTextSpacePixels,
 				e.Bounds.Y + ListItemTopAndLeftPadding,
 				e.Bounds.Width - (fillBounds.Right + ColorBoxTextSpacePixels),
-				e.Bounds.Height - (e.Bounds.Y + ListItemTopAndLeftPadding));
+				e.Bounds.Height - ListItemTopAndLeftPadding);
 
 			using (SolidBrush textBrush = new SolidBrush(ForeColor))
 			{
@@ -249,8 +249,8 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 				int ret;
 				// Each component is scaled by ten million before truncation so that small
 				// differences in hue, saturation or brightness still give a nonzero result; hue
-				// runs up to 360, so the scaled value stays within int range.
-				ret = (int)(x.GetHue() * 10000000) - (int)(y.GetHue() * 10000000);
+				// runs up to 360, so the scaled hue is held as a long and only its sign is kept.
+				ret = Math.Sign((long)(x.GetHue() * 10000000) - (long)(y.GetHue() * 10000000));
 				if (ret == 0)
 					ret = (int)(x.GetSaturation() * 10000000) - (int)(y.GetSaturation() * 10000000);
 				if (ret == 0)

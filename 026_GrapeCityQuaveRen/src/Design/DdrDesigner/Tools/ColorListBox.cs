@@ -39,10 +39,9 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
             public int Compare(Color x, Color y)
             {
                 // Hue, saturation and brightness are floats; scaling by 10,000,000 and truncating
-                // to int keeps small differences from collapsing to zero. Hue reaches 360, so the
-                // product stays near 3.6e9 and can exceed int range, making the cast result
-                // undefined for the highest hues.
-                int temp = (int)(x.GetHue() * 10000000.0f) - (int)(y.GetHue() * 10000000.0f);
+                // keeps small differences from collapsing to zero. Hue reaches 360, so the scaled
+                // hue is held as a long and only its sign is kept.
+                int temp = Math.Sign((long)(x.GetHue() * 10000000.0f) - (long)(y.GetHue() * 10000000.0f));
                 // Ties on hue fall back to saturation, then to brightness, so grays (hue 0) are
                 // ordered among themselves rather than left equal.
                 if (temp == 0)
@@ -338,7 +337,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
             Rectangle textBounds = new Rectangle(colorBoxBounds.Right + ColorBoxTextSpacePixels,
                 ListItemTopAndLeftPadding + e.Bounds.Y,
                 e.Bounds.Width - (colorBoxBounds.Right + ColorBoxTextSpacePixels),
-                e.Bounds.Height - (ListItemTopAndLeftPadding + e.Bounds.Y));
+                e.Bounds.Height - ListItemTopAndLeftPadding);
             using (SolidBrush textBrush = new SolidBrush(ForeColor))
             {
                 textMeasurer.DrawString(e.Graphics, itemText, Font, textBrush, textBounds);
