@@ -445,5 +445,15 @@ namespace GrapeCity.QuaveRen.Tests
 			row.CancelEdit();
 			Assert.Empty(report.EmbeddedImages);
 		}
+
+		/// <summary>Two end points of a line with the same coordinates are equal, as the property grid compares them.</summary>
+		[Fact]
+		public void EndPointsWithTheSameCoordinatesAreEqual()
+		{
+			var a = new GrapeCity.QuaveRen.Design.DdrDesigner.Tools.DesignEndPoint(new Length("1in"), new Length("2in"));
+			var b = new GrapeCity.QuaveRen.Design.DdrDesigner.Tools.DesignEndPoint(new Length("1in"), new Length("2in"));
+			Assert.True(a == b);
+			Assert.False(a != b);
+		}
 	}
 }

@@ -120,7 +120,14 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
     /// <param name="obj">The object to compare with this DesignEndPoint.</param>
     public int CompareTo(object obj) 
     {
-      // Anything that is not a boxed DesignPoint, null included, returns -1 and never throws.
+      // A boxed DesignEndPoint is compared by its coordinates; anything else that is not a boxed
+      // DesignPoint, null included, returns -1 and never throws.
+      if (obj is DesignEndPoint)
+      {
+        DesignEndPoint p = (DesignEndPoint)obj;
+        int d;
+        return (d = Horizontal.CompareTo(p.Horizontal)) == 0 ? Vertical.CompareTo(p.Vertical) : d;
+      }
       if (!(obj is DesignPoint))
         return -1;
       return CompareTo((DesignPoint)obj);
@@ -638,16 +645,16 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
     public int CompareTo(DesignRoundingRadius other)
     {
       // Fields are compared in a fixed order and the first difference wins; a null field on this
-      // side gives -1, even when the other side is also null.
-      int res = Default == null ? -1 : Default.CompareTo(other.Default);
+      // side gives 0 when the other side is also null, otherwise -1.
+      int res = Default == null ? (other.Default == null ? 0 : -1) : Default.CompareTo(other.Default);
       if (res == 0)
-        res = TopLeft == null ? -1 : TopLeft.CompareTo(other.TopLeft);
+        res = TopLeft == null ? (other.TopLeft == null ? 0 : -1) : TopLeft.CompareTo(other.TopLeft);
       if (res == 0)
-        res = TopRight == null ? -1 : TopRight.CompareTo(other.TopRight);
+        res = TopRight == null ? (other.TopRight == null ? 0 : -1) : TopRight.CompareTo(other.TopRight);
       if (res == 0)
-        res = BottomLeft == null ? -1 : BottomLeft.CompareTo(other.BottomLeft);
+        res = BottomLeft == null ? (other.BottomLeft == null ? 0 : -1) : BottomLeft.CompareTo(other.BottomLeft);
       if (res == 0)
-        res = BottomRight == null ? -1 : BottomRight.CompareTo(other.BottomRight);
+        res = BottomRight == null ? (other.BottomRight == null ? 0 : -1) : BottomRight.CompareTo(other.BottomRight);
       return res;
     }
 
