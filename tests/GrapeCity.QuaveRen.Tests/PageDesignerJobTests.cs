@@ -455,5 +455,15 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.True(a == b);
 			Assert.False(a != b);
 		}
+
+		/// <summary>A function of several arguments typed in a number property under a comma-decimal culture keeps its argument commas.</summary>
+		[Fact]
+		public void NumberExpressionTypedUnderACommaCultureKeepsItsArgumentCommas()
+		{
+			var converter = new GrapeCity.QuaveRen.Design.DdrDesigner.Tools.DoubleExpressionInfoConverter();
+			var german = new System.Globalization.CultureInfo("de-DE");
+			Assert.Equal("=Max(1,2)", converter.ConvertFrom(null, german, "=Max(1,2)").ToString());
+			Assert.Equal("2.5", converter.ConvertFrom(null, german, "2,5").ToString());
+		}
 	}
 }

@@ -19,12 +19,13 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 				str = DesignerHelpers.ExpandShortenedText(str);
 
 				// The culture's decimal separator is rewritten to the invariant one before
-				// parsing. For example, "2,5" typed under a comma culture becomes "2.5". Replace
-				// affects every occurrence in the text.
+				// parsing. For example, "2,5" typed under a comma culture becomes "2.5". Only text
+				// that reads as a plain number in the culture is rewritten.
 				string decSep = culture.NumberFormat.NumberDecimalSeparator;
 				string invariantSep = CultureInfo.InvariantCulture.NumberFormat.NumberDecimalSeparator;
 
-				if (decSep != invariantSep)
+				double parsedNumber;
+				if (decSep != invariantSep && double.TryParse(str, NumberStyles.Float, culture, out parsedNumber))
 					str = str.Replace(decSep, invariantSep);
 
 				ExpressionInfo expr = ExpressionInfo.Parse(str, ExpressionResultType.Number);

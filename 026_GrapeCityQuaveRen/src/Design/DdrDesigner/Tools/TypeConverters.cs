@@ -294,12 +294,13 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 			if (value is string)
 			{
 				string str = (string)value;
-				// The local decimal separator is swapped for the invariant one across the whole
-				// text before parsing. Under a culture whose separator is ",", "1,5" is parsed as
-				// "1.5".
+				// The local decimal separator is swapped for the invariant one before parsing, only
+				// in text that reads as a plain number in the culture. Under a culture whose
+				// separator is ",", "1,5" is parsed as "1.5".
 				string localSeparator = culture.NumberFormat.NumberDecimalSeparator;
 				string invariantSeparator = CultureInfo.InvariantCulture.NumberFormat.NumberDecimalSeparator;
-				if (localSeparator != invariantSeparator)
+				double number;
+				if (localSeparator != invariantSeparator && double.TryParse(str, NumberStyles.Float, culture, out number))
 				{
 					str = str.Replace(localSeparator, invariantSeparator);
 				}
