@@ -38,7 +38,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
             // Only names that exist on the value become rows, and the array order is the display
             // order.
             return GetProperties(context, value, attributes,
-                new[] { "Value", "CaptionLocaion", "BarHeight", "Spacing" });
+                new[] { "Value", "CaptionLocation", "BarHeight", "Spacing" });
         }
 
         public override object CreateInstance(ITypeDescriptorContext context, IDictionary propertyValues)

@@ -138,7 +138,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 		}
 		public override PropertyDescriptorCollection GetProperties(ITypeDescriptorContext context, object value, Attribute[] attributes)
 		{
-			return GetProperties(context, value, attributes, new string[]{"Value", "CaptionLocaion", "BarHeight", "Spacing"});
+			return GetProperties(context, value, attributes, new string[]{"Value", "CaptionLocation", "BarHeight", "Spacing"});
 		}
 		/// <summary>
 		/// The value is rebuilt from the child rows. Each entry is unboxed to its exact type, so a
