@@ -206,7 +206,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 						if (isRowGrouping)
 						{
 							RowGrouping tGroup = (RowGrouping)containerEnumerator;
-							if (tGroup.DynamicRows.Components.Count > 0)
+							if (tGroup.DynamicRows != null && tGroup.DynamicRows.Components.Count > 0)
 							{
 								containerEnumerator = tGroup.DynamicRows;
 							}
@@ -214,7 +214,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 						if (isColumnGrouping)
 						{
 							ColumnGrouping cGroup = (ColumnGrouping)containerEnumerator;
-							if (cGroup.DynamicColumns.Components.Count > 0)
+							if (cGroup.DynamicColumns != null && cGroup.DynamicColumns.Components.Count > 0)
 							{
 								containerEnumerator = cGroup.DynamicColumns;
 							}

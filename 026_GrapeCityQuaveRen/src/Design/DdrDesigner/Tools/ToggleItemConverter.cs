@@ -250,7 +250,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
                                 var row = (RowGrouping)container;
                                 // A matrix grouping with dynamic members is scanned through those
                                 // members; with none, the grouping itself stays the container.
-                                if (row.DynamicRows.Components.Count > 0)
+                                if (row.DynamicRows != null && row.DynamicRows.Components.Count > 0)
                                 {
                                     container = row.DynamicRows;
                                 }
@@ -258,7 +258,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
                             if (columnGroup)
                             {
                                 var column = (ColumnGrouping)container;
-                                if (column.DynamicColumns.Components.Count > 0)
+                                if (column.DynamicColumns != null && column.DynamicColumns.Components.Count > 0)
                                 {
                                     container = column.DynamicColumns;
                                 }
