@@ -92,7 +92,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools.TypeConverters
         if (validValues == null)
             return base.IsValid(context, value);
       // Valid only when the value matches one of the listed field entries.
-      return validValues.OfType<ExpressionInfo>().Contains((ExpressionInfo) value);
+      return validValues.OfType<string>().Contains(Convert.ToString(value, CultureInfo.InvariantCulture));
     }
 
   }
