@@ -52,7 +52,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.UITypeEditors.ActionTypeEditor
 					{
 						// The relative path is turned back into the property's own type when a
 						// converter exists.
-						value = converter != null ? converter.ConvertFromString(UiTypeEditorHelper.GetRelativePath(fileDialog.FileName, context)) : UiTypeEditorHelper.GetRelativePath(fileDialog.FileName, context);
+						value = converter != null ? converter.ConvertFromString(context, System.Threading.Thread.CurrentThread.CurrentCulture, UiTypeEditorHelper.GetRelativePath(fileDialog.FileName, context)) : UiTypeEditorHelper.GetRelativePath(fileDialog.FileName, context);
 					}
 				}
 			}

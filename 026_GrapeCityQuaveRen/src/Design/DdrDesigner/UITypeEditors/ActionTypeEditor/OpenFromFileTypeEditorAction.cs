@@ -47,7 +47,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.UITypeEditors.ActionTypeEditor
                     }
                     else
                     {
-                        value = converter != null ? converter.ConvertFromString(fileDialog.FileName.GetRelativePath(context))
+                        value = converter != null ? converter.ConvertFromString(context, Thread.CurrentThread.CurrentCulture, fileDialog.FileName.GetRelativePath(context))
                             : fileDialog.FileName.GetRelativePath(context);
                     }
                 }
