@@ -23,8 +23,8 @@ namespace GrapeCity.QuaveRen.Design
 			: this()
 		{
 			this.ownerInstance = ownerInstance;
-			// The setters run during loading and may commit; pendingChanges is false at that
-			// point, so Commit returns without notifying the owner.
+			// Loading assigns the fields directly, so it neither commits nor notifies the
+			// owner.
 			SynchronizeWithFilter(wrappedInstance);
 			// Handlers are attached after loading, so loading itself raises no value events.
 			this.wrappedInstance.FilterValues.ItemAdded += FilterValuesItemsChangedHandler;
@@ -114,15 +114,14 @@ namespace GrapeCity.QuaveRen.Design
 		}
 
 		/// <summary>
-		/// Unlike DesignGrouping, this marks a change pending only inside a batch. An immediate
-		/// commit with nothing pending therefore returns early, so values are not copied to the
-		/// model until a batch closes.
+		/// Marks a change pending; outside a batch it is committed at once, inside a batch
+		/// the commit waits until the batch closes.
 		/// </summary>
 		private void UpdateProperty()
 		{
+			this.pendingChanges = true;
 			if (!this.AutoCommitChanges)
 			{
-				this.pendingChanges = true;
 				return;
 			}
 			Commit();
@@ -139,8 +138,8 @@ namespace GrapeCity.QuaveRen.Design
 		private void SynchronizeWithFilter(PageReportModel.Filter newFilter)
 		{
 			this.wrappedInstance = newFilter;
-			this.FilterExpression = this.wrappedInstance.FilterExpression;
-			this.Operator = this.wrappedInstance.Operator;
+			this.filterExpression = this.wrappedInstance.FilterExpression;
+			this.filterOperator = this.wrappedInstance.Operator;
 		}
 
 		/// <summary>

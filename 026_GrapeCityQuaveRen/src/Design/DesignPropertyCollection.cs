@@ -39,8 +39,8 @@ namespace GrapeCity.QuaveRen.Design
 			: this()
 		{
 			this.ownerInstance = ownerInstance;
-			// Must run before the handlers are attached, because it assigns wrappedInstance; the
-			// property setters it calls commit nothing since pendingChanges is still false.
+			// Must run before the handlers are attached, because it assigns wrappedInstance; it
+			// assigns the fields directly, so loading commits nothing.
 			SynchronizeWithFilter(wrappedInstance);
             // Adding or removing a filter value counts as a change, so it goes through the same
             // batching as the scalar properties.
@@ -161,8 +161,8 @@ namespace GrapeCity.QuaveRen.Design
 		}
 
 		/// <summary>
-		/// Does nothing unless a batched edit set pendingChanges; the owner is then notified with
-		/// this instance under the name "Filter".
+		/// Does nothing unless an edit set pendingChanges; the owner is then notified with this
+		/// instance under the name "Filter".
 		/// </summary>
 		private void Commit()
 		{
@@ -174,16 +174,14 @@ namespace GrapeCity.QuaveRen.Design
 		}
 
         /// <summary>
-        /// Outside a batch the commit runs at once, but pendingChanges is still false here, so
-        /// Commit returns without copying; the value reaches the wrapped Filter only when it was
-        /// first marked inside a batch.
+        /// Marks a change pending; outside a batch it is committed at once, inside a batch the
+        /// commit waits until the batch closes.
         /// </summary>
         private void UpdateProperty()
         {
+            pendingChanges = true;
             if (AutoCommitChanges)
                 Commit();
-            else
-                pendingChanges = true;
         }
 
         private void FilterValuesItemsChangedHandler(object sender, ExpressionInfoCollectionEventArgs e)
@@ -195,8 +193,8 @@ namespace GrapeCity.QuaveRen.Design
 		{
 			wrappedInstance = newFilter;
 
-			FilterExpression = wrappedInstance.FilterExpression;
-			Operator = wrappedInstance.Operator;
+			filterExpression = wrappedInstance.FilterExpression;
+			filterOperator = wrappedInstance.Operator;
 		}
 
 		/// <summary>
