@@ -251,8 +251,8 @@ namespace GrapeCity.QuaveRen.Design
 		{
 			this.wrappedInstance.Custom = this.Custom;
 			this.wrappedInstance.Label = this.Label;
-			// Always writes StartAndEnd, whatever PageBreakAtStart and PageBreakAtEnd hold.
-			this.wrappedInstance.PageBreak.BreakLocation = PageReportModel.BreakLocation.StartAndEnd;
+			// Combines PageBreakAtStart and PageBreakAtEnd back into the break-location flags.
+			this.wrappedInstance.PageBreak.BreakLocation = (this.PageBreakAtStart ? PageReportModel.BreakLocation.Start : (PageReportModel.BreakLocation)0) | (this.PageBreakAtEnd ? PageReportModel.BreakLocation.End : (PageReportModel.BreakLocation)0);
 			this.wrappedInstance.Name = this.Name;
 			this.wrappedInstance.Parent = this.Parent;
 			this.wrappedInstance.DataCollectionName = this.DataCollectionName;
