@@ -22,8 +22,7 @@ namespace GrapeCity.QuaveRen.Design
 			: this()
 		{
 			this.ownerInstance = ownerInstance;
-			// Setters run during loading with nothing pending, so Commit returns before calling
-			// the owner.
+			// Loading assigns the fields directly, so the owner is not called.
 			SynchronizeWithSortBy(wrappedInstance);
 		}
 
@@ -103,14 +102,13 @@ namespace GrapeCity.QuaveRen.Design
 		}
 
 		/// <summary>
-		/// As in DesignFilter, a change is marked pending only inside a BeginUpdate/EndUpdate
-		/// batch.
+		/// A change is marked pending; outside a BeginUpdate/EndUpdate batch it is committed at once.
 		/// </summary>
 		private void UpdateProperty()
 		{
+			this.pendingChanges = true;
 			if (!this.AutoCommitChanges)
 			{
-				this.pendingChanges = true;
 				return;
 			}
 			Commit();
@@ -119,8 +117,8 @@ namespace GrapeCity.QuaveRen.Design
 		private void SynchronizeWithSortBy(PageReportModel.SortBy newSortBy)
 		{
 			this.wrappedInstance = newSortBy;
-			this.SortExpression = this.wrappedInstance.SortExpression;
-			this.Direction = this.wrappedInstance.Direction;
+			this.sortExpression = this.wrappedInstance.SortExpression;
+			this.direction = this.wrappedInstance.Direction;
 		}
 
 		private void SynchronizeValues()

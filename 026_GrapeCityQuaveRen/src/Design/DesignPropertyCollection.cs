@@ -470,23 +470,21 @@ namespace GrapeCity.QuaveRen.Design
         }
 
         /// <summary>
-        /// Edits made outside BeginUpdate/EndUpdate leave pendingChanges false, so Commit skips the
-        /// copy to the wrapped SortBy.
+        /// Marks a change pending; outside a BeginUpdate/EndUpdate batch it is committed at once.
         /// </summary>
         private void UpdateProperty()
         {
+            pendingChanges = true;
             if (AutoCommitChanges)
                 Commit();
-            else
-                pendingChanges = true;
         }
 
         private void SynchronizeWithSortBy(SortBy newSortBy)
         {
             wrappedInstance = newSortBy;
 
-            SortExpression = wrappedInstance.SortExpression;
-            Direction = wrappedInstance.Direction;
+            sortExpression = wrappedInstance.SortExpression;
+            direction = wrappedInstance.Direction;
         }
 
         private void SynchronizeValues()
