@@ -128,10 +128,9 @@ namespace GrapeCity.QuaveRen.BarCodes.Drawing
 				_g.PageScale = 1;
 				_g.PageUnit = GraphicsUnit.Display;
 				g.MultiplyTransform(new System.Drawing.Drawing2D.Matrix(transform.M11, transform.M12, transform.M21, transform.M22, transform.M31, transform.M32));
-				// Only the anti-alias flag is added, so any other smoothing bits already set are
-				// kept.
-				if ((_g.SmoothingMode & SmoothingMode.AntiAlias) != SmoothingMode.AntiAlias)
-					_g.SmoothingMode |= SmoothingMode.AntiAlias;
+				// Anti-aliasing is switched on unless an anti-aliased mode is already set.
+				if (_g.SmoothingMode != SmoothingMode.AntiAlias && _g.SmoothingMode != SmoothingMode.HighQuality)
+					_g.SmoothingMode = SmoothingMode.AntiAlias;
 			}
 
 			public void Dispose()
