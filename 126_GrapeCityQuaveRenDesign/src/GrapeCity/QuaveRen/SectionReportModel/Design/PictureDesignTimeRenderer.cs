@@ -99,6 +99,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel.Design
           //default/fit: no calculation neccessary - stretch fills the whole area
         }
         graphics.DrawImage(image, bounds);
+        image.Dispose();
         graphics.Clip = oldClip;
       }
     }
