@@ -74,5 +74,40 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.Empty((IEnumerable)Get(wrapper, "Parameters"));
 			Assert.False((bool)Get(wrapper, "IsDirty"));
 		}
+
+		[Fact]
+		public void ContentsShownAgainWithNoReportShowNothing()
+		{
+			var model = Activator.CreateInstance(Engine.GetType("GrapeCity.QuaveRen.Design.ReportExplorer.ArExplorerModel", true));
+			var contentsVisible = model.GetType().GetProperty("ContentsVisible");
+			contentsVisible.SetValue(model, false);
+			contentsVisible.SetValue(model, true);
+			Assert.Empty((IEnumerable)Get(model, "Roots"));
+		}
+
+		[Fact]
+		public void ExplorerFollowsTheSectionsLeftAfterSectionsAreRemoved()
+		{
+			var report = new SectionReport();
+			report.Sections.Add(SectionType.Detail, "Detail");
+			report.Sections.InsertPageHF();
+			var wrapper = Wrap(report);
+			var added = new Recorder();
+			var removed = new Recorder();
+			foreach (var (name, recorder) in new[] { ("ControlAdded", added), ("SectionRemoved", removed) })
+			{
+				var e = wrapper.GetType().GetEvent(name);
+				e.AddEventHandler(wrapper, Delegate.CreateDelegate(e.EventHandlerType, recorder, typeof(Recorder).GetMethod(nameof(Recorder.OnControlAdded))));
+			}
+
+			report.Sections.Remove(0);
+			var detail = report.Sections.Cast<Section>().First();
+			Assert.Equal(SectionType.Detail, detail.Type);
+			detail.Controls.Add(new TextBox { Name = "AmountBox", Location = new PointF(0, 0), Size = new SizeF(1, 0.2f) });
+			Assert.Same(detail, added.Sender?.GetType().GetField("Component").GetValue(added.Sender));
+
+			report.Sections.Remove(1);
+			Assert.Equal(1, removed.Index);
+		}
 	}
 }

@@ -549,7 +549,7 @@ namespace GrapeCity.QuaveRen.Design.ReportExplorer
 		/// </summary>
 		private IEnumerable<IExplorerItem> CreateRoots()
 		{
-			if (!ContentsVisible)
+			if (!ContentsVisible || _report == null)
 				yield break;
 
 			_structureRoot.Children = WrapSections(_report.Sections).ToArray();
@@ -871,6 +871,8 @@ namespace GrapeCity.QuaveRen.Design.ReportExplorer
 			}
 
 			var item = BreadthFirstFind(_structureRoot.Children, section.Component);
+			if (item == null)
+				return;
 			var oldWayOfChildren = new List<IExplorerItem>(item.Children);
 			// Removes the child at the removed index. This assumes the tree's children line up
 			// index for index with the section's controls, which inherited controls that are
@@ -909,10 +911,8 @@ namespace GrapeCity.QuaveRen.Design.ReportExplorer
 				return;
 			}
 
-			// Assumes the section is still reachable at e.Index once the event is raised.
-			var removedSection = _report.Sections[e.Index];
-			var removedSectionItem = BreadthFirstFind(_structureRoot.Children, removedSection.Component);
-			_structureRoot.Children = _structureRoot.Children.Where(i => i != removedSectionItem).ToList().AsReadOnly();
+			// The section is already gone from the report, so keep only items whose section remains.
+			_structureRoot.Children = _structureRoot.Children.Where(i => _report.Sections.Any(s => ReferenceEquals(s.Component, i.Tag))).ToList().AsReadOnly();
 		}
 
 		private void OnReportSectionAdded(object sender, Wrapper.IndexedEventArgs e)
@@ -1016,7 +1016,7 @@ namespace GrapeCity.QuaveRen.Design.ReportExplorer
 				// Report-level duplicate names take priority; the label shows the error and the
 				// children are left as they were, so nothing is published for an ambiguous field
 				// set.
-				if (_report.DuplicateFieldNames.Count > 0)
+				if (_report != null && _report.DuplicateFieldNames.Count > 0)
 				{
 					var duplicatedFieldNames = string.Join(", ", _report.DuplicateFieldNames);
 					_boundFieldsRoot.Label = string.Format(Resources.CommonResources.DuplicatedFieldsError, duplicatedFieldNames);

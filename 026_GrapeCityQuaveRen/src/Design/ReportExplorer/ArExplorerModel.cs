@@ -638,8 +638,9 @@ namespace GrapeCity.QuaveRen.Design.ReportExplorer
 
 		private IEnumerable<IExplorerItem> CreateRoots()
 		{
-			// When contents are hidden the sequence is empty and Roots becomes an empty array.
-			if (!ContentsVisible)
+			// When contents are hidden or no report is set the sequence is empty and Roots becomes
+			// an empty array.
+			if (!ContentsVisible || _report == null)
 				yield break;
 
 			_structureRoot.Children = WrapSections(_report.Sections).ToArray();
@@ -947,10 +948,11 @@ namespace GrapeCity.QuaveRen.Design.ReportExplorer
 			else
 			{
 				var sectionItem = ExplorerModelBase.BreadthFirstFind(_structureRoot.Children, sectionWrapper.Component);
+				if (sectionItem == null)
+					return;
 				IList<IExplorerItem> sectionChildren = new List<IExplorerItem>(sectionItem.Children);
 				// Outside a transaction the single removed control is dropped by its index, so the
-				// children must still mirror the section's control order. The node is assumed to
-				// exist here, unlike the add path.
+				// children must still mirror the section's control order.
 				sectionItem.Children = sectionChildren.Where(child => sectionChildren.IndexOf(child) != e.Index).ToList().AsReadOnly();
 			}
 
@@ -990,12 +992,8 @@ namespace GrapeCity.QuaveRen.Design.ReportExplorer
 			}
 			else
 			{
-				// The removed section is looked up by the event index in the current Sections
-				// list.
-				var sectionWrapper = _report.Sections[e.Index];
-				var removedSectionItem = ExplorerModelBase.BreadthFirstFind(_structureRoot.Children, sectionWrapper.Component);
-
-				_structureRoot.Children = _structureRoot.Children.Where(i => !object.ReferenceEquals(i, removedSectionItem)).ToList().AsReadOnly();
+				// The section is already gone from the report, so keep only items whose section remains.
+				_structureRoot.Children = _structureRoot.Children.Where(i => _report.Sections.Any(s => object.ReferenceEquals(s.Component, i.Tag))).ToList().AsReadOnly();
 			}
 		}
 
@@ -1067,7 +1065,7 @@ namespace GrapeCity.QuaveRen.Design.ReportExplorer
 			{
 				// Assuming that _report holds duplicated names - _report.DuplicateFieldNames - then display
 				// ALL the affected fields with a message and DONT BIND ANYTHING.
-				if (_report.DuplicateFieldNames.Count > 0)
+				if (_report != null && _report.DuplicateFieldNames.Count > 0)
 				{
 					string duplicateFieldNames = String.Join(", ", _report.DuplicateFieldNames);
 					_boundFieldsRoot.Label = String.Format(CommonResources.DuplicatedFieldsError, duplicateFieldNames);

@@ -113,9 +113,11 @@ namespace GrapeCity.QuaveRen.Design.ReportExplorer.Wrapper
         {
             SectionEventArgs sArgs = null;
             var index = Utils.GetPropertyValue<SectionEventArgs, int>(args, _ => sArgs.SectionIndex);
-            if (index < 0 || index >= Sections.Count)
+            // The section is already gone from Sections, so it is taken from the event args, and
+            // the index of a removed last section equals the new count.
+            if (index < 0 || index > Sections.Count)
                 return;
-            var section = Sections[index].Component;
+            var section = Utils.GetPropertyValue<SectionEventArgs, Section>(args, _ => sArgs.Section);
             Utils.UnSubscribeEvent(section, this, "ControlAdded", OnControlAdded);
             Utils.UnSubscribeEvent(section, this, "ControlRemoved", OnControlRemoved);
             SectionRemoved?.Invoke(this, new IndexedEventArgs(index));
