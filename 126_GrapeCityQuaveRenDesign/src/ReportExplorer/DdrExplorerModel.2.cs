@@ -331,7 +331,7 @@ namespace GrapeCity.QuaveRen.Design.ReportExplorer
         private void UpdatePage(IComponent component)
         {
             var page = Utils.GetPage(component);
-            if (!(page.Parent is FixedPage fixedPage))
+            if (!(page?.Parent is FixedPage fixedPage))
                 return;
             // Only the page shown in the fixed-page designer is rebuilt. Changes on other pages
             // leave the tree as it is.

@@ -923,7 +923,7 @@ namespace GrapeCity.QuaveRen.Design.ReportExplorer
         private void UpdatePage(IComponent component)
         {
             var page = Utils.GetPage(component);
-            var parent = page.Parent as FixedPage;
+            var parent = page?.Parent as FixedPage;
             if (parent == null)
                 return;
             var designer = DesignerHost.GetDesigner(parent) as FixedPageDesigner;
