@@ -171,6 +171,7 @@ namespace GrapeCity.QuaveRen.Design.ReportExplorer
 							if (_isDisposed)
 								// Anyway the worker thread has to stop as soon as possible.
 								return;
+							dataSetItem.ShowBusyIndicator = false;
 						}
 						finally
 						{

@@ -1227,7 +1227,10 @@ namespace GrapeCity.QuaveRen.Design.ReportExplorer
                     catch (Exception ex)
                     {
                         if (!_isDisposed)
+                        {
                             Trace.TraceError(ex.Message);
+                            dataSetItem.ShowBusyIndicator = false;
+                        }
                     }
                     finally
                     {
