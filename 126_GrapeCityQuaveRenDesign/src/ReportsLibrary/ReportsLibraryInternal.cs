@@ -146,6 +146,7 @@ namespace GrapeCity.QuaveRen.Design.ReportsLibrary
 			set
 			{
 				_images[rootImageKey] = value;
+				_images.SourceImages.Images[_images.SourceImages.Images.IndexOfKey(rootImageKey)] = value;
 			}
 		}
 
@@ -158,6 +159,7 @@ namespace GrapeCity.QuaveRen.Design.ReportsLibrary
 			set
 			{
 				_images["Page"] = value;
+				_images.SourceImages.Images[_images.SourceImages.Images.IndexOfKey("Page")] = value;
 			}
 		}
 

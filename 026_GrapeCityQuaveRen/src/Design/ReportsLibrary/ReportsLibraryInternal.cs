@@ -119,9 +119,9 @@ namespace GrapeCity.QuaveRen.Design.ReportsLibrary
             treeViewMain.DoubleClick += TreeViewMainOnDoubleClick;
         }
 
-        internal Image ReportsLibraryNodeImage { get { return _images[rootImageKey]; } set { _images[rootImageKey] = value; } }
-        internal Image PageNodeImage { get { return _images["Page"]; } set { _images["Page"] = value; } }
-        internal Image SectionNodeImage { get { return _images["Section"]; } set { _images["Section"] = value; } }
+        internal Image ReportsLibraryNodeImage { get { return _images[rootImageKey]; } set { _images[rootImageKey] = value; _images.SourceImages.Images[_images.SourceImages.Images.IndexOfKey(rootImageKey)] = value; } }
+        internal Image PageNodeImage { get { return _images["Page"]; } set { _images["Page"] = value; _images.SourceImages.Images[_images.SourceImages.Images.IndexOfKey("Page")] = value; } }
+        internal Image SectionNodeImage { get { return _images["Section"]; } set { _images["Section"] = value; _images.SourceImages.Images[_images.SourceImages.Images.IndexOfKey("Section")] = value; } }
 
         private void TreeViewMainOnDoubleClick(object sender, EventArgs eventArgs)
         {
