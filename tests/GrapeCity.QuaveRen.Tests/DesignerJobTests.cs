@@ -245,6 +245,37 @@ namespace GrapeCity.QuaveRen.Tests
 			}
 		}
 
+		/// <summary>
+		/// The reports library stores a list with the data set, parameter and data source it needs, when the data set's
+		/// query takes a parameter whose valid values come from that same data set (each stored once).
+		/// </summary>
+		[Fact]
+		public void ReportsLibraryStoresAListWhoseDataSetAndParameterReferToEachOther()
+		{
+			const string rdlx = @"<?xml version=""1.0"" encoding=""utf-8""?>
+<Report xmlns=""http://schemas.microsoft.com/sqlserver/reporting/2005/01/reportdefinition"">
+  <DataSources><DataSource Name=""Source""><ConnectionProperties><DataProvider>CSV</DataProvider><ConnectString>Path=a.csv</ConnectString></ConnectionProperties></DataSource></DataSources>
+  <DataSets><DataSet Name=""Regions""><Query><DataSourceName>Source</DataSourceName><CommandText>x</CommandText>
+    <QueryParameters><QueryParameter Name=""p""><Value>=Parameters!Region.Value</Value></QueryParameter></QueryParameters></Query>
+    <Fields><Field Name=""Name""><DataField>Name</DataField></Field></Fields></DataSet></DataSets>
+  <ReportParameters><ReportParameter Name=""Region""><DataType>String</DataType><Prompt>Region</Prompt>
+    <ValidValues><DataSetReference><DataSetName>Regions</DataSetName><ValueField>Name</ValueField></DataSetReference></ValidValues></ReportParameter></ReportParameters>
+  <Body><ReportItems><List Name=""RegionList""><DataSetName>Regions</DataSetName><ReportItems>
+    <Textbox Name=""NameBox""><Value>=Fields!Name.Value</Value></Textbox></ReportItems></List></ReportItems><Height>1in</Height></Body>
+  <Width>6.5in</Width>
+</Report>";
+			var asm = typeof(Designer).Assembly;
+			var library = Activator.CreateInstance(asm.GetType("GrapeCity.QuaveRen.Design.ReportsLibrary.ReportsLibraryModel", true));
+			library.GetType().GetMethod("AddReport", new[] { typeof(PageReport), typeof(string) }).Invoke(library, new object[] { new PageReport(new StringReader(rdlx)), "Regions" });
+
+			var root = library.GetType().GetProperty("Root").GetValue(library);
+			var report = ((System.Collections.IEnumerable)root.GetType().GetProperty("Children").GetValue(root)).Cast<object>().Single();
+			var list = ((System.Collections.IEnumerable)report.GetType().GetProperty("Children").GetValue(report)).Cast<object>().Single();
+			var dependencies = ((System.Collections.IEnumerable)list.GetType().GetProperty("Dependencies").GetValue(list)).Cast<object>()
+				.Select(d => d.GetType().GetProperty("Type").GetValue(d) + " " + d.GetType().GetProperty("Name").GetValue(d));
+			Assert.Equal(new[] { "DataSource Source", "ReportParameter Region", "DataSet Regions" }, dependencies);
+		}
+
 		[System.Runtime.InteropServices.DllImport("libX11.so.6")] private static extern IntPtr XOpenDisplay(IntPtr name);
 		[System.Runtime.InteropServices.DllImport("libX11.so.6")] private static extern byte XKeysymToKeycode(IntPtr display, IntPtr keysym);
 		[System.Runtime.InteropServices.DllImport("libX11.so.6")] private static extern int XSendEvent(IntPtr display, IntPtr window, bool propagate, IntPtr mask, long[] xevent);

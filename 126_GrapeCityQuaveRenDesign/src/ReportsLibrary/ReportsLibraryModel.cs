@@ -40,6 +40,9 @@ namespace GrapeCity.QuaveRen.Design.ReportsLibrary
         /// </summary>
         private readonly object _syncObj = new object();
 
+        [ThreadStatic]
+        private static HashSet<Tuple<ReportsLibraryReportItem, string>> _dataSetsInProgress;
+
         public ReportsLibraryModel()
         {
             Root = new ReportsLibraryRoot("Root");
@@ -243,13 +246,16 @@ namespace GrapeCity.QuaveRen.Design.ReportsLibrary
         }
 
         /// <summary>
-        /// The duplicate check runs before any work, which also ends cycles between parameters and
-        /// data sets. The data set itself is added last, after its data source and the parameters
+        /// The duplicate check runs before any work; a data set whose parameters are still being
+        /// collected is skipped too, which ends cycles between parameters and data sets. The data
+        /// set itself is added last, after its data source and the parameters
         /// used by its query and filters.
         /// </summary>
         internal void ProcessDataSetDependency(string dataSetName, ReportsLibraryReportItem reportLibraryItem, IComponentSerializationProvider serializationProvider, Report report)
         {
-            if (reportLibraryItem.Dependencies.Any(d => d.Type == ReportsLibraryItemDependencyType.DataSet && d.Name == dataSetName))
+            var inProgressKey = Tuple.Create(reportLibraryItem, dataSetName);
+            if (reportLibraryItem.Dependencies.Any(d => d.Type == ReportsLibraryItemDependencyType.DataSet && d.Name == dataSetName)
+                || _dataSetsInProgress != null && _dataSetsInProgress.Contains(inProgressKey))
                 return;
             
             var dataSet = report.DataSets.Cast<IDataSet>().FirstOrDefault(ds => ds.Name == dataSetName);
@@ -276,24 +282,34 @@ namespace GrapeCity.QuaveRen.Design.ReportsLibrary
                 }
             }
 
-            foreach (var parameter in dataSet.Query.QueryParameters.OfType<QueryParameter>())
+            if (_dataSetsInProgress == null)
+                _dataSetsInProgress = new HashSet<Tuple<ReportsLibraryReportItem, string>>();
+            _dataSetsInProgress.Add(inProgressKey);
+            try
             {
-                var reportParameterName = GetParameterName(parameter.Value);
-                if (reportParameterName != null)
-                    ProcessReportParameterDependency(reportParameterName, reportLibraryItem, serializationProvider, report);
-            }
-
-            foreach (var filter in dataSet.Filters)
-            {
-                var reportParameterName = GetParameterName(filter.FilterExpression);
-                if (reportParameterName != null)
-                    ProcessReportParameterDependency(reportParameterName, reportLibraryItem, serializationProvider, report);
-                foreach (var expressionInfo in filter.FilterValues)
+                foreach (var parameter in dataSet.Query.QueryParameters.OfType<QueryParameter>())
                 {
-                    reportParameterName = GetParameterName(expressionInfo);
+                    var reportParameterName = GetParameterName(parameter.Value);
                     if (reportParameterName != null)
                         ProcessReportParameterDependency(reportParameterName, reportLibraryItem, serializationProvider, report);
                 }
+
+                foreach (var filter in dataSet.Filters)
+                {
+                    var reportParameterName = GetParameterName(filter.FilterExpression);
+                    if (reportParameterName != null)
+                        ProcessReportParameterDependency(reportParameterName, reportLibraryItem, serializationProvider, report);
+                    foreach (var expressionInfo in filter.FilterValues)
+                    {
+                        reportParameterName = GetParameterName(expressionInfo);
+                        if (reportParameterName != null)
+                            ProcessReportParameterDependency(reportParameterName, reportLibraryItem, serializationProvider, report);
+                    }
+                }
+            }
+            finally
+            {
+                _dataSetsInProgress.Remove(inProgressKey);
             }
 
             var serializer = serializationProvider.GetSerializer(dataSet.GetType()) as IComponentSerializationService;

@@ -55,6 +55,9 @@ namespace GrapeCity.QuaveRen.Design.ReportsLibrary
 		/// </summary>
 		private readonly object _syncObj = new object();
 
+		[ThreadStatic]
+		private static HashSet<Tuple<ReportsLibraryReportItem, string>> _dataSetsInProgress;
+
 		#endregion
 
 		#region Constructors and Destructors
@@ -330,8 +333,11 @@ namespace GrapeCity.QuaveRen.Design.ReportsLibrary
 		internal void ProcessDataSetDependency(string dataSetName, ReportsLibraryReportItem reportLibraryItem, IComponentSerializationProvider serializationProvider, Report report)
 		{
 			// The data set entry is added last, after its parameters. Until then, a recursive path
-			// can reach this method again for the same data set.
-			if (reportLibraryItem.Dependencies.Any(d => d.Type == ReportsLibraryItemDependencyType.DataSet && d.Name == dataSetName))
+			// can reach this method again for the same data set, and is skipped while it is in
+			// progress.
+			var inProgressKey = Tuple.Create(reportLibraryItem, dataSetName);
+			if (reportLibraryItem.Dependencies.Any(d => d.Type == ReportsLibraryItemDependencyType.DataSet && d.Name == dataSetName)
+				|| _dataSetsInProgress != null && _dataSetsInProgress.Contains(inProgressKey))
 				return;
 
 			var dataSet = report.DataSets.Cast<IDataSet>().FirstOrDefault(ds => ds.Name == dataSetName);
@@ -361,12 +367,22 @@ namespace GrapeCity.QuaveRen.Design.ReportsLibrary
 
 			// Parameters used by the query are recorded before the data set, so they travel with
 			// it.
-			foreach (var queryParameter in dataSet.Query.QueryParameters.OfType<QueryParameter>())
+			if (_dataSetsInProgress == null)
+				_dataSetsInProgress = new HashSet<Tuple<ReportsLibraryReportItem, string>>();
+			_dataSetsInProgress.Add(inProgressKey);
+			try
 			{
-				var paramName = GetParameterName(queryParameter.Value);
+				foreach (var queryParameter in dataSet.Query.QueryParameters.OfType<QueryParameter>())
+				{
+					var paramName = GetParameterName(queryParameter.Value);
 
-				if (paramName != null)
-					ProcessReportParameterDependency(paramName, reportLibraryItem, serializationProvider, report);
+					if (paramName != null)
+						ProcessReportParameterDependency(paramName, reportLibraryItem, serializationProvider, report);
+				}
+			}
+			finally
+			{
+				_dataSetsInProgress.Remove(inProgressKey);
 			}
 
 			var dsProc = serializationProvider.GetSerializer(dataSet.GetType()) as IComponentSerializationService;
