@@ -452,7 +452,11 @@ namespace GrapeCity.QuaveRen.Design.Toolbox
     {
       this._text = reader.ReadString();
       this._foreColor = Color.FromArgb(reader.ReadInt32());
+      if (this._foreColor.ToArgb() == 0)
+        this._foreColor = Color.Empty;
       this._backColor = Color.FromArgb(reader.ReadInt32());
+      if (this._backColor.ToArgb() == 0)
+        this._backColor = Color.Empty;
       this._isEnabled = reader.ReadBoolean();
       this._isVisible = reader.ReadBoolean();
       this._verticalPadding = reader.ReadInt16();

@@ -456,7 +456,11 @@ namespace GrapeCity.QuaveRen.Design.Toolbox
 		{
 			m_text = reader.ReadString();
 			m_foreColor = Color.FromArgb(reader.ReadInt32());
+			if (m_foreColor.ToArgb() == 0)
+				m_foreColor = Color.Empty;
 			m_backColor = Color.FromArgb(reader.ReadInt32());
+			if (m_backColor.ToArgb() == 0)
+				m_backColor = Color.Empty;
 			isEnabled = reader.ReadBoolean();
 			isVisible = reader.ReadBoolean();
 			verticalPadding = reader.ReadInt16();

@@ -49,9 +49,11 @@ namespace GrapeCity.QuaveRen.Design.Toolbox
 			_text = info.GetString("text");
 			_enabled = info.GetBoolean("enabled");
 			_visible = info.GetBoolean("visible");
-			// Color.Empty round-trips as ARGB 0, which is transparent black rather than Empty, so
-			// the ForeColor fallback to the parent no longer applies after deserialization.
+			// Color.Empty is written as ARGB 0, so 0 is read back as Empty and the ForeColor
+			// fallback to the parent still applies after deserialization.
 			_foreColor = Color.FromArgb(info.GetInt32("forecolor"));
+			if (_foreColor.ToArgb() == 0)
+				_foreColor = Color.Empty;
 			_horizontalPadding = info.GetInt32("horizontalPadding");
 			_verticalPadding = info.GetInt32("verticalPadding");
 			_smallImageId = info.GetInt32("toolSmallImageId");
@@ -354,6 +356,8 @@ namespace GrapeCity.QuaveRen.Design.Toolbox
 			_enabled = reader.ReadBoolean();
 			_visible = reader.ReadBoolean();
 			_foreColor = Color.FromArgb(reader.ReadInt32());
+			if (_foreColor.ToArgb() == 0)
+				_foreColor = Color.Empty;
 			_horizontalPadding = reader.ReadInt32();
 			_verticalPadding = reader.ReadInt32();
 			_smallImageId = reader.ReadInt32();
