@@ -23,7 +23,7 @@ namespace GrapeCity.QuaveRen.Design.Tools
             {
                 // The context passes the component and descriptor so the converter can see which
                 // property it is converting.
-                return (T)converter.ConvertTo(new Ctx(component, descriptor), System.Globalization.CultureInfo.CurrentCulture, component, typeof(T));
+                return (T)converter.ConvertTo(new Ctx(component, descriptor), System.Globalization.CultureInfo.CurrentCulture, value, typeof(T));
             }
 
             // With no usable converter this cast throws when the value is neither T nor null.
