@@ -127,7 +127,7 @@ namespace GrapeCity.QuaveRen.Design
 			{
 				// Children are destroyed before the parent so that each child is removed while its
 				// own designer is still live.
-				foreach (var child in conrtol.Controls)
+				foreach (var child in conrtol.Controls.Cast<object>().ToArray())
 				{
 					var itemDesigner = child as ReportItemDesigner;
 					if (itemDesigner != null)
