@@ -413,7 +413,7 @@ namespace GrapeCity.QuaveRen.Design
       if (reportItem is TableOfContents tableOfContents)
       {
         // Only FixedHeight is read for a table of contents, so its width stays at the default.
-        length1 = defaultSize.Width;
+        length1 = tableOfContents.Width;
         length2 = tableOfContents.FixedHeight;
       }
       if (reportItem is CustomReportItem customReportItem1)
@@ -479,6 +479,11 @@ namespace GrapeCity.QuaveRen.Design
         }
         else
         {
+          if (item is Subreport subreport)
+          {
+            subreport.OverflowName = name;
+            return;
+          }
           if (item is CustomReportItem customReportItem)
           {
             if (Utils.IsBandedList(customReportItem))

@@ -525,7 +525,7 @@ namespace GrapeCity.QuaveRen.Design
 			{
 				// Tables of contents have no fixed width, so the default width passes through
 				// unchanged.
-				fixedWidth = defaultSize.Width;
+				fixedWidth = tableOfContents.Width;
 				fixedHeight = tableOfContents.FixedHeight;
 			}
 
@@ -599,8 +599,7 @@ namespace GrapeCity.QuaveRen.Design
 		}
 
 		/// <summary>
-		/// Setting on other item kinds is ignored. Subreports are not handled here even though
-		/// GetOverflowName reads them.
+		/// Setting on other item kinds is ignored.
 		/// </summary>
 		public static void SetOverflowName(PageReportModel.ReportItem item, string name)
 		{
@@ -613,6 +612,13 @@ namespace GrapeCity.QuaveRen.Design
 			if (dataRegion != null)
 			{
 				dataRegion.OverflowName = name;
+				return;
+			}
+
+			var subreport = item as PageReportModel.Subreport;
+			if (subreport != null)
+			{
+				subreport.OverflowName = name;
 				return;
 			}
 
