@@ -41,7 +41,7 @@ namespace VelneNo.Syntax.CodeCompletion
         }
         public virtual ICodeSnippetMember InsertSnippetMember(int index)
         {
-            ICodeSnippetMember result = new CodeSnippetMember();
+            ICodeSnippetMember result = new CodeSnippetMember(this);
             Insert(index, result);
             return result;
         }

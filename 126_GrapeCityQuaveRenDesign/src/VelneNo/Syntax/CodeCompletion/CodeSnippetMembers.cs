@@ -53,7 +53,7 @@ namespace VelneNo.Syntax.CodeCompletion
 
 		public virtual ICodeSnippetMember InsertSnippetMember(int index)
 		{
-			ICodeSnippetMember item = new CodeSnippetMember();
+			ICodeSnippetMember item = new CodeSnippetMember(this);
 			this.Insert(index, item);
 			return item;
 		}
