@@ -120,13 +120,14 @@ namespace VelneNo.Syntax
         #region ICloneable Members
 
         /// <summary>
-        /// Copies Name and Value into a new attribute. The value object is shared, not duplicated.
+        /// Copies Name, Value and Position into a new attribute. The value object is shared, not duplicated.
         /// </summary>
         public virtual object Clone()
         {
             ISyntaxAttribute attr = new SyntaxAttribute();
             attr.Name = this.name;
             attr.Value = this.Value;
+            attr.Position = this.Position;
             return attr;
         }
 

@@ -105,6 +105,7 @@ namespace VelneNo.Syntax
 			SyntaxAttribute attribute = new SyntaxAttribute();
 			attribute.Name = name;
 			attribute.Value = this.Value;
+			attribute.Position = this.Position;
 
 			return attribute;
 		}
