@@ -124,12 +124,12 @@ namespace GrapeCity.QuaveRen.Design.Win.Internal
                 // Legacy type names are rewritten before both lookups, and the cache entry is
                 // keyed by the rewritten name.
                 name = GrapeCity.QuaveRen.General.ScriptUpdater.ReplaceDataDynamicsNames(name);
-                type = Type.GetType(name, throwOnError, ignoreCase);
+                type = Type.GetType(name, false, ignoreCase);
                 if (type == null && _assemblies != null)
                 {
                     // The first referenced assembly that yields the type wins.
                     type = _assemblies.Values
-                        .Select(a => a.GetType(name, throwOnError, ignoreCase))
+                        .Select(a => a.GetType(name, false, ignoreCase))
                         .FirstOrDefault(t => t != null);
                 }
                 if (type == null & throwOnError)
