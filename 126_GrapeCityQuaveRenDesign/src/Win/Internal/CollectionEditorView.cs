@@ -87,7 +87,7 @@ namespace GrapeCity.QuaveRen.Design.Win.Internal
 						_itemsList.Items.Insert(args.NewIndex, _viewModel.Items[args.NewIndex]);
 					break;
 				case ListChangedType.ItemChanged:
-					_itemsList.Items[args.OldIndex] = _viewModel.Items[args.OldIndex];
+					_itemsList.Items[args.NewIndex] = _viewModel.Items[args.NewIndex];
 					break;
 				case ListChangedType.ItemDeleted:
 					// For ItemDeleted, NewIndex holds the position the item was removed from. The
