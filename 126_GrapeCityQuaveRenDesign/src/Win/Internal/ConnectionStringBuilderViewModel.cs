@@ -233,7 +233,7 @@ namespace GrapeCity.QuaveRen.Design.Win.Internal
 
 			// Pairs whose keyword has a stored value are replaced with that text. All other pairs
 			// keep the evaluated value from the plain connection string.
-			var expressions = ConnectionString.Split(new string[] { ParametersSeparator }, StringSplitOptions.RemoveEmptyEntries);
+			var expressions = SplitOutsideQuotes(ConnectionString);
 
 			for (int i = 0; i < expressions.Length; i++)
 			{
@@ -251,6 +251,48 @@ namespace GrapeCity.QuaveRen.Design.Win.Internal
 
 			_needBuild = false;
 			return ExpressionInfo.Parse(expression);
+		}
+
+		private static string[] SplitOutsideQuotes(string connectionString)
+		{
+			var parts = new List<string>();
+			var current = new StringBuilder();
+			var quote = '\0';
+			var state = 0; // 0 - keyword, 1 - value start, 2 - value
+			for (int i = 0; i < connectionString.Length; i++)
+			{
+				var symbol = connectionString[i];
+				if (quote != '\0')
+				{
+					if (symbol == quote)
+					{
+						if (i + 1 < connectionString.Length && connectionString[i + 1] == quote)
+							current.Append(connectionString[i++]);
+						else
+							quote = '\0';
+					}
+				}
+				else if (symbol.ToString() == ParametersSeparator)
+				{
+					if (current.Length > 0)
+						parts.Add(current.ToString());
+					current.Clear();
+					state = 0;
+					continue;
+				}
+				else if (state == 0 && symbol.ToString() == ParameterConcatenationSymbol)
+					state = 1;
+				else if (state == 1 && !char.IsWhiteSpace(symbol))
+				{
+					if (symbol == '"' || symbol == '\'')
+						quote = symbol;
+					state = 2;
+				}
+				current.Append(symbol);
+			}
+			if (current.Length > 0)
+				parts.Add(current.ToString());
+			return parts.ToArray();
 		}
 
 		private void SetValue(string name, object value)
