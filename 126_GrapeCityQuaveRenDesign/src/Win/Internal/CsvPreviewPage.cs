@@ -337,7 +337,7 @@ namespace GrapeCity.QuaveRen.Design.Win.Internal
 				if (sender is DataGridView dataGridView
 					&& dataGridView.CurrentCell?.RowIndex != -1
 					&& dataGridView.CurrentCell?.ColumnIndex != -1
-					&& dataGridView.CurrentCell?.FormattedValue != null)
+					&& !string.IsNullOrWhiteSpace(dataGridView.CurrentCell?.FormattedValue?.ToString()))
 				{
 					e.Value = dataGridView.CurrentCell.FormattedValue.ToString();
 				}
