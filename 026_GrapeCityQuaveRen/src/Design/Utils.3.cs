@@ -180,7 +180,7 @@ namespace GrapeCity.QuaveRen.Design
 			Control control = designerHost.GetDesigner(reportItem) as Control;
 			if (control != null && control.Controls.Count > 0)
 			{
-				foreach (object child in control.Controls)
+				foreach (object child in control.Controls.Cast<object>().ToArray())
 				{
 					Control childControl = (Control)child;
 					ReportItemDesigner reportItemDesigner = childControl as ReportItemDesigner;

@@ -34,7 +34,7 @@ namespace GrapeCity.QuaveRen.Design.Win.Internal
 			// removed from the host along with it.
 			if (designerHost.GetDesigner(reportItem) is Control { Controls: var controls } && controls.Count > 0)
 			{
-				foreach (Control item in controls)
+				foreach (Control item in controls.Cast<Control>().ToArray())
 				{
 					if (item is DdrDesigner.Designers.ReportItemDesigner reportItemDesigner)
 					{
