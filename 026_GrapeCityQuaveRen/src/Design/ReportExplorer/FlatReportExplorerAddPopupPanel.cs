@@ -15,6 +15,9 @@ namespace GrapeCity.QuaveRen.Design.ReportExplorer
         [DllImport("User32.dll")]
         internal static extern IntPtr GetDCEx(IntPtr hWnd, IntPtr hRgn, int flags);
 
+        [DllImport("User32.dll")]
+        private static extern int ReleaseDC(IntPtr hWnd, IntPtr hDC);
+
         public Action ClickAction;
         private IMenuCommandService _menuCommandService;
         private ExplorerModelBase _model;
@@ -29,7 +32,8 @@ namespace GrapeCity.QuaveRen.Design.ReportExplorer
 
             // The DC comes from GetDCEx with the Window flag, so drawing covers the whole window,
             // not just the client area. It runs after base.OnPaint, so the border is drawn on top.
-            using (var graph = Graphics.FromHdc(GetDCEx(handle, hrgnClip, (int)flags)))
+            var hdc = GetDCEx(handle, hrgnClip, (int)flags);
+            using (var graph = Graphics.FromHdc(hdc))
             {
                 // A 1-pixel pen draws Width+1 by Height+1 pixels. On a 100x50 panel, the rectangle
                 // 0..99 by 0..49 keeps the border inside the panel.
@@ -37,6 +41,7 @@ namespace GrapeCity.QuaveRen.Design.ReportExplorer
                 using (var pen = new Pen(borderColor, 1))
                     graph.DrawRectangle(pen, rectangle);
             }
+            ReleaseDC(handle, hdc);
         }
 
         internal FlatReportExplorerAddPopupPanel(ExplorerModelBase model = null)

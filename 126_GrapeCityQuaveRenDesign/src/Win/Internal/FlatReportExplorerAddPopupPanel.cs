@@ -27,13 +27,17 @@ namespace GrapeCity.QuaveRen.Design.Win.Internal
         [DllImport("User32.dll", EntryPoint = "GetDCEx")]
         internal static extern IntPtr GetDCEx(IntPtr hWnd, IntPtr hRgn, int flags);
 
+        [DllImport("User32.dll", EntryPoint = "ReleaseDC")]
+        private static extern int ReleaseDC(IntPtr hWnd, IntPtr hDC);
+
         protected override void OnPaint(PaintEventArgs e)
         {
             base.OnPaint(e);
             var borderColor = Color.FromArgb(224, 224, 224);
             // A window DC covers the whole window, non-client area included, so the outline lands
             // on the outer edge over the FixedSingle border. The DC is fetched on every paint.
-            var graphics = Graphics.FromHdc(GetDCEx(Handle, IntPtr.Zero, (int)((uint)DeviceContextValues.Window | (uint)DeviceContextValues.Cache | (uint)DeviceContextValues.LockWindowUpdate)));
+            var hdc = GetDCEx(Handle, IntPtr.Zero, (int)((uint)DeviceContextValues.Window | (uint)DeviceContextValues.Cache | (uint)DeviceContextValues.LockWindowUpdate));
+            var graphics = Graphics.FromHdc(hdc);
             try
             {
                 // DrawRectangle spans width+1 pixels, so a 200-pixel-wide panel needs width 199 to
@@ -47,6 +51,7 @@ namespace GrapeCity.QuaveRen.Design.Win.Internal
             finally
             {
                 graphics?.Dispose();
+                ReleaseDC(Handle, hdc);
             }
         }
 
