@@ -143,6 +143,7 @@ namespace GrapeCity.QuaveRen.Design.Win.Internal
                     break;
             }
             graphics.DrawImage(image, drawRect);
+            image.Dispose();
 
             graphics.Clip = clip;
             clip.Dispose();
