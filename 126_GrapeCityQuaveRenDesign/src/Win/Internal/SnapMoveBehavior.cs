@@ -592,7 +592,7 @@ internal sealed class SnapMoveBehavior : SnapBehaviorBase
 	private static bool AreSnappable(SnapPoint2 fixedPoint, SnapPoint2 movingPoint)
 	{
 		SnapLineType movinglineType = movingPoint.SnapLineType & ~SnapLineType.NoSectionCrossing;
-		SnapLineType fixedLineType = fixedPoint.SnapLineType & ~SnapLineType.NoSectionCrossing;
+		SnapLineType fixedLineType = fixedPoint.SnapLineType & ~(SnapLineType.NoSectionCrossing | SnapLineType.Container);
 		int fixedSectionIndex = fixedPoint.SectionIndex,
 			movingSectionIndex = movingPoint.SectionIndex;
 
