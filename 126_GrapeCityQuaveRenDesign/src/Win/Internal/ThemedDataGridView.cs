@@ -208,7 +208,10 @@ namespace GrapeCity.QuaveRen.Design.Win.Internal
             // now sits at that index is selected, and out-of-range indices are skipped.
             if (_selectedCellRowIndex == -1 || _selectedCellColumnIndex == -1 || Rows.Count - 1 < _selectedCellRowIndex || Columns.Count - 1 < _selectedCellColumnIndex)
                 return;
-            Rows[_selectedCellRowIndex].Cells[_selectedCellColumnIndex].Selected = true;
+            var cell = Rows[_selectedCellRowIndex].Cells[_selectedCellColumnIndex];
+            if (cell.Visible)
+                CurrentCell = cell;
+            cell.Selected = true;
         }
 
         internal void UpdateView(object dataSource)
