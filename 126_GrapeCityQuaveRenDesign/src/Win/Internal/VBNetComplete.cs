@@ -1,3 +1,4 @@
+using System;
 using System.Drawing;
 using VelneNo.Syntax;
 using VelneNo.Syntax.Parsers;
@@ -35,9 +36,9 @@ namespace GrapeCity.QuaveRen.Design.Win.Internal
 
 			if (member == null && DotNetSyntaxHelper.IsDeclarationReference(node, false))
 			{
-				// Only text ending in the lowercase override keyword switches the list to
+				// Only text ending in the Overrides keyword, in any letter case, switches the list to
 				// overridable base members.
-				if (text.Trim().EndsWith(CsLexerToken.Override.ToString().ToLower()))
+				if (text.Trim().EndsWith("Overrides", StringComparison.OrdinalIgnoreCase))
 				{
 					scope = CodeCompletionScope.Instance | CodeCompletionScope.Protected | CodeCompletionScope.Overrides;
 					return DotNetSyntaxHelper.GetDeclarationNode(node);
