@@ -67,17 +67,25 @@ namespace GrapeCity.QuaveRen.Design.Win.Internal
 				return;
 
 			var updateState = SetState(ValidationState.InProgress, true);
-			// ToDictionary throws on duplicate parameter names, and that exception escapes after
-			// busy has already been set.
-			var dictParams = _getParameters().ToDictionary(x => x.Name, x => new ParameterProxy(x.Name, x.TestingValue));
-			var evalSvc = new ExpressionEvaluatorService(new ExpressionContext(dictParams));
-			// Query expressions see parameters only through their testing values, as strings.
-			var validationResult = await _dataWizardService.ValidateAsync(settings, evalSvc, _getIntegratedSecurity());
-			if (validationResult.IsSuccess)
-				SetState(ValidationState.Validated, updateState);
-			else
+			try
 			{
-				_validationError = validationResult.ErrorMessage;
+				// ToDictionary throws on duplicate parameter names; that exception is reported as a
+				// validation error and clears busy.
+				var dictParams = _getParameters().ToDictionary(x => x.Name, x => new ParameterProxy(x.Name, x.TestingValue));
+				var evalSvc = new ExpressionEvaluatorService(new ExpressionContext(dictParams));
+				// Query expressions see parameters only through their testing values, as strings.
+				var validationResult = await _dataWizardService.ValidateAsync(settings, evalSvc, _getIntegratedSecurity());
+				if (validationResult.IsSuccess)
+					SetState(ValidationState.Validated, updateState);
+				else
+				{
+					_validationError = validationResult.ErrorMessage;
+					SetState(ValidationState.Error, updateState);
+				}
+			}
+			catch (Exception ex)
+			{
+				_validationError = ex.Message;
 				SetState(ValidationState.Error, updateState);
 			}
 		}
