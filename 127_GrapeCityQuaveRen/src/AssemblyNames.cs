@@ -9,7 +9,7 @@ using CompilerServices = System.Runtime.CompilerServices;
 
 // We need full signing only for release
 #if RELEASE
-[assembly: CompilerServices.InternalsVisibleTo("GrapeCity.QuaveRen.Document")]
+[assembly: CompilerServices.InternalsVisibleTo("GrapeCity.QuaveRen.Document, PublicKey=" + AssemblyNames.PublicKey)]
 #endif
 
 internal static class AssemblyNames
