@@ -50,7 +50,7 @@ namespace GrapeCity.QuaveRen.Document
 					{
 						// For a repeated number, only the first occurrence writes the map entry.
 						if (pagesMap != null && !pagesMap.ContainsKey(pageNumber))
-							pagesMap[pageNumber] = pagesCount - 1;
+							pagesMap[pageNumber] = n;
 						filteredPages.Add(page);
 						break;
 					}
