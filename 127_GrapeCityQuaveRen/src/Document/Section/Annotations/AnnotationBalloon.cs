@@ -28,6 +28,7 @@ namespace GrapeCity.QuaveRen.Document.Section.Annotations
     private GraphicsPath _path = null;
     private RectangleF _textRectangle = RectangleF.Empty;
     private bool _prevPrinting = false;
+    private bool _layoutStale = true;
     #endregion
 
     #region ctor
@@ -47,8 +48,8 @@ namespace GrapeCity.QuaveRen.Document.Section.Annotations
     /// </summary>
     public AnnotationBalloon()
     {
-      // Every property change rebuilds the outline at default DPI. Render rebuilds it again when
-      // the target DPI or the printing mode differs.
+      // Every property change rebuilds the outline at default DPI. Render rebuilds it again with
+      // its Graphics before drawing.
       this.PropertyChanged += new PropertyChangedEventHandler(AnnotationBalloon_PropertyChanged);
     }
     #endregion
@@ -88,6 +89,7 @@ namespace GrapeCity.QuaveRen.Document.Section.Annotations
     {
       _annotaionDPI.X = (gRef != null) ? gRef.DpiX : SharedConsts.DotsPerInchX;
       _annotaionDPI.Y = (gRef != null) ? gRef.DpiY : SharedConsts.DotsPerInchY;
+      _layoutStale = (gRef == null);
 
       RectangleF rect = (gRef != null) ? RenderUtility.InchesToDevice(gRef, this.Bounds, printing) : RenderUtility.InchesToDevice(this.Bounds);
       float xInches = (gRef != null) ? RenderUtility.InchesToDeviceX(gRef, UnitInches, printing) : 1f;
@@ -339,13 +341,13 @@ namespace GrapeCity.QuaveRen.Document.Section.Annotations
 
     /// <summary>
     /// Draws at location plus Bounds.Location. The cached outline is rebuilt only when the DPI
-    /// changes, the printing mode changes, or no path exists yet.
+    /// changes, the printing mode changes, no path exists yet, or it was built without a Graphics.
     /// </summary>
     internal override void Render(Graphics graphics, PointF location, bool printing, bool evaluation)
     {
       float oldDPI = _annotaionDPI.X;
       float newDPI = graphics.DpiX;
-      if (oldDPI != newDPI || _annotaionDPI.Y != graphics.DpiY || this._path == null || this._prevPrinting != printing)
+      if (oldDPI != newDPI || _annotaionDPI.Y != graphics.DpiY || this._path == null || this._prevPrinting != printing || this._layoutStale)
       {
         this._prevPrinting = printing;
         this.RecalcLayout(graphics, printing);
