@@ -180,6 +180,7 @@ namespace GrapeCity.QuaveRen.Document.Section.Annotations
 					}
 					using (var textureBrush = new TextureBrush(bitmapInternal, WrapMode.Tile))
 					{
+						textureBrush.TranslateTransform(deviceBounds.X, deviceBounds.Y);
 						graphics.FillRectangle(textureBrush, deviceBounds);
 					}
 				}

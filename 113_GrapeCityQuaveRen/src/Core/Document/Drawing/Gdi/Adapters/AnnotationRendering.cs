@@ -374,6 +374,7 @@ namespace GrapeCity.QuaveRen.Core.Document.Drawing.Gdi.Adapters
 
 					using (TextureBrush imageBrush = new TextureBrush(bitmap, System.Drawing.Drawing2D.WrapMode.Tile))
 					{
+						imageBrush.TranslateTransform(area.X, area.Y);
 						graphics.FillRectangle(imageBrush, area);
 					}
 				}

@@ -130,6 +130,7 @@ namespace GrapeCity.QuaveRen.Core.Document.Drawing.Gdi.Annotations
 
                     using (TextureBrush brush = new TextureBrush(b, WrapMode.Tile))
                     {
+                        brush.TranslateTransform(bounds.X, bounds.Y);
                         g.FillRectangle(brush, bounds);
                     }
                 }
