@@ -189,5 +189,16 @@ namespace GrapeCity.QuaveRen.Tests
 		{
 			Assert.Equal(Border.GetBorderThickness(BorderLineStyle.Solid), Border.GetBorderThickness(BorderLineStyle.Single));
 		}
+
+		[Fact]
+		public void ClonedBorderKeepsItsSideWidths()
+		{
+			using (var page = new Page())
+			{
+				page.DrawBorder(new Border(), new RectangleF(1f, 1f, 2f, 1f), 0.1f, 0.2f, 0.3f, 0.4f);
+				var clone = (BorderItem)((BorderItem)page.CanvasItems[page.CanvasItems.Count - 1]).Clone();
+				Assert.Equal(0.3f, clone.BottomBorderWidth);
+			}
+		}
 	}
 }

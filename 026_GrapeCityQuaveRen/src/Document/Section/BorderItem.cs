@@ -104,7 +104,7 @@ namespace GrapeCity.QuaveRen.Document.Section
 		public override CanvasItem Clone()
 		{
 			return new BorderItem(_border,
-				_bounds.Left, _bounds.Top, _bounds.Width, _bounds.Height);
+				_bounds.Left, _bounds.Top, _bounds.Width, _bounds.Height, _bWidthT, _bWidthL, _bWidthB, _bWidthR);
 		}
 
 		/// <summary>

@@ -113,7 +113,7 @@ namespace GrapeCity.QuaveRen.Document.Section
 		// Public Methods (3) 
 		public override CanvasItem Clone()
 		{
-			return new BorderItem(_border, _bounds.Left, _bounds.Top, _bounds.Width, _bounds.Height);
+			return new BorderItem(_border, _bounds.Left, _bounds.Top, _bounds.Width, _bounds.Height, _bWidthT, _bWidthL, _bWidthB, _bWidthR);
 		}
 
 		public override string ToString()
