@@ -159,6 +159,7 @@ namespace GrapeCity.QuaveRen.Document.Section.Document.Filters
                                 // The picture is copied through a PNG stream, and the copy is what
                                 // gets drawn into the bitmap.
                                 pictureImage.Image.Save(pictureImageStream, System.Drawing.Imaging.ImageFormat.Png);
+                                pictureImageStream.Position = 0;
                                 RectangleF bounds =
                                     ToDisplayBounds(pictureItem.Bounds, g.DpiX, g.DpiY);
                                 bounds.Offset(-barcodeRect.X, -barcodeRect.Y);

@@ -233,6 +233,7 @@ namespace GrapeCity.QuaveRen.Document.Section.Document.Filters
 								using (var memoryStream = new System.IO.MemoryStream())
 								{
 									image2.Image.Save(memoryStream, System.Drawing.Imaging.ImageFormat.Png);
+									memoryStream.Position = 0;
 									var bounds2 = ToDisplayBounds(item.Bounds, g.DpiX, g.DpiY);
 									bounds2.Offset(-bounds.X, -bounds.Y);
 									g.DrawImage(System.Drawing.Image.FromStream(memoryStream), bounds2);

@@ -136,6 +136,7 @@ namespace GrapeCity.QuaveRen.Document.Section.Document.Filters
 								using (var ms = new System.IO.MemoryStream())
 								{
 									gc.Image.Save(ms, ImageFormat.Png);
+									ms.Position = 0;
 									var rect = ToDisplayBounds(enhMetaData.Bounds, g.DpiX, g.DpiY);
 									rect.Offset(-bounds.X, -bounds.Y);
 									g.DrawImage(Image.FromStream(ms), rect);
