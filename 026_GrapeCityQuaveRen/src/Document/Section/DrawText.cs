@@ -115,7 +115,7 @@ namespace GrapeCity.QuaveRen.Document.Section
 				// terminator is read after the text.
 				var text = reader.ReadChars(_dataLen - 1);
 				_strText = new string(text);
-				reader.ReadChar();
+				reader.ReadInt16();
 			}
 			else
 			{

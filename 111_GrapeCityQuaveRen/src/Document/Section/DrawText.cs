@@ -79,7 +79,7 @@ namespace GrapeCity.QuaveRen.Document.Section
 				// In this layout the length comes before a second 16-bit field, which Write emits
 				// as zero.
 				char[] achText = reader.ReadChars(_dataLen - 1);
-				reader.ReadChar();  // null-termination -- unnecessary for us, but file was written this way
+				reader.ReadInt16();  // null-termination -- unnecessary for us, but file was written this way
 				_strText = new string(achText);
 			}
 			else

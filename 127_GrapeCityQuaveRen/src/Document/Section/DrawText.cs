@@ -95,8 +95,8 @@ namespace GrapeCity.QuaveRen.Document.Section
 				// read the string in ascii chars
 				var text = reader.ReadChars(_dataLen - 1);
 				_strText = new string(text);
-				// ignore the last char
-				reader.ReadChar();
+				// ignore the trailing blank
+				reader.ReadInt16();
 			}
 			else
 			{

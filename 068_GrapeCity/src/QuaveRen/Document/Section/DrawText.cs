@@ -420,7 +420,7 @@ namespace GrapeCity.QuaveRen.Document.Section
                 reader.ReadInt16();
                 char[] characters = reader.ReadChars(_charCountRect - 1);
                 this._text = new string(characters);
-                char terMinating = reader.ReadChar(); //reading terminating characters
+                reader.ReadInt16(); //reading terminating character
             }
             else
             {
