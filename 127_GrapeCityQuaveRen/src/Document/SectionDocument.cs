@@ -299,10 +299,13 @@ namespace GrapeCity.QuaveRen.Document
 				// Line breaking is read from bit 16 and assigned before the mode, so a mode change
 				// rebuilds the text service with the loaded algorithm. For example, 274 gives
 				// Standard and, on Windows, GcText, because only exactly 257 maps to GdiText.
+				var previousLineBreaking = _lineBreaking;
+				var previousMode = _compatibilityMode;
 				_lineBreaking = (value & (int)RenderingModes.GcDocsWithLegacyLineBreaking) == 0 ? LineBreakingAlgorithm.Modern :LineBreakingAlgorithm.Standard;
 				// Off Windows the compatibility mode is left as it is, so a document saved on
 				// Windows with GDI rendering does not switch this instance to GDI services.
 				if(IsWindows) CompatibilityMode = value == (int)RenderingModes.Default ? CompatibilityModes.GdiText : CompatibilityModes.GcText;
+				if (_lineBreaking != previousLineBreaking && _compatibilityMode == previousMode) SetServices();
 			}
 		}
         /// <summary>
