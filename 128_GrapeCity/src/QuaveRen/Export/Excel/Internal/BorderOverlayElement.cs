@@ -32,10 +32,10 @@ namespace GrapeCity.QuaveRen.Export.Excel.Internal
         /// </summary>
         public override void RenderStyle(ExcelCell cell)
         {
-            // A cell with no border takes this item's Border object itself, so the side-by-side
-            // copies below then assign it to itself.
+            // A cell with no border gets its own Border object, which the side-by-side
+            // copies below then fill in.
             if (cell.Border == null)
-                cell.Border = this.Border;
+                cell.Border = new Border();
 
             // Set the borders which are declared in the control
             var border = cell.Border;
