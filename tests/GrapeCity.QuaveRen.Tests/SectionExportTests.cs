@@ -306,5 +306,24 @@ namespace GrapeCity.QuaveRen.Tests
 			settings["Encoding"] = "utf-16";
 			Assert.Equal(Encoding.Unicode, settings.ApplyTo(new TextExport(), false, false).Encoding);
 		}
+
+		[Fact]
+		public void XlsExportLeavesOutABorderOutsideTheClip()
+		{
+			using (var document = new Document.SectionDocument())
+			using (var stream = new MemoryStream())
+			{
+				var page = new Document.Section.Page();
+				page.IntersectClip(1f, 1f, 2f, 0.5f);
+				page.DrawBorder(new Border { TopStyle = BorderLineStyle.Solid, LeftStyle = BorderLineStyle.Solid, RightStyle = BorderLineStyle.Solid, BottomStyle = BorderLineStyle.Solid }, 4f, 3f, 2f, 1f);
+				document.Pages.Add(page);
+				new XlsExport().Export(document, stream);
+				stream.Position = 0;
+				var sheet = new NPOI.HSSF.UserModel.HSSFWorkbook(stream).GetSheetAt(0);
+				var cells = Enumerable.Range(sheet.FirstRowNum, sheet.LastRowNum - sheet.FirstRowNum + 1).Select(sheet.GetRow)
+					.Where(row => row != null).SelectMany(row => row.Cells);
+				Assert.DoesNotContain(cells, cell => cell.CellStyle.BorderTop != NPOI.SS.UserModel.BorderStyle.None);
+			}
+		}
 	}
 }

@@ -616,7 +616,10 @@ namespace GrapeCity.QuaveRen.Export.Excel.Internal
 
       if (_outputContext.IsClipActive)
       {
-        ClipBorderItem(border, _outputContext.ClipRect);
+        if (!ClipBorderItem(border, _outputContext.ClipRect))
+        {
+          return;
+        }
       }
 
       var lastItem = _pageItems.LastPageItemAdded as OriginalBoundsLayoutItem;
@@ -668,14 +671,14 @@ namespace GrapeCity.QuaveRen.Export.Excel.Internal
       {
         var x = oBorder.Bounds.Left;
         var y = clipRect.Top;
-        oBorder.Bounds = new RectangleF(new PointF(x, y), oBorder.Bounds.Size);
+        oBorder.Bounds = RectangleF.FromLTRB(x, y, oBorder.Bounds.Right, oBorder.Bounds.Bottom);
         oBorder.InternalBorder.TopStyle = BorderLineStyle.None;
       }
       if (oBorder.Bounds.Left < clipRect.Left)
       {
         var x = clipRect.Left;
         var y = oBorder.Bounds.Top;
-        oBorder.Bounds = new RectangleF(new PointF(x, y), oBorder.Bounds.Size);
+        oBorder.Bounds = RectangleF.FromLTRB(x, y, oBorder.Bounds.Right, oBorder.Bounds.Bottom);
         oBorder.InternalBorder.LeftStyle = BorderLineStyle.None;
       }
 
