@@ -18,8 +18,8 @@ namespace GrapeCity.QuaveRen.Export.Excel.Internal
         private float widestPageItemWidth = 0F;
 
         /// <summary>
-        /// When the item is the last one added, this assumes it is still at the end of the list and
-        /// removes the final entry by position.
+        /// When the item is the last one added and is still at the end of the list, the final entry
+        /// is removed by position; otherwise the item itself is removed.
         /// </summary>
         public void Remove(LayoutItem pi)
         {
@@ -28,7 +28,10 @@ namespace GrapeCity.QuaveRen.Export.Excel.Internal
             if (pi == this.LastPageItemAdded)
             {
                 this.lastPageItemAdded = null;
-                this.Items.RemoveAt(this.Items.Count-1);
+                if (this.Items.Count > 0 && this.Items[this.Items.Count-1] == pi)
+                    this.Items.RemoveAt(this.Items.Count-1);
+                else
+                    this.Items.Remove(pi);
             }
             else
                 this.Items.Remove(pi);
