@@ -1128,8 +1128,12 @@ namespace GrapeCity.QuaveRen.Export.Excel.Page.Core.RenderingAreas
 
 		private void AddRenderingArea(ComponentRenderingArea componentRenderingArea)
 		{
-			// Null areas from CreateRenderingArea are passed in by some callers; this line then
-			// reads Name on null.
+			// Null areas from CreateRenderingArea are passed in by some callers; they are not
+			// cached.
+			if (componentRenderingArea == null)
+			{
+				return;
+			}
 			_renderingAreaCache[componentRenderingArea.Name] = componentRenderingArea;
 		}
 
