@@ -22,6 +22,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.Page.Core
 
             if (!(componentRenderingArea is ContainerRenderingArea containerRenderingArea))
             {
+                context.LeaveSubreport();
                 return;
             }
 
@@ -33,6 +34,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.Page.Core
             if (reportItems.Count == 0)
             {
                 containerRenderingArea.Clear();
+                context.LeaveSubreport();
                 return;
             }
 
@@ -52,7 +54,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.Page.Core
                 context.RenderReportItem(child, childRenderingArea);
             }
 
-            // Reached only after the loop; the early returns above skip this call.
+            // Reached after the loop; the early returns above make this call themselves.
             context.LeaveSubreport();
         }
 
