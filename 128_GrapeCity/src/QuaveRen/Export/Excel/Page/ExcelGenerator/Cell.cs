@@ -23,18 +23,6 @@ namespace GrapeCity.QuaveRen.Export.Excel.Page.ExcelGenerator
 
         internal const string GeneralNumberFormat = "General";
 
-        private bool HasNumberFormat()
-        {
-            string numberFormat = this.NumberFormat;
-            if (!string.IsNullOrEmpty(numberFormat))
-            {
-                // The literal "General" format counts as no format, so Text falls back to the
-                // sheet's own rendering.
-                return !numberFormat.Equals(GeneralNumberFormat);
-            }
-            return false;
-        }
-
         internal Cell(GrapeCity.SharpCells.Range range, Worksheet generatedWorksheet)
         {
             this._worksheet = range.Worksheet;
@@ -56,13 +44,8 @@ namespace GrapeCity.QuaveRen.Export.Excel.Page.ExcelGenerator
         {
             get
             {
-                if (HasNumberFormat())
-                {
-                    // A custom number format is applied with .NET composite formatting in the
-                    // current culture, so the result follows .NET format rules and the machine's
-                    // culture rather than the sheet's display text.
-                    return string.Format(CultureInfo.CurrentCulture, "{0:" + this.NumberFormat + "}", this.Value);
-                }
+                // A number format is a spreadsheet format code, not a .NET one, so the cell's own
+                // text is returned whatever its format; callers only look for item markers in it.
                 return this._worksheet.Cells[RowNumber, ColumnNumber].Text;
             }
         }

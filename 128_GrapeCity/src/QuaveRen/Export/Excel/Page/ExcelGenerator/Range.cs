@@ -459,28 +459,14 @@ namespace GrapeCity.QuaveRen.Export.Excel.Page.ExcelGenerator
 
 		public string Text
 		{
-			get
-			{
-				if (HasNumberFormat())
-					return String.Format(CultureInfo.CurrentCulture, "{0:" + NumberFormat + "}", Value);
-
-				return _rangeImpl.Text;
-			}
+			// A number format is a spreadsheet format code, not a .NET one, so the range's own text
+			// is returned whatever its format.
+			get { return _rangeImpl.Text; }
 		}
 
 		internal object Value
 		{
 			get { return _rangeImpl.Value; }
-		}
-
-		private bool HasNumberFormat()
-		{
-			var numberFormat = NumberFormat;
-			if (!String.IsNullOrEmpty(numberFormat))
-			{
-				return !numberFormat.Equals(GeneralNumberFormat);
-			}
-			return false;
 		}
 
 		/// <summary>
