@@ -353,10 +353,18 @@ namespace GrapeCity.QuaveRen.Export.Excel.Page.ExcelGenerator
 				range._rowNumber = cell.RowNumber;
 
 			if (range._rowNumber > cell.RowNumber)
+			{
+				range._rowCount += range._rowNumber - cell.RowNumber;
 				range._rowNumber = cell.RowNumber;
+			}
 
-			if (range._columnNumber == -1 || range._columnNumber > cell.ColumnNumber)
+			if (range._columnNumber == -1)
 				range._columnNumber = cell.ColumnNumber;
+			else if (range._columnNumber > cell.ColumnNumber)
+			{
+				range._columnCount += range._columnNumber - cell.ColumnNumber;
+				range._columnNumber = cell.ColumnNumber;
+			}
 
 			if (range._rowCount < cell.RowNumber - range._rowNumber + 1)
 				range._rowCount = cell.RowNumber - range._rowNumber + 1;
