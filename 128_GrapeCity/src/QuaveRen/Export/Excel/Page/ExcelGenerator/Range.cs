@@ -745,7 +745,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.Page.ExcelGenerator
 		{
 			var sharpCellsIndex = ExcelStyleConverter.GetSharpCellsBorderIndex(index);
 			var border = _rangeImpl.Borders[sharpCellsIndex];
-			return new Border(border.Color, ExcelStyleConverter.GetDocumentModelLineStyle(border.LineStyle), 1);
+			return new Border(border.Color, ExcelStyleConverter.GetDocumentModelLineStyle(border.LineStyle), ExcelStyleConverter.GetDocumentModelLineWeight(border.LineStyle));
 		}
 
 		internal void Delete(bool fillFromBottom)

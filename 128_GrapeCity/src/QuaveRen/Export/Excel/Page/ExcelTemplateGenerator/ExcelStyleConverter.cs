@@ -23,8 +23,8 @@ namespace GrapeCity.QuaveRen.Export.Excel.Page.ExcelTemplateGenerator
       // Only an explicit False means no wrap; True or a mixed value keeps word wrap.
       if (range.WrapText == BooleanWrapper.False)
         wrapMode = WrapMode.NoWrap;
-      // Borders start empty and are filled per side below; border weights are not read back from
-      // the range, so weights stay 0.
+      // Borders start empty and are filled per side below; border weights are derived from each
+      // side's line style on the range.
       var style = new Style(font, fontColor, backgroundColor, new Borders(), range.NumberFormat, wrapMode);
 
       foreach (BorderIndex borderIndex in Enum.GetValues(typeof(BorderIndex)))
@@ -62,6 +62,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.Page.ExcelTemplateGenerator
       var color = range.Borders[idx].Color;
       style = style.SetBorder(index, style.GetBorder(index).SetLineStyle(lineStyle));
       style = style.SetBorder(index, style.GetBorder(index).SetColor(color));
+      style = style.SetBorder(index, style.GetBorder(index).SetLineWeight(GetDocumentModelLineWeight(range.Borders[idx].LineStyle)));
       return style;
     }
 
