@@ -276,14 +276,12 @@ namespace GrapeCity.QuaveRen.Export.Excel.Page.ExcelTemplateGenerator
 					var weight = (FontWeight)Enum.Parse(typeof(FontWeight), weightStr);
 					switch (weight)
 					{
-						// Weights from FW400 upward make the font bold; lighter weights stay
+						// Weights from SemiBold upward make the font bold; lighter weights stay
 						// regular.
-						case FontWeight.FW400:
-						case FontWeight.FW500:
-						case FontWeight.FW600:
-						case FontWeight.FW700:
-						case FontWeight.FW800:
-						case FontWeight.FW900:
+						case FontWeight.SemiBold:
+						case FontWeight.Bold:
+						case FontWeight.ExtraBold:
+						case FontWeight.Heavy:
 							fs |= FontStyle.Bold;
 							break;
 					}
