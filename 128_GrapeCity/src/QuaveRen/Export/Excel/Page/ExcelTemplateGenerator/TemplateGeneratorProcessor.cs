@@ -482,6 +482,9 @@ namespace GrapeCity.QuaveRen.Export.Excel.Page.ExcelTemplateGenerator
 
                 if (subreport != null)
                 {
+                    // The shared locator's base is put back once the subreport and the subreports
+                    // nested in it are resolved, so later subreports resolve against the caller's.
+                    var callerBaseUri = _resourceLocator.BaseUri;
                     PageReport subreportObj = ResolveSubreport(subreport, _resourceLocator);
 
                     // Only subreports whose definition loads with a body are recorded in the map
@@ -495,6 +498,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.Page.ExcelTemplateGenerator
 
                         PopulateSubreports(subreportObj.Report.Body.Components);
                     }
+                    _resourceLocator.BaseUri = callerBaseUri;
                 }
             }
         }
