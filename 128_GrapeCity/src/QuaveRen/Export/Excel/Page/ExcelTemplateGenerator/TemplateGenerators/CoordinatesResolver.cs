@@ -87,10 +87,10 @@ namespace GrapeCity.QuaveRen.Export.Excel.Page.ExcelTemplateGenerator.TemplateGe
             float height2 = childItem.Height.ToInches() * 72;
             // A zero or negative width or height means the item stretches to its parent, so the
             // parent's rect is resolved recursively and the missing extent runs from this item's
-            // own edge to the parent's right or bottom edge. Example: left 10, parent right 100,
+            // own edge to the parent's right or bottom edge. Example: left 10, parent width 100,
             // width 0 gives width 90.
             RectangleF parentRect = width2 <= 0 || height2 <= 0 ? GetItemRect(Utils.GetParentReportItem(parentItem), parentItem) : RectangleF.Empty;
-            return new RectangleF(left, top, width2 > 0 ? width2 : parentRect.Right - left, height2 > 0 ? height2 : parentRect.Bottom - top);
+            return new RectangleF(left, top, width2 > 0 ? width2 : parentRect.Width - left, height2 > 0 ? height2 : parentRect.Height - top);
         }
 
         public static float GetItemTopOffset(ReportItem item)
