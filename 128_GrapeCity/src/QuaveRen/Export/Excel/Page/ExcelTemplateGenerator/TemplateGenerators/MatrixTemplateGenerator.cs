@@ -251,7 +251,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.Page.ExcelTemplateGenerator.TemplateGe
 
                     // SubtotalStyle="apply" is only needed for matrix cells that are subtotals
                     // do not apply this template part if there are no subtotals for given matrix 
-                    if (hasSubtotals) {
+                    if (generate && hasSubtotals) {
                         // adjust template string if it's a subtotal cell
                         string text = context.Page.GetText(matrixCellRegion.Top, matrixCellRegion.Left);
                         // Example: "<#Sum#>" is cut at the last "#>" and becomes "<#Sum
@@ -353,6 +353,8 @@ namespace GrapeCity.QuaveRen.Export.Excel.Page.ExcelTemplateGenerator.TemplateGe
             // The corner's right and bottom edges become the left and top edges of the detail
             // table.
             ProcessItemsCoordinates(matrix, matrix.Corner.ReportItems, matrLeft, matrTop, rowGroupWidths, colGroupHeight, out tableLeft, out tableTop);
+            tableLeft = matrLeft + rowGroupWidths;
+            tableTop = matrTop + colGroupHeight;
 
             // Rows matrix
             float currRowLeft = matrLeft;
@@ -599,7 +601,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.Page.ExcelTemplateGenerator.TemplateGe
                     // map before the difference is taken.
                     float hExcessPoints = (matrixItemRightInches * SingleUnitWidth) - matrixItemRectPoints.Right;
                     if (hExcessPoints > ExcessEpsilon) {
-                        growthWrapper.GrowWidth(child.Parent, hExcessPoints);
+                        growthWrapper.GrowWidth(child.Parent, hExcessPoints / SingleUnitWidth);
                         float oldVal;
                         if (!rightChanges.TryGetValue(matrixItemRectPoints.Right, out oldVal)) {
                             oldVal = 0.0f;
@@ -608,7 +610,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.Page.ExcelTemplateGenerator.TemplateGe
                     }
                     float vExcessPoints = (matrixItemBottomInches * 72f) - matrixItemRectPoints.Bottom;
                     if (vExcessPoints > ExcessEpsilon) {
-                        growthWrapper.GrowHeight(child.Parent, vExcessPoints);
+                        growthWrapper.GrowHeight(child.Parent, vExcessPoints / 72f);
                         float oldVal;
                         if (!bottomChanges.TryGetValue(matrixItemRectPoints.Bottom, out oldVal)) {
                             oldVal = 0.0f;
