@@ -129,6 +129,8 @@ namespace GrapeCity.QuaveRen.Export.Excel.Section
 			{
 				outputFormat = convertedFormat;
 				value = convertedValue;
+				if (string.IsNullOrEmpty(convertedFormat))
+					value = null;
 			}
 
 			if (value == null)
