@@ -258,10 +258,10 @@ namespace GrapeCity.QuaveRen.Export.Excel.Section.InternalC {
 		}
 		public override void RenderStyle(XlsCellRenderer cell)
 		{
-			// The first border to reach a cell is assigned by reference, so later merges change
-			// that same Border object.
+			// The first border to reach a cell gives the cell its own Border object, so later
+			// merges change only that cell's Border.
 			if(cell.Border == null) {
-				cell.Border = this.Border;
+				cell.Border = new Border();
 			}
 			Border cellBorder = cell.Border;
 			// Sides set to None are skipped so they don't erase a side set earlier by another
