@@ -20,16 +20,14 @@ namespace GrapeCity.QuaveRen.Export.Excel.Section.InternalC
 		float widestPageItemWidth;
 
 		/// <summary>
-		/// When the item is the last one added, the last entry is removed directly and
-		/// LastPageItemAdded is cleared. This relies on the last added item still being at the end,
-		/// which Sort can change.
+		/// When the item is the last one added, it is removed and LastPageItemAdded is cleared.
 		/// </summary>
 		public void Remove(PageItem pi)
 		{
 			if (pi == this.LastPageItemAdded)
 			{
 				this.lastPageItemAdded = null;
-				base.Items.RemoveAt(base.Items.Count - 1);
+				base.Items.Remove(pi);
 			}
 			else
 			{
