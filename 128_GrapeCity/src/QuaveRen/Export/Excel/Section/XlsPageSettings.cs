@@ -75,9 +75,9 @@ namespace GrapeCity.QuaveRen.Export.Excel.Section
 				}
 			}
 			else {
-				// This relies on PaperSizes values being directly assignable to PaperKind, so an
-				// explicit choice is returned without translation.
-				return _paperSize;
+				// This relies on PaperSizes values matching PaperKind values, so an
+				// explicit choice is cast and returned without translation.
+				return (PaperKind)_paperSize;
 			}
 		}
 	}
