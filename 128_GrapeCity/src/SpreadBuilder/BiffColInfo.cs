@@ -53,7 +53,7 @@ namespace GrapeCity.SpreadBuilder
                 // Outline level must fit 3 bits (0..7). Example: 3 ORs 0x0300 into grbit.
                 if ((value) > 7)
                     throw new System.ArgumentOutOfRangeException("outlineLevel", value, Resources.VALUEMUSTFIT3);
-                grbit |= (ushort)(value << 8);
+                grbit = (ushort)((grbit & ~0x0700) | (value << 8));
             }
         }
         internal bool reserved2
