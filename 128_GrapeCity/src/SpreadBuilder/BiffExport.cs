@@ -890,7 +890,7 @@ namespace GrapeCity.SpreadBuilder
                 //While there are strings left to write
 
                 //Write the current bytes (this string or a continued string)
-                if (curStringBytes != null && bytesCopied < curStringBytes.Length)
+                if (curStringBytes != null && (bytesCopied < curStringBytes.Length || curStringBytes.Length == 0))
                 {
                     //if this string hasn't been completely written yet (start/continue)
                     if (bytesCopied == 0)
@@ -1573,12 +1573,12 @@ namespace GrapeCity.SpreadBuilder
 
             ExportSheetData(biffWriter, sheet);
 
-            // biff7 images
+            // biff7 images and lines
             if (_fileFormat != FileFormat.Biff8)
             {
                 ExportImagesForBiff7(biffWriter, sheet.imagesList);
+                ExportLines(biffWriter, sheet.m_linelist, sheet);
             }
-            ExportLines(biffWriter, sheet.m_linelist, sheet);
 
             if (_fileFormat == FileFormat.Biff8)
             {
@@ -3624,7 +3624,7 @@ namespace GrapeCity.SpreadBuilder
 
             if (grbit.fPrint)
             {
-                val |= 0x0B00;
+                val |= 0x0400;
             }
             else
             {
