@@ -100,8 +100,8 @@ namespace GrapeCity.SpreadBuilder
         /// <returns></returns>
         internal bool IsRowFormatted()
         {
-            // Only the three low outline-level bits are tested.
-            return ((m_flags & ROWFLAG_OUTLINELEVELMASK) != 0);
+            // Only the formatted bit is tested.
+            return ((m_flags & ROWFLAG_GHOSTDIRTY) != 0);
         }
 
         internal void SetRowUserModified()
