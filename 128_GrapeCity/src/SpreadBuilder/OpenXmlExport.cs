@@ -170,7 +170,7 @@ namespace GrapeCity.SpreadBuilder
 			null,
 			new EnumValue<CellValues>(CellValues.Boolean),
 			new EnumValue<CellValues>(CellValues.Error),
-			new EnumValue<CellValues>(CellValues.String),
+			new EnumValue<CellValues>(CellValues.SharedString),
 			null
 		};
 
