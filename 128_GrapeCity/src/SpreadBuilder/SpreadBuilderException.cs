@@ -198,7 +198,7 @@ namespace GrapeCity.SpreadBuilder
         /// <summary>
         /// Overriden string property
         /// </summary>
-        public override string Message => "There must be at least one sheet in the Workbook.Sheets collection.";
+        public override string Message => base.Message;
     }
 
     /// <summary>
