@@ -62,7 +62,7 @@ namespace GrapeCity.SpreadBuilder.Style
 			if(r == cMax)
 			{
 				// Hue sectors are centred on 0 for red, 80 for green and 160 for blue.
-				H = (byte)(Bdelta - Gdelta); 
+				H = (byte)((Bdelta - Gdelta + 240) % 240); 
 			}
 			else if (g == cMax)
 			{
