@@ -168,5 +168,18 @@ namespace GrapeCity.QuaveRen.Tests
 			workbook.Security.Password = new string('x', 16);
 			Assert.Throws<InvalidPasswordException>(() => workbook.Save(new MemoryStream()));
 		}
+
+		[Fact]
+		public void ChangingACellsAlignmentOrFillReplacesTheOldOne()
+		{
+			DDCell cell = new Workbook().Sheets.AddNew().Cell(0, 0);
+			cell.Alignment = HorzAlignments.Left;
+			cell.Alignment = HorzAlignments.Center;
+			cell.FillColor = Color.Red;
+			cell.FillColor = Color.Transparent;
+
+			Assert.Equal(HorzAlignments.Center, cell.Alignment);
+			Assert.Equal(Color.Transparent.ToArgb(), cell.FillColor.ToArgb());
+		}
 	}
 }

@@ -171,6 +171,8 @@ namespace GrapeCity.SpreadBuilder.Style
 
             retVal.fontIndex = this.fontIndex;
             retVal.formatIndex = this.formatIndex;
+            retVal.fillIndex = this.fillIndex;
+            retVal.borderIndex = this.borderIndex;
             retVal.off8TwoBytes = this.off8TwoBytes;
             retVal.off10TwoBytes = this.off10TwoBytes;
             retVal.off12TwoBytes = this.off12TwoBytes;
@@ -389,7 +391,7 @@ namespace GrapeCity.SpreadBuilder.Style
             {
                 if ((UInt16)value > 7)
                     throw new System.ArgumentOutOfRangeException("value", ra.Resources.VALUEMUSTFIT3);
-                this.off10TwoBytes = (UInt16)(this.off10TwoBytes | (UInt16)value);
+                this.off10TwoBytes = (UInt16)((this.off10TwoBytes & 0xFFF8) | (UInt16)value);
             }
               
         }
@@ -909,7 +911,7 @@ namespace GrapeCity.SpreadBuilder.Style
                 if (value > 63)
                     throw new System.ArgumentOutOfRangeException("value", ra.Resources.VALUEMUSTFIT6);
                 UInt32 shiftedvalue = (UInt32)value << 26;
-                this.off18FourBytes = (UInt32)(this.off18FourBytes | shiftedvalue);
+                this.off18FourBytes = (UInt32)((this.off18FourBytes & 0x03FFFFFF) | shiftedvalue);
             }
         }
         internal UInt16 fillForeColor
@@ -945,7 +947,7 @@ namespace GrapeCity.SpreadBuilder.Style
                 if (value > 127)
                     throw new System.ArgumentOutOfRangeException("value", ra.Resources.VALUEMUSTFIT7);
                 UInt16 shiftedvalue = (UInt16)(value << 7);
-                this.off22TwoBytes = (UInt16)(this.off22TwoBytes | shiftedvalue);
+                this.off22TwoBytes = (UInt16)((this.off22TwoBytes & 0xC07F) | shiftedvalue);
             }
         }
         internal Boolean fsxButton

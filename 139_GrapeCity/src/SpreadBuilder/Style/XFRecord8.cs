@@ -260,7 +260,7 @@ namespace GrapeCity.SpreadBuilder.Style
                     throw
                         new
                         ArgumentOutOfRangeException("value", Resources.VALUEMUSTFIT3);
-                off10TwoBytes = (ushort)(off10TwoBytes | (ushort)value);
+                off10TwoBytes = (ushort)((off10TwoBytes & 0xFFF8) | (ushort)value);
             }
         }
 
@@ -763,7 +763,7 @@ namespace GrapeCity.SpreadBuilder.Style
                         ArgumentOutOfRangeException("value", Resources.VALUEMUSTFIT6);
                 UInt32 intTemp = (uint)((UInt32)value * 67108864); // = 1024 * 65536  to set corresponding bits
   
-                off18FourBytes |= intTemp;
+                off18FourBytes = (off18FourBytes & 0x03FFFFFFu) | intTemp;
             }
         }
 
@@ -799,7 +799,7 @@ namespace GrapeCity.SpreadBuilder.Style
 
                 ushort intTemp = (ushort)(value * 128);
 
-                off22TwoBytes = (ushort)(off22TwoBytes | intTemp);
+                off22TwoBytes = (ushort)((off22TwoBytes & 0xC07F) | intTemp);
             }
         }
 
