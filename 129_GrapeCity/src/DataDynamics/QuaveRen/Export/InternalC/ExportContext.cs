@@ -39,10 +39,10 @@ namespace DataDynamics.QuaveRen.Export.InternalC
             context.m_nTextAngle = this.m_nTextAngle;
             context.VerticalTextAlignment = this.VerticalTextAlignment;
 
-            // The Stack constructor enumerates from the top, so the copied stack comes out in
-            // reverse order.
+            // The Stack constructor pushes items in the order they are enumerated, and a stack
+            // enumerates from the top, so the items are reversed first to keep the same order.
             if (this.m_stkClipRegions != null)
-                context.m_stkClipRegions = new Stack<RectangleF>(m_stkClipRegions);
+                context.m_stkClipRegions = new Stack<RectangleF>(m_stkClipRegions.Reverse());
 
             context.m_clipRect = this.m_clipRect;
             context.m_isClipActive = this.m_isClipActive;
