@@ -325,5 +325,19 @@ namespace GrapeCity.QuaveRen.Tests
 				Assert.DoesNotContain(cells, cell => cell.CellStyle.BorderTop != NPOI.SS.UserModel.BorderStyle.None);
 			}
 		}
+
+		[Fact]
+		public void AHyperlinkKeepsItsTargetInTheHtml()
+		{
+			var report = SectionReportTests.MakeReport();
+			var header = report.Sections.Cast<GrapeCity.QuaveRen.SectionReportModel.Section>().Single(section => section.Type == GrapeCity.QuaveRen.Document.Section.SectionType.PageHeader);
+			((GrapeCity.QuaveRen.SectionReportModel.Label)header.Controls["Title"]).HyperLink = "http://localhost/orders?region=East&q=R%26D";
+			report.DataSource = SectionReportTests.Orders(60);
+			SectionReportTests.RunBehindLicenceCheck(report);
+
+			var output = new Outputs();
+			new HtmlExport().Export(report.Document, output, "1");
+			Assert.Contains("href=\"http://localhost/orders?region=East&amp;q=R%26D\"", Assert.Single(output.Pages));
+		}
 	}
 }

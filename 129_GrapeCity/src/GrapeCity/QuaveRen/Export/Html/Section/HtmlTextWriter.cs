@@ -100,7 +100,8 @@ namespace GrapeCity.QuaveRen.Export.Html.Section
 
         public void AddAttribute(HtmlTextWriterAttribute attribute, string value, bool encode = true)
         {
-            _attributes[attribute.ToString().ToLowerInvariant()] = encode ? HtmlEncode( value) : value;
+            // The XML writer escapes the value when it is written.
+            _attributes[attribute.ToString().ToLowerInvariant()] = value;
         }
 
         public void AddAttribute(string attribute, string value)
