@@ -23,7 +23,12 @@ namespace GrapeCity.QuaveRen.Export.Html.Section
 
         public void Remove(PageItem pi)
         {
-            InnerList.Remove(pi);
+            int index = InnerList.IndexOf(pi);
+            if(index >= 0)
+            {
+                InnerList.RemoveAt(index);
+                OnRemoveComplete(index, pi);
+            }
         }
 
         /// <summary>
