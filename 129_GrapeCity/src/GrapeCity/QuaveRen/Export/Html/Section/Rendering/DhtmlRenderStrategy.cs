@@ -316,7 +316,7 @@ namespace GrapeCity.QuaveRen.Export.Html.Section.Rendering
 				: (piText.Style.TextAlignment == TextAlignment.Center ? (containerWidth - bounds.Width) / 2 : 0);
 			// At 180° the text is upside down, so left and right alignment trade places; center
 			// keeps the offset it already has.
-			if (angle == 180)
+			if (angle == 180 && piText.Style.TextAlignment != TextAlignment.Center)
 				leftOffset = piText.Style.TextAlignment == TextAlignment.Right ? 0 : containerWidth - bounds.Width;
 			float topOffset = piText.Style.VerticalTextAlignment == VerticalTextAlignment.Bottom
 				? containerHeight - bounds.Height
