@@ -280,9 +280,11 @@ namespace GrapeCity.QuaveRen.Export.Html.Section.Rendering
 				return link;
 
 			string url = uri.ToString();
-			// Escaping is skipped when the URI is already escaped, to avoid escaping it twice.
-			if (!uri.UserEscaped)
+			// Escaping is skipped when the link already contains escapes, to avoid escaping it twice.
+			if (Uri.UnescapeDataString(link) == link)
 				url = Uri.EscapeUriString(url);
+			else
+				url = link;
 			return url;
 		}
 	}
