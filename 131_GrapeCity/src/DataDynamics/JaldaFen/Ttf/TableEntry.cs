@@ -38,12 +38,12 @@ namespace DataDynamics.JaldaFen.Ttf
 			get
 			{
 				// Tag was read big-endian, so its top byte is the first character. This code
-				// writes the low byte first, which puts the characters in reverse order.
+				// writes the top byte first, which keeps the characters in file order.
 				var b = new byte[4];
-				b[0] = (byte)(Tag & 0x000000FF);
-				b[1] = (byte)((Tag & 0x0000FF00) >> 8);
-				b[2] = (byte)((Tag & 0x00FF0000) >> 16);
-				b[3] = (byte)((Tag & 0xFF000000) >> 24);
+				b[0] = (byte)((Tag & 0xFF000000) >> 24);
+				b[1] = (byte)((Tag & 0x00FF0000) >> 16);
+				b[2] = (byte)((Tag & 0x0000FF00) >> 8);
+				b[3] = (byte)(Tag & 0x000000FF);
 				return new String(Encoding.ASCII.GetChars(b));
 			}
 		}
