@@ -365,7 +365,7 @@ namespace GrapeCity.QuaveRen.Export.Pdf.Page
             if (settings.SignatureStampImageAlignment != null)
                 data.ImageAlignment = settings.SignatureStampImageAlignment.Value;
             if (settings.SignatureStampTextAlignment != null)
-                data.ImageAlignment = settings.SignatureStampTextAlignment.Value;
+                data.TextAlignment = settings.SignatureStampTextAlignment.Value;
             data.ImageRectangle = settings.SignatureStampImageRectangle ?? data.ImageRectangle;
             data.TextRectangle = settings.SignatureStampTextRectangle ?? data.TextRectangle;
 
