@@ -43,7 +43,7 @@ namespace GrapeCity.QuaveRen.Export.Html.Page
                     {
                         string text = GetValueText(culture, value);
 
-                        if (text != null)
+                        if (text != null && !lookupTable.ContainsKey(text))
                             lookupTable.Add(text, value);
                     }
                 }

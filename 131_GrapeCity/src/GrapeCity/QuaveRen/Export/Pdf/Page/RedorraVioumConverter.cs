@@ -41,11 +41,11 @@ namespace GrapeCity.QuaveRen.Export.Pdf.Page
             {
                 lookupTable = new LookupTable();
                 // Built from the standard values, so the Comparer order decides which member wins
-                // a duplicate text; duplicates make Add throw.
+                // a duplicate text; the first member for a text is kept.
                 foreach (var value in GetStandardValues())
                 {
                     string valueText = GetValueText(culture, value);
-                    if (valueText != null)
+                    if (valueText != null && !lookupTable.ContainsKey(valueText))
                     {
                         lookupTable.Add(valueText, value);
                     }
