@@ -60,7 +60,8 @@ namespace GrapeCity.QuaveRen.Export.Pdf.Section.PDFRender
 				return new FontDesc(DefaultFallbackFont, style, eudc);
 			// Creating a Font resolves the family GDI+ actually uses, and its en-US name (LCID
 			// 1033) is returned so the same font always yields the same descriptor key.
-			using (var font = new Font(faceName, InstantiatedFontSize, style))
+			using (var font = new Font(IsKnown(new FontDesc(fontFamilyName, style, eudc)) ? fontFamilyName : faceName,
+				InstantiatedFontSize, style))
 				return new FontDesc(font.FontFamily.GetName(EnUsCultureIdentifier), font.Style, eudc);
 		}
 

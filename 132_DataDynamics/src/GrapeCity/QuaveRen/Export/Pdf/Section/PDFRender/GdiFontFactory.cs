@@ -47,7 +47,8 @@ namespace GrapeCity.QuaveRen.Export.Pdf.Section.PDFRender
 				(IsKnown(new FontDesc(faceName, style, eudc)) ||
 				 IsKnown(new FontDesc(fontName, style, eudc))))
 			{
-				using (var font = new Font(faceName, InstantiatedFontSize, style.ToGdi()))
+				using (var font = new Font(IsKnown(new FontDesc(fontName, style, eudc)) ? fontName : faceName,
+					InstantiatedFontSize, style.ToGdi()))
 				{
 					// The descriptor takes the English family name and the style GDI actually gave
 					// back, so equal fonts end up under one cache key.
