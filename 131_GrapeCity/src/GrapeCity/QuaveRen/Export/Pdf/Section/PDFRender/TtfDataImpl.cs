@@ -142,12 +142,12 @@ namespace GrapeCity.QuaveRen.Export.Pdf.Section.PDFRender
 			{
 				// Each FeatureRecord is 6 bytes: a 4-byte tag, then a 2-byte offset from the
 				// FeatureList.
-				var tag_offset = (ushort)(featureOffset + 2 + (i * 6));
+				var tag_offset = featureOffset + 2 + (i * 6);
 				string tag = Encoding.ASCII.GetString( data, tag_offset, 4 );
 				// The tag compare is ordinal, and only the first matching feature is used.
 				if ( featureTag == tag )
 				{
-					var feat_offset = (ushort)(featureOffset + Mot.GetUSHORT( data, tag_offset + 4 ));
+					var feat_offset = featureOffset + Mot.GetUSHORT( data, tag_offset + 4 );
 					var lookupindexcount = Mot.GetUSHORT( data, feat_offset + 2 );
 					for ( int j = 0; j < lookupindexcount; j++ )
 					{
@@ -166,20 +166,22 @@ namespace GrapeCity.QuaveRen.Export.Pdf.Section.PDFRender
 				{
 					// Lookup offsets are relative to the LookupList. Subtable offsets are relative
 					// to their lookup table.
-					var offset = (ushort)(Mot.GetUSHORT( data, lookupListOffset + (2 * lookupIndex) + 2 ) + lookupListOffset);
+					var offset = Mot.GetUSHORT( data, lookupListOffset + (2 * lookupIndex) + 2 ) + lookupListOffset;
 					var subLookupType = Mot.GetUSHORT( data, offset );
 					var subLookupFlag = Mot.GetUSHORT( data, offset + 2 );
 					var subTableCount = Mot.GetUSHORT( data, offset + 4 );
 					var subTableOffsets = new ushort[subTableCount];
 					for ( int i = 0; i < subTableCount; i++ )
 					{
-						subTableOffsets[i] = (ushort)(Mot.GetUSHORT( data, offset + 6 + (i * 2) ) + offset);
+						subTableOffsets[i] = Mot.GetUSHORT( data, offset + 6 + (i * 2) );
 					}
 
 					// Only single-substitution lookups are read; other lookup types add nothing.
 					if ( subLookupType == 1 ) // Single-Substitution Table
 					{
-						ReadSingleSubstTable( data, subTableOffsets, result );
+						var lookupData = new byte[data.Length - offset];
+						Array.Copy( data, offset, lookupData, 0, lookupData.Length );
+						ReadSingleSubstTable( lookupData, subTableOffsets, result );
 					}
 				}
 			}
