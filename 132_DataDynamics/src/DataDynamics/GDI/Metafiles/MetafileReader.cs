@@ -91,6 +91,7 @@ namespace DataDynamics.GDI.Metafiles
                 ms.Position = 0;
                 Render(new BinaryReader(ms), renderDevice, width, height, tracer, isEmbeddedImage);
                 mf.Dispose();
+                img.Dispose();
                 return;
             }
             else
