@@ -4,6 +4,7 @@ using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 using System.Globalization;
 using System.IO;
+using System.Runtime.InteropServices;
 
 namespace DataDynamics.GDI.Metafiles.Records
 {
@@ -123,6 +124,16 @@ namespace DataDynamics.GDI.Metafiles.Records
                 // The memory stream is left open, since GDI+ may read from it for the lifetime of
                 // the image.
                 image = Image.FromStream(dibStream) as Bitmap;
+
+                // With per-pixel alpha the 32-bit pixels are copied once into an alpha-aware
+                // format, so the source alpha is kept.
+                if (image != null && alphaFormat == AC_SRC_ALPHA && image.PixelFormat == PixelFormat.Format32bppRgb
+                    && dibPixel.Length >= image.Width * image.Height * 4)
+                {
+                    var decoded = image;
+                    image = ToArgb(decoded, dibPixel, BitConverter.ToInt32(dibHeader, 8) < 0);
+                    decoded.Dispose();
+                }
             }
         }
 
@@ -138,9 +149,7 @@ namespace DataDynamics.GDI.Metafiles.Records
                 var dstRect = new Rectangle(xDest, yDest, cxDest, cyDest);
                 var srcRect = new Rectangle(xSrc, ySrc, cxSrc, cySrc);
 
-                // MakeTransparent with no argument uses the bitmap's lower-left pixel colour as
-                // the transparent colour, and it changes the cached bitmap on every render.
-                image.MakeTransparent();
+                // Per-pixel alpha, when present, was taken into the bitmap when the record was read.
                 renderDevice.DrawImage(image, dstRect, srcRect);
             }
             else
@@ -160,6 +169,23 @@ namespace DataDynamics.GDI.Metafiles.Records
                     renderDevice.Rectangle(xDest, yDest, cxDest, cyDest);
                 }
                 renderDevice.Brush = oldBrush;
+            }
+        }
+
+        /// <summary>
+        /// The rows come from the raw DIB pixels, bottom-up unless the header height is negative,
+        /// because a decoder may drop the alpha byte of a 32-bit DIB.
+        /// </summary>
+        private static Bitmap ToArgb(Bitmap source, byte[] pixels, bool topDown)
+        {
+            var rect = new Rectangle(0, 0, source.Width, source.Height);
+            using (var view = new Bitmap(rect.Width, rect.Height, PixelFormat.Format32bppPArgb))
+            {
+                var data = view.LockBits(rect, ImageLockMode.WriteOnly, view.PixelFormat);
+                for (int y = 0; y < rect.Height; y++)
+                    Marshal.Copy(pixels, (topDown ? y : rect.Height - 1 - y) * rect.Width * 4, data.Scan0 + y * data.Stride, rect.Width * 4);
+                view.UnlockBits(data);
+                return view.Clone(rect, PixelFormat.Format32bppArgb);
             }
         }
 
