@@ -191,11 +191,11 @@ typedef struct tagEMRARC {
                     angle1 = angleStart;
                     if (arcDirection == ArcDirection.Clockwise)
                     {
-                        angle2 = (Math.Floor(angleStart / (2 * Math.PI)) + 1) * 2 * Math.PI;
+                        angle2 = (Math.Floor(angleStart / (Math.PI / 2)) + 1) * (Math.PI / 2);
                     }
                     else
                     {
-                        angle2 = (Math.Ceiling(angleStart / (2 * Math.PI)) - 1) * 2 * Math.PI;
+                        angle2 = (Math.Ceiling(angleStart / (Math.PI / 2)) - 1) * (Math.PI / 2);
                     }
                 }
                 else
@@ -203,11 +203,11 @@ typedef struct tagEMRARC {
                     angle1 = angle2;
                     if (arcDirection == ArcDirection.Clockwise)
                     {
-                        angle2 += 2 * Math.PI;
+                        angle2 += Math.PI / 2;
                     }
                     else
                     {
-                        angle2 -= 2 * Math.PI;
+                        angle2 -= Math.PI / 2;
                     }
                 }
 
