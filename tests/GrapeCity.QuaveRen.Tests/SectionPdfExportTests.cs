@@ -127,5 +127,27 @@ namespace GrapeCity.QuaveRen.Tests
 				Assert.True(top.R > top.B && bottom.B > bottom.R, "top " + top + ", bottom " + bottom);
 			}
 		}
+
+		[Fact]
+		public void MetafileBitBltRecordReadsItsOwnBitmap()
+		{
+			// A metafile's BitBlt record, after its type and size, carrying a 2x2 32-bit bitmap: the rows
+			// are stored bottom up, red then green.
+			var ms = new MemoryStream();
+			var w = new BinaryWriter(ms);
+			foreach (var v in new[] { 0, 0, 0, 0, 0, 0, 2, 2, 0x00CC0020, 0, 0 }) w.Write(v);
+			foreach (var f in new[] { 1f, 0f, 0f, 1f, 0f, 0f }) w.Write(f);
+			foreach (var v in new[] { 0, 0, 100, 40, 140, 16, 40, 2, 2, 0x00200001, 0, 0, 0, 0, 0, 0 }) w.Write(v);
+			w.Write(new byte[] { 0, 0, 255, 0, 0, 0, 255, 0, 0, 255, 0, 0, 0, 255, 0, 0 });
+			ms.Position = 0;
+			var engine = typeof(PageReport).Assembly;
+			var type = engine.GetType("DataDynamics.GDI.Metafiles.Records.BitBlt", true);
+			var record = Activator.CreateInstance(type, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null,
+				new object[] { new BinaryReader(ms), Enum.Parse(engine.GetType("DataDynamics.GDI.EmfRecordType", true), "BitBlt"), 156 }, null);
+			var image = (Bitmap)type.GetField("image", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(record);
+			Assert.Equal(Color.Lime.ToArgb(), image.GetPixel(0, 0).ToArgb());
+			Assert.Equal(Color.Red.ToArgb(), image.GetPixel(1, 1).ToArgb());
+			Assert.Equal(148, ms.Position); // the next record starts right after this one
+		}
 	}
 }

@@ -178,6 +178,7 @@ typedef struct tagEMRBITBLT {
                 throw new ArgumentException("Bitmap sizes exceed the record size", "recordSize");
             }
 
+            long bitmapStart = reader.BaseStream.Position;
             BITMAPINFO bmi = new BITMAPINFO();
             bmi.bmiHeader.biSizeImage = 0;
             if (cbBmiSrc > 0)
@@ -208,6 +209,7 @@ typedef struct tagEMRBITBLT {
 
             if (cbBmiSrc > 0 && cbBitsSrc > 0)
             {
+                reader.BaseStream.Position = bitmapStart;
                 byte[] bitmapInfo = new byte[cbBmiSrc];
                 reader.Read(bitmapInfo, 0, bitmapInfo.Length);
 
