@@ -51,6 +51,10 @@ typedef struct tagEMRCREATEPEN
         {
             Pen pen = new Pen(ColorTranslator.FromWin32(logPen.color), logPen.width_x);
             pen.DashStyle = DashStyleFromWin32PenStyles(logPen.style);
+            if ((logPen.style & Win32PenStyles.StyleMask) == Win32PenStyles.StyleNull)
+            {
+                pen.Color = Color.Transparent;
+            }
 
             renderDevice.HandleTable[this.penIndex] = pen;
         }
