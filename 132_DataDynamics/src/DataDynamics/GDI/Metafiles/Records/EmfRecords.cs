@@ -420,10 +420,12 @@ namespace DataDynamics.GDI.Metafiles.Records
             switch (RecordType)
             {
                 case EmfRecordType.PolyLine16:
+                case EmfRecordType.PolyLine:
                     renderDevice.DrawLines(linePoints);
                     break;
 
                 case EmfRecordType.PolyBezier16:
+                case EmfRecordType.PolyBezier:
                     renderDevice.DrawBeziers(linePoints);
                     break;
 
@@ -433,10 +435,12 @@ namespace DataDynamics.GDI.Metafiles.Records
                     break;
 
                 case EmfRecordType.PolyBezierTo16:
+                case EmfRecordType.PolyBezierTo:
                     renderDevice.DrawBeziersTo(linePoints);
                     break;
 
                 case EmfRecordType.PolyLineTo16:
+                case EmfRecordType.PolyLineTo:
                     renderDevice.DrawLinesTo(linePoints);
                     break;
             }
@@ -1140,6 +1144,8 @@ namespace DataDynamics.GDI.Metafiles.Records
 
         public void Dispose()
         {
+            Dispose(true);
+            GC.SuppressFinalize(this);
         }
 
         private void Dispose(bool disposing)
