@@ -83,7 +83,7 @@ namespace DataDynamics.GDI.Metafiles.Records
                     s = StreamUtil.GetNullTermString(reader, countOfChars);
                 else
                     s = StreamUtil.GetNullTermStringASCII(reader, countOfChars);
-                reader.ReadBytes(offsetOfDx - (offsetOfString + 2 * countOfChars));
+                reader.ReadBytes(offsetOfDx - (offsetOfString + (RecordType == EmfRecordType.ExtTextOutW ? 2 : 1) * countOfChars));
                 for (int i = 0; i < countOfChars; i++)
                     vector[i] = (char)reader.ReadInt32();
                 // OK, now we're at the end of the Dx vector. We might have some extra bytes left in this ExtTextOut
@@ -100,7 +100,7 @@ namespace DataDynamics.GDI.Metafiles.Records
                     s = StreamUtil.GetNullTermString(reader, countOfChars);
                 else
                     s = StreamUtil.GetNullTermStringASCII(reader, countOfChars);
-                reader.ReadBytes(((int)RecordSize) - (offsetOfString + (2 * countOfChars)));
+                reader.ReadBytes(((int)RecordSize) - (offsetOfString + ((RecordType == EmfRecordType.ExtTextOutW ? 2 : 1) * countOfChars)));
             }
 
             textToRender = RTextForPdf.ShapeText(s, false);
