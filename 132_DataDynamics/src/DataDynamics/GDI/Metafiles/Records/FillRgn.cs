@@ -90,6 +90,7 @@ namespace DataDynamics.GDI.Metafiles.Records
                     renderDevice.FillRectangle(rgnData.rects[i].left, rgnData.rects[i].top, rgnData.rects[i].right - rgnData.rects[i].left,
                       rgnData.rects[i].bottom - rgnData.rects[i].top, ((TextureBrush)handle).Image, color);
                 }
+                return;
             }
             for (int i = 0; i < rgnData.rects.Length; i++)
             {
