@@ -82,9 +82,9 @@ namespace DataDynamics.GDI
 			{				
 				Pen _pen = _context.Pen;
 				float _penWidth = _context.TransformedPenWidth;
-				for (int i = 1; i<_pts.Length; i++)
+				for (int i = 0; i<_pts.Length; i++)
 				{
-					PointF p1 = _pts[i - 1];
+					PointF p1 = i == 0 ? _context.CurrentPoint : _pts[i - 1];
 					PointF p2 = _pts[i];
 					_page.DrawLine(_pen.Color, p1.X, p1.Y, p2.X, p2.Y, _penWidth);
 				}
