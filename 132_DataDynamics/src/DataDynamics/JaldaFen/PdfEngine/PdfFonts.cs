@@ -372,7 +372,7 @@ namespace DataDynamics.JaldaFen.PdfEngine
 
 			/// <summary>
 			/// A name with any character above 255 is written as #XX escapes of its UTF-16LE bytes,
-			/// with no zero-padding, so that it can stand as a PDF name. A name with no such
+			/// two hex digits each, so that it can stand as a PDF name. A name with no such
 			/// characters is returned unchanged.
 			/// </summary>
 			private static string EncodeUnicodeName(string pdfFriendlyFontName)
@@ -385,7 +385,7 @@ namespace DataDynamics.JaldaFen.PdfEngine
 				foreach (var b in bytes)
 				{
 					result.Append("#");
-					result.Append(b.ToString("X"));
+					result.Append(b.ToString("X2"));
 				}
 				return result.ToString();
 			}
@@ -448,7 +448,7 @@ namespace DataDynamics.JaldaFen.PdfEngine
 			{
 				var eudcIndex = name.IndexOf(SufEUDC);
 				var embedIndex = name.IndexOf(SufEMBED);
-				if (embedIndex >= 0 && embedIndex < eudcIndex)
+				if (embedIndex >= 0 && (eudcIndex < 0 || embedIndex < eudcIndex))
 					eudcIndex = embedIndex;
 				return eudcIndex < 0 ? name : name.Substring(0, eudcIndex);
 			}
@@ -623,9 +623,9 @@ namespace DataDynamics.JaldaFen.PdfEngine
 
 			if (disposing)
 			{
-				for (int i = _fontMap.Count - 1; i > -1; i--)
+				foreach (var entry in _fontMap)
 				{
-					var fi = _fontMap[i];
+					var fi = entry.Value;
 					if (fi != null)
 					{
 						fi.Dispose();
@@ -1381,6 +1381,7 @@ namespace DataDynamics.JaldaFen.PdfEngine
 										}
 										catch (Exception)
 										{
+											continue;
 										}
 
 										// A char counts as encodable when it maps to several bytes
@@ -2032,7 +2033,7 @@ namespace DataDynamics.JaldaFen.PdfEngine
 					if (glyph.Value == 0)
 					{
 						if (!string.IsNullOrEmpty(glyph.Key))
-							result.AddRange(base.UnicodeToPDFString(glyph.Key));
+							result.AddRange(base.UnicodeToPDFString(glyph.Key) ?? new ushort[0]);
 					}
 					else
 					{
@@ -2727,7 +2728,7 @@ namespace DataDynamics.JaldaFen.PdfEngine
 							text.Substring(saitems[ch].iCharPos, saitems[ch + 1].iCharPos - saitems[ch].iCharPos),
 							saitems[ch],
 							hdc,
-							psc,
+							ref psc,
 							result);
 					}
 					return result;
@@ -2746,7 +2747,7 @@ namespace DataDynamics.JaldaFen.PdfEngine
 				}
 			}
 
-			private static void ScriptShapeImpl(string text, SCRIPT_ITEM scriptItem, IntPtr hdc, IntPtr psc,
+			private static void ScriptShapeImpl(string text, SCRIPT_ITEM scriptItem, IntPtr hdc, ref IntPtr psc,
 				List<KeyValuePair<string, ushort[]>> indices)
 			{
 				var lpwstr = Marshal.StringToHGlobalUni(text);
