@@ -174,7 +174,7 @@ namespace DataDynamics.JaldaFen.PdfEngine
 
             // Mask bits are inverted before hashing, so an inverted mask and the same bits used as
             // a plain image get different hashes.
-            if (isMask && img.PixelFormat == PixelFormat.Format1bppIndexed)
+            if (isMask && data.Format == PixelFormat.Format1bppIndexed)
             {
                 for (int i = 0; i < logicalBits.Length; ++i)
                 {
@@ -415,6 +415,7 @@ namespace DataDynamics.JaldaFen.PdfEngine
                     {
                         img.Save(ms, ImageFormat.Jpeg);
                     }
+                    data.Format = PixelFormat.Format24bppRgb;
                 }
 
                 return ms.ToArray();

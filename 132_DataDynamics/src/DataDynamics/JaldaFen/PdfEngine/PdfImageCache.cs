@@ -177,7 +177,7 @@ namespace DataDynamics.JaldaFen.PdfEngine
             // For 1bpp stencil masks the bits are inverted, so a set source bit becomes a clear
             // output bit and the reverse. This happens before hashing, so a mask and the same
             // image used as a plain picture hash differently.
-            if (isMask && sourceImage.PixelFormat == PixelFormat.Format1bppIndexed)
+            if (isMask && id.Format == PixelFormat.Format1bppIndexed)
             {
                 for (int i = 0; i < imageBytes.Length; i++)
                     imageBytes[i] = (byte)(imageBytes[i] ^ 0xff);
@@ -381,6 +381,7 @@ namespace DataDynamics.JaldaFen.PdfEngine
                         // quality; an exception from this save propagates to the caller.
                         img.Save(ms, System.Drawing.Imaging.ImageFormat.Jpeg);
                     }
+                    data.Format = PixelFormat.Format24bppRgb;
                 }
                 return ms.ToArray();
             }
