@@ -205,7 +205,7 @@ namespace DataDynamics.JaldaFen.PdfEngine
                 _imageCache.IsPdfA1 = _isPdfA1;
                 // The cache settings are reassigned on every access, so changes to Resolution,
                 // IsPdfA1 or Version made after the cache was created still reach it.
-                _imageCache.IsTransparencySupported = Version > PdfVersion.PDF14;
+                _imageCache.IsTransparencySupported = Version >= PdfVersion.PDF14;
                 return _imageCache;
             }
         }
