@@ -227,7 +227,7 @@ namespace DataDynamics.JaldaFen.PdfEngine
                 binary = new MemoryStream( TempFileSize );
                 // The read buffer is static and shared by all pages, so both the resize and the
                 // read are done under its lock.
-                lock ( _optimizeMemoryBuffer )
+                lock ( _optimizeMemoryBufferLock )
                 {
                     int len = _optimizeMemoryBuffer.Length;
                     // The buffer grows in steps of DefaultSize (16384 bytes) until it holds
@@ -598,7 +598,7 @@ namespace DataDynamics.JaldaFen.PdfEngine
         /// <summary>
         /// Writes the resources object, then the content stream, then the trailing objects. These
         /// are written in the order their numbers were reserved in WritePageInfo: images,
-        /// annotations with their array, then patterns. WritePageInfo must have been run first for
+        /// patterns, then annotations with their array. WritePageInfo must have been run first for
         /// this page so that the WriteState and the object numbers are filled in.
         /// </summary>
         public void WriteContent( PdfStreamWriter writer, WriteState _ws, bool bFirstPage, int procSetObjectId, int firstFontObjectId, Func<int, int> GetPageID, PdfRenderContext context )
@@ -729,30 +729,6 @@ namespace DataDynamics.JaldaFen.PdfEngine
                 var interpolate = !context.IsPdfA && !context.IsPdfUA &&context.ImageInterpolation == ImageInterpolation.Auto;
                 WriteImageObject( writer, context, index, interpolate );
             }
-            #region Annotation
-            // AnnotsId is set only in PDF/A or PDF/UA mode, when the page has annotations. Its
-            // default of -1 skips this block.
-            if (_ws.AnnotsId > 0)
-            {
-                var referenceBuilder = new StringBuilder();
-                var annotaions = _elements.Where(elm => elm is PdfAnnotation);
-                foreach (PdfAnnotation annotation in annotaions)
-                {
-                    var annotObd = writer.StartObj();
-                    referenceBuilder.AppendFormat("{0} 0 R ", annotObd);
-                    annotation.WriteAnnotationDef(writer, context, GetPageID);
-                    // The object number is recorded on the annotation after its definition is
-                    // written. The structure tree can then refer to it.
-                    annotation.SetAnnotationId(annotObd);
-                    writer.EndObj();
-                }
-                writer.StartObj();
-                writer.Write("[");
-                writer.Write(referenceBuilder.ToString());
-                writer.WriteLine("]");
-                writer.EndObj();
-            }
-            #endregion
             for ( int j = 0; j < _ws.PagePatterns.Count; j++ )
             {
                 var pattern = _ws.PagePatterns[ j ];
@@ -816,6 +792,30 @@ namespace DataDynamics.JaldaFen.PdfEngine
                     writer.EndObj();
                 }
             }
+            #region Annotation
+            // AnnotsId is set only in PDF/A or PDF/UA mode, when the page has annotations. Its
+            // default of -1 skips this block.
+            if (_ws.AnnotsId > 0)
+            {
+                var referenceBuilder = new StringBuilder();
+                var annotaions = _elements.Where(elm => elm is PdfAnnotation);
+                foreach (PdfAnnotation annotation in annotaions)
+                {
+                    var annotObd = writer.StartObj();
+                    referenceBuilder.AppendFormat("{0} 0 R ", annotObd);
+                    annotation.WriteAnnotationDef(writer, context, GetPageID);
+                    // The object number is recorded on the annotation after its definition is
+                    // written. The structure tree can then refer to it.
+                    annotation.SetAnnotationId(annotObd);
+                    writer.EndObj();
+                }
+                writer.StartObj();
+                writer.Write("[");
+                writer.Write(referenceBuilder.ToString());
+                writer.WriteLine("]");
+                writer.EndObj();
+            }
+            #endregion
         }
 
         /// <summary>
@@ -1549,6 +1549,7 @@ namespace DataDynamics.JaldaFen.PdfEngine
         /// </summary>
         private const int DefaultSize = 128*128;
         private static byte[] _optimizeMemoryBuffer = new byte[ DefaultSize ];
+        private static readonly object _optimizeMemoryBufferLock = new object();
         #endregion
     }
 }

@@ -41,6 +41,7 @@ namespace DataDynamics.JaldaFen.PdfEngine
         /// DefaultSize steps and never shrinks.
         /// </summary>
         static byte[] _optimizeMemoryBuffer = new byte[DefaultSize];
+        static readonly object _optimizeMemoryBufferLock = new object();
 
 		public PsPage(Guid id, bool isPdfUa)
 		{
@@ -199,7 +200,7 @@ namespace DataDynamics.JaldaFen.PdfEngine
                 ms = new MemoryStream(TempFileSize);
                 // The buffer is static and shared, so the read and copy into ms must stay inside
                 // the lock.
-                lock (_optimizeMemoryBuffer)
+                lock (_optimizeMemoryBufferLock)
                 {
                     int optimalBuffLen = _optimizeMemoryBuffer.Length;
                     // Rounds the buffer up to a multiple of DefaultSize. Example: TempFileSize
@@ -616,8 +617,8 @@ namespace DataDynamics.JaldaFen.PdfEngine
         }
 
         /// <summary>
-        /// Writes, in order: the resources object, the content stream, new images, annotation
-        /// objects, and pattern objects. The ids match what WritePageInfo reserved.
+        /// Writes, in order: the resources object, the content stream, new images, pattern
+        /// objects, and annotation objects. The ids match what WritePageInfo reserved.
         /// </summary>
         public void WriteContent(PdfStreamWriter writer, WriteState _ws, bool bFirstPage,
             int procSetObjectId, int firstFontObjectId, Func<int, int> GetPageID, PdfRenderContext context)
@@ -726,24 +727,6 @@ namespace DataDynamics.JaldaFen.PdfEngine
                 WriteImageObject(writer, context, imageIndex, setInterpolation);
             }
 
-            if (_ws.AnnotsId > 0)
-            {
-                StringBuilder annotReferences = new StringBuilder();
-                foreach (PdfAnnotation annotation in _elements.Where(elm => elm is PdfAnnotation))
-                {
-                    int annotId = writer.StartObj();
-                    annotReferences.AppendFormat("{0} 0 R ", annotId);
-                    annotation.WriteAnnotationDef(writer, context, GetPageID);
-                    annotation.SetAnnotationId(annotId);
-                    writer.EndObj();
-                }
-                writer.StartObj();
-                writer.Write("[");
-                writer.Write(annotReferences.ToString());
-                writer.WriteLine("]");
-                writer.EndObj();
-            }
-
             for (int i = 0; i < _ws.PagePatterns.Count; ++i)
             {
                 PdfPatternCache.PatternInfo pInfo = _ws.PagePatterns[i];
@@ -794,6 +777,24 @@ namespace DataDynamics.JaldaFen.PdfEngine
                     writer.WriteLine("[/Pattern /DeviceRGB]");
                     writer.EndObj();
                 }
+            }
+
+            if (_ws.AnnotsId > 0)
+            {
+                StringBuilder annotReferences = new StringBuilder();
+                foreach (PdfAnnotation annotation in _elements.Where(elm => elm is PdfAnnotation))
+                {
+                    int annotId = writer.StartObj();
+                    annotReferences.AppendFormat("{0} 0 R ", annotId);
+                    annotation.WriteAnnotationDef(writer, context, GetPageID);
+                    annotation.SetAnnotationId(annotId);
+                    writer.EndObj();
+                }
+                writer.StartObj();
+                writer.Write("[");
+                writer.Write(annotReferences.ToString());
+                writer.WriteLine("]");
+                writer.EndObj();
             }
         }
 
