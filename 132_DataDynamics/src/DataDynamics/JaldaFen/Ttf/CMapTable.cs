@@ -127,10 +127,12 @@ namespace DataDynamics.JaldaFen.Ttf
             for (int j = 0; j < cnt; ++j)
             {
                 EncodingHeader ehd = (EncodingHeader)this.encodingHeaders[j];
-                if ((ehd.platformID == EncodingHeader.PlatformIdMicrosoft && unicodeFormat4 == null) ||
-                    ehd.encodingID == EncodingHeader.EID_UCS_4)
+                if (ehd.platformID == EncodingHeader.PlatformIdMicrosoft &&
+                    (unicodeFormat4 == null || ehd.encodingID == EncodingHeader.EID_UCS_4))
                 {
-                    unicodeFormat4 = (MsUnicodeFormat4)ehd.EncodeInfo;
+                    MsUnicodeFormat4 info = ehd.EncodeInfo as MsUnicodeFormat4;
+                    if (info != null)
+                        unicodeFormat4 = info;
                 }
             }
             return unicodeFormat4;
