@@ -203,6 +203,7 @@ namespace GrapeCity.QuaveRen.Export.Pdf.AR.Implementation
 				outRect.Offset(x0, y0);
 			}
 
+			var originalAlignment = Alignment;
 			if (_isRightToLeft)
 			{
 				if (Alignment == TextAlignment.Left)
@@ -292,6 +293,8 @@ namespace GrapeCity.QuaveRen.Export.Pdf.AR.Implementation
 			{
 				page.RestoreState();
 			}
+
+			Alignment = originalAlignment;
 		}
 
 		#region Public internal Methods - invokes after Render
