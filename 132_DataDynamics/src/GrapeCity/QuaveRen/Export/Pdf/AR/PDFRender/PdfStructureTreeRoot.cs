@@ -162,9 +162,8 @@ namespace GrapeCity.QuaveRen.Export.Pdf.AR.PDFRender
 			var id2 = writer.StartObj(); // the number tree itself has a unique id
 			System.Diagnostics.Trace.Assert(treeId == id2, "Real object id does not equals predicted object id");
 			writer.Write("<</Nums[");
-			// This loop runs over the count of pages that have marked content, not over pageCount,
-			// so it relies on those pages being the first ones.
-			for (int i = 0; i < PagesToElementReferencesMap.Count; i++)
+			// This loop runs over every page, so each page array written above gets its key.
+			for (int i = 0; i < pageCount; i++)
 			{
 				writer.Write("{0} {1} 0 R ", i, pageObjs[i]); // we are based on pages and use lowest numbers as keys
 			}
