@@ -110,7 +110,7 @@ namespace GrapeCity.QuaveRen.Export.Pdf.Section.PDFRender
 			{
 				var fileName = GetEudcFileName(font.FaceName);
 				if (Path.IsPathRooted(fileName))
-					ptr = new FilePointer(Paths.First(x => string.Equals(x.Name, Path.GetFileName(fileName), StringComparison.InvariantCultureIgnoreCase)));
+					ptr = new FilePointer(Paths.FirstOrDefault(x => string.Equals(x.Name, Path.GetFileName(fileName), StringComparison.InvariantCultureIgnoreCase)));
 				else
 					ptr = fileName != null && File.Exists(fileName) ? new FilePointer(new FileInfo(fileName)) : FilePointer.Empty;
 			}
