@@ -68,6 +68,7 @@ namespace GrapeCity.QuaveRen.Export.Pdf.Win.Internal
 
 			BitmapInfo bitmapInfo = new BitmapInfo();
 			bitmapInfo.bmiHeader.biSizeImage = 0;
+			long bmiStart = reader.BaseStream.Position;
 			if (cbBmiSrc > 0)
 			{
 				bitmapInfo.bmiHeader.biSize = reader.ReadUInt32();
@@ -94,6 +95,7 @@ namespace GrapeCity.QuaveRen.Export.Pdf.Win.Internal
 		
 			if (cbBmiSrc > 0 && cbBitsSrc > 0)
 			{
+				reader.BaseStream.Position = bmiStart;
 				byte[] bmiBytes = new byte[cbBmiSrc];
 				reader.Read(bmiBytes, 0, bmiBytes.Length);
 				byte[] imgBytes = new byte[cbBitsSrc];
