@@ -1115,8 +1115,10 @@ namespace DataDynamics.GDI.Metafiles.Records
                         imageToDraw = new Bitmap(src.Width, src.Height);
                         using (Graphics g = Graphics.FromImage(imageToDraw))
                         {
-                            g.DrawImageUnscaledAndClipped(image, src);
+                            g.DrawImage(image, new Rectangle(0, 0, src.Width, src.Height), src, GraphicsUnit.Pixel);
                         }
+                        src.X = 0;
+                        src.Y = 0;
                     }
                 }
 

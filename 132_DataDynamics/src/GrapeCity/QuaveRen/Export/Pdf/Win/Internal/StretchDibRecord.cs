@@ -132,8 +132,10 @@ namespace GrapeCity.QuaveRen.Export.Pdf.Win.Internal
                     imageForDrawing = new Bitmap(srcRect.Width, srcRect.Height);
                     using (var g = Graphics.FromImage(imageForDrawing))
                     {
-                        g.DrawImageUnscaledAndClipped(this.image, srcRect);
+                        g.DrawImage(this.image, new Rectangle(0, 0, srcRect.Width, srcRect.Height), srcRect, GraphicsUnit.Pixel);
                     }
+                    srcRect.X = 0;
+                    srcRect.Y = 0;
                 }
 
                 renderDevice.DrawImage(imageForDrawing, destRect, srcRect);
