@@ -94,9 +94,9 @@ namespace GrapeCity.QuaveRen.Export.Rdf.Renderer
         {
             var originPage = SavePageState(page);
 
-            // Only 180 and 270 degree rotations draw the caption at 90 degrees; there the
+            // Only 90 and 270 degree rotations draw the caption at 90 degrees; there the
             // horizontal caption alignment becomes a vertical one, with the text centred across.
-            var needChangeRotation = direction == Rotation.Rotate180 || direction == Rotation.Rotate270;
+            var needChangeRotation = direction == Rotation.Rotate90 || direction == Rotation.Rotate270;
             // The angle is in tenths of a degree, so 900 means 90 degrees.
             var angle = needChangeRotation ? 900 : 0;
 
