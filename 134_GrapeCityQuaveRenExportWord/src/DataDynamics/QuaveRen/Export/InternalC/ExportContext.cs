@@ -3,6 +3,7 @@ namespace DataDynamics.QuaveRen.Export.InternalC
 	using System;
 	using System.Drawing;
 	using System.Collections.Generic;
+	using System.Linq;
 	using GrapeCity.QuaveRen.Document.Section.Document.Filters;
 	using GrapeCity.QuaveRen.Document.Section;
 	using GrapeCity.QuaveRen;
@@ -158,7 +159,7 @@ namespace DataDynamics.QuaveRen.Export.InternalC
 			ret.m_nTextAngle = this.m_nTextAngle;
 			ret.VerticalTextAlignment = this.VerticalTextAlignment;
 			if (m_stkClipRegions != null)
-				ret.m_stkClipRegions = new Stack<RectangleF>(m_stkClipRegions);
+				ret.m_stkClipRegions = new Stack<RectangleF>(m_stkClipRegions.Reverse());
 			ret.m_clipRect = this.m_clipRect;
 			ret.m_isClipActive = this.m_isClipActive;
 			ret.m_fOrigX = this.m_fOrigX;
