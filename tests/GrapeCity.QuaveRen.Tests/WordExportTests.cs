@@ -155,6 +155,14 @@ namespace GrapeCity.QuaveRen.Tests
 		}
 
 		[Fact]
+		public void ATableCellsHyperlinkWrapsItsTextInTheDoc()
+		{
+			var html = new StreamReader(Export(new NameValueCollection(), PageReportRunTests.Rdlx.Replace(@"<Textbox Name=""LineBox""><Value>=""Line""</Value>",
+				@"<Textbox Name=""LineBox""><Value>=""Line""</Value><Action><Hyperlink>http://localhost/lines</Hyperlink></Action>"))).ReadToEnd();
+			Assert.Contains("href=\"http://localhost/lines\">Line</a>", html);
+		}
+
+		[Fact]
 		public void ANonPositiveDpiIsRefusedBeforeTheStreamIsWritten()
 		{
 			var settings = new WordExportSettings { DpiX = 0 };

@@ -219,7 +219,8 @@ namespace GrapeCity.QuaveRen.Export.Word.Page.Renderers
                     _htmlWriter.WriteBeginTag("td");
                     _htmlWriter.WriteAttribute("colspan", colSpan.ToString(CultureInfo.InvariantCulture)); 
                     _htmlWriter.WriteAttribute("rowspan", rowSpan.ToString(CultureInfo.InvariantCulture)); 
-                    if (areaToRender != null && areaToRender.ContentRange != null)
+                    if (areaToRender != null && areaToRender.ContentRange != null &&
+                        areaToRender.ContentRange.Owner != null)
                     {
                         if (areaToRender.ContentRange.Owner is IImage image)
                         {
@@ -320,6 +321,8 @@ namespace GrapeCity.QuaveRen.Export.Word.Page.Renderers
                 _htmlWriter.CloseTag();
                 WriteTocBookmark(context, cellArea);
                 _htmlWriter.WriteBookmark(textbox.Bookmark);
+                var actionLink = Utils.GetActionLink(textbox.Action);
+                var hrefOpened = _htmlWriter.WriteBeginHref(actionLink);
                 // Tab characters are written as character entities between the text segments,
                 // rather than raw. With no tab, the value is written as a single token.
                 var tokens = textValue.Split('\t');
@@ -330,10 +333,9 @@ namespace GrapeCity.QuaveRen.Export.Word.Page.Renderers
                         _htmlWriter.WriteCharEntity('\t');
                 }
 
-                // An empty href pair is written only when WriteBeginHref reports success, so tags
+                // The href is closed only when WriteBeginHref reported success, so tags
                 // stay balanced.
-                var actionLink = Utils.GetActionLink(textbox.Action);
-                if (_htmlWriter.WriteBeginHref(actionLink))
+                if (hrefOpened)
                 {
                     _htmlWriter.WriteEndHref();
                 }
@@ -363,6 +365,8 @@ namespace GrapeCity.QuaveRen.Export.Word.Page.Renderers
                     // The cell itself is used when it is a layout area. Otherwise its Content
                     // supplies the height.
                     var areaToRender = cell as ILayoutArea ?? cell.Content;
+                    if (areaToRender == null)
+                        continue;
                     minHeight = Math.Min(minHeight, areaToRender.Height);
                     rowContain = true;
                 }
