@@ -193,7 +193,7 @@ namespace GrapeCity.QuaveRen.Export.Word.Page.Tools
 		private void CacheImage(string key, WordRendererContext context, ImageInfo drawImage, ILayoutArea area = null, bool background = false)
 		{
 			StreamInfo streamInfo = GetStreamInfo(drawImage, context.StreamProvider);
-			Stream image = streamInfo.OpenStream();
+			Stream image = streamInfo?.OpenStream();
 			if (image != null)
 			{
 				try
