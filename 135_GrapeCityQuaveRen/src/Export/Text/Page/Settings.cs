@@ -95,9 +95,9 @@ namespace GrapeCity.QuaveRen.Export.Text.Page
 		int GetCharHeight(string fontFamily, float fontSize)
 		{
 
-			// The requested name is looked up as a full font name. The fallback is the default
+			// The requested name is looked up as a family name. The fallback is the default
 			// family, and if neither is found the fixed default height is used.
-			Font font = FontCollection.SystemFonts.FindFullName(fontFamily) ?? FontCollection.SystemFonts.FindFamilyName(DefaultFont, false, false);
+			Font font = FontCollection.SystemFonts.FindFamilyName(fontFamily, false, false) ?? FontCollection.SystemFonts.FindFamilyName(DefaultFont, false, false);
 			if (font == null)
 				return DefaultFontHeight;
 
