@@ -293,5 +293,18 @@ namespace GrapeCity.QuaveRen.Tests
 			var outline = document.Outlines.Single(o => o.Title == "Orders");
 			Assert.Equal(720f, (float?)outline.Dest.GetType().GetProperty("PdfTop").GetValue(outline.Dest));
 		}
+
+		[Fact]
+		public void XmlExportWritesAnEmptyAttributeWhenTheSettingsAskForIt()
+		{
+			const string rdlx = @"<?xml version=""1.0"" encoding=""utf-8""?>
+<Report xmlns=""http://schemas.microsoft.com/sqlserver/reporting/2005/01/reportdefinition"">
+  <Body><ReportItems><Textbox Name=""Note""><Value>=""""</Value><Height>0.25in</Height><Width>2in</Width></Textbox></ReportItems><Height>1in</Height></Body>
+  <Width>6.5in</Width>
+</Report>";
+			var xml = XDocument.Load(new MemoryStream(Export(new Export.Xml.Page.XmlRenderingExtension(),
+				new NameValueCollection { { "OutputTextboxConstantValues", "True" }, { "WriteEmptyAttributes", "True" } }, out _, rdlx)));
+			Assert.Equal("", (string)xml.Root.Attribute("Note"));
+		}
 	}
 }

@@ -301,6 +301,12 @@ namespace GrapeCity.QuaveRen.Export.Xml.Page
 			    OutputTextboxConstantValues = ToBoolean(constantValues);
 			}
 
+			var writeEmptyAttributes = settings.Get(WriteEmptyAttributesPropertyName);
+			if (writeEmptyAttributes != null)
+			{
+				WriteEmptyAttributes = ToBoolean(writeEmptyAttributes);
+			}
+
 			var suggestedFileExtension = settings.Get(SuggestedFileExtensionPropertyName);
 			if (suggestedFileExtension != null)
 			{
