@@ -103,6 +103,8 @@ namespace GrapeCity.QuaveRen.Export.Xml.Section
 					return 0;
 
 				int nBigger = Math.Max ( Width, p.Width );
+				if ( nBigger == 0 )
+					return 0;
 				nOverlap = MulDiv ( nDiff, 100, nBigger );
 			}
 
