@@ -101,6 +101,9 @@ namespace GrapeCity.QuaveRen.Imports.Crystal
 				// The shared state is reset because an instance may convert several files one
 				// after another.
 				_lineInfo.Clear();
+				_isXmlDataSoure = false;
+				_xmlDataSourceDocument = null;
+				_xmlFilePath = "";
 				_rptGroupFields.Clear();
 				_rptParameters.Clear();
 				_groupCount = 0;
@@ -1249,11 +1252,11 @@ namespace GrapeCity.QuaveRen.Imports.Crystal
 						if (strSumFld.IndexOf(",") > 0)
 						{
 							s1S = strSumFld.Substring(0, strSumFld.IndexOf(","));
-							txtActive.DataField = GetLegalName(s1S.Replace("(", "").Replace(")", "").Replace("{", "").Replace("}", ""));
+							txtActive.DataField = ReturnStringFromPeriod(GetLegalName(s1S.Replace("(", "").Replace(")", "").Replace("{", "").Replace("}", "")));
 						}
 						else
 						{
-							txtActive.DataField = GetLegalName(strSumFld.Replace("(", "").Replace(")", "").Replace("{", "").Replace("}", ""));
+							txtActive.DataField = ReturnStringFromPeriod(GetLegalName(strSumFld.Replace("(", "").Replace(")", "").Replace("{", "").Replace("}", "")));
 						}
 						break;
 						
@@ -1400,8 +1403,8 @@ namespace GrapeCity.QuaveRen.Imports.Crystal
                     topLine.X2 = (boxCrystal.Left / 1440f) + (boxCrystal.Width / 1440f);
                     topLine.Y1 = (boxCrystal.Top / 1440f) + heightOffset;
                     topLine.Y2 = (boxCrystal.Top / 1440f) + heightOffset;
-                    topLine.SectionEnd = secCrystal.Name;
-                    topLine.SectionStart = secCrystal.Name;
+                    topLine.SectionEnd = RemoveUnderScores(secCrystal.Name);
+                    topLine.SectionStart = RemoveUnderScores(secCrystal.Name);
                     topLine.LineStyle = SetLineStyle(boxCrystal.Border.TopLineStyle);
                     topLine.LineColor = boxCrystal.Border.BorderColor;
                     topLine.Visible = !boxCrystal.ObjectFormat.EnableSuppress;
@@ -1459,8 +1462,8 @@ namespace GrapeCity.QuaveRen.Imports.Crystal
                     // everything above that section.
                     botLine.Y1 = (boxCrystal.Height / 1440f) - secHeights;
                     botLine.Y2 = (boxCrystal.Height / 1440f) - secHeights;
-                    botLine.SectionEnd = sectionEnd;
-                    botLine.SectionStart = sectionEnd;
+                    botLine.SectionEnd = RemoveUnderScores(sectionEnd);
+                    botLine.SectionStart = RemoveUnderScores(sectionEnd);
                     botLine.LineStyle = SetLineStyle(boxCrystal.Border.BottomLineStyle);
                     botLine.LineColor = boxCrystal.Border.BorderColor;
                     botLine.Visible = !boxCrystal.ObjectFormat.EnableSuppress;
@@ -1478,8 +1481,8 @@ namespace GrapeCity.QuaveRen.Imports.Crystal
                     leftLine.X2 = boxCrystal.Left / 1440f;
                     leftLine.Y1 = (boxCrystal.Top / 1440f) + heightOffset;
                     leftLine.Y2 = (boxCrystal.Height / 1440f) - secHeights;
-                    leftLine.SectionEnd = sectionEnd;
-                    leftLine.SectionStart = secCrystal.Name;
+                    leftLine.SectionEnd = RemoveUnderScores(sectionEnd);
+                    leftLine.SectionStart = RemoveUnderScores(secCrystal.Name);
                     leftLine.LineStyle = SetLineStyle(boxCrystal.Border.LeftLineStyle);
                     leftLine.LineColor = boxCrystal.Border.BorderColor;
 
@@ -1498,8 +1501,8 @@ namespace GrapeCity.QuaveRen.Imports.Crystal
                     rightLine.X2 = (boxCrystal.Left / 1440f) + (boxCrystal.Width / 1440f);
                     rightLine.Y1 = (boxCrystal.Top / 1440f) + heightOffset;
                     rightLine.Y2 = (boxCrystal.Height / 1440f) - secHeights;
-                    rightLine.SectionEnd = sectionEnd;
-                    rightLine.SectionStart = secCrystal.Name;
+                    rightLine.SectionEnd = RemoveUnderScores(sectionEnd);
+                    rightLine.SectionStart = RemoveUnderScores(secCrystal.Name);
                     rightLine.LineStyle = SetLineStyle(boxCrystal.Border.RightLineStyle);
                     rightLine.LineColor = boxCrystal.Border.BorderColor;
                     rightLine.Visible = !boxCrystal.ObjectFormat.EnableSuppress;
@@ -2054,7 +2057,7 @@ namespace GrapeCity.QuaveRen.Imports.Crystal
 						if (flag1 || flag2)
 						{
 							int ax = FindIndexOfOneSection(rptActive, _lineInfo[i]);
-							if (ax >= 0)
+							if (ax >= 0 && ax < rptActive.Sections.Count)
 							{
 								j = ax;
 							}
