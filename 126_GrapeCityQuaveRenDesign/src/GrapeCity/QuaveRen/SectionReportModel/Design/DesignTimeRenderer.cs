@@ -207,8 +207,10 @@ namespace GrapeCity.QuaveRen.SectionReportModel.Design
             // rectangle at 96 dpi becomes 2 x 1 in.
             using (var stream = new MemoryStream(RichTextService.Instance.RenderBitmap(rtb.RTF, devRect.Width / g.DpiX, true, 0, devRect.Height / g.DpiY, g.DpiY).Data))
             {
-              var image = Bitmap.FromStream(stream, false, false);
-              g.DrawImage(image, devRect.Location);
+              using (var image = Bitmap.FromStream(stream, false, false))
+              {
+                g.DrawImage(image, devRect.Location);
+              }
               // Returning inside the try still runs the finally, so the clip is undone on this
               // path too.
               return;
