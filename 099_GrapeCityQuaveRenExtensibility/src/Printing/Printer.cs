@@ -411,7 +411,7 @@ namespace GrapeCity.QuaveRen.Extensibility.Printing
 			A[67] = new DDPaperSize(PaperKind.A3ExtraTransverse, Resources.A3ExtraTransverse, 1269, 1753);
 			A[68] = new DDPaperSize(PaperKind.A6, Resources.A6, 413, 582);
 			A[69] = new DDPaperSize(PaperKind.A6Rotated, Resources.A6Rotated, 582, 413);
-			A[70] = new DDPaperSize(PaperKind.A5Rotated, Resources.A5Rotated, 1012, 717);
+			A[70] = new DDPaperSize(PaperKind.A5Rotated, Resources.A5Rotated, 827, 583);
 			A[71] = new DDPaperSize(PaperKind.B4JisRotated, Resources.B4JisRotated, 1433, 1012);
 			A[72] = new DDPaperSize(PaperKind.B5JisRotated, Resources.B5JisRotated, 1012, 717);
 			A[73] = new DDPaperSize(PaperKind.B6Jis, Resources.B6Jis, 504, 717);

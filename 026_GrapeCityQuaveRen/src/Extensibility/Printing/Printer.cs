@@ -356,7 +356,7 @@ using(PrintDocument doc = new PrintDocument())
                 new DDPaperSize(PaperKind.A3ExtraTransverse, Resources.A3ExtraTransverse, 1269, 1753),
                 new DDPaperSize(PaperKind.A6, Resources.A6, 413, 582),
                 new DDPaperSize(PaperKind.A6Rotated, Resources.A6Rotated, 582, 413),
-                new DDPaperSize(PaperKind.A5Rotated, Resources.A5Rotated, 1012, 717),
+                new DDPaperSize(PaperKind.A5Rotated, Resources.A5Rotated, 827, 583),
                 new DDPaperSize(PaperKind.B4JisRotated, Resources.B4JisRotated, 1433, 1012),
                 new DDPaperSize(PaperKind.B5JisRotated, Resources.B5JisRotated, 1012, 717),
                 new DDPaperSize(PaperKind.B6Jis, Resources.B6Jis, 504, 717),

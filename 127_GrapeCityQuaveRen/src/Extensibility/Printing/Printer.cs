@@ -328,7 +328,7 @@ namespace GrapeCity.QuaveRen.Extensibility.Printing
 				new DDPaperSize(PaperKind.A3ExtraTransverse, PrintingResources.A3ExtraTransverse, 1269, 1753),
 				new DDPaperSize(PaperKind.A6, PrintingResources.A6, 413, 582),
 				new DDPaperSize(PaperKind.A6Rotated, PrintingResources.A6Rotated, 582, 413),
-				new DDPaperSize(PaperKind.A5Rotated, PrintingResources.A5Rotated, 1012, 717),
+				new DDPaperSize(PaperKind.A5Rotated, PrintingResources.A5Rotated, 827, 583),
 				new DDPaperSize(PaperKind.B4JisRotated, PrintingResources.B4JisRotated, 1433, 1012),
 				new DDPaperSize(PaperKind.B5JisRotated, PrintingResources.B5JisRotated, 1012, 717),
 				new DDPaperSize(PaperKind.B6Jis, PrintingResources.B6Jis, 504, 717),
