@@ -41,8 +41,8 @@ namespace GrapeCity.QuaveRen.Export.Pdf.Section
                     if (names[i] != null && names[i].Length > 0)
                     {
                         int valueOfEnum = (int)vals.GetValue(i);
-                        // A zero member never tests as set, so it is not listed; it is picked only
-                        // when nothing is ticked.
+                        // A zero member would always test as set, so it is not listed; it is picked
+                        // only when nothing is ticked.
                         if (valueOfEnum != 0)
                             checkedList.Items.Add(names[i], ((intValue & valueOfEnum) == valueOfEnum));
                     }
