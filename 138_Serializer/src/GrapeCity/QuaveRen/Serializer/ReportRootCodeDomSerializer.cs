@@ -66,7 +66,7 @@ namespace GrapeCity.QuaveRen.Serializer
 				return;
 			Project activeProject = (Project)projects.GetValue(0);
 			string outPath = activeProject.ConfigurationManager.ActiveConfiguration.Properties.Item("OutputPath").Value.ToString();
-			if (!File.Exists(Path.Combine(Path.Combine(activeProject.Properties.Item("FullPath").Value.ToString(), outPath), "GrapeCity.QuaveRen, Version=17.3.0.0, Culture=neutral, PublicKeyToken=cc4967777c49a3ff.dll")))
+			if (!File.Exists(Path.Combine(Path.Combine(activeProject.Properties.Item("FullPath").Value.ToString(), outPath), "GrapeCity.QuaveRen.dll")))
 				svc.BuildProject();
 		}
 
@@ -356,7 +356,8 @@ namespace GrapeCity.QuaveRen.Serializer
 				}
 				catch
 				{
-					results = null;
+					wrapper.IsSerializing = false;
+					throw;
 				}
 				finally
 				{
