@@ -259,6 +259,9 @@ namespace GrapeCity.CompoundDocument.DorviNix
             data.FatSectorsRaw = new List<byte[]>();
             Stream baseStream = br.BaseStream;
             List<byte[]> fatSectorsRaw = data.FatSectorsRaw;
+
+            // the header occupies the first 512 bytes; sector 0 starts at offset SectorSize
+            br.ReadBytes(data.SectorSize - 512);
             while (baseStream.Position < baseStream.Length)
             {
                 // read raw data split into sectors
