@@ -126,7 +126,7 @@ namespace GrapeCity.CompoundDocument.DorviNix
             foreach (CompoundStorageRecord item in records)
             {
                 // Set the reference of the other streams;
-                if (item.ObjectType == FatObjectType.RootStorageObject || item.StreamSize > data.Header.MiniStreamCutoffSize)
+                if (item.ObjectType == FatObjectType.RootStorageObject || item.StreamSize >= data.Header.MiniStreamCutoffSize)
                 {
                     item.StartingSectorLocation = this.WriteStream(bw, item.Stream, data);
                 }
@@ -141,7 +141,10 @@ namespace GrapeCity.CompoundDocument.DorviNix
             if (dirs.Count > 0)
             {
                 WriteFolderSector(bw, dirs, data);
-                WriteFolderBody(bw, dirs, data);
+                if (dirs.Count > data.SectorSize / 128)
+                {
+                    WriteFolderBody(bw, dirs, data);
+                }
             }
         }
 
@@ -436,7 +439,7 @@ namespace GrapeCity.CompoundDocument.DorviNix
             long emptySectorLength = (long)MiniFatLength - data.SectorSize; // One sector is already allocated for the mini FAT
             foreach (CompoundStorageRecord dir in dirs)
             {
-                if (dir.ObjectType == FatObjectType.RootStorageObject || dir.StreamSize > data.Header.MiniStreamCutoffSize)
+                if (dir.ObjectType == FatObjectType.RootStorageObject || dir.StreamSize >= data.Header.MiniStreamCutoffSize)
                 {
                     long emptySectors = data.SectorSize - (dir.StreamSize % data.SectorSize);
                     emptySectorLength += dir.StreamSize;
@@ -489,7 +492,7 @@ namespace GrapeCity.CompoundDocument.DorviNix
             int pos = 0;
             foreach (CompoundStorageRecord record in rawDirs)
             {
-                if (record.ObjectType != FatObjectType.RootStorageObject && record.StreamSize > 0 && record.StreamSize <= data.Header.MiniStreamCutoffSize)
+                if (record.ObjectType != FatObjectType.RootStorageObject && record.StreamSize > 0 && record.StreamSize < data.Header.MiniStreamCutoffSize)
                 {
                     pos = InitializeMiniFatRecord(data, bwMini1, bwMini2, pos, record);
                 }
