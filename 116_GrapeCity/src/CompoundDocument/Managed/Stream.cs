@@ -8,8 +8,16 @@ namespace GrapeCity.CompoundDocument.Managed
 	{
 		private System.IO.Stream stream;
 
+		[System.ThreadStatic]
+		private static int constructionDepth;
+
 		public Stream(DirectoryHeader header, DirectoryHeader[] directoryHeaders, Directory parent, Document document, BinaryReader br)
 		{
+			if (constructionDepth >= directoryHeaders.Length)
+				throw new InvalidDataException();
+			constructionDepth++;
+			try
+			{
 			this.header = header;
 			this.Parent = parent;
 			this.Document = document;
@@ -38,6 +46,11 @@ namespace GrapeCity.CompoundDocument.Managed
 				{
 					this.Parent.childs.Add(new Stream(directoryHeaders[header.RightEntry], directoryHeaders, parent, document, br));
 				}
+			}
+			}
+			finally
+			{
+				constructionDepth--;
 			}
 
             stream = new MemoryStream();

@@ -11,6 +11,7 @@ namespace GrapeCity.CompoundDocument.Managed
     internal class Stream : DirectoryEntry
     {
         MemoryStream stream;
+        [ThreadStatic] static int depth;
 
         /// <summary>
         /// Constructor called when parsing document from its root.
@@ -29,6 +30,11 @@ namespace GrapeCity.CompoundDocument.Managed
             var nameLen = header.NameLength - 2;
             name = System.Text.Encoding.Unicode.GetString(header.Name, 0, nameLen);
 
+            if (depth >= directoryHeaders.Length)
+                throw new InvalidDataException("Invalid directory tree in compound document.");
+            depth++;
+            try
+            {
             if (header.LeftEntry != 0xFFFFFFFF)
             {
                 CheckEntryIndex(header.LeftEntry, directoryHeaders);
@@ -53,6 +59,11 @@ namespace GrapeCity.CompoundDocument.Managed
                 {
                     Parent.childs.Add(new Stream(directoryHeaders[header.RightEntry], directoryHeaders, Parent, document, br));
                 }
+            }
+            }
+            finally
+            {
+                depth--;
             }
             this.stream = new MemoryStream();
             if (header.SizeLow + header.SizeHigh >= 4096)

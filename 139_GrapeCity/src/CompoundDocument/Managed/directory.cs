@@ -10,9 +10,21 @@ namespace GrapeCity.CompoundDocument.Managed
 		internal ArrayList childs = new ArrayList();
 		internal bool IsRoot;
 		DirectoryEntry childRoot;
+		[ThreadStatic] static int depth;
+
+		private static void CheckEntry(uint index, DirectoryHeader[] directoryHeaders)
+		{
+			if (index != uint.MaxValue && index >= directoryHeaders.Length)
+				throw new InvalidDataException("Invalid directory entry in compound document.");
+		}
 
 		public Directory(DirectoryHeader header, DirectoryHeader[] directoryHeaders, Directory parent, Document document, BinaryReader br)
 		{
+			depth++;
+			try
+			{
+			if (depth > directoryHeaders.Length)
+				throw new InvalidDataException("Invalid directory tree in compound document.");
 			this.Parent = parent;
 			Document = document;
 
@@ -38,6 +50,9 @@ namespace GrapeCity.CompoundDocument.Managed
 				document.MiniStream.Position = 0;
 			}
 
+			CheckEntry(header.Child, directoryHeaders);
+			CheckEntry(header.LeftEntry, directoryHeaders);
+			CheckEntry(header.RightEntry, directoryHeaders);
 			if (header.Child != uint.MaxValue)
 			{
 				if (directoryHeaders[header.Child].Type == EntryType.Storage)
@@ -72,6 +87,11 @@ namespace GrapeCity.CompoundDocument.Managed
 				{
 					this.Parent.childs.Add(new Stream(directoryHeaders[header.RightEntry], directoryHeaders, this.Parent, document, br));
 				}
+			}
+			}
+			finally
+			{
+				depth--;
 			}
 		}
 
