@@ -132,7 +132,7 @@ namespace GrapeCity.QuaveRen.SpreadBuilder.Compression {
             // and the info header size and lands on biWidth.
             stream.ReadBytes(16);
             double width = stream.ReadInt32(); // Width
-            double height = stream.ReadInt32(); // Height
+            double height = Math.Abs((double)stream.ReadInt32()); // Height
             // Skips planes, bit count, compression and image size so the next read is the
             // horizontal resolution.
             stream.ReadBytes(12);
@@ -438,8 +438,8 @@ namespace GrapeCity.QuaveRen.SpreadBuilder.Compression {
             // to be read first.
             var xBeforeY = XDensity.Value < YDensity.Value;
 
-            var width = ConvertToDpi(p_imgStream, XDensity.Value, ref readLength, isBigEndian);
-            var height = ConvertToDpi(p_imgStream, YDensity.Value, ref readLength, isBigEndian);
+            var width = ConvertToDpi(p_imgStream, xBeforeY ? XDensity.Value : YDensity.Value, ref readLength, isBigEndian);
+            var height = ConvertToDpi(p_imgStream, xBeforeY ? YDensity.Value : XDensity.Value, ref readLength, isBigEndian);
 
             // Maps each value back to its axis, because the reads above are done in offset order
             // rather than in X, Y order.
