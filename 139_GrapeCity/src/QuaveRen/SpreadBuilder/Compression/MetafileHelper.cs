@@ -182,6 +182,7 @@ namespace GrapeCity.QuaveRen.SpreadBuilder.Compression
             graphics = Graphics.FromImage(metafile);
             graphics.DrawImageUnscaled(img, 0, 0);
             graphics.Dispose();
+            metafile.Dispose();
         }
 
 
