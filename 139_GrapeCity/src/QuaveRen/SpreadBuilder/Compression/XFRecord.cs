@@ -32,6 +32,8 @@ namespace GrapeCity.QuaveRen.SpreadBuilder.Compression
 			{
 				FontIndex = FontIndex,
 				NumberFormatIndex = NumberFormatIndex,
+				ParentIndex = ParentIndex,
+				ProtectionIndex = ProtectionIndex,
 				LockFlags = LockFlags,
 				AlignmentFlags = AlignmentFlags,
 				FillFlags = FillFlags,
@@ -209,6 +211,7 @@ namespace GrapeCity.QuaveRen.SpreadBuilder.Compression
 					throw new ArgumentOutOfRangeException(ResourceStrings.GetString(9120), GrapeCity.SpreadBuilder.Resources.LocalizedText105);
 				}
 
+				AlignmentFlags &= unchecked((ushort)~0x7);
 				AlignmentFlags |= (ushort)value;
 			}
 		}
@@ -550,6 +553,7 @@ namespace GrapeCity.QuaveRen.SpreadBuilder.Compression
 				}
 
 				ushort shifted = (ushort)((value & maxValue) << 14);
+				ColorFlags &= unchecked((ushort)~0xC000);
 				ColorFlags |= shifted;
 			}
 		}
@@ -618,6 +622,7 @@ namespace GrapeCity.QuaveRen.SpreadBuilder.Compression
 					throw new ArgumentOutOfRangeException(ResourceStrings.GetString(7122), GrapeCity.SpreadBuilder.Resources.LocalizedText108);
 				}
 				uint shifted = (uint)value << 21;
+				ColorFlagsExtended &= ~(0xFu << 21);
 				ColorFlagsExtended |= shifted;
 			}
 		}
@@ -646,6 +651,7 @@ namespace GrapeCity.QuaveRen.SpreadBuilder.Compression
 				}
 
 				uint shifted = (uint)(value & maxValue) << 26;
+				ColorFlagsExtended &= ~(0x3Fu << 26);
 				ColorFlagsExtended |= shifted;
 			}
 		}
@@ -681,6 +687,7 @@ namespace GrapeCity.QuaveRen.SpreadBuilder.Compression
 					throw new ArgumentOutOfRangeException(ResourceStrings.GetString(7090), GrapeCity.SpreadBuilder.Resources.LocalizedText108);
 				}
 				ushort shifted = (ushort)(value << 7);
+				ColorFlagsPattern &= unchecked((ushort)~(0x7F << 7));
 				ColorFlagsPattern |= shifted;
 			}
 		}
