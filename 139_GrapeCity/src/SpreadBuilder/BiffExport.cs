@@ -3581,7 +3581,7 @@ namespace GrapeCity.SpreadBuilder
                 usBinFieldCaster &= 0xFDFF;
 
             if (grbit.fPrint)
-                usBinFieldCaster |= 0x0B00;
+                usBinFieldCaster |= 0x0400;
             else
                 usBinFieldCaster &= 0xFBFF;
 
