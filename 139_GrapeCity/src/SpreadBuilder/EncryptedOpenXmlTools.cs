@@ -230,8 +230,8 @@ namespace GrapeCity.SpreadBuilder
                 // Flags value 36 is written here and again inside the header that follows.
                 binWriter.Write((int)36);
 
-                // 0xA4 is the byte size of the header that follows.
-                binWriter.Write(0xA4);
+                // 0x8C is the byte size of the header that follows.
+                binWriter.Write(0x8C);
                 binWriter.Write(36);
                 binWriter.Write(0); //AlgId Reserved
                 binWriter.Write(0x660E); //AES 128
