@@ -181,5 +181,14 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.Equal(HorzAlignments.Center, cell.Alignment);
 			Assert.Equal(Color.Transparent.ToArgb(), cell.FillColor.ToArgb());
 		}
+
+		[Fact]
+		public void NoDecimalsStandardFormatBecomesANumberFormat()
+		{
+			FormatConverter.GetExcelFormatAndValue("N0", 0, 0, 1234.0, "1,234", out string format, out object value);
+
+			Assert.StartsWith("#,##0", format);
+			Assert.Equal(1234.0, value);
+		}
 	}
 }

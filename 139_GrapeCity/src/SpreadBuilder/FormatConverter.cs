@@ -558,10 +558,15 @@ namespace GrapeCity.SpreadBuilder
             int cultureId = formatDef.CurrencyCultureId == 0 ? formatDef.CultureId : formatDef.CurrencyCultureId;
 
             // map .Net standard format strings
-            if (Regex.IsMatch(excelFormat, @"^[CcDdEeFfGgNnPpRrXx](([1-9][0-9]?)|(100))?$"))
+            if (Regex.IsMatch(excelFormat, @"^[CcDdEeFfGgNnPpRrXx](([0-9][0-9]?)|(100))?$"))
             {
+                CultureInfo numberCulture = GetCultureInfo(cultureId);
+                if (numberCulture == null)
+                {
+                    return false;
+                }
                 string convertedExcelFormat = MapNumberFormat(
-                    excelFormat, GetCultureInfo(cultureId));
+                    excelFormat, numberCulture);
                 // An unchanged result means no map entry applied. Like "@", it sends the cell to
                 // text.
                 if (convertedExcelFormat == EXCEL_TEXT_FORMAT || convertedExcelFormat == excelFormat)

@@ -369,7 +369,10 @@ namespace GrapeCity.QuaveRen.Export.Excel.Section
 			if (Regex.IsMatch(excelFormat, "^[A-Za-z]\\d{0,2}$"))
 			{
 				// handle standard numeric format strings
-				string f = Export.Excel.Page.Core.TextBoxExcelRenderer.MapNumberFormat(excelFormat, GetCultureInfo(cultureId));
+				CultureInfo culture = GetCultureInfo(cultureId);
+				if (culture == null)
+					return false;
+				string f = Export.Excel.Page.Core.TextBoxExcelRenderer.MapNumberFormat(excelFormat, culture);
 				if (f == "General" || f == excelFormat)
 					return false;
 				excelFormat = f;
