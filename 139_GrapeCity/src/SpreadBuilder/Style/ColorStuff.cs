@@ -77,7 +77,7 @@ namespace GrapeCity.SpreadBuilder.Style
                 // red, green and blue sectors a third of the circle apart.
                 if (R == cMax)
                 {
-                    H = (byte)(Bdelta - Gdelta);
+                    H = (byte)((Bdelta - Gdelta + 240) % 240);
                 }
                 else if (G == cMax)
                 {
