@@ -457,7 +457,10 @@ namespace GrapeCity.QuaveRen.Viewer.Common.Internal
 
     private void ValueChanged(object a, EventArgs __)
     {
-      // The cast throws when SelectedItem is not a T, including null for a value type T.
+      // The cast throws when SelectedItem is not a T; a null selection is not reported for a
+      // non-nullable value type T.
+      if (_cb.SelectedItem == null && default(T) != null)
+        return;
       OnContentChanged((T) _cb.SelectedItem);
     }
 
