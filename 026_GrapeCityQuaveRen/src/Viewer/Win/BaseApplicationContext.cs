@@ -26,7 +26,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win
 		/// <summary>
 		/// Captured lazily on first read, so the calling thread's SynchronizationContext at that
 		/// moment is used for the lifetime of this object. Without one, a plain
-		/// SynchronizationContext is used, which runs posted work inline on the calling thread.
+		/// SynchronizationContext is used, which posts work to the thread pool.
 		/// </summary>
 		public SynchronizationContext Context => _context ?? (_context = SynchronizationContext.Current ?? new SynchronizationContext());
 
@@ -77,7 +77,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win
 
 		public void BeginInvoke(Action action)
 		{
-			Context.Send(obj => ((Action)obj)(), action);
+			Context.Post(obj => ((Action)obj)(), action);
 		}
 	}
 }

@@ -83,6 +83,6 @@ namespace GrapeCity.QuaveRen.Viewer.Common.Internal
 
         public IServiceContainer ServiceContainer => Container;
 
-        public void BeginInvoke(Action action) => Context.Send(obj => ((Action)obj)(), action);
+        public void BeginInvoke(Action action) => Context.Post(obj => ((Action)obj)(), action);
     }
 }
