@@ -99,6 +99,7 @@ namespace GrapeCity.QuaveRen.Viewer.Common.Internal
                 if (_currentDevice != newDevice)
                 {
                     _areas.Push(layoutArea);
+                    SetTargetDevice(newDevice);
                     _currentDevice = newDevice;
                 }
             }

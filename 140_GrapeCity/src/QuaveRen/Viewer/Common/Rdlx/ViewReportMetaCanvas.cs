@@ -103,6 +103,7 @@ namespace GrapeCity.QuaveRen.Viewer.Common.Rdlx
         if (target != _currentDevice)
         {
           _areas.Push(layoutArea);
+          SetTargetDevice(target);
           _currentDevice = target;
         }
       }
