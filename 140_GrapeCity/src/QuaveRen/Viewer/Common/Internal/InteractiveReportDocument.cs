@@ -236,7 +236,7 @@ namespace GrapeCity.QuaveRen.Viewer.Common.Internal
         }
         private IInteractivity GetInteractivity(int pageIndex)
         {
-            return _renderer.GetPage(pageIndex).Interactivity;
+            return _renderer?.GetPage(pageIndex).Interactivity;
         }
         private bool IsActionEnabled(IAction action)
         {
@@ -327,7 +327,7 @@ namespace GrapeCity.QuaveRen.Viewer.Common.Internal
                     // 3 and is refused.
                     int pageIndex = area.Page.PageNumber - 1;
 
-                    if (pageIndex >= _renderer?.PreviewPagesLimit)
+                    if (_renderer?.PreviewPagesLimit > 0 && pageIndex >= _renderer?.PreviewPagesLimit)
                     {
                         return null;
                     }
