@@ -284,7 +284,7 @@ namespace GrapeCity.QuaveRen.Viewer.Common.Internal
                     var paintBounds = base.PaintBounds;
                     if (_nativeItem is AnnotationLine line)
                     {
-                        if(line.ShowArrowCaps != (AnnotationLine.ShowArrowCap.ArrowBoth))
+                        if(line.ShowArrowCaps != AnnotationLine.ShowArrowCap.None)
                         {
                             // Cap width 3 and line width 2 at 96 dpi give 6 / 96 = 0.0625 added
                             // above and below.

@@ -277,7 +277,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Rdf
 					var line = _nativeItem as AnnotationLine;
 					if(line != null)
 					{
-						if(line.ShowArrowCaps != AnnotationLine.ShowArrowCap.SelectionLine)
+						if(line.ShowArrowCaps != AnnotationLine.ShowArrowCap.None)
 						{
 							// Adds vertical room for arrow caps, converted by screen resolution.
 							// For example, cap width 4 × line width 2 / 96 ≈ 0.083 added on each
