@@ -76,10 +76,10 @@ namespace GrapeCity.QuaveRen.Viewer.Common.Internal
 
 		public Rect GetBoundingRect()
 		{
-			float xMin = 0;
-			var yMin = xMin;
-			float xMax = 0;
-			var yMax = xMax;
+			float xMin = _points.Count > 0 ? _points[0].X : 0;
+			float yMin = _points.Count > 0 ? _points[0].Y : 0;
+			var xMax = xMin;
+			var yMax = yMin;
 
 			foreach (var point in _points)
 			{
