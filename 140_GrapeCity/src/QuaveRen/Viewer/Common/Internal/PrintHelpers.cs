@@ -27,6 +27,9 @@ namespace GrapeCity.QuaveRen.Viewer.Common.Internal
 		public static extern int GetLocaleInfo(uint Locale, uint LCType,
 			[Out] StringBuilder lpLCData, int cchData);
 
+		[DllImport("kernel32.dll", EntryPoint = "GlobalFree")]
+		private static extern IntPtr GlobalFree(IntPtr hMem);
+
 		internal static ReportModelBase CreateReport(SectionDocument sectionDocument, IApplicationContext context)
 		{
 			// The cast throws unless the context creates an RdfDocumentReport for the Rdf format.
@@ -81,8 +84,16 @@ namespace GrapeCity.QuaveRen.Viewer.Common.Internal
 				// the same settings.
 				var devMode = context1.PrinterSettings.GetHdevmode();
 				var devNames = context1.PrinterSettings.GetHdevnames();
-				context1.PrinterSettings.SetHdevmode(devMode);
-				context1.PrinterSettings.SetHdevnames(devNames);
+				try
+				{
+					context1.PrinterSettings.SetHdevmode(devMode);
+					context1.PrinterSettings.SetHdevnames(devNames);
+				}
+				finally
+				{
+					GlobalFree(devMode);
+					GlobalFree(devNames);
+				}
 			}
 
 			DocumentModel processedDocument;

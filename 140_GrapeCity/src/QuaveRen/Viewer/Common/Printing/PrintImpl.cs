@@ -30,6 +30,9 @@ namespace GrapeCity.QuaveRen.Viewer.Common.Printing
         [DllImport("kernel32.dll", EntryPoint = "GetLocaleInfo")]
         [return: System.Runtime.InteropServices.MarshalAs(UnmanagedType.I4)]
         public static extern int GetLocaleInfo(uint Locale, uint LCType, [Out] StringBuilder lpLCData, int cchData);
+
+        [DllImport("kernel32.dll", EntryPoint = "GlobalFree")]
+        private static extern IntPtr GlobalFree(IntPtr hMem);
         #endregion
         internal static ReportModelBase CreateReport(QuaveRen.Document.SectionDocument sectionDocument, IApplicationContext context)
         {
@@ -77,6 +80,8 @@ namespace GrapeCity.QuaveRen.Viewer.Common.Printing
 
                 printDialog.PrinterSettings.SetHdevmode(hDevMode);
                 printDialog.PrinterSettings.SetHdevnames(hDevNames);
+                GlobalFree(hDevMode);
+                GlobalFree(hDevNames);
             }
 
             var processedDocument = CreateProcessedDocument(documentPrintAdapter);
