@@ -190,8 +190,8 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Rdlx
                 {
                     _context.Post(_ => _consumer.ShowWaitMessage = false, null);
                     // Throwing ends Render, so the task faults with an OperationCanceledException,
-                    // and the fault continuation ignores that type. The wait message was already
-                    // hidden just above.
+                    // and the fault continuation ends the run as cancelled. The wait message was
+                    // already hidden just above.
                     throw new OperationCanceledException(_cancelTokenSource.Token);
                 }
                 _context.Post(st => model.PageCount = currentPage + 1, null);
@@ -276,8 +276,8 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Rdlx
             _renderingTask.ContinueWith(t =>
             {
                 // Cancellations thrown from the page callback or by Render end up as faults with
-                // OperationCanceledException, and they are deliberately not reported as errors. In
-                // that case the PageReady handler is not removed and LoadState is not updated.
+                // OperationCanceledException, and they are deliberately not reported as errors;
+                // they finish as a cancelled run.
                 if (!(t.Exception.InnerException is OperationCanceledException))
                 {
                     _context.Post(_ =>
@@ -286,6 +286,8 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Rdlx
                         HandleError(_consumer, t.Exception.InnerException);
                     }, null);
                 }
+                else
+                    finished(true);
             }, TaskContinuationOptions.OnlyOnFaulted);
         }
 
@@ -352,9 +354,8 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Rdlx
             _document = rr;
             _doDocumentDisposing = doDocumentDisposing;
 
-            // Add appends values to keys that already exist, so calling SetupReport a second time
-            // on the same instance would give Target and Interactivity several values.
-            _renderingSettings.Add(GetSettings());
+            // Set replaces the values of keys that already exist, so each key keeps one value.
+            UpdateRenderingSettings(GetSettings());
             SetPaginationSettings(_renderingSettings, GalleyMode);
 
             _disposablesCollection.Add(WireDatasourceEvents(_document));

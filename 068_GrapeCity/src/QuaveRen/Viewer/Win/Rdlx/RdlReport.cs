@@ -168,7 +168,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Rdlx
                 {
                     _context.Post((_) => _consumer.ShowWaitMessage = false, null);
                     // Throwing out of the renderer's page callback stops rendering; the faulted
-                    // continuation ignores OperationCanceledException, so no error is shown.
+                    // continuation ends OperationCanceledException as a cancel, so no error is shown.
                     throw new OperationCanceledException(_cancelTokenSource.Token);
                 }
                 // Post rather than Send so the rendering thread is not blocked waiting on the UI
@@ -239,7 +239,10 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Rdlx
                 // For a faulted task the first inner exception is the one that counts;
                 // cancellation raised from the page callback ends here and is not an error.
                 if (t.Exception.InnerException is OperationCanceledException)
+                {
+                    finished(true);
                     return;
+                }
                 _context.Post(a =>
                 {
                     options.PageReady -= pageReadyCallback;
@@ -303,7 +306,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Rdlx
         {
             _document = rr;
             _doDocumentDisposing = doDocumentDisposing;
-            _renderingSettings.Add(GetSettings());
+            UpdateRenderingSettings(GetSettings());
             SetPaginationSettings(_renderingSettings, GalleyMode);
             _disposablesCollection.Add(WireDatasourceEvents(_document));
             _disposablesCollection.Add(

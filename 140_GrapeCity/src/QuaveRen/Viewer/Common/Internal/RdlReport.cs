@@ -323,7 +323,11 @@ namespace GrapeCity.QuaveRen.Viewer.Common.Internal
       {
         // A fault caused by an OperationCanceledException is treated as a cancel and is not
         // reported to the consumer.
-        if (t.Exception.InnerException is OperationCanceledException) return;
+        if (t.Exception.InnerException is OperationCanceledException)
+        {
+          finished(true);
+          return;
+        }
 
         this._context.Post(a => this.HandleError(this._consumer, t.Exception.InnerException ?? t.Exception), null);
       }, TaskContinuationOptions.OnlyOnFaulted);
@@ -441,7 +445,7 @@ namespace GrapeCity.QuaveRen.Viewer.Common.Internal
       this.ViewerType = viewerType;
       // NameValueCollection.Add appends a value rather than replacing it. UpdateRenderingSettings
       // uses Set to replace.
-      this._renderingSettings.Add(GetSettings());
+      this.UpdateRenderingSettings(GetSettings());
       SetPaginationSettings(this._renderingSettings, this.GalleyMode);
       this._disposablesCollection.Add(WireDatasourceEvents(this._document));
       this._disposablesCollection.Add(

@@ -348,9 +348,8 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Rdlx
 			_document = rr;
 			_doDocumentDisposing = doDocumentDisposing;
 
-			// Add appends values to existing keys rather than replacing them, so settings passed
-			// to the constructor keep their entries alongside these.
-			_renderingSettings.Add(new NameValueCollection
+			// Set replaces the values of existing keys, so each key keeps one value.
+			UpdateRenderingSettings(new NameValueCollection
 			{
 				{ "Target", "Screen" }, // For local expressions in ReportItem.
 				{ "ImageType", "EMF" },
