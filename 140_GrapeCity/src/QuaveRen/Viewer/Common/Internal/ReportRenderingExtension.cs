@@ -214,6 +214,7 @@ namespace GrapeCity.QuaveRen.Viewer.Common.Internal
             var taskQueue = new BlockingCollection<Task>(new ConcurrentQueue<Task>(), 5);
             var completedRendering = new EventWaitHandle(false, EventResetMode.ManualReset);
             var cancel = false;
+            var addingStop = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken);
             var pageIndex = 0;
             foreach (var layoutPage in GetLayoutPages(cancellationToken, awaitFullLayout))
             {
@@ -244,6 +245,7 @@ namespace GrapeCity.QuaveRen.Viewer.Common.Internal
                             // Written on a worker thread and read by the enumerating loop, which
                             // stops creating tasks on its next page.
                             cancel = true;
+                            addingStop.Cancel();
                             completedRendering.Set();
                             return;
                         }
@@ -251,18 +253,20 @@ namespace GrapeCity.QuaveRen.Viewer.Common.Internal
                     catch (OperationCanceledException)
                     {
                         cancel = true;
+                        addingStop.Cancel();
                         completedRendering.Set();
                         return;
                     }
                     catch (Exception e)
                     {
                         cancel = true;
+                        addingStop.Cancel();
                         completedRendering.Set();
                         // Cancellation errors, including those wrapped as the inner exception, end
                         // rendering without reaching the handler.
                         if (_errorHandler != null && !(e is OperationCanceledException) && !(e.InnerException is OperationCanceledException))
                         {
-                            _errorHandler(e.InnerException);
+                            _errorHandler(e.InnerException ?? e);
                         }
                         return;
                     }
@@ -313,7 +317,7 @@ namespace GrapeCity.QuaveRen.Viewer.Common.Internal
                     }
                     else
                     {
-                        taskQueue.Add(task, cancellationToken);
+                        taskQueue.Add(task, addingStop.Token);
                     }
                 }
                 catch (OperationCanceledException)

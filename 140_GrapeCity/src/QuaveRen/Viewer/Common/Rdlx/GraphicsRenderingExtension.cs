@@ -182,6 +182,7 @@ namespace GrapeCity.QuaveRen.Viewer.Common.Rdlx
             // Written from task threads and read by the layout loop without a lock; the loop may
             // run one more iteration before it sees the change.
             var cancel = false;
+            var addingStop = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken);
             int tasksCreated = 0;
             foreach (var pageToRender in GetLayoutPages(cancellationToken, awaitFullLayout))
             {
@@ -207,6 +208,7 @@ namespace GrapeCity.QuaveRen.Viewer.Common.Rdlx
                         if (e.Cancel)
                         {
                             cancel = true;
+                            addingStop.Cancel();
                             completedRendering.Set();
                             return;
                         }
@@ -214,12 +216,14 @@ namespace GrapeCity.QuaveRen.Viewer.Common.Rdlx
                     catch (OperationCanceledException)
                     {
                         cancel = true;
+                        addingStop.Cancel();
                         completedRendering.Set();
                         return;
                     }
                     catch (Exception e)
                     {
                         cancel = true;
+                        addingStop.Cancel();
                         completedRendering.Set();
                         // Only the inner exception reaches the handler, so an exception with no
                         // InnerException passes null.
@@ -265,7 +269,7 @@ namespace GrapeCity.QuaveRen.Viewer.Common.Rdlx
                     if (tasksCreated++ == 0)
                         Task.Run(renderPageTask.RunSynchronously);
                     else 
-                        taskQueue.Add(renderPageTask, cancellationToken);
+                        taskQueue.Add(renderPageTask, addingStop.Token);
                 }
                 catch (OperationCanceledException)
                 {
