@@ -54,6 +54,7 @@ namespace GrapeCity.QuaveRen.Viewer.Common.Internal
 					}
 					else
 						g.DrawImage(img, new Rectangle(Point.Empty, size));
+					img.Dispose();
 				}
 				return bmp;
 			};
