@@ -169,7 +169,7 @@ namespace GrapeCity.QuaveRen.Viewer.Common.PageProcessor
 
         private TocTreeNode TranslateBookmark(TocTreeNode bookmark)
         {
-            var sourcePageIndex = bookmark.Page;
+            var sourcePageIndex = Math.Max(bookmark.Page - 1, 0);
             var mapped = MapFromSource(sourcePageIndex, 0);
             var transform = _layout.GetTransform(sourcePageIndex);
             var start = transform.Translate(new Point(bookmark.Area.Left, bookmark.Area.Top));
