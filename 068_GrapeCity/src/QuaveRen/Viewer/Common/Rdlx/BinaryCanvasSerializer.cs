@@ -369,6 +369,9 @@ namespace GrapeCity.QuaveRen.Viewer.Common.Rdlx
                     writer.Write(hatch.BackColor.ToArgb());
                     writer.Write((byte)hatch.HatchStyle);
                     break;
+                default:
+                    writer.Write((byte)0);
+                    break;
             }
         }
 

@@ -360,6 +360,7 @@ namespace GrapeCity.QuaveRen.Viewer.Common.Rdlx
                     writer.Write((byte)hb.HatchStyle);
                     break;
                 default:
+                    writer.Write((byte)0);
                     break;
             }
         }
