@@ -225,11 +225,11 @@ namespace GrapeCity.QuaveRen.Viewer.Common.Rdlx
                         cancel = true;
                         addingStop.Cancel();
                         completedRendering.Set();
-                        // Only the inner exception reaches the handler, so an exception with no
-                        // InnerException passes null.
+                        // The inner exception reaches the handler when there is one; otherwise the
+                        // exception itself is passed.
                         if (_errorHandler != null && !(e is OperationCanceledException) &&
                             !(e.InnerException is OperationCanceledException))
-                            _errorHandler(e.InnerException);
+                            _errorHandler(e.InnerException ?? e);
                         return;
                     }
 
