@@ -69,6 +69,7 @@ namespace GrapeCity.QuaveRen.Viewer.Common.Internal
             // interactivity recorded.
             if (_drawingCanvas is Rendering.GraphicalRenderers.IReportDrawingCanvas renderer)
                 renderer.PostRender(layoutArea);
+            var renderedDevice = _currentDevice;
 
             // Closes a device switch opened in PreRender. The device falls back to the enclosing
             // switching area's device, or to All when none is left.
@@ -80,7 +81,7 @@ namespace GrapeCity.QuaveRen.Viewer.Common.Internal
             }
             // TargetDeviceKind is tested as flags. Any area whose effective device lacks Screen
             // records no interactivity, and neither do its nested areas.
-            if ((_currentDevice & PageReportModel.TargetDeviceKind.Screen) == 0)
+            if ((renderedDevice & PageReportModel.TargetDeviceKind.Screen) == 0)
                 return;
 
             // The tooltip region and the coarse hit box both use the full layout bounds of the

@@ -114,6 +114,7 @@ namespace GrapeCity.QuaveRen.Viewer.Common.Internal
         public override void PostRender(ILayoutArea layoutArea)
         {
             base.PostRender(layoutArea);
+            var renderedDevice = _currentDevice;
 
             if (_areas.Count > 0 && _areas.Peek() == layoutArea)
             {
@@ -122,7 +123,7 @@ namespace GrapeCity.QuaveRen.Viewer.Common.Internal
                 SetTargetDevice(currentTarget);
                 _currentDevice = currentTarget;
             }
-            if ((_currentDevice & TargetDeviceKind.Screen) == 0)
+            if ((renderedDevice & TargetDeviceKind.Screen) == 0)
                 return;
 
             var viewerArea = new RectangleF(layoutArea.Left, layoutArea.Top, layoutArea.Width, layoutArea.Height);

@@ -64,6 +64,7 @@ namespace GrapeCity.QuaveRen.Viewer.Common.Rdlx
     void IReportDrawingCanvas.PostRender(Extensibility.Layout.ILayoutArea layoutArea)
     {
        (_drawingCanvas as IReportDrawingCanvas)?.PostRender(layoutArea);
+      var isDeviceTarget = IsDeviceTarget();
       // The reference comparison matches the push in PreRender; an area that did not change the
       // device leaves the stack and the current device untouched.
       if (_areas.Count>0 && _areas.Peek() == layoutArea)
@@ -75,9 +76,9 @@ namespace GrapeCity.QuaveRen.Viewer.Common.Rdlx
         _currentDevice = value;
       }
 
-      // This check comes after the pop, so an area that set the device is tested against its
-      // parent's device, not its own.
-      if (IsDeviceTarget())
+      // The device was read before the pop, so an area that set the device is tested against its
+      // own device, not its parent's.
+      if (isDeviceTarget)
       {
         // The full layout area rectangle serves as both the coarse hit rectangle and the tooltip
         // region.

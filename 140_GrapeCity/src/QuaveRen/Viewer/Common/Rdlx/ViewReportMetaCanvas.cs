@@ -116,6 +116,7 @@ namespace GrapeCity.QuaveRen.Viewer.Common.Rdlx
       // Unlike InteractiveCanvas, the base runs first here, then the device stack is popped and
       // the base is told the restored device.
       base.PostRender(layoutArea);
+      var isDeviceTarget = IsDeviceTarget();
       if (_areas.Count > 0 && _areas.Peek() == layoutArea)
       {
         _areas.Pop();
@@ -124,7 +125,7 @@ namespace GrapeCity.QuaveRen.Viewer.Common.Rdlx
         _currentDevice = value;
       }
 
-      if (IsDeviceTarget())
+      if (isDeviceTarget)
       {
         var bounds = new RectangleF(layoutArea.Left, layoutArea.Top, layoutArea.Width, layoutArea.Height);
         var actions = new List<InteractiveArea>();
