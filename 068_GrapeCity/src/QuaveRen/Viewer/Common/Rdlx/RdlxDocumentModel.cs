@@ -491,7 +491,8 @@ namespace GrapeCity.QuaveRen.Viewer.Common.Rdlx
 
         private IPageInteractivity GetInteractivity(int pageIndex)
         {
-            // Assumes a renderer is present; HitTest on a model built without one throws here.
+            if (_renderer == null || pageIndex < 0 || pageIndex >= PageCount)
+                return null;
             var page = _renderer.GetPage(pageIndex);
             return page.Interactivity;
         }

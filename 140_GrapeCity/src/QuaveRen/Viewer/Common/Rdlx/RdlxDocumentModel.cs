@@ -232,6 +232,11 @@ namespace GrapeCity.QuaveRen.Viewer.Common.Rdlx
 
         private IPageInteractivity GetInteractivity(int pageIndex)
         {
+            if (_renderer == null || pageIndex < 0 || pageIndex >= PageCount)
+            {
+                return null;
+            }
+
             return _renderer.GetPage(pageIndex).Interactivity;
         }
 
