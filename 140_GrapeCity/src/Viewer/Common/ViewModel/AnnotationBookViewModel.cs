@@ -66,7 +66,11 @@ namespace GrapeCity.Viewer.Common.ViewModel
 				var disposable = new DisposablesCollection();
 				disposable.Add(subscribeItem(view, i));
 				// When page i leaves the observed range, its cache entry is dropped.
-				disposable.Add(() => _cachedViews.Remove(i));
+				disposable.Add(() =>
+				{
+					_cachedViews.Remove(i);
+					view.Dispose();
+				});
 				return disposable;
 			}));
 			// Runs on disposal, so a later call may subscribe again.

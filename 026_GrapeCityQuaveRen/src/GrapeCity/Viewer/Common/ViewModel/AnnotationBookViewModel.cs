@@ -64,9 +64,9 @@ namespace GrapeCity.Viewer.Common.ViewModel
                 _cachedViews[i] = view;
                 var disp = new DisposablesCollection();
                 disp.Add(subscribeItem(view, i));
-                // When the subscription for a page ends, its view leaves the cache but is not
+                // When the subscription for a page ends, its view leaves the cache and is
                 // disposed.
-                disp.Add(() => _cachedViews.Remove(i));
+                disp.Add(() => { if (_cachedViews.Remove(i)) view.Dispose(); });
 
                 return disp;
             }));
