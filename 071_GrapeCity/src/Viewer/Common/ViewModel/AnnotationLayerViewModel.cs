@@ -46,8 +46,10 @@ namespace GrapeCity.Viewer.Common.ViewModel
 									 {
 										 // The whole item list is rebuilt on any collection
 										 // change, whatever the change kind.
+										 var oldItems = _items;
 										 Items = (from item in _page.Items
 										 select new AnnotationItemViewModel(item)).ToList().AsReadOnly();
+										 foreach (var oldItem in oldItems) oldItem.Dispose();
 									 })
 								 });
 				if (reportPaneModel != null)
@@ -146,6 +148,7 @@ namespace GrapeCity.Viewer.Common.ViewModel
 		public void Dispose()
 		{
 			_disposables.Dispose();
+			foreach (var item in _items) item.Dispose();
 		}
 	}
 }

@@ -52,7 +52,9 @@ namespace GrapeCity.Viewer.Common.ViewModel
 							args =>
 							{
 								// Any change to the collection rebuilds the whole item list.
+								var oldItems = _items;
 								Items = _page.Items.Select(item => new AnnotationItemViewModel(item)).ToList().AsReadOnly();
+								foreach (var oldItem in oldItems) oldItem.Dispose();
 							})
 				);
 				if (reportPaneModel != null)
@@ -150,6 +152,7 @@ namespace GrapeCity.Viewer.Common.ViewModel
 		public void Dispose()
 		{
 			_disposables.Dispose();
+			foreach (var item in _items) item.Dispose();
 		}
 	}
 }

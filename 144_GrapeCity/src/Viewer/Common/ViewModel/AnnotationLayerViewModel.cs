@@ -49,7 +49,9 @@ namespace GrapeCity.Viewer.Common.ViewModel
                     {
                         // Any change to the page's note collection rebuilds the whole item list,
                         // so consumers see a new list instance.
+                        var oldItems = _items;
                         Items = _page.Items.Select(item => new AnnotationItemViewModel(item)).ToList().AsReadOnly();
+                        foreach (var oldItem in oldItems) oldItem.Dispose();
                     }));
                 if (reportPaneModel != null)
                     _disposables.Add(reportPaneModel.Listen(p => p.IsActive,
@@ -148,6 +150,7 @@ namespace GrapeCity.Viewer.Common.ViewModel
         public void Dispose()
         {
             _disposables.Dispose();
+            foreach (var item in _items) item.Dispose();
         }
 
         #endregion IDisposable implementation

@@ -77,8 +77,10 @@ namespace GrapeCity.Viewer.Common.ViewModel
                     _page.ListenCollection(p => p.Items, args =>
                         {
                             // The whole list is rebuilt on any change; the old item view models
-                            // are not disposed here.
+                            // are disposed.
+                            var oldItems = _items;
                             Items = _page.Items.Select(item => new AnnotationItemViewModel(item)).ToList().AsReadOnly();
+                            foreach (var oldItem in oldItems) oldItem.Dispose();
                         })
                     );
 
@@ -166,6 +168,7 @@ namespace GrapeCity.Viewer.Common.ViewModel
         public void Dispose()
         {
             _disposables.Dispose();
+            foreach (var item in _items) item.Dispose();
         }
     }
 }
