@@ -124,5 +124,27 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.True(Range.Parse("0-", true).IsEndOpen);
 			Assert.True(Range.Translate(new Range(0, null), 5).Contains(int.MaxValue));
 		}
+
+		[Fact]
+		public void ASecondSearchDropsTheFirstSearchesPendingResults()
+		{
+			using (var rdf = SavedDocument("Alpha page", "Beta page"))
+			{
+				var model = new ViewerModel();
+				var context = new ApplicationContext(model);
+				var viewModel = new ViewerViewModel(context, model);
+				viewModel.Load.Execute(new StreamDocumentLoader(rdf, DocumentFormat.Rdf));
+				model.Report.Run.Execute(null);
+				for (var i = 0; i < 200 && model.Document.PageCount != 2; i++)
+					Thread.Sleep(25);
+
+				var search = viewModel.Sidebar.SearchPane;
+				search.SearchString = "Beta";
+				search.FindAll.Execute(null);
+				search.FindAll.Execute(null);
+				context.Posted.ForEach(post => post(null));
+				Assert.Single(search.SearchResults);
+			}
+		}
 	}
 }

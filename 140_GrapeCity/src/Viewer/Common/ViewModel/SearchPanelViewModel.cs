@@ -25,6 +25,7 @@ namespace GrapeCity.Viewer.Common.ViewModel
 		private readonly Action<SearchResult> _highlightResult;
 		private readonly Action<SearchResult> _notifyResult;
 		private readonly ISearchService _searchService;
+		private int _searchVersion;
 
 		public SearchPanelViewModel(ViewerModel model, IApplicationContext applicationContext)
 		{
@@ -182,6 +183,7 @@ namespace GrapeCity.Viewer.Common.ViewModel
 			if (_highlightResult != null)
 				_highlightResult(SearchResult.BeforeBegin);
 			_searchResults.Clear();
+			_searchVersion++;
 		}
 
 		private void FindAllImpl(ViewerModel model)
@@ -195,6 +197,7 @@ namespace GrapeCity.Viewer.Common.ViewModel
 				return;
 			}
 			ResetResults();
+			var version = _searchVersion;
 			var options = new FindOptions(_searchString, _isMatchCase, _isMatchWholeWord, false);
 			// Searches from before the first match with no result limit, so all hits arrive in one
 			// callback.
@@ -207,6 +210,9 @@ namespace GrapeCity.Viewer.Common.ViewModel
 				// context.
 				_applicationContext.Context.Post(a =>
 				{
+					// A later search, a clear or a document change has superseded this one.
+					if (version != _searchVersion)
+						return;
 					foreach (var result in searchResults)
 					{
 						_searchResults.Add(new SearchResultViewModel(result.DisplayText, result));

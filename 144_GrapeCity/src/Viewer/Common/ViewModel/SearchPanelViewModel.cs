@@ -23,6 +23,7 @@ namespace GrapeCity.Viewer.Common.ViewModel
         private readonly Action<SearchResult> _highlightResult;
         private readonly Action<SearchResult> _notifyResult;
         private readonly ISearchService _searchService;
+        private int _searchVersion;
 
         public SearchPanelViewModel(ViewerModel model, IApplicationContext applicationContext)
         {
@@ -189,6 +190,7 @@ namespace GrapeCity.Viewer.Common.ViewModel
             if (_highlightResult != null)
                 _highlightResult(SearchResult.BeforeBegin);
             _searchResults.Clear();
+            _searchVersion++;
         }
 
         private void FindAllImpl(ViewerModel model)
@@ -198,6 +200,7 @@ namespace GrapeCity.Viewer.Common.ViewModel
                 return;
 
             ResetResults();
+            var version = _searchVersion;
 
             FindOptions opts = new FindOptions(_searchString, _isMatchCase, _isMatchWholeWord, false);
             // int.MaxValue as the limit asks for every match in one call, starting from
@@ -213,6 +216,9 @@ namespace GrapeCity.Viewer.Common.ViewModel
                     // touched.
                     this._applicationContext.Context.Post(_ =>
                     {
+                        // A later search or clear has superseded this one.
+                        if (version != _searchVersion)
+                            return;
                         foreach (SearchResult r in searchResults)
                         {
                             this._searchResults.Add(new SearchResultViewModel(r.DisplayText, r));

@@ -28,6 +28,7 @@ namespace GrapeCity.Viewer.Common.ViewModel
     readonly Action<SearchResult> _highlightResult = null;
     readonly Action<SearchResult> _notifyResult = null;
     readonly ISearchService _searchService;
+    int _searchVersion;
 
     public SearchPanelViewModel(ViewerModel model, IApplicationContext applicationContext)
     {
@@ -191,6 +192,7 @@ namespace GrapeCity.Viewer.Common.ViewModel
       CurrentSearchResultIndex = null;
       _highlightResult?.Invoke(SearchResult.BeforeBegin);
       _searchResults.Clear();
+      _searchVersion++;
     }
 
     private void FindAllImpl(ViewerModel model)
@@ -201,6 +203,7 @@ namespace GrapeCity.Viewer.Common.ViewModel
       // Old hits are removed before a new search so results from two queries never mix in the
       // list.
       ResetResults();
+      var version = _searchVersion;
       var options = new FindOptions(_searchString, _isMatchCase, _isMatchWholeWord, false);
       // The search runs to the end of the document with no hit limit and reports its hits through
       // a callback.
@@ -214,6 +217,9 @@ namespace GrapeCity.Viewer.Common.ViewModel
           // must change on that context's thread.
           _applicationContext.Context.Post(_ =>
                                            {
+                                             // A later search or clear has superseded this one.
+                                             if (version != _searchVersion)
+                                               return;
                                              foreach(var sr in r)
                                              {
                                                _searchResults.Add(new SearchResultViewModel(sr.DisplayText, sr));
