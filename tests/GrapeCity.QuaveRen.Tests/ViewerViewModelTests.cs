@@ -146,5 +146,25 @@ namespace GrapeCity.QuaveRen.Tests
 				Assert.Single(search.SearchResults);
 			}
 		}
+
+		[Fact]
+		public void GoingToAnotherPageAnnouncesItsHighlightsAndAnnotations()
+		{
+			using (var rdf = SavedDocument("Alpha page", "Beta page"))
+			{
+				var model = new ViewerModel();
+				var viewModel = new ViewerViewModel(new ApplicationContext(model), model);
+				viewModel.Load.Execute(new StreamDocumentLoader(rdf, DocumentFormat.Rdf));
+				model.Report.Run.Execute(null);
+				for (var i = 0; i < 200 && model.Document.PageCount != 2; i++)
+					Thread.Sleep(25);
+
+				var raised = new List<string>();
+				viewModel.PrimaryReportPane.SinglePageViewModel.PropertyChanged += (s, e) => raised.Add(e.PropertyName);
+				viewModel.Toolbar.GoNextPage.Execute(null);
+				Assert.Contains("HighlightPage", raised);
+				Assert.Contains("AnnotationLayer", raised);
+			}
+		}
 	}
 }

@@ -296,12 +296,18 @@ namespace GrapeCity.Viewer.Common.ViewModel
                     Annotations.Dispose();
                 Annotations = new AnnotationBookViewModel(
                     _viewerModel.Annotations ?? AnnotationBook.NullInstance, _reportPaneModel);
+                RaisePropertyChanged(() => AnnotationLayer);
             }));
             disposables.Add(_viewerModel.Listen(m => m.ScrollbarEnabled, () => RaisePropertyChanged(() => ScrollbarEnabled)));
             disposables.Add(_viewerModel.Listen(m => m.ShowWaitMessage, () => RaisePropertyChanged(() => ShowWaitMessage)));
 
             disposables.Add(_reportPaneModel.Listen(m => m.ZoomMode, () => RaisePropertyChanged(() => ZoomMode)));
-            disposables.Add(_reportPaneModel.Listen(m => m.CurrentPageIndex, () => RaisePropertyChanged(() => CurrentPageIndex)));
+            disposables.Add(_reportPaneModel.Listen(m => m.CurrentPageIndex, () =>
+            {
+                RaisePropertyChanged(() => CurrentPageIndex);
+                RaisePropertyChanged(() => HighlightPage);
+                RaisePropertyChanged(() => AnnotationLayer);
+            }));
             disposables.Add(_reportPaneModel.Listen(m => m.ViewType, () =>
             {
                 RaisePropertyChanged(() => ViewType);

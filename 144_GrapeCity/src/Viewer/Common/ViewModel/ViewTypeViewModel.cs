@@ -341,6 +341,7 @@ namespace GrapeCity.Viewer.Common.ViewModel
                     Annotations.Dispose();
                 }
                 Annotations = new AnnotationBookViewModel(_viewerModel.Annotations ?? AnnotationBook.NullInstance, _reportPaneModel);
+                RaisePropertyChanged(() => AnnotationLayer);
             }));
 
             list.Add(_viewerModel.Listen(m => m.ScrollbarEnabled, () => RaisePropertyChanged(() => ScrollbarEnabled)));
@@ -349,7 +350,12 @@ namespace GrapeCity.Viewer.Common.ViewModel
 
             list.Add(_reportPaneModel.Listen(m => m.ZoomMode, () => RaisePropertyChanged(() => ZoomMode)));
 
-            list.Add(_reportPaneModel.Listen(m => m.CurrentPageIndex, () => RaisePropertyChanged(() => CurrentPageIndex)));
+            list.Add(_reportPaneModel.Listen(m => m.CurrentPageIndex, () =>
+            {
+                RaisePropertyChanged(() => CurrentPageIndex);
+                RaisePropertyChanged(() => HighlightPage);
+                RaisePropertyChanged(() => AnnotationLayer);
+            }));
 
             // Changing the view type also clears the document's selection.
             list.Add(_reportPaneModel.Listen(m => m.ViewType, () =>

@@ -301,6 +301,7 @@ namespace GrapeCity.Viewer.Common.ViewModel
                     Annotations.Dispose();
                 Annotations = new AnnotationBookViewModel(
                     _viewerModel.Annotations ?? AnnotationBook.NullInstance, _reportPaneModel);
+                RaisePropertyChanged(() => AnnotationLayer);
             }));
             result.Add(_viewerModel.Listen(m => m.ScrollbarEnabled, () => RaisePropertyChanged(() => ScrollbarEnabled)));
 
@@ -309,7 +310,12 @@ namespace GrapeCity.Viewer.Common.ViewModel
             // from ReportPaneModel
 
             result.Add(_reportPaneModel.Listen(m => m.ZoomMode, () => RaisePropertyChanged(() => ZoomMode)));
-            result.Add(_reportPaneModel.Listen(m => m.CurrentPageIndex, () => RaisePropertyChanged(() => CurrentPageIndex)));
+            result.Add(_reportPaneModel.Listen(m => m.CurrentPageIndex, () =>
+            {
+                RaisePropertyChanged(() => CurrentPageIndex);
+                RaisePropertyChanged(() => HighlightPage);
+                RaisePropertyChanged(() => AnnotationLayer);
+            }));
 
             // Changing the view type clears the document's selection.
             result.Add(_reportPaneModel.Listen(m => m.ViewType, () =>
