@@ -110,15 +110,15 @@ namespace GrapeCity.QuaveRen.EvdaVan.View
 
         private void OnDataContextChanged(object sender, DependencyPropertyChangedEventArgs dependencyPropertyChangedEventArgs)
         {
-            // A data context of any other type leaves the old subscriptions in place but sets the
+            // A data context of any other type releases the old subscriptions and sets the
             // view model to null, so later updates become no-ops.
             _viewModel = DataContext as MultiPageViewModel;
+            // Subscriptions to the previous view model are released before new ones are made;
+            // without this a replaced view model would keep driving this control.
+            _disposables.Dispose();
+            _disposables = new DisposablesCollection();
             if (_viewModel != null)
             {
-                // Subscriptions to the previous view model are released before new ones are made;
-                // without this a replaced view model would keep driving this control.
-                _disposables.Dispose();
-                _disposables = new DisposablesCollection();
                 _disposables.Add(
                     _viewModel.Listen(m => m.ScrollbarEnabled, UpdateScrollbarEnabled),
                     _viewModel.Listen(m => m.IsUIEnabled, UpdateBehaviors),
@@ -133,9 +133,8 @@ namespace GrapeCity.QuaveRen.EvdaVan.View
                     _viewModel.Listen(m => m.GalleyMode, () =>
                     {
                         // In multi-page view nothing is redrawn on a galley mode change; other
-                        // view types repaint the scroll area. This handler does not check for a
-                        // missing template.
-                        if (_viewModel.ViewType == ViewType.MultiPage)
+                        // view types repaint the scroll area. A missing scroll part is skipped.
+                        if (_scroll == null || _viewModel.ViewType == ViewType.MultiPage)
                             return;
                         _scroll.InvalidateVisual();
                     }),
