@@ -15,7 +15,9 @@ namespace GrapeCity.QuaveRen.Framework.Implementation
         {
             // Wraps the existing container style with BasedOn so its setters are kept; Detach
             // restores it from BasedOn.
-            var containerStyle = new Style(host.ItemContainerStyle.TargetType, host.ItemContainerStyle);
+            var containerStyle = host.ItemContainerStyle == null
+                ? new Style(typeof(TreeViewItem))
+                : new Style(host.ItemContainerStyle.TargetType, host.ItemContainerStyle);
             containerStyle.Setters.Add(new EventSetter(UIElement.MouseLeftButtonUpEvent, new MouseButtonEventHandler(ItemOnMouseLeftButtonUp)));
             containerStyle.Setters.Add(new EventSetter(UIElement.KeyUpEvent, new KeyEventHandler(ItemOnKeyUp)));
             host.ItemContainerStyle = containerStyle;

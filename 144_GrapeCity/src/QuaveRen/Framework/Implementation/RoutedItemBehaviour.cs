@@ -72,9 +72,10 @@ namespace GrapeCity.QuaveRen.Framework.Implementation
 		/// <param name="host">An object to attach a behavior.</param>
 		protected override void Attach(TreeView host)
 		{
-			// Derives a style from the existing one so its setters are kept. This requires the
-			// host to already have an ItemContainerStyle.
-			var styleTreeViewItem = new Style(host.ItemContainerStyle.TargetType, host.ItemContainerStyle);
+			// Derives a style from the existing one, if any, so its setters are kept.
+			var styleTreeViewItem = host.ItemContainerStyle == null
+				? new Style(typeof(TreeViewItem))
+				: new Style(host.ItemContainerStyle.TargetType, host.ItemContainerStyle);
 			styleTreeViewItem.Setters.Add(new EventSetter(UIElement.MouseLeftButtonUpEvent, new MouseButtonEventHandler(ItemOnMouseLeftButtonUp)));
 			styleTreeViewItem.Setters.Add(new EventSetter(UIElement.KeyUpEvent, new KeyEventHandler(ItemOnKeyUp)));
 			host.ItemContainerStyle = styleTreeViewItem;
