@@ -49,10 +49,14 @@ namespace GrapeCity.QuaveRen.Viewer.Wpf.Converters
 					break;
 				case NotifyCollectionChangedAction.Replace:
 					newItem = _convert(_wrappedCollection[grapeCityArguments.NewStartingIndex], grapeCityArguments.NewStartingIndex);
-					Insert(grapeCityArguments.NewStartingIndex, newItem);
+					this[grapeCityArguments.NewStartingIndex] = newItem;
 					break;
 				case NotifyCollectionChangedAction.Reset:
-					Items.Clear();
+					Clear();
+					for (int i = 0; i < _wrappedCollection.Count; i++)
+					{
+						Add(_convert(_wrappedCollection[i], i));
+					}
 					break;
 				default:
 					// Move, and any other action not listed, throws.
