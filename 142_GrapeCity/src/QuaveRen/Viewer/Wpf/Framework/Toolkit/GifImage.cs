@@ -26,6 +26,7 @@ namespace GrapeCity.QuaveRen.Viewer.Wpf.Framework.Toolkit
 		private bool _isInitialized;
 		private Bitmap _bitmap;
 		private BitmapSource _source;
+		private bool _isAnimating;
 
 		[DllImport("gdi32.dll")]
 		private static extern bool DeleteObject(IntPtr hObject);
@@ -41,7 +42,14 @@ namespace GrapeCity.QuaveRen.Viewer.Wpf.Framework.Toolkit
 
 		private static void GifSourcePropertyChanged(DependencyObject sender, DependencyPropertyChangedEventArgs e)
 		{
-			(sender as GifImage)?.Initialize();
+			var image = sender as GifImage;
+			if (image == null)
+				return;
+			var wasAnimating = image._isAnimating;
+			image.StopAnimation();
+			image.Initialize();
+			if (wasAnimating)
+				image.StartAnimation();
 		}
 
 		/// <summary>
@@ -102,6 +110,7 @@ namespace GrapeCity.QuaveRen.Viewer.Wpf.Framework.Toolkit
 				Initialize();
 
 			ImageAnimator.Animate(_bitmap, OnFrameChanged);
+			_isAnimating = true;
 		}
 
 		/// <summary>
@@ -112,6 +121,7 @@ namespace GrapeCity.QuaveRen.Viewer.Wpf.Framework.Toolkit
 			// The bitmap is disposed below, so clearing this flag makes the next StartAnimation
 			// decode GifSource again.
 			_isInitialized = false;
+			_isAnimating = false;
 			if (_bitmap != null)
 			{
 				ImageAnimator.StopAnimate(_bitmap, OnFrameChanged);
