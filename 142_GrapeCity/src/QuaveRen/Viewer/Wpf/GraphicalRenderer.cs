@@ -75,6 +75,9 @@ namespace GrapeCity.QuaveRen.Viewer.Wpf
 
             private const int LargeBitmapSize = 10 * 1000 * 1000;
 
+            [System.Runtime.InteropServices.DllImport("User32.dll")]
+            private static extern int ReleaseDC(IntPtr hWnd, IntPtr hDC);
+
             public BitmapPageView(GraphicsPageView source, Point resolution) : base(source.Device)
             {
                 _originalPage = source;
@@ -192,7 +195,7 @@ namespace GrapeCity.QuaveRen.Viewer.Wpf
                     if (hBitmap != IntPtr.Zero)
                         NativeMethods.DeleteObject(hBitmap);
                     if (screenDC != IntPtr.Zero)
-                        NativeMethods.DeleteDC(screenDC);
+                        ReleaseDC(IntPtr.Zero, screenDC);
                 }
 
                 var stream = new MemoryStream();
@@ -208,6 +211,7 @@ namespace GrapeCity.QuaveRen.Viewer.Wpf
                         GC.WaitForPendingFinalizers();
                     }
                     tmp.Save(stream, ImageFormat.Png);
+                    stream.Position = 0;
                     tmp.Dispose();
                 }
 
@@ -333,6 +337,7 @@ namespace GrapeCity.QuaveRen.Viewer.Wpf
             {
                 private bool _disposed;
                 private ScrollViewer _parentScrollViewer;
+                private ScrollViewer _subscribedViewer;
 
                 [System.Runtime.InteropServices.DllImport("Gdi32.dll")]
                 static extern System.IntPtr CreateRectRgn(int x1, int y1, int x2, int y2);
@@ -352,12 +357,29 @@ namespace GrapeCity.QuaveRen.Viewer.Wpf
                 public ScrollViewerWindowsFormsHost()
                 {
                     ChildChanged += OnChildChanged;
-                    // These class handlers apply to every ScrollViewer in the process, and they
-                    // are registered again for each host that is created. Each handler therefore
-                    // receives events from unrelated scroll viewers too, and UpdateClip collapses
-                    // the region whenever the sender is not an ancestor of this host.
-                    EventManager.RegisterClassHandler(typeof(ScrollViewer), ScrollViewer.ScrollChangedEvent, new ScrollChangedEventHandler(ScrollHandler));
-                    EventManager.RegisterClassHandler(typeof(ScrollViewer), FrameworkElement.SizeChangedEvent, new SizeChangedEventHandler(SizeHandler));
+                    // The scroll and size handlers are attached to the parent ScrollViewer while
+                    // this host is loaded, and detached again when it is unloaded.
+                    Loaded += OnHostLoaded;
+                    Unloaded += OnHostUnloaded;
+                }
+
+                private void OnHostLoaded(object sender, RoutedEventArgs e)
+                {
+                    OnHostUnloaded(sender, e);
+                    _subscribedViewer = ParentScrollViewer;
+                    if (_subscribedViewer == null)
+                        return;
+                    _subscribedViewer.ScrollChanged += ScrollHandler;
+                    _subscribedViewer.SizeChanged += SizeHandler;
+                }
+
+                private void OnHostUnloaded(object sender, RoutedEventArgs e)
+                {
+                    if (_subscribedViewer == null)
+                        return;
+                    _subscribedViewer.ScrollChanged -= ScrollHandler;
+                    _subscribedViewer.SizeChanged -= SizeHandler;
+                    _subscribedViewer = null;
                 }
 
                 private void SizeHandler(object sender, SizeChangedEventArgs ea)
