@@ -10,6 +10,10 @@ namespace GrapeCity.QuaveRen.Viewer.Wpf.Internal
 			using (var stream = new MemoryStream())
 			{
 				var format = image.RawFormat;
+				if (format.Guid == System.Drawing.Imaging.ImageFormat.MemoryBmp.Guid)
+				{
+					format = System.Drawing.Imaging.ImageFormat.Png;
+				}
 				image.Save(stream, format);
 				stream.Position = 0;
 				var bitmapImage = new BitmapImage();

@@ -22,6 +22,10 @@ namespace GrapeCity.QuaveRen.Viewer.Wpf.Framework.Toolkit
             using (MemoryStream stream = new MemoryStream())
             {
                 var rawFormat = image.RawFormat;
+                if (rawFormat.Guid == System.Drawing.Imaging.ImageFormat.MemoryBmp.Guid)
+                {
+                    rawFormat = System.Drawing.Imaging.ImageFormat.Png;
+                }
 #pragma warning disable CA2000 // Dispose objects before losing scope
                 image.Save(stream, rawFormat);
 #pragma warning restore CA2000 // Dispose objects before losing scope
