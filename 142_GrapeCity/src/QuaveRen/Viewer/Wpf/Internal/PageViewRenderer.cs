@@ -102,6 +102,9 @@ namespace GrapeCity.QuaveRen.Viewer.Wpf.Internal
       private BitmapSource _source;
       private readonly Guid _guid;
 
+      [DllImport( "User32.dll", EntryPoint = "ReleaseDC" )]
+      private static extern int ReleaseDC( IntPtr hWnd, IntPtr hDC );
+
       public RasterPageView( GraphicsPageView source, Point resolution )
         : base( source.Device )
       {
@@ -221,7 +224,7 @@ namespace GrapeCity.QuaveRen.Viewer.Wpf.Internal
           }
           if ( windowHdc != IntPtr.Zero )
           {
-            GdiNative.DeleteDC( windowHdc );
+            ReleaseDC( IntPtr.Zero, windowHdc );
           }
         }
         var stream = new MemoryStream();
@@ -242,6 +245,7 @@ namespace GrapeCity.QuaveRen.Viewer.Wpf.Internal
         // The bitmap is encoded to PNG and decoded back so the returned BitmapFrame holds no GDI
         // handle. The result is cached in _source, so later calls reuse it and never re-render the
         // page.
+        stream.Position = 0;
         return _source = BitmapFrame.Create( stream );
       }
 
@@ -379,6 +383,7 @@ namespace GrapeCity.QuaveRen.Viewer.Wpf.Internal
       {
         private bool _disposed;
         private ScrollViewer _parentScrollViewer;
+        private ScrollViewer _hookedScrollViewer;
 
         [DllImport( "Gdi32.dll", EntryPoint = "CreateRectRgn" )]
         private static extern IntPtr CreateRectRgn( int x1, int y1, int x2, int y2 );
@@ -395,11 +400,32 @@ namespace GrapeCity.QuaveRen.Viewer.Wpf.Internal
         {
           ChildChanged += OnChildChanged;
 
-          // Class handlers are registered for every ScrollViewer, not only the parent. UpdateClip
-          // therefore checks that this host is a descendant of the sender before applying the
+          // Handlers are attached to the parent ScrollViewer while the host is loaded. UpdateClip
+          // still checks that this host is a descendant of the sender before applying the
           // sender's viewport.
-          EventManager.RegisterClassHandler( typeof( ScrollViewer ), ScrollViewer.ScrollChangedEvent, new ScrollChangedEventHandler( ScrollHandler ) );
-          EventManager.RegisterClassHandler( typeof( ScrollViewer ), ScrollViewer.SizeChangedEvent, new SizeChangedEventHandler( SizeHandler ) );
+          Loaded += OnLoaded;
+          Unloaded += OnUnloaded;
+        }
+
+        private void OnLoaded( object sender, RoutedEventArgs e )
+        {
+          OnUnloaded( sender, e );
+          _hookedScrollViewer = ParentScrollViewer;
+          if ( _hookedScrollViewer != null )
+          {
+            _hookedScrollViewer.ScrollChanged += ScrollHandler;
+            _hookedScrollViewer.SizeChanged += SizeHandler;
+          }
+        }
+
+        private void OnUnloaded( object sender, RoutedEventArgs e )
+        {
+          if ( _hookedScrollViewer != null )
+          {
+            _hookedScrollViewer.ScrollChanged -= ScrollHandler;
+            _hookedScrollViewer.SizeChanged -= SizeHandler;
+            _hookedScrollViewer = null;
+          }
         }
 
         private void SizeHandler( object sender, SizeChangedEventArgs ea )
