@@ -67,7 +67,8 @@ namespace GrapeCity.QuaveRen.Viewer.Wpf.View
       e.Handled = true;
       var parent = (TextBox) sender;
       var dependencyObject = (DatePicker) parent.TemplatedParent;
-      if (DateTime.TryParse(parent.Text, out DateTime result))
+      if (DateTime.TryParseExact(parent.Text, _dateTimePattern, CultureInfo.CurrentCulture, DateTimeStyles.AllowWhiteSpaces, out DateTime result)
+        || DateTime.TryParse(parent.Text, out result))
         dependencyObject.SelectedDate = new DateTime?(result);
       SetDateTimeString(dependencyObject);
     }
