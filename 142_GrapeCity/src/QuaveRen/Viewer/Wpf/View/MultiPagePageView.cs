@@ -70,6 +70,8 @@ namespace GrapeCity.QuaveRen.Viewer.Wpf.View
                 HighlightView.Content = new Canvas();
             }
             _pageContainer = GetTemplateChild(PageContainerName) as Grid;
+            _lastZoom = 1.0d;
+            OnZoomChanged(this, new DependencyPropertyChangedEventArgs(ZoomProperty, Zoom, Zoom));
         }
 
         /// <inheritdoc />
@@ -114,8 +116,7 @@ namespace GrapeCity.QuaveRen.Viewer.Wpf.View
         {
             var ctrl = (MultiPagePageView)d;
             // Changes within 0.001 of the last applied zoom are ignored. A zoom set before the
-            // template is applied is not applied later, because _lastZoom is not updated in that
-            // case.
+            // template is applied is applied from OnApplyTemplate.
             if (ctrl._content == null || Math.Abs(ctrl._lastZoom - (double)e.NewValue) <= 0.001)
             {
                 return;
