@@ -123,7 +123,7 @@ namespace GrapeCity.QuaveRen.Viewer.Wpf.View
 						// A page change resets the scroll only when the view model asks for
 						// repositioning, so ordinary page updates keep the current scroll
 						// position.
-						if (_viewModel.RepositionPage)
+						if (_viewModel.RepositionPage && _zoomView != null)
 							_zoomView.ResetScroll();
 					}),
 					_viewModel.Listen (m => m.MouseMode, UpdateBehaviors),
@@ -147,7 +147,7 @@ namespace GrapeCity.QuaveRen.Viewer.Wpf.View
 
 		private void UpdateHighlightPage()
 		{
-			if (_highlightPage == null)
+			if (_highlightPage == null || _viewModel == null)
 				return;
 			var canvas = _highlightPage.Content as Canvas;
 			if (canvas == null)
@@ -221,6 +221,8 @@ namespace GrapeCity.QuaveRen.Viewer.Wpf.View
 		{
 			// Dashboards always get a zero border, even before the template is applied. Otherwise
 			// the 1-unit stroke scales with zoom, so zoom 1.5 gives 1.5 on each side.
+			if (_viewModel == null)
+				return;
 			if (_viewModel.IsDashboard)
 			{
 				PageBorderThickness = DashboardPageViewBorderThickness;

@@ -75,8 +75,7 @@ namespace GrapeCity.QuaveRen.Viewer.Wpf.View
             var viewer = (SinglePageViewer)d;
             var pageView = (PageView)e.NewValue;
 
-            // This reads _viewModel.Zoom, so it expects a view model once the Border template part
-            // exists.
+            // This reads _viewModel.Zoom; without a view model the border is left as it is.
             viewer.UpdateBorderThickness();
 
             if (viewer.Visibility == Visibility.Visible)
@@ -259,7 +258,7 @@ namespace GrapeCity.QuaveRen.Viewer.Wpf.View
 
         private void UpdateHighlightPage()
         {
-            if (_highlightPage == null)
+            if (_highlightPage == null || _viewModel == null)
             {
                 return;
             }
@@ -320,7 +319,7 @@ namespace GrapeCity.QuaveRen.Viewer.Wpf.View
 
         private void UpdateBorderThickness()
         {
-            if (_border == null)
+            if (_border == null || _viewModel == null)
             {
                 return;
             }
