@@ -215,8 +215,8 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Ars.Page
                 };
                 // PaperSize works in hundredths of an inch and there are 1440 twips per inch, so
                 // one unit is 14.4 twips; 8.5in = 12240 twips gives 850.
-                int pageWidth = Convert.ToInt32(Math.Round(Report.PageWidth.ToTwips() / 14.4));
-                int pageHeight = Convert.ToInt32(Math.Round(Report.PageHeight.ToTwips() / 14.4));
+                int pageWidth = Convert.ToInt32(Math.Round((Report.PageWidth.IsUndefined ? PrintUtils.PageDefaultWidth : Report.PageWidth).ToTwips() / 14.4));
+                int pageHeight = Convert.ToInt32(Math.Round((Report.PageHeight.IsUndefined ? PrintUtils.PageDefaultHeight : Report.PageHeight).ToTwips() / 14.4));
                 
                 // The printer's paper list is searched portrait-first, so width and height are
                 // swapped for landscape; Landscape on the printer turns the page back.
