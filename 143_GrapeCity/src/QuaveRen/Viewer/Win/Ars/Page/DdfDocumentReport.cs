@@ -252,9 +252,9 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Ars.Page
                     { "Pagination", _reportModel.GalleyMode ? "off" : "on"},
                 };
 
-                // Without ForceDataRefresh the document loaded before is rendered again, with no
-                // new server request.
-                var document = _options.ForceDataRefresh ? _reportModel.LoadDocument() : _reportModel._document;
+                // Without ForceDataRefresh the document loaded before, if any, is rendered again,
+                // with no new server request.
+                var document = _options.ForceDataRefresh || _reportModel._document == null ? _reportModel.LoadDocument() : _reportModel._document;
 
                 // A large placeholder total, so paging is not capped while the real count is
                 // unknown; OnFinished replaces it.

@@ -213,9 +213,9 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Ars.Page
                     {"Pagination", _reportModel.GalleyMode ? "off" : "on"},
                 };
 
-                // The cached document is used unless a data refresh is requested; with no earlier
-                // load it is null and the next statement throws.
-                var doc = _options.ForceDataRefresh ? _reportModel.LoadDocument() : _reportModel._document;
+                // The cached document is used unless a data refresh is requested or there is no
+                // earlier load.
+                var doc = _options.ForceDataRefresh || _reportModel._document == null ? _reportModel.LoadDocument() : _reportModel._document;
                 _model = new ArsPageDocumentModel(doc, _renderer)
                 {
                     TotalPageCount = 1000000,
