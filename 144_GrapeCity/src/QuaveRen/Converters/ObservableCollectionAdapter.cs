@@ -28,8 +28,7 @@ namespace GrapeCity.QuaveRen.Converters
 
         private void OnWrappedCollectionChanged(object sender, GrapeCity.Viewer.Common.NotifyCollectionChangedEventArgs grapeCityArguments)
         {
-            // Nothing is translated when nobody listens, so unsupported actions only throw while
-            // someone is subscribed.
+            // Nothing is translated when nobody listens.
             if (CollectionChanged == null) return;
             System.Collections.Specialized.NotifyCollectionChangedEventArgs msArgs;
             switch (grapeCityArguments.Action)
@@ -41,10 +40,11 @@ namespace GrapeCity.QuaveRen.Converters
                 case GrapeCity.Viewer.Common.NotifyCollectionChangedAction.Reset:
                     msArgs = new System.Collections.Specialized.NotifyCollectionChangedEventArgs(System.Collections.Specialized.NotifyCollectionChangedAction.Reset);
                     break;
-                // Only Add and Reset are translated. Any other action throws
-                // InvalidOperationException out of the wrapped collection's event.
+                // Only Add is translated item by item. Any other action is passed on as a Reset
+                // so bound views reload the whole collection.
                 default:
-                    throw new InvalidOperationException();
+                    msArgs = new System.Collections.Specialized.NotifyCollectionChangedEventArgs(System.Collections.Specialized.NotifyCollectionChangedAction.Reset);
+                    break;
             }
 
             // The sender passed on is the wrapped collection, not this adapter.
