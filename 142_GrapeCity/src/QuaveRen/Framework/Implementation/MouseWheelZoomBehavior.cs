@@ -38,7 +38,7 @@ namespace GrapeCity.QuaveRen.Framework.Implementation
 
       var modifiers = Keyboard.Modifiers;
 
-      if (modifiers != ModifierKeys.Control)
+      if (modifiers != ModifierKeys.Control || _model == null)
         return;
 
       _model.ZoomMode = ZoomMode.Percent;

@@ -56,7 +56,7 @@ namespace GrapeCity.QuaveRen.Framework.Implementation
                 return;
             }
 
-            if (Keyboard.Modifiers == ModifierKeys.Control)
+            if (Keyboard.Modifiers == ModifierKeys.Control && _model != null)
             {
                 // when zooming is used, manual zoom must be entered
                 _model.ZoomMode = ZoomMode.Free;
