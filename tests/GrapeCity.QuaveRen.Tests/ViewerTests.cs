@@ -560,5 +560,19 @@ namespace GrapeCity.QuaveRen.Tests
 			type.GetMethod("LoadTo", new[] { watermark.GetType(), model.GetType() }).Invoke(null, new object[] { watermark, model });
 			Assert.Equal(FontFamily.GenericSansSerif.Name, model.FontFamily);
 		}
+
+		/// <summary>A report server parameter cleared by its parent's change while select-all was on takes the server's next values.</summary>
+		[Fact]
+		public void ArsParameterRefreshesAfterResetDuringSelectAll()
+		{
+			var type = typeof(SectionDocument).Assembly.GetType("GrapeCity.QuaveRen.Viewer.Win.Ars.ArsReportParameter", true);
+			Func<string, ArsClient.ArsParameterInfo> info = v => new ArsClient.ArsParameterInfo { Name = "p", DataType = "String", State = "HasValidValue", MultiValue = true,
+				AvailableValues = new[] { new ArsClient.ArsParameterInfoValue { Value = "a" }, new ArsClient.ArsParameterInfoValue { Value = "b" } },
+				Values = new[] { new ArsClient.ArsParameterValue { Value = v } } };
+			var parameter = (IReportParameter)Activator.CreateInstance(type, info("SelectAll"));
+			type.GetMethod("ResetValues", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(parameter, null);
+			type.GetMethod("Refresh").Invoke(parameter, new object[] { info("a") });
+			Assert.Equal("a", parameter.Values.Single().Value);
+		}
 	}
 }

@@ -495,7 +495,8 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Ars
                 }
                 else
                 {
-					_values.Clear();
+					if (_values != null)
+						_values.Clear();
                 }
             }
         }
