@@ -544,8 +544,8 @@ namespace GrapeCity.QuaveRen.Viewer.Win.PageProcessor
         // The rotation is about the sheet centre, and 360 - Angle makes positive angles turn
         // counter-clockwise on screen.
         matrix.RotateAt(360 - watermarkOptions.Angle, (pageSize*0.5).ToSystem().ToPointF(), System.Drawing.Drawing2D.MatrixOrder.Prepend);
-        // The clip is set here and not reset afterwards, so it stays in force for the drawing that
-        // follows.
+        // The clip is set here and the previous clip is restored afterwards.
+        var baseClip = graphics.Clip;
         graphics.SetClip(new RectangleF(PointF.Empty, pageSize.ToSystem()));
         graphics.Transform = matrix;
         using (var brush = new SolidBrush(watermarkOptions.Color))
@@ -553,6 +553,8 @@ namespace GrapeCity.QuaveRen.Viewer.Win.PageProcessor
           graphics.DrawString(watermarkOptions.Title, watermarkOptions.Font, brush, new RectangleF(PointF.Empty, pageSize.ToSystem()), format);
         }
         graphics.Transform = baseMatrix;
+        graphics.Clip = baseClip;
+        baseClip.Dispose();
       }
 
       /// <summary>

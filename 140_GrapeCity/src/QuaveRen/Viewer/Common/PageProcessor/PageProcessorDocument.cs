@@ -569,6 +569,7 @@ namespace GrapeCity.QuaveRen.Viewer.Common.PageProcessor
                 // transform. 360 - Angle turns the text the opposite way from GDI+'s clockwise
                 // positive angles.
                 transformMatrix.RotateAt(360 - watermarkOptions.Angle, (pageSize * 0.5).ToSystem().ToPointF(), MatrixOrder.Prepend);
+                var oldClip = graphics.Clip;
                 graphics.SetClip(new RectangleF(PointF.Empty, pageSize.ToSystem()));
                 graphics.Transform = (transformMatrix);
 
@@ -580,6 +581,8 @@ namespace GrapeCity.QuaveRen.Viewer.Common.PageProcessor
                 }
 
                 graphics.Transform = deviceTransform;
+                graphics.Clip = oldClip;
+                oldClip.Dispose();
 
             }
             /// <summary>

@@ -626,7 +626,8 @@ namespace GrapeCity.QuaveRen.Viewer.Win.PageProcessor
                 newMatrix.RotateAt(360 - watermarkOptions.Angle, center, MatrixOrder.Prepend);
                 
                 // The clip is set before rotating, so it keeps the text inside the unrotated sheet
-                // rectangle. The clip is not restored afterwards.
+                // rectangle. The previous clip is restored afterwards.
+                Region oldClip = graphics.Clip;
                 graphics.SetClip(new RectangleF(PointF.Empty, pageSize.ToSystem()));
                 graphics.Transform = newMatrix;
                 using (var brush = new SolidBrush(watermarkOptions.Color))
@@ -635,6 +636,8 @@ namespace GrapeCity.QuaveRen.Viewer.Win.PageProcessor
                 }
 
                 graphics.Transform = oldMatrix;
+                graphics.Clip = oldClip;
+                oldClip.Dispose();
 
             }
 
