@@ -150,7 +150,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Rdlx
                     // GetBuffer returns the whole internal buffer, so its length can exceed the
                     // bytes actually written.
                     var buffer = mstream.GetBuffer();
-                    stream.Write(buffer, 0, buffer.Length);
+                    stream.Write(buffer, 0, (int)mstream.Length);
                 }
                 ((RdlxExportOptions) options).Images = GetResourcesFromStreamProvider(streamProvider);
 
@@ -174,7 +174,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Rdlx
             foreach (var secondaryStream in secondaryStreams)
             {
                 var memoryStream = (MemoryStream) secondaryStream.OpenStream();
-                var buffer = memoryStream.GetBuffer();
+                var buffer = memoryStream.ToArray();
                 result.Add(secondaryStream.Uri.OriginalString, buffer);
             }
 
