@@ -50,7 +50,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Views.PageSetupViews
         private Image CreatePreviewImage(PageView pageView, Size paperSize, GrapeCity.Viewer.Common.Model.PageSetup.Orientation paperOrientation)
         {
             System.Drawing.Size pictureSize = this.pictureBox.ClientSize;
-            Bitmap result = new Bitmap(pictureSize.Width, this.pictureBox.ClientSize.Height);
+            Bitmap result = new Bitmap(Math.Max(1, pictureSize.Width), Math.Max(1, pictureSize.Height));
 
             var pageViewImpl = pageView as PageViewImpl;
             // Uses the current page's own orientation when one is known. Otherwise it falls back
