@@ -65,14 +65,18 @@ namespace GrapeCity.QuaveRen.Viewer.Wpf.Converters
 				case NotifyCollectionChangedAction.Replace:
 					target = _convert( _wrappedCollection[grapeCityArguments.NewStartingIndex], grapeCityArguments.NewStartingIndex );
 
-					// Replace inserts the new item at that position and leaves the existing one in
-					// place.
-					Insert( grapeCityArguments.NewStartingIndex, target );
+					// Replace puts the new item at that position in place of the existing one.
+					this[grapeCityArguments.NewStartingIndex] = target;
 					break;
 
 				case NotifyCollectionChangedAction.Reset:
-					// Clearing Items directly raises no change notification for bound views.
-					this.Items.Clear();
+					// Clearing raises a change notification for bound views; the remaining source
+					// items are then copied again.
+					Clear();
+					for ( int i = 0; i < _wrappedCollection.Count; i++ )
+					{
+						Add( _convert( _wrappedCollection[i], i ) );
+					}
 					break;
 
 				default:
