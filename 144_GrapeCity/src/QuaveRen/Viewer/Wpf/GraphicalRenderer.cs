@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
 using System.IO;
+using System.Runtime.InteropServices;
 using System.Security;
 using System.Windows;
 using System.Windows.Controls;
@@ -77,6 +78,9 @@ namespace GrapeCity.QuaveRen.Viewer.Wpf
         private class BitmapPageView : GraphicsPageView, IOrientedPageView, IBitmapImageSource, IRasteredPageView
         {
             private const int LargeBitmapSize = 10000000;
+
+            [DllImport("user32.dll")]
+            private static extern int ReleaseDC(IntPtr hWnd, IntPtr hDC);
             private readonly GraphicsPageView _originalPage;
             private readonly Point _resolution;
             private BitmapSource _source;
@@ -202,7 +206,7 @@ namespace GrapeCity.QuaveRen.Viewer.Wpf
                         NativeMethods.DeleteDC(bitmapDc);
                     }
                     if (hBmp != IntPtr.Zero) { NativeMethods.DeleteObject(hBmp); }
-                    if (windowDc != IntPtr.Zero) { NativeMethods.DeleteDC(windowDc); }
+                    if (windowDc != IntPtr.Zero) { ReleaseDC(IntPtr.Zero, windowDc); }
                 }
 
                 var ms = new MemoryStream();
@@ -216,6 +220,7 @@ namespace GrapeCity.QuaveRen.Viewer.Wpf
                     }
 
                     bitmap.Save(ms, System.Drawing.Imaging.ImageFormat.Png);
+                    ms.Position = 0;
                     bitmap.Dispose();
                 }
 
