@@ -33,19 +33,25 @@ namespace GrapeCity.QuaveRen.Viewer.Wpf
 
             // The comparison breaks the loop. Setting Width writes SidebarWidth back through
             // OnWidth, which raises this listener again. That second time the values are equal, so
-            // nothing is sent.
+            // nothing is set.
             _listeners.Add(_viewerViewModel.Listen(m => m.SidebarWidth, () =>
             {
-                if (_viewerViewModel.SidebarWidth != Width)
-                    context.Send(x => Width = _viewerViewModel.SidebarWidth, null);
+                context.Send(x =>
+                {
+                    if (_viewerViewModel.SidebarWidth != Width)
+                        Width = _viewerViewModel.SidebarWidth;
+                }, null);
             }));
 
             // Same pattern for the active tab: SelectedIndex writes ActiveTabIndex in
             // OnSelectedIndex, and the equality check stops the echo back.
             _listeners.Add(_viewerViewModel.Sidebar.Listen(m => m.ActiveTab, () =>
             {
-                if (_viewerViewModel.Sidebar.ActiveTabIndex != SelectedIndex)
-                    context.Send(x => SelectedIndex = _viewerViewModel.Sidebar.ActiveTabIndex, null);
+                context.Send(x =>
+                {
+                    if (_viewerViewModel.Sidebar.ActiveTabIndex != SelectedIndex)
+                        SelectedIndex = _viewerViewModel.Sidebar.ActiveTabIndex;
+                }, null);
             }));
         }
 
