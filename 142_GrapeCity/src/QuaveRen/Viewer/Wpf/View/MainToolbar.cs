@@ -79,17 +79,21 @@ namespace GrapeCity.QuaveRen.Viewer.Wpf.View
             // Reloads the text from the binding source, discarding any page number typed but not
             // committed.
             UpdateText();
-            _viewModel.PageNumberHasFocus = false;
+            if (_viewModel != null)
+                _viewModel.PageNumberHasFocus = false;
         }
 
         private void OnCurLostKeyboardFocus(object sender, KeyboardFocusChangedEventArgs keyboardFocusChangedEventArgs)
         {
             UpdateText();
-            _viewModel.PageNumberHasFocus = false;
+            if (_viewModel != null)
+                _viewModel.PageNumberHasFocus = false;
         }
 
         private void OnCurMouseWheel(object sender, MouseWheelEventArgs args)
         {
+            if (_viewModel == null)
+                return;
             var delta = args.Delta;
             // A negative wheel delta (scrolling down) goes to the next page; zero or positive goes
             // to the previous page.
@@ -115,16 +119,16 @@ namespace GrapeCity.QuaveRen.Viewer.Wpf.View
 
         private void OnDataContextChanged(object sender, DependencyPropertyChangedEventArgs dependencyPropertyChangedEventArgs)
         {
-            // A data context that is not a ToolbarViewModel clears _viewModel but keeps the old
-            // subscriptions active.
+            // A data context that is not a ToolbarViewModel clears _viewModel and releases the
+            // old subscriptions.
             _viewModel = DataContext as ToolbarViewModel;
+            // Drops the listeners on the previous view model before subscribing to the new one.
+            _disposables.Dispose();
+            _disposables = new DisposablesCollection();
             if (_viewModel == null)
             {
                 return;
             }
-            // Drops the listeners on the previous view model before subscribing to the new one.
-            _disposables.Dispose();
-            _disposables = new DisposablesCollection();
             _disposables.Add(
                 _viewModel.Listen(m => m.PageNumberHasFocus, () =>
                                                              {

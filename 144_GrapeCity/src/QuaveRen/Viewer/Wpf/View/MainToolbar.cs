@@ -87,19 +87,23 @@ namespace GrapeCity.QuaveRen.Viewer.Wpf.View
         private void OnCurPageLostFocus(object sender, RoutedEventArgs routedEventArgs)
         {
             UpdateText();
-            _viewModel.PageNumberHasFocus = false;
+            if (_viewModel != null)
+                _viewModel.PageNumberHasFocus = false;
         }
 
         private void OnCurLostKeyboardFocus(object sender, KeyboardFocusChangedEventArgs keyboardFocusChangedEventArgs)
         {
             UpdateText();
-            _viewModel.PageNumberHasFocus = false;
+            if (_viewModel != null)
+                _viewModel.PageNumberHasFocus = false;
         }
 
         private void OnCurMouseWheel(object sender, MouseWheelEventArgs args)
         {
             // A negative delta means scrolling down, which turns to the next page; any other
             // delta, zero included, turns back.
+            if (_viewModel == null)
+                return;
             if (args.Delta < 0)
             {
                 if (_viewModel.GoNextPage.CanExecute(null))
@@ -128,15 +132,14 @@ namespace GrapeCity.QuaveRen.Viewer.Wpf.View
 
         private void OnDataContextChanged(object sender, DependencyPropertyChangedEventArgs dependencyPropertyChangedEventArgs)
         {
-            // A DataContext of another type leaves _viewModel null and keeps the old listeners in
-            // place.
+            // A DataContext of another type leaves _viewModel null and releases the old listeners.
             _viewModel = DataContext as ToolbarViewModel;
+            // Releases the listeners on the previous view model before subscribing to the new
+            // one, so each view model is listened to once.
+            _disposables.Dispose();
+            _disposables = new DisposablesCollection();
             if (_viewModel != null)
             {
-                // Releases the listeners on the previous view model before subscribing to the new
-                // one, so each view model is listened to once.
-                _disposables.Dispose();
-                _disposables = new DisposablesCollection();
                 _disposables.Add(
                     _viewModel.Listen(m => m.PageNumberHasFocus, () =>
                     {
