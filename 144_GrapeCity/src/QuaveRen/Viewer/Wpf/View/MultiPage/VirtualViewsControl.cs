@@ -861,7 +861,7 @@ namespace GrapeCity.QuaveRen.Viewer.Wpf.View.MultiPage
 
                     // Indexes run row by row, offset by the first visible column; enumeration
                     // stops at the first index past the page count.
-                    int index = visibleCols * (firstRow + i) + (int)firstCol;
+                    int index = colCount * (firstRow + i) + (int)firstCol;
                     if (index + j >= pagesCount || index < 0)
                         yield break;
 
