@@ -69,6 +69,11 @@ namespace GrapeCity.QuaveRen.Viewer.Wpf.View
 				HighlightView.Content = new Canvas();
 			}
 			_pageContainer = GetTemplateChild(PageContainerName) as Grid;
+			if (_content != null && _pageContainer != null)
+			{
+				_lastZoom = Zoom;
+				_pageContainer.LayoutTransform = new MatrixTransform(_lastZoom, 0, 0, _lastZoom, 0, 0);
+			}
 		}
 
 		/// <summary>
@@ -91,8 +96,8 @@ namespace GrapeCity.QuaveRen.Viewer.Wpf.View
 		private static void OnZoomChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
 		{
 			var control = (MultiPagePageView)d;
-			// A zoom set before the template is applied is not stored in _lastZoom. It takes
-			// effect at the next change that differs from _lastZoom.
+			// A zoom set before the template is applied is not stored in _lastZoom here. It takes
+			// effect in OnApplyTemplate.
 			if (control._content != null)
 			{
 				var zoom = (double)e.NewValue;
