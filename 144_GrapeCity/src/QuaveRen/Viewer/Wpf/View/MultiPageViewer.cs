@@ -64,14 +64,15 @@ namespace GrapeCity.QuaveRen.Viewer.Wpf.View
 
 		/// <summary>
 		/// Each new view model replaces the previous subscriptions. If the DataContext is not a
-		/// MultiPageViewModel, the old subscriptions stay in place.
+		/// MultiPageViewModel, the old subscriptions are released.
 		/// </summary>
 		private void OnDataContextChanged(object sender, DependencyPropertyChangedEventArgs dependencyPropertyChangedEventArgs)
 		{
 			_viewModel = DataContext as MultiPageViewModel;
+			_disposables.Dispose();
+			_disposables = new DisposablesCollection();
 			if (_viewModel != null)
 			{
-				_disposables.Dispose();
 				_disposables = new DisposablesCollection {
 					_viewModel.Listen (m => m.ScrollbarEnabled, () => UpdateScrollbarEnabled()),
 					_viewModel.Listen (m => m.IsUIEnabled, UpdateBehaviors),
