@@ -104,12 +104,13 @@ namespace GrapeCity.QuaveRen.Viewer.Wpf.View
 		private void OnDataContextChanged(object sender, DependencyPropertyChangedEventArgs dependencyPropertyChangedEventArgs)
 		{
 			_viewModel = DataContext as SinglePageViewModel;
+			// Listeners from the previous view model are disposed before new ones are made, so
+			// an old model no longer drives this control. A DataContext that is not a
+			// SinglePageViewModel releases the old listeners too.
+			_disposables.Dispose();
+			_disposables = new DisposablesCollection();
 			if (_viewModel != null)
 			{
-				// Listeners from the previous view model are disposed before new ones are made, so
-				// an old model no longer drives this control. A DataContext that is not a
-				// SinglePageViewModel leaves the old listeners in place.
-				_disposables.Dispose();
 				_disposables = new DisposablesCollection
 				{
 					_viewModel.Listen(m => m.ScrollbarEnabled, () => { UpdateScrollbarEnabled(); } ),

@@ -208,15 +208,16 @@ namespace GrapeCity.QuaveRen.Viewer.Wpf.View
 
         /// <summary>
         /// Old view-model subscriptions are disposed before new ones are made, so one model never
-        /// drives this control twice. A DataContext that isn't a SinglePageViewModel leaves the
-        /// existing subscriptions in place.
+        /// drives this control twice. A DataContext that isn't a SinglePageViewModel releases the
+        /// existing subscriptions and makes none.
         /// </summary>
         private void OnDataContextChanged(object sender, DependencyPropertyChangedEventArgs dependencyPropertyChangedEventArgs)
         {
             _viewModel = dependencyPropertyChangedEventArgs.NewValue as SinglePageViewModel;
+            _disposables.Dispose();
+            _disposables = new DisposablesCollection();
             if (_viewModel != null)
             {
-                _disposables.Dispose();
                 _disposables = new DisposablesCollection()
                 {
                     _viewModel.Listen(m => m.ScrollbarEnabled, () =>
@@ -231,7 +232,7 @@ namespace GrapeCity.QuaveRen.Viewer.Wpf.View
                     {
                         if (_viewModel.RepositionPage)
                         {
-                            _zoomView.ResetScroll();
+                            _zoomView?.ResetScroll();
                         }
                     }),
                     _viewModel.Listen(m => m.MouseMode, UpdateBehaviors),
