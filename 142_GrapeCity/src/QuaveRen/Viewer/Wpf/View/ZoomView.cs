@@ -413,6 +413,7 @@ namespace GrapeCity.QuaveRen.Viewer.Wpf.View
 			if (Math.Abs(_lastZoom - newZoom) <= 0.001)
 				return;
 			_lastZoom = newZoom;
+			_transform.Matrix = new System.Windows.Media.Matrix(newZoom, 0, 0, newZoom, 0, 0);
 
 			ApplyTransform?.Invoke(_grid, EventArgs.Empty);
 		}

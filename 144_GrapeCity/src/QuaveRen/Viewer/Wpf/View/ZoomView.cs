@@ -490,6 +490,7 @@ namespace GrapeCity.QuaveRen.Viewer.Wpf.View
 				return;
 			}
 			_lastZoom = newZoom;
+			_transform.Matrix = new System.Windows.Media.Matrix(newZoom, 0, 0, newZoom, 0, 0);
 
 			if (ApplyTransform != null) {
 				ApplyTransform(_grid, EventArgs.Empty);
