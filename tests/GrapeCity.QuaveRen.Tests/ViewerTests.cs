@@ -574,5 +574,22 @@ namespace GrapeCity.QuaveRen.Tests
 			type.GetMethod("Refresh").Invoke(parameter, new object[] { info("a") });
 			Assert.Equal("a", parameter.Values.Single().Value);
 		}
+
+		/// <summary>The viewer's application context posts to the context of the thread that made it, even when a worker thread reads it first.</summary>
+		[Fact]
+		public void ApplicationContextKeepsTheCreatingThreadsContext()
+		{
+			var ui = new SynchronizationContext();
+			var previous = SynchronizationContext.Current;
+			SynchronizationContext.SetSynchronizationContext(ui);
+			IApplicationContext context;
+			try
+			{
+				var type = typeof(SectionDocument).Assembly.GetType("GrapeCity.QuaveRen.Viewer.Win.WindowsApplicationContext", true);
+				context = (IApplicationContext)Activator.CreateInstance(type, new ViewerModel(), null);
+			}
+			finally { SynchronizationContext.SetSynchronizationContext(previous); }
+			Assert.Same(ui, System.Threading.Tasks.Task.Run(() => context.Context).Result);
+		}
 	}
 }

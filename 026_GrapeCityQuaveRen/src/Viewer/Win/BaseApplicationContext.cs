@@ -21,14 +21,14 @@ namespace GrapeCity.QuaveRen.Viewer.Win
 		{
 			Model = model;
 			Container = container;
+			_context = SynchronizationContext.Current;
 		}
 
 		/// <summary>
-		/// Captured lazily on first read, so the calling thread's SynchronizationContext at that
-		/// moment is used for the lifetime of this object. Without one, a plain
-		/// SynchronizationContext is used, which posts work to the thread pool.
+		/// Captured in the constructor when one exists; otherwise on the first read that finds one.
+		/// Without one, a plain SynchronizationContext is used, which posts work to the thread pool.
 		/// </summary>
-		public SynchronizationContext Context => _context ?? (_context = SynchronizationContext.Current ?? new SynchronizationContext());
+		public SynchronizationContext Context => _context ?? (_context = SynchronizationContext.Current) ?? new SynchronizationContext();
 
 		/// <summary>
 		/// Any format other than Rdf, Rpx or Rdlx throws NotSupportedException.

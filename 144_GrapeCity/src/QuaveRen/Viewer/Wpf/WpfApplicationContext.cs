@@ -16,7 +16,7 @@ namespace GrapeCity.QuaveRen.Viewer.Wpf
 	{
 		readonly ViewerModel _model;
 		/// <summary>
-		/// Captured lazily on first use rather than in the constructor.
+		/// Captured in the constructor when one exists; otherwise on the first use that finds one.
 		/// </summary>
 		SynchronizationContext _context;
 		readonly IServiceContainer _container;
@@ -36,6 +36,7 @@ namespace GrapeCity.QuaveRen.Viewer.Wpf
 		{
 			_model = model;
 			_container = container;
+			_context = SynchronizationContext.Current;
 		}
 
 		public ReportModelBase CreateReport(DocumentFormat format)
@@ -108,9 +109,9 @@ namespace GrapeCity.QuaveRen.Viewer.Wpf
 
 		public SynchronizationContext Context
 		{
-			// The first read fixes the context; without a current one, a plain
+			// Only a real current context is kept; without one, a plain
 			// SynchronizationContext posts work to the thread pool, not to the UI thread.
-			get { return _context ?? (_context = SynchronizationContext.Current ?? new SynchronizationContext()); }
+			get { return _context ?? (_context = SynchronizationContext.Current) ?? new SynchronizationContext(); }
 		}
 	}
 }

@@ -12,16 +12,17 @@ namespace GrapeCity.QuaveRen.Viewer.Common.Internal
 
         SynchronizationContext _context;
         /// <summary>
-        /// Captured lazily on first use, so it binds to the synchronization context of whichever
-        /// thread reads it first; without one it falls back to a plain SynchronizationContext.
+        /// Captured in the constructor when one exists; otherwise on the first use that finds one.
+        /// Without one it falls back to a plain SynchronizationContext.
         /// </summary>
-        public SynchronizationContext Context => _context = _context ?? (SynchronizationContext.Current ?? new SynchronizationContext());
+        public SynchronizationContext Context => _context ?? (_context = SynchronizationContext.Current) ?? new SynchronizationContext();
 
         protected readonly IServiceContainer Container;
         protected BaseApplicationContext(ViewerModel model, IServiceContainer container)
         {
             Model = model;
             Container = container;
+            _context = SynchronizationContext.Current;
         }
 
         /// <summary>

@@ -38,6 +38,7 @@ namespace GrapeCity.QuaveRen.Viewer.Wpf.Internal
 		{
 			_model = model;
 			_container = container;
+			_context = SynchronizationContext.Current;
 		}
 
 		#region Methods
@@ -132,9 +133,9 @@ namespace GrapeCity.QuaveRen.Viewer.Wpf.Internal
 
 		public SynchronizationContext Context
 		{
-			// Captured once on first use; with no current context a plain SynchronizationContext
-			// is used, which posts work to the thread pool rather than the UI thread.
-			get { return _context ?? (_context = SynchronizationContext.Current ?? new SynchronizationContext()); }
+			// Captured in the constructor or on the first use that finds a current context; without
+			// one a plain SynchronizationContext is used, which posts work to the thread pool.
+			get { return _context ?? (_context = SynchronizationContext.Current) ?? new SynchronizationContext(); }
 		}
 
 		#endregion IApplicationContext Members
