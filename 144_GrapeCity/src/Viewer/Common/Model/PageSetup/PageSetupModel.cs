@@ -143,11 +143,11 @@ namespace GrapeCity.Viewer.Common.Model.PageSetup
             var newPaperSize = newPrinter.PaperSizes.Where(size => size.CompareTo(oldPaperSize) >= 0)
                 .OrderBy(size => size.Size.Width + size.Size.Height) // выбрать самый маленький из подходящих
                 .FirstOrDefault();
-            // With no paper large enough, the fallback ordering by width plus height ascending and
-            // taking the first picks the smallest size, despite the variable name.
+            // With no paper large enough, the fallback ordering by width plus height descending and
+            // taking the first picks the largest size.
             if (newPaperSize.IsEmpty)   // если не найден ни одной размера, который может вместить старый
             {                           // исользуется максмально подходящий из размеров принтера
-                var biggestPaper = newPrinter.PaperSizes.OrderBy(size => size.Size.Width + size.Size.Height).FirstOrDefault();
+                var biggestPaper = newPrinter.PaperSizes.OrderByDescending(size => size.Size.Width + size.Size.Height).FirstOrDefault();
                 PageSettings.PaperSize = biggestPaper;
                 return;
             }

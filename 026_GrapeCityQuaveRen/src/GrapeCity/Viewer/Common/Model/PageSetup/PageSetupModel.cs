@@ -162,9 +162,9 @@ namespace GrapeCity.Viewer.Common.Model.PageSetup
                 return;
             }
 
-            // No size fits, so the size with the smallest width plus height is taken; the printer
+            // No size fits, so the size with the largest width plus height is taken; the printer
             // list is known not to be empty here.
-            var biggestSize = newPrinter.PaperSizes.OrderBy(size => size.Size.Width + size.Size.Height).FirstOrDefault();
+            var biggestSize = newPrinter.PaperSizes.OrderByDescending(size => size.Size.Width + size.Size.Height).FirstOrDefault();
             PageSettings.PaperSize = biggestSize;
         }
     }
