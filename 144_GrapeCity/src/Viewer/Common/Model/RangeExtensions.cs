@@ -13,9 +13,9 @@ namespace GrapeCity.Viewer.Common.Model
         /// <returns></returns>
         public static bool Intersects(this Range r1, Range r2)
         {
-            // Uses strict comparison with inclusive ends, so ranges sharing only an endpoint, 1-3
-            // and 3-5, do not count as intersecting.
-            return r1.Start < r2.End && r2.Start < r1.End;
+            // Ends are inclusive, so ranges sharing only an endpoint, 1-3
+            // and 3-5, count as intersecting.
+            return r1.Start <= r2.End && r2.Start <= r1.End;
         }
 
         /// <summary>
