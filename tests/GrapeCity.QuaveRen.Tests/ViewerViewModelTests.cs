@@ -166,5 +166,17 @@ namespace GrapeCity.QuaveRen.Tests
 				Assert.Contains("AnnotationLayer", raised);
 			}
 		}
+
+		[Fact]
+		public void RemovedItemIsReportedOnlyAsOld()
+		{
+			// Behaviour collections detach the old items, then attach the new ones.
+			var list = new ObservableCollection<string> { "a" };
+			NotifyCollectionChangedEventArgs removed = null;
+			list.CollectionChanged += (sender, args) => removed = args;
+			list.Remove("a");
+			Assert.Null(removed.NewItems);
+			Assert.Equal("a", Assert.Single(removed.OldItems));
+		}
 	}
 }

@@ -27,10 +27,13 @@ namespace GrapeCity.Viewer.Common
     {
       Action = action;
       NewStartingIndex = OldStartingIndex = index;
-      // NewItems and OldItems share one list here, so an Add event also reports its item as old
-      // and a Remove event as new; BehaviorCollection then detaches and reattaches that item.
-      var items = new List<object> { changedItem };
-      NewItems = OldItems = items.AsReadOnly();
+      // An Add event reports its item only as new and a Remove event only as old; other actions
+      // report it in both lists.
+      var items = new List<object> { changedItem }.AsReadOnly();
+      if (action != NotifyCollectionChangedAction.Remove)
+        NewItems = items;
+      if (action != NotifyCollectionChangedAction.Add)
+        OldItems = items;
     }
 
     /// <summary>

@@ -21,9 +21,12 @@ namespace GrapeCity.Viewer.Common
         {
             this.Action = action;
             this.NewStartingIndex = this.OldStartingIndex = index;
-            var list = new List<object>() { changedItem };
-            // Both lists are one and the same read-only instance holding the changed item.
-            this.NewItems = this.OldItems = list.AsReadOnly();
+            var list = new List<object>() { changedItem }.AsReadOnly();
+            // An Add reports the item only as new and a Remove only as old; other actions in both.
+            if (action != NotifyCollectionChangedAction.Remove)
+                this.NewItems = list;
+            if (action != NotifyCollectionChangedAction.Add)
+                this.OldItems = list;
         }
 
         /// <summary>
