@@ -61,7 +61,11 @@ namespace GrapeCity.Viewer.Common.ViewModel
                         return new DisposablesCollection()
                         {
                             subscribeItem(view, i),
-                            () => _cachedViews.Remove(i)
+                            () =>
+                            {
+                                if (_cachedViews.Remove(i))
+                                    view.Dispose();
+                            }
                         };
                     }),
                 () => _subscribed = false
