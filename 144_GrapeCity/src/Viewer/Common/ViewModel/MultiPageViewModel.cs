@@ -156,7 +156,7 @@ namespace GrapeCity.Viewer.Common.ViewModel
 
 		public void Dispose()
 		{
-			_disposables.Dispose();
+			if (_disposables != null) _disposables.Dispose();
 		}
 	}
 }
