@@ -591,5 +591,25 @@ namespace GrapeCity.QuaveRen.Tests
 			finally { SynchronizationContext.SetSynchronizationContext(previous); }
 			Assert.Same(ui, System.Threading.Tasks.Task.Run(() => context.Context).Result);
 		}
+
+		/// <summary>A parameters panel made when its report is already loaded runs that report.</summary>
+		[Fact]
+		public void ParametersPanelMadeAfterTheReportRunsIt()
+		{
+			using (var pageReport = new PageReport(new StringReader(RegionRdlx)))
+			{
+				pageReport.ConfigurationProvider = new HostConfiguration();
+				var viewerModel = new ViewerModel();
+				var contextType = typeof(SectionDocument).Assembly.GetType("GrapeCity.QuaveRen.Viewer.Win.WindowsApplicationContext", true);
+				var context = contextType.GetMethod("CreateViewerContext").Invoke(null, new object[] { viewerModel });
+				var report = (ReportModelBase)contextType.GetMethod("CreateReport").Invoke(context, new object[] { DocumentFormat.Rdlx });
+				report.GetType().GetMethod("LoadFromReportRuntime").Invoke(report, new object[] { pageReport.Document, int.MaxValue });
+				viewerModel.Report = report;
+				var panel = new ParametersViewModel(viewerModel);
+
+				Assert.Single(panel.Params).StringValue = "East";
+				Assert.True(panel.RefreshReport.CanExecute(null));
+			}
+		}
 	}
 }

@@ -14,15 +14,14 @@ namespace GrapeCity.Viewer.Common.ViewModel
         public ParametersViewModel(ViewerModel model)
         {
             _viewerModel = model;
+            _refreshCommand = new DoubleDelegateCommand();
             // Listeners are attached only outside the design tool; in the designer the list is
             // built once below and never rebuilt.
             if (QuaveRen.Design.Win.Internal.DesignUtility.NotInDesignTool)
             {
+                _refreshCommand.Command = _viewerModel.Report.Run;
                 _viewerModel.Listen(m => m.Report, () =>
                 {
-                    // This callback runs when the report changes, and the constructor creates
-                    // _refreshCommand only after these listeners are registered. A report change
-                    // raised before that line would dereference a null command.
                     _refreshCommand.Command = _viewerModel.Report.Run;
                     _refreshCommand.RaiseCanExecuteChanged();
                     if (_viewerModel.Report is IParameterizedReport)
@@ -44,7 +43,6 @@ namespace GrapeCity.Viewer.Common.ViewModel
                     _refreshCommand.RaiseCanExecuteChanged();
                 });
             }
-            _refreshCommand = new DoubleDelegateCommand();
             RefreshParameters();
         }
 

@@ -15,8 +15,10 @@ namespace GrapeCity.Viewer.Common.ViewModel
 		public ParametersViewModel(ViewerModel model)
 		{
 			_viewerModel = model;
+			_refreshCommand = new DoubleDelegateCommand();
 			if (DesignModeDetector.NotInDesignTool)
 			{
+				_refreshCommand.Command = _viewerModel.Report.Run;
 				_viewerModel.Listen(m => m.Report, () =>
 				{
 					RefreshParameters();
@@ -43,7 +45,6 @@ namespace GrapeCity.Viewer.Common.ViewModel
 					_refreshCommand.RaiseCanExecuteChanged();
 				});
 			}
-			_refreshCommand = new DoubleDelegateCommand();
 			RefreshParameters(); 
 		}
 

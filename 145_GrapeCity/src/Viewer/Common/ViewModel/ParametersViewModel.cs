@@ -21,8 +21,10 @@ namespace GrapeCity.Viewer.Common.ViewModel
 		public ParametersViewModel(ViewerModel model)
 		{
 			_viewerModel = model;
+			_refreshCommand = new DoubleDelegateCommand();
 			if (DesignModeDetector.NotInDesignTool)
 			{
+				_refreshCommand.Command = _viewerModel.Report.Run;
 				// Runs again on every report change, so the parameter list and the command target
 				// always follow the current report.
 				model.Listen(m => m.Report, () =>
@@ -48,9 +50,6 @@ namespace GrapeCity.Viewer.Common.ViewModel
 				        _refreshCommand.RaiseCanExecuteChanged();
 				    });
 			}
-            // Created after the listeners are registered; those callbacks use the field, so they
-            // must not fire before this line runs.
-            _refreshCommand = new DoubleDelegateCommand();
 			RefreshParameters();
 		}
 

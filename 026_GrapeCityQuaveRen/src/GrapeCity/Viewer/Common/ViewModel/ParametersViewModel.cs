@@ -20,8 +20,10 @@ namespace GrapeCity.Viewer.Common.ViewModel
     public ParametersViewModel(ViewerModel model)
     {
       _viewerModel = model;
+      _refreshCommand = new DoubleDelegateCommand();
       if (DesignModeDetector.NotInDesignTool)
       {
+        _refreshCommand.Command = _viewerModel.Report.Run;
         // On each report change the list is rebuilt and the refresh command is pointed at the new
         // report's Run, so it never runs a report that has been replaced.
         _viewerModel.Listen(m => m.Report, () =>
@@ -48,9 +50,6 @@ namespace GrapeCity.Viewer.Common.ViewModel
                                                                         _refreshCommand.RaiseCanExecuteChanged();
                                                                       });
       }
-      // The command is created only after the listeners are registered; those listeners use it
-      // only when they fire, not during registration.
-      _refreshCommand = new DoubleDelegateCommand();
       RefreshParameters();
     }
 
