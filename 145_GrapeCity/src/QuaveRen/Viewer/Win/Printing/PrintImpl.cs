@@ -262,8 +262,8 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Printing
       string name = report.PageSettings.PaperSize.Name;
       // Report sizes are multiplied by 100 and rounded, to match the hundredths-of-an-inch units
       // of System.Drawing paper sizes. Example: 8.5 x 11 becomes 850 x 1100.
-      int width = (int) Math.Round(report.PageSettings.PaperSize.Size.Width * 100.0);
-      int height = (int) Math.Round(report.PageSettings.PaperSize.Size.Height * 100.0);
+      int width = (int) Math.Round(report.PageSettings.PaperSize.GetSizeIn().Width * 100.0);
+      int height = (int) Math.Round(report.PageSettings.PaperSize.GetSizeIn().Height * 100.0);
       // In landscape the width and height are swapped before matching against the printer's paper
       // list.
       if (printer.Landscape)
