@@ -28,11 +28,12 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Rdf
         {
             // A document passed in by the caller is not disposed here; only documents this class
             // created are.
-            if (!_fromInstance && Document != null)
-            {
-                Document.Dispose();
-            }
+            var document = _fromInstance ? null : Document;
             base.Dispose();
+            if (document != null)
+            {
+                document.Dispose();
+            }
         }
 
         public override void Load(IDocumentLoader loader)
