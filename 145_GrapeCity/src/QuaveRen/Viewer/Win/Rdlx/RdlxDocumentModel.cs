@@ -267,7 +267,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Rdlx
             foreach (var i in streamProvider.GetSecondaryStreams())
             {
                 var ms = (MemoryStream)i.OpenStream();
-                var bt = ms.GetBuffer();
+                var bt = ms.ToArray();
                 res.Add(i.Uri.OriginalString, bt);
             }
             return res;
