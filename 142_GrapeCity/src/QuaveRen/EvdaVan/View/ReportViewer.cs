@@ -47,9 +47,9 @@ namespace GrapeCity.QuaveRen.EvdaVan.View
         protected override void OnPreviewMouseDown(System.Windows.Input.MouseButtonEventArgs e)
         {
             // Any mouse press anywhere in the pane, including on child controls, marks this report
-            // as active before the event goes on; this needs a view model of the expected type to
-            // be set.
-            _viewModel.IsActive = true;
+            // as active before the event goes on, when a view model of the expected type is set.
+            if (_viewModel != null)
+                _viewModel.IsActive = true;
             base.OnPreviewMouseDown(e);
         }
 	}

@@ -38,7 +38,10 @@ namespace GrapeCity.QuaveRen.Viewer.Wpf.View
         /// </summary>
         protected override void OnPreviewMouseDown(MouseButtonEventArgs e)
         {
-            _viewModel.IsActive = true;
+            if (_viewModel != null)
+            {
+                _viewModel.IsActive = true;
+            }
             base.OnPreviewMouseDown(e);
         }
     }
