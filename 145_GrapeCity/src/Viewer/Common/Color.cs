@@ -106,7 +106,7 @@ namespace GrapeCity.Viewer.Common
 
 		public static Color FromArgb(int value)
 		{
-			return new Color(value);
+			return new Color(value & 0xFFFFFFFFL);
 		}
 
 		/// <summary>
