@@ -282,6 +282,15 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.Contains("\u041Fabc", box.Text);
 		}
 
+		// Job: an empty rich text box is searched, and a whole word is searched before a line end.
+		[Fact]
+		public void RichTextFindInAnEmptyBoxAndBeforeALineEnd()
+		{
+			Assert.Equal(-1, new RichTextBox().Find("ab", 0, RichTextBox.FindOptions.None));
+			var box = new RichTextBox { Text = "ab\ncd" };
+			Assert.Equal(0, box.Find("ab", 0, RichTextBox.FindOptions.WholeWord));
+		}
+
 		/// <summary>
 		/// Under Mono, GDI+ fonts and brushes the runs left to the finalizer crash the test host
 		/// when they are finalized while the test domain unloads; they are finalized here instead.

@@ -34,7 +34,7 @@ namespace GrapeCity.QuaveRen.Win.EvviRio
         /// </summary>
         public int FindNext(char ch, int searchStartPos)
         {
-            return Array.IndexOf(_buffer, ch, searchStartPos);
+            return _buffer == null ? -1 : Array.IndexOf(_buffer, ch, searchStartPos);
         }
 
         /// <summary>
@@ -48,6 +48,8 @@ namespace GrapeCity.QuaveRen.Win.EvviRio
             bool bDown = (findOptions & FindOptions.Down) != 0;
 
             int pos = searchStartPos;
+            if (_buffer == null)
+                return -1;
             int data_size = _buffer.Length;
 
             if (!bDown)
@@ -55,7 +57,8 @@ namespace GrapeCity.QuaveRen.Win.EvviRio
                 // The search runs to the array end, not to Length.
                 while (pos < data_size)
                 {
-                    int i = Array.IndexOf(_buffer, str[0], pos, data_size - pos);
+                    int i = Array.FindIndex(_buffer, pos, data_size - pos,
+                        c => bMatchCase ? c == str[0] : Char.ToUpper(c) == Char.ToUpper(str[0]));
                     if (i == -1)
                         return -1;
 
@@ -83,6 +86,7 @@ namespace GrapeCity.QuaveRen.Win.EvviRio
                             // and also when one precedes it at pos > 1; a match at index 1 is not
                             // checked on the left.
                             if ((i + pos + 1 < data_size) &&
+                                !Char.IsControl(_buffer[i + pos]) &&
                                 !Char.IsPunctuation(_buffer[i + pos]) &&
                                 !Char.IsSeparator(_buffer[i + pos]) &&
                                 !Char.IsSymbol(_buffer[i + pos]))
@@ -111,7 +115,8 @@ namespace GrapeCity.QuaveRen.Win.EvviRio
                 while (pos >= 0)
                 {
                     // Searches backwards over pos+1 elements, from pos down to index 0.
-                    int i = Array.LastIndexOf(_buffer, str[0], pos, pos + 1);
+                    int i = Array.FindLastIndex(_buffer, pos, pos + 1,
+                        c => bMatchCase ? c == str[0] : Char.ToUpper(c) == Char.ToUpper(str[0]));
                     if (i == -1)
                         return -1;
 
@@ -136,6 +141,7 @@ namespace GrapeCity.QuaveRen.Win.EvviRio
                         if (bMatchWhole)
                         {
                             if ((i + pos + 1 < data_size) &&
+                                !Char.IsControl(_buffer[i + pos]) &&
                                 !Char.IsPunctuation(_buffer[i + pos]) &&
                                 !Char.IsSeparator(_buffer[i + pos]) &&
                                 !Char.IsSymbol(_buffer[i + pos]))
@@ -170,6 +176,8 @@ namespace GrapeCity.QuaveRen.Win.EvviRio
         public int FindNext(string str, int searchStartPos)
         {
             int pos = searchStartPos;
+            if (_buffer == null)
+                return -1;
             int data_size = _buffer.Length;
             int str_len = str.Length;
 

@@ -19,7 +19,7 @@ namespace DataDynamics.EvviRio {
 		}
 
 		public int FindNext(char ch, int searchStartPos) {
-			return Array.IndexOf(_buffer, ch, searchStartPos);
+			return _buffer == null ? -1 : Array.IndexOf(_buffer, ch, searchStartPos);
 		}
 
 		/// <summary>
@@ -32,6 +32,8 @@ namespace DataDynamics.EvviRio {
 			bool wholeWord = ((findOptions & RichText.FindOptions.WholeWord) != 0);
 
 			int start = searchStartPos;
+			if (_buffer == null)
+				return -1;
 			int len = _buffer.Length;
 			if (!reverse) {
 				while (start < len) {
@@ -57,7 +59,7 @@ namespace DataDynamics.EvviRio {
 					if (i == str.Length) {
 						if (wholeWord) {
 							//either start of buffer or preceeding character is punctuator or space
-							if (i + start < _dataSize && !(Char.IsPunctuation(_buffer[i + start]) || Char.IsSeparator(_buffer[i + start]) || Char.IsSymbol(_buffer[i + start]))) {
+							if (i + start < _dataSize && !(Char.IsControl(_buffer[i + start]) || Char.IsPunctuation(_buffer[i + start]) || Char.IsSeparator(_buffer[i + start]) || Char.IsSymbol(_buffer[i + start]))) {
 								start++;
 								continue;
 							} else if (start > 1 && !(Char.IsPunctuation(_buffer[start - 1]) || Char.IsSeparator(_buffer[start - 1]) || Char.IsSymbol(_buffer[start - 1]))) {
@@ -92,7 +94,7 @@ namespace DataDynamics.EvviRio {
 					if (i == str.Length) {
 						if (wholeWord) {
 							//either start of buffer or preceeding character is punctuator or space
-							if (i + start < _dataSize && !(Char.IsPunctuation(_buffer[i + start]) || Char.IsSeparator(_buffer[i + start]) || Char.IsSymbol(_buffer[i + start]))) {
+							if (i + start < _dataSize && !(Char.IsControl(_buffer[i + start]) || Char.IsPunctuation(_buffer[i + start]) || Char.IsSeparator(_buffer[i + start]) || Char.IsSymbol(_buffer[i + start]))) {
 								start--;
 								continue;
 							} else if (start > 1 && !(Char.IsPunctuation(_buffer[start - 1]) || Char.IsSeparator(_buffer[start - 1]) || Char.IsSymbol(_buffer[start - 1]))) {
@@ -111,6 +113,8 @@ namespace DataDynamics.EvviRio {
 
 		public int FindNext(string str, int searchStartPos) {
 			int start = searchStartPos;
+			if (_buffer == null)
+				return -1;
 			int len = _buffer.Length;
 			int strLength = str.Length;
 			while (start < len) {

@@ -29,7 +29,7 @@ namespace DataDynamics.EvviRio
 		/// </summary>
 		public int FindNext(char ch,int searchStartPos)
 		{
-			return Array.IndexOf(_buffer,ch,searchStartPos);
+			return _buffer == null ? -1 : Array.IndexOf(_buffer,ch,searchStartPos);
 		}
 
 		public int FindNext(string str,int searchStartPos,RichText.FindOptions findOptions)
@@ -40,6 +40,10 @@ namespace DataDynamics.EvviRio
 			bool reverse=(findOptions & RichText.FindOptions.Reverse) != 0;
 			bool wholeWord=(findOptions & RichText.FindOptions.WholeWord) != 0;
 			int pos=searchStartPos;
+			if (_buffer == null)
+			{
+				return -1;
+			}
 			int len=_buffer.Length;
 			if (!reverse)
 			{
@@ -78,10 +82,11 @@ namespace DataDynamics.EvviRio
 					{
 						if (wholeWord)
 						{
-							// A whole-word hit needs the next character and the character before
-							// the match to be punctuation, a separator or a symbol; if either is
-							// not, the search goes on from the next position.
-							if (i+pos<_dataSize && !(char.IsPunctuation(_buffer[i+pos]) || char.IsSeparator(_buffer[i+pos]) || char.IsSymbol(_buffer[i+pos])))
+							// A whole-word hit needs the next character to be a control char,
+							// punctuation, a separator or a symbol, and the character before the
+							// match to be one of the last three; if either is not, the search goes
+							// on from the next position.
+							if (i+pos<_dataSize && !(char.IsControl(_buffer[i+pos]) || char.IsPunctuation(_buffer[i+pos]) || char.IsSeparator(_buffer[i+pos]) || char.IsSymbol(_buffer[i+pos])))
 							{
 								pos++;
 								continue;
@@ -143,7 +148,7 @@ namespace DataDynamics.EvviRio
 					{
 						if (wholeWord)
 						{
-							if (i+pos<_dataSize && !(char.IsPunctuation(_buffer[i+pos]) || char.IsSeparator(_buffer[i+pos]) || char.IsSymbol(_buffer[i+pos])))
+							if (i+pos<_dataSize && !(char.IsControl(_buffer[i+pos]) || char.IsPunctuation(_buffer[i+pos]) || char.IsSeparator(_buffer[i+pos]) || char.IsSymbol(_buffer[i+pos])))
 							{
 								pos--;
 								continue;
@@ -176,6 +181,10 @@ namespace DataDynamics.EvviRio
 		public int FindNext(string str,int searchStartPos)
 		{
 			int pos=searchStartPos;
+			if (_buffer == null)
+			{
+				return -1;
+			}
 			int len=_buffer.Length;
 			int strLen=str.Length;
 			while (pos<len)
