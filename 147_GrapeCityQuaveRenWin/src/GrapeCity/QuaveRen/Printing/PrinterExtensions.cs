@@ -1,6 +1,7 @@
 using SDI = System.Drawing;
 using GrapeCity.QuaveRen.Win.Internal;
 using System.Drawing.Printing;
+using System.Runtime.InteropServices;
 
 namespace GrapeCity.QuaveRen.Printing
 {
@@ -20,9 +21,9 @@ namespace GrapeCity.QuaveRen.Printing
             // than null, unlike FromGdi.
             if (ps == null || !ps.IsValid)
                 return new SDI.Printing.PrinterSettings();
-            // The nested DefaultPageSettings initializer sets members on the object the new
-            // PrinterSettings creates; it does not assign a new PageSettings.
-            return new SDI.Printing.PrinterSettings
+            // Where DefaultPageSettings returns a new copy on each read, the page defaults are
+            // written into the printer's DEVMODE instead.
+            var result = new SDI.Printing.PrinterSettings
             {
                 Collate = ps.Collate,
                 Copies = ps.Copies,
@@ -34,16 +35,27 @@ namespace GrapeCity.QuaveRen.Printing
                 ToPage = ps.ToPage,
                 PrintToFile = ps.PrintToFile,
                 PrintFileName = ps.PrintFileName,
-                PrinterName = ps.PrinterName,
-                DefaultPageSettings =
-                {
-                    Color = ps.DefaultPageSettings.Color,
-                    Landscape = ps.DefaultPageSettings.Landscape,
-                    Margins = GdiConverter.ToGdi(ps.DefaultPageSettings.Margins),
-                    PaperSize = GdiConverter.ToGdi(ps.DefaultPageSettings.PaperSize),
-                    PaperSource = GdiConverter.ToGdi(ps.DefaultPageSettings.PaperSource)
-                }
+                PrinterName = ps.PrinterName
             };
+            var page = result.DefaultPageSettings;
+            page.Color = ps.DefaultPageSettings.Color;
+            page.Landscape = ps.DefaultPageSettings.Landscape;
+            page.Margins = GdiConverter.ToGdi(ps.DefaultPageSettings.Margins);
+            page.PaperSize = GdiConverter.ToGdi(ps.DefaultPageSettings.PaperSize);
+            page.PaperSource = GdiConverter.ToGdi(ps.DefaultPageSettings.PaperSource);
+            if (ReferenceEquals(page, result.DefaultPageSettings))
+                return result;
+            var hdevmode = result.GetHdevmode();
+            try
+            {
+                page.CopyToHdevmode(hdevmode);
+                result.SetHdevmode(hdevmode);
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(hdevmode);
+            }
+            return result;
         }
 
         /// <summary>
