@@ -1135,6 +1135,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel
                     }
                     catch (System.Exception) { }
                 }));
+				thread.SetApartmentState(System.Threading.ApartmentState.STA);
 				thread.Start();
 				// wait for thread completion until timeout elapsed
 				thread.Join(5000);

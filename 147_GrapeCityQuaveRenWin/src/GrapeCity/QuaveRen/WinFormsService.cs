@@ -159,6 +159,7 @@ namespace GrapeCity.QuaveRen
 					}
 				});
 
+				t.SetApartmentState(ApartmentState.STA);
 				t.Start();
 				t.Join(5000);
 				// An abort surfaces in the catch above as ThreadAbortException, which is ignored
