@@ -85,16 +85,9 @@ namespace GrapeCity.QuaveRen.Win.Internal
             target.iFontIndex = iFontIndex;
             target.hrefIndex = hrefIndex;
             target.fSpec = fSpec;
-            // pict and table are only ever cleared here, never copied. A target keeps its own
-            // objects when the source has them, and a Clone always ends with both null.
-            if (pict == null)
-            {
-                target.pict = null;
-            }
-            if (table == null)
-            {
-                target.table = null;
-            }
+            // pict and table are copied by reference, so a Clone shares the source's objects.
+            target.pict = pict;
+            target.table = table;
         }
 
         /// <summary>
