@@ -19,13 +19,13 @@ namespace GrapeCity.QuaveRen.Win.Internal
         public bool bWidowCtrl;
 
         /// <summary>
-        /// These defaults apply until set: tab width 720, page 12240 by 15480.
+        /// These defaults apply until set: tab width 720, page 12240 by 15840.
         /// </summary>
         public int defaultTabWidth = 720;
 
         public int dxPage = 12240;
 
-        public int dyPage = 15480;
+        public int dyPage = 15840;
 
         public object Clone()
         {
