@@ -704,9 +704,12 @@ namespace GrapeCity.QuaveRen.Win.Internal
 					format.Alignment = StringAlignment.Near;
 
 					// QPC10223
-					if (_cellAlignment != 6 && _genTableStripes)
+					if (_cellAlignment != 6 && _genTableStripes && pf.jc != _cellAlignment)
 					{
-						pf.jc = _cellAlignment;
+						ParagraphProperties cellPf = new ParagraphProperties();
+						pf.CopyTo(cellPf);
+						cellPf.jc = _cellAlignment;
+						pf = cellPf;
 					}
 
 					switch (pf.jc)
@@ -751,7 +754,7 @@ namespace GrapeCity.QuaveRen.Win.Internal
 
 						// Inside the table formatter, endFormatPos is -1 and is not used. The walk
 						// stops at the table end mark or at the end of the buffer.
-						startRun = FormatTableRegion(childTable, origin, docWidth - pf.dxaRight, startRun, -1, false, true);
+						startRun = FormatTableRegion(childTable, origin, docWidth - pf.dxaRight / TwipsPerInch, startRun, -1, false, true);
 
 						if (_textBuffer.GetChar(startRun) == TableEndMarkChar)
 						{
@@ -792,7 +795,7 @@ namespace GrapeCity.QuaveRen.Win.Internal
 						// cell's line list.
 						_genTableStripes = true;
 
-						startRun = FormatTableRegion(childTable, origin, docWidth - pf.dxaRight, startRun, -1, true, true);
+						startRun = FormatTableRegion(childTable, origin, docWidth - pf.dxaRight / TwipsPerInch, startRun, -1, true, true);
 
 						if (_textBuffer.GetChar(startRun) == TableEndMarkChar)
 						{
@@ -1051,7 +1054,7 @@ namespace GrapeCity.QuaveRen.Win.Internal
 					}
 					if (!bContainsTabs)
 					{
-						if (textSize.Width > maxLineWidth)
+						if (lineX * (float)g.DpiX + textSize.Width > maxLineWidth)
 						{
 							maxLineWidth = lineX * (float)g.DpiX + textSize.Width;
 						}
@@ -1193,7 +1196,7 @@ namespace GrapeCity.QuaveRen.Win.Internal
 								PointF pointf = origin;
 								pointf.X = lineX;
 
-								SizeF remainSize = FormatRegion(pointf, (docWidth - pf.dxaRight - lineX), (startRun + tabPos + 1), j, false, false);
+								SizeF remainSize = FormatRegion(pointf, (docWidth - pf.dxaRight / TwipsPerInch - lineX), (startRun + tabPos + 1), j, false, false);
 								if (remainSize.Width <= realspace - lineX)
 								{
 									if (leaderType != 0)
@@ -1273,7 +1276,7 @@ namespace GrapeCity.QuaveRen.Win.Internal
 								PointF pointf = origin;
 								pointf.X = lineX;
 
-								SizeF remainSize = FormatRegion(pointf, (docWidth - pf.dxaRight - lineX), (startRun + tabPos + 1), j, false, false);
+								SizeF remainSize = FormatRegion(pointf, (docWidth - pf.dxaRight / TwipsPerInch - lineX), (startRun + tabPos + 1), j, false, false);
 								if (remainSize.Width / 2.0f <= (realspace - lineX))
 								{
 									// Centers the following text on the stop by backing up half
@@ -1318,11 +1321,11 @@ namespace GrapeCity.QuaveRen.Win.Internal
 								SizeF remainSize;
 								if (decimalfound)
 								{
-									remainSize = FormatRegion(pointf, (docWidth - pf.dxaRight - lineX), (startRun + tabPos + 1), (decimalindex + 1), false, false);
+									remainSize = FormatRegion(pointf, (docWidth - pf.dxaRight / TwipsPerInch - lineX), (startRun + tabPos + 1), (decimalindex + 1), false, false);
 								}
 								else
 								{
-									remainSize = FormatRegion(pointf, (docWidth - pf.dxaRight - lineX), (startRun + tabPos + 1), j, false, false);
+									remainSize = FormatRegion(pointf, (docWidth - pf.dxaRight / TwipsPerInch - lineX), (startRun + tabPos + 1), j, false, false);
 								}
 								if (remainSize.Width <= realspace - lineX)
 								{
@@ -2171,7 +2174,7 @@ namespace GrapeCity.QuaveRen.Win.Internal
 									if (piece.backColor != Color.Empty)
 									{
 										Brush fillBrush = new SolidBrush(piece.backColor);
-										g.FillRectangle(fillBrush, textRectF.Left, ty, piece.width, curline.lineHeight);
+										g.FillRectangle(fillBrush, textRectF.Left, ty, piece.width * g.DpiX, curline.lineHeight * g.DpiY);
 										fillBrush.Dispose();
 									}
 									
@@ -2205,7 +2208,7 @@ namespace GrapeCity.QuaveRen.Win.Internal
 									if (piece.backColor != Color.Empty)
 									{
 										Brush fillBrush = new SolidBrush(piece.backColor);
-										g.FillRectangle(fillBrush, textRectF.Left, ty, piece.width, curline.lineHeight);
+										g.FillRectangle(fillBrush, textRectF.Left, ty, piece.width * g.DpiX, curline.lineHeight * g.DpiY);
 										fillBrush.Dispose();
 									}
 									g.DrawString(text, piece.font, fontBrush, textRectF, format);
@@ -3185,6 +3188,7 @@ namespace GrapeCity.QuaveRen.Win.Internal
 		public object Clone()
 		{
 			LayoutEngine copy = new LayoutEngine(this._fontTable);
+			copy._info = this._info;
 			if (this._styleSheet != null)
 				copy._styleSheet = (StyleSheet)this._styleSheet.Clone();
 			if (this._paraList != null)

@@ -1130,7 +1130,7 @@ namespace DataDynamics.EvviRio
 
 					// When tabs are present, the width is not counted here, because the text is
 					// split and measured again after the tab.
-					if (!tabStop && result.Width > maxLineWidth)
+					if (!tabStop && (x*g.DpiX) + result.Width > maxLineWidth)
 					{
 						maxLineWidth = (x*g.DpiX) + result.Width;
 					}
@@ -2080,7 +2080,7 @@ namespace DataDynamics.EvviRio
 										if (piece.backColor != Color.Empty)
 										{
 											var backBrush = new SolidBrush(piece.backColor);
-											g.FillRectangle(backBrush, textRect.Left, oldY, piece.width, line.lineHeight);
+											g.FillRectangle(backBrush, textRect.Left, oldY, piece.width*g.DpiX, line.lineHeight*g.DpiY);
 											backBrush.Dispose();
 										}
 										g.DrawString(txt, piece.font, textBrush, textRect, stringFormat);
@@ -2105,7 +2105,7 @@ namespace DataDynamics.EvviRio
 										if (piece.backColor != Color.Empty)
 										{
 											var backBrush = new SolidBrush(piece.backColor);
-											g.FillRectangle(backBrush, textRect.Left, oldY, piece.width, line.lineHeight);
+											g.FillRectangle(backBrush, textRect.Left, oldY, piece.width*g.DpiX, line.lineHeight*g.DpiY);
 											backBrush.Dispose();
 										}
 										g.DrawString(txt, piece.font, textBrush, textRect, stringFormat);

@@ -671,7 +671,7 @@ namespace DataDynamics.EvviRio
 							{
 								using (Brush br = new SolidBrush(piece.backColor))
 								{
-									g.FillRectangle(br, p.X, rmY, piece.width, lineDesc.lineHeight);
+									g.FillRectangle(br, p.X, rmY, piece.width * dpix, lineDesc.lineHeight * dpiy);
 								}
 							}
 							using (Brush br = new SolidBrush(piece.color))
@@ -691,7 +691,7 @@ namespace DataDynamics.EvviRio
 								{
 									using (Brush br = new SolidBrush(piece.backColor))
 									{
-										g.FillRectangle(br, rect.Left, rmY, piece.width, lineDesc.lineHeight);
+										g.FillRectangle(br, rect.Left, rmY, piece.width * dpix, lineDesc.lineHeight * dpiy);
 									}
 								}
 								using (Brush br = new SolidBrush(piece.color))
@@ -723,7 +723,7 @@ namespace DataDynamics.EvviRio
 								{
 									using (Brush br = new SolidBrush(piece.backColor))
 									{
-										g.FillRectangle(br, rect.Left, rmY, piece.width, lineDesc.lineHeight);
+										g.FillRectangle(br, rect.Left, rmY, piece.width * dpix, lineDesc.lineHeight * dpiy);
 									}
 								}
 								using (Brush br = new SolidBrush(piece.color))
