@@ -215,9 +215,13 @@ namespace GrapeCity.QuaveRen.Win.Internal
 		public void InsertParagraph(int cp, int styleIndex, PropertyList pInitList)
 		{
 			ParagraphEntry pap = new ParagraphEntry(cp, styleIndex, pInitList);
-			// The insertion index comes from GetPapIndex, so a cp past the last entry lands before
-			// that last entry, not after it.
+			// The insertion index comes from GetPapIndex; a cp past the last entry is moved after
+			// that last entry.
 			int posIndex = GetPapIndex(cp);
+			if (posIndex < Count && cp > _list[posIndex].CharPosition)
+			{
+				posIndex++;
+			}
 			_list.Insert(posIndex, pap);
 		}
 
@@ -392,7 +396,15 @@ namespace GrapeCity.QuaveRen.Win.Internal
 				}
 				Array.Copy(delDescList, 0, changeList, (changeListPos + 1) + (addCount * 2), addCount);
 			}
-			// This relies on cp having an entry and on that entry already having a modifier list.
+			// With no entry for cp there is nothing to change; an entry without a modifier list gets an empty one.
+			if (dc == null)
+			{
+				return;
+			}
+			if (dc.m_papmod == null)
+			{
+				dc.m_papmod = new PropertyList();
+			}
 			dc.m_papmod.SetTabChanges(changeList);
 		}
 
