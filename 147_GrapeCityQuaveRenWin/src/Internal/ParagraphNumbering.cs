@@ -39,6 +39,7 @@ namespace GrapeCity.QuaveRen.Win.Internal
             pnindent = 0;
             pnnumbering = PnNumberingStyle.pndec;
             pnstart = 1;
+            pntext = "";
             pntxta = "";
             pntxtb = "";
 
