@@ -47,7 +47,7 @@ namespace GrapeCity.QuaveRen.Win.Internal
 		public IPageSettings DefaultPageSettings => _pageSettings ?? (_pageSettings = new PageSettingsAdapter(_printerSettings.DefaultPageSettings));
 
 		/// <inheritdoc />
-		public Duplex Duplex { get => _printerSettings.Duplex; set => _printerSettings.Duplex = value; }
+		public Duplex Duplex { get => (Duplex)_printerSettings.Duplex; set => _printerSettings.Duplex = (System.Drawing.Printing.Duplex)value; }
 
 		/// <inheritdoc />
 		public bool IsDefaultPrinter => _printerSettings.IsDefaultPrinter;
@@ -86,7 +86,7 @@ namespace GrapeCity.QuaveRen.Win.Internal
 		}
 
 		/// <inheritdoc />
-		public PrintRange PrintRange { get => _printerSettings.PrintRange; set => _printerSettings.PrintRange = value; }
+		public PrintRange PrintRange { get => (PrintRange)_printerSettings.PrintRange; set => _printerSettings.PrintRange = (System.Drawing.Printing.PrintRange)value; }
 
 		/// <inheritdoc />
 		public int FromPage { get => _printerSettings.FromPage; set => _printerSettings.FromPage = value; }
