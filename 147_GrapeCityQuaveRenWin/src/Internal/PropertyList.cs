@@ -1031,7 +1031,7 @@ namespace GrapeCity.QuaveRen.Win.Internal
 								{
 									int itbdDelMax = m_data[offset + 3];
 									// number of tabs to add
-									int itbdAddMax = m_data[3 + itbdDelMax * 4];
+									int itbdAddMax = m_data[offset + 4 + itbdDelMax * 4];
 									// Size is computed by adding spr, sprm and size to 2 + itbdDelMax * 4 + itbdAddMax * 3
 									return 3 + 2 + itbdDelMax * 4 + itbdAddMax * 3;
 								}
