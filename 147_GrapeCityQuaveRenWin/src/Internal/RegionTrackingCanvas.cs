@@ -156,7 +156,7 @@ namespace GrapeCity.QuaveRen.Win.Internal
 				path.AddRectangle(bounds);
 				if (textStyle.Angle != 0f)
 				{
-					var matrix = new Matrix3x2();
+					var matrix = Matrix3x2.Identity;
 					// Degrees are turned into radians here, e.g. 90 becomes about 1.5708.
 					matrix = MatrixEx.RotateAt(matrix, textStyle.Angle.ToRadians(), rotationAnchor.ToVector(), MatrixOrderEx.Prepend);
 					path.Transform(matrix);
