@@ -599,8 +599,8 @@ namespace GrapeCity.QuaveRen.Win.Internal
                             {
                                 using (var bs = new SolidBrush(piece.backColor))
                                 {
-                                    g.FillRectangle(bs, ptStart.X, yPos, piece.width,
-                                        line.lineHeight);
+                                    g.FillRectangle(bs, ptStart.X, yPos, piece.width * dpiX,
+                                        line.lineHeight * dpiY);
                                 }
                             }
 
@@ -623,8 +623,8 @@ namespace GrapeCity.QuaveRen.Win.Internal
                                 {
                                     using (var bs = new System.Drawing.SolidBrush(piece.backColor))
                                     {
-                                        g.FillRectangle(bs, rectText.Left, yPos, piece.width,
-                                            line.lineHeight);
+                                        g.FillRectangle(bs, rectText.Left, yPos, piece.width * dpiX,
+                                            line.lineHeight * dpiY);
                                     }
                                 }
 
@@ -664,8 +664,8 @@ namespace GrapeCity.QuaveRen.Win.Internal
                                 {
                                     using (var bs = new SolidBrush(piece.backColor))
                                     {
-                                        g.FillRectangle(bs, rectText.Left, yPos, piece.width,
-                                            line.lineHeight);
+                                        g.FillRectangle(bs, rectText.Left, yPos, piece.width * dpiX,
+                                            line.lineHeight * dpiY);
                                     }
                                 }
 
@@ -809,7 +809,8 @@ namespace GrapeCity.QuaveRen.Win.Internal
                             if (page.BackColor != piece.backColor)
                                 page.BackColor = piece.backColor;
 
-                            page.FillRect(bounds);
+                            page.FillRect(new RectangleF(rectText.Left, rectText.Y - (line.baseLinePos - piece.yOffset),
+                                piece.width, line.lineHeight));
                         }
 
                         if (piece.Text.TrimEnd().Length != 0)

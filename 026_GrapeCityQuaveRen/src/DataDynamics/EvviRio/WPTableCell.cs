@@ -829,7 +829,7 @@ namespace DataDynamics.EvviRio
 						{
 							if (page.BackColor != piece.backColor)
 								page.BackColor = piece.backColor;
-							page.FillRect(bounds);
+							page.FillRect(rect.Left, rect.Y - (lineDesc.baseLinePos - piece.yOffset), piece.width, lineDesc.lineHeight);
 						}
 
 						if (piece.Text.TrimEnd().Length != 0)

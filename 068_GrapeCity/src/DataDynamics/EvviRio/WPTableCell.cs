@@ -296,7 +296,7 @@ namespace DataDynamics.EvviRio
                             {
                                 using (Brush brush = new SolidBrush(piece.backColor))
                                 {
-                                    g.FillRectangle(brush, point.X, piecePosY, piece.width, line.lineHeight);
+                                    g.FillRectangle(brush, point.X, piecePosY, piece.width * dpiX, line.lineHeight * dpiY);
                                 }
                             }
 
@@ -321,7 +321,7 @@ namespace DataDynamics.EvviRio
                                 {
                                     using (Brush brush = new SolidBrush(piece.backColor))
                                     {
-                                        g.FillRectangle(brush, rectLine.Left, piecePosY, piece.width, line.lineHeight);
+                                        g.FillRectangle(brush, rectLine.Left, piecePosY, piece.width * dpiX, line.lineHeight * dpiY);
                                     }
                                 }
 
@@ -362,7 +362,7 @@ namespace DataDynamics.EvviRio
                                 {
                                     using (Brush brush = new SolidBrush(piece.backColor))
                                     {
-                                        g.FillRectangle(brush, rectLine.Left, piecePosY, piece.width, line.lineHeight);
+                                        g.FillRectangle(brush, rectLine.Left, piecePosY, piece.width * dpiX, line.lineHeight * dpiY);
                                     }
                                 }
                                 using (Brush brush = new SolidBrush(piece.color))
@@ -481,8 +481,7 @@ namespace DataDynamics.EvviRio
                         // Draw Text
 
                         rectLine.Y = rectLine.Y + line.baseLinePos - piece.yOffset;
-                        // The piece takes the cell's background colour, overriding its own, and
-                        // the whole cell rectangle is filled again for each text piece.
+                        // The piece takes the cell's background colour, overriding its own.
                         piece.backColor = this.BackColor;
 
                         if (piece.backColor != Color.Empty)
@@ -491,7 +490,7 @@ namespace DataDynamics.EvviRio
                             {
                                 page.BackColor = piece.backColor;
                             }
-                            page.FillRect(this.bounds);
+                            page.FillRect(new RectangleF(rectLine.Left, rectLine.Y - (line.baseLinePos - piece.yOffset), piece.width, line.lineHeight));
                         }
 
                         if (piece.Text.TrimEnd().Length != 0)
