@@ -155,7 +155,8 @@ namespace GrapeCity.QuaveRen.Win.Internal
             {
                 var picture = GetItem(index);
                 if (picture.Info.goalWidth != -1
-                    && picture.Info.goalHeight != -1)
+                    && picture.Info.goalHeight != -1
+                    && picture.Image != null)
                 {
                     // The coordinates and size are truncated to whole pixels. A 1.5 inch width at
                     // 96 dpi draws 144 px wide.
@@ -1386,8 +1387,8 @@ namespace GrapeCity.QuaveRen.Win.Internal
 					return ("");
 				return (m_text.GetChars(0, (int)m_text.Length));
 			}
-			// Rebuilds the document as plain text in Arial with default formats. Each '\r' or '\n'
-			// ends a paragraph.
+			// Rebuilds the document as plain text in Arial with default formats. Each '\r', '\n' or
+			// "\r\n" ends a paragraph.
 			set
 			{
 				m_htmlText = null;
@@ -1428,16 +1429,16 @@ namespace GrapeCity.QuaveRen.Win.Internal
                         return;
                     }
                     ExternalInsertString(text.Substring(0, idx));
+                    bool afterCr = text[idx] == '\r';
                     text = text.Substring(idx + 1);
                     ExternalEndParagraph();
                     if (text.Length == 0)
                         break;
-                    // A '\n' straight after the break character ends another paragraph, so
-                    // "a\r\nb" yields two paragraph ends between a and b.
-                    if (text[0] == '\n')
+                    // A '\n' straight after a '\r' belongs to the same break, so "a\r\nb"
+                    // yields one paragraph end between a and b.
+                    if (afterCr && text[0] == '\n')
                     {
                         text = text.Substring(1);
-                        ExternalEndParagraph();
                     }
                     idx = text.IndexOf('\r');
                     if (idx == -1)
@@ -1521,8 +1522,11 @@ namespace GrapeCity.QuaveRen.Win.Internal
 			}
 			else
 			{
-				// With nothing pending, the new character simply extends the last run.
-				m_textRuns.AppendData(1);
+				// With nothing pending, the new character extends the run it lands in.
+				if (pos == m_text.Length - 1)
+					m_textRuns.AppendData(1);
+				else
+					m_textRuns.InsertData(index, 1);
 			}
 		}
 
@@ -2393,7 +2397,7 @@ namespace GrapeCity.QuaveRen.Win.Internal
             while (pos < length - 1)
             {
                 int found = m_text.FindNext('[', pos);
-                if (found == -1)
+                if (found == -1 || found >= length - 1)
                     break;
                 pos = found;
                 if (m_text.GetChar(pos) == '[' && m_text.GetChar(pos + 1) == '!')
@@ -2866,6 +2870,7 @@ namespace GrapeCity.QuaveRen.Win.Internal
 
                 m_textRuns.FormatEx(cp, len, mod, styleIndex);
             }
+            ResetCachedData();
         }
 
         /// <summary>
