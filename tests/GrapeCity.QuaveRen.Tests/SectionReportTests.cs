@@ -291,6 +291,14 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.Equal(0, box.Find("ab", 0, RichTextBox.FindOptions.WholeWord));
 		}
 
+		// Job: rich text with a backslash before a line break (a paragraph mark) is shown in a box.
+		[Fact]
+		public void RichTextBackslashLineBreakEndsTheParagraph()
+		{
+			var box = new RichTextBox { RTF = "{\\rtf1\\ansi ab\\\ncd}" };
+			Assert.DoesNotContain("abcd", box.Text);
+		}
+
 		/// <summary>
 		/// Under Mono, GDI+ fonts and brushes the runs left to the finalizer crash the test host
 		/// when they are finalized while the test domain unloads; they are finalized here instead.

@@ -357,8 +357,8 @@ namespace GrapeCity.QuaveRen.Win.Internal
 			new RtfKeyword(IPROP.ipropTRowSpacing, "trspdl", KeywordType.kwdProp, TCELLSPACING_LEFT),
 			new RtfKeyword(IPROP.ipropTRowSpacing, "trspdr", KeywordType.kwdProp, TCELLSPACING_RIGHT),
 			new RtfKeyword(IPROP.ipropTRowSpacingUnit, "trspdft", KeywordType.kwdProp, TCELLSPACINGU_TOP),
-			new RtfKeyword(IPROP.ipropTRowSpacingUnit, "trspdfb", KeywordType.kwdProp, 2),
-			new RtfKeyword(IPROP.ipropTRowSpacingUnit, "trspdfl", KeywordType.kwdProp, 1),
+			new RtfKeyword(IPROP.ipropTRowSpacingUnit, "trspdfb", KeywordType.kwdProp, TCELLSPACINGU_BOTTOM),
+			new RtfKeyword(IPROP.ipropTRowSpacingUnit, "trspdfl", KeywordType.kwdProp, TCELLSPACINGU_LEFT),
 			new RtfKeyword(IPROP.ipropTRowSpacingUnit, "trspdfr", KeywordType.kwdProp, TCELLSPACINGU_RIGHT),
 			new RtfKeyword(IPROP.ipropCellFitText, "clFitText", KeywordType.kwdProp),
 			new RtfKeyword(IPROP.ipropCellNoWrap, "clNoWrap", KeywordType.kwdProp),
@@ -595,8 +595,8 @@ namespace GrapeCity.QuaveRen.Win.Internal
 			new RtfKeyword(IPROP.ipfnHex, "'", KeywordType.kwdSpec),
 			new RtfKeyword(IPROP.ipfnEndOfParagraph, "par", KeywordType.kwdSpec),
 			new RtfKeyword(IPROP.ipfnEndOfParagraph, "line", KeywordType.kwdSpec),
-			new RtfKeyword(IPROP.ipfnEndOfParagraph, "\0x0a", KeywordType.kwdSpec),
-			new RtfKeyword(IPROP.ipfnEndOfParagraph, "\0x0d", KeywordType.kwdSpec),
+			new RtfKeyword(IPROP.ipfnEndOfParagraph, "\n", KeywordType.kwdSpec),
+			new RtfKeyword(IPROP.ipfnEndOfParagraph, "\r", KeywordType.kwdSpec),
 			new RtfKeyword(IPROP.None, "tab", KeywordType.kwdChar, 9),
 			new RtfKeyword(IPROP.ipropStyleIndex, "s", KeywordType.kwdProp)
 		};

@@ -273,8 +273,8 @@ namespace DataDynamics.EvviRio.Decoder
 			new KeywordItem(IPROP.ipropTRowSpacing,			"trspdl",				KeywordType.kwdProp,2),						
 			new KeywordItem(IPROP.ipropTRowSpacing,			"trspdr",				KeywordType.kwdProp,3),			
 			new KeywordItem(IPROP.ipropTRowSpacingUnit,		"trspdft",				KeywordType.kwdProp,0),			
-			new KeywordItem(IPROP.ipropTRowSpacingUnit,		"trspdfb",				KeywordType.kwdProp,2),			
-			new KeywordItem(IPROP.ipropTRowSpacingUnit,		"trspdfl",				KeywordType.kwdProp,1),												
+			new KeywordItem(IPROP.ipropTRowSpacingUnit,		"trspdfb",				KeywordType.kwdProp,1),			
+			new KeywordItem(IPROP.ipropTRowSpacingUnit,		"trspdfl",				KeywordType.kwdProp,2),												
 			new KeywordItem(IPROP.ipropTRowSpacingUnit,		"trspdfr",				KeywordType.kwdProp,3),			
 			new KeywordItem(IPROP.ipropCellFitText,			"clFitText",				KeywordType.kwdProp),			
 			new KeywordItem(IPROP.ipropCellNoWrap,			"clNoWrap",				KeywordType.kwdProp),			
@@ -505,8 +505,8 @@ namespace DataDynamics.EvviRio.Decoder
 			new KeywordItem(IPROP.ipfnHex,					"'",						KeywordType.kwdSpec),
 			new KeywordItem(IPROP.ipfnEndOfParagraph,		"par",					KeywordType.kwdSpec),
 			new KeywordItem(IPROP.ipfnEndOfParagraph,		"line",					KeywordType.kwdSpec),
-			new KeywordItem(IPROP.ipfnEndOfParagraph,		"\0x0a",					KeywordType.kwdSpec),	// our own 'lineend' char
-			new KeywordItem(IPROP.ipfnEndOfParagraph,		"\0x0d",					KeywordType.kwdSpec),	// our own 'lineend' char
+			new KeywordItem(IPROP.ipfnEndOfParagraph,		"\n",					KeywordType.kwdSpec),	// our own 'lineend' char
+			new KeywordItem(IPROP.ipfnEndOfParagraph,		"\r",					KeywordType.kwdSpec),	// our own 'lineend' char
 			new KeywordItem(IPROP.None,						"tab",					KeywordType.kwdChar, '\t'),	
 			new KeywordItem(IPROP.ipropStyleIndex,			"s",						KeywordType.kwdProp)
 		
