@@ -178,7 +178,11 @@ namespace GrapeCity.QuaveRen.Win.Internal
                     }
                     else
                     {
-                        Output(font.m_faceName);
+                        int faceCodePage = m_doc.GetCodePage(i);
+                        foreach (char faceChar in font.m_faceName)
+                        {
+                            OutputString(faceChar, faceCodePage);
+                        }
                     }
                     Output(";}");
                     PrettyLine();
@@ -559,13 +563,9 @@ namespace GrapeCity.QuaveRen.Win.Internal
                     emptyFont = false;
                 }
 
-                // The separating space before the style name depends only on the last flag
-                // assigned above. False means the last output ended in a number, which needs a
-                // space before the name.
-                if (!emptyFont)
-                {
-                    Output(" ");
-                }
+                // The output before the style name always ends in a control word, so a separating
+                // space is always written before the name.
+                Output(" ");
 
                 Output(se.m_name);
                 Output(";}");
@@ -635,9 +635,9 @@ namespace GrapeCity.QuaveRen.Win.Internal
                 for (System.Int32 iTextRun = 0; iTextRun < textRun.Count; iTextRun++)
                 {
                     string text = textRun.GetText(iTextRun);
-                    // A group is opened for a null or non-empty run. The matching close is written
+                    // A group is opened only for a non-empty run. The matching close is written
                     // below only for non-empty text.
-                    if (text == null || text.Length > 0)
+                    if (!string.IsNullOrEmpty(text))
                     {
                         Output("{");
                         canPostFixBackSlash = true;
@@ -655,14 +655,14 @@ namespace GrapeCity.QuaveRen.Win.Internal
                         Output(string.Format("{{\\field" +
                                              "{{\\*\\fldinst HYPERLINK \"{0}\"" +
                                              "}}" +
-                                             "{{\\fldrslt", m_doc.GetHyperlink(charDiff.CharFormat.hrefIndex)))
+                                             "{{\\fldrslt", EscapeFieldArgument(m_doc.GetHyperlink(charDiff.CharFormat.hrefIndex))))
                             ;
                     }
 
                     WriteCharFormatDiff(charDiff, ref canPostFixBackSlash);
                     PrettyLine();
 
-                    int len = text.Length;
+                    int len = text == null ? 0 : text.Length;
                     for (System.Int32 iText = 0; iText < len; iText++)
                     {
                         System.Char ch = text[iText];
@@ -1585,8 +1585,7 @@ namespace GrapeCity.QuaveRen.Win.Internal
             Output(@"\pich" + pictInfo.height);
             Output(@"\picwgoal" + pictInfo.goalWidth);
             Output(@"\pichgoal" + pictInfo.goalHeight);
-            Output(@"\wmetaFile" + pictInfo.mapMode);
-            Output(@"\emfblip");
+            Output(@"\wmetafile" + pictInfo.mapMode);
 
             // The picture header is always followed by CRLF before the hex data, whether or not
             // pretty formatting is on.
@@ -2159,6 +2158,21 @@ namespace GrapeCity.QuaveRen.Win.Internal
             string strUnicodeRep = @"\u";
             int i = (int)ch;
             Output(strUnicodeRep + i.ToString() + "?"); // Not localizable
+        }
+
+        private static string EscapeFieldArgument(string value)
+        {
+            if (value == null)
+                return null;
+            StringBuilder sb = new StringBuilder(value.Length);
+            foreach (char c in value)
+            {
+                if (c == '\\' || c == '{' || c == '}')
+                    sb.Append('\\').Append(c);
+                else
+                    sb.Append(c);
+            }
+            return sb.ToString();
         }
 
         private enum TLBR

@@ -174,7 +174,9 @@ namespace DataDynamics.EvviRio.Encoder
 					}
 					else
 					{
-						Output( pFontEntry.m_faceName );
+						int faceCodePage = m_doc.GetCodePage( i );
+						foreach( char faceChar in pFontEntry.m_faceName )
+							OutputString( faceChar, faceCodePage );
 					}
 
 					Output( ";}" );
@@ -496,11 +498,9 @@ namespace DataDynamics.EvviRio.Encoder
 					Output( " \\snext0" ); 
 					fNoFlags = false;
 				}
-				// A space separates the style name only when the last word written was numeric.
-				if ( !fNoFlags ) 
-				{ 
-					Output( " " ); 
-				}
+				// The output before the style name always ends in a control word, so a space always
+				// separates the name.
+				Output( " " ); 
 				Output(style.m_name);
 				Output( ";}" );
 				PrettyLine();
@@ -581,9 +581,12 @@ namespace DataDynamics.EvviRio.Encoder
 
 					if( charDiff.CharFormat.hrefIndex >= 0 )
 					{
-						// The URL is inserted without escaping; the field and result groups opened
-						// here are closed with "}}" after the run.
-						Output(String.Format("{{\\field{{\\*\\fldinst HYPERLINK \"{0}\"}}{{\\fldrslt", m_doc.GetHyperlink(charDiff.CharFormat.hrefIndex)));
+						// Backslashes and braces in the URL are escaped; the field and result groups
+						// opened here are closed with "}}" after the run.
+						string url = m_doc.GetHyperlink(charDiff.CharFormat.hrefIndex);
+						if( url != null )
+							url = url.Replace("\\", "\\\\").Replace("{", "\\{").Replace("}", "\\}");
+						Output(String.Format("{{\\field{{\\*\\fldinst HYPERLINK \"{0}\"}}{{\\fldrslt", url));
 					}
 				
 					WriteCharFormatDiff( charDiff, ref fNoFlags );
