@@ -98,11 +98,12 @@ namespace GrapeCity.QuaveRen.Win.Internal
             }
             else
             {
+                curIndex--;
                 while (curIndex >= 0)
                 {
-                    // Searches positions curIndex-1 down to 0, so the start position itself is
-                    // excluded. For example, a start of 10 checks 9 through 0.
-                    int head = curIndex > 0 ? System.Array.LastIndexOf(_buffer, str[0], curIndex - 1, curIndex) : -1;
+                    // Searches positions curIndex down to 0. curIndex starts one below the start
+                    // position, so the start itself is excluded. For example, a start of 10 checks 9 through 0.
+                    int head = curIndex >= 0 ? System.Array.LastIndexOf(_buffer, str[0], curIndex, curIndex + 1) : -1;
                     if (head == -1) return -1;
                     curIndex = head;
                     int mi = 1;
