@@ -51,7 +51,7 @@ namespace GrapeCity.QuaveRen.Win.Internal
 			{
 				// On an empty list high is -1, so mid is -1 and the search returns null.
 				int mid = low + high >> 1;
-				if (mid == -1)
+				if (mid == -1 || low > high)
 				{
 					return null;
 				}
@@ -112,7 +112,7 @@ namespace GrapeCity.QuaveRen.Win.Internal
 				}
 			}
 			index++;
-			if (index != count)
+			if (index != 0)
 			{
 				return run;
 			}
@@ -294,7 +294,7 @@ namespace GrapeCity.QuaveRen.Win.Internal
 					if (run.Start > cp + formatLen)
 					{
 						TextRun insertedRun = new TextRun(cp, formatLen);
-						if (run.m_mods != null)
+						if (modList != null)
 						{
 							insertedRun.m_mods = new PropertyList();
 							insertedRun.m_mods.CopyFrom(modList);
@@ -441,10 +441,10 @@ namespace GrapeCity.QuaveRen.Win.Internal
 					high = index;
 				}
 			}
-			while (low != high);
-			// The loop can stop with low equal to high before checking that run, so the run at low
+			while (low < high);
+			// The loop can stop with low at or past high before checking that run, so the run at low
 			// is tested directly.
-			if (low == high)
+			if (low >= high)
 			{
 				index = -1;
 				current = _list[low];
