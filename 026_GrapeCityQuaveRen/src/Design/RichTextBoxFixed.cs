@@ -26,9 +26,9 @@ namespace GrapeCity.QuaveRen.Design
                 int length = GetTextLength(GtlUseCrLf);
                 NativeMethods.GETTEXTEX buf;
                 buf = new NativeMethods.GETTEXTEX();
-                // cb is a byte count. The extra 2 bytes leave room for the terminating null
-                // character.
-                buf.cb = length + 2;
+                // cb is a byte count: two bytes for each character, plus room for the terminating
+                // null character.
+                buf.cb = (length + 2) * sizeof(char);
                 // Flag 1 asks for CR LF line breaks, the same as the length query, so the text
                 // fits the buffer.
                 buf.flags = 1;
@@ -49,7 +49,7 @@ namespace GrapeCity.QuaveRen.Design
         {
             get
             {
-                return GetTextLength(GtlUseCrLf) / sizeof(char);
+                return GetTextLength(GtlUseCrLf);
             }
         }
 

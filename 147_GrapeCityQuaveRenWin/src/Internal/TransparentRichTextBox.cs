@@ -108,12 +108,12 @@ namespace GrapeCity.QuaveRen.Win.Internal
                 int length = GetTextLength(GTL_USECRLF);
                 GetTextEx parameters = new GetTextEx();
                 // The +2 leaves room for the trailing null in the buffer size sent to the control.
-                parameters.cb = length + 2; // size needed, plus space for double trailing null because GT_USECRLF is specified
+                parameters.cb = (length + 2) * 2; // size needed, plus space for double trailing null because GT_USECRLF is specified
                 parameters.flags = GT_USECRLF;
                 // Code page 1200 asks the control for UTF-16 text.
                 parameters.codepage = 1200;
                 // cb is in bytes and UTF-16 uses two bytes per char; for example, length 10 gives
-                // cb 12 and a capacity of 6 chars.
+                // cb 24 and a capacity of 12 chars.
                 StringBuilder text = new StringBuilder(parameters.cb / 2);
                 SendMessage(Handle, EM_GETTEXTEX, ref parameters, text);
                 return text.ToString();
@@ -129,8 +129,8 @@ namespace GrapeCity.QuaveRen.Win.Internal
             get
             {
                 int length = GetTextLength(GTL_USECRLF);
-                // The value from GetTextLength is halved before it is returned.
-                return length / 2;
+                // The value from GetTextLength is already a character count.
+                return length;
             }
         }
         /// <summary>
