@@ -233,5 +233,19 @@ namespace GrapeCity.QuaveRen.Tests
 				Assert.Equal(PaperKind.A4, printer.PaperKind);
 			}
 		}
+
+		[Fact]
+		public void CancelSetByThePrintPageHandlerStopsTheJob()
+		{
+			// The document's PrintPage handler cancels the job on its first page; the print controller keeps that cancel.
+			RequirePrinter();
+			var pages = 0;
+			using (var document = new PrintDocument { PrintController = new GrapeCity.QuaveRen.Extensibility.Printing.ActiveReportPrintController() })
+			{
+				document.PrintPage += (sender, e) => { e.HasMorePages = ++pages < 3; e.Cancel = true; };
+				document.Print();
+			}
+			Assert.Equal(1, pages);
+		}
 	}
 }

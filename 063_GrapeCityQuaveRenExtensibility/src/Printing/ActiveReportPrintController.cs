@@ -64,9 +64,9 @@ namespace GrapeCity.QuaveRen.Extensibility.Printing
 		}
 		public override void OnEndPage(PrintDocument prnDoc, PrintPageEventArgs ppea)
 		{
-			// Cancel is copied into the event args before the base call so GDI+ stops the job at
-			// this page boundary.
-			ppea.Cancel = Cancel;
+			// Cancel is combined into the event args before the base call so GDI+ stops the job at
+			// this page boundary; a cancel from the document stays.
+			ppea.Cancel |= Cancel;
 			base.OnEndPage(prnDoc, ppea);
 			if (printingProgress != null)
 			{

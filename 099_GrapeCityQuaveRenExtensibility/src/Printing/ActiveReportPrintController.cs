@@ -62,8 +62,8 @@ namespace GrapeCity.QuaveRen.Extensibility.Printing
 		public override void OnEndPage(PrintDocument prnDoc, PrintPageEventArgs ppea)
 		{
 			// Cancel is copied before the base call so the standard controller leaves out the page
-			// being ended when printing is cancelled.
-			ppea.Cancel = Cancel;
+			// being ended when printing is cancelled; a cancel from the document stays.
+			ppea.Cancel |= Cancel;
 			base.OnEndPage(prnDoc, ppea);
 
 			// Progress is reported with the number before the increment, so the first page is

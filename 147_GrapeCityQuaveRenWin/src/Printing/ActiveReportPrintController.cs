@@ -91,8 +91,8 @@ namespace GrapeCity.QuaveRen.Win.Printing
 
             handler?.Invoke(this, new GrapeCity.QuaveRen.Printing.PrintProgressEventArgs(pageNumber));
             
-            // Set after the base call so the captured value is what ends up on the event args.
-            ppea.Cancel = cancel;
+            // Combined after the base call so a cancel from the document or the captured value ends up on the event args.
+            ppea.Cancel |= cancel;
 
             if (ppea.Cancel == true) return;
 

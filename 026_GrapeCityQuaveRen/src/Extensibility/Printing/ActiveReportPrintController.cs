@@ -62,9 +62,9 @@ namespace GrapeCity.QuaveRen.Extensibility.Printing
 		/// </param>
 		public override void OnEndPage(PrintDocument prnDoc, PrintPageEventArgs ppea)
 		{
-			// Set before the base call so that a cancel requested between pages takes effect at
-			// this page boundary.
-			ppea.Cancel = Cancel;
+			// Combined before the base call so that a cancel requested between pages, or by the
+			// document, takes effect at this page boundary.
+			ppea.Cancel |= Cancel;
 			base.OnEndPage(prnDoc, ppea);
 
 			if (PrintingProgress != null)

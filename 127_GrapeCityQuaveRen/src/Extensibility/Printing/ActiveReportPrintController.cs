@@ -56,8 +56,8 @@ namespace GrapeCity.QuaveRen.Extensibility.Printing
         public override void OnEndPage(PrintDocument prnDoc, PrintPageEventArgs ppea)
         {
             // Copies the Cancel flag onto the page args before the base call, so a cancel set
-            // while the page was being drawn applies to this page too.
-            ppea.Cancel = Cancel;
+            // while the page was being drawn applies to this page too; a cancel from the document stays.
+            ppea.Cancel |= Cancel;
             base.OnEndPage(prnDoc, ppea);
             if (PrintingProgress != null)
             {
