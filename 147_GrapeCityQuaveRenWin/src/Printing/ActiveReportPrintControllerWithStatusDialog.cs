@@ -403,10 +403,15 @@ namespace GrapeCity.QuaveRen.Win.Printing
                     }
                 }
                 // The status window is closed only after the base controller has finished the job.
-                base.OnEndPrint(prnDoc, ppea);
-
-                if (backgroundThread != null)
-                    backgroundThread.Stop();
+                try
+                {
+                    base.OnEndPrint(prnDoc, ppea);
+                }
+                finally
+                {
+                    if (backgroundThread != null)
+                        backgroundThread.Stop();
+                }
             });
         }
 

@@ -227,13 +227,18 @@ namespace GrapeCity.QuaveRen.Document.Section
 							PrintAborted(this, EventArgs.Empty);
 					}
 
-					base.OnEndPrint(prnDoc, ppea);
-
-					if(backgroundThread != null)
+					try
 					{
-						// Closes the dialog once the job ends, whether it finished or was
-						// cancelled.
-						backgroundThread.Stop();
+						base.OnEndPrint(prnDoc, ppea);
+					}
+					finally
+					{
+						if(backgroundThread != null)
+						{
+							// Closes the dialog once the job ends, whether it finished, was
+							// cancelled or failed.
+							backgroundThread.Stop();
+						}
 					}
 				});
 		}
