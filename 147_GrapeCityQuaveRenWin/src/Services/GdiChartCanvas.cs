@@ -156,7 +156,7 @@ namespace GrapeCity.QuaveRen.Win.Services
 				path.AddRectangle(bounds);
 				if (textStyle.Angle != 0)
 				{
-					Matrix3x2 matrix = new Matrix3x2();
+					Matrix3x2 matrix = Matrix3x2.Identity;
 					matrix = Matrix.RotateAt(matrix, textStyle.Angle.ToRadians(), rotationAnchor.ToVector());
 					path.Transform(matrix);
 				}
