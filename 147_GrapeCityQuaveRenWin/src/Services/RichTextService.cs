@@ -292,7 +292,7 @@ namespace GrapeCity.QuaveRen.Win.Services
                 resBitmap = new Bitmap(width, height);
                 // The copy below fills the whole locked buffer, Stride * Height bytes, from
                 // imageData, so both renders must match the size and layout of resBitmap.
-                var destBitmapData = resBitmap.LockBits(new Rectangle(0, 0, resBitmap.Width, resBitmap.Height), ImageLockMode.ReadOnly, resBitmap.PixelFormat);
+                var destBitmapData = resBitmap.LockBits(new Rectangle(0, 0, resBitmap.Width, resBitmap.Height), ImageLockMode.WriteOnly, resBitmap.PixelFormat);
                 var len = destBitmapData.Stride * destBitmapData.Height;
                 System.Runtime.InteropServices.Marshal.Copy(imageData, 0, destBitmapData.Scan0, len);
                 resBitmap.UnlockBits(destBitmapData);
@@ -392,7 +392,7 @@ namespace GrapeCity.QuaveRen.Win.Services
                 int lineStart = richTextBox.GetLineFromCharIndex(charIndex) + 5;
                 int top = 0;
                 
-                for (; lineStart > 0; lineStart--)
+                for (; lineStart >= 0; lineStart--)
                 {
                     if (lineStart < lastLine)
                     {
@@ -412,6 +412,9 @@ namespace GrapeCity.QuaveRen.Win.Services
                         break;
                     }
                 }
+
+                if (lineStart < 0)
+                    top = 0;
 
                 // Returns where the cut falls in inches, which can be before endPos so no line is
                 // split.
