@@ -107,7 +107,7 @@ namespace GrapeCity.CalcEngine
         /// <summary>
         /// Nodes match only on the same expression type and flags. The cast relies on the same type
         /// implying a binary node. Whitespace is compared only when a right operand exists; two
-        /// nodes without a right operand are equal without comparing their left operands.
+        /// nodes without a right operand are equal when their left operands are equal.
         /// </summary>
         public override bool Equals(Expression other)
         {
@@ -130,7 +130,7 @@ namespace GrapeCity.CalcEngine
                 }
                 else if (binaryExprOther._rightExpr == null)
                 {
-                    return true;
+                    return _leftExpr.Equals(binaryExprOther._leftExpr);
                 }
             }
 
