@@ -27,11 +27,12 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions
 				return;
 			}
 			int count = text.Length;
-			// The output buffer is the same length as the input, so every character maps one to
-			// one.
-			char[] destPart = new char[count];
-			int size2 = DBCSFunctionExpression.LCMapString(DBCSFunctionExpression.LOCALE_SYSTEM_DEFAULT, LCMAP_HALFWIDTH, text, count, destPart, count);
-			result.SetValue(context, new string(destPart));
+			// The output buffer is sized by asking the mapping routine for the length it needs,
+			// since a character may map to more than one.
+			int size = DBCSFunctionExpression.LCMapString(DBCSFunctionExpression.LOCALE_SYSTEM_DEFAULT, LCMAP_HALFWIDTH, text, count, null, 0);
+			char[] destPart = new char[size];
+			int size2 = DBCSFunctionExpression.LCMapString(DBCSFunctionExpression.LOCALE_SYSTEM_DEFAULT, LCMAP_HALFWIDTH, text, count, destPart, size);
+			result.SetValue(context, new string(destPart, 0, size2));
 		}
 	}
 }
