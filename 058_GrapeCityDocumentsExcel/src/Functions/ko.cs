@@ -209,6 +209,12 @@ namespace GrapeCity.Documents.Excel.Functions
                 return 0;
             }
 
+            // A result beyond 48 bits is a Num error.
+            if (intNum2 > 0 && intNum1 > 0xFFFFFFFFFFFF >> intNum2)
+            {
+                context.Error = CalcError.Num;
+                return 0;
+            }
             // A positive count shifts left. For example, 6 shifted by 2 gives 24.
             if (intNum2 > 0)
                 return intNum1 << intNum2;
@@ -251,6 +257,11 @@ namespace GrapeCity.Documents.Excel.Functions
 
             // A zero or negative count shifts left by its magnitude, the mirror image of
             // BITLSHIFT.
+            if (intNum1 > 0xFFFFFFFFFFFF >> -intNum2)
+            {
+                context.Error = CalcError.Num;
+                return 0;
+            }
             return intNum1 << -intNum2;
         }
     }

@@ -14,7 +14,7 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions
             var shift = context.CastToInt(operand2.GetNumber(context, true));
             // Inputs above 48 bits or shifts beyond 53 are rejected, so a right shift cannot
             // exceed the double mantissa range.
-            if (number < 0 || number > 0xFFFFFFFFFFFF || 53 < shift)
+            if (number < 0 || number > 0xFFFFFFFFFFFF || 53 < shift || shift < -53)
             {
                 context.Error = CalcError.Number;
                 return;
@@ -22,8 +22,10 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions
             // A negative shift means a left shift, so -2 applied to 5 yields 20.
             if (0 <= shift)
                 result.SetValue((double)(number >> shift));
-            else
+            else if (number <= (0xFFFFFFFFFFFF >> -shift))
                 result.SetValue((double)(number << -shift));
+            else
+                context.Error = CalcError.Number;
         }
     }
 }
