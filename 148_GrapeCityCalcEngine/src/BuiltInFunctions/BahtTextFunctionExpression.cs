@@ -22,6 +22,11 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions
             // Satang are the fractional part rounded to two digits away from zero, so 1.005 gives
             // 1 satang when the double reaches the midpoint.
             long numDec = (long)Math.Round((Math.Abs(num) - numInt) * 100, MidpointRounding.AwayFromZero);
+            if (numDec >= 100)
+            {
+                numInt++;
+                numDec = 0;
+            }
             if (numInt != 0)
             {
                 if (numDec == 0d)
