@@ -118,5 +118,14 @@ namespace GrapeCity.Documents.Tests
             Assert.Equal("\u00C8", Evaluate("=CHAR(200)", sheet, null, english));
             Assert.Equal(CalcError.Value, Evaluate("=CHAR(256)", sheet, null, english));
         }
+
+        // WORKDAY going backwards steps over the weekend and a holiday before the start date.
+        [Fact]
+        public void WorkdayGoesBackwardOverWeekendAndHolidays()
+        {
+            var sheet = new Sheet { [0, 0] = 45296d };   // Friday 5 January 2024
+            Assert.Equal(45296d, Evaluate("=WORKDAY(45299,-1)", sheet));
+            Assert.Equal(45295d, Evaluate("=WORKDAY(45299,-1,A1)", sheet));
+        }
     }
 }

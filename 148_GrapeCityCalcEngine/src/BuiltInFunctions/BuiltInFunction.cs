@@ -20,7 +20,7 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions
             false;
 
         internal override bool ShouldReevaluateInSingleCell(EvaluationContext context) => 
-            (this._function._functionId == BuiltinFunction.NETWORKDAYS) ? (this._arguments[0].ContainsReference() || this._arguments[1].ContainsReference()) : ((this._arguments[0].ContainsReference() || this._arguments[1].ContainsReference()) || this._arguments[2].ContainsReference());
+            (this._function._functionId == BuiltinFunction.NETWORKDAYS) ? (this._arguments[0].ContainsReference() || this._arguments[1].ContainsReference()) : ((this._arguments[0].ContainsReference() || this._arguments[1].ContainsReference()) || ((this._arguments.Length > 2) && this._arguments[2].ContainsReference()));
 
         protected override void EvaluateAsMultiCellsCore(EvaluationContext context, int startIndex, ref CellValue result, bool rebuild)
         {
@@ -348,10 +348,10 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions
                     int bottomIndex = 0;
                     if (holidays != null)
                     {
-                        // Holidays are collected for an open-ended range from the start date,
-                        // because the final date is not known until after the holiday shifts are
-                        // applied.
-                        this.ProcessHolidays(context, holidays, num16, 0x7fffffff, weekend, weekendStr, num24, num25, out startIndex, out bottomIndex);
+                        // Holidays are collected for an open-ended range from the start date in the
+                        // direction of the walk, because the final date is not known until after the
+                        // holiday shifts are applied.
+                        this.ProcessHolidays(context, holidays, flag3 ? num16 : 0, flag3 ? 0x7fffffff : num16, weekend, weekendStr, num24, num25, out startIndex, out bottomIndex);
                     }
                     double[] values = context._doubleArray.Values;
                     if (!CalcHelper.IsDateValid((double) finalDate, date1904, excelDateTimeCompatible))
@@ -384,7 +384,7 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions
                         {
                             do
                             {
-                                finalDate++;
+                                finalDate += flag3 ? 1 : -1;
                                 if (!CalcHelper.IsDateValid((double) finalDate, date1904, excelDateTimeCompatible))
                                 {
                                     context.Error = CalcError.Number;
@@ -450,17 +450,18 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions
                         }
                         else
                         {
-                            // Going backwards, holidays earlier than the current end are the ones
-                            // that apply; later entries are trimmed first, and the loop walks the
-                            // rest from the nearest one down.
-                            while ((startIndex < bottomIndex) && (values[bottomIndex - 1] >= finalDate))
+                            // Going backwards, holidays before the start date and on or after the
+                            // current end are the ones that apply; entries on or after the start
+                            // are trimmed first, and the loop walks the rest from the nearest one
+                            // down.
+                            while ((startIndex < bottomIndex) && (values[bottomIndex - 1] >= num16))
                             {
                                 bottomIndex--;
                             }
                             for (int num28 = bottomIndex - 1; startIndex <= num28; num28--)
                             {
                                 int num29 = (int) values[num28];
-                                if (num29 < num16)
+                                if (num29 < finalDate)
                                 {
                                     break;
                                 }
