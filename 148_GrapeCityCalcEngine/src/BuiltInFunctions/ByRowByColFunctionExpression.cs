@@ -137,8 +137,8 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions
                     {
                         var sourceColumn = sourceArray.GetColumnData(i);
                         @delegate._parameters[0].SetValue(sourceColumn);
-                        // Unlike the other three loops, this call does not pass rebuild.
-                        context.Evaluate(@delegate, result);
+                        // Like the other three loops, this call passes rebuild.
+                        context.Evaluate(@delegate, result, rebuild);
                         if (context._calcError != CalcError.None)
                         {
                             items[i].SetValue(context._calcError);
