@@ -127,5 +127,11 @@ namespace GrapeCity.Documents.Tests
             Assert.Equal(45296d, Evaluate("=WORKDAY(45299,-1)", sheet));
             Assert.Equal(45295d, Evaluate("=WORKDAY(45299,-1,A1)", sheet));
         }
+
+        [Fact]
+        public void CeilingMathWithOneArgumentRoundsUp()
+        {
+            Assert.Equal(3d, Evaluate("=CEILING.MATH(2.3)", new Sheet()));
+        }
     }
 }

@@ -15,9 +15,9 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions
             int argCount = ExpressionCount;
             if (argCount == 1)
             {
-                // The one-argument form calls FloorPrecise with significance 1, not
-                // CeilingPrecise.
-                result.SetValue(context.FloorPrecise(number, 1.0));
+                // The one-argument form calls CeilingPrecise with significance 1, not
+                // FloorPrecise.
+                result.SetValue(context.CeilingPrecise(number, 1.0));
             }
             else
             {
