@@ -285,10 +285,7 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions
                     }
                     break;
                 case ValueType.Reference3D:
-                    // 3D references give a result only in single-cell evaluation, and only when
-                    // they cover a single sheet. Otherwise nothing is set and result keeps the 3D
-                    // reference.
-                    if (context._isCalculatingSingleCellFormula)    // COLUMN() is called in a single cell formula.
+                    // 3D references give a result only when they cover a single sheet.
                     {
                         if (result.Start3DReferenceIndex != result.End3DReferenceIndex)
                         {
@@ -297,9 +294,9 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions
                         }
                         var refObj = result._rangeReferences[0];
                         int column = refObj.Column;
-                        // This repeats the check of the outer condition, so it is always true and
-                        // the else branch is never reached.
-                        if (context._isCalculatingSingleCellFormula)
+                        // Array and single-cell evaluation give every column; ordinary evaluation
+                        // gives the first column.
+                        if (context.IsCalculatingArrayFormula || context._isCalculatingSingleCellFormula)
                         {
                             // Width comes from the first range's column bounds; for example C:E is
                             // 3 wide and gives {3,4,5}.

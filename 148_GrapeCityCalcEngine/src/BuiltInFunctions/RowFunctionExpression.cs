@@ -343,13 +343,7 @@ internal sealed class RowFunctionExpression : MultiArgumentsFunctionExpression
             }
             return;
           case ValueType.Reference3D:
-            // 3D references are handled only in single-cell formulas; otherwise the result is left
-            // as evaluated.
-            if (!context._isCalculatingSingleCellFormula)
-            {
-              return;
-            }
-            else
+            // 3D references give a result only when they cover a single sheet.
             {
               // A reference spanning several sheets has no single row set, so it gives #VALUE!.
               if (result.Start3DReferenceIndex != result.End3DReferenceIndex)
@@ -361,7 +355,7 @@ internal sealed class RowFunctionExpression : MultiArgumentsFunctionExpression
                 RangeReference rangeReference = result._rangeReferences[0];
                 int row = rangeReference.Row;
 
-                if (context._isCalculatingSingleCellFormula)
+                if (context.IsCalculatingArrayFormula || context._isCalculatingSingleCellFormula)
                 {
                   int rowCount = rangeReference.Row2 - row + 1;
                   var cvArray = result.CreateValuesArray(rowCount, 1);
