@@ -34,11 +34,11 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions
 				return;
 			}
 			int count = text.Length;
-			// The output buffer is the same length as the input, so every character maps one to
-			// one.
+			// The output buffer is the same length as the input; the mapping may combine
+			// characters, so only the returned length is used.
 			char[] destPart = new char[count];
 			int size2 = LCMapString(LOCALE_SYSTEM_DEFAULT, LCMAP_FULLWIDTH, text, count, destPart, count);
-			result.SetValue(context, new string(destPart));
+			result.SetValue(context, new string(destPart, 0, Math.Max(size2, 0)));
 		}
 	}
 }
