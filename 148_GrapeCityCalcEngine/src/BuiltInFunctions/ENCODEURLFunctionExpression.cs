@@ -58,8 +58,8 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions
                 }
                 for (int j = 0; j < array2.Length; j++) {
                     sb.Append('%');
-                    // Each byte is written in uppercase hex without padding, so 0x0A becomes "%A".
-                    sb.Append(array2[j].ToString("X"));
+                    // Each byte is written as two uppercase hex digits, so 0x0A becomes "%0A".
+                    sb.Append(array2[j].ToString("X2"));
                 }
             }
             return sb.ToString();
