@@ -119,9 +119,9 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions
                                 break;
                         }
                         StringBuilder stringBuilder = context._stringBuilder;
-                        // When the result already holds a logical value, the sheet name is always
+                        // When the sheet argument is a logical value, the sheet name is always
                         // quoted; otherwise AppendExternalName quotes it only when needed.
-                        if (exprCount == 5 && result._valueType == ValueType.Logical)
+                        if (exprCount == 5 && text != null && value._valueType == ValueType.Logical)
                         {
                             stringBuilder.Append("'");
                             stringBuilder.Append(text.Replace("'", "''"));
