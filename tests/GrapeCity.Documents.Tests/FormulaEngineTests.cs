@@ -133,5 +133,11 @@ namespace GrapeCity.Documents.Tests
         {
             Assert.Equal(3d, Evaluate("=CEILING.MATH(2.3)", new Sheet()));
         }
+
+        [Fact]
+        public void FilterXmlGivesValueForABadQuery()
+        {
+            Assert.Equal(CalcError.Value, Evaluate("=FILTERXML(\"<a><b>1</b></a>\",\"//b[\")", new Sheet()));
+        }
     }
 }

@@ -64,8 +64,18 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions
 
                             // The result is always a column of cnt rows, one per matched node, in
                             // document order.
-                            var iter = navigator.Select(query, namesapceManager);
-                            int cnt = iter.Count;
+                            XPathNodeIterator iter;
+                            int cnt;
+                            try
+                            {
+                                iter = navigator.Select(query, namesapceManager);
+                                cnt = iter.Count;
+                            }
+                            catch (XPathException)
+                            {
+                                context.Error = CalcError.Value;
+                                return;
+                            }
                             ArrayConstants values = result.CreateValuesArray(cnt, 1);
                             CellValue[] items = values._items;
 
