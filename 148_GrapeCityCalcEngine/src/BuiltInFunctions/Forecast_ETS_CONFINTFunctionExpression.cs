@@ -36,10 +36,13 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions
                 return;
             }
 
-            double confidenceLevel;
-            Value arg3 = context.GetValue(startIndex + 3);
-            // Confidence level defaults to 0.95 when the argument is empty.
-            confidenceLevel = arg3._valueType == ValueType.Empty ? 0.95 : arg3.GetNumber(context, true);
+            double confidenceLevel = 0.95;
+            if (ExpressionCount > 3)
+            {
+                Value arg3 = context.GetValue(startIndex + 3);
+                // Confidence level defaults to 0.95 when the argument is empty.
+                confidenceLevel = arg3._valueType == ValueType.Empty ? 0.95 : arg3.GetNumber(context, true);
+            }
             if (confidenceLevel < 0 || confidenceLevel >= 1)
             {
                 context.Error = CalcError.Number;
@@ -152,7 +155,7 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions
             double sum2 = 0;
             for (int i = 0; i <= forecastIndex; i++)
             {
-                double value = (historyCount + forecastIndex) * slope + intercept;
+                double value = (historyCount + i) * slope + intercept;
                 sum1 += value;
                 sum2 += value * value;
             }
