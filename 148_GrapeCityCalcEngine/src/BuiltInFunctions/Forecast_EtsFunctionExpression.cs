@@ -190,7 +190,7 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions
             int seasonality = data.Seasonality;
             if (seasonality == 0)
             {
-                resultDouble = ForecastUtils.ForecastLinear(target_date, data.Timelines, data.Values, data.ValueLength);
+                resultDouble = ForecastUtils.ForecastLinear(target_date, data.Values, data.Timelines, data.ValueLength);
             }
             else
             {
@@ -423,7 +423,10 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions
                 }
 
                 if (retry)
+                {
+                    start = 0;
                     continue;
+                }
 
                 if (stop)
                     break;
@@ -543,7 +546,7 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions
 
                     if (etsModel != null)
                     {
-                        etsModel.Timelines = timelines;
+                        etsModel.Timelines = uniqueTimelines;
                         etsModel.Count = uniqueCount;
                     }
                 }
