@@ -98,7 +98,7 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions {
 					// span.
 					if( ( colTrimMode & TRIM_MODE_LEADING ) != 0 ) {
 						// The search starts one before col1 so that col1 itself is included.
-						var col = storage.NextNonEmptyColumn( row1, row2, col1 - 1, refSource.ColumnCount - 1 );
+						var col = storage.NextNonEmptyColumn( row1, row2, col1 - 1, col2 );
 						if( col == -1 ) {
 							context.Error = CalcError.Reference;
 							return;
@@ -107,7 +107,7 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions {
 					}
 
 					if( ( colTrimMode & TRIM_MODE_TRAILING ) != 0 ) {
-						var col = storage.PreviousNonEmptyColumn( row1, row2, col2 + 1, 0 );
+						var col = storage.PreviousNonEmptyColumn( row1, row2, col2 + 1, col1 );
 						if( col == -1 ) {
 							context.Error = CalcError.Reference;
 							return;
@@ -116,7 +116,7 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions {
 					}
 
 					if( ( rowTrimMode & TRIM_MODE_LEADING ) != 0 ) {
-						var row = storage.NextNonEmptyRow( col1, col2, row1 - 1, refSource.RowCount - 1 );
+						var row = storage.NextNonEmptyRow( col1, col2, row1 - 1, row2 );
 						if( row == -1 ) {
 							context.Error = CalcError.Reference;
 							return;
@@ -125,7 +125,7 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions {
 					}
 
 					if( ( rowTrimMode & TRIM_MODE_TRAILING ) != 0 ) {
-						var row = storage.PreviousNonEmptyRow( col1, col2, row2 + 1, 0 );
+						var row = storage.PreviousNonEmptyRow( col1, col2, row2 + 1, row1 );
 						if( row == -1 ) {
 							context.Error = CalcError.Reference;
 							return;
