@@ -139,5 +139,15 @@ namespace GrapeCity.Documents.Tests
         {
             Assert.Equal(CalcError.Value, Evaluate("=FILTERXML(\"<a><b>1</b></a>\",\"//b[\")", new Sheet()));
         }
+
+        // A cumulative flag read from a date cell ends the argument loop instead of hanging it.
+        [Fact]
+        public void TDistReadsADateCumulativeFlag()
+        {
+            var sheet = new Sheet { [0, 0] = new DateTime(2020, 1, 1) };
+            var run = System.Threading.Tasks.Task.Run(() => Evaluate("=T.DIST(1,2,A1)", sheet));
+            Assert.True(run.Wait(10000));
+            Assert.Equal((double)Evaluate("=T.DIST(1,2,TRUE)", sheet), (double)run.Result, 12);
+        }
     }
 }

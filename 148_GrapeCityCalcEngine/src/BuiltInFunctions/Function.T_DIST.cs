@@ -37,7 +37,12 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions {
 				default:
 					// References and arrays are read down to a primitive value and then examined
 					// again.
+					var v2_t = v2.ValueType;
 					v2.ReadValueFromNonPrimitive( context, false );
+					if( v2.ValueType == v2_t ) {
+						v2_b = v2.GetNumber( context, true ) != 0.0;
+						break;
+					}
 					continue;
 				}
 				break;
