@@ -86,9 +86,9 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions {
 										idx_precedent.Flags |= PrecedentFlags.ReferenceOnly;
 									} else {
 										// Removing the node shifts later precedent counts, so the
-										// lengths of the following arguments are decremented.
+										// table's end offset and the lengths of the following arguments are decremented.
 										context.RemovePrecedent( idx_precedentLastIdx );
-										for( int i = 2; i < exprCount; ++i ) {
+										for( int i = 1; i < exprCount; ++i ) {
 											precedentLengths[i]--;
 										}
 									}

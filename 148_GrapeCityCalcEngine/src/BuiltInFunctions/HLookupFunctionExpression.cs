@@ -289,7 +289,7 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions
                                             // Remaining precedent counts shift down by one because
                                             // an entry was removed.
                                             context.RemovePrecedent(lastIndex);
-                                            for (int i = 2; i < exprCount; i++)
+                                            for (int i = 1; i < exprCount; i++)
                                             {
                                                 precedentLengths[i]--;
                                             }
