@@ -160,6 +160,8 @@ namespace GrapeCity.CompoundDocument.Managed
 						br.BaseStream.Position = X_pos;
 						uint FatSectorNumber = br.ReadUInt32();
 						X_pos = br.BaseStream.Position;
+						if (FatSectorNumber == uint.MaxValue)
+							continue;
 						br.BaseStream.Position = (1 + FatSectorNumber) * sectorSize;
 						for (int j = 0; j < sectorSize / 4; j++)
 						{

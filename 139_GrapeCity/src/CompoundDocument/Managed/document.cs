@@ -152,6 +152,8 @@ namespace GrapeCity.CompoundDocument.Managed
                         br.BaseStream.Position = pos;
                         sect = br.ReadUInt32();
                         pos = br.BaseStream.Position;
+                        if (sect == 0xFFFFFFFF)
+                            continue;
 
                         br.BaseStream.Position = sectorSize * (1 + sect);
                         for (int c = 0; c < sectorSize/4; c++)
