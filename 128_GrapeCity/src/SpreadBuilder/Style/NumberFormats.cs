@@ -799,7 +799,7 @@ namespace GrapeCity.SpreadBuilder.Style
                 if (value > 3)
                     throw new System.ArgumentOutOfRangeException("value", ra.Resources.VALUEMUSTFIT2);
                 UInt16 shiftedvalue = (UInt16)(value << 14);
-                this.off16TwoBytes = (UInt16)(this.off16TwoBytes | shiftedvalue);
+                this.off16TwoBytes = (UInt16)((this.off16TwoBytes & 0x3FFF) | shiftedvalue);
             }
         }
         internal UInt16 topBorderColor
@@ -873,7 +873,7 @@ namespace GrapeCity.SpreadBuilder.Style
                 if (value > 15)
                     throw new System.ArgumentOutOfRangeException("value", ra.Resources.VALUEMUSTFIT7);
                 UInt32 shiftedvalue = (UInt32)value << 21;
-                this.off18FourBytes = (UInt32)(this.off18FourBytes | shiftedvalue);
+                this.off18FourBytes = (UInt32)((this.off18FourBytes & 0xFE1FFFFFu) | shiftedvalue);
             }
         }
         internal Boolean reserved

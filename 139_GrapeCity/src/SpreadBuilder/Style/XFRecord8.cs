@@ -662,7 +662,7 @@ namespace GrapeCity.SpreadBuilder.Style
                         ArgumentOutOfRangeException("value", Resources.VALUEMUSTFIT2);
 
                 ushort temp = (ushort)(value * 16384);
-                off16TwoBytes = (ushort)(off16TwoBytes | temp);
+                off16TwoBytes = (ushort)((off16TwoBytes & 0x3FFF) | temp);
             }
         }
 
@@ -733,7 +733,7 @@ namespace GrapeCity.SpreadBuilder.Style
                         new
                         ArgumentOutOfRangeException("value", Resources.VALUEMUSTFIT7);
                 UInt32 intTemp = (uint)((UInt32)value << 21);   //to set corresponding bits
-                off18FourBytes |= intTemp;
+                off18FourBytes = (off18FourBytes & 0xFE1FFFFFu) | intTemp;
             }
         }
 
