@@ -437,6 +437,12 @@ namespace GrapeCity.Viewer.Common.Model
                                 args.NewItems.Cast<TI>().ForEach(item => subscribed.Add(subscribeItem(item, subscribed.Count)));
                         }
                         break;
+                    case NotifyCollectionChangedAction.Move:
+                        // The subscription follows its item to the new position.
+                        var moved = subscribed[args.OldStartingIndex];
+                        subscribed.RemoveAt(args.OldStartingIndex);
+                        subscribed.Insert(args.NewStartingIndex, moved);
+                        break;
                 }
             };
             list.CollectionChanged += handler;
