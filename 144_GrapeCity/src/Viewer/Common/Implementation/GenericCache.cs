@@ -152,7 +152,7 @@ namespace GrapeCity.Viewer.Common.Implementation
         }
 
         /// <summary>
-        /// Clears without taking the lock and without raising PurgeItem for the dropped items.
+        /// Clears under the writer lock and without raising PurgeItem for the dropped items.
         /// </summary>
         public void Clear()
         {
