@@ -149,8 +149,7 @@ namespace GrapeCity.Viewer.Common.Model
                 length = length + start;// decrease the length by the value it gets below 0
                 start = 0;
             }
-            // An open range stays open after the shift, with its length recomputed from the new
-            // start.
+            // An open range stays open after the shift, starting at the new start.
             if (original.IsEndOpen) return new Range(start, null);
             return length > 0 ? new Range(start, length) : Empty;
         }
