@@ -612,6 +612,7 @@ namespace GrapeCity.QuaveRen.Win.Internal
 			m_ownerFontMap = new Hashtable();
 			m_fontTable = new ArrayList();
 			m_colorTable = new ArrayList();
+			m_styleMap = new Hashtable();
 			m_chp = new CharacterProperties();
 			m_pap = new ParagraphProperties();
 		}
@@ -2574,12 +2575,15 @@ namespace GrapeCity.QuaveRen.Win.Internal
 							m_target.SyncCharFormat(m_chp);
 							m_target.SyncParaFormat(m_pap);
 							m_target.InsertPicture(img, m_floatingPict);
-							m_floatingPict.m_stream.Dispose();
 
 							// The stream is dropped only when an image was made. Otherwise it
 							// stays attached to the picture info for the insert.
 							if(img != null)
+							{
+								if(m_floatingPict.pictType != PictureInfo.PictureType.PNG)
+									m_floatingPict.m_stream.Dispose();
 								m_floatingPict.m_stream = null;
+							}
 							m_chp.fSpec = 0;
 						}
 					}
@@ -2691,7 +2695,7 @@ namespace GrapeCity.QuaveRen.Win.Internal
 
 		/// <summary>
 		/// Decodes an image and saves it as PNG into a new stream, which comes back positioned at
-		/// its end. The decoded image is disposed here.
+		/// its start. The decoded image is disposed here.
 		/// </summary>
 		static System.IO.Stream CreateStreamFromStream(Stream strm)
 		{
@@ -2699,6 +2703,7 @@ namespace GrapeCity.QuaveRen.Win.Internal
 			{
 				System.IO.Stream newStream = new MemoryStream();
 				image.Save(newStream, System.Drawing.Imaging.ImageFormat.Png);
+				newStream.Position = 0;
 				return newStream;
 			}
 		}
