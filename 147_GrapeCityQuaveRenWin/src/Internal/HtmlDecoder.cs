@@ -2063,8 +2063,11 @@ namespace GrapeCity.QuaveRen.Win.Internal
 					}
 					_table.RealWidth.Value = (float)_width;
 					_table.RealWidth.Type = UnitType.Points;
-					_table.Attributes.Height.Value = (float)height;
-					_table.Attributes.Height.Type = UnitType.Points;
+					if (height != 0)
+					{
+						_table.Attributes.Height.Value = (float)height;
+						_table.Attributes.Height.Type = UnitType.Points;
+					}
 					if (borderWidth.Top > 0)
 						_table.BorderWidth.Top = borderWidth.Top;
 					if (borderWidth.Left > 0)
@@ -3780,6 +3783,10 @@ namespace GrapeCity.QuaveRen.Win.Internal
 				return Color.FromArgb(r, g, b);
 			}
 			catch (FormatException ex)
+			{
+				Debug.WriteLine(ex);
+			}
+			catch (ArgumentException ex)
 			{
 				Debug.WriteLine(ex);
 			}

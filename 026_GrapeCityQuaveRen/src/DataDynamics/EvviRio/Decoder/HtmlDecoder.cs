@@ -2652,8 +2652,11 @@ namespace DataDynamics.EvviRio.Decoder
                 _table.RealWidth.Value = _width;
                 _table.RealWidth.Type = UnitType.Inches;
 
-                _table.Attributes.Height.Value = cellHeight;
-                _table.Attributes.Height.Type = UnitType.Inches;
+                if (cellHeight != 0)
+                {
+                    _table.Attributes.Height.Value = cellHeight;
+                    _table.Attributes.Height.Type = UnitType.Inches;
+                }
 
                 if (borderWidthInfo.Top > 0)
                     _table.BorderWidth.Top = borderWidthInfo.Top;
@@ -4610,6 +4613,10 @@ namespace DataDynamics.EvviRio.Decoder
                 return Color.FromArgb(red, green, blue);
             }
             catch (FormatException)
+            {
+                return Color.Empty;
+            }
+            catch (ArgumentException)
             {
                 return Color.Empty;
             }

@@ -1961,8 +1961,11 @@ namespace DataDynamics.EvviRio.Decoder
                 }
                 _table.RealWidth.Value = _width;
                 _table.RealWidth.Type = GrapeCity.QuaveRen.UnitType.Inches;
-                _table.Attributes.Height.Value = height;
-                _table.Attributes.Height.Type = GrapeCity.QuaveRen.UnitType.Inches;
+                if (height != 0)
+                {
+                    _table.Attributes.Height.Value = height;
+                    _table.Attributes.Height.Type = GrapeCity.QuaveRen.UnitType.Inches;
+                }
                 if (bWidths.Top > 0)
                     _table.BorderWidth.Top = bWidths.Top;
                 if (bWidths.Left > 0)

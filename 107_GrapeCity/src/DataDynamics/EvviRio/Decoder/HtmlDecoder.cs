@@ -2065,8 +2065,11 @@ namespace DataDynamics.EvviRio.Decoder
 				this._table.RealWidth.Value = _width;
 				this._table.RealWidth.Type = UnitType.Inch;
 
-				this._table.Attributes.Height.Value = tableHeight;
-				this._table.Attributes.Height.Type = UnitType.Inch;
+				if(tableHeight != 0)
+				{
+					this._table.Attributes.Height.Value = tableHeight;
+					this._table.Attributes.Height.Type = UnitType.Inch;
+				}
 
 				if(borderWidth.Top > 0)
 				{
