@@ -666,10 +666,14 @@ namespace GrapeCity.QuaveRen
                     // level 2 sends the whole record. If it fails, the managed copy is restored to
                     // the old port name.
                     Marshal.StructureToPtr(_printerInfo, _data, false);  
-                    if (0 == SafeNativeMethods.SetPrinter(new HandleRef(null, _handle), 2, new HandleRef(null, _data), 0))  
+                    var result = SafeNativeMethods.SetPrinter(new HandleRef(null, _handle), 2, new HandleRef(null, _data), 0);
+                    var error = SafeNativeMethods.GetLastError();
+                    // StructureToPtr allocated new strings for the buffer; they are freed here.
+                    Marshal.DestroyStructure(_data, typeof(SafeNativeMethods.PRINTER_INFO_2));
+                    if (0 == result)  
                     {  
                         _printerInfo.pPortName = oldValue;  
-                        throw new Win32Exception(SafeNativeMethods.GetLastError());  
+                        throw new Win32Exception(error);  
                     }  
                 }  
             }  

@@ -564,10 +564,13 @@ namespace GrapeCity.QuaveRen
 					// The new port string is written into the shared block that SetPrinter reads.
 					Marshal.StructureToPtr(_printerInfo, _data, false);
 					var result = SafeNativeMethods.SetPrinter(new HandleRef(null, _handle), 2, new HandleRef(null, _data), 0);
+					var error = SafeNativeMethods.GetLastError();
+					// StructureToPtr allocated new strings for the buffer; they are freed here.
+					Marshal.DestroyStructure(_data, typeof(SafeNativeMethods.PRINTER_INFO_2));
 					if (result == 0)
 					{
 						_printerInfo.pPortName = orig; //Restore to original value.
-						throw new Win32Exception(SafeNativeMethods.GetLastError());
+						throw new Win32Exception(error);
 					}
 				}
 			}

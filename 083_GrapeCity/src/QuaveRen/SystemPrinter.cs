@@ -651,10 +651,14 @@ namespace GrapeCity.QuaveRen
 					string oldValue= Port;
 					_printerInfo.pPortName= value;
 					Marshal.StructureToPtr(_printerInfo, _data, false);
-					if (SafeNativeMethods.SetPrinter(new HandleRef(null, _handle), 2, new HandleRef(null, _data), 0) == 0)
+					var result = SafeNativeMethods.SetPrinter(new HandleRef(null, _handle), 2, new HandleRef(null, _data), 0);
+					var error = SafeNativeMethods.GetLastError();
+					// StructureToPtr allocated new strings for the buffer; they are freed here.
+					Marshal.DestroyStructure(_data, typeof(SafeNativeMethods.PRINTER_INFO_2));
+					if (result == 0)
 					{
 						_printerInfo.pPortName= oldValue;
-						throw new Win32Exception(SafeNativeMethods.GetLastError());
+						throw new Win32Exception(error);
 					}
 				}
 			}

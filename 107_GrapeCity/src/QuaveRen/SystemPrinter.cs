@@ -675,11 +675,14 @@ namespace GrapeCity.QuaveRen
 
                     // A command of 0 applies the level-2 data in the buffer.
                     var ok = NativeMethods.SetPrinter(new HandleRef(null, _handle), 2, new HandleRef(null, _data), 0);//change settings.
+                    var error = NativeMethods.GetLastError();
+                    // StructureToPtr allocated new strings for the buffer; they are freed here.
+                    Marshal.DestroyStructure(_data, typeof(PRINTER_INFO_2));
                     if (ok == 0)
                     {
                         // On failure the managed field goes back to the old port before throwing.
                         _printerInfo.pPortName = old;
-                        throw new Win32Exception(NativeMethods.GetLastError());
+                        throw new Win32Exception(error);
                     }
                 }
             }

@@ -136,10 +136,14 @@ namespace GrapeCity.QuaveRen
                     // level 2 data from it, not from the managed copy.
                     Marshal.StructureToPtr(_printerInfo, _data, false);
 
-                    if (NativeMethods.SetPrinter(new HandleRef(null, _handle), 2, new HandleRef(null, _data), 0) == 0)
+                    var result = NativeMethods.SetPrinter(new HandleRef(null, _handle), 2, new HandleRef(null, _data), 0);
+                    var error = NativeMethods.GetLastError();
+                    // StructureToPtr allocated new strings for the buffer; they are freed here.
+                    Marshal.DestroyStructure(_data, typeof(PRINTER_INFO_2));
+                    if (result == 0)
                     {
                         _printerInfo.pPortName = oldpport;
-                        throw new Win32Exception(NativeMethods.GetLastError());
+                        throw new Win32Exception(error);
                     }
                 }
             }
