@@ -18,9 +18,9 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions
 			bool cumulative = context.GetValue(startIndex + 4).GetLogical(context, true);
 			if (context._calcError != CalcError.None)
 				return;
-			// Unlike the legacy form, x above n or M is not rejected here and is left to the
+			// x above n or M lies outside the domain and is not passed to the
 			// cumulative or density code.
-			if (x >= 0 && n >= 0 && n <= N && M >= 0 && M <= N && N >= 0)
+			if (x >= 0 && x <= Math.Min(n, M) && n >= 0 && n <= N && M >= 0 && M <= N && N >= 0)
 			{
 				//in this case, the domain within which the Hypergeometric Distribution function is defined is: 
 				//max( 0, n - N + M ) < = r < =  min( n, M )
