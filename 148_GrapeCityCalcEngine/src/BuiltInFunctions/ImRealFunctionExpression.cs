@@ -12,7 +12,7 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions {
         protected override void EvaluateAsMultiCellsCore(EvaluationContext context, Value operand, ref CellValue result) {
             bool isLiteral = operand._valueType == ValueType.AdjustableReference || operand._valueType == ValueType.Reference || operand._valueType == ValueType.Reference3D;
             string text = operand.GetOneCellAvailableTextExceptLogical(context);
-            if (isLiteral && operand._valueType == ValueType.Literal) {
+            if (isLiteral && operand._valueType == ValueType.Empty) {
                 result.SetValue(0d);
                 return;
             }
