@@ -19,7 +19,7 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions {
                 return;
             }
             Complex complex;
-            if (isLiteral && operand._valueType == ValueType.Literal) {
+            if (isLiteral && operand._valueType == ValueType.Empty) {
                 complex = Complex.Zero;
             }
             else {
