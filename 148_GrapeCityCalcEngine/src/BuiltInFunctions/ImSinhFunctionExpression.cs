@@ -17,7 +17,8 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions {
             if (context.Error != CalcError.None) {
                 return;
             }
-            if (isLiteral && operand._valueType == ValueType.Literal) {
+            if (isLiteral && operand._valueType == ValueType.Empty) {
+                result.SetValue("0");
                 return;
             }
             if (Complex.TryParse(text, context.Culture, out Complex complex, context.ExcelDateTimeCompatible, context.Date1904)) {
