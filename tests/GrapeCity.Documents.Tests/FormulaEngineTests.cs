@@ -149,5 +149,14 @@ namespace GrapeCity.Documents.Tests
             Assert.True(run.Wait(10000));
             Assert.Equal((double)Evaluate("=T.DIST(1,2,TRUE)", sheet), (double)run.Result, 12);
         }
+
+        // A reference to an empty cell is read as the complex number zero.
+        [Fact]
+        public void ImaginaryFunctionsReadAnEmptyCellAsZero()
+        {
+            var sheet = new Sheet();
+            Assert.Equal(0d, Evaluate("=IMREAL(A1)", sheet));
+            Assert.Equal("-1-i", Evaluate("=IMSUB(A1,\"1+i\")", sheet));
+        }
     }
 }

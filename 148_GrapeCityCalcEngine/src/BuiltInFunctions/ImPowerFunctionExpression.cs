@@ -14,7 +14,7 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions {
             Complex complex;
             bool isLiteral = operand1._valueType == ValueType.AdjustableReference || operand1._valueType == ValueType.Reference || operand1._valueType == ValueType.Reference3D;
             string text = operand1.GetOneCellAvailableTextExceptLogical(context);
-            if (isLiteral && operand1._valueType == ValueType.Literal) {
+            if (isLiteral && operand1._valueType == ValueType.Empty) {
                 complex = Complex.Zero;
             }
             else if (!Complex.TryParse(text, context.Culture, out complex, context.ExcelDateTimeCompatible, context.Date1904)) {

@@ -18,7 +18,7 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions {
             Complex complex;
             bool isLiteral = operand1._valueType == ValueType.AdjustableReference || operand1._valueType == ValueType.Reference || operand1._valueType == ValueType.Reference3D;
             string text = operand1.GetOneCellAvailableTextExceptLogical(context);
-            if (isLiteral && operand1._valueType == ValueType.Literal) {
+            if (isLiteral && operand1._valueType == ValueType.Empty) {
                 complex = Complex.Zero;
             }
             else if (!Complex.TryParse(text, context.Culture, out complex, excelDateTimeCompatible, date1904)) {
@@ -30,7 +30,7 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions {
             // The second operand goes through the same conversion and parse as the first, and
             // either failure ends with #NUM!.
             text = operand2.GetOneCellAvailableTextExceptLogical(context);
-            if (isLiteral && operand2._valueType == ValueType.Literal) {
+            if (isLiteral && operand2._valueType == ValueType.Empty) {
                 complex2 = Complex.Zero;
             }
             else if (!Complex.TryParse(text, context.Culture, out complex2, excelDateTimeCompatible, date1904)) {
