@@ -157,6 +157,7 @@ namespace GrapeCity.Documents.Tests
             var sheet = new Sheet();
             Assert.Equal(0d, Evaluate("=IMREAL(A1)", sheet));
             Assert.Equal("-1-i", Evaluate("=IMSUB(A1,\"1+i\")", sheet));
+            Assert.Equal("0", Evaluate("=IMTAN(A1)", sheet));
         }
     }
 }

@@ -12,7 +12,7 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions {
       var isLiteral = operand._valueType == ValueType.AdjustableReference || operand._valueType == ValueType.Reference || operand._valueType == ValueType.Reference3D;
       var text = operand.GetOneCellAvailableTextExceptLogical(context);
       Complex complex;
-      if (isLiteral && operand._valueType == ValueType.Literal) {
+      if (isLiteral && operand._valueType == ValueType.Empty) {
         complex = Complex.Zero;
       }
       else {

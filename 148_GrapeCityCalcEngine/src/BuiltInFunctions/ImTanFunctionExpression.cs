@@ -15,7 +15,8 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions {
       if (context.Error != CalcError.None) {
         return;
       }
-      if (isLiteral && operand._valueType == ValueType.Literal) {
+      if (isLiteral && operand._valueType == ValueType.Empty) {
+        result.SetValue("0");
         return;
       }
       Complex complex;
