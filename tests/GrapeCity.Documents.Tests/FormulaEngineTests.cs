@@ -159,5 +159,14 @@ namespace GrapeCity.Documents.Tests
             Assert.Equal("-1-i", Evaluate("=IMSUB(A1,\"1+i\")", sheet));
             Assert.Equal("0", Evaluate("=IMTAN(A1)", sheet));
         }
+
+        // With payments at the start of each period the first payment holds no interest.
+        [Fact]
+        public void IpmtWithPaymentsAtPeriodStart()
+        {
+            var sheet = new Sheet();
+            Assert.Equal(0d, Evaluate("=IPMT(0.1,1,3,1000,0,1)", sheet));
+            Assert.Equal(-63.4441, (double)Evaluate("=IPMT(0.1,2,3,1000,0,1)", sheet), 4);
+        }
     }
 }

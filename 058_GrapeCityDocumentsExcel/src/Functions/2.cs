@@ -828,7 +828,10 @@ namespace GrapeCity.Documents.Excel.Functions
 
             double payment = FinancialMath.z(rate, periods, presentValue, futureValue, (int)type);
             // Passes period - 1, the number of periods already elapsed before the requested one.
-            return FinancialMath.ac(presentValue, payment, rate, period - 1);
+            if ((int)type == 0)
+                return FinancialMath.ac(presentValue, payment, rate, period - 1);
+            // With payments at the start of a period, the first payment carries no interest.
+            return period >= 2 ? FinancialMath.ac(presentValue + payment, payment, rate, period - 2) : 0;
         }
     }
 

@@ -32,9 +32,11 @@ namespace GrapeCity.Documents.Excel.Functions
 				return 0.0;
 			}
 			double payment = FinancialMath.z(rate, periodCount, presentValue, futureValue, type ? 1 : 0);
-			// The interest portion uses the balance after period - 1 payments; principal is the
-			// payment minus that interest.
-			double interest = FinancialMath.ac(presentValue, payment, rate, period - 1.0);
+			// The interest portion uses the balance after period - 1 payments (period - 2 and the
+			// first payment when payments are at the start, whose first one holds no interest);
+			// principal is the payment minus that interest.
+			double interest = !type ? FinancialMath.ac(presentValue, payment, rate, period - 1.0)
+				: period >= 2.0 ? FinancialMath.ac(presentValue + payment, payment, rate, period - 2.0) : 0.0;
 			return payment - interest;
 		}
 	}

@@ -146,7 +146,16 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions
                     pmt = CalculatePmt(context, rate, nper, pv, fv, type);
                     // per - 1 converts the 1-based period into the number of periods that have
                     // passed before it.
-                    ipmt = CalculateInterestPart(context, pv, pmt, rate, per - 1);
+                    if (type == 0.0)
+                    {
+                        ipmt = CalculateInterestPart(context, pv, pmt, rate, per - 1);
+                    }
+                    else if (per >= 2.0)
+                    {
+                        // With payments at the start of a period, the first payment carries no
+                        // interest; later ones accrue on the balance left after the first payment.
+                        ipmt = CalculateInterestPart(context, pv + pmt, pmt, rate, per - 2);
+                    }
                 }
             }
         }
