@@ -57,6 +57,7 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions
 
                     default:
                         operand.ReadValueFromNonPrimitive(context);
+                        context.SetErrorDirect(CalcError.None);
                         break;
                 }
             }
