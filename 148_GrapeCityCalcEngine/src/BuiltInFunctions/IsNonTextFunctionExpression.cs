@@ -47,8 +47,8 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions
                     case ValueType.Number:
                     case ValueType.DateTime:
                     case ValueType.TimeSpan:
-                    // Delegate values are not listed here. They go to ReadValueFromNonPrimitive
-                    // like any other non-primitive value.
+                    // Delegate values are listed here, as reading them does not change their type.
+                    case ValueType.Delegate:
                     case ValueType.MultiReference:
                         result.SetValue(true);
                         return;
