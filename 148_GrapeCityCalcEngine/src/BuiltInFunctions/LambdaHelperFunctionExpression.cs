@@ -86,6 +86,11 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions
 			}
 			if (context._calcError != 0)
 			{
+				context.DeallocValue(num);
+				if (flag2)
+				{
+					context._isCalculatingSingleCellFormula = isCalculatingSingleCellFormula;
+				}
 				return;
 			}
 			switch (value2._valueType)
@@ -281,7 +286,7 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions
 							value3.SetValue(context, (PrimitiveValue)value2);
 						}
 					}
-					EvaluateCore(context, startIndex, @delegate, result, rebuild);
+					EvaluateCore(context, num, @delegate, result, rebuild);
 					result.AssignValue(context, ref arrayItems[itemIndex], false, true);
 					if (context._calcError != 0)
 					{
@@ -293,6 +298,7 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions
 							break;
 						}
 						arrayItems[itemIndex].SetValue(context.Error);
+						context._calcError = CalcError.None;
 					}
 				}
 			}
