@@ -839,8 +839,8 @@ namespace GrapeCity.Documents.Excel.Functions
 				index = index >= 0 ? Math.Floor(index) : Math.Ceiling(index);
 			}
 
-			// Rounding a uniform draw gives the two end values half the weight of the inner ones.
-			return Math.Round(RandomProvider.GetRandom().NextDouble() * (index - n) + n);
+			// Flooring a uniform draw over span + 1 gives every integer in the range equal weight.
+			return Math.Min(index, Math.Floor(RandomProvider.GetRandom().NextDouble() * (index - n + 1) + n));
 		}
 	}
 

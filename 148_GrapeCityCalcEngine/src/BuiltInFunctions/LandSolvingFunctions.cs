@@ -284,9 +284,9 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions
 					// If rounding inward crosses, as with 1.2 and 1.8, both bounds collapse to the
 					// rounded bottom, so 2 is returned.
 					pTwo = (pOne > pTwo) ? pOne : (pTwo >= 0 ? Math.Floor(pTwo) : Math.Ceiling(pTwo));
-					// Rounding bottom + span*Rand gives the endpoints half the weight of inner
-					// values.
-					result.SetValue(context.ProcessNumber(Math.Round(pOne + (pTwo - pOne) * context.Rand())));
+					// Flooring bottom + (span + 1)*Rand gives every integer in the range equal
+					// weight.
+					result.SetValue(context.ProcessNumber(Math.Min(pTwo, Math.Floor(pOne + (pTwo - pOne + 1) * context.Rand()))));
 				}
 				else
 				{
