@@ -151,9 +151,9 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions
 			bool flag = true;
 			Expression expression = this;
 			int num = ExpressionCount;
-			// Only value arguments (odd indexes) can hold defined names. A null from any of them
-			// makes the whole LET null.
-			for (int i = 1; i < num; i += 2)
+			// Value arguments (odd indexes) and the final calculation can hold defined names. A null
+			// from any of them makes the whole LET null.
+			for (int i = 1; i < num; i = (i + 2 == num) ? num - 1 : i + 2)
 			{
 				Expression expression2 = GetExpression(i);
 				if ((expression2._exprFlags & ExpressionFlags.DefinedName) == 0)
