@@ -551,12 +551,6 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions
                 }
             }
 
-            // A match on the first trimmed cell is reported as position 0.
-            if (rowStart > 1 && loc == rowStart - 1)
-            {
-                loc = 0;
-            }
-
             context.DeallocValue(2);
 
             return loc;
