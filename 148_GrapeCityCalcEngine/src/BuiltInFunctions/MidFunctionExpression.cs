@@ -102,6 +102,11 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions
                 {
                     var si = new System.Globalization.StringInfo(source);
                     var inLength = si.LengthInTextElements;
+                    if (start >= inLength)
+                    {
+                        result.SetValue(padLeft | padRight ? " " : "");
+                        return;
+                    }
                     // A length running past the end is clipped to the remaining elements.
                     source = si.SubstringByTextElements(start, (start + length <= inLength) ? length : inLength - start);
                 }
