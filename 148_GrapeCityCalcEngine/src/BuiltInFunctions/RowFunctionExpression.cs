@@ -287,6 +287,8 @@ internal sealed class RowFunctionExpression : MultiArgumentsFunctionExpression
                   }
                 }
               }
+
+              result.SetValue(cvArray);
             }
             return;
           case ValueType.Reference:
