@@ -168,5 +168,12 @@ namespace GrapeCity.Documents.Tests
             Assert.Equal(0d, Evaluate("=IPMT(0.1,1,3,1000,0,1)", sheet));
             Assert.Equal(-63.4441, (double)Evaluate("=IPMT(0.1,2,3,1000,0,1)", sheet), 4);
         }
+
+        // With no match, SWITCH gives its trailing default.
+        [Fact]
+        public void SwitchFallsBackToItsDefault()
+        {
+            Assert.Equal("z", Evaluate("=SWITCH(3,1,\"a\",2,\"b\",\"z\")", new Sheet()));
+        }
     }
 }

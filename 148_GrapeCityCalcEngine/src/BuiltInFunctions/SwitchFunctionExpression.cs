@@ -91,7 +91,7 @@ internal sealed class SwitchFunctionExpression : MultiArgumentsFunctionExpressio
       // has 6 arguments and falls back to 300. With no default, the result is #N/A.
       if (ExpressionCount % 2 == 0)
       {
-        var value = context.GetValue(ExpressionCount);
+        var value = context.GetValue(startIndex + ExpressionCount - 1);
         value.AssignValue(context, ref result);
       }
       else
