@@ -15,7 +15,7 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions
         {
 			double t = operand1.GetNumber(context, true);
 			double v = Math.Floor(operand2.GetNumber(context, true));
-			// An earlier read error falls into the else branch too and is replaced by #NUM!.
+			// An earlier read error is kept; otherwise degrees of freedom of zero or less give #NUM!.
 			if (context.Error == CalcError.None && v > 0)
 			{
 				// The tail is computed for |t|, and a negative t takes the complement; for example
