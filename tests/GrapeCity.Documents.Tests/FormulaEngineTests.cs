@@ -175,5 +175,13 @@ namespace GrapeCity.Documents.Tests
         {
             Assert.Equal("z", Evaluate("=SWITCH(3,1,\"a\",2,\"b\",\"z\")", new Sheet()));
         }
+
+        // A delimiter at the last character ends the search; too few delimiters is not found.
+        [Fact]
+        public void TextBeforeAnInstancePastTheLastDelimiterIsNotFound()
+        {
+            Assert.Equal(CalcError.NotAvailable, Evaluate("=TEXTBEFORE(\"a-b-\",\"-\",3)", new Sheet()));
+            Assert.Equal(CalcError.NotAvailable, Evaluate("=TEXTBEFORE(\"-a\",\"-\",-2)", new Sheet()));
+        }
     }
 }

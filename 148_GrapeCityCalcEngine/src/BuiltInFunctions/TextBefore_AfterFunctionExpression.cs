@@ -167,6 +167,8 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions
 						if (index <= 0)
 							break;
 					} while (instanceNum < 0);
+					if (instanceNum < 0)
+						index = -1;
 				}
 				else
 				{
@@ -181,6 +183,8 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions
 							instanceNum--;
 						}
 					} while (index >= 0 && index < firstTextLen_1 && instanceNum > 0);
+					if (instanceNum > 0)
+						index = -1;
 				}
 
 				if (index < 0)
