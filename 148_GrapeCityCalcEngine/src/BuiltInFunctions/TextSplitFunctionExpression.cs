@@ -122,18 +122,11 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions
         }
 
         /// <summary>
-        /// Orders by containment only, ignoring case. Unrelated pairs compare equal, so this is not
-        /// a total ordering.
+        /// Orders longer delimiters first, so a delimiter containing another always precedes it.
         /// </summary>
         private int CompareDelimiter(string a, string b)
         {
-            if (a.IndexOf(b, StringComparison.CurrentCultureIgnoreCase) >= 0)
-                return -1;
-
-            if (b.IndexOf(a, StringComparison.CurrentCultureIgnoreCase) >= 0)
-                return 1;
-
-            return 0;
+            return b.Length.CompareTo(a.Length);
         }
 
         protected override void EvaluateAsMultiCells(EvaluationContext context, int startIndex, Value result, bool rebuild)
@@ -248,7 +241,7 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions
                 string[] texts;
                 int count;
                 // Regex.Split never returns an empty array, but removing empty entries can leave
-                // count 0 with texts null. That case then builds a 1x0 array.
+                // count 0 with texts null. That case is #CALC!.
                 if(matchMode)
                 {
                     texts = Regex.Split(text, column_delimiters_regex, RegexOptions.IgnoreCase);
@@ -256,6 +249,11 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions
                         texts = RemoveEmptyEntries(texts, out count);
                     else
                         count = texts.Length;
+                    if (count == 0)
+                    {
+                        context.Error = CalcError.Calc;
+                        return;
+                    }
                 }
                 else
                 {
@@ -304,6 +302,11 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions
                 // With row delimiters only, the result is one column, with one row per piece.
                 if(column_delimiters == null)
                 {
+                    if (count == 0)
+                    {
+                        context.Error = CalcError.Calc;
+                        return;
+                    }
                     resultValue = result.CreateValuesArray(count, maxColumn = 1);
                     var items = resultValue._items;
                     for(int i = 0; i < count; ++i)
