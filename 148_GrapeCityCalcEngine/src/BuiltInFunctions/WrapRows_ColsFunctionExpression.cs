@@ -78,7 +78,7 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions
                             {
                                 // When one wrap holds the whole vector, wrap_count is reduced to
                                 // the vector's own length.
-                                wrap_count = _function._functionId == BuiltinFunction.WRAPROWS ? column_count : row_count;
+                                wrap_count = total;
                             }
                             int count = Math.DivRem(total, wrap_count, out int rem);
                             int new_count = rem == 0 ? count : count + 1;
