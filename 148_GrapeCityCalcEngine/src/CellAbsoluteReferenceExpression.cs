@@ -54,11 +54,10 @@ namespace GrapeCity.CalcEngine
       if (object.ReferenceEquals(adjustData.ChangingSource, adjustData.ReferenceSource))
       {
         int column = this.ConstantValue._column;
-        // A column inserted at or before the referenced column pushes it right by ColumnCount; the
-        // result is a plain CellReferenceExpression, not an absolute one.
+        // A column inserted at or before the referenced column pushes it right by ColumnCount.
         if (column >= adjustData.Column)
         {
-          return new CellReferenceExpression(new CellReference(this.ConstantValue._row, column + adjustData.ColumnCount, this.ConstantValue._relation));
+          return CellReferenceExpression.Create(new CellReference(this.ConstantValue._row, column + adjustData.ColumnCount, this.ConstantValue._relation), this);
         }
       }
       return this;
