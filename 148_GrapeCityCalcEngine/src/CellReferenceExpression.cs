@@ -352,7 +352,7 @@ namespace GrapeCity.CalcEngine
                     }
                 }
 
-                return new CellReferenceExpression(new CellReference(ConstantValue._row, column, ConstantValue._relation));
+                return Create(new CellReference(ConstantValue._row, column, ConstantValue._relation), this);
             }
             else
             {
@@ -1207,6 +1207,8 @@ namespace GrapeCity.CalcEngine
                             break;
                         case CellRelation.RowRelative:
                             cellRef = cellRef.Translate(0, translatedColumns);
+                            break;
+                        case CellRelation.Relative:
                             break;
                         default:
                             cellRef = cellRef.Translate(translatedRows, translatedColumns);
