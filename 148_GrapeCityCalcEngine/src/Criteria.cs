@@ -646,7 +646,7 @@ namespace GrapeCity.CalcEngine
               var regex = new System.Text.RegularExpressions.Regex(this._value._text, this._stringComparison == StringComparison.CurrentCultureIgnoreCase ? System.Text.RegularExpressions.RegexOptions.IgnoreCase : System.Text.RegularExpressions.RegexOptions.None);
               if (checkingValue._valueType == ValueType.Text)
                 return !regex.IsMatch(checkingValue._text);
-              return false;
+              return true;
             default:
               switch (this._value._valueType)
               {
