@@ -26,7 +26,7 @@ namespace GrapeCity.CalcEngine {
 			Expression expression;
 			// Recurses only while the name's formula is itself a defined-name node, following
 			// chains of names.
-			return (expression = moduleLevelDefinedName.Expression) != null && (expression._exprFlags & ExpressionFlags.DefinedName) != ExpressionFlags.None && expression.ContainsDefinedName(definedName, excludeDelegate);
+			return moduleLevelDefinedName != null && (expression = moduleLevelDefinedName.Expression) != null && (expression._exprFlags & ExpressionFlags.DefinedName) != ExpressionFlags.None && expression.ContainsDefinedName(definedName, excludeDelegate);
 		}
 
 		internal override ExpressionFlags ReturnedType() {
@@ -40,7 +40,7 @@ namespace GrapeCity.CalcEngine {
 
 		internal override bool NeedAutoIndent(FormulaEngine engine, ref string[] autoIndentCacheStrings, Func<string, int> measureTextFunc, int indentSize, int level, int maxWidth, int formatWidthLimit) {
 			IDefinedName definedName = this.GetDefinedName();
-			Expression expression = definedName.Expression;
+			Expression expression = definedName != null ? definedName.Expression : null;
 			return expression != null && expression.NeedAutoIndent(engine, ref autoIndentCacheStrings, measureTextFunc, indentSize, level, maxWidth, formatWidthLimit);
 		}
 	}
