@@ -254,6 +254,7 @@ namespace GrapeCity.CalcEngine
             // reference, only the bare name is written.
             if (engine.IsUnsupportedWorkbookDefinedName
                 && _leftExpr is ConstantExpression<IReferenceSource> refSrcExpr
+                && refSrcExpr.ConstantValue != null
                 && !refSrcExpr.ConstantValue.Supports3DReference)
             {
                 _rightExpr.Unparse(engine, sb);
