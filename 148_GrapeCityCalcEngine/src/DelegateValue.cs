@@ -18,6 +18,7 @@ namespace GrapeCity.CalcEngine
         internal EvaluatedNameValue[] _parameters;
         EvaluatedNameExpression[] _parameterExpressions;
         EvaluatedNameValue[] _ancestorEvaluatedNames;
+        bool _ancestorNamesPushed;
         internal bool _rebuild;
         internal bool _indexesWrappingEnabled;
         #endregion
@@ -66,21 +67,22 @@ namespace GrapeCity.CalcEngine
                 {
                     context.Push(values[i]);
                 }
+                this._ancestorNamesPushed = true;
             }
         }
 
         internal void PopParameters(EvaluationContext context)
         {
             EvaluatedNameValue[] v = this._ancestorEvaluatedNames;
-            if (v != null)
+            if (v != null && this._ancestorNamesPushed)
             {
                 for (int i = 0; i < v.Length; i++)
                 {
                     context.Pop(v[i]._name);
                 }
-                // Clearing the snapshot means a second PopParameters without a new PeekParameters
+                // Clearing the pushed flag means a second PopParameters without a new PushParameters
                 // does nothing.
-                _ancestorEvaluatedNames = null;
+                this._ancestorNamesPushed = false;
             }
         }
     
@@ -121,13 +123,13 @@ namespace GrapeCity.CalcEngine
 
         /// <summary>
         /// Built once and cached, using the same name prefix and index suffixes as
-        /// InitializeParameters so each expression resolves to the matching parameter; the length
-        /// follows _parameters at first use only.
+        /// InitializeParameters so each expression resolves to the matching parameter; rebuilt
+        /// whenever the length no longer follows _parameters.
         /// </summary>
         Expression[] GetParameterExpressions()
         {
             EvaluatedNameExpression[] parameterExpressions = this._parameterExpressions;
-            if (parameterExpressions == null)
+            if (parameterExpressions == null || parameterExpressions.Length != this._parameters.Length)
             {
                 int length = this._parameters.Length;
                 this._parameterExpressions = parameterExpressions = new EvaluatedNameExpression[length];

@@ -175,7 +175,7 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions
 		/// <summary>
 		/// Returns false, with #VALUE! set, when the delegate does not accept num2 parameters. A
 		/// parameter count of -1 means the parameters are not yet bound and are initialized from
-		/// the argument values first.
+		/// the argument values first; so is an eta-lambda called with another count it accepts.
 		/// </summary>
 		private bool EvaluateDelegate(EvaluationContext context, DelegateValue @delegate, int startIndex, Value result, bool rebuild)
 		{
@@ -183,7 +183,7 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions
 			int num = arguments.Length;
 			int num2 = num - 1;
 			int parameterCount = @delegate.ParameterCount;
-			if (parameterCount == -1)
+			if (parameterCount == -1 || parameterCount != num2 && @delegate.IsAcceptedParameterCount(num2))
 			{
 				@delegate.InitializeParameters(context, startIndex, num2);
 			}
