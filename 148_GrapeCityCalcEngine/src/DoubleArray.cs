@@ -184,11 +184,11 @@ namespace GrapeCity.CalcEngine
             int maxIndex = 0;
             for (int i = this.StartIndex; i < this.UsedCount; i++)
             {
-                // Repeats is read with the Values index i directly, which matches the
-                // repeat-relative index only while StartIndex equals RepeatStartIndex.
-                if (this.Repeats[i] > maxRepeate)
+                // Repeats is indexed relative to RepeatStartIndex because the repeat segment
+                // can start at a different offset from the value segment.
+                if (this.Repeats[i - this.StartIndex + this.RepeatStartIndex] > maxRepeate)
                 {
-                    maxRepeate = this.Repeats[i];
+                    maxRepeate = this.Repeats[i - this.StartIndex + this.RepeatStartIndex];
                     maxIndex = i;
                 }
             }
@@ -212,8 +212,10 @@ namespace GrapeCity.CalcEngine
                 return;
             }
 
-            // A value equal to the last one is appended here, so it is only deduplicated when it
-            // falls before the end.
+            // A value equal to the last one of the current segment is already present.
+            if (this.UsedCount > this.StartIndex && value == this.Values[this.UsedCount - 1])
+                return;
+
             if (value >= this.Values[this.UsedCount - 1])
             {
                 if (this.UsedCount == this.Length)
