@@ -228,12 +228,12 @@ namespace GrapeCity.CalcEngine
         {
             // A null array or a length of -1 means "everything", and the other side is handed back
             // unchanged together with its own length.
-            if (array1 == null || length2 == -1)
+            if (array1 == null || length1 == -1)
             {
                 intersectedLength = length2;
                 return array2;
             }
-            if (array2 == null || length1 == -1)
+            if (array2 == null || length2 == -1)
             {
                 intersectedLength = length1;
                 return array1;
@@ -419,9 +419,8 @@ namespace GrapeCity.CalcEngine
                 return arr1;
 
             var param1Len = length1 + length2;
-            // Duplicates are dropped while merging, but the returned array keeps its full length1
-            // + length2 size with zeros in the tail, so its Length does not give the number of
-            // distinct values.
+            // Duplicates are dropped while merging, and the returned array is trimmed at the end so
+            // its Length gives the number of distinct values.
             var retArr = new int[param1Len];
 
             var counter1 = 0;
@@ -451,6 +450,7 @@ namespace GrapeCity.CalcEngine
             {
                 Array.Copy(arr2, counter2, retArr, counter3, length2 - counter2);
             }
+            Array.Resize(ref retArr, counter3 + (length1 - counter1) + (length2 - counter2));
             return retArr;
         }
 
