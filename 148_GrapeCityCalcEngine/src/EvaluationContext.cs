@@ -4490,7 +4490,10 @@ namespace GrapeCity.CalcEngine
       // Arrays that grew past the threshold are dropped so one huge formula does not keep a large
       // buffer alive. Smaller arrays are kept for reuse and only the count is reset.
       if (PrecedentNodes.Length >= PRECEDENT_CACHE_THRESHOLD)
+      {
         PrecedentNodes = EmptyArray<PrecedentNode>.Instance;
+        PrecedentNodeArrayLength = 0;
+      }
       if (SortedPrecedentNodes._innerArray.Length > PRECEDENT_CACHE_THRESHOLD)
         SortedPrecedentNodes._innerArray = EmptyArray<PrecedentNode>.Instance;
 
@@ -6256,10 +6259,9 @@ namespace GrapeCity.CalcEngine
     {
       int temp = PrecedentNodeLength, lastIndex = temp - 1;
 
-      if (index == lastIndex)
-        PrecedentNodeLength = lastIndex;
-      else
-        Array.Copy(PrecedentNodes, index + 1, PrecedentNodes, index, temp - index);
+      if (index != lastIndex)
+        Array.Copy(PrecedentNodes, index + 1, PrecedentNodes, index, lastIndex - index);
+      PrecedentNodeLength = lastIndex;
     }
 
     internal void AppendAdjustableRelativePrecedent__(IReferenceSource refSource, int row, int column)
