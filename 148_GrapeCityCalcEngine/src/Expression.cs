@@ -1925,6 +1925,7 @@ namespace GrapeCity.CalcEngine
 				case ExpressionTypes.Divide:
 				case ExpressionTypes.Exponent:
 				case ExpressionTypes.Missing:
+				case ExpressionTypes.Concat:
 				{
 					BinaryOperatorExpression binaryOperatorExpression2 = Unsafe.As<BinaryOperatorExpression>(expression);
 					return IsAppliedImplicitIntersection(binaryOperatorExpression2._leftExpr) || IsAppliedImplicitIntersection(binaryOperatorExpression2._rightExpr);
@@ -2630,7 +2631,8 @@ namespace GrapeCity.CalcEngine
 			case ExpressionTypes.DefinedName:
 			{
 				DefinedNameExpression definedNameExpression = Unsafe.As<DefinedNameExpression>(this);
-				return definedNameExpression.GetDefinedName().Expression.RefersToWorkbook(workbook);
+				Expression nameExpression = definedNameExpression.GetDefinedName().Expression;
+				return nameExpression != null && nameExpression.RefersToWorkbook(workbook);
 			}
 			case ExpressionTypes.ReferenceSource:
 			{
