@@ -152,6 +152,7 @@ internal static class ForecastUtils
 			int[] order = ArrayHelper.Generate(index);
 			ArrayHelper.Sort(order, magnitudes);
 			DynamicArray<int> candidates = new DynamicArray<int>(0);
+			DynamicArray<double> correlations = new DynamicArray<double>(0);
 			int maxPeakCount = lastIndex;
 			int peakCount = Math.Min(3, index);
 			int lastPeriod = -1;
@@ -192,9 +193,9 @@ internal static class ForecastUtils
 							double correlation = Correlation(adjustedValues, length, lag);
 							if (correlation >= threshold)
 							{
-								// The frequencies array is reused to hold each accepted lag's
+								// The correlations array holds each accepted lag's
 								// correlation, in the same slot as its entry in candidates.
-								frequencies[candidates._size] = correlation;
+								correlations.Add(correlation);
 								candidates.Add(lag);
 							}
 						}
@@ -216,7 +217,7 @@ internal static class ForecastUtils
 				{
 					ArrayHelper.Generate(order, candidateCount, 0);
 				}
-				ArrayHelper.Sort(order, frequencies, candidateCount);
+				ArrayHelper.Sort(order, correlations._innerArray, candidateCount);
 				int bestIndex = order[candidateCount - 1];
 				int bestPeriod = candidates._innerArray[bestIndex];
 				// With fewer than 3 full seasons, the strongest candidate that divides the length
