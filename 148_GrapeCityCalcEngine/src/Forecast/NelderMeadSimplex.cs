@@ -548,6 +548,14 @@ namespace GrapeCity.CalcEngine.Forecast
                         }
                     }
 
+                    for (int i = 0; i < n + 1; i++)
+                    {
+                        if (x[i] == vh)
+                        {
+                            fvec[i] = yh;
+                        }
+                    }
+
                     // Only the worst node's key changes: its array has already been overwritten
                     // with the accepted point, and Resort moves it to its new position.
                     xh1.Value = new KeyValuePair<double, double[]>(yh, xh1.Value.Value);
