@@ -467,6 +467,7 @@ namespace GrapeCity.CalcEngine
                 FormulaEngine.UnparseReferenceSource(source1, sb);
                 if (source2 != null)
                 {
+                    sb.Append(':');
                     FormulaEngine.UnparseReferenceSource(source2, sb);
                 }
                 sb.Append('!');
@@ -508,6 +509,7 @@ namespace GrapeCity.CalcEngine
                 FormulaEngine.UnparseReferenceSource(source1, sb);
                 if (source2 != null)
                 {
+                    sb.Append(':');
                     FormulaEngine.UnparseReferenceSource(source2, sb);
                 }
                 sb.Append('!');
@@ -541,11 +543,11 @@ namespace GrapeCity.CalcEngine
         {
             StringBuilder stringBuilder = StringBuilderCache.Acquire(16);
             stringBuilder.Append('{');
-            stringBuilder.Append(values[0]);
+            stringBuilder.Append(values[0].ToString(FormulaEngine.InvariantCultureInfo));
             for (int i = 1; i < values.Length; i++)
             {
                 stringBuilder.Append(',');
-                stringBuilder.Append(values[i]);
+                stringBuilder.Append(values[i].ToString(FormulaEngine.InvariantCultureInfo));
             }
             stringBuilder.Append('}');
             return StringBuilderCache.GetStringAndRelease(stringBuilder);

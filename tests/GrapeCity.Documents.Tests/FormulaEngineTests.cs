@@ -183,5 +183,13 @@ namespace GrapeCity.Documents.Tests
             Assert.Equal(CalcError.NotAvailable, Evaluate("=TEXTBEFORE(\"a-b-\",\"-\",3)", new Sheet()));
             Assert.Equal(CalcError.NotAvailable, Evaluate("=TEXTBEFORE(\"-a\",\"-\",-2)", new Sheet()));
         }
+
+        // A reference over two sheets is written with ':' between the sheet names.
+        [Fact]
+        public void UnparseSeparatesTheTwoSheetsOfARange()
+        {
+            var sheet = new Sheet();
+            Assert.Equal("Sheet1:Sheet1!$A$1:$B$2", FormulaEngine.UnparseA1Reference(new RangeReference(0, 0, 1, 1), sheet, sheet));
+        }
     }
 }
