@@ -211,7 +211,7 @@ namespace GrapeCity.CalcEngine
                     return ContextColumn >= Column + ColumnCount;
                 case AdjustType.Swap:
                     return (Column <= ContextColumn && ContextColumn < Column + ColumnCount && Row <= row2 && row < Row + RowCount) ||
-                        (ToColumn <= ContextColumn && ContextColumn <= ToColumn + ColumnCount && ToRow <= row2 && row < ToRow + RowCount);
+                        (ToColumn <= ContextColumn && ContextColumn < ToColumn + ColumnCount && ToRow <= row2 && row < ToRow + RowCount);
                 case AdjustType.Move:
                     return Column <= ContextColumn && ContextColumn < Column + ColumnCount && Row <= row2 && row < Row + RowCount;
                 default:
