@@ -768,6 +768,7 @@ namespace GrapeCity.CalcEngine
 											// This is recomputed after stepping back, so a second,
 											// outer source below can also be detected.
 											sourceFollows = top > 0 
+														&& tokenIndex >= 0 
 														&& tokens[tokenIndex].Type == TokenType.OperatorInfix 
 														&& tokens[tokenIndex].SubType == TokenSubType.ReferenceSource;
 										}
