@@ -516,6 +516,9 @@ namespace GrapeCity.CalcEngine
 
                 // Walks every bucket, so the order of results follows the hashes and not the
                 // alphabet.
+                if (_functionBuckets == null)
+                    return list;
+
                 foreach (var head in _functionBuckets)
                 {
                     for (var node = head; node != null;)
@@ -567,6 +570,9 @@ namespace GrapeCity.CalcEngine
                 {
                     functionName = functionName.ToUpperInvariant();
                 }
+
+                if (_functionBuckets == null)
+                    return null;
 
                 // Must use the same bucket rule as Add.
                 var index = functionName.GetHashCode() & 0xff;
