@@ -155,11 +155,11 @@ namespace GrapeCity.CalcEngine
                     }
                 }
             }
-            // If folding was not possible, the operator stays dynamic. After unwrapping, the
-            // operands may be the inner expressions and not the originals.
+            // If folding was not possible, the operator stays dynamic and keeps the original
+            // operands, even after unwrapping.
             if (expr == null)
             {
-                expr = new IntersectOperatorExpression(leftExpr, rightExpr);
+                expr = new IntersectOperatorExpression(originalLeft, originalRight);
             }
             // Outer whitespace moves from the operands to the operator node and is cleared on the
             // operands. Without that, Unparse would write it twice.
