@@ -185,7 +185,15 @@ namespace GrapeCity.CalcEngine
                         // of being written into the old one.
                         if (this.ResolveDefinedNames(nameTable, stride, ref child, keepUncompleted))
                         {
+                            int indexData = expression._indexData;
+                            ExpressionFlags flags = expression._exprFlags;
                             expression = new ParenthesesExpression(child);
+                            if (keepUncompleted && (flags & ExpressionFlags.Uncompleted) != 0)
+                            {
+                                expression._exprFlags |= ExpressionFlags.Uncompleted;
+                            }
+
+                            expression._indexData = indexData;
                             return true;
                         }
                         else if (this.ReserveWhitespaces && child._exprType ==
