@@ -233,7 +233,8 @@ namespace GrapeCity.CalcEngine
                                 switch (tmpValue._valueType)
                                 {
                                     case ValueType.Empty: 
-                                        return context != null ? ((EvaluationContext)context)._emptyCellEvaluatedValue : 0d; 
+                                        resVal = ctx._emptyCellEvaluatedValue; 
+                                        break; 
                                     case ValueType.Error: 
                                         resVal = tmpValue._error; 
                                         break; 
