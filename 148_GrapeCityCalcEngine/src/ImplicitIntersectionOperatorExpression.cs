@@ -127,8 +127,8 @@ namespace GrapeCity.CalcEngine
 				case ExpressionTypes.String:
 				case ExpressionTypes.Double:
 				case ExpressionTypes.CellReference:
-					// Literals and single cell references are returned with @ kept.
-					return this;
+					// Literals and single cell references are returned with @ dropped.
+					return _expr;
 				case ExpressionTypes.SourceOperator:
 					Expression rightExpr = ((BinaryOperatorExpression)expr)._rightExpr;
 					switch (rightExpr._exprType)
@@ -175,7 +175,7 @@ namespace GrapeCity.CalcEngine
 
 					ExpressionFlags exprFlags = _expr.GuessReturnType();
 					// When the inner expression cannot return a reference or an array, it is
-					// treated like a literal and @ is kept.
+					// treated like a literal and @ is dropped.
 					if (exprFlags != ExpressionFlags.Reference && exprFlags != ExpressionFlags.Array && exprFlags != ExpressionFlags.SpilledArray)
 						goto case ExpressionTypes.Empty;
 
