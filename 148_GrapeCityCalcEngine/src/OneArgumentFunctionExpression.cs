@@ -194,7 +194,7 @@ namespace GrapeCity.CalcEngine
                                 operand.SetValue(context.Error);
                             }
                         }
-                        if (operand.IsNonPrimitiveValue())
+                        if (shouldReevaluateInSingleCell || operand.IsNonPrimitiveValue())
                         {
                             operandClone.SetValue(context, operand);
                         }
