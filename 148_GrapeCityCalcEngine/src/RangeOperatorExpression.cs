@@ -157,6 +157,7 @@ namespace GrapeCity.CalcEngine
           context.Error = CalcError.Reference;
         }
 
+        context.DeallocValue();
         return;
       }
 
