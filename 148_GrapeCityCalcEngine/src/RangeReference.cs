@@ -258,7 +258,7 @@ namespace GrapeCity.CalcEngine {
                 }
             } else if (_bottomRight._row > row2) {
                 _bottomRight._row -= count;
-            } else {
+            } else if (_bottomRight._row >= row) {
                 // The range ends inside the deleted block, so it is clipped to the row just above
                 // it.
                 _bottomRight._row = row - 1;
@@ -284,21 +284,23 @@ namespace GrapeCity.CalcEngine {
                 }
             } else if (_bottomRight._column > column2) {
                 _bottomRight._column -= count;
-            } else {
+            } else if (_bottomRight._column >= column) {
                 _bottomRight._column = column - 1;
             }
         }
 
         /// <summary>
         /// Rows inserted at or above the top shift the whole range; rows inserted below the top
-        /// only grow the bottom. The bottom is always moved, even when the insertion point is below
-        /// the range.
+        /// only grow the bottom. The bottom is moved only when the insertion point is at or above
+        /// it.
         /// </summary>
         internal void InsertRows(int row, int count) {
             if (_topLeft._row >= row) {
                 _topLeft._row += count;
             }
-            _bottomRight._row += count;
+            if (_bottomRight._row >= row) {
+                _bottomRight._row += count;
+            }
         }
 
         /// <summary>
@@ -308,7 +310,9 @@ namespace GrapeCity.CalcEngine {
             if (_topLeft._column >= column) {
                 _topLeft._column += count;
             }
-            _bottomRight._column += count;
+            if (_bottomRight._column >= column) {
+                _bottomRight._column += count;
+            }
         }
 
         /// <summary>
