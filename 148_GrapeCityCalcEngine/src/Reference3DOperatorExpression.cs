@@ -248,9 +248,6 @@ namespace GrapeCity.CalcEngine
                 sb.Append(']');
                 sb.Append(sheetName);
                 sb.Append(':');
-                sb.Append('[');
-                sb.Append(text);
-                sb.Append(']');
                 sb.Append(sheetName2);
             }
             else
