@@ -312,10 +312,17 @@ namespace GrapeCity.CalcEngine
                 && adjustData.CellSource != null)
             {
                 var calcSourceRef = adjustData.CellSource.Get3DReferenceIndex();
-                // Unlike the insert paths, sources are not null-checked and the bounds are not
-                // ordered here, so a reversed span is never treated as containing the cell.
-                if (_startSource.Get3DReferenceIndex() <= calcSourceRef && calcSourceRef <= _endSource.Get3DReferenceIndex())
-                    adjustData.NeedAddToUntouchCalNode = true;
+                // As in the insert paths, sources are null-checked and the bounds are ordered
+                // here, so a reversed span is still treated as containing the cell.
+                if (_startSource != null && _endSource != null)
+                {
+                    var start = _startSource.Get3DReferenceIndex();
+                    var end = _endSource.Get3DReferenceIndex();
+                    if (start > end)
+                        Utils.Swap(ref start, ref end);
+                    if (start <= calcSourceRef && calcSourceRef <= end)
+                        adjustData.NeedAddToUntouchCalNode = true;
+                }
             }
 
             return this;
@@ -344,8 +351,15 @@ namespace GrapeCity.CalcEngine
                 && adjustData.CellSource != null)
             {
                 var calcSourceRef = adjustData.CellSource.Get3DReferenceIndex();
-                if (_startSource.Get3DReferenceIndex() <= calcSourceRef && calcSourceRef <= _endSource.Get3DReferenceIndex())
-                    adjustData.NeedAddToUntouchCalNode = true;
+                if (_startSource != null && _endSource != null)
+                {
+                    var start = _startSource.Get3DReferenceIndex();
+                    var end = _endSource.Get3DReferenceIndex();
+                    if (start > end)
+                        Utils.Swap(ref start, ref end);
+                    if (start <= calcSourceRef && calcSourceRef <= end)
+                        adjustData.NeedAddToUntouchCalNode = true;
+                }
             }
 
             return this;
@@ -421,7 +435,8 @@ namespace GrapeCity.CalcEngine
             for (var index = startIndex; index <= endIndex; index++)
             {
                 var workSheet = context.GetReferenceSource(index);
-                if (_startSource.RowCount != workSheet.RowCount
+                if (workSheet == null
+                    || _startSource.RowCount != workSheet.RowCount
                     || _startSource.ColumnCount != workSheet.ColumnCount)
                     return false;
             }
