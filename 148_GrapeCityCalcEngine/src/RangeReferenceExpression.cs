@@ -63,12 +63,12 @@ namespace GrapeCity.CalcEngine
 
         /// <summary>
         /// Records a range (already resolved against the context cell) as a precedent of the formula
-        /// being rebuilt; a whole column or a single cell by its top-left corner.
+        /// being rebuilt; a single cell by its top-left corner.
         /// </summary>
         internal static void AppendPrecedent(EvaluationContext context, IReferenceSource source, ref RangeReference rangeRef)
         {
             int row = rangeRef._topLeft._row, column = rangeRef._topLeft._column;
-            if (rangeRef._bottomRight._row == int.MaxValue || rangeRef.IsOneCell())
+            if (rangeRef.IsOneCell())
                 context.AppendAdjustableRelativePrecedent__(source, row, column);
             else
                 context.AppendAdjustableRelativePrecedent__(source, row, column, rangeRef._bottomRight._row, rangeRef._bottomRight._column);

@@ -57,12 +57,12 @@ namespace GrapeCity.CalcEngine
         {
             int fromRow = rangeRef._topLeft._row;
             int fromColumn = rangeRef._topLeft._column;
-            // A bottom row of int.MaxValue marks a whole column. Like a single cell, it is
-            // registered by its top-left corner alone.
+            // A bottom row of int.MaxValue marks a whole column. Like a range, it is
+            // registered by both corners.
             if (rangeRef._bottomRight._row == int.MaxValue)
             {
                 // whole column
-                context.AppendAdjustableAbsolutePrecedent__(source, fromRow, fromColumn);
+                context.AppendAdjustableAbsolutePrecedent__(source, fromRow, fromColumn, rangeRef._bottomRight._row, rangeRef._bottomRight._column);
             }
             else if (rangeRef.IsOneCell())
             {
