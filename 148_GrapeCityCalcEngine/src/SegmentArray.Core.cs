@@ -437,15 +437,15 @@ namespace GrapeCity.CalcEngine
                 // from the old and new lengths.
                 var blockIndex = ((_length - 1) >> ShiftSize) + 1;//last block index included
                 var newBlockIndex = ((length - 1) >> ShiftSize) + 1;//new last block index included
-                var minIndex = newBlockIndex + 1;
+                var minIndex = newBlockIndex;
                 if ((blockIndex != newBlockIndex) && (minIndex < _blocks.Length))
                 {
                     //Clear the unwanted block reference including the block itself.
                     Array.Clear(_blocks, minIndex, Math.Min(blockIndex - newBlockIndex, _blocks.Length - minIndex));
                 }
-                // When the new length is one short of a block boundary, no partial tail has to be
-                // cleared in that block.
-                if ((length & Mask) != Mask)
+                // When the new length ends exactly on a block boundary, no partial tail has to be
+                // cleared.
+                if ((length & Mask) != 0)
                 {
                     // Clears from the new length to the old end, capped at the end of the new last
                     // block; at the out-of-range block index the cap is not applied.
@@ -712,7 +712,7 @@ namespace GrapeCity.CalcEngine
                         else
                         {
                             value = block.Values[index];
-                            column = block.Offset + block.Indexes[index];
+                            column = block.Indexes[index];
                             return true;
                         }
                     }
@@ -1556,11 +1556,14 @@ namespace GrapeCity.CalcEngine
                 {
                     // Number of items taken from the partial first block before reaching a block
                     // boundary.
-                    var localRightBound = Math.Min(startCopyingIndex + length, BlockMaximumItemCount) - (startCopyingIndex & Mask);
+                    var localRightBound = Math.Min((startCopyingIndex & Mask) + length, BlockMaximumItemCount) - (startCopyingIndex & Mask);
 
-                    if (_blocks[blockIndex] != null)
+                    if (blockIndex < _blocks.Length && _blocks[blockIndex] != null)
                     {
-                        _blocks[blockIndex].CopyTo(array, arrayIndex, localRightBound);
+                        for (int i = 0; i < localRightBound; i++)
+                        {
+                            array[arrayIndex + i] = _blocks[blockIndex][startCopyingIndex + i];
+                        }
                     }
                     else
                     {
@@ -2406,6 +2409,10 @@ namespace GrapeCity.CalcEngine
                         {
                             _currentBlockIndex++;
                         }
+                        if (_currentBlockIndex >= blockLength)
+                        {
+                            break;
+                        }
                     }
                     //skip empty values
                     if (IsReferenceType)
@@ -2926,14 +2933,14 @@ namespace GrapeCity.CalcEngine
                     {
                         #region [mode one]
                         //Get the maximum index of these two scenario to Fill.
-                        int capacity = Math.Max(index2, (Indexes[Length - 1] + 1));
+                        int capacity = (Length == 0) ? index2 : Math.Max(index2, (Indexes[Length - 1] - Offset + 1));
                         TransformToSequenceMode(capacity);
                         #endregion
                     }
                     else
                     {
                         int nonEmptyCount = length;
-                        if (Indexes.Length != 0)
+                        if (Length != 0)
                         {
                             #region [mode two]
                             // Existing entries are counted only when they lie outside the filled
