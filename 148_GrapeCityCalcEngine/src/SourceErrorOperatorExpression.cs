@@ -96,12 +96,12 @@ namespace GrapeCity.CalcEngine
                             context._contextRow, context._contextColumn);
                         int startRow = rangeRef._topLeft._row;
                         int endRow;
-                        // A row of -1 marks a whole-column reference, taken as rows 0 to 1048576,
-                        // which gives 1048577 rows by the count below.
+                        // A row of -1 marks a whole-column reference, taken as rows 0 to 1048575,
+                        // which gives 1048576 rows by the count below.
                         if (startRow == -1)
                         {
                             startRow = 0;
-                            endRow = 1048576;
+                            endRow = 1048575;
                         }
                         else
                         {
@@ -118,7 +118,7 @@ namespace GrapeCity.CalcEngine
                             if (startColumn == -1)
                             {
                                 startColumn = 0;
-                                endColumn = 16384;
+                                endColumn = 16383;
                             }
                             else
                             {
