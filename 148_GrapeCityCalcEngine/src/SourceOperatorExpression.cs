@@ -40,7 +40,7 @@ internal class SourceOperatorExpression : ReferenceOperatorExpression
         Expression leftExpr = _leftExpr.CloneDeeply(engine);
         // A left side that clones to an error is returned as the whole result, so the right side
         // is dropped.
-        if (_leftExpr._exprType == ExpressionTypes.CalcError)
+        if (leftExpr._exprType == ExpressionTypes.CalcError)
         {
             return leftExpr;
         }
