@@ -518,12 +518,12 @@ namespace GrapeCity.CalcEngine
                     // covers the old data, so the block goes dense.
                     if (offset == 0 && (v_count == 0 || v_arrayIndices[v_count - 1] < (index + length)))
                     {
-                        ToSequenceArray(Math.Max(endOffset, v_arrayIndices[v_count - 1] + 1));
+                        ToSequenceArray(v_count == 0 ? endOffset : Math.Max(endOffset, v_arrayIndices[v_count - 1] - v_offset + 1));
                     }
                     else
                     {
                         int arrayCount = length;
-                        if (v_arrayIndices.Length != 0)
+                        if (v_count != 0)
                         {
                             if (index > v_arrayIndices[0] || endOffset <= (v_arrayIndices[v_count - 1] + 1))
                             {

@@ -3180,12 +3180,12 @@ namespace GrapeCity.Spreadsheet
                     // up dense from the start, so it converts directly.
                     if (relativeIndex == 0 && (Length == 0 || Indexes[Length - 1] < arrayIndex + count))
                     {
-                        TransformToSequenceMode(Math.Max(endRelativeIndex, Indexes[Length - 1] + 1));
+                        TransformToSequenceMode(Length == 0 ? endRelativeIndex : Math.Max(endRelativeIndex, Indexes[Length - 1] - Offset + 1));
                     }
                     else
                     {
                         int lengthSum = count;
-                        if (Indexes.Length != 0)
+                        if (Length != 0)
                         {
                             if (arrayIndex > Indexes[0] || endRelativeIndex <= Indexes[Length - 1] + 1)
                             {
