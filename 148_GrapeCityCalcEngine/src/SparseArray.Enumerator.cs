@@ -177,6 +177,10 @@ namespace GrapeCity.CalcEngine
 						{
 							v_blockIndex++;
 						}
+						if (v_blockIndex >= dataLength)
+						{
+							break;
+						}
 					}
 
 					if (IsReferenceType)

@@ -2712,6 +2712,9 @@ namespace GrapeCity.Spreadsheet
                         while (_itemBlock < lengthOfBlocks
                             && (block = blocks[_itemBlock]) == null)
                             _itemBlock++;
+
+                        if (_itemBlock >= lengthOfBlocks)
+                            break;
                     }
 
                     if (IsReferenceType)
