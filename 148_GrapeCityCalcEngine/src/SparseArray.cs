@@ -481,16 +481,15 @@ namespace GrapeCity.CalcEngine
             {
                 int oldChunkCount = ((_length - 1) >> DATA_LENGTH_LOG) + 1;
                 int newChunkCount = ((length - 1) >> DATA_LENGTH_LOG) + 1;
-                // The block just past the new last block is kept here and cleared by the Clear
-                // call below.
-                int startRemoveIndex = newChunkCount + 1;
+                // Every block past the new last block is removed here.
+                int startRemoveIndex = newChunkCount;
                 if (oldChunkCount != newChunkCount && startRemoveIndex < v_data.Length)
                 {
                     Array.Clear(v_data, startRemoveIndex, Math.Min(oldChunkCount - newChunkCount, v_data.Length - startRemoveIndex));
                 }
-                // When length ends exactly on a block boundary minus one, no partial tail needs
+                // When length ends exactly on a block boundary, no partial tail needs
                 // clearing.
-                if ((length & DATA_MASK) != DATA_MASK)
+                if ((length & DATA_MASK) != 0)
                 {
                     // Clears from the new length to the end of the next block, or to the old
                     // length when this is the final block of the index range.
@@ -764,7 +763,7 @@ namespace GrapeCity.CalcEngine
                         else
                         {
                             value = dataBlock.v_items[index];
-                            column = dataBlock.v_offset + dataBlock.v_arrayIndices[index];
+                            column = dataBlock.v_arrayIndices[index];
                             return true;
                         }
                     }
@@ -1644,10 +1643,13 @@ namespace GrapeCity.CalcEngine
                 int blockIndex = startCopyingIndex >> DATA_LENGTH_LOG;
                 if ((startCopyingIndex & (DATA_LENGTH - 1)) != 0)
                 {
-                    int count = Math.Min(startCopyingIndex + length, DATA_LENGTH) - (startCopyingIndex & (DATA_LENGTH - 1));
-                    if (v_data[blockIndex] != null)
+                    int count = Math.Min((startCopyingIndex & (DATA_LENGTH - 1)) + length, DATA_LENGTH) - (startCopyingIndex & (DATA_LENGTH - 1));
+                    if (blockIndex < v_data.Length && v_data[blockIndex] != null)
                     {
-                        v_data[blockIndex].CopyTo(array, arrayIndex, count);
+                        for (int i = 0; i < count; i++)
+                        {
+                            array[arrayIndex + i] = v_data[blockIndex][startCopyingIndex + i];
+                        }
                     }
                     else
                     {

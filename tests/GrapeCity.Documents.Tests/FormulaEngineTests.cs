@@ -191,5 +191,19 @@ namespace GrapeCity.Documents.Tests
             var sheet = new Sheet();
             Assert.Equal("Sheet1:Sheet1!$A$1:$B$2", FormulaEngine.UnparseA1Reference(new RangeReference(0, 0, 1, 1), sheet, sheet));
         }
+
+        // Copying from a position inside a block starts at that position, not at the block's first slot.
+        [Fact]
+        public void CopyToFromAnUnalignedStartTakesTheItemsFromThere()
+        {
+            var segments = new SegmentArray<string>(10) { [1] = "b", [2] = "c" };
+            var sparse = new SparseArray<string>(10) { [1] = "b", [2] = "c" };
+            var copied = new string[2];
+            segments.CopyTo(copied, 0, 2, 1);
+            Assert.Equal(new[] { "b", "c" }, copied);
+            copied = new string[2];
+            sparse.CopyTo(copied, 0, 2, 1);
+            Assert.Equal(new[] { "b", "c" }, copied);
+        }
     }
 }

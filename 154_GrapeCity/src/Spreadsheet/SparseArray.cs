@@ -470,10 +470,9 @@ namespace GrapeCity.Spreadsheet
                 // 1-based block numbers. For example, with 8192 items per block, value 8192 gives
                 // ((8191) >> 13) + 1 = 1.
                 int lastBlockNumber = ((value - 1) >> BlockOffsetBits) + 1;
-                // As a 0-based directory index, lastBlockNumber + 1 skips the block just after the
-                // new last one. That block is covered by the Clear call below when the cut is
-                // partial.
-                int blockIndexOfFirstRemoval = lastBlockNumber + 1;
+                // As a 0-based directory index, lastBlockNumber is the block just after the new
+                // last one.
+                int blockIndexOfFirstRemoval = lastBlockNumber;
                 if (oldLastBlockNumber != lastBlockNumber && blockIndexOfFirstRemoval < _array.Length)
                 {
                     // Releases whole blocks past the new end in bulk, bounded by the directory
@@ -482,7 +481,7 @@ namespace GrapeCity.Spreadsheet
                 }
 
                 // Free up elements in last item is insufficient to fit in the new length
-                if ((value & BlockOffsetMask) != BlockOffsetMask)
+                if ((value & BlockOffsetMask) != 0)
                 {
                     // Clears the tail from the new length onward, element by element, so partial
                     // blocks trim correctly. For the final possible block the count is taken
@@ -790,9 +789,8 @@ namespace GrapeCity.Spreadsheet
                     if (remainingIndex < count)
                     {
                         value = b.Values[remainingIndex];
-                        // Indexes already hold absolute positions. Adding Offset here only gives
-                        // the absolute index when Offset is 0, that is, for block 0.
-                        flattenIndex = b.Offset + b.Indexes[remainingIndex];
+                        // Indexes already hold absolute positions.
+                        flattenIndex = b.Indexes[remainingIndex];
                         return true;
                     }
 
@@ -1836,13 +1834,12 @@ namespace GrapeCity.Spreadsheet
                 if ((startIndex & BlockOffsetMask) != 0)
                 {
                     // The first partial block supplies items up to its end.
-                    int count = Math.Min(startIndex + length, BlockItemLimit)
+                    int count = Math.Min((startIndex & BlockOffsetMask) + length, BlockItemLimit)
                         - (startIndex & BlockOffsetMask);
 
-                    // This reads _array[last_key] without checking the directory size, so the
-                    // start block must lie within the directory.
-                    if (_array[last_key] != null)
-                        _array[last_key].CopyTo(array, arrayIndex, count);
+                    if (last_key < _array.Length && _array[last_key] != null)
+                        for (int i = 0; i < count; i++)
+                            array[arrayIndex + i] = _array[last_key][startIndex + i];
                     else
                         Array.Clear(array, arrayIndex, count);
 
