@@ -275,12 +275,11 @@ namespace GrapeCity.CalcEngine
                         if (isRowHeaderExported)
                         {
                             int rhc = exportingWorksheet.RowHeader.Visible ? exportingWorksheet.RowHeader.ColumnCount : 0;
-                            // The body shift uses the visible row-header width only to decide
-                            // whether to shift. The amount shifted is always
-                            // RowHeader.ColumnCount.
+                            // The body shift uses the visible row-header width both to decide
+                            // whether to shift and as the amount shifted.
                             if (contextColumn >= rhc)
                             {
-                                contextColumn -= exportingWorksheet.RowHeader.ColumnCount;
+                                contextColumn -= rhc;
                             }
                         }
                     }
