@@ -60,12 +60,16 @@ namespace GrapeCity.CalcEngine
 
         protected internal override Expression Clone(FormulaEngine engine)
         {
-            return new TableFunctionExpression(this.FirstArgument, this.SecondArgument);
+            TableFunctionExpression clone = new TableFunctionExpression(this.FirstArgument, this.SecondArgument);
+            clone.UpdateCells(_cell1, _cell2);
+            return clone;
         }
 
         internal override Expression CloneDeeply(FormulaEngine engine)
         {
-            return new TableFunctionExpression(this.FirstArgument.CloneDeeply(engine), this.SecondArgument.CloneDeeply(engine));
+            TableFunctionExpression clone = new TableFunctionExpression(this.FirstArgument.CloneDeeply(engine), this.SecondArgument.CloneDeeply(engine));
+            clone.UpdateCells(_cell1, _cell2);
+            return clone;
         }
         #endregion
         #region Properties
@@ -165,7 +169,7 @@ namespace GrapeCity.CalcEngine
 
         internal override void EvaluateCore(EvaluationContext context, Value result, bool allowSpilling)
         {
-            this.EvaluateCoreInternal(context, result, false);
+            this.EvaluateCoreInternal(context, result, false, allowSpilling);
         }
 
         /// <summary>
