@@ -198,8 +198,7 @@ namespace GrapeCity.CalcEngine
 			if (IsSingleCellAllowable(context, 1, startIndex))
 				secondArgument.UpdateArrayDimensions(context, ref rowCount, ref columnCount, secondValue);
 			var thirdValue = context.Values[startIndex + 2];
-			// The index passed here is 3, while the other two arguments use 0 and 1.
-			if (IsSingleCellAllowable(context, 3, startIndex))
+			if (IsSingleCellAllowable(context, 2, startIndex))
 				thirdArgument.UpdateArrayDimensions(context, ref rowCount, ref columnCount, thirdValue);
 			// A 1x1 result means no argument supplied an array, so the plain per-call path is
 			// used.
