@@ -145,7 +145,7 @@ namespace GrapeCity.CalcEngine
                             if (context._calcError != CalcError.None) operand.SetValue(context._calcError);
                             context.SetErrorDirect(CalcError.None);
                         }
-                        if (operand.IsNonPrimitiveValue())
+                        if (shouldReevaluateInSingleCell || operand.IsNonPrimitiveValue())
                         {
                             result.SetValue(context, operand);
                         }
