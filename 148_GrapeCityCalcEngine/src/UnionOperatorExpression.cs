@@ -306,6 +306,7 @@ namespace GrapeCity.CalcEngine
                 var rightExpr = _rightExpr;
                 if (modified | (rightExpr.ContainsReference() && (rightExpr = rightExpr.RemoveColumns(ref adjustData)) != _rightExpr))
                 {
+                    adjustData.ContextSource = contextSource;
                     return Create(leftExpr, rightExpr);
                 }
                 else
@@ -335,6 +336,7 @@ namespace GrapeCity.CalcEngine
                 var rightExpr = _rightExpr;
                 if (modified | (rightExpr.ContainsReference() && (rightExpr = rightExpr.RemoveRows(ref adjustData)) != _rightExpr))
                 {
+                    adjustData.ContextSource = contextSource;
                     return Create(leftExpr, rightExpr);
                 }
                 else
