@@ -378,9 +378,9 @@ namespace GrapeCity.CalcEngine
                     case ValueType.Reference3D:
                         // A 3D reference is accepted only when it names one cell on one sheet. It
                         // is then rewritten as a plain reference to that sheet.
-                        if (Start3DReferenceIndex == End3DReferenceIndex && _row == _row2 && _column == _column2)
+                        if (Start3DReferenceIndex == End3DReferenceIndex && _rangeReferences[0].IsOneCell())
                         {
-                            SetReference(new CellReference(_row, _column), context.GetReferenceSource(Start3DReferenceIndex));
+                            SetReference(new CellReference(_rangeReferences[0].Row, _rangeReferences[0].Column), context.GetReferenceSource(Start3DReferenceIndex));
                             AssignValueFromReference(context, this);
                             continue;
                         }
@@ -446,9 +446,9 @@ namespace GrapeCity.CalcEngine
                         AssignValue(context, this);
                         continue;
                     case ValueType.Reference3D:
-                        if (Start3DReferenceIndex == End3DReferenceIndex && _row == _row2 && _column == _column2)
+                        if (Start3DReferenceIndex == End3DReferenceIndex && _rangeReferences[0].IsOneCell())
                         {
-                            SetReference(new CellReference(_row, _column), context.GetReferenceSource(Start3DReferenceIndex));
+                            SetReference(new CellReference(_rangeReferences[0].Row, _rangeReferences[0].Column), context.GetReferenceSource(Start3DReferenceIndex));
                             AssignValueFromReference(context, this);
                             continue;
                         }

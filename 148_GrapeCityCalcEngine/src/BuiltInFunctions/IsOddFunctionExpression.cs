@@ -84,8 +84,8 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions
                     // A 3D reference is accepted only when it covers one sheet and one cell; it is
                     // rewritten as a plain cell reference on that sheet.
                     case ValueType.Reference3D:
-                        if (operand.Start3DReferenceIndex == operand.End3DReferenceIndex && operand._row == operand._row2 && operand._column == operand._column2) {
-                            operand.SetReference(new CellReference(operand._row, operand._column), context.GetReferenceSource(operand.Start3DReferenceIndex));
+                        if (operand.Start3DReferenceIndex == operand.End3DReferenceIndex && operand._rangeReferences[0].IsOneCell()) {
+                            operand.SetReference(new CellReference(operand._rangeReferences[0].Row, operand._rangeReferences[0].Column), context.GetReferenceSource(operand.Start3DReferenceIndex));
                             operand.AssignValue(context, operand, true);
                             resolved = false;
                             break;
