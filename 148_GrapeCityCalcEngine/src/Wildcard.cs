@@ -192,7 +192,7 @@ namespace GrapeCity.CalcEngine
 
       // With startsWithTokens the pattern becomes a prefix match, for example "ab" becomes a, b,
       // MULTI, NULL.
-      if (startsWithTokens && list[list.Count - 1].Type != WildcardToken.WILDCARD_TYPE_MULTI)
+      if (startsWithTokens && (list.Count == 0 || list[list.Count - 1].Type != WildcardToken.WILDCARD_TYPE_MULTI))
       {
         list.Add(new WildcardToken(WildcardToken.WILDCARD_TYPE_MULTI));
       }
