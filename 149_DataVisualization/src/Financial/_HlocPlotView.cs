@@ -93,9 +93,8 @@ namespace DataVisualization.Financial
             // rectangle do not move the hit area.
             var rect_1 = RectangleFExtension.clone(pointView._rectangle());
             _children.Add(pointView);
-            // The hit area carries the high value rather than the data point, unlike the
-            // candlestick view.
-            _hitTester.add(new _RectArea(rect_1, high));
+            // The hit area carries the data point, like the candlestick view.
+            _hitTester.add(new _RectArea(rect_1, dataPoint));
         }
     }
 }
