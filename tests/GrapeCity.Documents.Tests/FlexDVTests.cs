@@ -145,5 +145,26 @@ namespace GrapeCity.Documents.Tests
                 }
             }
         }
+
+        [Fact]
+        public void CandlestickMergesTheTradesOfADayIntoOnePoint()
+        {
+            // Two trades on 2 January at different times and one on 3 January give two daily points.
+            const string candles = @"{
+                'plots': [ { 'type': 'Candlestick', 'encodings': {
+                    'values': [ { 'field': { 'ValueType': 'System.String', '_Value': 'high,low,open,close' } } ],
+                    'category': { 'field': 'date' } } } ],
+                'data': { 'values': [
+                    { 'date': '2020-01-02T09:00:00', 'high': 12, 'low': 8, 'open': 9, 'close': 11 },
+                    { 'date': '2020-01-02T15:00:00', 'high': 13, 'low': 9, 'open': 11, 'close': 10 },
+                    { 'date': '2020-01-03T09:00:00', 'high': 14, 'low': 10, 'open': 10, 'close': 13 } ] }
+            }";
+            using (var engine = new BitmapEngine(400, 300))
+            {
+                var chart = new FlexDV(engine, DVOption.FromJson(candles), new SizeF(400, 300));
+                chart.Layout();
+                Assert.Equal(2, chart.DvModel.plotAreas[0].plots[0].points.Count);
+            }
+        }
     }
 }

@@ -98,7 +98,7 @@ namespace DataVisualization.Financial.models
                         // Only the "Day" unit adds items; any other unit produces no points.
                         switch (___dateUnit) {
                             case "Day":
-                                table.Add(new DateTime(date.getFullYear(), date.getMonth(), date.getDate(), date.getHours(), date.getMinutes(), date.getSeconds()), item);
+                                table.Add(new DateTime(date.getFullYear(), date.getMonth(), date.getDate(), 0, 0, 0), item);
                                 break;
                         }
                     }
