@@ -51,11 +51,12 @@ namespace DataVisualization.Financial.models
                     if (!double.IsNaN(previous))
                     {
                         // The gap is taken between consecutive distinct values in input order, not
-                        // sorted order, so unsorted input can give a negative or misleading
+                        // sorted order, so unsorted input can give a misleading
                         // interval.
-                        if (double.IsNaN(interval) || interval > current - previous)
+                        double gap = current > previous ? current - previous : previous - current;
+                        if (double.IsNaN(interval) || interval > gap)
                         {
-                            interval = current - previous;
+                            interval = gap;
                         }
                     }
                     previous = current;
