@@ -763,9 +763,8 @@ namespace DataVisualization
 
         public void onRangeChanged(EventArgs e)
         {
-            // Raising the event with no handlers attached throws, because rangeChanged is invoked
-            // without a null check.
-            rangeChanged(this, e);
+            // Raising the event with no handlers attached does nothing.
+            rangeChanged?.Invoke(this, e);
         }
         protected void _getGrouplabelsHeight(IRender engine, List<_CategoriedDimensionGroup> groups, double angle, int depth)
         {
