@@ -105,8 +105,8 @@ namespace DataVisualization.Map
             {
                 foreach (var shapeView in this._coordinateSystemView()._shapeViews())
                 {
-                    // Unlike _layout, a point with a null location throws here.
-                    if (point != null && point.location.identify == shapeView.feature.name)
+                    // As in _layout, a point with a null location is skipped here.
+                    if (point != null && point.location != null && point.location.identify == shapeView.feature.name)
                     {
                         var hitted = shapeView.onHitted(mEvent);
                         if (hitted != null)
