@@ -150,7 +150,7 @@ namespace DataVisualization.Map.models
 		        point = ___alaskaProjection.___lonLat2xy(lon, lat);        
 		    } else if (lon < -140 && lat >= -21 && lat < 50) {   // hack: inside Hawaii box, west of -140 -> Hawaii
 		        point = ___hawaiiProjection.___lonLat2xy(lon, lat);
-		    } else if (lat < -21) { // < -21 -> Puerto Rico
+		    } else if (lat < 21) { // < 21 -> Puerto Rico
 		        point =___puertoRicoProjection.___lonLat2xy(lon, lat);   
 		    } else { // generic projection for lower 48 usa
 		        point = ___normalProjection.___lonLat2xy(lon, lat);
