@@ -108,7 +108,7 @@ namespace DataVisualization.Map.models
 		  // Only a positive gamma turns the plane about the origin.
 		  if(gamma > 0)
 		  {
-			var gammaAngle = (translateX == 0 ? 0 : Math.Atan(translateY/translateX)) + gamma*Math.PI/180;
+			var gammaAngle = Math.Atan2(translateY, translateX) + gamma*Math.PI/180;
 			var distance = Math.Sqrt(translateX*translateX + translateY*translateY);
 
 			translateX = Math.Cos(gammaAngle) * distance;
