@@ -43,7 +43,7 @@ namespace DataVisualization.Map.models
             if(this.___projection!=null)
             {
                 this.___properties = feature.properties;
-                // geometry is not null-checked, so a missing geometry throws here.
+                // A missing geometry leaves points empty, as an unknown type does.
                 var geometry = feature.geometry;
                 this.___parseName(this.___properties);
                 // Replaced on every call, so calling this again discards earlier points instead of
@@ -51,7 +51,7 @@ namespace DataVisualization.Map.models
                 this.___points = new List<_MapPointData>();
                 // Each case casts geometry to the option type that matches its type tag. A
                 // mismatch throws InvalidCastException, and an unknown type leaves points empty.
-                switch (geometry.type)
+                switch (geometry?.type)
                 {
                     // Point, LineString and Polygon each add one entry. The Multi* cases add one
                     // entry per part, or none when the coordinates are null.

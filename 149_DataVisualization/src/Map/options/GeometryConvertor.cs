@@ -14,7 +14,10 @@ namespace DataVisualization.Map.options
         public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
         {
             // Deserializes to a JObject first so the "type" member can pick the concrete geometry
-            // class; a non-object token gives null here and the indexer below then throws.
+            // class; a null token gives no geometry, and another non-object token gives null
+            // here and the indexer below then throws.
+            if (reader.TokenType == JsonToken.Null)
+                return null;
             var jo = serializer.Deserialize(reader) as JObject;
             if (jo["type"] != null)
             {
