@@ -75,8 +75,10 @@ namespace DataVisualization
 					}
 					else
 					{
-						// A null stored value with a non-nullable value type T reaches
-						// Convert.ChangeType and throws.
+						// A null stored value returns default(T) without reaching
+						// Convert.ChangeType.
+						if (expandobj[propertyName] == null)
+							return default(T);
 						return (T)Convert.ChangeType(expandobj[propertyName], typeof(T));
 					}
 				}
