@@ -302,9 +302,8 @@ namespace DataVisualization
                 pHandlePosition.rect = new RectangleF((float)x, (float)y, size.Width, size.Height);
             }
             var edge = this._plotAreaView()._rectangle();
-            // fittingLabels gets a copy of the struct, so its changes do not reach
-            // pHandlePosition.rect.
-            this.fittingLabels(pHandlePosition.rect, new RectangleF((float)(edge.Left + strokeWidth), (float)(edge.Top + strokeWidth), (float)(edge.Width - 2 * strokeWidth), (float)(edge.Height - 2 * strokeWidth)));
+            // fittingLabels gets a copy of the struct and returns the fitted rectangle.
+            pHandlePosition.rect = this.fittingLabels(pHandlePosition.rect, new RectangleF((float)(edge.Left + strokeWidth), (float)(edge.Top + strokeWidth), (float)(edge.Width - 2 * strokeWidth), (float)(edge.Height - 2 * strokeWidth)));
             pHandlePosition.pt2 = new PointF(pHandlePosition.rect.Left + pHandlePosition.rect.Width / 2, pHandlePosition.rect.Bottom);
             if (this._option().config != null && this._option().config.text != null && !string.IsNullOrEmpty(this._option().config.text.style.stroke))
             {
@@ -333,9 +332,9 @@ namespace DataVisualization
         }
         /// <summary>
         /// Slides an out-of-bounds label along the ray from the centre until it meets the edge it
-        /// crosses. rect is a struct copy.
+        /// crosses. rect is a struct copy; the fitted rectangle is returned.
         /// </summary>
-        protected void fittingLabels(RectangleF rect, RectangleF parentRect)
+        protected RectangleF fittingLabels(RectangleF rect, RectangleF parentRect)
         {
             if (rect.Left < parentRect.Left)
             {
@@ -357,6 +356,7 @@ namespace DataVisualization
                 rect.X = (float)((rect.Left - this.___layout._cx) * (parentRect.Bottom - this.___layout._cy) / (rect.Bottom - this.___layout._cy) + this.___layout._cx);
                 rect.Y = (float)parentRect.Bottom;
             }
+            return rect;
         }
         /// <summary>
         /// Returns the first child hit; children are ordered deepest first, and the result is
