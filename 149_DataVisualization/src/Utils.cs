@@ -151,8 +151,9 @@ namespace DataVisualization
             {
                 // Insets by half the stroke width so the stroke stays inside the rectangle; a
                 // stroke of 2 on a 10x10 rect draws at (1,1) with size 8x8.
-                engine.drawRect(rectangle.Left + engine.strokeWidth / 2.0, rectangle.Top + engine.strokeWidth / 2.0,
-                                    rectangle.Width - engine.strokeWidth, rectangle.Height - engine.strokeWidth, "", null, "");
+                var sw = double.IsNaN(engine.strokeWidth) ? 0d : engine.strokeWidth;
+                engine.drawRect(rectangle.Left + sw / 2.0, rectangle.Top + sw / 2.0,
+                                    rectangle.Width - sw, rectangle.Height - sw, "", null, "");
             }
         }
 
@@ -169,10 +170,9 @@ namespace DataVisualization
             // frame.
             var callbacklist = ___callbacklist.ToList();
             ___callbacklist.Clear();
-            while (true)
+            while (callbacklist.Count > 0)
             {
-                // First() throws when the snapshot is empty, so the loop depends on a null entry
-                // to stop.
+                // The loop stops when the snapshot is empty or at a null entry.
                 var callback = callbacklist.First();
                 callbacklist.Remove(callback);
                 if (callback == null) break;
