@@ -16,8 +16,8 @@ namespace DataVisualization
         private _AxisOption ___option;
         private IAxisScale  ___scale;
         /// <summary>
-        /// Labels are appended on every _layout call and this list is never cleared here, so
-        /// repeated layouts accumulate labels.
+        /// Labels are rebuilt on every _layout call; the list is cleared before new labels are
+        /// appended.
         /// </summary>
         private List<_AxisLabelView> ___axisLabelViews = new List<_AxisLabelView>();
         public _AxisView(_AxisOption option, IAxisScale scale)
@@ -114,6 +114,7 @@ namespace DataVisualization
             // Applied after the defaults so the option's tick style overrides them field by field.
             Utils._applyStyle(engine, option.majorTickStyle);
             IAxisScale scale = _scale();
+            _axisLabelViews().Clear();
             foreach (object tick in scale.ticks)
             {
                 // The scale value is computed but not used when building the label.
