@@ -161,11 +161,11 @@ internal class _BarPlotLayout : _CartesianPlotLayout {
         }
       } else if (point is _XyRangeValuePointData xyRangePoint) {
         if (xyRangePoint._yLowerValue() < 0 && xyRangePoint._yUpperValue() < 0) {
+          xyRangePoint._yLowerValue(-xyRangePoint._yLowerValue() / minNegativeValues[dimensionIndex]);
+          xyRangePoint._yUpperValue(-xyRangePoint._yUpperValue() / minNegativeValues[dimensionIndex]);
+        } else {
           xyRangePoint._yLowerValue(xyRangePoint._yLowerValue() / maxPositiveValues[dimensionIndex]);
           xyRangePoint._yUpperValue(xyRangePoint._yUpperValue() / maxPositiveValues[dimensionIndex]);
-        } else {
-          xyRangePoint._yLowerValue(-xyRangePoint._yLowerValue() / maxPositiveValues[dimensionIndex]);
-          xyRangePoint._yUpperValue(-xyRangePoint._yUpperValue() / maxPositiveValues[dimensionIndex]);
         }
       }
     }
