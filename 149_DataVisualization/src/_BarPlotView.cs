@@ -371,7 +371,7 @@ namespace DataVisualization
                                 var p = new _RadialBarPointView(dataPoint, new PointF((float)xp, (float)yp), radius, pie.innerRadius, pie.startAngle, pie.sweep, this);
                                 p.refresh();
 
-                                this._children.Add(p);
+                                pts.Add(p);
 
                                 this._hitTester.add(new DonutArea(new PointF((float)xp, (float)yp), (float)p._radius(), p._innerRadius(), p._startAngle(), p._sweep(), dataPoint));
                             }
@@ -739,9 +739,9 @@ namespace DataVisualization
                     y1 = (double)yAxis._scale().value((((_XyRangeValuePointData)dataPoint)._yLowerValue()));
                     y2 = (double)yAxis._scale().value((((_XyRangeValuePointData)dataPoint)._yUpperValue()));
                 }
-                // The neck position is rounded to float precision here, so the equality tests
-                // against the maximum below compare a float-rounded value.
-                var y = Convert.ToSingle(yAxis._scale().value(neckHeightValue));
+                // The neck position is kept at double precision here, so the equality tests
+                // against the maximum below compare values of the same precision.
+                var y = Convert.ToDouble(yAxis._scale().value(neckHeightValue));
 
                 var xWidth = x2 - x1;
                 double zeroLeft = x1;

@@ -166,5 +166,27 @@ namespace GrapeCity.Documents.Tests
                 Assert.Equal(2, chart.DvModel.plotAreas[0].plots[0].points.Count);
             }
         }
+
+        [Fact]
+        public void RadialBarLinesJoinTheBars()
+        {
+            // Bar lines on a radial bar chart add connectors between neighbouring bars.
+            var drawn = new List<Color[]>();
+            foreach (var barLines in new[] { "false", "true" })
+            {
+                var option = DVOption.FromJson(BarChart.Replace("'type': 'Bar',", "'type': 'Bar', 'config': { 'radial': true, 'barLines': " + barLines + " },"));
+                using (var engine = new BitmapEngine(400, 300))
+                {
+                    var chart = new FlexDV(engine, option, new SizeF(400, 300));
+                    chart.Layout();
+                    chart.Render();
+                    var pixels = new Color[400 * 300];
+                    for (int i = 0; i < pixels.Length; i++)
+                        pixels[i] = engine.Bitmap.GetPixel(i % 400, i / 400);
+                    drawn.Add(pixels);
+                }
+            }
+            Assert.NotEqual(drawn[0], drawn[1]);
+        }
     }
 }
