@@ -46,8 +46,7 @@ namespace DataVisualization
 
 
         /// <summary>
-        /// Cached on first lookup. After _swapAxis replaces an axis, this can still return the
-        /// replaced one.
+        /// Cached on first lookup. _swapAxis clears the cache when it replaces the cached axis.
         /// </summary>
         public virtual _BaseAxisView _axisX()
         {
@@ -119,6 +118,8 @@ namespace DataVisualization
             if (___axes.Contains(oldAxis))
             {
                 ___axes.Remove(oldAxis);
+                if (___axisX == oldAxis) ___axisX = null;
+                if (___axisY == oldAxis) ___axisY = null;
             }
             _axes().Add(newAxis);
             return newAxis;
