@@ -216,7 +216,7 @@ namespace DataVisualization
             // Without a stroke width the padding of 2 is used as the margin from the plot-area
             // edge.
             double strokeWidth = padding;
-            if (!Double.IsNaN(this._option().config.text.style.strokeWidth))
+            if (this._option().config.text.style != null && !Double.IsNaN(this._option().config.text.style.strokeWidth))
             {
                 strokeWidth = this._option().config.text.style.strokeWidth;
             }
@@ -305,7 +305,7 @@ namespace DataVisualization
             // fittingLabels gets a copy of the struct and returns the fitted rectangle.
             pHandlePosition.rect = this.fittingLabels(pHandlePosition.rect, new RectangleF((float)(edge.Left + strokeWidth), (float)(edge.Top + strokeWidth), (float)(edge.Width - 2 * strokeWidth), (float)(edge.Height - 2 * strokeWidth)));
             pHandlePosition.pt2 = new PointF(pHandlePosition.rect.Left + pHandlePosition.rect.Width / 2, pHandlePosition.rect.Bottom);
-            if (this._option().config != null && this._option().config.text != null && !string.IsNullOrEmpty(this._option().config.text.style.stroke))
+            if (this._option().config != null && this._option().config.text != null && !string.IsNullOrEmpty(this._option().config.text.style?.stroke))
             {
                 pHandlePosition.pt2.X =  pHandlePosition.rect.Left + pHandlePosition.rect.Width / 2;
             }

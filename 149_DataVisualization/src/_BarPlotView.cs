@@ -1069,7 +1069,7 @@ namespace DataVisualization
 
             TextPosition textPosition = this._option().config.text.position;
             double borderWidth = strokeWidth;
-            if (!double.IsNaN(this._option().config.text.style.strokeWidth))
+            if (this._option().config.text.style != null && !double.IsNaN(this._option().config.text.style.strokeWidth))
             {
                 borderWidth = this._option().config.text.style.strokeWidth;
             }
@@ -1189,7 +1189,7 @@ namespace DataVisualization
 
             ret.pt2 = new PointF(ret.rect.Left + ret.rect.Width / 2, ret.rect.Bottom);
 
-            if (this._option().config != null && this._option().config.text != null && !string.IsNullOrEmpty(this._option().config.text.style.stroke))
+            if (this._option().config != null && this._option().config.text != null && !string.IsNullOrEmpty(this._option().config.text.style?.stroke))
             {
                 ret.pt2.X = ret.rect.Left + ret.rect.Width / 2;
             }
@@ -1331,7 +1331,7 @@ namespace DataVisualization
             var gap1 = (double)gap;
             // With a stroke, the leader end is pulled in by the stroke width so it does not
             // overlap the border.
-            if (!string.IsNullOrEmpty(this._option().config.text.style.stroke))
+            if (!string.IsNullOrEmpty(this._option().config.text.style?.stroke))
             {
                 gap1 = gap - strokeWidth;
             }

@@ -150,6 +150,7 @@ namespace DataVisualization
 			// Loading new data clears the cached minimum distance, so the next call computes it
 			// again from the new points.
 			__minDistanceInDimensionValues = double.NaN;
+			___minWidthInValues = double.NaN;
 		}
 
 		public override List<IModel> _relatedPointsFromLegendItem(ILegendItemModel legendItem)
@@ -302,7 +303,7 @@ namespace DataVisualization
 				}
 				else if (((!swapped) ? cartesianPlot.xSite.isOrdinal : cartesianPlot.ySite.isOrdinal))
 				{
-					axisX._scale(new _OrdinalOldAxisScale(cartesianPlot.xSite.valueCount));
+					axisX._scale(new _OrdinalOldAxisScale((!swapped) ? cartesianPlot.xSite.valueCount : cartesianPlot.ySite.valueCount));
 				}
 				else if (cartesianPlot.xSite.dataType.GetValueOrDefault() == DataType.DateTime && cartesianPlot.xSite.dataType.HasValue && !swapAxes)
 				{
@@ -343,7 +344,7 @@ namespace DataVisualization
 			}
 			else if (((!swapped) ? cartesianPlot.ySite.isOrdinal : cartesianPlot.xSite.isOrdinal))
 			{
-				axisY._scale(new _OrdinalOldAxisScale(cartesianPlot.ySite.valueCount));
+				axisY._scale(new _OrdinalOldAxisScale((!swapped) ? cartesianPlot.ySite.valueCount : cartesianPlot.xSite.valueCount));
 			}
 			else if (cartesianPlot.xSite.dataType.GetValueOrDefault() == DataType.DateTime && cartesianPlot.xSite.dataType.HasValue && swapAxes)
 			{
@@ -372,8 +373,8 @@ namespace DataVisualization
 
 		protected double _minWidthInValues()
 		{
-			// NaN marks a cache that has not been filled yet. Nothing in this class clears the
-			// cache after it has been set.
+			// NaN marks a cache that has not been filled yet. Loading new data clears the
+			// cache.
 			if (double.IsNaN(___minWidthInValues))
 			{
 				List<_CartesianSeries> seriesList = Data()._seriesList();
@@ -612,7 +613,7 @@ namespace DataVisualization
 					{
 						maxx = overlay._maxx();
 					}
-					if (overlay._maxx() < maxx)
+					if (overlay._maxx() > maxx)
 					{
 						maxx = overlay._maxx();
 					}
@@ -623,7 +624,7 @@ namespace DataVisualization
 					{
 						maxy = overlay._maxy();
 					}
-					if (overlay._maxy() < maxy)
+					if (overlay._maxy() > maxy)
 					{
 						maxy = overlay._maxy();
 					}
@@ -634,7 +635,7 @@ namespace DataVisualization
 					{
 						minx = overlay._minx();
 					}
-					if (overlay._minx() > minx)
+					if (overlay._minx() < minx)
 					{
 						minx = overlay._minx();
 					}
@@ -645,7 +646,7 @@ namespace DataVisualization
 					{
 						miny = overlay._miny();
 					}
-					if (overlay._miny() > miny)
+					if (overlay._miny() < miny)
 					{
 						miny = overlay._miny();
 					}
@@ -962,9 +963,9 @@ namespace DataVisualization
 						symbolView._visible(symbols);
 						symbolView.refresh();
 						_children.Add(symbolView);
-						// The hit circle uses px and py as they are, not the radial screen
-						// position, and its radius is half the symbol size.
-						_hitTester.add(new _CircleArea(new PointF((float)px, (float)py), 0.5 * size, point));
+						// The hit circle uses the symbol's screen position, and its radius is half
+						// the symbol size.
+						_hitTester.add(new _CircleArea(_option().config.radial ? new PointF((float)(Math.Cos(py) * px + _cx()), (float)(Math.Sin(py) * px + _cy())) : new PointF((float)px, (float)py), 0.5 * size, point));
 					}
 				}
 			}
@@ -1044,17 +1045,19 @@ namespace DataVisualization
 					}
 					// Each point covers its scaled position plus or minus its size, so the box is
 					// twice the size on each side.
-					double left = (double)axisX._scale().value(_getAxisXValue(point.dimension)) - size;
-					double right = left + size * 2.0;
-					double top = double.NaN;
+					double xPos = (double)(swapAxes ? axisY : axisX)._scale().value(_getAxisXValue(point.dimension)) - size;
+					double yPos = double.NaN;
 					if (point is _XyValuePointData valuePoint)
 					{
-						top = (double)axisY._scale().value(valuePoint._yValue()) - size;
+						yPos = (double)(swapAxes ? axisX : axisY)._scale().value(valuePoint._yValue()) - size;
 					}
 					else if (point is _XyRangeValuePointData rangePoint)
 					{
-						top = (double)axisY._scale().value(Math.Max(rangePoint._yLowerValue(), rangePoint._yUpperValue())) - size;
+						yPos = (double)(swapAxes ? axisX : axisY)._scale().value(Math.Max(rangePoint._yLowerValue(), rangePoint._yUpperValue())) - size;
 					}
+					double left = swapAxes ? yPos : xPos;
+					double right = left + size * 2.0;
+					double top = swapAxes ? xPos : yPos;
 					double bottom = top + 2.0 * size;
 					if (minLeft > left)
 					{
@@ -1074,10 +1077,10 @@ namespace DataVisualization
 					}
 				}
 			}
-			double xMin = (double)axisX._scale().value(cartesianPlot.xSite.min);
-			double xMax = (double)axisX._scale().value(cartesianPlot.xSite.max);
-			double yMax = (double)axisY._scale().value(cartesianPlot.ySite.max);
-			double yMin = (double)axisY._scale().value(cartesianPlot.ySite.min);
+			double xMin = (double)axisX._scale().value(swapAxes ? cartesianPlot.ySite.min : cartesianPlot.xSite.min);
+			double xMax = (double)axisX._scale().value(swapAxes ? cartesianPlot.ySite.max : cartesianPlot.xSite.max);
+			double yMax = (double)axisY._scale().value(swapAxes ? cartesianPlot.xSite.max : cartesianPlot.ySite.max);
+			double yMin = (double)axisY._scale().value(swapAxes ? cartesianPlot.xSite.min : cartesianPlot.ySite.min);
 			// Each offset is how far symbols reach past the scaled site range, and negative values
 			// are clamped to 0. For example, xMin 10 with minLeft 4 gives left 6.
 			_fitoffset = new tRect
@@ -1271,7 +1274,7 @@ namespace DataVisualization
 			dataLabelPosition.pt2 = new PointF(dataLabelPosition.rect.Left + dataLabelPosition.rect.Width / 2f, dataLabelPosition.rect.Bottom);
 			// With a stroke width set, the line end stays at the horizontal middle of the label.
 			// Otherwise it attaches to the label's side nearer the centre.
-			if (!double.IsNaN(_data()._option().config.text.style.strokeWidth))
+			if (_data()._option().config.text.style != null && !double.IsNaN(_data()._option().config.text.style.strokeWidth))
 			{
 				dataLabelPosition.pt2.X = dataLabelPosition.rect.Left + dataLabelPosition.rect.Width / 2f;
 			}
@@ -1304,7 +1307,7 @@ namespace DataVisualization
 				return null;
 			}
 			int defaultGap = 2;
-			double gap = ((!string.IsNullOrEmpty(_data()._option().config.text.style.stroke) && !double.IsNaN(_data()._option().config.text.style.strokeWidth)) ? _data()._option().config.text.style.strokeWidth : ((double)defaultGap));
+			double gap = ((_data()._option().config.text.style != null && !string.IsNullOrEmpty(_data()._option().config.text.style.stroke) && !double.IsNaN(_data()._option().config.text.style.strokeWidth)) ? _data()._option().config.text.style.strokeWidth : ((double)defaultGap));
 			double radius = ((_CircleArea)lpt).radius;
 			ICartesianPointModel pointModel = lpt.item as ICartesianPointModel;
 			_BaseAxisView axisX = _getAxisX();

@@ -101,14 +101,14 @@ namespace DataVisualization
             Utils._applyStyle(engine, this._defaultBorderStyle());
             Utils._applyStyle(engine, plot._plotAreaView()._dvView()._option().style.borderStyle);
             Utils._applyStyle(engine, plot._plotAreaView()._option().style.borderStyle);
-            Utils._applyStyle(engine, plot._option().config.text.style.borderStyle);
+            Utils._applyStyle(engine, plot._option().config.text.style?.borderStyle);
         }
         protected void _applyBackgroundStyle(IRender engine, _PlotView plot)
         {
             Utils._applyStyle(engine, new _StyleOption { fill = new MultiType(this._defaultBackgroundColor()) });
             Utils._applyStyle(engine, new _StyleOption { fill = new MultiType(plot._plotAreaView()._dvView()._option().style.backgroundColor) });
             Utils._applyStyle(engine, new _StyleOption { fill = new MultiType(plot._plotAreaView()._option().style.backgroundColor) });
-            Utils._applyStyle(engine, new _StyleOption { fill = new MultiType(plot._option().config.text.style.backgroundColor) });
+            Utils._applyStyle(engine, new _StyleOption { fill = new MultiType(plot._option().config.text.style?.backgroundColor) });
         }
         protected void _applyConnectingLineStyle(IRender engine, _PlotView plot)
         {
