@@ -134,14 +134,18 @@ namespace DataVisualization
                     this.___values.Add(op.value);
                 }
 
+                // Extents stay NaN when the list is empty, which happens when no group was
+                // produced, for example when the plot is not cartesian.
+                if (this.___values.Count == 0)
+                {
+                    return;
+                }
                 // Extents are stored on the screen axis the line crosses, so the plot can widen
                 // that axis to include the reference values.
                 if (this._plotview()._option().config.swapAxes)
                 {
                     if(op.axis == "X")
                     {
-                        // Max and Min over an empty list throw here; the list is empty when no
-                        // group was produced, for example when the plot is not cartesian.
                         this.___maxy = (double)(this.___values.Max());
                         this.___miny = (double)(this.___values.Min());
                     }else
