@@ -173,8 +173,8 @@ namespace DataVisualization {
       this._applyStyle(engine);
 
       var paddings = this._paddings();
-      // Paddings are taken off before measuring and are not added back, so the returned size
-      // excludes padding.
+      // Paddings are taken off before measuring and added back at the end, so the returned size
+      // includes padding.
       suggestedSize.Width  -= (float)(paddings.left + paddings.right);
       suggestedSize.Height -= (float)(paddings.top + paddings.bottom);
 
@@ -209,6 +209,8 @@ namespace DataVisualization {
       if (layoutSize.Height > suggestedSize.Height) {
         layoutSize.Height = suggestedSize.Height;
       }
+      layoutSize.Width  += (float)(paddings.left + paddings.right);
+      layoutSize.Height += (float)(paddings.top + paddings.bottom);
       engine.restoreTransform();
 
       return layoutSize;
@@ -395,7 +397,7 @@ namespace DataVisualization {
     /// </summary>
     private SizeF _calculateSymbolSize(SizeF labelSize) {
       var width = 16f;
-      if (!double.IsNaN(this._data()._size()) && this._data()._symbol()._showSymbol()) {
+      if (!double.IsNaN(this._data()._size()) && this._data()._symbol() != null && this._data()._symbol()._showSymbol()) {
         width = (float)this._data()._size();
       } else if (labelSize.Height > 0) {
         width *= 0.7f;
