@@ -68,18 +68,16 @@ namespace DataVisualization
                 foreach (var pt in _pointViews())
                 {
                     var location = pt._location();
-                    // NaN coordinates are dropped separately for X and Y, so the two lists can end
-                    // up with different lengths.
-                    if (!double.IsNaN(location.X)) ___xs.Add(location.X);
-                    if (!double.IsNaN(location.Y)) ___ys.Add(location.Y);
+                    // A point with a NaN coordinate is dropped as a whole, so the two lists keep
+                    // the same length.
+                    if (!double.IsNaN(location.X) && !double.IsNaN(location.Y)) { ___xs.Add(location.X); ___ys.Add(location.Y); }
                 }
-                // The first vertex is appended again to close the outline. If every X or every Y
-                // was NaN this index throws.
-                ___xs.Add(___xs[0]);
-                ___ys.Add(___ys[0]);
+                // The first vertex is appended again to close the outline when any vertex was
+                // collected.
+                if (___xs.Count > 0) { ___xs.Add(___xs[0]); ___ys.Add(___ys[0]); }
                 var list = new List <System.Drawing.PointF>();
-                // Pairs are formed up to the shorter list; when NaNs were dropped, X and Y from
-                // different points can be paired.
+                // Pairs are formed up to the shorter list; X and Y at each index come from the
+                // same point.
                 for (int i = 0; i < System.Math.Min(___xs.Count, ___ys.Count); i++)
                 {
                     list.Add(
