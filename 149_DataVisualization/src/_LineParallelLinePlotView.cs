@@ -78,15 +78,21 @@ namespace DataVisualization
                 foreach (var pt in _pointViews())
                 {
                     var location = pt._location();
-                    // NaN coordinates are dropped separately for X and Y, so the pairs can shift
-                    // out of line when a value is missing.
-                    if (!double.IsNaN(location.X)) ___xs.Add(location.X);
-                    if (!double.IsNaN(location.Y)) ___ys.Add(location.Y);
+                    // A point with a NaN X or Y coordinate is dropped whole, so the pairs stay
+                    // in line.
+                    if (!double.IsNaN(location.X) && !double.IsNaN(location.Y))
+                    {
+                        ___xs.Add(location.X);
+                        ___ys.Add(location.Y);
+                    }
                 }
-                // The first vertex is repeated so the line returns to its start. This throws if
-                // every X or every Y was NaN.
-                ___xs.Add(___xs[0]);
-                ___ys.Add(___ys[0]);
+                // The first vertex is repeated so the line returns to its start, when there is
+                // one.
+                if (___xs.Count > 0)
+                {
+                    ___xs.Add(___xs[0]);
+                    ___ys.Add(___ys[0]);
+                }
                 var list = new List<System.Drawing.PointF>();
                 for (int i = 0; i < Math.Min(___xs.Count, ___ys.Count); i++)
                 {
