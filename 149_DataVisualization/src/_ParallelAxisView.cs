@@ -82,11 +82,12 @@ namespace DataVisualization
 
             // For example, min 100 and max 200 gives 75; min 10 and max 50 gives 0, so the domain
             // becomes [0, 50].
+            bool clampAtZero = minValue >= 0;
             minValue = minValue - (maxValue - minValue) * ___Constant_Minimum_Space;
 
-            // A lower bound of zero or less is clamped to 0, so the domain never starts below
-            // zero.
-            if (minValue > 0)
+            // When the range starts at or above zero, a lower bound of zero or less is clamped to
+            // 0, so the domain does not start below zero.
+            if (minValue > 0 || !clampAtZero)
             {
                 scale.domain(new System.Collections.Generic.List<object>() { minValue, maxValue });
             }

@@ -92,7 +92,7 @@ namespace GrapeCity.DataVisualization.Chart
             var maxValue = max != null ? max.Value : 0;
             var _min = min != null ? min.Value : 0;
             min = _min - (maxValue - _min) * new _PercentageValue(2).value;
-            var _domain = min > 0 ? new List<double?> { min, max } : new List<double?> { 0, max };
+            var _domain = min > 0 || _min < 0 ? new List<double?> { min, max } : new List<double?> { 0, max };
             scale._setDomain(_domain);
         }
 
