@@ -100,12 +100,13 @@ namespace DataVisualization
 
             // Each pixel segment takes its fixed length and each other segment adds its weight to
             // the star total.
+            bool firstFills = inputs.All(u => u.unit == GridUnitType.Pixel);
             for (int i = 0; i < segmentCount; i++)
             {
                 tGridValueUnit input = new tGridValueUnit() { value = 1, unit = GridUnitType.Auto };
-                // Index 0 always uses the default weight of 1, even when an entry for it is given;
-                // indexes past the list end also use the default.
-                if (i > 0 && i < inputs.Count)
+                // Index 0 uses the default weight of 1 when every entry is a pixel length, so it
+                // fills the rest; indexes past the list end also use the default.
+                if ((i > 0 || !firstFills) && i < inputs.Count)
                 {
                     input = inputs[i];
                 }
@@ -131,7 +132,7 @@ namespace DataVisualization
             for (int i = 0; i < segmentCount; i++)
             {
                 tGridValueUnit input = new tGridValueUnit() { value = 1, unit = GridUnitType.Auto };
-                if (i > 0 && i < inputs.Count)
+                if ((i > 0 || !firstFills) && i < inputs.Count)
                 {
                     input = inputs[i];
                 }

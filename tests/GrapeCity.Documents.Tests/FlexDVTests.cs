@@ -188,5 +188,29 @@ namespace GrapeCity.Documents.Tests
             }
             Assert.NotEqual(drawn[0], drawn[1]);
         }
+
+        [Fact]
+        public void PlotAreaColumnWidthsApplyToTheFirstColumn()
+        {
+            // Star widths 3* and 1* give the first of two plot-area columns three quarters of the
+            // width, so every bar of the second area lies in the last quarter.
+            const string plot = "{ 'name': 'NAME', 'type': 'Bar', 'encodings': { 'values': [ { 'field': { 'ValueType': 'System.String', '_Value': 'sales' } } ], 'category': { 'field': 'region' } } }";
+            var option = DVOption.FromJson(@"{
+                'config': { 'plotAreaLayout': { 'columnWidths': [ '3*', '1*' ] }, 'plotAreas': [
+                    { 'row': 0, 'column': 0, 'axes': [ { 'type': 'Y', 'plots': [ 'a' ] } ] },
+                    { 'row': 0, 'column': 1, 'axes': [ { 'type': 'Y', 'plots': [ 'b' ] } ] } ] },
+                'plots': [ " + plot.Replace("NAME", "a") + ", " + plot.Replace("NAME", "b") + @" ],
+                'data': { 'values': [ { 'region': 'North', 'sales': 30 }, { 'region': 'South', 'sales': 50 }, { 'region': 'East', 'sales': 10 } ] }
+            }");
+            using (var engine = new BitmapEngine(400, 300))
+            {
+                var chart = new FlexDV(engine, option, new SizeF(400, 300));
+                chart.Layout();
+                chart.Render();
+                Assert.Equal(6, engine.Bars.Count);
+                Assert.All(engine.Bars.GetRange(0, 3), bar => Assert.True(bar.Right <= 300, "first area bar: " + bar));
+                Assert.All(engine.Bars.GetRange(3, 3), bar => Assert.True(bar.X >= 300, "second area bar: " + bar));
+            }
+        }
     }
 }
