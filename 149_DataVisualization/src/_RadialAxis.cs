@@ -236,8 +236,7 @@ namespace DataVisualization
         }
         public double Measure(IRender engine, double maxw)
         {
-            // Two transforms are begun but only the inner one is restored at the end, so callers
-            // must account for one extra open transform per call.
+            // Two transforms are begun and both are restored at the end.
             engine.beginTransform();
             Utils._applyStyle(engine, style);
             Utils._applyStyle(engine, textStyle);
@@ -312,6 +311,7 @@ namespace DataVisualization
             height += _getTitleHeight(engine);
             height += titleStyle.padding._isEmpty() ? Utils.___AXIS_TITLE_PADDING : titleStyle.padding.top + titleStyle.padding.bottom;
             height += labelStyle.padding._isEmpty() ? Utils.___AXIS_LABEL_PADDING : labelStyle.padding.top + labelStyle.padding.bottom;
+            engine.restoreTransform();
             engine.restoreTransform();
             // An axis with position None takes no space, although the scale is still refreshed
             // above.
@@ -629,11 +629,10 @@ namespace DataVisualization
                     }
                     else if (_type() == AxisType.X)
                     {
-                        // This keeps this.startAngle only when it is NaN and otherwise uses 0, and
-                        // does the same with a sweep of 360; the values are then treated as
-                        // degrees.
-                        var startAngle = double.IsNaN(this.startAngle) ? this.startAngle : 0;
-                        var sweep = double.IsNaN(this.sweep) ? this.sweep : 360;
+                        // This converts this.startAngle and this.sweep to degrees, using 0 and 360
+                        // when they are NaN; the values are then treated as degrees.
+                        var startAngle = double.IsNaN(this.startAngle) ? 0 : this.startAngle * 180 / Math.PI;
+                        var sweep = double.IsNaN(this.sweep) ? 360 : this.sweep * 180 / Math.PI;
                         // The ring radius for this gridline is the distance from the centre to the
                         // tick point.
                         var radius = Math.Sqrt(Math.Pow(item.majorTickLine.startPoint.X - cx, 2) + Math.Pow(item.majorTickLine.startPoint.Y - cy, 2));
@@ -661,8 +660,8 @@ namespace DataVisualization
                         for (var j = 0; j < item.minorTickLines.Count; j++)
                         {
                             var line = item.minorTickLines[j];
-                            var startAngle = double.IsNaN(this.startAngle) ? this.startAngle : 0;
-                            var sweep = double.IsNaN(this.sweep) ? this.sweep : 360;
+                            var startAngle = double.IsNaN(this.startAngle) ? 0 : this.startAngle * 180 / Math.PI;
+                            var sweep = double.IsNaN(this.sweep) ? 360 : this.sweep * 180 / Math.PI;
                             var radius = Math.Sqrt(Math.Pow(line.startPoint.X - cx, 2) + Math.Pow(line.startPoint.Y - cy, 2));
                             engine.drawPieSegment(cx, cy, radius, startAngle * Math.PI / 180, sweep * Math.PI / 180, Utils.___Constant_Core_Grid_Line_Minor_ClassName, new options._DataPointStyleOption { fill = "none" });
                         }
