@@ -534,18 +534,18 @@ namespace DataVisualization
             return string.Join<float>(" ",dots);
         }
         /// <summary>
-        /// Only integer runs are taken. For example, "5.5 2" yields 5, 5 and 2, and units are
-        /// dropped.
+        /// Numeric runs, decimals included, are taken. For example, "5.5 2" yields 5.5 and 2, and
+        /// units are dropped.
         /// </summary>
         private float[] GetDashArray(string str)
         {
-            System.Text.RegularExpressions.Regex pixelRegex = new System.Text.RegularExpressions.Regex("([0-9]+)");
+            System.Text.RegularExpressions.Regex pixelRegex = new System.Text.RegularExpressions.Regex("([0-9]*\\.?[0-9]+)");
             System.Text.RegularExpressions.MatchCollection pixs = pixelRegex.Matches(str);
             List<float> lf=new List<float>();
             foreach (System.Text.RegularExpressions.Match it in pixs)
             {
                 float item;
-                if(float.TryParse(it.Value,out item))
+                if(float.TryParse(it.Value,System.Globalization.NumberStyles.Float,System.Globalization.CultureInfo.InvariantCulture,out item))
                 {
                     lf.Add(item);
                 }
