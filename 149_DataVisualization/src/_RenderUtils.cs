@@ -12,7 +12,7 @@ namespace DataVisualization
         /**
         * Render single text
         * It will return the rect of place where the text will be paint
-        * When test is set, it will not paint and returns an empty rect
+        * When test is set, it will not paint and only returns the rect
         * @param engine The instance to do real render
         * @param text The string will be paint
         * @param pos Position where the text will be paint
@@ -52,11 +52,11 @@ namespace DataVisualization
             }
             // The returned rect reaches from one height above the baseline down to the baseline.
             var result = new RectangleF(x,y-size.Height,size.Width,size.Height);
-            // In test mode the layout is computed but nothing is drawn, and an empty rect is
-            // returned instead of the layout.
+            // In test mode the layout is computed but nothing is drawn, and the layout rect is
+            // returned.
             if (test != null)
             {
-                return RectangleF.Empty;
+                return result;
             }
             engine.drawString(text, new PointF(x, y), className, style);
             return result;
