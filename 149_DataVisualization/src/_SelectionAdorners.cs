@@ -17,6 +17,7 @@ namespace DataVisualization
     {
         private List<PointF> _points;
         private RectangleF _rect;
+        private bool _pointsFromRect;
 
         public _SelectionAdorners(RectangleF? rect = null, List<PointF> pts = null)
         {
@@ -41,9 +42,9 @@ namespace DataVisualization
             set
             {
                 _rect = value;
-                // Setting the rectangle only rebuilds the points when there are none, so points
-                // given earlier stay.
-                if (_points == null || _points.Count() == 0)
+                // Setting the rectangle rebuilds the points when there are none or they were derived
+                // from the rectangle, so points given earlier stay.
+                if (_pointsFromRect || _points == null || _points.Count() == 0)
                 {
                     _createPointsFromRect();
                 }
@@ -59,6 +60,7 @@ namespace DataVisualization
             set
             {
                 _points = value;
+                _pointsFromRect = false;
             }
         }
 
@@ -66,6 +68,7 @@ namespace DataVisualization
         {
             // Corners go clockwise from the top left.
             _points = new List<PointF>();
+            _pointsFromRect = true;
             _points.Add(new PointF(_rect.Left, _rect.Top));
             _points.Add(new PointF(_rect.Right, _rect.Top));
             _points.Add(new PointF(_rect.Right, _rect.Bottom));
