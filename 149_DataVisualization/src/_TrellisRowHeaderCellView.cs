@@ -237,7 +237,10 @@ namespace DataVisualization
         {
             var render = context._render();
             render.beginTransform();
-            Utils._applyStyle(render, _trellisView()._config().textStyle);
+            Utils._applyStyle(render, DataVisualization.core.Utils.merge(new object[]{
+                _trellisView()._config().textStyle,
+                textStyle
+            }));
             if (_hover())
             {
                 Utils._applyStyle(render, _trellisView()._config().hoverStyle);

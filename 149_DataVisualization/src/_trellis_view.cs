@@ -209,7 +209,7 @@ namespace DataVisualization
         {
             IRender engine = context._render();
             engine.beginTransform();
-            Utils._applyStyle(engine, _trellisView()._config().textStyle);
+            Utils._applyStyle(engine, core.Utils.merge(_trellisView()._config().textStyle, this.textStyle));
             if (_hover())
             {
                 Utils._applyStyle(engine, _trellisView()._config().hoverStyle);
