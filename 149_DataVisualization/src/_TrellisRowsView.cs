@@ -247,7 +247,7 @@ namespace DataVisualization
                 var axrect = axis._axrect;
                 var plotrect = axis._plotrect;
                 var off = nearWidth - axrect.Width;
-                axis._layout(engine, new RectangleF(axrect.Left, axrect.Top, axrect.Height, nearWidth), new RectangleF(plotrect.Left + off, plotrect.Top, plotrect.Width - off, plotrect.Height));
+                axis._layout(engine, new RectangleF(axrect.Left, axrect.Top, nearWidth, axrect.Height), new RectangleF(plotrect.Left + off, plotrect.Top, plotrect.Width - off, plotrect.Height));
             }
             for (int i = 0; i < axesFar.Count; i++)
             {
@@ -257,7 +257,7 @@ namespace DataVisualization
                 var off = farWidth - axrect.Width;
                 // Far axes grow leftwards by the difference, and the plot loses the same width on
                 // its right.
-                axis._layout(engine, new RectangleF(axrect.Left - off, axrect.Top, axrect.Height, farWidth), new RectangleF(plotrect.Left, plotrect.Top, plotrect.Width - off, plotrect.Height));
+                axis._layout(engine, new RectangleF(axrect.Left - off, axrect.Top, farWidth, axrect.Height), new RectangleF(plotrect.Left, plotrect.Top, plotrect.Width - off, plotrect.Height));
             }
 
         }
