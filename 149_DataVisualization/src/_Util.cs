@@ -20,9 +20,9 @@ namespace DataVisualization
         }
         public static RectangleF getRect(PointF start, SizeF size)
         {
-            // The third and fourth arguments are passed as start plus size, so the resulting
-            // rectangle's Width and Height are those sums, not size itself.
-            return new RectangleF(start.X, start.Y, start.X + size.Width, start.Y + size.Height);
+            // The third and fourth arguments are size itself, so the resulting rectangle's Width
+            // and Height match size.
+            return new RectangleF(start.X, start.Y, size.Width, size.Height);
         }
         /**
          * 在指定的最大宽度范围内将文本剪切为最大的子文本序列
