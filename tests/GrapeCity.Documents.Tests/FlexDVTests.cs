@@ -212,5 +212,21 @@ namespace GrapeCity.Documents.Tests
                 Assert.All(engine.Bars.GetRange(3, 3), bar => Assert.True(bar.X >= 300, "second area bar: " + bar));
             }
         }
+
+        [Fact]
+        public void ValueAxisFormattedDShowsPlainIntegers()
+        {
+            // The "d" format gives whole numbers with no separators or decimals: 50, not 50.00.
+            var option = DVOption.FromJson(BarChart.Replace("'plots': [ { 'type': 'Bar',",
+                "'config': { 'plotAreas': [ { 'row': 0, 'column': 0, 'axes': [ { 'type': 'X', 'plots': [ 'p' ] }, { 'type': 'Y', 'plots': [ 'p' ], 'format': 'd' } ] } ] }, 'plots': [ { 'name': 'p', 'type': 'Bar',"));
+            using (var engine = new BitmapEngine(400, 300))
+            {
+                var chart = new FlexDV(engine, option, new SizeF(400, 300));
+                chart.Layout();
+                chart.Render();
+                Assert.Contains("50", engine.Strings);
+                Assert.DoesNotContain(engine.Strings, text => text.Contains("."));
+            }
+        }
     }
 }

@@ -93,9 +93,9 @@ namespace DataVisualization.core
 
             if (f == "d" || f == "x"){
                 var dn = Math.Round(Math.Abs(value));
-                // The "N" format adds grouping separators, so "d" output is grouped. The zero
-                // padding then counts those separators in the length.
-                var retDN = ((long)dn).ToString(f == "d" ? "N" : "X");
+                // The "D" format gives a plain integer with no grouping separators, so the zero
+                // padding counts only digits.
+                var retDN = ((long)dn).ToString(f == "d" ? "D" : "X");
 
                 while (retDN.Length < flength) retDN = "0" + retDN;
                 if (value < 0) retDN = "-" + retDN;
