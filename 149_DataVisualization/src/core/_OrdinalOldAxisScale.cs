@@ -124,11 +124,11 @@ namespace DataVisualization.core
                 {
                     if (d < _actual_min)
                     {
-                        v = _actual_min;
+                        d = _actual_min;
                     }
                     if (d > _actual_max)
                     {
-                        v = _actual_max;
+                        d = _actual_max;
                     }
                     // Linear mapping of the index across the pixel span; a 0 to 4 domain on 0 to
                     // 400 px puts index 1 at 100.
