@@ -593,10 +593,13 @@ namespace DataVisualization.core.collections
                 CancelEventArgs e = new CancelEventArgs();
                 if (_idx != index && this.onCurrentChanging(e))
                 {
+                    object target = index < 0 ? null : _pgView[index];
                     if (_edtItem != null && (index < 0 || _pgView[index] != _edtItem))
                         this.commitEdit();
                     if (_newItem != null && (index < 0 || _pgView[index] != _newItem))
                         this.commitNew();
+                    if (target != null)
+                        index = _pgView.IndexOf(target);
 
                     _idx = index;
                     this.onCurrentChanged();
@@ -742,6 +745,15 @@ namespace DataVisualization.core.collections
                             continue;
                         }
                     }
+                    else if (aValue is IComparable && bValue != null && aValue.GetType() == bValue.GetType())
+                    {
+                        cmp = ((IComparable)aValue).CompareTo(bValue);
+                        if (cmp != 0)
+                        {
+                            return sort.ascending ? cmp : -cmp;
+                        }
+                        continue;
+                    }
 
                     if (aValue != null && bValue == null)
                     {
@@ -861,6 +873,7 @@ namespace DataVisualization.core.collections
 
                 this._extend(_src[srcIdx], _edtClone);
                 _edtClone = null;
+                this._performRefresh();
 
                 _canceling = true;
                 this._raiseCollectionChanged(NotifyCollectionChangedAction.Replace, edtItem, srcIdx);
