@@ -21,12 +21,12 @@ namespace DataVisualization.models
         }
 
         /// <summary>
-        /// Compares by reference, so two equal boxed values that are different objects count as
-        /// different groups.
+        /// Compares by value, so two equal boxed values that are different objects count as the
+        /// same group.
         /// </summary>
         public override bool namesMatch(object groupName, object itemName)
         {
-            return groupName == itemName;
+            return object.Equals(groupName, itemName);
         }
     }
 }

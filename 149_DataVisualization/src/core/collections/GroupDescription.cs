@@ -43,12 +43,12 @@ namespace DataVisualization.core.collections
         }
 
         /// <summary>
-        /// Names are compared by reference, so boxed values that are equal but separate objects do
-        /// not match.
+        /// Names are compared by value, so boxed values that are equal but separate objects
+        /// match.
         /// </summary>
         public override bool namesMatch(object groupName, object itemName)
         {
-            return groupName == itemName;
+            return object.Equals(groupName, itemName);
         }
     }
 }
