@@ -11,11 +11,12 @@ namespace DataVisualization.models
 		}
 
 		/// <summary>
-		/// Truncates the double result to int; fractions between -1 and 1 become 0.
+		/// Maps the double result to its sign, so fractions between -1 and 1 keep their order.
 		/// </summary>
 		public int Compare(object x, object y)
 		{
-			return (int)_compare(x,y);
+			double result = _compare(x,y);
+			return result > 0 ? 1 : (result < 0 ? -1 : 0);
 		}
 	}
 }
