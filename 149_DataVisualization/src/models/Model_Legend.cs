@@ -144,9 +144,9 @@ namespace DataVisualization.models
                     }
                 }
                 // Values equal to the upper bound of the last range fall through the half-open
-                // test above, so the last item is also checked as closed at the top, which keeps
+                // test above, so the highest range is also checked as closed at the top, which keeps
                 // the data maximum inside the legend.
-                var lastItem = items[items.Count - 1];
+                var lastItem = items.OrderByDescending(p => p._range.upper).First();
                 if (lastItem._range.lower <= num && num <= lastItem._range.upper)
                 {
                     return lastItem;
@@ -272,11 +272,10 @@ namespace DataVisualization.models
             var items = new List<_RangePointLegendItem>();
 
             var ranges = options.ToList();
-            // The sorted copy is not what the loop reads. The loop walks the options in the order
-            // given.
+            // The loop walks the sorted copy, in ascending order of upper bounds.
             ranges.Sort((a, b) => { if (a.to > b.to) return 1; else if (a.to < b.to) return -1; else return 0; });
             double start = minimum;
-            foreach (var option in options)
+            foreach (var option in ranges)
             {
                 if (!Double.IsNaN(option.to))
                 {
@@ -858,7 +857,7 @@ namespace DataVisualization.models
 
         public virtual void render(IRender render, RectangleF rectangle, object style = null)
         {
-            var styleOption = new _DataPointStyleOption()
+            var styleOption = this._style == null ? new _DataPointStyleOption() : new _DataPointStyleOption()
             {
                 opacity = this._style.symbolOpacity,
                 fill = this._style.symbolFill,
