@@ -190,12 +190,16 @@ namespace DataVisualization.models
         }
 
         /// <summary>
-        /// Gives the span as upper minus lower in valueOf units. It throws when either bound is
+        /// Gives the span as upper minus lower in valueOf units. It returns null when either bound is
         /// null.
         /// </summary>
         public override double? _toValue(List<object> items)
         {
             var _result=ToItem(items);
+            if (_result.upper == null || _result.lower == null)
+            {
+                return null;
+            }
             return _result.upper.valueOf()-_result.lower.valueOf();
         }
         public bool _equals(_AggregateDateRangeCartesianValueDefinition obj)
