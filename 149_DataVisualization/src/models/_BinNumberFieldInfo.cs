@@ -138,8 +138,8 @@ namespace DataVisualization.models
 		{
 			MultiType step = _option().bin;
 
-            // A bool bin, or one that converts to true, asks for about four automatic ticks.
-            if (step.IsType<bool>() || Convert.ToBoolean(step))
+            // A bool bin, or a non-object bin that converts to true, asks for about four automatic ticks.
+            if (step.IsType<bool>() || (!step.IsType<_BinOption>() && Convert.ToBoolean(step)))
             {
                 return _createStepsAutomatically( _minimum(), _maximum(), 4 );
             }
