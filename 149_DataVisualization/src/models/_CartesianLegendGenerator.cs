@@ -203,6 +203,7 @@ namespace DataVisualization.models
                     // gets red, while red, blue leaves it null and the series keeps its own
                     // colour.
                     string color = null;
+                    bool colorMixed = false;
                     foreach (var point in series._points())
                     {
                         if (colorLegend != null)
@@ -232,15 +233,16 @@ namespace DataVisualization.models
                             if (legendItem != null)
                             {
                                 point.color = legendItem._color();
-                                if (color == null)
+                                if (color == null && !colorMixed)
                                 {
                                     color = legendItem._color();
                                 }
                                 else if (color != legendItem._color())
                                 {
-                                    // From here a later point that matches the first colour again
-                                    // sets it back to that colour, because null re-enters the
-                                    // first branch. Red, blue, red ends up red.
+                                    // From here it stays null for the rest of the series, even
+                                    // when a later point matches the first colour again. Red,
+                                    // blue, red leaves it null.
+                                    colorMixed = true;
                                     color = null;
                                 }
                             }
