@@ -345,10 +345,10 @@ namespace DataVisualization.models
             }
             else
             {
-                // With no encodings, every list is set to null. ___valueDefinitions is read later
-                // without a null check, so callers must pass encodings before series are built.
+                // With no encodings, every list except ___valueDefinitions is set to null.
+                // ___valueDefinitions is read later without a null check, so it is left empty.
                 ___xFieldDefinition = null;
-                ___valueDefinitions = null;
+                ___valueDefinitions = new List<_CartesianValueDefinition>();
                 ___detailDefinitions = null;
                 ___colorDefinition = null;
                 ___sizeDefinition = null;
