@@ -77,6 +77,7 @@ class _CartesianPlotLayout {
                 }
                 else if(cartesianPoint is _XyRangeValuePointData rangeValuePoint){
                     rangeValuePoint._resetLayout();
+                    if(cartesianPoint.filtered > 0) continue;
                     double diffValue = Double.NaN;
                     // When both ends are negative the span is taken as lower minus upper, so the
                     // signed size is kept.
@@ -151,6 +152,7 @@ class _CartesianPlotLayout {
         foreach(_CartesianSeries cartesianSeries in seriesList){
            foreach(_CartesianPoint cartesianPoint in cartesianSeries._points()){
                 int index = cartesianPoint.dimension._index();
+                if(!totalDic.ContainsKey(index)) continue;
                 if(cartesianPoint is _XyValuePointData){
                     var xyValuePoint = (_XyValuePointData)cartesianPoint;
                     // For example, a stacked value of 8 whose category maximum is 8 becomes 1.
@@ -158,8 +160,8 @@ class _CartesianPlotLayout {
                     xyValuePoint._yValue(new double[]{xyValuePoint._yValue()/totalDic[index].Value});
                 }
                 else if(cartesianPoint is _XyRangeValuePointData rangeValuePoint){
-                    rangeValuePoint._yLowerValue(new double[]{-rangeValuePoint._yLowerValue()/totalDic[index].Value});
-                    rangeValuePoint._yUpperValue(new double[]{-rangeValuePoint._yUpperValue()/totalDic[index].Value});
+                    rangeValuePoint._yLowerValue(new double[]{rangeValuePoint._yLowerValue()/totalDic[index].Value});
+                    rangeValuePoint._yUpperValue(new double[]{rangeValuePoint._yUpperValue()/totalDic[index].Value});
                 }
             }
         }
