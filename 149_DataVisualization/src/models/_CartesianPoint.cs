@@ -225,7 +225,7 @@ namespace DataVisualization.models
                 else if (token == "PercentagePlot")
                 {
                     result.name = "PercentagePlot";
-                    result.value = _point.PercentagePlot;
+                    result.value = _point.value.HasValue ? (object)_point.PercentagePlot : null;
                 }
 
                 // A non-empty name marks a percentage token as handled; every other token leaves
