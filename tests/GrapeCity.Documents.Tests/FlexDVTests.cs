@@ -228,5 +228,22 @@ namespace GrapeCity.Documents.Tests
                 Assert.DoesNotContain(engine.Strings, text => text.Contains("."));
             }
         }
+
+        [Fact]
+        public void PlotPercentageLabelsLeaveOutARecordWithoutValue()
+        {
+            // South has no sales: North and East share the plot total of 40.
+            var option = DVOption.FromJson(BarChart.Replace("'sales': 50", "'sales': null")
+                .Replace("'_Value': 'sales' }", "'_Value': 'sales' }, 'aggregate': 'List'")
+                .Replace("'category': { 'field': 'region' } }", "'category': { 'field': 'region' }, 'text': [ { 'field': 'sales' } ] }, 'config': { 'text': { 'template': '{PercentagePlot}' } }"));
+            using (var engine = new BitmapEngine(400, 300))
+            {
+                var chart = new FlexDV(engine, option, new SizeF(400, 300));
+                chart.Layout();
+                chart.Render();
+                Assert.Contains("75.00 %", engine.Strings);
+                Assert.Contains("25.00 %", engine.Strings);
+            }
+        }
     }
 }

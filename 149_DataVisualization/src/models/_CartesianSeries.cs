@@ -213,12 +213,11 @@ namespace DataVisualization.models
         {
             if (@__totalValue == null)
             {
-                // Nullable addition: a single null point value makes the running sum null, and the
-                // cast on return then throws.
+                // Null point values are skipped, so they add nothing to the running sum.
                 @__totalValue = 0;
                 foreach (var point in _points())
                 {
-                    @__totalValue = @__totalValue + point.value;
+                    @__totalValue = @__totalValue + (point.value ?? 0);
                 }
             }
 
@@ -253,8 +252,8 @@ namespace DataVisualization.models
         }
         public double _totalValueByCategoryValue(_Dimension dimension)
         {
-            // Like _totalValue, a null point value in the matching category turns the sum null and
-            // the cast below throws.
+            // Like _totalValue, a null point value in the matching category adds nothing to the
+            // sum.
             if (@__totalValueByCategoryValue.ContainsKey(dimension._index()) == false)
             {
                 @__totalValueByCategoryValue[dimension._index()] = 0;
@@ -263,7 +262,7 @@ namespace DataVisualization.models
                     // Points without a dimension are never counted; matching is by index only.
                     if (point.dimension != null && point.dimension._index() == dimension._index())
                     {
-                        @__totalValueByCategoryValue[dimension._index()] = @__totalValueByCategoryValue[dimension._index()] + point.value;
+                        @__totalValueByCategoryValue[dimension._index()] = @__totalValueByCategoryValue[dimension._index()] + (point.value ?? 0);
                     }
                 }
             }
