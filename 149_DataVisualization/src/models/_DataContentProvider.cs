@@ -121,9 +121,8 @@ namespace DataVisualization.models
             IStringFormatting stringFormatting = _Plugins._stringFormatting("Default");
 
             if (stringFormatting != null) {
-                // Only a null format gets a type default; an empty format from the regex or a
-                // literal token is passed on unchanged.
-                if (format == null) {
+                // A null or empty format, from the regex or a literal token, gets a type default.
+                if (string.IsNullOrEmpty(format)) {
                     if (obj is double)
                     {
                         format = stringFormatting.defaultFormat(DataType.Number, false);
