@@ -62,11 +62,11 @@ namespace DataVisualization.models
         /// </summary>
         public override string _label(params string[] value)
         {
-            if (value.Length == 0)
+            if (value != null && value.Length == 0)
             {
                 return __label;
             }
-            __label = value.FirstOrDefault();
+            __label = value?.FirstOrDefault();
             return __label;
         }
         /// <summary>

@@ -65,12 +65,12 @@ namespace DataVisualization.models
         /// </summary>
         public virtual String _label(params String[] value)
         {
-            if (value.Length == 0)
+            if (value != null && value.Length == 0)
             {
                 if (this.__label != null) return this.__label;
                 return this._name();
             }
-            __label = value.FirstOrDefault();
+            __label = value?.FirstOrDefault();
             return this.__label;
         }
 
