@@ -63,7 +63,7 @@ namespace DataVisualization.models
                     {
                         fieldDefinition._label(labels[0]);
                     }
-                    return new _FieldDetailDefinition(fieldDefinition, option.group ?? Group.Cluster, (!option.excludeNulls) && (option.excludeNulls), sortDefinition);
+                    return new _FieldDetailDefinition(fieldDefinition, option.group ?? Group.Cluster, option.excludeNulls, sortDefinition);
                 }
             }
             return null;
