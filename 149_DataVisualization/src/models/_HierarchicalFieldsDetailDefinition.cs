@@ -58,7 +58,7 @@ namespace DataVisualization.models
             if (hasValidFields)
             {
                 // Falls back to Cluster when no group is given.
-                return new _HierarchicalFieldsDetailDefinition(list, option.group == null ? Group.Cluster : option.group.Value, (!option.excludeNulls) && (option.excludeNulls), sortDefinition);
+                return new _HierarchicalFieldsDetailDefinition(list, option.group == null ? Group.Cluster : option.group.Value, option.excludeNulls, sortDefinition);
             }
             return null;
         }
