@@ -236,6 +236,10 @@ namespace DataVisualization.models
                     }
                 }
             }
+            if (isColorField)
+            {
+                colorContext.currentColorFieldIndex--;
+            }
             return point;
         }
 
