@@ -43,7 +43,7 @@ namespace DataVisualization.models
 
         public override String _label()
         {
-            return (this._fieldDefinition()._field() as _BinNumberFieldInfo)._originalField()._name;
+            return this._fieldDefinition()._label() ?? name;
         }
 
         /// <summary>
@@ -58,8 +58,8 @@ namespace DataVisualization.models
                 _BinNumberFieldDefinition fieldDefinition = _BinNumberFieldDefinition._parse(option.field, fields);
                 if (fieldDefinition != null)
                 {
-                    // The label is stored on the field definition itself, and _label() above reads
-                    // the original field name instead.
+                    // The label is stored on the field definition itself, where _label() above
+                    // reads it.
                     fieldDefinition._label(option.label);
                     var bin = (fieldDefinition._field() as _BinNumberFieldInfo)._option().bin;
                     if (!ReferenceEquals(bin, null))
