@@ -84,11 +84,11 @@ namespace DataVisualization.models
 			var logBaseLog = Log(logBase);
 			var st = Floor(Math.Log(_minimum()) / logBaseLog);
 			var end = Ceiling(Math.Log(_maximum()) / logBaseLog);
-			var unit = logBase;
+			var unit = 1.0;
 			if (_unit() > 0) {
 				unit = _unit();
-				// A unit below the base is raised to the base.
-				if (unit < logBase) {
+				// A unit above the base is lowered to the base.
+				if (unit > logBase) {
 					unit = logBase;
 				}
 			}
