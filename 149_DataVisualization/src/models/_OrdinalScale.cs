@@ -29,7 +29,7 @@ namespace DataVisualization.models
 					_tmp1.Add(domain);
 				}
 			}
-			___domains = _tmp1.Union(_domains()).ToList();
+			___domains = _domains().Union(_tmp1).ToList();
 			return this;
 		}
 		private NumberRange ___range = new NumberRange() { lower = 0, upper = 0};
