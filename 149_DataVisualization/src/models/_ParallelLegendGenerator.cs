@@ -166,8 +166,9 @@ namespace DataVisualization.models
                 {
                     // The series color stays set only while every colored point shares one color.
                     // For example, red, red gives red, but red, blue resets it to null. A later
-                    // red after that sets it again, so the value depends on the last points seen.
+                    // red after that leaves it null.
                     string seriesColor = null;
+                    bool mixedColor = false;
                     foreach (var point in series._points())
                     {
                         if (colorLegend != null)
@@ -194,13 +195,14 @@ namespace DataVisualization.models
                             {
                                 point.color = item._color();
 
-                                if (seriesColor == null)
+                                if (seriesColor == null && !mixedColor)
                                 {
                                     seriesColor = item._color();
                                 }
-                                else if (seriesColor != item._color())
+                                else if (seriesColor != null && seriesColor != item._color())
                                 {
                                     seriesColor = null;
+                                    mixedColor = true;
                                 }
                             }
                         }
