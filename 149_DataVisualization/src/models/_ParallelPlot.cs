@@ -89,9 +89,10 @@ namespace DataVisualization.models
             {
                 var valueDefinition = encodingsAnalysisResult.valueDefinitions[0];
                 this.___dimensions = this._createDimensions(valueDefinition);
+                this.___seriesList = new List<_ParallelSeries>();
 
                 // Two or more detail definitions, or one that is not a field detail, leave the
-                // series list null.
+                // series list empty.
                 if (encodingsAnalysisResult.detailDefinitions.Count == 1)
                 {
                     if (encodingsAnalysisResult.detailDefinitions[0] is _FieldDetailDefinition)
