@@ -47,9 +47,9 @@ namespace DataVisualization.models
         {
             get
             {
-                // isOrdinal reads the field before the null check below, so a null field
-                // definition throws before -0.5 can be returned.
-                if (isOrdinal)
+                // A null field definition is checked before isOrdinal reads the field, so -0.5
+                // is returned for it.
+                if (___fieldDefinition != null && isOrdinal)
                 {
                     if (___fieldDefinition == null)
                     {
@@ -72,7 +72,7 @@ namespace DataVisualization.models
         {
             get
             {
-                if (isOrdinal)
+                if (___fieldDefinition != null && isOrdinal)
                 {
                     if (___fieldDefinition == null)
                     {
