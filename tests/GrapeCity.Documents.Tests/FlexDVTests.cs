@@ -245,5 +245,23 @@ namespace GrapeCity.Documents.Tests
                 Assert.Contains("25.00 %", engine.Strings);
             }
         }
+
+        [Fact]
+        public void BarsOfOneNegativeValueHangFromAZeroAxis()
+        {
+            // Every value is -20: the value axis runs from -20 up to 0, and each bar fills the
+            // plot height down from the zero line.
+            var option = DVOption.FromJson(BarChart.Replace("'sales': 30", "'sales': -20").Replace("'sales': 50", "'sales': -20").Replace("'sales': 10", "'sales': -20"));
+            using (var engine = new BitmapEngine(400, 300))
+            {
+                var chart = new FlexDV(engine, option, new SizeF(400, 300));
+                chart.Layout();
+                chart.Render();
+                Assert.Contains("-20", engine.Strings);
+                Assert.Contains("0", engine.Strings);
+                Assert.Equal(3, engine.Bars.Count);
+                Assert.All(engine.Bars, bar => Assert.True(bar.Height > 200, "bar: " + bar));
+            }
+        }
     }
 }

@@ -89,7 +89,7 @@ namespace DataVisualization.models
                 // A flat range would have no span, so it is anchored at 0.
                 if (___min == ___max)
                 {
-                    ___min = 0;
+                    if (___max < 0) ___max = 0; else ___min = 0;
                 }
                 // A positive minimum is lowered by two thirds of the span and clamped at 0; for
                 // min 10 and max 40 it becomes 0 (10 - 20 is negative).
