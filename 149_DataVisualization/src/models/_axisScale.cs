@@ -127,10 +127,10 @@ namespace DataVisualization.models {
         public override _Scale _domain(List<MultiType> domains) {
 
             List<DateTime> dates = domains.Where(p=>p.IsType<DateTime>()).Select(p=>p.GetValue<DateTime>()).ToList();
-            // The bounds start as default values and are always included in the min and max, so
-            // the range cannot shrink below them.
-            this.___minimum = new DateTime(Math.Min(dates.Min(p => p.valueOf()), _minimum().valueOf()));
-            this.___maximum = new DateTime(Math.Max(dates.Max(p => p.valueOf()), _maximum().valueOf()));
+            // The bounds start unset and are taken from the first dates; later calls include the
+            // current bounds in the min and max, so the range only widens.
+            this.___minimum = _minimum() == null ? new DateTime(dates.Min(p => p.valueOf())) : new DateTime(Math.Min(dates.Min(p => p.valueOf()), _minimum().valueOf()));
+            this.___maximum = _maximum() == null ? new DateTime(dates.Max(p => p.valueOf())) : new DateTime(Math.Max(dates.Max(p => p.valueOf()), _maximum().valueOf()));
             return this;
         }
         public override _Scale _range(double start, double end) {
