@@ -203,9 +203,9 @@ namespace DataVisualization.options
                 // though the property type is nullable.
                 Group _old = this.___group;
 				Nullable<Group> _new = value;
-				// The backing field is not nullable, so assigning null throws at value.Value; the
-				// check only skips the write when the new value equals the current group.
-				if (!(_old == _new.GetValueOrDefault() && _new.HasValue))
+				// The backing field is not nullable, so assigning null is ignored; the
+				// check also skips the write when the new value equals the current group.
+				if (_new.HasValue && _old != _new.Value)
 				{
 					this.___group = value.Value;                    
 				}
@@ -432,7 +432,7 @@ namespace DataVisualization.options
 			this.label = new MultiType(null);
 			this.excludeNulls = false;
 			// Assigning null here passes the equality check because the field is already null, so
-			// the constructor does not reach value.Value.
+			// the constructor skips the write.
 			this.aggregate = null;
 		}
 		public Nullable<Aggregate> aggregate
@@ -445,12 +445,11 @@ namespace DataVisualization.options
 			{
 				Nullable<Aggregate> _old = this.___aggregate;
 				Nullable<Aggregate> _new = value;
-                // Equal values, including null replacing null, skip the write; any other null
-                // assignment throws at value.Value, so this aggregate can be set to null only
-                // while it is still null.
+                // Equal values, including null replacing null, skip the write; any other value,
+                // including null, is stored.
                 if (!(_old.GetValueOrDefault() == _new.GetValueOrDefault() && _old.HasValue == _new.HasValue))
 				{
-					this.___aggregate = new Nullable<Aggregate>(value.Value);                    
+					this.___aggregate = value;                    
 				}
 				
 			}
