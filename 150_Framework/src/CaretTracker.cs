@@ -53,6 +53,7 @@ internal sealed class CaretTracker : IDisposable {
 		element.SizeChanged += this.OnSizeChanged;
 		this.face = face;
 		position = point;
+		this.OnContainerChanged(element, EventArgs.Empty);
 	}
 
 	/// <summary>
