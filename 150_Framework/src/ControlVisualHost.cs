@@ -82,9 +82,9 @@ internal class ControlVisualHost : AttachedProps, GrapeCity.Framework.Drawing.IV
     }
     else
     {
-      // Returns early whenever the control already has a parent, so a control never moves straight
-      // from one parent to another; it must first be detached.
-      if (control.Parent != null || control.Parent == parent)
+      // Returns early when the control already sits under this parent; otherwise adding it below
+      // moves it from any previous parent.
+      if (control.Parent == parent)
         return;
       // The presenter is told about the location before the control is added, so it can position
       // the control as it becomes visible in the parent.
@@ -424,9 +424,12 @@ internal class ControlVisualHost : AttachedProps, GrapeCity.Framework.Drawing.IV
       default:
         return false;
     }
-    // Mouse coordinates come from the low and high words of LParam, relative to the control, and
-    // are mapped into container coordinates before raising.
+    // Mouse coordinates come from the low and high words of LParam, relative to the control (wheel
+    // messages carry screen coordinates and are first mapped to the control), and are mapped into
+    // container coordinates before raising.
     Point point = new Point((int) LParamReader.LowWord(m.LParam), (int) LParamReader.HighWord(m.LParam));
+    if (m.Msg == 522)
+      point = this.HostControl.PointToClient(point);
     point = DisplayDevice.PointElementToContainer((IVisual) this, point);
     if (message != null)
       return this.RaiseMessage(message, (object) new MouseEventArgs(buttons, clicks, point.X, point.Y, delta));
