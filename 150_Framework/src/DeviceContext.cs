@@ -801,7 +801,7 @@ abstract class DeviceContext : MarshalByRefObject, IDisposable, IDeviceContext
 		}
 		set
 		{
-			if (!NativeMethods.bo(Handle, value.Height, value.Width, out NativeStructs.SIZE previous))
+			if (!NativeMethods.bo(Handle, value.Width, value.Height, out NativeStructs.SIZE previous))
 			{
 				throw new FontCreationException();
 			}
@@ -878,7 +878,7 @@ abstract class DeviceContext : MarshalByRefObject, IDisposable, IDeviceContext
 		}
 		set
 		{
-			if (!NativeMethods.bp(Handle, value.Height, value.Width, out NativeStructs.SIZE previous))
+			if (!NativeMethods.bp(Handle, value.Width, value.Height, out NativeStructs.SIZE previous))
 			{
 				throw new FontCreationException();
 			}
