@@ -849,7 +849,10 @@ namespace GrapeCity.Framework.Views.Controls
 						if (clientContent.Width < verticalScrollBarWidth)
 						{
 							showVertical = false;
-							_verticalScrollBar.Visible = false;
+							if (_verticalScrollBar != null)
+							{
+								_verticalScrollBar.Visible = false;
+							}
 							size.Width = clientContent.Width;
 						}
 					}
@@ -881,7 +884,10 @@ namespace GrapeCity.Framework.Views.Controls
 						if (clientContent.Height - horizontalScrollBarHeight < horizontalScrollBarHeight)
 						{
 							flag = false;
-							_horizontalScrollBar.Visible = false;
+							if (_horizontalScrollBar != null)
+							{
+								_horizontalScrollBar.Visible = false;
+							}
 							size.Height = clientContent.Height;
 						}
 					}
@@ -901,13 +907,19 @@ namespace GrapeCity.Framework.Views.Controls
 					if (clientContent.Width < verticalScrollBarWidth)
 					{
 						showVertical = false;
-						_verticalScrollBar.Visible = false;
+						if (_verticalScrollBar != null)
+						{
+							_verticalScrollBar.Visible = false;
+						}
 						size.Width = clientContent.Width;
 					}
 					if (clientContent.Height < horizontalScrollBarHeight)
 					{
 						flag = false;
-						_horizontalScrollBar.Visible = false;
+						if (_horizontalScrollBar != null)
+						{
+							_horizontalScrollBar.Visible = false;
+						}
 						size.Height = clientContent.Height;
 					}
 				}

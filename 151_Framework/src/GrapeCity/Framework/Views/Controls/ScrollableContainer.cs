@@ -825,10 +825,10 @@ namespace GrapeCity.Framework.Views.Controls
 						if (scrollableContainerRect.Width < sizeVer)
 						{
 							isShownVertical = false;
-							// This dereferences _verticalScrollBar without a null check. Once the
-							// horizontal bar exists, the vertical one has been created by the
-							// getter calls earlier in this method.
-							_verticalScrollBar.Visible = false;
+							if (_verticalScrollBar != null)
+							{
+								_verticalScrollBar.Visible = false;
+							}
 							wakeProof.Width = scrollableContainerRect.Width;
 						}
 					}
@@ -859,7 +859,10 @@ namespace GrapeCity.Framework.Views.Controls
 						if (scrollableContainerRect.Height - sizeHor < sizeHor)
 						{
 							isShownHorizon = false;
-							_horizontalScrollBar.Visible = false;
+							if (_horizontalScrollBar != null)
+							{
+								_horizontalScrollBar.Visible = false;
+							}
 							wakeProof.Height = scrollableContainerRect.Height;
 						}
 					}
@@ -879,13 +882,19 @@ namespace GrapeCity.Framework.Views.Controls
 					if (scrollableContainerRect.Width < sizeVer)
 					{
 						isShownVertical = false;
-						_verticalScrollBar.Visible = false;
+						if (_verticalScrollBar != null)
+						{
+							_verticalScrollBar.Visible = false;
+						}
 						wakeProof.Width = scrollableContainerRect.Width;
 					}
 					if (scrollableContainerRect.Height < sizeHor)
 					{
 						isShownHorizon = false;
-						_horizontalScrollBar.Visible = false;
+						if (_horizontalScrollBar != null)
+						{
+							_horizontalScrollBar.Visible = false;
+						}
 						wakeProof.Height = scrollableContainerRect.Height;
 					}
 				}
