@@ -22,5 +22,15 @@ namespace GrapeCity.Win.Spread.Tests
             Assert.Equal("PlaceHolder", holder.Text);
             Assert.False(holder.ShouldSerializeSelf());
         }
+
+        [Fact]
+        public void StyleWithoutOwnerCanBeSet()
+        {
+            var style = new PlaceHolderStyle();
+            style.ForeColor = Color.Red;
+            style.ContentAlignment = ContentAlignment.MiddleCenter;
+            Assert.Equal(Color.Red, style.ForeColor);
+            Assert.Equal(ContentAlignment.MiddleCenter, style.ContentAlignment);
+        }
     }
 }

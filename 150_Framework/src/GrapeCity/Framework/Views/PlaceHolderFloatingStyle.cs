@@ -37,8 +37,8 @@ namespace GrapeCity.Framework.Views
         {
         }
         /// <summary>
-        /// Instances built without an owner throw on any setter and on Height, since both use
-        /// owner.
+        /// Instances built without an owner throw on Height, which uses owner; setters only call
+        /// owner.UpdateLayout when an owner is present.
         /// </summary>
         internal PlaceHolderFloatingStyle(PlaceHolder owner)
         {
@@ -83,7 +83,7 @@ namespace GrapeCity.Framework.Views
                     value = DefaultForeColor;
                 }
                 _foreColor = value;
-                owner.UpdateLayout();
+                if (owner != null) owner.UpdateLayout();
             }
         }
         /// <summary>
@@ -99,7 +99,7 @@ namespace GrapeCity.Framework.Views
             set
             {
                 _contentAlignment = value;
-                owner.UpdateLayout();
+                if (owner != null) owner.UpdateLayout();
             }
         }
 
@@ -139,7 +139,7 @@ namespace GrapeCity.Framework.Views
                     _font = value;
 
                 }
-                owner.UpdateLayout();
+                if (owner != null) owner.UpdateLayout();
             }
         }
 
@@ -159,7 +159,7 @@ namespace GrapeCity.Framework.Views
                 if (value < 0)
                     throw new ArgumentOutOfRangeException("value");
                 _paddingToText = value;
-                owner.UpdateLayout();
+                if (owner != null) owner.UpdateLayout();
             }
         }
 

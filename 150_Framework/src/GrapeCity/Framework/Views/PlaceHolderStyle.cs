@@ -28,8 +28,8 @@ namespace GrapeCity.Framework.Views
         }
 
         /// <summary>
-        /// The parameterless constructor leaves owner null; every setter calls owner.UpdateLayout,
-        /// so setting a property on such an instance throws.
+        /// The parameterless constructor leaves owner null; setters only call owner.UpdateLayout
+        /// when an owner is present.
         /// </summary>
         internal PlaceHolderStyle(PlaceHolder owner)
         {
@@ -51,7 +51,7 @@ namespace GrapeCity.Framework.Views
                     value = DefaultForeColor; 
                 }
                 _foreColor = value;
-                owner.UpdateLayout();
+                if (owner != null) owner.UpdateLayout();
             }
         }
 
@@ -69,7 +69,7 @@ namespace GrapeCity.Framework.Views
             set
             {
                 _contentAlignment = value; 
-                owner.UpdateLayout();
+                if (owner != null) owner.UpdateLayout();
                 
             }
         }
