@@ -596,9 +596,9 @@ internal class VisualElement : ViewElement, GrapeCity.Framework.Drawing.IVisual
                 {
                     // Runs from the last child to the first, because later children are painted on
                     // top. Each visual child gets the point shifted by its location.
-                    for (int i = current.Children.Count - 1; i >= 0; i--)
+                    for (int i = children.Count - 1; i >= 0; i--)
                     {
-                        var c = current.Children[i];
+                        var c = children[i];
                         var v2 = c.Query<GrapeCity.Framework.Drawing.IVisual>();
                         IElement f = v2 == null ? HitTest(c, location) : HitTest(c, new Point(location.X - v2.Location.X, location.Y - v2.Location.Y));
                         if (f != null)

@@ -452,9 +452,9 @@ namespace GrapeCity.Framework.Views
                 if (elements != null)
                 {
                     // Children are checked last to first, so the one painted on top wins.
-                    for (int i = (element.Children.Count - 1); i >= 0; i--)
+                    for (int i = (elements.Count - 1); i >= 0; i--)
                     {
-                        var child = element.Children[i];
+                        var child = elements[i];
                         var childVisual = child.Query<IVisual>();
                         IElement hitTestResult = null;
 

@@ -220,9 +220,9 @@ namespace GrapeCity.Framework.Views.Controls
 				IElement ie = visual as IElement; // 当前元素
 				ChildrenCollection children = (ie != null ? ie.Children : this.Children); // 当前元素的子元素
 				if (children != null)
-					for (int i = this.Children.Count - 1; i >= 0; i--)
+					for (int i = children.Count - 1; i >= 0; i--)
 					{
-						IElement element = this.Children[i];
+						IElement element = children[i];
 						// Children that expose IVisual are tested with the point moved into their
 						// own coordinates; others get the point unchanged.
 						IVisual vb = ((IChaos)element).Query<IVisual>(); // element实现了IVisual，则检索转换正确。否则vb的值为null
