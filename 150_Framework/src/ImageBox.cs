@@ -321,7 +321,7 @@ internal class ImageBox : ControlBase
         {
             lock (this.perm)
             {
-                this.BeginInvoke(new EventHandler(OnFrameChanged), o, e);
+                this.BeginInvoke(new MethodInvoker(this.Refresh));
             }
         }
         else
