@@ -73,11 +73,16 @@ internal class ImageLabel : CaptionLabel
 		get { return _imageIndex; }
 		set 
 		{
-			// Any negative index is stored as -1, meaning no list entry, and returns without a
-			// layout change or repaint.
+			// Any negative index is stored as -1, meaning no list entry; a change from another
+			// index raises a layout change and repaint.
 			if (value <= -1)
 			{
-				_imageIndex = -1;
+				if (_imageIndex != -1)
+				{
+					_imageIndex = -1;
+					OnLayoutChanged(EventArgs.Empty);
+					Refresh();
+				}
 				return;
 			}
 

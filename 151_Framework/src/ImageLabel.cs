@@ -73,10 +73,16 @@ internal class ImageLabel : TextLabel
         }
         set
         {
-            // Any negative value collapses to -1, meaning no list image.
+            // Any negative value collapses to -1, meaning no list image; a change from another
+            // index raises a size change and repaint.
             if (value <= -1)
             {
-                _imageIndex = -1;
+                if (_imageIndex != -1)
+                {
+                    _imageIndex = -1;
+                    this.OnPreferredSizeChanged(EventArgs.Empty);
+                    Refresh();
+                }
                 return;
             }
 
