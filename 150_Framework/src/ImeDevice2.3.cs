@@ -91,9 +91,9 @@ internal sealed partial class ImeDevice2
                         NativeStructs.COMPOSITIONFORM cf = default(NativeStructs.COMPOSITIONFORM);
                         cf.dwStyle = 0x0001;//CFS_RECT
                         NativeMethods.ImmGetCompositionWindow(imeContext.Handle, ref cf);
-                        // right and bottom are passed as width and height. For example, a rect of
-                        // 10,20,110,70 becomes a Rectangle 110 wide and 70 tall, not 100 by 50.
-                        return new Rectangle(cf.rcArea.left, cf.rcArea.top, cf.rcArea.right, cf.rcArea.bottom);
+                        // The edges are converted to width and height. For example, a rect of
+                        // 10,20,110,70 becomes a Rectangle 100 wide and 50 tall.
+                        return Rectangle.FromLTRB(cf.rcArea.left, cf.rcArea.top, cf.rcArea.right, cf.rcArea.bottom);
                     }
                     else
                         return Rectangle.Empty;
@@ -488,7 +488,7 @@ internal sealed partial class ImeDevice2
                         OnCharacterReceived(new ImeCharEventArgs((char)(int)m.WParam, (ImeCharFlags)(int)m.LParam));
                     }
                     break;
-                case 0x284://WM_IME_REQUEST
+                case 0x284://WM_IME_COMPOSITIONFULL
                     OnResultChanged(EventArgs.Empty);
                     break;
             }
