@@ -294,9 +294,9 @@ internal sealed class IntervalTimer : IDisposable
                             // The loop catches up when the step spans several intervals. For
                             // example, with interval 4 and a step of 10, it fires two ticks and
                             // leaves 2 in elapsed.
-                            while (timer.elapsed >= timer.interval)
+                            while (timer.elapsed >= timer.interval && timer.elapsed > 0)
                             {
-                                timer.elapsed -= timer.interval;
+                                timer.elapsed = timer.interval > 0 ? timer.elapsed - timer.interval : 0;
                                 timer.tickCount++;
                                 if (timer.tick != null)
                                 {
