@@ -196,7 +196,7 @@ class TypeDescriptorInfo
             if (_Valmswn_ == null)
             {
                 // Only public instance members are included. GetMembers also returns methods,
-                // constructors and events, and those pass both filters below.
+                // constructors and events, and those are dropped by the filters below.
                 MemberInfo[] members = _ValTpsl_.GetMembers(BindingFlags.Instance | BindingFlags.Public | BindingFlags.GetField | BindingFlags.SetField | BindingFlags.GetProperty | BindingFlags.SetProperty);
                 List<MemberInfoWrapper> fieldPropertyWrappers = new List<MemberInfoWrapper>();
                 for (int i = 0; i < members.Length; i++)
@@ -206,7 +206,7 @@ class TypeDescriptorInfo
                     // read or written as plain values.
                     if (!(member is PropertyInfo) || (!(member as PropertyInfo).IsSpecialName && (member as PropertyInfo).GetIndexParameters().Length == 0))
                     {
-                        if (!(member is FieldInfo) || !(member as FieldInfo).IsSpecialName)
+                        if ((member is PropertyInfo) || ((member is FieldInfo) && !(member as FieldInfo).IsSpecialName))
                         {
                             MemberInfoWrapper fieldPropertyWrapper = new MemberInfoWrapper(member);
                             fieldPropertyWrappers.Add(fieldPropertyWrapper);
