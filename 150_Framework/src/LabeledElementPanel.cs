@@ -32,9 +32,13 @@ internal class LabeledElementPanel : ControlBase
         }
         set
         {
-            // The previous element is not removed from Children; only the new one is added.
+            // The previous element is removed from Children before the new one is added.
             if (this._mainElement != value)
             {
+                if (this._mainElement != null)
+                {
+                    base.Children.Remove(this._mainElement);
+                }
                 this._mainElement = value;
                 base.Children.Add(this._mainElement);
             }

@@ -38,8 +38,10 @@ internal class CaptionedContainer: ControlBase
         {
             if (this._content == value)
                 return;
+            // An earlier content is removed from Children before the new one is added.
+            if (this._content != null)
+                this.Children.Remove(this._content);
             this._content = value;
-            // The new content is added to Children; an earlier content is not removed here.
             this.Children.Add(this._content);
         }
     }
