@@ -98,7 +98,7 @@ class ListBoxControl : ControlBase
         }
         set
         {
-            if (itemHeight != value)
+            if (itemHeight != value || !isItemHeightSet)
             {
                 itemHeight = value;
                 isItemHeightSet = true;
@@ -431,7 +431,7 @@ class ListBoxControl : ControlBase
                         // In multi modes the current index is the smaller of the lowest checked
                         // index and the new index.
                         _selectedIndex = (selectCount > index) ? index : selectCount;
-                        if (selectCount != index && isSetFocus)
+                        if (selectCount != index && isSetFocus && index != -1)
                         {
                             Entries[index].Selected = true;
                         }
@@ -459,7 +459,7 @@ class ListBoxControl : ControlBase
         // lowest still-checked entry.
         if (SelectionMode == SelectionMode.MultiSimple || SelectionMode == SelectionMode.MultiExtended)
         {
-            if (Entries[index].Selected == false)
+            if (index != -1 && Entries[index].Selected == false)
             {
                 // CheckedIndices[0] returns -1 when no entry is checked.
                 _selectedIndex = CheckedIndices[0];
@@ -514,6 +514,10 @@ class ListBoxControl : ControlBase
         if (Entries[index].Selected)
         {
             Entries[index].Selected = value;
+            if (_selectedIndex == index)
+            {
+                _selectedIndex = CheckedIndices[0];
+            }
             RaiseSelectionChanged(EventArgs.Empty);
         }
     }
@@ -765,7 +769,7 @@ class ListBoxControl : ControlBase
                         // The clicked row becomes the new anchor, and the range to it from
                         // SelectedIndex is selected.
                         _previousSelectedIndex = index;
-                        start = _previousSelectedIndex > SelectedIndex ? SelectedIndex : _previousSelectedIndex;
+                        start = Math.Max(_previousSelectedIndex > SelectedIndex ? SelectedIndex : _previousSelectedIndex, 0);
                         end = _previousSelectedIndex < SelectedIndex ? SelectedIndex : _previousSelectedIndex;
                         for (int i = start; i <= end; i++)
                         {
@@ -910,6 +914,7 @@ class ListBoxControl : ControlBase
         public void Clear()
         {
             Owner.Entries.Clear();
+            Owner._selectedIndex = -1;
             Owner.Refresh();
         }
 

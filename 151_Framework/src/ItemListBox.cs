@@ -144,7 +144,7 @@ internal class ItemListBox : ControlBase
         }
         set
         {
-            if (this.itemHeight != value)
+            if (this.itemHeight != value || !this.itemHeightIsSet)
             {
                 this.itemHeight = value;
                 this.itemHeightIsSet = true;
@@ -640,6 +640,10 @@ internal class ItemListBox : ControlBase
             if (ItemsData[index].IsSelected)
             {
                 ItemsData[index].IsSelected = value;
+                if (this.selectedIndex == index)
+                {
+                    this.selectedIndex = this.SelectedIndices[0];
+                }
                 OnSelectedIndexChanged(EventArgs.Empty);
             }
         }
@@ -1531,8 +1535,8 @@ internal class ItemListBox : ControlBase
 
         public void Clear()
         {
-            // Only repaints; SelectedIndex is not reset here.
             owner.ItemsData.Clear();
+            owner.selectedIndex = -1;
             owner.Refresh();
         }
 
