@@ -129,6 +129,11 @@ internal sealed partial class GdiRegion : FontBase
         // replace
         if (operation == RgnCopy)
         {
+            if (NativeMethods.CombineRgn(Handle, regionHandle2, IntPtr.Zero, RgnCopy) == 0)
+            {
+                throw new FontCreationException();
+            }
+
             return;
         }
 
@@ -317,11 +322,13 @@ internal sealed partial class GdiRegion : FontBase
                 // depends on how the base type defines inequality.
                 if (transform != Matrix2D.Identity)
                 {
-                    // The untransformed handle is saved here, and the getter returns it once the
-                    // transformed shards have been combined.
+                    // The original handle is saved here, and receives the transformed shape once
+                    // the transformed shards have been combined.
                     IntPtr oldHandle = base.Handle;
-                    // GetRectangles reads Handle on this region again, while transform is still
-                    // set.
+                    // GetRectangles reads Handle on this region again, so transform is cleared
+                    // first.
+                    Matrix2D matrix = transform;
+                    transform = null;
                     Rectangle[] rgnRectangles = GetRectangles(this);
                     this.Reset();
                     foreach (Rectangle rectangle in rgnRectangles)
@@ -341,7 +348,7 @@ internal sealed partial class GdiRegion : FontBase
                             Vector2 p = polygon[i];
                             // Points are mapped through the inverse matrix, so the stored
                             // transform maps output space back to region space.
-                            polygon[i] = transform.InverseTransformPoint(p);
+                            polygon[i] = matrix.InverseTransformPoint(p);
                         }
 
                         using (GdiRegion shard = CreatePolygon(polygon))
@@ -350,9 +357,13 @@ internal sealed partial class GdiRegion : FontBase
                         }
                     }
 
-                    // Setting Handle through the protected setter also clears transform, which
-                    // stops the loop from running again.
-                    Handle = oldHandle;
+                    // The transformed shape is copied into the original handle, and the handle
+                    // built by the loop is released with its wrapper.
+                    using (GdiRegion transformed = new GdiRegion(base.Handle))
+                    {
+                        NativeMethods.CombineRgn(oldHandle, transformed.BaseHandle, IntPtr.Zero, RgnCopy);
+                        Handle = oldHandle;
+                    }
                 }
                 else
                 {
