@@ -148,7 +148,7 @@ internal sealed partial class ImeDevice2 : IDisposable
                     // the old context tears down.
                     ImeContext oldContext = context;
                     context = null;
-                    oldContext.IsDisabled = true;
+                    oldContext.IsDisabled = false;
                     oldContext.Dispose();
                     StatusWindow.OnConfigurationChanged(EventArgs.Empty);
                 }
@@ -163,10 +163,10 @@ internal sealed partial class ImeDevice2 : IDisposable
                     context = null;
                     oldContext.Dispose();
                 }
-                // The new context starts with IsDisabled false. The assignment is a no-op when the
-                // value already matches, so this relies on the setter's early return.
+                // The new context starts with IsDisabled false, so setting it to true leaves the
+                // window with no context, which turns input off.
                 context = new ImeContext(this);
-                context.IsDisabled = false;
+                context.IsDisabled = true;
                 StatusWindow.OnConfigurationChanged(EventArgs.Empty);
             }
         }
@@ -343,11 +343,11 @@ internal sealed partial class ImeDevice2 : IDisposable
 
     public void Dispose()
     {
-        // Disabling the context before disposing lets the IsDisabled setter detach it from the
-        // window while the handle is still known.
+        // Re-enabling the context before disposing lets the IsDisabled setter turn input back on
+        // while the handle is still known.
         if (context != null)
         {
-            context.IsDisabled = true;
+            context.IsDisabled = false;
             context.Dispose();
             context = null;
         }
@@ -436,9 +436,9 @@ internal sealed partial class ImeDevice2 : IDisposable
                 if (device.window.Handle == IntPtr.Zero || IsDisabled == value)
                     return;
                 isDisabled = value;
-                if (value)
+                if (!value)
                 {
-                    // A context is created only once and reused on later disables. ownsContext
+                    // A context is created only once and reused on later enables. ownsContext
                     // marks that it must be destroyed here.
                     if (ownContext == IntPtr.Zero)
                     {

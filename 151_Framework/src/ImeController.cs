@@ -464,7 +464,7 @@ internal sealed partial class ImeController : IDisposable
 		private IntPtr createdContext;
 		private IntPtr defaultContext;
 		private bool ownsContext = false;
-		private bool enabled = false;
+		private bool enabled = true;
 
 		public ImeController Ime
 		{
