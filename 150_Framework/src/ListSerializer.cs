@@ -19,12 +19,16 @@ class ListSerializer:ObjectSerializer
             {
                 for (int i = 0; i < list.Count; i++)
                 {
-                    if (!(list[i] is string) && list[i].GetType().IsClass)
+                    if (list[i] == null || !(list[i] is string) && list[i].GetType().IsClass)
                     {
+                        // A null item is written as an item with no ref attribute.
                         xmlwriter.WriteStartElement(coxsData.Context.a(coxsData.NamePrefix, ItemElementName));
-                        xmlwriter.WriteStartAttribute(coxsData.Context.a(coxsData.NamePrefix, SerializationConstants.RefAttribute));
-                        xmlwriter.WriteValue(coxsData.AssignObjectName(list[i]));
-                        xmlwriter.WriteEndAttribute();
+                        if (list[i] != null)
+                        {
+                            xmlwriter.WriteStartAttribute(coxsData.Context.a(coxsData.NamePrefix, SerializationConstants.RefAttribute));
+                            xmlwriter.WriteValue(coxsData.AssignObjectName(list[i]));
+                            xmlwriter.WriteEndAttribute();
+                        }
                         xmlwriter.WriteEndElement();
                     }
                     else
@@ -51,18 +55,26 @@ class ListSerializer:ObjectSerializer
                 context.Context.j.a(xmlreader);
                 while (xmlreader.NodeType != XmlNodeType.EndElement || xmlreader.Name != n)
                 {
-                    while (xmlreader.NodeType != XmlNodeType.Element)
+                    while (xmlreader.NodeType != XmlNodeType.Element && !(xmlreader.NodeType == XmlNodeType.EndElement && xmlreader.Name == n))
                         context.Context.j.a(xmlreader);
+                    if (xmlreader.NodeType == XmlNodeType.EndElement)
+                        break;
 
                     if (xmlreader.Name == context.Context.j.a(context.Context.cep, ItemElementName))
                     {
                         ListItemBinder context2 = new ListItemBinder();
                         context2.State = context;
                         context2.ReferenceId = xmlreader.GetAttribute(context2.State.Context.j.a(context2.State.Context.cep, SerializationConstants.RefAttribute));
-                        if (context2.State.Context.g(context2.ReferenceId))
+                        if (context2.ReferenceId == null)
+                            context2.State.Items.Add(null);
+                        else if (context2.State.Context.g(context2.ReferenceId))
                             context2.State.Items.Add(context2.State.Context.h(context2.ReferenceId));
                         else
-                            context2.State.Context.AddAction(new Action<object>(delegate(object o2) { context2.State.Items.Add(context2.State.Context.h(context2.ReferenceId)); }));
+                        {
+                            int index = context2.State.Items.Count;
+                            context2.State.Items.Add(null);
+                            context2.State.Context.AddAction(new Action<object>(delegate(object o2) { context2.State.Items[index] = context2.State.Context.h(context2.ReferenceId); }));
+                        }
                         context2.State.Context.j.a(xmlreader);
                     }
                     else

@@ -71,5 +71,15 @@ namespace GrapeCity.Win.Spread.Tests
             Assert.Equal(2, read.Count);
             Assert.Null(read.Marks);
         }
+
+        [Fact]
+        public void ListWithANullItemIsWrittenAndReadBack()
+        {
+            var settings = new Settings { Name = "list" };
+            settings.Items.Add("a"); settings.Items.Add(null); settings.Items.Add("b");
+            var serializer = new XmlSerializer();
+            var read = (Settings)serializer.XmlToObject(serializer.ObjectToXml(settings));
+            Assert.Equal(new object[] { "a", null, "b" }, read.Items.ToArray());
+        }
     }
 }

@@ -20,7 +20,16 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Xml.Serialization
                 return;
             }
             foreach (object item in (IList)o)
-                Serialize(item, writer, context, null, null);
+            {
+                // A null item is written as an empty item element, as ArrayXmlSerializer does.
+                if (item == null)
+                {
+                    writer.WriteStartElement(context.Helper.MakeXmlName(context.XmlKeywordPrefix, ArrayXmlSerializer.xml_item_element_name));
+                    writer.WriteEndElement();
+                }
+                else
+                    Serialize(item, writer, context, null, null);
+            }
         }
 
         protected override void ImplementDeserializeContent(object o, XmlReader reader, XmlReaderContext context, AttributeAnalysis customAttributeAnalysis)
@@ -36,9 +45,17 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Xml.Serialization
             context.Helper.SkipWhitespaceAndRead(reader);
             while (reader.NodeType != XmlNodeType.EndElement || reader.Name != name)
             {
-                while (reader.NodeType != XmlNodeType.Element)
+                while (reader.NodeType != XmlNodeType.Element && !(reader.NodeType == XmlNodeType.EndElement && reader.Name == name))
                     context.Helper.SkipWhitespaceAndRead(reader);
-                ((IList)o).Add(Deserialize(reader, context, null));
+                if (reader.NodeType == XmlNodeType.EndElement)
+                    break;
+                if (reader.Name == context.Helper.MakeXmlName(context.XmlKeywordPrefix, ArrayXmlSerializer.xml_item_element_name))
+                {
+                    ((IList)o).Add(null);
+                    context.Helper.SkipWhitespaceAndRead(reader);
+                }
+                else
+                    ((IList)o).Add(Deserialize(reader, context, null));
             }
         }
     }
