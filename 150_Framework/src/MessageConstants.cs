@@ -399,9 +399,10 @@ internal class MessageConstants : IElementContainer, IElement, IChaos, IElementE
                 throw new ExecutionEngineException("You can not post a RunPump message");
             }
             _messages.Enqueue(packet);
-            // Posting asks the enclosing container to dispatch AsyncDispatch later, while the
-            // packet itself waits in this queue.
-            this.OwnerContainer.Container.Dispatcher.AsynchronouslyDispatch(AsyncDispatchMessage, packet);
+            // Posting asks the enclosing container, if there is one, to dispatch AsyncDispatch
+            // later, while the packet itself waits in this queue.
+            if (this.OwnerContainer.Container != null)
+                this.OwnerContainer.Container.Dispatcher.AsynchronouslyDispatch(AsyncDispatchMessage, packet);
         }
 
         public override void Send(ElementMessageEventArgs packet)

@@ -295,7 +295,8 @@ internal class DispatchTargets: IElementContainer, IElement, IChaos, IElementEnv
 			this.m_Queue.Enqueue( arg );
 
 			//消息本身没有激活源
-			this.Owner.Container.Dispatcher.AsynchronouslyDispatch( AsynDispatchMessage, arg );
+			if( this.Owner.Container != null )
+				this.Owner.Container.Dispatcher.AsynchronouslyDispatch( AsynDispatchMessage, arg );
 		}
 		
 		public override void Send( MessageEventArgs arg )

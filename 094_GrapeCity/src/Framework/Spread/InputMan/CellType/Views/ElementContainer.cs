@@ -243,8 +243,8 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Views
             }
 
             /// <summary>
-            /// Queues m and asks the owner's container to send AsynDispatchMessage later. The owner
-            /// must therefore have a container when Post is called.
+            /// Queues m and asks the owner's container, if there is one, to send AsynDispatchMessage
+            /// later.
             /// </summary>
             public override void Post(DispatchingElementMessage m)
             {
@@ -255,7 +255,8 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Views
                 else
                 {
                     _queue.Enqueue(m);
-                    this.Owner.Container.Dispatcher.AsynchronouslyDispatch(ElementContainer.AsynDispatchMessage, m);
+                    if (this.Owner.Container != null)
+                        this.Owner.Container.Dispatcher.AsynchronouslyDispatch(ElementContainer.AsynDispatchMessage, m);
                 }
             }
 
