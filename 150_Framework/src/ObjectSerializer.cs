@@ -217,7 +217,7 @@ internal class ObjectSerializer
                 xmlwriter.WriteEndAttribute();
             }
         }
-        else if (t0.IsArray)
+        else if (t0.IsArray && val != null)
             SerializeObject(val, xmlwriter, coxsData, null, null);
         else if (val == null)
             xmlwriter.WriteValue(coxsData.Context.a(coxsData.NamePrefix,SerializationConstants.NullKeyword));

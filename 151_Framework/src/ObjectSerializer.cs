@@ -202,7 +202,7 @@ internal class ObjectSerializer
 				writer.WriteEndAttribute();
 			}
 		}
-		else if (memberValueType.IsArray)
+		else if (memberValueType.IsArray && memberValue != null)
 			this.Serialize(memberValue, writer, context, null, null);
 		else if (memberValue == null)
 			writer.WriteValue(context.Helper.MakeXmlName(context.XmlKeywordPrefix, "null"));
