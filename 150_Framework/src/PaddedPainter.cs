@@ -17,8 +17,7 @@ internal class PaddedPainter : BackgroundRenderer
 		this.PrimaryPart.Owner = this;
 		this.SecondaryPart.Owner = this;
 		// The parts are configured from the default mode here; the three-argument constructor
-		// changes Mode afterwards without calling ApplyMode again, so the parts keep the default
-		// layout.
+		// calls ApplyMode again after it changes Mode.
 		this.ApplyMode();
 	}
 
@@ -28,6 +27,7 @@ internal class PaddedPainter : BackgroundRenderer
 		base.a = renderer;
 		base.cbb = colors;
 		this.Mode = mode;
+		this.ApplyMode();
 	}
 
 	private void ApplyMode()
