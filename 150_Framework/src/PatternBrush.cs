@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Runtime.InteropServices;
 
 internal sealed class PatternBrush : ColorValue
 {
@@ -41,9 +42,16 @@ internal sealed class PatternBrush : ColorValue
     private void UpdateHandle()
     {
         IntPtr bitmap;
+        IntPtr oldBitmap = this.bitmapHandle;
         this.fj = this.CreateBrushHandle(out bitmap);
         this.bitmapHandle = bitmap;
+        // Setting fj already deletes the previous brush; the bitmap behind it is deleted here.
+        if (oldBitmap != IntPtr.Zero)
+            DeleteObject(oldBitmap);
     }
+
+    [DllImport("gdi32.dll")]
+    private static extern bool DeleteObject(IntPtr hObject);
 
     private IntPtr CreateBrushHandle(out IntPtr bitmap)
     {
