@@ -96,7 +96,11 @@
 				}
 				ArcPath arc = new ArcPath(center, halfWidth, halfHeight, start, sweep);
 				array[startIndex] = arc.StartPoint;
-				array[endIndex] = arc.EndPoint;
+				// A wrapping wedge already spans every extreme, so its end point must not replace one.
+				if (sweep < 180.0 || endIndex % 2 == 1)
+				{
+					array[endIndex] = arc.EndPoint;
+				}
 				// Starting from the centre keeps the pie's apex inside the box.
 				double left = center.X;
 				double right = center.X;
