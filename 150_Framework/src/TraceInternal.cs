@@ -15,6 +15,7 @@ internal static class TraceInternal
     private static bool configApplied;
     private static string swName;
     private static bool swAutoflush;
+    [ThreadStatic]
     private static TraceEventCache manager;
     /// <summary>
     /// Per-thread, so Indent and Unindent on one thread do not move the level seen by another
@@ -28,7 +29,7 @@ internal static class TraceInternal
     private static bool needIndent;
 
     private static TraceInternal.TraceConfig currentConfig;
-    internal static TraceInternal.TraceConfig Config { get { if (currentConfig == null) { currentConfig = TraceInternal.TraceConfig.Default; } return currentConfig; } }
+    internal static TraceInternal.TraceConfig Config { get { if (currentConfig == null) { Refresh(TraceInternal.TraceConfig.Default); } return currentConfig; } }
     internal static bool Initialized { get { return SwitchValuesRefreshed; } }
 
     /// <summary>
@@ -502,7 +503,7 @@ internal static class TraceInternal
                 }
             }
         }
-        // The shared cache is cleared after every event so that per-event data is not reused by
+        // The per-thread cache is cleared after every event so that per-event data is not reused by
         // the next one. This runs outside the locks.
         ClearManagerHandlers(EventCache);
     }internal class TraceConfig

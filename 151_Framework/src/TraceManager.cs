@@ -15,6 +15,7 @@ internal static class TraceManager
 
     private static bool autoFlush;
 
+    [ThreadStatic]
     private static TraceEventCache eventCache;
 
     /// <summary>

@@ -211,6 +211,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Diagnostics
 		/// </summary>
 		private static bool settingsInitialized;
 		
+		[ThreadStatic()]
 		private static TraceEventCache eventCache;
 
 		private static string appName;
