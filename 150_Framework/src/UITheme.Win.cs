@@ -12,12 +12,31 @@ internal class PainterConverter : TypeConverter
   {
     if (destinationType == typeof(string))
     {
-      // Uses the runtime type name, so any PainterFactory subclass converts, including ones absent
-      // from the switch below.
+      // Known factories convert to their theme names; any other PainterFactory subclass, absent
+      // from the switch below, converts to its runtime type name.
       if (value is PainterFactory)
-        return ((PainterFactory)value).GetType().Name;
+        return GetThemeName((PainterFactory)value);
     }
     return base.ConvertTo(context, culture, value, destinationType);
+  }
+  private static string GetThemeName(PainterFactory factory)
+  {
+    Type t = factory.GetType();
+    if (t == typeof(FallbackPainterFactory)) return "SystemUITheme";
+    if (t == typeof(DefaultPainterFactory)) return "ClassicUITheme";
+    if (t == typeof(PopupPainterFactory)) return "StandardUITheme";
+    if (t == typeof(FlatPainterFactory)) return "PopupUITheme";
+    if (t == typeof(ThemedPainterFactory)) return "FlatUITheme";
+    if (t == typeof(PlainPainterFactory)) return "ProfessionalUITheme";
+    if (t == typeof(GradientPainterFactory)) return "ActiveFlatUITheme";
+    if (t == typeof(StylePainterFactory)) return "DefaultUITheme";
+    if (t == typeof(SecondResourcePainterFactory)) return "Office2007BlueUITheme";
+    if (t == typeof(FirstResourcePainterFactory)) return "Office2007BlackUITheme";
+    if (t == typeof(ThirdResourcePainterFactory)) return "Office2007SilverUITheme";
+    if (t == typeof(RadioPainterFactory)) return "Office2021DarkGrayUITheme";
+    if (t == typeof(CheckPainterFactory)) return "Office2021BlackUITheme";
+    if (t == typeof(TogglePainterFactory)) return "Office2021WhiteUITheme";
+    return t.Name;
   }
   public override Object ConvertFrom(ITypeDescriptorContext context, System.Globalization.CultureInfo culture, Object value)
   {
