@@ -150,10 +150,11 @@ internal partial class ViewPresenter : IDisposable
 
 		public void Dispose()
 		{
-			Control control = Control.FromHandle(HostHandle);
+			Control control = (presenter != null && presenter.host != null) ? presenter.host.HostControl : null;
 			if (control != null)
 			{
 				control.HandleCreated -= OnHostHandleCreated;
+				UntrackChildren(control);
 			}
 			HostHandle = IntPtr.Zero;
 			if (childWindows == null)
@@ -226,8 +227,18 @@ internal partial class ViewPresenter : IDisposable
 				}
 				// Subscribed for every child, so handles created or recreated later are hooked
 				// too.
+				control.HandleCreated -= OnChildHandleCreated;
 				control.HandleCreated += OnChildHandleCreated;
 				TrackChildren(control);
+			}
+		}
+
+		private void UntrackChildren(Control parent)
+		{
+			foreach (Control control in parent.Controls)
+			{
+				control.HandleCreated -= OnChildHandleCreated;
+				UntrackChildren(control);
 			}
 		}
 

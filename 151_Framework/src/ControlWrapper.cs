@@ -270,6 +270,7 @@ internal partial class ControlWrapper : IDisposable
 			if (control != null)
 			{
 				control.HandleCreated -= EmbededControl_HandleCreated;
+				this.UnhookChildControls(control);
 			}
 
 			this.EmbededHandle = IntPtr.Zero;
@@ -401,10 +402,20 @@ internal partial class ControlWrapper : IDisposable
 				}
 
 				// The subscription is made even when the handle already exists, so a recreated
-				// child is hooked again. Repeated calls add further subscriptions, and the handler
+				// child is hooked again. Repeated calls keep a single subscription, and the handler
 				// skips handles already in the cache.
+				child.HandleCreated -= ChildrenControl_HandleCreated;
 				child.HandleCreated += ChildrenControl_HandleCreated;
 				this.HookChildControls(child);
+			}
+		}
+
+		private void UnhookChildControls(System.Windows.Forms.Control parent)
+		{
+			foreach (System.Windows.Forms.Control child in parent.Controls)
+			{
+				child.HandleCreated -= ChildrenControl_HandleCreated;
+				this.UnhookChildControls(child);
 			}
 		}
 

@@ -268,6 +268,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Views.Windows
 				if (control != null)
 				{
 					control.HandleCreated -= this.embeddedControl_HandleCreated;
+					this.UnhookChildControls(control);
 				}
 				this.EmbededHandle = IntPtr.Zero;
 				if (this._subclassedChildren != null)
@@ -409,8 +410,18 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Views.Windows
 					{
 						this.HookChildHandles(control.Handle);
 					}
+					control.HandleCreated -= this.OnChildControlHandleCreated;
 					control.HandleCreated += this.OnChildControlHandleCreated;
 					this.HookChildControls(control);
+				}
+			}
+
+			private void UnhookChildControls(Control parent)
+			{
+				foreach (Control control in parent.Controls)
+				{
+					control.HandleCreated -= this.OnChildControlHandleCreated;
+					this.UnhookChildControls(control);
 				}
 			}
 
