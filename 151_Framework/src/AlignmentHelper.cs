@@ -383,7 +383,7 @@ using AttachAlignment = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Att
 		/// <summary>
 		/// By default, region is placed directly below rect. If that overflows validArea's bottom
 		/// and the spot above overflows its top, the two overflow areas are compared to choose a
-		/// position. If the spot above fits, the position below is still kept.
+		/// position. If the spot above fits, region is placed above rect.
 		/// </summary>
 		public static Rectangle Adjust(Rectangle rect, Rectangle region, Rectangle validArea)
 		{
@@ -404,10 +404,14 @@ using AttachAlignment = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Att
 					s2.Intersect(validArea);
 					int v2 = above.Height * above.Width - s2.Height * s2.Width;
 
-					if (v1 < v2)
+					if (v2 < v1)
 					{
 						region = above;
 					}
+				}
+				else
+				{
+					region = above;
 				}
 			}
 			return region;
