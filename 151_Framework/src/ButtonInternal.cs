@@ -603,10 +603,9 @@ internal class CheckBox : ButtonBase
 
 		Image image = this.Image;
 
-		// This overrides Image whenever a list is present and the index is below Count. A -1 index
-		// passes this test and gets used as an index, and an explicit image is ignored in favour
-		// of the list.
-		if (this.ImageList != null && this.ImageIndex < this.ImageList.Images.Count)
+		// This overrides Image whenever a list is present and the index is within range, and an
+		// explicit image is ignored in favour of the list.
+		if (this.ImageList != null && this.ImageIndex >= 0 && this.ImageIndex < this.ImageList.Images.Count)
 		{
 			image = this.ImageList.Images[this.ImageIndex];
 		}
@@ -852,7 +851,7 @@ internal class CheckBox : ButtonBase
 
 			Image image = this.Image;
 
-			if (this.ImageList != null && this.ImageIndex < this.ImageList.Images.Count)
+			if (this.ImageList != null && this.ImageIndex >= 0 && this.ImageIndex < this.ImageList.Images.Count)
 			{
 				image = this.ImageList.Images[this.ImageIndex];
 			}
@@ -1113,7 +1112,7 @@ internal class CheckBox : ButtonBase
 			Image image = this.Image;
 
 
-			if (this.ImageList != null && this.ImageIndex < this.ImageList.Images.Count)
+			if (this.ImageList != null && this.ImageIndex >= 0 && this.ImageIndex < this.ImageList.Images.Count)
 			{
 				image = this.ImageList.Images[this.ImageIndex];
 			}

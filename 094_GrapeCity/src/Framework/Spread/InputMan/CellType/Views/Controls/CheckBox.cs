@@ -678,9 +678,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls
                     return;
                 }
                 Image image = this.Image;
-                // Unlike GetPreferredSize, this does not check for a negative index, so the index
-                // must not be negative while a list is set.
-                if (this.ImageList != null && this.ImageIndex < this.ImageList.Images.Count)
+                if (this.ImageList != null && this.ImageIndex >= 0 && this.ImageIndex < this.ImageList.Images.Count)
                 {
                     image = this.ImageList.Images[ImageIndex];
                 }
