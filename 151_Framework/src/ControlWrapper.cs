@@ -274,6 +274,7 @@ internal partial class ControlWrapper : IDisposable
 			}
 
 			this.EmbededHandle = IntPtr.Zero;
+			this.embeddedWindow.Detach();
 
 			if (subclassedWindows != null)
 			{
