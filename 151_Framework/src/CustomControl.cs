@@ -75,9 +75,12 @@ internal abstract class BorderedContainer : ControlBase
             else
             {
                 var visual = Children[i].Query<IVisual>();
-                count++;
-                // Children without IArrangedElement are read through IVisual without a null check.
-                preferredSize = visual.Size;
+                if (visual != null)
+                {
+                    count++;
+                    // Children without IArrangedElement are read through IVisual.
+                    preferredSize = visual.Size;
+                }
             }
 
             if (size.Width < preferredSize.Width)
