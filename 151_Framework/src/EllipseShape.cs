@@ -29,9 +29,8 @@ class EllipseShape : ElementShape
             padding.Left = padding.Right = (int)((foundBounds.Width * 1.41 - foundBounds.Width) / 2.0);
             padding.Top = padding.Bottom = (int)((foundBounds.Height * 1.41 - foundBounds.Height) / 2.0);
             foundBounds = AlignmentHelper.InflateRectangle(foundBounds, padding);
-            // Padding is applied a second time here, once before and once after the
-            // square-root-of-2 growth.
-            return AlignmentHelper.InflateRectangle(foundBounds, Padding);
+            // The border is added last, after the square-root-of-2 growth.
+            return AlignmentHelper.InflateRectangle(foundBounds, BorderSize);
         }
         set {
             this.bounds = value;
