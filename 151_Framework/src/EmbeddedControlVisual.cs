@@ -129,7 +129,7 @@ internal class EmbeddedControlVisual : ViewElement, IVisual
             if (e.Parent != null)
                 e.Parent = null;
         }
-        else if (e.Parent == null && e.Parent != a)
+        else if (e.Parent != a)
         {
             // The location is pushed before the control joins the parent, so it first appears at
             // its element's position rather than at a stale one.
