@@ -528,6 +528,7 @@ using System.Runtime.Serialization.Formatters.Binary;
             {
                 System.IO.MemoryStream ms = new System.IO.MemoryStream(value);
                 BinaryFormatter binaryFormatter = new BinaryFormatter();
+                binaryFormatter.Binder = new ExpectedTypeBinder(type);
                 object obj = binaryFormatter.Deserialize(ms);
                 if (!type.IsInstanceOfType(obj))
                 {
@@ -697,6 +698,33 @@ using System.Runtime.Serialization.Formatters.Binary;
         {
             BinaryFormatter binaryFormatter = new BinaryFormatter();
             return binaryFormatter.Deserialize(stream);
+        }
+
+        private sealed class ExpectedTypeBinder : System.Runtime.Serialization.SerializationBinder
+        {
+            private readonly Type _expected;
+            public ExpectedTypeBinder(Type expected) { _expected = expected; }
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                Type t = Type.GetType(typeName + ", " + assemblyName);
+                if (t == null || !IsAllowed(t))
+                    throw new System.Runtime.Serialization.SerializationException("Type is not allowed: " + typeName);
+                return t;
+            }
+            private bool IsAllowed(Type t)
+            {
+                while (t.IsArray) t = t.GetElementType();
+                if (t.IsPrimitive || t.IsEnum || t == typeof(string) || t == typeof(decimal) || t == typeof(DateTime)) return true;
+                if (t.IsGenericType)
+                {
+                    foreach (Type a in t.GetGenericArguments())
+                    {
+                        if (!IsAllowed(a)) return false;
+                    }
+                    t = t.GetGenericTypeDefinition();
+                }
+                return _expected.IsAssignableFrom(t) || t.Assembly == _expected.Assembly;
+            }
         }
 
         public static string ConvertBinaryToString(byte[] value)

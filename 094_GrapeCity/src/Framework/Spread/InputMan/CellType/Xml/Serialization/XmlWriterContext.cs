@@ -522,6 +522,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Xml.Serialization
                 if (success == false)
                 {
                     System.Runtime.Serialization.Formatters.Binary.BinaryFormatter f = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+                    f.Binder = new ExpectedTypeBinder(typeAnalysis.Type);
                     o = f.Deserialize(stream);
                 }
                 if (!typeAnalysis.Type.IsInstanceOfType(o))
@@ -693,6 +694,33 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Xml.Serialization
             return o;
         }
         #endregion
+
+        private sealed class ExpectedTypeBinder : System.Runtime.Serialization.SerializationBinder
+        {
+            private readonly Type _expected;
+            public ExpectedTypeBinder(Type expected) { _expected = expected; }
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                Type t = Type.GetType(typeName + ", " + assemblyName);
+                if (t == null || !IsAllowed(t))
+                    throw new System.Runtime.Serialization.SerializationException("Type is not allowed: " + typeName);
+                return t;
+            }
+            private bool IsAllowed(Type t)
+            {
+                while (t.IsArray) t = t.GetElementType();
+                if (t.IsPrimitive || t.IsEnum || t == typeof(string) || t == typeof(decimal) || t == typeof(DateTime)) return true;
+                if (t.IsGenericType)
+                {
+                    foreach (Type a in t.GetGenericArguments())
+                    {
+                        if (!IsAllowed(a)) return false;
+                    }
+                    t = t.GetGenericTypeDefinition();
+                }
+                return _expected.IsAssignableFrom(t) || t.Assembly == _expected.Assembly;
+            }
+        }
 
         #region ** Static
         public static string ConvertBinaryToString(byte[] b)
