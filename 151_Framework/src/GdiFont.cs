@@ -91,9 +91,9 @@ internal sealed class GdiFont : GdiObject
 
 		NativeMethods.GetObject(font.Handle, Marshal.SizeOf(typeof(NativeTypes.LOGFONT)), ref lf);
 
-		// Point size becomes pixel height at the screen DPI. For example, 9 pt at 96 DPI gives
-		// 9*96/72 = 12. The division is on integers, so any remainder is dropped.
-		lf.lfHeight = (int)(sizeInPoint * ScreenDpi) / 72;
+		// Point size becomes a negative (character) pixel height at the screen DPI. For example,
+		// 9 pt at 96 DPI gives -(9*96/72) = -12. The division is on integers, so any remainder is dropped.
+		lf.lfHeight = -((int)(sizeInPoint * ScreenDpi) / 72);
 
 		IntPtr h = NativeMethods.CreateFontIndirect(ref lf);
 		if(h == IntPtr.Zero)
@@ -358,7 +358,7 @@ internal sealed class GdiFont : GdiObject
                 size *= 25.548388f;
                 break;
             case GraphicsUnit.Pixel:
-                size *= 99;
+                size *= ScreenDpi;
                 break;
             case GraphicsUnit.World:
                 size *= 99;
