@@ -942,7 +942,7 @@ namespace GrapeCity.Framework.Views.Windows {
                 if (!Capture || IsContextMenuPopup) {
                     var clientBounds = new Rectangle(0, 0, Width, Height);
                     if (clientBounds.Contains(mouseLocation) && !NonclientHitTest(mouseLocation) && NativeMethods.GetCapture() == IntPtr.Zero) {
-                        var hotElement = (this as IElementContainer).Mouse.HotElement as ControlBase;
+                        var hotElement = (this as IElementContainer).Mouse != null ? (this as IElementContainer).Mouse.HotElement as ControlBase : null;
                         if (hotElement != null) {
                             Cursor.Current = hotElement.Cursor;
                         } else {

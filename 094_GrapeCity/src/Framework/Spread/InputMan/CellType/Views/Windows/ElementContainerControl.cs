@@ -869,7 +869,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Views.Windows
 					}
 				}
 				// The hot element's cursor wins over the control's own cursor.
-				var control = (this as IElementContainer).Mouse.HotElement as Views.Controls.Control;
+				var control = (this as IElementContainer).Mouse != null ? (this as IElementContainer).Mouse.HotElement as Views.Controls.Control : null;
 				if (control != null)
 				{
 					Cursor.Current = control.Cursor;
