@@ -314,8 +314,8 @@ internal class ImageLabel : TextLabel
         
         Image img = this.Image;
         // The list entry overrides the Image property whenever a list is set and the index is
-        // below its count.
-        if (this.ImageList != null && this.ImageIndex < this.ImageList.Images.Count)
+        // within its range.
+        if (this.ImageList != null && this.ImageIndex >= 0 && this.ImageIndex < this.ImageList.Images.Count)
         {
             img = this.ImageList.Images[this.ImageIndex];
         }
@@ -352,7 +352,7 @@ internal class ImageLabel : TextLabel
         Size tmpSize = new Size(int.MaxValue, int.MaxValue);
 
         Image img = this.Image;
-        if (this.ImageList != null && this.ImageIndex < this.ImageList.Images.Count)
+        if (this.ImageList != null && this.ImageIndex >= 0 && this.ImageIndex < this.ImageList.Images.Count)
         {
             img = this.ImageList.Images[this.ImageIndex];
         }
