@@ -18,8 +18,8 @@ internal sealed class LinearGradientFill : GradientFill
     if (colors != null && colors.Length != 0)
     {
       double offset = 0.0;
-      // Stops are spaced evenly from zero. Four colours give offsets 0, 0.25, 0.5 and 0.75.
-      double step = 1.0 / colors.Length;
+      // Stops are spaced evenly from zero to one. Five colours give offsets 0, 0.25, 0.5, 0.75 and 1.
+      double step = 1.0 / (colors.Length - 1);
       for (int i = 0; i < colors.Length; i++)
       {
         this.Interpolations.Add(new GradientStop(offset, colors[i]));
