@@ -512,6 +512,7 @@ internal class LinkLabel : TextLabel
             if (key != null)
             {
                 string value = (string)key.GetValue("Anchor Underline");
+                key.Close();
                 // Comparison is case-insensitive; any value other than "no" or "hover", or none,
                 // means always underline.
                 if (value != null && string.Compare(value, "no", true, CultureInfo.InvariantCulture) == 0)

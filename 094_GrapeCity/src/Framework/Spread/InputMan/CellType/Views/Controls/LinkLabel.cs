@@ -616,6 +616,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls
                     if (iesettings != null)
                     {
                         string rgbString = (string)iesettings.GetValue("Anchor Underline");
+                        iesettings.Close();
 
                         // The match ignores case. Any value other than "no" or "hover", or a
                         // missing value, counts as always underline.
