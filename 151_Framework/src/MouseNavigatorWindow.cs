@@ -309,6 +309,10 @@ internal class MouseNavigatorWindow : NativeWindow, System.IDisposable
         if (NativeMethods.GetCapture() == Handle)
         {
             NativeMethods.ReleaseCapture();
+            if (Handle == IntPtr.Zero)
+            {
+                return;
+            }
         }
         _timer.Stop();
         // Closed is raised after the handle is gone, so handlers see a window that is already
