@@ -555,7 +555,7 @@ internal class ObjectSerializer
                     {
                         object[] atts = ismember.Member.GetCustomAttributes(true);
                         Type t = ismember.ValueType;
-                        this.SetMemberValue(o, m, coxsData.i.qo(NamingOptions.b(xmlreader.Value), TypeDescriptorInfo.GetCached(t), ismember.Metadata));
+                        this.SetMemberValue(o, m, coxsData.i.qp(NamingOptions.b(xmlreader.Value), TypeDescriptorInfo.GetCached(t), ismember.Metadata));
                     }
                     else
                     {
@@ -576,7 +576,7 @@ internal class ObjectSerializer
         else if (xmlreader.NodeType == XmlNodeType.CDATA)
         {
             Type t = ismember.ValueType;
-            this.SetMemberValue(o, ismember.Member, coxsData.i.qo(NamingOptions.b(xmlreader.Value), TypeDescriptorInfo.GetCached(t), ismember.Metadata));
+            this.SetMemberValue(o, ismember.Member, coxsData.i.qp(NamingOptions.b(xmlreader.Value), TypeDescriptorInfo.GetCached(t), ismember.Metadata));
         }
     }
     protected void ReadImportedTypes(XmlReader xmlreader, DeserializationContext coxsData)

@@ -566,7 +566,7 @@ internal class ObjectSerializer
 				{
 					object[] memberAttributes = memberInfo.GetCustomAttributes(true);
 					Type type = memberAnalysis.Type;
-					this.SetValue(obj, memberInfo, context.Converter.ConvertToBinary(ObjectConverter.ConvertStringToBinary(reader.Value), TypeAnalysis.GetTypeAnalysis(type), memberAnalysis.AttributeAnalysis));
+					this.SetValue(obj, memberInfo, context.Converter.ConvertFromBinary(ObjectConverter.ConvertStringToBinary(reader.Value), TypeAnalysis.GetTypeAnalysis(type), memberAnalysis.AttributeAnalysis));
 				}
 				else
 				{
@@ -587,7 +587,7 @@ internal class ObjectSerializer
 		else if (reader.NodeType == XmlNodeType.CDATA)
 		{
 			Type type = memberAnalysis.Type;
-			this.SetValue(obj, memberAnalysis.MemberInfo, context.Converter.ConvertToBinary(ObjectConverter.ConvertStringToBinary(reader.Value), TypeAnalysis.GetTypeAnalysis(type), memberAnalysis.AttributeAnalysis));
+			this.SetValue(obj, memberAnalysis.MemberInfo, context.Converter.ConvertFromBinary(ObjectConverter.ConvertStringToBinary(reader.Value), TypeAnalysis.GetTypeAnalysis(type), memberAnalysis.AttributeAnalysis));
 		}
 	}
 

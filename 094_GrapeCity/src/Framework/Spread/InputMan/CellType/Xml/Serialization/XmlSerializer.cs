@@ -770,7 +770,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Xml.Serialization {
 						object[] attributes = memberInfo.GetCustomAttributes(true);
 
 						Type type = memberAnalysis.Type;
-						SetValue(o, memberInfo, context.Converter.ConvertToBinary(XmlConverter.ConvertStringToBinary(reader.Value), TypeAnalysis.GetTypeAnalysis(type), memberAnalysis.AttributeAnalysis));
+						SetValue(o, memberInfo, context.Converter.ConvertFromBinary(XmlConverter.ConvertStringToBinary(reader.Value), TypeAnalysis.GetTypeAnalysis(type), memberAnalysis.AttributeAnalysis));
 					}
 
 					// serialize as nested object
@@ -790,7 +790,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Xml.Serialization {
 
 			} else if (reader.NodeType == XmlNodeType.CDATA) {
 				Type type = memberAnalysis.Type;
-				SetValue(o, memberAnalysis.MemberInfo, context.Converter.ConvertToBinary(XmlConverter.ConvertStringToBinary(reader.Value), TypeAnalysis.GetTypeAnalysis(type), memberAnalysis.AttributeAnalysis));
+				SetValue(o, memberAnalysis.MemberInfo, context.Converter.ConvertFromBinary(XmlConverter.ConvertStringToBinary(reader.Value), TypeAnalysis.GetTypeAnalysis(type), memberAnalysis.AttributeAnalysis));
 			} else
 				return;
 		}
