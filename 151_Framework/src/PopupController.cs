@@ -127,7 +127,10 @@ internal abstract class PopupController : IDisposable
     /// </summary>
     private void _frame_Destoryed(object sender, EventArgs e) 
 	{
-        _frame.Destroyed -= this._frame_Destoryed;
+        if(_frame != null) 
+		{
+            _frame.Destroyed -= this._frame_Destoryed;
+        }
         this.DestroyFrame();
     }
 
