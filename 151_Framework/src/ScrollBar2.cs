@@ -947,9 +947,9 @@ internal class ScrollBar2 : ControlBase, IPressAndHoldFilter
 			return;
 
 		if (Type == ScrollBarType.Horizontal)
-			x = (mousePos.X - client.Left) * (Maximum - Minimum + LargeChange) / client.Width + Minimum;
+			x = (int)((long)(mousePos.X - client.Left) * ((long)Maximum - Minimum + LargeChange) / client.Width + Minimum);
 		else if (Type == ScrollBarType.Vertical)
-			x = (mousePos.Y - client.Top) * (Maximum - Minimum + LargeChange) / client.Height + Minimum;
+			x = (int)((long)(mousePos.Y - client.Top) * ((long)Maximum - Minimum + LargeChange) / client.Height + Minimum);
 
 		ScrollEventArgs se = new ScrollEventArgs(
 			ScrollEventType.ThumbTrack,
