@@ -70,7 +70,7 @@ internal class SingleLineEditor : ControlBase {
     /// </summary>
     protected override void Dispose(bool disposing) {
         // The IME is deactivated before disposal so it does not stay bound to this control.
-        if (this.Container.Ime != null) {
+        if (this.Container != null && this.Container.Ime != null) {
             this.imeHandler.Inactivate();
         }
         if (disposing) {
@@ -216,6 +216,7 @@ internal class SingleLineEditor : ControlBase {
         set {
             this.ResetUndo = true;
             this.UpdateText(value);
+            this.ResetUndo = false;
         }
     }
     /// <summary>
@@ -330,6 +331,8 @@ internal class SingleLineEditor : ControlBase {
             if (this.SetText(value, 0, 0)) {
                 this.CancelOverflowTip();
                 this.mouseMoveHandler = null;
+            } else {
+                this.ResetUndo = false;
             }
         }
     }

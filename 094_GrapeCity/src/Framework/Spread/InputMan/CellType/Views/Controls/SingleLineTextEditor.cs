@@ -90,7 +90,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls
         protected override void Dispose(bool disposing)
         {
             // The IME is released whenever a container IME exists, regardless of disposing.
-            if (this.Container.Ime != null)
+            if (this.Container != null && this.Container.Ime != null)
             {
                 _imeAssistant.Inactivate();
             }
