@@ -92,6 +92,10 @@ internal static class TraceInternal
         if (currentConfig != obj)
         {
             currentConfig = obj;
+            if (listeners != null)
+            {
+                listeners = obj.Listeners;
+            }
             if (!configApplied)
             {
                 SetIndentSizePrivate(obj.IndentSize);

@@ -179,8 +179,8 @@ internal static class TraceManager
 
     /// <summary>
     /// A null argument means a new default configuration. Nothing in this class ever sets enabled
-    /// back to false. If settings were already initialised, a different configuration replaces only
-    /// the reference and leaves the cached values as they were.
+    /// back to false. If settings were already initialised, a different configuration replaces the
+    /// reference and the listener list and leaves the cached settings as they were.
     /// </summary>
     public static void EnableTrace(TraceConfiguration config)
     {
@@ -201,6 +201,8 @@ internal static class TraceManager
         if (TraceManager.configuration != newConfiguration || !TraceManager.settingsInitialized)
         {
             TraceManager.configuration = newConfiguration;
+            if (TraceManager.listeners != null)
+                TraceManager.listeners = newConfiguration.Listeners;
             if (!TraceManager.settingsInitialized)
             {
                 TraceManager.SetIndentSize(newConfiguration.IndentSize);

@@ -387,6 +387,8 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Diagnostics
 				return;
 
 			_configuration = config;
+			if (listeners != null)
+				listeners = config.Listeners;
 			if (!settingsInitialized)
 			{
 				SetIndentSize(config.IndentSize);
