@@ -131,6 +131,8 @@ namespace GrapeCity.PDF.Font
 
 				// This is only a starting point; the scan can run past the block. A high byte with
 				// no recorded entry starts at position 0 and offset 0, the start of the data.
+				if (c > 0xFFFF)
+					return retCode;
 				int adrIndex = (int)c >> 8;
 				int baseCode = m_Address[adrIndex, 0];
 
@@ -466,7 +468,7 @@ namespace GrapeCity.PDF.Font
 					while (len2 >= 0)
 					{
 						// count , 差分, Code
-						w.Write("\\x{0:X4}\\x{1:X4}", (count << 8) | (len2 & 0xff), code);
+						w.Write("\\x{0:X4}\\x{1:X4}", (count << 8) | Math.Min(len2, 0xFE), code);
 						i++;
 						if (i % 150 == 0)
 							w.Write("\"+\r\n\"");

@@ -60,5 +60,29 @@ namespace GrapeCity.Documents.Tests
             Assert.Contains("DejaVu Sans\n", AdobeCmap.TestCodePage(1252));
             Assert.DoesNotContain("DejaVu Sans\n", AdobeCmap.TestCode('\u4E00'));
         }
+
+        [Fact]
+        public void CodePointAboveTheBmpHasNoCollection()
+        {
+            Assert.Equal((AdobeCmap.OrderingType)0, AdobeCmap.CheckOrderingType(0x1F600, true));
+        }
+
+        [Fact]
+        public void RangeOfMoreThan256CodePointsMapsEveryPoint()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "cmap-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            string cmap = Path.Combine(dir, "in.txt"), output = Path.Combine(dir, "out.txt");
+            File.WriteAllText(cmap, "1 begincidrange\n<4e00> <4f2b> 1200\nendcidrange\n");
+
+            AdobeCmap.MakeCMap(cmap, output);
+            var map = new AdobeCmap.AdobeCmapBase(MapData(File.ReadAllText(output)));
+
+            Assert.Equal(1300, map.GetCode(0x4E64));
+            Assert.Equal(1455, map.GetCode(0x4EFF));
+            Assert.Equal(1499, map.GetCode(0x4F2B));
+            Assert.Equal(0, map.GetCode(0x4F2C));
+            Directory.Delete(dir, true);
+        }
     }
 }
