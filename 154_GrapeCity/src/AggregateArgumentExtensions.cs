@@ -486,9 +486,9 @@ internal static class AggregateArgumentExtensions
                                                 case GrapeCity.Spreadsheet.FormulaData.CalculateResult.CircularReference:
                                                     if (context._detectingCircularReferences)
                                                     {
-                                                        // The flag is set only when the calculation left an
+                                                        // The flag is set only when the calculation left no
                                                         // error on the context.
-                                                        if (context._calcError != GrapeCity.CalcEngine.CalcError.None)
+                                                        if (context._calcError == GrapeCity.CalcEngine.CalcError.None)
                                                         {
                                                             context._circularDetected = true;
                                                         }
@@ -570,7 +570,7 @@ internal static class AggregateArgumentExtensions
                                                         case GrapeCity.CalcEngine.ValueType.Reference:
                                                             if (options.IncludeError)
                                                             {
-                                                                context.Error = GrapeCity.Spreadsheet.ColumnDataJumperHelper.GetExcelCompatibleError(ref jumper, sheet, row, columnIndex + 1, formulaRow - 1, lastColumn, formulaRow, formulas[formulaIndex].Error);
+                                                                context.Error = GrapeCity.Spreadsheet.ColumnDataJumperHelper.GetExcelCompatibleError(ref jumper, sheet, row, columnIndex + 1, formulaRow - 1, lastColumn, formulaRow, spilledValue._valueType == GrapeCity.CalcEngine.ValueType.Error ? spilledValue._error : GrapeCity.CalcEngine.CalcError.Value);
                                                                 if (jumper._isUsedDataBinding)
                                                                 {
                                                                     jumper.ColumnData.ReleaseInternedStrings();
@@ -998,8 +998,12 @@ internal static class AggregateArgumentExtensions
         GrapeCity.Spreadsheet.ColumnDataJumper jumper = default;
         int segmentEndRow;
         GrapeCity.Spreadsheet.LayoutManager layoutManager = default;
-        // Unlike the number-list scans, a -1 from InitAggregateFunction is not checked here.
+        // As in the number-list scans, a -1 from InitAggregateFunction means nothing is to be read.
         row = GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions.AggregateFunctionExpression.InitAggregateFunction(sheet, row, lastRow, ref options, out segmentEndRow, out layoutManager);
+        if (row == -1)
+        {
+            return;
+        }
         bool spilledArrayEnabled = context._enableSpilledArray;
         bool continueIfCircular = context._continueIfCircular;
         while (segmentEndRow <= lastRow)
@@ -1179,15 +1183,18 @@ internal static class AggregateArgumentExtensions
                                                         }
                                                         break;
                                                     case GrapeCity.CalcEngine.ValueType.Boolean:
-                                                        // Logicals spilled from an array are counted
-                                                        // whatever IncludeTextAndLogical says, unlike
-                                                        // logicals held directly in cells.
-                                                        if (spilledValue._boolean)
+                                                        // Logicals spilled from an array follow
+                                                        // IncludeTextAndLogical, like logicals held
+                                                        // directly in cells.
+                                                        if (options.IncludeTextAndLogical)
                                                         {
-                                                            sum = sum + 1.0;
-                                                            sumOfSquares = sumOfSquares + 1.0;
+                                                            if (spilledValue._boolean)
+                                                            {
+                                                                sum = sum + 1.0;
+                                                                sumOfSquares = sumOfSquares + 1.0;
+                                                            }
+                                                            count = count + 1;
                                                         }
-                                                        count = count + 1;
                                                         break;
                                                     case GrapeCity.CalcEngine.ValueType.Error:
                                                         error = spilledValue._error;
@@ -1222,19 +1229,18 @@ internal static class AggregateArgumentExtensions
                                     }
                                     else if (hasError)
                                     {
-                                        // Any formula error ends the scan. It is reported only
-                                        // when errors are included, so with IncludeError off the
-                                        // totals so far are kept and the rest of the range is not
-                                        // read.
+                                        // A formula error ends the scan only when errors are
+                                        // included. With IncludeError off the cell is skipped and
+                                        // the rest of the range is still read.
                                         if (options.IncludeError)
                                         {
                                             context.Error = GrapeCity.Spreadsheet.ColumnDataJumperHelper.GetExcelCompatibleError(ref jumper, sheet, row, columnData.ColumnIndex + 1, formulaRow - 1, lastColumn, formulaRow, error);
+                                            if (jumper._isUsedDataBinding)
+                                            {
+                                                jumper.ColumnData.ReleaseInternedStrings();
+                                            }
+                                            return;
                                         }
-                                        if (jumper._isUsedDataBinding)
-                                        {
-                                            jumper.ColumnData.ReleaseInternedStrings();
-                                        }
-                                        return;
                                     }
                                 }
                                 break;
