@@ -422,7 +422,7 @@ namespace GrapeCity.CalcEngine
                                                         // 循環参照検出時の戻り用
                                                         if (context._detectingCircularReferences)
                                                         {
-                                                            if (context._calcError != CalcError.Success)
+                                                            if (context._calcError == CalcError.Success)
                                                                 context._circularDetected = true;
                                                             if (!continueIfCircular)
                                                                 goto case 2;
@@ -491,10 +491,9 @@ namespace GrapeCity.CalcEngine
                                                             if (options.IncludeError)
                                                             {
                                                                 // For a spill anchor whose first value is an error,
-                                                                // the error passed on is the formula cell's own
-                                                                // Error field, not top._error. CalcSumxSumx2 passes
-                                                                // top._error at the same point.
-                                                                context.Error = jumper.GetExcelCompatibleError(worksheet, topRow, nextColumnIndex + 1, rowIndex - 1, rightColumn, rowIndex, formulaDatas[index].Error);
+                                                                // the error passed on is top._error, as in
+                                                                // CalcSumxSumx2 at the same point.
+                                                                context.Error = jumper.GetExcelCompatibleError(worksheet, topRow, nextColumnIndex + 1, rowIndex - 1, rightColumn, rowIndex, top._error);
                                                                 if (jumper._isUsedDataBinding)
                                                                     jumper.ColumnData.ReleaseInternedStrings();
                                                                 return;
@@ -933,10 +932,8 @@ namespace GrapeCity.CalcEngine
                                                     if (context._detectingCircularReferences)
                                                     {
                                                         // Here the circular flag is set only when no error
-                                                        // has been recorded yet. The AddNumbers range walk
-                                                        // sets it only when an error has been recorded, so
-                                                        // these two paths mark circularity under opposite
-                                                        // conditions.
+                                                        // has been recorded yet, as in the AddNumbers range
+                                                        // walk.
                                                         if (context._calcError == CalcError.Success)
                                                             context._circularDetected = true;
                                                         if (!continueIfCircular)
@@ -1016,9 +1013,11 @@ namespace GrapeCity.CalcEngine
                                                         }
                                                         continue;
                                                     case ValueType.Boolean:
-                                                        // A logical at the top of a spill is counted even
-                                                        // when text and logical values are excluded. Logical
-                                                        // formula cells are not.
+                                                        // A logical at the top of a spill is counted only
+                                                        // when text and logical values are included, like
+                                                        // logical formula cells.
+                                                        if (!options.IncludeTextAndLogical)
+                                                            continue;
                                                         if (top._boolean)
                                                         {
                                                             sumx += 1.0;
