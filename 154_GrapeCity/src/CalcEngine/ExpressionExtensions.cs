@@ -844,6 +844,7 @@ namespace GrapeCity.CalcEngine
 				{
 					columnDataJumper.ColumnData.ReleaseInternedStrings();
 				}
+				columnData = columnDataJumper.MoveNextNonEmptyColumn();
 			}
 			return false;
 		}
