@@ -77,10 +77,10 @@ namespace GrapeCity.CalcEngine
                 else
                 {
                     var context = a.EvaluationContext;
-                    var paramsCount = a.Count;
+                    var paramsCount = a.Count - 1;
                     // With no arguments, the plain cell-value evaluation is the result and no
                     // VisualizationData is created.
-                    if (paramsCount == 0)
+                    if (paramsCount < 0)
                     {
                         EvaluateCellValue(a, b);
                         return;
@@ -97,8 +97,8 @@ namespace GrapeCity.CalcEngine
                     }
                     Value[] paramValues;
                     // Visualizers marked INotSupportedParams get null for the parameters, not an
-                    // empty array. The argument at index 0 is also included when parameters are
-                    // collected.
+                    // empty array. The argument at index 0 is the cell value and is not collected
+                    // as a parameter.
                     if (Visualizer is INotSupportedParams)
                     {
                         paramValues = null;
@@ -108,7 +108,7 @@ namespace GrapeCity.CalcEngine
                         paramValues = new Value[paramsCount];
                         for (int i = 0; i < paramsCount; i++)
                         {
-                            var param = a.GetArgument(i);
+                            var param = a.GetArgument(i + 1);
                             var paramValue = new Value();
                             // An error pending from the argument evaluation is stored in that
                             // parameter's slot and cleared. It does not fail the whole call.
