@@ -223,7 +223,7 @@ public sealed partial class Theme : IExtensibleObject<Theme>
                         [
                             new SchemeGradientStop
                             {
-                                positionUnits = 100000,
+                                positionUnits = 0,
                                 stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, [
                                     new ColorTransform { ColorTransformType = ColorTransformType.Tint, Amount = 0.97f },
                                     new ColorTransform { ColorTransformType = ColorTransformType.HueModulation, Amount = 0.92f },
@@ -458,7 +458,7 @@ public sealed partial class Theme : IExtensibleObject<Theme>
                             },
                             new SchemeGradientStop
                             {
-                                positionUnits = 10000,
+                                positionUnits = 100000,
                                 stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, [
                                     new ColorTransform { ColorTransformType = ColorTransformType.Shade, Amount = 0.98f },
                                     new ColorTransform { ColorTransformType = ColorTransformType.SaturationModulation, Amount = 1.2f },
