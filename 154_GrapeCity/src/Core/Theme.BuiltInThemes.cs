@@ -207,7 +207,7 @@ namespace GrapeCity.Core
                     },
                     new SchemeGradientStop
                     {
-                        positionUnits = 1,
+                        positionUnits = 100000,
                         stopColor = PhColor(
                             new ColorTransform(ColorTransformType.Shade, 0.8799999952316284),
                             new ColorTransform(ColorTransformType.LuminanceModulation, 0.9800000190734863))
