@@ -611,7 +611,7 @@ namespace GrapeCity.Core
 							},
 							new SchemeGradientStop 
 							{ 
-								positionUnits = 1,
+								positionUnits = 100000,
 								stopColor = SchemeColor.CreateThemeColor(
 									SchemeThemeColors.PhColor, new[] {
 									new ColorTransform 
