@@ -49,12 +49,12 @@ namespace GrapeCity.Documents.Common
         }
 
         /// <summary>
-        /// A value with no named member, such as a combination of flags, yields a null name, which
-        /// Write(string) does not accept.
+        /// A value with no named member, such as a combination of flags, yields a null name, so its
+        /// string form is written instead.
         /// </summary>
         public void WriteEnum<T>(T value) where T : struct
         {
-            string s = Enum.GetName(typeof(T), value);
+            string s = Enum.GetName(typeof(T), value) ?? value.ToString();
             Write(s);
         }
 
@@ -63,7 +63,7 @@ namespace GrapeCity.Documents.Common
             if (value.HasValue)
             {
                 Write(false);
-                string s = Enum.GetName(typeof(T), value.Value);
+                string s = Enum.GetName(typeof(T), value.Value) ?? value.Value.ToString();
                 Write(s);
             }
             else
