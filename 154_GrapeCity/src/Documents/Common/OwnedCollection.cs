@@ -208,8 +208,10 @@ namespace GrapeCity.Documents.Common
         throw new Exception(string.Format(Strings.KeyAlreadyExists, this.GetType().Name, newKey));
       }
       _dictionary.Add(newKey, item);
-      // Passing oldKey = default removes the entry for the default key, if one exists.
-      _dictionary.Remove(oldKey);
+      // The entry for oldKey is removed only when it differs from newKey and maps to this item.
+      if (oldKey != null && !EqualityComparer<TKey>.Default.Equals(oldKey, newKey)
+          && _dictionary.TryGetValue(oldKey, out var oldItem) && EqualityComparer<TItem>.Default.Equals(oldItem, item))
+        _dictionary.Remove(oldKey);
     }
 
     public int IndexOfKey(TKey key)
