@@ -997,9 +997,9 @@ namespace GrapeCity.Documents.Imaging
       p.ClipEnabled = true;
       if ( p.AlphaBitmap == null )
       {
-        // Without a background bitmap, a fill colour that is not opaque returns without drawing
-        // anything.
-        if ( !PixelOps.PixelIsOpaque( p.FillColor ) )
+        // Without a background bitmap, the fill colour blends against the destination's own
+        // pixels. An invisible colour would leave every pixel unchanged, so nothing is drawn.
+        if ( !PixelOps.IsVisible( p.FillColor ) )
         {
           return;
         }
