@@ -291,10 +291,10 @@ namespace GrapeCity.Documents.Imaging
 
     bool IFigure.Flatten()
     {
-      if (!this.transformed || this.concatenatedTransform != Matrix3x2.Identity)
+      if (!this.transformed || this.concatenatedTransform != this.transform)
       {
-        this.concatenatedTransform = Matrix3x2.Identity;
-        this.Flatten(Matrix3x2.Identity);
+        this.concatenatedTransform = this.transform;
+        this.Flatten(this.transform);
         this.transformed = true;
       }
 
