@@ -130,11 +130,11 @@ namespace GrapeCity.Documents.Imaging
 
         bool IFigure.Flatten()
         {
-            // This overload uses the identity transform only, and m_transform is not applied here.
-            if (!isFlattened || lastTransform != Matrix3x2.Identity)
+            // This overload applies the figure's own transform only.
+            if (!isFlattened || lastTransform != m_transform)
             {
-                lastTransform = Matrix3x2.Identity;
-                Flatten(Matrix3x2.Identity);
+                lastTransform = m_transform;
+                Flatten(m_transform);
                 isFlattened = true;
             }
             return m_maxIntersections > 0;

@@ -362,14 +362,14 @@ namespace GrapeCity.Documents.Imaging {
         }
 
         /// <summary>
-        /// Builds with the identity matrix, ignoring Transform. A previous Flatten(matrix) with a
-        /// non-identity matrix forces a rebuild.
+        /// Builds with the figure's own Transform. A previous Flatten(matrix) with another
+        /// combined matrix forces a rebuild.
         /// </summary>
         bool IFigure.Flatten()
         {
-            if (!flattened || lastTransform != Matrix3x2.Identity) {
-                lastTransform = Matrix3x2.Identity;
-                Build(Matrix3x2.Identity);
+            if (!flattened || lastTransform != transform) {
+                lastTransform = transform;
+                Build(transform);
                 flattened = true;
             }
             return !degenerate;

@@ -133,11 +133,12 @@ namespace GrapeCity.Documents.OpenType
 
         bool IFigure.Flatten()
         {
-            // The identity-only path recomputes whenever the last flattening used another matrix.
-            if (!_flattened || _flattenMatrix != Matrix3x2.Identity)
+            // The figure's own Transform is applied; with the identity the untransformed path is
+            // used.
+            if (!_flattened || _flattenMatrix != Transform)
             {
-                _flattenMatrix = Matrix3x2.Identity;
-                FlattenWithoutTransform();
+                _flattenMatrix = Transform;
+                if (Transform.IsIdentity) FlattenWithoutTransform(); else Flatten(Transform);
                 _flattened = true;
             }
 
