@@ -51,5 +51,19 @@ namespace GrapeCity.Documents.Tests
                 Assert.Equal(0xFF000000u, bitmap[8, 7]);
             }
         }
+
+        // SetAlphaTo255 on a run that is not a multiple of four pixels sets only the alpha bytes.
+        [Fact]
+        public void SetAlphaTo255_OnThreePixels_KeepsTheColours()
+        {
+            using (var bitmap = new GcBitmap(3, 1, false))
+            {
+                for (int x = 0; x < 3; x++)
+                    bitmap[x, 0] = 0x00112233;
+                bitmap.SetAlphaTo255();
+                for (int x = 0; x < 3; x++)
+                    Assert.Equal(0xFF112233u, bitmap[x, 0]);
+            }
+        }
     }
 }

@@ -875,8 +875,7 @@ namespace GrapeCity.Documents.Imaging
             {
               using (GcBitmap clipped = Clip(value))
               {
-                Marshal.FreeHGlobal(new IntPtr(pixelBuffer));
-                pixelBuffer = clipped.pixelBuffer;
+                pixelBuffer = TakeClippedBuffer(clipped);
                 bitmapWidth = clipped.bitmapWidth;
                 bitmapHeight = clipped.bitmapHeight;
                 // The clipped bitmap hands over its buffer. Its pointer is cleared so that
@@ -903,8 +902,7 @@ namespace GrapeCity.Documents.Imaging
             {
               using (GcBitmap clipped = Clip(value))
               {
-                Marshal.FreeHGlobal(new IntPtr(pixelBuffer));
-                pixelBuffer = clipped.pixelBuffer;
+                pixelBuffer = TakeClippedBuffer(clipped);
                 bitmapWidth = clipped.bitmapWidth;
                 bitmapHeight = clipped.bitmapHeight;
                 clipped.pixelBuffer = null;
@@ -931,8 +929,7 @@ namespace GrapeCity.Documents.Imaging
             {
               using (GcBitmap clipped = Clip(value))
               {
-                Marshal.FreeHGlobal(new IntPtr(pixelBuffer));
-                pixelBuffer = clipped.pixelBuffer;
+                pixelBuffer = TakeClippedBuffer(clipped);
                 bitmapWidth = clipped.bitmapWidth;
                 bitmapHeight = clipped.bitmapHeight;
                 clipped.pixelBuffer = null;
@@ -971,6 +968,27 @@ namespace GrapeCity.Documents.Imaging
       }
       // The buffered copy of a non-seekable stream is released here.
       memoryStream?.Dispose();
+    }
+
+    /// <summary>
+    /// Frees the current store and returns a store holding the clipped pixels. With a temp-file
+    /// store the pixels are copied into a new mapping and the clipped bitmap's block is freed.
+    /// </summary>
+    private unsafe uint* TakeClippedBuffer(GcBitmap clipped)
+    {
+      if (tempFileBuffer == null)
+      {
+        Marshal.FreeHGlobal(new IntPtr(pixelBuffer));
+        return clipped.pixelBuffer;
+      }
+      int pixelCount = clipped.bitmapWidth * clipped.bitmapHeight;
+      tempFileBuffer.ReleaseBuffer();
+      pixelBuffer = null;
+      uint* ptr = tempFileBuffer.AllocateBuffer(pixelCount << 2);
+      PixelOps.fx(clipped.pixelBuffer, ptr, pixelCount);
+      Marshal.FreeHGlobal(new IntPtr(clipped.pixelBuffer));
+      clipped.pixelBuffer = null;
+      return ptr;
     }
 
     public void Load(string path, int frameIndex = 0, Rectangle? imageRect = null)
@@ -2416,7 +2434,7 @@ namespace GrapeCity.Documents.Imaging
       {
         *ptr = byte.MaxValue;
         count--;
-        ptr++;
+        ptr += 4;
       }
     }
 
