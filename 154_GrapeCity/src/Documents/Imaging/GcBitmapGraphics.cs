@@ -1146,18 +1146,17 @@ namespace GrapeCity.Documents.Imaging
 			var pixelsWide1 = gr.ClippedBitmap.PixelWidth;
 			var y = (int)(maskBounds.Y * _bitmap.DpiY / 96.0f + 0.5f);
 			var pixelsHigh1 = gr.ClippedBitmap.PixelHeight;
+			var groupWide = gr.ClippedBitmap.PixelWidth;
 
-			// A negative origin shrinks the copied area by the overhang and pins the start to the
-			// first column, so the mask never writes before the bitmap start.
+			// A negative origin pins the start to the first column, so the mask never writes before
+			// the bitmap start. The group bitmap already lacks the overhang (Clip dropped it).
 			if (x < 0)
 			{
-				pixelsWide1 += x;
 				x = 0;
 			}
 
 			if (y < 0)
 			{
-				pixelsHigh1 += y;
 				y = 0;
 			}
 
@@ -1177,14 +1176,13 @@ namespace GrapeCity.Documents.Imaging
 			clip.Clear(0);
 
 			// Pointer to the mask pixel at (x, y) of the full-size clip bitmap; each row advances
-			// by the full bitmap width, while the group pixels are read contiguously row after
-			// row.
+			// by the full bitmap width, while the group pointer advances by the group row width.
 			var s = clip.fm_ + y * pixelsWide + x;
 
-			// The group bitmap is read sequentially, so it relies on the clipped width matching
-			// the group's own row width; the width is only reduced when the mask bounds run past
-			// the right or bottom edge.
+			// The group bitmap was clipped to the target when created, so it starts at the first
+			// visible pixel; columns trimmed on the right are skipped at the end of each row.
 			var d = gr.ClippedBitmap.PixelPointer;
+			var dSkip = groupWide - pixelsWide1;
 
 			switch (maskType)
 			{
@@ -1204,6 +1202,7 @@ namespace GrapeCity.Documents.Imaging
 							}
 
 							s += pixelsWide;
+							d += dSkip;
 						}
 					}
 					else
@@ -1221,6 +1220,7 @@ namespace GrapeCity.Documents.Imaging
 							}
 
 							s += pixelsWide;
+							d += dSkip;
 						}
 					}
 
@@ -1257,6 +1257,7 @@ namespace GrapeCity.Documents.Imaging
 							}
 
 							s += pixelsWide;
+							d += dSkip;
 						}
 					}
 					else
@@ -1288,6 +1289,7 @@ namespace GrapeCity.Documents.Imaging
 							}
 
 							s += pixelsWide;
+							d += dSkip;
 						}
 					}
 
@@ -2935,8 +2937,10 @@ namespace GrapeCity.Documents.Imaging
 
 			internal TransparencyGroup(GcBitmap parent, Rectangle bounds, bool withBackdrop, bool knockout)
 			{
-				// Only the size is converted to device pixels; the origin is passed to Clip
-				// unchanged.
+				// Both the origin and the size are converted to device pixels before being passed
+				// to Clip.
+				bounds.X = (int)(bounds.X * parent.DpiX / 96.0f + 0.5f);
+				bounds.Y = (int)(bounds.Y * parent.DpiY / 96.0f + 0.5f);
 				bounds.Width = (int)(bounds.Width * parent.DpiX / 96.0f + 0.5f);
 				bounds.Height = (int)(bounds.Height * parent.DpiY / 96.0f + 0.5f);
 
