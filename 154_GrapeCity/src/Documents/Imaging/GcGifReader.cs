@@ -183,7 +183,15 @@ namespace GrapeCity.Documents.Imaging
 			_filePath = filePath;
 			_stream = new FileStream(filePath, FileMode.Open, FileAccess.Read, FileShare.Read, 4096, FileOptions.RandomAccess);
 			_ownStream = true;
-			ReadStructure(frameIndex);
+			try
+			{
+				ReadStructure(frameIndex);
+			}
+			catch
+			{
+				Dispose();
+				throw;
+			}
 		}
 
 		public GcGifReader(Stream stream, bool ownStream = false, int frameIndex = -1)
@@ -203,7 +211,15 @@ namespace GrapeCity.Documents.Imaging
 			// Offsets stored in frames and comments are absolute stream positions, not relative to
 			// this start position.
 			_startPosition = stream.Position;
-			ReadStructure(frameIndex);
+			try
+			{
+				ReadStructure(frameIndex);
+			}
+			catch
+			{
+				Dispose();
+				throw;
+			}
 		}
 
 		/// <summary>
