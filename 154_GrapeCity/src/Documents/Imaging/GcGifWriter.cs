@@ -1577,8 +1577,8 @@ namespace GrapeCity.Documents.Imaging
       internal BufferedStreamWriter(Stream s)
       {
         _stream = s;
-        // Reading Position requires a seekable stream.
-        _initialPosition = s.Position;
+        // Reading Position requires a seekable stream; otherwise the start is taken as 0.
+        _initialPosition = s.CanSeek ? s.Position : 0;
       }
 
       #region IDisposable
