@@ -473,6 +473,7 @@ namespace GrapeCity.Documents.Imaging
 
               paptr += frame.Width - width;
             }
+            paptr += SkippedRows(height, frame.Height, 0, 8) * frame.Width;
 
             for (int j = 4; j < height; j += 8)
             {
@@ -490,6 +491,7 @@ namespace GrapeCity.Documents.Imaging
 
               paptr += frame.Width - width;
             }
+            paptr += SkippedRows(height, frame.Height, 4, 8) * frame.Width;
 
             for (int j = 2; j < height; j += 4)
             {
@@ -507,6 +509,7 @@ namespace GrapeCity.Documents.Imaging
 
               paptr += frame.Width - width;
             }
+            paptr += SkippedRows(height, frame.Height, 2, 4) * frame.Width;
 
             for (int j = 1; j < height; j += 2)
             {
@@ -617,6 +620,7 @@ namespace GrapeCity.Documents.Imaging
 
               paptr += frame.Width - width;
             }
+            paptr += SkippedRows(height, frame.Height, 0, 8) * frame.Width;
 
             for (int j = 4; j < height; j += 8)
             {
@@ -638,6 +642,7 @@ namespace GrapeCity.Documents.Imaging
 
               paptr += frame.Width - width;
             }
+            paptr += SkippedRows(height, frame.Height, 4, 8) * frame.Width;
 
             for (int j = 2; j < height; j += 4)
             {
@@ -659,6 +664,7 @@ namespace GrapeCity.Documents.Imaging
 
               paptr += frame.Width - width;
             }
+            paptr += SkippedRows(height, frame.Height, 2, 4) * frame.Width;
 
             for (int j = 1; j < height; j += 2)
             {
@@ -683,6 +689,17 @@ namespace GrapeCity.Documents.Imaging
           }
         }
       }
+    }
+
+    /// <summary>
+    /// インターレースのパスのうち、描画範囲外の行数を取得します。
+    /// </summary>
+    private static int SkippedRows(int drawn, int total, int start, int step)
+    {
+      int count = 0;
+      for (int j = start; j < total; j += step)
+        if (j >= drawn) count++;
+      return count;
     }
 
     /// <summary>
