@@ -628,7 +628,7 @@ namespace GrapeCity.Documents.Imaging
             }
 
             if (usingScaledNarrowPen)
-                transformAfter *= scaledNarrowPen;
+                transformAfter = scaledNarrowPen * transformAfter;
 
             // Winding fill is used so overlapping pieces of the outline still fill as one stroke.
             return builder.ToPath(FillMode.Winding, transformAfter);
