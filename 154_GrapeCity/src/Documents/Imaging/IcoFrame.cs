@@ -234,9 +234,9 @@ namespace GrapeCity.Documents.Imaging
 		{
 			if (this.disposed)
 				throw new ObjectDisposedException(GetType().ToString());
-			// Image.CreateIco takes the encoded size. Before a first save this may still be 0 for
-			// a frame built from a bitmap.
-			Image img = Image.CreateIco(0, frameWidth, frameHeight);
+			// Image.CreateIco takes the encoded size, which the save below sets for a frame built
+			// from a bitmap.
+			Image img;
 			using (MemoryStream stream = new MemoryStream())
 			{
 				using (GcIco ico = new GcIco())
@@ -247,6 +247,7 @@ namespace GrapeCity.Documents.Imaging
 					// disposed at the end of the using block.
 					ico.Frames.Clear();
 				}
+				img = Image.CreateIco(0, frameWidth, frameHeight);
 				img.InMemoryData = stream.ToArray();
 			}
 			img.Binding = ImageBinding.InMemoryData;
@@ -950,9 +951,8 @@ namespace GrapeCity.Documents.Imaging
 					var maMask = 0b10000000;
 					for (int x = 0; x < w; x++)
 					{
-						// Masked pixels are written as 0xff000000, which the AND with mask2 may
-						// reduce to 0.
-						UnmanagedByteWriter.WriteLittleEndianUInt32(p, (((*ma & maMask) == 0 ? *srcP : 0xff000000)) & mask2);
+						// Masked pixels are written as 0, so they stay fully transparent.
+						UnmanagedByteWriter.WriteLittleEndianUInt32(p, (((*ma & maMask) == 0 ? *srcP : 0u)) & mask2);
 						srcP++;
 						p += 4;
 						maMask >>= 1;
