@@ -534,7 +534,7 @@ namespace GrapeCity.Documents.Imaging
                     // possible centers: it is negated when the large-arc choice equals the
                     // clockwise choice.
                     Num = rx1_2 * ry1_2 - rx1_2 * y1_2 - ry1_2 * x1_2;
-                    Num = (float)Math.Sqrt(Num / (rx1_2 * y1_2 + ry1_2 * x1_2));
+                    Num = (float)Math.Sqrt(Math.Max(0f, Num) / (rx1_2 * y1_2 + ry1_2 * x1_2));
 
                     if (sweep == clockwise)
                         Num = -Num;
