@@ -272,10 +272,10 @@ namespace GrapeCity.Documents.Imaging
 
     bool IFigure.Flatten()
     {
-      if (!this.flatteningIsDone || this.lastFlatteningMatrix != Matrix3x2.Identity)
+      if (!this.flatteningIsDone || this.lastFlatteningMatrix != this.transform)
       {
-        this.lastFlatteningMatrix = Matrix3x2.Identity;
-        this.flatten(Matrix3x2.Identity);
+        this.lastFlatteningMatrix = this.transform;
+        this.flatten(this.transform);
         this.flatteningIsDone = true;
       }
 
