@@ -128,8 +128,8 @@ namespace GrapeCity.Documents.OpenType
 		}
 
 		/// <summary>
-		/// Clamps to the bytes left, then rounds down to whole blocks but never below one block.
-		/// With 4-byte blocks, 10 becomes 8 and 3 becomes 4.
+		/// Clamps to the bytes left, then rounds down to whole blocks when at least one block fits.
+		/// With 4-byte blocks, 10 becomes 8 and 3 stays 3.
 		/// </summary>
 		public override int Read(byte[] buffer, int offset, int count)
 		{
@@ -137,7 +137,9 @@ namespace GrapeCity.Documents.OpenType
 			if (count <= 0) {
 				return 0;
 			}
-			count = Math.Max(blockSizeInByte, count - (count % blockSizeInByte));
+			if (count >= blockSizeInByte) {
+				count -= count % blockSizeInByte;
+			}
 			return readStream.Read(buffer, offset, count);
 		}
 	}

@@ -131,7 +131,9 @@ namespace GrapeCity.Documents.OpenType
 			if (count <= 0) {
 				return 0;
 			}
-			count = Math.Max(blockSizeInByte, count - (count % blockSizeInByte));
+			if (count >= blockSizeInByte) {
+				count -= count % blockSizeInByte;
+			}
 			var read = readStream.Read(buffer, offset, count);
 
 			// A short read that ends mid-block, or one-byte blocks, is returned as read without
