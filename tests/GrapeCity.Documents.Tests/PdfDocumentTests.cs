@@ -61,5 +61,20 @@ namespace GrapeCity.Documents.Tests
             Assert.Contains("and this", text);
             Assert.DoesNotContain("secret", text);
         }
+
+        // Job: the class map and role map of the structure tree are listed, as a tagged-PDF editor does.
+        [Fact]
+        public void StructureMapsListTheirEntries()
+        {
+            var doc = new EldeRaDocument();
+            doc.StructTreeRoot.ClassMap.Add("Note", new GrapeCity.Documents.Pdf.Structure.AttrCollection());
+            doc.StructTreeRoot.RoleMap.Add("Heading", "H1");
+            var names = new System.Collections.Generic.List<string>();
+            foreach (var pair in doc.StructTreeRoot.ClassMap)
+                names.Add(pair.Key);
+            foreach (var pair in doc.StructTreeRoot.RoleMap)
+                names.Add(pair.Key + "=" + pair.Value);
+            Assert.Equal(new[] { "Note", "Heading=H1" }, names);
+        }
     }
 }

@@ -264,10 +264,13 @@ namespace GrapeCity.Documents.OpenType
 			public bool MoveNext()
 			{
 				bool result = this.source.MoveNext();
-				// Here the source's Current is read even when MoveNext has just returned false. On
-				// a dictionary enumerator that yields a default pair with a null key.
-				KeyValuePair<PdfName, IPdfObject> current = this.source.Current;
-				this.current = new KeyValuePair<string, AttrCollection>(current.Key.AsString(), (object)current.Value as AttrCollection);
+				// The source's Current is read only when MoveNext has just returned true. Past the
+				// end, a dictionary enumerator would yield a default pair with a null key.
+				if (result)
+				{
+					KeyValuePair<PdfName, IPdfObject> current = this.source.Current;
+					this.current = new KeyValuePair<string, AttrCollection>(current.Key.AsString(), (object)current.Value as AttrCollection);
+				}
 				return result;
 			}
 

@@ -179,12 +179,13 @@ namespace GrapeCity.Documents.OpenType
             }
 
             /// <summary>
-            /// Inner.Current is read even after MoveNext returns false, so Current past the end
-            /// reflects whatever the inner enumerator returns there.
+            /// Inner.Current is read only when MoveNext returns true; past the end its key is null.
             /// </summary>
             public bool MoveNext()
             {
                 bool ret = this.Inner.MoveNext();
+                if (!ret)
+                    return false;
                 var item = this.Inner.Current;
                 m_item = new KeyValuePair<string, string>(item.Key.AsString(), (item.Value as IPdfName)?.AsString());
                 return ret;
