@@ -33,8 +33,8 @@ namespace GrapeCity.Documents.OpenType
       }
     }
     /// <summary>
-    /// The setter does no range check. Every read checks against Limit before it touches memory, so
-    /// a bad position surfaces as an exception on the next read.
+    /// The setter rejects only a negative position. Every read checks against Limit before it touches
+    /// memory, so a position past the end surfaces as an exception on the next read.
     /// </summary>
     internal int Position
     {
@@ -44,6 +44,8 @@ namespace GrapeCity.Documents.OpenType
       }
       set
       {
+        if (value < 0)
+          throw new Exception(Strings.ReadBeyondBufferEnd);
         this.position = value;
       }
     }
