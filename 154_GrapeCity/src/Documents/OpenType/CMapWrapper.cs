@@ -209,13 +209,13 @@ namespace GrapeCity.Documents.OpenType
 			public NamedCMapObjectWrapper(PdfNameObject nameObject)
 			{
 				this.nameObject = nameObject;
-				// Dereferences nameObject, so the null passed by CreateForMerge throws here.
+				// Dereferences nameObject, so it must not be null.
 				this.cMapTable = CMapTable.GetCached(nameObject.Name);
 			}
 
 			private protected override PdfWrapperBase CreateForMerge(MergeDocumentsData data)
 			{
-				return new CMapWrapper.NamedCMapObjectWrapper(null);
+				return new CMapWrapper.NamedCMapObjectWrapper(this.nameObject);
 			}
 
 			public override IPdfObject PdfObject
