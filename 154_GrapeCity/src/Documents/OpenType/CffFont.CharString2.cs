@@ -593,7 +593,8 @@ namespace GrapeCity.Documents.OpenType
                                     x1 = x += stack.PopLastFloat();
                                     x2 = x += stack.PopLastFloat();
                                     state.CurrentX = x += stack.PopLastFloat();
-                                    state.AddCurveTo(x1, y, x2, y);
+                                    state.CurrentY = y1;
+                                    state.AddCurveTo(x1, y, x2, y1);
                                 }
                                 continue;
                             // hflex1
@@ -601,6 +602,7 @@ namespace GrapeCity.Documents.OpenType
                                 {
                                     var x = state.CurrentX;
                                     var y = state.CurrentY;
+                                    var startY = y;
                                     var x1 = x += stack.PopLastFloat();
                                     var y1 = y += stack.PopLastFloat();
                                     var x2 = x += stack.PopLastFloat();
@@ -613,7 +615,7 @@ namespace GrapeCity.Documents.OpenType
                                     x2 = x += stack.PopLastFloat();
                                     y2 = y += stack.PopLastFloat();
                                     state.CurrentX = x += stack.PopLastFloat();
-                                    state.CurrentY = y;
+                                    state.CurrentY = startY;
                                     state.AddCurveTo(x1, y1, x2, y2);
                                 }
                                 continue;
