@@ -825,6 +825,7 @@ namespace GrapeCity.Documents.OpenType
             Dictionary<DictOperator, ListNode[]> result = new Dictionary<DictOperator, ListNode[]>();
 
             List<ListNode> operand = new List<ListNode>();
+            int masters = 0;
             while (ptr < end)
             {
                 int code = ptr[0];
@@ -862,6 +863,17 @@ namespace GrapeCity.Documents.OpenType
                         if (operand.Count < def.ArgCount)
                         {
                             ErrorThrower.ThrowCffDictOperatorError01(def.Operator, def.ArgCount, operand.Count);
+                        }
+                        else if (def.Operator == DictOperator.blend)
+                        {
+                            // blend leaves its n default values for the following operator; the deltas
+                            // and n are dropped, as the written font keeps no variation store.
+                            int n = operand[operand.Count - 1].IntValue;
+                            if (masters == 0 && n > 0)
+                                masters = (operand.Count - 1) / n;
+                            int drop = Math.Min(operand.Count, n * (masters - 1) + 1);
+                            operand.RemoveRange(operand.Count - drop, drop);
+                            continue;
                         }
                         else
                         {
