@@ -1354,7 +1354,7 @@ namespace GrapeCity.Documents.OpenType
 						assigned = false;
 						for (int code = last; code >= start; code--)
 						{
-							if (codes.Contains(code))
+							if (codes.Contains(code) || code == 65535)
 							{
 								if (rangeOffset >= 0)
 								{
