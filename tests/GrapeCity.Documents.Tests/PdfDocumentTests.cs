@@ -76,5 +76,26 @@ namespace GrapeCity.Documents.Tests
                 names.Add(pair.Key + "=" + pair.Value);
             Assert.Equal(new[] { "Note", "Heading=H1" }, names);
         }
+
+        // Job: a loaded PDF with bookmarks is saved with the page mode left to the library.
+        [Fact]
+        public void AutomaticPageModeOpensTheOutlinesOfALoadedDocument()
+        {
+            var doc = new EldeRaDocument();
+            doc.Pages.Add();
+            doc.Outlines.Add(new OutlineNode("Start"));
+            var ms = new MemoryStream();
+            doc.Save(ms);
+            ms.Position = 0;
+            var loaded = new EldeRaDocument();
+            loaded.Load(ms);
+            loaded.PageMode = PageMode.Automatic;
+            var saved = new MemoryStream();
+            loaded.Save(saved);
+            saved.Position = 0;
+            var result = new EldeRaDocument();
+            result.Load(saved);
+            Assert.Equal(PageMode.UseOutlines, result.PageMode);
+        }
     }
 }

@@ -463,7 +463,7 @@ namespace GrapeCity.Documents.OpenType
                 return false;
             }
 
-            return outlineTree.Nodes.Count > 0;
+            return Outlines.Nodes.Count > 0;
         }
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
