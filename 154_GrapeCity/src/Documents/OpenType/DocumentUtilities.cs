@@ -758,7 +758,7 @@ namespace GrapeCity.Documents.OpenType
                 return false;
 
             // Zero year, month or day is rejected here, because int.TryParse alone accepts "00".
-            if (year < 1 || month < 1 || day < 1)
+            if (year < 1 || month < 1 || day < 1 || month > 12 || day > DateTime.DaysInMonth(year, month))
                 return false;
 
             if (ds.Length == 8)
@@ -776,6 +776,8 @@ namespace GrapeCity.Documents.OpenType
                 return false;
             // second
             if (!int.TryParse(ds.Substring(12, 2), out second))
+                return false;
+            if (hour < 0 || hour > 23 || minute < 0 || minute > 59 || second < 0 || second > 59)
                 return false;
 
             if (ds.Length == 14)
@@ -808,11 +810,11 @@ namespace GrapeCity.Documents.OpenType
                 result = new DateTime(year, month, day, hour, minute, second, DateTimeKind.Utc);
                 if (ds[14] == '+')
                 {
-                    result.Add(new TimeSpan(oHour, oMinute, 0));
+                    result = result.Subtract(new TimeSpan(oHour, oMinute, 0));
                 }
                 else if (ds[14] == '-')
                 {
-                    result.Subtract(new TimeSpan(oHour, oMinute, 0));
+                    result = result.Add(new TimeSpan(oHour, oMinute, 0));
                 }
                 else if (ds[14] != 'Z' && ds[14] != 'z')
                 {
