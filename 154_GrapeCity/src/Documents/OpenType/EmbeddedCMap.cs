@@ -233,17 +233,17 @@ namespace GrapeCity.Documents.OpenType
         internal override bool TryGetUnicode(uint code, out string unicode)
         {
             // The mask widens from 0xFF to 0xFFFFFFFF, so slot i is looked up with the low i+1
-            // bytes of the code. Code 0x1234 is tried as 0x34 first.
+            // bytes of the code, and only when the code fits that width. Code 0x1234 is never tried as 0x34.
             uint mask = 0xFF;
             for (int i = 0; i < 4; i++)
             {
                 var tf = ByteMaps[i];
                 uint mappedCode = code & mask;
-                if (tf.CodeToUnicode.TryGetValue(mappedCode, out unicode))
+                if (mappedCode == code && tf.CodeToUnicode.TryGetValue(mappedCode, out unicode))
                 {
                     return true;
                 }
-                if (tf.CodeToCid.TryGetValue(mappedCode, out var ch))
+                if (mappedCode == code && tf.CodeToCid.TryGetValue(mappedCode, out var ch))
                 {
                     unicode = new string((char)ch, 1);
                     return true;
@@ -262,7 +262,7 @@ namespace GrapeCity.Documents.OpenType
             {
                 var tf = ByteMaps[i];
                 uint mappedCode = code & mask;
-                // Unlike TryGetUnicode, this matches only when the code fits the slot's width
+                // As in TryGetUnicode, this matches only when the code fits the slot's width
                 // exactly, so high bytes are never dropped.
                 if (mappedCode == code && tf.CodeToCid.TryGetValue(mappedCode, out cid))
                 {
