@@ -44,6 +44,8 @@ namespace GrapeCity.Documents.OpenType
                 // cannot overflow int. For example, 1 3 10 gives (10-1)/3+1 = 4 passes: 1, 4, 7,
                 // 10. A negative count means the loop body is skipped.
                 long n = ((long)limit_ - init) / inc + 1;
+                if (((long)limit_ - init) % inc != 0 && (((long)limit_ - init) < 0) != (inc < 0))
+                    n--;
 
                 if (n > 0)
                 {
