@@ -114,8 +114,8 @@ namespace GrapeCity.Documents.OpenType
       var arcSegment = new ArcSegment();
       arcSegment.Point = PointOnEllipse(bounds, endAngle);
       arcSegment.Size = new SizeF(bounds.Width / 2f, bounds.Height / 2f);
-      // A positive sweep means counterclockwise. Zero falls to Clockwise.
-      arcSegment.SweepDirection = swAngle > 0f ? SweepDirection.Counterclockwise : SweepDirection.Clockwise;
+      // A positive sweep means clockwise, because Y grows downward. Zero falls to Counterclockwise.
+      arcSegment.SweepDirection = swAngle > 0f ? SweepDirection.Clockwise : SweepDirection.Counterclockwise;
       arcSegment.RotationAngle = 0f;    // always zero
       // A sweep of exactly 180° or more picks the large arc.
       arcSegment.ArcSize = (Math.Abs(swAngle) < 180f) ? ArcSize.Small : ArcSize.Large;
@@ -159,7 +159,7 @@ namespace GrapeCity.Documents.OpenType
       }
       float num;
       float num2;
-      // num is the larger semi-axis and num2 the smaller, whichever way the rectangle is oriented.
+      // num is the horizontal semi-axis and num2 the vertical one, whichever way the rectangle is oriented.
       if (bounds.Width > bounds.Height)
       {
         num = bounds.Width / 2f;
@@ -167,8 +167,8 @@ namespace GrapeCity.Documents.OpenType
       }
       else
       {
-        num = bounds.Height / 2f;
-        num2 = bounds.Width / 2f;
+        num = bounds.Width / 2f;
+        num2 = bounds.Height / 2f;
       }
       var num3 = Math.Pow(num, 2.0);
       var num4 = Math.Pow(num2, 2.0);
