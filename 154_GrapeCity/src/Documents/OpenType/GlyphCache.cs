@@ -172,7 +172,7 @@ namespace GrapeCity.Documents.OpenType
                       if (newOne != null)
                         b = newOne;
                       else if (b.IsPending != useHinting)
-                        b = CreateCachedFontItems(tables, glyph, mid, quality, useHinting, false);
+                        b = CreateCachedFontItems(tables, glyph, mid, b.Quality, useHinting, false);
                       else
                         b.IsSkewed = false;
                       // The rebuilt entry replaces the old one at the same index, so the bucket
@@ -181,7 +181,7 @@ namespace GrapeCity.Documents.OpenType
                     }
                     else if (b.IsPending != useHinting)
                     {
-                      b = CreateCachedFontItems(tables, glyph, mid, quality, useHinting, false);
+                      b = CreateCachedFontItems(tables, glyph, mid, b.Quality, useHinting, false);
                       glyphSlot.Entries[index] = b;
                     }
                   }
