@@ -440,7 +440,7 @@ namespace GrapeCity.Documents.OpenType
           uint[] abits = CoreUtilities.CreateBitArray(numRS + 4);
           this.onCurveBits = abits;
 
-          this.contours = new ContourRange[numPts];
+          var ranges = new ContourRange[numPts];
           this.xValues = new float[numRS];
           this.yValues = new float[numRS];
 
@@ -464,7 +464,7 @@ namespace GrapeCity.Documents.OpenType
               uint[] parts = fp.OnCurveBits;
               foreach (ContourRange fpr in fp.Contours)
               {
-                contours[numPts] = new ContourRange(numRS, fpr.PointCount);
+                ranges[numPts] = new ContourRange(numRS, fpr.PointCount);
                 numPts++;
 
                 int f = fpr.startPoint; int l = fpr.endPoint;
@@ -484,6 +484,8 @@ namespace GrapeCity.Documents.OpenType
               }
             }
           }
+
+          System.Threading.Volatile.Write(ref this.contours, ranges);
         }
         finally
         {
