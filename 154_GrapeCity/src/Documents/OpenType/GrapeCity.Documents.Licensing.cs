@@ -32,11 +32,11 @@ namespace GrapeCity.Documents.OpenType {
 
         public static bool IsNullOrWhiteSpace(string s) {
             if (s == null) {
-                throw new System.ArgumentNullException("s");
+                return true;
             }
 
             if (s.Length == 0) {
-                return false;
+                return true;
             }
 
             for (int i = 0; i < s.Length; i++) {
