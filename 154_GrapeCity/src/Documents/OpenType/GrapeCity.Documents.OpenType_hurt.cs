@@ -273,8 +273,8 @@ namespace GrapeCity.Documents.OpenType
         }
 
         /// <summary>
-        /// Three bytes for the count, three for each single-point range and five for each
-        /// multi-point range.
+        /// Three bytes for the count, three for each single-point range above zero and five for
+        /// every other range.
         /// </summary>
         internal int GetSerializedSize() // size in bytes
         {
@@ -287,7 +287,7 @@ namespace GrapeCity.Documents.OpenType
                 // A single-point range is written as its negated start, so the sign tells the
                 // reader which form follows. A longer range stores its start and a 16-bit span,
                 // which limits a span to 65535.
-                n += rn.Start == rn.End ? 3 : 5;
+                n += rn.Start == rn.End && rn.Start != 0 ? 3 : 5;
             }
 
             return n;
@@ -303,7 +303,7 @@ namespace GrapeCity.Documents.OpenType
             for (int i = 0; i < c; ++i)
             {
                 var rn = rg[i];
-                if (rn.Start == rn.End)
+                if (rn.Start == rn.End && rn.Start != 0)
                 {
                     LittleEndian.WriteInt24(data, -rn.Start);
                     data += 3;
