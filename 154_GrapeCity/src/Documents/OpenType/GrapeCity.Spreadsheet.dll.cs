@@ -358,7 +358,7 @@ namespace GrapeCity.Documents.OpenType
 				// A new run starts for the first item, or when the attributes differ from the
 				// current run beyond the 0.000666 tolerance. Otherwise glyphs extend the last
 				// fragment.
-				if (fragment == null || !run.RunAttrs.a(line.Attributes, 0.000666f))
+				if (fragment == null || run == null || !run.RunAttrs.a(line.Attributes, 0.000666f))
 				{
 					run = new TextRun2();
 					cursor.Paragraph.RunList.Add(run);
