@@ -282,9 +282,9 @@ namespace GrapeCity.Documents.OpenType
                                 int c0 = pixel[0];
                                 int c1 = pixel[1];
                                 int c2 = pixel[2];
-                                pixel[0] = (byte)Math.Max(0.0f, Math.Min(255, (c0 - matteRed) * scale + matteRed + 0.5f));
+                                pixel[0] = (byte)Math.Max(0.0f, Math.Min(255, (c0 - matteBlue) * scale + matteBlue + 0.5f));
                                 pixel[1] = (byte)Math.Max(0.0f, Math.Min(255, (c1 - matteGreen) * scale + matteGreen + 0.5f));
-                                pixel[2] = (byte)Math.Max(0.0f, Math.Min(255, (c2 - matteBlue) * scale + matteBlue + 0.5f));
+                                pixel[2] = (byte)Math.Max(0.0f, Math.Min(255, (c2 - matteRed) * scale + matteRed + 0.5f));
                             }
 
                             pixel += 4;
