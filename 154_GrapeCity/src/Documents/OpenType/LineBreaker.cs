@@ -1774,9 +1774,9 @@ namespace GrapeCity.Documents.OpenType
                             lineTop = breb.LineHeight - sect0.Offset - shift - row.Height;
                         else
                             lineTop = shift + sect0.Offset;
-                        // The bottom comes from the section's ContentOffset, not from lineTop, so
-                        // this extent does not depend on the alignment shift computed above.
-                        lineBottom = sect0.ContentOffset + row.Height;
+                        // The bottom comes from lineTop, so this extent includes the alignment
+                        // shift computed above.
+                        lineBottom = lineTop + row.Height;
                         minY = Math.Min(minY, lineTop);
                         maxY = Math.Max(maxY, lineBottom);
                         minYAll = Math.Min(minYAll, lineTop);
@@ -3220,7 +3220,7 @@ namespace GrapeCity.Documents.OpenType
             int n = xa.Length - 1;
             bool rtl = lo.RightToLeft;
             bool rsccw = lo.RotateSidewaysCounterclockwise;
-            bool vertical = rsccw;
+            bool vertical = !rsccw;
             bool firstLine = true;
             bool done = false;
 
