@@ -27,6 +27,10 @@ namespace GrapeCity.Documents.OpenType
 			foreach (IPdfObject item in array.Array)
 			{
 				IPdfObject pdfObject = IPdfObjectExt.ResolveRef(item);
+				if (pdfObject == null)
+				{
+					continue;
+				}
 				if (pdfObject.Indirect)
 				{
 					IPdfDict val = pdfObject as IPdfDict;
