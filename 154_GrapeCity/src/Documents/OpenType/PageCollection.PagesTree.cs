@@ -289,7 +289,7 @@ internal partial class PdfLayerObject : PdfDictWrapper
 			index++;
 			// Must follow the split made in BuildKids: after every MaxKidsPerNode pages the next
 			// group begins.
-			if (index >= groupEnd)
+			if (index >= groupEnd && index < count)
 			{
 				groupEnd += MaxKidsPerNode;
 				groupIndex++;
