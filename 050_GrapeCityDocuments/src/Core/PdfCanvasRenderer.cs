@@ -414,7 +414,8 @@ namespace GrapeCity.Documents.Core
             finally
             {
                 // A soft mask set inside the group is disposed before the outer one is restored.
-                base.s.c?.Dispose();
+                if (base.s.c != savedMask)
+                    base.s.c?.Dispose();
                 this.ClipRect = savedClipRect;
                 this.CurrentGraphics = savedGraphics;
                 base.s.c = savedMask;

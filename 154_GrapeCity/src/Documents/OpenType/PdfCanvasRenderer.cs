@@ -424,7 +424,8 @@ namespace GrapeCity.Documents.OpenType
             {
                 // Disposes any mask created while rendering inside the group before the outer mask
                 // is put back.
-                graphicsState.Mask?.Dispose();
+                if (graphicsState.Mask != saveMask)
+                    graphicsState.Mask?.Dispose();
                 PixelBounds = saveClipRect;
                 CurrentGraphics = saveG;
                 graphicsState.Mask = saveMask;
@@ -751,6 +752,7 @@ namespace GrapeCity.Documents.OpenType
                 path = CurrentGraphics.CreatePath();
                 clipPath = new RecordingPath(path);
                 renderer.AppendPath(clipPath, glyph);
+                renderer.AppendPath(path, glyph);
                 // SourcePath is cleared so the recorded figures alone carry the glyph outline. The
                 // path created above is disposed at the end of this method.
                 clipPath.SourcePath = null;
