@@ -918,6 +918,7 @@ namespace GrapeCity.Documents.OpenType
             if (catalog == null || pages == null)
             {
                 this.document.PageTreeStateValue.d();
+                this.objectCache.Clear();
                 this.Document.FileID = (FileID)null;
                 this.Document.Security.a();
                 if (!this.RebuildXRef(trailer))
