@@ -97,5 +97,24 @@ namespace GrapeCity.Documents.Tests
             result.Load(saved);
             Assert.Equal(PageMode.UseOutlines, result.PageMode);
         }
+
+        // Job: form data is imported from an FDF file that was updated incrementally, so its
+        // catalog object is defined twice; the later definition counts.
+        [Fact]
+        public void ImportFormDataFromIncrementallyUpdatedFdf()
+        {
+            var doc = new EldeRaDocument();
+            doc.Pages.Add();
+            var field = new GrapeCity.Documents.Pdf.AcroForms.TextField { Name = "name" };
+            doc.AcroForm.Fields.Add(field);
+
+            string fdf = "%FDF-1.2\n1 0 obj\n<</FDF<</Fields[<</T(name)/V(old)>>]>>>>\nendobj\n"
+                + "trailer\n<</Root 1 0 R>>\n"
+                + "1 0 obj\n<</FDF<</Fields[<</T(name)/V(new)>>]>>>>\nendobj\n"
+                + "trailer\n<</Root 1 0 R>>\n%%EOF\n";
+            doc.ImportFormDataFromFDF(new MemoryStream(System.Text.Encoding.ASCII.GetBytes(fdf)));
+
+            Assert.Equal("new", field.Value);
+        }
     }
 }

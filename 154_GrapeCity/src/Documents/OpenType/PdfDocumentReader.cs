@@ -205,7 +205,7 @@ namespace GrapeCity.Documents.OpenType
                     if (!TryReadObject(idStr, pos, out var obj))
                         break;
                     if (obj != null)
-                        objects.Add(obj.ObjID.ID, obj);
+                        objects[obj.ObjID.ID] = obj;
                 }
                 else if (!TryReadTrailer(out trailer))
                 {
