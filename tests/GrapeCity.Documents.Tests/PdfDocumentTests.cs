@@ -116,5 +116,35 @@ namespace GrapeCity.Documents.Tests
 
             Assert.Equal("new", field.Value);
         }
+
+        // Job: load a PDF whose document title holds balanced parentheses around a slash.
+        [Fact]
+        public void LoadTitleWithNestedParentheses()
+        {
+            var objects = new[]
+            {
+                "<< /Type /Catalog /Pages 2 0 R >>",
+                "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 200] >>",
+                "<< /Title (Minutes (1/2) draft) /Author (Ann) >>",
+            };
+            var pdf = new System.Text.StringBuilder("%PDF-1.4\n");
+            var offsets = new int[objects.Length];
+            for (int i = 0; i < objects.Length; i++)
+            {
+                offsets[i] = pdf.Length;
+                pdf.Append(i + 1).Append(" 0 obj\n").Append(objects[i]).Append("\nendobj\n");
+            }
+            int xref = pdf.Length;
+            pdf.Append("xref\n0 5\n0000000000 65535 f \n");
+            foreach (int offset in offsets)
+                pdf.Append(offset.ToString("D10")).Append(" 00000 n \n");
+            pdf.Append("trailer\n<< /Size 5 /Root 1 0 R /Info 4 0 R >>\nstartxref\n").Append(xref).Append("\n%%EOF\n");
+
+            var doc = new EldeRaDocument();
+            doc.Load(new MemoryStream(System.Text.Encoding.ASCII.GetBytes(pdf.ToString())));
+            Assert.Equal("Minutes (1/2) draft", doc.DocumentInfo.Title);
+            Assert.Equal("Ann", doc.DocumentInfo.Author);
+        }
     }
 }

@@ -488,7 +488,7 @@ namespace GrapeCity.Documents.OpenType
                 }
                 else if (openedParenthesesCount > 1 && (CurrentByte == 0x2F || CurrentByte == 0x5B || CurrentByte == 0x3C))         // '/', '[', '<'
                 {
-                    return CreateString();
+                    ByteBuffer.Add((byte)CurrentByte);
                 }
                 else if (CurrentByte == 0x5C)  // '\'
                 {
