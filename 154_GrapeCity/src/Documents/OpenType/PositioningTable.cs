@@ -1088,7 +1088,11 @@ internal class PositioningTable : TableBase
 				this.baseArray[index] = anchors;
 				for (int markClass = 0; markClass < this.classCount; markClass++)
 				{
-					anchors[markClass] = PositioningTable.ReadAnchor(start + BigEndian.ReadUInt16AsInt32(data));
+					int offset = BigEndian.ReadUInt16AsInt32(data);
+					if (offset != 0)
+					{
+						anchors[markClass] = PositioningTable.ReadAnchor(start + offset);
+					}
 					data += sizeof(ushort);
 				}
 			}
@@ -1332,7 +1336,11 @@ internal class PositioningTable : TableBase
 				this.mark2Array[index] = anchors;
 				for (int markClass = 0; markClass < this.classCount; markClass++)
 				{
-					anchors[markClass] = PositioningTable.ReadAnchor(start + BigEndian.ReadUInt16AsInt32(data));
+					int offset = BigEndian.ReadUInt16AsInt32(data);
+					if (offset != 0)
+					{
+						anchors[markClass] = PositioningTable.ReadAnchor(start + offset);
+					}
 					data += sizeof(ushort);
 				}
 			}
