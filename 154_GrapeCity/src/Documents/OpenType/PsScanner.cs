@@ -945,7 +945,7 @@ namespace GrapeCity.Documents.OpenType
           ErrorThrower.ThrowPsError(PsError.SyntaxError);
           break;
         case 2:
-          group = group * 614125L;
+          group = group * 614125L + 614124L;
           if (group > 4294967295L)
           {
             ErrorThrower.ThrowPsError(PsError.SyntaxError);
@@ -954,7 +954,7 @@ namespace GrapeCity.Documents.OpenType
           bytes.Add((Byte)(word >> 24));
           break;
         case 3:
-          group = group * 7225L;
+          group = group * 7225L + 7224L;
           if (group > 4294967295L)
           {
             ErrorThrower.ThrowPsError(PsError.SyntaxError);
@@ -964,7 +964,7 @@ namespace GrapeCity.Documents.OpenType
           bytes.Add((Byte)(word >> 16));
           break;
         case 4:
-          group = group * 85L;
+          group = group * 85L + 84L;
           if (group > 4294967295L)
           {
             ErrorThrower.ThrowPsError(PsError.SyntaxError);
