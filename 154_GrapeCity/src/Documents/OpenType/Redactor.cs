@@ -595,6 +595,7 @@ namespace GrapeCity.Documents.OpenType
 				var name = resources.AddXObject(clone);
 				var replacement = new DoFormXObject(name, op.GraphicsState, resources, clone);
 				ops[index] = replacement;
+				index++;
 
 				return true;
 			}
