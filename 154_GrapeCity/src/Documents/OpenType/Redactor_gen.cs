@@ -217,7 +217,7 @@ namespace GrapeCity.Documents.OpenType
 						{
 							// The handler's image can be changed in place only when nothing else
 							// draws it, not through another name and not more than once here.
-							if (!this.usage.KeepImage && !use.IsPinned && use.Count <= 1)
+							if (!this.usage.KeepImage && this.usage.uses.Count == 1 && !use.IsPinned && use.Count <= 1)
 							{
 								// image is simple, used once - set it directly
 
