@@ -16,9 +16,9 @@ namespace GrapeCity.Documents.OpenType
       // oversized image throw rather than wrap to a small buffer.
       int len = checked(width * height);
       byte[] data = new byte[len];
-      int rd = stream.Read(data, 0, len);
-      // A single Read may legally return fewer bytes than requested even before the end of the
-      // stream, so a short read here also sends the caller down the general decoding path.
+      int rd = BitFlags.ReadFully(stream, data, 0, len);
+      // Reads repeat until the image is complete or the stream ends, so only a truly short stream
+      // sends the caller down the general decoding path.
       if (rd != len)
       {
         // the full data is expected -- if not, return null to use the fallback
@@ -83,7 +83,7 @@ namespace GrapeCity.Documents.OpenType
         int groupedWidth = groups << 3;
         for (int row = 0; row < height; row++)
         {
-          int read = stream.Read(data, 0, rowLength);
+          int read = BitFlags.ReadFully(stream, data, 0, rowLength);
           // A short row ends decoding, and the remaining bitmap rows keep whatever they held
           // before.
           if (read < rowLength) break;
@@ -176,7 +176,7 @@ namespace GrapeCity.Documents.OpenType
         int groupedWidth = groups << 2;
         for (int row = 0; row < height; row++)
         {
-          int read = stream.Read(data, 0, rowLength);
+          int read = BitFlags.ReadFully(stream, data, 0, rowLength);
           if (read < rowLength) break;
           var current = ptr;
           int c0, c1, c2;
@@ -235,7 +235,7 @@ namespace GrapeCity.Documents.OpenType
         int pairedWidth = pairs << 1;
         for (int row = 0; row < height; row++)
         {
-          int read = stream.Read(data, 0, rowLength);
+          int read = BitFlags.ReadFully(stream, data, 0, rowLength);
           if (read < rowLength) break;
           var current = ptr;
           int c0, c1, c2;
@@ -282,7 +282,7 @@ namespace GrapeCity.Documents.OpenType
       {
         for (int row = 0; row < height; row++)
         {
-          int read = stream.Read(data, 0, rowLength);
+          int read = BitFlags.ReadFully(stream, data, 0, rowLength);
           if (read < rowLength) break;
           var current = ptr;
           for (int x = 0; x < width; x++)
@@ -307,7 +307,7 @@ namespace GrapeCity.Documents.OpenType
       {
         for (int row = 0; row < height; row++)
         {
-          int read = stream.Read(data, 0, rowLength);
+          int read = BitFlags.ReadFully(stream, data, 0, rowLength);
           if (read < rowLength) break;
           var current = ptr;
           for (int x = 0; x < width; x++)
@@ -528,7 +528,7 @@ namespace GrapeCity.Documents.OpenType
         state.Row = 0;
         while (state.Row < height)
         {
-          var read = streamInfo.Stream.Read(state.Buffer, 0, rowLength);
+          var read = BitFlags.ReadFully(streamInfo.Stream, state.Buffer, 0, rowLength);
           // A short read stops decoding, and any unread rows stay as the bitmap was created.
           if (read < rowLength) break;
           readRow();
@@ -564,7 +564,7 @@ namespace GrapeCity.Documents.OpenType
         {
           for (int row = 0; row < height; row++)
           {
-            int read = stream.Read(data, 0, rowLength);
+            int read = BitFlags.ReadFully(stream, data, 0, rowLength);
             if (read < rowLength) break;
             byte* current = ptr;
             for (int x = 0; x < width; x++)
@@ -585,7 +585,7 @@ namespace GrapeCity.Documents.OpenType
         {
           for (int row = 0; row < height; row++)
           {
-            int read = stream.Read(data, 0, rowLength);
+            int read = BitFlags.ReadFully(stream, data, 0, rowLength);
             if (read < rowLength) break;
             byte* current = ptr;
             for (int x = 0; x < width; x++)
