@@ -1455,10 +1455,11 @@ namespace GrapeCity.Documents.OpenType
         var n2 = ecList.Count;
         for (int j = 0; j < n2; j++)
         {
-          e1 = ecList[j];
-          if (e1.ElementName == name && e1.ElementType != 0)
+          var e2 = ecList[j];
+          if (e2.ElementName == name && e2.ElementType != 0)
           {
-            result.Add(e1);
+            if (e2 == e1)
+              result.Add(e1);
             break;
           }
         }
@@ -1518,10 +1519,11 @@ namespace GrapeCity.Documents.OpenType
         var n2 = ecList.Count;
         for (int j = n2 - 1; j >= 0; j--)
         {
-          e1 = ecList[j];
-          if (e1.ElementName == name && e1.ElementType != 0)
+          var e2 = ecList[j];
+          if (e2.ElementName == name && e2.ElementType != 0)
           {
-            result.Add(e1);
+            if (e2 == e1)
+              result.Add(e1);
             break;
           }
         }
