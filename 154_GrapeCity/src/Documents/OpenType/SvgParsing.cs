@@ -195,7 +195,7 @@ namespace GrapeCity.Documents.OpenType {
  
    double rounded = Math.Round(value, 
     Math.Max(0, 6 - (int)Math.Round(Math.Log10(abs))));
-   return rounded == Math.Round(other, 0);
+   return (float)rounded == other;
   }
  
   // format as a SVG number to make it minimal length
