@@ -91,6 +91,9 @@ namespace GrapeCity.Documents.OpenType
                 }
             }
 
+            if (g.Count == 0)
+                return 0;
+
             if (g.Count <= 1)
                 return g[0].Height;
 
