@@ -146,5 +146,24 @@ namespace GrapeCity.Documents.Tests
             Assert.Equal("Minutes (1/2) draft", doc.DocumentInfo.Title);
             Assert.Equal("Ann", doc.DocumentInfo.Author);
         }
+
+        // Job: make a PDF sound object from an RF64 wave file (ds64 chunk with the standard 28 bytes).
+        [Fact]
+        public void SoundFromRf64Wave()
+        {
+            var ms = new MemoryStream();
+            var w = new BinaryWriter(ms);
+            System.Action<string> tag = t => w.Write(System.Text.Encoding.ASCII.GetBytes(t));
+            tag("RF64"); w.Write(uint.MaxValue); tag("WAVE");
+            tag("ds64"); w.Write(28); w.Write(80L); w.Write(8L); w.Write(4L); w.Write(0);
+            tag("fmt "); w.Write(16); w.Write((short)1); w.Write((short)1); w.Write(8000); w.Write(16000); w.Write((short)2); w.Write((short)16);
+            tag("data"); w.Write(uint.MaxValue); w.Write(new byte[8]);
+            w.Flush();
+            ms.Position = 0;
+
+            var sound = SoundObject.FromStream(ms);
+            Assert.Equal(8000f, sound.SamplingRate);
+            Assert.Equal(16, sound.BitsPerSample);
+        }
     }
 }

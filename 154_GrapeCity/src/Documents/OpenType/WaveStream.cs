@@ -55,7 +55,7 @@ namespace GrapeCity.Documents.OpenType
 				var size = br.ReadInt32();
 				fileSize = br.ReadInt64();
 				dataSize = br.ReadInt64();
-				br.BaseStream.Seek(size - 28, SeekOrigin.Current);
+				br.BaseStream.Seek(size - 16, SeekOrigin.Current);
 			}
 
 			AudioFormatInfo format = null;
