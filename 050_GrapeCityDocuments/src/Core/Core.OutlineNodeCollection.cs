@@ -37,10 +37,11 @@ namespace GrapeCity.Documents.Core
         {
             var ld = new OutlineRoot(doc, dict);
             // Walks the sibling chain from First through Next. The loop stops on a missing Next or
-            // on a return to the first node, so a circular chain ends after one pass.
+            // on a return to a node already walked, so a circular chain ends after one pass.
             if (dict.TryGet<IPdfDict>(PdfName.Std.First, out var first, true))
             {
                 var node = first;
+                var seen = new HashSet<IPdfDict>();
                 do
                 {
                     var outlineNode = PdfResolveHelpers.ResolveObject<OutlineNode, IPdfDict>(doc, node, null, OutlineNode.Load);
@@ -49,7 +50,7 @@ namespace GrapeCity.Documents.Core
                     if (outlineNode != null && outlineNode.Owner == null)
                         ld.Nodes.Add(outlineNode);
                     node = node.Get<IPdfDict>(PdfName.Std.Next, true);
-                } while (node != null && node != first);
+                } while (node != null && node != first && seen.Add(node));
             }
             if (ld.Nodes.Count > 0)
             {

@@ -47,10 +47,11 @@ namespace GrapeCity.Documents.OpenType
 				ObjectGraph graph = new ObjectGraph(document, dict);
 
 				// Walk the top-level First/Next chain, stopping when Next is missing or leads back
-				// to the first entry.
+				// to an entry already walked.
 				if(dict.TryGet(First, out IPdfDict first, true))
 				{
 					IPdfDict current = first;
+					HashSet<IPdfDict> seen = new HashSet<IPdfDict>();
 
 					do
 					{
@@ -68,7 +69,7 @@ namespace GrapeCity.Documents.OpenType
 
 						current = current.Get<IPdfDict>(Next, true);
 					}
-					while(current !=null && current != first);
+					while(current !=null && current != first && seen.Add(current));
 				}
 
 				int count = graph.Nodes.Count;
