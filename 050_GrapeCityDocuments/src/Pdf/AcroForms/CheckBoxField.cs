@@ -72,8 +72,7 @@ namespace GrapeCity.Documents.Pdf.AcroForms
         }
 
         /// <summary>
-        /// Non-bool values count as checked only when their text equals the first on-state name.
-        /// Any other name, including a different widget's on name, reads false.
+        /// Non-bool values count as checked when their text equals the on-state name of any widget.
         /// </summary>
         private bool toBool(object value)
         {
@@ -84,8 +83,7 @@ namespace GrapeCity.Documents.Pdf.AcroForms
 
             var s = value.ToString();
             CheckBoxStateHelper.GetOnValueNames(this, out var onValueNames, out var hasRadioButtonBehavior);
-            // Assumes the helper always returns at least one on-state name.
-            return s == onValueNames[0].AsString();
+            return Array.Exists(onValueNames, n => s == n.AsString());
         }
 
         private protected override PdfWrapperBase CreateMergeTarget(MergeDocumentsData data)

@@ -90,11 +90,10 @@ namespace GrapeCity.Documents.Pdf.AcroForms
 				return false;
 			if (value is bool b)
 				return b;
-			// Any value that is not a bool is compared as text with the first on-state only. Other
-			// on-state names read as unchecked.
+			// Any value that is not a bool is compared as text with each of the field's on-states.
 			string str = value.ToString();
 			CheckBoxStates.GetOnStates(this, out Pdf.Spec.PdfName[] onStates, out bool hasRBB);
-			return str == onStates[0].AsString();
+			return Array.Exists(onStates, s => str == s.AsString());
 		}
 
 		private protected override GrapeCity.Documents.Pdf.Wrappers.PdfWrapperBase CreateForMerge(MergeDocumentsData data)
