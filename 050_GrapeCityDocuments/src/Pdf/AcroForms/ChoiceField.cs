@@ -61,12 +61,12 @@ namespace GrapeCity.Documents.Pdf.AcroForms
                     _items = null;
                 else
                 {
-                    // _items is used directly here and not through Items, so it must already exist
-                    // on this wrapper when the source has items.
-                    _items.Clear();
+                    // Items creates _items on first access, so the target list exists before the
+                    // copy runs.
+                    Items.Clear();
                     foreach (var e in src._items)
                     {
-                        _items.Add(e.Clone());
+                        Items.Add(e.Clone());
                     }
                 }
             }

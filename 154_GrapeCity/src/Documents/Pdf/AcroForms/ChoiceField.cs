@@ -44,14 +44,14 @@ namespace GrapeCity.Documents.Pdf.AcroForms
                 }
                 else
                 {
-                    // m_Items is not created here, so this relies on it having been loaded before
+                    // Items creates m_Items on first access, so the target list is loaded before
                     // the merge copy runs.
-                    m_Items.Clear();
+                    Items.Clear();
                     foreach (var item in srcChoice.m_Items)
 					{
 						// Items are cloned so the merged field never shares item objects with the
 						// source document.
-						m_Items.Add(item.Clone());
+						Items.Add(item.Clone());
 					}
                 }
             }
