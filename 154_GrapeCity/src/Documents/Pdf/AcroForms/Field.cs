@@ -155,13 +155,13 @@ namespace GrapeCity.Documents.Pdf.AcroForms
             }
             // The cached parse state is copied with the values, so unsaved custom values are
             // carried into the copy and still written on its next sync.
-            m_CustomValue = srcField.m_CustomValue;
-            m_CustomDefaultValue = srcField.m_CustomDefaultValue;
+            m_CustomValue = keepValues ? srcField.m_CustomValue : null;
+            m_CustomDefaultValue = keepValues ? srcField.m_CustomDefaultValue : null;
             m_Name = srcField.m_Name;
-            CustomValueParsed = srcField.CustomValueParsed;
-            CustomDefaultValueParsed = srcField.CustomDefaultValueParsed;
-            CustomValueChanged = srcField.CustomValueChanged;
-            CustomDefaultValueChanged = srcField.CustomDefaultValueChanged;
+            CustomValueParsed = keepValues && srcField.CustomValueParsed;
+            CustomDefaultValueParsed = keepValues && srcField.CustomDefaultValueParsed;
+            CustomValueChanged = keepValues && srcField.CustomValueChanged;
+            CustomDefaultValueChanged = keepValues && srcField.CustomDefaultValueChanged;
             WasMixedWithAnnotation = srcField.WasMixedWithAnnotation;
             NameParsed = srcField.NameParsed;
         }
@@ -285,7 +285,10 @@ namespace GrapeCity.Documents.Pdf.AcroForms
                         if (!kidDict.TryGet(PdfName.Std.FT, out PdfName kidName, true))
                             isWidget = kidDict.TryGet(PdfName.Std.Subtype, out kidName, true) && kidName == PdfName.Std.Widget;
                         if (!isWidget)
-                            ParseField(doc, kidDict, field);
+                        {
+                            if (!IsAncestorDict(field, kids[i]))
+                                ParseField(doc, kidDict, field);
+                        }
                         else
                         {
                             var widget = PdfResolveHelpers.ResolveWrapperInline<AnnotationBase, IPdfDict>(doc, kids[i], AnnotationBase.Create) as WidgetAnnotation;
@@ -981,7 +984,7 @@ namespace GrapeCity.Documents.Pdf.AcroForms
             SetPercentFormat2(decimalPlaces, separatorStyle);
             // V always stores plain digits with a dot separator and no symbol, so the format
             // script can parse it. Only the widget appearance gets the styled text.
-            string pdfText = FormatNumberValue(value, decimalPlaces, NumberSeparatorStyle.Dot, NumberNegativeStyle.None, null, CurrencySymbolStyle.AfterNoSpace);
+            string pdfText = value.ToString(GetNumberFormatPattern(decimalPlaces + 2, NumberSeparatorStyle.Dot), SeparatorFormats[(int) NumberSeparatorStyle.Dot]);
             PdfValue = new PdfString(pdfText);
             // Formatted values need a single-line field; RadiosInUnison shares its bit position
             // with the text-field flag it clears here.
@@ -1225,7 +1228,7 @@ namespace GrapeCity.Documents.Pdf.AcroForms
             PdfName.Std.Type, PdfName.Std.Subtype, PdfName.Std.Rect, PdfName.Std.Contents, PdfName.Std.NM, PdfName.Std.F,
             PdfName.Std.C,
             PdfName.Std.AS, PdfName.Std.StructParent, PdfName.Std.AF, PdfName.Std.AP, PdfName.Std.Border, PdfName.Std.BS, PdfName.Std.CA,
-            PdfName.Std.Rotate, PdfName.Std.M, PdfName.Std.OC, PdfName.Std.Parent, PdfName.Std.P, PdfName.Std.H, PdfName.Std.MK,
+            PdfName.Std.Rotate, PdfName.Std.M, PdfName.Std.OC, PdfName.Std.P, PdfName.Std.H, PdfName.Std.MK,
             PdfName.Std.A, PdfName.Std.DA, PdfName.Std.Q
         };
 
@@ -1349,6 +1352,16 @@ namespace GrapeCity.Documents.Pdf.AcroForms
             // This escapes only backslash and double quote, enough to embed the text inside the
             // double-quoted script literals built here. A null input stays null.
             return text?.Replace("\\", "\\\\").Replace("\"", "\\\"");
+        }
+
+        private static bool IsAncestorDict(Field field, IPdfRef kidRef)
+        {
+            for (Field f = field; f != null; f = f.Parent)
+            {
+                if (f.ObjID == kidRef.Ref.ObjID)
+                    return true;
+            }
+            return false;
         }
 
         #endregion private
