@@ -165,5 +165,15 @@ namespace GrapeCity.Documents.Tests
             Assert.Equal(8000f, sound.SamplingRate);
             Assert.Equal(16, sound.BitsPerSample);
         }
+
+        // Job: a redaction area is built from two polygons.
+        [Fact]
+        public void RedactAreaFromTwoPolygons()
+        {
+            var redact = new GrapeCity.Documents.Pdf.Annotations.RedactAnnotation();
+            redact.AddPolygon(new[] { new PointF(10, 10), new PointF(50, 10), new PointF(30, 40) });
+            redact.AddPolygon(new[] { new PointF(60, 10), new PointF(90, 10), new PointF(75, 40) });
+            Assert.Equal(2, redact.Area.Count);
+        }
     }
 }

@@ -446,6 +446,8 @@ namespace GrapeCity.Documents.Pdf.Annotations
                 var area = oldArea != null
                     ? new List<Quadrilateral>(oldArea.Count + triangles.Count)
                     : new List<Quadrilateral>(triangles.Count);
+                if (oldArea != null)
+                    area.AddRange(oldArea);
                 foreach (var triangle in triangles)
                 {
                     area.Add(PolygonTriangulator.TriangleToQuadrilateral(triangle));
