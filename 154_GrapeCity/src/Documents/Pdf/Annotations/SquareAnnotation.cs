@@ -128,6 +128,8 @@ namespace GrapeCity.Documents.Pdf.Annotations
             set
             {
                 BorderInfo.Width = value;
+                if (BorderEffect.Type != BorderEffectType.None)
+                    UpdateRectDifferences();
             }
         }
 
