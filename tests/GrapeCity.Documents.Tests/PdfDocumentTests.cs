@@ -175,5 +175,17 @@ namespace GrapeCity.Documents.Tests
             redact.AddPolygon(new[] { new PointF(60, 10), new PointF(90, 10), new PointF(75, 40) });
             Assert.Equal(2, redact.Area.Count);
         }
+
+        // Job: the only bead of an article thread is replaced.
+        [Fact]
+        public void ReplaceOnlyArticleBead()
+        {
+            var thread = new GrapeCity.Documents.Pdf.Articles.ArticleThread();
+            thread.Beads.Add(new GrapeCity.Documents.Pdf.Articles.ArticleBead());
+            var bead = new GrapeCity.Documents.Pdf.Articles.ArticleBead();
+            thread.Beads[0] = bead;
+            Assert.Equal(1, thread.Beads.Count);
+            Assert.Same(bead, thread.Beads[0]);
+        }
     }
 }

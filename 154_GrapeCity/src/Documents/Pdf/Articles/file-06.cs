@@ -394,10 +394,18 @@ namespace GrapeCity.Documents.Pdf.Articles
                     return;
                 // The new bead takes the old one's place in the ring. The old bead is then
                 // unlinked, and it loses its Thread only when it was the head.
-                value.PreviousBead = bead.PreviousBead;
-                value.NextBead = bead.NextBead;
-                bead.PreviousBead.NextBead = value;
-                bead.NextBead.PreviousBead = value;
+                if (ReferenceEquals(bead.NextBead, bead))
+                {
+                    value.PreviousBead = value;
+                    value.NextBead = value;
+                }
+                else
+                {
+                    value.PreviousBead = bead.PreviousBead;
+                    value.NextBead = bead.NextBead;
+                    bead.PreviousBead.NextBead = value;
+                    bead.NextBead.PreviousBead = value;
+                }
                 if(ReferenceEquals(_thread.FirstBead, bead))
                 {
                     value.Thread = _thread;
