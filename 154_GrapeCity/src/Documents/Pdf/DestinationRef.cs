@@ -24,7 +24,7 @@ namespace GrapeCity.Documents.Pdf
 
 			protected override bool ShouldWriteAsName(PdfStreamWriterBase w)
 			{
-				return w.Doc.WriteDestRefStringObjects;
+				return !w.Doc.WriteDestRefStringObjects;
 			}
 		}
 
