@@ -163,7 +163,7 @@ namespace GrapeCity.Documents.Pdf
                 // level is used.
                 Field field = fields.FirstOrDefault(f => string.Equals(f.Name, entry.Key, StringComparison.OrdinalIgnoreCase));
                 if (field == null)
-                    break;
+                    continue;
 
                 // The value is assigned only when the field accepts one of the given strings as an
                 // export value; otherwise its current value stays.
