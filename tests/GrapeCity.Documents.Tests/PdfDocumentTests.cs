@@ -187,5 +187,17 @@ namespace GrapeCity.Documents.Tests
             Assert.Equal(1, thread.Beads.Count);
             Assert.Same(bead, thread.Beads[0]);
         }
+
+        // Job: a document with no pages is saved linearized and loads back.
+        [Fact]
+        public void SaveLinearizedEmptyDocument()
+        {
+            var ms = new MemoryStream();
+            new EldeRaDocument().Save(ms, SaveMode.Linearized);
+            ms.Position = 0;
+            var loaded = new EldeRaDocument();
+            loaded.Load(ms);
+            Assert.Equal(0, loaded.Pages.Count);
+        }
     }
 }

@@ -282,8 +282,7 @@ namespace GrapeCity.Documents.Pdf
 			// Resources used by other pages and by the form are gathered here against the first
 			// page's resources; sharedCount sizes the hint reserve.
 			int sharedCount = 0;
-			// This reads firstPageState, which is null when the document has no pages.
-			PageResources firstPageResources = firstPageState.Resources;
+			PageResources firstPageResources = firstPageState?.Resources;
 			for (int l = 1; l < pageStates.Length; l++)
 			{
 				PageRenderState pageState = pageStates[l];
@@ -517,7 +516,7 @@ namespace GrapeCity.Documents.Pdf
 				}
 				int sharedFirstIndex = newNumbers[sharedFirstNumber];
 				int firstPageFirstIndex = newNumbers[firstPageFirstNumber];
-				PageResources firstResources = firstPageState.Resources;
+				PageResources firstResources = firstPageState?.Resources;
 				for (int r = 1; r < pageStates.Length; r++)
 				{
 					PageRenderState pageState = pageStates[r];
@@ -583,6 +582,17 @@ namespace GrapeCity.Documents.Pdf
 						else
 						{
 							WriteInt32(hintStream, newNumbers[fontProgram.ObjID.ID] - sharedFirstIndex + firstPageObjectCount);
+						}
+					}
+					foreach (var other in resources.Others.Items)
+					{
+						if (firstResources.Others.Contains(other))
+						{
+							WriteInt32(hintStream, newNumbers[other.ObjID.ID] - firstPageFirstIndex);
+						}
+						else
+						{
+							WriteInt32(hintStream, newNumbers[other.ObjID.ID] - sharedFirstIndex + firstPageObjectCount);
 						}
 					}
 				}

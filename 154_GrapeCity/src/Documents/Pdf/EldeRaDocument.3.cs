@@ -268,7 +268,7 @@ namespace GrapeCity.Documents.Pdf
 			// as shared objects. firstResources is passed so the first page's own resources can be
 			// told apart from them.
 			int sharedCount = 0;
-			PageResources firstResources = firstPageState.Resources;
+			PageResources firstResources = firstPageState?.Resources;
 			for (int i = 1; i < pageStates.Length; i++)
 				CollectReferencedObjects(pageStates[i].Resources, firstResources, sharedObjects, ref sharedCount);
 			CollectReferencedObjects(Core.AcroForm.DefaultResources, firstResources, sharedObjects, ref sharedCount);
@@ -504,7 +504,7 @@ namespace GrapeCity.Documents.Pdf
 
 				int sharedFirst = newIndex[sharedFirstIndex];
 				int firstPageFirst = newIndex[firstPageFirstIndex];
-				PageResources firstPageResources = firstPageState.Resources;
+				PageResources firstPageResources = firstPageState?.Resources;
 
 				for (int i = 1; i < pageStates.Length; i++)
 				{
@@ -551,6 +551,14 @@ namespace GrapeCity.Documents.Pdf
 					foreach (ColorSpaceResource colorSpace in resources.n.b)
 					{
 						if (firstPageResources.n.d(colorSpace))
+							WriteInt32BigEndian(hintData, newIndex[colorSpace.ObjID.ID] - firstPageFirst);
+						else
+							WriteInt32BigEndian(hintData, newIndex[colorSpace.ObjID.ID] - sharedFirst + firstPageObjCount);
+					}
+
+					foreach (var colorSpace in resources.ColorSpaces.b)
+					{
+						if (firstPageResources.ColorSpaces.d(colorSpace))
 							WriteInt32BigEndian(hintData, newIndex[colorSpace.ObjID.ID] - firstPageFirst);
 						else
 							WriteInt32BigEndian(hintData, newIndex[colorSpace.ObjID.ID] - sharedFirst + firstPageObjCount);
