@@ -451,7 +451,11 @@ namespace GrapeCity.Documents.Pdf
       foreach (var adkv in rendererA.GlyphCache)
       {
         var bd = adkv.Value;
-        var b = rendererB.GetGlyph(bd.CharCode, bd.CodeLength);
+        if (!rendererB.GlyphCache.TryGetValue(bd.CharCode, out var b))
+        {
+          allSame = false;
+          continue;
+        }
         if (bd.GlyphFlags != b.GlyphFlags || bd.Unicode != b.Unicode)
           return ExportPhase.Fourth;
         fullyContains = false;
