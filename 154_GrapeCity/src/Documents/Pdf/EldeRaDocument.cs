@@ -376,19 +376,19 @@ namespace GrapeCity.Documents.Pdf
           // In type 2 entries the third column holds the index within the object stream, so its
           // width must fit the largest count minus one, as well as the largest generation.
           colS = Math.Max(maxObjectsInStream - 1, maxGeneration);
-          // A zero or negative value would make Math.Log return -infinity or NaN, so the width is
+          // A zero or negative value would give a zero or invalid width, so the width is
           // fixed at one byte instead.
           if (colS <= 0)
             col3Bytes = 1;
           else
-            col3Bytes = ((int)Math.Ceiling(Math.Log(colS, 2)) + 7) >> 3;
+            col3Bytes = ((int)Math.Ceiling(Math.Log(colS + 1, 2)) + 7) >> 3;
         }
         else if (maxGeneration > 0)
         {
           // When there are no object streams, every entry is type 1. The type column is given zero
           // width, which readers treat as type 1 by default.
           col1Bytes = 0;
-          col3Bytes = ((int)Math.Ceiling(Math.Log(maxGeneration, 2)) + 7) >> 3;
+          col3Bytes = ((int)Math.Ceiling(Math.Log(maxGeneration + 1, 2)) + 7) >> 3;
         }
         else
         {
