@@ -135,7 +135,7 @@ namespace GrapeCity.Documents.Pdf
         double rx = arc.Size.Width;
         double ry = arc.Size.Height;
 
-        if (rx <= 0 && ry <= 0)
+        if (rx <= 0 || ry <= 0)
         {
           currentFigure.Add(new LineSegment {EndPoint = point});
           return;

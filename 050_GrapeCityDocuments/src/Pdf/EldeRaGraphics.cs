@@ -1350,7 +1350,7 @@ namespace GrapeCity.Documents.Pdf
         // closed before the font changes.
         if (currentFont != pdfGlyphInfo.Font)
         {
-          if (currentFont != null && rawBytesPos > 0)
+          if (currentFont != null && (rawBytesPos > 0 || adjustment))
           {
             if (adjustment)
             {

@@ -2961,7 +2961,7 @@ namespace GrapeCity.Documents.Pdf
                 // open (TJ or Tj), because Tf must come between strings.
                 if (!ReferenceEquals(ntf, it.Font))
                 {
-                    if (!ReferenceEquals(ntf, null) && bi > 0)
+                    if (!ReferenceEquals(ntf, null) && (bi > 0 || tjo))
                     {
                         if (tjo)
                         {
@@ -3163,9 +3163,6 @@ namespace GrapeCity.Documents.Pdf
                     {
                         if (!tjo)
                         {
-                            fContentWriter.NewLine();
-                            fContentWriter.WriteOperator(PdfTokens.BeginText);
-
                             if (fyr != 0)
                             {
                                 fContentWriter.NewLine();
@@ -4650,7 +4647,7 @@ namespace GrapeCity.Documents.Pdf
                 double rx = arc.Size.Width;
                 double ry = arc.Size.Height;
 
-                if (rx <= 0d && ry <= 0d)
+                if (rx <= 0d || ry <= 0d)
                 {
                     figure.Add(new LineSegment() { Point2 = end });
                     return;
