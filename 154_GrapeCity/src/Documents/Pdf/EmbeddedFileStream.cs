@@ -23,7 +23,8 @@ namespace GrapeCity.Documents.Pdf
         internal EmbeddedFileStream(PdfStreamObjectBase embeddedFileStream)
             : base(embeddedFileStream)
         {
-            embeddedFileStream.StreamType = EncryptionStreamType.EmbeddedFile;
+            if (embeddedFileStream != null)
+                embeddedFileStream.StreamType = EncryptionStreamType.EmbeddedFile;
         }
 
         /// <summary>
