@@ -17,6 +17,7 @@ namespace GrapeCity.Documents.Pdf
         /// </summary>
         private FileID(IPdfArray srcArray) : base(srcArray)
         {
+            if (srcArray != null)
             foreach (IPdfObject obj in srcArray.Array)
             {
                 if (obj is IPdfString str)
@@ -89,8 +90,8 @@ namespace GrapeCity.Documents.Pdf
 
                 var id = new PdfString(value, PdfStringFlags.HexFormat | PdfStringFlags.NotEncrypt);
 
-                // The count is read once before any placeholder is added, and the branches below
-                // use this original value.
+                // The count is read once before any placeholder is added, and is updated when
+                // a placeholder is added.
                 int count = m_PdfObject.Count();
 
                 // An empty array gets a null placeholder at index 0 so that the changing ID
@@ -98,6 +99,7 @@ namespace GrapeCity.Documents.Pdf
                 if (count <= 0)
                 {
                     m_PdfObject.Add(PdfNull.Instance);
+                    count = 1;
                 }
 
                 // With exactly the permanent ID present, appending puts the new value at index 1.
