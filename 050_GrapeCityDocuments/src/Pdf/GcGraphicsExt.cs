@@ -785,7 +785,7 @@ namespace GrapeCity.Documents.Pdf
                                         dir = -dir;
                                         path.AddLine(new PointF(x, y));
                                     }
-                                    while (x < rectSize.Width / 2);
+                                    while (gap > 0 && x < rectSize.Width / 2);
                                     path.EndFigure(FigureEnd.Open);
                                     gr.DrawPath(path, color, thickness, DashStyle.Solid);
                                 }

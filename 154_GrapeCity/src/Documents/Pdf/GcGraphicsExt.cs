@@ -668,7 +668,7 @@ namespace GrapeCity.Documents.Pdf
                                     y_dir = -y_dir;
                                     path.AddLine(new PointF(x, y));
                                 }
-                                while (x < size.Width / 2);
+                                while (stepX > 0 && x < size.Width / 2);
                                 path.EndFigure(FigureEnd.Open);
                                 g.DrawPath(path, color, d, DashStyle.Solid);
                             }
