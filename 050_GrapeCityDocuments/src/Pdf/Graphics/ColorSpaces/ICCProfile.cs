@@ -29,7 +29,7 @@ namespace GrapeCity.Documents.Pdf.Graphics.ColorSpaces
         /// <summary>
         /// Initializes a new instance of the <see cref="ICCProfile"/> class.
         /// </summary>
-        public ICCProfile() : base(new PdfDictObject())
+        public ICCProfile() : base(new SourceStreamObject(new byte[0]))
         { }
 
         internal static ICCProfile FromStream(EldeRaDocument doc, PdfStreamObjectBase stream)
@@ -80,7 +80,7 @@ namespace GrapeCity.Documents.Pdf.Graphics.ColorSpaces
                 {"XYZ ", 3},
                 {"Lab ", 3},
                 {"Luv ", 3},
-                {"YCbr", 4},
+                {"YCbr", 3},
                 {"Yxy ", 3},
                 {"RGB ", 3},
                 {"GRAY", 1},

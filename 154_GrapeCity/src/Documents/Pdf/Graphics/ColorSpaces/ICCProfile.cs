@@ -23,7 +23,7 @@ namespace GrapeCity.Documents.Pdf.Graphics.ColorSpaces
         /// Initializes a new, empty instance of the <see cref="ICCProfile"/> class.
         /// </summary>
         public ICCProfile()
-            : base(new PdfDictObject())
+            : base(new DataSourceStreamObject(new byte[0]))
         {
         }
 
@@ -81,7 +81,7 @@ namespace GrapeCity.Documents.Pdf.Graphics.ColorSpaces
         /// </summary>
         private static readonly Dictionary<string, int> sig_to_ncomp = new Dictionary<string, int>
         {
-            ["XYZ "] = 3, ["Lab "] = 3, ["Luv "] = 3, ["YCbr"] = 4, ["Yxy "] = 3, ["RGB "] = 3, ["GRAY"] = 1,
+            ["XYZ "] = 3, ["Lab "] = 3, ["Luv "] = 3, ["YCbr"] = 3, ["Yxy "] = 3, ["RGB "] = 3, ["GRAY"] = 1,
             ["HSV "] = 3, ["HLS "] = 3, ["CMYK"] = 4, ["CMY "] = 3
         };
 
