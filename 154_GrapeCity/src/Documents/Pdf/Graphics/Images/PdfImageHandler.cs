@@ -398,6 +398,7 @@ namespace GrapeCity.Documents.Pdf.Graphics.Images
             m_PdfObject.RemoveSilent(PdfName.Std.SMask);
             m_PdfObject.RemoveSilent(PdfName.Std.Filter);
             m_PdfObject.RemoveSilent(PdfName.Std.DecodeParms);
+            m_PdfObject.RemoveSilent(PdfName.Std.Decode);
             m_PdfObject.RemoveSilent(PdfName.Std.Length);
 
 
@@ -534,7 +535,7 @@ namespace GrapeCity.Documents.Pdf.Graphics.Images
             writer.BeginDict();
             m_PdfObject.SetSilent(PdfName.Std.ColorSpace, PdfName.Std.DeviceRGB);
             // Must match the bit depth used to fill rgbBuf, as chosen by _paletteBPC above.
-            m_PdfObject.SetSilent(PdfName.Std.BitsPerComponent, new PdfNumber(_paletteBPC));
+            m_PdfObject.SetSilent(PdfName.Std.BitsPerComponent, new PdfNumber(_paletteBPC >= 8 ? 8 : _paletteBPC));
 
             writer.AddDictEntriesSkipStreamProps(m_PdfObject);
 
