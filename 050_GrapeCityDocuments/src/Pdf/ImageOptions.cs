@@ -74,9 +74,7 @@ namespace GrapeCity.Documents.Pdf
 			}
 			set
 			{
-				// Any assignment selects Jpeg, even false, so setting this property never clears
-				// the Jpeg choice; the getter reports true only while Format is Jpeg.
-				Format = ImageFormat.Jpeg;
+				Format = value ? ImageFormat.Jpeg : (Format == ImageFormat.Jpeg ? DefaultFormat : Format);
 			}
 		}
 

@@ -57,7 +57,7 @@ namespace GrapeCity.Documents.Pdf
         public bool SaveAllImagesAsJpeg
         {
             get { return _format == ImageFormat.Jpeg; }
-            set { _format = ImageFormat.Jpeg; }
+            set { _format = value ? ImageFormat.Jpeg : (_format == ImageFormat.Jpeg ? DEF_Format : _format); }
         }
 
         /// <summary>
