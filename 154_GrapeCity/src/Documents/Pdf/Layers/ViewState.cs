@@ -442,6 +442,7 @@ namespace GrapeCity.Documents.Pdf.Layers
 								// newly built one.
 								if (Doc.OptionalContent.HasGroups || Doc.OptionalContent.HasDefaultConfig)
 								{
+										_configuration = null;
 										ApplyConfiguration(Doc.OptionalContent.DefaultConfig);
 								}
 						}
