@@ -910,7 +910,7 @@ internal class ItemListBox : ControlBase
                             ItemsData[itemIndex].IsSelected = false;
                         }
                         this.lastSelectedIndex = index;
-                        i = lastSelectedIndex > SelectedIndex ? SelectedIndex : lastSelectedIndex;
+                        i = Math.Max(lastSelectedIndex > SelectedIndex ? SelectedIndex : lastSelectedIndex, 0);
                         j = lastSelectedIndex < SelectedIndex ? SelectedIndex : lastSelectedIndex;
                         for (int k = i; k <= j; k++)
                         {
@@ -1542,9 +1542,8 @@ internal class ItemListBox : ControlBase
 
         public bool Contains(object value)
         {
-            // Lookup depends on ListItem equality, which this class does not override, so a newly
-            // created wrapper is compared by reference.
-            return Owner.ItemsData.Contains(new ItemList.ListItem(value));
+            // Lookup compares the stored values, not the wrappers.
+            return IndexOf(value) != -1;
         }
 
         public void CopyTo(object[] destination, int arrayIndex)
@@ -1562,7 +1561,7 @@ internal class ItemListBox : ControlBase
 
         public int IndexOf(object value)
         {
-            return Owner.ItemsData.IndexOf(new ItemList.ListItem(value));
+            return Owner.ItemsData.FindIndex(item => object.Equals(item.Value, value));
         }
 
         public void Insert(int index, object item)

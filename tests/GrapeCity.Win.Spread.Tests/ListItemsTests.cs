@@ -67,5 +67,18 @@ namespace GrapeCity.Win.Spread.Tests
             list.AutoFilter.Prefix = "";
             Assert.All(items, i => Assert.True(i.ActualVisible));
         }
+
+        [Fact]
+        public void ListBoxItemsAreFoundAndRemovedByValue()
+        {
+            using (var box = new ItemListBox())
+            {
+                box.Items.AddRange(new object[] { "apple", "pear" });
+                Assert.Equal(1, box.Items.IndexOf("pear"));
+                Assert.True(box.Items.Contains("apple"));
+                box.Items.Remove("apple");
+                Assert.Equal(new object[] { "pear" }, box.Items.Cast<object>());
+            }
+        }
     }
 }
