@@ -199,5 +199,45 @@ namespace GrapeCity.Documents.Tests
             loaded.Load(ms);
             Assert.Equal(0, loaded.Pages.Count);
         }
+
+        // Job: load a PDF whose bookmark children link Next from the last child back to the second.
+        [Fact]
+        public void LoadOutlineWhoseSiblingChainLoopsBack()
+        {
+            var doc = LoadObjects(new[]
+            {
+                "<< /Type /Catalog /Pages 2 0 R /Outlines 4 0 R >>",
+                "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 200] >>",
+                "<< /Type /Outlines /First 5 0 R /Last 5 0 R /Count 4 >>",
+                "<< /Title (Top) /Parent 4 0 R /First 6 0 R /Last 8 0 R /Count 3 >>",
+                "<< /Title (A) /Parent 5 0 R /Next 7 0 R >>",
+                "<< /Title (B) /Parent 5 0 R /Prev 6 0 R /Next 8 0 R >>",
+                "<< /Title (C) /Parent 5 0 R /Prev 7 0 R /Next 7 0 R >>",
+            }, "");
+            var load = System.Threading.Tasks.Task.Run(() => doc.Outlines[0].Children.Count);
+            Assert.True(load.Wait(System.TimeSpan.FromSeconds(30)));
+            Assert.Equal(3, load.Result);
+        }
+
+        private static EldeRaDocument LoadObjects(string[] objects, string trailer)
+        {
+            var pdf = new System.Text.StringBuilder("%PDF-1.4\n");
+            var offsets = new int[objects.Length];
+            for (int i = 0; i < objects.Length; i++)
+            {
+                offsets[i] = pdf.Length;
+                pdf.Append(i + 1).Append(" 0 obj\n").Append(objects[i]).Append("\nendobj\n");
+            }
+            int xref = pdf.Length;
+            pdf.Append("xref\n0 ").Append(objects.Length + 1).Append("\n0000000000 65535 f \n");
+            foreach (int offset in offsets)
+                pdf.Append(offset.ToString("D10")).Append(" 00000 n \n");
+            pdf.Append("trailer\n<< /Size ").Append(objects.Length + 1).Append(" /Root 1 0 R").Append(trailer)
+                .Append(" >>\nstartxref\n").Append(xref).Append("\n%%EOF\n");
+            var doc = new EldeRaDocument();
+            doc.Load(new MemoryStream(System.Text.Encoding.ASCII.GetBytes(pdf.ToString())));
+            return doc;
+        }
     }
 }

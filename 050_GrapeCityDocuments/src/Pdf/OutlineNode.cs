@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using GrapeCity.Documents.Common;
@@ -126,13 +127,14 @@ namespace GrapeCity.Documents.Pdf
             if (dict.TryGet<IPdfDict>(PdfName.Std.First, out var first, true))
             {
                 var node = first;
+                var visited = new HashSet<IPdfDict> { first };
                 do
                 {
                     var outlineNode = GrapeCity.Documents.OpenType.PdfResolveHelpers.ResolveObject<OutlineNode, IPdfDict>(doc, node, null, OutlineNode.Load);
                     if (outlineNode != null && outlineNode.Owner == null)
                         ret.Children.Add(outlineNode);
                     node = node.Get<IPdfDict>(PdfName.Std.Next, true);
-                } while (node != null && node != first);
+                } while (node != null && visited.Add(node));
             }
             return ret;
         }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using GrapeCity.Documents.Common;
@@ -65,8 +66,9 @@ public class OutlineNode : PdfDictWrapper, IOwnedObject
 		if (IPdfDictExt.TryGet<IPdfDict>(dict, PdfName.Std.First, out IPdfDict first, true))
 		{
 			var current = first;
+			var visited = new HashSet<IPdfDict> { first };
 			// Walks the First/Next sibling chain. The loop also stops if the chain comes back to
-			// the first entry, so a circular list ends after one pass.
+			// any entry already visited, so a circular list ends after one pass.
 			do
 			{
 				var child = PdfResolveHelpers.ResolveWrapperInline<OutlineNode, IPdfDict>(doc, current, FromPdfDict);
@@ -76,7 +78,7 @@ public class OutlineNode : PdfDictWrapper, IOwnedObject
 					node.Children.Add(child);
 				current = IPdfDictExt.Get<IPdfDict>(current, PdfName.Std.Next, true);
 			}
-			while (current != null && current != first);
+			while (current != null && visited.Add(current));
 		}
 		return node;
 	}
