@@ -220,6 +220,23 @@ namespace GrapeCity.Documents.Tests
             Assert.Equal(3, load.Result);
         }
 
+        // Job: a page with a form field is cloned with its annotations but without the fields option.
+        [Fact]
+        public void ClonePageWithAnnotationsClonesItsFields()
+        {
+            var doc = new EldeRaDocument();
+            var page = doc.Pages.Add();
+            var field = new GrapeCity.Documents.Pdf.AcroForms.TextField { Name = "name" };
+            field.Widget.Page = page;
+            field.Widget.Rect = new RectangleF(72, 72, 100, 20);
+            doc.AcroForm.Fields.Add(field);
+
+            doc.Pages.ClonePage(0, 1, true, false);
+
+            Assert.Equal(2, doc.AcroForm.Fields.Count);
+            Assert.Single(doc.Pages[1].Annotations);
+        }
+
         private static EldeRaDocument LoadObjects(string[] objects, string trailer)
         {
             var pdf = new System.Text.StringBuilder("%PDF-1.4\n");

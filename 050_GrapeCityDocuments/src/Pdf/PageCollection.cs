@@ -120,7 +120,7 @@ namespace GrapeCity.Documents.Pdf
             // The source page's resources are handed to the merge data before cloning.
             mergeData.CachedPages = sourcePage.ResourceDictionary;
             var clonedPage = mergeData.CloneObj(sourcePage);
-            if (cloneFields)
+            if (cloneFields || cloneAnnotations)
             {
                 var count = doc.AcroForm.Fields.Count;
                 for (int i = 0; i < count; i++)

@@ -148,7 +148,7 @@ public class PageCollection : Collection<Page>
 
 		var newPage = data.CloneMergedObject<Page>(srcPage);
 
-		if (cloneFields)
+		if (cloneFields || cloneAnnotations)
 		{
 			// The count is taken before the loop, so fields added by this loop are not visited
 			// again.
