@@ -311,8 +311,8 @@ namespace GrapeCity.Documents.Pdf
             }
             set
             {
-                // The check reads the current field, not the incoming value.
-                if (precision < 0)
+                // The check reads the incoming value.
+                if (value < 0)
                     throw new ArgumentException();
                 precision = value;
             }
