@@ -569,9 +569,9 @@ namespace GrapeCity.Documents.Pdf
             }
             sig = rsa.SignData(data, hash, RSASignaturePadding.Pkcs1);
           }
-          else if (Certificate.PrivateKey is DSACryptoServiceProvider dsa)
+          else if (Certificate.PrivateKey is DSA dsa)
           {
-            sig = dsa.SignData(data);
+            sig = dsa.SignData(data, HashAlgorithmName.SHA1);
           }
           else
           {
