@@ -366,8 +366,24 @@ namespace GrapeCity.Documents.Pdf.Security
         {
             PdfName sigName = GetSigName(signature);
 
-            // The input is always wrapped, so the bytes are treated as a basic OCSP response here.
-            AddVRIEntryOCSP(sigName, WrapOCSP(ocsp));
+            // A basic OCSP response is wrapped; a full OCSP response is stored as given.
+            AddVRIEntryOCSP(sigName, IsFullOCSP(ocsp) ? ocsp : WrapOCSP(ocsp));
+        }
+
+        /// <summary>
+        /// A full OCSP response starts with an enumerated status, a basic one with a sequence.
+        /// </summary>
+        private static bool IsFullOCSP(byte[] ocsp)
+        {
+            try
+            {
+                var seq = Asn1Sequence.GetInstance(Asn1Object.FromByteArray(ocsp));
+                return seq.Count > 0 && seq[0] is DerEnumerated;
+            }
+            catch (Exception)
+            {
+                return false;
+            }
         }
 
         /// <summary>
