@@ -237,6 +237,22 @@ namespace GrapeCity.Documents.Tests
             Assert.Single(doc.Pages[1].Annotations);
         }
 
+        // Job: encryption set on a new document is turned off again before saving.
+        [Fact]
+        public void EncryptionCanBeTurnedOffAgain()
+        {
+            var doc = new EldeRaDocument();
+            doc.Pages.Add();
+            doc.Security.EncryptHandler = new GrapeCity.Documents.Pdf.Security.StandardSecurityHandlerRev4 { UserPassword = "u" };
+            doc.Security.EncryptHandler = null;
+            var ms = new MemoryStream();
+            doc.Save(ms);
+            ms.Position = 0;
+            var loaded = new EldeRaDocument();
+            loaded.Load(ms);
+            Assert.Equal(GrapeCity.Documents.Pdf.Security.DecryptionStatus.NotEncrypted, loaded.Security.DecryptionStatus);
+        }
+
         private static EldeRaDocument LoadObjects(string[] objects, string trailer)
         {
             var pdf = new System.Text.StringBuilder("%PDF-1.4\n");

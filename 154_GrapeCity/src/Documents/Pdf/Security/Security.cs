@@ -105,7 +105,7 @@ namespace GrapeCity.Documents.Pdf.Security
                 }
                 // Reusing the decrypting handler for writing is rejected; a separate handler
                 // object is needed.
-                if (value == Decryptor)
+                if (value != null && value == Decryptor)
                 {
                     // because there will no additional encryption
                     throw new ArgumentException();
