@@ -498,9 +498,9 @@ namespace GrapeCity.Documents.Pdf.Security
             }
             else
             {
-                // CreateDigest receives the raw HashAlgorithm, not the default, so a null here
-                // leads to an exception.
-                digest = ComputeDigest(CreateDigest(timeStamp.HashAlgorithm), message);
+                // CreateDigest receives the HashAlgorithm with the default applied, so a null here
+                // uses the default algorithm.
+                digest = ComputeDigest(CreateDigest(timeStamp.HashAlgorithm ?? TimeStamp.DefaultHashAlgorithm), message);
                 hashAlgorithm = timeStamp.HashAlgorithm ?? TimeStamp.DefaultHashAlgorithm;
             }
             return getAttributeHash(timeStamp, digest, hashAlgorithm);
@@ -516,7 +516,7 @@ namespace GrapeCity.Documents.Pdf.Security
             }
             else
             {
-                digest = ComputeDigestFromStream(CreateDigest(timeStamp.HashAlgorithm), stream);
+                digest = ComputeDigestFromStream(CreateDigest(timeStamp.HashAlgorithm ?? TimeStamp.DefaultHashAlgorithm), stream);
                 hashAlgorithm = timeStamp.HashAlgorithm ?? TimeStamp.DefaultHashAlgorithm;
             }
             return getAttributeHash(timeStamp, digest, hashAlgorithm);
