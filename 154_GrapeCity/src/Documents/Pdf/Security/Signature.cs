@@ -119,9 +119,8 @@ namespace GrapeCity.Documents.Pdf.Security
 
 			writer.BeginArray();
 			// The first range runs from byteRangeStart up to the Contents placeholder. Its length
-			// is SignatureObjectOffset, so it reaches the placeholder only when byteRangeStart is
-			// zero.
-			LongSpan rg1 = new LongSpan(byteRangeStart, doc.SignatureObjectOffset);
+			// is SignatureObjectOffset minus byteRangeStart, so it always ends at the placeholder.
+			LongSpan rg1 = new LongSpan(byteRangeStart, doc.SignatureObjectOffset - byteRangeStart);
 			writer.WriteLong(rg1.Start);
 			writer.WriteLong(rg1.Length);
 
