@@ -128,8 +128,8 @@ namespace GrapeCity.Documents.Pdf.Security
         {
             // When reading, the key length comes from the dictionary rather than the constructor
             // default, so a document with Length 40 is checked with a 40-bit key. A missing entry
-            // falls back to 128.
-            m_EncryptionKeyLength = StoredKeyLength ?? 128;
+            // falls back to 40, the format's default for V 2 and 3; a V 4 handler keeps 128.
+            m_EncryptionKeyLength = StoredKeyLength ?? (AlgorithmVersion >= 4 ? 128 : 40);
             return base.CheckPasswords(doc, options);
         }
 
