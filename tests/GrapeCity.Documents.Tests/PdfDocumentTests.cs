@@ -253,6 +253,22 @@ namespace GrapeCity.Documents.Tests
             Assert.Equal(GrapeCity.Documents.Pdf.Security.DecryptionStatus.NotEncrypted, loaded.Security.DecryptionStatus);
         }
 
+        // Job: load a PDF whose Info entry leads to a reference that refers back to itself.
+        [Fact]
+        public void LoadInfoReferenceCycle()
+        {
+            var doc = LoadObjects(new[]
+            {
+                "<< /Type /Catalog /Pages 2 0 R >>",
+                "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 200] >>",
+                "5 0 R",
+                "4 0 R",
+            }, " /Info 4 0 R");
+            Assert.Equal(1, doc.Pages.Count);
+            Assert.Null(doc.DocumentInfo?.Title);
+        }
+
         private static EldeRaDocument LoadObjects(string[] objects, string trailer)
         {
             var pdf = new System.Text.StringBuilder("%PDF-1.4\n");

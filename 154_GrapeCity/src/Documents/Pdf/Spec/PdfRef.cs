@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using GrapeCity.Documents.Pdf.Wrappers;
 using GrapeCity.Documents.Pdf.Writer;
 using GrapeCity.Documents.OpenType;
@@ -229,17 +230,24 @@ namespace GrapeCity.Documents.Pdf.Spec
     internal static class IPdfRefExt
     {
         /// <summary>
-        /// Follows reference-to-reference chains recursively until it reaches a non-reference or
-        /// null. A cycle would recurse without end.
+        /// Follows reference-to-reference chains until it reaches a non-reference or
+        /// null. A cycle gives null.
         /// </summary>
         public static IPdfObject? Resolve(this IPdfRef ipr)
         {
-            PdfRef r = ipr.Ref;
-            IPdfObject? resolvedObj = r.Document.GetObjectById(r.ObjectId);
-            IPdfRef? resolvedRef = resolvedObj as IPdfRef;
-            if (resolvedRef != null)
-                return Resolve(resolvedRef);
-            return resolvedObj;
+            HashSet<PdfRef>? visited = null;
+            while (true)
+            {
+                PdfRef r = ipr.Ref;
+                IPdfObject? resolvedObj = r.Document.GetObjectById(r.ObjectId);
+                IPdfRef? resolvedRef = resolvedObj as IPdfRef;
+                if (resolvedRef == null)
+                    return resolvedObj;
+                visited ??= new HashSet<PdfRef>();
+                if (!visited.Add(r))
+                    return null;
+                ipr = resolvedRef;
+            }
         }
 
         /// <summary>
