@@ -243,9 +243,9 @@ namespace GrapeCity.Documents.Pdf.Text
                 if (enc != null)
                     glyphName = enc.GlyphNames[(int)codePoint];
 
-                // With no encoding, glyphName stays null. A font with no CharProcs would throw
-                // here.
-                if (f.CharProcs.TryGet<PdfStreamObjectBase>(PdfName.GetOrCreate(glyphName), out var charProc,
+                // With no encoding, glyphName stays null. A font with no CharProcs skips this
+                // step.
+                if (f.CharProcs != null && f.CharProcs.TryGet<PdfStreamObjectBase>(PdfName.GetOrCreate(glyphName), out var charProc,
                     true))
                 {
                     using (var s = charProc.DetachStream2())
@@ -391,17 +391,18 @@ namespace GrapeCity.Documents.Pdf.Text
                             state.RenderType3Glyph(this, wm);
 
                             PointF s = new PointF();
-                            // The d0 or d1 advance is in glyph space, and so is the PDF width
-                            // after it is scaled back up by 1000. Both then go through FontMatrix.
+                            // The d0 or d1 advance is in glyph space and goes through FontMatrix.
+                            // The PDF width was mapped by FontMatrix when the glyph was built.
                             if (wm.HasMetrics)
                             {
                                 s.X = wm.AdvanceX;
+                                s = FontMatrix.Transform(s);
                             }
                             else
                             {
-                                s.X = wm.Width * 1000;
+                                s.X = wm.Width;
                             }
-                            var w = FontMatrix.Transform(s);
+                            var w = s;
                             w.X += charSpacing;
                             if (wm.IsSpace)
                                  w.X += wordSpacing;
