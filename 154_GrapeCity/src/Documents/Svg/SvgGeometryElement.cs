@@ -192,7 +192,8 @@ namespace GrapeCity.Documents.Svg
                         // Bounds are computed first so the marker code has figures and transformed
                         // points to read.
                         gpFill.GetBounds2();
-                        OverrideMarkerBBox(context, gpFill, markerStart, markerMid, markerEnd, penWidth);
+                        if (gpFill.Figures.Length != 0)
+                            OverrideMarkerBBox(context, gpFill, markerStart, markerMid, markerEnd, penWidth);
                     }
                 }
             }
@@ -1007,8 +1008,12 @@ namespace GrapeCity.Documents.Svg
                 {
                     if (validBack)
                     {
-                        // Plain averaging; e.g. directions 0 and π/2 give π/4.
-                        angle = (angle + angleBack) * 0.5f;
+                        // The bisector follows the shorter turn, e.g. directions 0 and π/2 give
+                        // π/4, and 3 and -3 give about π.
+                        float diff = angle - angleBack;
+                        if (diff > Math.PI) diff -= (float)(2 * Math.PI);
+                        else if (diff < -Math.PI) diff += (float)(2 * Math.PI);
+                        angle = angleBack + diff * 0.5f;
                     }
                 }
                 else if (validBack)
@@ -1308,9 +1313,12 @@ namespace GrapeCity.Documents.Svg
                 {
                     if (angleRadValid2)
                     {
-                        // The plain mean can point the wrong way when the directions cross ±π;
-                        // e.g. 3 and -3 give 0.
-                        angleRad = (angleRad + angleRad2) * 0.5f;
+                        // The bisector follows the shorter turn, so directions across ±π still
+                        // average correctly; e.g. 3 and -3 give about π.
+                        float diff = angleRad2 - angleRad;
+                        if (diff > Math.PI) diff -= (float)(2 * Math.PI);
+                        else if (diff < -Math.PI) diff += (float)(2 * Math.PI);
+                        angleRad = angleRad + diff * 0.5f;
                     }
 
                 }
@@ -1389,7 +1397,10 @@ namespace GrapeCity.Documents.Svg
                 {
                     if (validBack)
                     {
-                        angle = (angle + angleBack) * 0.5f;
+                        float diff = angle - angleBack;
+                        if (diff > Math.PI) diff -= (float)(2 * Math.PI);
+                        else if (diff < -Math.PI) diff += (float)(2 * Math.PI);
+                        angle = angleBack + diff * 0.5f;
                     }
                 }
                 else if (validBack)
@@ -1665,7 +1676,10 @@ namespace GrapeCity.Documents.Svg
                 {
                     if (angleRadValid2)
                     {
-                        angleRad = (angleRad + angleRad2) * 0.5f;
+                        float diff = angleRad2 - angleRad;
+                        if (diff > Math.PI) diff -= (float)(2 * Math.PI);
+                        else if (diff < -Math.PI) diff += (float)(2 * Math.PI);
+                        angleRad = angleRad + diff * 0.5f;
                     }
 
                 }
