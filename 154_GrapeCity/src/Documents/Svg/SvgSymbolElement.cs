@@ -571,10 +571,10 @@ namespace GrapeCity.Documents.Svg
                     height = minH;
             }
 
-            float offsetX = 0f;
-            float offsetY = 0f;
             var x = ResolveX().ToPixels(renderer, SvgPaintType2.Horizontal);
             var y = ResolveY().ToPixels(renderer, SvgPaintType2.Vertical);
+            float offsetX = x;
+            float offsetY = y;
             if (RawGetAttribute(SvgAttributeType.ViewBox) is SvgViewBoxAttribute vbAttr)
             {
                 var vb = vbAttr.ViewBox;
@@ -619,7 +619,7 @@ namespace GrapeCity.Documents.Svg
                     // before it is subtracted. With x 10, refX 5 and scale 2, offsetX is 10 - 5 *
                     // 2 = 0.
                     SvgLength refxV = ResolveRefX();
-                    // An auto refX leaves offsetX at 0, so x on its own does not move the content
+                    // An auto refX leaves offsetX at x, so x on its own moves the content
                     // on this path.
                     if (refxV.Units != SvgLengthUnits.Auto)
                     {
