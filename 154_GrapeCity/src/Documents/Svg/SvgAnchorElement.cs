@@ -74,9 +74,10 @@ namespace GrapeCity.Documents.Svg
         }
         else
         {
-          // If xlink:href already exists, it is updated in place so the document keeps the
-          // attribute it was read with. Otherwise href is created. Null clears both attributes.
-          var value1 = GetAttr(SvgAttributeType.XLinkHref) as SvgReferenceAttribute;
+          // If href (or else xlink:href) already exists, it is updated in place so the document
+          // keeps the attribute it was read with. Otherwise href is created. Null clears both
+          // attributes.
+          var value1 = (GetAttr(SvgAttributeType.Href) ?? GetAttr(SvgAttributeType.XLinkHref)) as SvgReferenceAttribute;
           if (value1 == null)
           {
             var attr = CreateAttr(SvgAttributeType.Href) as SvgReferenceAttribute;

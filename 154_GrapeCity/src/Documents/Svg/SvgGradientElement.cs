@@ -250,10 +250,10 @@ namespace GrapeCity.Documents.Svg
                         throw global::GrapeCity.Documents.Svg.SvgException.UnsupportedReferenceType
                             (referenceType, "SvgGradientElement");
                     SvgAttribute xlinkAttribute;
-                    // An existing xlink:href is updated in place. A plain href is used only when
-                    // no xlink:href is present, so assigning a value never leaves both attributes
-                    // holding different values that this setter wrote.
-                    if ((xlinkAttribute = this.bi(SvgAttributeType.XLinkHref)) == null)
+                    // An existing href (or else xlink:href) is updated in place. A plain href is
+                    // created only when neither is present, so the value the getter reads is the
+                    // one this setter wrote.
+                    if ((xlinkAttribute = this.bi(SvgAttributeType.Href) ?? this.bi(SvgAttributeType.XLinkHref)) == null)
                         ((global::GrapeCity.Documents.OpenType.SvgReferenceAttribute)
                          (this.bj(SvgAttributeType.Href))).Reference = value;
                     else
@@ -1722,9 +1722,9 @@ namespace GrapeCity.Documents.Svg
                         throw global::GrapeCity.Documents.Svg.SvgException.UnsupportedReferenceType
                             (referenceType, "SvgPatternElement");
                     SvgAttribute xlinkAttribute;
-                    // An existing xlink:href is updated in place. Otherwise a plain href attribute
-                    // is used.
-                    if ((xlinkAttribute = this.bi(SvgAttributeType.XLinkHref)) == null)
+                    // An existing href (or else xlink:href) is updated in place. Otherwise a plain
+                    // href attribute is used.
+                    if ((xlinkAttribute = this.bi(SvgAttributeType.Href) ?? this.bi(SvgAttributeType.XLinkHref)) == null)
                         ((global::GrapeCity.Documents.OpenType.SvgReferenceAttribute)
                          (this.bj(SvgAttributeType.Href))).Reference = value;
                     else

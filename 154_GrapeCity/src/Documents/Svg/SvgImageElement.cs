@@ -110,9 +110,9 @@ namespace GrapeCity.Documents.Svg
 				}
 				else
 				{
-					// An existing XLinkHref is updated in place so the document keeps the
-					// attribute form it was read with; otherwise a plain Href is created.
-					var att = (SvgReferenceAttribute)GetAttribute(SvgAttributeType.XLinkHref);
+					// An existing Href (or else XLinkHref) is updated in place so the document
+					// keeps the attribute form it was read with; otherwise a plain Href is created.
+					var att = (SvgReferenceAttribute)(GetAttribute(SvgAttributeType.Href) ?? GetAttribute(SvgAttributeType.XLinkHref));
 					if (att == null)
 					{
 						var att1 = (SvgReferenceAttribute)CreateAttribute(SvgAttributeType.Href);

@@ -256,10 +256,10 @@ namespace GrapeCity.Documents.Svg
                 }
                 else
                 {
-                    // An existing xlink:href is updated in place rather than adding a plain href
-                    // beside it, so the element never ends up carrying both forms from this
-                    // setter.
-                    var attr = GetAttributeNode(SvgAttributeType.XLinkHref);
+                    // An existing href (or else xlink:href) is updated in place rather than adding
+                    // a plain href beside it, so the element never ends up carrying both forms
+                    // from this setter.
+                    var attr = GetAttributeNode(SvgAttributeType.Href) ?? GetAttributeNode(SvgAttributeType.XLinkHref);
                     if (attr == null)
                     {
                         attr = SetOrCreateAttributeNode(SvgAttributeType.Href);

@@ -183,9 +183,10 @@ namespace GrapeCity.Documents.Svg
                     if (refType != SvgReferenceType.ID && refType != SvgReferenceType.Local)
                         throw SvgException.UnsupportedReferenceType(refType, nameof(SvgUseElement));
 
-                    // An existing xlink:href is updated in place so the document keeps the
-                    // attribute form it already had. Otherwise an href attribute is created.
-                    var attr = RawGetAttribute(SvgAttributeType.XLinkHref);
+                    // An existing href (or else xlink:href) is updated in place so the document
+                    // keeps the attribute form it already had. Otherwise an href attribute is
+                    // created.
+                    var attr = RawGetAttribute(SvgAttributeType.Href) ?? RawGetAttribute(SvgAttributeType.XLinkHref);
                     if (attr == null)
                     {
                         attr = RawGetAttribute(SvgAttributeType.Href, doCreate: true);
