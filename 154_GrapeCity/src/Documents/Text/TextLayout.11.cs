@@ -241,7 +241,7 @@ namespace GrapeCity.Documents.Text
                   else
                   {
                     int pos = glyphWidth;
-                    GlyphInfo span = gi.NextGlyph;
+                    GlyphInfo span = gi;
                     while (!ReferenceEquals(span, glyph))
                     {
                       pos += span.ClusterIndex;
