@@ -1037,7 +1037,7 @@ namespace GrapeCity.Documents.Text
                         }
                     }
 
-                    processed += khKsSequenceCount;
+                    processed = BreakOffsets.Count;
                 }
             }
 
