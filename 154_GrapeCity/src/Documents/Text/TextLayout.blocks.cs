@@ -427,6 +427,7 @@ public partial class TextLayout
                             lastFormat = FindOrCreateFormat(fts, fmt, verticalTextSpan, false);
                         }
                         formats[j] = lastFormat;
+                        lastFormatIsFallback = true;
                     }
                     j++;
                 }
