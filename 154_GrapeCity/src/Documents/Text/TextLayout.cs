@@ -622,7 +622,7 @@ namespace GrapeCity.Documents.Text
                 switch (originalClass)
                 {
                     case LineBreakingClass.AI:
-                        resolvedClass = (flags[i] & GrapeCity.Documents.Text.CodePointFlags.Wide) == GrapeCity.Documents.Text.CodePointFlags.Wide ? LineBreakingClass.ID : LineBreakingClass.AL;
+                        resolvedClass = (flags[i] & GrapeCity.Documents.Text.CodePointFlags.NeutralWidth) == GrapeCity.Documents.Text.CodePointFlags.Wide ? LineBreakingClass.ID : LineBreakingClass.AL;
                         break;
                     case LineBreakingClass.CJ:
                         resolvedClass = LineBreakingClass.NS;
