@@ -57,9 +57,9 @@ namespace GrapeCity.Drawing
             if (startNumberingAt != '\u0001')
             {
                 writer.WriteStartElement("a", "buChar", null);
-                // The character is written as its numeric code, not as the character itself. For
-                // example '•' is written as "8226".
-                writer.WriteAttributeString("char", StartNumberingAt.ToString(SpreadsheetHelper.InvariantCultureInfo));
+                // The character itself is written, not its numeric code. For
+                // example '•' is written as "•".
+                writer.WriteAttributeString("char", Character.ToString());
                 writer.WriteEndElement();
                 return;
             }
