@@ -602,7 +602,7 @@ namespace GrapeCity.Drawing
                 case Spreadsheet.PatternType.Gray125:
                     return PatternType.Percent10;
                 case Spreadsheet.PatternType.Gray0625:
-                    return PatternType.Percent60;
+                    return PatternType.Percent5;
                 default:
                     return PatternType.Unspecified;
             }
