@@ -503,8 +503,10 @@ public class OuterShadowEffect : InnerShadowEffect
         else if (RotateWithShape)
         {
             Matrix matrix3 = new Matrix();
-            // The pivot here is still half the shape size, because the rotation branch above,
-            // which moves the pivot, is skipped whenever this branch runs.
+            // The pivot here is half the shape size, reset because the revolution step above may
+            // have moved it to the geometry centre.
+            num2 = (float)(shapeBounds.Width / 2.0);
+            num3 = (float)(shapeBounds.Height / 2.0);
             matrix3.Translate(0f - num2, 0f - num3, MatrixOrder.Append);
             matrix3.Scale(flipH ? (-1) : 1, flipV ? (-1) : 1, MatrixOrder.Append);
             matrix3.Translate(num2, num3, MatrixOrder.Append);
@@ -623,7 +625,7 @@ public class OuterShadowEffect : InnerShadowEffect
             matrix.TransformPoints(array);
             matrix.Dispose();
         }
-        else if (!RotateWithShape && threeDRotation.Revolution != 0.0)
+        else if (!RotateWithShape && rotation % 360.0 != 0.0)
         {
             float minX;
             float maxX;
