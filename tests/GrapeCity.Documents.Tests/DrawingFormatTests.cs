@@ -17,5 +17,20 @@ namespace GrapeCity.Documents.Tests
             Assert.Equal(2f, child.Blur);
             Assert.Equal(4f, parent.Blur);
         }
+
+        // A self-closing gradient fill with attributes ends at itself, so the shape's next element is still read.
+        [Fact]
+        public void SelfClosingGradientFillLeavesTheNextElement()
+        {
+            string xml = "<a:spPr xmlns:a=\"http://schemas.openxmlformats.org/drawingml/2006/main\"><a:gradFill rotWithShape=\"1\"/><a:ln/></a:spPr>";
+            using (var reader = System.Xml.XmlReader.Create(new System.IO.StringReader(xml)))
+            {
+                reader.MoveToContent();
+                reader.Read();
+                new global::GrapeCity.Drawing.GradientBrush().ReadXml(reader);
+                Assert.True(reader.Read());
+                Assert.Equal("ln", reader.LocalName);
+            }
+        }
     }
 }

@@ -1002,6 +1002,7 @@ namespace GrapeCity.Drawing
                             break;
                     }
                 } while (reader.MoveToNextAttribute());
+                reader.MoveToElement();
             }
 
             // An empty gradFill element has no children, so the reader is left on the start
@@ -1213,6 +1214,8 @@ namespace GrapeCity.Drawing
                         _linePath.m_Scaled == gradientBrush._linePath.m_Scaled &&
                         PathInfo.m_Rect.left == gradientBrush.PathInfo.m_Rect.left &&
                         PathInfo.m_Rect.top == gradientBrush.PathInfo.m_Rect.top &&
+                        PathInfo.m_Rect.Equals(gradientBrush.PathInfo.m_Rect) &&
+                        TileBounds.Equals(gradientBrush.TileBounds) &&
                         PathInfo.m_PathShade == gradientBrush.PathInfo.m_PathShade &&
                         _tileFlipMode == gradientBrush._tileFlipMode &&
                         StopsEqual(Stops, gradientBrush.Stops, colorStyle, dominantColor) &&
