@@ -33,7 +33,7 @@ namespace GrapeCity.Drawing
 
 			writer.WriteStartElement("a", name, null);
 			// The relationship id is always written, even when it is null or empty.
-			writer.WriteAttributeString("id", _rid);
+			writer.WriteAttributeString("r", "id", null, _rid);
 			if (!string.IsNullOrEmpty(_invalidUrl))
 				writer.WriteAttributeString("invalidUrl", _invalidUrl);
 			if (!string.IsNullOrEmpty(_action))
