@@ -421,7 +421,7 @@ namespace GrapeCity.Drawing
                 else
                 {
                     // just insert
-                    this._effects.Insert(priorityBound, effect);
+                    this._effects.Insert(priorityBound + 1, effect);
                 }
 
                 // Only one change is made per call.
