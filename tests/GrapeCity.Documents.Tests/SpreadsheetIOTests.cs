@@ -115,5 +115,37 @@ namespace GrapeCity.Documents.Tests
                 Assert.Null(read[7]);
             }
         }
+
+        // A shape's text body read with a warp preset and shrink-to-fit keeps both when saved, and
+        // a font scale read as a whole number is saved as that whole number.
+        [Fact]
+        public void TextBodyKeepsWarpAndAutofitOnSave()
+        {
+            const string a = "http://schemas.openxmlformats.org/drawingml/2006/main";
+            Func<string, string> resave = body =>
+            {
+                var properties = new global::GrapeCity.Drawing.TextBodyProperties();
+                using (var reader = XmlReader.Create(new StringReader("<a:bodyPr xmlns:a=\"" + a + "\">" + body + "</a:bodyPr>")))
+                {
+                    reader.MoveToContent();
+                    properties.ReadFromXml(reader, null, new UnitConverter(96));
+                }
+                var text = new StringBuilder();
+                using (var writer = XmlWriter.Create(text, new XmlWriterSettings { OmitXmlDeclaration = true }))
+                {
+                    writer.WriteStartElement("a", "sp", a);
+                    properties.WriteToXml(writer, null, new ExportContext());
+                    writer.WriteEndElement();
+                }
+                return text.ToString();
+            };
+
+            string saved = resave("<a:prstTxWarp prst=\"textArchUp\"><a:avLst/></a:prstTxWarp><a:normAutofit/>");
+            Assert.Contains("<a:prstTxWarp prst=\"textArchUp\"><a:avLst /></a:prstTxWarp>", saved);
+            Assert.Contains("<a:normAutofit />", saved);
+
+            saved = resave("<a:normAutofit fontScale=\"92500\" lnSpcReduction=\"10000\"/>");
+            Assert.Contains("<a:normAutofit fontScale=\"92500\" lnSpcReduction=\"10000\" />", saved);
+        }
     }
 }

@@ -663,13 +663,13 @@ public sealed class TextBodyProperties
       writer.WriteAttributeString("upright", "1");
     if (this.compatibleLineSpacing)
       writer.WriteAttributeString("compatLnSpc", "1");
-    // The warp element is written only when adjust values exist. A preset read with an empty
-    // avList is therefore dropped on save, and the preset name alone is never written.
-    if (this.adjustValues._size != 0)
+    // The warp element is written when adjust values exist or a preset other than textNoShape is
+    // set, so a preset read with an empty avLst is kept on save.
+    if (this.adjustValues._size != 0 || this.PresetWarp != TextWarpPreset.TextNoShape)
     {
       writer.WriteStartElement("a", "prstTxWarp", (string) null);
       this.WritePresetWarp(writer, this.PresetWarp);
-      writer.WriteStartElement("a", "avList", (string) null);
+      writer.WriteStartElement("a", "avLst", (string) null);
       ushort[] innerArray = this.adjustValues._innerArray;
       ShapeGuide[] innerArray1 = this.shapeGuides._shapeGuides._innerArray;
       int size = this.adjustValues._size;
@@ -686,18 +686,16 @@ public sealed class TextBodyProperties
         OpenXmlHelper.WriteSelfCloseElement(writer, "a", "noAutofit");
         break;
       case ChartDefaults.Normal:
-        // Defaults (scale 1, reduction 0) write nothing, so normal autofit with default values is
-        // not emitted at all. For example, fontScale 0.925 is written as 92500.
+        // Defaults (scale 1, reduction 0) write an element without attributes, so normal autofit
+        // with default values is kept. For example, fontScale 0.925 is written as 92500.
+        writer.WriteStartElement("a", "normAutofit", (string) null);
         if (this.fontScale != 1 || this.lineSpacingReduction != 0)
         {
-          writer.WriteStartElement("a", "normAutofit", (string) null);
-          // The double is formatted with the default format, so a scale that is not an exact
-          // multiple of 1/100000 writes a fractional value such as "92500.00000000001".
-          writer.WriteAttributeString("fontScale", (this.fontScale * 100000.0).ToString((IFormatProvider) invariantCultureInfo));
-          writer.WriteAttributeString("lnSpcReduction", (this.lineSpacingReduction * 100000.0).ToString((IFormatProvider) invariantCultureInfo));
-          writer.WriteEndElement();
-          break;
+          // The scaled values are rounded to whole numbers before formatting.
+          writer.WriteAttributeString("fontScale", ((long) Math.Round(this.fontScale * 100000.0)).ToString((IFormatProvider) invariantCultureInfo));
+          writer.WriteAttributeString("lnSpcReduction", ((long) Math.Round(this.lineSpacingReduction * 100000.0)).ToString((IFormatProvider) invariantCultureInfo));
         }
+        writer.WriteEndElement();
         break;
       case ChartDefaults.Rect:
         OpenXmlHelper.WriteSelfCloseElement(writer, "a", "spAutoFit");
