@@ -158,11 +158,9 @@ internal abstract class TextBody<T> where T : IEquatable<T>, new()
                         case "p":
                             {
                                 TextParagraph<T> o = CreateParagraph();
-                                // StartIndex is taken before the separator is appended, so each
-                                // paragraph after the first begins with its leading newline; for
-                                // "ab" then "cd" the text is "ab\ncd", the second paragraph starts
-                                // at 2 with length 3.
-                                o.StartIndex = sb.Length;
+                                // StartIndex is taken after the separator is appended, so no
+                                // paragraph holds the newline; for "ab" then "cd" the text is
+                                // "ab\ncd", the second paragraph starts at 3 with length 2.
                                 if (flag)
                                 {                                            
                                     sb.Append('\n');
@@ -170,6 +168,7 @@ internal abstract class TextBody<T> where T : IEquatable<T>, new()
                                 // The flag puts a newline only between paragraphs, never before
                                 // the first one or after the last.
                                 flag = true;
+                                o.StartIndex = sb.Length;
                                 o._h(p, b, c, sb, d);
                                 o.Length = sb.Length - o.StartIndex;
                                 Paragraphs.Add(o);

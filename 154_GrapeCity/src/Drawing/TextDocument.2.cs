@@ -121,7 +121,7 @@ namespace GrapeCity.Drawing
 
         /// <summary>
         /// Builds _text from every paragraph in document order. A paragraph's _start is taken
-        /// before its '\n' separator, so every paragraph after the first has the separator inside
+        /// after its '\n' separator, so no paragraph has the separator inside
         /// its range.
         /// </summary>
         internal void Import(XmlReader reader, PackagePart packagePart, ImportContext context, Worksheet worksheet)
@@ -146,13 +146,13 @@ namespace GrapeCity.Drawing
                                     break;
                                 case "p":
                                     TextParagraph<FormatT> paragraph = this.CreateParagraph();
-                                    // Take _start before appending the separator. For example, two
+                                    // Take _start after appending the separator. For example, two
                                     // paragraphs "ab" and "cd" give _text "ab\ncd", with ranges
-                                    // (0,2) and (2,3).
-                                    paragraph._start = sb.Length;
+                                    // (0,2) and (3,2).
                                     if (firstParagraph)
                                         sb.Append('\n');
                                     firstParagraph = true;
+                                    paragraph._start = sb.Length;
                                     paragraph.Import(reader, packagePart, context, sb, worksheet);
                                     paragraph._length = sb.Length - paragraph._start;
                                     _paragraphs.Add(paragraph);
@@ -291,14 +291,14 @@ namespace GrapeCity.Drawing
                     for (int i = 0; i < num; i++)
                     {
                         var paragraph = datas[i];
+                        var drawingParagraph = paragraph as DrawingTextParagraph;
+                        TextAlign paragraphTextAlign = drawingParagraph != null ? drawingParagraph._textParagraphProperties._textAlign : textAlign;
                         writer.WriteStartElement("a", "p", null);
-                        // Each paragraph is written with the swapped alignment, then reset to the
-                        // value from the first paragraph, textAlign. A paragraph that had a
-                        // different alignment ends up with the first paragraph's alignment after
-                        // export.
+                        // Each paragraph is written with the swapped alignment, then reset to its
+                        // own alignment.
                         paragraph.UpdateTextAlign(anotherTextAlign);
                         paragraph.Export(writer, packagePart, context, isUserShape, ref rImageId, isTextLink);
-                        paragraph.UpdateTextAlign(textAlign);
+                        paragraph.UpdateTextAlign(paragraphTextAlign);
                         writer.WriteEndElement();
                     }
                 }
