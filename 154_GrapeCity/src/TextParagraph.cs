@@ -140,7 +140,7 @@ internal abstract class TextParagraph<T> where T : IEquatable<T>, new()
                     {
                         intervalArrays.Clear();
                     }
-                    intervalArrays.Fill(0, Length, value);
+                    intervalArrays.Fill(StartIndex, Length, value);
                 }
             }
         }

@@ -79,9 +79,9 @@ namespace GrapeCity.Drawing
                         {
                             _formats = formats = new IntervalArray<FormatT>();
                         }
-                        // Fills from 0, not from _start. This only lines up with the text when the
-                        // paragraph starts at position 0.
-                        formats.Fill(0, _length, value);
+                        // Fills from _start, since the formats are keyed by absolute positions in
+                        // the document text.
+                        formats.Fill(_start, _length, value);
                     }
                 }
             }
@@ -283,11 +283,17 @@ namespace GrapeCity.Drawing
 
                                                             case "t":
                                                                 // Moves to the text node, reads it, then moves to
-                                                                // the end tag of t. An empty t element breaks this
-                                                                // sequence.
-                                                                reader.Read();
-                                                                text = reader.Value;
-                                                                reader.Read();
+                                                                // the end tag of t. An empty t element has no text
+                                                                // node to read.
+                                                                if (!reader.IsEmptyElement)
+                                                                {
+                                                                    reader.Read();
+                                                                    if (reader.NodeType != XmlNodeType.EndElement)
+                                                                    {
+                                                                        text = reader.Value;
+                                                                        reader.Read();
+                                                                    }
+                                                                }
                                                                 break;
 
                                                             default:
