@@ -32,5 +32,19 @@ namespace GrapeCity.Documents.Tests
                 Assert.Equal("ln", reader.LocalName);
             }
         }
+
+        // A self-closing line break ends at itself, so the formatted run after it keeps its text.
+        [Fact]
+        public void SelfClosingLineBreakKeepsTheNextRun()
+        {
+            string xml = "<a:txBody xmlns:a=\"http://schemas.openxmlformats.org/drawingml/2006/main\"><a:p><a:r><a:t>ab</a:t></a:r><a:br/><a:r><a:rPr b=\"1\"/><a:t>cd</a:t></a:r></a:p></a:txBody>";
+            var document = new global::GrapeCity.Drawing.TextDocument(true);
+            using (var reader = System.Xml.XmlReader.Create(new System.IO.StringReader(xml)))
+            {
+                reader.MoveToContent();
+                document.ReadBody(reader, null, new global::GrapeCity.Spreadsheet.IO.OpenXml.ImportContext(), null);
+            }
+            Assert.Equal("ab\ncd", document.Text);
+        }
     }
 }

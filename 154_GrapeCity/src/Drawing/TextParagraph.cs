@@ -171,10 +171,9 @@ namespace GrapeCity.Drawing
                 case "br": // 改行
                   {
                     TextFormat runProperty = null;
-                    bool endOfBreak = false;
-                    // Reads until the first end element. For a self-closing br this loop runs on
-                    // into later siblings, unlike the r case above, which checks IsEmptyElement
-                    // first.
+                    bool endOfBreak = reader.IsEmptyElement;
+                    // Reads until the first end element. A self-closing br has no children, so
+                    // the loop is skipped for it, like the r case above.
                     while (!endOfBreak && reader.Read())
                     {
                       switch (reader.NodeType)
