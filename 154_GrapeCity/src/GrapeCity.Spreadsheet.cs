@@ -75,6 +75,7 @@ internal sealed class ParagraphProperties : IMediaContainer
     /// </summary>
     public ParagraphProperties(bool unspecifiedAlignment = false)
     {
+        this.lineSpacing = this.spaceBefore = this.spaceAfter = TextSpacing.NotSet;
         this.tabStops = new GrapeCity.CalcEngine.DynamicArray<TabStop2>(0);
         this.bulletFont = GrapeCity.Core.TextFont.DefaultFont;
         this.Alignment = unspecifiedAlignment ? GrapeCity.Drawing.TextAlign.Unspecified : GrapeCity.Drawing.TextAlign.Left;
@@ -447,8 +448,7 @@ internal sealed class ParagraphProperties : IMediaContainer
                                 break;
                             case "buSzTx":
 
-                                // buSzTx stores NotSet (NaN), and WriteXml later turns that back
-                                // into an empty buSzTx.
+                                // buSzTx (size follows the text) stores NotSet (NaN).
                                 this.bulletSize = TextSpacing.NotSet;
                                 break;
                             case "buSzPct":
@@ -961,13 +961,11 @@ internal struct TextSpacing
 
     internal void WriteXml(System.Xml.XmlWriter writer, GrapeCity.IO.Packaging.PackagePart part, GrapeCity.Spreadsheet.IO.OpenXml.ExportContext context, string elementName)
     {
-        // A zero amount writes nothing at all, so a spacing of exactly 0% or 0 points cannot be
-        // told apart from an unset value on save.
-        if (this.amount != 0d)
+        // NaN (NotSet) writes nothing. A zero amount is written as 0%.
+        if (!double.IsNaN(this.amount))
         {
             writer.WriteStartElement("a", elementName, null);
-            // NaN (NotSet) writes an empty buSzTx child with no val, while a non-negative amount
-            // picks spcPct and a negative amount picks spcPts.
+            // A non-negative amount picks spcPct and a negative amount picks spcPts.
             writer.WriteStartElement("a", double.IsNaN(this.amount) ? "buSzTx" : (this.IsPositive ? "spcPct" : "spcPts"), null);
             if (!double.IsNaN(this.amount))
             {

@@ -77,10 +77,11 @@ namespace GrapeCity.Drawing
 
         /// <summary>
         /// New instances start left-aligned, with the built-in bullet font and no tab stops.
-        /// Spacing fields start as the default struct value zero, which Export treats as "not set".
+        /// Spacing fields start as Empty (NaN), which Export treats as "not set".
         /// </summary>
         public TextParagraphProperties()
         {
+            _lnSpc = _spcBef = _spcAft = TextSpacing.Empty;
             _tabLst = new DynamicArray<TabStop>(0);
             _buFont = TextFont.DefaultFont;
             _textAlign = TextAlign.Left;

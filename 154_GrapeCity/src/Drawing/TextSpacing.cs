@@ -60,8 +60,8 @@ namespace GrapeCity.Drawing
 
         internal void Export(XmlWriter writer, PackagePart packagePart, ExportContext context, string name)
         {
-            // Zero means "not set" and writes nothing. NaN is still written, as buSzTx.
-            if (this._value != 0)
+            // NaN means "not set" and writes nothing. Zero is written as a percentage.
+            if (!double.IsNaN(this._value))
             {
                 writer.WriteStartElement("a", name, null);
                 writer.WriteStartElement("a", double.IsNaN(this._value) ? "buSzTx" : IsPercentage ? "spcPct" : "spcPts", null);
