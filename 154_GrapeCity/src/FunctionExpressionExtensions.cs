@@ -343,9 +343,12 @@ internal static class FunctionExpressionExtensions
                 {
                     if (options.AllowEmpty)
                     {
-                        // A whole empty block adds one 0.0, not one per cell. ProcessCellValue, by
-                        // contrast, adds 0.0 for each empty cell it visits.
-                        function.ProcessValue(context, 0.0);
+                        // An empty block adds 0.0 for each cell, as ProcessCellValue does for each
+                        // empty cell it visits.
+                        for (; i < end; i++)
+                        {
+                            function.ProcessValue(context, 0.0);
+                        }
                     }
                     else if (options.ThrowError)
                     {
@@ -710,13 +713,13 @@ internal static class FunctionExpressionExtensions
                         short[] chars = columnData._shortHeap.Values;
                         for (; i < end; i++)
                         {
-                            // Char cells are stored in the short heap. Only the digits '1'..'9'
-                            // pass, and each is mapped to ch - '1', so '1' gives 0 and '9' gives
-                            // 8. Any other character stops with #VALUE!, including '0'.
+                            // Char cells are stored in the short heap. Only the digits '0'..'9'
+                            // pass, and each is mapped to ch - '0', so '0' gives 0 and '9' gives
+                            // 9. Any other character stops with #VALUE!.
                             char ch = (char)chars[i];
-                            if (ch is >= '1' and <= '9')
+                            if (ch is >= '0' and <= '9')
                             {
-                                function.ProcessValue(context, ch - '1');
+                                function.ProcessValue(context, ch - '0');
                                 continue;
                             }
 

@@ -320,9 +320,11 @@ namespace GrapeCity.CalcEngine
 				{
 					if (options.AllowEmpty)
 					{
-						// An empty block adds a single 0 no matter how many cells it spans,
-						// because Length is not used here.
-						expression.ProcessValue(context, 0.0);
+						// An empty block adds one 0 for each cell it spans.
+						for (; arrayIndex < end; arrayIndex++)
+						{
+							expression.ProcessValue(context, 0.0);
+						}
 					}
 					else if (options.ThrowError)
 					{
@@ -586,12 +588,12 @@ namespace GrapeCity.CalcEngine
 						while (arrayIndex < end)
 						{
 							char character = (char)chars[arrayIndex];
-							// Only the digits '1' to '9' are accepted, and each maps to its
-							// distance from '1'. For example, '1' gives 0 and '9' gives 8. Any
-							// other character, including '0', ends the walk with #VALUE!.
-							if (character >= '1' && character <= '9')
+							// Only the digits '0' to '9' are accepted, and each maps to its
+							// value. For example, '0' gives 0 and '9' gives 9. Any other
+							// character ends the walk with #VALUE!.
+							if (character >= '0' && character <= '9')
 							{
-								expression.ProcessValue(context, (double)(character - '1'));
+								expression.ProcessValue(context, (double)(character - '0'));
 							}
 							else
 							{
@@ -892,7 +894,10 @@ namespace GrapeCity.CalcEngine
 			case ColumnData.DataType.Empty:
 				if (options.AllowEmpty)
 				{
-					expression.ProcessValue(context, 0.0);
+					for (; arrayIndex < end; arrayIndex++)
+					{
+						expression.ProcessValue(context, 0.0);
+					}
 				}
 				else if (options.ThrowError)
 				{
@@ -1123,9 +1128,9 @@ namespace GrapeCity.CalcEngine
 					while (arrayIndex < end)
 					{
 						char character = (char)chars[arrayIndex];
-						if (character >= '1' && character <= '9')
+						if (character >= '0' && character <= '9')
 						{
-							expression.ProcessValue(context, (double)(character - '1'));
+							expression.ProcessValue(context, (double)(character - '0'));
 						}
 						else
 						{
