@@ -30,7 +30,7 @@ internal struct Hyperlink2
     internal void WriteXml(XmlWriter writer, PackagePart part, ExportContext context, string elementName = "hlinkClick")
     {
         writer.WriteStartElement("a", elementName, null);
-        writer.WriteAttributeString("id", this.id);
+        writer.WriteAttributeString("r", "id", "http://schemas.openxmlformats.org/officeDocument/2006/relationships", this.id);
         if (!string.IsNullOrEmpty(this.invalidUrl))
         {
             writer.WriteAttributeString("invalidUrl", this.invalidUrl);
