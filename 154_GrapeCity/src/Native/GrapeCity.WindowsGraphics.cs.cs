@@ -173,6 +173,10 @@ namespace GrapeCity.Native
 				}
 				this.deviceStates.RemoveAt(index);
 				cachedFontSize--;
+				if (this.entryCount >= cachedFontSize)
+				{
+					this.entryCount = cachedFontSize - 1;
+				}
 				// Entries after the removed slot shift down by one, so their cacheIndex must
 				// follow or a later Delete would touch the wrong entry.
 				for (int k = index; k < cachedFontSize; k++)
@@ -562,9 +566,10 @@ namespace GrapeCity.Native
 				{
 					Font scaledFont = font;
 					scaledFont._fontSize = ZoomFontSize(scaledFont._fontSize, scale);
-					this.Delete(windowsFont);
+					WindowsFont previousFont = windowsFont;
 					windowsFont = this.GetWindowsFont(scaledFont, rotation, true);
 					GdiNative.SelectObject(hdc, windowsFont.handle);
+					this.Delete(previousFont);
 				}
 				IntPtr underlinePen = IntPtr.Zero;
 				IntPtr oldPen = IntPtr.Zero;

@@ -470,9 +470,10 @@ namespace GrapeCity.Native
                     // are dropped so they are measured again.
                     if (font.GetFontSizeInPixels(dpiY, true) != font.GetFontSizeInPixels(dpiY, false))
                     {
-                        Delete(gdiFont);
+                        WindowsFont previousFont = gdiFont;
                         gdiFont = GetWindowsFont(zoomFont, rotation, false);
                         GdiNative.m_b(hdc, gdiFont.handle);
+                        Delete(previousFont);
                         charWidths = GetCharWidths(unformattedText, out Drawing.SizeInt textSize, out measuredCount);
                         lineHeight = textSize.Height;
                         // charWidths holds cumulative advances, so the last entry is the total
@@ -498,9 +499,10 @@ namespace GrapeCity.Native
                     // using the flag value true, and the italic overhang is measured again for it.
                     if (!fitsAtZoom)
                     {
-                        Delete(gdiFont);
+                        WindowsFont previousFont = gdiFont;
                         gdiFont = GetWindowsFont(zoomFont, rotation, true);
                         GdiNative.m_b(hdc, gdiFont.handle);
+                        Delete(previousFont);
                         if (bRightAlignOverhang)
                         {
                             // The overhang changes with the font size, so the box edges are moved
