@@ -225,7 +225,7 @@ namespace GrapeCity.Native
                             else
                             {
                                 var maybeEndIndex = FindBreakIndex(&p_pText[i_3], iWLen - 1, isCJK);
-                                if (maybeEndIndex <= i_3)
+                                if (maybeEndIndex <= 0)
                                 {
                                     iWLen--;
                                     shouldGuardW = true;
@@ -1089,7 +1089,8 @@ namespace GrapeCity.Native
                             continue;
                         }
 
-                        var newTempFont = releasedFonts ? GetWindowsFont(richText._runs._innerArray[textBlock.RunIndex]._font, 0, true) : textBlock.Font;
+                        var newTempFont = releasedFonts ? GetWindowsFont(textBlock.RunIndex >= 0 ?
+                            richText._runs._innerArray[textBlock.RunIndex]._font : p_textLayout._textPainting.Font, 0, true) : textBlock.Font;
                         if (!object.ReferenceEquals(tempFont, newTempFont))
                         {
                             tempFont = newTempFont;
@@ -1143,7 +1144,7 @@ namespace GrapeCity.Native
 
                                 breakIndex += wordEndNoSpace - start + 1;
                                 var value = (int)Math.Round((justification * breakIndex) / (double)breakCount, MidpointRounding.AwayFromZero);
-                                curY = curY + spaceLength + (breakCount * textBlock.CharHeight) + (value - lastJustification);
+                                curY = curY + spaceLength + ((wordEndNoSpace - start + 1) * textBlock.CharHeight) + (value - lastJustification);
                                 lastJustification = value;
                                 start = wordEndNoSpace + 1;
                             }
