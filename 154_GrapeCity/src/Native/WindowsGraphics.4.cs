@@ -230,9 +230,9 @@ namespace GrapeCity.Native
             bool bRightAlignOverhang = false;
 
             // For italic text the last glyph leans past its advance, so that overhang is reserved
-            // on the right so it is not clipped. The last character is read directly, so
-            // UnformattedText must be non-empty at this point.
-            if (font.Italic)
+            // on the right so it is not clipped. The last character is read directly, so empty
+            // text reserves no overhang.
+            if (font.Italic && !string.IsNullOrEmpty(content.UnformattedText))
             {
                 string formattedText = content.UnformattedText;
 
@@ -706,7 +706,7 @@ namespace GrapeCity.Native
                                             {
                                                 underlineHeight = -underlineOffset;
                                             }
-                                            if (bnew && fontUnderline != UnderlineStyle.None)
+                                            if (bnew && fontUnderline != UnderlineStyle.None && hPenLine == IntPtr.Zero)
                                             {
                                                 // The underline pen is created once and released at
                                                 // the end of the method.
@@ -979,7 +979,7 @@ namespace GrapeCity.Native
                                             textBounds.BottomEdge = textBounds.TopEdge + lineHeight;
                                             hasTextBounds = true;
                                             underlineHeight = GetUnderlineMetrics(fontUnderline, gdiFont, lineHeight, out underlineThickness, out underlineOffset);
-                                            if (bnew && fontUnderline != UnderlineStyle.None)
+                                            if (bnew && fontUnderline != UnderlineStyle.None && hPenLine == IntPtr.Zero)
                                             {
                                                 hPenLine = CreateBrush(ref color, underlineThickness, out hPenOld);
                                             }
@@ -1256,10 +1256,8 @@ namespace GrapeCity.Native
                                                         lineHeight = TextDrawer.m_b(hdc, pText, textLength, ref textBounds, dtFlags, null);
                                                     }
                                                     int fillUnitWidth = textBounds.Width;
-                                                    // A zero-width measured unit would make this
-                                                    // division fail, so the unit is assumed to have
-                                                    // width.
-                                                    int repeatCount = wrapWidth / fillUnitWidth;
+                                                    // A zero-width measured unit is not repeated.
+                                                    int repeatCount = fillUnitWidth > 0 ? wrapWidth / fillUnitWidth : 0;
                                                     if (repeatCount > 1)
                                                     {
                                                         fillText = SpreadsheetHelper.Duplicate(unformattedText, repeatCount);
@@ -1435,7 +1433,7 @@ namespace GrapeCity.Native
 
                                                     if (!formatData)
                                                     {
-                                                        if (!bClip)
+                                                        if (!bClip && pText != null)
                                                         {
                                                             // Unclipped drawing and clipped drawing differ only
                                                             // in one extra DrawText flag bit.
@@ -1447,7 +1445,7 @@ namespace GrapeCity.Native
                                                         }
                                                         else
                                                         {
-                                                            TextDrawer.m_a(hdc, fillText, fillText.Length, ref actualTextRect, (uint)((long)flags | 0x1000820L), null);
+                                                            TextDrawer.m_a(hdc, fillText, fillText.Length, ref actualTextRect, (uint)((long)flags | (bClip ? 0x1000820L : 0x1000800L)), null);
                                                         }
                                                     }
 
@@ -2210,6 +2208,10 @@ namespace GrapeCity.Native
             GdiNative.m_b(hdc, gdiObject);
             // The font is deleted only after the original font is selected back into the DC.
             Delete(gdiFont);
+            if (gdiFontVert != null)
+            {
+                Delete(gdiFontVert);
+            }
 
             // With indent padding, rect.X becomes the text start minus the padding, never left of
             // the cell's own left margin.
