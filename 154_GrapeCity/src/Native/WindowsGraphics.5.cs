@@ -534,6 +534,7 @@ namespace GrapeCity.Native
                     {
                         if (lengthArray == null)
                         {
+                            lengthArray = new int[iOffset];
                             SizeInt size = new SizeInt();
                             GdiNative.m_s(
                                 dco, ptr, iOffset, int.MaxValue, ref setted, lengthArray, ref size);
@@ -601,8 +602,8 @@ namespace GrapeCity.Native
                             int incrementedPosition = (int)Math.Round(div * currentSpace, MidpointRounding.AwayFromZero);
                             int charWidthIncrement = incrementedPosition - currentPosition;
                             int spaceCountOffset = runStart + setted;
-                            // This reads lengthArray even when the array is null and the line was
-                            // measured by GDI above.
+                            // When the line was measured by GDI above, lengthArray holds the
+                            // cumulative widths filled by that measure.
                             int textWidth = lengthArray[runEnd + setted - 1] - (spaceCountOffset == 0 ? 0 : lengthArray[spaceCountOffset - 1]);
 
                             if (vertical)
