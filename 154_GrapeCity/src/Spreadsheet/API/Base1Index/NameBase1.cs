@@ -98,8 +98,8 @@ namespace GrapeCity.Spreadsheet.API.Base1Index
 		{
 			get
 			{
-				// Reads Visible from the inner name.
-				return _name.Visible;
+				// Reads ValidWorkbookParameter from the inner name.
+				return _name.ValidWorkbookParameter;
 			}
 		}
 
