@@ -29,9 +29,9 @@ namespace GrapeCity.Spreadsheet.API.Base1Index
 		{
 			get
 			{
-                // The inner result is always wrapped, so a lookup that finds nothing still yields
-                // a wrapper around null rather than null.
-                return new NameBase1(_names[name, worksheet]);
+                // The inner result is wrapped when found; a lookup that finds nothing yields null.
+                var inner = _names[name, worksheet];
+                return inner == null ? null : new NameBase1(inner);
 			}
 		}
 
