@@ -412,9 +412,9 @@ namespace GrapeCity.Spreadsheet.API.Base1Index
         public bool? HasRichDataType => _range.HasRichDataType;
 
         /// <summary>
-        /// The result is returned unwrapped, so its Row and Column are zero-based.
+        /// The result is wrapped, so its Row and Column are one-based.
         /// </summary>
-        public IRange Resize(int rowSize, int columnSize) => _range.Resize(rowSize, columnSize);
+        public IRange Resize(int rowSize, int columnSize) => new RangeBase1(_range.Resize(rowSize, columnSize));
 
         public long Top => _range.Top;
 
@@ -938,16 +938,25 @@ namespace GrapeCity.Spreadsheet.API.Base1Index
         public IRange Find(object what, object after = null, FindLookIn lookIn = FindLookIn.Values,
             LookAt lookAt = LookAt.Part, SearchOrder searchOrder = SearchOrder.Rows,
             SearchDirection searchDirection = SearchDirection.Next, bool matchCase = false)
-            => _range.Find(what, after, lookIn, lookAt, searchOrder, searchDirection, matchCase);
+        {
+            var found = _range.Find(what, after is RangeBase1 range ? range._range : after, lookIn, lookAt, searchOrder, searchDirection, matchCase);
+            return found == null ? null : new RangeBase1(found);
+        }
 
         /// <summary>
-        /// The after argument is passed unconverted, and the result is not wrapped.
+        /// A wrapped after argument is unwrapped, and the result is wrapped.
         /// </summary>
         public IRange FindNext(object? after = null)
-            => _range.FindNext(after);
+        {
+            var found = _range.FindNext(after is RangeBase1 range ? range._range : after);
+            return found == null ? null : new RangeBase1(found);
+        }
 
         public IRange FindPrevious(object? before = null)
-            => _range.FindPrevious(before);
+        {
+            var found = _range.FindPrevious(before is RangeBase1 range ? range._range : before);
+            return found == null ? null : new RangeBase1(found);
+        }
 
         /// <summary>
         /// Removes all hyperlink objects within the specified range.
@@ -1015,7 +1024,7 @@ namespace GrapeCity.Spreadsheet.API.Base1Index
             => _range.AutoFill(row - 1, column - 1, row2 - 1, column2 - 1, type);
 
         /// <summary>
-        /// Returned unwrapped, like Find and End.
+        /// Returned unwrapped.
         /// </summary>
         public IRange SpecialCells(SpecialCellType type, SpecialCellsValue value)
             => _range.SpecialCells(type, value);
@@ -1116,10 +1125,10 @@ namespace GrapeCity.Spreadsheet.API.Base1Index
             => _range.RemoveDuplicates(Base1To0(columns), header);
 
         /// <summary>
-        /// Returned unwrapped, so its Row and Column are zero-based.
+        /// Returned wrapped, so its Row and Column are one-based.
         /// </summary>
         public IRange End(Direction direction, bool includeHidden)
-            => _range.End(direction, includeHidden);
+            => new RangeBase1(_range.End(direction, includeHidden));
 
         public void Delete(DeleteShiftDirection shift = DeleteShiftDirection.ShiftToLeft)
             => _range.Delete(shift);
@@ -1321,9 +1330,9 @@ namespace GrapeCity.Spreadsheet.API.Base1Index
         private ICommentsThreaded _comments;
 
         /// <summary>
-        /// Reply 1 is engine reply 0; the reply is returned unwrapped.
+        /// Reply 1 is engine reply 0; the reply is returned wrapped.
         /// </summary>
-        public ICommentThreaded this[int index] => _comments[index - 1];
+        public ICommentThreaded this[int index] => new CommentThreadedBase1(_comments[index - 1]);
 
         public int Count => _comments.Count;
     }
