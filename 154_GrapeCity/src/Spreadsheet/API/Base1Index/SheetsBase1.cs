@@ -25,11 +25,11 @@ namespace GrapeCity.Spreadsheet.API.Base1Index
         }
 
         /// <summary>
-        /// Unlike SheetBase1.Copy, this position is forwarded without the one-based shift.
+        /// A one-based target position, as in SheetBase1.Copy: 1 becomes the wrapped 0.
         /// </summary>
         public void Copy(int position)
         {
-            _sheets.Copy(position);
+            _sheets.Copy(position - 1);
         }
 
         /// <summary>
