@@ -75,8 +75,8 @@ namespace GrapeCity.Spreadsheet.API.Base1Index
         {
             get
             {
-                // Forwarded without the one-based shift that Sheet and Chart Index apply.
-                return _slicerCache.Index;
+                // Shifted to one-based, as Sheet and Chart Index are.
+                return _slicerCache.Index + 1;
             }
         }
 
@@ -163,7 +163,7 @@ namespace GrapeCity.Spreadsheet.API.Base1Index
         {
             get
             {
-                return _slicerCaches[index - 1];
+                return new SlicerCacheBase1(_slicerCaches[index - 1]);
             }
         }
 
@@ -175,7 +175,7 @@ namespace GrapeCity.Spreadsheet.API.Base1Index
         {
             get
             {
-                return _slicerCaches[index - 1];
+                return new SlicerCacheBase1(_slicerCaches[index - 1]);
             }
         }
 
@@ -183,7 +183,8 @@ namespace GrapeCity.Spreadsheet.API.Base1Index
         {
             get
             {
-                return _slicerCaches[name];
+                var slicerCache = _slicerCaches[name];
+                return slicerCache == null ? null : new SlicerCacheBase1(slicerCache);
             }
         }
 
