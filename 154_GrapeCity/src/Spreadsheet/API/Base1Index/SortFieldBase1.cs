@@ -119,8 +119,8 @@ namespace GrapeCity.Spreadsheet.API.Base1Index
 		/// <param name="key">Specifies the range of data to be sorted.</param>
 		public void ModifyKey(IRange key)
 		{
-            // The range is wrapped before it is forwarded.
-            _sortField.ModifyKey(new RangeBase1(key));
+            // A wrapped range is unwrapped; any other range is forwarded as given.
+            _sortField.ModifyKey(key is RangeBase1 range ? range.OriginalRange : key);
         }
 		
 		/// <summary>

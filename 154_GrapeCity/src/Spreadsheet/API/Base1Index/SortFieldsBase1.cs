@@ -56,9 +56,9 @@ namespace GrapeCity.Spreadsheet.API.Base1Index
 		/// <returns>The added ISortField instance.</returns>
 		public ISortField Add(IRange key, SortOn sortOn = SortOn.Value, SortOrder order = SortOrder.Ascending, SortDataOption dataOption = SortDataOption.Normal)
 		{
-			// The range key is forwarded without conversion, and the new field is returned without
-			// a one-based wrapper.
-			return _sortFields.Add(key, sortOn, order, dataOption);
+			// A wrapped range key is unwrapped, and the new field is returned without a one-based
+			// wrapper.
+			return _sortFields.Add(key is RangeBase1 range ? range.OriginalRange : key, sortOn, order, dataOption);
 		}
 		
 		///<summary>
