@@ -63,9 +63,10 @@ namespace GrapeCity.Spreadsheet.API.Base1Index
 		public ITableColumn Add(int position = 0, int count = 1)
 		{
 			// The default position 0 reaches the inner Add as -1, which the summary above says
-			// appends at the end. The returned column is not wrapped, so its Index reads
-			// zero-based.
-			return _tableColumns.Add(position - 1, count);
+			// appends at the end. The returned column is wrapped, so its Index reads
+			// one-based.
+			ITableColumn column = _tableColumns.Add(position - 1, count);
+			return column == null ? null : new TableColumnBase1(column);
 		}
 
 		/// <summary>
