@@ -52,9 +52,10 @@ namespace GrapeCity.Spreadsheet.API.Base1Index
 		public ITableRow Add(int position = 0, bool alwaysInsert = true, int count = 1)
 		{
 			// The default position 0 reaches the inner Add as -1, which the summary above says
-			// appends at the end. The result is always wrapped, so a null result from the inner
-			// Add comes back as a wrapper around null.
-			return new TableRowBase1(_tableRows.Add(position - 1, alwaysInsert, count));
+			// appends at the end. A null result from the inner Add is returned as null; any
+			// other result is wrapped.
+			ITableRow tableRow = _tableRows.Add(position - 1, alwaysInsert, count);
+			return tableRow == null ? null : new TableRowBase1(tableRow);
 		}
 		
 		/// <summary>
