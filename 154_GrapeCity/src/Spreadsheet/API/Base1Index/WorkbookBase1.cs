@@ -252,9 +252,9 @@ namespace GrapeCity.Spreadsheet.API.Base1Index
         }
 
         /// <summary>
-        /// Returned as is, unlike Sheets, which is wrapped in SheetsBase1.
+        /// Wrapped in SheetsBase1, like Sheets.
         /// </summary>
-        public ISheets SelectedSheets => _workbook.SelectedSheets;
+        public ISheets SelectedSheets => new SheetsBase1(_workbook.SelectedSheets);
 
 #pragma warning disable CA1033
         /// <summary>
