@@ -70,5 +70,21 @@ namespace GrapeCity.Documents.Tests
             using (var document = SpreadsheetDocument.Open(stream, false))
                 Assert.Empty(new DocumentFormat.OpenXml.Validation.OpenXmlValidator().Validate(document).Select(e => e.Path.XPath + " " + e.Description));
         }
+
+        // Through the one-based API, the ranges Find, Resize and End give back and the pinned rows report one-based
+        // positions, as the cells they came from do.
+        [Fact]
+        public void OneBasedApiReturnsOneBasedPositions()
+        {
+            IWorkbook book = WorkbookSet.CreateBase1Object(Factory.CreateWorkbookSet().Workbooks.Add());
+            IWorksheet sheet = book.Worksheets[1];
+            sheet.Cells["B3"].Value = "x";
+            IRange found = sheet.Cells.Find("x");
+            Assert.Equal(new[] { 3, 2 }, new[] { found.Row, found.Column });
+            Assert.Equal(3, sheet.Cells[3, 2].Resize(2, 2).Row);
+            Assert.Equal(3, sheet.Cells[1, 2].End(Direction.Down, false).Row);
+            sheet.TogglePinnedRows(2);
+            Assert.Equal(new[] { 2 }, sheet.GetPinnedRows());
+        }
     }
 }

@@ -161,7 +161,7 @@ namespace GrapeCity.Spreadsheet.API.Base1Index
 
         public void ClearCircles() => ((IWorksheet)_worksheet).ClearCircles();
 
-        public override void Copy(int position) => _worksheet.Copy(position);
+        public override void Copy(int position) => _worksheet.Copy(position - 1);
 
         /// <summary>
         /// Delete always passes true to the wrapped sheet.
@@ -287,11 +287,11 @@ namespace GrapeCity.Spreadsheet.API.Base1Index
 
         public override bool Unprotect(string? password) => _worksheet.Unprotect(password);
 
-        IHyperlink IHyperlinks.Add(int row, int column, string address, string? subAddress, string? screenTip, string? display) => ((IHyperlinks)_worksheet).Add(row, column, address, subAddress, screenTip, display);
+        IHyperlink IHyperlinks.Add(int row, int column, string address, string? subAddress, string? screenTip, string? display) => ((IHyperlinks)_worksheet).Add(row - 1, column - 1, address, subAddress, screenTip, display);
 
         IHyperlink IHyperlinks.Add(IShape shape, string address, string? subAddress, string? screenTip) => ((IHyperlinks)_worksheet).Add(shape, address, subAddress, screenTip);
 
-        IHyperlink IHyperlinks.Add(int row, int column, int row2, int column2, string address, string? subAddress, string? screenTip, string? display) => ((IHyperlinks)_worksheet).Add(row, column, row2, column2, address, subAddress, screenTip, display);
+        IHyperlink IHyperlinks.Add(int row, int column, int row2, int column2, string address, string? subAddress, string? screenTip, string? display) => ((IHyperlinks)_worksheet).Add(row - 1, column - 1, row2 - 1, column2 - 1, address, subAddress, screenTip, display);
 
         IHyperlink IHyperlinks.Add(string anchor, string address, string? subAddress, string? screenTip, string? display) => ((IHyperlinks)_worksheet).Add(anchor, address, subAddress, screenTip, display);
 
@@ -302,9 +302,9 @@ namespace GrapeCity.Spreadsheet.API.Base1Index
         /// reach the wrapped sheet.
         /// </summary>
         public void TogglePinnedRows(params int[] rows) => ((IWorksheet)_worksheet).TogglePinnedRows(Helper.CreateBase0Indexes(rows));
-        int[] IWorksheet.GetPinnedRows() => Helper.CreateBase0Indexes(((IWorksheet)_worksheet).GetPinnedRows());
+        int[] IWorksheet.GetPinnedRows() => Array.ConvertAll(((IWorksheet)_worksheet).GetPinnedRows(), i => i + 1);
 
-        int[] IWorksheet.GetPinnedColumns() => Helper.CreateBase0Indexes(((IWorksheet)_worksheet).GetPinnedColumns());
+        int[] IWorksheet.GetPinnedColumns() => Array.ConvertAll(((IWorksheet)_worksheet).GetPinnedColumns(), i => i + 1);
 
         public void TogglePinnedColumns(params int[] columns) => ((IWorksheet)_worksheet).TogglePinnedColumns(Helper.CreateBase0Indexes(columns));
 
@@ -412,9 +412,9 @@ namespace GrapeCity.Spreadsheet.API.Base1Index
         public Placement Placement { get => _chartObj.Placement; set => _chartObj.Placement = value; }
 
         /// <summary>
-        /// ZOrderPosition is the wrapped value minus one, so a wrapped value of 1 reads as 0 here.
+        /// ZOrderPosition is the wrapped value plus one, so a wrapped value of 0 reads as 1 here.
         /// </summary>
-        public int ZOrderPosition => _chartObj.ZOrderPosition - 1;
+        public int ZOrderPosition => _chartObj.ZOrderPosition + 1;
         public string Name { get => _chartObj.Name; set => _chartObj.Name = value; }
 
         public void Activate() => _chartObj.Activate();
