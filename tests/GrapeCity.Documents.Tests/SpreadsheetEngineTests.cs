@@ -86,5 +86,17 @@ namespace GrapeCity.Documents.Tests
             sheet.TogglePinnedRows(2);
             Assert.Equal(new[] { 2 }, sheet.GetPinnedRows());
         }
+
+        // After ApplyBorder on a range's borders, a line style set through the same borders object reaches the cells.
+        [Fact]
+        public void LineStyleAfterApplyBorderReachesTheCells()
+        {
+            IWorkbook book = Factory.CreateWorkbookSet().Workbooks.Add();
+            IWorksheet sheet = book.Worksheets[0];
+            IBorders borders = sheet.Cells["B2"].Borders;
+            borders.ApplyBorder(new Border(new BorderLine(BorderLineStyle.Thin, Color.FromArgb(unchecked((int)0xFF000000)))));
+            borders.LineStyle = BorderLineStyle.Medium;
+            Assert.Equal(BorderLineStyle.Medium, sheet.Cells["B2"].Borders[BordersIndex.Bottom].LineStyle);
+        }
     }
 }

@@ -650,6 +650,8 @@ namespace GrapeCity.Spreadsheet.API
 						actionCategory = actionCategory | borderModifier.Apply(_namedStyleDataId);
 						Dirty();
 					}
+					// Restores the index, because the modifier instance outlives this call.
+					borderModifier._bordersIndex = _borderIndex;
 				}
 
 				NotifyStyleUIChanged(actionCategory);
