@@ -801,7 +801,7 @@ namespace GrapeCity.Spreadsheet.API
                         // Reset takes the number format of the cell's named style (looked up by
                         // _xfId), so the cell falls back to what its style supplies rather than to
                         // General.
-                        cellStyleData._numberFormatID = _workbookStyleStorage._styleDatas._valueLookup[cellStyleData._xfId]._numberFormatID;
+                        cellStyleData._numberFormatID = cellStyleData._xfId >= 0 ? _workbookStyleStorage._styleDatas._valueLookup[cellStyleData._xfId]._numberFormatID : int.MinValue;
                         if (updateApplyment)
                         {
                             cellStyleData._applyment &= ~StyleFormatApplyment.NumberFormat;
