@@ -69,7 +69,7 @@ namespace GrapeCity.Spreadsheet.API
         {
             get
             {
-                return _column2 - _column + 1;
+                return _column < 0 ? _worksheet._columnCount : _column2 - _column + 1;
             }
         }
 
