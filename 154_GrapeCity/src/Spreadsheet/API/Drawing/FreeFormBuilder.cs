@@ -100,8 +100,10 @@ namespace GrapeCity.Spreadsheet.API.Drawing
             {
                 result._paths = this._paths.Clone();
             }
-            // Only the bounds and the fill flag are copied. The scale dimensions are not, so the
-            // clone falls back to the UI manager in GetScaleDimension.
+            // The worksheet, bounds, scale dimensions and fill flag are copied, so a clone of a
+            // builder without a container keeps its sheet and scale.
+            result._worksheet = this._worksheet;
+            result._scaleDimensions = this._scaleDimensions;
             result._rect = this._rect;
             result.FillClosedPath = FillClosedPath;
             return result;
@@ -2634,6 +2636,10 @@ namespace GrapeCity.Spreadsheet.API.Drawing
             }
 
             int beforeIndex = GetBeforeIndex(_paths._innerArray[pathIndex].FreeFormNodes, nodeIndex);
+            if(beforeIndex < 0)
+            {
+                return false;
+            }
             ChangeSegment(ref shape, pathIndex, beforeIndex, nodeIndex, segmentType);
             if(shape.IsEditing)
             {
