@@ -98,5 +98,16 @@ namespace GrapeCity.Documents.Tests
             borders.LineStyle = BorderLineStyle.Medium;
             Assert.Equal(BorderLineStyle.Medium, sheet.Cells["B2"].Borders[BordersIndex.Bottom].LineStyle);
         }
+
+        // The automatic code as pattern colour index sets the pattern's colour and keeps the pattern.
+        [Fact]
+        public void AutomaticPatternColorIndexKeepsThePattern()
+        {
+            IWorkbook book = Factory.CreateWorkbookSet().Workbooks.Add();
+            IInterior interior = book.Worksheets[0].Cells["A1"].Interior;
+            interior.Pattern = PatternType.LightGray;
+            interior.PatternColorIndex = -4105;
+            Assert.Equal(PatternType.LightGray, book.Worksheets[0].Cells["A1"].Interior.Pattern);
+        }
     }
 }

@@ -641,17 +641,17 @@ namespace GrapeCity.Spreadsheet.API
       }
       set
       {
-        // Values of 56 and above are ignored; zero or negative values clear the pattern instead of
-        // setting a colour.
+        // Values of 56 and above are ignored; zero or unknown negative values clear the pattern
+        // instead of setting a colour.
         if (value < 56)
         {
           Fill fill = Fill.EmptyInternal;
-          if (value <= 0)
+          if (value == 0)
           {
             (this as IInterior).Pattern = PatternType.None;
             return;
           }
-          else if (value <= 56)
+          else if (value > 0)
           {
             fill._patternColor = Color.FromIndexedColorInternal(value + 8);
           }
@@ -941,6 +941,8 @@ namespace GrapeCity.Spreadsheet.API
 
     internal void ApplyChanged(ref GradientFillEffect gradientFillEffect)
     {
+      if (_immutable)
+        return;
       FillModifier styleModifier = _fillModifier;
       // Colours are cleared and the pattern set to automatic so Modify takes the gradient branch
       // and ignores the solid and pattern colour logic.
@@ -952,6 +954,13 @@ namespace GrapeCity.Spreadsheet.API
         styleModifier.Apply(_differentialFormat);
       else if (_worksheetRange != null)
         styleModifier.Apply(Row, Column, Row2, Column2);
+      else if (_worksheetRanges != null)
+      {
+        foreach (Range range in _worksheetRanges)
+        {
+          styleModifier.Apply(range.Row, range.Column, range.Row2, range.Column2);
+        }
+      }
       else
         styleModifier.Apply(_namedStyleDataId);
       Dirty();
