@@ -20,9 +20,13 @@ namespace GrapeCity.Spreadsheet.API
         {
             get
             {
-                // Results are used as an array index without a sign check, so a column with no
-                // filter fails here; On is the only member that checks for that.
+                // A negative result means the column has no filter entry, so no criteria are
+                // returned for it.
                 int columnIndex = this._autoFilter.BinarySearchAutoFilterColumn(this._index);
+                if (columnIndex < 0)
+                {
+                    return null;
+                }
                 Filter filter = this._autoFilter._filterColumns[columnIndex].ActiveFilter;
                 if (filter != null)
                 {
@@ -71,6 +75,10 @@ namespace GrapeCity.Spreadsheet.API
             get
             {
                 int columnIndex = this._autoFilter.BinarySearchAutoFilterColumn(this._index);
+                if (columnIndex < 0)
+                {
+                    return null;
+                }
                 Filter filter = this._autoFilter._filterColumns[columnIndex].ActiveFilter;
                 if (filter != null)
                 {
@@ -92,6 +100,10 @@ namespace GrapeCity.Spreadsheet.API
             get
             {
                 int columnIndex = this._autoFilter.BinarySearchAutoFilterColumn(this._index);
+                if (columnIndex < 0)
+                {
+                    return (AutoFilterOperator)(-1);
+                }
                 Filter filter = this._autoFilter._filterColumns[columnIndex].ActiveFilter;
                 if (filter != null)
                 {
