@@ -118,6 +118,10 @@ namespace GrapeCity.Spreadsheet.API
 				}
 				// -4142 and -4105 are the sentinels for no color and automatic color, the same
 				// pair the setter accepts.
+				if (color._colorType == Color.AutoInternal._colorType)
+				{
+					return -4105;
+				}
 				return -4142;
 			}
 			set
