@@ -148,9 +148,11 @@ namespace GrapeCity.Spreadsheet.API
 			}
 			set
 			{
-				// Every threshold is switched to Percentile and none is reverted; the getter
+				// Assigning true switches every threshold to Percentile and none is reverted; the getter
 				// reports true only when all values are Percentile, so assigning false leaves the
 				// rule unchanged.
+				if (!value)
+					return;
 				int len = _iconSetCfRule.ValuesCount;
 				for (int i=0; i<len; i++)
 					_iconSetCfRule._values[i]._type = CfValueType.Percentile;
