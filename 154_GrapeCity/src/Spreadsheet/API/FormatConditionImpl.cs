@@ -519,12 +519,11 @@ namespace GrapeCity.Spreadsheet.API
                     ((ClassicCfRule)rule)._operator = (Operator)@operator;
                     ((ClassicCfRule)rule)._dateOperator = dateOperator;
                     // The new classic rule takes over the existing rule's formatting object
-                    // instead of copying it. The old rule's field is set to null so the two rules
-                    // never share one formatting instance.
+                    // instead of copying it. The old rule's field is set to null once the new rule
+                    // replaces it, so the two rules never share one formatting instance.
                     if (condition._item is ClassicCfRule)
                     {
                         ((ClassicCfRule)rule)._formatting = ((ClassicCfRule)condition._item)._formatting;
-                        ((ClassicCfRule)condition._item)._formatting = null;
                     }
                     break;
             }
@@ -535,8 +534,8 @@ namespace GrapeCity.Spreadsheet.API
                     case FormatConditionType.AboveAverageCondition:
                         // For AboveAverage, formula1 holds the number of standard deviations. It
                         // must parse as a number from 0 to 3, or Modify returns false. It is
-                        // truncated to an int, so 2.7 becomes 2. On that failure path the
-                        // formatting has already been moved off the old rule.
+                        // truncated to an int, so 2.7 becomes 2. On that failure path the old
+                        // rule keeps its formatting.
                         var cfvalue = ConditionalFormatting.GetCfValue(worksheet, row, col, formula1, ParseInputMode.Value, CfValueType.Numeric);
                         if (cfvalue.ValueType != CfValueType.Numeric)
                             return false;
@@ -567,6 +566,8 @@ namespace GrapeCity.Spreadsheet.API
                 if (!string.IsNullOrEmpty(formula2))
                     rule.SetValue(1, ConditionalFormatting.GetCfValue(worksheet, row, col, formula2, inputMode, CfValueType.None));
             }
+            if (isClassicRule && condition._item is ClassicCfRule)
+                ((ClassicCfRule)condition._item)._formatting = null;
             var conditionalObjects = condition._ConditionalObjects;
             // The rule is replaced in the container first, then in this cached condition, so that
             // Item and later refreshes see the new rule.
