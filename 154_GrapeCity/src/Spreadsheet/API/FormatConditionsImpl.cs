@@ -663,6 +663,8 @@ namespace GrapeCity.Spreadsheet.API
 			Worksheet worksheet = _formatConditions._worksheet;
 			IconSetCfRule iconSetCfRule = factory.GetRule(BaseFormatConditionType.IconSet) as IconSetCfRule;
 
+			iconSetCfRule.AutoGenerateValues();
+
 			Reference[] references = _references;
 			if (references == null)
 			{
