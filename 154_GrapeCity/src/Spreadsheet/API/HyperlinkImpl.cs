@@ -82,8 +82,9 @@ namespace GrapeCity.Spreadsheet.API
 
         public string TextToDisplay
         {
-            // The display text is the text of the top-left cell of the range.
-            get => _worksheet.GetText(_row, _column);
+            // The display text is the text of the top-left cell of the range; shape hyperlinks have
+            // no cell range.
+            get => _shape != null ? null : _worksheet.GetText(_row, _column);
             set
             {
                 // Display text is only written for cell hyperlinks; on shapes the setter does
