@@ -109,5 +109,18 @@ namespace GrapeCity.Documents.Tests
             interior.PatternColorIndex = -4105;
             Assert.Equal(PatternType.LightGray, book.Worksheets[0].Cells["A1"].Interior.Pattern);
         }
+
+        // Deleting the entire columns of a range of several areas removes every area's column, the rightmost first,
+        // whatever order the areas' rows give.
+        [Fact]
+        public void DeletingEntireColumnsOfSeveralAreasRemovesEachColumn()
+        {
+            IWorkbook book = Factory.CreateWorkbookSet().Workbooks.Add();
+            IWorksheet sheet = book.Worksheets[0];
+            for (int i = 0; i < 5; i++)
+                sheet.Cells[0, i].Value = i + 1.0;
+            sheet.Cells["D1,B2"].Delete(DeleteShiftDirection.EntireColumn);
+            Assert.Equal(new object[] { 1.0, 3.0, 5.0 }, new[] { sheet.Cells["A1"].Value, sheet.Cells["B1"].Value, sheet.Cells["C1"].Value });
+        }
     }
 }

@@ -1354,6 +1354,7 @@ namespace GrapeCity.Spreadsheet.API
 
                 case DeleteShiftDirection.EntireColumn:
                     references = GetSortedRanges();
+                    Array.Sort(references, (a, b) => a.Column.CompareTo(b.Column));
                     int columnCount = worksheet.ColumnCount;
                     // Same bottom-up scheme as the row case, by column. columnCount is lowered to
                     // the start of each removed area so an overlapping area never removes the same
@@ -1381,8 +1382,8 @@ namespace GrapeCity.Spreadsheet.API
         }
 
         /// <summary>
-        /// Copies each area's bounds into plain references and sorts them in Reference's default
-        /// order. The bottom-up delete loops depend on this order.
+        /// Copies each area's bounds into plain references and sorts them by start row. The
+        /// bottom-up row delete loop depends on this order; the column loop sorts by column.
         /// </summary>
         private Reference[] GetSortedRanges()
         {
@@ -1398,7 +1399,7 @@ namespace GrapeCity.Spreadsheet.API
                 references[i] = new Reference(row, column, row2, column2);
             }
 
-            Array.Sort(references);
+            Array.Sort(references, (a, b) => a.Row.CompareTo(b.Row));
             return references;
         }
 
