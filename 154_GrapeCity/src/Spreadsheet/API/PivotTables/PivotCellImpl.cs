@@ -339,7 +339,7 @@ namespace GrapeCity.Spreadsheet.API.PivotTables
                                     Reference itemRefe = node.Range;
                                     // A collapsed column item spans one column per data field when
                                     // values are in columns; cells beyond that span are blank.
-                                    if (pivotTable.SummationValuesPivotField.Orientation == PivotFieldOrientation.Column)
+                                    if (pivotTable.SummationValuesPivotField?.Orientation == PivotFieldOrientation.Column)
                                     {
                                         if (cl <= itemRefe.Column + pivotTable.DataFieldCount - 1)
                                         {
