@@ -99,6 +99,10 @@ namespace GrapeCity.Spreadsheet.API.PivotTables
                     // The left side must match an existing shared item of the same field; the
                     // found index replaces the item's first reference.
                     int sharedItemIndex = cacheField.IndexOfItem(name);
+                    if (sharedItemIndex < 0)
+                    {
+                        return;
+                    }
                     aref._itemIndexes._innerArray[0] = sharedItemIndex;
                     pivotArea.UpdateReference(0, aref);
                     _calculatedItem.Formula = formula;
