@@ -272,9 +272,9 @@ namespace GrapeCity.Spreadsheet.API
                     int nRow = range.Column - 1;
                     WorksheetDataStorage wds = ws._dataStorage;
                     long nFinidx = wds.NextNonEmptyQuickAccessKey(nRow, out var coldata, out int colidx);
-                    // When no data column remains, colidx is set past Column2. The loop is then
-                    // skipped, and only the trailing gap is added.
-                    if (nFinidx < 0)
+                    // When no data column remains in the range, colidx is set past Column2. The
+                    // loop is then skipped, and only the trailing gap is added.
+                    if (nFinidx < 0 || colidx > range.Column2)
                         colidx = range.Column2 + 1;
                     storage = new AutoMergedCellStorage();
                     while (colidx <= range.Column2)
@@ -292,7 +292,7 @@ namespace GrapeCity.Spreadsheet.API
                         }
                         nRow = colidx;
                         nFinidx = wds.NextNonEmptyQuickAccessKey(nFinidx, out coldata, out colidx);
-                        if (nFinidx < 0)
+                        if (nFinidx < 0 || colidx > range.Column2)
                             colidx = range.Column2 + 1;
                     }
                     if ((++nRow) < colidx)
@@ -432,7 +432,7 @@ namespace GrapeCity.Spreadsheet.API
                                                 break;
                                         }
                                         if (shouldMerge)
-                                            storage.Merge(jumper.RowIndex, colidx, jumper.RowIndex2, colidx);
+                                            storage.Merge(jumper.RowIndex + index - jumper.ArrayIndex, colidx);
                                     }
                                     break;
                             }
@@ -596,7 +596,7 @@ namespace GrapeCity.Spreadsheet.API
                                     {
                                         // Sorting brings both lists into the same order, so they
                                         // can be compared position by position.
-                                        result.Sort();
+                                        re.Sort();
                                         for (int c = 0; c < num; ++c)
                                         {
                                             if (!object.ReferenceEquals(result[c], re[c]))
