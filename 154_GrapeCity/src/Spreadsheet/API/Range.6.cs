@@ -805,7 +805,7 @@ namespace GrapeCity.Spreadsheet.API
                                             break;
 
                                         column = nextVisibleColumn;
-                                        nextColumn = ws.NextNonEmptyColumnInRow(row, nextColumn, true, true);
+                                        nextColumn = ws.NextNonEmptyColumnInRow(row, nextVisibleColumn, true, true);
                                         restart = true;
                                         break;
                                     }
@@ -883,10 +883,10 @@ namespace GrapeCity.Spreadsheet.API
                                 break;
 
                             case Direction.Left:
-                                // The argument order differs from the Up case: (newColumn, row,
-                                // column - 1, row). Query's parameter order decides what is
+                                // The argument order matches the Right case: (row, newColumn,
+                                // row, column - 1). Query's parameter order decides what is
                                 // searched.
-                                if (null != (tableArray = tables.Query(newColumn, row, column - 1, row, true)) && tableArray.Length > 0)
+                                if (null != (tableArray = tables.Query(row, newColumn, row, column - 1, true)) && tableArray.Length > 0)
                                 {
                                     newColumn = tableArray[0]._rangeRef.Column2;
                                     for (int i = 1; i < tableArray.Length; i++)
