@@ -839,7 +839,7 @@ namespace GrapeCity.Spreadsheet.API
                     {
                         // Gaps between consecutive blocks inside the span have no group yet, so
                         // they are grouped from level 1 up to the new level.
-                        if (i > outlineStartIndex && i < outlineEndIndex && startIndexes[i] > endIndexes[i - 1] + 1)
+                        if (i > outlineStartIndex && startIndexes[i] > endIndexes[i - 1] + 1)
                         {
                             Group(endIndexes[i - 1] + 1, startIndexes[i] - 1, isRowOutline, newLevel);
                         }
