@@ -325,7 +325,7 @@ namespace GrapeCity.Spreadsheet.API
             var worksheet = _worksheet;
             // Only the new top-left corner is checked. row_2 and column_2 can go past the sheet
             // end, and -1 is allowed through to keep whole-axis ranges.
-            if (row_1 >= -1 && row_1 < worksheet.RowCount && column_1 >= -1 && column_1 < worksheet.ColumnCount)
+            if ((row_1 >= 0 || _row < 0) && row_1 < worksheet.RowCount && (column_1 >= 0 || _column < 0) && column_1 < worksheet.ColumnCount)
             {
                 return new Range(worksheet, row_1, column_1, row_2, column_2);
             }
@@ -404,9 +404,9 @@ namespace GrapeCity.Spreadsheet.API
 
                         column += num;
                         column2 += num;
-                        // The bounds check compares the already-offset sheet indexes with
-                        // ColumnCount, which is a width and not an end index.
-                        if (column < 0 || column >= ColumnCount || column2 < 0 || column2 >= ColumnCount)
+                        // The bounds check compares the already-offset sheet indexes with the
+                        // end of this range, its start plus ColumnCount.
+                        if (column < 0 || column >= num + ColumnCount || column2 < 0 || column2 >= num + ColumnCount)
                         {
                             return null;
                         }
@@ -428,7 +428,7 @@ namespace GrapeCity.Spreadsheet.API
 
                         row += num2;
                         row2 += num2;
-                        if (row < 0 || row >= RowCount || row2 < 0 || row2 >= RowCount)
+                        if (row < 0 || row >= num2 + RowCount || row2 < 0 || row2 >= num2 + RowCount)
                         {
                             return null;
                         }
@@ -451,7 +451,7 @@ namespace GrapeCity.Spreadsheet.API
                         column2 += num;
                         row += num2;
                         row2 += num2;
-                        if (column < 0 || column >= ColumnCount || column2 < 0 || column2 >= ColumnCount || row < 0 || row >= RowCount || row2 < 0 || row2 >= RowCount)
+                        if (column < 0 || column >= num + ColumnCount || column2 < 0 || column2 >= num + ColumnCount || row < 0 || row >= num2 + RowCount || row2 < 0 || row2 >= num2 + RowCount)
                         {
                             return null;
                         }
