@@ -80,8 +80,10 @@ namespace GrapeCity.Spreadsheet.API
         {
             get
             {
-                // With a negative start row (all rows) this works out as row2 - row + 1 using the
-                // raw values. For example, rows 3 to 7 count as 5.
+                // With a negative start row (all rows) this is the sheet's row count, otherwise
+                // row2 - row + 1. For example, rows 3 to 7 count as 5.
+                if (_row < 0)
+                    return _worksheet._rowCount;
                 return ( _row2 - _row + 1 );
             }
         }
