@@ -122,5 +122,16 @@ namespace GrapeCity.Documents.Tests
             sheet.Cells["D1,B2"].Delete(DeleteShiftDirection.EntireColumn);
             Assert.Equal(new object[] { 1.0, 3.0, 5.0 }, new[] { sheet.Cells["A1"].Value, sheet.Cells["B1"].Value, sheet.Cells["C1"].Value });
         }
+
+        // A search range right of or below all the data finds nothing, and ends.
+        [Fact]
+        public void FindInARangeOutsideTheDataEnds()
+        {
+            IWorksheet sheet = Factory.CreateWorkbookSet().Workbooks.Add().Worksheets[0];
+            sheet.Cells["A1"].Value = "x";
+            var run = System.Threading.Tasks.Task.Run(() => new[] { sheet.Cells["C1:D5"].Find("x"), sheet.Cells["A3:B5"].Find("x") });
+            Assert.True(run.Wait(10000));
+            Assert.Equal(new IRange[] { null, null }, run.Result);
+        }
     }
 }

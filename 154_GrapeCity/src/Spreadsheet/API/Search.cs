@@ -59,6 +59,11 @@ namespace GrapeCity.Spreadsheet.API
                     }
                     if (column2 > last)
                         column2 = last;
+                    if (column > column2)
+                    {
+                        _row = -1;
+                        return;
+                    }
                 }
 
                 first = dataStorage.FirstNonEmptyRow();
@@ -87,6 +92,11 @@ namespace GrapeCity.Spreadsheet.API
                     }
                     if (row2 > last)
                         row2 = last;
+                    if (row > row2)
+                    {
+                        _row = -1;
+                        return;
+                    }
                 }
             }
 
@@ -372,7 +382,7 @@ namespace GrapeCity.Spreadsheet.API
                     {
                         // If the start column is not the first column, then look for the next available
                         // non-empty cell in the prior columns
-                        int next = dataStorage.PreviousNonEmptyColumn(startRow, startColumn, 0);
+                        int next = dataStorage.PreviousNonEmptyColumn(startRow, startColumn, column);
                         if (next != -1)
                         {
                             startColumn = next;
@@ -443,6 +453,8 @@ namespace GrapeCity.Spreadsheet.API
             // an empty cell.
             if (String.IsNullOrEmpty(tag))
                 return (what == null);
+            if (what == null)
+                return false;
             // Case-insensitive matching uses the current culture, so the result can depend on the
             // thread's culture.
             StringComparison comparison = _matchCase ? StringComparison.CurrentCulture : StringComparison.CurrentCultureIgnoreCase;
