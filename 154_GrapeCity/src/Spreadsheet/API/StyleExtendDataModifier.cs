@@ -25,8 +25,8 @@ namespace GrapeCity.Spreadsheet.API
                 cellStyleData._numberFormatID = _numFmtId;
                 if (updateApplyment)
                 {
-                    // The applyment flag is cleared even though a format id is set here.
-                    cellStyleData._applyment = (StyleFormatApplyment)(((byte)cellStyleData._applyment) & (byte)254);
+                    // The applyment flag is set because a format id is set here.
+                    cellStyleData._applyment = (StyleFormatApplyment)(((byte)cellStyleData._applyment) | (byte)1);
                 }
                 if (cellStyleData.IsEmpty())
                     return int.MinValue;
