@@ -117,7 +117,7 @@ namespace GrapeCity.Spreadsheet.API
 
         public bool Bold
         {
-            get => TextFormat.Bold;
+            get => TextFormat?.Bold ?? false;
             set
             {
                 var textFormat = new TextFormat();
@@ -194,7 +194,7 @@ namespace GrapeCity.Spreadsheet.API
 
         public bool Italic
         {
-            get => TextFormat.Italic;
+            get => TextFormat?.Italic ?? false;
             set
             {
                 var textFormat = new TextFormat();
@@ -239,7 +239,7 @@ namespace GrapeCity.Spreadsheet.API
 
         public bool Strikethrough
         {
-            get => (int)TextFormat.Strike != 0;
+            get => (int)(TextFormat?.Strike ?? TextStrike.None) != 0;
             set
             {
                 var textFormat = new TextFormat();
