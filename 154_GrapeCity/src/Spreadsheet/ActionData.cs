@@ -858,7 +858,7 @@ namespace GrapeCity.Spreadsheet
             list.Add(drawingObject);
             if (sourceDrawingObject != null)
             {
-                this._sourceDrawingObjects.Add(sourceDrawingObject);
+                (this._sourceDrawingObjects ?? (this._sourceDrawingObjects = new List<Drawing.DrawingObject>())).Add(sourceDrawingObject);
             }
         }
 
