@@ -406,11 +406,13 @@ namespace GrapeCity.Spreadsheet
                     this._booleanProps = (this._booleanProps & ~BooleanProps.ShrinkToFit) | (other._booleanProps & BooleanProps.ShrinkToFit);
                     break;
 
-                // JustifyLastLine is not carried over here, even when other flags it.
+                // JustifyLastLine is carried over separately after this switch.
                 case AlignmentAttributes.WrapText | AlignmentAttributes.ShrinkToFit:
                     this._booleanProps = (this._booleanProps & ~(BooleanProps.WrapText | BooleanProps.ShrinkToFit)) | (other._booleanProps & (BooleanProps.WrapText | BooleanProps.ShrinkToFit));
                     break;
             }
+            if ((other._flags & AlignmentAttributes.JustifyLastLine) != 0)
+                this._booleanProps = (this._booleanProps & ~BooleanProps.JustifyLastLine) | (other._booleanProps & BooleanProps.JustifyLastLine);
             if ((other._flags & AlignmentAttributes.TextRotation) != 0) this._textRotation = other._textRotation;
             if ((other._flags & AlignmentAttributes.ReadingOrder) != 0) this._readingOrder = other._readingOrder;
             if ((other._flags & AlignmentAttributes.RelativeIndent) != 0) this._relativeIndent = other._relativeIndent;
@@ -440,6 +442,8 @@ namespace GrapeCity.Spreadsheet
                 this._booleanProps = (this._booleanProps & ~BooleanProps.WrapText) | (other._booleanProps & BooleanProps.WrapText);
             if ((_flags & AlignmentAttributes.ShrinkToFit) == 0 && (other._flags & AlignmentAttributes.ShrinkToFit) != 0)
                 this._booleanProps = (this._booleanProps & ~BooleanProps.ShrinkToFit) | (other._booleanProps & BooleanProps.ShrinkToFit);
+            if ((_flags & AlignmentAttributes.JustifyLastLine) == 0 && (other._flags & AlignmentAttributes.JustifyLastLine) != 0)
+                this._booleanProps = (this._booleanProps & ~BooleanProps.JustifyLastLine) | (other._booleanProps & BooleanProps.JustifyLastLine);
             if ((_flags & AlignmentAttributes.TextRotation) == 0 && (other._flags & AlignmentAttributes.TextRotation) != 0) this._textRotation = other._textRotation;
             if ((_flags & AlignmentAttributes.ReadingOrder) == 0 && (other._flags & AlignmentAttributes.ReadingOrder) != 0) this._readingOrder = other._readingOrder;
             if ((_flags & AlignmentAttributes.RelativeIndent) == 0 && (other._flags & AlignmentAttributes.RelativeIndent) != 0) this._relativeIndent = other._relativeIndent;
