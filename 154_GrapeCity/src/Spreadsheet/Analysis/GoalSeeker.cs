@@ -160,6 +160,7 @@ namespace GrapeCity.Spreadsheet.Analysis
           // The second secant point is nudged by a relative 0.0001, or by an absolute 0.0001 when
           // x0 is 0; for example x0 = 50 gives x1 = 50.005.
           double x1 = x0 + (x0 == 0.0 ? 0.0001 : 0.0001 * x0);
+          y0 -= y;
           // The search stops after 200 formula evaluations in total, counting any initial write of
           // 0.
           for (; iteration < 200; ++iteration)
@@ -179,7 +180,7 @@ namespace GrapeCity.Spreadsheet.Analysis
                 x1 = (x0 + x1) * 0.5;
                 y1 = -y;
                 checkResult = false;
-                break;
+                continue;
               case FormulaData.ValueType.Zero:
               case FormulaData.ValueType.Null:
                 // A blank or zero result counts as 0, giving a residual of -goal.
@@ -207,8 +208,8 @@ namespace GrapeCity.Spreadsheet.Analysis
             }
             else
             {
-              // Secant step toward a zero residual. y0 here is the residual from the previous
-              // pass, but on the first pass it is the raw formula result, not result minus goal.
+              // Secant step toward a zero residual. y0 here is the residual (result minus goal)
+              // at x0.
               double next = x1 - y1 * (x0 - x1) / (y0 - y1);
               x0 = x1;
               y0 = y1;
