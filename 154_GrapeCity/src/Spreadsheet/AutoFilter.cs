@@ -1042,6 +1042,10 @@ namespace GrapeCity.Spreadsheet
             // The freed tail slot is nulled so the removed filter is no longer referenced.
             _filterColumns[index]._filters[_filterColumns[index]._filterLength - 1] = null;
             _filterColumns[index]._filterLength--;
+            if (filterIndex < _filterColumns[index].ActiveFilterIndex)
+            {
+                _filterColumns[index].ActiveFilterIndex--;
+            }
         }
 
         /// <summary>
@@ -1273,10 +1277,10 @@ namespace GrapeCity.Spreadsheet
                 {
                     Array.Copy(_filterColumns, position, buffer, bufferPosition, removed);
                     Array.Copy(_filterColumns, removeEnd, _filterColumns, position, toPosition - removeEnd);
-                    Array.Copy(buffer, bufferPosition, _filterColumns, removeEnd, removed);
+                    Array.Copy(buffer, bufferPosition, _filterColumns, toPosition - removed, removed);
                 }
 
-                for (int i = removeEnd; i < toPosition; i++)
+                for (int i = toPosition - removed; i < toPosition; i++)
                 {
                     this._filterColumns[i]._columnIndex += count;
                 }
