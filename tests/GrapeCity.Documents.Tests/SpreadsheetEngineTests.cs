@@ -133,5 +133,23 @@ namespace GrapeCity.Documents.Tests
             Assert.True(run.Wait(10000));
             Assert.Equal(new IRange[] { null, null }, run.Result);
         }
+
+        // CORREL pairs the cells of two-column ranges row by row, also when the first column is empty.
+        [Fact]
+        public void CorrelOfRangesWithAnEmptyFirstColumn()
+        {
+            IWorksheet sheet = Factory.CreateWorkbookSet().Workbooks.Add().Worksheets[0];
+            sheet.Cells["B1"].Value = 1.0;
+            sheet.Cells["B2"].Value = 2.0;
+            sheet.Cells["B3"].Value = 4.0;
+            sheet.Cells["D1"].Value = 9.0;
+            sheet.Cells["E1"].Value = 1.0;
+            sheet.Cells["D2"].Value = 5.0;
+            sheet.Cells["E2"].Value = 2.0;
+            sheet.Cells["D3"].Value = 7.0;
+            sheet.Cells["E3"].Value = 4.0;
+            sheet.Cells["G1"].Formula = "=CORREL(A1:B3,D1:E3)";
+            Assert.Equal(1.0, (double)sheet.Cells["G1"].Value, 12);
+        }
     }
 }

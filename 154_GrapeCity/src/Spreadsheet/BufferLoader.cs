@@ -157,16 +157,15 @@ namespace GrapeCity.Spreadsheet
                         index2++;
                     }
                     // With column storage in the first column, its current index gives the next
-                    // row's start; without it, column + range.Column - 1 equals range.Column - 1 +
-                    // ColumnCount, the range's last column, so jmp on the next pass is ColumnCount
-                    // - 1.
+                    // row's start; without it, the next row starts at range.Column, the range's
+                    // first column, so jmp on the next pass is 0.
                     if (Jumpers[0].ColumnData != null)
                     {
                         ActiveColumn = Jumpers[0].ColumnData.ColumnIndex;
                     }
                     else
                     {
-                        ActiveColumn = column + range.Column - 1;
+                        ActiveColumn = range.Column;
                     }
 
                     // Example: with a row width of 3, jmp 0 and remain 10, three slots are used

@@ -145,7 +145,7 @@ namespace GrapeCity.Spreadsheet
 					}
 					else
 					{
-						ActiveColumn = i + rangeReference.Column - 1;
+						ActiveColumn = rangeReference.Column;
 					}
 
 					count -= this.ColumnCount - offset;
