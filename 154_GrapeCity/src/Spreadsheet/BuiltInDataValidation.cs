@@ -1604,9 +1604,9 @@ namespace GrapeCity.Spreadsheet
                     case GrapeCity.CalcEngine.ValueType.MultipleReference:
                         {
                             Value value2 = (Value)lightweightValue2;
-                            // Unlike operand 1, containment is checked here without comparing the
-                            // reference's sheet with this worksheet.
-                            flag2 = value2.ContainsCell(matchData._contextRow, matchData._contextColumn);
+                            // As for operand 1, containment counts only when the reference's sheet
+                            // is this worksheet.
+                            flag2 = GetWorksheet() == value2.ReferenceSource && value2.ContainsCell(matchData._contextRow, matchData._contextColumn);
                             value2.ReadValueFromNonPrimitiveWithoutRefChecking(GetWorksheet()._workbookSet._calcEngine._evaluationContext);
                             break;
                         }
@@ -3169,9 +3169,8 @@ namespace GrapeCity.Spreadsheet
         }
 
         /// <summary>
-        /// Replacing an operand deletes the first existing view. A null expression empties the
-        /// whole array. A new expression clears only slot 0 and leaves any other range slots in
-        /// place.
+        /// Replacing an operand deletes every existing view. A null expression empties the
+        /// whole array. A new expression clears all range slots and keeps the array size.
         /// </summary>
         internal void SetExpression(int valueIndex, Expression expression)
         {
@@ -3179,14 +3178,17 @@ namespace GrapeCity.Spreadsheet
             {
                 if (_expressionViewArray1.Length != 0)
                 {
-                    _expressionViewArray1[0].Delete();
+                    for (int i = 0; i < _expressionViewArray1.Length; i++)
+                    {
+                        if (_expressionViewArray1[i] != null)
+                        {
+                            _expressionViewArray1[i].Delete();
+                            _expressionViewArray1[i] = null;
+                        }
+                    }
                     if (expression == null)
                     {
                         _expressionViewArray1 = EmptyArray<ConditionalExpressionView>.Instance;
-                    }
-                    else
-                    {
-                        _expressionViewArray1[0] = null;
                     }
                 }
                 _expression1 = expression;
@@ -3195,14 +3197,17 @@ namespace GrapeCity.Spreadsheet
             {
                 if (_expressionViewArray2.Length != 0)
                 {
-                    _expressionViewArray2[0].Delete();
+                    for (int i = 0; i < _expressionViewArray2.Length; i++)
+                    {
+                        if (_expressionViewArray2[i] != null)
+                        {
+                            _expressionViewArray2[i].Delete();
+                            _expressionViewArray2[i] = null;
+                        }
+                    }
                     if (expression == null)
                     {
                         _expressionViewArray2 = EmptyArray<ConditionalExpressionView>.Instance;
-                    }
-                    else
-                    {
-                        _expressionViewArray2[0] = null;
                     }
                 }
                 _expression2 = expression;
