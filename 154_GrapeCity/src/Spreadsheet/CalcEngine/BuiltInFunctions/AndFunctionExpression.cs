@@ -116,10 +116,10 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                 switch (result._valueType)
                 {
                     case ValueType.Error:
-                        // A direct error returns at once, skipping the restore of the single-cell
-                        // flag at returnLabel.
+                        // A direct error ends evaluation at once, going through the restore of the
+                        // single-cell flag at returnLabel.
                         context.Error = result._error;
-                        return;
+                        goto returnLabel;
                     case ValueType.Boolean:
                         value &= result._boolean;
                         set = true;
@@ -195,7 +195,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                 if (!set)
                 {
                     context.Error = CalcError.Value;
-                    return;
+                    goto returnLabel;
                 }
                 result.SetValue(value);
             }
