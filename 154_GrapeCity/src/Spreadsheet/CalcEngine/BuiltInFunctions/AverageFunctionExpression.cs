@@ -579,15 +579,17 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
 
                     case ValueType.Date:
                         {
-                            // Dates and times add their serial value to the sum but do not
-                            // increase the count.
+                            // Dates and times add their serial value to the sum and increase
+                            // the count.
                             sum += CalcHelper.ToNumber(cellValues[i]._date, context.Date1904, context.ExcelDateTimeCompatible);
+                            count++;
                         }
                         break;
 
                     case ValueType.Time:
                         {
                             sum += CalcHelper.ToNumber(cellValues[i]._timeSpan);
+                            count++;
                         }
                         break;
                 }
