@@ -170,8 +170,7 @@ internal abstract class BaseIfFunctionExpression : MultiArgumentsFunctionExpress
             {
                 ((PrimitiveValue)value).SetValue(CalcError.InvalidValue);
             }
-            else
-                context.ParseCriteria(value, ref criterias[refIndex]);
+            context.ParseCriteria(value, ref criterias[refIndex]);
             if (context.Error > 0)
                 return;
 
@@ -534,8 +533,8 @@ internal abstract class BaseIfFunctionExpression : MultiArgumentsFunctionExpress
 
         context._sharedData = sharedData;
 
-        // The result is stored even after a full-stack early stop.
-        if (cacheStore != null)
+        // The result is stored unless the scan stopped early on a full stack.
+        if (cacheStore != null && !context.FullStack)
         {
             if (cacheData is null)
             {
