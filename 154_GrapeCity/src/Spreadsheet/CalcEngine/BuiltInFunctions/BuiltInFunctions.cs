@@ -508,6 +508,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions {
 										break;
 									case ValueType.Number:
 										product *= cellValue._number;
+										isSet = true;
 										continue;
 									case ValueType.Date:
 										product *= CalcHelper.ToNumber(cellValue._date, context.Date1904, context.ExcelDateTimeCompatible);
