@@ -151,5 +151,19 @@ namespace GrapeCity.Documents.Tests
             sheet.Cells["G1"].Formula = "=CORREL(A1:B3,D1:E3)";
             Assert.Equal(1.0, (double)sheet.Cells["G1"].Value, 12);
         }
+
+        // CORREL of a range holding one repeated fraction has no deviation: #DIV/0!.
+        [Fact]
+        public void CorrelOfARepeatedFractionIsDivideByZero()
+        {
+            IWorksheet sheet = Factory.CreateWorkbookSet().Workbooks.Add().Worksheets[0];
+            for (int r = 1; r <= 3; r++)
+            {
+                sheet.Cells["A" + r].Value = 0.7;
+                sheet.Cells["B" + r].Value = (double)r;
+            }
+            sheet.Cells["C1"].Formula = "=CORREL(A1:A3,B1:B3)";
+            Assert.Equal("#DIV/0!", sheet.Cells["C1"].Text);
+        }
     }
 }

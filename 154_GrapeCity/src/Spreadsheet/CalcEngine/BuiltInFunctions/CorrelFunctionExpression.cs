@@ -150,6 +150,10 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                     double sumSqry = 0;
                     double covQDouble = 0;
                     double realCount = 0;
+                    double firstX = 0;
+                    double firstY = 0;
+                    bool sameX = true;
+                    bool sameY = true;
                     do
                     {
                         //Fetch 1 array of double values.
@@ -179,6 +183,18 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                                 tempVal += temptem;
                                 sumSqrx += tempres * tempres;
                                 sumSqry += temptem * temptem;
+                                if (realCount == 0)
+                                {
+                                    firstX = tempres;
+                                    firstY = temptem;
+                                }
+                                else
+                                {
+                                    if (tempres != firstX)
+                                        sameX = false;
+                                    if (temptem != firstY)
+                                        sameY = false;
+                                }
                                 realCount++;
                             }
                         }
@@ -202,7 +218,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                         var sigmaY = Math.Sqrt((realCount * sumSqry - tempVal * tempVal) / covQ);
 
                         // A constant range has zero deviation, so it gives #DIV/0!.
-                        if (sigmaX == 0.0 || sigmaY == 0.0)
+                        if (sameX || sameY || sigmaX == 0.0 || sigmaY == 0.0)
                         {
                             context.Error = CalcError.Div0;
                             resultLoader.Dispose();
