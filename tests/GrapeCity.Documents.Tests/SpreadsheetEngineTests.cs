@@ -165,5 +165,14 @@ namespace GrapeCity.Documents.Tests
             sheet.Cells["C1"].Formula = "=CORREL(A1:A3,B1:B3)";
             Assert.Equal("#DIV/0!", sheet.Cells["C1"].Text);
         }
+
+        // An argument's error is SKEW.P's result, even when a later argument would clear it.
+        [Fact]
+        public void SkewPKeepsAnArgumentsError()
+        {
+            IWorksheet sheet = Factory.CreateWorkbookSet().Workbooks.Add().Worksheets[0];
+            sheet.Cells["C1"].Formula = "=SKEW.P(NA(),IFERROR(1/0,1),2,4)";
+            Assert.Equal("#N/A", sheet.Cells["C1"].Text);
+        }
     }
 }

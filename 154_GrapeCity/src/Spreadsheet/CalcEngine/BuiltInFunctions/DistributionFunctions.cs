@@ -591,6 +591,10 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                 }
 
                 context.AddNumbers(result, ref options);
+                if (context.Error != CalcError.None)
+                {
+                    break;
+                }
             }
 
             count += context._doubleArray.UsedCount - context._doubleArray.StartIndex;
