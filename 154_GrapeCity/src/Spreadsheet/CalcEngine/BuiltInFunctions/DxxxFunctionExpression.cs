@@ -662,7 +662,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
 				int column2 = criteriaRef.Column2;
 				int rowCount = row2 - row + 1;
 				int columnCount = column2 - column + 1;
-				// _mappedColumnIndexes is allocated here but never read in this type.
+				// _mappedColumnIndexes keeps each criteria column's original offset through the sort.
 				this._criteriaColumns = new DxxxFunctionExpression.Column[columnCount];
 				this._mappedColumnIndexes = new int[columnCount];
 				this._criteriaRowCount = rowCount - 1;
@@ -804,8 +804,9 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
 						// A criteria header with no matching database header maps to -1. After
 						// sorting, those columns come first.
 						this._criteriaColumns[j].Index = (this._columnNameDict.TryGetValue(this._criteriaColumns[j].Name, out index) ? index : -1);
+						this._mappedColumnIndexes[j] = j;
 					}
-					Array.Sort<DxxxFunctionExpression.Column>(this._criteriaColumns, DxxxFunctionExpression.ColumnComparer.Default);
+					Array.Sort<DxxxFunctionExpression.Column, int>(this._criteriaColumns, this._mappedColumnIndexes, DxxxFunctionExpression.ColumnComparer.Default);
 					return;
 				}
 				// Without a field column the cursor starts at the last row, so MoveNext returns
@@ -868,7 +869,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
 							}
 							if (criterias[i]._requiresReEvaluating)
 							{
-								int criteriaColumn = j + criteriaLeftColumn;
+								int criteriaColumn = this._mappedColumnIndexes[j] + criteriaLeftColumn;
 								ColumnData criteriaColumnData = dataStorage[criteriaColumn];
 								int criteriaRow = i + criteriaTopRow;
 								if (criteriaValue is null)
