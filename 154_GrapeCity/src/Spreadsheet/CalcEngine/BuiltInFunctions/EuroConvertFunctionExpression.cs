@@ -268,7 +268,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                     break;
 
                 case "IEP":
-                    rate = 0.78756;
+                    rate = 0.787564;
                     break;
 
                 case "ITL":
