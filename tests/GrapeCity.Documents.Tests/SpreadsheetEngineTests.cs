@@ -174,5 +174,16 @@ namespace GrapeCity.Documents.Tests
             sheet.Cells["C1"].Formula = "=SKEW.P(NA(),IFERROR(1/0,1),2,4)";
             Assert.Equal("#N/A", sheet.Cells["C1"].Text);
         }
+
+        // FILTER with no true entry in its mask and no if-empty argument is #CALC!.
+        [Fact]
+        public void FilterWithNothingKeptIsCalc()
+        {
+            IWorksheet sheet = Factory.CreateWorkbookSet().Workbooks.Add().Worksheets[0];
+            sheet.Cells["A1"].Value = 1.0;
+            sheet.Cells["A2"].Value = 2.0;
+            sheet.Cells["C1"].Formula = "=FILTER(A1:A2,A1:A2>5)";
+            Assert.Equal("#CALC!", sheet.Cells["C1"].Text);
+        }
     }
 }

@@ -152,13 +152,13 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
         {
             var resultArray = (DynamicArrayConstants)result.GetValuesArray();
             // When nothing passes the mask, the if-empty argument is returned; if it is missing or
-            // empty, the result is a Value error.
+            // empty, the result is a calculation error.
             if (resultArray.Length == 0)
             {
                 var ifEmptyValue = evaluatedArgs.Length > 2 ? evaluatedArgs[2] : null;
                 if (ifEmptyValue == null || ifEmptyValue._valueType == ValueType.Empty)
                 {
-                    context.Error = CalcError.Value;
+                    context.Error = CalcError.Calc;
                     return;
                 }
                 else
