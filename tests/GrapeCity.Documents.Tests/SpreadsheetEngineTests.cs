@@ -185,5 +185,17 @@ namespace GrapeCity.Documents.Tests
             sheet.Cells["C1"].Formula = "=FILTER(A1:A2,A1:A2>5)";
             Assert.Equal("#CALC!", sheet.Cells["C1"].Text);
         }
+
+        // GEOMEAN of values whose product is beyond a double still gives their mean, and a mean of
+        // ordinary values is exact.
+        [Fact]
+        public void GeoMeanOfLargeValues()
+        {
+            IWorksheet sheet = Factory.CreateWorkbookSet().Workbooks.Add().Worksheets[0];
+            sheet.Cells["A1"].Formula = "=GEOMEAN(1E+200,1E+200,1E+200)";
+            sheet.Cells["A2"].Formula = "=GEOMEAN(1.5,6)";
+            Assert.Equal(1.0, (double)sheet.Cells["A1"].Value / 1E+200, 12);
+            Assert.Equal(3.0, sheet.Cells["A2"].Value);
+        }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions;
 
 namespace GrapeCity.Documents.Excel.Functions
 {
@@ -33,6 +34,7 @@ namespace GrapeCity.Documents.Excel.Functions
                 return 0;
 
             double product = 1;
+            long scale = 0;
             int count = 0;
 
             for (int i = 0; i < matrix.Count; i++)
@@ -63,7 +65,7 @@ namespace GrapeCity.Documents.Excel.Functions
                             return 0;
                         }
 
-                        product *= val;
+                        product = GeoMeanFunctionExpression.Multiply(product, val, ref scale);
                         count++;
                     }
                 }
@@ -75,7 +77,7 @@ namespace GrapeCity.Documents.Excel.Functions
                     // conversion error already set is returned.
                     if (a.Error == CalcError.None && temp > 0)
                     {
-                        product *= temp;
+                        product = GeoMeanFunctionExpression.Multiply(product, temp, ref scale);
                         count++;
                     }
                     else
@@ -98,9 +100,9 @@ namespace GrapeCity.Documents.Excel.Functions
                 return 0;
             }
 
-            // The nth root of the product, for example (2 * 8)^(1/2) = 4. Large inputs can
-            // overflow the product.
-            return Math.Pow(product, 1.0 / count);
+            // The nth root of the product, for example (2 * 8)^(1/2) = 4. The factors of 2^300
+            // moved out of the product are put back as (2^300)^(k/n).
+            return Math.Pow(product, 1.0 / count) * Math.Pow(GeoMeanFunctionExpression.Scale, (double)scale / count);
         }
     }
 }
