@@ -127,7 +127,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions {
 				}
 				mid = (left + right) >> 1;
 			} while (left <= right);
-			return ~mid;
+			return ~left;
 		}
 	}
 }
