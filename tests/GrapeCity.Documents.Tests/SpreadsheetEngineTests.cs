@@ -197,5 +197,17 @@ namespace GrapeCity.Documents.Tests
             Assert.Equal(1.0, (double)sheet.Cells["A1"].Value / 1E+200, 12);
             Assert.Equal(3.0, sheet.Cells["A2"].Value);
         }
+
+        // SUMPRODUCT pairs a range whose first column holds no data at all cell by cell with the first range.
+        [Fact]
+        public void SumProductWithALeadingEmptyColumn()
+        {
+            IWorksheet sheet = Factory.CreateWorkbookSet().Workbooks.Add().Worksheets[0];
+            sheet.Cells["A1"].Value = 2.0;
+            sheet.Cells["B1"].Value = 3.0;
+            sheet.Cells["D1"].Value = 5.0;
+            sheet.Cells["F1"].Formula = "=SUMPRODUCT(A1:B1,C1:D1)";
+            Assert.Equal(15.0, sheet.Cells["F1"].Value);
+        }
     }
 }

@@ -137,19 +137,19 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
 					// A scalar first argument sets a 1x1 shape, so later arguments must be scalars
 					// or 1x1 ranges.
 					context._doubleArray.AddValue(firstValue._number);
-					startIndex = 0;
+					startIndex = context._doubleArray.StartIndex;
 					break;
 				case ValueType.Date:
 					rowCount = 1;
 					columnCount = 1;
 					context._doubleArray.AddValue(CalcHelper.ToNumber(firstValue._date, context.Date1904, context.ExcelDateTimeCompatible));
-					startIndex = 0;
+					startIndex = context._doubleArray.StartIndex;
 					break;
 				case ValueType.TimeSpan:
 					rowCount = 1;
 					columnCount = 1;
 					context._doubleArray.AddValue(CalcHelper.ToNumber(firstValue._timeSpan));
-					startIndex = 0;
+					startIndex = context._doubleArray.StartIndex;
 					break;
 				case ValueType.MultipleReference3D:
 					context.Error = CalcError.Ref;
@@ -302,9 +302,8 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
 			}
 
 			double res = 0;
-			// The loop bound is count2 and does not add startIndex, so entries are summed from the
-			// segment start up to absolute index count2.
-			for (int i = startIndex; i < count2; i++)
+			// The loop bound adds startIndex, so count2 entries are summed from the segment start.
+			for (int i = startIndex; i < startIndex + count2; i++)
 			{
 				res += values[i];
 			}
@@ -328,6 +327,8 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
 				return false;
 			}
 			var arrayLength = array.Length;
+			// Starts one before the first column so leading empty columns count like later gaps.
+			column--;
 			do
 			{
 				// Whole columns skipped by the jumper hold no data, so their slots are zeroed. For
