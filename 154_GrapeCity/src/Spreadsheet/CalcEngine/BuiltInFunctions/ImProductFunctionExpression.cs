@@ -171,7 +171,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
 					// A gap of skipped empty columns inside the range means blank cells took part,
 					// so the product drops to zero. Example: columns 2..5 with data only in 2 and
 					// 4, moving on from 2 finds 4, not 3, so the result becomes 0.
-					if (pre != column2 && pre + 1 != (columnData?.ColumnIndex ?? column2))
+					if (pre != column2 && pre + 1 != (columnData?.ColumnIndex ?? column2 + 1))
 					{
 						real = imag = 0;
 					}
