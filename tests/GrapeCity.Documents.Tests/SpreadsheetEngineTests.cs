@@ -209,5 +209,17 @@ namespace GrapeCity.Documents.Tests
             sheet.Cells["F1"].Formula = "=SUMPRODUCT(A1:B1,C1:D1)";
             Assert.Equal(15.0, sheet.Cells["F1"].Value);
         }
+
+        // IRR's Newton steps find the rate of a loan paid back in two instalments.
+        [Fact]
+        public void IrrOfTwoInstalments()
+        {
+            IWorksheet sheet = Factory.CreateWorkbookSet().Workbooks.Add().Worksheets[0];
+            sheet.Cells["A1"].Value = -100.0;
+            sheet.Cells["A2"].Value = 60.0;
+            sheet.Cells["A3"].Value = 60.0;
+            sheet.Cells["B1"].Formula = "=IRR(A1:A3)";
+            Assert.Equal(0.130662386291807, (double)sheet.Cells["B1"].Value, 14);
+        }
     }
 }

@@ -936,14 +936,14 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
         }
 
         /// <summary>
-        /// Slope value for the Newton step. For each i ≥ 1 it adds -i·vals[i]/(1 + rate)^(i − 1);
+        /// Slope value for the Newton step. For each i ≥ 1 it adds -i·vals[i]/(1 + rate)^(i + 1);
         /// the first flow contributes nothing. Always returns true.
         /// </summary>
         static bool IrrNpvDf(double rate, ref double y, List<double> vals)
         {
             int count = vals.Count;
             double sum = 0.0;
-            double v = 1.0;
+            double v = 1.0 / ((rate + 1.0) * (rate + 1.0));
             double x1 = 1.0 / (rate + 1.0);
             int i;
 
