@@ -572,10 +572,10 @@ namespace GrapeCity.Documents.Excel.Functions
                 if (includeStatistics)
                 {
                     double num98;
-                    // num99 is the total sum of squares, Σy² − (Σy)²/n. num98 is the residual sum,
-                    // Σy² − Σ bᵢ·(Xᵀy)ᵢ, which uses the saved right-hand side. num102 is the
-                    // regression sum of squares.
-                    double num99 = numArray4[num64 + 1] - ((numArray4[0] * numArray4[0]) / ((double) num60));
+                    // num99 is the total sum of squares, Σy² − (Σy)²/n, or the uncentered Σy²
+                    // without a constant. num98 is the residual sum, Σy² − Σ bᵢ·(Xᵀy)ᵢ, which uses
+                    // the saved right-hand side. num102 is the regression sum of squares.
+                    double num99 = flag ? numArray4[num64 + 1] - ((numArray4[0] * numArray4[0]) / ((double) num60)) : numArray4[num64 + 1];
                     num98 = numArray4[num64 + 1];
                     for (int num101 = 0; num101 < (num64 + 1); num101++)
                     {

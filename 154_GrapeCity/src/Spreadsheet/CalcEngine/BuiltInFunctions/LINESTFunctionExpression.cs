@@ -134,8 +134,9 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                         countXRow = result.GetRowCount(context, false);
                         countXColumn = result.GetColumnCount(context);
                         break;
-                    // An omitted X takes Y's shape. The grid built from the missing value is never
-                    // read as data. A null X is treated as the sequence 1, 2, 3, … by GetValue.
+                    // An omitted X takes Y's shape, and its grid is filled with the sequence 1, 2,
+                    // 3, …, the same values GetValue gives for a null X.
+                    case GrapeCity.CalcEngine.ValueType.Empty:
                     case GrapeCity.CalcEngine.ValueType.Missing:
                         countXRow = countYRow;
                         countXColumn = countYColumn;
@@ -495,8 +496,8 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
             {
                 double accum, sReg;
                 // Total sum of squares about the mean is Σy² − (Σy)²/n. For example, y = 2, 4, 6
-                // gives 56 − 144/3 = 8.
-                double sLineStandardError = RMS[countVar + 1] - (RMS[0] * RMS[0] / count);
+                // gives 56 − 144/3 = 8. Without an intercept the total is the uncentered Σy².
+                double sLineStandardError = constant ? RMS[countVar + 1] - (RMS[0] * RMS[0] / count) : RMS[countVar + 1];
                 // The residual sum of squares is computed as Σy² − Σ bᵢ·(X'y)ᵢ, using the solved
                 // coefficients together with the saved raw sums.
                 accum = RMS[countVar + 1];
