@@ -211,6 +211,23 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
 			// other shape gives #REF!.
 			if ((columnKnowY == 1 && rowKnowY == rowKnowX) || (rowKnowY == 1 && columnKnowY == columnKnowX))
 			{
+				// A logarithm is only defined for positive y, so any non-positive value yields
+				// #NUM!.
+				bool positive = true;
+				for (int i = 0; positive && i < rowKnowY; i++)
+				{
+					for (int j = 0; positive && j < columnKnowY; j++)
+					{
+						positive = knowY[i, j] > 0;
+					}
+				}
+
+				if (!positive)
+				{
+					context.Error = CalcError.Num;
+					goto error;
+				}
+
 				if (columnKnowY == 1)
 				{
 					arrayConstants = result.CreateValuesArray(resultRow, columnKnowX + 1);
@@ -259,8 +276,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
 				y = new double[rowCount];
 				for (int i = 0; i < rowCount; i++)
 				{
-					// No check for non-positive values here, so a zero or negative known_y gives
-					// NaN or negative infinity in y and flows into the fit.
+					// Non-positive values are rejected by the caller before this point.
 					y[i] = Math.Log(knowY[i, 0]);
 				}
 
