@@ -326,7 +326,11 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                         else
                         {
                             isEmpty = false;
-                            break;
+                            if ((context.Error != CalcError.None)
+                                || (!context._continueIfCircular && context._circularDetected))
+                            {
+                                break;
+                            }
                         }
                     }
                     break;
