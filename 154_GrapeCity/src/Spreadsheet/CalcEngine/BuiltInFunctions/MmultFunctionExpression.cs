@@ -388,7 +388,7 @@ sealed class MmultFunctionExpression : TwoArgumentsFunctionExpression
 
             if (columnDataJumper._isUsedDataBinding)
             {
-                columnData.ReleaseInternedStrings();
+                columnDataJumper.ColumnData?.ReleaseInternedStrings();
             }
 
             return true;
