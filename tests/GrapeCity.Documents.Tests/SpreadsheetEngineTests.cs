@@ -221,5 +221,17 @@ namespace GrapeCity.Documents.Tests
             sheet.Cells["B1"].Formula = "=IRR(A1:A3)";
             Assert.Equal(0.130662386291807, (double)sheet.Cells["B1"].Value, 14);
         }
+
+        // PERCENTRANK of a value that occurs twice is the count below it over one less than the count of values.
+        [Fact]
+        public void PercentRankOfATiedValue()
+        {
+            IWorksheet sheet = Factory.CreateWorkbookSet().Workbooks.Add().Worksheets[0];
+            double[] values = { 1, 2, 2, 3 };
+            for (int i = 0; i < values.Length; i++)
+                sheet.Cells["A" + (i + 1)].Value = values[i];
+            sheet.Cells["B1"].Formula = "=PERCENTRANK(A1:A4,2)";
+            Assert.Equal(0.333, sheet.Cells["B1"].Value);
+        }
     }
 }

@@ -110,7 +110,7 @@ namespace GrapeCity.Documents.Excel.Functions
         rank = (below + ratio - 1) / (above + below - 1);
       }
       else
-      { rank = (double)below / (below + equal + above); }
+      { rank = (double)below / (below + equal + above - 1); }
 
       // Significance is capped at 15 digits, and the result is truncated, not rounded, to that
       // many decimals.

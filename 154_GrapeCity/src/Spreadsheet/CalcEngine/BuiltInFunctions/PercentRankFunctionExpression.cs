@@ -167,12 +167,12 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                             // Merging keeps the largest value below x and the smallest value above
                             // x across all areas. A helper that found nothing reports x itself on
                             // that side.
-                            if (smaller_x < local_smaller_x)
+                            if (local_smaller > 0 && smaller_x < local_smaller_x)
                             {
                                 smaller_x = local_smaller_x;
                             }
 
-                            if (greater_x > local_greater_x)
+                            if (local_greater > 0 && greater_x > local_greater_x)
                             {
                                 greater_x = local_greater_x;
                             }
@@ -201,12 +201,12 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                             greater += local_greater;
                             equal += local_equal;
 
-                            if (smaller_x < local_smaller_x)
+                            if (local_smaller > 0 && smaller_x < local_smaller_x)
                             {
                                 smaller_x = local_smaller_x;
                             }
 
-                            if (greater_x > local_greater_x)
+                            if (local_greater > 0 && greater_x > local_greater_x)
                             {
                                 greater_x = local_greater_x;
                             }
@@ -255,9 +255,9 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                 }
                 else
                 {
-                    // With several matches, the tied values count as half below x. This differs
-                    // from the single-match formula above.
-                    result1 = (double)(smaller + 0.5 * equal) / (double)(smaller + equal + greater);
+                    // With several matches, the rank is likewise the count below x over one less
+                    // than the count of values.
+                    result1 = (double)smaller / (double)(smaller + equal + greater - 1);
                 }
 
                 // The result is truncated, not rounded, to the requested number of digits. For
