@@ -233,5 +233,19 @@ namespace GrapeCity.Documents.Tests
             sheet.Cells["B1"].Formula = "=PERCENTRANK(A1:A4,2)";
             Assert.Equal(0.333, sheet.Cells["B1"].Value);
         }
+
+        // RANK's order TRUE is ascending, and RANK.AVG gives tied values the mean of the ranks they span.
+        [Fact]
+        public void RankReadsALogicalOrderAndAveragesTies()
+        {
+            IWorksheet sheet = Factory.CreateWorkbookSet().Workbooks.Add().Worksheets[0];
+            double[] values = { 5, 3, 3, 3, 1 };
+            for (int i = 0; i < values.Length; i++)
+                sheet.Cells["A" + (i + 1)].Value = values[i];
+            sheet.Cells["B1"].Formula = "=RANK(1,A1:A5,TRUE)";
+            sheet.Cells["B2"].Formula = "=RANK(1,A1:A5,FALSE)";
+            sheet.Cells["B3"].Formula = "=RANK.AVG(3,A1:A5)";
+            Assert.Equal(new object[] { 1.0, 5.0, 3.0 }, new[] { sheet.Cells["B1"].Value, sheet.Cells["B2"].Value, sheet.Cells["B3"].Value });
+        }
     }
 }

@@ -111,10 +111,10 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                                 descending = true;
                                 return false;
                             case ValueType.Boolean:
-                                descending = ((PrimitiveValue)orderValue)._boolean;
+                                descending = !((PrimitiveValue)orderValue)._boolean;
                                 goto l1;
                             case ValueType.Text:
-                                descending = context.ConvertToBoolean(((PrimitiveValue)orderValue)._text);
+                                descending = !context.ConvertToBoolean(((PrimitiveValue)orderValue)._text);
                                 goto l1;
                             case ValueType.Number:
                                 // Only an exact zero gives descending order; any other number,
@@ -783,11 +783,10 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                 {
                     // The tied values hold ranks relativeIndex+1 through last, and the formula
                     // averages that run. For example, with 1 value ahead and 3 ties, the ranks are
-                    // 2, 3 and 4: last = 4, (20 - 6 + 2) / 3 = 16 / 3. This is not the exact mean
-                    // of 3, so the result depends on the exact form of the expression.
+                    // 2, 3 and 4: last = 4, (20 - 2) / (2 * 3) = 3, the exact mean of the run.
                     int last = relativeIndex + equalsToCount;
                     relativeIndex += 1;
-                    result.SetValue((double)(last * (last + 1) - relativeIndex * (relativeIndex + 1) + relativeIndex) / (double)equalsToCount);
+                    result.SetValue((double)(last * (last + 1) - relativeIndex * (relativeIndex - 1)) / (2.0 * equalsToCount));
                 }
             }
         }
