@@ -248,6 +248,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                     if (context._calcError != 0)
                     {
                         StringBuilderCache.Release(textJointem);
+                        context.DeallocValue();
                         return "";
                     }
 
@@ -259,6 +260,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                         case ValueType.Error:
                             StringBuilderCache.Release(textJointem);
                             context.Error = ((PrimitiveValue)result)._error;
+                            context.DeallocValue();
                             return "";
                         #endregion
 
@@ -302,6 +304,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
 
                                 StringBuilderCache.Release(textJointem);
                                 context.Error = CalcError.Ref;
+                                context.DeallocValue();
                                 return "";
                             }
                         case ValueType.SpilledArray:
