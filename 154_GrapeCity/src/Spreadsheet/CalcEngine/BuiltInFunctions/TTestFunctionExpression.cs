@@ -185,7 +185,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                             // deviations.
                             degFreedom = n1 + n2 - 2;
                             // calculate the t
-                            t = Math.Abs(m1 - m2) / Math.Sqrt(s1 + s2) * Math.Sqrt(n1 * n2 * degFreedom / (n1 + n2));
+                            t = Math.Abs(m1 - m2) / Math.Sqrt(s1 + s2) * Math.Sqrt((double)n1 * n2 * degFreedom / (n1 + n2));
                         }
                         else
                         {
