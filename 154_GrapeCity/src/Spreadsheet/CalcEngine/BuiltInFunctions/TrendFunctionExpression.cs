@@ -226,8 +226,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                         case ValueType.Blank:
                             rowNewX = rowKnowX;
                             columnNewX = columnKnowX;
-                            // This assignment is overwritten below, so a blank new x is read
-                            // through InitializeArrays with the shape of known x.
+                            // A blank new x takes the values of known x.
                             newX2D = knowX2D;
                             break;
                         default:
@@ -240,7 +239,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                     // known y and known x.
                     var options = GettingNumberOptions.Default;
                     options.AllowText = true;
-                    newX2D = MmultFunctionExpression.InitializeArrays(rowNewX, columnNewX, result, context, options);
+                    newX2D = result._valueType == ValueType.Blank ? knowX2D : MmultFunctionExpression.InitializeArrays(rowNewX, columnNewX, result, context, options);
                     if (_arguments.Length == 4)
                     {
                         if (rebuild)
@@ -276,10 +275,10 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                     }
                     else
                     {
-                        // With spilling enabled this requires a 1 by 1 known y; otherwise known y
-                        // must be a single column or a single row whose length matches known x.
+                        // Known y must be a single column or a single row whose length matches
+                        // known x.
                         bool something = context._enableSpilledArray ? 
-                            columnKnown == 1 && rowKnown == rowKnowX && (rowKnown == 1 && columnKnown == columnKnowX) : 
+                            (columnKnown == 1 && rowKnown == rowKnowX) || (rowKnown == 1 && columnKnown == columnKnowX) : 
                             (columnKnown == 1 && rowKnown == rowKnowX) || (rowKnown == 1 && columnKnown == columnKnowX);
 
                         // Known x may then hold several predictors per observation; a singular
