@@ -1065,9 +1065,9 @@ internal sealed class UniqueFunctionExpression : MultiArgumentsFunctionExpressio
             if (byColumn)
                 return;
 
-            // A null worksheet is passed here, so an array date element would throw in
-            // UniqueData.Add(ref CellValue).
-            var unique = new UniqueData(null, occursOnce);
+            // The context's own sheet is passed here, so UniqueData.Add(ref CellValue) can read
+            // the date settings for array date elements.
+            var unique = new UniqueData(context._contextRefSource as WorksheetBase, occursOnce);
             var cells = arrayConstants.GetArrayItems();
             // ByRow
             for (int i = 0, length = arrayConstants.Length; i < length; i++)
@@ -1079,7 +1079,7 @@ internal sealed class UniqueFunctionExpression : MultiArgumentsFunctionExpressio
         {
             if (byColumn)
             {
-                var unique = new UniqueData(null, occursOnce);
+                var unique = new UniqueData(context._contextRefSource as WorksheetBase, occursOnce);
                 var cells = arrayConstants.GetArrayItems();
                 for (int i = 0, length = arrayConstants.Length; i < length; i++)
                     unique.Add(ref cells[i]);
@@ -1521,9 +1521,8 @@ internal sealed class UniqueFunctionExpression : MultiArgumentsFunctionExpressio
                     Add(value._number);
                     break;
                 case ValueType.Date:
-                    // This needs a non-null _worksheet. The array path builds UniqueData with a
-                    // null worksheet, so a date cell reaching this point from an array would
-                    // dereference null.
+                    // This needs a non-null _worksheet. The array path builds UniqueData with the
+                    // context's own sheet for this reason.
                     SpreadEvaluationContext calcContext = _worksheet._workbook._workbookSet._calcEngine._evaluationContext;
                     Add(CalcHelper.ToNumber(value._date, calcContext._date1904, calcContext.ExcelDateTimeCompatible));
                     break;
