@@ -369,6 +369,11 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                                         result1Val.SetValue(primVal.GetText(null, false));
                                     }
                                 }
+                                if (!secondIsMulti && secondValueInt == -1)
+                                {
+                                    text2Obj.SetArrayItem(row, col, secondValue._valueType == ValueType.Error ? secondValue._error : CalcError.Value);
+                                    continue;
+                                }
                                 var v = context.Format(ref result1Val);
 
                                 if (secondIsMulti)
@@ -446,9 +451,9 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                             int minRowCount = (rowCount == 1 || frow2 == 1 ? maxRowCount : Math.Min(rowCount, frow2));
                             int minColCount = (colCount == 1 || fcol2 == 1 ? maxColCount : Math.Min(colCount, fcol2));
                             resultObj = result.CreateValuesArray(maxRowCount, maxColCount);
-                            // Pads the extra columns of the rows that are read, when the mode is
-                            // wider than one column but narrower than the output.
-                            if (fcol2 > 1 && fcol2 < maxColCount)
+                            // Pads the extra columns of the rows that are read, when the mode and
+                            // the range are both wider than one column but differ in width.
+                            if (minColCount < maxColCount)
                             {
                                 for (int row = 0; row < minRowCount; row++)
                                 {
@@ -458,9 +463,9 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                                     }
                                 }
                             }
-                            // Pads the full rows below the read area, when the mode has more than
-                            // one row but fewer than the output.
-                            if (frow2 > 1 && frow2 < maxRowCount)
+                            // Pads the full rows below the read area, when the mode and the range
+                            // both have more than one row but differ in height.
+                            if (minRowCount < maxRowCount)
                             {
                                 for (int row = minRowCount; row < maxRowCount; row++)
                                 {
@@ -472,8 +477,8 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                             }
                             // Narrows the read window to the part that both sides cover. A scalar
                             // error mode keeps the full range, because its min and max are equal.
-                            arg1Row2 = arg1Row + (frow2 == 1 ? minRowCount : frow2) - 1;
-                            arg1Col2 = arg1Col + (fcol2 == 1 ? minColCount : fcol2) - 1;
+                            arg1Row2 = arg1Row + minRowCount - 1;
+                            arg1Col2 = arg1Col + minColCount - 1;
                         }
                         else
                         {
