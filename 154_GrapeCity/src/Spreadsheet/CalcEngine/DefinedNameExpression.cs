@@ -333,6 +333,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine
 								Expression expr = new DefinedNameExpression<T>(localName);
 								expr._prefixWhitespace = _prefixWhitespace;
 								expr._suffixWhitespace = _suffixWhitespace;
+								_updating = false;
 								return expr;
 							}
 						}
@@ -353,6 +354,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine
 									Expression expr = new DefinedNameExpression<T>(localName);
 									expr._prefixWhitespace = _prefixWhitespace;
 									expr._suffixWhitespace = _suffixWhitespace;
+									_updating = false;
 									return expr;
 								}
 							}
@@ -370,6 +372,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine
 								Expression expr = new DefinedNameExpression<DefinedName>(localName);
 								expr._prefixWhitespace = _prefixWhitespace;
 								expr._suffixWhitespace = _suffixWhitespace;
+								_updating = false;
 								return expr;
 							}
 						}
