@@ -35,8 +35,8 @@ namespace GrapeCity.Spreadsheet.CalcEngine
                     Workbook dst = set._workbooks[contextWorkbook.Name];
                     if (dst != null)
                     {
-                        if (ReferenceEquals(engineWorkbook, dst))
-                            // This is the same workbook. Doesn't need to wrap with ExternalWorkbookReferenceExpression.
+                        if (engineWorkbook == null || ReferenceEquals(engineWorkbook, dst))
+                            // This is the same workbook, or there is no engine workbook. Doesn't need to wrap with ExternalWorkbookReferenceExpression.
                             res = new WorkbookReferenceExpression(dst);
                         else
                             res = new ExternalWorkbookReferenceExpression(
