@@ -1339,9 +1339,9 @@ namespace GrapeCity.Spreadsheet.CalcEngine
                     return expr;
                 }
             }
-            // Reached only when CreateInternal returned null. The call passes checkingRef 0, so a
-            // second pass through this method runs the validity test again with that value.
-            return GetUndefinedExpression(symbol, length, forcelyUndefinedExpr, 0);
+            // Reached only when CreateInternal returned null. The symbol is then handed to the
+            // base engine.
+            return base.GetUndefinedExpression(symbol, length, forcelyUndefinedExpr, checkingRef);
         }
 
         internal sealed override GrapeCity.CalcEngine.Expression GetUndefinedExpression(string symbol, bool forcelyUndefinedExpr = false)
