@@ -137,7 +137,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine
                     return CellReference.Empty;
                 }
                 
-                int previousColumn = columnData.ColumnIndex - 1;
+                int previousColumn = column - 1;
                 while(true)
                 {
                     column = columnData.ColumnIndex;
@@ -154,6 +154,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine
                     foundCellRef = ProcessEqualsInColumn(ref find, xlookupCompatible, spreadContext, lookup, ref jumper, ref row, ref column);
                     if (!foundCellRef.IsEmpty())
                         return foundCellRef;
+                    previousColumn = columnData.ColumnIndex;
                     // The next column is scanned from the top row of the range again.
                     row = this._row;                    
                     columnData = jumper.MoveNextNonEmptyColumn();
@@ -312,7 +313,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine
         /// Returns the bitmap only if the key equals the last key stored; otherwise returns null.
         /// </summary>
         public IndexBitmap FindCriteriaMatch(ref CriteriaKey key) =>
-            _lastMatchedKey.Equals(ref key) ? _lastMatchedBitmap : null;
+            _lastMatchedKey.Value != null && _lastMatchedKey.Equals(ref key) ? _lastMatchedBitmap : null;
 
         /// <summary>
         /// The key is stored as given, so the caller should not change its Value afterwards. Clone
