@@ -481,7 +481,7 @@ namespace GrapeCity.Spreadsheet
 				case ExpressionTypes.ReferenceSource:
 					var refOper = (ReferenceOperatorExpression)expression;
 					var leftExpr = (ConstantExpression<IReferenceSource>)refOper._leftExpr;
-					var rightExpr = RetargetReferenceSource(refOper._rightExpr, currentRefSource, targetRefSource, engine, includeDefinedName);
+					var rightExpr = RetargetReferenceSource(refOper._rightExpr, currentRefSource, targetRefSource, engine, includeDefinedName, sourceWorksheets, copiedWorksheets);
 					// A scoped name that did not change keeps its own source, so the whole
 					// expression is left alone.
 					if (rightExpr._exprType == ExpressionTypes.DefinedName && ReferenceEquals(rightExpr, refOper._rightExpr))
