@@ -574,6 +574,16 @@ namespace GrapeCity.Spreadsheet
                                         precedentNode.Row2, precedentNode.Column2, precedentNode.Flags,
                                         untouchedExprRangeIndex, precedentNode.RowIndex);
                                 }
+                                else if (precedentNode.RowIndex >= row)
+                                {
+                                    if (headIndex == head)
+                                    {
+                                        _expressionRanges[exprRangeIndex]._precedentHeadIndex = head = nextIndex;
+                                    }
+
+                                    dependencyTree.RemoveDependencies(exprRangeIndex, ref precedentNode);
+                                    precedentPool.DeallocateDependencyNode(headIndex);
+                                }
                             }
                             else
                             {
