@@ -96,6 +96,7 @@ namespace GrapeCity.Spreadsheet
                             exprRangeIndex = exprRangeIndex == 0 ? untouchedCalcNode.HeadExpressionRangeIndex : expressionRanges[exprRangeIndex]._nextIndex;
                             bool mustRecalculateFromFirst = false;
                             context.CalculateFullStack(ref mustRecalculateFromFirst);
+                            expressionRanges = _expressionRanges;
                             // After a full-stack calculation asks for a restart, the circular flag
                             // is cleared only when no context is still open. If contexts remain
                             // and detection is on, the flag is forced on so the circular path
@@ -751,9 +752,8 @@ namespace GrapeCity.Spreadsheet
 
         /// <summary>
         /// Marks volatile ranges dirty, starting after the first part of the volatile list. Pending
-        /// dynamic-array processing is held off while they are dirtied and restored afterwards. The
-        /// caller must make sure the list is not empty, since the do-while reads an index before
-        /// testing it.
+        /// dynamic-array processing is held off while they are dirtied and restored afterwards.
+        /// Nothing is done when no range follows the first part.
         /// </summary>
         private void MarkVolatileCellsDirty(bool notifyUI)
         {
@@ -766,6 +766,10 @@ namespace GrapeCity.Spreadsheet
             else
             {
                 exprRangeIndex = _volatileAsyncCalcNode.HeadExpressionRangeIndex;
+            }
+            if (exprRangeIndex == 0)
+            {
+                return;
             }
             bool oldSuspendsProcessPendingDynamicArray = _suspendsProcessPendingDynamicArray;
             _suspendsProcessPendingDynamicArray = true;
