@@ -448,8 +448,7 @@ namespace GrapeCity.Spreadsheet
                                                     else
                                                     {
                                                         // The run is broken here: the pending run is flushed
-                                                        // and num10 is reset, so row contextRow itself does
-                                                        // not start a new run until the next changed row.
+                                                        // and row contextRow starts a new run.
                                                         uiManager.AppendDataChanged(
                                                             worksheet,
                                                             num10,
@@ -457,7 +456,8 @@ namespace GrapeCity.Spreadsheet
                                                             num11,
                                                             columnIndex,
                                                             ActionCategory.Data);
-                                                        num10 = -1;
+                                                        num10 = contextRow;
+                                                        num11 = contextRow;
                                                     }
                                                 }
                                                 this.RequestNotifyDependencyRange(
@@ -567,7 +567,7 @@ namespace GrapeCity.Spreadsheet
                     // Earlier moves can leave num13 outside the array or pointing at a range that
                     // now belongs to another node. In that case the restore restarts from the
                     // node's current head.
-                    if (num13 > rangeArray.Length ||
+                    if (num13 >= rangeArray.Length ||
                         rangeArray[num13].CalcNodeType != node.Type)
                     {
                         num13 = node.HeadExpressionRangeIndex;
@@ -1019,7 +1019,7 @@ namespace GrapeCity.Spreadsheet
             ref int notDupCellCount, ColumnData columnData)
         {
             Worksheet worksheet = (Worksheet)columnData._worksheet;
-            if (adjustData.IsTrackingDependentCells)
+            if (adjustData.IsTrackingDependentCells && expr2 != null)
             {
                 var fr = ((ArrayFormulaExpression)expr2).Range;
                 adjustData.AddDependentCells(
