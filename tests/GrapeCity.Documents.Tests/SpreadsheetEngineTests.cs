@@ -247,5 +247,22 @@ namespace GrapeCity.Documents.Tests
             sheet.Cells["B3"].Formula = "=RANK.AVG(3,A1:A5)";
             Assert.Equal(new object[] { 1.0, 5.0, 3.0 }, new[] { sheet.Cells["B1"].Value, sheet.Cells["B2"].Value, sheet.Cells["B3"].Value });
         }
+
+        // A full calculation that finds nothing left to recalculate still ends its tracking, so a
+        // later change raises CellValueChanged for the formula it recalculates.
+        [Fact]
+        public void FullCalculationWithNothingToDoKeepsReportingChanges()
+        {
+            IWorkbookSet set = Factory.CreateWorkbookSet();
+            IWorkbook book = set.Workbooks.Add();
+            IWorksheet sheet = book.Worksheets[0];
+            sheet.Cells["A1"].Value = 1.0;
+            sheet.Cells["B1"].Formula = "=A1+1";
+            int changes = 0;
+            set.CellValueChanged += (sender, e) => changes++;
+            ((Worksheet)sheet)._workbookSet.CalculationEngine.Calculate(book, true);
+            sheet.Cells["A1"].Value = 2.0;
+            Assert.Equal(1, changes);
+        }
     }
 }

@@ -98,7 +98,7 @@ namespace GrapeCity.Spreadsheet
                         && _viewCalcNode.HeadExpressionRangeIndex == 0)
                     {
                         StartGettingFormulaValuesWhenDirtyAll();
-                        return; // nothing left to recalculate
+                        goto Finish; // nothing left to recalculate
                     }
                     fullCalculate = true;
                 }
@@ -137,7 +137,7 @@ namespace GrapeCity.Spreadsheet
                         && _viewCalcNode.HeadExpressionRangeIndex == 0)
                     {
                         StartGettingFormulaValuesWhenDirtyAll();
-                        return; // nothing left to recalculate
+                        goto Finish; // nothing left to recalculate
                     }
                 }
 
@@ -205,6 +205,7 @@ namespace GrapeCity.Spreadsheet
                 }
             }
 
+        Finish:
             if (isCachingEnabled)
                 evaluationContext.ReleaseCaching();
 
