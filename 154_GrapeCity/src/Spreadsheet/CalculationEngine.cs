@@ -684,7 +684,7 @@ namespace GrapeCity.Spreadsheet
                     ExpressionRange[] expressionRanges = _expressionRanges;
                     ExternalVariableCalcNode externalVariableCalcNode = _externalVariableCalcNode;
                     int num = externalVariableCalcNode.HeadExpressionRangeIndex;
-                    do
+                    while (num != 0)
                     {
                         int nextIndex = expressionRanges[num]._nextIndex;
                         ExternalVariable externalVariable = (ExternalVariable)expressionRanges[num].Container;
@@ -701,7 +701,6 @@ namespace GrapeCity.Spreadsheet
                         // link.
                         num = ((expressionRanges[nextIndex].CalcNodeType == CalcNodeType.ExternalVariable) ? nextIndex : externalVariableCalcNode.HeadExpressionRangeIndex);
                     }
-                    while (num != 0);
                 }
                 else
                 {
