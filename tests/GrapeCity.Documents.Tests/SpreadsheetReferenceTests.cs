@@ -73,5 +73,34 @@ namespace GrapeCity.Documents.Tests
             Assert.Equal(System.Xml.XmlNodeType.EndElement, reader.NodeType);
             Assert.Equal("AlternateContent", reader.LocalName);
         }
+
+        // A block copied or moved down inside one matrix ends up as its source: target rows facing
+        // empty source rows (at the top, or between rows with data) are cleared, copied rows kept.
+        [Fact]
+        public void CopyAndMoveDownClearTheRowsFacingEmptySourceRows()
+        {
+            var matrix = new GrapeCity.Spreadsheet.CellMatrix<string>();
+            matrix[0, 0] = "a";
+            matrix[4, 0] = "b";
+            for (int row = 11; row <= 13; row++)
+                matrix[row, 0] = "old";
+            matrix.Copy(0, 0, matrix, 10, 0, 5, 1);
+            Assert.Equal(new[] { "a", null, null, null, "b" }, new[] { matrix[10, 0], matrix[11, 0], matrix[12, 0], matrix[13, 0], matrix[14, 0] });
+
+            var top = new GrapeCity.Spreadsheet.CellMatrix<string>();
+            top[2, 0] = "a";
+            top[3, 0] = "old";
+            top[4, 0] = "old";
+            top.Copy(0, 0, top, 3, 0, 3, 1);
+            Assert.Equal(new[] { null, null, "a" }, new[] { top[3, 0], top[4, 0], top[5, 0] });
+
+            var moved = new GrapeCity.Spreadsheet.CellMatrix<string>();
+            moved[0, 0] = "a";
+            moved[3, 0] = "b";
+            moved[5, 0] = "old";
+            moved[6, 0] = "old";
+            moved.Move(0, 0, moved, 4, 0, 4, 1);
+            Assert.Equal(new[] { "a", null, null, "b" }, new[] { moved[4, 0], moved[5, 0], moved[6, 0], moved[7, 0] });
+        }
     }
 }

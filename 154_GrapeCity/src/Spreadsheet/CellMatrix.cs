@@ -492,7 +492,7 @@ namespace GrapeCity.Spreadsheet
                     if (--lastRow > row)
                     {
                         //Clear filling area
-                        target.Clear(lastRow + deltaRow, toColumn, lastRow - row, columnCount);
+                        target.Clear(row + 1 + deltaRow, toColumn, lastRow - row, columnCount);
                     }
                     // This branch runs only when target is this matrix, so the target row is
                     // looked up in srcCells.
@@ -515,10 +515,10 @@ namespace GrapeCity.Spreadsheet
                         srcKey = srcCells.PreviousNonEmptyQuickAccessKey(srcKey, out srcRowArray, out row);
                     }
                 }
-                if (--lastRow > fromRow)
+                if (--lastRow >= fromRow)
                 {
                     //Clear filling area
-                    Clear(toRow + (lastRow - fromRow), toColumn, lastRow - fromRow, columnCount);
+                    Clear(toRow, toColumn, lastRow - fromRow + 1, columnCount);
                 }
             }
         }
@@ -600,7 +600,7 @@ namespace GrapeCity.Spreadsheet
                     if (--lastRow > theRow)
                     {
                         //Clear filling area
-                        Clear(theRow + deltaRow, toColumn, lastRow - theRow, columnCount);
+                        Clear(theRow + 1 + deltaRow, toColumn, lastRow - theRow, columnCount);
                     }
                     var targetRowArray = (deltaRow == 0) ? rowArray : srcCells[theRow + deltaRow];
                     bool isNewRow = targetRowArray == null;
@@ -621,10 +621,10 @@ namespace GrapeCity.Spreadsheet
                         key = srcCells.PreviousNonEmptyQuickAccessKey(key, out rowArray, out theRow);
                     }
                 }
-                if (--lastRow > fromRow)
+                if (--lastRow >= fromRow)
                 {
                     //Clear filling area
-                    Clear(toRow, toColumn, lastRow - fromRow, columnCount);
+                    Clear(toRow, toColumn, lastRow - fromRow + 1, columnCount);
                 }
             }
         }
