@@ -177,17 +177,17 @@ namespace GrapeCity.CalcEngine
         }
 
         /// <summary>
-        /// Orders by row, then column, then relation; subtracting can overflow for extreme values
-        /// such as Empty's int.MinValue against a positive row.
+        /// Orders by row, then column, then relation; extreme values such as Empty's int.MinValue
+        /// against a positive row still compare with the right sign.
         /// </summary>
         public int CompareTo(CellReference other)
         {
             int res;
-            if ((res = (this._row - other._row)) != 0)
+            if ((res = this._row.CompareTo(other._row)) != 0)
             {
                 return res;
             }
-            if ((res = (this._column - other._column)) != 0)
+            if ((res = this._column.CompareTo(other._column)) != 0)
             {
                 return res;
             }

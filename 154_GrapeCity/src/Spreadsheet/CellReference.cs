@@ -67,14 +67,14 @@ namespace GrapeCity.Spreadsheet
         }
 
         /// <summary>
-        /// Orders by row, then column. The subtraction can overflow for far-apart values such as
-        /// Empty against a positive row, which gives the wrong sign.
+        /// Orders by row, then column. Far-apart values such as Empty against a positive row
+        /// still compare with the right sign.
         /// </summary>
         public int CompareTo(CellReference other)
         {
             int diff;
-            if ((diff = _row - other._row) != 0) return diff;
-            return _column - other._column;
+            if ((diff = _row.CompareTo(other._row)) != 0) return diff;
+            return _column.CompareTo(other._column);
         }
 
         public override int GetHashCode()
