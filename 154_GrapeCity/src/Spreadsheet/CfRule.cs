@@ -43,11 +43,11 @@ namespace GrapeCity.Spreadsheet
             var array = originRule._values;
             if (array.Length > 0)
             {
-                // Across engines only the first _valueLength values are cloned, which assumes the
-                // source array holds at least that many.
+                // Across engines only the first _valueLength values are cloned, or fewer if the
+                // source array holds fewer.
                 if (originEngine != targetEngine)
                 {
-                    var length = this._valueLength;
+                    var length = Math.Min(this._valueLength, array.Length);
                     CfValue[] targetArray = new CfValue[length];
                     for (int i = 0; i < length; i++)
                     {
@@ -57,7 +57,7 @@ namespace GrapeCity.Spreadsheet
                 }
                 else
                 {
-                    this._values = ArrayHelper.Clone(array, 0, this._valueLength);
+                    this._values = ArrayHelper.Clone(array, 0, Math.Min(this._valueLength, array.Length));
                 }
             }
             else
@@ -206,9 +206,9 @@ namespace GrapeCity.Spreadsheet
                 {
                     // expand values
                     int old = this._values.Length;
-                    // The array grows by doubling, starting at 1 and capped at MaxValuesCount. For
+                    // The array grows by doubling, to at least index + 1 and capped at MaxValuesCount. For
                     // example, with a maximum of 3 and index 2 the size goes from 2 to 3.
-                    Array.Resize(ref _values, Math.Min(length, Math.Max(1, this._values.Length << 1)));
+                    Array.Resize(ref _values, Math.Min(length, Math.Max(index + 1, this._values.Length << 1)));
                     while (old < this._values.Length)
                     {
                         this._values[old++] = CfValue.Default;
