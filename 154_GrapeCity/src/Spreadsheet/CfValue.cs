@@ -310,9 +310,13 @@ namespace GrapeCity.Spreadsheet
 				case LargeType:
 				case SmallPercentType:
 				case LargePercentType:
-					// These kinds compare only the number, so both sides must hold a primitive
-					// value or this throws.
-					return _primitiveValue._number == other._primitiveValue._number;
+					// These kinds compare only the number when both sides hold a primitive
+					// value; otherwise they are compared like the other kinds.
+					if (_primitiveValue != null && other._primitiveValue != null)
+					{
+						return _primitiveValue._number == other._primitiveValue._number;
+					}
+					goto default;
 				default:
 					if (_expression != null)
 					{
