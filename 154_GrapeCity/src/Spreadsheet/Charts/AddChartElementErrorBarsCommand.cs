@@ -170,12 +170,16 @@ namespace GrapeCity.Spreadsheet.Charts
                     if (_errorBarIndex >= 0)
                     {
                         var errorBarsList= chart[seriesIndex].ErrorBarsList;
-                        errorBarsList.Insert(_errorBarIndex, backupSeriesErrorBars._innerArray[0]);
+                        if (_errorBarType != ErrorBarType.None)
+                        {
+                            errorBarsList.RemoveAt(_errorBarIndex);
+                        }
+                        errorBarsList.Insert(_errorBarIndex, backupSeriesErrorBars._innerArray[0].Clone());
                         chart[seriesIndex].ErrorBarsList = errorBarsList;
                     }
                     else
                     {
-                        chart[seriesIndex].ErrorBarsList = backupSeriesErrorBars;
+                        chart[seriesIndex].ErrorBarsList = backupSeriesErrorBars.Clone();
                     }
                 }
                 else
@@ -184,7 +188,7 @@ namespace GrapeCity.Spreadsheet.Charts
                     var backupSeriesErrorBarsArray = backupData.Item2;
                     for (int i = 0; i < seriesCount; i++)
                     {
-                        chart[i].ErrorBarsList = backupSeriesErrorBarsArray[i];
+                        chart[i].ErrorBarsList = backupSeriesErrorBarsArray[i].Clone();
                     }
                 }
 
