@@ -68,9 +68,8 @@ namespace GrapeCity.Spreadsheet.Charts
 
         public override CommandResult Undo(bool fireEvent = true)
         {
-            // The stored backup is assigned directly, so a second undo after redo shares that
-            // instance.
-            ChartObject.Legend = _backUpData;
+            // A copy of the stored backup is assigned, so a later redo does not change the backup.
+            ChartObject.Legend = _backUpData?.Clone(null);
             ChartObject.Repaint();
             NotifyUIManager(ChartObject);
 
