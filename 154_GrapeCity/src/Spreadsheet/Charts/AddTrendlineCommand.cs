@@ -17,6 +17,8 @@ namespace GrapeCity.Spreadsheet.Charts
         private int _seriesIndex;
         private double _forward;
         private TrendlineType _trendlineType;
+        private int _updatedTrendlineIndex = -1;
+        private double _backupForward;
 
         internal AddTrendlineCommand(ChartObject chartObject, TrendlineType trendlineType, int chartIndex,
             int seriesIndex, double forward = 0)
@@ -54,9 +56,11 @@ namespace GrapeCity.Spreadsheet.Charts
                 }
             }
 
+            _updatedTrendlineIndex = trendlineIndex;
             if (trendlineIndex >= 0)
             {
                 var trendline = series.GetTrendline(trendlineIndex);
+                _backupForward = trendline.Forward;
                 trendline.Forward = _forward;
             }
             else
@@ -85,9 +89,15 @@ namespace GrapeCity.Spreadsheet.Charts
 
             var series = chartObject.PlotArea.GetChart(_chartIndex)[_seriesIndex];
             // Removes the last trendline, which is the one this command appended. When execution
-            // only updated an existing trendline, this still removes the last trendline on the
-            // series.
-            series.RemoveTrendline(series.TrendlineCount - 1);
+            // only updated an existing trendline, its previous forecast is restored instead.
+            if (_updatedTrendlineIndex >= 0)
+            {
+                series.GetTrendline(_updatedTrendlineIndex).Forward = _backupForward;
+            }
+            else
+            {
+                series.RemoveTrendline(series.TrendlineCount - 1);
+            }
 
             if (_backupLegend != null)
             {
