@@ -274,9 +274,8 @@ namespace GrapeCity.Spreadsheet.Charts
 			// a series with no owning chart accepts them.
 			if (series.TrendlineCount > 0 && (chartFromSeries == null || chartFromSeries.SupportTrendline()))
 			{
-				// The source's trendline array is assigned directly, not cloned, so both series
-				// hold the same list.
-				this._trendlineList = series.Trendlines;
+				// The source's trendline array is cloned, so each series holds its own list.
+				this._trendlineList = series.Trendlines.Clone();
 			}
 			base.PickUpFrom(chartObj, worksheet, series);
 		}

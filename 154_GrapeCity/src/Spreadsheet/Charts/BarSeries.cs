@@ -496,9 +496,9 @@ internal class BarSeries : Category2DSeries
 		var ownerChart = chartObj.PlotArea.GetChartFromSeries(this);
 		if (series.TrendlineCount > 0) {
 			if (ownerChart == null || ownerChart.SupportTrendline()) {
-				// The source's trendline list is shared, not copied. Trendlines are skipped when
-				// the owner chart is known and does not support them.
-				_trendlineList = series.Trendlines;
+				// The source's trendline list is cloned, so each series holds its own. Trendlines
+				// are skipped when the owner chart is known and does not support them.
+				_trendlineList = series.Trendlines.Clone();
 			}
 		}
 

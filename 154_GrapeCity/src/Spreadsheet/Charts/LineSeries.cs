@@ -184,10 +184,10 @@ namespace GrapeCity.Spreadsheet.Charts
                 if (series.TrendlineCount > 0)
                 {
                     // Trend lines are kept only when the owning chart supports them, or when the
-                    // series is not yet in any chart. The list instance is shared with the source
-                    // series, not copied.
+                    // series is not yet in any chart. The list is cloned, so each series holds its
+                    // own.
                     if (chart == null || chart.SupportTrendline())
-                        _trendlineList = series.Trendlines;
+                        _trendlineList = series.Trendlines.Clone();
                 }
                 // This dereferences chart without the null check used above, so a series that is
                 // not yet in a chart fails here.

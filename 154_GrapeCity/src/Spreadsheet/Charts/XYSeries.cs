@@ -255,12 +255,12 @@ namespace GrapeCity.Spreadsheet.Charts
         internal override void PickUpFrom(ChartObject chartObj, Worksheet worksheet, Series series)
         {
             // From another XY series, labels, points and trendlines are copied. From any other
-            // series, only its trendlines carry over, and that list is shared rather than copied.
+            // series, only its trendlines carry over, cloned so each series holds its own list.
             if (series is XYSeries xy)
                 CopyFrom(xy);
             else if(series.TrendlineCount>0)
             {
-                _trendlineList = series.Trendlines;
+                _trendlineList = series.Trendlines.Clone();
             }
             base.PickUpFrom(chartObj, worksheet, series);
         }
