@@ -711,7 +711,7 @@ namespace GrapeCity.Spreadsheet.Charts
 				// 后半个循环，二分法；注意unitMax、tempMax反向变化
 				int left = 1;
 				int right = step;
-				while ( left < right )
+				while ( left <= right )
 				{
 					int middle = ( left + right ) / 2;
 					tempMax = unitMax * middle;
@@ -1860,7 +1860,8 @@ namespace GrapeCity.Spreadsheet.Charts
 			}
 			writer.WritePropertyWithVal( "crossAx", _crossAx, prefix ); // #23158 optional
 
-			// An explicit crossesAt still writes crosses=autoZero ahead of it.
+			// An explicit crossesAt is written in place of crosses.
+			if ( double.IsNaN( _crossesAt ) )
 			switch ( _crosses )
 			{
 				case Crosses.Maximum:
