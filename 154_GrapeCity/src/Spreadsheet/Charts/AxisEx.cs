@@ -114,12 +114,9 @@ namespace GrapeCity.Spreadsheet.Charts
         private protected override void ExportCore(XmlWriter writer, PackagePart packagePart, ExportContext context,
             GraphicFrame parent, ref int rImageId, string prefix = "c")
         {
-            // Shared items are written before spPr, txPr, units and ticks, keeping the element
-            // order the schema expects.
+            // Shared items are written first; units and ticks come before spPr and txPr, keeping
+            // the element order the schema expects.
             ExportShareItems(writer, packagePart, context, parent, ref rImageId, prefix);
-
-            _spPr?.Export(writer, packagePart, context, ref rImageId, parent, false, "spPr", prefix);
-            _txPr?.WriteBody(writer, packagePart, context, false, ref rImageId, "txPr", prefix, false);
 
             _units?.Export(writer, packagePart, context, parent, ref rImageId, prefix);
 
@@ -138,6 +135,9 @@ namespace GrapeCity.Spreadsheet.Charts
                 writer.WriteStartElement(prefix, "tickLabels", null);
                 writer.WriteEndElement();
             }
+
+            _spPr?.Export(writer, packagePart, context, ref rImageId, parent, false, "spPr", prefix);
+            _txPr?.WriteBody(writer, packagePart, context, false, ref rImageId, "txPr", prefix, false);
         }
 
         internal override void GetCrossAxisSettings(ChartPaintingContext context, double min, double max, out bool hasCrossAxLine, out bool reverseOrder, out double crossValue)
