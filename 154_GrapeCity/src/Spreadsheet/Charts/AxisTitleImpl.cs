@@ -335,6 +335,8 @@ namespace GrapeCity.Spreadsheet.Charts
                     }
                     else
                     {
+                        if (bodyProperties.VerticalText == TextOrientation.Vertical)
+                            bodyProperties.VerticalText = TextOrientation.Horizontal;
                         bodyProperties.Rotation = value;
                     }
 
