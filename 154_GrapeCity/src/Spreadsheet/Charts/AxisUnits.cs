@@ -93,8 +93,12 @@ namespace GrapeCity.Spreadsheet.Charts
 
         public void SetText(string text, ChartObject chartObject)
         {
-            // TextDocument is null until a label exists, so this throws if no label or text has
-            // been set yet.
+            // TextDocument is null until a label exists, so the label and its text are created
+            // from the auto text format when none has been set yet.
+            if (TextDocument == null)
+            {
+                TextDocument = GetAutoTextDocument(chartObject);
+            }
             TextDocument.Text = text;
         }
 
