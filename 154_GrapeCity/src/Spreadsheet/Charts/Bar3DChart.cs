@@ -64,7 +64,7 @@ namespace GrapeCity.Spreadsheet.Charts
         }
 
         /// <summary>
-        /// Overlap is derived from grouping rather than stored: standard (side by side in depth)
+        /// Overlap is derived from grouping rather than stored: clustered (side by side in one row)
         /// gives 0, and every other grouping gives 100 so the bars share one slot. The setter still
         /// forwards to the base, but the getter never reads that value back.
         /// </summary>
@@ -72,7 +72,7 @@ namespace GrapeCity.Spreadsheet.Charts
         {
             get
             {
-                if (_grouping == BarGrouping.Standard)
+                if (_grouping == BarGrouping.Clustered)
                     return 0;
                 return 100;
             }
