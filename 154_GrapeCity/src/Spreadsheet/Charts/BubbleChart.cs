@@ -267,7 +267,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 else
                 {
                     resultCats = SpreadsheetHelper.CombineReferences(resultCats, cats, ref direction);
-                    if (cats.IsEmpty)
+                    if (resultCats.IsEmpty)
                         return (WorksheetReference.Empty, WorksheetReference.Empty, WorksheetReference.Empty);
                 }
             }
