@@ -264,5 +264,18 @@ namespace GrapeCity.Documents.Tests
             sheet.Cells["A1"].Value = 2.0;
             Assert.Equal(1, changes);
         }
+
+        // A category axis keeps the file's multi-level label setting when an extension list follows it.
+        [Fact]
+        public void CategoryAxisKeepsMultiLevelLabelBeforeExtensionList()
+        {
+            const string xml = "<c:catAx xmlns:c=\"http://schemas.openxmlformats.org/drawingml/2006/chart\"><c:axId val=\"1\"/><c:auto val=\"1\"/>"
+                + "<c:noMultiLvlLbl val=\"0\"/><c:extLst/></c:catAx>";
+            var reader = System.Xml.XmlReader.Create(new StringReader(xml));
+            reader.MoveToContent();
+            var axis = new GrapeCity.Spreadsheet.Charts.CategoryAxis();
+            axis.Import(reader, null, new GrapeCity.Spreadsheet.IO.OpenXml.ImportContext { _AppVersion = 16 });
+            Assert.True(axis.MultiLevelLabel);
+        }
     }
 }

@@ -110,9 +110,9 @@ namespace GrapeCity.Spreadsheet.Charts
             {
                 result = base.GetMinorPaintMax(workbook, axisLayout, betweenTickMarks);
             }
-            // Between-tick-mark layout needs one extra slot, so it counts one more than the number
-            // of ticks.
-            return betweenTickMarks ? result + 1 : result;
+            // On a date axis, between-tick-mark layout needs one extra slot, so it counts one more
+            // than the number of ticks.
+            return betweenTickMarks && axisLayout.IsDateAxis ? result + 1 : result;
         }
 
         internal override int GetMajorPaintMax(Workbook workbook, ChartAxisLayout axisLayout, bool betweenTickMarks)
@@ -283,10 +283,12 @@ namespace GrapeCity.Spreadsheet.Charts
 
         private protected override void ImportNode(System.Xml.XmlReader reader, GrapeCity.IO.Packaging.PackagePart packagePart, ImportContext context)
         {
-            // Set before the element switch, so this default is applied to every child node.
+            // Set before each child node up to noMultiLvlLbl, the last one but the extension list,
+            // so the extension list does not reset the file's setting.
             // Multi-level labels are on only for files from application version 12, unless a
             // noMultiLvlLbl element says otherwise.
-            _noMultiLvlLbl = context._AppVersion != 12; //Specifies hierarchical axis label display. 
+            if (reader.LocalName != "extLst")
+                _noMultiLvlLbl = context._AppVersion != 12; //Specifies hierarchical axis label display. 
             switch (reader.LocalName)
             {
                 case "auto":
