@@ -298,7 +298,7 @@ namespace GrapeCity.Spreadsheet.Charts
         /// </summary>
         internal static Point[] GetAxisAnchorPoints(ThreeDGeometryShape threeDGeometryShape, View3D view3D, Rectangle plotAreaRect, Position axisPosition, double depthValue, bool getRelativePoints, double crossPosition, bool applyRightAngleAxes = true)
         {
-            var viewport = BuildViewport3D(threeDGeometryShape, view3D, plotAreaRect, depthValue);
+            var viewport = BuildViewport3D(threeDGeometryShape, view3D, plotAreaRect, depthValue, applyRightAngleAxes);
 
             var model3DGroup = (((System.Windows.Media.Media3D.ModelVisual3D)viewport.Children[0]).Content) as System.Windows.Media.Media3D.Model3DGroup;
 
