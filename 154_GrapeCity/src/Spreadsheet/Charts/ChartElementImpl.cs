@@ -41,10 +41,10 @@ namespace GrapeCity.Spreadsheet.Charts
       }
       if(ml != null && !double.IsNaN(ml._h))
       {
-        // In Edge mode the height fraction locates the bottom edge itself, so y is added; in
-        // Factor mode it is a size measured from y.
+        // In Edge mode the height fraction locates the bottom edge itself; in Factor mode it is a
+        // size measured from y, so y is added.
         b=ml._h*_chartObject.Size.Height;
-        if(ml._hMode == LayoutMode.Edge)
+        if(ml._hMode == LayoutMode.Factor)
           b+=y;
       }
       else
@@ -56,7 +56,7 @@ namespace GrapeCity.Spreadsheet.Charts
       if(ml != null && !double.IsNaN(ml._w))
       {
         r=ml._w*_chartObject.Size.Width;
-        if(ml._wMode == LayoutMode.Edge)
+        if(ml._wMode == LayoutMode.Factor)
           r+=x;
       }
       else
