@@ -277,5 +277,30 @@ namespace GrapeCity.Documents.Tests
             axis.Import(reader, null, new GrapeCity.Spreadsheet.IO.OpenXml.ImportContext { _AppVersion = 16 });
             Assert.True(axis.MultiLevelLabel);
         }
+
+        // A block taller than wide, names over the columns and categories down the side, is plotted with a series per
+        // column, and the caller is told Columns.
+        [Fact]
+        public void ChartDetectionReportsSeriesInColumns()
+        {
+            IWorkbook book = Factory.CreateWorkbookSet().Workbooks.Add();
+            var sheet = (Worksheet)book.Worksheets[0];
+            sheet.Cells["B1"].Value = "North";
+            sheet.Cells["C1"].Value = "South";
+            for (int i = 2; i <= 5; i++)
+            {
+                sheet.Cells["A" + i].Value = "Q" + (i - 1);
+                sheet.Cells["B" + i].Value = i * 10.0;
+                sheet.Cells["C" + i].Value = i * 20.0;
+            }
+
+            GrapeCity.Spreadsheet.Charts.RowCol? plotBy = null;
+            Assert.True(GrapeCity.Spreadsheet.Charts.ChartHelper.DetectChartRanges(sheet, 0, 0, 4, 2, GrapeCity.Spreadsheet.Charts.ChartType.ColumnClustered,
+                ref plotBy, out Reference names, out Reference categories, out Reference data));
+            Assert.Equal(GrapeCity.Spreadsheet.Charts.RowCol.Columns, plotBy);
+            Assert.Equal(new Reference(0, 1, 0, 2), names);
+            Assert.Equal(new Reference(1, 0, 4, 0), categories);
+            Assert.Equal(new Reference(1, 1, 4, 2), data);
+        }
     }
 }

@@ -654,7 +654,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 // A caller-supplied direction is never overwritten. Only a null value takes the
                 // detected one.
                 if (!forcePlotBy.HasValue)
-                    forcePlotBy = plotAsRows ? RowCol.Rows : RowCol.Columns;
+                    forcePlotBy = plotAsRows ? RowCol.Columns : RowCol.Rows;
 
                 return true;
             }
@@ -1438,8 +1438,8 @@ namespace GrapeCity.Spreadsheet.Charts
             bool? preferNumericDataSource = null, bool loadFormulas = true)
         {
             // The source starts as numeric and drops to string when any reference fails. An auto
-            // category axis stays numeric only when every range is date formatted. A date axis, or
-            // a preference for numeric data, drops to string when a range holds text.
+            // category axis stays numeric only when every range is date formatted; a date axis, or
+            // a preference for numeric data, only when no range holds text. Anything else is string.
             var isNumeric = true;
             int referenceCount = references.Length;
             for (int i = 0; i < referenceCount; i++)
@@ -1458,13 +1458,13 @@ namespace GrapeCity.Spreadsheet.Charts
                         break;
                     }
 
-                    if (catAxis.IsDateAxis && worksheet.ContainsText(r1, c1, r2, c2))
+                    if (!catAxis.IsDateAxis || worksheet.ContainsText(r1, c1, r2, c2))
                     {
                         isNumeric = false;
                         break;
                     }
                 }
-                else if (preferNumericDataSource != null && preferNumericDataSource.Value && worksheet.ContainsText(r1, c1, r2, c2))
+                else if (preferNumericDataSource == null || !preferNumericDataSource.Value || worksheet.ContainsText(r1, c1, r2, c2))
                 {
                     isNumeric = false;
                     break;
@@ -2504,10 +2504,12 @@ namespace GrapeCity.Spreadsheet.Charts
                 case ChartType.ConeBarStacked:
                 case ChartType.ConeBarStacked100:
                 case ChartType.ConeCol:
+                case ChartType.ConeColClustered:
                 case ChartType.ConeColStacked:
                 case ChartType.ConeColStacked100:
                 case ChartType.CylinderBarClustered:
                 case ChartType.CylinderBarStacked:
+                case ChartType.CylinderBarStacked100:
                 case ChartType.CylinderCol:
                 case ChartType.CylinderColClustered:
                 case ChartType.CylinderColStacked:
