@@ -450,8 +450,9 @@ namespace GrapeCity.Spreadsheet.Charts
 			}
 			set
 			{
-				// Elevation outside -90 to 90 degrees is ignored. Unlike DepthPercent, there is no
-				// check for a missing view3D here.
+				// Elevation outside -90 to 90 degrees is ignored. As in DepthPercent, a missing
+				// view3D is checked here.
+				if ( this.view3D == null ) return;
 				if ( value < -90 || value > 90 )
 					return;
 				if ( value == this.view3D._rotX ) return;
@@ -1219,7 +1220,7 @@ namespace GrapeCity.Spreadsheet.Charts
 						dataLabels.TextDocument = MergeAreaTextFormat( dataLabels.TextDocument, areaTextFormat, ChartElement.DataLabel );
 
 						for ( int j = 0, k = dataLabels.Count; j < k; ++j )
-							dataLabels[j].TextDocument = MergeAreaTextFormat( dataLabels.TextDocument, areaTextFormat, ChartElement.DataLabel );
+							dataLabels[j].TextDocument = MergeAreaTextFormat( dataLabels[j].TextDocument, areaTextFormat, ChartElement.DataLabel );
 					}
 
 					for ( int j = 0, k = s.TrendlineCount; j < k; ++j )
