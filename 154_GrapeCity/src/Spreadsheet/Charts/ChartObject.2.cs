@@ -80,7 +80,7 @@ namespace GrapeCity.Spreadsheet.Charts
                         // A title turned by 90 degrees in either direction is auto-sized against
                         // the chart size with width and height swapped.
                         if (titleShape.Rotation == 90 || titleShape.Rotation == -90)
-                            areaSize = new Size(-size.Height, size.Width);
+                            areaSize = new Size(size.Height, size.Width);
                         titleShape.BoundsCore = new Rectangle(new Point(), titleShape.GetAutoSize(drawingContext, context.Worksheet.Drawing, areaSize));
                     }
 
