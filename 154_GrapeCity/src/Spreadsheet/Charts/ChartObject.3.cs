@@ -80,17 +80,17 @@ namespace GrapeCity.Spreadsheet.Charts
                 double endX;
                 double endY;
                 Placement placement = childDrawingObj._placement;
-                // FreeFloating and legacy shapes store both anchors as fractions of the chart
-                // rectangle, so the end point scales with it. Example: a 400 wide chart with end
-                // ColumnOffset 0.5 puts endX at 200.
-                if (placement == Placement.FreeFloating || childDrawingObj.IsLegacy)
+                // FreeFloating, MoveAndSize and legacy shapes store both anchors as fractions of
+                // the chart rectangle, so the end point scales with it. Example: a 400 wide chart
+                // with end ColumnOffset 0.5 puts endX at 200.
+                if (placement == Placement.FreeFloating || placement == Placement.MoveAndSize || childDrawingObj.IsLegacy)
                 {
                     endX = rect.Width * childDrawingObj._endAnchorPoint.ColumnOffset;
                     endY = rect.Height * childDrawingObj._endAnchorPoint.RowOffset;
                 }
                 else
                 {
-                    // For Move and Size placements the end anchor offsets hold the width and
+                    // For Move placements the end anchor offsets hold the width and
                     // height in unscaled units rather than fractions, so they are scaled by
                     // zoomFactor and added to the start point.
                     endX = startX + childDrawingObj._endAnchorPoint.ColumnOffset * zoomFactor;
