@@ -664,13 +664,10 @@ namespace GrapeCity.Spreadsheet.Charts
 				if (references[0].WorksheetInternal == null)
 					references[0].WorksheetInternal = worksheet;
 
-				// A single cell is expanded to the surrounding data region, and multi-area
-				// references are sent through detection as well. Only one plain range reference is
-				// left as it is.
-				if (references.Length != 1 || !references[0].Range.IsOneCell())
-				{
-					ChartHelper.DetectChartDataRange(ref references);
-				}
+				// A single cell is expanded to the surrounding data region and whole rows or
+				// columns are trimmed to their used extent. Any other plain range and multi-area
+				// references are left as they are.
+				ChartHelper.DetectChartDataRange(ref references);
 
 				if (references != null && references.Length != 0)
 				{
