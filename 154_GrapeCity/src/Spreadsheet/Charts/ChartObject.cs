@@ -532,6 +532,8 @@ namespace GrapeCity.Spreadsheet.Charts
 			Worksheet worksheet = sheetDrawing.Worksheet;
 			foreach (var s in EnumerateShapes(array, len))
 			{
+				if (s._parent != null)
+					continue;
 				if (keepAnchorPoint)
 				{
 					list.Add(s);
@@ -547,8 +549,8 @@ namespace GrapeCity.Spreadsheet.Charts
 						s.WorksheetDrawing.GetDistance(ref s._startAnchorPoint, ref s._endAnchorPoint, out transform2D._extents.x, out transform2D._extents.y, 1, 1);
 					}
 
-					// This Rectangle is built from left, top, right and bottom, so Width and
-					// Height below hold the right and bottom edges, not sizes.
+					// This Rectangle is built from left, top, right and bottom; Width and Height
+					// below are the sizes (right minus left, bottom minus top).
 					Rectangle origin = new Rectangle(transform2D._offset.x, transform2D._offset.y, transform2D._offset.x + transform2D._extents.x, transform2D._offset.y + transform2D._extents.y);
 					sheetDrawing.CorrectDrawingObjectRectangle(s, ref origin);
 					s._startAnchorPoint.Row = 0;
@@ -594,9 +596,9 @@ namespace GrapeCity.Spreadsheet.Charts
 				if (!keepAnchorPoint)
 				{
 					// num5 and num6 are the shifted left and top edges. num7 and num8 add the
-					// stored right and bottom values to the shifted start. For example, with num1
+					// stored width and height to the shifted start. For example, with num1
 					// at 95, a shape at 100 to 150 and a chart 480 wide, the left edge becomes 5,
-					// the right edge 155, and the stored fractions are about 0.0104 and 0.323.
+					// the right edge 55, and the stored fractions are about 0.0104 and 0.115.
 					double num5 = shape._startAnchorPoint.ColumnOffset - num1;
 					double num6 = shape._startAnchorPoint.RowOffset - num2;
 					double num7 = num5 + shape._endAnchorPoint.ColumnOffset;
@@ -808,8 +810,9 @@ namespace GrapeCity.Spreadsheet.Charts
 			associatedGraphic.Import(reader, packagePart, context, worksheet);
 			if (!string.IsNullOrEmpty(userShapeRId))
 			{
-				string targetUri = packagePart.GetRelationship(userShapeRId).TargetUri;
-				Uri partUri = new Uri(targetUri, UriKind.Relative);
+				PackageRelationship userShapeRelationship = packagePart.GetRelationship(userShapeRId);
+				string targetUri = userShapeRelationship.TargetUri;
+				Uri partUri = PackUriHelper.ResolvePartUri(userShapeRelationship.SourceUri, new Uri(targetUri, UriKind.RelativeOrAbsolute));
 				var userShapesDrawingPart = packagePart.Package.GetPart(partUri);
 				if (userShapesDrawingPart != null)
 					ImportUserShapesFromDrawingPart(userShapesDrawingPart, context, worksheet);
