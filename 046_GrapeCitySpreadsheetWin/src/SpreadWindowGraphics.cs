@@ -81,12 +81,16 @@ namespace GrapeCity.Spreadsheet.Win
                     // Mode 1 is TRANSPARENT, so text drawing does not paint a background box.
                     GdiNative.SetBkMode(hdc, 1);
 
-                    // GetClipRgn returns 1 when a clip region exists and copies it into
-                    // _oldClipRgn. 0 means there was none and -1 means an error, so in both cases
-                    // nothing is saved.
-                    var set = GdiNative.GetClipRgn(hdc, ref _oldClipRgn) > 0 ;
+                    // GetClipRgn returns 1 when a clip region exists and copies it into the
+                    // region _oldClipRgn holds. 0 means there was none and -1 means an error, so in
+                    // both cases nothing is saved.
+                    _oldClipRgn = GdiNative.CreateRectRgn(0, 0, 0, 0);
+                    var set = GdiNative.GetClipRgn(hdc, _oldClipRgn) > 0 ;
                     if (!set)
+                    {
+                        GdiNative.DeleteObject(_oldClipRgn);
                         _oldClipRgn = IntPtr.Zero;
+                    }
 
                     _hasBackupClip = true;
                     // SelectClipRgn copies the region into the DC, so the handle can be deleted

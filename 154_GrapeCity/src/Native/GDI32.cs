@@ -28,21 +28,21 @@ namespace GrapeCity.Native
         public int bV5SizeImage;
         public int bV5XPelsPerMeter;
         public int bV5YPelsPerMeter;
-        public ushort bV5ClrUsed;
-        public ushort bV5ClrImportant;
-        public ushort bV5RedMask;
-        public ushort bV5GreenMask;
-        public ushort bV5BlueMask;
-        public ushort bV5AlphaMask;
-        public ushort bV5CSType;
-        public IntPtr bV5Endpoints;
-        public ushort bV5GammaRed;
-        public ushort bV5GammaGreen;
-        public ushort bV5GammaBlue;
-        public ushort bV5Intent;
-        public ushort bV5ProfileData;
-        public ushort bV5ProfileSize;
-        public ushort bV5Reserved;
+        public uint bV5ClrUsed;
+        public uint bV5ClrImportant;
+        public uint bV5RedMask;
+        public uint bV5GreenMask;
+        public uint bV5BlueMask;
+        public uint bV5AlphaMask;
+        public uint bV5CSType;
+        public unsafe fixed int bV5Endpoints[9];
+        public uint bV5GammaRed;
+        public uint bV5GammaGreen;
+        public uint bV5GammaBlue;
+        public uint bV5Intent;
+        public uint bV5ProfileData;
+        public uint bV5ProfileSize;
+        public uint bV5Reserved;
     }
 
     enum BitmapCompressionMode : uint
@@ -168,7 +168,7 @@ namespace GrapeCity.Native
         [DllImport("gdi32")]
         public static extern int GetClipRgn(
             IntPtr hdc,
-            ref IntPtr hrgn
+            IntPtr hrgn
             );
 
 
@@ -361,7 +361,7 @@ namespace GrapeCity.Native
         public static bool m_f(IntPtr hdc, int x, int y, DrawTextOptions fuOptions, ref Rect rect, string str, int len, IntPtr lpDx) => ExtTextOut(hdc, x, y, fuOptions, ref rect, str, len, lpDx);
         public static bool m_g(IntPtr hdc, int nBreakExtra, int nBreakCount) => SetTextJustification(hdc, nBreakExtra, nBreakCount);
         public static IntPtr m_h(IntPtr hdc, IntPtr hrgn) => SelectClipRgn(hdc, hrgn);
-        public static int m_i(IntPtr hdc, ref IntPtr hrgn) => GetClipRgn(hdc, ref hrgn);
+        public static int m_i(IntPtr hdc, IntPtr hrgn) => GetClipRgn(hdc, hrgn);
         public static bool m_k(IntPtr hObject) => DeleteObject(hObject);
         public static unsafe int m_q(IntPtr hdc, char* str, int len, ref SizeInt size) => GetTextExtentPoint32(hdc, str, len, ref size);
         public static unsafe bool m_s(IntPtr hDc, char* str, int nLength, int nMaxExtent, ref int lpnFit, int[] alpDx, ref SizeInt size) => GetTextExtentExPoint(hDc, str, nLength, nMaxExtent, ref lpnFit, alpDx, ref size);

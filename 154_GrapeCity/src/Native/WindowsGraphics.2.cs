@@ -821,9 +821,13 @@ namespace GrapeCity.Native
                 GdiNative.m_v(p_hdcApproximate, 0);
             }
 
-            var clipRegion = IntPtr.Zero;
+            var clipRegion = GdiNative.CreateRectRgn(0, 0, 0, 0);
 
-            GdiNative.m_i(p_hdcApproximate, ref clipRegion);
+            if (GdiNative.m_i(p_hdcApproximate, clipRegion) <= 0)
+            {
+                GdiNative.m_k(clipRegion);
+                clipRegion = IntPtr.Zero;
+            }
             GdiNative.m_af(p_hdcApproximate, clip.LeftEdge, clip.TopEdge, clip.RightEdge, clip.BottomEdge);
 
             IntPtr oldClipRegion;
