@@ -264,6 +264,15 @@ namespace GrapeCity.Spreadsheet.Charts
 
                     if (textFormat == null || !textFormat.IsSet(FontAttributes.DefaultFont))
                     {
+                        if (textFormat == null)
+                        {
+                            textFormat = TextFormat.CreateDefaultFont(workbook);
+                        }
+                        else if (!clone)
+                        {
+                            textFormat = textFormat.Clone(true);
+                        }
+
                         if (!textFormat.IsSet(FontAttributes.Name))
                         {
                             textFormat.FontName = workbook.Styles.GetNormalStyleRef()._font._fontName;
