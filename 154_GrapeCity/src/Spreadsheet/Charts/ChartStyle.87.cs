@@ -56,7 +56,7 @@ namespace GrapeCity.Spreadsheet.Charts
             e[3] = a;
             // This entry gets the only full text box layout in the table. Text is clipped on both
             // axes, wrapped, horizontal and centred.
-            SetStyleEntry(ref a, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Background1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
+            SetStyleEntry(ref a, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
             ApplyLineProperties(ref a._spPr, GrapeCity.Core.SchemeThemeColors.Dark1, 0.25, 0.75, null, null, null, null, null, null, null, null, null, null, null);
             a._spPr._fill = new SolidColorBrush(GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Light1));
             a._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
