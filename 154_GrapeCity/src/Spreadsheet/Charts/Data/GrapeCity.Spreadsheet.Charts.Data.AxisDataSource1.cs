@@ -420,6 +420,7 @@ namespace GrapeCity.Spreadsheet.Charts.Data
         internal override void AttachToCalcEngine()
         {
             _strRef?.AttachToCalcEngine();
+            _multiLvlStrRef?.AttachToCalcEngine();
             base.AttachToCalcEngine();
         }
 
