@@ -596,7 +596,10 @@ namespace GrapeCity.Spreadsheet.Charts.Data {
                 GrapeCity.CalcEngine.RangeReference reference = result.GetReference(context, i);
                 value.SetReference(reference, referenceSource);
                 StringValue[] array = this.OnCollectValues(context, value, emptyValue, skipHiddenCells);
-                list.AddRange(array);
+                if (array != null)
+                {
+                    list.AddRange(array);
+                }
                 i++;
             }
             // Releases the value allocated above. The allocation and the release must stay paired
