@@ -170,6 +170,8 @@ namespace GrapeCity.Spreadsheet.Charts.Data
         private GrapeCity.CalcEngine.DynamicArray<StringValue> ReadLevel(XmlReader reader)
         {
             var levelPoints = new GrapeCity.CalcEngine.DynamicArray<StringValue>(0);
+            if (reader.IsEmptyElement)
+                return levelPoints;
             while (reader.Read())
             {
                 var nt = reader.NodeType;
