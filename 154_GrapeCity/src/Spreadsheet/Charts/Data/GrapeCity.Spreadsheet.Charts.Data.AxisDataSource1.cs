@@ -752,7 +752,7 @@ namespace GrapeCity.Spreadsheet.Charts.Data
 
         public Worksheet GetWorksheet()
         {
-            return (_numRef?.ChartObject ?? _strRef?.ChartObject)?.GetWorksheet();
+            return (_numRef?.ChartObject ?? _strRef?.ChartObject ?? _multiLvlStrRef?.ChartObject)?.GetWorksheet();
         }
 
         void ICellRangeDataSourceOwner<NumberValue>.OnDirtied()

@@ -201,7 +201,7 @@ namespace GrapeCity.Spreadsheet.Charts.Data
                 // fails to bind, _filterRef stays pending.
                 if (workbook._names.AddExternalVariable(worksheet, 0, 0, null, this, refersTo, isA1, null, false))
                 {
-                    SetOwner(chartObj, null);
+                    SetOwner(chartObj, owner);
                     AttachToCalcEngine();
                     if (_filterRef != null)
                     {
@@ -270,8 +270,9 @@ namespace GrapeCity.Spreadsheet.Charts.Data
             if (ChartReader.ReadSourceExt(reader, packagePart, context, uri, out var formula, out string filterFormula))
             {
                 _refersTo = formula;
-                // The filter formula read by the extension is not stored. Only a "filter on
+                // The filter formula is kept for LoadFormulaBindings. Until then a "filter on
                 // itself" marker is set, with an undefined worksheet and an empty range.
+                _filterRef = filterFormula;
                 FilterReference = new WorksheetReference(Worksheet.UndefinedWorksheet, GrapeCity.Spreadsheet.Reference.Empty);
                 return true;
             }

@@ -667,7 +667,7 @@ namespace GrapeCity.Spreadsheet.Charts.Data
 			// is the pending string cleared.
 			if (!string.IsNullOrEmpty(refersTo) && workbook._names.AddExternalVariable(defaultSheet, 0, 0, null, this, refersTo, isA1, null, false))
 			{
-				SetOwner(chartObj, null);
+				SetOwner(chartObj, owner);
 				AttachToCalcEngine();
 				RangeReference Range;
 				Worksheet Sheet;
