@@ -302,5 +302,23 @@ namespace GrapeCity.Documents.Tests
             Assert.Equal(new Reference(1, 0, 4, 0), categories);
             Assert.Equal(new Reference(1, 1, 4, 2), data);
         }
+
+        // Literal series values give an array constant with a decimal point whatever the current culture.
+        [Fact]
+        public void LiteralSeriesValuesFormulaIgnoresTheCulture()
+        {
+            var culture = System.Globalization.CultureInfo.CurrentCulture;
+            try
+            {
+                System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+                var source = new GrapeCity.Spreadsheet.Charts.Data.NumberDataSource();
+                source.SetSeriesValues(new[] { 1.5, 2.0 });
+                Assert.Equal("{1.5,2}", source.GetFormula(true));
+            }
+            finally
+            {
+                System.Globalization.CultureInfo.CurrentCulture = culture;
+            }
+        }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Globalization;
 using GrapeCity.CalcEngine;
 using GrapeCity.Spreadsheet.IO.OpenXml;
 using GrapeCity.IO.Packaging;
@@ -146,11 +147,11 @@ namespace GrapeCity.Spreadsheet.Charts.Data
                 {
                     var sb = StringBuilderCache.Acquire(16);
                     sb.Append('{');
-                    sb.Append(_numLit.GetDoubleValue(0));
+                    sb.Append(_numLit.GetDoubleValue(0).ToString(CultureInfo.InvariantCulture));
                     for (int i = 1; i < count; i++)
                     {
                         sb.Append(',');
-                        sb.Append(_numLit.GetDoubleValue(i));
+                        sb.Append(_numLit.GetDoubleValue(i).ToString(CultureInfo.InvariantCulture));
                     }
                     sb.Append('}');
                     return StringBuilderCache.GetStringAndRelease(sb);
