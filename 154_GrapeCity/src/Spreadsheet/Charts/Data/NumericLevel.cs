@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Xml;
 using GrapeCity.CalcEngine;
 using GrapeCity.IO.Packaging;
@@ -21,6 +22,11 @@ namespace GrapeCity.Spreadsheet.Charts.Data
 		/// 數值格式
 		/// </summary>
 		private string _formatCode;
+		
+		/// <summary>
+		/// 匯入時讀到的點數
+		/// </summary>
+		private int _ptCount;
 		
 		/// <summary>
 		/// 維度名稱
@@ -101,6 +107,7 @@ namespace GrapeCity.Spreadsheet.Charts.Data
 			// Read before moving to the attributes, because IsEmptyElement describes the element
 			// node and a self-closing lvl has no children or end tag to wait for.
 			bool isEmptyElement = reader.IsEmptyElement;
+			_ptCount = 0;
 			if (reader.MoveToFirstAttribute())
 			{
 				do
@@ -109,6 +116,9 @@ namespace GrapeCity.Spreadsheet.Charts.Data
 					{
 						case "formatCode":
 							_formatCode = reader.Value;
+							break;
+						case "ptCount":
+							int.TryParse(reader.Value, NumberStyles.Integer, CultureInfo.InvariantCulture, out _ptCount);
 							break;
 						case "name":
 							_name = reader.Value;
@@ -157,9 +167,14 @@ namespace GrapeCity.Spreadsheet.Charts.Data
 		internal void Export(XmlWriter writer, PackagePart packagePart, ExportContext context, string prefix = "c")
 		{
 			writer.WriteStartElement(prefix, "lvl", null);
-			// ptCount is the number of points written, not the largest idx; a sparse level such as
-			// idx 0 and 5 gives ptCount 2.
-			writer.WriteAttributeString("ptCount", _pt.Length.ToString(SpreadsheetHelper.InvariantCultureInfo));
+			// ptCount is the series length: the imported ptCount, but never less than the points
+			// written or the largest idx plus one; a sparse level such as idx 0 and 5 gives at least 6.
+			int ptCount = Math.Max(_ptCount, _pt.Length);
+			if (_pt.Length > 0)
+			{
+				ptCount = Math.Max(ptCount, (int)_pt._innerArray[_pt.Length - 1]._idx + 1);
+			}
+			writer.WriteAttributeString("ptCount", ptCount.ToString(SpreadsheetHelper.InvariantCultureInfo));
 			writer.WriteAttributeString("formatCode", _formatCode);
 			writer.WriteAttributeString("name", _name);
 			for (int i = 0, num = _pt.Length; i < num; i++)
