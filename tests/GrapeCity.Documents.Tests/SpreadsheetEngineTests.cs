@@ -320,5 +320,46 @@ namespace GrapeCity.Documents.Tests
                 System.Globalization.CultureInfo.CurrentCulture = culture;
             }
         }
+
+        // Cache levels read from a chart keep each point at its own index: a gap stays a gap when saved, a
+        // numeric level keeps its point count, and an empty level leaves the levels after it in place.
+        [Fact]
+        public void ChartCacheLevelsKeepGapsAndEmptyLevels()
+        {
+            const string cx = " xmlns:cx=\"http://schemas.microsoft.com/office/drawing/2014/chartex\"";
+            System.Func<string, System.Xml.XmlReader> read = xml =>
+            {
+                var reader = System.Xml.XmlReader.Create(new StringReader(xml));
+                reader.MoveToContent();
+                return reader;
+            };
+            System.Func<System.Action<System.Xml.XmlWriter>, string> write = export =>
+            {
+                var text = new System.Text.StringBuilder();
+                using (var writer = System.Xml.XmlWriter.Create(text, new System.Xml.XmlWriterSettings { OmitXmlDeclaration = true }))
+                {
+                    writer.WriteStartElement("cx", "data", "http://schemas.microsoft.com/office/drawing/2014/chartex");
+                    export(writer);
+                    writer.WriteEndElement();
+                }
+                return text.ToString();
+            };
+
+            var strings = new GrapeCity.Spreadsheet.Charts.Data.StringLevel();
+            strings.Import(read("<cx:lvl" + cx + " ptCount=\"3\" name=\"n\"><cx:pt idx=\"0\">a</cx:pt><cx:pt idx=\"2\">c</cx:pt></cx:lvl>"));
+            Assert.Equal("c", strings[2].Text);
+            Assert.Contains("<cx:lvl ptCount=\"3\" name=\"n\"><cx:pt idx=\"0\">a</cx:pt><cx:pt idx=\"2\">c</cx:pt></cx:lvl>",
+                write(w => strings.Export(w, null, null, "cx")));
+
+            var numbers = new GrapeCity.Spreadsheet.Charts.Data.NumericLevel();
+            numbers.Import(read("<cx:lvl" + cx + " ptCount=\"6\" formatCode=\"General\"><cx:pt idx=\"0\">1</cx:pt><cx:pt idx=\"5\">2</cx:pt></cx:lvl>"));
+            Assert.Contains("<cx:lvl ptCount=\"6\"", write(w => numbers.Export(w, null, null, "cx")));
+
+            var cache = new GrapeCity.Spreadsheet.Charts.Data.MultiLevelStringCache();
+            cache.Import(read("<c:multiLvlStrCache xmlns:c=\"http://schemas.openxmlformats.org/drawingml/2006/chart\"><c:ptCount val=\"1\"/><c:lvl/>"
+                + "<c:lvl><c:pt idx=\"0\"><c:v>b</c:v></c:pt></c:lvl></c:multiLvlStrCache>"), null, new GrapeCity.Spreadsheet.IO.OpenXml.ImportContext());
+            Assert.Equal(2, cache.LevelCount);
+            Assert.Equal("b", cache.GetValue(1, 0)?.Text);
+        }
     }
 }

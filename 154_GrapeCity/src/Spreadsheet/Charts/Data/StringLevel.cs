@@ -84,13 +84,12 @@ namespace GrapeCity.Spreadsheet.Charts.Data
                 }
                 while (reader.MoveToNextAttribute());
             }
-            // ptCount is read for format checking only; the points grow the array as they are read.
+            // ptCount sets the final size; the points grow the array as they are read.
             _pt = new DynamicArray<StringValue>(0);
 
             if (!isEmpty)
             {
-                // Points are added in document order, and their own idx values are not used to
-                // place them.
+                // Points are placed by their own idx values, so gaps stay as empty points.
                 while (reader.Read())
                 {
                     switch (reader.NodeType)
@@ -99,7 +98,8 @@ namespace GrapeCity.Spreadsheet.Charts.Data
                             switch (reader.LocalName)
                             {
                                 case "pt":
-                                    _pt.Add(reader.ReadStringValue());
+                                    var point = reader.ReadStringValue();
+                                    Add(point, point.Index);
                                     break;
 
                                 default:
@@ -109,6 +109,8 @@ namespace GrapeCity.Spreadsheet.Charts.Data
                             break;
 
                         case XmlNodeType.EndElement:
+                            while (_pt._size < count)
+                                _pt.Add(new StringValue(0, null));
                             return;
                     }
                 }
@@ -118,14 +120,15 @@ namespace GrapeCity.Spreadsheet.Charts.Data
         internal void Export(XmlWriter writer, GrapeCity.IO.Packaging.PackagePart packagePart, ExportContext context, string prefix = "c")
         {
             writer.WriteStartElement(prefix, "lvl", null);
-            // The count written is the actual number of points, so it always matches the pt
-            // elements that follow.
+            // The count written is the level's size; the empty points that fill gaps are not
+            // written.
             writer.WriteAttributeString("ptCount", _pt.Length.ToString(SpreadsheetHelper.InvariantCultureInfo));
             writer.WriteAttributeString("name", _name);
             for (int i = 0, length = _pt.Length; i < length; i++)
             {
                 // Level points are written without a v wrapper.
-                _pt._innerArray[i].Export(writer, prefix, false);
+                if (_pt._innerArray[i].Text != null)
+                    _pt._innerArray[i].Export(writer, prefix, false);
             }
             writer.WriteEndElement();
         }
