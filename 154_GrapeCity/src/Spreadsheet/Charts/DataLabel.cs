@@ -128,6 +128,7 @@ namespace GrapeCity.Spreadsheet.Charts
             if (_delete)
             {
                 writer.WritePropertyWithVal("delete", "1", prefix);
+                return;
             }
 
             _layout?.Export(writer, packagePart, context, parent, prefix);
