@@ -361,5 +361,17 @@ namespace GrapeCity.Documents.Tests
             Assert.Equal(2, cache.LevelCount);
             Assert.Equal("b", cache.GetValue(1, 0)?.Text);
         }
+
+        // A hidden label of one point in an extended chart is saved with its point index, which the reader needs.
+        [Fact]
+        public void HiddenExtendedChartLabelIsSavedWithItsIndex()
+        {
+            var label = new GrapeCity.Spreadsheet.Charts.DataLabelEx(2) { Deleted = true };
+            var text = new System.Text.StringBuilder();
+            int imageId = 0;
+            using (var writer = System.Xml.XmlWriter.Create(text, new System.Xml.XmlWriterSettings { OmitXmlDeclaration = true }))
+                label.Export(writer, null, null, null, null, ref imageId, null);
+            Assert.Equal("<dataLabelHidden idx=\"2\" />", text.ToString());
+        }
     }
 }

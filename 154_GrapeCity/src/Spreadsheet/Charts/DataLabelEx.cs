@@ -96,11 +96,11 @@ namespace GrapeCity.Spreadsheet.Charts
             switch (name)
             {
                 case "txPr":
-                    // Reads the text properties to advance the reader past txPr; the result is not
-                    // stored on the label.
+                    // Reads the text properties and stores them on the label.
                     ChartText _tx1 = new ChartText();
                     _tx1.TextDocument = new TextDocument(true);
                     _tx1.TextDocument.ReadBody(reader, packagePart, context, context.Worksheet, false);
+                    _txPr = _tx1.TextDocument;
                     break;
                 case "visibility":
                     // Records which flags the file actually set, so that only those are written
@@ -119,11 +119,15 @@ namespace GrapeCity.Spreadsheet.Charts
 
         internal override void Export(XmlWriter writer, PackagePart packagePart, ExportContext context, GraphicFrame parent, Chart chart, ref int rImageId, string prefix = "c")
         {
-            // A hidden label is written as an empty dataLabelHidden element with no index,
+            // A hidden label is written as an empty dataLabelHidden element with its index but no
             // position or children.
             if (Deleted)
             {
                 writer.WriteStartElement(prefix, "dataLabelHidden", null);
+                if (_idx != -1)
+                {
+                    writer.WriteAttributeString("idx", _idx.ToString(SpreadsheetHelper.InvariantCultureInfo));
+                }
             }
             else
             {
