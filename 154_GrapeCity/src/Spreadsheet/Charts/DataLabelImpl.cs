@@ -935,6 +935,11 @@ namespace GrapeCity.Spreadsheet.Charts
         void GetProcessingCharacterIndexes(int start, int length, out int startParaIndex, out int startRunIndex, out int startCharIndex, out int endParaIndex, out int endRunIndex, out int endCharIndex)
         {
             var dataLabel = this.GetLabelShape();
+            if (dataLabel == null)
+            {
+                startParaIndex = startRunIndex = startCharIndex = endParaIndex = endRunIndex = endCharIndex = -1;
+                return;
+            }
             GrapeCity.Drawing.TextDocument textDocument;
             // パフォーマンス向上のため、描画時に作成したDataLabelShapeを参照する（描画前はChartTextを優先）。
             if (dataLabel is Drawing.DataLabelShape drawerDataLabelShape)
@@ -951,7 +956,7 @@ namespace GrapeCity.Spreadsheet.Charts
             var dataLabel = this.GetOrCreateDataLabel();
             // The positions are computed against the painted text but applied to the label's own
             // text object.
-            var textDocument = dataLabel._tx.TextDocument;
+            var textDocument = (dataLabel._tx ?? this.GetOrCreateLabelChartText()).TextDocument;
 
             // Negative paragraph indexes mean the requested range was not found, and nothing is
             // changed.
@@ -963,7 +968,7 @@ namespace GrapeCity.Spreadsheet.Charts
         {
             this.GetProcessingCharacterIndexes(start, length, out var startParaIndex, out var startRunIndex, out _, out var endParaIndex, out var endRunIndex, out _);
             var dataLabel = this.GetOrCreateDataLabel();
-            var textDocument = dataLabel._tx.TextDocument;
+            var textDocument = (dataLabel._tx ?? this.GetOrCreateLabelChartText()).TextDocument;
 
             if (startParaIndex >= 0 && endParaIndex >= 0)
                 return textDocument.GetRangeFormat(startParaIndex, startRunIndex, endParaIndex, endRunIndex);
@@ -978,7 +983,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // The text format is synchronized before the range format is applied, so the change
             // lands on current text.
             dataLabel.SyncTextFormat();
-            var textDocument = dataLabel._tx.TextDocument;
+            var textDocument = (dataLabel._tx ?? this.GetOrCreateLabelChartText()).TextDocument;
 
             if (startParaIndex >= 0 && endParaIndex >= 0)
                 textDocument.ApplyRangeFormat(textFormat, startParaIndex, startRunIndex, startCharIndex, endParaIndex, endRunIndex, endCharIndex);
@@ -1006,7 +1011,7 @@ namespace GrapeCity.Spreadsheet.Charts
             if (dataLabel is Drawing.DataLabelShape drawerDataLabelShape)
                 labelTextDocument = drawerDataLabelShape.TextShape.TextDocument;
             else
-                labelTextDocument = dataLabel.TextDocument;
+                labelTextDocument = dataLabel?.TextDocument ?? textDocument;
 
             // A position outside the painted text appends the field at the end.
             if (position < 0 || position >= labelTextDocument.Text.Length)
