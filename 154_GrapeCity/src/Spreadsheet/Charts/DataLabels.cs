@@ -318,7 +318,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 if (labelRect.Right <= dataPointRect.Left)
                 {
                     //text is by left-side of point
-                    if (Math.Round(labelRect.Right - dataPointRect.Left - leaderLineAcceptableMinDistance, 10, MidpointRounding.AwayFromZero) == 0)
+                    if (Math.Round(dataPointRect.Left - labelRect.Right - leaderLineAcceptableMinDistance, 10, MidpointRounding.AwayFromZero) == 0)
                     {
                         if (labelRect.Top > dataPointRect.Bottom)
                         {
