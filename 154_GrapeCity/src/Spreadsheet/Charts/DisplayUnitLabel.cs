@@ -88,7 +88,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			{
 				// The API uses the opposite sign from the stored rotation, so a stored 45 reads as
 				// -45. When no rotation is stored, the axis default is used.
-				TextBodyProperties bodyPr = (_valueAxis as ValueAxis)?._dispUnits._dispUnitsLbl?.TextDocument?.BodyProperties;
+				TextBodyProperties bodyPr = (_valueAxis as ValueAxis)?._dispUnits?._dispUnitsLbl?.TextDocument?.BodyProperties;
 				return -(int)((bodyPr == null || bodyPr.IsRotationUnset) ? ((Axis)_valueAxis).GetDefaultRotation(_chartObject) : bodyPr.Rotation);
 			}
 			set
@@ -98,7 +98,7 @@ namespace GrapeCity.Spreadsheet.Charts
 				if (value >= -90 && value <= 90)
 				{
 					ValueAxis axis = _valueAxis as ValueAxis;
-					if (axis != null)
+					if (axis != null && axis._dispUnits?._dispUnitsLbl != null)
 					{
 						var dispUnitsLabel = axis._dispUnits._dispUnitsLbl;
 						var defaultTxPr = dispUnitsLabel._txPr;
