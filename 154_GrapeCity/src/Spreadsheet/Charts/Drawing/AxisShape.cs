@@ -2652,8 +2652,8 @@ namespace GrapeCity.Spreadsheet.Charts.Drawing
                     b.Offset(shapeRect.X, shapeRect.Y);
 
                     geometry.MoveTo(a);
-                    // Each gridline adds only two MoveTo points and no line segment.
-                    geometry.MoveTo(b);
+                    // Each gridline adds one line segment from a to b.
+                    geometry.LineTo(b);
                 }
 
                 return shape.GetGeometries();
