@@ -425,7 +425,7 @@ namespace GrapeCity.Spreadsheet.Charts.Drawing
                         switch (insidePosition)
                         {
                             case Position.Top:
-                                x = dataPointRect.X + dataPointRect.Width - 2;
+                                x = dataPointRect.X + (dataPointRect.Width / 2);
                                 y = dataPointRect.Y;
                                 break;
                             case Position.Bottom:
