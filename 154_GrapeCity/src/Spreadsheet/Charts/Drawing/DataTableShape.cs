@@ -216,6 +216,7 @@ namespace GrapeCity.Spreadsheet.Charts.Drawing
 			for (int i = 0, n = this._plotArea.ChartCount; i < n; i++)
 			{
 				Chart chart = this._plotArea.GetChart(i);
+				int chartStart = seriesTable.Count;
 				for (int j = 0, m = chart.Count; j < m; j++)
 				{
 					Series series = chart[j];
@@ -226,10 +227,10 @@ namespace GrapeCity.Spreadsheet.Charts.Drawing
 				}
 
 				// Some charts show their series in reverse order. The reversed range starts at the
-				// running series total.
+				// first visible series added for this chart.
 				if (chart.ShouldRevertSeriesOrder(chartObject))
 				{
-					seriesTable.Reverse(totalSeries, seriesTable.Count - totalSeries);
+					seriesTable.Reverse(chartStart, seriesTable.Count - chartStart);
 				}
 
 				totalSeries += chart.Count;
