@@ -190,8 +190,8 @@ namespace GrapeCity.Spreadsheet.Charts.Drawing
                     lo = MathHelper.Clamp(axisMin, axisMax, lo);
                 }
 
-                // A category with a NaN high value gets no segment.
-                if (!(double.IsNaN(hi)))
+                // A category with a NaN high or low value gets no segment.
+                if (!(double.IsNaN(hi) || double.IsNaN(lo)))
                 {
                     // With categoryWidth 0.1, xOffset 0.05 and i = 2, x is 0.25 before scaling.
                     // When category order is reversed, the index is counted from the end.
