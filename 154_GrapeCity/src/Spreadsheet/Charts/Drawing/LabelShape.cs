@@ -455,7 +455,7 @@ namespace GrapeCity.Spreadsheet.Charts.Drawing
                                     case Position.Bottom:
                                         plotAreaRect.bottom -= delta;
                                         // Moves the label layer to the plot's new bottom edge.
-                                        rect.Y = plotAreaRect.Height;
+                                        rect.Y = plotAreaRect.bottom;
                                         break;
                                     case Position.Top:
                                         plotAreaRect.top += delta;
