@@ -200,7 +200,7 @@ namespace GrapeCity.Spreadsheet.Charts.Drawing
 				Rectangle rectangle = rect.ApplyRelative(SymbolShape.BoundsCore);
 				if (rectangle.Height == 0.0)
 				{
-					rectangle.Y = (rect.Height - LineHeight) / 2.0;
+					rectangle.Y = rect.Y + (rect.Height - LineHeight) / 2.0;
 					rectangle.Height = LineHeight;
 				}
 				if (rectangle.Contains(x, y))
