@@ -93,7 +93,7 @@ namespace GrapeCity.Spreadsheet.Charts.Drawing
 			// drop line shapes added by Build3DShape.
 			if (ListDroplineShapes != null)
 			{
-				int num = 0;
+				int num = ChildCount;
 				for (int i = 0; i < ChildCount; i++)
 				{
 					// Casts every child, so every child must be a ChartElementShape.
