@@ -66,7 +66,10 @@ namespace GrapeCity.Spreadsheet.Charts.Drawing
                 }
                 // Only non-empty runs are kept, so the list never holds an empty array.
                 if (points.Length > 0)
+                {
                     pointsList.Add(points.ToArray());
+                    points = new DynamicArray<Point>(0);
+                }
             }
 
             List<Point[]> toReturn = new List<Point[]>();
