@@ -92,7 +92,7 @@ namespace GrapeCity.Spreadsheet.Charts.Drawing
                 // close the pie
                 for (int i = 0; i < topPoints.Count - 1; i++)
                 {
-                    outSidePoints.Add(bottomCenter);
+                    outSidePoints.Add(center);
                     outSidePoints.Add(topPoints[i]);
                     outSidePoints.Add(topPoints[(i + 1) % topPoints.Count]);
                 }
