@@ -656,7 +656,7 @@ namespace GrapeCity.Spreadsheet.Charts.Drawing
                     majorTick = new Point(majorTickX - Padding - size.Width, majorTickY);
                     break;
                 default:
-                    majorTick = new Point(majorTickX + Padding + size.Width, majorTickY);
+                    majorTick = new Point(majorTickX + Padding, majorTickY);
                     break;
             }
             majorTick += betweenVector / 2;
