@@ -373,5 +373,40 @@ namespace GrapeCity.Documents.Tests
                 label.Export(writer, null, null, null, null, ref imageId, null);
             Assert.Equal("<dataLabelHidden idx=\"2\" />", text.ToString());
         }
+
+        // A chart layout set on the whole plot area is saved without the inner target, and reads back with its position
+        // under a culture whose decimal separator is a comma.
+        [Fact]
+        public void ChartManualLayoutRoundTripsUnderCommaCulture()
+        {
+            var layout = GrapeCity.Spreadsheet.Charts.ManualLayout.CreateFromRect(new GrapeCity.Drawing.Rectangle(100, 50, 300, 250),
+                new GrapeCity.Drawing.Rectangle(0, 0, 400, 400), GrapeCity.Spreadsheet.Charts.LayoutMode.Factor, GrapeCity.Spreadsheet.Charts.LayoutTarget.All);
+            var xml = new System.Text.StringBuilder();
+            using (var writer = System.Xml.XmlWriter.Create(xml))
+            {
+                writer.WriteStartElement("c", "chart", "http://schemas.openxmlformats.org/drawingml/2006/chart");
+                layout.Export(writer, null, null, null);
+                writer.WriteEndElement();
+            }
+
+            var culture = System.Globalization.CultureInfo.CurrentCulture;
+            var comma = (System.Globalization.CultureInfo)System.Globalization.CultureInfo.InvariantCulture.Clone();
+            comma.NumberFormat.NumberDecimalSeparator = ",";
+            comma.NumberFormat.NumberGroupSeparator = ".";
+            System.Globalization.CultureInfo.CurrentCulture = comma;
+            try
+            {
+                var reader = System.Xml.XmlReader.Create(new StringReader(xml.ToString()));
+                reader.ReadToFollowing("manualLayout", "http://schemas.openxmlformats.org/drawingml/2006/chart");
+                var back = new GrapeCity.Spreadsheet.Charts.ManualLayout();
+                back.Import(reader);
+                Assert.NotEqual(GrapeCity.Spreadsheet.Charts.LayoutTarget.Inner, back.LayoutTarget);
+                Assert.Equal(new[] { 0.25, 0.125, 0.5 }, new[] { back._x, back._y, back._w });
+            }
+            finally
+            {
+                System.Globalization.CultureInfo.CurrentCulture = culture;
+            }
+        }
     }
 }

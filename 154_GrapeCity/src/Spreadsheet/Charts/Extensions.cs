@@ -6,6 +6,7 @@ using GrapeCity.Spreadsheet.IO.OpenXml;
 using GrapeCity.Spreadsheet.IO.OpenXml.Writers;
 using GrapeCity.Spreadsheet.Localization;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml;
 
 namespace GrapeCity.Spreadsheet.Charts
@@ -590,9 +591,9 @@ namespace GrapeCity.Spreadsheet.Charts
 							{
 								case "v":
 									// A "v" child that fails to parse yields NaN rather than
-									// throwing, and parsing uses the current culture, unlike the
-									// invariant-culture parse in ReadNumericValue.
-									value = double.TryParse(reader.ReadContentText(), out var doubleValue) ? doubleValue : double.NaN;
+									// throwing; parsing uses the invariant culture, like
+									// ReadNumericValue.
+									value = double.TryParse(reader.ReadContentText(), NumberStyles.Float, SpreadsheetHelper.InvariantCultureInfo, out var doubleValue) ? doubleValue : double.NaN;
 									break;
 
 								default:
@@ -894,9 +895,9 @@ namespace GrapeCity.Spreadsheet.Charts
 		internal static double ReadValAttributeAsDouble(this XmlReader reader)
 		{
 			var text = reader.GetAttribute("val");
-			// Parsing uses the current culture; text that fails to parse becomes positive infinity
+			// Parsing uses the invariant culture; text that fails to parse becomes positive infinity
 			// only when it is exactly "INF", otherwise NaN.
-			return double.TryParse(text, out var double_result) ? double_result : text == "INF" ? double.PositiveInfinity : double.NaN;
+			return double.TryParse(text, NumberStyles.Float, SpreadsheetHelper.InvariantCultureInfo, out var double_result) ? double_result : text == "INF" ? double.PositiveInfinity : double.NaN;
 		}
 
 		internal static bool ReadValAttributeAsBoolean(this XmlReader reader)
@@ -928,7 +929,7 @@ namespace GrapeCity.Spreadsheet.Charts
 		internal static double GetValAttributeAsDouble(this XmlReader reader)
 		{
 			var emptyElement = reader.IsEmptyElement;
-			var val = double.Parse(reader.GetAttribute("val"));
+			var val = double.Parse(reader.GetAttribute("val"), SpreadsheetHelper.InvariantCultureInfo);
 			if (!emptyElement)
 				OpenXmlHelper.IgnoreReadingElement(reader);
 			return val;
@@ -942,7 +943,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			// non-empty element on that path; callers must not rely on it being consumed then.
 			if (text == "-") return -1d;
 
-			var val = double.Parse(text);
+			var val = double.Parse(text, SpreadsheetHelper.InvariantCultureInfo);
 			if (!emptyElement)
 				OpenXmlHelper.IgnoreReadingElement(reader);
 			return val;
