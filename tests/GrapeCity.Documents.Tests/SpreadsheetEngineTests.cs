@@ -408,5 +408,25 @@ namespace GrapeCity.Documents.Tests
                 System.Globalization.CultureInfo.CurrentCulture = culture;
             }
         }
+
+        // A surface chart switched from the top view to the 3D surface and back reports the type it was given.
+        [Fact]
+        public void SurfaceChartSwitchesBetweenTopViewAnd3D()
+        {
+            IWorkbook book = Factory.CreateWorkbookSet().Workbooks.Add();
+            ((Workbook)book).CompatibleFeatures.IsModernControl = true;
+            var sheet = (Worksheet)book.Worksheets[0];
+            for (int r = 0; r < 4; r++)
+                for (int c = 0; c < 3; c++)
+                    sheet.Cells[r, c].Value = 10.0 * r + c;
+            var frame = (GrapeCity.Spreadsheet.Drawing.GraphicFrame)sheet.Drawing.AddChart(GrapeCity.Spreadsheet.Charts.ChartType.SurfaceTopView,
+                0, 0, 300, 200, true, new WorksheetReference(sheet, new Reference(0, 0, 3, 2)));
+            var chart = (GrapeCity.Spreadsheet.Charts.IChart)frame.GraphicObject;
+
+            chart.ChartType = GrapeCity.Spreadsheet.Charts.ChartType.Surface;
+            Assert.Equal(GrapeCity.Spreadsheet.Charts.ChartType.Surface, chart.ChartType);
+            chart.ChartType = GrapeCity.Spreadsheet.Charts.ChartType.SurfaceTopView;
+            Assert.Equal(GrapeCity.Spreadsheet.Charts.ChartType.SurfaceTopView, chart.ChartType);
+        }
     }
 }

@@ -100,17 +100,26 @@ namespace GrapeCity.Spreadsheet.Charts
         internal override bool IsSupportDateAxis => false;
 
         /// <summary>
-        /// Surface types start in top view, rotated 90 degrees on X with no Y rotation or
-        /// perspective; IsSurface3DChart treats exactly that view as the flat chart.
+        /// Top-view surface types start in top view, rotated 90 degrees on X with no Y rotation or
+        /// perspective; IsSurface3DChart treats exactly that view as the flat chart. 3D surface
+        /// types coming from that view get the default 3D view.
         /// </summary>
         internal override bool InitializeView3D(ChartObject chartObject, ChartType oldChartType, ChartType chartType)
         {
             View3D view3D = chartObject.View3D;
-            if (view3D != null && chartType is ChartType.Surface or ChartType.SurfaceWireframe)
+            if (view3D != null && chartType is ChartType.SurfaceTopView or ChartType.SurfaceTopViewWireframe)
             {
                 view3D._rotX = 90;
                 view3D._rotY = 0;
                 view3D._perspective = 0;
+                return true;
+            }
+            // A 3D surface type leaves the top view for the default 3D view; any other view is kept.
+            if (view3D != null && chartType is ChartType.Surface or ChartType.SurfaceWireframe && !IsSurface3DChart(chartObject))
+            {
+                view3D._rotX = 15;
+                view3D._rotY = 20;
+                view3D._perspective = 30;
                 return true;
             }
 
@@ -943,8 +952,8 @@ namespace GrapeCity.Spreadsheet.Charts
 
             OpenXmlHelper.WritePropertyWithVal(writer, "axId", _catAxId, prefix);
             OpenXmlHelper.WritePropertyWithVal(writer, "axId", _valAxId, prefix);
-            // The series axis id is written only when it is not -1.
-            if (_seriesAxId != -1)
+            // The series axis id is written only when it is assigned and not -1.
+            if (_seriesAxId != -1 && _seriesAxId != int.MinValue)
                 OpenXmlHelper.WritePropertyWithVal(writer, "axId", _seriesAxId, prefix);
         }
 
