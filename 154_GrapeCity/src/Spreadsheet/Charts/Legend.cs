@@ -18,7 +18,7 @@ namespace GrapeCity.Spreadsheet.Charts
         private protected PositionAlignment _align;
         /// <summary>
         /// Per-entry overrides kept sorted by LegendEntry.Index; GetLegendEntry, AddLegendEntry and
-        /// RemoveLegendEntry binary-search on that order, and Paint walks it in step with the item
+        /// RemoveLegendEntry binary-search on that order, and Paint looks entries up by the item
         /// index.
         /// </summary>
         private DynamicArray<LegendEntry> _legendEntries;
@@ -284,12 +284,6 @@ namespace GrapeCity.Spreadsheet.Charts
 
             var pa = this._chartObj.PlotArea;
             int nSeries = pa.GetSeriesCount();
-            int nLegendEntries = this._legendEntries._size;
-            var legendEntries = this._legendEntries._innerArray;
-            int iLegendEntry = 0;
-            // Index of the next override entry to check. int.MaxValue means none is left, so the
-            // index test can never match.
-            int iLegendEntryPtr = nLegendEntries > 0 ? legendEntries[0].Index : int.MaxValue;
             int[] dataPointIndex = new int[nItems];
             // A -1 in this array means no data point is tied to the item; GetLegendEntryText fills
             // it in for items that get generated text.
@@ -329,15 +323,11 @@ namespace GrapeCity.Spreadsheet.Charts
                 if (reverse)
                     index = nItems - i - 1;
                 
-                // This one-step pointer match only works while indices ascend. With a reversed
-                // walk it only matches when the entry index happens to fall in order.
-                if (index == iLegendEntryPtr)
+                // The override entry is looked up by item index, so it matches in either walk
+                // direction.
+                var legendEntry = this.GetLegendEntry(index);
+                if (legendEntry != null)
                 {
-                    var legendEntry = legendEntries[iLegendEntry++];
-                    if (iLegendEntry >= nLegendEntries)
-                        iLegendEntryPtr = int.MaxValue;
-                    else
-                        iLegendEntryPtr = legendEntries[iLegendEntry].Index;
                     if (legendEntry.Delete)
                     {
                         entries[index] = default(ValueTuple<ShapeProperties, TextDocument, double, bool, int, int>);
