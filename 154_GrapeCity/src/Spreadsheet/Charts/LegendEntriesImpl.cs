@@ -18,8 +18,9 @@ namespace GrapeCity.Spreadsheet.Charts
         {
             get
             {
-                // The visible count is computed once and cached for the lifetime of this wrapper,
-                // so deletions made afterwards are not reflected here.
+                // The visible count is recomputed on every read,
+                // so deletions made afterwards are reflected here.
+                _visibleCount = null;
                 if (_visibleCount == null)
                 {
                     var legend = _chartObject.Legend;
