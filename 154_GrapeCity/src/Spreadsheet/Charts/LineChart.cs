@@ -1007,6 +1007,7 @@ namespace GrapeCity.Spreadsheet.Charts
 					{
 						if (fillableSeries)
 						{
+							var remainingNodeOffset = 0;
 							for (var i = 0; i < dataPointSegementCount; i++)
 							{
 								// One data point segment paints main line shape and +1 fill shapes
@@ -1018,7 +1019,7 @@ namespace GrapeCity.Spreadsheet.Charts
 								// polygon.
 								for (var j = curFreeFormNodesLen - 1; j >= 0; j--)
 								{
-									segment.Builder.AddNode(remainingFreeFormNodes[j]);
+									segment.Builder.AddNode(remainingFreeFormNodes[remainingNodeOffset + j]);
 								}
 								series.OnPaintEndPoint(segment.Builder, categoryAxisValue);
 								// Each pair of neighbouring points also gets an invisible filled
@@ -1042,9 +1043,9 @@ namespace GrapeCity.Spreadsheet.Charts
 									var dataPointIndex = startNodeIndex + j;
 									var viewIndex = dateAxis ? sortedDataPointIndexes[dataPointIndex] : dataPointIndex;
 
-									curFreeFromNode = remainingFreeFormNodes[j + 1];
+									curFreeFromNode = remainingFreeFormNodes[remainingNodeOffset + j + 1];
 									cFreeFormHelper.AddNode(curFreeFromNode);
-									curFreeFromNode = remainingFreeFormNodes[j];
+									curFreeFromNode = remainingFreeFormNodes[remainingNodeOffset + j];
 									cFreeFormHelper.AddNode(curFreeFromNode);
 									series.OnPaintEndPoint(cFreeFormHelper, categoryAxisValue);
 									LineDataPointShape fillShape = new LineDataPointShape(lineProperties, AutoShapeType.Custom, chartIndex, seriesIndex, viewIndex);
@@ -1052,6 +1053,7 @@ namespace GrapeCity.Spreadsheet.Charts
 									fillShape.ExcludeFromSeriesSelection = true;
 									upDownBarsLayoutShape.Add(fillShape);
 								}
+								remainingNodeOffset += curFreeFormNodesLen;
 							}
 						}
 					}
