@@ -162,10 +162,8 @@ namespace GrapeCity.Spreadsheet.Charts
             // dropLines, then the axis ids. Reordering the writes can produce a file that Office
             // rejects.
             writer.WritePropertyWithVal(Consts.grouping, _grouping.GetGrouping(), prefix);
-            // varyColors is written only when false. A reader that defaults a missing element to
-            // true, as ImportNode does, then reads back the same value.
-            if (!_varyColors)
-                writer.WritePropertyWithVal(Consts.varyColors, "0", prefix);
+            // varyColors is always written with its value, so import reads back the same flag.
+            writer.WritePropertyWithVal(Consts.varyColors, _varyColors ? "1" : "0", prefix);
             int count = Count;
             for (int i = 0; i < count; ++i)
             {
