@@ -189,9 +189,9 @@ namespace GrapeCity.Spreadsheet.Charts
                     if (chart == null || chart.SupportTrendline())
                         _trendlineList = series.Trendlines.Clone();
                 }
-                // This dereferences chart without the null check used above, so a series that is
-                // not yet in a chart fails here.
-                _smooth = chart.PickUpSmooth(series);
+                // A series that is not yet in a chart keeps its current smoothing.
+                if (chart != null)
+                    _smooth = chart.PickUpSmooth(series);
             }
             base.PickUpFrom(chartObj, worksheet, series);
         }
