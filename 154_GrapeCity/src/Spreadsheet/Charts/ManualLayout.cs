@@ -144,7 +144,7 @@ namespace GrapeCity.Spreadsheet.Charts
             if (!IsEmpty())
             {
                 writer.WriteStartElement(prefix, Consts.manualLayout, null);
-                if (_layoutTarget != UNSPECIFIED_LAYOUT_TARGET)
+                if (_layoutTarget == LayoutTarget.Inner)
                 {
                     // Only inner is ever written. The default outer target is expressed by leaving
                     // the element out.
