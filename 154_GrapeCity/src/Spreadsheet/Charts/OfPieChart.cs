@@ -1057,19 +1057,20 @@ namespace GrapeCity.Spreadsheet.Charts
         }
 
         /// <summary>
-        /// Custom splits check the sorted _custSplit list; other split types treat every point at
-        /// or after the split position as secondary, which follows a position split and only
+        /// Custom splits check the sorted _custSplit list; other split types treat the last
+        /// split-position count of points as secondary, which follows a position split and only
         /// approximates value or percentage splits.
         /// </summary>
         internal bool IsSecondaryPlot(Series series, int dataPointIndex)
         {
-            double splitPosition = GetSplitPosition(_splitType, _splitPos, series.GetDataPointCount());
+            int dataPointCount = series.GetDataPointCount();
+            double splitPosition = GetSplitPosition(_splitType, _splitPos, dataPointCount);
             if (_splitType == SplitType.Custom)
             {
                 return _custSplit.BinarySearch(dataPointIndex) >= 0;
             }
 
-            return dataPointIndex >= (int)splitPosition;
+            return dataPointIndex >= dataPointCount - (int)splitPosition;
         }
 
         /// <summary>
