@@ -544,7 +544,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 {
                     if (paintDoc.ParagraphCount > 0)
                         textDoc = textDoc.MergeDefaultFormat(paintDoc[0].DefaultFormat);
-                    if (textDoc.BodyProperties != null)
+                    if (textDoc.BodyProperties != null && paintDoc.BodyProperties != null)
                     {
                         // Starts from a clone of the style's body properties and lays the text's
                         // own settings over them, so the style document itself is not changed.
@@ -584,8 +584,12 @@ namespace GrapeCity.Spreadsheet.Charts
                     {
                         int dataPointIndex2 = ((valueSource as NumberData)?.GetSourceDataPointIndex(dataPointIndex)) ?? dataPointIndex;
                         var values = dataLabelsRange.Values;
-                        if (values != null && dataPointIndex2 < values.Length)
-                            sb.Append(values[dataPointIndex2].Text);
+                        if (values != null && values.Length > 0 && dataPointIndex2 <= values[values.Length - 1].Index)
+                        {
+                            var index = ArrayHelper.BinarySearch(values, dataPointIndex2, 0, values.Length);
+                            if (index >= 0)
+                                sb.Append(values[index].Text);
+                        }
 
                         // Set even when the range has no cell for this point, so the next part
                         // still gets a leading separator.
