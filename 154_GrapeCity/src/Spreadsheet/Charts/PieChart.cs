@@ -567,9 +567,9 @@ namespace GrapeCity.Spreadsheet.Charts
 		{
 			if (chart is PieChart pieChart)
 			{
-				// Reads the angle through the other chart using the new chart object, so a 3D
+				// Reads the angle through the other chart using the old chart object, so a 3D
 				// source reports its View3D rotation.
-				this._firstSliceAng = pieChart.GetFirstSliceAngle(chartObject);
+				this._firstSliceAng = pieChart.GetFirstSliceAngle(oldChartObject);
 			}
 			base.PickUpFrom(oldChartObject, chartObject, worksheet, chart, startIndex, count, pickUpDataPoint, chartType, oldType);
 		}
