@@ -251,8 +251,8 @@ namespace GrapeCity.Spreadsheet.Charts
                 var vertFlip = y > endY;
 
                 pieShape.BoundsCore = new Rectangle(horzFlip ? endX : x, vertFlip ? endY : y, horzFlip ? x : endX, vertFlip ? y : endY);
-                pieShape.VerticalFlip = horzFlip;
-                pieShape.HorizontalFlip = vertFlip;
+                pieShape.VerticalFlip = vertFlip;
+                pieShape.HorizontalFlip = horzFlip;
             }
             else
             {
