@@ -3557,7 +3557,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			{
 				if (axis.Deleted)
 				{
-					var chart1 = (StockChart)GetChart(1);
+					var chart1 = GetChart(1) as StockChart ?? (StockChart)GetChart(0);
 					var secondaryValueAxis = chartObject.GetAxis(chart1.ValueAxisId);
 
 					chart1.UpdateAxisMinMaxValues(chartObject, ref min, ref max, (IValueAxis)secondaryValueAxis, chartSize);
@@ -3569,7 +3569,7 @@ namespace GrapeCity.Spreadsheet.Charts
 						var chart = innerArray[i];
 						if (!chart.IsShownInValueAxis(axis))
 						{
-							var valueAxisId = (i == 0) ? ((BarChart)chart).ValueAxisId : ((StockChart)chart).ValueAxisId;
+							var valueAxisId = chart.ValueAxisId;
 							axis = (IValueAxis)chartObject.GetAxis(valueAxisId);
 							if (!axis.Deleted)
 								break;
@@ -3600,7 +3600,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
 					if (!chart.IsShownInValueAxis(axis))
 					{
-						var valueAxisId = (i == 0) ? ((BarChart)chart).ValueAxisId : ((StockChart)chart).ValueAxisId;
+						var valueAxisId = chart.ValueAxisId;
 						return (IValueAxis)chartObject.GetAxis(valueAxisId);
 					}
 				}
@@ -4383,6 +4383,9 @@ namespace GrapeCity.Spreadsheet.Charts
 			}
 			var axis = CreateNewValueAxis(secondary);
 			axis.Id = GenerateAxisId();
+			var crossAxis = GetAxis(axis.CrossAx);
+			if (crossAxis != null)
+				crossAxis.CrossAx = axis.Id;
 			_axes.Add(axis);
 
 			if (secondary && axis.CrossAx == int.MinValue)
@@ -4939,9 +4942,8 @@ namespace GrapeCity.Spreadsheet.Charts
 						chart = stockChart;
 						break;
 					default:
-						// The first group of another type stops the loop, so later groups keep
-						// their markers.
-						return;
+						// Groups of other types have no markers and are skipped.
+						continue;
 				}
 
 				var count2 = chart.Count;
