@@ -290,10 +290,10 @@ namespace GrapeCity.Spreadsheet.Charts
                             // labels fit, never below one even when a label is taller than the
                             // area.
                             var maxLabelCount = Max(1, (int)(plotAreaRect.Height / labelHeight));
-                            // Integer division spaces labels so they do not overlap. For example,
-                            // 50 points with room for 12 labels gives a major unit of 4; fewer
+                            // Division rounded up spaces labels so they do not overlap. For example,
+                            // 50 points with room for 12 labels gives a major unit of 5; fewer
                             // points than fitting labels still gives 1.
-                            majorUnit = Max(1, dataPointCount / maxLabelCount);
+                            majorUnit = Max(1, (dataPointCount + maxLabelCount - 1) / maxLabelCount);
                         }
 
                         // Category positions are counted from 1. The minor unit of 0.5 puts minor
@@ -604,7 +604,7 @@ namespace GrapeCity.Spreadsheet.Charts
                         for (var j = 0; j < chartCount; j++)
                         {
                             var comparisonSeries = chart.GetGenericSeries(j);
-                            if ((object)comparisonSeries._chartData == seriesData)
+                            if ((object)comparisonSeries != series && (object)comparisonSeries._chartData == seriesData)
                             {
                                 series.OwnerIndex = j;
                                 break;
