@@ -180,7 +180,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 var dp = _series.GetDataPoint(_dataPointIndex, false, null);
                 if (dp != null)
                 {
-                    var sp = dp.Marker.ShapeProperties;
+                    var sp = dp.Marker?.ShapeProperties;
                     if (sp?._fill != null)
                         return sp._fill.GetColor();
                 }
@@ -230,7 +230,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 var dp = _series.GetDataPoint(_dataPointIndex, false, null);
                 if (dp != null)
                 {
-                    var sp = dp.Marker.ShapeProperties;
+                    var sp = dp.Marker?.ShapeProperties;
                     if (sp?._lineProperties?.Brush != null)
                         return sp._lineProperties.Brush.GetColor();
                 }
@@ -273,7 +273,7 @@ namespace GrapeCity.Spreadsheet.Charts
             get
             {
                 var dp = _series.GetDataPoint(_dataPointIndex, false, null);
-                if (dp != null)
+                if (dp?.Marker != null)
                     return dp.Marker.Size;
 
                 var lineSeries = _series as ILineSeries;
@@ -303,7 +303,7 @@ namespace GrapeCity.Spreadsheet.Charts
             get
             {
                 var dp = _series.GetDataPoint(_dataPointIndex, false, null);
-                if (dp != null)
+                if (dp?.Marker != null)
                     return dp.Marker.Symbol;
 
                 var lineSeries = _series as ILineSeries;
