@@ -428,5 +428,13 @@ namespace GrapeCity.Documents.Tests
             chart.ChartType = GrapeCity.Spreadsheet.Charts.ChartType.SurfaceTopView;
             Assert.Equal(GrapeCity.Spreadsheet.Charts.ChartType.SurfaceTopView, chart.ChartType);
         }
+
+        // A scatter chart in the Smooth style adds smoothed series, as its chart type says.
+        [Fact]
+        public void SmoothScatterChartAddsSmoothSeries()
+        {
+            var chart = new GrapeCity.Spreadsheet.Charts.ScatterChart(GrapeCity.Spreadsheet.Charts.ScatterStyle.Smooth);
+            Assert.True(((GrapeCity.Spreadsheet.Charts.ScatterSeries)chart.AddSeries()).Smooth);
+        }
     }
 }

@@ -66,15 +66,15 @@ namespace GrapeCity.Spreadsheet.Charts
             get { return 4; }
         }
         /// <summary>
-        /// Only the LineWithMarkers and SmoothWithMarkers styles create smoothed series. Every
-        /// other style, Smooth included, creates straight-line series.
+        /// Only the Smooth and SmoothWithMarkers styles create smoothed series. Every
+        /// other style creates straight-line series.
         /// </summary>
         private protected override ScatterSeries CreateSeries()
         {
             var smooth = false;
             switch (_scatterStyle)
             {
-                case ScatterStyle.LineWithMarkers:
+                case ScatterStyle.Smooth:
                 case ScatterStyle.SmoothWithMarkers:
                     smooth = true;
                     break;
