@@ -283,9 +283,11 @@ namespace GrapeCity.Spreadsheet.Charts
             var se = series as SeriesEx;
             if (se != null)
             {
-                // The clone takes the source series as its owner, so pick-up relies on
+                // The clone takes this series as its owner, so pick-up relies on
                 // se._chartData being non-null.
-                _chartData = se._chartData.Clone(se, false);
+                _chartData = se._chartData.Clone(this, false);
+                if (_chartData != null && chartObj is ChartObjectEx c)
+                    c._chartData.Add(_chartData);
                 CopyFrom(se);
             }
             else
@@ -1073,8 +1075,8 @@ namespace GrapeCity.Spreadsheet.Charts
                 case SeriesLayout.BoxWhisker:
                     var boxWhiskerShape = this.GetBoxWhiskerHitTestShape(chartHitTestResult);
                     // Points without a category, or placeholder shapes whose value is NaN, get no
-                    // tooltip text. This assumes the hit shape is a box-whisker shape.
-                    if (boxWhiskerShape.CategorizedIndex < 0 || double.IsNaN(boxWhiskerShape.Value))
+                    // tooltip text. A hit shape that is not a box-whisker shape gets none either.
+                    if (boxWhiskerShape == null || boxWhiskerShape.CategorizedIndex < 0 || double.IsNaN(boxWhiskerShape.Value))
                         return null;
                     var numberFormat1 = this.GetNumberFormats(null).GetNumberFormat(index);
                     format = LinkedNumberFormat.Format(chartObject.Worksheet.Workbook, boxWhiskerShape.Value, ref numberFormat1).Text;
