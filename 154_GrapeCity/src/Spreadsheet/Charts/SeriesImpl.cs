@@ -1818,7 +1818,7 @@ namespace GrapeCity.Spreadsheet.Charts
                     // The shape is built from the point's own data index, not from its position
                     // among the custom points.
                     var point = _series.GetCustomDataPoint(index).Index;
-                    return new ChartElementShapeWrapper(new PointImpl(_chartObject, _chart, _series, _seriesIndex, point), _chartObject);
+                    return new ChartElementShapeWrapper(new PointImpl(_chartObject, _chart, _series, SeriesIndex, point), _chartObject);
                 }
             }
         }
