@@ -436,5 +436,25 @@ namespace GrapeCity.Documents.Tests
             var chart = new GrapeCity.Spreadsheet.Charts.ScatterChart(GrapeCity.Spreadsheet.Charts.ScatterStyle.Smooth);
             Assert.True(((GrapeCity.Spreadsheet.Charts.ScatterSeries)chart.AddSeries()).Smooth);
         }
+
+        // An extended chart title keeps its position and alignment through a save.
+        [Fact]
+        public void ExtendedChartTitleWritesPositionAndAlignment()
+        {
+            var reader = System.Xml.XmlReader.Create(new StringReader("<title pos=\"b\" align=\"min\" overlay=\"0\"/>"));
+            reader.MoveToContent();
+            var title = new GrapeCity.Spreadsheet.Charts.ChartTitleEx();
+            title.Import(reader, null, new GrapeCity.Spreadsheet.IO.OpenXml.ImportContext());
+            var text = new System.Text.StringBuilder();
+            using (var writer = System.Xml.XmlWriter.Create(text, new System.Xml.XmlWriterSettings { OmitXmlDeclaration = true }))
+            {
+                int rImageId = 0;
+                writer.WriteStartElement("cx", "chart", "http://schemas.microsoft.com/office/drawing/2014/chartex");
+                title.Export(writer, null, null, null, ref rImageId, "cx");
+                writer.WriteEndElement();
+            }
+            Assert.Contains("pos=\"b\"", text.ToString());
+            Assert.Contains("align=\"min\"", text.ToString());
+        }
     }
 }

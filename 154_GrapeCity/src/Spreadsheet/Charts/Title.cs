@@ -121,6 +121,7 @@ namespace GrapeCity.Spreadsheet.Charts
 					autoGenerate = false;
 					return txPr;
 				}
+				txPr = chartObject.GetChartElementTextDocument(element, workbook, null, false, null);
 			}
 			else
 			{
@@ -737,7 +738,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			writer.WriteStartElement(prefix, elementName, null);
 			// In this markup, overlay is written as an attribute of "1" or "0", not as a child
 			// element, and the layout is never written.
-			writer.WriteAttributeString("overlay", this._overlay ? "1" : "0");
+			this.ExportAttribute(writer, packagePart, context);
 			if (this._tx != null)
 			{
 				this._tx.Export(writer, packagePart, context, parent, ref rImageId, prefix);
@@ -755,6 +756,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
 		internal virtual void ExportAttribute(XmlWriter writer, PackagePart packagePart, ExportContext context)
 		{
+			writer.WriteAttributeString("overlay", this._overlay ? "1" : "0");
 		}
 
 		/// <summary>
