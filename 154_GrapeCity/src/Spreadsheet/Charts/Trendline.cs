@@ -629,7 +629,8 @@ namespace GrapeCity.Spreadsheet.Charts
 
                 if (this.DisplayRSquare)
                 {
-                    rsq = CalculateCoefficientOfDetermination(values, fn);
+                    rsq = CalculateCoefficientOfDetermination(values,
+                        catValueFn == null ? fn : (double idx) => fn(catValueFn((int)idx - 1)));
                 }
             }
 
@@ -684,8 +685,8 @@ namespace GrapeCity.Spreadsheet.Charts
                     var val = values.GetDoubleValue(i);
                     if (!double.IsNaN(val))
                     {
-                        // x is always the 1-based position, even when the series has its own x
-                        // values, so the fit must also have used indices for this R² to match.
+                        // fn takes the 1-based position; for a series with its own x values the
+                        // caller maps it to the real x.
                         int xVal = i + 1;
                         double y = fn(xVal);
                         var dev = val - average;
@@ -1138,13 +1139,13 @@ namespace GrapeCity.Spreadsheet.Charts
                     // the point, leaving a gap.
                     if (_actualNumCount == 0)
                     {
+                        _cumulativeSum = sum;
                         return double.NaN;
                     }
                     else
                     {
-                        // The running sum is stored only when a value is returned, so an all-NaN
-                        // window leaves _cumulativeSum at its previous value while _actualNumCount
-                        // falls to zero.
+                        // The running sum is stored on both paths, so an all-NaN window keeps
+                        // _cumulativeSum in step with _actualNumCount.
                         return (_cumulativeSum = sum) / (double)_actualNumCount;
                     }
                 }
