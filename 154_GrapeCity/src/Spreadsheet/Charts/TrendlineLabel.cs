@@ -233,7 +233,7 @@ namespace GrapeCity.Spreadsheet.Charts
 				var txDoc = _tx.TextDocument;
 				if (txDoc == null)
 				{
-					txDoc = _txPr.CloneDocument(true, true);
+					txDoc = _txPr?.CloneDocument(true, true) ?? new TextDocument();
 				}
 				else if (!txDoc.EditInPlace)
 				{
