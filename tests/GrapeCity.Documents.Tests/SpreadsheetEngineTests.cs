@@ -456,5 +456,16 @@ namespace GrapeCity.Documents.Tests
             Assert.Contains("pos=\"b\"", text.ToString());
             Assert.Contains("align=\"min\"", text.ToString());
         }
+
+        // Setting the display unit to None stops the axis from scaling its values.
+        [Fact]
+        public void ValueAxisDisplayUnitNoneStopsScaling()
+        {
+            var axis = new GrapeCity.Spreadsheet.Charts.ValueAxis();
+            axis._dispUnits = new GrapeCity.Spreadsheet.Charts.DisplayUnits { _builtInUnit = GrapeCity.Spreadsheet.Charts.DisplayUnit.Thousands };
+            axis.SetDisplayUnit(null, GrapeCity.Spreadsheet.Charts.DisplayUnit.None);
+            Assert.Equal(GrapeCity.Spreadsheet.Charts.DisplayUnit.None, axis.GetDisplayUnit());
+            Assert.Equal(1.0, axis.GetDisplayUnitCustom());
+        }
     }
 }

@@ -308,11 +308,11 @@ namespace GrapeCity.Spreadsheet.Charts
         }
         internal override void SetDisplayUnit(ChartObject chartObject, DisplayUnit value)
         {
-            // None keeps the units object but removes its label; values are still scaled by the
-            // stored unit.
+            // None removes the label and the units object, so values are no longer scaled.
             if (value == DisplayUnit.None)
             {
                 ShowDisplayUnitLabel(chartObject, false, double.NaN);
+                _units = null;
                 return;
             }
             else if (value == DisplayUnit.Custom)

@@ -395,10 +395,9 @@ namespace GrapeCity.Spreadsheet.Charts
                     break;
                 case ChartHitTestType.AxisUnitTitle:
                     Axis axis4 = this.ChartObject.PlotArea.GetAxisByIndex(_hitTestResult.Index);
-                    // Removing the display-unit label is done by setting the unit to None. Undo
-                    // swaps the whole axis back from the clone, because more than the label may
-                    // change.
-                    axis4.SetDisplayUnit(this.ChartObject, DisplayUnit.None);
+                    // Only the display-unit label is removed; the unit stays. Undo swaps the whole
+                    // axis back from the clone.
+                    axis4.ShowDisplayUnitLabel(this.ChartObject, false, double.NaN);
                     break;
                 case ChartHitTestType.MajorGridlines:
                     Axis axis5 = this.ChartObject.PlotArea.GetAxisByIndex(_hitTestResult.Index);

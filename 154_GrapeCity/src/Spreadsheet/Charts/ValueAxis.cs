@@ -85,13 +85,14 @@ namespace GrapeCity.Spreadsheet.Charts
 
         internal override void SetDisplayUnit(ChartObject chartObject, DisplayUnit value)
         {
-            // None removes only the label; the display units object stays. Built-in units clear
+            // None removes the label and the display units object. Built-in units clear
             // any custom value to NaN so the built-in unit takes effect.
             if (value != DisplayUnit.Custom)
             {
                 if (value == DisplayUnit.None)
                 {
                     ShowDisplayUnitLabel(chartObject, false, double.NaN);
+                    _dispUnits = null;
                     return;
                 }
                 if (_dispUnits == null)
