@@ -278,6 +278,10 @@ namespace GrapeCity.Spreadsheet.Charts
 				writer.WriteAttributeString("min", _min.ToString(SpreadsheetHelper.InvariantCultureInfo));
 			if (!IsAuto(_max))
 				writer.WriteAttributeString("max", _max.ToString(SpreadsheetHelper.InvariantCultureInfo));
+			if (!IsAuto(_majorUnit) && _majorUnit > 0)
+				writer.WriteAttributeString("majorUnit", _majorUnit.ToString(SpreadsheetHelper.InvariantCultureInfo));
+			if (!IsAuto(_minorUnit) && _minorUnit > 0)
+				writer.WriteAttributeString("minorUnit", _minorUnit.ToString(SpreadsheetHelper.InvariantCultureInfo));
 
 			writer.WriteEndElement();//c:valScaling
 			
