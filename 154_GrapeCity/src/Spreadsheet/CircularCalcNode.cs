@@ -337,7 +337,7 @@ namespace GrapeCity.Spreadsheet
 			evaluationContext._isCalculatingCircularReferences = false;
 			evaluationContext._continueIfCircular = cic;
 			if (calcEngine._workbookSet._isUIManagerAttached) {
-				// A data-changed notice goes out for each range's start-row cell in its column,
+				// A data-changed notice goes out for each range's rows in its column,
 				// and the batch is then resumed.
 				for (i = 0; i <= lastExprRange; i++) {
 					int exprIndex = _exprRangeIndexes[i];
@@ -345,7 +345,7 @@ namespace GrapeCity.Spreadsheet
 					var expr = expressionRanges[exprIndex];
 					columnData._worksheet._workbookSet._uiManager.AppendDataChanged(
 						columnData._worksheet, expr._startRow, columnData.ColumnIndex,
-						expr._startRow, columnData.ColumnIndex, UI.ActionCategory.Data);
+						expr._endRow, columnData.ColumnIndex, UI.ActionCategory.Data);
 				}
 				calcEngine._workbookSet._uiManager.ResumeDataChanged(false, true, false);
 			}
