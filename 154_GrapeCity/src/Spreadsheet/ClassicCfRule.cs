@@ -575,7 +575,7 @@ namespace GrapeCity.Spreadsheet
 							// duplicated and never as unique, without scanning the range.
 							if( string.Equals( text, BuiltInDatas.FALSE, StringComparison.OrdinalIgnoreCase ) )
 							{
-								return !isDuplicateCheck;
+								return isDuplicateCheck;
 							}
 							else if( string.Equals( text, BuiltInDatas.TRUE, StringComparison.OrdinalIgnoreCase ) )
 							{
