@@ -31,7 +31,9 @@ namespace GrapeCity.Spreadsheet
 			{
 				// The gradient effect is fetched from the source workbook so that InitDxf can
 				// intern it again into the target storage.
-				this._gradientFillEffect = source._differentialFormats._workbookStyleStorage._gradientFillEffects.Get(this._fillData._gradientEffectId);
+				this._gradientFillEffect = source._differentialFormats != null
+					? source._differentialFormats._workbookStyleStorage._gradientFillEffects.Get(this._fillData._gradientEffectId)
+					: source._gradientFillEffect;
 			}
 		}
 
@@ -190,9 +192,17 @@ namespace GrapeCity.Spreadsheet
 			{
 				if (!this._cellFillColor)
 				{
-					// Setting the font color does not refresh the dxf, so an already allocated dxf
-					// keeps the previous color.
+					// Setting the font color releases the old dxf and allocates a new one with
+					// the new color.
 					this._fillData._patternColor = value;
+					if (this._differentialFormats != null)
+					{
+						if (this._dxfId != Int32.MinValue)
+						{
+							this._differentialFormats.Remove(this._dxfId, 1);
+						}
+						this.InitDxf(this._differentialFormats);
+					}
 				}
 			}
 		}
@@ -590,14 +600,14 @@ namespace GrapeCity.Spreadsheet
 				{
 					// After the last cell interval, remaining rows up to row2 are only evaluated
 					// when row styles exist.
-					if (!(hasRows | isFilteredFillGrad) || row + 1 > row2 || !hasRows)
+					if (!(hasRows | isFilteredFillGrad) || endInts[index - 1] + 1 > row2 || !hasRows)
 					{
 						break;
 					}
 
 					data.cells = data.rows;
 					data.rows = null;
-					WorkWithCellsIntervalFillAndGrad(column, row + 1, row2, ref data);
+					WorkWithCellsIntervalFillAndGrad(column, endInts[index - 1] + 1, row2, ref data);
 					data.rows = data.cells;
 					data.cells = cellsInterval;
 
