@@ -224,10 +224,10 @@ namespace GrapeCity.Spreadsheet
 
 							if (dependentCellsData.InjectionMode == InjectionMode.None && worksheet.IsTableFormulaAvailable())
 							{
-								var exprRangeIndex = formulaDatas[formulaIndex]._exprRangeIndex;
+								var exprRangeIndex = formulaDatas[i]._exprRangeIndex;
 								ref var expressionRange = ref workbookSet._calcEngine._expressionRanges[exprRangeIndex];
 								if (!expressionRange.IsDataTableCells())
-									SetDirtyDataTableCells(worksheet, r, colIdx, ref dependentCellsData, movingUntouched);
+									SetDirtyDataTableCells(worksheet, endRow, colIdx, ref dependentCellsData, movingUntouched);
 							}
 						}
 						return;
@@ -521,10 +521,10 @@ namespace GrapeCity.Spreadsheet
 		                        {
 			                        // Converts the range's end row to a block-relative index. A
 			                        // range that ends before i is resolved from its last entry.
-			                        var endRow = this.ArrayIndex - this.RowIndex + exprRanges[exprRangeIndex]._endRow;
+			                        var endRow = exprRanges[exprRangeIndex]._endRow - this.RowIndex;
 			                        if (endRow < i)
 			                        {
-			                        	formulaData = ref formulaDatas[endRow];
+			                        	formulaData = ref formulaDatas[this.ArrayIndex + endRow];
 				                        if (formulaData._valueType == ValueType.SpilledArray)
 					                        i = endRow + formulaData.ArrayReference.RowDelta;
 				                        else
