@@ -192,9 +192,9 @@ namespace GrapeCity.Spreadsheet
 			if (flag2)
 			{
 				num = this.PrepareMemorySpaceToStorage<byte>(row, num, ColumnData.DataType.Error, ref this._byteHeap, true);
-				// Byte 1 in the Error heap is the stored code for the NaN case; CalcError values
-				// are otherwise stored through a byte cast.
-				this._byteHeap.Values[num] = 1;
+				// The NaN case is stored as the #N/A error code; CalcError values are stored
+				// through a byte cast.
+				this._byteHeap.Values[num] = (byte)CalcError.NA;
 			}
 			else
 			{
