@@ -790,6 +790,7 @@ namespace GrapeCity.Spreadsheet
 											        // arithmetic.
 											        destColumnData.SetExpression(destRow, destCalcEngine.Intern(copiedExpr));
 												}
+												row_ += r_;
 											}
 										break;
 
@@ -880,7 +881,7 @@ namespace GrapeCity.Spreadsheet
 											// Within one sheet a destination that is a spilled
 											// cell of the same range would be overwritten by its
 											// own spill, so those rows are passed over.
-											if (found && (destData._flags &= FormulaData.FormulaDataFlags.SpilledCell) != 0 && destData._exprRangeIndex == sourceFormulas[formulaIndex]._exprRangeIndex)
+											if (found && (destData._flags & FormulaData.FormulaDataFlags.SpilledCell) != 0 && destData._exprRangeIndex == sourceFormulas[formulaIndex]._exprRangeIndex)
 											{
 												int spillRows = TranslateSpillRow(ref exprData, exprRow, cellRow);
 												if (destColumnData.ColumnIndex == exprColumn && destRow == exprRow)
@@ -918,9 +919,9 @@ namespace GrapeCity.Spreadsheet
 											// The formula has spilled: continue copying from the calculated cell
 											if (trackValueChanges)
 											{
-												int arrayIndex = GetArrayIndex(row);
+												int arrayIndex = GetArrayIndex(cellRow);
 												_formulaDataHeap.Values[arrayIndex].GetSpilledDynamicArraySize(out int rowSpan, out int columnSpan);
-												workbookSet.TrackCalculatedCell((Worksheet)srcWorksheet, row, column, row + rowSpan - 1, column + columnSpan - 1);
+												workbookSet.TrackCalculatedCell((Worksheet)srcWorksheet, cellRow, column, cellRow + rowSpan - 1, column + columnSpan - 1);
 											}
 											rowCount -= cellRow - row;
 											row = cellRow;
@@ -929,7 +930,7 @@ namespace GrapeCity.Spreadsheet
 											break;
 										}
 										if (calcResult != 2 && trackValueChanges)
-											workbookSet.TrackCalculatedCell((Worksheet)srcWorksheet, row, ColumnIndex);
+											workbookSet.TrackCalculatedCell((Worksheet)srcWorksheet, cellRow, ColumnIndex);
 									}
 									// The value is written with the paste operation applied to the
 									// destination's current value.
