@@ -277,8 +277,8 @@ namespace GrapeCity.Spreadsheet
                   v = (double) convertible.ToDecimal (null);
                   goto L1;
                 case TypeCode.DateTime:
-                  v = CalcHelper.ToNumber (convertible.ToDateTime (null), columnData.Date1904, columnData.ExcelDateTimeCompatible);
-                  goto L4;
+                  result = dataFormatter.Format (convertible.ToDateTime (null), columnData._worksheet._workbook.FormatOptions);
+                  break;
                 case TypeCode.String:
                   s = convertible.ToString (null);
                   goto L2;
@@ -431,6 +431,7 @@ namespace GrapeCity.Spreadsheet
                   // 10, startRow = 13, distance = 5 and a new array index of 40, er = 40 - 3 + 5 =
                   // 42.
                   er = arrayIndex - (startRow - sr) + distance;
+                  i = arrayIndex;
                   if (cellChanged)
                   {
                     var col = columnData.ColumnIndex;
