@@ -217,6 +217,9 @@ namespace GrapeCity.Spreadsheet
 						cellValue._valueType = GrapeCity.CalcEngine.ValueType.String;
 						cellValue._text = "";
 						break;
+					case FormulaData.ValueType.Null:
+						cellValue.Reset();
+						break;
 					case FormulaData.ValueType.Date:
 						cellValue._valueType = GrapeCity.CalcEngine.ValueType.DateTime;
 						cellValue._date = formulaDataHeap[arrayIndex].Date;
@@ -407,9 +410,11 @@ namespace GrapeCity.Spreadsheet
 													goto default;
 												}
 												// When a full-stack calculation is not possible now,
-												// the method returns without setting result, and
-												// tracking stays started because the Stop below is
-												// skipped.
+												// tracking is stopped, the caller is signalled through
+												// FullStack and the method returns without setting result.
+												if (listenCalculatedCells)
+													workbookSet.StopTrackingValueChangedCells();
+												context.FullStack = true;
 												return;
 											case FormulaData.CalculationResult.SpilledDynamicArray:
 												columnData = worksheet._dataStorage[columnIndex];
