@@ -372,7 +372,7 @@ namespace GrapeCity.Spreadsheet
                             // Clearing a spill of more than one row can change the data blocks, so
                             // the rest of the range goes through the entry looked up again for the
                             // current row, and this loop stops.
-                            if (num != 1)
+                            if (num != 0)
                             {
                                 if (index >= lastIndex) break;
                                 var startRow2 = index - ArrayIndex + RowIndex;
@@ -619,7 +619,7 @@ namespace GrapeCity.Spreadsheet
 
                         // Skipping RowCount - 1 rows plus the loop increment steps to the first
                         // row past the spill.
-                        arrayIndex += arrayReference.RowCount - 1;
+                        arrayIndex += arrayReference != null ? arrayReference.RowCount - 1 : 0;
                     }
                     else
                     {
