@@ -52,6 +52,8 @@ namespace GrapeCity.Spreadsheet
                                     int j = jumper.ArrayIndex, jEnd = j + jumper.Length;
                                     for (; j < jEnd; j++)
                                     {
+                                        int formulaRow = jumper.RowIndex + (j - jumper.ArrayIndex);
+                                        if (formulaRow >= errorRow) break;
                                         switch (formulaDatas[j]._valueType)
                                         {
                                             case FormulaData.ValueType.Error:
@@ -59,7 +61,7 @@ namespace GrapeCity.Spreadsheet
                                                 // from the formula. A formula error therefore keeps
                                                 // the caller's error, or the last one found, while
                                                 // its row still moves errorRow up.
-                                                if ((errorRow = jumper.RowIndex) == row) return calcError;
+                                                if ((errorRow = formulaRow) == row) return calcError;
                                                 jumper.EndRowIndex = (errorRow - 1);
                                                 errorFound = true;
                                                 // Setting j to jEnd ends the formula loop after the
@@ -70,7 +72,7 @@ namespace GrapeCity.Spreadsheet
                                             case FormulaData.ValueType.SpilledArrayError:
                                                 // A spilled array that could not spill is reported
                                                 // as a spill error whatever it holds.
-                                                if ((errorRow = jumper.RowIndex) == row) return CalcError.Spill;
+                                                if ((errorRow = formulaRow) == row) return CalcError.Spill;
                                                 calcError = CalcError.Spill;
                                                 jumper.EndRowIndex = (errorRow - 1);
                                                 errorFound = true;
@@ -95,11 +97,9 @@ namespace GrapeCity.Spreadsheet
                                                         // in the block.
                                                         continue;
                                                 }
-                                                if ((errorRow = jumper.RowIndex) == row) return calcError;
-                                                // This overwrites the error chosen by the switch
-                                                // with the anchor's _error field, even in the
-                                                // ArrayReference case.
-                                                calcError = value._error;
+                                                if ((errorRow = formulaRow) == row) return calcError;
+                                                // calcError keeps the error chosen by the switch
+                                                // above.
                                                 jumper.EndRowIndex = (errorRow - 1);
                                                 errorFound = true;
                                                 j = jEnd;
