@@ -220,19 +220,19 @@ namespace GrapeCity.Spreadsheet
                                 result = CfExecutedResult.EmptyInternal;
                                 // The existing fill is passed in so that a rule can build on the
                                 // current cell fill.
-                                result.Format.Fill = styleEntries[vRow - row].Fill;
-                                formatConditions.ExecuteInternal(vRow, col, ref matchData, ref result, evalResult);
+                                result.Format.Fill = styleEntries[vRow - r].Fill;
+                                formatConditions?.ExecuteInternal(vRow, col, ref matchData, ref result, evalResult);
                             }
                             else
                             {
-                                result = formatConditions.Execute(vRow, col, null);
+                                result = formatConditions != null ? formatConditions.Execute(vRow, col, null) : CfExecutedResult.EmptyInternal;
                             }
                             // The fill is replaced when bit 4 is set and the font colour when bit
                             // 2 is set. The icon is replaced only by an actual icon, so a rule
                             // without an icon keeps whatever icon the entry already has.
                             if (result.Success)
                             {
-                                int i = vRow - row;
+                                int i = vRow - r;
                                 if (result._isMatchedStylishRule)
                                 {
                                     if ((result.Format._attributes & 4) != 0)
