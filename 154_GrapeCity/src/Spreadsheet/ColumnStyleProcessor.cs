@@ -102,7 +102,10 @@ namespace GrapeCity.Spreadsheet
 					// block in range.
 					if ((_quickAccessKey = _vectorStyles.NextNonEmptyBlock(_quickAccessKey, out _startIndex, out _endIndex,
 						out _styleDataId)) < 0 || _startIndex > _index2)
+					{
 						_styleDataId = int.MinValue;
+						_startIndex = _index2 + 1;
+					}
 					return true;
 				}
 				return false;
@@ -248,7 +251,7 @@ namespace GrapeCity.Spreadsheet
 					format = ws.GetStyleFormat(r, col, false);
 					if (hasCf)
 					{
-						icon = Cf.Execute(r, col, null);
+						icon = ws.FormatConditions.Execute(r, col, null);
 						if (icon.Success && icon._isMatchedStylishRule)
 						{
 							StyleFormat cfFormat = icon.Format;

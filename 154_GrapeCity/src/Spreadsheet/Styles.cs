@@ -3544,7 +3544,7 @@ namespace GrapeCity.Spreadsheet
 				// the row.
 				if (checkColorFilterPlugin || checkCf && cfs.IsAvailable(row, c, row, c))
 				{
-					tempFormat = cfs.Execute(row, c, null);
+					tempFormat = cfs != null ? cfs.Execute(row, c, null) : CfExecutedResult.EmptyInternal;
 					if (tempFormat.Success && tempFormat._isMatchedStylishRule)
 					{
 						StyleFormat cfFormat = tempFormat.Format;
