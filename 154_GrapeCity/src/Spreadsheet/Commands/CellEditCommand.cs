@@ -752,7 +752,7 @@ namespace GrapeCity.Spreadsheet.Commands
 					{
 						// For each area, row heights are restored from the backup when rows were
 						// autofitted, and then the area's cells are restored.
-						CopyRows(_worksheetBackup, row, sq.RowCount, ws, false);
+						CopyRows(_worksheetBackup, rs, sq.RowCount, ws, false);
 					}
 					_worksheetBackup.Copy(rs, cs, rs, cs, l1, l2, so, ws);
 				}
