@@ -1950,7 +1950,7 @@ namespace GrapeCity.Spreadsheet.Commands
 					var comment = (Comment)targetSheet.GetCommentStorage()[_targetRow, _targetColumn];
 					// A comment paste is undone by putting back the saved rich text copy; this
 					// text is null when the comment was empty.
-					comment._richText = this._pasteSheetNotes.Clone();
+					comment._richText = this._pasteSheetNotes?.Clone();
 					comment._cellNote.NotifyUI(false, true, true);
 					commandResult = CommandResult.Succeed;
 					restoreCopyingRanges = true;
