@@ -23,6 +23,7 @@ namespace GrapeCity.Spreadsheet.Commands
         private int _activeCell_column;
         private int _activeCell_row;
         private byte[] _clipboardData;
+        private bool _isFormControl;
         private uint _lastestDrawingObjectId;
         private uint _latestDrawingObjectNameIndex;
         private uint _latestLegacyObjectNameIndex;
@@ -82,7 +83,7 @@ namespace GrapeCity.Spreadsheet.Commands
                 return;
             }
 
-            bool isFormControl = false;
+            bool isFormControl = _isFormControl;
 
             var buffer = _clipboardData;
 
@@ -100,10 +101,9 @@ namespace GrapeCity.Spreadsheet.Commands
                 if (buffer == null)
                 {
                     _clipboardData = buffer = Clipboard.GetData("Office Drawing Shape Format");
-                    // isFormControl is only set while reading the clipboard, so it stays false on
-                    // redo. A redo of a form-control paste therefore goes through PasteShape with
-                    // the cached buffer.
-                    isFormControl = buffer != null;
+                    // isFormControl is kept with the cached buffer, so a redo of a form-control
+                    // paste goes through PasteFormControl again.
+                    _isFormControl = isFormControl = buffer != null;
                 }
             }
 
