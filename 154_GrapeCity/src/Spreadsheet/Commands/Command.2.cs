@@ -512,8 +512,9 @@ namespace GrapeCity.Spreadsheet.Commands
                         state.Add(key, columnState);
                     }
 
-                    // Column header styling is recorded only when the table hides its headers.
-                    if (!table.ShowHeaders)
+                    // Column header styling is recorded only when the table shows its headers and
+                    // the range covers the table's first row.
+                    if (table.ShowHeaders && range.Row <= tableRange.Row && range.Row2 >= tableRange.Row)
                     {
                         TableColumn tableColumn = table[index];
                         AddStyleName(columnState, "HeaderRowCellStyle", tableColumn._headerRowCellStyle);
