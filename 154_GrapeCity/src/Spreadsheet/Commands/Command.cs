@@ -384,7 +384,7 @@ namespace GrapeCity.Spreadsheet.Commands
             var worksheet = ((Charts.ChartObject)chartObject).WorksheetDrawing.Worksheet;
             return new ChartActionsCommand((IWorksheet)worksheet, chartObject, Actions.MoveChart) { 
                 _targetSheet = targetSheet,
-                _isNewSheet = targetSheet != worksheet.Name };
+                _isNewSheet = worksheet._workbook._worksheets[targetSheet] == null };
         }
 
         public static ChartActionsCommand MoveElement(IShape chartElementShape, GrapeCity.Drawing.Size movedDistance)
@@ -586,9 +586,9 @@ namespace GrapeCity.Spreadsheet.Commands
                         var rowBlockCount = rowBlocks._size;
                         // Each visible column block is crossed with each visible row block, so one
                         // reference becomes up to columnBlockCount x rowBlockCount references that
-                        // skip hidden lines. If neither axis yields a block, the original
+                        // skip hidden lines. If either axis yields no block, the original
                         // reference is kept.
-                        if (rowBlockCount > 0 || columnBlockCount > 0)
+                        if (rowBlockCount > 0 && columnBlockCount > 0)
                         {
                             var references2 = new List<Reference> ( );
                             var rowChunks = rowBlocks._innerArray;
