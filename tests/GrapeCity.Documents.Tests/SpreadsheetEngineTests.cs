@@ -467,5 +467,18 @@ namespace GrapeCity.Documents.Tests
             Assert.Equal(GrapeCity.Spreadsheet.Charts.DisplayUnit.None, axis.GetDisplayUnit());
             Assert.Equal(1.0, axis.GetDisplayUnitCustom());
         }
+
+        // A filter command is undone in a workbook set with no UI attached: the filter it added goes away.
+        [Fact]
+        public void FilterCommandCanBeUndoneWithoutUI()
+        {
+            IWorksheet sheet = Factory.CreateWorkbookSet().Workbooks.Add().Worksheets[0];
+            sheet.Cells["A1:A3"].Value = new object[,] { { "Name" }, { "a" }, { "b" } };
+            var command = new GrapeCity.Spreadsheet.Commands.FilterCommand(null, 0, GrapeCity.Spreadsheet.Commands.AutoFilterActions.FilterByCell, new[] { "a" },
+                AutoFilterOperator.FilterValues, null, sheet, new Reference(0, 0, 2, 0));
+            Assert.True(command.Execute().Success);
+            Assert.True(command.Undo(false).Success);
+            Assert.Null(((Worksheet)sheet).AutoFilter);
+        }
     }
 }

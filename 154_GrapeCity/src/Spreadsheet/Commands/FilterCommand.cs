@@ -616,14 +616,14 @@ namespace GrapeCity.Spreadsheet.Commands
 
                 AutoFilter autFilter = sheet.CreateAutoFilter(oldAutoFilter._rangeRef.Row, oldAutoFilter._rangeRef.Column, oldAutoFilter._rangeRef.Row2, oldAutoFilter._rangeRef.Column2);
                 oldAutoFilter.CopyTo(autFilter);
-                manager.QueueInvalidate(sheet, oldAutoFilter._rangeRef.Row, oldAutoFilter._rangeRef.Column, oldAutoFilter._rangeRef.Row, oldAutoFilter._rangeRef.Column2, ActionCategory.AutoFilter | ActionCategory.Layout, null);
+                manager?.QueueInvalidate(sheet, oldAutoFilter._rangeRef.Row, oldAutoFilter._rangeRef.Column, oldAutoFilter._rangeRef.Row, oldAutoFilter._rangeRef.Column2, ActionCategory.AutoFilter | ActionCategory.Layout, null);
             }
             else if (!_hasAutofilter && _actions != AutoFilterActions.ReApply)
             {
                 if (currentAutoFilter != null)
                 {
                     currentAutoFilter.Delete(false);
-                    manager.QueueInvalidate(sheet, currentAutoFilter._rangeRef.Row, currentAutoFilter._rangeRef.Column, currentAutoFilter._rangeRef.Row, currentAutoFilter._rangeRef.Column2, ActionCategory.AutoFilter, null);
+                    manager?.QueueInvalidate(sheet, currentAutoFilter._rangeRef.Row, currentAutoFilter._rangeRef.Column, currentAutoFilter._rangeRef.Row, currentAutoFilter._rangeRef.Column2, ActionCategory.AutoFilter, null);
                 }
             }
 
@@ -674,11 +674,12 @@ namespace GrapeCity.Spreadsheet.Commands
             // cats has one entry per saved range, in the same order.
             for (int i = 0, count = references.Length; i < count; i++)
             {
-                manager.QueueInvalidate(sheet, references[i].Row, references[i].Column,
+                manager?.QueueInvalidate(sheet, references[i].Row, references[i].Column,
                     references[i].Row2, references[i].Column2, cats[i], null);
             }
-            manager.ResumeDataChanged(false, true, false);
-            FireFilterEvent(manager);
+            manager?.ResumeDataChanged(false, true, false);
+            if (manager != null)
+                FireFilterEvent(manager);
 
             return result;
         }
