@@ -298,7 +298,7 @@ namespace GrapeCity.Spreadsheet.Commands
                     {
                         data._selectModeBackup = cf.MultiSelect;
                     }
-                    if (Value != null)
+                    if (Value != null || Max != null || Min != null)
                     {
                         data._valueBackup = cf.Value;
                     }
@@ -333,9 +333,9 @@ namespace GrapeCity.Spreadsheet.Commands
                     }
                     else if (control.IsLinkedCellAvailable())
                     {
-                        // With no new link, only a Value change writes through the existing link,
-                        // so only then does that cell need a backup.
-                        if (Value != null)
+                        // With no new link, only a Value change (or a Max or Min change that may pull
+                        // the value) writes through the existing link, so only then does that cell need a backup.
+                        if (Value != null || Max != null || Min != null)
                         {
                             linkedValueRef = control._linkedValueRef;
                         }
