@@ -480,5 +480,16 @@ namespace GrapeCity.Documents.Tests
             Assert.True(command.Undo(false).Success);
             Assert.Null(((Worksheet)sheet).AutoFilter);
         }
+
+        // The ribbon's Convert to Comments command turns a sheet's notes into threaded comments.
+        [Fact]
+        public void ConvertToCommentsCommandConvertsNotes()
+        {
+            IWorkbook book = Factory.CreateWorkbookSet().Workbooks.Add();
+            IWorksheet sheet = book.Worksheets[0];
+            sheet.Cells["B2"].AddComment("note");
+            Assert.True(GrapeCity.Spreadsheet.Commands.NoteActionsCommand.ConvertToComments(book).Execute().Success);
+            Assert.NotNull(sheet.Cells["B2"].CommentThreaded);
+        }
     }
 }

@@ -179,7 +179,7 @@ namespace GrapeCity.Spreadsheet.Commands
         internal override void ExecuteCoreInternal(ref CommandResult commandResult, bool redo)
         {
             Worksheet worksheet = (Worksheet)Worksheet;
-            CommentStorage storage = worksheet.CommentStorage;
+            CommentStorage storage = worksheet?.CommentStorage;
 
             switch (_action)
             {
