@@ -695,7 +695,7 @@ namespace GrapeCity.Spreadsheet.Commands
                 {
                     if (!destWorksheet.ContainsLockedCell(rangeDest.Row, rangeDest.Column, rangeDest.Row2, rangeDest.Column2))
                         source.Copy(range.Row, range.Column, rangeDest.Row, rangeDest.Column,
-                                range.RowCount, range.ColumnCount, ManipulationOptions.Formulas, null);
+                                range.RowCount, range.ColumnCount, ManipulationOptions.Formulas, destWorksheet);
                 }
             }
         }
