@@ -145,14 +145,13 @@ namespace GrapeCity.Spreadsheet.Commands.PivotTables
                                     commandResult._customData = Localization.Localizer.Exceptions.GetLocalizedText("PivotTable.OverlappedTable");
                                     return false;
                                 }
-                            // An overlapping array formula marks the result as failed but returns
-                            // true. The caller must check commandResult.Success as well as the
-                            // return value.
+                            // An overlapping array formula marks the result as failed and returns
+                            // false.
                             case ActionObserverType.ArrayFormula:
                                 {
                                     commandResult.Success = false;
                                     commandResult._customData = Localization.Localizer.Exceptions.GetLocalizedText("AF.ChangePart");
-                                    return true;
+                                    return false;
                                 }
                             case ActionObserverType.PivotTable:
                                 {
