@@ -232,7 +232,7 @@ namespace GrapeCity.Spreadsheet.Commands.PivotTables
                     }
 
                     // For a label filter on a grouped field, the base field's first label filter
-                    // replaces the backup taken above. Undo then restores that filter and resets
+                    // is added to the backup taken above. Undo then restores that filter and resets
                     // the base field's cache.
                     if (!this._isValueFilter.Value && HasBaseField(field, out var baseField))
                     {
@@ -241,7 +241,8 @@ namespace GrapeCity.Spreadsheet.Commands.PivotTables
                         {
                             if (filters[i].Item2._measureField < 0)
                             {
-                                this._arrBackupFilters = new SortedDictionary<int, PivotFilter>();
+                                if (this._arrBackupFilters == null)
+                                    this._arrBackupFilters = new SortedDictionary<int, PivotFilter>();
                                 this._arrBackupFilters.Add(filters[i].Item1, filters[i].Item2);
                                 this._hasChildFilter = true;
                                 return;
