@@ -79,9 +79,14 @@ namespace GrapeCity.Spreadsheet.Commands.PivotTables
                     {
                         break;
                     }
-                    // Filters are matched by measure field against the position of the data
-                    // pseudo-field in its row or column area.
-                    this._arrBackupFilter = GetFilters(PivotTable, _position);
+                    // Filters are matched by measure field against every data field, because
+                    // all data fields are removed along with the data pseudo-field.
+                    this._arrBackupFilter = new List<Tuple<int, PivotFilter>>();
+                    for (var i = 0; i < PivotTable.DataFieldCount; i++)
+                    {
+                        this._arrBackupFilter.AddRange(GetFilters(PivotTable, i));
+                    }
+                    this._arrBackupFilter.Sort((a, b) => a.Item1.CompareTo(b.Item1));
                     break;
                 case PivotFieldOrientation.Data:
                     var dataFieldIndex = this._position;
