@@ -89,7 +89,7 @@ namespace GrapeCity.Spreadsheet.Commands.PivotTables
             var worksheet = ((SpreadsheetPivotTable)PivotTable).Worksheet;
             // Only the format code is kept, not the id, because SetNumberFormat releases the old
             // id and interns a new one on every change.
-            _bkNumberFormat = worksheet.Workbook._styles._workbookStyleStorage._numberFormats.Get(pivotField.NumberFormatId).FormatCode;
+            _bkNumberFormat = pivotField.NumberFormatId == int.MinValue ? null : worksheet.Workbook._styles._workbookStyleStorage._numberFormats.Get(pivotField.NumberFormatId).FormatCode;
         }
 
         protected internal override void ExecuteCore(ref CommandResult commandResult, bool redo)
@@ -157,6 +157,12 @@ namespace GrapeCity.Spreadsheet.Commands.PivotTables
                 // Releases one reference so the shared format storage count stays balanced with
                 // the Intern call below.
                 numberFormats.Remove(pivotField.NumberFormatId, 1);
+            }
+
+            if (value == null)
+            {
+                pivotField.NumberFormatId = int.MinValue;
+                return;
             }
 
             int builtInId = BuiltInNumberFormats.GetBuiltInId(value);
