@@ -648,6 +648,8 @@ namespace GrapeCity.Spreadsheet.Commands.PivotTables
         public override CommandResult Undo(bool fireEvent = true)
         {
             var pivotTable = PivotTable as SpreadsheetPivotTable;
+            if (Name != null)
+                pivotTable.Worksheet.PivotTables.UpdatePivotTableName(pivotTable._name, _oldTable._name, out _);
             CopyTable(_oldTable, pivotTable);
 
             if (RefreshOnFileOpen.HasValue)
