@@ -137,7 +137,7 @@ namespace GrapeCity.Spreadsheet.Commands.PivotTables
             }
             // After a rename, the default must point at the new name, because the old one no
             // longer resolves.
-            if (_isDefaultPivotStyle)
+            if (_isDefaultPivotStyle && _action != TableStyleAction.Remove)
                 _workbook.DefaultPivotTableStyle = _workbook.TableStyles[_newStyleName ?? _styleName];
 
             FireStateChanged();
@@ -201,7 +201,7 @@ namespace GrapeCity.Spreadsheet.Commands.PivotTables
                             var tempPivotTable = pivotCollection[j];
                             // Tables are recorded by sheet index and name, not by reference, and
                             // looked up again on Undo.
-                            if (tempPivotTable.TableStyle.Name == _styleName)
+                            if (tempPivotTable.TableStyle?.Name == _styleName)
                                 _bkPivotTableDatas.Add(Tuple.Create(worksheets[i].Index, tempPivotTable._name));
                         }
                     }
