@@ -658,10 +658,10 @@ namespace GrapeCity.Spreadsheet.Commands.PivotTables
             {
                 // A collapsed node still shows value-field nodes. If the last one is in the
                 // selected columns but below the bottom row, the node cannot be hidden whole.
-                int summationNodeCount = layoutNode.SummationNodeCount;
+                int summationNodeCount = node.SummationNodeCount;
                 if (summationNodeCount != 0)
                 {
-                    PivotLayoutNode summationNode = layoutNode.GetSummationNode(summationNodeCount - 1);
+                    PivotLayoutNode summationNode = node.GetSummationNode(summationNodeCount - 1);
                     int column = summationNode.Range.Column;
                     if (column <= rightColumn)
                     {
