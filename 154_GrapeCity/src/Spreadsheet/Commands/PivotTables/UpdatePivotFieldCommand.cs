@@ -858,11 +858,6 @@ namespace GrapeCity.Spreadsheet.Commands.PivotTables
                         }
                         break;
                 case 2: //Down
-                    // The count used here is the array length, not the count returned with the
-                    // array. Down therefore scans the whole backing array, while Up scans only the
-                    // filled part.
-                    childNodeCount = childNodes.Length;
-
                         for (int i = 0; i < childNodeCount; i++)
                         {
                             var item = childNodes[i];
