@@ -491,5 +491,16 @@ namespace GrapeCity.Documents.Tests
             Assert.True(GrapeCity.Spreadsheet.Commands.NoteActionsCommand.ConvertToComments(book).Execute().Success);
             Assert.NotNull(sheet.Cells["B2"].CommentThreaded);
         }
+
+        // Remove Hyperlinks can be undone.
+        [Fact]
+        public void RemoveHyperlinksCanBeUndone()
+        {
+            IWorksheet sheet = Factory.CreateWorkbookSet().Workbooks.Add().Worksheets[0];
+            sheet.Hyperlinks.Add(1, 1, "http://example.com/", null, null, "link");
+            var command = GrapeCity.Spreadsheet.Commands.RangeActionsCommand.RemoveHyperlinks((Worksheet)sheet, new[] { new Reference(1, 1, 1, 1) });
+            Assert.True(command.Execute().Success);
+            Assert.True(command.Undo().Success);
+        }
     }
 }

@@ -1992,10 +1992,11 @@ public class RangeActionsCommand : Command
             }
 
             // Actions that moved content back the source up separately, and it is restored here.
-            // Clear, remove duplicates, copy sheet and merge are restored from the target backup
-            // only.
+            // Clear, remove duplicates, copy sheet, merge and remove hyperlinks are restored from
+            // the target backup only.
             if(ClearSource
                 && this.Action != Actions.Clear
+                && this.Action != Actions.RemoveHyperlinks
                 && this.Action != Actions.RemoveDuplicates
                 && this.Action != COPY_SHEET_ACTION
                 && this.Action != Actions.Merge
@@ -2130,6 +2131,7 @@ public class RangeActionsCommand : Command
         bool panelChanged = false;
 
         if(this.ClearSource
+            && this.Action != Actions.RemoveHyperlinks
             && this.Action != Actions.RemoveDuplicates
             && this.Action != Actions.Clear
             && Action != COPY_SHEET_ACTION
@@ -3183,7 +3185,7 @@ public class RangeActionsCommand : Command
                     {
                         sourceChunk = sourceRows[i];
 
-                        if(isUIAction && targetWorksheet.ContainsLockedCell(sourceChunk.Index, targetColumn, sourceChunk.Length, targetRight))
+                        if(isUIAction && targetWorksheet.ContainsLockedCell(sourceChunk.Index, targetColumn, sourceChunk.Index2, targetRight))
                         {
                             return false;
                         }
@@ -3849,7 +3851,7 @@ public class RangeActionsCommand : Command
                     {
                         sourceChunk = sourceRows[j];
 
-                        if(targetWorksheet.ContainsLockedCell(sourceChunk.Index, targetColumn, sourceChunk.Length, backupTargetColumnCount))
+                        if(targetWorksheet.ContainsLockedCell(sourceChunk.Index, targetColumn, sourceChunk.Index2, backupTargetColumnCount))
                         {
                             return FailPaste(ref commandResult, out invalidateCategory, out addedDrawingObjects);
                         }
