@@ -35,9 +35,8 @@ namespace GrapeCity.Spreadsheet.Commands
 
         internal override void ExecuteCoreInternal(ref CommandResult commandResult, bool redo)
         {
-            // Only the Resize action with no selected range does anything; a non-null range, even
-            // an empty array, leaves the sheet unchanged.
-            if (m_act == Actions.Resize && this.mSelectedRange == null) {
+            // Only the Resize action does anything; it resizes the active row or column.
+            if (m_act == Actions.Resize) {
                 if (m_isColumn)
                 {
                     int currentWidth = Worksheet.Columns[m_activeIndex].ColumnWidth;
