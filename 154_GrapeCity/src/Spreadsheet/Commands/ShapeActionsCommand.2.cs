@@ -142,14 +142,14 @@ namespace GrapeCity.Spreadsheet.Commands
 			flipHorizontal = isRightToLeft;
 			// The container is looked up only on the first remaining shape, so the whole selection
 			// is assumed to share one chart container. Legacy shapes never get a container.
-			parent = drawingObjects[0].IsLegacy ? null : drawingObjects[0].FindChartShape(false);
+			parent = drawingObjects.Length == 0 || drawingObjects[0].IsLegacy ? null : drawingObjects[0].FindChartShape(false);
 			if (parent != null) _shapeContainerName = parent.Name;
 		}
 
 		public ShapeActionsCommand(Shape activeDrawingObject, Shape[] drawingObjects, ResizeAnchor resizeAnchor, double horizontal, double vertical, bool inflate, bool autolayout, bool flipHorizontal = false, double zoomFactor = 1.0) : this((activeDrawingObject ?? drawingObjects[0]).WorksheetDrawing.Worksheet)
 		{
 			actionType = Actions.Resize;
-			_drawingObjectName = activeDrawingObject._cNvPr._name;
+			_drawingObjectName = (activeDrawingObject ?? drawingObjects[0])._cNvPr._name;
 			EditingShapeNames = GetDrawingObjectNames(drawingObjects);
 			this.resizeAnchor = resizeAnchor;
 			horizontalChange = horizontal;
