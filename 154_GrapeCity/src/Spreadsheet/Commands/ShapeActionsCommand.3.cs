@@ -1129,7 +1129,7 @@ public partial class ShapeActionsCommand : Command
                                 var uiManager = workbookSet.UIManager;
                                 var scaleDim = uiManager.GetScaleDimension(targetWorksheet);
 
-                                drawing.ShapeEditingData.Builder.ScaleNodes(shape, scaleDim.Width, scaleDim.Height);
+                                drawing.ShapeEditingData.Builder.ScaleNodes(drawingObject, scaleDim.Width, scaleDim.Height);
                             }
                         }
                         else
