@@ -230,7 +230,7 @@ namespace GrapeCity.Spreadsheet.Commands
                     break;
             }
 
-            if (actionType == Actions.Delete)
+            if (actionType == Actions.Delete && shapes != null)
                 Array.Sort(shapes);
             if (actionType != Actions.Ungroup)
             {
