@@ -249,6 +249,11 @@ namespace GrapeCity.Spreadsheet.Commands
 			int referencesCount = this._references.Length;
 
 			Worksheet worksheetBackup = this._backupWorksheet;
+			if (worksheetBackup == null)
+			{
+				return new CommandResult(true, CommandActions.SelectScroll, worksheet,
+					this._selections, new CellReference(this._activeRow, this._activeColumn));
+			}
 			// The backup sheet is resized to the current sheet first so rows or columns added
 			// since the save still fall inside it during the copy.
 			worksheetBackup.RowCount = worksheet.RowCount;
