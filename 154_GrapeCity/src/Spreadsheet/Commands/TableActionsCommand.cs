@@ -1176,11 +1176,11 @@ namespace GrapeCity.Spreadsheet.Commands
                                     // and the recorded cells are restored.
                                     for (int j = 0; j < addCount; j++)
                                     {
-                                        tableManager.InsertRows(row, 1, true, false, false);
-                                        if (!tableManager.UpdateDataSourceFromTable(row, false))
+                                        tableManager.InsertRows(row + j, 1, true, false, false);
+                                        if (!tableManager.UpdateDataSourceFromTable(row + j, false))
                                         {
                                             addNewRowFail = true;
-                                            tableManager.RemoveRows(row, 1, true);
+                                            tableManager.RemoveRows(row + j, 1, true);
                                             break;
                                         }
                                     }
