@@ -404,7 +404,7 @@ namespace GrapeCity.Spreadsheet.Commands
       switch (action)
       {
         case TableStyleAction.Add:
-          this._workbook.TableStyles[this._tableStyle].Delete();
+          this._workbook.TableStyles[this._newName ?? this._tableStyle].Delete();
           break;
         case TableStyleAction.Remove:
           this._workbook.TableStyles.Add(this._tableStyle);
