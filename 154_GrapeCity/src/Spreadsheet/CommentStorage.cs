@@ -752,8 +752,8 @@ namespace GrapeCity.Spreadsheet
         {
             int row = PreviousNonEmptyRow(-1);
             var cells = _cells;
-            // Row 0 is never checked, so a visible comment only in row 0 gives -1.
-            while (row > 0 && row <= _worksheet.RowCount - 1)
+            // Rows beyond RowCount - 1 are skipped. Returns -1 when no visible legacy comment is found.
+            while (row >= 0 && row <= _worksheet.RowCount - 1)
             {
                 var rowArray = _cells[row];
                 long column = rowArray.PreviousNonEmptyQuickAccessKey(-1, out CommentBase cell, out int columnIndex);
