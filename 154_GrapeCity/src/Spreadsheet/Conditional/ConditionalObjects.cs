@@ -1228,10 +1228,10 @@ namespace GrapeCity.Spreadsheet.Conditional
                     for (int index = 0, itemCount = objList[objIndex]._itemLength; index < itemCount; index++)
                     {
                         int currentPriority = conditions[index]._priority;
-                        // Moving back, every rule at or after the new place shifts by one, so a
-                        // gap is left at the old priority; FinalizeSpliting renumbers gaps away.
-                        if (currentPriority >= priority)
-                            conditions[index]._priority = currentPriority + 1;
+                        // Moving back, the rules between the old and new place shift forward by
+                        // one; e.g. 2 to 5 turns 3, 4, 5 into 2, 3, 4.
+                        if (currentPriority > oldPriority && currentPriority <= priority)
+                            conditions[index]._priority = currentPriority - 1;
                     }
                 }
             }
@@ -2600,10 +2600,9 @@ namespace GrapeCity.Spreadsheet.Conditional
                                     {
                                         if (refAAA.Row2 <= rowEnd)
                                         {
-                                            // A range entirely inside the deleted rows is removed;
-                                            // k still points to the original array, and
-                                            // refAssistant shrinks.
-                                            refAssistant.RemoveAt(k);
+                                            // A range entirely inside the deleted rows is emptied
+                                            // here and dropped below, so indexes stay aligned.
+                                            refAssistant._innerArray[k] = Reference.Empty;
                                             continue;
                                         }
                                         else
@@ -2630,7 +2629,7 @@ namespace GrapeCity.Spreadsheet.Conditional
                                     {
                                         if (refAAA.Column2 <= columnEnd)
                                         {
-                                            refAssistant.RemoveAt(k);
+                                            refAssistant._innerArray[k] = Reference.Empty;
                                             continue;
                                         }
                                         else
@@ -2682,7 +2681,7 @@ namespace GrapeCity.Spreadsheet.Conditional
                     }
 
                     // Clean useless Ranges (Empty)
-                    if (!isSameWorksheet)
+                    if (!isSameWorksheet || actionData._actionDetails == DeleteRowsAction || actionData._actionDetails == DeleteColumnsAction)
                     {
                         var rangeArray = refAssistant._innerArray;
                         int refAAbckup2 = refAssistant._size;
