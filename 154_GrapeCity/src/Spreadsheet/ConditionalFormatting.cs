@@ -48,6 +48,7 @@ namespace GrapeCity.Spreadsheet
                             result._expression = expression;
                             return result;
                         case CfValueType.Percent:
+                        case CfValueType.Percentile:
                         case CfValueType.Formula:
                         case CfValueType.Numeric:
                             result = CfValue.Undefined;
