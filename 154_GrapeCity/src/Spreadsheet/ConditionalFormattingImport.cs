@@ -250,11 +250,20 @@ namespace GrapeCity.Spreadsheet
                             SetValue(i, lastValue);
                         }
                     }
-                    else
+                    else if (value != IconSetType.Custom)
                     {
-                        for (int i = originalCount; i < newCount; i++)
+                        // A custom set keeps its values; its icon count is the value length.
+                        for (int i = newCount; i < originalCount && i < _values.Length; i++)
                         {
-                            SetValue(i, CfValue.Undefined);
+                            if (_conditionalObj != null && _values[i].RequiresUsingCalcEngine())
+                            {
+                                _conditionalObj.RemoveCachedData(this, i);
+                            }
+                            _values[i] = CfValue.Undefined;
+                        }
+                        if (_valueLength > newCount)
+                        {
+                            _valueLength = newCount;
                         }
                     }
                 }
@@ -320,7 +329,7 @@ namespace GrapeCity.Spreadsheet
             int count = _valueLength = ValuesCount;
             if (_values.Length < count)
             {
-                Array.Resize(ref _values, Math.Min(count, Math.Max(1, _values.Length << 1)));
+                Array.Resize(ref _values, count);
             }
             for (int i = 1; i < count; i++)
             {
