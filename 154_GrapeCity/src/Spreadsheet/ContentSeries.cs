@@ -224,7 +224,7 @@ namespace GrapeCity.Spreadsheet
                             this.addNumber = list.Count > 1 ? (number - CalcHelper.ToNumber(seconDate, this.Date1904, this.ExcelDateTimeCompatible)) : 1;
                             GetBaseAndIncrement(listLocation.Count == 1 ? this.baseDate : list[0], this.typeAndFormat.IsIncrement);
                             this.baseDate = list[0];
-                            this.addBlock = 12;
+                            this.addBlock = this.typeAndFormat.IsIncrement ? 12 : -12;
                         }
                         else
                         {
@@ -439,12 +439,12 @@ namespace GrapeCity.Spreadsheet
                         return this.CreateFormattedCellValueIfNeed(this.ReturnFilledValue(date), index);
                     }
                 case DataIncrementSeriesType.YearFill:
-                    if (this.addBlock > 0)
+                    if (this.addBlock != 0)
                     {
                         int blockIndex = Math.DivRem(index, this._oldListObject.Count, out index) + 1;
                         //blockIndex 块号（从1开始），index块内 序号
                         count = this.baseDate.AddMonths(blockIndex * this.addBlock);
-                        gap = index * this.addNumber;
+                        gap = this.typeAndFormat.IsIncrement ? index * this.addNumber : (this._oldListObject.Count - 1 - index) * -this.addNumber;
                         count = count.AddDays((int)gap);
                     }
                     else
