@@ -502,5 +502,19 @@ namespace GrapeCity.Documents.Tests
             Assert.True(command.Execute().Success);
             Assert.True(command.Undo().Success);
         }
+
+        // A custom filter whose criteria are written with closing tags keeps its second criterion on import.
+        [Fact]
+        public void CustomFilterImportReadsSecondCriterionWithClosingTags()
+        {
+            const string xml = "<customFilters and=\"1\">"
+                + "<customFilter operator=\"notEqual\" val=\"a*\"></customFilter><customFilter operator=\"equal\" val=\"*z\"></customFilter></customFilters>";
+            var reader = System.Xml.XmlReader.Create(new StringReader(xml));
+            reader.MoveToContent();
+            var filter = new CustomFilter();
+            filter.ImportExcel(reader, new GrapeCity.Spreadsheet.IO.OpenXml.ImportContext());
+            Assert.Equal(CustomFilterOperator.DoesNotEquals, filter.Criteria1.Operator);
+            Assert.Equal(CustomFilterOperator.Equals, filter.Criteria2.Operator);
+        }
     }
 }

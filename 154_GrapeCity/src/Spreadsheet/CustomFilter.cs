@@ -1156,7 +1156,6 @@ namespace GrapeCity.Spreadsheet
                 // the first criterion and any later ones the second.
                 while (reader.Read() && reader.NodeType == XmlNodeType.Element)
                 {
-                    bool isEmpty = reader.IsEmptyElement;
                     if (first)
                     {
                         this.ReadCriteria(reader, ref this._firstCriteria, context);
@@ -1166,8 +1165,6 @@ namespace GrapeCity.Spreadsheet
                     {
                         this.ReadCriteria(reader, ref this._secondCriteria, context);
                     }
-                    if (!isEmpty)
-                        reader.Read();
                 }
             }
         }
