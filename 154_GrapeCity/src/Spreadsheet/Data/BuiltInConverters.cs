@@ -30,6 +30,7 @@ namespace GrapeCity.Spreadsheet.Data
 			TextFormatConverter = new TextFormatConverter();
 			ColorConverter = new ColorConverter();
 			SchemeColorConverter = new SchemeColorConverter();
+			NumericConverter = new NumericConverter();
 		}
 	}
 }
