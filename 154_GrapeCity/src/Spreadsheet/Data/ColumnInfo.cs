@@ -50,10 +50,10 @@ namespace GrapeCity.Spreadsheet.Data
 
         public bool Equals(ColumnInfo other)
         {
-            // Equality looks only at Index, so two columns with different names or types at the
-            // same position are equal, and two columns both left at -1 are equal too.
+            // Equality compares Index, ColumnName and DataType.
             // Object.Equals and GetHashCode are not overridden here.
-            return other != null && this.index == other.index;
+            return other != null && this.index == other.index
+                && this.columnName == other.columnName && this.dataType == other.dataType;
         }
     }
 }
