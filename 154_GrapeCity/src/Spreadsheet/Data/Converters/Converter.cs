@@ -223,11 +223,11 @@ namespace GrapeCity.Spreadsheet.Data.Converters
                             // "#80FF0000".
                             if (argb == 0 || (argb & 0xFF000000) == 0xFF000000)
                             {
-                                text = "#" + argb.ToString("X4").Substring(2);
+                                text = "#" + argb.ToString("X8").Substring(2);
                             }
                             else
                             {
-                                text = "#" + argb.ToString("X4");
+                                text = "#" + argb.ToString("X8");
                             }
                             break;
                         case ColorDefaults.Background:
@@ -466,6 +466,7 @@ namespace GrapeCity.Spreadsheet.Data.Converters
         private static int GetVmlColorIndex(string text, int length, ref int index)
         {
             int endIndex = GetTokenBreakIndex(text, length, index);
+            if (endIndex < 0) return -1;
             var str = endIndex > 0 ? text.Substring(index, endIndex - index) : index == 0 ? text : text.Substring(index);
             int count = str.Length;
             index += count;
@@ -569,7 +570,7 @@ namespace GrapeCity.Spreadsheet.Data.Converters
                             int argb = color.ToArgb();
                             // Known colours are written by name; other ARGB colours drop the alpha
                             // byte and write six hex digits.
-                            text = "#" + argb.ToString("X4").Substring(2);
+                            text = "#" + argb.ToString("X8").Substring(2);
                         }
                         break;
                     case ColorType.Index: text = "[" + color._index.ToString(SpreadsheetHelper.InvariantCultureInfo) + "]"; break;
@@ -895,9 +896,9 @@ namespace GrapeCity.Spreadsheet.Data.Converters
                 return;
             }
 
-            // Any number parsed in the current culture becomes the width; a later number
+            // Any number parsed in the invariant culture becomes the width; a later number
             // overwrites an earlier one.
-            if (double.TryParse(token, out double result))
+            if (double.TryParse(token, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, SpreadsheetHelper.InvariantCultureInfo, out double result))
             {
                 pen.Width = result;
                 return;
