@@ -524,6 +524,8 @@ namespace GrapeCity.Spreadsheet.Data
                 Type listType = ItemType;
 
                 suppressListChanged = true;
+                try
+                {
                 // A resolved source collection gets its new item from the UI manager. If none is
                 // supplied, the add is cancelled and nothing is changed.
                 if (_isShouldResolved)
@@ -617,14 +619,19 @@ namespace GrapeCity.Spreadsheet.Data
                 // The worksheet row is mapped to the appended element, whose index is the old list
                 // count.
                 _rowIndexes[row] = oldCount;
+                }
+                finally
+                {
+                    suppressListChanged = old;
+                }
             }
             suppressListChanged = old;
         }
 
         internal void Copy(int fromRow, int fromColumn, WorksheetDataStorage targetWorksheetDataStorage, int toRow, int toColumn, int rowCount, int columnCount, bool triggerDependencyTree = true, Worksheet.CopyType copyType = Worksheet.CopyType.General)
         {
-            // The exclusive end bounds are computed from the counts as passed. The -1 whole-row
-            // and whole-column cases below only change the start, target and count.
+            // The exclusive end bounds are computed from the counts as passed. The bound branch
+            // below computes them again after the -1 cases and clipping.
             int fromRow2 = fromRow + rowCount;
             int fromColumn2 = fromColumn + columnCount;
             int num = toRow - fromRow;
@@ -674,6 +681,9 @@ namespace GrapeCity.Spreadsheet.Data
 
                 if (toRow + rowCount > newSheetRowCount)
                     rowCount = newSheetRowCount - toRow;
+
+                fromRow2 = fromRow + rowCount;
+                fromColumn2 = fromColumn + columnCount;
 
 
                 bool oldFlag = newManager.ignoreFireCellChange;
