@@ -516,7 +516,7 @@ namespace GrapeCity.Spreadsheet.Data
                     // subscribed here again.
                     GetCurrentDataView();
                 }
-                else this.dataView.ListChanged += this.OnDataViewChanged;
+                else if (!(AllowEventForBindingList() && ReferenceEquals(this.dataView, this._dataSource))) this.dataView.ListChanged += this.OnDataViewChanged;
             }
         }
         internal bool DetachEvents()
@@ -847,6 +847,7 @@ namespace GrapeCity.Spreadsheet.Data
                         PropertyInfo property = list.GetType().GetProperty("Item", new Type[] { typeof(int) });
                         if (property != null && (!property.PropertyType.Equals(typeof(object))))
                         {
+                            isNullable = IsNullableType(property.PropertyType);
                             return property.PropertyType;
                         }
                         foreach (object obj in list)
@@ -1247,7 +1248,11 @@ namespace GrapeCity.Spreadsheet.Data
                         {
                             if (!addUnboundRow)
                             {
-                                if (itemType != typeof(string))
+                                if (itemType == null)
+                                {
+                                    list.Insert(num4 + l, null);
+                                }
+                                else if (itemType != typeof(string))
                                 {
                                     // Activator.CreateInstance needs a public parameterless
                                     // constructor on the item type, or the call throws.
@@ -1469,7 +1474,7 @@ namespace GrapeCity.Spreadsheet.Data
                             // entry and sheet row are removed as well.
                             if (!ignoreChanged && dataView.Count < count)
                             {
-                                RemoveRowIndex(dataSourceRow);
+                                RemoveRowIndex(i);
                             }
                         }
                     }
@@ -1879,9 +1884,9 @@ namespace GrapeCity.Spreadsheet.Data
             }
             if (num > -1)
             {
-                // num is a source index that is also used as a worksheet row, and every entry
-                // above it shifts down after the removal.
-                this.Worksheet?.RemoveRows(num, 1, true);
+                // index is the sheet row that is removed, and every entry above the source index
+                // num shifts down after the removal.
+                this.Worksheet?.RemoveRows(index, 1, true);
                 if (this._rowIndexes != null)
                 {
                     for (int i = 0; i < this._rowIndexes.Count; i++)
