@@ -767,7 +767,7 @@ namespace GrapeCity.Spreadsheet.Data
                         // Apply filter, if any.
                         if (updateFilter)
                         {
-                            _table._autoFilter?.AutoUpdateFilter(firstColumn, lastColumn);
+                            _table._autoFilter?.AutoUpdateFilter(dataFromCol, dataToCol - 1);
                         }
 
                         if (changeRowCount)
