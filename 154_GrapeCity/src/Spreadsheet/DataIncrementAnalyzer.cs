@@ -1152,7 +1152,8 @@ namespace GrapeCity.Spreadsheet
 
                     if (intialType == type)
                     {
-                        bool isChanged = IsDifferentSeries(type, format, prevFormat, affix, prevAffix, intersectCustomListIndex != null ? intersectCustomListIndex.Count : 0, placeHolder, prevPlaceHolder);
+                        bool isChanged = IsDifferentSeries(type, format, prevFormat, affix, prevAffix, intersectCustomListIndex != null ? intersectCustomListIndex.Count : 0, placeHolder, prevPlaceHolder)
+                            || (intersectCustomListIndex != null && intersectCustomListIndex.Count == 0);
                         if (isChanged)
                         {
                             // Step back so the cell that starts a different series becomes the
