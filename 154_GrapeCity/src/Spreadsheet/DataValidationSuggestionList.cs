@@ -16,6 +16,7 @@ namespace GrapeCity.Spreadsheet
         private Worksheet _worksheet;
         private Worksheet _sourceWorksheet;
         private DataValidationSuggestionItem[] _items;
+        private DataValidationSuggestionItem[] _distinctItems;
         private BuiltInDataValidation _dataValidation;
         private int _firstRow;
         private int _firstColumn;
@@ -74,11 +75,11 @@ namespace GrapeCity.Spreadsheet
         /// </summary>
         public DataValidationSuggestionItem[] Filter(string prefix)
         {
-            DataValidationSuggestionItem[] all = this._items;
-            // The first call builds the distinct list from the range and caches it. After that the
-            // indexer reads the cached array, not the sheet.
+            DataValidationSuggestionItem[] all = this._items ?? this._distinctItems;
+            // The first call builds the distinct list from the range and caches it separately, so
+            // the indexer and Count still read the range from the sheet.
             if (all == null)
-                this._items = all = GetDistinctItems();
+                this._distinctItems = all = GetDistinctItems();
             if (string.IsNullOrEmpty(prefix))
                 return all;
             var result = new DynamicArray<DataValidationSuggestionItem>(0);
