@@ -188,12 +188,17 @@ namespace GrapeCity.Spreadsheet
             var citedformulaEngine = dataValidations._worksheet._workbook._formulaEngine;
             dataValidations._xWindow = this._xWindow;
             dataValidations._yWindow = this._yWindow;
-            // Slots are copied by position up to _objLength without a deletion check. Each copy is
+            // Live slots are copied by position up to _objLength, skipping deleted slots. Each copy is
             // added through Add, so the target lays out its own slots and R-tree.
             if (this._objLength != 0)
             {
                 for (int i = 0; i < this._objLength; i++)
                 {
+                    if (this.IsDeletedSplitableObject(i))
+                    {
+                        continue;
+                    }
+
                     DataValidation newObject = this._objList[i].CloneInstance(dataValidations, formulaEngine, citedformulaEngine);
                     // The refs are cloned so that later splitting in the target cannot change the
                     // source's ranges.
@@ -344,9 +349,9 @@ namespace GrapeCity.Spreadsheet
                     }
                 }
 
-                // This is the source's slot count, including deleted slots, not the packed count
-                // held in index.
-                dataValidations._objLength = this._objLength;
+                // This is the packed count held in index, not the source's slot count, which
+                // includes deleted slots.
+                dataValidations._objLength = index;
             }
         }
 
@@ -1559,8 +1564,8 @@ namespace GrapeCity.Spreadsheet
                     }
                 }
 
-                // The context is dereferenced here even when it is null.
-                int extLstCount = context.DataValidations._size;
+                // A null context has no pending validations, so the count is zero.
+                int extLstCount = context != null ? context.DataValidations._size : 0;
                 if (extLstCount > 0)
                 {
                     var items2 = context.DataValidations._innerArray;
