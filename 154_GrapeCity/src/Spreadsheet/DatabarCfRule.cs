@@ -831,6 +831,7 @@ namespace GrapeCity.Spreadsheet
                 && _value2.IsCompatibleCfvo())
             {
                 // No need to export extLst.
+                writer.WriteEndElement();
                 return;
             }
 
