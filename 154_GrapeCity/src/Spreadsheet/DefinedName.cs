@@ -246,13 +246,14 @@ namespace GrapeCity.Spreadsheet
         string IName.Name
         {
             get { return _name; }
-            // Renames the name first and then looks up the slicer cache by the new _name. The
+            // Renames the name first and then looks up the slicer cache by the old name. The
             // cache is renamed only when the flags are exactly WorkbookParameter and nothing else.
             set
             {
+                string oldName = _name;
                 SetName(value);
                 // The cast assumes the owning workbook is a Workbook, and throws otherwise.
-                SlicerCache slicerCache = ((Workbook)_workbook).SlicerCaches[_name];
+                SlicerCache slicerCache = ((Workbook)_workbook).SlicerCaches[oldName];
                 if (slicerCache != null && _flags == DefinedNameFlags.WorkbookParameter)
                 {
                     slicerCache.SetName(value);
@@ -426,7 +427,7 @@ namespace GrapeCity.Spreadsheet
                     Worksheet sourceWorksheet;
                     if ((sourceWorksheet = ((ReferenceSourceExpression)expression).ConstantValue as Worksheet) != null && sourceWorksheet._workbook == workbook)
                     {
-                        new UndefinedReferenceSourceExpression(((Workbook)workbook).Name, sourceWorksheet.Name);
+                        return new UndefinedReferenceSourceExpression(((Workbook)workbook).Name, sourceWorksheet.Name);
                     }
                     break;
                 case ExpressionTypes.Complement:
@@ -648,7 +649,7 @@ namespace GrapeCity.Spreadsheet
         /// </summary>
         internal void SetRecentParsedExpression(Expression expression, WorkbookBase workbook, WorksheetBase worksheet, Worksheet activeSheet)
         {
-            if (activeSheet != null)
+            if (activeSheet != null && expression != null)
             {
                 expression = AutoCorrectExpression(activeSheet, worksheet, workbook._formulaEngine, expression);
             }
@@ -819,7 +820,7 @@ namespace GrapeCity.Spreadsheet
                                 int count;
                                 // Combines the references into as few ranges as possible. A
                                 // reference contained in a kept range is dropped, and one that
-                                // overlaps a kept range replaces it. For example, A1:B2 followed
+                                // overlaps a kept range is kept as its own range. For example, A1:B2 followed
                                 // by A1 gives just A1:B2.
                                 Range[] ranges = new Range[count = value.ReferenceCount];
                                 int rangeCount = 0;
@@ -836,7 +837,7 @@ namespace GrapeCity.Spreadsheet
                                         }
                                         else if (ranges[k].IsOverlapped(ref reference))
                                         {
-                                            ranges[k] = new Range(sheet, reference);
+                                            ranges[rangeCount++] = new Range(sheet, reference);
                                             merged = true;
                                             break;
                                         }
@@ -926,7 +927,7 @@ namespace GrapeCity.Spreadsheet
 
         public override bool Equals(object obj)
         {
-            return base.Equals((DefinedName)obj);
+            return obj is DefinedName other && Equals(other);
         }
 
         #endregion
