@@ -360,7 +360,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 						var flags = WindowsGraphics.m_r(textFlags) | DrawingTextFormat.Wrap;
 						// Vertical far-east orientation switches the text to vertical layout; all
 						// other orientations draw horizontally with wrapping.
-						if (textFrame.Orientation == TextOrientation.HorizontalRotatedFarEast)
+						if (textFrame != null && textFrame.Orientation == TextOrientation.HorizontalRotatedFarEast)
 						{
 							flags |= DrawingTextFormat.VerticalText;
 						}
