@@ -340,7 +340,7 @@ namespace GrapeCity.Spreadsheet.Drawing
             // arrow gives (20−13)/2 = 3.5, which rounds to 4.
             var left = r.X + Math.Round((r.Width - horizontalSize) / 2, MidpointRounding.AwayFromZero);
             var top = r.Y + Math.Round((r.Height - verticalSize) / 2, MidpointRounding.AwayFromZero);
-            var drawingRect = new Rectangle(left, top, left + arrowWidth, top + arrowHeight);
+            var drawingRect = new Rectangle(left, top, left + horizontalSize, top + verticalSize);
 
             drawing.Bounds = drawingRect;
             context.DrawVisualShape(drawing, drawingRect);
