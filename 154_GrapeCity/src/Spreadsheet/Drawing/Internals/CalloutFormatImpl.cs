@@ -403,22 +403,22 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             Shape s = _shape;
             while (true)
             {
-                // CustomDrop already walks the whole group, so each pass of this loop reapplies
-                // the drop to every shape, each time using the height of the current s.
+                // The drop is applied through a single-shape instance, so each pass changes only
+                // the current s, using its own height.
                 switch (dropType)
                 {
                     case CalloutDropType.Top:
-                        CustomDrop(0);
+                        new CalloutFormatImpl(s).CustomDrop(0);
                         break;
                     case CalloutDropType.Bottom:
-                        CustomDrop((int)s.Bounds.Height);
+                        new CalloutFormatImpl(s).CustomDrop((int)s.Bounds.Height);
                         break;
                     case CalloutDropType.Center:
-                        CustomDrop((int)(s.Bounds.Height * CALLOUT_DROP_CENTER));
+                        new CalloutFormatImpl(s).CustomDrop((int)(s.Bounds.Height * CALLOUT_DROP_CENTER));
                         break;
                     case CalloutDropType.Custom:
                         // Custom uses a fixed fraction of the height, 0.09.
-                        CustomDrop((int)(s.Bounds.Height * CALLOUT_DROP_CUSTOM));
+                        new CalloutFormatImpl(s).CustomDrop((int)(s.Bounds.Height * CALLOUT_DROP_CUSTOM));
                         break;
                     default:
                         break;
