@@ -283,7 +283,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
                     this.UpdateContainerColor(obj, _colorContainer, updateType, _isText, _isFill, _isForeColor, value);
 
                     //refresh cached rendering
-                    obj.WorksheetDrawing.ClearCachePaintingLayout(obj);
+                    obj.WorksheetDrawing?.ClearCachePaintingLayout(obj);
 
                     obj.NotifyUI(true);
                     if (++index >= count)
@@ -1060,7 +1060,12 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
                     {
                         if (GetColorTransform(_colorContainer.Color, ColorTransformType.Shade, out value))
                         {
+                            value = value - 1.0;
                         }
+                    }
+                    else
+                    {
+                        value = 1.0 - value;
                     }
                 }
             }
