@@ -655,9 +655,8 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
         }
 
         /// <summary>
-        /// Applies an already-built list of stops to every selected shape. The same array instance
-        /// is shared by all of them, unlike PresetGradient and TwoColorGradient, which clone the
-        /// array per shape.
+        /// Applies an already-built list of stops to every selected shape. Like PresetGradient and
+        /// TwoColorGradient, each shape after the first gets its own clone of the array.
         /// </summary>
         public void Gradient(GradientStyle style, int variant, SchemeGradientStop[] gradientStops)
         {
@@ -675,6 +674,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
                 }
                 if (i + 1 >= size) break;
                 shape = _shapes[i + 1];
+                gradientStops = ArrayHelper.Clone<SchemeGradientStop>(gradientStops);
             }
         }
 
