@@ -191,9 +191,9 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
                     return 0.0;
                 }
                 double bri = 0;
-                // When several transforms exist, the last LuminanceOffset wins, and a lumMod-only
-                // darkening then reads as 0. With a single transform, lumMod m reads back as m -
-                // 1.
+                // When several transforms exist, the last LuminanceOffset wins; without one, a
+                // lumMod-only darkening reads back as m - 1. With a single transform, lumMod m
+                // reads back as m - 1.
                 var chs = gstops[_index].Color.Transforms;
                 if (chs == null || chs.Length == 0)
                 {
@@ -215,6 +215,10 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
                     {
                         bri = transform.Amount;
                         break;
+                    }
+                    else if (transform.ColorTransformType == ColorTransformType.LuminanceModulation)
+                    {
+                        bri = transform.Amount - 1;
                     }
                 }
                 return bri;
