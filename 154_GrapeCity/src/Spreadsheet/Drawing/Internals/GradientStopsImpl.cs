@@ -161,10 +161,10 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
 
             brush.Stops[index] = new SchemeGradientStop(c, position);
 
-            // Brightness is applied through the shared routine to every shape in the list, not
-            // only this one, so with several shapes it runs once per inserted shape.
+            // Brightness is applied through the shared routine to this shape only, once per
+            // inserted shape.
             if (brightness != 0)
-                GradientColorFormatImpl.SetGradientColorInfor(this._shapes, index, GradientColorFormatImpl.UpdateColorInfor.Brightness, _isText, _isFill, _isForeColor, brightness);
+                GradientColorFormatImpl.SetGradientColorInfor(new Shape[] { shape }, index, GradientColorFormatImpl.UpdateColorInfor.Brightness, _isText, _isFill, _isForeColor, brightness);
         }
         #endregion
     }
