@@ -173,9 +173,8 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
         /// <param name="type">The specified pattern type.</param>
         private void SetPatternType(ref Pen pen, PatternType type)
         {
-            // An existing pattern brush keeps its colors and only its type changes when the type
-            // differs.
-            if (pen.Brush is PatternBrush && ((PatternBrush)pen.Brush).presetType != type)
+            // An existing pattern brush keeps its colors and only its type changes.
+            if (pen.Brush is PatternBrush)
             {
                 ((PatternBrush)pen.Brush).presetType = type;
             }
