@@ -73,7 +73,9 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
         //     Deletes this PictureEffect object.
         public void Delete()
         {
-            _pictureEffects.Delete(Position);
+            int position = Position;
+            if (position >= 0)
+                _pictureEffects.Delete(position);
         }
 
         /// <summary>
