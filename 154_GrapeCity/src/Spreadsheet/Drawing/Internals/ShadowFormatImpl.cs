@@ -195,7 +195,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             // list in place of relying on the theme.
             if (updateType == UpdateShadowFormatType.Visible && !(bool)value)
             {
-                ref var effects = ref GetEffects(shape, _isText);
+                ref var effects = ref GetEffects(shape, _isText, true);
                 if (effects._size > 0)
                 {
                     var effect = GetShadowEffect<InnerShadowEffect>(shape, ref effects, false);
@@ -209,10 +209,13 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
                     var defaultEffects = shape.ShapeProperties.GetThemeEffects(shape.WorksheetDrawing.Worksheet._workbook.Theme);
                     // The clones let the shape change its effects later without changing the
                     // theme's effect objects.
-                    for (var i = 0; i < defaultEffects.Length; i++)
+                    for (var i = 0; defaultEffects != null && i < defaultEffects.Length; i++)
                     {
                         effects.Add(defaultEffects[i].Clone());
                     }
+                    var themeShadow = GetShadowEffect<InnerShadowEffect>(shape, ref effects, false);
+                    if (themeShadow != null)
+                        themeShadow.Visible = false;
                 }
                 return;
             }
@@ -235,18 +238,17 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
                     case UpdateShadowFormatType.OffsetX:
                         {
                             // Only the X value changes here. The current Y offset is read back
-                            // through the OffsetY property, which looks at the first shape in the
-                            // set, and both values are turned back into one direction and
-                            // distance.
-                            TranslateEffectOffSet((double)value, OffsetY, out var distance, out var direction);
+                            // from this shape, and both values are turned back into one direction
+                            // and distance.
+                            TranslateEffectOffSet((double)value, GetOffsetY(shape), out var distance, out var direction);
                             effect.Direction = direction; effect.Distance = distance;
                         }
                         break;
                     case UpdateShadowFormatType.OffsetY:
                         {
-                            // Mirror of the OffsetX case. The current X offset comes from the
-                            // OffsetX property.
-                            TranslateEffectOffSet(OffsetX, (double)value, out var distance, out var direction);
+                            // Mirror of the OffsetX case. The current X offset comes from this
+                            // shape.
+                            TranslateEffectOffSet(GetOffsetX(shape), (double)value, out var distance, out var direction);
                             effect.Direction = direction; effect.Distance = distance;
                         }
                         break;
