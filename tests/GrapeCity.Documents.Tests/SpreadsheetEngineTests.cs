@@ -516,5 +516,14 @@ namespace GrapeCity.Documents.Tests
             Assert.Equal(CustomFilterOperator.DoesNotEquals, filter.Criteria1.Operator);
             Assert.Equal(CustomFilterOperator.Equals, filter.Criteria2.Operator);
         }
+
+        // A block arc's radius adjustment reads as a fraction of the size, not as an angle.
+        [Fact]
+        public void BlockArcRadiusAdjustmentReadsAsFraction()
+        {
+            IWorksheet sheet = Factory.CreateWorkbookSet().Workbooks.Add().Worksheets[0];
+            var arc = sheet.Shapes.AddShape(GrapeCity.Spreadsheet.Drawing.AutoShapeType.BlockArc, 10, 10, 100, 100);
+            Assert.Equal(0.25, arc.Adjustments[2], 6);
+        }
     }
 }

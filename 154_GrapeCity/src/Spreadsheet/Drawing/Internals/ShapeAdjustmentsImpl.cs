@@ -16,8 +16,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
         }
 
         /// <summary>
-        /// True when any polar handle refers to this guide id through either of its two guide
-        /// slots.
+        /// True when any polar handle refers to this guide id through its angle guide slot.
         /// </summary>
         private bool IsUsedForPolarHandle(ushort adjustmentId)
         {
@@ -28,7 +27,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
                 ref var ah = ref innerArray[i];
                 if (ah._type == ShapeAdjustHandleType.Polar)
                 {
-                    if (ah._shapeGuideId1 == adjustmentId || ah._shapeGuideId2 == adjustmentId)
+                    if (ah._shapeGuideId2 == adjustmentId)
                     {
                         return true;
                     }
