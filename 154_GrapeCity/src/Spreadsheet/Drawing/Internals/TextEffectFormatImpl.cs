@@ -223,9 +223,10 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
                 {
                     int startIndex, runLength;
                     // The textFormat variable is reused here to hold the format of each run. Runs
-                    // whose format comes back null are passed to the builder as null.
+                    // whose format comes back null are skipped; they inherit from the default format.
                     textFormat = textParagraph.GetRun(j, out startIndex, out runLength);
-                    CreatePreset(i, ref textFormat);
+                    if (textFormat != null)
+                        CreatePreset(i, ref textFormat);
                 }
             }
         }
