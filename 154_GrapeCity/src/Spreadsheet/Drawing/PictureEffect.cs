@@ -445,9 +445,9 @@ namespace GrapeCity.Spreadsheet.Drawing
         private protected override int ThresholdMaxValue => 10;
 
         /// <summary>
-        /// This is 15 on the fraction scale, unlike the 0.75 used for 75 percent elsewhere.
+        /// As a fraction, 0.15 is 15 percent, the same scale as the 0.75 used for 75 percent elsewhere.
         /// </summary>
-        private protected override double TransparencyDefaultValue => 15;
+        private protected override double TransparencyDefaultValue => 0.15;
 
         public int Smoothness { get { return _threshold; } set { _threshold = value; } }
     }
