@@ -430,7 +430,7 @@ namespace GrapeCity.Spreadsheet.Drawing.PictureEffects
                 var pRowStart = pAfterImages + i * wb.BackBufferStride;
                 var pRowRightStart = pRowStart + (paddLeftRight + pixelWidth) * 4;
                 var pLeftEdge = pRowStart + paddLeftRight * 4;
-                var pRightEdge = pRowStart + (pixelWidth - 1) * 4;
+                var pRightEdge = pRowStart + pixelWidth * 4;
 
                 Buffer.MemoryCopy(pLeftEdge, pRowStart, paddLeftRight * 4, paddLeftRight * 4);
                 Buffer.MemoryCopy(pRightEdge, pRowRightStart, paddLeftRight * 4, paddLeftRight * 4);
