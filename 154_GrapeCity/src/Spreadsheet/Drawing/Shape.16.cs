@@ -274,8 +274,8 @@ namespace GrapeCity.Spreadsheet.Drawing
             // The handle limits repeat the pin bounds on a1 and a2. adj1 is dragged at D6 and adj2
             // at A6, both on the tooth at the top. The last argument differs between the two
             // handles.
-            adjHandles.Add(new AdjustHandle(ShapeAdjustHandleType.Polar, a1, 0d, 20000d, _xD6, _yD6, false));
-            adjHandles.Add(new AdjustHandle(ShapeAdjustHandleType.Polar, a2, 0d, 5358d, _xA6, _yD6, true));
+            adjHandles.Add(new AdjustHandle(ShapeAdjustHandleType.XY, a1, 0d, 20000d, _xD6, _yD6, false));
+            adjHandles.Add(new AdjustHandle(ShapeAdjustHandleType.XY, a2, 0d, 5358d, _xA6, _yD6, true));
 
             ref var cnnscs = ref p._connectionSites;
             // The angles of the connection sites match the tooth directions they sit on, in the

@@ -221,9 +221,9 @@ namespace GrapeCity.Spreadsheet.Drawing
 			#endregion
 
 			ref var ah = ref sp._adjustHandles;
-			// Polar handle bound to adj, with a range of 0 to BLOCK_ARC_SIZE_ADJUSTMENT, which
+			// XY handle bound to adj, with a range of 0 to BLOCK_ARC_SIZE_ADJUSTMENT, which
 			// matches the Pin bound on a. It sits at hCenter and yAdj.
-			ah.Add(new AdjustHandle(ShapeAdjustHandleType.Polar, adj, 0d, BLOCK_ARC_SIZE_ADJUSTMENT, hCenter, yAdj, false));
+			ah.Add(new AdjustHandle(ShapeAdjustHandleType.XY, adj, 0d, BLOCK_ARC_SIZE_ADJUSTMENT, hCenter, yAdj, false));
 
 			// connection sites
 			ref var csin = ref sp._connectionSites;
