@@ -217,7 +217,7 @@ namespace GrapeCity.Spreadsheet.Drawing
                         path5.LineTo(ushort.MaxValue - 5, ushort.MaxValue - 4);
                         path5.LineTo(ushort.MaxValue - 5, ushort.MaxValue - 6);
                         path5.LineTo(ushort.MaxValue - 3, ushort.MaxValue - 6);
-                        shapeProperties._paths.Add(ref path5);
+                        preset._paths.Add(ref path5);
                         break;
                 }
             }
