@@ -179,8 +179,9 @@ namespace GrapeCity.Spreadsheet.Drawing
                 case "r": return SHAPE_GUIDE_R;
                 case "b": return SHAPE_GUIDE_B;
                 case "hc": return SHAPE_GUIDE_HC;
-                // The vertical centre is looked up by the name "v", and GetShapeGuideName maps
-                // SHAPE_GUIDE_VC back to the same name, so the two methods stay inverse for it.
+                // The vertical centre is looked up by its standard name "vc" and by "v", and
+                // GetShapeGuideName maps SHAPE_GUIDE_VC back to "vc", so the two methods stay inverse for it.
+                case "vc":
                 case "v": return SHAPE_GUIDE_VC;
                 case "_3cd4": return SHAPE_GUIDE_3CD4;
                 case "_3cd8": return SHAPE_GUIDE_3CD8;
@@ -224,7 +225,7 @@ namespace GrapeCity.Spreadsheet.Drawing
                 case SHAPE_GUIDE_T: return "t";
                 case SHAPE_GUIDE_R: return "r";
                 case SHAPE_GUIDE_B: return "b";
-                case SHAPE_GUIDE_VC: return "v";
+                case SHAPE_GUIDE_VC: return "vc";
                 case SHAPE_GUIDE_HC: return "hc";
                 case SHAPE_GUIDE_3CD4: return "_3cd4";
                 case SHAPE_GUIDE_3CD8: return "_3cd8";
