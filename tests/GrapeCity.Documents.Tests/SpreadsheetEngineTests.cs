@@ -525,5 +525,25 @@ namespace GrapeCity.Documents.Tests
             var arc = sheet.Shapes.AddShape(GrapeCity.Spreadsheet.Drawing.AutoShapeType.BlockArc, 10, 10, 100, 100);
             Assert.Equal(0.25, arc.Adjustments[2], 6);
         }
+
+        // A shape with a hidden fill writes its preset geometry and the hidden-fill extension as well-formed elements.
+        [Fact]
+        public void ShapeWritesPresetGeometryAndHiddenFill()
+        {
+            IWorkbook book = Factory.CreateWorkbookSet().Workbooks.Add();
+            var shape = (GrapeCity.Spreadsheet.Drawing.Shape)book.Worksheets[0].Shapes.AddShape(GrapeCity.Spreadsheet.Drawing.AutoShapeType.Rectangle, 10, 10, 100, 50);
+            shape.Fill.Visible = false;
+            var text = new System.Text.StringBuilder();
+            using (var writer = System.Xml.XmlWriter.Create(text, new System.Xml.XmlWriterSettings { OmitXmlDeclaration = true }))
+            {
+                writer.WriteStartElement("xdr", "sp", "http://schemas.openxmlformats.org/drawingml/2006/spreadsheetDrawing");
+                writer.WriteAttributeString("xmlns", "a", null, "http://schemas.openxmlformats.org/drawingml/2006/main");
+                int imageId = 0;
+                shape.ShapeProperties.Export(writer, null, new GrapeCity.Spreadsheet.IO.OpenXml.ExportContext(), ref imageId, shape, true);
+                writer.WriteEndElement();
+            }
+            Assert.Contains("<a:prstGeom prst=\"rect\">", text.ToString());
+            Assert.Contains("<a:ext uri=", text.ToString());
+        }
     }
 }

@@ -730,12 +730,14 @@ namespace GrapeCity.Spreadsheet.Drawing
 														{
 															if (reader.NodeType == XmlNodeType.Element)
 															{
-																// A hidden fill replaces the visible one and is
-																// marked not visible. Because of that mark, Export
-																// writes it back into the hidden-fill extension and
-																// not as a normal fill.
+																// A hidden fill replaces the visible one and, unless it
+																// is the shared no-fill or group-fill brush, is marked
+																// not visible. Because of that mark, Export writes it
+																// back into the hidden-fill extension and not as a
+																// normal fill.
 																_fill = ImportFill(reader, packagePart, context);
-																_fill.Visible = false;
+																if (_fill != Brush.Empty && _fill != Brush.Group)
+																	_fill.Visible = false;
 															}
 														}
 													}
@@ -930,7 +932,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 						if (_autoShapeType != AutoShapeType.Custom)
 						{
 							// spPr.prstGeom.avLst
-							writer.WriteStartElement("a", "prstGeom ", null);
+							writer.WriteStartElement("a", "prstGeom", null);
 							writer.WriteAttributeString("prst", GetShapeTypeName(_autoShapeType));
 							ExportShapeGuideList(writer, "avLst", ref _adjustValues);
 							writer.WriteEndElement();
@@ -1040,8 +1042,8 @@ namespace GrapeCity.Spreadsheet.Drawing
 
 						if (fillHasExtension)
 						{
-							// This element name also has a trailing space, so "ext " is written.
-							writer.WriteStartElement("a", "ext ", null);
+							// The hidden fill is written inside its own ext element.
+							writer.WriteStartElement("a", "ext", null);
 							writer.WriteAttributeString("uri", HiddenFillExtensionUri);
 							writer.WriteStartElement("a14", "hiddenFill", "http://schemas.microsoft.com/office/drawing/2010/main");
 							fill.WriteXml(writer, packagePart, context, hiddenSupported, ref rImageId, "a", true);
@@ -1051,7 +1053,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 
 						if (lineHasExtension)
 						{
-							writer.WriteStartElement("a", "ext ", null);
+							writer.WriteStartElement("a", "ext", null);
 							writer.WriteAttributeString("uri", HiddenLineExtensionUri);
 							_lineProperties.Export(writer, packagePart, context, hiddenSupported, ref rImageId, "a14", "hiddenLine", true, "http://schemas.microsoft.com/office/drawing/2010/main");
 							writer.WriteEndElement();
