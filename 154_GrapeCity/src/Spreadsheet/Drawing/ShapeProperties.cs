@@ -173,9 +173,9 @@ namespace GrapeCity.Spreadsheet.Drawing
             _shapeGuides.Add(q11);
             var q12 = _shapeGuideStorage.Add(new ShapeGuide("q12", ShapeGuide.Formula.AddSubtract, a1, 0d, q11));
             _shapeGuides.Add(q12);
-            // min of 0 and q12 is never positive, and a1 is never negative. That keeps the range
+            // max of 0 and q12 is never negative and never above a1. That keeps the range
             // [minAdj3, a1] used for a3 from ever being empty.
-            var minAdj3 = _shapeGuideStorage.Add(new ShapeGuide("minAdj3", ShapeGuide.Formula.min, 0d, q12));
+            var minAdj3 = _shapeGuideStorage.Add(new ShapeGuide("minAdj3", ShapeGuide.Formula.max, 0d, q12));
             _shapeGuides.Add(minAdj3);
             var a3 = _shapeGuideStorage.Add(new ShapeGuide("a3", ShapeGuide.Formula.pin, minAdj3, adjustValue3, a1));
             _shapeGuides.Add(a3);
