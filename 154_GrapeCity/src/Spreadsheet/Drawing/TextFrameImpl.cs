@@ -313,9 +313,9 @@ namespace GrapeCity.Spreadsheet.Drawing
         /// <param name="alignment"></param>
         public static void SetVerticalAlignment(Shape shape, VerticalAlignment alignment)
         {
-            var textDoc = TextRangeImpl.GetOrCreateTextDocument(shape);
-            // Body properties are created when missing; the text document itself is expected to
-            // exist already, since it is fetched without creating it.
+            var textDoc = TextRangeImpl.GetOrCreateTextDocument(shape, true);
+            // Body properties are created when missing; the text document itself is created
+            // when missing as well.
             if (textDoc.BodyProperties == null)
             {
                 textDoc.BodyProperties = new TextBodyProperties();
