@@ -145,6 +145,8 @@ namespace GrapeCity.Spreadsheet.Drawing
             set
             {
                 SetTextRangeText(value);
+                _start = 0;
+                _length = _shape._txBody == null ? 0 : _shape._txBody.Length;
             }
         }
 
