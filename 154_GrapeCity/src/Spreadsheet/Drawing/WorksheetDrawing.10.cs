@@ -138,7 +138,7 @@ namespace GrapeCity.Spreadsheet.Drawing
                 if (index != end)
                 {
                     index = end;
-                    pos = Utils.GetScaleSize(axis.GetSize(end), zoomFactor);
+                    pos = axis.GetSize(end);
                 }
 
                 double longt = pos * zoomFactor + offset;
