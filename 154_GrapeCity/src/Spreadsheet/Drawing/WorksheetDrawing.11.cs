@@ -107,7 +107,7 @@ namespace GrapeCity.Spreadsheet.Drawing
             // are read from _drawingObjects, so both lists must line up.
             int legacyCount = _shapes._size - 1;
             // Null is returned when no legacy shapes exist, not an empty array.
-            if (legacyCount != 0)
+            if (legacyCount > 0)
             {
                 var legacyShapes = new Shape[legacyCount];
                 var shapes = _drawingObjects._innerArray;
