@@ -143,7 +143,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 
 		/// <summary>
 		/// The index counts only shapes that carry their own hyperlink, in depth-first order. A
-		/// nested group is searched only when the group itself has a hyperlink.
+		/// nested group is searched whether or not the group itself has a hyperlink.
 		/// </summary>
 		internal Shape GetHyperlinkShape(ref int index)
 		{
@@ -159,14 +159,14 @@ namespace GrapeCity.Spreadsheet.Drawing
 						return child;
 					}
 					index = index - 1;
-					GroupShape group = child as GroupShape;
-					if (group != null)
+				}
+				GroupShape group = child as GroupShape;
+				if (group != null)
+				{
+					child = group.GetHyperlinkShape(ref index);
+					if (child != null)
 					{
-						child = group.GetHyperlinkShape(ref index);
-						if (child != null)
-						{
-							return child;
-						}
+						return child;
 					}
 				}
 			}

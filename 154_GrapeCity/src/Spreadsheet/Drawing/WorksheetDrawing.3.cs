@@ -195,12 +195,12 @@ namespace GrapeCity.Spreadsheet.Drawing
 					if (index == 0)
 						return shape;
 					index--;
-					if (shape is GroupShape gs)
-					{
-						shape = gs.GetHyperlinkShape(ref index);
-						if (shape != null)
-							return shape;
-					}
+				}
+				if (shape is GroupShape gs)
+				{
+					shape = gs.GetHyperlinkShape(ref index);
+					if (shape != null)
+						return shape;
 				}
 			}
 			return null;
