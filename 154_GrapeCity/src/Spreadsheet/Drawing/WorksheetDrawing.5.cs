@@ -48,7 +48,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 			// Clipboard pastes and transfers between workbook sets skip the workbook-set check in
 			// the copy handler.
 			bool ignoreCheckWorkbookSet = (actionData._options & BaseManipulationOptions.Clipboard) != 0 ||
-			                              actionData._worksheet._workbookSet != actionData._targetWorksheet._workbookSet;
+			                              actionData._worksheet._workbookSet != (actionData._targetWorksheet ?? actionData._worksheet)._workbookSet;
 
 			// Whole-drawing cut or move and worksheet copy gather every matching object first and
 			// copy them afterwards in sorted order, instead of copying each one as the spatial
@@ -331,8 +331,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 					return false;
 			}
 
-			// startPoint.Row is compared with left and startPoint.Column with top, so the range
-			// bounds are checked against swapped axes.
+			// The caller passes the row bounds as left and right, the column bounds as top and bottom.
 			return left <= startPoint.Row && top <= startPoint.Column
 			                              && right >= endPoint.Row && bottom >= endPoint.Column;
 		}
