@@ -1105,11 +1105,11 @@ namespace GrapeCity.Spreadsheet.Drawing
             bool hasStateData = shapeDatas != null;
             for (int i = 0; i < size; i++)
             {
-                shouldLinkGroupBox = ProcessControlStates(dws[i], shapeDatas);
+                shouldLinkGroupBox |= ProcessControlStates(dws[i], shapeDatas);
 
                 // A single &, with no short-circuit. Without state data, the loop stops at the
                 // first control that needs group-box linking. With state data, every object is
-                // processed, but shouldLinkGroupBox ends up reflecting only the last object.
+                // processed, and shouldLinkGroupBox is true when any object needs linking.
                 if (!hasStateData & shouldLinkGroupBox) break;
             }
         }
