@@ -504,7 +504,7 @@ public partial class WorksheetDrawing : IChartObjects, IShapes, IPictures, IButt
 
                 // This check runs once per hit object, not once per call. The editing shape's path
                 // is rebuilt each time, unless the shape is free-floating or not primitive.
-                if (ShapeEditingData != null)
+                if (ShapeEditingData != null && ShapeEditingData.EditingType == ShapeEditingData.ShapeEditingType.TransformingShape)
                 {
                     var shape = ShapeEditingData.Shape;
                     if (shape._placement != Placement.FreeFloating && shape.AutoShapeType != AutoShapeType.NotPrimitive)
