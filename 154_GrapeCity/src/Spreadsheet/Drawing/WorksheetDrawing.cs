@@ -315,7 +315,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 		internal void Rename(DrawingObject drawingObject, string name)
 		{
 			if (string.IsNullOrWhiteSpace(name)) return;
-			var existObj = FindShape(name);
+			var existObj = FindDrawingObject(name);
 			if (existObj != null && !ReferenceEquals(drawingObject, existObj)) return;
 			Rename(drawingObject, name, drawingObjectsByName);
 		}
@@ -536,6 +536,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 				// name.
 				this.ApplyControlDefaults(controlShape);
 			}
+			if (controlShape == null) return null;
 			controlShape.NotifyUI(true, true, true);
 
 			var workbookSet = worksheet._workbookSet;
@@ -642,7 +643,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 						height = Math.Max(1.0, Math.Round(height1 * num, MidpointRounding.AwayFromZero));
 				}
 				else if (CoreRT.IsInfinityOrNaN(height))
-					height = Math.Max(1.0, Math.Round(height1 / (double)WindowsGraphics.m_o(), MidpointRounding.AwayFromZero));
+					height = Math.Max(1.0, Math.Round(height1 * 96.0 / WindowsGraphics.m_o(), MidpointRounding.AwayFromZero));
 
 				// Sizes above 3130 are capped on the longer side while keeping the aspect ratio;
 				// 6260 x 3130 becomes 3130 x 1565.
