@@ -304,7 +304,7 @@ namespace GrapeCity.Spreadsheet.Drawing
             // The z-order is read before removal, since Remove renumbers the later objects; the
             // new shape is then inserted in the same slot.
             int orgZorder = replacedShape._arrayIndex;
-            Remove(replacedShape, true);
+            Remove(replacedShape, false);
             Add(shape, orgZorder, false);
         }
 
