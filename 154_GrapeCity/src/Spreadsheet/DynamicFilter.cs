@@ -2384,7 +2384,8 @@ namespace GrapeCity.Spreadsheet
         {
             writer.WriteStartElement("dynamicFilter");
             // This index depends on dynamicFilterTypeNames following the enum order.
-            writer.WriteAttributeString("type", dynamicFilterTypeNames[(int)_type]);
+            // An unrecognised type (-1) is written as the format's "null" type; the attribute is required.
+            writer.WriteAttributeString("type", (uint)_type < (uint)dynamicFilterTypeNames.Length ? dynamicFilterTypeNames[(int)_type] : "null");
             if (DynamicFilterType.AboveAverage <= _type && _type <= DynamicFilterType.YearToDate)
             {
                 // This depends on the enum placing Tomorrow directly after the two average types.
