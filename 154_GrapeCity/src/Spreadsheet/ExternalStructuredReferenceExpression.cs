@@ -115,9 +115,12 @@ namespace GrapeCity.Spreadsheet
                     }
                     else
                     {
-                        Expression moveResult = new ExternalStructuredReferenceExpression(
-                            (Workbook)adjustData.TargetSource.Workbook,
-                            _structuredObj, _itemSpecifiers, ColumnId, ColumnId2);
+                        Expression moveResult = _structuredObj.ReferenceSource is Worksheet
+                            ? new ExternalStructuredReferenceExpression(
+                                (Workbook)adjustData.TargetSource.Workbook,
+                                _structuredObj, _itemSpecifiers, ColumnId, ColumnId2)
+                            : new ExternalStructuredReferenceExpression(
+                                _externalWorkbook, _structuredObj, _itemSpecifiers, ColumnId, ColumnId2);
                         moveResult._prefixWhitespace = _prefixWhitespace;
                         moveResult._suffixWhitespace = _suffixWhitespace;
                         return moveResult;
