@@ -302,6 +302,7 @@ namespace GrapeCity.Spreadsheet
                 rebuild = true;
             else if (_calculateStatus != STATUS_CALCULATE_NONE)
                 return cachedResult;
+            _calculateStatus = STATUS_CALCULATING;
 
             if (expression != null)
             {
