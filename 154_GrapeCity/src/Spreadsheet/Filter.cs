@@ -119,7 +119,7 @@ namespace GrapeCity.Spreadsheet
                 else
                 {
                     // named style!
-                    if (styleDataLookup[numFmtId]._name != null)
+                    if (styleDataLookup[numFmtId]._name != null || styleDataLookup[numFmtId]._extended != null)
                     {
                         if (flattenStyles)
                         {
