@@ -255,6 +255,8 @@ namespace GrapeCity.Spreadsheet
                                     return 1;
                             case ValueType.DateTime:
                                 return 1;
+                            default:
+                                return -1;
                         }
                         break;
                     case ValueType.DateTime:
@@ -280,10 +282,11 @@ namespace GrapeCity.Spreadsheet
                     case ValueType.Error:
                         switch (other.Value._valueType)
                         {
-                            // Text, Logical and Error come before Number, DateTime and Empty;
-                            // among themselves they are ordered by text alone.
+                            // Text, Logical and Error come after Number and DateTime and before
+                            // Empty; among themselves they are ordered by text alone.
                             case ValueType.Number:
                             case ValueType.DateTime:
+                                return 1;
                             case ValueType.Empty:
                                 return -1;
                         }
