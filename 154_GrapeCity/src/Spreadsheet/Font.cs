@@ -1297,7 +1297,7 @@ namespace GrapeCity.Spreadsheet
                     _attributes &= ~FontAttributes.Color;
                 }
             }
-            else if ((pAttributes & normalNamedFont._attributes & FontAttributes.Color) == 0)
+            else if ((pAttributes & FontAttributes.Color) != 0)
             {
                 _color = Color.AutoInternal;
                 _attributes |= FontAttributes.Color;
