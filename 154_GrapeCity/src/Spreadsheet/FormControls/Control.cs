@@ -1525,7 +1525,7 @@ namespace GrapeCity.Spreadsheet.FormControls
                 var shape = _parent as ControlShape;
                 if (shape != null)
                 {
-                    shape._locksText = value;
+                    shape.Locked = value;
                 }
             }
         }
