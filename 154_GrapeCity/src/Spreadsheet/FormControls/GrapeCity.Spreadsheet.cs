@@ -244,9 +244,9 @@ namespace GrapeCity.Spreadsheet.FormControls
             // 1 a 10pt font becomes 5.
             font.Size *= zoomScale / (context.DpiX / 96d);
 
-            // The size handed to MeasureText is built with bitwise complement, so a width of 100
-            // becomes -101; a zero width becomes -1.
-            var size = context.MeasureText(text, font, new Size(~(int)shapeRect.Width, ~(int)shapeRect.Height), false);
+            // The size handed to MeasureText is the frame's width and height, truncated to whole
+            // units.
+            var size = context.MeasureText(text, font, new Size((int)shapeRect.Width, (int)shapeRect.Height), false);
             // The caption starts 20 margin units right of the frame's left edge, scaled by zoom;
             // at zoom 1.5 that is 30, with midpoint values rounded away from zero.
             double x = shapeRect.X + System.Math.Round(TEXT_MARGIN * 4 * zoomScale, System.MidpointRounding.AwayFromZero);
