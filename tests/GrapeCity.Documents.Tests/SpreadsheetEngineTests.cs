@@ -545,5 +545,21 @@ namespace GrapeCity.Documents.Tests
             Assert.Contains("<a:prstGeom prst=\"rect\">", text.ToString());
             Assert.Contains("<a:ext uri=", text.ToString());
         }
+
+        // An item inserted at the selected position of a list box leaves the selection, and its linked cell, on the chosen item.
+        [Fact]
+        public void ListBoxInsertAtSelectionKeepsSelectedItem()
+        {
+            var sheet = (Worksheet)Factory.CreateWorkbookSet().Workbooks.Add().Worksheets[0];
+            var box = (GrapeCity.Spreadsheet.FormControls.ListBox)((GrapeCity.Spreadsheet.FormControls.IListBoxes)sheet.Drawing).Add(10, 10, 100, 80);
+            GrapeCity.Spreadsheet.FormControls.IListControl list = box;
+            list.LinkedCell = "$C$1";
+            list.AddItem("a", -1);
+            list.AddItem("b", -1);
+            list.AddItem("c", -1);
+            box.SelectItem(1, GrapeCity.Spreadsheet.Drawing.SelectionMode.None);
+            list.AddItem("x", 1);
+            Assert.Equal(3.0, System.Convert.ToDouble(((IWorksheet)sheet).Cells["C1"].Value));
+        }
     }
 }

@@ -211,7 +211,7 @@ namespace GrapeCity.Spreadsheet.FormControls
 				// nothing selected this is -1 and no shift happens.
 				int selectedIndex = base.Value - 1;
 
-				if (index < selectedIndex)
+				if (index <= selectedIndex)
 				{
 					base.Value++;
 				}
@@ -255,7 +255,7 @@ namespace GrapeCity.Spreadsheet.FormControls
 					if (selectedCount > 0)
 					{
 						// Each removed index is looked up separately; removing an entry keeps the
-						// array sorted, but selectedCount is not updated inside this loop.
+						// array sorted, and selectedCount is updated after each removal.
 						iFind = Array.BinarySearch(this._selectedIndexes._innerArray, 0, selectedCount, index + i);
 					}
 					else
@@ -266,6 +266,7 @@ namespace GrapeCity.Spreadsheet.FormControls
 					if (iFind >= 0)
 					{
 						this._selectedIndexes.RemoveAt(iFind);
+						selectedCount = this._selectedIndexes._size;
 
 						if (MultiSelect == SelectionMode.None)
 						{
