@@ -40,6 +40,7 @@ namespace GrapeCity.Spreadsheet.FormControls
         private int _smallChange;
         private int _largeChange;
         private bool _showUnscrollableState;
+        private int? _importedValue;
 
         internal ScrollBar(ScrollOrientation scrollOrientation, bool showLargeChange = false)
         {
@@ -425,7 +426,7 @@ namespace GrapeCity.Spreadsheet.FormControls
             var thumbLength = Vertical ? thumbRect.Height : thumbRect.Width;
             var available = TopMax - Min;
             var ratio = (trackLength - thumbLength) / available;
-            var pixel = Value * ratio;
+            var pixel = (Value - Min) * ratio;
             pixel += vertical ? trackRect.Y : trackRect.X;
             return (int)(pos - pixel);
         }
@@ -563,19 +564,23 @@ namespace GrapeCity.Spreadsheet.FormControls
             switch (name)
             {
                 case "Val":
-                    Value = int.Parse(text);
+                    _importedValue = int.Parse(text);
+                    Value = _importedValue.Value;
                     break;
                 case "Min":
                     Min = int.Parse(text);
+                    if (_importedValue.HasValue) Value = _importedValue.Value;
                     break;
                 case "Max":
                     Max = int.Parse(text);
+                    if (_importedValue.HasValue) Value = _importedValue.Value;
                     break;
                 case "Inc":
                     SmallChange = int.Parse(text);
                     break;
                 case "Page":
                     LargeChange = int.Parse(text);
+                    if (_importedValue.HasValue) Value = _importedValue.Value;
                     break;
                 case "Horiz":
                     // Only the presence of Horiz matters. Its text is ignored, and Vertical is the
