@@ -79,6 +79,7 @@ namespace GrapeCity.Spreadsheet.FormControls
                 if (reason == SlicerCache.ChangeReasons.Data)
                 {
                     _vScrollBar.ValueChanged -= vScrollBar_OnValueChanged;
+                    Remove(_vScrollBar);
                     _vScrollBar = null;
                 }
                 else if (_vScrollBar.Visible)
