@@ -176,9 +176,9 @@ namespace GrapeCity.Spreadsheet
 			engine.ContextRow = backupContextRow;
 			engine.ContextColumn = backupContextColumn;
 
-			// NextPriority is overwritten, not raised, so importing a later element with lower
-			// priorities can make it smaller.
-			NextPriority = (maxPriority + 1);
+			// NextPriority is only raised, so importing a later element with lower
+			// priorities cannot make it smaller.
+			NextPriority = System.Math.Max(NextPriority, maxPriority + 1);
 		}
 
 		internal BuiltInCfRule ImportCfRule(XmlReader reader, ImportContext context)
