@@ -368,7 +368,7 @@ namespace GrapeCity.Spreadsheet
 										// than the icon-set rule already found leaves that rule in
 										// place. A matching one with a lower number blocks it,
 										// which sets the item index to -1.
-										if (items[j]._priority >= itemPriority)
+										if (itemPriority != -1 && items[j]._priority >= itemPriority)
 										{
 											break;
 										}
