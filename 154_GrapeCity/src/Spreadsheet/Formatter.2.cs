@@ -468,7 +468,7 @@ namespace GrapeCity.Spreadsheet
                                     {
                                         buf_ptr += 2;
                                         buf_region_len -= 2;
-                                        if (buf_region_len == 0) goto Error; //Couldn't find terminating '"'
+                                        if (buf_region_len < 0) goto Error; //Couldn't find terminating '"'
                                         continue;
                                     }
                                     break;
