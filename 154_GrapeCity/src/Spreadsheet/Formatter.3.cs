@@ -85,6 +85,8 @@ namespace GrapeCity.Spreadsheet
                     // ']'.
                     while (num < formatLength && format[num] != ',' && format[num] != ']')
                         ++num;
+                    if (num >= formatLength)
+                        return false;
 
                     int endIndex;
                     // Trailing whitespace is trimmed off the locale part, but leading whitespace
