@@ -104,7 +104,7 @@ namespace GrapeCity.Spreadsheet
             {
                 if (_sections[i].IsMatch(number))
                 {
-                    return _sections[i].Type == SectionType.Number;
+                    return (_sections[i].Type & SectionType.Number) != 0;
                 }
             }
             return false;
