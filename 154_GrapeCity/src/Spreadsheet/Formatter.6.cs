@@ -199,7 +199,7 @@ namespace GrapeCity.Spreadsheet
                     }
                     else
                     {
-                        int startIndex3 = (i == index) ? (i + 1) : i;
+                        int startIndex3 = (i == index && segments[i].Length == 0) ? (i + 1) : i;
                         JoinSegments(startIndex3, endIndex, ref number, format, ' ', alignAtEnd, options, sb, cultureInfo, dbNum, ref hasDynamicSpace, out isEmptyPart, hasDecimalSeparator, ref decimalDigits2, segments);
                     }
                     if (flag)
@@ -547,7 +547,14 @@ namespace GrapeCity.Spreadsheet
                 // mantissa is never empty.
                 if (isEmptyPart && num >= 0 && (Type & SectionType.HasScientific) != 0)
                 {
-                    sb[num] = '0';
+                    if (num < sb.Length)
+                    {
+                        sb[num] = '0';
+                    }
+                    else
+                    {
+                        sb.Append('0');
+                    }
                 }
                 // A single unquoted literal character that makes up the whole output is escaped so
                 // it is not read as a format symbol.
