@@ -439,9 +439,6 @@ namespace GrapeCity.Spreadsheet
                                 // because .NET would emit Latin digits.
                                 DateTime date = (treatAsNegative ? number + 1 : number).ToDate(date1904, lotusCompatible);
                                 num = date.Hour;
-                                // Hour 0 is shown as 12 in this 24-hour branch as well.
-                                if (num == 0)
-                                    num = 12;
                                 char[] unit = GetDBNumUnits(cultureInfo, dbNum, out bool zero, out bool isTen, num, true);
                                 if (unit != null)
                                 {
@@ -454,8 +451,8 @@ namespace GrapeCity.Spreadsheet
                                 else
                                 {
                                     text = num.ToString(segments[i].Length == 2 ? "00" : "0", cultureInfo);
-                                    // The return value is discarded, so text is appended as
-                                    // ToString produced it.
+                                    // The digits of text are replaced in place, so the return
+                                    // value is not needed.
                                     ReplaceNativeDigits(text, nativeDigits);
                                     sb.Append(text);
                                 }
