@@ -538,14 +538,16 @@ namespace GrapeCity.Spreadsheet
                     values = new T[length];
                     for (int i = 0; i < length; i++)
                     {
-                        values[i] = ((ICloneable<T>)valueLookup[i]).Clone();
+                        if (valueLookup[i] != null)
+                            values[i] = ((ICloneable<T>)valueLookup[i]).Clone();
                     }
                 }
                 else if (typeof(ICloneable).IsAssignableFrom(type))
                 {
                     values = new T[length];
                     for (int i = 0; i < length; i++)
-                        values[i] = (T)((ICloneable)valueLookup[i]).Clone();
+                        if (valueLookup[i] != null)
+                            values[i] = (T)((ICloneable)valueLookup[i]).Clone();
                 }
                 else
                 {
@@ -578,7 +580,7 @@ namespace GrapeCity.Spreadsheet
             // collide as keys.
             for (int i = 0; i < length; i++)
             {
-                if (refCounts[i] > 0)
+                if (refCounts[i] > 0 && !idRefLookup.ContainsKey(values[i]))
                     idRefLookup.Add(values[i], i);
             }
 
