@@ -275,20 +275,21 @@ namespace GrapeCity.Spreadsheet
                 var otherStops = other._stops._innerArray;
                 var currentStops = _stops._innerArray;
                 int count;
-                // This compares the lengths of the inner arrays, which may hold capacity beyond
-                // the used size.
-                if ((count = otherStops.Length) == currentStops.Length)
+                // This compares the used sizes of the stops, not the capacity of the inner arrays.
+                if ((count = other._stops._size) == _stops._size)
                 {
                     for (int i = 0; i < count; ++i)
                     {
                         // When the positions differ, the colours are not compared, and the stop
-                        // does not fail the match.
+                        // fails the match.
                         if (otherStops[i]._position == currentStops[i]._position)
                         {
                             if (!colorManager.ToArgbColor(workbook, currentStops[i]._color)
                                .Equals(colorManager.ToArgbColor(workbook, otherStops[i]._color)))
                                 return false;
                         }
+                        else
+                            return false;
                     }
                     return true;
                 }
