@@ -561,5 +561,18 @@ namespace GrapeCity.Documents.Tests
             list.AddItem("x", 1);
             Assert.Equal(3.0, System.Convert.ToDouble(((IWorksheet)sheet).Cells["C1"].Value));
         }
+
+        // A custom list taken from a one-column range holds the column's values.
+        [Fact]
+        public void CustomListFromColumnRangeReadsTheColumn()
+        {
+            var set = (WorkbookSet)Factory.CreateWorkbookSet();
+            IWorksheet sheet = set.Workbooks.Add().Worksheets[0];
+            sheet.Cells["A1"].Value = "North";
+            sheet.Cells["A2"].Value = "South";
+            sheet.Cells["A3"].Value = "East";
+            Assert.True(set.AddCustomList(sheet.Cells["A1:A3"]));
+            Assert.Equal(new[] { "North", "South", "East" }, set.GetCustomListContents(set.CustomListCount - 1));
+        }
     }
 }

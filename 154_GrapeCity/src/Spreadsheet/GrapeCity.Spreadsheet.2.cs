@@ -484,11 +484,11 @@ namespace GrapeCity.Spreadsheet
                 int num2 = range1.ColumnCount;
                 DynamicArray<string> dynamicArray;
                 int num3;
-                // Without byRow, a range at least as tall as it is wide is read across its first
-                // row; otherwise it is read down its first column. byRow true forces the column
-                // and false forces the row. Only that one row or column is read, and blank cells
+                // Without byRow, a range wider than it is tall is read across its first row;
+                // otherwise it is read down its first column. byRow true forces the row and
+                // false forces the column. Only that one row or column is read, and blank cells
                 // are skipped.
-                if ((!byRow.HasValue && num1 >= num2) || (byRow.HasValue && !byRow.Value))
+                if ((!byRow.HasValue && num1 < num2) || (byRow.HasValue && byRow.Value))
                 {
                     int row = range1.Row;
                     dynamicArray = new DynamicArray<string>(num2);
