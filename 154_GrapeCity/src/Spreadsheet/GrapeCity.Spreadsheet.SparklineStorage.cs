@@ -818,6 +818,12 @@ namespace GrapeCity.Spreadsheet
 							{
 								newItemGroup = ownerSparkline.Group;
 							}
+							else
+							{
+								newItemGroup = oldItemGroup.Clone(target);
+								copiedSparklineGroups.Add(oldItemGroup, newItemGroup);
+								target.AddSparklineGroup(newItemGroup);
+							}
 						}
 					}
 
