@@ -64,8 +64,8 @@ namespace GrapeCity.Spreadsheet
 						int num2;
 						flag = false;
 						// A merged block is taken only when it does not already lie inside the
-						// range. Here the found block replaces the range outright rather than
-						// being unioned with it.
+						// range. Find starts the found block from the range and unions every
+						// merge it touches into it, so the found block replaces the range.
 						if (layoutManager.IsMergedCellAvailable() && (_layoutManager.MergedCells.Find(reference.Row, reference.Column, reference.Row2, reference.Column2, out foundRange) && !foundRange.IsOverlapped(ref reference)))
 						{
 							reference = foundRange;
@@ -278,15 +278,17 @@ namespace GrapeCity.Spreadsheet
 								int arrayIndex = root._arrayIndex;
 								bool isUndoing = actionData._isUndoing;
 								DrawingObject target = root.Clone(worksheet2.Drawing, isUndoing, isUndoing);
-								// For these copy types, the slicer already registered under this
-								// name is looked up so that it takes the source's multi-select
-								// setting.
+								ReattachSlicers(target, slicerCache, slicer.Name);
+								// For these copy types, the clone, once attached under this name,
+								// is looked up so that it takes the source's multi-select setting.
 								if (copyType == CopyType.SaveStateMoving || copyType == CopyType.CopySheet || copyType == CopyType.Undoing)
 								{
 									slicer2 = slicerCaches.GetSlicer(slicer.Name);
-									slicer2.MultiSelect = slicer.MultiSelect;
+									if (slicer2 != null)
+									{
+										slicer2.MultiSelect = slicer.MultiSelect;
+									}
 								}
-								ReattachSlicers(target, slicerCache, slicer.Name);
 								// Anchors are shifted by the copy offset only for a general copy.
 								// Other copy types keep the original placement.
 								if (copyType == CopyType.General)
