@@ -54,9 +54,11 @@ internal sealed class Graphic : IGraphic, IMedia, GrapeCity.CalcEngine.ICloneabl
 
     public override bool Equals(object obj)
     {
-        // Casts without checking, so a non-IGraphic argument throws InvalidCastException. Media is
+        // A null or non-IGraphic argument is never equal. Media is
         // compared only when both objects are Graphic, and _mediaRef by reference.
-        IGraphic graphic = (IGraphic)obj;
+        IGraphic graphic = obj as IGraphic;
+        if (graphic == null)
+            return false;
 
         bool equals =
         graphic.AlternateText == AlternateText &&
