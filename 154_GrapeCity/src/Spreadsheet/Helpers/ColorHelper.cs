@@ -45,9 +45,9 @@ namespace GrapeCity.Spreadsheet.Helpers
                     case 1:
                         // Slots 3 to 5 repeat accents from slots 0 to 2 and are darkened below, so
                         // the six entries form three pairs of normal and darker shades.
-                        schemeColor[0] = schemeColor[3] = schemeColor[5] = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent1);
+                        schemeColor[0] = schemeColor[3] = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent1);
                         schemeColor[1] = schemeColor[4] = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent3);
-                        schemeColor[2] = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent5);
+                        schemeColor[2] = schemeColor[5] = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent5);
                         // The same transform instance is applied to all three darker slots.
                         schemeColor[3].Apply(luminance = GrapeCity.Core.ColorTransform.Create(GrapeCity.Core.ColorTransformType.LuminanceModulation, 0.60));
                         schemeColor[4].Apply(luminance);
