@@ -574,5 +574,24 @@ namespace GrapeCity.Documents.Tests
             Assert.True(set.AddCustomList(sheet.Cells["A1:A3"]));
             Assert.Equal(new[] { "North", "South", "East" }, set.GetCustomListContents(set.CustomListCount - 1));
         }
+
+        // A polynomial trendline over a series whose first value is empty keeps each later value at its own x.
+        [Fact]
+        public void PolynomialTrendlineKeepsTheXOfValuesAfterAnEmptyOne()
+        {
+            var values = new GrapeCity.Spreadsheet.Charts.Data.DoubleArrayAsNumberValues(new[] { double.NaN, 4.0, 9.0, 16.0 });
+            double[] coefficients = GrapeCity.Spreadsheet.Helpers.StatisticHelper.PolynomialRegression(values, null, double.NaN, 2);
+            Assert.Equal(new[] { 1.0, 0.0, 0.0 }, coefficients.Select(c => System.Math.Round(c, 6)).ToArray());
+        }
+
+        // An exponential trendline over a series holding a zero leaves that point out instead of turning both coefficients into NaN.
+        [Fact]
+        public void ExponentialTrendlineSkipsAZeroValue()
+        {
+            var values = new GrapeCity.Spreadsheet.Charts.Data.DoubleArrayAsNumberValues(new[] { 0.0, 2.0, 4.0, 8.0 });
+            GrapeCity.Spreadsheet.Helpers.StatisticHelper.ExponentialRegression(values, null, double.NaN, out double a, out double b);
+            Assert.Equal(0.5, a, 6);
+            Assert.Equal(System.Math.Log(2.0), b, 6);
+        }
     }
 }

@@ -118,8 +118,8 @@ namespace GrapeCity.Spreadsheet.Helpers
                 }
                 slope = sumXY / sumX2;
 
-                // rSquared below is still computed from the shifted y values with the
-                // free-intercept formula.
+                // rSquared below is computed from the shifted y values as a fit through the
+                // origin.
                 yIntercept = intercept;
             }
 
@@ -128,7 +128,9 @@ namespace GrapeCity.Spreadsheet.Helpers
             denominator2 = N * sumY2 - sumY * sumY;
             numerator = (N * sumXY - sumX * sumY);
             // Squared Pearson correlation: for x = 1, 2, 3 and y = 2, 4, 6 it gives 1.
-            rSquared = (numerator * numerator) / (denominator * denominator2);
+            rSquared = double.IsNaN(intercept)
+                ? (numerator * numerator) / (denominator * denominator2)
+                : (sumXY * sumXY) / (sumX2 * sumY2);
             return (min, max);
         }
 
@@ -175,6 +177,8 @@ namespace GrapeCity.Spreadsheet.Helpers
                     //lny = lnae^(bx) = lna + bx
                     //Y = a + bXの形に整理
                     y = Math.Log(y);
+                    if (CoreRT.IsInfinityOrNaN(y))
+                        continue;
                     sumX += x;
                     sumX2 += x * x;
                     sumY += y;
@@ -201,6 +205,8 @@ namespace GrapeCity.Spreadsheet.Helpers
                     //y = ae^(bx), a=intercept
                     //ln(y/a) = bx
                     y = Math.Log(y / intercept);
+                    if (CoreRT.IsInfinityOrNaN(y))
+                        continue;
                     sumX += x;
                     sumX2 += x * x;
                     sumY += y;
@@ -296,6 +302,7 @@ namespace GrapeCity.Spreadsheet.Helpers
             int numValues = 0;
             int numSeriesValues = knowY.Count;
             double[] seriesArray = new double[numSeriesValues];
+            int[] indexArray = new int[numSeriesValues];
             if (double.IsNaN(intercept))
             {
                 for (int i = 0; i < numSeriesValues; ++i)
@@ -303,6 +310,7 @@ namespace GrapeCity.Spreadsheet.Helpers
                     var v = knowY.GetDoubleValue(i);
                     if (CoreRT.IsInfinityOrNaN(v))
                         continue;
+                    indexArray[numValues] = i;
                     seriesArray[numValues++] = v;
                 }
             }
@@ -313,12 +321,12 @@ namespace GrapeCity.Spreadsheet.Helpers
                     var v = knowY.GetDoubleValue(i);
                     if (CoreRT.IsInfinityOrNaN(v))
                         continue;
+                    indexArray[numValues] = i;
                     seriesArray[numValues++] = v - intercept;
                 }
             }
             // From here on, only the finite y values are used, and they are packed to the front of
-            // the array. x is still taken from the position in the packed array, so a skipped y
-            // shifts later points onto earlier x values.
+            // the array. x is taken from each value's original position, kept in indexArray.
             numSeriesValues = numValues;
 
             // set up the coefficient matrix
@@ -326,7 +334,7 @@ namespace GrapeCity.Spreadsheet.Helpers
             double[,] X = new double[numSeriesValues, order];
             for (int i = 0; i < numSeriesValues; ++i)
             {
-                var x = xValFn != null ? xValFn(i) : (i + 1);
+                var x = xValFn != null ? xValFn(indexArray[i]) : (indexArray[i] + 1);
                 if (CoreRT.IsInfinityOrNaN(x))
                     continue;
                 for (int j = 0; j < order; ++j)
