@@ -81,6 +81,8 @@ namespace GrapeCity.Spreadsheet
             get
             {
                 string address = this.Address;
+                if (address == null)
+                    return null;
                 Uri result;
                 // For an absolute mailto URI only the unescaped query is searched; any other
                 // address is searched as raw text.
