@@ -172,8 +172,8 @@ namespace GrapeCity.Spreadsheet.IO.Biff12
         // http://msdn.microsoft.com/en-us/library/dd920358.aspx
         private protected override void ReadRgbExtra(CE.ArrayConstantsExpression expression)
         {
-            var cols = this.ReadByte() + 1;
-            var rows = this.ReadUInt16() + 1;
+            var rows = this.ReadInt32();
+            var cols = this.ReadInt32();
             var arrayConstants = new CE.ArrayConstants(rows, cols);
             var arrayValues = arrayConstants.GetArrayItems();
 
