@@ -858,6 +858,7 @@ namespace GrapeCity.Spreadsheet.IO.Biff12.Readers
 						return;
 					case RecordType.BrtBrk:
 						int index = record.ReadInt32();
+						record.Skip(8);
 						bool manual = record.ReadInt32() == 1;
 						breaks.SetBreak(index, manual ? PageBreak.Manual : PageBreak.None);
 						break;
@@ -904,7 +905,7 @@ namespace GrapeCity.Spreadsheet.IO.Biff12.Readers
 						if (group.IsDateAxis = (parseOptions & 0x1) != 0)
 							group.DateRange = SparklineDataSource.Create(worksheet, frtHeader._formulas[0], group, null, double.NaN);
 
-						uint excelBlanks = (uint)(parseOptions & 0x6);
+						uint excelBlanks = (uint)((parseOptions & 0x6) >> 1);
 						switch (excelBlanks)
 						{
 							case 0x1:
