@@ -114,6 +114,7 @@ namespace GrapeCity.Spreadsheet.IO.Biff12
                 for (; ; )
                 {
                     c = this._stream.Read(this._buffer, 0, BUFFER_SIZE);
+                    this._streamLength -= c;
                     if (dataSize <= BUFFER_SIZE) break;
                     Buffer.BlockCopy(this._buffer, 0, this.Data, bytes, BUFFER_SIZE);
                     dataSize -= BUFFER_SIZE;
