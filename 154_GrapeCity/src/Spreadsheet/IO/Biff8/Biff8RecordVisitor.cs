@@ -1407,7 +1407,7 @@ namespace GrapeCity.Spreadsheet.IO.Biff8
                     case PtgType.PtgRefErr_Array:
                     {
                         tempExpression = ErrorExpression.Ref;
-                        this.Skip(6);
+                        this.Skip(4);
                         break;
                     }
                     case PtgType.PtgAreaErr:
@@ -1415,7 +1415,7 @@ namespace GrapeCity.Spreadsheet.IO.Biff8
                     case PtgType.PtgAreaErr_Array:
                     {
                         tempExpression = ErrorExpression.Ref;
-                        this.Skip(12);
+                        this.Skip(8);
                         break;
                     }
                     case PtgType.PtgRefN:
@@ -1478,7 +1478,7 @@ namespace GrapeCity.Spreadsheet.IO.Biff8
                         if (ixti == 0xFFFF)
                         {
                             tempExpression = ErrorExpression.Ref;
-                            this.Skip(12);
+                            this.Skip(8);
                             break;
                         }
                         if (parsedFormula.SupportLinks == null)
@@ -1506,7 +1506,7 @@ namespace GrapeCity.Spreadsheet.IO.Biff8
                     case PtgType.PtgRefErr3D_Array:
                     {
                         ixti = ReadUInt16();
-                        Skip(6);
+                        Skip(4);
                         if (ixti == 0xFFFF)
                         {
                             tempExpression = ErrorExpression.Ref;
@@ -1526,7 +1526,7 @@ namespace GrapeCity.Spreadsheet.IO.Biff8
                     case PtgType.PtgAreaErr3D_Array:
                     {
                         ixti = ReadUInt16();
-                        Skip(12);
+                        Skip(8);
                         if (ixti == 0xFFFF)
                         {
                             tempExpression = ErrorExpression.Ref;
