@@ -70,6 +70,8 @@ namespace GrapeCity.Spreadsheet.IO.Biff8
                                     break;
 
                                 default:
+                                    if (sheetIDs != null && (substreamType == SUB_STREAM_CHART_SHEET || substreamType == SUB_STREAM_MACRO_SHEET))
+                                        worksheetIndex++;
                                     reader.IngoreSubStream();
                                     break;
                             }
@@ -590,7 +592,7 @@ namespace GrapeCity.Spreadsheet.IO.Biff8
             var flags = record.ReadUInt16();
             var expression1 = ReadAFDOper(record, true);
             Criteria expression2;
-            if ((flags & 0x0008) != 0)
+            if ((flags & 0x0010) != 0)
             {
                 record.Skip(10);
                 expression2 = Criteria.None;
@@ -609,9 +611,9 @@ namespace GrapeCity.Spreadsheet.IO.Biff8
             }
 
             Filter filter = null;
-            if ((flags & 0x0008) != 0)
+            if ((flags & 0x0010) != 0)
             {
-                filter = new Top10Filter((flags & 0x0010) != 0, flags >> 7, (flags & 0x0020) != 0);
+                filter = new Top10Filter((flags & 0x0020) != 0, flags >> 7, (flags & 0x0040) != 0);
             }
             else if (expression1.Operator != CriteriaOperatorType.None)
             {
@@ -910,7 +912,7 @@ namespace GrapeCity.Spreadsheet.IO.Biff8
                 }
                 else
                 {
-                    if ((dataValidation._value1 = GetDvPrimitiveValue(expression1)) == null)
+                    if (expression1 != null && (dataValidation._value1 = GetDvPrimitiveValue(expression1)) == null)
                     {
                         dataValidation._expression1 = expression1;
                     }
@@ -1254,7 +1256,7 @@ namespace GrapeCity.Spreadsheet.IO.Biff8
                             rule.SetValueDirect(0, value);
                             if (formula2 != null)
                             {
-                                rule.SetExpression(1, formula1);
+                                rule.SetExpression(1, formula2);
                             }
                         }
                         cf.AddNewItem(rule);
@@ -1531,15 +1533,15 @@ namespace GrapeCity.Spreadsheet.IO.Biff8
                 }
                 if ((options & 0x00000002) != 0)
                 {
-                    layoutData.BooleanProperties = AxisData.BooleanProps.CustomSize;
+                    layoutData.BooleanProperties |= AxisData.BooleanProps.CustomSize;
                 }
                 if ((options & 0x00000004) != 0)
                 {
-                    layoutData.BooleanProperties = AxisData.BooleanProps.BestFit;
+                    layoutData.BooleanProperties |= AxisData.BooleanProps.BestFit;
                 }
                 if ((options & 0x00000008) != 0)
                 {
-                    layoutData.BooleanProperties = AxisData.BooleanProps.ShowPhonetic;
+                    layoutData.BooleanProperties |= AxisData.BooleanProps.ShowPhonetic;
                 }
                 layoutData.Size = widthPixel;
                 var outlineLevel = (options >> 8) & 0x0007;
@@ -1641,11 +1643,11 @@ namespace GrapeCity.Spreadsheet.IO.Biff8
                             axis.Flags = AxisDataFlags.Size | AxisDataFlags.Hidden;
                             if ((flags & 0x10000000) != 0)
                             {
-                                axis.Flags = AxisDataFlags.ThickTop;
+                                axis.Flags |= AxisDataFlags.ThickTop;
                             }
                             if ((flags & 0x20000000) != 0)
                             {
-                                axis.Flags = AxisDataFlags.ThickBottom;
+                                axis.Flags |= AxisDataFlags.ThickBottom;
                             }
                             if ((flags & 0x40000000) != 0)
                             {
@@ -1676,7 +1678,7 @@ namespace GrapeCity.Spreadsheet.IO.Biff8
                         // Blank ranges.
                         row = record.ReadUInt16();
                         col = record.ReadUInt16();
-                        var lastCol = (record.DataSize - record.Offset - 2) / 6;    // 6 is the mul record length.
+                        var lastCol = (record.DataSize - record.Offset - 2) / 2;    // 2 is the ixfe entry length.
                         for (int i = 0; i < lastCol; i++)
                         {
                             ixfe = record.ReadUInt16();
@@ -1852,7 +1854,9 @@ namespace GrapeCity.Spreadsheet.IO.Biff8
                             var cce2 = record.ReadUInt16();
 
                             record.ReadParsedFormula(row, col, ref parsedFormulaCell);
-                            columnDatas[refRange.Column].SetExpressionDuringImport(row, calcEngine.Intern(parsedFormulaCell.Expression));
+                            var sharedExpression = calcEngine.Intern(parsedFormulaCell.Expression);
+                            formulas[((long)col << 32) | row] = sharedExpression;
+                            columnDatas[refRange.Column].SetExpressionDuringImport(row, sharedExpression);
                             columnDatas[col].ImportFormulaValue(row, ref parsedFormulaCell.CellValue, ref sstRefCounts);
                         }
                         break;
@@ -2650,7 +2654,7 @@ namespace GrapeCity.Spreadsheet.IO.Biff8
                 var fStyle = (cl & 0x0004) != 0;
                 if (!fStyle)
                 {
-                    bookStyleData._xfId = cl = (ushort)(cl >> 4);
+                    bookStyleData._xfId = (ushort)(cl >> 4);
                     if ((cl & 0x0008) != 0)
                     {
                         bookStyleData._state = StyleDataState.QuotePrefix;
@@ -2685,10 +2689,11 @@ namespace GrapeCity.Spreadsheet.IO.Biff8
                 var newBorder = GetBorder(alignment, data2);
                 borderList.Add(ref newBorder);
                 var patternType = (PatternType)unchecked((short)(data2 >> 26));
-                var newFill = GetPatternFill(patternType, record.ReadUInt16());
+                var patternData = record.ReadUInt16();
+                var newFill = GetPatternFill(patternType, patternData);
                 fillList.Add(ref newFill);
 
-                if ((alignment & 0x4000) != 0 && !fStyle)
+                if ((patternData & 0x4000) != 0 && !fStyle)
                 {
                     bookStyleData._state |= StyleDataState.PivotButton;
                 }
@@ -2721,12 +2726,12 @@ namespace GrapeCity.Spreadsheet.IO.Biff8
             var upLineStyle = (BorderLineStyle)unchecked((byte)((data >> 8) & 15));
             var downLineStyle = (BorderLineStyle)unchecked((byte)((data >> 12) & 15));
 
-            var borderColorIndex = data & 0x7f;
+            var borderColorIndex = (data >> 16) & 0x7f;
             result.Left = borderColorIndex == 0 ? new BorderLine(leftLineStyle, Color.EmptyInternal) : new BorderLine(leftLineStyle, Color.FromIndexedColorInternal(borderColorIndex, 0));
-            borderColorIndex = (data >> 7) & 0x7f;
+            borderColorIndex = (data >> 23) & 0x7f;
             result.Right = borderColorIndex == 0 ? new BorderLine(rightLineStyle, Color.EmptyInternal) : new BorderLine(rightLineStyle, Color.FromIndexedColorInternal(borderColorIndex, 0));
 
-            switch (data & 0xc000)
+            switch ((data >> 16) & 0xc000)
             {
                 case 0x4000: result.DiagonalDown = true; break;
                 case 0x8000: result.DiagonalUp = true; break;
