@@ -75,9 +75,8 @@ namespace GrapeCity.Spreadsheet.IO.Exchangeable
 
         public ICollection<E> FindAll<E>() where E : IExtension<T>
         {
-            // Returns null rather than an empty collection, so callers must check before
-            // iterating.
-            return null;
+            // Returns an empty collection, so callers can iterate without checking.
+            return new List<E>();
         }
 
         public IEnumerator<IExtension<T>> GetEnumerator()
