@@ -28,7 +28,7 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
 
         public int GetHashCode(ChartTextStyle x)
         {
-            return (x.fontName != null) ? x.fontName.GetHashCode() : 0;
+            return !string.IsNullOrEmpty(x.fontName) ? StringComparer.OrdinalIgnoreCase.GetHashCode(x.fontName) : 0;
         }
     }
 }
