@@ -702,7 +702,9 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml.Readers
                                                         ReadPivotTableDefX16(reader, pivotTable, buffer, ref pivotTableOptions);
                                                         break;
                                                     default:
-                                                        OpenXmlHelper.IgnoreReadingElement(reader);
+                                                        // Back from the uri attribute to the ext
+                                                        // element, so the skip below passes it whole.
+                                                        reader.MoveToElement();
                                                         break;
                                                 }
                                             }
