@@ -2,6 +2,7 @@ using GrapeCity.Core;
 using GrapeCity.IO.Packaging;
 using GrapeCity.Spreadsheet;
 using System;
+using System.Globalization;
 using System.Xml;
 
 namespace GrapeCity.Spreadsheet.IO.OpenXml.Readers
@@ -158,7 +159,7 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml.Readers
                                         case "r8":
                                         {
                                             double value;
-                                            if (double.TryParse(OpenXmlHelper.ReadContentText(reader), out value))
+                                            if (double.TryParse(OpenXmlHelper.ReadContentText(reader), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out value))
                                             {
                                                 properties.SetPropertyValue(name, GrapeCity.Core.DocumentPropertyType.Float, value);
                                             }
