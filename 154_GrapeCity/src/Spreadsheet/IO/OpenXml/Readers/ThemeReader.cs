@@ -73,6 +73,7 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml.Readers
 					customColor.colorName = reader.GetAttribute(0);
 				reader.Read();
 				customColor.color.Import(reader);
+				reader.Read();  //reading the ending element of custClr
 				customColorList.Add(customColor);
 			}
 		}
