@@ -19,7 +19,7 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml.Writers
                 // this namespace.
                 writer.WriteStartElement("cx", "chartSpace", "http://schemas.microsoft.com/office/drawing/2014/chartex");
                 writer.WriteAttributeString("xmlns", "a", null, "http://schemas.openxmlformats.org/drawingml/2006/main");
-                writer.WriteAttributeString("xmlns", "r", null, "http://schemas.openxmlformats.org/package/2006/relationships");
+                writer.WriteAttributeString("xmlns", "r", null, "http://schemas.openxmlformats.org/officeDocument/2006/relationships");
                 var frame = (GraphicFrame)chartObject._parent;
                 chartObject.Export(writer, packagePart, context, frame, ref rId, "cx");
                 writer.WriteEndElement();
