@@ -176,9 +176,9 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml.Writers
           writer.WriteStartElement("tableColumns");
           int tableColumnCount = table.ColumnCount;
           int dxfIdOfColumn;
-          // The name is inverted: showHeaders is true when the table does NOT show headers, and
-          // that value gates the per-column header style attributes below.
-          bool showHeaders = !table.ShowHeaders;
+          // showHeaders is true when the table shows headers, and that value gates the per-column
+          // header style attributes below.
+          bool showHeaders = table.ShowHeaders;
           bool showTotals = table.ShowTotals;
           int totalsRow = table.TotalsRow;
           int firstColumn = table._rangeRef.Column;
