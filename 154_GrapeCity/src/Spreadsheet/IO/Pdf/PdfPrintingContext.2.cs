@@ -93,7 +93,8 @@ namespace GrapeCity.Spreadsheet.IO.Pdf
                 // with no axis. The other is when an axis exists and exactly one of right-to-left
                 // or negative holds. A negative value in a right-to-left sheet therefore grows
                 // rightward.
-                if ((noZeroPosition && isRightToLeft) || (!noZeroPosition && isRightToLeft ^ isNegativeLength))
+                bool growsLeftward = (noZeroPosition && isRightToLeft) || (!noZeroPosition && isRightToLeft ^ isNegativeLength);
+                if (growsLeftward)
                 {
                     // The length is a fraction of the inner width and is clamped to the box's left
                     // edge. The half-unit gap keeps the bar off the dashed axis line.
@@ -119,8 +120,8 @@ namespace GrapeCity.Spreadsheet.IO.Pdf
                     {
                         GrapeCity.Documents.Drawing.Brush brush;
                         // The gradient always fades toward white at the end away from the axis.
-                        // Negative bars therefore reverse the colour order.
-                        if (isNegativeLength)
+                        // Bars growing leftward therefore reverse the colour order.
+                        if (growsLeftward)
                         {
                             brush = new GrapeCity.Documents.Drawing.LinearGradientBrush(System.Drawing.Color.White, fillColor);
                         }
