@@ -46,9 +46,8 @@ namespace GrapeCity.Spreadsheet.IO.Pdf
             if (count > 2)
             {
                 stops = new List<GradientStop>(count);
-                // These stops are built from gradientBrush.GradientStops in their stored order,
-                // not from the sorted list.
-                foreach (var grStop in gradientBrush.GradientStops)
+                // These stops are built from the sorted list, so they are in position order.
+                foreach (var grStop in list)
                 {
                     var stop = new GradientStop(ConvertToGdiPlus(grStop.Color), (float)grStop.Position);
                     stops.Add(stop);
