@@ -149,6 +149,14 @@ namespace GrapeCity.Spreadsheet.IO.Pdf
 
                     g.BeginMarkedContent(new TagMcid("P", tagId));
                     g.DrawTextLayout(tl, pntText);
+
+                    ImageAlign tagImageAlign = new ImageAlign(ImageAlignHorz.Left, ImageAlignVert.Top, true, true, false, false, false);
+                    foreach (var i in tl.InlineObjects)
+                    {
+                        var iob = i.ObjectRect.ToRectangleF();
+                        iob.Offset(pntText.X, pntText.Y);
+                        g.DrawImage(i.Object as IImage, iob, null, tagImageAlign);
+                    }
                     g.EndMarkedContent();
                     structuralItem.ContentItems.Add(
                         new McidContentItemLink(tagId));
@@ -527,6 +535,7 @@ namespace GrapeCity.Spreadsheet.IO.Pdf
 
             private GrapeCity.Documents.Drawing.GcGraphics _graphics;
             private Workbook _workbook;
+            private bool _ownsGraphics;
 
             public PdfDrawingContext(PdfPrintingContext context, Worksheet worksheet, bool measuring, double zoomScale)
             {
@@ -537,6 +546,7 @@ namespace GrapeCity.Spreadsheet.IO.Pdf
                     var doc = new PdfDocument(context.ConformanceLevel);
                     var printingPage = ((PdfDocumentPage)doc.NewParagraph(worksheet).NewPage(0)).EldeRaPage;
                     _graphics = printingPage.Graphics;
+                    _ownsGraphics = true;
                 }
                 else
                 {
@@ -564,7 +574,8 @@ namespace GrapeCity.Spreadsheet.IO.Pdf
             public double DpiY => _graphics.Resolution;
             public void Dispose()
             {
-                _graphics.Dispose();
+                if (_ownsGraphics)
+                    _graphics.Dispose();
             }
 
             public GrapeCity.Drawing.ImageBrush DrawCamera(ICamera camera, int width = 0, int height = 0)
