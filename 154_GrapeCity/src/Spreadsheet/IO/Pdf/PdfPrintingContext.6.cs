@@ -158,11 +158,14 @@ namespace GrapeCity.Spreadsheet.IO.Pdf
                     return;
                 }
 
-                // GetPen returns null for any style it has no case for, and that null pen is
-                // passed straight to DrawLine.
+                // GetPen returns null for any style it has no case for, and such a border is not
+                // drawn.
                 var pen = GetPen(borderLine, Workbook);
 
-                _graphics.DrawLine((float)x1, (float)y1, (float)x2, (float)y2, pen);
+                if (pen != null)
+                {
+                    _graphics.DrawLine((float)x1, (float)y1, (float)x2, (float)y2, pen);
+                }
             }
 
             public void DrawLine(XPen pen, double x1, double y1, double x2, double y2)
