@@ -132,9 +132,9 @@ namespace GrapeCity.Spreadsheet.IO.Pdf
                 var offx = -distance * Math.Cos(angle);
                 var offy = -distance * Math.Sin(angle);
                 GcBitmap tilingBitmap = shapeBitmap.Clone(false);
-                // The second argument is true here and false for every other alpha extraction in
-                // this file. The mask below keeps only what lies inside the shape.
-                var tilingAlpha = tilingBitmap.ToGrayscaleBitmap(ColorChannel.Alpha, true);
+                // The second argument is false, as for every other alpha extraction in this
+                // file. The mask below keeps only what lies inside the shape.
+                var tilingAlpha = tilingBitmap.ToGrayscaleBitmap(ColorChannel.Alpha, false);
                 effectBitmap.EnsureRendererCreated().DrawBitmap(blurBitmap, new RectangleF((float)offx, (float)offy, blurBitmap.Width, blurBitmap.Height), 1);
                 // Masking after drawing clips the shifted blur to the shape outline. Without it
                 // the shadow would spill outside the shape.
@@ -283,8 +283,11 @@ namespace GrapeCity.Spreadsheet.IO.Pdf
                         // This nested call passes a shape, so it reaches this method again only if
                         // the text itself has an outer shadow, and then with isTextBlock true.
                         var textBitmap = CreateTextEffectBitmap(pdfGeometryDrawing.PdfTextVisualElement, out Drawing.Point offset, out _);
-                        shadowBaseBitmap.EnsureRendererCreated().DrawBitmap(textBitmap,
-                            new RectangleF((float)offset.X, (float)offset.Y, textBitmap.Width, textBitmap.Height), 1);
+                        if (textBitmap != null)
+                        {
+                            shadowBaseBitmap.EnsureRendererCreated().DrawBitmap(textBitmap,
+                                new RectangleF((float)offset.X, (float)offset.Y, textBitmap.Width, textBitmap.Height), 1);
+                        }
                     }
                 }
                 // x and y are where the shadow bitmap sits relative to the untransformed content,
@@ -412,8 +415,11 @@ namespace GrapeCity.Spreadsheet.IO.Pdf
                             var textBitmap = CreateTextEffectBitmap(pdfGeometryDrawing.PdfTextVisualElement, out Drawing.Point offset, out _);
                             // The text effects and the text are both shifted by -effectOffset into
                             // the coordinates of the effect bitmap.
-                            graphics.DrawImage(textBitmap, new RectangleF((float)(offset.X - effectOffset.X), (float)(offset.Y - effectOffset.Y), textBitmap.Width, textBitmap.Height),
-                                null, ImageAlign.StretchImage, 1);
+                            if (textBitmap != null)
+                            {
+                                graphics.DrawImage(textBitmap, new RectangleF((float)(offset.X - effectOffset.X), (float)(offset.Y - effectOffset.Y), textBitmap.Width, textBitmap.Height),
+                                    null, ImageAlign.StretchImage, 1);
+                            }
                             graphics.DrawTextLayout(pdfGeometryDrawing.PdfTextVisualElement.TextLayout, new PointF((float)-effectOffset.X, (float)-effectOffset.Y));
                         }
                     }
