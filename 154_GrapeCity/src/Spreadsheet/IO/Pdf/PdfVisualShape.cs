@@ -326,9 +326,9 @@ namespace GrapeCity.Spreadsheet.IO.Pdf
             var workbook = drawingContext.Workbook;
             var txBodyProp = txBody.BodyProperties;
             int paraCount = txBody.ParagraphCount;
-            // Reads paragraph 0 before checking paraCount, so the body is expected to have at
-            // least one paragraph.
-            TextFormat defaultTextFormat = txBody[0].DefaultFormat;
+            // The default format comes from paragraph 0, or is null when the body has no
+            // paragraphs.
+            TextFormat defaultTextFormat = paraCount > 0 ? txBody[0].DefaultFormat : null;
             bool rotatedText = txBodyProp.VerticalText == TextOrientation.HorizontalRotatedFarEast
                 || txBodyProp.VerticalText == TextOrientation.HorizontalRotatedFarEastRTL;
             TextAlign horizontalAlignment;
