@@ -593,5 +593,17 @@ namespace GrapeCity.Documents.Tests
             Assert.Equal(0.5, a, 6);
             Assert.Equal(System.Math.Log(2.0), b, 6);
         }
+
+        // IndexBitmap.ToArray (the auto filter's list of hidden rows) over a bitmap container
+        // lists exactly the set indexes of the range when the range starts inside a word.
+        [Fact]
+        public void IndexBitmapToArrayOfABitmapContainerFromAnInnerStart()
+        {
+            var bitmap = new IndexBitmap();
+            for (int i = 0; i < 10000; i += 2)
+                bitmap.Set(i); // 5000 indexes: stored as a bitmap
+            Assert.Equal(new[] { 100, 102 }, bitmap.ToArray(100, 4));
+            Assert.Equal(Enumerable.Range(50, 100).Select(i => 2 * i), bitmap.ToArray(100, 200));
+        }
     }
 }

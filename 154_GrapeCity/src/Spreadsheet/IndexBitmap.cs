@@ -1780,14 +1780,19 @@ namespace GrapeCity.Spreadsheet
                             int num = index >> 6;
                             var ptr2 = (ulong*)src + num;
                             // The walk covers whole 64-bit words, from the word holding index to
-                            // the word holding index2, so bits of those words outside the range
-                            // are appended as well.
+                            // the word holding index2; bits of the first and last words outside
+                            // the range are masked off.
                             int num2 = containerOffset + ((index2 >> 6) << 6) + 64;
                             containerOffset += num << 6;
+                            int num4 = containerOffset;
 
                             do
                             {
                                 var num3 = *ptr2;
+                                if (containerOffset == num4)
+                                    num3 &= ulong.MaxValue << (index & 63);
+                                if (containerOffset == num2 - 64)
+                                    num3 &= ulong.MaxValue >> (63 - (index2 & 63));
                                 if (num3 != 0UL)
                                 {
                                     if (num3 == ulong.MaxValue)
@@ -2340,8 +2345,8 @@ namespace GrapeCity.Spreadsheet
                 {
                     case ModeIndexes:
                         // The last list entry is the highest value in the container. This returns
-                        // that position without adding one, unlike the bitmap and Filled cases.
-                        return (num << 16) | container.Values[container._count - 1];
+                        // that position plus one, like the bitmap and Filled cases.
+                        return ((num << 16) | container.Values[container._count - 1]) + 1;
 
                     case ModeBitmap:
                         fixed (ushort* p = container.Values)
@@ -2412,13 +2417,13 @@ namespace GrapeCity.Spreadsheet
             for (int i = start >> 16; i <= endIndex; i++)
             {
                 var num5 = i << 16;
-                var start2 = Math.Max(num5, start);
+                var start2 = Math.Max(num5, start) - num5;
                 var end2 = Math.Min(end - num5, MaxOffset);
                 switch (array[i].Mode)
                 {
                     case ModeFilled:
                         for (int m = start2; m <= end2; m++)
-                            list.Add(m);
+                            list.Add(m + num5);
                         break;
                     case ModeIndexes:
                     {
@@ -2446,12 +2451,12 @@ namespace GrapeCity.Spreadsheet
                         if (num11 == 63) num9++;
                         fixed (ushort* p2 = array[i].Values)
                         {
-                            var p = (ulong*)p2 + num8;
-                            num5 = num8 << 6;
-                            if (num10 != 63)
+                            var p = (ulong*)p2;
+                            num5 += num8 << 6;
+                            if (num10 != 0)
                             {
                                 var num6 = p[num8];
-                                for (int num12 = num10; num12 <= 63; num12++)
+                                for (int num12 = num10; num12 <= (num8 == num9 ? num11 : 63); num12++)
                                 {
                                     if ((num6 & (1UL << num12)) != 0UL)
                                         list.Add(num12 + num5);
@@ -2460,7 +2465,7 @@ namespace GrapeCity.Spreadsheet
                                 num5 += 64;
                             }
 
-                            for (int j = 0; j < num9; j++)
+                            for (int j = num8; j < num9; j++)
                             {
                                 var num7 = p[j];
                                 if (num7 == ulong.MaxValue)
@@ -2479,7 +2484,7 @@ namespace GrapeCity.Spreadsheet
                                 num5 += 64;
                             }
 
-                            if (num11 != 63)
+                            if (num11 != 63 && num8 <= num9)
                             {
                                 var num7 = p[num9];
                                 for (int num12 = 0; num12 <= num11; num12++)
@@ -2537,6 +2542,7 @@ namespace GrapeCity.Spreadsheet
                     if (offset02 >= capacity)
                     {
                         offset02 = capacity - 1;
+                        index2 = MaxOffset;
                     }
                     if (offset02 < offset01)
                     {
