@@ -688,7 +688,7 @@ namespace GrapeCity.Spreadsheet
 			int num = IndexOf(item);
 			if (num >= 0)
 			{
-				RemoveRange(num, 1);
+				RemoveRange(_startIndexes[num], 1);
 				return true;
 			}
 			return false;
@@ -1241,6 +1241,7 @@ namespace GrapeCity.Spreadsheet
 			intervalArray._startIndexes = ArrayHelper.Clone(_startIndexes, entryIndex, length);
 			intervalArray._endIndexes = ArrayHelper.Clone(_endIndexes, entryIndex, length);
 			intervalArray._values = ArrayHelper.Clone(_values, entryIndex, length);
+			intervalArray._elementCount = length;
 			return intervalArray;
 		}
 
