@@ -1660,11 +1660,11 @@ namespace GrapeCity.Spreadsheet
                     targetAxis.ClearPinned(toRow, rowCount, true);
                     foreach (var row in rows)
                     {
-                        // Only pins whose index falls inside the target range are set again. The
-                        // source indexes are used as they are, with no offset.
-                        if (row >= toRow && row < toRow + rowCount)
+                        // Only pins whose index falls inside the source range are set again,
+                        // moved by the offset from the source range to the target range.
+                        if (row >= curFromRow && row < curFromRow + rowCount)
                         {
-                            targetAxis.SetPinned(row, true);
+                            targetAxis.SetPinned(row - curFromRow + toRow, true);
                         }
                     }
                 }
@@ -1683,9 +1683,9 @@ namespace GrapeCity.Spreadsheet
                     targetAxis.ClearPinned(toColumn, columnCount, true);
                     foreach (var column in columns)
                     {
-                        if (column >= toColumn && column < toColumn + columnCount)
+                        if (column >= curFromColumn && column < curFromColumn + columnCount)
                         {
-                            targetAxis.SetPinned(column, true);
+                            targetAxis.SetPinned(column - curFromColumn + toColumn, true);
                         }
                     }
                 }
@@ -1735,11 +1735,11 @@ namespace GrapeCity.Spreadsheet
                         outline.ChangeCollapsedState(startIndices[num], Math.Min(index2, endIndices[num]), true);
                     num++;
                 }
-                // Indexes after the last block up to index2 are marked collapsed here.
+                // Indexes after the last block up to index2 are marked expanded here.
                 if (num > 0 && index2 > endIndices[num - 1])
                 {
                     if (outline != null)
-                        outline.ChangeCollapsedState(endIndices[num - 1] + 1, index2, true);
+                        outline.ChangeCollapsedState(endIndices[num - 1] + 1, index2, false);
                 }
             }
         }
@@ -2265,9 +2265,9 @@ namespace GrapeCity.Spreadsheet
                     total += (d - c + 1) * (((b.Flags & AxisDataFlags.Size) != 0) ? b.Size : defaultSize);
                     if (startIndices[i] != d + 1)
                     {
-                        // The gap is counted as startIndices[i] - d, one index more than the
-                        // startIndices[i] - d - 1 empty indexes between the two runs.
-                        total += (startIndices[i] - d) * a;
+                        // The gap is counted as the startIndices[i] - d - 1 empty indexes
+                        // between the two runs.
+                        total += (startIndices[i] - d - 1) * a;
                     }
 
                     b = values[i];
