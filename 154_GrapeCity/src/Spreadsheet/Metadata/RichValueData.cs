@@ -180,7 +180,7 @@ namespace GrapeCity.Spreadsheet.Metadata
         /// <summary>
         /// Returns a shared rich value index for the error, making it on first use. Reference,
         /// DivideByZeroReference and DivideByZero each get their own cached entry; all other errors
-        /// share one.
+        /// share one cached entry while their codes match.
         /// </summary>
         internal int GetErrorRichValueIndex(CalcError calcError)
         {
@@ -208,11 +208,11 @@ namespace GrapeCity.Spreadsheet.Metadata
                         return errorIndex;
                     }
                     break;
-                // Every other error reuses the first common entry made, whatever its code; only
-                // the first error to reach here decides the stored code.
+                // Every other error reuses the latest common entry made when its stored code
+                // matches; otherwise a new entry is made for this code.
                 default:
                     errorIndex = _commonErrorIndex;
-                    if (errorIndex >= 0)
+                    if (errorIndex >= 0 && _items._innerArray[errorIndex].Datas._innerArray[0]._integer == (byte)calcError - 1)
                     {
                         return errorIndex;
                     }
