@@ -243,6 +243,7 @@ namespace GrapeCity.Spreadsheet.Metadata
         internal void Load(PackagePart workbookPackagePart, PackagePart rvsPackagePart, ImportContext context)
         {
             CultureInfo invariantCultureInfo = SpreadsheetHelper.InvariantCultureInfo;
+            bool webImagesSrdImported = false;
             using (XmlReader reader = PackagePartReaderBase.GetReader(rvsPackagePart, true, false))
             {
                 if (!reader.IsEmptyElement)
@@ -322,13 +323,37 @@ namespace GrapeCity.Spreadsheet.Metadata
                         switch (type)
                         {
                             case RichValueStructureType.Error:
-                                _errorStructureIndex = index;
+                                int errorKeyCount;
+                                richValueStructure.DumpRichValueKeys(out errorKeyCount);
+                                if (errorKeyCount == 4 && richValueStructure.GetIndex("colOffset") != -1)
+                                {
+                                    _errorDynamicArrayStructureIndex = index;
+                                }
+                                else if (errorKeyCount == 2 && richValueStructure.GetIndex("subType") != -1)
+                                {
+                                    _errorWithSubTypeStructureIndex = index;
+                                }
+                                else if (errorKeyCount == 1)
+                                {
+                                    _errorStructureIndex = index;
+                                }
                                 break;
                             case RichValueStructureType.WebImage:
-                                _webImageStructureIndex = index;
-                                // This runs once for each WebImage structure read, and each run
-                                // appends to richData._webImageSrds again.
-                                ImportWebImagesSrd(workbookPackagePart, context);
+                                if (richValueStructure.GetIndex("ImageHeight") != -1)
+                                {
+                                    _webImageCustomSizeStructureIndex = index;
+                                }
+                                else
+                                {
+                                    _webImageStructureIndex = index;
+                                }
+                                // The supporting data part is read only for the first WebImage
+                                // structure, so richData._webImageSrds is filled once.
+                                if (!webImagesSrdImported)
+                                {
+                                    webImagesSrdImported = true;
+                                    ImportWebImagesSrd(workbookPackagePart, context);
+                                }
                                 break;
                         }
                         _items.Add(ref richValueStructure);
