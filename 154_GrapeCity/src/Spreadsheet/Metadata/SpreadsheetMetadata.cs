@@ -324,7 +324,7 @@ namespace GrapeCity.Spreadsheet.Metadata
                         #region metadataTypes element
                         case "metadataTypes":
                             {
-                                while (reader.Read())
+                                while (reader.Read() && reader.NodeType != XmlNodeType.EndElement)
                                 {
                                     if (reader.NodeType == XmlNodeType.Element)
                                     {
@@ -465,7 +465,7 @@ namespace GrapeCity.Spreadsheet.Metadata
                                 ref var metadataType = ref TryGetMetadataTypeRef(reader.GetAttribute("name"), out bool available);
                                 if (available)
                                 {
-                                    while (reader.Read())
+                                    while (reader.Read() && reader.NodeType != XmlNodeType.EndElement)
                                     {
                                         if (reader.NodeType == XmlNodeType.Element)
                                         {
@@ -567,7 +567,7 @@ namespace GrapeCity.Spreadsheet.Metadata
                             cellMetadataArray = ref _valueMetadatas;
                         LoadMetadata:
                             {
-                                while (reader.Read())
+                                while (reader.Read() && reader.NodeType != XmlNodeType.EndElement)
                                 {
                                     if (reader.NodeType == XmlNodeType.Element)
                                     {
