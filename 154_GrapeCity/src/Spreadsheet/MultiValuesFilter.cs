@@ -848,7 +848,7 @@ namespace GrapeCity.Spreadsheet
 												nextRowBlockStyleIndex, out currentRowBlockRowIndex, out nextRowBlockRowIndex,
 												out nextRowBlockRowStyleIndex)) != -1;
 										nextRow++;
-										fromCellBlock = true;
+										fromCellBlock = false;
 										break;
 									}
 									nextRow++;
@@ -1153,7 +1153,7 @@ namespace GrapeCity.Spreadsheet
 
 			public int GetHashCode(DateTime obj)
 			{
-				return obj.GetHashCode();
+				return (obj.Ticks / 10000000L).GetHashCode();
 			}
 		}
 	}
