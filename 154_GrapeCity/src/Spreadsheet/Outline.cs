@@ -298,6 +298,7 @@ namespace GrapeCity.Spreadsheet
                 else
                 {
                     current = Math.Min(current, GetOutlineLvFromKey(values[endIndexNum]));
+                    endIndexNum--;
                 }
             }
 
@@ -507,7 +508,6 @@ namespace GrapeCity.Spreadsheet
 
                         _groups.Clear(startIndex, outlineItemEndIndex - startIndex + 1);
 
-                        endIndex = outlineItemEndIndex;
                         lastChanged = outlineItemEndIndex;
                     }
                 }
