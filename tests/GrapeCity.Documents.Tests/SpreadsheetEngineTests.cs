@@ -605,5 +605,17 @@ namespace GrapeCity.Documents.Tests
             Assert.Equal(new[] { 100, 102 }, bitmap.ToArray(100, 4));
             Assert.Equal(Enumerable.Range(50, 100).Select(i => 2 * i), bitmap.ToArray(100, 200));
         }
+
+        // Copying rows 0..4 into another sheet's page breaks replaces the breaks of rows 0..4
+        // only; the break on row 5, just after the target rows, stays.
+        [Fact]
+        public void CopyingPageBreaksKeepsTheBreakAfterTheTargetRows()
+        {
+            var source = new PageBreaks();
+            var target = new PageBreaks();
+            target.SetBreak(5, PageBreak.Manual);
+            source.Copy(0, target, 0, 5);
+            Assert.Equal(PageBreak.Manual, target.GetBreak(5));
+        }
     }
 }

@@ -412,12 +412,11 @@ namespace GrapeCity.Spreadsheet
         }
 
         /// <summary>
-        /// Removes breaks with ids from index to index+count inclusive; the range ends one id past
-        /// index+count-1.
+        /// Removes breaks with ids from index to index+count-1 inclusive.
         /// </summary>
         internal void Clear(int index, int count)
         {
-            int idx = index + count;
+            int idx = index + count - 1;
             int wsIdx = BinarySearch(index, 0);
             if (wsIdx < 0)
             {
