@@ -150,14 +150,14 @@ namespace GrapeCity.Spreadsheet
             if (view.FreezePanes)
             {
                 var splitRow = view.SplitRow;
-                if (rowPaneIndex == 0 ? scrollPoint.Row >= splitRow : scrollPoint.Row < splitRow)
+                if (splitRow > 0 && (rowPaneIndex == 0 ? scrollPoint.Row >= splitRow : scrollPoint.Row < splitRow))
                 {
                     scrollPoint.Row = splitRow;
                     scrollPoint.RowOffset = 0;
                 }
 
                 var splitColumn = view.SplitColumn;
-                if (columnPaneIndex == 0 ? scrollPoint.Column >= splitColumn : scrollPoint.Column < splitColumn)
+                if (splitColumn > 0 && (columnPaneIndex == 0 ? scrollPoint.Column >= splitColumn : scrollPoint.Column < splitColumn))
                 {
                     scrollPoint.Column = splitColumn;
                     scrollPoint.ColumnOffset = 0;
