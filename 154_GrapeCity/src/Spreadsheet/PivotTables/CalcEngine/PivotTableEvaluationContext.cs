@@ -55,6 +55,7 @@ namespace GrapeCity.Spreadsheet.PivotTables.CalcEngine
             if (index >= 0)
             {
                 ref var data = ref _calculatedItemDatas._innerArray[index];
+                _calculatingFieldIndex = data.CalculatingFieldIndex;
                 _intersectedIndexes = data.IntersectedIndexes;
                 _intersectedCount = data.IntersectedCount;
                 _calculatedFieldCalculationContext = data.CalculatedFieldCalculationContext;
