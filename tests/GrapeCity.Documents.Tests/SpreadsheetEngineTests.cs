@@ -617,5 +617,16 @@ namespace GrapeCity.Documents.Tests
             source.Copy(0, target, 0, 5);
             Assert.Equal(PageBreak.Manual, target.GetBreak(5));
         }
+
+        // A pivot table's custom-list sort finds a value in the list whatever its letter case:
+        // "low" sorts before "High" by the list Low, Medium, High.
+        [Fact]
+        public void CustomListSortIgnoresLetterCase()
+        {
+            var set = (WorkbookSet)Factory.CreateWorkbookSet();
+            set.AddCustomList(new[] { "Low", "Medium", "High" });
+            System.Collections.Generic.IComparer<string> comparer = new GrapeCity.Spreadsheet.PivotTables.CustomListComparer(set);
+            Assert.True(comparer.Compare("low", "High") < 0);
+        }
     }
 }

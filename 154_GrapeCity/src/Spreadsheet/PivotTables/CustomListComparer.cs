@@ -5,7 +5,7 @@ namespace GrapeCity.Spreadsheet.PivotTables
 {
     /// <summary>
     /// Orders strings by the workbook's custom sort lists first, then by culture-aware,
-    /// case-insensitive text. Only exact keys match in the lookups.
+    /// case-insensitive text. Lookups in the lists ignore letter case.
     /// </summary>
     class CustomListComparer : IComparer<string>
     {
@@ -16,7 +16,7 @@ namespace GrapeCity.Spreadsheet.PivotTables
             int customListCount = workbookSet.CustomListCount;
             for (int i = 0; i < customListCount; i++)
             {
-                Dictionary<string, int> dictionary = new Dictionary<string, int>();
+                Dictionary<string, int> dictionary = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
                 var contents = workbookSet.GetCustomListContents(i);
                 for (int j = 0; j < contents.Length; j++)
                 {
