@@ -160,8 +160,8 @@ namespace GrapeCity.Spreadsheet.PivotTables
             {
                 // Find allItems
                 bool allItems = false;
-                // allItems is filled here but is not read afterwards. When the sum is zero the
-                // threshold is 0, so the loop breaks at once and every item is hidden.
+                // When the sum is zero, allItems is set and the loop never breaks on the
+                // threshold, so every item is kept.
                 double threshold = CalculateThreshold(ref allItems, pivotFilter, doubleArray, context);
 
                 // Filter by value
@@ -171,7 +171,7 @@ namespace GrapeCity.Spreadsheet.PivotTables
                     // The check comes before the add, so the item that first reaches the threshold
                     // is still kept. With values 50, 30, 20 and a threshold of 60, the kept items
                     // are 50 and 30, because 50 alone is below 60.
-                    if (sum >= threshold)
+                    if (!allItems && sum >= threshold)
                         break;
                     // Values that are not numbers sort after the numbers. Reaching one sets i to
                     // count, so nothing is hidden even if the threshold was never reached.
@@ -641,10 +641,9 @@ namespace GrapeCity.Spreadsheet.PivotTables
                                         switch (checkingValue.Type)
                                         {
                                             case PivotValueType.Number:
-                                                // This tests the criterion's own stored number, not
-                                                // the checked value, so it depends on _number still
-                                                // holding 0 for an empty criterion.
-                                                return criteria._processZerosAsNull && value._number == 0;
+                                                // With zeros treated as null, a checked value of 0
+                                                // equals an empty criterion.
+                                                return criteria._processZerosAsNull && checkingValue.Number == 0;
                                             case PivotValueType.Empty:
                                                 return false;
                                             case PivotValueType.Text:
