@@ -684,7 +684,7 @@ internal class PivotArea : ICloneable<PivotArea>
 
     /// <summary>
     /// Remaps each reference's field through the new index table. newFieldIndexes must cover every
-    /// current field index, or the lookup throws.
+    /// current non-negative field index, or the lookup throws.
     /// </summary>
     internal void OnUpdateCacheFieldIndex(int[] newFieldIndexes)
     {
@@ -692,7 +692,10 @@ internal class PivotArea : ICloneable<PivotArea>
         for (int i = 0, length2 = length; i < length2; i++)
         {
             PivotAreaReference[] array = _references._innerArray;
-            array[i]._field = newFieldIndexes[array[i]._field];
+            if (array[i]._field >= 0)
+            {
+                array[i]._field = newFieldIndexes[array[i]._field];
+            }
         }
     }
 }
