@@ -649,8 +649,12 @@ namespace GrapeCity.Spreadsheet.PivotTables
             writer.WriteAttributeString("xmlns", "xr", null, "http://schemas.microsoft.com/office/spreadsheetml/2014/revision");
             writer.WriteAttributeString("mc", "Ignorable", null, "xr");
             writer.WriteAttributeString("xr", "uid", null, uid);
-            // The relationship id comes from the export context's cache counter.
-            writer.WriteAttributeString("r", "id", null, "rId" + context._exportedPivotCacheID.ToString());
+            // The relationship id is the one created for the records part below, written only
+            // when records exist.
+            if (Records != null)
+            {
+                writer.WriteAttributeString("r", "id", null, "rId1");
+            }
 
             // Boolean flags are written only where they differ from the format default, so
             // SaveData and EnableRefresh are written only when cleared.
@@ -799,7 +803,7 @@ namespace GrapeCity.Spreadsheet.PivotTables
                     "http://schemas.openxmlformats.org/officeDocument/2006/relationships/pivotCacheRecords",
                     pivotCacheRecordRelationshipID);
 
-                // The file name shares the number used in the definition's r:id.
+                // The file name uses the export context's cache counter.
                 Uri recordsPartUri = new Uri("/xl/pivotCache/pivotCacheRecords" + recordPartFileName + ".xml",
                     UriKind.Relative);
                 var recordsPart = packagePart.Package.CreatePart(
