@@ -628,5 +628,20 @@ namespace GrapeCity.Documents.Tests
             System.Collections.Generic.IComparer<string> comparer = new GrapeCity.Spreadsheet.PivotTables.CustomListComparer(set);
             Assert.True(comparer.Compare("low", "High") < 0);
         }
+
+        // A pivot cache record written as <r></r> (no values) does not break the record after it.
+        [Fact]
+        public void PivotRecordAfterEmptyRecordImports()
+        {
+            var reader = System.Xml.XmlReader.Create(new StringReader("<x><r></r><r><n v=\"1\"/><n v=\"2\"/></r></x>"));
+            reader.MoveToContent();
+            reader.Read();
+            int width = 1;
+            new GrapeCity.Spreadsheet.PivotTables.PivotCacheRecord().Import(reader, ref width);
+            reader.Read();
+            var record = new GrapeCity.Spreadsheet.PivotTables.PivotCacheRecord();
+            record.Import(reader, ref width);
+            Assert.Equal(2.0, record[1].Number);
+        }
     }
 }

@@ -118,7 +118,7 @@ namespace GrapeCity.Spreadsheet.PivotTables
             }
             else
             {
-                preferItemCount = (_items = PivotCacheRecords.ImportPivotValues(reader, preferItemCount)).Length;
+                preferItemCount = Math.Max((_items = PivotCacheRecords.ImportPivotValues(reader, preferItemCount)).Length, 1);
             }
         }
 
