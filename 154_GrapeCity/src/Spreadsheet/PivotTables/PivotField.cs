@@ -123,9 +123,12 @@ namespace GrapeCity.Spreadsheet.PivotTables
                             FormatResult formatResult = pivotTable.FormatValue(this.GetCaption(i), formatter);
                             if (formatResult.Success)
                             {
-                                // Dictionary.Add throws on a repeated key. Two visible items must
-                                // not format to the same text when compared ignoring case.
-                                _fieldNameMap.Add(formatResult.Text, i);
+                                // When two visible items format to the same text, ignoring case,
+                                // the first one keeps the name, as on the linear path.
+                                if (!_fieldNameMap.ContainsKey(formatResult.Text))
+                                {
+                                    _fieldNameMap.Add(formatResult.Text, i);
+                                }
                             }
                         }
                     }
