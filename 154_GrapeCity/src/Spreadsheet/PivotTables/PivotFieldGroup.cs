@@ -287,11 +287,11 @@ namespace GrapeCity.Spreadsheet.PivotTables
               break;
             case OpenXmlConstants.ELEMENT_STARTNUM:     // (Range Starting Point) [Optional]
                                                         // Specifies the start point for range grouping   
-              _start = double.Parse(reader.Value);
+              _start = double.Parse(reader.Value, SpreadsheetHelper.InvariantCultureInfo);
               break;
             case OpenXmlConstants.ELEMENT_ENDNUM:       // (Range Ending Point) [Optional]
                                                         // Specifies the end point for range grouping
-              _end = double.Parse(reader.Value);
+              _end = double.Parse(reader.Value, SpreadsheetHelper.InvariantCultureInfo);
               break;
             case OpenXmlConstants.ELEMENT_STARTDATE:    // (Start Date) [Optional]
                                                         // Specifies the start date for range grouping
@@ -303,7 +303,7 @@ namespace GrapeCity.Spreadsheet.PivotTables
               break;
             case OpenXmlConstants.ELEMENT_GROUPINTERVAL:// (Group Interval)
                                                         // Specifies the interval for range grouping
-              _groupInterval = double.Parse(reader.Value);
+              _groupInterval = double.Parse(reader.Value, SpreadsheetHelper.InvariantCultureInfo);
               break;
           }
         } while (reader.MoveToNextAttribute());
@@ -1193,6 +1193,9 @@ namespace GrapeCity.Spreadsheet.PivotTables
             // items are rebuilt.
             if (_start != start || _end != end || _groupInterval != addedInterval)
               pivotCache.RebuildTablesFieldItems(pivotCacheField, false);
+            _start = start;
+            _end = end;
+            _groupInterval = addedInterval;
             return addCount;
 
           case PivotGroupBy.Years:
