@@ -353,8 +353,8 @@ namespace GrapeCity.Spreadsheet.PivotTables
 
 		internal PivotFilter Clone(PivotTable pivotTable)
 		{	
-			// The copy belongs to the given table, while its auto filter is still built with this
-			// filter as owner.
+			// The copy belongs to the given table, and its auto filter is built with the copy as
+			// owner.
 			PivotFilter filter = new PivotFilter(pivotTable);
 			filter._name = this._name;
 			filter._description = this._description;
@@ -370,7 +370,7 @@ namespace GrapeCity.Spreadsheet.PivotTables
             filter._useWholeDay = this._useWholeDay;
 			if(_autoFilter!=null)
 			{
-				filter._autoFilter = new PivotTableAutoFilter(this);
+				filter._autoFilter = new PivotTableAutoFilter(filter);
 				// Copies the filter state into the fresh instance so the two filters share no
 				// criteria.
 				this._autoFilter.CopyTo(filter._autoFilter);
