@@ -2818,7 +2818,7 @@ namespace GrapeCity.Spreadsheet.PivotTables
                         // Over-then-down: one column block per wrap position, each growing a row
                         // for every extra field. For example, 5 fields with wrap 2 give heights 3
                         // and 2.
-                        var columnSpan = pageFieldWrapCount;
+                        var columnSpan = Math.Min(pageFieldWrapCount, totalCount);
                         results = new DynamicArray<Reference>(columnSpan);
                         for (int i = 0; i < columnSpan; i++)
                         {
