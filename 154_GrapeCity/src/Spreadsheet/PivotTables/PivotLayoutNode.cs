@@ -231,7 +231,7 @@ namespace GrapeCity.Spreadsheet.PivotTables
                     totalValues[totalValueIndex] = value;
                     // A Sum grand total is also stored in the first function slot, so that a later
                     // request for that subtotal reuses it.
-                    if (pivotField.IsFunctionSet(ConsolidationFunction.Sum))
+                    if (pivotField != null && pivotField.IsFunctionSet(ConsolidationFunction.Sum))
                         totalValues[dataFieldIndex * step] = value;
                 }
                 else
