@@ -258,8 +258,8 @@ namespace GrapeCity.Spreadsheet.PivotTables
             }
             else
             {
-                _minValue = Math.Min(_minValue, newSharedItems.MinValue);
-                _maxValue = Math.Max(_maxValue, newSharedItems.MaxValue);
+                _minValue = double.IsNaN(_minValue) ? newSharedItems.MinValue : Math.Min(_minValue, newSharedItems.MinValue);
+                _maxValue = double.IsNaN(_maxValue) ? newSharedItems.MaxValue : Math.Max(_maxValue, newSharedItems.MaxValue);
             }
         }
 
