@@ -643,5 +643,21 @@ namespace GrapeCity.Documents.Tests
             record.Import(reader, ref width);
             Assert.Equal(2.0, record[1].Number);
         }
+
+        // Moving a column field inside the column area keeps the other column fields.
+        [Fact]
+        public void PivotColumnFieldMovesWithinColumnArea()
+        {
+            IWorkbook book = Factory.CreateWorkbookSet().Workbooks.Add();
+            IWorksheet sheet = book.Worksheets[0];
+            sheet.Cells["A1:D1"].Value = new object[,] { { "a", "b", "c", "d" } };
+            sheet.Cells["A2:D2"].Value = new object[,] { { 1.0, 2.0, 3.0, 4.0 } };
+            var table = (GrapeCity.Spreadsheet.PivotTables.PivotTable)book.PivotCaches.Create(sheet.Cells["A1:D2"]).CreatePivotTable(sheet.Cells["F1"]);
+            table.AddColumnField(3);
+            table.AddColumnField(2);
+            table.AddColumnField(1);
+            table.AddColumnField(1, 0);
+            Assert.Equal(new[] { 1, 3, 2 }, Enumerable.Range(0, table.ColumnFieldCount).Select(i => table.GetColumnField(i).FieldIndex).ToArray());
+        }
     }
 }

@@ -486,7 +486,7 @@ namespace GrapeCity.Spreadsheet.PivotTables
                                         return false;
                                     case ActionObserverType.ArrayFormula:
                                         actionData.Result = new ActionResult<object>(Localizer.Exceptions.GetLocalizedText("AF.ChangePart"));
-                                        return true;
+                                        return false;
                                     case ActionObserverType.PivotTable:
                                         var otherTable = (PivotTable)dataNode.AssociatedObject;
                                         if (otherTable != table || copy)
@@ -1794,10 +1794,10 @@ namespace GrapeCity.Spreadsheet.PivotTables
         {
             int pos = pivotDataField.Position;
             UpdateDataPositions(pos);
-            UpdateFilterMeasureFields(pos, -1);
-            UpdateSortValueMeasureFields(pos, -1);
             RemoveSortValues(pos);
             RemoveValueFilters(pos);
+            UpdateFilterMeasureFields(pos, -1);
+            UpdateSortValueMeasureFields(pos, -1);
             RemoveNumFmt(pivotDataField.NumberFormatId);
             pivotDataField.DetachNumberFormat();
 
@@ -1901,7 +1901,7 @@ namespace GrapeCity.Spreadsheet.PivotTables
                     if (prevPos >= 0)
                     {
                         int updatedPos = Math.Min(prevPos, pos < 0 ? _colFields._size : pos);
-                        _colFields.Remove(pivotField.Position);
+                        _colFields.RemoveAt(pivotField.Position);
                         AddColumnFieldCore(fieldIndex, pos);
                         this.UpdateColumnPositions(updatedPos);
                         return;
