@@ -107,14 +107,14 @@ public class PivotDataField
             if (value != numFmtId)
             {
                 PivotTable pivotTable = PivotTable;
-                if (pivotTable != null)
+                Workbook workbook = (pivotTable as SpreadsheetPivotTable)?.Worksheet.Workbook;
+                if (pivotTable != null && workbook._styles._workbookStyleStorage._numberFormats.TryGet(value, out _))
                 {
                     // Releases the old format's reference before counting the new one.
-                    // SetNumberFormatId keeps the old format if the new id is not in the
-                    // workbook's storage.
+                    // The old format is kept if the new id is not in the workbook's storage.
                     pivotTable.RemoveNumFmt(numFmtId);
                     pivotTable.IncreaseNumFmtRefCount(value);
-                    SetNumberFormatId(((SpreadsheetPivotTable)pivotTable).Worksheet.Workbook, value);
+                    SetNumberFormatId(workbook, value);
                 }
             }
         }
