@@ -659,5 +659,13 @@ namespace GrapeCity.Documents.Tests
             table.AddColumnField(1, 0);
             Assert.Equal(new[] { 1, 3, 2 }, Enumerable.Range(0, table.ColumnFieldCount).Select(i => table.GetColumnField(i).FieldIndex).ToArray());
         }
+
+        // A pivot source text that is neither a table nor a range (an unknown name) is refused, not a crash.
+        [Fact]
+        public void PivotSourceOfUnknownNameIsRefused()
+        {
+            var book = (Workbook)Factory.CreateWorkbookSet().Workbooks.Add();
+            Assert.False(GrapeCity.Spreadsheet.PivotTables.PivotTableHelper.CanCreatePivotCacheSource(book, "NoSuchName", out _));
+        }
     }
 }

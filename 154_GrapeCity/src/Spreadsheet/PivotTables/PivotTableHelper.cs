@@ -2105,7 +2105,13 @@ namespace GrapeCity.Spreadsheet.PivotTables
                     // The expression is evaluated to find the sheet it refers to. The original
                     // text is then resolved against that sheet's cells.
                     ws.Evaluate(0, 0, expr, out IValue value, true);
-                    IRange range = ((Worksheet)value.GetReferenceSource(null)).Cells[sourceRef];
+                    Worksheet refSheet = (Worksheet)value.GetReferenceSource(null);
+                    if (refSheet == null)
+                    {
+                        return false;
+                    }
+
+                    IRange range = refSheet.Cells[sourceRef];
                     if (range == null)
                     {
                         return false;
