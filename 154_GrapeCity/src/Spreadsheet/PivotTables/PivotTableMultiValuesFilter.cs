@@ -37,8 +37,7 @@ namespace GrapeCity.Spreadsheet.PivotTables
         
         /// <summary>
         /// Each filter value is matched as an equality test against every item, and the matching
-        /// indexes are combined. An item that equals more than one value is added once for each
-        /// value.
+        /// indexes are combined. An item that equals more than one value is added only once.
         /// </summary>
         public void Apply(PivotField pivotField, PivotFilter pivotFilter)
         {
@@ -51,6 +50,7 @@ namespace GrapeCity.Spreadsheet.PivotTables
             bool groupFieldFilterByValueOnly = cacheField.IsGroupFieldFilteredByValue(); 
             
             int fieldItemCount = groupFieldFilterByValueOnly ? cacheField.ItemCount : pivotField.GetFieldItemCount();
+            bool[] added = new bool[fieldItemCount];
             var strArray = this._filteredValues;
             // A blank-only filter with no listed values is treated as a single empty string, which
             // matches blank items.
@@ -78,8 +78,9 @@ namespace GrapeCity.Spreadsheet.PivotTables
                         var sourceValue = cacheField.GetSharedItemValue(j);
                         // Since the second criterion is the default, only the equality test
                         // applies.
-                        if (PivotTableCustomFilter.IsMatched(ref criteria1._criteria, ref Criteria.Default, sourceValue, pivotFilter._useWholeDay, false))
+                        if (!added[j] && PivotTableCustomFilter.IsMatched(ref criteria1._criteria, ref Criteria.Default, sourceValue, pivotFilter._useWholeDay, false))
                         {
+                            added[j] = true;
                             indexMatched.Add(j);
                         }
                     }
@@ -92,8 +93,9 @@ namespace GrapeCity.Spreadsheet.PivotTables
                         if (item.Type == PivotItemType.Data)
                         {
                             var sourceValue = pivotField.GetCaption(j);
-                            if (PivotTableCustomFilter.IsMatched(ref criteria1._criteria, ref Criteria.Default, sourceValue, pivotFilter._useWholeDay, false))
+                            if (!added[j] && PivotTableCustomFilter.IsMatched(ref criteria1._criteria, ref Criteria.Default, sourceValue, pivotFilter._useWholeDay, false))
                             {
+                                added[j] = true;
                                 indexMatched.Add(j);
                             }
                         }
