@@ -583,6 +583,8 @@ namespace GrapeCity.Spreadsheet.PivotTables
                                 }
                                 return _number == otherNumber ? 0 : 1;
                             }
+                        case PivotValueType.DateTime:
+                            return _number.CompareTo( other._dateTime.ToOADate() );
                         default:
                             return -1;
                     }
