@@ -45,7 +45,7 @@ namespace GrapeCity.Spreadsheet.PivotTables
         {
             // A negative NumberFormatId means the field has no number format, so no count is
             // increased.
-            for (int i = 0, count = Count; i < count; i++)
+            for (int i = 0, count = FieldCount; i < count; i++)
             {
                 var field = this[i];
                 var numFmtId = field.NumberFormatId;
@@ -251,7 +251,7 @@ namespace GrapeCity.Spreadsheet.PivotTables
                             {
                                 var v = minMaxFormatter.Format(cDay, options).Text;
                                 cDay += intervalVal;
-                                var nextday = cDay < endVal ? cDay - 1 : endVal;
+                                var nextday = cDay <= endVal ? cDay - 1 : endVal;
 
                                 items.Add(new PivotValue(v + " - " + minMaxFormatter.Format(nextday, options).Text));
                             } while (cDay <= endVal);
