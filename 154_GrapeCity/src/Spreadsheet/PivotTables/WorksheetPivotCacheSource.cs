@@ -222,9 +222,8 @@ namespace GrapeCity.Spreadsheet.PivotTables
         {
             EnsureData();
             CellValue value = new();
-            // Skips the header row unless the table hides its headers. Unlike Row, this does not
-            // consider data binding.
-            row = (_table != null && !_table.ShowHeaders) ? _ref.Row + row : _ref.Row + row + 1;
+            // Skips the header row under the same rule Row uses.
+            row = Row + row;
             column = _ref.Column + column;
             var worksheet = Worksheet;
             worksheet.GetValue(worksheet._workbook.EvaluationContext, row, column, ref value);
@@ -455,13 +454,14 @@ namespace GrapeCity.Spreadsheet.PivotTables
             {
                 if (isRow)
                 {
-                    // Rows deleted above the range shift it up by the whole count.
+                    // Rows deleted above the range shift it up; deleted rows that reach into the
+                    // range also shrink it.
                     if (startIndex < oldRef.Row)
                     {
                         if (!SyncDefinedReference())
                         {
-                            _ref.Row -= count;
-                            _ref.Row2 -= count;
+                            _ref.Row -= Math.Min(count, oldRef.Row - startIndex);
+                            _ref.Row2 -= Math.Min(count, oldRef.Row2 - startIndex + 1);
                         }
                     }
                     else if (startIndex <= oldRef.Row2)
@@ -483,8 +483,8 @@ namespace GrapeCity.Spreadsheet.PivotTables
                     {
                         if (!SyncDefinedReference())
                         {
-                            _ref.Column -= count;
-                            _ref.Column2 -= count;
+                            _ref.Column -= Math.Min(count, oldRef.Column - startIndex);
+                            _ref.Column2 -= Math.Min(count, oldRef.Column2 - startIndex + 1);
                         }
                     }
                     else if (startIndex <= oldRef.Column2)
