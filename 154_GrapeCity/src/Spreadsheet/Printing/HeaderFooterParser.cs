@@ -313,6 +313,7 @@ namespace GrapeCity.Spreadsheet.Printing
             if (_code == null)
                 return;
 
+            OnBeforeParsing();
             var section2 = Section.Center;
             // The center is started up front so output before the first '&L', '&C' or '&R' has a
             // builder.
