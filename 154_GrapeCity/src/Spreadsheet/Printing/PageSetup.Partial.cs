@@ -1138,6 +1138,10 @@ namespace GrapeCity.Spreadsheet.Printing
 							definedName = null;
 						}
 					}
+					else
+					{
+						definedName = null;
+					}
 				}
 				if (value.IsEmpty())
 				{
