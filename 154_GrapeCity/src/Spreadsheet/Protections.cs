@@ -115,6 +115,11 @@ namespace GrapeCity.Spreadsheet
                 if (_spinCount > MaxSpinCount || _saltValue == null || _saltValue.Length < SaltLength || _hashValue == null)
                     return false;
 
+                var probe = GetHashAlgorithm(_algorithm);
+                if (probe == null)
+                    return false;
+                probe.Dispose();
+
                 var lhv = Generate(password);
                 // A stored hash shorter than the computed one cannot match.
                 if (_hashValue.Length < lhv.Length)
