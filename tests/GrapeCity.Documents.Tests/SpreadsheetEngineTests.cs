@@ -667,5 +667,19 @@ namespace GrapeCity.Documents.Tests
             var book = (Workbook)Factory.CreateWorkbookSet().Workbooks.Add();
             Assert.False(GrapeCity.Spreadsheet.PivotTables.PivotTableHelper.CanCreatePivotCacheSource(book, "NoSuchName", out _));
         }
+
+        // Removing a range that holds whole leaves of the tree also frees their entries.
+        [Fact]
+        public void RTreeRemoveOverlapFreesWholeLeaves()
+        {
+            var tree = new RTree<string>();
+            for (int i = 0; i < 6; i++)
+            {
+                tree.Insert(0, i, 0, i, "a" + i);
+                tree.Insert(0, 1000 + i, 0, 1000 + i, "b" + i);
+            }
+            Assert.Equal(6, tree.RemoveOverlap(0, 0, 5, 0));
+            Assert.Equal(6, tree.Count);
+        }
     }
 }

@@ -795,6 +795,7 @@ namespace GrapeCity.Spreadsheet
 
                 while ((nodeIndex = FindOverlapNode(ROOT_INDEX, ref node)) != -1)
                 {
+                    nodes = _nodes;
                     // The root lies inside the range, so everything goes at once.
                     if (nodeIndex == ROOT_INDEX)
                     {
@@ -814,6 +815,7 @@ namespace GrapeCity.Spreadsheet
                         // Entries under the subtree are counted before its nodes are unlinked.
                         result += CountEntries(nodeIndex);
                         var parentIndex = nodes[nodeIndex].ParentIndex;
+                        ReleaseSubtree(nodeIndex);
                         RemoveNode(nodeIndex, true);
                         CondenseTree(parentIndex);
                     }
@@ -876,6 +878,29 @@ namespace GrapeCity.Spreadsheet
             }
 
             return count;
+        }
+
+        private void ReleaseSubtree(int nodeIndex)
+        {
+            int childIndex = _nodes[nodeIndex].Index;
+            while (childIndex != RTreeNode.INVALID_INDEX)
+            {
+                int next = _nodes[childIndex].Next;
+                if (_nodes[childIndex].Type == RTreeNodeType.Entry)
+                {
+                    if (_nodes[childIndex].Index != RTreeNode.INVALID_INDEX)
+                    {
+                        DetachEntry(childIndex);
+                    }
+                }
+                else
+                {
+                    ReleaseSubtree(childIndex);
+                }
+                _nodes[childIndex].ParentIndex = RTreeNode.INVALID_INDEX;
+                ReleaseNode(childIndex);
+                childIndex = next;
+            }
         }
 
         internal bool ContainsEntry(int left, int top, int right, int bottom)
