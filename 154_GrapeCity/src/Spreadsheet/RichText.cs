@@ -492,7 +492,7 @@ public sealed class RichText : IEquatable<RichText>, IConvertible, ICloneable<Ri
                         if (firstRun.After >= end)
                         {
                             // insert a new range
-                            _runs.Insert(startRun, new Run(start, length, font));
+                            _runs.Insert(startRun, new Run(start, length, firstRun._font.CompositeData(ref font)));
                             if (firstRun.After > end)
                             {
                                 // the range ends within our range. adjust it and insert a new one to the right
@@ -651,12 +651,12 @@ public sealed class RichText : IEquatable<RichText>, IConvertible, ICloneable<Ri
         {
             Format(position, end - position, font);
         }
-        // Merges equal-font neighbours from the first run of the range up to the last run. The
-        // merge ignores whether the runs touch.
+        // Merges touching equal-font neighbours from the first run of the range up to the last
+        // run.
         position = FindRun(start);
         while (position < _runs._size - 1)
         {
-            if (_runs._innerArray[position]._font.Equals(ref _runs._innerArray[position + 1]._font))
+            if (_runs._innerArray[position].After == _runs._innerArray[position + 1]._start && _runs._innerArray[position]._font.Equals(ref _runs._innerArray[position + 1]._font))
             {
                 _runs._innerArray[position]._length += _runs._innerArray[position + 1]._length;
                 _runs.RemoveAt(position + 1);
@@ -1142,7 +1142,7 @@ public sealed class RichText : IEquatable<RichText>, IConvertible, ICloneable<Ri
 	private void WriteRunAsHtml(XmlWriter writer, ColorManager colorManager, Workbook workbook, string text, ref Run run, bool? tagPart)
 	{
 		int length = run.Length;
-		if(length == 0) 
+		if(length == 0 && !tagPart.HasValue) 
 		{
 			return;
 		}
