@@ -580,8 +580,8 @@ namespace GrapeCity.Spreadsheet
                 #region Implements IList<T>
 
         /// <summary>
-        /// The result is a run entry index, not a position. Remove passes it on to RemoveRange as
-        /// if it were a position.
+        /// The result is a run entry index, not a position. Remove maps it to the run's first
+        /// position before calling RemoveRange.
         /// </summary>
         public int IndexOf(T item)
         {
@@ -744,7 +744,7 @@ namespace GrapeCity.Spreadsheet
             var index = IndexOf(item);
             if (index >= 0)
             {
-                RemoveRange(index, 1);
+                RemoveRange(_startIndexes[index], 1);
                 return true;
             }
             return false;
@@ -1154,7 +1154,8 @@ namespace GrapeCity.Spreadsheet
 
         public override void Fill(int index, int length)
         {
-            Fill(index, length, default(T));
+            if (IsReferenceType) ClearInternal(index, length);
+            else Fill(index, length, default(T));
         }
 
         public void Fill(int index, int length, T value)
@@ -1318,7 +1319,7 @@ namespace GrapeCity.Spreadsheet
                     copyLength = sourceIndex - targetIndex;
                     tempIndex = dorraViodIndex - copyLength + 1;
                 }
-                Copy(target, targetIndex, tempArray, tempIndex, copyLength);
+                Copy(target, sourceIndex < targetIndex ? dorraViodIndex + 1 : targetIndex, tempArray, tempIndex, copyLength);
                 Copy(source, sourceIndex, target, targetIndex, length);
                 Copy(tempArray, tempIndex, source, tempIndex, copyLength);
             }
