@@ -137,6 +137,8 @@ namespace GrapeCity.Spreadsheet
                         newSelections.Add(new Reference(this._activeRow, this._activeColumn, this._activeRow, this._activeColumn));
                     }
                 }
+                else
+                    newSelections.Add(sel);
             }
 
             if (processed)
@@ -283,6 +285,8 @@ namespace GrapeCity.Spreadsheet
                             newSelections.Add(new Reference(this._activeRow, this._activeColumn, this._activeRow, this._activeColumn));
                     }
                 }
+                else
+                    newSelections.Add(sel);
             }
 
             if (processed)
