@@ -234,6 +234,12 @@ namespace GrapeCity.Spreadsheet.Slicers
             {
                 if (!CanCreateCacheName(name))
                     return null;
+
+                var worksheet = table.Worksheet;
+                // An explicit name must also be valid as a formula name. A nonzero result from
+                // IsValidName means invalid.
+                if (FormulaEngine.IsValidName(name, worksheet, worksheet._workbookSet._calcEngine.IsA1Reference) != 0)
+                    return null;
             }
             
             if (!_cachesByName.TryGetValue(name, out var _))
