@@ -298,7 +298,8 @@ namespace GrapeCity.Spreadsheet.Slicers
             get
             {
                 var items = new DynamicArray<ISlicerItem>(0);
-                UpdateCacheData();
+                if (!_dataCached)
+                    UpdateCacheData();
                 if (_multipleSlicerItems == null)
                 {
                     var valueItems = _cacheData._primitiveItems._innerArray;
@@ -514,7 +515,7 @@ namespace GrapeCity.Spreadsheet.Slicers
             // blank value, which sits last in the cache, is kept at the end of whichever group
             // holds it. For example, with 4 items, 2 with data and a trailing blank without data,
             // the data group is reversed over 2 entries and the rest over 1.
-            if (this._sortOrder == SlicerSort.Descending)
+            if (this._sortOrder == SlicerSort.Descending && itemCount != 0)
             {
                 if (notBlankCount != itemCount && (this._crossFilter == SlicerCrossFilterType.ShowItemsWithDataAtTop || this._crossFilter == SlicerCrossFilterType.HideButtonsWithNoData))
                 {
