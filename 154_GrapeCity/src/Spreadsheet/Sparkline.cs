@@ -242,7 +242,7 @@ namespace GrapeCity.Spreadsheet
                         targetWorksheet._workbook._formulaEngine, true, null, null);
                     }
                 }
-                else exp = targetWorksheet.ParseFormula(sparkline.DataRange._refersTo);
+                else exp = targetWorksheet.ParseFormula(DataRange._refersTo);
                 sparkline.DataRange = SparklineDataSource.Create(targetWorksheet, exp, targetSparklineGroup, sparkline, 0);
             }
             return sparkline;
