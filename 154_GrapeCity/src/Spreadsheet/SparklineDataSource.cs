@@ -280,9 +280,9 @@ namespace GrapeCity.Spreadsheet
             }
 
             writer.WriteStartElement("xm", "f", null);
-            // The formula text is written raw, relative to the row and column passed in, not
-            // escaped as XML text.
-            writer.WriteRaw(GetRefersTo(row, column));
+            // The formula text is written relative to the row and column passed in, escaped as
+            // XML text.
+            writer.WriteString(GetRefersTo(row, column));
             writer.WriteEndElement();
         }
 
