@@ -681,5 +681,15 @@ namespace GrapeCity.Documents.Tests
             Assert.Equal(6, tree.RemoveOverlap(0, 0, 5, 0));
             Assert.Equal(6, tree.Count);
         }
+
+        // Three one-cell locations with two sources are refused; one row of locations still takes one source each.
+        [Fact]
+        public void SparklinesNeedOneSourcePerLocation()
+        {
+            var sheet = (Worksheet)Factory.CreateWorkbookSet().Workbooks.Add().Worksheets[0];
+            var cells = new SparklineGroupsImpl(sheet, new Reference(0, 5, 0, 5), new Reference(1, 5, 1, 5), new Reference(2, 5, 2, 5));
+            Assert.Null(cells.Add(SparkType.Line, "A1:C1,A2:C2"));
+            Assert.NotNull(new SparklineGroupsImpl(sheet, new Reference(4, 5, 4, 7)).Add(SparkType.Line, "A1:A3,B1:B3,C1:C3"));
+        }
     }
 }

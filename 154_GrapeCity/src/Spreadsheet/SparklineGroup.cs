@@ -1010,6 +1010,11 @@ namespace GrapeCity.Spreadsheet
                             cellCount = count;
                         }
                     }
+                    else if (cellCount != count)
+                    {
+                        // Several locations need exactly one source entry each.
+                        return false;
+                    }
                 }
             }
             SparklineStorage sparklines = worksheet.Sparklines;
