@@ -182,6 +182,7 @@ namespace GrapeCity.Spreadsheet
                                 group.AddSparklinePrivate(sparkline);
                             }
                         }
+                        Dirty();
                         // Repaints the whole group when the active cell is inside it, otherwise
                         // only the last moved sparkline.
                         if (worksheet._workbook.ActiveSheet == worksheet)
