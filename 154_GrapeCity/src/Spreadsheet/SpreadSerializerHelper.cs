@@ -42,6 +42,16 @@ namespace GrapeCity.Spreadsheet
 				knownTypes.Add(key, type);
 			}
 		}
+		private static bool IsAllowedType(Type type, Type declaredType)
+		{
+			if (declaredType != null && !declaredType.IsAssignableFrom(type))
+			{
+				return false;
+			}
+			return type.IsSerializable
+				|| type.IsDefined(typeof(DataContractAttribute), false)
+				|| type.IsDefined(typeof(CollectionDataContractAttribute), false);
+		}
 		/// <summary>
 		/// Maps a data contract type name and data contract namespace to a Common Language Runtime (CLR) type.
 		/// </summary>
@@ -77,7 +87,7 @@ namespace GrapeCity.Spreadsheet
 				{
 					var fullName = typeNamespace + "." + typeName;
 					type = assembly.GetType(fullName); 
-					if (type != null)
+					if (type != null && IsAllowedType(type, declaredType))
 					{
 						typeCache.Add($"{assemblyName}/{type.Namespace}.{type.Name}", type);
 						return type;
