@@ -162,9 +162,9 @@ namespace GrapeCity.Spreadsheet
         {
             if (column == toColumn)
             {
-                // The blocks touch or overlap when each start is no later than the other block's
-                // last row; adjacent blocks count as well, since toRow may equal row + rowCount.
-                if (toRow <= row + rowCount - 1 && row <= toRow + rowCount - 1)
+                // The blocks touch or overlap when each start is no later than the row just after
+                // the other block's last row; adjacent blocks count as well, since toRow may equal row + rowCount.
+                if (toRow <= row + rowCount && row <= toRow + rowCount)
                 {
                     var newRow = Math.Min(row, toRow);
                     var newRow2 = Math.Max(row, toRow) + rowCount - 1;
@@ -176,7 +176,7 @@ namespace GrapeCity.Spreadsheet
             {
                 // Horizontal merging needs the same top row; the column check works like the row
                 // check above.
-                if (row == toRow && toColumn <= column + columnCount - 1 && column <= toColumn + columnCount - 1)
+                if (row == toRow && toColumn <= column + columnCount && column <= toColumn + columnCount)
                 {
                     var newColumn = Math.Min(column, toColumn);
                     var newColumn2 = Math.Max(column, toColumn) + columnCount - 1;
