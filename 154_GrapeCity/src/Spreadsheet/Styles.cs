@@ -1279,9 +1279,9 @@ namespace GrapeCity.Spreadsheet
 			appliedBordersides = BorderSides.None;
 			if (aboveDxf._dxfId != int.MinValue)
 			{
-				// Toggles the sign bit rather than setting it, so each dxf layered on flips the
-				// flag; a caller that composites two dxfs ends with the bit back where it started.
-				currentStyle._attributes ^= int.MinValue;
+				// Clears the sign bit, since a format with a dxf layered on is no longer plain
+				// normal style.
+				currentStyle._attributes &= int.MaxValue;
 				StyleData styleData = aboveDxf._styleData;
 
 				// IGNORE_COMPOSITE_BORDER (-1) tells this method to leave borders untouched even
@@ -2534,7 +2534,7 @@ namespace GrapeCity.Spreadsheet
 					ltbl = null;
 				}
 			}
-			else
+			else if (isIndexedCell && allLayers)
 			{
 				pt = worksheet.FindPivotTable(row, column, true);
 			}
