@@ -542,7 +542,7 @@ namespace GrapeCity.Spreadsheet
                                     {
                                         // Conditional formats that start at the header or first
                                         // data row and end at the old last data row are stretched
-                                        // to the new last row. They must also lie inside both the
+                                        // to the new last data row. They must also lie inside both the
                                         // old and the new columns. The reference array is copied
                                         // before the first edit, so the original array is never
                                         // changed in place.
@@ -558,7 +558,7 @@ namespace GrapeCity.Spreadsheet
                                                     cc_refs = newrefs;
                                                     first = true;
                                                 }
-                                                cc_refs[j].Row2 = rangeRowEnd;
+                                                cc_refs[j].Row2 = rangeRowEnd - _totalsRowCount;
                                             }
                                         }
                                     }
