@@ -53,7 +53,13 @@ namespace GrapeCity.Spreadsheet
                 actionData.ProcessingTable = this;
                 actionData.TranslatedColumns = count;
                 if (worksheet._actionManager.ShouldStopProcessing(ref actionData))
+                {
+                    if (isCalculationOnDemandDisabled)
+                        calculationEngine.StopTrackingDirtyCells();
+                    else if (isValueChanged)
+                        workbook.StopTrackingValueChangedCells();
                     return new ActionResult<Table>(actionData.Result.Details, actionData.Result.ExceptionType);
+                }
 
                 _processingAction = StructuredObjectAction.InsertColumns;
                 _oldRangeRef = _rangeRef;
@@ -368,7 +374,7 @@ namespace GrapeCity.Spreadsheet
                 adjustData.Column = (adjustData.ToColumn = index + firstCol) + count;
                 adjustData.ColumnCount = toIndex - (index + count);
 
-                for (int i = adjustData.Column, iLen = toIndex; i < iLen; i++)
+                for (int i = index + count, iLen = toIndex; i < iLen; i++)
                 {
                     Expression expression = tableColumns[i]._expression;
                     if (expression != null && (expression._exprFlags & (ExprFlags.TableReference | ExprFlags.TableCalculatedColumnReference)) != 0)
