@@ -782,10 +782,18 @@ namespace GrapeCity.Spreadsheet
 						ActionData ad = book._commandManager.CreateActionData(sheet,
 							_rangeRef.Row, _rangeRef.Column2, _rangeRef.Row2, wsColumnCount - 1, Actions.Table, ActionData.TABLE_ACTION_REMOVE_COLUMN, this);
 						ad.ProcessingTable = this;
-						// The action manager may veto the edit. It returns before dirty tracking
-						// is stopped.
+						// The action manager may veto the edit. Tracking is stopped before it
+						// returns.
 						if (sheet._actionManager.ShouldStopProcessing(ref ad))
 						{
+							if (isCalcOnDemandDisabled)
+							{
+								calcEngine.StopTrackingDirtyCells();
+							}
+							else if (isCellValueChangedEventAvailable)
+							{
+								book.StopTrackingValueChangedCells();
+							}
 							return new ActionResult<Table>(ad.Result.Details, ad.Result.ExceptionType);
 						}
 
@@ -1087,10 +1095,10 @@ namespace GrapeCity.Spreadsheet
 							if (0 != (ex._exprFlags & ExpressionFlags.IsIdBased))
 							{
 								ex = CalculationEngine.MapIdToTableObject(ex, book);
-								// The id-based path applies OnStructuredReferenceChanged twice,
-								// once here and once in the call below.
+								// The id-based path applies OnStructuredReferenceChanged once,
+								// then stores the result.
 								ex = ex.OnStructuredReferenceChanged(ref adjustData);
-								_tableColumns[i].SetExpression(ex.OnStructuredReferenceChanged(ref adjustData));
+								_tableColumns[i].SetExpression(ex);
 							}
 							else
 							{
