@@ -963,7 +963,7 @@ namespace GrapeCity.Spreadsheet
             bool tableInTarget = actionData.IsTargetIntersect(ref tableRange);
             // A filter and table that travel together keep their relation, so nothing changes.
             bool movedTogether = filterInSource & tableInSource || filterInTarget & tableInTarget;
-            if (movedTogether || !ActionData.IsMoveAction(actionData._actionDetails))
+            if (movedTogether || !ActionData.IsMoveAction(actionData._actionDetails) && actionData._actionDetails != WorksheetSwapRange)
                 return false;
 
             if (actionData.IsSourceOverlap(ref filterRange, false))
@@ -984,6 +984,7 @@ namespace GrapeCity.Spreadsheet
             {
                 if (filterInSource | filterInTarget)
                 {
+                    filterRange = autoFilter._rangeRef;
                     if (filterInSource)
                         filterRange.Offset(filterRange.Row != -1 ? rowOffset : 0, columnOffset);
                     else if (filterInTarget)
