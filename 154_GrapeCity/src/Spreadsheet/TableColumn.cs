@@ -389,11 +389,13 @@ public struct TableColumn
     /// </summary>
     internal void ClearTotalRowsData(DifferentialFormatStorage differentialFormatStorage)
     {
-        if (_totalsRowDxfId != int.MinValue)
+        int totalsRowDxfId = TotalsRowDxfId;
+        if (totalsRowDxfId != int.MinValue)
         {
-            differentialFormatStorage.Remove(_totalsRowDxfId, 1);
-            _totalsRowDxfId = int.MinValue;
+            differentialFormatStorage.Remove(totalsRowDxfId, 1);
         }
+        _totalsRowFormatting = null;
+        _totalsRowDxfId = int.MinValue;
 
         _totalsRowExpression = null;
         _totalsRowFormula = string.Empty;
