@@ -691,5 +691,19 @@ namespace GrapeCity.Documents.Tests
             Assert.Null(cells.Add(SparkType.Line, "A1:C1,A2:C2"));
             Assert.NotNull(new SparklineGroupsImpl(sheet, new Reference(4, 5, 4, 7)).Add(SparkType.Line, "A1:A3,B1:B3,C1:C3"));
         }
+
+        // Deleting a custom table style gives the tables of every sheet that used it the default table style.
+        [Fact]
+        public void DeletingACustomTableStyleResetsTablesOnEverySheet()
+        {
+            IWorkbook book = Factory.CreateWorkbookSet().Workbooks.Add();
+            book.Worksheets.Add();
+            ITableStyle custom = book.TableStyles.Add("Custom1");
+            ITable first = book.Worksheets[0].Tables.Add("A1:B3", YesNoGuess.Yes, "Custom1", null);
+            ITable second = book.Worksheets[1].Tables.Add("A1:B3", YesNoGuess.Yes, "Custom1", null);
+            custom.Delete();
+            Assert.Equal(book.DefaultTableStyle.Name, first.TableStyle.Name);
+            Assert.Equal(book.DefaultTableStyle.Name, second.TableStyle.Name);
+        }
     }
 }

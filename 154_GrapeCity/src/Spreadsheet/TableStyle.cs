@@ -191,9 +191,9 @@ namespace GrapeCity.Spreadsheet
                 // The slicer and pivot defaults are checked and reassigned inside the sheet loop,
                 // so they run once per worksheet; after the first pass they no longer match this
                 // style.
-                if (Equals(defaultTableStyle = book.DefaultSlicerStyle))
+                if (Equals(book.DefaultSlicerStyle))
                 {
-                    book.DefaultSlicerStyle = defaultTableStyle = book.TableStyles["SlicerStyleLight1"];
+                    book.DefaultSlicerStyle = book.TableStyles["SlicerStyleLight1"];
                 }
                 var slicerCaches = book._slicerCaches;
                 if (slicerCaches != null)
@@ -213,9 +213,9 @@ namespace GrapeCity.Spreadsheet
                     }
                 }
 
-                if (Equals(defaultTableStyle = book.DefaultPivotTableStyle))
+                if (Equals(book.DefaultPivotTableStyle))
                 {
-                    book.DefaultPivotTableStyle = defaultTableStyle = book.TableStyles["PivotStyleLight16"];
+                    book.DefaultPivotTableStyle = book.TableStyles["PivotStyleLight16"];
                 }
                 var pivotCaches = book.PivotCaches;
                 if (pivotCaches != null)
@@ -275,10 +275,8 @@ namespace GrapeCity.Spreadsheet
             for (int i = 0; i < tableStyleElements.Length; i++)
             {
                 tableStyleElements[i]._tableStyle = cloned;
-                var dxf = tableStyleElements[i]._dxf;
-                if (dxf != null)
                 {
-                    var dxfId = dxf._dxfId;
+                    var dxfId = tableStyleElements[i].DxfId;
                     // The live dxf id is copied into the clone because the clone's cached dxf
                     // object is dropped below and the id is all that remains.
                     tableStyleElements[i]._dxfId = dxfId;
@@ -429,11 +427,11 @@ namespace GrapeCity.Spreadsheet
             {
                 max = 14;
             }
-            // Growth doubles the array but clamps it to max + 1 slots for the style's kind, and
-            // never shrinks below index + 1 on the first allocation. Example: a plain table style
-            // with 4 slots asked for index 6 grows to min(max(7, 8), 15) = 8; at 10 slots it would
-            // go to 15.
-            System.Array.Resize(ref _tableStyleElements, origArrayLength == 0 ? index + 1 : Math.Min(Math.Max(index + 1, origArrayLength << 1), max + 1));
+            // Growth doubles the array but clamps it to max + 1 slots for the style's kind unless
+            // index needs more, and never shrinks below index + 1 on the first allocation.
+            // Example: a plain table style with 4 slots asked for index 6 grows to
+            // min(max(7, 8), 15) = 8; at 10 slots it would go to 15.
+            System.Array.Resize(ref _tableStyleElements, origArrayLength == 0 ? index + 1 : Math.Max(index + 1, Math.Min(Math.Max(index + 1, origArrayLength << 1), max + 1)));
             // Only the newly added slots are filled; each gets the empty element with undefined
             // type, stripe size 1 and no dxf id, and points back to this style so later setters
             // can reach the array.
@@ -650,9 +648,10 @@ namespace GrapeCity.Spreadsheet
             var dxf = tableStyleElements[type]._dxf;
             if (dxf != null)
                 dxf.Clear();
-            // The slot goes back to the empty element, whose owner link is null, so later setters
-            // through this slot cannot reach the style.
+            // The slot goes back to the empty element, with its owner link set again so later
+            // setters through this slot can reach the style.
             tableStyleElements[type] = EmptyInternal;
+            tableStyleElements[type]._tableStyle = _tableStyle;
         }
 
         public override bool Equals(object obj)
