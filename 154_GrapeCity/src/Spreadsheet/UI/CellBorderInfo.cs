@@ -121,5 +121,24 @@ namespace GrapeCity.Spreadsheet.UI
                 this.DiagonalDown.Equals(other.DiagonalDown) &&
                 this.DiagonalUp.Equals(other.DiagonalUp));
         }
+
+        /// <summary>
+        /// Combines the hash codes of the six sides so that infos that compare equal through
+        /// IEquatable&lt;CellBorderInfo&gt; produce the same hash code.
+        /// </summary>
+        public override int GetHashCode()
+        {
+            unchecked
+            {
+                int hash = 17;
+                hash = hash * 31 + (Top?.GetHashCode() ?? 0);
+                hash = hash * 31 + (Left?.GetHashCode() ?? 0);
+                hash = hash * 31 + (Bottom?.GetHashCode() ?? 0);
+                hash = hash * 31 + (Right?.GetHashCode() ?? 0);
+                hash = hash * 31 + (DiagonalDown?.GetHashCode() ?? 0);
+                hash = hash * 31 + (DiagonalUp?.GetHashCode() ?? 0);
+                return hash;
+            }
+        }
     }
 }
