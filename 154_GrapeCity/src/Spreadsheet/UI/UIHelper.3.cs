@@ -75,6 +75,7 @@ namespace GrapeCity.Spreadsheet.UI
 		private static bool TryStripCurrencySymbol(ref string text, ref int length, ref int lastIndex, CultureInfo culture, out bool hasCurrencySymbol)
 		{
 			var symbol = culture.NumberFormat.CurrencySymbol;
+			hasCurrencySymbol = false;
 			while (true)
 			{
 				// The EndsWith check runs before the leading check on each pass. For that reason a
@@ -85,8 +86,9 @@ namespace GrapeCity.Spreadsheet.UI
 					return true;
 				}
 
-				if (hasCurrencySymbol = text.StartsWith(symbol))
+				if (text.StartsWith(symbol))
 				{
+					hasCurrencySymbol = true;
 					var index = symbol.Length;
 					while (index != length && CoreRT.IsWhiteSpace(text[index]))
 						index++;
@@ -153,7 +155,7 @@ namespace GrapeCity.Spreadsheet.UI
 					return true;
 
 				text = text.Substring(start);
-				lastIndex = (length = lastIndex) - start;
+				lastIndex = (length -= start) - 1;
 			}
 			else if (trailingPercent)
 			{
@@ -179,23 +181,24 @@ namespace GrapeCity.Spreadsheet.UI
 		/// </summary>
 		private static int IndexOfDateSeparator(string text, char separator, int index, int count)
 		{
-			index = CoreRT.IndexOf(text, separator, index, count);
+			var start = index;
+			index = CoreRT.IndexOf(text, separator, start, count);
 			if (index == -1)
 			{
 				switch (separator)
 				{
 					case '-':
-						index = CoreRT.IndexOf(text, '/', index, count);
+						index = CoreRT.IndexOf(text, '/', start, count);
 						break;
 
 					case '/':
-						index = CoreRT.IndexOf(text, '-', index, count);
+						index = CoreRT.IndexOf(text, '-', start, count);
 						break;
 
 					default:
-						index = CoreRT.IndexOf(text, '-', index, count);
+						index = CoreRT.IndexOf(text, '-', start, count);
 						if (index == -1)
-							index = CoreRT.IndexOf(text, '/', index, count);
+							index = CoreRT.IndexOf(text, '/', start, count);
 						break;
 				}
 			}
@@ -575,7 +578,7 @@ namespace GrapeCity.Spreadsheet.UI
 			var workbook = worksheet._workbook;
 			int bangIndex;
 			// A leading '!' at index 0 skips both the expression form and the table lookup.
-			if ((bangIndex = CoreRT.IndexOf(destination, '!', 0, destination.Length)) != 0)
+			if ((bangIndex = CoreRT.IndexOf(destination, '!', 0, destination.Length)) > 0)
 			{
 				if (bangIndex > 0)
 				{
@@ -604,7 +607,7 @@ namespace GrapeCity.Spreadsheet.UI
 					return result;
 				}
 			}
-			else
+			else if (bangIndex < 0)
 			{
 				if (extractingRef == false)
 				{
