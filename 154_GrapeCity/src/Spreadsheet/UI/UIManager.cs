@@ -272,6 +272,7 @@ namespace GrapeCity.Spreadsheet.UI
                     // block ends. The int cast assumes the file is smaller than 2 GB.
                     MemoryStream outStream = new MemoryStream((int)inStream.Length);
                     inStream.CopyTo(outStream);
+                    outStream.Position = 0;
                     return outStream;
                 }
             }
@@ -957,11 +958,18 @@ namespace GrapeCity.Spreadsheet.UI
         public T Execute<T>(Func<IWorkbook, object, T> action, IWorkbook workbook, object param)
         {
             // Notices raised by the action are queued, not sent. After the lock is released,
-            // ResumeDataChanged recalculates and delivers them. If the action throws, the exit
-            // call is not reached.
+            // ResumeDataChanged recalculates and delivers them. The lock is released even if the
+            // action throws.
             EnterProcessing();
-            var ret = action(workbook, param);
-            ExitProcessing();
+            T ret;
+            try
+            {
+                ret = action(workbook, param);
+            }
+            finally
+            {
+                ExitProcessing();
+            }
             ResumeDataChanged();
             return ret;
         }
