@@ -551,7 +551,7 @@ namespace GrapeCity.Spreadsheet
                             // by a factor of four: 1, 4, 16.
                             if (addIndex >= valtaTialumnCount)
                             {
-                                if (addIndex >= rowValues.Length)
+                                while (addIndex >= rowValues.Length)
                                     Array.Resize(ref rowValues, rowValues.Length << 2);
 
                                 rowValues[addIndex] = childValue;
@@ -921,9 +921,9 @@ namespace GrapeCity.Spreadsheet
                                 var newColumnValueType = (ColumnValueType)valueTypes[addIndex];
                                 var multiMark = ((originColumnValueType & ColumnValueType.MultiMark) != 0) ||
                                                 ((newColumnValueType & ColumnValueType.MultiMark) != 0);
-                                // This compares only the MultiMark bit, so differing value types
-                                // alone do not change the stored type.
-                                if ((((byte)originColumnValueType) & 0x1) != (((byte)newColumnValueType) & 0x1))
+                                // This compares the value types without the MultiMark bit, so
+                                // differing value types fall back to Text.
+                                if ((((byte)originColumnValueType) & ~0x1) != (((byte)newColumnValueType) & ~0x1))
                                 {
                                     _valueTypes[indexValue] = multiMark ? (ColumnValueType.MultiMark | ColumnValueType.Text) : ColumnValueType.Text;
                                 }
