@@ -890,7 +890,19 @@ namespace GrapeCity.Spreadsheet
 			// FileMode.Create truncates any existing file. If the save fails, the partly written
 			// file is deleted below.
 			var fs = File.Open(filename, FileMode.Create, FileAccess.ReadWrite, FileShare.None);
-			if (SaveAsCore(fs, fileFormat, password, context))
+			bool saved;
+			try
+			{
+				saved = SaveAsCore(fs, fileFormat, password, context);
+			}
+			catch
+			{
+				fs.Close();
+				if (File.Exists(filename))
+					File.Delete(filename);
+				throw;
+			}
+			if (saved)
 			{
 				fs.Close();
 				if (fileFormat == FileFormat.OpenXMLWorkbook || fileFormat == FileFormat.OpenXMLWorkbookMacroEnabled)
