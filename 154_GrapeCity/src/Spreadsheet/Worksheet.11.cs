@@ -336,7 +336,7 @@ namespace GrapeCity.Spreadsheet
                         Array.Resize(ref cachedRowHeights, count);
                         for (int n = length; n < count; n++)
                         {
-                            cachedRowHeights[n] = size;
+                            cachedRowHeights[n] = n == count - 1 ? size : -1;
                         }
                     }
                 }
