@@ -705,5 +705,16 @@ namespace GrapeCity.Documents.Tests
             Assert.Equal(book.DefaultTableStyle.Name, first.TableStyle.Name);
             Assert.Equal(book.DefaultTableStyle.Name, second.TableStyle.Name);
         }
+
+        // Auto fill from one cell of a merged area fills below the whole merged area.
+        [Fact]
+        public void AutoFillRangeFromAMergedCellStartsBelowTheMerge()
+        {
+            IWorksheet sheet = Factory.CreateWorkbookSet().Workbooks.Add().Worksheets[0];
+            sheet.Cells["A1:A5"].Value = new object[,] { { 1.0 }, { 2.0 }, { 3.0 }, { 4.0 }, { 5.0 } };
+            sheet.Cells["B1"].Value = "x";
+            sheet.Cells["B1:B2"].Merge(false, true, false);
+            Assert.Equal(new Reference(2, 1, 4, 1), ((Worksheet)sheet).DetectAutoFillRange(new Reference(0, 1, 0, 1)));
+        }
     }
 }

@@ -98,7 +98,7 @@ namespace GrapeCity.Spreadsheet
 				// and type 2 is treated as empty; otherwise the formatted display value is split.
 				int formulaType = displayFormulas ? dataStorage.GetFormulaType(sourceRow, sourceColumn) : 0;
 				if (formulaType == 1)
-					text = "=" + worksheet.GetFormula(sourceRow, sourceColumn, isA1Reference, false);
+					text = "=" + GetFormula(sourceRow, sourceColumn, isA1Reference, false);
 				else if (formulaType == 2)
 				{
 					lines[lineIndex] = string.Empty;
@@ -605,7 +605,7 @@ namespace GrapeCity.Spreadsheet
 			int column = sourceRange.Column;
 			Reference mergedRange;
 			// A single selected cell inside a merge stands for the whole merged area.
-			if (_layoutManager.FindMergedCell(column, sourceRange.Row, out mergedRange) && sourceRange.IsOneCell())
+			if (_layoutManager.FindMergedCell(sourceRange.Row, column, out mergedRange) && sourceRange.IsOneCell())
 				sourceRange = mergedRange;
 
 			int rowCount = RowCount;
