@@ -874,6 +874,8 @@ namespace GrapeCity.Spreadsheet
                 else
                 {
                     invalidateCategory = ActionCategory.General;
+                    if (cvcAvailable)
+                        ws.StopTrackingValueChangedCells();
                     return false;
                 }
             }
