@@ -157,6 +157,7 @@ namespace GrapeCity.Spreadsheet
             // Processing of untouched expression ranges is suspended only when contents move. The
             // flag is passed back on resume so the resume undoes only what was suspended here.
             bool untouchedRangesSuspended = moveContents && calcEngine.SuspendProcessingUntouchedExpressionRanges();
+            bool untouchedRangesResumed = false;
             // row2 and column2 use the normalized row and column, so for an axis move they cover
             // the whole sheet extent.
             int row2 = row + rowCount - 1;
@@ -261,6 +262,7 @@ namespace GrapeCity.Spreadsheet
                         calcEngine.RequestNotifyDependencyRange(this, row, column, row2, column2);
                         calcEngine.RequestNotifyDependencyRange(targetWorksheet, toRow, toColumn, row3, column3);
                         calcEngine.ResumeProcessingUntouchedExpressionRanges(untouchedRangesSuspended, true, false, false);
+                        untouchedRangesResumed = true;
                         if ((baseManipulationOptions & BaseManipulationOptions.Shape) != 0 && targetWorksheet.IsDrawingObjectAvailable())
                         {
                             _drawing?.UpdateFormControlsAfterMovedCopied(ref actionData);
@@ -286,6 +288,10 @@ namespace GrapeCity.Spreadsheet
                     }
                     actionData.Result = new ActionResult<object>(this, actionCategory);
                 }
+            }
+            if (moveContents && !untouchedRangesResumed)
+            {
+                calcEngine.ResumeProcessingUntouchedExpressionRanges(untouchedRangesSuspended, true, false, false);
             }
             // This stops whichever tracking mode was started above, including when ApplyRangeMove
             // failed.
@@ -663,6 +669,14 @@ namespace GrapeCity.Spreadsheet
                         {
                             actionData.ExecuteFinalize();
                             _dataStorage._dataManager?.DoEvents();
+                            if (cdNotUsed)
+                            {
+                                calcEngine.StopTrackingDirtyCells();
+                            }
+                            else if (navTrackingUsed)
+                            {
+                                workbookSet.StopTrackingValueChangedCells();
+                            }
                             return false;
                         }
                     }
