@@ -827,13 +827,13 @@ namespace GrapeCity.Spreadsheet
             }
 
             // The rows after the last processed interval are shown. The outline call marks them
-            // collapsed as written.
+            // expanded.
             if (interval > 0 && row2 > endIndexes[interval - 1])
             {
                 int tailStart = endIndexes[interval - 1] + 1;
                 rowAxis.SetHidden(tailStart, row2, false, false, null, null);
                 if (rowOutline != null)
-                    rowOutline.ChangeCollapsedState(tailStart, row2, true);
+                    rowOutline.ChangeCollapsedState(tailStart, row2, false);
             }
         }
 
