@@ -297,28 +297,10 @@ namespace GrapeCity.Spreadsheet
 
 			bool notifyVisiblityOnSwap = true;
 			int _row = row, _column = column;
+			int _toRow = toRow, _toColumn = toColumn, _rowCountArg = rowCount, _columnCountArg = columnCount;
 
 			if (isHorizontal)
 			{
-				if ((baseOptions & (BaseManipulationOptions.Formatting | BaseManipulationOptions.NumberFormats)) != 0)
-				{
-					_styleStorage.Swap(row, column, toRow, toColumn, rowCount, columnCount);
-					layoutManager.SwapEntireAxis(row, column, toRow, toColumn, rowCount, columnCount);
-
-					if (column == -1)
-					{
-						// Visibility is notified over the span from the lower start to the higher
-						// end so both swapped row blocks are repainted.
-						if (row <= toRow)
-							NotifyRowVisibilityChange(row, toRow + rowCount - 1, true, false, true);
-						else
-							NotifyRowVisibilityChange(toRow, row + rowCount - 1, true, false, true);
-					}
-
-					// Axis visibility was already handled here, so table moves below must not
-					// notify it again.
-					notifyVisiblityOnSwap = false;
-				}
 				if (row == -1)
 				{
 					row = toRow = 0;
@@ -361,6 +343,27 @@ namespace GrapeCity.Spreadsheet
 				&& _actionManager.ShouldStopProcessing(ref actionData))
 			{
 				return actionData.Result;
+			}
+
+			if (isHorizontal
+				&& (baseOptions & (BaseManipulationOptions.Formatting | BaseManipulationOptions.NumberFormats)) != 0)
+			{
+				_styleStorage.Swap(_row, _column, _toRow, _toColumn, _rowCountArg, _columnCountArg);
+				layoutManager.SwapEntireAxis(_row, _column, _toRow, _toColumn, _rowCountArg, _columnCountArg);
+
+				if (_column == -1)
+				{
+					// Visibility is notified over the span from the lower start to the higher
+					// end so both swapped row blocks are repainted.
+					if (_row <= _toRow)
+						NotifyRowVisibilityChange(_row, _toRow + _rowCountArg - 1, true, false, true);
+					else
+						NotifyRowVisibilityChange(_toRow, _row + _rowCountArg - 1, true, false, true);
+				}
+
+				// Axis visibility was already handled here, so table moves below must not
+				// notify it again.
+				notifyVisiblityOnSwap = false;
 			}
 
 			bool considerCFInInvolvedSheets = (baseOptions & BaseManipulationOptions.ConditionalFormatting) != 0;
