@@ -716,5 +716,23 @@ namespace GrapeCity.Documents.Tests
             sheet.Cells["B1:B2"].Merge(false, true, false);
             Assert.Equal(new Reference(2, 1, 4, 1), ((Worksheet)sheet).DetectAutoFillRange(new Reference(0, 1, 0, 1)));
         }
+
+        // A copy onto another sheet that runs past its last row fails, and later value changes still raise the event.
+        [Fact]
+        public void FailedCopyKeepsCellValueChangedEvents()
+        {
+            IWorkbookSet set = Factory.CreateWorkbookSet();
+            IWorkbook book = set.Workbooks.Add();
+            book.Worksheets.Add();
+            var source = (Worksheet)book.Worksheets[0];
+            var target = (Worksheet)book.Worksheets[1];
+            source.Cells["B1"].Formula = "=A1*2";
+            int raised = 0;
+            set.CellValueChanged += (sender, e) => raised++;
+            source.CopyInternal(0, 0, target.RowCount - 1, 0, 2, 1, ManipulationOptions.All, target);
+            source.Cells["A1"].Value = 1.0;
+            Assert.Equal(2.0, source.Cells["B1"].Value);
+            Assert.Equal(1, raised);
+        }
     }
 }

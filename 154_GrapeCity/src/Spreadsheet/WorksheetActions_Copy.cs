@@ -176,6 +176,11 @@ partial class Worksheet
 				bool movePartially = !ReferenceEquals(this, targetWorksheet) && (!IsRangeWithinSheet(row, column, rowCount, columnCount) || !targetWorksheet.IsRangeWithinSheet(toRow, toColumn, isTranspose ? columnCount : rowCount, isTranspose ? rowCount : columnCount));
 				if (moveWithinSameWSheet || movePartially)
 				{
+					if (regCellValueChange)
+					{
+						wb.StopTrackingValueChangedCells();
+					}
+
 					actionData.Result = ActionResult<object>.Failed;
 					return actionData;
 				}
@@ -202,6 +207,11 @@ partial class Worksheet
 			{
 				if (!IsTranslatedRangeValid(actionData, row, column, rowCount, columnCount, (baseOptions & BaseManipulationOptions.ConditionalFormatting) != 0, isAll))
 				{
+					if (regCellValueChange)
+					{
+						wb.StopTrackingValueChangedCells();
+					}
+
 					actionData.Result = new ActionResult<object>(targetWorksheet);
 					return actionData;
 				}
