@@ -376,6 +376,7 @@ namespace GrapeCity.Spreadsheet
                 this._axisHiddenBitmap.Clear(index, index2);
             changed = origHidden;
             var ivarr = this._axisDatas;
+            int origIndex = index;
             bool defaultHidden = (this._defaultAxisData.Flags & AxisDataFlags.Hidden) != 0 && (this._defaultAxisData.BooleanProperties & AxisData.BooleanProps.Hidden) != 0;
             // The default's Hidden is dropped only when the range covers the whole axis, from 0 up
             // to the last row or column. A partial range instead gets explicit Hidden = false
@@ -447,11 +448,11 @@ namespace GrapeCity.Spreadsheet
             {
                 changed |= this.SetHidden(index, index2, false, false);
             }
-            // The dirty range uses the index advanced by the loop, not the caller's original
-            // start.
+            // The dirty range uses the caller's original start, not the index advanced by the
+            // loop.
             if (changed)
             {
-                this.MarkLayoutHiddenBitmapDirty(index, index2);
+                this.MarkLayoutHiddenBitmapDirty(origIndex, index2);
             }
             return origHidden;
         }
@@ -978,11 +979,11 @@ namespace GrapeCity.Spreadsheet
                     goto loop;
                 }
                 // This handles the gap after the last block in range, or the whole range when no
-                // block was found; in that case start is -1 and is replaced by index2 + 1. For
+                // block was found; in that case start is -1 or past index2 and is replaced by index2 + 1. For
                 // example, with index1 = 5, index2 = 9 and no blocks, 5..9 are filled.
                 if (size != defaultSize && lastEnd < index2)
                 {
-                    if(start < 0) start = index2 + 1;
+                    if(start < 0 || start > index2) start = index2 + 1;
 
                     int fillCount = ivarr.FillIfEmpty(index1, start - index1, new AxisData()
                     {
@@ -1921,7 +1922,7 @@ namespace GrapeCity.Spreadsheet
             this._layoutHiddenBitmap.Remove(index, count);
             // Pins inside the removed range are cleared before the survivors are shifted. The
             // other order would leave shifted pins pointing into cleared data.
-            this.ClearPinned(index, count, true);
+            this.ClearPinned(index, count, false);
             this.UpdatePinnedAfterRemoveRange(index, count);
             if (this._layoutHiddenIntervalBitmap != null)
                 this._layoutHiddenIntervalBitmap.RemoveRange(index, count);
