@@ -501,9 +501,9 @@ namespace GrapeCity.Spreadsheet
             {
                 var width = column2 - column + 1;
                 var buff = new CellValue[height];
-                // bufLimit is width*height and does not include writeIndex. For example,
+                // bufLimit is writeIndex plus width*height. For example,
                 // writeIndex 0 with a 2x3 range gives 6, so index stops after 5.
-                var bufLimit = width * height;
+                var bufLimit = writeIndex + width * height;
                 for (int destColumn = column; destColumn <= column2; destColumn++)
                 {
                     var index = writeIndex + (destColumn - column);
