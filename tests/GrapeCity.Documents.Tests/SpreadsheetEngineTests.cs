@@ -734,5 +734,24 @@ namespace GrapeCity.Documents.Tests
             Assert.Equal(2.0, source.Cells["B1"].Value);
             Assert.Equal(1, raised);
         }
+
+        // A frozen line thickness other than 1 with no line color is written as an empty options element and read back from it.
+        [Fact]
+        public void FrozenLineThicknessSurvivesOptionsRoundTrip()
+        {
+            var sheet = (Worksheet)Factory.CreateWorkbookSet().Workbooks.Add().Worksheets[0];
+            sheet.Options.FrozenLineThickness = 3;
+            sheet.Options.FrozenLineColor = GrapeCity.Spreadsheet.Color.Empty;
+            var text = new System.Text.StringBuilder();
+            using (var writer = System.Xml.XmlWriter.Create(text, new System.Xml.XmlWriterSettings { OmitXmlDeclaration = true }))
+                sheet.Options.Export(writer, new GrapeCity.Spreadsheet.IO.OpenXml.ExportContext());
+            var copy = (Worksheet)Factory.CreateWorkbookSet().Workbooks.Add().Worksheets[0];
+            using (var reader = System.Xml.XmlReader.Create(new StringReader(text.ToString())))
+            {
+                reader.MoveToContent();
+                copy.Options.Import(reader, null);
+            }
+            Assert.Equal(3, copy.Options.FrozenLineThickness);
+        }
     }
 }

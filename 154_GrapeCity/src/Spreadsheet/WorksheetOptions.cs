@@ -68,15 +68,16 @@ namespace GrapeCity.Spreadsheet
 
         internal void Import(System.Xml.XmlReader reader, Spreadsheet.IO.OpenXml.ImportContext context)
         {
-            // An empty element carries no thickness that is read here, so the default of 1 stays.
+            // The thickness is read from empty and non-empty elements alike; without it the default of 1 stays.
+            if (reader.MoveToAttribute("frzLinethickness"))
+            {
+                // Written straight into the field, so file values skip the positive check and
+                // the layout notification of the property setter.
+                _frozenLineThickness = System.Xml.XmlConvert.ToInt32(reader.Value);
+                reader.MoveToElement();
+            }
             if (!reader.IsEmptyElement)
             {
-                if (reader.MoveToAttribute("frzLinethickness"))
-                {
-                    // Written straight into the field, so file values skip the positive check and
-                    // the layout notification of the property setter.
-                    _frozenLineThickness = System.Xml.XmlConvert.ToInt32(reader.Value);
-                }
                 while (reader.Read())
                 {
                     switch (reader.NodeType)
