@@ -257,8 +257,8 @@ namespace GrapeCity.Spreadsheet
 							}
 						}
 						while (sparseKey != -1L && tempColumn <= endColumn);
-						// The clearing path returns here, so it does not reach the IncreaseVersion
-						// call at the end of the method.
+						// The clearing path bumps the version itself and returns here.
+						workbookStyleStorage.IncreaseVersion();
 						return;
 					}
 				}
@@ -477,6 +477,13 @@ namespace GrapeCity.Spreadsheet
 			{
 				bool isChanged = false;
 				int targetColumn = toColumn + (columnIndex - fromColumn);
+				// Unstyled source columns before this one are sent to the target with no style.
+				if (includeEmpty && lastColumn + 1 < columnIndex)
+				{
+					if (copyStyleToRange(toRow, toColumn + (lastColumn + 1 - fromColumn), toEndRow, toColumn + (columnIndex - 1 - fromColumn),
+						int.MinValue, _workbookStyleStorage, targetWorksheet, notifyUI))
+						isChanged = isSameStorage;
+				}
 				int lastRow = fromRow - 1;
 				vectorIndex = cellColumnStyle.NextNonEmptyBlockByIndex(lastRow, out index1, out index2, out styleDataId);
 				while (vectorIndex >= 0 && index1 <= fromEndRow)
@@ -2123,7 +2130,7 @@ namespace GrapeCity.Spreadsheet
 								rowCount, emptyColumnCount + 1,
 								ref mappedStyleDataIds, ref mappedStyleDataLength);
 						else
-							Fill(toRow, tempColumn + offset, rowCount, emptyColumnCount, int.MinValue);
+							Fill(toRow, tempColumn + 1 + offset, rowCount, emptyColumnCount, int.MinValue);
 						lastAddressColumn = tempColumn;
 						destLastColumn -= emptyColumnCount;
 					}
@@ -4601,7 +4608,7 @@ namespace GrapeCity.Spreadsheet
 			}
 
 			IntervalArray<int> vector;
-			if ((vector = cells[column]) != null)
+			if (column != 0 && (vector = cells[column - 1]) != null)
 			{
 				int vectorIndex;
 				vectorIndex = vector.BinarySearch(row);
@@ -5021,11 +5028,11 @@ namespace GrapeCity.Spreadsheet
 			while (key != -1L && column < int.MaxValue)
 			{
 				if (cellColumnStyle[row] > -1)
-					return false;
+					return true;
 				key = _cellStyles.NextNonEmptyQuickAccessKey(key, out cellColumnStyle, out column);
 			}
 
-			return true;
+			return false;
 		}
 
 		internal bool IsColumnUsed(int column)
