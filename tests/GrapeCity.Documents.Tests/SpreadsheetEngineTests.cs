@@ -753,5 +753,16 @@ namespace GrapeCity.Documents.Tests
             }
             Assert.Equal(3, copy.Options.FrozenLineThickness);
         }
+
+        // A set of worksheets, picked again by names or indexes through the untyped sheets interface, gives its worksheets.
+        [Fact]
+        public void SheetSetPicksWorksheetsByNamesAndIndexes()
+        {
+            IWorkbook book = Factory.CreateWorkbookSet().Workbooks.Add();
+            book.Worksheets.Add();
+            ISheets all = ((ISheets)book.Worksheets)[0, 1];
+            Assert.Same(book.Worksheets[1], all[new[] { book.Worksheets[1].Name }][0]);
+            Assert.Same(book.Worksheets[1], all[new[] { 1 }][0]);
+        }
     }
 }

@@ -197,14 +197,14 @@ namespace GrapeCity.Spreadsheet
 		{
 			get
 			{
-				return GetWorksheets(_worksheets, names, _WorksheetType.Chart);
+				return GetWorksheets(_worksheets, names, (_WorksheetType)(-1));
 			}
 		}
 		ISheets ISheets.this[params int[] indexes]
 		{
 			get
 			{
-				return GetWorksheets(_worksheets, _worksheets.Length, indexes, _WorksheetType.Chart);
+				return GetWorksheets(_worksheets, _worksheets.Length, indexes, (_WorksheetType)(-1));
 			}
 		}
 		ISheet ISheets.this[string name]
@@ -327,8 +327,8 @@ namespace GrapeCity.Spreadsheet
 			Worksheet[] worksheets = _worksheets;
 			IWorkbook wb = worksheets[0]._workbook;
 			Worksheet sheet = ((Workbook)wb)._worksheets.GetWorksheetToMoveBefore(before, after);
-			// When no target sheet is found, this set's own Count is used as the insert position.
-			Worksheet.Copy(sheet != null ? sheet.Index : Count, (Workbook)wb, worksheets, true);
+			// When no target sheet is found, the copies go to the end of the workbook.
+			Worksheet.Copy(sheet != null ? sheet.Index : ((Workbook)wb)._worksheets.Count, (Workbook)wb, worksheets, true);
 		}
 
 		void ICharts.Copy(int before, int after)
