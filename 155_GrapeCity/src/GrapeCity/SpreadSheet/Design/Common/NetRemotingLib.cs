@@ -210,12 +210,14 @@ namespace GrapeCity.SpreadSheet.Design.Common
                 CompletionSource = tcs,
                 Exceptions = new List<Exception>(),
                 pGlobalCommandExecutedAsync = (GlobalCommands.GlobalEventHandler)invocations[0],
-                pLocallyHandleCommandExecuted = (GlobalCommands.GlobalEventHandler)invocations[1],
+                pLocallyHandleCommandExecuted = (GlobalCommands.GlobalEventHandler)invocations[0],
+                Invocations = invocations,
                 Args = e
             };
 
             var continutions = new Queue<GlobalCommands.GlobalEventHandler>();
-            continutions.Enqueue(new GlobalCommands.GlobalEventHandler(closure.CallLocallyHandleCommandExecuted));
+            for (int i = 1; i < invocations.Length; i++)
+                continutions.Enqueue(new GlobalCommands.GlobalEventHandler(closure.CallLocallyHandleCommandExecuted));
             continutions.Enqueue(new GlobalCommands.GlobalEventHandler(closure.CompleteTask));
             e.Continuations = continutions;
             e.Source = this;
@@ -231,6 +233,8 @@ namespace GrapeCity.SpreadSheet.Design.Common
             public List<Exception> Exceptions;
             public GlobalCommands.GlobalEventHandler pGlobalCommandExecutedAsync;
             public GlobalCommands.GlobalEventHandler pLocallyHandleCommandExecuted;
+            public Delegate[] Invocations;
+            public int Index;
             public GlobalCommandExecutedEventArgs Args;
             public TaskCompletionSource<object> CompletionSource;
 
@@ -242,7 +246,7 @@ namespace GrapeCity.SpreadSheet.Design.Common
             public void CallLocallyHandleCommandExecuted(object sender, GlobalCommandExecutedEventArgs e)
             {
                 HandleError(e, pGlobalCommandExecutedAsync);
-
+                pGlobalCommandExecutedAsync = pLocallyHandleCommandExecuted = (GlobalCommands.GlobalEventHandler)Invocations[++Index];
                 pLocallyHandleCommandExecuted(Parent, Args);
             }
 
