@@ -361,7 +361,7 @@ namespace GrapeCity.SpreadSheet.Design.Common
             {
                 try
                 {
-                    RemotingServices.Unmarshal(this._internalRef);
+                    RemotingServices.Disconnect(this);
                     ChannelServices.UnregisterChannel(this._serverChannel);
                 }
                 catch (Exception)
@@ -369,6 +369,8 @@ namespace GrapeCity.SpreadSheet.Design.Common
                     // don't crash. This is the typical scenario if visual studio
                     // is being shut down.
                 }
+
+                this._serverActive = false;
             }
         }
 

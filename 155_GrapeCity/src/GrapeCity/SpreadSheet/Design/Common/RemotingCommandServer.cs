@@ -126,12 +126,14 @@ namespace GrapeCity.SpreadSheet.Design.Common
 
             try
             {
-                RemotingServices.Unmarshal(_internalRef);
+                RemotingServices.Disconnect(this);
                 ChannelServices.UnregisterChannel(_serverChannel);
             }
             catch (Exception)
             {
             }
+
+            _serverActive = false;
         }
 
         private void SafeInvokeCommandExecuted(GlobalCommandExecutedEventArgs e)
