@@ -162,7 +162,8 @@ namespace GrapeCity.SpreadSheet.Design.Common
             {
                 try
                 {
-                    await XDesProcCommandClient.InvokeServerCommandAsync(args);
+                    if (XDesProcCommandClient != null)
+                        await XDesProcCommandClient.InvokeServerCommandAsync(args);
 
                 }
                 catch (System.Runtime.Remoting.RemotingException)
