@@ -1,6 +1,7 @@
 namespace GrapeCity.SpreadSheet.Design.Common
 {
     using System;
+    using System.Collections;
     using System.Runtime.Remoting.Channels;
     using System.Runtime.Remoting.Channels.Tcp;
     using System.Runtime.Serialization.Formatters;
@@ -28,11 +29,17 @@ namespace GrapeCity.SpreadSheet.Design.Common
         {
             BinaryServerFormatterSinkProvider serverProvider = new BinaryServerFormatterSinkProvider();
 
+            // Full is needed: clients subscribe delegates to CommandExecuted and pass the
+            // MarshalByRef event arguments. Requests from other machines are refused instead.
             serverProvider.TypeFilterLevel = TypeFilterLevel.Full;
 
             try
             {
-                TcpServerChannel channel = new TcpServerChannel(ServerName, _port, serverProvider);
+                IDictionary props = new Hashtable();
+                props["name"] = ServerName;
+                props["port"] = _port;
+                props["rejectRemoteRequests"] = true;
+                TcpServerChannel channel = new TcpServerChannel(props, serverProvider);
 
                 return channel;
             }
