@@ -1950,8 +1950,8 @@ internal class AddressLookup
     {
         private const int MaxRange = 50;
 
-        private static readonly Regex KanjiRegex = new Regex("^(?<Prefix>[\\u3300-\\u4DBF\\u3041-\\u30FA\\u4E00-\\u9FFF\\uF900-\\uFAFF\\u3005\\u300C\\u300D０-９]+)?(?<RangeStart>[０-９]+)(?<Suffix>(?(丁目)丁目|(?(番地)番地|[番線丁組区])))?～(?<RangeEnd>[０-９]+)(?<Suffix>(?(丁目)丁目|(?(番地)番地|[番線丁組区])))?$", RegexOptions.Compiled | RegexOptions.Singleline);
-        private static readonly Regex KanaRegex = new Regex("^(?<Prefix>[\\uFF66-\\uFF9F0-9]+)?(?<RangeStart>[0-9]+)(?<Suffix>[\\uFF66-\\uFF9F]+)?-(?<RangeEnd>[0-9]+)(?<Suffix>[\\uFF66-\\uFF9F]+)?$", RegexOptions.Compiled);
+        private static readonly Regex KanjiRegex = new Regex("^(?<Prefix>[\\u3300-\\u4DBF\\u3041-\\u30FA\\u4E00-\\u9FFF\\uF900-\\uFAFF\\u3005\\u300C\\u300D０-９]+?)??(?<RangeStart>[０-９]+)(?<Suffix>(?(丁目)丁目|(?(番地)番地|[番線丁組区])))?～(?<RangeEnd>[０-９]+)(?<Suffix>(?(丁目)丁目|(?(番地)番地|[番線丁組区])))?$", RegexOptions.Compiled | RegexOptions.Singleline);
+        private static readonly Regex KanaRegex = new Regex("^(?<Prefix>[\\uFF66-\\uFF9F0-9]+?)??(?<RangeStart>[0-9]+)(?<Suffix>[\\uFF66-\\uFF9F]+)?-(?<RangeEnd>[0-9]+)(?<Suffix>[\\uFF66-\\uFF9F]+)?$", RegexOptions.Compiled);
 
         public bool Expand(string text, string kana, out string[] values, out string[] kanaValues)
         {
