@@ -575,6 +575,12 @@ internal class AddressLookup2
 				if (dictionary.ContainsKey(text4))
 				{
 					item = dictionary[text4];
+					if (cityCode != array4[0])
+					{
+						cityCode = array4[0];
+						list2 = new List<RegionInfo>(lookup.GetTownsOfCity(cityCode));
+						townStart = 0;
+					}
 				}
 				else
 				{
