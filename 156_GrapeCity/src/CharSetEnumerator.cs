@@ -31,7 +31,7 @@ internal abstract class ConvertedChar
     /// <summary>ハッシュコードを返す</summary>
     public override int GetHashCode()
     {
-        return base.GetHashCode();
+        return this.Value.GetHashCode();
     }
 
     /// <summary>演算子「==」のオーバーロード</summary>
