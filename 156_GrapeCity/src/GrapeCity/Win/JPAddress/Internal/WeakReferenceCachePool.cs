@@ -139,7 +139,11 @@ namespace GrapeCity.Win.JPAddress.Internal
                 }
                 // The dictionary is rebuilt instead of removing entries while enumerating it,
                 // which would throw.
-                this.dic = newDic;
+                this.dic.Clear();
+                foreach (var pair in newDic)
+                {
+                    this.dic[pair.Key] = pair.Value;
+                }
             }
         }
 
