@@ -471,7 +471,11 @@ internal static class KanjiNumberParser
         var stringBuilder = new StringBuilder();
         foreach (var old in value)
         {
-            if (CharConverter.IsHankaku(old))
+            if ('！' <= old && old <= '～')
+            {
+                stringBuilder.Append((char)(old - 0xFEE0));
+            }
+            else if (old > '~' && CharConverter.IsHankaku(old))
             {
                 stringBuilder.Append(CharConverter.ToZenkaku(old));
             }
