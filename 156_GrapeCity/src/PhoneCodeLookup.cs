@@ -443,7 +443,7 @@ internal class PhoneCodeLookup
 
             if (areg.IsMatch(element) == false)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 continue;
             }
 
