@@ -44,7 +44,7 @@ internal class TimeoutWebClient : WebClient
 	protected override void OnDownloadProgressChanged(DownloadProgressChangedEventArgs e)
 	{
 		// ダウンロードの進行状況が更新されたとき、タイマの時間を再更新(Close()させない)
-		if (this.Timeout != System.Threading.Timeout.Infinite)
+		if (this.Timeout != System.Threading.Timeout.Infinite && timer != null)
 		{
 			// Restarting the timer on each progress event makes the timeout an idle limit, so a
 			// slow but steady download is not cancelled.
@@ -59,10 +59,11 @@ internal class TimeoutWebClient : WebClient
 	// ダウンロードが完了した時、もしくは中断された時、タイマを停止して終了処理をする
 	protected override void OnDownloadFileCompleted(AsyncCompletedEventArgs e)
 	{
-		if (this.Timeout != System.Threading.Timeout.Infinite)
+		if (this.Timeout != System.Threading.Timeout.Infinite && timer != null)
 		{
 			this.timer!.Stop();
 			this.timer.Close();
+			this.timer = null;
 		}
 
 		// タイムアウトによってキャンセルされていた場合、タイムアウトの例外を設定する
