@@ -212,9 +212,35 @@ namespace GrapeCity.Win.Calendar
         /// <param name="item">The new value for the element at the specified index. The value can be null for reference types.</param>
         protected override void SetItem(int index, NoteStyle item)
         {
-            // Replacement bypasses name checks and handler hooks, so the new item is not
-            // registered and the old one keeps its handlers.
+            if (item == null)
+            {
+                throw new ArgumentNullException("item");
+            }
+
+            // Replacement applies the same name checks and handler hooks as insertion, and
+            // releases the old item's name and handlers.
+            NoteStyle oldItem = base[index];
+            if (!string.IsNullOrEmpty(item.Name) && NoteStyleNameManager.IsRegistered(item.Name) && NoteStyleNameManager[item.Name] != oldItem)
+            {
+                throw new ArgumentException(SR.GetString("Exception.NameIsUsed"));
+            }
+
+            oldItem.BeforeNameChange -= new NameChangeEventHandler(StyleBeforeNameChange);
+            oldItem.AfterNameChanged -= new NameChangeEventHandler(StyleAfterNameChanged);
+            oldItem.PropertyChanged -= new PropertyChangedEventHandler(NoteStylePropertyChanged);
+            NoteStyleNameManager.Unregister(oldItem.Name);
+
+            if (string.IsNullOrEmpty(item.Name))
+            {
+                item.Name = NoteStyleNameManager.AutoGenerate();
+            }
+
+            NoteStyleNameManager.Register(item.Name, item);
             base.SetItem(index, item);
+
+            item.BeforeNameChange += new NameChangeEventHandler(StyleBeforeNameChange);
+            item.AfterNameChanged += new NameChangeEventHandler(StyleAfterNameChanged);
+            item.PropertyChanged += new PropertyChangedEventHandler(NoteStylePropertyChanged);
             OnCollectionChanged(new CollectionChangeEventArgs(CollectionChangeAction.Refresh, null));
         }
 
