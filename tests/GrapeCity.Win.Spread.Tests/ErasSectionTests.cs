@@ -34,5 +34,15 @@ namespace GrapeCity.Win.Spread.Tests
 
             Assert.Throws<XmlSchemaException>(() => handler.Create(null, null, Section("<add name='令和' symbol='R' startDate='5/1/2019' />")));
         }
+
+        [Fact]
+        public void EarlyDaysOfTheYearTheLatestEraBeganAreItsFirstYear()
+        {
+            // the built-in table's latest era starts on 1 May 2019; asked for the later name, February 2019 is its year 1
+            int era, year;
+            Assert.True(CalendarUtility.GetEraDate(new DateTime(2019, 2, 1), out era, out year, false));
+            Assert.Equal(CalendarUtility.EraCount - 1, era);
+            Assert.Equal(1, year);
+        }
     }
 }

@@ -244,7 +244,7 @@ namespace GrapeCity.Win.Calendar
 				int greYear = ConvertToGregorianYear(eraIndex, year, true);
 
 				//Here we will start at 1 since we don't want to deal with the edge case for era index == 0
-				for (int era = 1; era < (EraCount - 1); era++)
+				for (int era = 1; era < EraCount; era++)
 				{
 					if (EraFirstYears[era].Year == greYear)
 					{
@@ -973,7 +973,7 @@ namespace GrapeCity.Win.Calendar
 		public override DateTimeEx AddYears(DateTimeEx date, int years)
 		{
 			if ((date.Year < GetMinimumYear() || date.Year > GetMaximumYear())
-				&& date.Year == -1)
+				&& date.Year != -1)
 			{
 				throw new System.ArgumentException("Invalid year in date.");
 			}
@@ -998,7 +998,7 @@ namespace GrapeCity.Win.Calendar
 		public override DateTimeEx AddMonths(DateTimeEx date, int months)
 		{
 			if ((date.Month < GetMinimumMonth() || date.Month > GetMaximumMonth())
-				&& date.Month == -1)
+				&& date.Month != -1)
 			{
 				throw new System.ArgumentException("Invalid month in date.");
 			}
@@ -1028,7 +1028,7 @@ namespace GrapeCity.Win.Calendar
 		public override DateTimeEx AddDays(DateTimeEx date, int days)
 		{
 			if ((date.Day < GetMinimumDay() || date.Day > GetMaximumDay())
-				&& date.Day == -1)
+				&& date.Day != -1)
 			{
 				throw new System.ArgumentException("Invalid month in date.");
 			}
@@ -1205,9 +1205,9 @@ namespace GrapeCity.Win.Calendar
 			switch (name)
 			{
 				case GrapeCity.Win.Core.DateTimeNames.AMPMName:
-					// One AM/PM step is applied as value * 2 hours. The two-digit year steps whole
+					// One AM/PM step is applied as value * 12 hours. The two-digit year steps whole
 					// years.
-					return AddHours(date, value * 2);
+					return AddHours(date, value * (MaxShortHour + 1));
 
 				case GrapeCity.Win.Core.DateTimeNames.ShortHourName:
 					return AddHours(date, value);
