@@ -635,8 +635,8 @@ namespace GrapeCity.Win.Calendar
         {
             // First and last day of the date's month. All three dates share a year and month, so
             // the DayOfYear differences below reduce to day-of-month arithmetic.
-            DateTime afd = DateTime.Parse(date.Year.ToString() + "/" + date.Month.ToString() + "/1");
-            DateTime ale = DateTime.Parse(date.Year.ToString() + "/" + date.Month.ToString() + "/" + DateTime.DaysInMonth(date.Year, date.Month).ToString());
+            DateTime afd = new DateTime(date.Year, date.Month, 1);
+            DateTime ale = new DateTime(date.Year, date.Month, DateTime.DaysInMonth(date.Year, date.Month));
             
             DayOfWeekInMonthFlags order = DayOfWeekInMonthFlags.First;
             // The date's month and weekday are turned into single flag bits so they can be tested
@@ -944,8 +944,8 @@ namespace GrapeCity.Win.Calendar
         /// <returns>A class isHoliday, if it is true; otherwise false.</returns>
         public override bool IsHoliday(DateTime date)
         {
-            DateTime afd = DateTime.Parse(date.Year.ToString() + "/" + date.Month.ToString() + "/1");
-            DateTime ale = DateTime.Parse(date.Year.ToString() + "/" + date.Month.ToString() + "/" + DateTime.DaysInMonth(date.Year, date.Month).ToString());
+            DateTime afd = new DateTime(date.Year, date.Month, 1);
+            DateTime ale = new DateTime(date.Year, date.Month, DateTime.DaysInMonth(date.Year, date.Month));
 
             DayOfWeekInMonthFlags order = DayOfWeekInMonthFlags.First;
             MonthFlags month = ParseMonth(date.Month);
@@ -1233,8 +1233,8 @@ namespace GrapeCity.Win.Calendar
         /// <returns>A class isHoliday, if it is true; otherwise false.</returns>
         public override bool IsHoliday(DateTime date)
         {
-            DateTime afd = DateTime.Parse(date.Year.ToString() + "/" + date.Month.ToString() + "/1");
-            DateTime ale = DateTime.Parse(date.Year.ToString() + "/" + date.Month.ToString() + "/" + DateTime.DaysInMonth(date.Year, date.Month).ToString());
+            DateTime afd = new DateTime(date.Year, date.Month, 1);
+            DateTime ale = new DateTime(date.Year, date.Month, DateTime.DaysInMonth(date.Year, date.Month));
 
             DayOfWeekInMonthFlags order = DayOfWeekInMonthFlags.First;
             MonthFlags month = ParseMonth(date.Month);
