@@ -141,9 +141,9 @@ namespace GrapeCity.Win.Drawing {
 
 			// resize
 			if (!areas[0].IsEmpty) {
-				// Even alignment values align vertically, odd ones horizontally, mirroring
+				// Even side values align vertically, odd ones horizontally, mirroring
 				// AdjustAttachments.
-				if (topBottomAlign%2 == 0)     areas[0].Offset(Regular(areas[0].Size, outerLayout, LEFT_ALIGN, topBottomAlign));
+				if (leftRightAlign%2 == 0)     areas[0].Offset(Regular(areas[0].Size, outerLayout, LEFT_ALIGN, topBottomAlign));
 				else		                   areas[0].Offset(Regular(areas[0].Size, outerLayout, topBottomAlign, LEFT_ALIGN));
 
 				areas[0].Size = outerLayout;
