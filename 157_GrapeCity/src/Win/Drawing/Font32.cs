@@ -23,6 +23,7 @@ namespace GrapeCity.Win.Drawing {
 			// deserialized object gets a handle of its own.
 			WindowMessageHelper.LOGFONT newvalue = (WindowMessageHelper.LOGFONT)info.GetValue("font32data",typeof(WindowMessageHelper.LOGFONT));
 			this.SetNative(Gdi32.CreateFontIndirect(ref newvalue));
+			this._logFont = newvalue;
 		}
 		
 		/// ----------------------------------------------------------------------------------------
@@ -92,6 +93,7 @@ namespace GrapeCity.Win.Drawing {
 			WindowMessageHelper.LOGFONT lf = new WindowMessageHelper.LOGFONT();
 			Gdi32.GetObject(hFont, Marshal.SizeOf(typeof(WindowMessageHelper.LOGFONT)), ref lf);
 			this.SetNative(Gdi32.CreateFontIndirect(ref lf));
+			this._logFont = lf;
 		}
 
 
@@ -107,6 +109,7 @@ namespace GrapeCity.Win.Drawing {
 			// deleted below.
 			Gdi32.GetObject(hFont, Marshal.SizeOf(typeof(WindowMessageHelper.LOGFONT)), ref lf);
 			this.SetNative(Gdi32.CreateFontIndirect(ref lf));
+			this._logFont = lf;
 			Gdi32.DeleteObject(hFont);
 		}
 
@@ -114,6 +117,7 @@ namespace GrapeCity.Win.Drawing {
 		/// ----------------------------------------------------------------------------------------
 		public Font32(WindowMessageHelper.LOGFONT lf) {
 			this.SetNative(Gdi32.CreateFontIndirect(ref lf));
+			this._logFont = lf;
 		}
 		
 
@@ -132,6 +136,7 @@ namespace GrapeCity.Win.Drawing {
 			// font is disposed after use.
 			Gdi32.DeleteObject(hFont);
 			this.SetNative(Gdi32.CreateFontIndirect(ref lf));
+			this._logFont = lf;
 			font.Dispose();
 		}
 
@@ -155,7 +160,16 @@ namespace GrapeCity.Win.Drawing {
 
 		public FontStyle Style {
 			get {
-				return this._fontStyle;
+				FontStyle style = this._fontStyle;
+				if(this._logFont.lfWeight >= 700)
+					style |= FontStyle.Bold;
+				if(this._logFont.lfItalic != 0)
+					style |= FontStyle.Italic;
+				if(this._logFont.lfUnderline != 0)
+					style |= FontStyle.Underline;
+				if(this._logFont.lfStrikeOut != 0)
+					style |= FontStyle.Strikeout;
+				return style;
 			}
 		}
 
