@@ -159,20 +159,29 @@ namespace GrapeCity.Win.Drawing
             return value;
         }
 
+        private static Fraction CompareQuotient(Fraction left, Fraction right)
+        {
+            Fraction l = ~left;
+            Fraction r = ~right;
+            if (l.Denominator < 0) l = new Fraction(-l.Numerator, -l.Denominator);
+            if (r.Denominator < 0) r = new Fraction(-r.Numerator, -r.Denominator);
+            return l / r;
+        }
+
         // 比較演算子
         public static bool operator >(Fraction left, Fraction right)
-        { Fraction newOperand = ~left / ~right; return newOperand.Numerator > newOperand.Denominator; }
+        { Fraction newOperand = CompareQuotient(left, right); return newOperand.Numerator > newOperand.Denominator; }
         /// <summary>
         /// Each comparison reduces both sides, divides them, and compares the quotient's numerator
-        /// with its denominator. For example, 3/4 &gt; 1/2 gives 6/4, and 6 &gt; 4. A negative
-        /// right side flips the sign of the quotient's denominator and so the meaning of the test.
+        /// with its denominator. For example, 3/4 &gt; 1/2 gives 6/4, and 6 &gt; 4. Both sides are
+        /// given positive denominators first, so the test keeps its meaning for negative values.
         /// </summary>
         public static bool operator >=(Fraction left, Fraction right)
-        { Fraction newOperand = ~left / ~right; return newOperand.Numerator >= newOperand.Denominator; }
+        { Fraction newOperand = CompareQuotient(left, right); return newOperand.Numerator >= newOperand.Denominator; }
         public static bool operator <(Fraction left, Fraction right)
-        { Fraction newOperand = ~left / ~right; return newOperand.Numerator < newOperand.Denominator; }
+        { Fraction newOperand = CompareQuotient(left, right); return newOperand.Numerator < newOperand.Denominator; }
         public static bool operator <=(Fraction left, Fraction right)
-        { Fraction newOperand = ~left / ~right; return newOperand.Numerator <= newOperand.Denominator; }
+        { Fraction newOperand = CompareQuotient(left, right); return newOperand.Numerator <= newOperand.Denominator; }
         /// <summary>
         /// Equality works by the same quotient, so 2/4 == 1/2 holds. A zero right side leaves a
         /// zero denominator in the quotient.
