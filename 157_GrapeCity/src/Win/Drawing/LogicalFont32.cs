@@ -257,13 +257,12 @@ namespace GrapeCity.Win.Drawing
         public static Font ToFont(LogicalFont32 logFont)
         {
             if(logFont==null) return null;
-            // The sign of the height selects the source unit: a positive height is taken as
-            // pixels, and zero or negative as points. The magnitude is then converted to _unit;
-            // for example, a height of -12 is treated as 12 points. A height of 0 gives a size of
-            // 0.
+            // The native height is in pixels whatever its sign. The magnitude is converted to
+            // _unit; for example, a height of -12 is treated as 12 pixels. A height of 0 gives a
+            // size of 0.
             float size = GraphicsUnitHelper.FontUnitConvert(
                 Math.Abs((float)logFont._height),
-                (logFont._height > 0) ? GraphicsUnit.Pixel : GraphicsUnit.Point,
+                GraphicsUnit.Pixel,
                 logFont._unit);
             FontStyle style = FontStyle.Regular;
             if (logFont._italic) style |= FontStyle.Italic;
