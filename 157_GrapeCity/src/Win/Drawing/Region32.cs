@@ -514,8 +514,11 @@ namespace GrapeCity.Win.Drawing
             if( mode == RGN_COMBINE.RGN_COPY ) return;
 
             // If the operand equals this region, the native combine is skipped. The implicit
-            // conversion here builds a temporary Region32 that is not disposed here.
-            if( !this.Equals((Region32)rgn) )
+            // conversion here builds a temporary Region32 that is disposed right after the test.
+            var operand = (Region32)rgn;
+            var same = this.Equals( operand );
+            operand.Dispose();
+            if( !same )
             {
                 // The handle is passed as both destination and first source, so the result
                 // replaces this region in place.
@@ -530,7 +533,10 @@ namespace GrapeCity.Win.Drawing
         public static Region32 CreateEllipseRegion( Rectangle rect )
         {
             var r = new RECT( rect );
-            return new Region32( NativeMethods.CreateEllipticRgnIndirect( ref r ) );
+            var hRegion = NativeMethods.CreateEllipticRgnIndirect( ref r );
+            var ellipse = new Region32( hRegion );
+            NativeMethods.DeleteObject( hRegion );
+            return ellipse;
         }
 
         /// <summary>
@@ -596,6 +602,9 @@ namespace GrapeCity.Win.Drawing
                 var pTmp = part2;
                 part2 = part1;
                 part1 = pTmp;
+                var aTmp = startAngleEnd;
+                startAngleEnd = startAngle;
+                startAngle = aTmp;
             }
 
             // This adds the point where the start ray meets its edge. On the right and left edges
