@@ -32,7 +32,10 @@ namespace GrapeCity.Win.Drawing {
 				// Setting the same colour again is ignored, so no new native brush is created.
 				if (this._color != value) {
 					this._color = value;
-					this.SetNative(Gdi32.CreateSolidBrush(ColorTranslator.ToWin32(value)));
+					if (value == Color.Transparent)
+						this.SetNative(Gdi32.GetStockObject(5));
+					else
+						this.SetNative(Gdi32.CreateSolidBrush(ColorTranslator.ToWin32(value)));
 				}
 			}
 		}
