@@ -1936,7 +1936,7 @@ namespace GrapeCity.Win.Drawing
                         // same offset.
                         if (_owner.UpdateContext(segment.Range.Start + _offset))
                         {
-                            _insertedObject = (_owner._attachments.Current as ITextAttachment).AttachedObject;
+                            _insertedObject = (_owner._attachments.Current as ITextInsert).InsertedObject;
                             _owner._hasAttachments = _owner._attachments.MoveNext();
                             _length = 0;
                             _currentIndex++;
@@ -3183,7 +3183,7 @@ namespace GrapeCity.Win.Drawing
                                 if (subReader == null)
                                 {
                                     Size size = this._measurer.Measure(context, reader.Current);
-                                    if (this.NeedWrap(builder.IsEmptyLine, width, currentOffset, word.Size.Width))
+                                    if (this.NeedWrap(builder.IsEmptyLine, width, currentOffset, size.Width))
                                     {
                                         builder.NewLine();
                                         width = builder.LineInfo.ClientBounds.Width;
@@ -3221,7 +3221,7 @@ namespace GrapeCity.Win.Drawing
                                         bool oneSegment;
                                         word.SegmentInfos = ParseWord(context, subReader, out size, out oneSegment);
 
-                                        if (this.NeedWrap(builder.IsEmptyLine, width, currentOffset, word.Size.Width) &&
+                                        if (this.NeedWrap(builder.IsEmptyLine, width, currentOffset, size.Width) &&
                                             ((word.Attribute == WordAttribute.WhiteSpace) == false | oneSegment))
                                         {
                                             builder.NewLine();
@@ -3296,7 +3296,7 @@ namespace GrapeCity.Win.Drawing
                     }
                     else
                     {
-                        needWrap = lineWidth < currentOffset + widthIncrement & isEmptyLine;
+                        needWrap = lineWidth < currentOffset + widthIncrement & !isEmptyLine;
                     }
                 }
                 return needWrap;
@@ -3838,7 +3838,7 @@ namespace GrapeCity.Win.Drawing
                     {
                         if (this.LineAdjustment == TextAdjustmentMode.Distribute)
                         {
-                            offset = (pageInfo.ClientBounds.Height - beginHeight) / beginHeight;
+                            offset = (pageInfo.ClientBounds.Height - beginHeight) / 2;
                         }
                     }
                     else
@@ -4677,7 +4677,7 @@ namespace GrapeCity.Win.Drawing
                                 pageInfo.ParagraphInfos[i].Margins.Left +
                                 pageInfo.ParagraphInfos[i].Margins.Right;
                         if (textAdjustment == TextAdjustmentMode.Distribute ||
-                            (textAdjustment == TextAdjustmentMode.Justify && j == pageInfo.ParagraphInfos[i].LineInfos.Length - 1))
+                            (textAdjustment == TextAdjustmentMode.Justify && j != pageInfo.ParagraphInfos[i].LineInfos.Length - 1))
                         {
                             // Spread lines count at their full paragraph width.
                             if (wCurrent < pageInfo.ParagraphInfos[i].Size.Width) wCurrent = pageInfo.ParagraphInfos[i].Size.Width;
