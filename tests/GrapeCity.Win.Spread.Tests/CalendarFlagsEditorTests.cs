@@ -33,5 +33,15 @@ namespace GrapeCity.Win.Spread.Tests
             Assert.Equal(DayOfWeekFlags.Monday | DayOfWeekFlags.Friday, value);
             Assert.Equal(DayOfWeekFlags.NotSet, editor.EditValue(null, null, DayOfWeekFlags.NotSet));
         }
+
+        [Fact]
+        public void TextFormatReadBackFromItsStringKeepsTheAttachAlignment()
+        {
+            var format = new GrapeCity.Win.Drawing.TextFormat();
+            format.AttachAlignment = GrapeCity.Win.Calendar.AttachAlignment.RIGHT;
+            var converter = new GrapeCity.Win.Drawing.TextFormatConverter();
+            var read = (GrapeCity.Win.Drawing.TextFormat)converter.ConvertFromInvariantString(converter.ConvertToInvariantString(format));
+            Assert.Equal(GrapeCity.Win.Calendar.AttachAlignment.RIGHT, read.AttachAlignment);
+        }
     }
 }

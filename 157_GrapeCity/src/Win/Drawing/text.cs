@@ -537,9 +537,11 @@ namespace GrapeCity.Win.Drawing
 					TextEffect TextEffect = ( TextEffect ) TypeDescriptor.GetConverter( typeof( TextEffect ) ).ConvertFromString( context , culture , tokens[3] );
 					TextFormatFlags FormatFlags = ( TextFormatFlags ) TypeDescriptor.GetConverter( typeof( TextFormatFlags ) ).ConvertFromString( context , culture , tokens[4] );
 
-					// The parsed AttachAlignment is not passed to the constructor, so the result
-					// carries the field default for that property.
-					return new TextFormat( AlignHorizontal , AlignVertical , TextEffect , FormatFlags );
+					// The parsed AttachAlignment is not a constructor argument, so it is assigned
+					// after construction.
+					TextFormat result = new TextFormat( AlignHorizontal , AlignVertical , TextEffect , FormatFlags );
+					result.AttachAlignment = AttachAlignment;
+					return result;
 				}
 			}
 
