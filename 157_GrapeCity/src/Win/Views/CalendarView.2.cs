@@ -178,7 +178,7 @@ namespace GrapeCity.Win.Views {
 			}
 			for (int contentItemIndex = 0; contentItemIndex < lstContentsRectangle.Count; contentItemIndex++) {
 				if (headerHeight != 0) {
-					headerHeight = lstHeaderRectangle[contentItemIndex].Height;
+					headerHeight = contentItemIndex < lstHeaderRectangle.Count ? lstHeaderRectangle[contentItemIndex].Height : 0;
 				}
 				DrawContentByScroll(g32, lstContentsRectangle, contentItemIndex, moveOffset, headerHeight, reverse, datas, newDatas);
 			}
@@ -212,7 +212,7 @@ namespace GrapeCity.Win.Views {
 			}
 			for (int contentItemIndex = 0; contentItemIndex < lstContentsRectangle.Count; contentItemIndex++) {
 				if (headerHeight != 0) {
-					headerHeight = lstHeaderRectangle[contentItemIndex].Height;
+					headerHeight = contentItemIndex < lstHeaderRectangle.Count ? lstHeaderRectangle[contentItemIndex].Height : 0;
 				}
 				// Month to year zoom draws months on the old bitmap and years on the new one. Any
 				// other pair is treated as year to month.
