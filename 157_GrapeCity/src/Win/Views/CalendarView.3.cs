@@ -334,7 +334,7 @@ namespace GrapeCity.Win.Views
                                         UpdateTempSelections(monthView.GetDateArray(OriginalSelectDate.BaseDate, currentDate.BaseDate, false, true), CollectionChangeAction.Add);
                                     }
                                 }
-                                else if (comp3 < 0)
+                                else if (comp3 > 0)
                                 {//当前点击日期在之前点击日期之前并大于起始日期
                                     if (CtrlKeyEffect != CtrlKeyEffect.None)
                                     {
