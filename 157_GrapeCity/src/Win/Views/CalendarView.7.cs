@@ -1015,7 +1015,7 @@ namespace GrapeCity.Win.Views
                         // The position of this month within the owning collection decides which
                         // trailing days it may show. Only the first view shows days of the
                         // previous month, and only the last view shows days of the next month.
-                        int viewIndex = this.Owner.IndexOf(this);
+                        int viewIndex = this.Owner == null ? 0 : this.Owner.IndexOf(this);
 
                         // 月の1日の曜日
                         int weekday = Year > 0 && Year < 10000 ? (int)new System.DateTime(Year, Month, 1).DayOfWeek
@@ -1106,7 +1106,7 @@ namespace GrapeCity.Win.Views
                             else if (index >= baseWeekday + daysInMonth)
                                 dayType = year == MinDate.Year && month == MinDate.Month
                                               ? MonthDayType.OutSide
-                                              : ShowTrailing && viewIndex == this.Owner.Count - 1 ? MonthDayType.PostTrailing : MonthDayType.PostBlank;
+                                              : ShowTrailing && (this.Owner == null || viewIndex == this.Owner.Count - 1) ? MonthDayType.PostTrailing : MonthDayType.PostBlank;
                             else
                                 dayType = MonthDayType.ValidDay;
                         }
