@@ -1107,6 +1107,7 @@ namespace GrapeCity.Win.Views
 					if (maxYear > maxDateYear)
 					{
 						maxYear = maxDateYear; 
+						minYear = maxYear - this.Count + 1;
 					}
 					if (minYear < minDateYear)
 					{
