@@ -41,6 +41,7 @@ namespace GrapeCity.Win.Views
 				// walks Parent.Childs.
 				if (Parent == null || !(Parent is CalendarView))
 					base.SetCaptureToFalse();
+				if (Parent == null) return;
 				// Capture may sit on any sibling month pane after a drag across panes, so every
 				// month pane under the parent is released, not just this one.
 				for (int i = 0; i < Parent.Childs.Count; i++)
@@ -180,6 +181,7 @@ namespace GrapeCity.Win.Views
 				bool isYear;
 
 				// Only panes at positions 0 to 11 in the owner collection get a popup.
+				if (Data.Owner == null) return;
 				int minIndex = Data.Owner.IndexOf(Data);
 				if (minIndex < 0 || minIndex > 11) return;
 				// A 12-pane view starting at a set first month shows whole years, so the popup
