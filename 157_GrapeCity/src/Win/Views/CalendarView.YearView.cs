@@ -235,7 +235,7 @@ namespace GrapeCity.Win.Views
 			{
 				// A scroll rate of 0 means scrolling by one page, which is the number of panes in
 				// the owner.
-				if (Data.ScrollRate == 0)
+				if (Data.ScrollRate == 0 && Data.Owner != null)
 				{
 					return Data.Owner.Count;
 				}
@@ -494,6 +494,7 @@ namespace GrapeCity.Win.Views
 				{
 					base.SetCaptureToFalse();
 				}
+				if (Parent == null) return;
 				for (int i = 0; i < Parent.Childs.Count; i++)
 				{
 					if (Parent.Childs[i] is YearView && Parent.Childs[i].Capture)
