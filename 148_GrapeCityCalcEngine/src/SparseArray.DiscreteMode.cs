@@ -723,7 +723,7 @@ namespace GrapeCity.CalcEngine
                     // Discrete indices are absolute, so the offset is removed so they land
                     // relative to index.
                     index -= v_offset;
-                    for (int i = 0; i < v_count; i++)
+                    for (int i = 0; i < v_count && v_arrayIndices[i] - v_offset < length; i++)
                     {
                         array[index + v_arrayIndices[i]] = v_items[i];
                     }

@@ -476,6 +476,7 @@ namespace GrapeCity.CalcEngine
             if (length == 0)
             {
                 v_data = EmptyArray<SparseArrayBlock>.Instance;
+                v_dataLength = 0;
             }
             else if (_length > length)
             {

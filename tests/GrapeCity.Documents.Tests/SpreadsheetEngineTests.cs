@@ -764,5 +764,16 @@ namespace GrapeCity.Documents.Tests
             Assert.Same(book.Worksheets[1], all[new[] { book.Worksheets[1].Name }][0]);
             Assert.Same(book.Worksheets[1], all[new[] { 1 }][0]);
         }
+
+        // Copying the start of a sparse block in a later block writes only the asked-for items, not the block's later entries.
+        [Fact]
+        public void SparseArrayCopiesOnlyTheAskedPartOfASparseBlock()
+        {
+            const int start = 1 << 20;
+            var sparse = new SparseArray<string>(start + 1000) { [start + 1] = "a", [start + 100] = "b" };
+            var copied = new string[10];
+            sparse.CopyTo(copied, 0, 10, start);
+            Assert.Equal("a", copied[1]);
+        }
     }
 }

@@ -459,8 +459,9 @@ namespace GrapeCity.Spreadsheet
         {
             if (value == 0)
             {
-                // Length 0 drops all storage. _dataLength is not touched on this path.
+                // Length 0 drops all storage, so the cached end becomes 0.
                 _array = EmptyArray<SparseBlock>.Instance;
+                _dataLength = 0;
             }
             else if (_length > value)
             {
@@ -3373,7 +3374,7 @@ namespace GrapeCity.Spreadsheet
                     // arrayIndex.
                     arrayIndex -= Offset;
 
-                    for (int i = 0; i < Length; i++)
+                    for (int i = 0; i < Length && Indexes[i] - Offset < length; i++)
                     {
                         array[arrayIndex + Indexes[i]] = Values[i];
                     }
