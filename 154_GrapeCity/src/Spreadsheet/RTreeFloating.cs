@@ -677,7 +677,7 @@ namespace GrapeCity.Spreadsheet
                         Clear();
                         return count;
                     }
-                    if(nodes[index].Type == RTreeNodeType.Entry)
+                    if(_nodes[index].Type == RTreeNodeType.Entry)
                     {
                         ++count;
                         RemoveEntry(index);
@@ -687,7 +687,7 @@ namespace GrapeCity.Spreadsheet
                         count += CountEntries(index);
                         // The parent is read before RemoveNode clears ParentIndex. The removed
                         // subtree's entries are counted first, for the same reason.
-                        var parentIndex = nodes[index].ParentIndex;
+                        var parentIndex = _nodes[index].ParentIndex;
                         RemoveNode(index, true);
                         CondenseTree(parentIndex);
                     }
