@@ -368,6 +368,7 @@ namespace GrapeCity.Win.Views
 				this._itemStyle.PropertyChanged += new PropertyChangedEventHandler(this.OnItemStylePropertyChanged);
 				this._selectionStyle.PropertyChanged += new PropertyChangedEventHandler(this.OnSelectionStylePropertyChanged);
 				this._controlStyle.PropertyChanged += new PropertyChangedEventHandler(this.ControlStylePropertyChanged);
+				this._trailingStyle.PropertyChanged += new PropertyChangedEventHandler(this.TrailingStylePropertyChanged);
 			}
 			protected override void Dispose(bool disposing)
 			{
