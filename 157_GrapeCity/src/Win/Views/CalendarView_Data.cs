@@ -882,6 +882,7 @@ namespace GrapeCity.Win.Views {
             }
           }
           // Distribute new First values.
+          int _oldFirstYear = this[0].Year, _oldFirstMonth = this[0].Month;
           int _newFirstYear = _firstYear, _newFirstMonth = _firstMonth;
           for(int _index = 0; _index < Count; _index++) {
             this[_index].Year = _newFirstYear;
@@ -909,7 +910,7 @@ namespace GrapeCity.Win.Views {
               smallChange, largeChange, currentValue);
           }
           // Second, return whether have Updated.
-          return _firstYear != this[0].Year || _firstMonth != this[0].Month;
+          return _oldFirstYear != this[0].Year || _oldFirstMonth != this[0].Month;
         }
 
         /// <summary>
