@@ -834,8 +834,8 @@ namespace GrapeCity.Win.Views {
 		/// and new sets are never removed and re-added.
 		/// </summary>
 		protected void MultiRichMouseDrag(DateTime item) {
-			// True when the drag adds dates, false when it removes them. With no origin item it
-			// stays false.
+			// True when the drag adds dates, false when it removes them. With no origin item the
+			// drag changes nothing.
 			bool flag = false;
 			DateTime time;
 			DateTime time6;
@@ -845,7 +845,7 @@ namespace GrapeCity.Win.Views {
 				items.Add(this.MouseSelectingItems[i]);
 			}
 			if (!this._originItem.HasValue) {
-				flag = false;
+				return;
 			} else if (this.Owner.CanSelect(this._originItem.Value, this.MinTimeUnit)) {
 				flag = this.IsSelecting(this._originItem.Value) || (this._clearOtherSelection && !this.IsSelected(this._originItem.Value, this.MinTimeUnit));
 			} else {
