@@ -112,7 +112,7 @@ namespace GrapeCity.Win.Views
 				// trailing here. Later branches may set the flag again.
 				drawDayEventArgs.IsTrailingDay = MonthInRange && (this.Year != drawDayEventArgs.Year || this.Month != drawDayEventArgs.Month);
 				if (!(drawDayEventArgs.DayType == DayType.DayOfWeekHoliday) &&
-				!(drawDayEventArgs.DayType == DayType.Holiday) && holidayStyle.SubStyle != null)
+				!(drawDayEventArgs.DayType == DayType.Holiday) && holidayStyle != null && holidayStyle.SubStyle != null)
 				{
 					// If the normal day has holiday style, draw it.
 					hasHolidayStyle = true;
