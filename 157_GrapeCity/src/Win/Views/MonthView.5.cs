@@ -385,7 +385,7 @@ namespace GrapeCity.Win.Views
 				{
 					if (contentRectangles[i].Contains(point))
 					{
-						currentDay = firstDayOfWeek + i;
+						currentDay = (firstDayOfWeek + i) % 7;
 						break;
 					}
 				}
