@@ -53,7 +53,7 @@ namespace GrapeCity.Win.Windows
         private const int wmThemeChanged = 0x031A;
 
         private LocalWindow _localWindow = null;
-        private NativeWindow _nativeWindow = null;
+        private NativeWindow _nativeWindow = new NativeWindow();
 
         /// <summary>
         /// Constructor with no argument.
