@@ -80,5 +80,20 @@ namespace GrapeCity.Win.Spread.Tests
                 File.Delete(path);
             }
         }
+
+        [Fact]
+        public void ReadsExceptionDatesOfARecurringEvent()
+        {
+            string path = WriteIcs("RRULE:FREQ=YEARLY;BYMONTH=1;BYDAY=2MO\r\nEXDATE;VALUE=DATE:20240108,20250113\r\nEXDATE;VALUE=DATE:20260112\r\n");
+            try
+            {
+                iCalendarEvent holiday = Assert.Single(iCalendarReader.Read(path).Events);
+                Assert.Equal(new[] { new DateTime(2024, 1, 8), new DateTime(2025, 1, 13), new DateTime(2026, 1, 12) }, holiday.ExceptionDateTimes);
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
     }
 }

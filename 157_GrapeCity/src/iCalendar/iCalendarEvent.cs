@@ -135,6 +135,9 @@ namespace GrapeCity.iCalendar
             if (string.Compare(propertyName, "RDATE", System.StringComparison.OrdinalIgnoreCase) == 0)
                 return Properties["RecurrenceDateTimes"];
 
+            if (string.Compare(propertyName, "EXDATE", System.StringComparison.OrdinalIgnoreCase) == 0)
+                return Properties["ExceptionDateTimes"];
+
             if (string.Compare(propertyName, "EXRULE", System.StringComparison.OrdinalIgnoreCase) == 0)
                 return Properties["ExceptionRule"];
 

@@ -210,6 +210,30 @@ namespace GrapeCity.iCalendar
     }
   }
 
+  /// <summary>
+  /// Reads a comma-separated list of dates or date-times, such as EXDATE, into a List of
+  /// DateTime. Each item is read as iCalendarDateTimeParser reads a single value.
+  /// </summary>
+  internal class iCalendarDateTimeListParser : iCalendarDateTimeParser
+  {
+    public iCalendarDateTimeListParser(iCalendarComponent iCalendar) : base(iCalendar)
+    {
+    }
+    public override bool Parse(string value)
+    {
+      int index = value.LastIndexOf(":");
+      var list = new System.Collections.Generic.List<DateTime>();
+      foreach (string item in value.Substring(index + 1).Split(','))
+      {
+        if (!base.Parse(value.Substring(0, index + 1) + item))
+          return false;
+        list.Add((DateTime)Value);
+      }
+      Value = list;
+      return true;
+    }
+  }
+
   internal class iCalendarDurationParser : iCalendarParserBase
   {
     public override bool Parse(string value)

@@ -149,7 +149,8 @@ namespace GrapeCity.iCalendar
                         // replaces it only while the stored string is empty. A property that reads
                         // back as null or as a non-string object is always overwritten, so the
                         // last occurrence in the component wins. For example, SUMMARY lines "A"
-                        // then "B" leave "A" if SUMMARY reads back as a string.
+                        // then "B" leave "A" if SUMMARY reads back as a string. A date list, such
+                        // as EXDATE, is added to the dates of earlier lines.
                         string propertyValue = accessor[propertyName] as string;
                         if (propertyValue != null)
                         {
@@ -157,6 +158,10 @@ namespace GrapeCity.iCalendar
                             {
                                 accessor[propertyName] = value;
                             }
+                        }
+                        else if (value is List<DateTime> && accessor[propertyName] is List<DateTime>)
+                        {
+                            ((List<DateTime>)accessor[propertyName]).AddRange((List<DateTime>)value);
                         }
                         else
                         {
@@ -352,9 +357,12 @@ namespace GrapeCity.iCalendar
             {
                 return new iCalendarRRuleParser();
             }
+            else if (line.StartsWith(iCalendarPropertyTag.ExceptionDateTimes, StringComparison.OrdinalIgnoreCase))
+            {
+                return new iCalendarDateTimeListParser(calendar);
+            }
 
-            // All other properties, including DUE, RDATE, EXDATE and TRIGGER, go through the base
-            // parser.
+            // All other properties, including DUE, RDATE and TRIGGER, go through the base parser.
             return new iCalendarParserBase();
         }
 
