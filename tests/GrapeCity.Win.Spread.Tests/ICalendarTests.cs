@@ -95,5 +95,24 @@ namespace GrapeCity.Win.Spread.Tests
                 File.Delete(path);
             }
         }
+
+        [Fact]
+        public void LastDayOfMonthRuleFollowsTheGregorianMonthUnderANonGregorianCulture()
+        {
+            string path = WriteIcs("RRULE:FREQ=MONTHLY;BYMONTHDAY=-1\r\n");
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            try
+            {
+                iCalendarEvent holiday = Assert.Single(iCalendarReader.Read(path).Events);
+                System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("th-TH");
+                Assert.True(holiday.RecurrenceRule.IsValidDate(new DateTime(2024, 2, 29)));
+                Assert.False(holiday.RecurrenceRule.IsValidDate(new DateTime(2024, 2, 28)));
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+                File.Delete(path);
+            }
+        }
     }
 }

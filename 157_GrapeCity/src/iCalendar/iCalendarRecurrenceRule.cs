@@ -249,8 +249,8 @@ namespace GrapeCity.iCalendar
                     return false;
             }
 
-            // Week, month-day and year-day checks use the current culture's calendar, so the
-            // results follow the thread culture.
+            // Week checks use the current culture's calendar, so the results follow the thread
+            // culture.
             var calendar = System.Globalization.CultureInfo.CurrentCulture.Calendar;
 
             if (this.ByWeekNum.Count != 0)
@@ -280,7 +280,7 @@ namespace GrapeCity.iCalendar
             if (this.ByMonthDay.Count != 0)
             {
                 bool isValidMonthDay = false;
-                int daysInMonth = calendar.GetDaysInMonth(date.Year, date.Month);
+                int daysInMonth = System.DateTime.DaysInMonth(date.Year, date.Month);
 
                 foreach (int monthDay in this.ByMonthDay)
                 {
@@ -297,7 +297,6 @@ namespace GrapeCity.iCalendar
             if (this.ByYearDay.Count != 0)
             {
                 bool isValidYearDay = false;
-                int daysInYear = calendar.GetDaysInYear(date.Year);
                 var dateBase = new System.DateTime(date.Year, 1, 1);
 
                 foreach (int yearDay in this.ByYearDay)
