@@ -242,7 +242,9 @@ namespace GrapeCity.Win.Bars
 				// 親をセットする。
 				this.SetOwner(item);
 
+				FunctionKeyButton oldItem = this[index];
 				base.SetItem(index, item);
+				OnAfterRemove(oldItem);
 				OnCollectionChanged();
 			}
 		}
