@@ -138,7 +138,7 @@ namespace GrapeCity.Win.Common.Drawing
             // This applies only to a diagonal line whose length exceeds half of int.MaxValue on
             // both axes. Such a line is shortened before GDI+ sees it; any smaller line is passed
             // through unchanged.
-            if (Math.Abs(x1 - x2) > int.MaxValue / 2 && Math.Abs(y1 - y2) > int.MaxValue / 2)
+            if (Math.Abs((long)x1 - x2) > int.MaxValue / 2 && Math.Abs((long)y1 - y2) > int.MaxValue / 2)
             {
                 // The midpoint is taken as the sum of halves, not half of the sum, so x1 + x2
                 // cannot overflow. For example, x1 = -2,000,000,000 and x2 = 2,000,000,000 give a

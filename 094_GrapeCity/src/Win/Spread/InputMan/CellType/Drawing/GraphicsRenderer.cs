@@ -105,7 +105,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType.Drawing
 			}
 			// Only when both spans exceed 2^30 - 1 (1073741823) is the line shortened. Differences
 			// that large are close to the int range and could overflow later arithmetic.
-			if ((System.Math.Abs(x1 - x2) > 1073741823) && (System.Math.Abs(y1 - y2) > 1073741823))
+			if ((System.Math.Abs((long)x1 - x2) > 1073741823) && (System.Math.Abs((long)y1 - y2) > 1073741823))
 			{
 				// The midpoint is built from halves, so x1 + x2 is never summed directly and
 				// cannot overflow. For example, x1 = 2000000000 and x2 = -2000000000 give
