@@ -197,7 +197,7 @@ namespace GrapeCity.Win.Containers.Drawing
 					bitmap = new Bitmap(clip.Height,clip.Width);
 					g = Graphics.FromImage(bitmap);
 					visualStyleRenderer.DrawBackground(g, new Rectangle(clip.Bottom-rectangle.Bottom,rectangle.Left-clip.Left,rectangle.Height,rectangle.Width));
-					bitmap.RotateFlip(RotateFlipType.Rotate180FlipX);
+					bitmap.RotateFlip(RotateFlipType.Rotate270FlipNone);
 					graphics.DrawImage(bitmap,clip,new Rectangle(0,0,clip.Width,clip.Height),GraphicsUnit.Pixel);
 					g.Dispose();
 					bitmap.Dispose();
@@ -298,7 +298,7 @@ namespace GrapeCity.Win.Containers.Drawing
 					bitmap = new Bitmap(panelBorder.Height,panelBorder.Width);
 					g = Graphics.FromImage(bitmap);
 					new VisualStyleRenderer(VisualStyleElement.Tab.Pane.Normal).DrawBackground(g, new Rectangle(0,0,panelBorder.Height,panelBorder.Width));
-					bitmap.RotateFlip(RotateFlipType.Rotate180FlipX);
+					bitmap.RotateFlip(RotateFlipType.Rotate270FlipNone);
 					graphics.DrawImage(bitmap,panelBorder);
 					g.Dispose();
 					bitmap.Dispose();
