@@ -14,7 +14,14 @@ namespace Infragistics.Documents.Excel.CalcEngine
 
         protected override ExcelCalcValue Evaluate( ExcelCalcNumberStack numberStack, int argumentCount )
         {
-            string str = numberStack.Pop().ToString();
+            ExcelCalcValue arg = numberStack.Pop();
+
+            if ( arg.IsError )
+            {
+                return arg;
+            }
+
+            string str = arg.ToString();
             int value = 0;
 
             // Empty or whitespace-only text yields 0 and not an error.
