@@ -81,8 +81,7 @@ namespace Infragistics.Documents.Excel.CalcEngine
                 return new ExcelCalcValue( new ExcelCalcErrorValue( ExcelCalcErrorCode.Num ) );
             }
 
-            // A left shift can carry the result past 2^48, because only the input is bounded by
-            // Max and not the output.
+            // A left shift could carry the result past 2^48, so the output is also bounded by Max.
             long lvalue = ( long )value;
 
             if ( shiftAmount < 0 )
@@ -91,6 +90,11 @@ namespace Infragistics.Documents.Excel.CalcEngine
             }
             else
             {
+                if ( value * Math.Pow( 2, amount ) >= Max )
+                {
+                    return new ExcelCalcValue( new ExcelCalcErrorValue( ExcelCalcErrorCode.Num ) );
+                }
+
                 lvalue <<= amount;
             }
 
