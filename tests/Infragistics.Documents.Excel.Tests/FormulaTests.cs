@@ -153,5 +153,11 @@ namespace Infragistics.Documents.Excel.Tests
             Assert.Throws<InvalidOperationException>(() => workbook.SetCurrentFormat(WorkbookFormat.Excel97To2003));
             Assert.Equal(WorkbookFormat.Excel2007, workbook.CurrentFormat);
         }
+
+        [Fact]
+        public void CritBinomSearchesFromItsStartToTheLeastCountForLargeTrialCounts()
+        {
+            Assert.Equal(4, Convert.ToInt32(Calculate("=CRITBINOM(1030,0.01,0.01)")));
+        }
     }
 }

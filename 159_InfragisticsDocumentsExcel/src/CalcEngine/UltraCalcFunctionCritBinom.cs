@@ -137,7 +137,7 @@ namespace Infragistics.Documents.Excel.CalcEngine
 					{
 						// Moving right, the mass at j+1 comes from the mass at j by the forward
 						// ratio, and the cumulative value grows by it.
-						double ffuj = (mean_0 * (n - j) * psf) / (j * (1.0 - psf));
+						double ffuj = (mean_0 * (n - j) * psf) / ((j + 1) * (1.0 - psf));
 						mean_jm1 = mean_j;
 						mean_j += ffuj;
 						mean_0  = ffuj;
@@ -150,7 +150,7 @@ namespace Infragistics.Documents.Excel.CalcEngine
 						// the backward ratio.
 						double ffdj = (mean_0 * j * (1.0 - psf)) / ((n - j + 1) * psf);
 						mean_j   = mean_jm1;
-						mean_jm1 -= mean_0;
+						mean_jm1 -= ffdj;
 						mean_0   = ffdj;
 
 						--j;
