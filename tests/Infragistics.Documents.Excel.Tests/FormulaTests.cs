@@ -155,6 +155,14 @@ namespace Infragistics.Documents.Excel.Tests
         }
 
         [Fact]
+        public void DateRollsMonthAndDayBelowOneBackIntoEarlierMonths()
+        {
+            // Serial numbers of 1 December 2007 and 29 February 2008.
+            Assert.Equal(39417.0, Calculate("=DATE(2008,0,1)"));
+            Assert.Equal(39507.0, Calculate("=DATE(2008,3,0)"));
+        }
+
+        [Fact]
         public void CritBinomSearchesFromItsStartToTheLeastCountForLargeTrialCounts()
         {
             Assert.Equal(4, Convert.ToInt32(Calculate("=CRITBINOM(1030,0.01,0.01)")));

@@ -76,16 +76,25 @@ namespace Infragistics.Documents.Excel.CalcEngine
                // one extra year, leaving month 1.
                extraYears = tempMonth / 12; 
             
-               if (extraYears > 0)
+               if (tempMonth < 0)
+                   extraYears = (tempMonth - 11) / 12;
+               if (extraYears != 0)
                {
                    year = year + extraYears;                    
-                   month = (tempMonth % 12) + 1;
+                   month = tempMonth - extraYears * 12 + 1;
                }
                 
                 // Checked inside the loop because DaysInMonth throws for years past 9999, which
                 // day overflow can reach.
-                if (year >= 10000)
+                if (year < 1 || year >= 10000)
                     return new ExcelCalcValue(new ExcelCalcErrorValue(ExcelCalcErrorCode.Num));
+
+                if (day < 1)
+                {
+                    month = month - 1;
+                    day = day + (month < 1 ? 31 : DateTime.DaysInMonth(year, month));
+                    continue;
+                }
 
                 tempDays = DateTime.DaysInMonth(year, month); // Months is 1 - 12 when passed in
                 if (day <= tempDays)
@@ -95,8 +104,8 @@ namespace Infragistics.Documents.Excel.CalcEngine
                 month = month + 1;
            }
 
-           // A year still below 1900 here means the adjusted year was negative or the month was
-           // zero or less; such dates are rejected.
+           // A year still below 1900 here means the adjusted year went before 1900, e.g. month 0
+           // or day 0 of January 1900; such dates are rejected.
            if (year < 1900)
                return new ExcelCalcValue(new ExcelCalcErrorValue(ExcelCalcErrorCode.Num)); // Make sure we are not back dating before the oldest documented (Excel doesn't support date significance before 1900)
 
