@@ -167,5 +167,13 @@ namespace Infragistics.Documents.Excel.Tests
         {
             Assert.Equal(4, Convert.ToInt32(Calculate("=CRITBINOM(1030,0.01,0.01)")));
         }
+
+        [Fact]
+        public void FactorialsOfNumbersPastTheIntRangeAreNumErrors()
+        {
+            Assert.Same(ErrorValue.ValueRangeOverflow, ErrorOf(Calculate("=FACT(1E10)")));
+            Assert.Same(ErrorValue.ValueRangeOverflow, ErrorOf(Calculate("=FACT(1E30)")));
+            Assert.Same(ErrorValue.ValueRangeOverflow, ErrorOf(Calculate("=FACTDOUBLE(1E10)")));
+        }
     }
 }

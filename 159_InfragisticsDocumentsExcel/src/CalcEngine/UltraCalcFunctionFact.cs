@@ -19,8 +19,9 @@ namespace Infragistics.Documents.Excel.CalcEngine
 			ExcelCalcValue component = numberStack.Pop();
 			if (component.IsError) return new ExcelCalcValue(component.ToErrorValue());
 
+			// Negatives and values beyond the int range are refused; 3.9 is truncated to 3 and gives 6.
+			if (component.ToDouble() > int.MaxValue) return new ExcelCalcValue(new ExcelCalcErrorValue(ExcelCalcErrorCode.Num));
 			decimal decimalValue = component.ToDecimal();
-			// Only negatives are refused; 3.9 is truncated to 3 and gives 6.
 			if (decimalValue < 0) return new ExcelCalcValue(new ExcelCalcErrorValue(ExcelCalcErrorCode.Num));
 
 			double result = Factorial((int)decimalValue);

@@ -21,6 +21,8 @@ namespace Infragistics.Documents.Excel.CalcEngine
 			ExcelCalcValue component = numberStack.Pop();
 			if (component.IsError) return new ExcelCalcValue(component.ToErrorValue());
 
+			// Input beyond the int range gives #NUM! too, as the cast below would overflow.
+			if (component.ToDouble() > int.MaxValue) return new ExcelCalcValue(new ExcelCalcErrorValue(ExcelCalcErrorCode.Num));
 			decimal decimalValue = component.ToDecimal();
 			// Negative input gives #NUM!; 0 gives 1 through the shared factorial helper.
 			if (decimalValue < 0) return new ExcelCalcValue(new ExcelCalcErrorValue(ExcelCalcErrorCode.Num));
