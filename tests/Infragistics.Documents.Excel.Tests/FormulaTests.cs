@@ -175,5 +175,11 @@ namespace Infragistics.Documents.Excel.Tests
             Assert.Same(ErrorValue.ValueRangeOverflow, ErrorOf(Calculate("=FACT(1E30)")));
             Assert.Same(ErrorValue.ValueRangeOverflow, ErrorOf(Calculate("=FACTDOUBLE(1E10)")));
         }
+
+        [Fact]
+        public void ImArgumentOfZeroIsDivisionByZero()
+        {
+            Assert.Same(ErrorValue.DivisionByZero, ErrorOf(Calculate("=IMARGUMENT(\"0\")")));
+        }
     }
 }

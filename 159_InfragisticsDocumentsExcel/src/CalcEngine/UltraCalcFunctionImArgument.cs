@@ -27,8 +27,15 @@ namespace Infragistics.Documents.Excel.CalcEngine
 				return new ExcelCalcValue(new ExcelCalcErrorValue(ExcelCalcErrorCode.Num));
 			}
 
-			// A zero input throws DivideByZeroException from Argument, which is not caught here.
-			return new ExcelCalcValue(ultraCalcComplexNumber.Argument());
+			// A zero input throws DivideByZeroException from Argument, which is returned as #DIV/0!.
+			try
+			{
+				return new ExcelCalcValue(ultraCalcComplexNumber.Argument());
+			}
+			catch (System.DivideByZeroException)
+			{
+				return new ExcelCalcValue(new ExcelCalcErrorValue(ExcelCalcErrorCode.Div));
+			}
 		}
 
 		public override string Name { get { return "imargument"; } }
