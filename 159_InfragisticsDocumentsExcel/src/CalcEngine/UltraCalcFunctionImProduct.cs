@@ -53,9 +53,9 @@ namespace Infragistics.Documents.Excel.CalcEngine
 				}
 			}
 
-			// MinArgs is 1, but result is still null if GetArguments returns no values, so this
-			// line would throw.
-			if(!result.IsValid)
+			// MinArgs is 1, but result is still null if GetArguments returns no values, so that
+			// case is checked here as well.
+			if(result == null || !result.IsValid)
 			{
 				return new ExcelCalcValue(new ExcelCalcErrorValue(ExcelCalcErrorCode.Num));
 			}
