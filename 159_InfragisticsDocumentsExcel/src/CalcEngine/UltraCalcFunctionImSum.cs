@@ -55,7 +55,7 @@ namespace Infragistics.Documents.Excel.CalcEngine
 
 			// Catches an overflow to infinity during the sum; result is still null if there were
 			// no values.
-			if(!result.IsValid)
+			if(result == null || !result.IsValid)
 			{
 				return new ExcelCalcValue(new ExcelCalcErrorValue(ExcelCalcErrorCode.Num));
 			}
