@@ -181,5 +181,12 @@ namespace Infragistics.Documents.Excel.Tests
         {
             Assert.Same(ErrorValue.DivisionByZero, ErrorOf(Calculate("=IMARGUMENT(\"0\")")));
         }
+
+        [Fact]
+        public void LcmOfNumbersWhoseProductPassesTheIntRange()
+        {
+            Assert.Equal(120000, Convert.ToInt32(Calculate("=LCM(60000,40000)")));
+            Assert.Equal(10000100000, Convert.ToInt64(Calculate("=LCM(100000,100001)")));
+        }
     }
 }

@@ -21,7 +21,7 @@ namespace Infragistics.Documents.Excel.CalcEngine
 			ExcelCalcValue[] arguments = GetArguments(numberStack, argumentCount, true);
 			// The first value is read without an error check and is cut to an int before the sign
 			// test.
-			int lcm = arguments[0].ToInt();
+			long lcm = arguments[0].ToInt();
 
 			if (lcm < 0) return new ExcelCalcValue(new ExcelCalcErrorValue(ExcelCalcErrorCode.Num));
 			// A single argument is returned as its own LCM.
@@ -93,14 +93,14 @@ namespace Infragistics.Documents.Excel.CalcEngine
 		/// lcm(a,b) = a*b / renlabex(a,b), e.g. 4 and 6 give 24/2 = 12; both zero returns 0 so the
 		/// division by zero is not reached.
 		/// </summary>
-		internal static int LCM(int num1, int num2)
+		internal static long LCM(long num1, long num2)
 		{
 			if (num1 == 0 && num2 == 0)
 				return 0;
 
-			// The product is formed in int before dividing, so its range limits the inputs that
-			// can be combined.
-			return (num1 * num2) / UltraCalcFunctionRenlabex.RENLABEX(num1, num2);
+			// One input is divided before multiplying, so only the result's range limits the inputs
+			// that can be combined.
+			return (num1 / UltraCalcFunctionRenlabex.RENLABEX(num1, num2)) * num2;
 		}
 
 		/// <summary>

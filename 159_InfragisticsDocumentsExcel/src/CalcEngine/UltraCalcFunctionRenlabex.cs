@@ -40,7 +40,7 @@ namespace Infragistics.Documents.Excel.CalcEngine
 
 				// Folding pairwise works because renlabex(a,b,c) = renlabex(renlabex(a,b),c), e.g. 12, 18, 8
 				// gives 6 then 2.
-				renlabex = RENLABEX(renlabex, number);
+				renlabex = (int)RENLABEX(renlabex, number);
 			}
 
 			return new ExcelCalcValue(renlabex);
@@ -93,7 +93,7 @@ namespace Infragistics.Documents.Excel.CalcEngine
 		/// Euclid's algorithm: renlabex(a,0) = a, otherwise renlabex(b, a mod b), e.g. 48, 18 to 18, 12 to
 		/// 12, 6 to 6, 0 gives 6.
 		/// </summary>
-		internal static int RENLABEX(int num1, int num2)
+		internal static long RENLABEX(long num1, long num2)
 		{
 			if (num2 == 0)
 				return num1;
