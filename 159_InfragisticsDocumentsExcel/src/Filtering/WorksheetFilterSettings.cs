@@ -1156,7 +1156,7 @@ namespace Infragistics.Documents.Excel.Filtering
 			// The sort region is a single column, the RelativeIndex column, taken from the first
 			// data row to the region's last row. Header is excluded.
 			short columnIndex = (short) ( this._regionAddress.Value.FirstColumnIndex + index.Index );
-			short rowStartIndex = (short) ( this._regionAddress.Value.FirstRowIndex + 1);
+			int rowStartIndex = this._regionAddress.Value.FirstRowIndex + 1;
 
 			return this._owner.GetCachedRegion(new WorksheetRegionAddress( rowStartIndex, this._regionAddress.Value.LastRowIndex, columnIndex, columnIndex ));
 		}
@@ -1225,12 +1225,12 @@ namespace Infragistics.Documents.Excel.Filtering
 
                     foreach (WorksheetColumnFilter filter in this._filters.Keys)
                     {
-                        if (filter.ColumnIndex >= filterRegionAddress.Width)
+                        if (filter.ColumnIndex > filterRegionAddress.LastColumnIndex)
                             removedColumnFilters.Add(filter);
                     }
 
                     // Region changed to the format's narrower bounds: any filter whose ColumnIndex
-                    // is at or beyond the new width is dropped. Removal is done after the key loop
+                    // is beyond the new last column is dropped. Removal is done after the key loop
                     // because a SortedList cannot be modified while it is being enumerated.
                     foreach (WorksheetColumnFilter filter in removedColumnFilters)
                         this._filters.Remove(filter);
