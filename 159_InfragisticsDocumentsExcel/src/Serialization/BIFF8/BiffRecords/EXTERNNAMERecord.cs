@@ -83,7 +83,8 @@ namespace Infragistics.Documents.Excel.Serialization.BIFF8.BiffRecords
 		public override void Save( WorkbookSaveManagerExcel2003 saveManager )
 		{
 			NamedReferenceBase namedRef = saveManager.ContextStack.Get<NamedReferenceBase>( );
-			if ( namedRef == null || namedRef.FormulaInternal == null )
+			bool isLinkName = namedRef is OleLinkNamedReference || namedRef is DdeLinkNamedReference;
+			if ( namedRef == null || ( namedRef.FormulaInternal == null && isLinkName == false ) )
 				return;
 
 			bool isAdvised = false;
@@ -150,7 +151,7 @@ namespace Infragistics.Documents.Excel.Serialization.BIFF8.BiffRecords
 
 			saveManager.CurrentRecordStream.Write( bits );
 
-			if ( namedRef.Type == NameType.OleObject )
+			if ( namedRef.Type == NameType.OleObject || isLinkName )
 			{
 				// An OLE object writes four zero bytes where the sheet index and reserved field
 				// go, and no formula.
