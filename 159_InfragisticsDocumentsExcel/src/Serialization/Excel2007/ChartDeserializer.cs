@@ -185,7 +185,7 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007 {
             if (setProp == null) return;
 
             CT_HslColor hslColor = CT_HslColor.Read(objectModelManager);
-            setProp.SetProperty(ElementPropertyIds.SRgbColor, hslColor);
+            setProp.SetProperty(ElementPropertyIds.HslColor, hslColor);
 
             Push(objectModelManager, hslColor);
         }
