@@ -505,7 +505,11 @@ internal partial class ChartExDeserializer
         // read before the reader moves on.
         CT_LightRig.Read( objectModelChartExPartManager, out rig, out dir );
 
-        CT_LightRig ctLightRig = new CT_LightRig();
+        CT_LightRig ctLightRig = new CT_LightRig
+        {
+            Rig = rig,
+            Dir = dir
+        };
         ctScene3D.LightRig = ctLightRig;
 
         // The light rig is pushed so that a nested rot element resolves to it rather than to the
