@@ -841,7 +841,7 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007.XLSX.PartManagers
             this._worksheet.ShowExpansionIndicatorBelowGroup = summaryBelowCol;
 
             this._worksheet.DisplayOptions.ShowExpansionIndicatorBelowGroupedRows
-                    = XlsxUtilities.ToExcelDefaultableBoolean(summaryBelowCol);
+                    = XlsxUtilities.ToExcelDefaultableBoolean(summaryBelow);
 
             this._worksheet.DisplayOptions.ShowExpansionIndicatorToRightOfGroupedColumns
                     = XlsxUtilities.ToExcelDefaultableBoolean(summaryRight);
