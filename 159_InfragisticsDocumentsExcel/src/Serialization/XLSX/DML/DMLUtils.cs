@@ -492,7 +492,7 @@ namespace Infragistics.Documents.Excel.Serialization.XLSX.DML
                     case ST_CommonElementNames.BuiltIn:
                         tempBool = ST_OnOff.ParseBool(attribute.Value);
                         break;
-                    case "http://schemas.openxmlformats.org/officeDocument/2006/relationships:embed":
+                    case "http://purl.oclc.org/ooxml/officeDocument/relationships/embed":
                         tempStr = attribute.Value;
                         break;
                     case ST_CommonElementNames.Name:
@@ -1081,7 +1081,7 @@ namespace Infragistics.Documents.Excel.Serialization.XLSX.DML
             if (instance.Charset.HasValue)
             {
                 attributeName = ST_CommonElementNames.Charset;
-                value = instance.Charset.Value.ToString(CultureInfo.CurrentCulture);
+                value = instance.Charset.Value.ToString(CultureInfo.InvariantCulture);
                 partManager.XmlWriteManager.WriteAttribute(attributeName, value);
             }
             if (instance.Panose != null)
