@@ -774,7 +774,7 @@ namespace Infragistics.Documents.Excel.Charts
                 // axis exists. Otherwise it falls back to the primary group. For example, a
                 // secondary value axis with no secondary category axis resolves to the primary
                 // category axis, and then to the primary value axis.
-                if (primaryAxisGroup & categoryAxis)
+                else if (primaryAxisGroup & categoryAxis)
                     crossAxis = primaryValueAxis;
 
                 else if (notPrimaryAxisGroup & categoryAxis)
