@@ -58,9 +58,8 @@ namespace Infragistics.Documents.Excel.Charts
         {
             WorkbookColorTransform transform = null;
 
-            // A transform is created only when lumMod or lumOff is given. Alpha passed on its own
-            // is therefore dropped.
-            if (lumMod.HasValue || lumOff.HasValue)
+            // A transform is created only when alpha, lumMod or lumOff is given.
+            if (alpha.HasValue || lumMod.HasValue || lumOff.HasValue)
             {
                 transform = new WorkbookColorTransform(alpha, lumMod, lumOff);
             }
