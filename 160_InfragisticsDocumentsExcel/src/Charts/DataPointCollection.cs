@@ -390,7 +390,7 @@ namespace Infragistics.Documents.Excel.Charts
 					this.InitializeDataPoints_Treemap( series, true ) )
 					return;
 
-				object[] values = series.Values != null ?
+				object[] values = series != null && series.Values != null ?
 											series.Values.GetValues() : new object[ 0 ];
 
 				this._dataPoints = new List<DataPoint>( values.Length );
