@@ -263,9 +263,10 @@ namespace Infragistics.Documents.Excel.Charts
 			get { return _readingOrder; }
 			set
 			{
-                // Unlike the other setters this writes the field directly, so the change raises no
-                // change event and records no undo step despite ReadingOrderID.
-                _readingOrder = value;
+                // Like the other setters this goes through SetEnumProperty, so the change raises a
+                // change event and records an undo step under ReadingOrderID.
+				if (value != _readingOrder)
+					this.SetEnumProperty(this, ReadingOrderID, ref _readingOrder, value);
 			}
 		}
 		#endregion // ReadingOrder
