@@ -269,10 +269,10 @@ namespace Infragistics.Documents.Excel.ConditionalFormatting
             if (diff == 0)
                 return from;
 
-            // Casting the negative product to byte wraps it modulo 256, and the final byte cast
-            // wraps the sum back. Example: from 200, to 100, percent 0.5 gives adder 206 and a
-            // result of 406 cast to byte, which is 150.
-            byte adder = (byte)((double)diff * percent);
+            // The product is kept as an int, so a descending channel gives a negative adder.
+            // Example: from 200, to 100, percent 0.5 gives adder -50 and a
+            // result of 150.
+            int adder = (int)((double)diff * percent);
             return (byte)((int)from + (int)adder);
         }
 
