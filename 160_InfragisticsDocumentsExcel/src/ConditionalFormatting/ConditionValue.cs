@@ -220,7 +220,7 @@ namespace Infragistics.Documents.Excel.ConditionalFormatting
 		internal void InitializeValue(double value, FormatConditionValueType valueType)
 		{
 			// Initialization writes the field directly, so no change record or undo entry is
-			// created, but the owner's validation callback still runs first.
+			// created, and the owner's validation callback is skipped.
 			SetValueHelper(value, valueType, true);
 		}
 
@@ -387,7 +387,7 @@ namespace Infragistics.Documents.Excel.ConditionalFormatting
 		{
 			// Owner-specific validation runs before the generic checks, so its exceptions take
 			// precedence.
-			if (_valueTypeValidationCallback != null)
+			if (!calledFromInitialize && _valueTypeValidationCallback != null)
 				_valueTypeValidationCallback(this, value, valueType);
 
 			switch (valueType)
