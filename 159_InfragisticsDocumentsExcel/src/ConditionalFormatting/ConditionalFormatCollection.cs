@@ -829,8 +829,8 @@ namespace Infragistics.Documents.Excel.ConditionalFormatting
 
             this.GetFormatsForCell(list, rowIndex, columnIndex);
 
-            // if there's more than 1 range of the given type, then this cell is already in 2 or more - don't bother extending anything
-            if( list.Count > 1 || (rowIndex == 0 && columnIndex == 0) )
+            // if the cell is already in a range, then don't bother extending anything
+            if( list.Count > 0 || (rowIndex == 0 && columnIndex == 0) )
                 return false; // nothing to extend
 
             // For example, cell (5,1) gives minRow 2 and minColumn 0, clamped so the search never

@@ -985,9 +985,9 @@ namespace Infragistics.Documents.Excel.ConditionalFormatting
 
             this.GetFormatsForCell(list, rowIndex, columnIndex);
 
-            // Only a cell that got no more than one format, and is not A1, is allowed to pick up a
+            // Only a cell that got no format, and is not A1, is allowed to pick up a
             // format from a nearby cell by auto-expansion.
-            if (list.Count > 1 || (rowIndex == 0 && columnIndex == 0))
+            if (list.Count > 0 || (rowIndex == 0 && columnIndex == 0))
                 return false;
 
             // The search looks back at most 3 rows and 3 columns. For example, for cell (5, 2) it
