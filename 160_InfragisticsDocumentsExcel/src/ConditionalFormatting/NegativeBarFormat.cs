@@ -248,9 +248,9 @@ namespace Infragistics.Documents.Excel.ConditionalFormatting
 
             // Fields are assigned directly rather than through the properties, so cloning records
             // no undo and raises no notifications.
-            format._barBorderColor = keepSourceFormatting ? _barBorderColor.ToResolved( _owner.Workbook ) : _barBorderColor;
+            format._barBorderColor = keepSourceFormatting && _barBorderColor != null ? _barBorderColor.ToResolved( _owner.Workbook ) : _barBorderColor;
             format._barBorderColorType = _barBorderColorType;
-            format._barColor = keepSourceFormatting ? _barColor.ToResolved(_owner.Workbook) : _barColor;
+            format._barColor = keepSourceFormatting && _barColor != null ? _barColor.ToResolved(_owner.Workbook) : _barColor;
             format._barColorType = _barColorType;
 
             return format;
