@@ -257,5 +257,16 @@ namespace Infragistics.Documents.Excel.Tests
             Assert.Equal(4.0, condition.Value);
             Assert.Equal(AverageFilterType.BelowAverage, Assert.IsType<AverageFilter>(loaded.GetFilter(1)).Type);
         }
+
+        [Fact]
+        public void BetweenWithoutSecondOperandMatchesNoCell()
+        {
+            Workbook workbook = CreateWorkbook(WorkbookFormat.Excel2007);
+            Worksheet sheet = workbook.Worksheets["Data"];
+            sheet.ConditionalFormats.AddOperatorCondition("A1:A3", FormatConditionOperator.Between).SetOperand1(1);
+
+            Assert.False(sheet.GetCellConditionalFormat(0, 0).HasConditionFormatting);
+            Assert.False(sheet.GetCellConditionalFormat(1, 0).HasConditionFormatting);
+        }
     }
 }

@@ -302,7 +302,10 @@ namespace Infragistics.Documents.Excel.ConditionalFormatting
 					// _operandValue2 stays null, so the operands are evaluated again on the next
 					// call.
 					if ( _operandFormula2 == null )
+					{
+						_operandValue1 = null;
 						return ConditionMatchResult.NoMatch;
+					}
 
 					_operandValue2 = _operandFormula2.EvaluateHelper( this.Workbook, cellRef, false );
 				}
