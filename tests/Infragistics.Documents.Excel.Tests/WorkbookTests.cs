@@ -259,6 +259,19 @@ namespace Infragistics.Documents.Excel.Tests
         }
 
         [Fact]
+        public void PercentRankMarksOnlyTheTopPercentOfCells()
+        {
+            Workbook workbook = new Workbook(WorkbookFormat.Excel2007);
+            Worksheet sheet = workbook.Worksheets.Add("Data");
+            for (int i = 0; i < 10; i++)
+                sheet.Rows[i].Cells[0].Value = i + 1.0;
+            sheet.ConditionalFormats.AddRankCondition("A1:A10", FormatConditionTopBottom.Top, 10).IsPercent = true;
+
+            Assert.True(sheet.GetCellConditionalFormat(9, 0).HasConditionFormatting);
+            Assert.False(sheet.GetCellConditionalFormat(4, 0).HasConditionFormatting);
+        }
+
+        [Fact]
         public void BetweenWithoutSecondOperandMatchesNoCell()
         {
             Workbook workbook = CreateWorkbook(WorkbookFormat.Excel2007);

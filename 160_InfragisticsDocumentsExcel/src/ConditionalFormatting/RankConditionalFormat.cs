@@ -182,7 +182,7 @@ namespace Infragistics.Documents.Excel.ConditionalFormatting
 				{
 					// Rank is read as a whole-number percent here, so a Rank of 10 becomes 0.1.
 					double percent = this.Rank / 100.0d;
-					double usePercent = this.TopBottom == FormatConditionTopBottom.Top ? percent : 1 - percent;
+					double usePercent = this.TopBottom == FormatConditionTopBottom.Top ? 1 - percent : percent;
 
 					percentile = Utilities.CalculatePercentile(
 						this.Workbook,
