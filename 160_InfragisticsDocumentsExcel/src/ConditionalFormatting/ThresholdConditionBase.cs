@@ -72,7 +72,7 @@ namespace Infragistics.Documents.Excel.ConditionalFormatting
             // The formula is cloned so the copy does not share a formula with the source. The
             // clone is then tied to this condition's target reference.
             if (debc._formula != null)
-                this._formula = source.InitializeTargetReference(debc._formula.Clone() as SingleTargetFormula);
+                this._formula = this.InitializeTargetReference(debc._formula.Clone() as SingleTargetFormula);
 		}
 		#endregion //InitializeFrom
 
