@@ -105,7 +105,10 @@ namespace Infragistics.Documents.Excel
 		/// </summary>
 		protected virtual void ResetCore()
 		{
+			WorksheetVisibility oldVisibility = _visibility;
 			_visibility = WorksheetVisibility.Visible;
+			if (oldVisibility != _visibility)
+				this.OnVisibilityChanged(oldVisibility, _visibility);
 
 			// Tab color is cleared only for sheet-level options.
 			if (this.IsSheetOptions)
