@@ -144,6 +144,7 @@ namespace Infragistics.Documents.Excel
                 {
                     excelImage = new ExcelImage(image);
                     
+                    _cachedImages.Remove(image);
                     _cachedImages.Add(image, new WeakReference(excelImage));
                 }
 
