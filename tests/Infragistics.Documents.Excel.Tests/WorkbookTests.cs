@@ -281,5 +281,21 @@ namespace Infragistics.Documents.Excel.Tests
             Assert.False(sheet.GetCellConditionalFormat(0, 0).HasConditionFormatting);
             Assert.False(sheet.GetCellConditionalFormat(1, 0).HasConditionFormatting);
         }
+
+        [Fact]
+        public void FilterInsideATrimmedAreaStaysWhenTheFormatShrinks()
+        {
+            // The area CW1:IX3 (columns 100 to 257) loses its last two columns in the .xls format;
+            // the filter on column GS (200) still lies inside it.
+            Workbook workbook = CreateWorkbook(WorkbookFormat.Excel2007);
+            WorksheetFilterSettings settings = workbook.Worksheets["Data"].FilterSettings;
+            settings.SetRegion("CW1:IX3");
+            settings.ApplyCustomFilter(100, new CustomFilterCondition(ExcelComparisonOperator.GreaterThan, 4.0));
+
+            workbook.SetCurrentFormat(WorkbookFormat.Excel97To2003);
+
+            Assert.Equal("$CW$1:$IV$3", settings.Region.ToString());
+            Assert.IsType<CustomFilter>(settings.GetFilter(100));
+        }
     }
 }

@@ -1054,7 +1054,7 @@ namespace Infragistics.Documents.Excel.Filtering
             // Index is relative to the area's first column. The sort range skips the header row.
             // For example, area C3:F10 with index 1 gives D4:D10.
             short columnIndex = (short)(this._regionAddress.Value.FirstColumnIndex + index.Index);
-            short firstRowIndex = (short)(this._regionAddress.Value.FirstRowIndex + 1);
+            int firstRowIndex = this._regionAddress.Value.FirstRowIndex + 1;
 
             return this._owner.GetCachedRegion(new WorksheetRegionAddress( firstRowIndex, this._regionAddress.Value.LastRowIndex, columnIndex, columnIndex));
         }
@@ -1177,9 +1177,9 @@ namespace Infragistics.Documents.Excel.Filtering
                     List<WorksheetColumnFilter> toRemove = new List<WorksheetColumnFilter>();
                     foreach (WorksheetColumnFilter colFilter in this._filters.Keys)
                     {
-                        // Filters whose column index is at or past the new width no longer fit
+                        // Filters whose sheet column is past the new last column no longer fit
                         // inside the trimmed area and are removed without any undo.
-                        if (colFilter.ColumnIndex >= ra.Width)
+                        if (colFilter.ColumnIndex > ra.LastColumnIndex)
                             toRemove.Add(colFilter);
                     }
 
