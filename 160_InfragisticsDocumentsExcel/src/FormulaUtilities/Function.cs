@@ -93,7 +93,7 @@ namespace Infragistics.Documents.Excel.FormulaUtilities
             byte num = Utilities.Is2003Format(format) ? (byte)30 : (byte)255;
             // -1 means no fixed maximum. The count is the largest one that keeps whole tuples
             // after tuplesStart; for example, 2003 format with start 1 and degree 2 gives 29,
-            // lowered to 28.
+            // lowered to 28, plus the start for 29.
             if (maxParams == -1)
             {
                 int i = (int)num - TuplesStart;
@@ -102,7 +102,7 @@ namespace Infragistics.Documents.Excel.FormulaUtilities
                 {
                     i--;
                 }
-                return (byte)i;
+                return (byte)(i + TuplesStart);
             }
             return (byte)Math.Min((int)num, maxParams);
         }
