@@ -48,6 +48,12 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007.XLSX.PartManagers
                 _font = CreateFont(_defRPr, this._workbook);
             }
 
+            if (_font == null)
+            {
+                UltimateFontDefaultsResolver.Instance.ResolveDefaults(font);
+                return;
+            }
+
             // Only settings still at their unset value are taken from the defaults; values already
             // set on the font are kept.
             if (font.Bold == ExcelDefaultableBoolean.Default)
