@@ -713,7 +713,7 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007.XLSX.PartManagers
             ChartsheetProtection protection = this._chartsheet.Protection;
             // Both password forms leave the shape choice to this flag. A zero XOR value also
             // selects the algorithm-based form.
-            var saveStrict = this.DocumentManager.Conformance != ST_ConformanceClass.Strict;
+            var saveStrict = this.DocumentManager.Conformance == ST_ConformanceClass.Strict;
 
             if (saveStrict == false)
             {
