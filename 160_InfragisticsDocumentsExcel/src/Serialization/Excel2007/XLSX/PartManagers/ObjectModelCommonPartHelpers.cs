@@ -663,9 +663,8 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007.XLSX.PartManagers
                 case ST_CellType.b:
                     return ST_OnOff.ParseBool(valText);
                 case ST_CellType.d:
-                    // Parsed with the current culture, unlike the numeric branch, which always
-                    // uses the invariant culture.
-                    return DateTime.Parse(valText);
+                    // Parsed with the invariant culture, like the numeric branch.
+                    return DateTime.Parse(valText, CultureInfo.InvariantCulture);
                 case ST_CellType.e:
                     return FormulaParser.ParseError(valText, CultureInfo.InvariantCulture);
                 case ST_CellType.n:
