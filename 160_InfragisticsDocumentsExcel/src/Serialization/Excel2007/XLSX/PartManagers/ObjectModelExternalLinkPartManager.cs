@@ -249,8 +249,8 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007.XLSX.PartManagers
 		#region LoadRowElement
 
 		/// <summary>
-		/// Row numbers are passed to GetRowValues unchanged, so the index uses the same base as the
-		/// save code, which adds one when it writes.
+		/// Row numbers are one-based, as the save code adds one when it writes, so one is taken
+		/// off before the index is passed to GetRowValues.
 		/// </summary>
 		private static void LoadRowElement( XmlPartManagerBase partManager )
 		{
@@ -263,7 +263,7 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007.XLSX.PartManagers
 			uint rowIndex;
 			SpreadsheetMLMain.ReadRowElement( partManager, out rowIndex );
 
-			WorksheetReferenceExternalRowValues rowValues = worksheetReference.GetRowValues( (int)rowIndex );
+			WorksheetReferenceExternalRowValues rowValues = worksheetReference.GetRowValues( (int)rowIndex - 1 );
             partManager.ContextStack.Push(rowValues);
 		}
 
