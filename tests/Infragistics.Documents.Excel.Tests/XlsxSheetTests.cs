@@ -104,5 +104,43 @@ namespace Infragistics.Documents.Excel.Tests
             Assert.Equal(WorkbookFormat.StrictOpenXml, loaded.CurrentFormat);
             Assert.Equal(6.0, loaded.Worksheets[0].Rows[0].Cells[1].Value);
         }
+
+        [Fact]
+        public void ColorFilterWithoutItsFormatStillLoads()
+        {
+            // Another program writes a colour filter without its optional format.
+            MemoryStream saved = new MemoryStream();
+            Workbook workbook = new Workbook(WorkbookFormat.Excel2007);
+            workbook.Worksheets.Add("S").Rows[0].Cells[0].Value = 1.0;
+            workbook.Save(saved);
+            using (ZipArchive package = new ZipArchive(saved, ZipArchiveMode.Update, true))
+            {
+                ZipArchiveEntry entry = package.GetEntry("xl/worksheets/sheet1.xml");
+                string xml;
+                using (StreamReader reader = new StreamReader(entry.Open()))
+                    xml = reader.ReadToEnd();
+                entry.Delete();
+                using (StreamWriter writer = new StreamWriter(package.CreateEntry("xl/worksheets/sheet1.xml").Open()))
+                    writer.Write(xml.Replace("</sheetData>", "</sheetData><autoFilter ref=\"A1:A3\"><filterColumn colId=\"0\"><colorFilter/></filterColumn></autoFilter>"));
+            }
+            saved.Position = 0;
+
+            Assert.Equal("$A$1:$A$3", Workbook.Load(saved).Worksheets[0].FilterSettings.Region.ToString());
+        }
+
+        [Fact]
+        public void IconFilterIsClosedInsideItsColumn()
+        {
+            Workbook workbook = new Workbook(WorkbookFormat.Excel2007);
+            Worksheet sheet = workbook.Worksheets.Add("S");
+            sheet.FilterSettings.SetRegion("A1:A3");
+            sheet.FilterSettings.ApplyIconFilter(0, Infragistics.Documents.Excel.ConditionalFormatting.FormatConditionIconSet.IconSet3Arrows, 1);
+
+            MemoryStream stream = new MemoryStream();
+            workbook.Save(stream);
+            using (ZipArchive package = new ZipArchive(stream, ZipArchiveMode.Read))
+            using (StreamReader reader = new StreamReader(package.GetEntry("xl/worksheets/sheet1.xml").Open()))
+                Assert.Contains("<iconFilter iconSet=\"3Arrows\" iconId=\"1\" /></filterColumn></autoFilter>", reader.ReadToEnd());
+        }
     }
 }

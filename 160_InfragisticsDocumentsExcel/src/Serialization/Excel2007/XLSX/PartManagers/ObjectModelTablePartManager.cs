@@ -195,7 +195,10 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007.XLSX.PartManagers
 
             WorkbookLoadManagerExcel2007 loadManager = GetExcelDocumentManager(partManager).LoadManager;
 
-            // dxfId is assumed to be present; a colorFilter without one fails here.
+            // A colorFilter without a dxfId carries no format and is skipped.
+            if (!dxfId.HasValue)
+                return;
+
             WorksheetCellFormatData formatData = loadManager.Dxfs[(int)dxfId.Value];
 
             if (cellColor)
@@ -886,11 +889,12 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007.XLSX.PartManagers
         }
 
         /// <summary>
-        /// Unlike the other writers this one calls no WriteEndElement after writing.
+        /// Like the other writers this one calls WriteEndElement after writing.
         /// </summary>
         private static void SaveIconFilter(XmlPartManagerBase partManager, IconFilter iconFilter)
         {
             NamespaceDefinitions.SpreadsheetMLMain.WriteIconFilterElement(partManager, iconFilter.IconSetInternal, iconFilter.IconIndexInternal);            
+            partManager.XmlWriteManager.WriteEndElement();
         }
 
         private void SaveSortStateElement(WorkbookSaveManagerExcel2007 saveManager, WorksheetTable table)
