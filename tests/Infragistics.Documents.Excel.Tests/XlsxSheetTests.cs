@@ -129,6 +129,33 @@ namespace Infragistics.Documents.Excel.Tests
         }
 
         [Fact]
+        public void ListRuleOverTwoAreasIsWrittenBack()
+        {
+            // Another program writes a list rule over two areas of an A1-mode workbook.
+            MemoryStream saved = new MemoryStream();
+            Workbook workbook = new Workbook(WorkbookFormat.Excel2007);
+            workbook.Worksheets.Add("S").Rows[0].Cells[0].Value = 1.0;
+            workbook.Save(saved);
+            using (ZipArchive package = new ZipArchive(saved, ZipArchiveMode.Update, true))
+            {
+                ZipArchiveEntry entry = package.GetEntry("xl/worksheets/sheet1.xml");
+                string xml;
+                using (StreamReader reader = new StreamReader(entry.Open()))
+                    xml = reader.ReadToEnd();
+                entry.Delete();
+                using (StreamWriter writer = new StreamWriter(package.CreateEntry("xl/worksheets/sheet1.xml").Open()))
+                    writer.Write(xml.Replace("</sheetData>", "</sheetData><dataValidations count=\"1\"><dataValidation type=\"list\" sqref=\"A1 C1\"><formula1>\"a,b\"</formula1></dataValidation></dataValidations>"));
+            }
+            saved.Position = 0;
+
+            MemoryStream again = new MemoryStream();
+            Workbook.Load(saved).Save(again);
+            using (ZipArchive package = new ZipArchive(new MemoryStream(again.ToArray()), ZipArchiveMode.Read))
+            using (StreamReader reader = new StreamReader(package.GetEntry("xl/worksheets/sheet1.xml").Open()))
+                Assert.Contains("<formula1>\"a,b\"</formula1>", reader.ReadToEnd());
+        }
+
+        [Fact]
         public void IconFilterIsClosedInsideItsColumn()
         {
             Workbook workbook = new Workbook(WorkbookFormat.Excel2007);

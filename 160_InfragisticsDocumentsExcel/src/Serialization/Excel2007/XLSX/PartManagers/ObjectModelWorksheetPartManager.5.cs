@@ -437,13 +437,13 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007.XLSX.PartManagers
 			{
 				WorksheetCell topLeft = references.TopLeftCell;
 				if (topLeft == null || topLeft.Worksheet == null)
-					entryCellString = saveManager.Workbook.CellReferenceMode == CellReferenceMode.A1 ? "R1C1" : "A1";
+					entryCellString = saveManager.Workbook.CellReferenceMode == CellReferenceMode.A1 ? "A1" : "R1C1";
 				else
 					entryCellString = topLeft.ToString(topLeft.Worksheet.CellReferenceMode, false);
 			}
 			else
 			{
-				entryCellString = saveManager.Workbook.CellReferenceMode == CellReferenceMode.A1 ? "R1C1" : "A1";
+				entryCellString = saveManager.Workbook.CellReferenceMode == CellReferenceMode.A1 ? "A1" : "R1C1";
 			}
 
 			Formula formula = getFormula(entryCellString);
