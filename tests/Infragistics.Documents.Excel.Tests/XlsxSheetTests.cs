@@ -106,6 +106,22 @@ namespace Infragistics.Documents.Excel.Tests
         }
 
         [Fact]
+        public void SplitPaneScrolledOnlyDownKeepsItsOffset()
+        {
+            Workbook workbook = new Workbook(WorkbookFormat.Excel2007);
+            Worksheet sheet = workbook.Worksheets.Add("S");
+            sheet.DisplayOptions.PanesAreFrozen = false;
+            sheet.DisplayOptions.UnfrozenPaneSettings.TopPaneHeight = 1500;
+            sheet.DisplayOptions.UnfrozenPaneSettings.FirstRowInBottomPane = 20;
+
+            MemoryStream stream = new MemoryStream();
+            workbook.Save(stream);
+            stream.Position = 0;
+
+            Assert.Equal(20, Workbook.Load(stream).Worksheets[0].DisplayOptions.UnfrozenPaneSettings.FirstRowInBottomPane);
+        }
+
+        [Fact]
         public void ColorFilterWithoutItsFormatStillLoads()
         {
             // Another program writes a colour filter without its optional format.

@@ -645,7 +645,7 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007.XLSX.PartManagers
                 string topLeftCell = null;
 
                 // cell ref at which to the split panes are offset.
-                if (ups.FirstColumnInRightPane > 0 && ups.FirstRowInBottomPane > 0)
+                if (ups.FirstColumnInRightPane > 0 || ups.FirstRowInBottomPane > 0)
                 {
                     topLeftCell = CellAddress.GetCellReferenceString(
                       ups.FirstRowInBottomPane
