@@ -472,24 +472,6 @@ namespace Infragistics.Documents.Excel.Serialization.XLSX.DML
 				this.SpcBef.Save(partManager, saveManager, writer, "http://purl.oclc.org/ooxml/drawingml/main/spcBef");
 			if (this.SpcAft != null)
 				this.SpcAft.Save(partManager, saveManager, writer, "http://purl.oclc.org/ooxml/drawingml/main/spcAft");
-			if (this.TabLst != null)
-			{
-				// Each tab stop in the list is saved on its own under the tabLst name; none is
-				// written when the list is null.
-				foreach (CT_TextTabStop textTabStop in this.TabLst)
-				{
-					textTabStop.Save(partManager, saveManager, writer, "http://purl.oclc.org/ooxml/drawingml/main/tabLst");
-				}
-			}
-			// Only written when DefRPr holds the DML character-properties type; any other value is
-			// skipped.
-			CT_TextCharacterProperties_DML textCharacterProperties_DML = this.DefRPr as CT_TextCharacterProperties_DML;
-			if (textCharacterProperties_DML != null)
-			{
-				textCharacterProperties_DML.Save(partManager, saveManager, writer, "http://purl.oclc.org/ooxml/drawingml/main/defRPr");
-			}
-			if (this.ExtLst != null)
-				this.ExtLst.Save(partManager, saveManager, writer, "http://purl.oclc.org/ooxml/drawingml/main/extLst");
 			// These checks always pass, since the getters create the groups; each group is handed
 			// a null element name.
 			if (this.Group1 != null)
@@ -500,6 +482,26 @@ namespace Infragistics.Documents.Excel.Serialization.XLSX.DML
 				this.Group3.Save(partManager, saveManager, writer, null);
 			if (this.Group4 != null)
 				this.Group4.Save(partManager, saveManager, writer, null);
+			if (this.TabLst != null)
+			{
+				// The tab stops are saved as tab children of one tabLst element; none is
+				// written when the list is null.
+				partManager.XmlWriteManager.WriteStartElement("http://purl.oclc.org/ooxml/drawingml/main/tabLst", "a");
+				foreach (CT_TextTabStop textTabStop in this.TabLst)
+				{
+					textTabStop.Save(partManager, saveManager, writer, "http://purl.oclc.org/ooxml/drawingml/main/tab");
+				}
+				writer.WriteEndElement();
+			}
+			// Only written when DefRPr holds the DML character-properties type; any other value is
+			// skipped.
+			CT_TextCharacterProperties_DML textCharacterProperties_DML = this.DefRPr as CT_TextCharacterProperties_DML;
+			if (textCharacterProperties_DML != null)
+			{
+				textCharacterProperties_DML.Save(partManager, saveManager, writer, "http://purl.oclc.org/ooxml/drawingml/main/defRPr");
+			}
+			if (this.ExtLst != null)
+				this.ExtLst.Save(partManager, saveManager, writer, "http://purl.oclc.org/ooxml/drawingml/main/extLst");
 			// Closes the element opened by Write, so this must stay the last step.
 			writer.WriteEndElement();
 		}
