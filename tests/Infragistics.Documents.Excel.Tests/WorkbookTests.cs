@@ -297,5 +297,18 @@ namespace Infragistics.Documents.Excel.Tests
             Assert.Equal("$CW$1:$IV$3", settings.Region.ToString());
             Assert.IsType<CustomFilter>(settings.GetFilter(100));
         }
+
+        [Fact]
+        public void DeletingColumnsUpToTheSortRegionKeepsLaterConditionsInPlace()
+        {
+            Worksheet sheet = new Workbook(WorkbookFormat.Excel2007).Worksheets.Add("S");
+            sheet.SortSettings.SetRegion("C1:F5");
+            sheet.SortSettings.SortConditions.Add(new RelativeIndex(2), new OrderedSortCondition(SortDirection.Descending));
+
+            // Columns A to C go, C being the region's first column: E becomes B, relative index 1.
+            sheet.Columns.Remove(0, 3);
+
+            Assert.Equal(1, Assert.Single(sheet.SortSettings.SortConditions).Key.Index);
+        }
     }
 }

@@ -108,7 +108,7 @@ namespace Infragistics.Documents.Excel.Sorting
 			// occurred before or on the first row of the sort region, then we'll have to shift the conditions.
 			int? conditionShift = null;
 
-			if (deletedEntirelyRowOrColumnIndex >= 0 && deletedEntirelyRowOrColumnIndex < oldFirstEntirelyRowOrColumn && deletedLastEntirelyRowOrColumnIndex > oldFirstEntirelyRowOrColumn)
+			if (deletedEntirelyRowOrColumnIndex >= 0 && deletedEntirelyRowOrColumnIndex < oldFirstEntirelyRowOrColumn && deletedLastEntirelyRowOrColumnIndex >= oldFirstEntirelyRowOrColumn)
 			{
 				// We're deleting from above the start of the sort region and also overlapping it.  So treat the rows delted from in the region as
 				// having been all above the region.  In this case reduce the shift by the number of such entirely rows/columns.
