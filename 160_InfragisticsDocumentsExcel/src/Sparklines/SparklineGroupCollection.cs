@@ -400,6 +400,10 @@ namespace Infragistics.Documents.Excel.Sparklines
                         // removal, so it records 3. Undo reinserts in this ascending order, which
                         // rebuilds the original positions.
                         _DeletedSparklineGroupsWork.Add(Tuple.Create(group, i + _DeletedSparklineGroupsWork.Count));
+                        string deletedFormula = group.DateRangeFormula != null ? group.DateRangeFormula.ToString(CellReferenceMode.A1) : null;
+                        if (deletedFormula != null && deletedFormula.Length > 1 && deletedFormula[0] == '=')
+                            deletedFormula = deletedFormula.Substring(1);
+                        _ModifiedSparklineGroupsWork.Add(new GroupModifyInfo(group, deletedFormula, group.DateRangeAddress, _OriginalSparklinesWork.ToArray()));
                         _sparklineGroups.RemoveAt(i);
                         i--;
                         continue;
