@@ -1192,8 +1192,11 @@ namespace Infragistics.Documents.Excel
                     // leaving the shared provider alive for later callers.
                     using (metricsProvider == null ? usedMetricsProvider : null)
                     {
-                        // With no column blocks the loop never runs and the height starts from
-                        // zero pixels, plus any thick-border pixels.
+                        // The normal style font is measured first, so with no column blocks the
+                        // height comes from that font, plus any thick-border pixels.
+                        lookedAtFontNameHeightPairs.Add(new FontNameHeightPair(defaultFontName, defaultFontHeight), true);
+                        maxCellHeight = usedMetricsProvider.GetDefaultRowHeight(normalStyleFormatData);
+
                         foreach (WorksheetColumnBlock columnBlock in this.ColumnBlocks)
                         {
                             WorksheetCellFormatData metricsToCheck = columnBlock.CellFormat;
