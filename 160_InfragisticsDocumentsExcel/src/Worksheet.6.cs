@@ -89,12 +89,15 @@ namespace Infragistics.Documents.Excel
                 }
                 else
                 {
-                    // Splitting at both ends makes sure no column block reaches past the changed
-                    // span, so toggling a whole block touches only columns inside the ranges.
+                    // Splitting at both ends of each range makes sure no column block reaches past
+                    // a changed range, so toggling a whole block touches only columns inside the ranges.
                     // Splitting the first index and then the last index covers both the start edge
                     // and the end edge.
-                    _worksheet.SplitColumnBlock((short)_firstIndex, (short)_firstIndex);
-                    _worksheet.SplitColumnBlock((short)_lastIndex, (short)_lastIndex);
+                    foreach (IndexRange range in _changedRanges)
+                    {
+                        _worksheet.SplitColumnBlock((short)range.FirstIndex, (short)range.FirstIndex);
+                        _worksheet.SplitColumnBlock((short)range.LastIndex, (short)range.LastIndex);
+                    }
 
                     foreach (WorksheetColumnBlock block in _worksheet.ColumnBlocks)
                     {
