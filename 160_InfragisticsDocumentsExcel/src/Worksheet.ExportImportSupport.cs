@@ -674,6 +674,8 @@ namespace Infragistics.Documents.Excel
 				});
 
 				this.PreventImplicitSetCellValueChanges = oldPreventImplicitSetCellValueChanges;
+
+				this.Workbook.PreventUndoUnitCreation = false;
 			}
 
 			// Only a completed shift is recorded. VerifyCellAddress replays this history to update
