@@ -69,6 +69,7 @@ namespace Infragistics.Documents.Excel
 		InsertRows = 16,
 		DeleteRows = 32,
 		Filter = 64,
+		DeleteColumns = 128,
 	}
 
 	/// <summary>The kind of a sheet.</summary>

@@ -325,7 +325,7 @@ namespace Infragistics.Documents.Excel
 					WorksheetColumnCollection.UndoRemove(d, v);
 				},
 				null,
-				WorksheetPermissions.DeleteRows));
+				WorksheetPermissions.DeleteColumns));
 
 			return changeInfos;
 		}
