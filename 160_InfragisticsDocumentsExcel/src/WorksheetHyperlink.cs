@@ -279,13 +279,15 @@ namespace Infragistics.Documents.Excel {
 
         // Helper method to set the address.
         private void SetSourceAddressCore( string value ) {
-            // Assigning the same address again only marks the source as string-specified and drops
-            // the resolved cell and region, so they are resolved again from the address later.
-            // Nothing else changes and no style is touched.
+            // Assigning the same address again only marks the source as string-specified. When
+            // detached, it drops the resolved cell and region, so they are resolved again from the
+            // address later. Nothing else changes and no style is touched.
             if ( this.SourceAddress == value ) {
                 this._isSourceSpecifiedAsString = true;
-                this._sourceCell = null;
-                this._sourceRegion = null;
+                if ( this._worksheet == null ) {
+                    this._sourceCell = null;
+                    this._sourceRegion = null;
+                }
                 return;
             }
 
@@ -432,6 +434,7 @@ namespace Infragistics.Documents.Excel {
             this._sourceAddress = this.GetSourceAddress( this._sourceRegion );
             // This derives _sourceCell from the new region. It is set only if the region is one
             // cell, and otherwise cleared.
+            this._sourceCell = null;
             this.UpdateSourceCellFromRegion();
             this._isSourceSpecifiedAsString = false;
 

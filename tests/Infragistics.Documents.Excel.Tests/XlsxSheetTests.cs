@@ -172,6 +172,23 @@ namespace Infragistics.Documents.Excel.Tests
         }
 
         [Fact]
+        public void HyperlinkSourceFollowsItsCellAndRegion()
+        {
+            Worksheet sheet = new Workbook(WorkbookFormat.Excel2007).Worksheets.Add("S");
+            WorksheetHyperlink link = new WorksheetHyperlink(sheet.GetCell("B1"), "http://example.com/");
+            sheet.Hyperlinks.Add(link);
+
+            // Giving the address it already has keeps the live cell.
+            link.SourceAddress = link.SourceAddress;
+            Assert.Equal("B1", link.SourceAddress);
+
+            // Another single-cell region takes the source cell with it.
+            link.SourceRegion = sheet.GetRegion("C2");
+            Assert.Equal("C2", link.SourceAddress);
+            Assert.Equal(2, link.SourceCell.ColumnIndex);
+        }
+
+        [Fact]
         public void IconFilterIsClosedInsideItsColumn()
         {
             Workbook workbook = new Workbook(WorkbookFormat.Excel2007);
