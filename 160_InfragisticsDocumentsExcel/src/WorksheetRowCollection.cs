@@ -630,8 +630,9 @@ namespace Infragistics.Documents.Excel
 					// A negative extent means no explicit height, so the default row height is
 					// used.
 					if (itemExtent < 0)
-						distanceToItem -= defaultItemExtent;
-					else if (distanceToItem < itemExtent)
+						itemExtent = defaultItemExtent;
+
+					if (distanceToItem < itemExtent)
 						return i;
 					else
 						distanceToItem -= itemExtent;
