@@ -18,10 +18,10 @@ namespace Galvetix.Utility
                 dbHelper.BeginTrans();
 
                 int StartNo;
-                // XLOCK with ROWLOCK holds the row until commit, so concurrent callers for the
-                // same customer and 番号区分 are serialized and cannot be given overlapping ranges.
+                // XLOCK with HOLDLOCK and ROWLOCK holds the row, or the key range where it would be, until commit,
+                // so concurrent callers for the same customer and 番号区分 are serialized and cannot be given overlapping ranges.
                 var dtData = await dbHelper.GetDataAsync(
-                    "SELECT 最終番号 FROM 番号管理 WITH (XLOCK, ROWLOCK) WHERE CustomerId = @CustomerId AND 番号区分 = @番号区分",
+                    "SELECT 最終番号 FROM 番号管理 WITH (XLOCK, HOLDLOCK, ROWLOCK) WHERE CustomerId = @CustomerId AND 番号区分 = @番号区分",
                     new Dictionary<string, object>
                     {
                         ["@CustomerId"] = NsConvert.ToDBString(customerId),
