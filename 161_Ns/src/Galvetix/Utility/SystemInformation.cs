@@ -81,8 +81,8 @@ namespace Galvetix.Utility
                 strSql.AppendLine("ORDER BY C.適用開始日 DESC;");
 
                 var sql = strSql.ToString();
-                // When no row is in effect, Rows[0] throws, and the exception is not converted to
-                // an empty string.
+                // When no row is in effect, Rows[0] throws, and the exception is converted to
+                // an empty string below.
                 var databaseName = (await dbHealper.GetDataAsync(sql, parameters)).Rows[0]["接続先DB名"].ToString();
 
                 if (string.IsNullOrEmpty(databaseName))
@@ -90,6 +90,11 @@ namespace Galvetix.Utility
                     return string.Empty;
                 }
                 return databaseName;
+            }
+            catch (Exception ex)
+            {
+                NsLog.NsLogger.Error(ex.Message);
+                return string.Empty;
             }
             finally
             {
