@@ -35,15 +35,15 @@ namespace Galvetix.Utility
             await dbHelper.OpenConnectionAsync();
             // Dates are compared as yyyyMMdd text (style 112), so the validity columns must hold
             // the same eight-digit format for the range check to work.
-            var sql = "SELECT ServiceKind FROM Customers where CustomerId=@CustomerId and 適用開始日 <= CONVERT(char(8), GETDATE(), 112) and CONVERT(char(8), GETDATE(), 112) <= 適用終了日 ";
+            var sql = "SELECT ServiceKind FROM Customers where CustomerId=@CustomerId and 適用開始日 <= CONVERT(char(8), GETDATE(), 112) and (適用終了日 IS NULL OR CONVERT(char(8), GETDATE(), 112) <= 適用終了日) ";
             var parameters = new Dictionary<string, object>
             {
                 { "@CustomerId", UserInfo.CustomerId }
             };
-            // Only a null result stops here. An empty table, such as a customer with no contract
-            // valid today, makes Rows[0] below throw.
+            // A null result or an empty table, such as a customer with no contract valid today,
+            // stops here.
             var result = await dbHelper.GetDataAsync(sql, parameters);
-            if (result == null)
+            if (result == null || result.Rows.Count == 0)
             {
                 NsLogger.Error("システムデータ取得に失敗しました。");
                 return;
@@ -59,8 +59,8 @@ namespace Galvetix.Utility
             sb.AppendLine("INNER JOIN UsageTypeMenu UM");
             sb.AppendLine("    ON C.UsageTypeId = UM.UsageTypeId");
             sb.AppendLine("WHERE C.CustomerId = @CustomerId");
-            // This filter differs from the first query: it checks only the end date and lets a
-            // NULL end date count as open-ended.
+            // This filter differs from the first query: it checks only the end date. A NULL end
+            // date counts as open-ended.
             sb.AppendLine("  AND (C.適用終了日 IS NULL OR C.適用終了日 >= CONVERT(CHAR(8), GETDATE(), 112))");
             // UNION drops duplicates, so a menu granted by both the usage type and an option
             // appears once.

@@ -181,7 +181,7 @@ namespace Ns.Utility.LinkMachine
             Dictionary<string, object> dicParam = new() { { "@customerId", customerId } };
             // Only the customer row whose apply period covers today is used, comparing dates as
             // yyyyMMdd text (style 112), e.g. 20240101.
-            var sql = "SELECT ServiceKind FROM Customers WHERE CustomerId=@customerId AND 適用開始日<=CONVERT(VARCHAR(8), GETDATE(), 112) AND 適用終了日>=CONVERT(VARCHAR(8), GETDATE(), 112)";
+            var sql = "SELECT ServiceKind FROM Customers WHERE CustomerId=@customerId AND 適用開始日<=CONVERT(VARCHAR(8), GETDATE(), 112) AND (適用終了日 IS NULL OR 適用終了日>=CONVERT(VARCHAR(8), GETDATE(), 112))";
             var dt = await db.GetDataAsync(sql, dicParam);
             if (dt.Rows.Count == 0)
             {
