@@ -176,7 +176,7 @@ namespace Ns.Utility.LinkMachine
                 return UserSetting.UserContract.ServiceKind == "ASP";
             }
             NsLogger.Warn("UserSetting.UserContract is null");
-            DatabaseHelper db = new DatabaseHelper("", true);
+            using DatabaseHelper db = new DatabaseHelper("", true);
             await db.OpenConnectionAsync();
             Dictionary<string, object> dicParam = new() { { "@customerId", customerId } };
             // Only the customer row whose apply period covers today is used, comparing dates as
@@ -200,20 +200,27 @@ namespace Ns.Utility.LinkMachine
             Dictionary<string, string> regInfo = new Dictionary<string, string>();
 
             DatabaseHelper db = new DatabaseHelper("", true);
-            await db.OpenConnectionAsync();
-            Dictionary<string, object> dicParam = new() { { "@customerId", customerId } };
-            var sql = "SELECT * FROM LinkUserToMachine WHERE CustomerId=@customerId AND COALESCE(削除フラグ, '0') <> '1' ORDER BY CustomerId, UserId";
-            var dtMachine = await db.GetDataAsync(sql, dicParam);
-            foreach (DataRow dr in dtMachine.Rows)
+            try
             {
-                string userId = dr["UserId"]?.ToString();
-                string macAddress = dr["MacAddress"]?.ToString();
-                if (!String.IsNullOrEmpty(userId) && !String.IsNullOrEmpty(macAddress))
+                await db.OpenConnectionAsync();
+                Dictionary<string, object> dicParam = new() { { "@customerId", customerId } };
+                var sql = "SELECT * FROM LinkUserToMachine WHERE CustomerId=@customerId AND COALESCE(削除フラグ, '0') <> '1' ORDER BY CustomerId, UserId";
+                var dtMachine = await db.GetDataAsync(sql, dicParam);
+                foreach (DataRow dr in dtMachine.Rows)
                 {
-                    // Rows with an empty user or address are skipped; a later row for the same
-                    // user overwrites an earlier one.
-                    regInfo[userId] = macAddress;
+                    string userId = dr["UserId"]?.ToString();
+                    string macAddress = dr["MacAddress"]?.ToString();
+                    if (!String.IsNullOrEmpty(userId) && !String.IsNullOrEmpty(macAddress))
+                    {
+                        // Rows with an empty user or address are skipped; a later row for the same
+                        // user overwrites an earlier one.
+                        regInfo[userId] = macAddress;
+                    }
                 }
+            }
+            finally
+            {
+                db.Dispose();
             }
 
             return regInfo;
