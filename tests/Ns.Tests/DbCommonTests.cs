@@ -47,5 +47,11 @@ namespace Ns.Tests
             var db = new DBCommon();
             await Assert.ThrowsAsync<ArgumentNullException>(() => db.GetDataAsync("SELECT 1", new Dictionary<string, object>()));
         }
+
+        [Fact]
+        public void FirstEntryOfAnEmptyGridIsNoDuplicate()
+        {
+            Assert.True(DBCommon.CheckDuplication(Codes(), "CODE", "01"));
+        }
     }
 }

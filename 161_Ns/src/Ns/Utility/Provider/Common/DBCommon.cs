@@ -133,7 +133,8 @@ namespace Ns.Utility.Provider.Common
             }
 
             // Returns false as soon as one row equals target and true when none do. Zero rows
-            // gives false.
+            // gives true.
+            ret = true;
             for (int i = 0; i <= dt.Rows.Count - 1; i++)
             {
                 if (NsConvert.toString(dt.Rows[i][colIndex]) != target)
