@@ -38,9 +38,14 @@ namespace Ns.Utility.Provider.Controller
       param["@作成者ID"] = UserInfo.UserId;
       param["@更新者ID"] = UserInfo.UserId;
 
-      result = await dbCon.GetDataAsync(sql, param);
-
-      DbClose();
+      try
+      {
+        result = await dbCon.GetDataAsync(sql, param);
+      }
+      finally
+      {
+        DbClose();
+      }
 
       return result;
     }
@@ -61,11 +66,16 @@ namespace Ns.Utility.Provider.Controller
       param["@作成者ID"] = UserInfo.UserId;
       param["@更新者ID"] = UserInfo.UserId;
 
-      //SQL実行
-      await dbCon.ExecuteAsync(sql, param);
-
-      // Not reached when the command throws, so DbClose is skipped on failure.
-      DbClose();
+      try
+      {
+        //SQL実行
+        await dbCon.ExecuteAsync(sql, param);
+      }
+      finally
+      {
+        // Runs even when the command throws.
+        DbClose();
+      }
     }
 
 
