@@ -262,10 +262,12 @@ namespace Ns.Utility.Provider
 
           await dbCon.BeginTransaction();
 
-          // This return happens after BeginTransaction, outside the catch, so neither commit nor
-          // rollback runs here and the sequence taken above stays used.
+          // This return happens after BeginTransaction, so the transaction is rolled back and the
+          // connection closed here; the sequence taken above stays used.
           if (prmDtlModel == null)
           {
+            dbCon.TransRollback();
+            dbCon.Close();
             return;
           }
 
