@@ -97,5 +97,30 @@ namespace Ns.Tests
                 Assert.Equal("東京都", search.valuePrefName);
             }
         }
+
+        [Fact]
+        public void AddressSearchDecidesARowWhoseFirstColumnIsActive()
+        {
+            var rows = new DataTable();
+            foreach (string column in new[] { "郵便番号", "都道府県名", "住所1" })
+                rows.Columns.Add(column);
+            rows.Rows.Add("1000001", "東京都", "千代田区");
+            using (var host = new Form { Size = new System.Drawing.Size(1000, 700) })
+            {
+                var search = new NsSearchAddress();
+                host.Controls.Add(search);
+                host.Show();
+                RalraNo grid = UiHelper.Find<RalraNo>(search, "spList");
+                NsSpread.SetSpreadData(ref grid, rows);
+                grid.ActiveSheet.SetActiveCell(0, 0);
+
+                var button = UiHelper.Find<Ns.Controls.ucButton>(search, "btnDecision");
+                var dialogs = UiHelper.AnswerDialogs(host, () => typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(button, new object[] { EventArgs.Empty }));
+
+                Assert.Empty(dialogs);
+                Assert.True(search.booNormalEnd);
+                Assert.Equal("1000001", search.result.郵便番号);
+            }
+        }
     }
 }

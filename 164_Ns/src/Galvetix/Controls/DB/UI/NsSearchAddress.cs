@@ -267,9 +267,8 @@ namespace Galvetix.Controls.DB.UI
         return;
       }
 
-      // A selection whose active column is the first column is refused with the same message as no
-      // selection.
-      if (col == 0)
+      // A selection with no active column is refused with the same message as no selection.
+      if (col == -1)
       {
         NsMessageBox.ShowCustomDialog((Form)this.TopLevelControl, "住所を選択してください。", "警告", NsMessageBoxIcon.Warning, NsMessageButtons.OK, null);
         return;

@@ -317,7 +317,7 @@ namespace Galvetix.Controls.DB.UI
                 return;
             }
 
-            if (0 == col)
+            if (-1 == col)
             {
                 NsMessageBox.ShowCustomDialog(
                                    (Form)this.TopLevelControl

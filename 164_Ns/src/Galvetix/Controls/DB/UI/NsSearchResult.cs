@@ -407,11 +407,10 @@ namespace Galvetix.Controls.DB.UI
                 return;
             }
 
-            // An active cell in the first column is rejected with the same warning as having no
-            // selection.
-            if (activeColumn == 0)
+            // No active column is rejected with the same warning as having no selection.
+            if (activeColumn == -1)
             {
-                // 先頭列が選択されている場合はエラーメッセージ
+                // 列が選択されていない場合はエラーメッセージ
                 NsMessageBox.ShowCustomDialog((Form)this.TopLevelControl, "住所を選択してください。", "警告", NsMessageBoxIcon.Warning, NsMessageButtons.OK, null);
                 return;
             }
