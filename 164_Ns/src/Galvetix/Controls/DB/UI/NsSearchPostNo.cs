@@ -415,7 +415,7 @@ namespace Galvetix.Controls.DB.UI
                 Ns.Controls.NsMessageBox.ShowCustomDialog((global::System.Windows.Forms.Form)this.TopLevelControl, "住所を選択してください。", "警告", NsMessageBoxIcon.Warning, NsMessageButtons.OK);
                 return;
             }
-            else if (列数 == 0)
+            else if (列数 == -1)
             {
                 //行を選択してないときメッセージを表示
                 Ns.Controls.NsMessageBox.ShowCustomDialog((global::System.Windows.Forms.Form)this.TopLevelControl, "住所を選択してください。", "警告", NsMessageBoxIcon.Warning, NsMessageButtons.OK);
