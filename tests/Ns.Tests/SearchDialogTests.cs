@@ -122,5 +122,20 @@ namespace Ns.Tests
                 Assert.Equal("1000001", search.result.郵便番号);
             }
         }
+
+        [Fact]
+        public void ConnectionSettingsReportTheButtonThatWasPressed()
+        {
+            using (var host = new Form())
+            {
+                var settings = new ucImportItemConnectionSettings();
+                host.Controls.Add(settings);
+                host.Show();
+                settings.SetImportItemConnectionSettings(0, new[] { "5", "7" });
+                var button = UiHelper.Find<Ns.Controls.ucButton>(settings, "btnAdd");
+                typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(button, new object[] { EventArgs.Empty });
+                Assert.Equal("5", settings.Process);
+            }
+        }
     }
 }

@@ -55,13 +55,13 @@ namespace Galvetix.Controls.DB.UI
 
         private void btnAdd_Click(object sender, EventArgs e)
         {
-            this.Process = "7";
+            this.Process = "5";
             ThisClose();
         }
 
         private void btnSubtract_Click(object sender, EventArgs e)
         {
-            this.Process = "7";
+            this.Process = "6";
             ThisClose();
         }
 
@@ -73,7 +73,7 @@ namespace Galvetix.Controls.DB.UI
 
         private void btnItemAdd_Click(object sender, EventArgs e)
         {
-            this.Process = "7";
+            this.Process = "8";
             ThisClose();
 
         }
