@@ -300,7 +300,7 @@ namespace Ns.Controls.DB.UI.GrantJgy
                 // 管理者判定
                 if (!await IsAdmin(UserInfo.Mail, (Form)TopLevelControl))
                 {
-                    return;
+                    throw new Exception();
                 }
                 var con = new JgyAuthorityController();
                 // One timestamp is taken for the whole save, so every row inserted in the same
@@ -562,7 +562,7 @@ namespace Ns.Controls.DB.UI.GrantJgy
                 // 管理者判定
                 if (!await IsAdmin(UserInfo.Mail, (Form)TopLevelControl))
                 {
-                    return false;
+                    throw new Exception();
                 }
                 var con = new JgyAuthorityController();
                 var updateTime = DateTime.Now;
@@ -1062,7 +1062,12 @@ namespace Ns.Controls.DB.UI.GrantJgy
         private void ConfirmAndSaveSelectedData(CellClickEventArgs e)
         {
             // 差分チェック
-            Util.ShowLoadingDisplayBoolForSave((Form)TopLevelControl, SaveConfirmToSaveWithDisplayUpdate, nowProcType);
+            var canMove = false;
+            Util.ShowLoadingDisplayBoolForSave((Form)TopLevelControl, async (string t) => canMove = await SaveConfirmToSaveWithDisplayUpdate(t), nowProcType);
+            if (!canMove)
+            {
+                return;
+            }
             // 新規表示データ取得
             Util.ShowLoadingDisplay((Form)TopLevelControl, DataDisplayFromSelector, e);
         }
@@ -1070,7 +1075,12 @@ namespace Ns.Controls.DB.UI.GrantJgy
         private void ConfirmAndSaveNextPrev(string procType)
         {
             // 差分チェック
-            Util.ShowLoadingDisplayBoolForSave((Form)TopLevelControl, SaveConfirmToSaveWithDisplayUpdate, procType);
+            var canMove = false;
+            Util.ShowLoadingDisplayBoolForSave((Form)TopLevelControl, async (string t) => canMove = await SaveConfirmToSaveWithDisplayUpdate(t), procType);
+            if (!canMove)
+            {
+                return;
+            }
             // 新規表示データ取得
             Util.ShowLoadingDisplay((Form)TopLevelControl, MoveToNextPrevData, procType);
         }
