@@ -350,14 +350,14 @@ namespace Ns.Controls.DB.UI.Import.ImportLinkToItem.Controller.@base
             }
 
 			// With zero or one element and none set, no record is returned. With none cleared,
-			// index 0 is returned, which throws on an empty array and is the null slot when the
-			// array came from getModelList.
+			// index 0 is returned when the array has one, which is the null slot when the array
+			// came from getModelList.
 			if(none)
             {
 				return null;
             }
 
-			return models[0];
+			return models.Length > 0 ? models[0] : null;
 		}
 
 		/// <summary>

@@ -347,16 +347,15 @@ namespace Ns.Controls.DB.UI.Import.ImportLinkToItem.Controller.@base
             }
             else
             {
-                // With none set, an empty result yields null. Otherwise models[0] is returned,
-                // which from getModelList is the null placeholder and throws
-                // IndexOutOfRangeException on an empty array.
+                // With none set, an empty result yields null. Otherwise models[0] is returned
+                // when the array has one, which from getModelList is the null placeholder.
                 if (none)
                 {
                     return null;
                 }
                 else
                 {
-                    return models[0];
+                    return models.Length > 0 ? models[0] : null;
                 }
             }
         }

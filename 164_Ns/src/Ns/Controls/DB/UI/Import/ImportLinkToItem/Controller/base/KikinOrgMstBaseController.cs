@@ -422,9 +422,9 @@ namespace Ns.Controls.DB.UI.Import.ImportLinkToItem.Controller.@base
             // Slot 0 of an array from getModelList is never filled, so models.Length <= 1 means
             // there were no hits.
             if (none) return null; // 返却するキーがない場合は、Nullを返却
-            // With none = false the caller gets slot 0 instead of null. For an array from
+            // With none = false the caller gets slot 0 when the array has one. For an array from
             // getModelList, that slot is never filled.
-            return models[0];      // nullを許容しない場合は先頭の要素を返却
+            return models.Length > 0 ? models[0] : null;      // nullを許容しない場合は先頭の要素を返却
 
         }
 
