@@ -387,8 +387,8 @@ namespace Ns.Controls.DB.UI.Import.ImportLinkToItem.Controller.@base
             if (models.Length > 1) return models[1];
             // Slot 0 of an array from getModelList is never filled, so Length <= 1 means no hits.
             if (none) return null; // 返却するキーがない場合は、Nullを返却
-            // With none = false the caller gets slot 0 instead of null.
-            return models[0];      // nullを許容しない場合は先頭の要素を返却
+            // With none = false the caller gets slot 0, or null for an empty array.
+            return models.Length > 0 ? models[0] : null;      // nullを許容しない場合は先頭の要素を返却
 
         }
 
