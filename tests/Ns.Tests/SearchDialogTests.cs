@@ -137,5 +137,20 @@ namespace Ns.Tests
                 Assert.Equal("5", settings.Process);
             }
         }
+
+        [Fact]
+        public void PostNoSearchButtonSettingRepeatedKeepsTheWidth()
+        {
+            using (var post = new Ns.Controls.DB.UI.Search.PostNoSearch.ucPostNo())
+            {
+                post.AllowSearch = true;
+                int width = post.Width;
+                post.AllowSearch = true;
+                Assert.Equal(width, post.Width);
+                post.AllowSearch = false;
+                post.AllowSearch = false;
+                Assert.Equal(width - 80, post.Width);
+            }
+        }
     }
 }

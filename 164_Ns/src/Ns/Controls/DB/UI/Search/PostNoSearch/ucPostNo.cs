@@ -125,10 +125,11 @@ namespace Ns.Controls.DB.UI.Search.PostNoSearch
             }
             set
             {
+                bool changed = allowSearch != value;
                 allowSearch = value;
                 btnSearch.Visible = value;
                 // Makes room for the 70-wide search button plus spacing.
-                this.Width = allowSearch ? this.Width + 80 : (this.Width - 80);
+                if (changed) { this.Width = allowSearch ? this.Width + 80 : (this.Width - 80); }
             }
         }
         [Description("郵便番号の必須を設定します。")]
@@ -700,7 +701,7 @@ namespace Ns.Controls.DB.UI.Search.PostNoSearch
                 }
                 else
                 {
-                    tmp = HelpIconVisible ? picHelp.Width : 0;
+                    tmp = picHelp.Visible ? picHelp.Width : 0;
                     tmp += allowSearch ? btnSearch.Width + 10 : 0;
                     // Shrinks back to the input row, dropping the space the error label used. At
                     // designer sizes this is 50 + 20 + 60 = 130 wide with neither icon nor button,
