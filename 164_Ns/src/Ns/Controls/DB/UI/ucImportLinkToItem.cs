@@ -815,7 +815,7 @@ namespace Ns.Controls.DB.UI
                                 case -1:
                                     continue;
                                 case -3:
-                                    i++;
+                                    j++;
                                     targetString = NsConvert.toString(dtImport.Rows[i][list[j]]);
                                     dr[columnName] += (LinkClassResultIndex.ContainsKey(v) ? NsConvert.toString(LinkClassResultName[GetLinkName(v)][targetString]) : targetString);
                                     dr2[columnName] += (LinkClassResultIndex.ContainsKey(v) ? NsConvert.toString(LinkClassResultName[GetLinkName(v)][targetString]) : targetString);
@@ -1335,11 +1335,14 @@ namespace Ns.Controls.DB.UI
 
             foreach (int key in dicLink.Keys)
             {
+                listConnect = new List<string>();
                 foreach (int value in dicLink[key])
                 {
+                    // Negative markers such as the -3 of a joined column are not import rows.
+                    if (value < 0) continue;
                     listConnect.Add(GetImportDataName(value));
                 }
-                dicLinkString[NsConvert.toString(sheetLink.Cells[key, 0])] = listConnect;
+                dicLinkString[NsConvert.toString(sheetLink.Cells[key, 0].Value)] = listConnect;
             }
             // These properties must be set before CreateLinkAfterDataTable, which reads
             // LinkClassResultIndex and LinkClassResultName.
