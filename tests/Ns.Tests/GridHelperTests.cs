@@ -174,5 +174,26 @@ namespace Ns.Tests
             Assert.Equal(3, NsSpread.ConvertSpreadToDataTable(sheet, 1).Rows.Count);
             File.Delete(path);
         }
+
+        [Fact]
+        public void StylingAGridTwiceStillSortsOncePerHeaderClick()
+        {
+            using (var host = new Form { Size = new System.Drawing.Size(800, 400) })
+            using (RalraNo grid = ListGrid())
+            {
+                grid.Dock = DockStyle.Fill;
+                host.Controls.Add(grid);
+                host.Show();
+                grid.SetSpreadStyle();
+                grid.SetSpreadStyle();
+                RalraNo spread = grid;
+                NsSpread.SetSpreadData(ref spread, Staff());
+                SheetView sheet = grid.ActiveSheet;
+
+                System.Drawing.Rectangle header = grid.GetCellRectangle(0, 3);
+                UiHelper.Mouse(grid, "OnMouseClick", header.X + 3, 5);
+                Assert.Equal(new[] { "鈴木", "高橋", "佐藤" }, Enumerable.Range(0, 3).Select(r => sheet.Cells[r, 2].Text));
+            }
+        }
     }
 }

@@ -38,21 +38,23 @@ namespace Ns.Spread
             //マウスが移動。
             if (allowHighlight)
             {
-                // The handler is added on every call. Calling SetSpreadStyle twice on one spread
-                // subscribes it twice, and the sort would then run twice per click and undo
-                // itself.
+                // Each handler is removed before it is added, so calling SetSpreadStyle again on
+                // one spread keeps a single subscription.
+                spread.MouseMove -= Spread_MouseMove;
                 spread.MouseMove += Spread_MouseMove;
             }
 
             //マウスが範囲外に届いたら
             if (allowHighlight)
             {
+                spread.MouseLeave -= Spread_MouseLeave;
                 spread.MouseLeave += Spread_MouseLeave;
             }
 
             //並び替え
             if (AllowOrder)
             {
+                spread.CellClick -= Spread_CellClick;
                 spread.CellClick += Spread_CellClick;
             }
 
@@ -483,7 +485,10 @@ namespace Ns.Spread
                                     }
 
                                     //現在の行の色を変更
-                                    sheet.Rows[info.ViewportInfo.Row].BackColor = SpreadHighlightColor;
+                                    for (int col = 0; col <= sheet.Columns.Count - 1; col++)
+                                    {
+                                        sheet.Cells[info.ViewportInfo.Row, col].BackColor = SpreadHighlightColor;
+                                    }
 
                                     //現在の行番号を保存
                                     _previousRowIndex = info.ViewportInfo.Row;
