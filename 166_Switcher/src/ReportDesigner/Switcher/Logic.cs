@@ -72,7 +72,7 @@ namespace ReportDesigner.Switcher {
 			[VsVersions.VS2013] = ArVersions.AR13,
 			[VsVersions.VS2015] = ArVersions.AR13,
 			[VsVersions.VS2017] = ArVersions.AR11,
-			[VsVersions.VS2019] = ArVersions.AR13
+			[VsVersions.VS2019] = ArVersions.AR12
 		});
 
 		/// <summary>
@@ -385,7 +385,7 @@ namespace ReportDesigner.Switcher {
 
 		public static bool IsAr14VsixSelectable => Enum.GetValues(typeof(VsVersions)).Cast<VsVersions>().Any(v => SearchForVS(v) && GetVsState(v, ArVersions.AR14) != VsStates.None);
 
-		public static bool IsAr11VsixActive => SearchForVS(VsVersions.VS2017) && !string.IsNullOrEmpty(GetArInstallDir(ArVersions.AR11)) && !Enum.GetValues(typeof(ArVersions)).Cast<ArVersions>().Where(v => ((int)v) > VS_2012).All(v => GetVsState(VsVersions.VS2017, v) == VsStates.Active);
+		public static bool IsAr11VsixActive => SearchForVS(VsVersions.VS2017) && !string.IsNullOrEmpty(GetArInstallDir(ArVersions.AR11)) && !Enum.GetValues(typeof(ArVersions)).Cast<ArVersions>().Where(v => ((int)v) > VS_2012).Any(v => GetVsState(VsVersions.VS2017, v) == VsStates.Active);
 		public static bool IsAr12VsixActive => (SearchForVS(VsVersions.VS2017) && GetVsState(VsVersions.VS2017, ArVersions.AR12) == VsStates.Active) || (SearchForVS(VsVersions.VS2019) && GetVsState(VsVersions.VS2019, ArVersions.AR12) == VsStates.Active);
 
 		public static bool IsAr13VsixActive => (SearchForVS(VsVersions.VS2017) && GetVsState(VsVersions.VS2017, ArVersions.AR13) == VsStates.Active) || (SearchForVS(VsVersions.VS2019) && GetVsState(VsVersions.VS2019, ArVersions.AR13) == VsStates.Active);
