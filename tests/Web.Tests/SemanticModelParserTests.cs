@@ -86,5 +86,12 @@ namespace Web.Tests
             Assert.Equal("And", FunctionMapper.GetSemanticFunction("AND", false));
             Assert.Null(FunctionMapper.GetSemanticFunction("not", false));
         }
+
+        [Fact]
+        public void FilterReadsCallsWithoutArgumentsAndNamesStartingWithNot()
+        {
+            Assert.Equal("(= (Today ) [a])", Filter("Today() = [a]"));
+            Assert.Equal("(= 'nothing' '1')", Filter("nothing = 1"));
+        }
     }
 }

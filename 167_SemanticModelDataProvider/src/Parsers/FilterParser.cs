@@ -70,10 +70,10 @@ namespace SemanticModelDataProvider.Parsers
             from leading in Parse.WhiteSpace.Many()
             from names in Identifier.DelimitedBy(Dot)
             from lparen in Parse.Char(LeftBracketSymbol)
-            from expressions in Filter.DelimitedBy(Parse.Char(CommaSymbol))
+            from expressions in Filter.DelimitedBy(Parse.Char(CommaSymbol)).Optional()
             from rparen in Parse.Char(RightBracketSymbol)
             from trailing in Parse.WhiteSpace.Many()
-            select new WhereItem(String.Join(@".", names.ToArray()), ExpressionType.Function, expressions.ToArray());
+            select new WhereItem(String.Join(@".", names.ToArray()), ExpressionType.Function, expressions.GetOrElse(Enumerable.Empty<WhereItem>()).ToArray());
 
         private Parser<WhereItem> Attribute =>
             from leading in Parse.WhiteSpace.Many()
@@ -160,6 +160,7 @@ namespace SemanticModelDataProvider.Parsers
         private Parser<WhereItem> NegativeBooleanFactor =>
             from leading in Parse.WhiteSpace.Many()
             from negative in Parse.IgnoreCase(Not)
+            from boundary in Parse.Not(Parse.LetterOrDigit.Or(Parse.Char(UnderscoreSymbol)))
             from factor in Factor
             from trailing in Parse.WhiteSpace.Many()
             select new WhereItem(Not, ExpressionType.UnaryOperator, new[] { factor });
