@@ -157,6 +157,21 @@ namespace Web.Tests
             }
         }
 
+        [Fact]
+        public void OrdinalOfAFieldAfterADuplicateReadsThatField()
+        {
+            using (IDbConnection connection = Open())
+            {
+                var command = connection.CreateCommand();
+                command.CommandText = "Query\r\nOrder\r\nSelect\r\nId\r\nId\r\nAmount";
+                var amounts = new List<string>();
+                using (IDataReader reader = command.ExecuteReader())
+                    while (reader.Read())
+                        amounts.Add(Convert.ToString(reader.GetValue(reader.GetOrdinal("Amount"))));
+                Assert.Equal(new[] { "100", "50", "70" }, amounts.OrderBy(a => a));
+            }
+        }
+
         private sealed class NoServices : IDataSourceConnectionContext
         {
         }

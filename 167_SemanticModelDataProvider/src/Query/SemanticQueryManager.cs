@@ -322,8 +322,8 @@ namespace SemanticModelDataProvider.Query
 			}
 
 			this.queryParser.ParseQuery(query);
-			// fieldNames keeps duplicates, while ordinals count distinct names in first-seen
-			// order. Selecting A, B, A gives FieldCount 3 with A=0 and B=1.
+			// fieldNames keeps duplicates, while each ordinal is the position of the name's first
+			// occurrence. Selecting A, B, A gives FieldCount 3 with A=0 and B=1.
 			this.fieldNames.AddRange(this.queryParser.SelectItems.Select(s => s.FullName));
 
 			int fieldPosition = 0;
@@ -331,8 +331,10 @@ namespace SemanticModelDataProvider.Query
 			{
 				if (!this.ordinalFields.ContainsKey(fieldName))
 				{
-					this.ordinalFields.Add(fieldName, fieldPosition++);
+					this.ordinalFields.Add(fieldName, fieldPosition);
 				}
+
+				fieldPosition++;
 			}
 
 			var result = new SemanticQuery();
