@@ -43,7 +43,7 @@ namespace TeslaDb.Common
 		public static object ToEnum(this object value, Type type)
 		{
 			// Null yields the enum's zero value.
-			if (value == null)
+			if (value == null || (value is JValue && ((JValue)value).Value == null))
 				return Activator.CreateInstance(type);
 
 			var jvalue = value as JValue;

@@ -115,4 +115,10 @@ public class TeslaDbCommonTests
         Assert.True(new User { Roles = new[] { "administrator" } }.IsAdmin());
         Assert.Equal(Role.UserRolePrefix + "ann", editor.UserRole());
     }
+
+    [Fact]
+    public void AclEntryWithNullOperationsReadsAsNone()
+    {
+        Assert.Equal("Guests:None", AccessControlEntry.FromJson(JObject.Parse("{'Role':'Guests','Operations':null}")).ToString());
+    }
 }
