@@ -353,11 +353,12 @@ namespace TeslaDb.Server
                                                var multiValue = input as JArray;
                                                if (multiValue != null)
                                                {
+                                                   var contentArray = contents.ToArray();
                                                    var ids = multiValue.OfType<JObject>()
-                                                                       .SelectMany(item => contents, (item, contentStream) => new {item, contentStream})
+                                                                       .Select((item, index) => new {item, contentStream = contentArray.ElementAtOrDefault(index)})
                                                                        .Select(c => new
                                                                                     {
-                                                                                        id = collection.Add(c.item, c.contentStream.CopyTo)
+                                                                                        id = collection.Add(c.item, stream => c.contentStream.IfNotNull(s => s.CopyTo(stream)))
                                                                                     })
                                                                        .Select(c => c.id)
                                                                        .ToArray();

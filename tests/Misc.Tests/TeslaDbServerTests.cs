@@ -126,4 +126,13 @@ public class TeslaDbServerTests : IDisposable
 
         Assert.Equal(HttpStatusCode.BadRequest, Send("PUT", "files/" + id + "/permissions", "[{'Role':'Guests','Operations':'Fly'}]").StatusCode);
     }
+
+    [Fact]
+    public void AnArrayOfDocumentsCreatesEachOnce()
+    {
+        var response = Send("POST", "reports", "[{'Name':'Sales'},{'Name':'Stock'}]");
+        Assert.Equal(HttpStatusCode.Created, response.StatusCode);
+        Assert.Equal(2, Json(response)["result"].Count());
+        Assert.Equal(2, (int)Json(Send("GET", "reports/count"))["count"]);
+    }
 }
