@@ -48,7 +48,7 @@ namespace SelsaLor.Core.Actors
                            p =>
                            (filter != null)
                                ? Dequeue(p.Value, filter)
-                               : p.Value.First.Value
+                               : Dequeue(p.Value, _ => true)
                            )
                        .FirstOrDefault(value => value != null);
         }
