@@ -262,7 +262,7 @@ namespace SelsaLor.Core.Actors
 
         static bool IsTaskCanceledException(Exception exc)
         {
-            return exc is System.Threading.ThreadAbortException;
+            return exc is System.Threading.ThreadAbortException || exc is OperationCanceledException;
         }
         
         bool IsMaster(IActorRef actorRef)

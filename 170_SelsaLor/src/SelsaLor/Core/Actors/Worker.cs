@@ -91,6 +91,7 @@ namespace SelsaLor.Core.Actors
                                         _workerExecutor = null;//is terminated or process by self
 
                                         HandleExecutorException(exception);
+                                        Become(Idle);
                                         return Directive.Restart;
                                     });
         }
@@ -291,7 +292,7 @@ namespace SelsaLor.Core.Actors
         }
         private static bool IsTaskCanceledException(Exception exc)
         {
-            return exc is ThreadAbortException;
+            return exc is ThreadAbortException || exc is OperationCanceledException;
         }
         private bool IsMaster(IActorRef actorRef)
         {
