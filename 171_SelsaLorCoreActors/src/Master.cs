@@ -319,7 +319,9 @@ namespace SelsaLor.Core.Actors
                 // without reporting the result twice.
                 if (state.Status == WorkStatus.Done)
                 {
+                    SetWorkerIdle(done.WorkerId, done.WorkId);
                     Sender.Tell(new Ack(done.WorkId));
+                    NotifyWorkers();
                     return;
                 }
 
@@ -470,6 +472,13 @@ namespace SelsaLor.Core.Actors
                     {
                         Log.Info("No workers responded for cancel work {0}", state.Work.WorkId);
                         UpdateWorkStatus(state.Work.WorkId, WorkStatus.Failed);
+                        var worker = _workers.FirstOrDefault(pair => pair.Value.Status is Busy && ((Busy)pair.Value.Status).WorkId == message.WorkId);
+                        if (default(ObjectId) != worker.Key)
+                        {
+                            _workers[worker.Key] = worker.Value.Update(new Idle());
+                            NotifyWorkerState(worker.Key);
+                            NotifyWorkers();
+                        }
                         _statusWatcher.Tell(new WorkFault(state.Work.WorkId, new WorkerNotRespondedException()));
                     }
                 }
@@ -514,7 +523,8 @@ namespace SelsaLor.Core.Actors
             if (busy != null)
             {
                 WorkState workState;
-                if (_workStates.TryGetValue(busy.WorkId, out workState))
+                if (_workStates.TryGetValue(busy.WorkId, out workState)
+                    && (workState.Status == WorkStatus.InProgress || workState.Status == WorkStatus.SentToWorker))
                 {
                     // In-flight work is retried, which uses one of its retries, or failed if no
                     // remaining worker fits.

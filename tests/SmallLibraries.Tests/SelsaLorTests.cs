@@ -192,5 +192,65 @@ namespace SmallLibraries.Tests
             var fault = (WorkFault)FinalReports(work)[work.WorkId];
             Assert.IsType<WorkersNotFoundException>(fault.Reason);
         }
+
+        private string[] WorkerStatuses()
+        {
+            return ((Array)_master.Ask(new WorkersInfoRequest(), TimeSpan.FromSeconds(5)).Result).Cast<object>()
+                .Select(w => (string)w.GetType().GetProperty("Status").GetValue(w)).ToArray();
+        }
+
+        [Fact]
+        public void AWorkerThatNeverAnswersACancelIsFreedWhenTheCancelTimesOut()
+        {
+            _system.ActorOf(Props.Create(() => new Worker(_system.ActorSelection("/user/master"), e => e.Message, job => Props.Empty, null, WorkPriority.Low)), "A");
+            WaitFor(() => WorkerStatuses().Length == 1);
+            var work = Submit("deaf", WorkPriority.Normal);
+            WaitFor(() => _reports.Any(r => r is WorkInProgress));
+
+            _master.Tell(new CancelWork(work.WorkId));
+
+            Assert.IsType<WorkerNotRespondedException>(((WorkFault)FinalReports(work)[work.WorkId]).Reason);
+            Assert.Equal(new[] { "Idle" }, WorkerStatuses());
+        }
+
+        [Fact]
+        public void AWorkerGivenWorkThatAnotherFinishedLateIsFreedByItsOwnDoneReport()
+        {
+            IActorRef fakeA = _system.ActorOf(Props.Empty, "A"), fakeB = _system.ActorOf(Props.Empty, "B");
+            ObjectId a = ObjectId.GenerateNewId(), b = ObjectId.GenerateNewId();
+            _master.Tell(new Master.RegisterWorker(a, null, WorkPriority.Low), fakeA);
+            _master.Tell(new Master.RegisterWorker(b, null, WorkPriority.Low), fakeB);
+            var work = Submit("twice", WorkPriority.Normal);
+            _master.Tell(new Master.WorkerRequestsWork(a), fakeA);
+            // A never confirms, so the confirmation timeout frees it and the work goes to B.
+            WaitFor(() => WorkerStatuses().All(s => s == "Idle"));
+            _master.Tell(new Master.WorkerRequestsWork(b), fakeB);
+            _master.Tell(new Master.WorkInProgress(b, work.WorkId), fakeB);
+
+            _master.Tell(new Master.WorkIsDone(a, work.WorkId, "A"), fakeA);
+            _master.Tell(new Master.WorkIsDone(b, work.WorkId, "B"), fakeB);
+
+            Assert.Equal("A", ((WorkResult)FinalReports(work)[work.WorkId]).Result);
+            Assert.Equal(new[] { "Idle", "Idle" }, WorkerStatuses());
+        }
+
+        [Fact]
+        public void WorkWhoseWorkerStopsWhileItsCancelIsPendingIsNotRunAgain()
+        {
+            IActorRef fakeA = _system.ActorOf(Props.Empty, "A"), fakeB = _system.ActorOf(Props.Empty, "B");
+            ObjectId a = ObjectId.GenerateNewId(), b = ObjectId.GenerateNewId();
+            _master.Tell(new Master.RegisterWorker(a, null, WorkPriority.Low), fakeA);
+            _master.Tell(new Master.RegisterWorker(b, null, WorkPriority.Low), fakeB);
+            var work = Submit("cancelled", WorkPriority.Normal);
+            _master.Tell(new Master.WorkerRequestsWork(a), fakeA);
+            _master.Tell(new Master.WorkInProgress(a, work.WorkId), fakeA);
+            _master.Tell(new CancelWork(work.WorkId));
+
+            _system.Stop(fakeA);
+            WaitFor(() => WorkerStatuses().Length == 1);
+            _master.Tell(new Master.WorkerRequestsWork(b), fakeB);
+
+            Assert.Equal(new[] { "Idle" }, WorkerStatuses());
+        }
     }
 }
