@@ -99,7 +99,7 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.Empty(streams.GetSecondaryStreams());
 			Assert.StartsWith("Content-Type: multipart/related", mht);
 			Assert.Contains("Content-Type: text/html", mht);
-			Assert.Contains("<style type=3D\"text/css\">", mht); // the styles go inline (quoted-printable), not into a sheet of their own
+			Assert.Contains("<style type=3D\"text/css\">", mht.Replace("=\r\n", "")); // the styles go inline (quoted-printable), not into a sheet of their own
 			Assert.DoesNotContain("@import", mht);
 			Assert.Contains("Alice", mht);
 			Assert.Contains("Bob", mht);
@@ -305,6 +305,19 @@ namespace GrapeCity.QuaveRen.Tests
 			var xml = XDocument.Load(new MemoryStream(Export(new Export.Xml.Page.XmlRenderingExtension(),
 				new NameValueCollection { { "OutputTextboxConstantValues", "True" }, { "WriteEmptyAttributes", "True" } }, out _, rdlx)));
 			Assert.Equal("", (string)xml.Root.Attribute("Note"));
+		}
+
+		[Fact]
+		public void MhtQuotedPrintableLineAfterALineBreakIsBrokenWithin76Characters()
+		{
+			// The MHT parts' quoted-printable encoder: a line after a hard line break is counted afresh and broken softly.
+			var type = typeof(PageReport).Assembly.GetType("GrapeCity.QuaveRen.Core.Rendering.Charts.QuotedPrintableEncoder", true);
+			var writer = new StringWriter();
+			type.GetMethod("Encode").Invoke(null, new object[] { writer, Encoding.ASCII.GetBytes(new string('a', 74) + "\r\n" + new string('b', 100)) });
+
+			var lines = writer.ToString().Split(new[] { "\r\n" }, System.StringSplitOptions.None);
+			Assert.Equal(new string('a', 74), lines[0]);
+			Assert.All(lines, line => Assert.True(line.Length <= 76, "line of " + line.Length + ": " + line));
 		}
 	}
 }

@@ -64,7 +64,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
             		// A CRLF pair in the source is a hard line break and is passed through; ctr++
             		// skips the LF.
             		writer.Write("\r\n");
-                    lineCount += 2;
+                    lineCount = 0;
                     ctr++;
                     continue;
                 }

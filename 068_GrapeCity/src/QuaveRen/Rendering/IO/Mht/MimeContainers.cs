@@ -620,7 +620,7 @@ namespace GrapeCity.QuaveRen.Rendering.IO.Mht
 				else if (b == '\r' && i < numBytes - 1 && sourceBytes[i + 1] == '\n')
 				{
 					writer.Write("\r\n");
-					lineCount += 2;
+					lineCount = 0;
 					i++;
 				}
 				else
