@@ -628,10 +628,10 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts {
                     {
                         var centerPoint = new PointF((polygon[0].X + polygon[2].X) / 2, (polygon[0].Y + polygon[2].Y) / 2);
                         var gb = GeometryUtils.GetPolygonBounds(polygon);
-                        // Each side grows by (√2 − 1) times the size, so the width becomes about
-                        // 1.83 times larger. For a 100 square the radius is about 91.4, which
-                        // reaches past the corner distance of about 70.7.
-                        gb.Inflate(gb.Width * ((float)Math.Sqrt(2) - 1), gb.Height * ((float)Math.Sqrt(2) - 1));
+                        // Each side grows by (√2 − 1) / 2 times the size, so the width becomes about
+                        // 1.41 times larger. For a 100 square the radius is about 70.7, which
+                        // reaches the corner distance of about 70.7.
+                        gb.Inflate(gb.Width * ((float)Math.Sqrt(2) - 1) / 2, gb.Height * ((float)Math.Sqrt(2) - 1) / 2);
 
                         return this.canvas.CreateRadialGradientBrush(centerPoint,
                             gb.Width / 2f, gb.Height / 2f,

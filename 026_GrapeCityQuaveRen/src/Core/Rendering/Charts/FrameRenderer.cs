@@ -1000,10 +1000,10 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 
                     case GradientType.Center:
 
-                        // The rectangle is grown by (√2 − 1) on each side, which is about 0.414.
-                        // Example: a 100-wide rectangle becomes about 183 wide, so the ellipse's
-                        // radius covers the corners of the original rectangle.
-                        float rad2 = ((float)Math.Sqrt(2) - 1);
+                        // The rectangle is grown by (√2 − 1) / 2 on each side, which is about 0.207.
+                        // Example: a 100-wide rectangle becomes about 141 wide, so the ellipse's
+                        // radius reaches the corners of the original rectangle.
+                        float rad2 = ((float)Math.Sqrt(2) - 1) / 2;
                         var inflatedRect = RectangleF.Inflate(rect, rect.Width * rad2, rect.Height * rad2);
 
                         var center = new PointF(inflatedRect.X + inflatedRect.Width / 2,

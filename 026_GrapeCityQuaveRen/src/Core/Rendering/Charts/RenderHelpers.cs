@@ -164,10 +164,10 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                     break;
                 case GradientType.Center:
                 {
-                    // Inflating by √2−1 on each side makes the radius about 1.41 times the
+                    // Inflating by (√2−1)/2 of the size on each side makes the radius about 1.41 times the
                     // half-size, so the ellipse reaches the corners. For example, a 100-wide rect
-                    // becomes about 183 wide, radius about 91.
-                    float ratio = (float)Math.Sqrt(2.0d) - 1.0f;
+                    // becomes about 141 wide, radius about 71.
+                    float ratio = ((float)Math.Sqrt(2.0d) - 1.0f) / 2.0f;
                     boundRect = RectangleF.Inflate(boundRect, boundRect.Width * ratio, boundRect.Height * ratio);
                     var center = new PointF(boundRect.X + (boundRect.Width / 2.0f), boundRect.Y + (boundRect.Height / 2.0f));
                     brush = canvas.CreateRadialGradientBrush(center, Math.Abs(boundRect.Width / 2.0f), Math.Abs(boundRect.Height / 2.0f), fillStyle.FillColor, fillStyle.GradientEndColor);

@@ -677,10 +677,10 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Devices
                     PointF pr = new PointF((rect[0].X + rect[2].X) / 2, (rect[0].Y + rect[2].Y) / 2);
                     var path = _canvas.CreatePath();
                     var b = GraphicUtils.GetPolygonBounds(rect);
-                    // The box grows by (sqrt 2 - 1) of its size on each side. This makes the
-                    // ellipse more than cover the corners of the rectangle, so the whole area gets
+                    // The box grows by (sqrt 2 - 1) / 2 of its size on each side. This makes the
+                    // ellipse just cover the corners of the rectangle, so the whole area gets
                     // a gradient color.
-                    b.Inflate(b.Width * ((float)Math.Sqrt(2) - 1), b.Height * ((float)Math.Sqrt(2) - 1));
+                    b.Inflate(b.Width * ((float)Math.Sqrt(2) - 1) / 2, b.Height * ((float)Math.Sqrt(2) - 1) / 2);
                     path.AddEllipse(b.X, b.Y, b.Width, b.Height);
                     return _canvas.CreatePathGradientBrush(path, ToPointFEx(pr), ToColorEx(fillStyle.GraphicsColor1), 
                         ToColorsEx(new[] { fillStyle.GraphicsColor2 }));
