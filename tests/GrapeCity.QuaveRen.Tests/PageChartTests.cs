@@ -293,5 +293,25 @@ namespace GrapeCity.QuaveRen.Tests
 				Assert.True(coloured > 100, "slice pixels drawn: " + coloured);
 			}
 		}
+
+		[Fact]
+		public void FunnelChartWithAStylePropertyOfNoValueDrawsItsSlices()
+		{
+			// A funnel's supported chart property whose expression gives no value: the funnel keeps that default.
+			var rdlx = Rdlx.Replace("<Type>Column</Type>", "<Type>Funnel</Type>").Replace("</ChartData>", "</ChartData><Legend><Visible>false</Visible></Legend>"
+				+ "<dd:Properties xmlns:dd=\"http://schemas.datadynamics.com/reporting/2005/02/reportdefinition\"><dd:Property dd:Name=\"NeckWidth\">=Nothing</dd:Property></dd:Properties>");
+			using (var bitmap = DrawChart(rdlx, out _))
+			{
+				var coloured = 0;
+				for (var x = 0; x < bitmap.Width; x += 2)
+					for (var y = 0; y < bitmap.Height; y += 2)
+					{
+						var pixel = bitmap.GetPixel(x, y);
+						if (pixel.R != pixel.G || pixel.G != pixel.B)
+							coloured++;
+					}
+				Assert.True(coloured > 200, "slice pixels drawn: " + coloured);
+			}
+		}
 	}
 }

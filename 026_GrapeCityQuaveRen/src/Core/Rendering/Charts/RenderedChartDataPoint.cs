@@ -97,13 +97,14 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			get
 			{
 				// Not cached: each enumeration evaluates the chart's supported properties again. A
-				// property whose value evaluates to null throws on ToString.
+				// property whose value evaluates to null is skipped.
 				foreach (Property property in _chart.Definition.Properties)
 				{
 					if (ChartPropertyNames.IsSupported(property.Name))
 					{
-						string value = ExpressionEvaluator.Evaluate(property.Value).ToString();
-						yield return new KeyValuePair<string, string>(property.Name, value);
+						string value = ExpressionEvaluator.Evaluate(property.Value)?.ToString();
+						if (value != null)
+							yield return new KeyValuePair<string, string>(property.Name, value);
 					}
 				}
 			}

@@ -1693,7 +1693,9 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart
                         if (!ChartPropertyNames.IsSupported(prop.Name))
                             continue;
 
-                        string value = this.ExpressionEvaluator.Evaluate(prop.Value).ToString();
+                        string value = this.ExpressionEvaluator.Evaluate(prop.Value)?.ToString();
+                        if (value == null)
+                            continue;
 
                         yield return new KeyValuePair<string, string>(prop.Name, value);
                     }

@@ -128,7 +128,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart
         /// <summary>
         /// Reads the chart-level custom properties, not the point's own, and yields only names in
         /// the supported list. Values are re-evaluated on every enumeration, and a null result
-        /// throws on ToString.
+        /// is skipped.
         /// </summary>
         public IEnumerable<KeyValuePair<string, string>> StyleProperties
         {
@@ -138,8 +138,9 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart
                 {
                     if (StylePropertyNames.IsSupported(rdlProperty.Name))
                     {
-                        string value = ExpressionEvaluator.Evaluate(rdlProperty.Value).ToString();
-                        yield return new KeyValuePair<string, string>(rdlProperty.Name, value);
+                        string value = ExpressionEvaluator.Evaluate(rdlProperty.Value)?.ToString();
+                        if (value != null)
+                            yield return new KeyValuePair<string, string>(rdlProperty.Name, value);
                     }
                 }
             }
