@@ -77,8 +77,8 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		private ReportContext2(ReportContext2 reportRenderingContext)
 		{
 			this.ReportStore = reportRenderingContext.ReportStore;
-			this.ReportDefinition = reportRenderingContext.ReportStore.RootReport;
-			this.resourceLocator = reportRenderingContext.ReportStore.ResourceLocator;
+			this.ReportDefinition = reportRenderingContext.ReportDefinition;
+			this.resourceLocator = reportRenderingContext.resourceLocator;
 			this.createSubreport = reportRenderingContext.createSubreport;
 			this.itemFactory = reportRenderingContext.itemFactory;
 			this.ConstEvaluator = reportRenderingContext.ConstEvaluator;
