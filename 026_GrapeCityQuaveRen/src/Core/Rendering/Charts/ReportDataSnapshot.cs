@@ -76,9 +76,12 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
     {
         public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
         {
-            // Reading is handed back to the serializer with the same target type, so the
-            // "$type"/"$value" object written below is not unwrapped here.
-            return serializer.Deserialize(reader, objectType);
+            // The "$type"/"$value" object written below is unwrapped; a plain Base64 string is also accepted.
+            var token = JToken.Load(reader);
+            if (token.Type == JTokenType.Null)
+                return null;
+            var valueToken = token is JObject obj ? obj["$value"] : token;
+            return valueToken == null || valueToken.Type == JTokenType.Null ? null : Convert.FromBase64String((string)valueToken);
         }
 
         public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
@@ -117,7 +120,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
             if (value == null)
                 writer.WriteNull();
             else
-                writer.WriteValue(value);
+                writer.WriteValue(value.ToString());
         }
 
         public override bool CanConvert(Type objectType)
