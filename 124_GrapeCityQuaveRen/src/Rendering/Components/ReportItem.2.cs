@@ -386,10 +386,10 @@ namespace GrapeCity.QuaveRen.Rendering.Components
         #endregion
 
         /// <summary>
-        /// Static only when both the program and its style are static; Program.Style is
-        /// dereferenced here without the fallback used by Style.
+        /// Static only when both the program and its style are static; when Program.Style is
+        /// null, a style program is built as in Style.
         /// </summary>
-        public bool IsStatic => Program.IsStatic && Program.Style.IsStatic;
+        public bool IsStatic => Program.IsStatic && (Program.Style ?? RenderingContext.GetProgram(ReportItemDefinition.Style, this, ExpressionEvaluator)).IsStatic;
 
         ReportItemKey Extensibility.Rendering.Components.IReportItemRenderInfo.Key => this.ReportItemKey;
 

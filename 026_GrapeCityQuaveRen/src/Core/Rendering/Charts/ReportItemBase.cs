@@ -423,8 +423,7 @@ internal abstract class ReportItemBase<T0, T1> : RenderComponentBase, Expression
 	}
 
 	/// <summary>
-	/// Program.Style is not null-checked here, unlike in Style above, so a null style program
-	/// throws.
+	/// When Program.Style is null, a style program is built as in Style above.
 	/// </summary>
-	public bool IsStatic => Program.IsStatic && Program.Style.IsStatic;
+	public bool IsStatic => Program.IsStatic && (Program.Style ?? RenderingContext.GetProgram(ReportItemDefinition.Style, this, ExpressionEvaluator)).IsStatic;
 }
