@@ -116,9 +116,8 @@ namespace GrapeCity.QuaveRen.Rendering.Components
                     retVal = null;
                 if (retVal == null)
                 {
-                    // Converted with the current culture, so a number's decimal separator must
-                    // match the culture the Length parse expects.
-                    retVal = (Length)Convert.ToString(ExpressionEvaluator.Evaluate(exInfo), CultureInfo.CurrentCulture);
+                    // Converted with the invariant culture, the culture the Length parse expects.
+                    retVal = (Length)Convert.ToString(ExpressionEvaluator.Evaluate(exInfo), CultureInfo.InvariantCulture);
                     if (exInfo.IsConstant)
                         LengthCache[exInfo.Expression] = retVal;
                 }

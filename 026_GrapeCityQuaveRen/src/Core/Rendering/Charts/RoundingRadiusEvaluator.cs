@@ -156,7 +156,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			}
 			if (exInfo.IsEmptyString)
 				return Length.Empty;
-			Length? value;
+			Length? value = null;
 			lock (syncLock)
 			{
 				// Constant expressions look in the shared cache first; dynamic ones leave value
@@ -165,9 +165,8 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 					value = null;
 				if (!value.HasValue)
 				{
-					// Uses the current culture here, unlike ValueConverter, which uses the
-					// invariant culture.
-					value = (Length)Convert.ToString(EvaluatorService.Evaluate(exInfo), CultureInfo.CurrentCulture);
+					// Uses the invariant culture here, like ValueConverter.
+					value = (Length)Convert.ToString(EvaluatorService.Evaluate(exInfo), CultureInfo.InvariantCulture);
 					if (exInfo.IsConstant)
 						sharedExpressions[exInfo.Expression] = value;
 				}

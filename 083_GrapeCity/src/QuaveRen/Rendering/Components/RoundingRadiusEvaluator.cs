@@ -143,9 +143,9 @@ namespace GrapeCity.QuaveRen.Rendering.Components
                 }
                 if (!rtn.HasValue)
                 {
-                    // Uses the current culture, unlike Convert2, so the result text, e.g. "0.5in"
-                    // versus "0,5in", follows the machine's locale.
-                    rtn = (Length)Convert.ToString(ExpressionEvaluator.Evaluate(exInfo), System.Globalization.CultureInfo.CurrentCulture);
+                    // Uses the invariant culture, like Convert2, so the result text is "0.5in"
+                    // whatever the machine's locale.
+                    rtn = (Length)Convert.ToString(ExpressionEvaluator.Evaluate(exInfo), System.Globalization.CultureInfo.InvariantCulture);
                     // Only constants are cached, because dynamic results depend on the data being
                     // rendered.
                     if (exInfo.IsConstant)
