@@ -26,6 +26,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 				throw new ArgumentNullException("bindingFieldPairs");
 			}
 			List<ExpressionInfo> fieldBindings = bindingFieldPairs.Select((MapBindingFieldPair x) => x.BindingExpression).ToList<ExpressionInfo>();
+			List<ExpressionInfo> spatialKeys = bindingFieldPairs.Select((MapBindingFieldPair x) => (x.FieldName != null && x.FieldName.IsConstant) ? (ExpressionInfo)("=" + SpatialDataProvider3.FormatFieldReference(x.FieldName)) : x.FieldName).ToList<ExpressionInfo>();
 			this.scopeLookup = new Lazy<ScopeLookup>(() => new ScopeLookup(layerScope, fieldBindings));
 			this.lazyFieldNames = new Lazy<string[]>(() => fieldNames.ToArray<string>());
 			// A constant field name is turned into an expression such as "=Fields!Shape.Value", so
@@ -33,7 +34,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			ExpressionInfo fieldTemplate = (spatialFieldName != null && spatialFieldName.IsConstant) ? ("=" + SpatialDataProvider3.FormatFieldReference(spatialFieldName)) : spatialFieldName;
 			// Nothing is evaluated until Data is first read. A null or empty spatial field name
 			// gives an empty collection and the spatial scope is never walked.
-			this.data = new Lazy<IItemCollection<SpatialData>>(() => string.IsNullOrEmpty(spatialFieldName) ? Enumerable.Empty<SpatialData>().ToItemCollection<SpatialData>() : this.GetSpatialData(spatialScope, fieldBindings, fieldTemplate, this.lazyFieldNames).ToItemCollection<SpatialData>());
+			this.data = new Lazy<IItemCollection<SpatialData>>(() => string.IsNullOrEmpty(spatialFieldName) ? Enumerable.Empty<SpatialData>().ToItemCollection<SpatialData>() : this.GetSpatialData(spatialScope, spatialKeys, fieldTemplate, this.lazyFieldNames).ToItemCollection<SpatialData>());
 		}
 
 		public IEnumerable<SpatialData> Data

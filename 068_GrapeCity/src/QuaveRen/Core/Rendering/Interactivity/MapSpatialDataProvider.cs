@@ -21,6 +21,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Interactivity
 				{
 					return x.BindingExpression;
 				}).ToList<ExpressionInfo>();
+				List<ExpressionInfo> spatialKeys = bindingFieldPairs.Select(x => (x.FieldName != null && x.FieldName.IsConstant) ? (ExpressionInfo)("=" + MapSpatialDataProvider.BuildFieldReference((string)x.FieldName)) : x.FieldName).ToList<ExpressionInfo>();
 				// The layer lookup is built once, on first use, and shared by every spatial row.
 				this.layerLookup = new Lazy<DataLookup>(() => new DataLookup(layerScope, fieldBindings));
 				Func<string[]> func = delegate ()
@@ -33,7 +34,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Interactivity
 				ExpressionInfo fieldTemplate = (spatialFieldName != null && spatialFieldName.IsConstant) ? (ExpressionInfo)("=" + MapSpatialDataProvider.BuildFieldReference((string)spatialFieldName)) : spatialFieldName;
 				// When the spatial field name is null or empty the collection is empty and the
 				// spatial scope is never enumerated.
-				this.spatialItems = new Lazy<IItemCollection<SpatialData>>(() => ItemCollectionExtensions.ToItemCollection<SpatialData>(string.IsNullOrEmpty((string)spatialFieldName) ? Enumerable.Empty<SpatialData>() : this.EnumerateSpatialData(spatialScope, fieldBindings, fieldTemplate, this.fieldNamesLazy)));
+				this.spatialItems = new Lazy<IItemCollection<SpatialData>>(() => ItemCollectionExtensions.ToItemCollection<SpatialData>(string.IsNullOrEmpty((string)spatialFieldName) ? Enumerable.Empty<SpatialData>() : this.EnumerateSpatialData(spatialScope, spatialKeys, fieldTemplate, this.fieldNamesLazy)));
 				return;
 			}
 			throw new ArgumentNullException("bindingFieldPairs");
@@ -63,7 +64,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Interactivity
 				{
 					continue;
 				}
-				// The key holds the binding values evaluated in the spatial row, in binding order;
+				// The key holds the spatial field values of the spatial row, in binding order;
 				// a null result means no layer row matched, which is passed on as the third
 				// argument.
 				IDataScopeInternal layerScope = this.layerLookup.Value.Lookup(new LookupKey(bindings.Select(x => spatialContext.Evaluate(x)).ToArray<object>()));

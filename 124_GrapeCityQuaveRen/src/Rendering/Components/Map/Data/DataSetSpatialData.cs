@@ -32,6 +32,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Map.Data
 
             // Layer query fields list
             var fieldBindings = bindingFieldPairs.Select(x => x.BindingExpression).ToList();
+            var spatialKeys = bindingFieldPairs.Select(x => x.FieldName != null && x.FieldName.IsConstant ? (ExpressionInfo)("=" + GenerateFieldValueExpression((string)x.FieldName)) : x.FieldName).ToList();
 
             // Built lazily, so the layer scope is only read once the shapes are enumerated.
             _analyticalData = new Lazy<AnalyticalData>(() => new AnalyticalData(layerScope, fieldBindings));
@@ -44,7 +45,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Map.Data
             _elements = new Lazy<IItemCollection<SpatialData>>(
                 () => (string.IsNullOrEmpty((string)spatialFieldName)
                     ? Enumerable.Empty<SpatialData>()
-                    : ResolveElements(spatialScope, fieldBindings, fieldTemplate, _fieldNames)).ToItemCollection());
+                    : ResolveElements(spatialScope, spatialKeys, fieldTemplate, _fieldNames)).ToItemCollection());
         }
 
         public IEnumerable<SpatialData> Data => _elements.Value;
