@@ -128,5 +128,18 @@ namespace GrapeCity.QuaveRen.Tests
 			type.GetProperty("Projection").SetValue(renderer, MapProjection.Equirectangular);
 			Assert.False((bool)type.GetMethod("IsLayerVisible").Invoke(renderer, new object[] { new ZoomBasedTileLayer() }));
 		}
+
+		// A map's SQL Server spatial value cut short inside its points is malformed data, which the SQL reader gives as no shape.
+		[Fact]
+		public void SpatialValueCutShortInsideItsPointsIsMalformed()
+		{
+			var type = typeof(PageReportModel.MapColorRangeRule).Assembly.GetType("GrapeCity.QuaveRen.Core.Rendering.Charts.SpatialReader", true);
+			// SRID 4326, version 1, no flags, one point: its X but not its Y.
+			var data = new byte[] { 0xE6, 0x10, 0, 0, 1, 0, 1, 0, 0, 0 }.Concat(BitConverter.GetBytes(2.5)).ToArray();
+			var geometry = Enum.ToObject(type.GetNestedType("SpatialDataType", System.Reflection.BindingFlags.NonPublic), 0);
+
+			var error = Assert.Throws<System.Reflection.TargetInvocationException>(() => type.GetMethod("Decode").Invoke(null, new[] { geometry, data }));
+			Assert.Equal("MalformedDataException", error.InnerException.GetType().Name);
+		}
 	}
 }

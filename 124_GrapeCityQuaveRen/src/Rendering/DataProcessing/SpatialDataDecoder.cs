@@ -49,6 +49,10 @@ namespace GrapeCity.QuaveRen.Rendering.DataProcessing
 		    {
 		        throw new SpatialDecoderException();
 		    }
+		    catch (ArgumentException)
+		    {
+		        throw new SpatialDecoderException();
+		    }
 		}
 
 		private static GeoShape CreateGeoObject(IEnumerable<Shape> shapes, IEnumerable<Figure> figures, IEnumerable<GeoPoint> points)

@@ -55,6 +55,10 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
       {
         throw new MalformedDataException();
       }
+      catch (System.ArgumentException)
+      {
+        throw new MalformedDataException();
+      }
     }
 
     #endregion Spatial data decoder
