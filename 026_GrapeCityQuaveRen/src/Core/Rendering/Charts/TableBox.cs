@@ -191,7 +191,8 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                                 anonymousRow.NormalizeChildren();
                                 captionBox = ((TableBox2)current);
 
-                                Children.Add(anonymousRow);
+                                Children.Insert(insertIndex, anonymousRow);
+                                insertIndex++;
                                 castTolerant = false;
                                 break;
                             }
@@ -905,9 +906,9 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                         {
                             // Collapsing border on a given border-width/border-style/border-color.
                             c_w = w;
-                            c.Edges.BorderStyles[1] = w.Style;
-                            c.Edges.BorderColors[1] = w.Color;
-                            c.Edges.BorderWidths[1] = w.Width;
+                            c.Edges.BorderStyles[3] = w.Style;
+                            c.Edges.BorderColors[3] = w.Color;
+                            c.Edges.BorderWidths[3] = w.Width;
 
                             c.ApplyPadding();
                         }

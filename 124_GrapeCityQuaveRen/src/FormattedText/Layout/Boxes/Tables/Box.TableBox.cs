@@ -201,11 +201,12 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout.Boxes.Tables
 						if (currentBox == null) continue;
 						if (currentBox is TableCaptionBox)
 						{
-							// The caption ends the anonymous row here, and the row is appended at
-							// the end of Children rather than at startSectionCount.
+							// The caption ends the anonymous row here, and the row is inserted at
+							// startSectionCount, like the other rows.
 							currentRow.ReEnsureChildren();
 							_captionBox = (TableCaptionBox)currentBox;
-							Children.Add(currentRow);
+							Children.Insert(startSectionCount, currentRow);
+							startSectionCount++;
 							canAddRowBox = false;
 							break;
 						}

@@ -154,10 +154,11 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout.Boxes.Tables
 						if (box is TableCaptionBox)
 						{
 							// A caption here replaces any caption kept earlier, and the finished
-							// row is appended at the end rather than at index.
+							// row is inserted at index, like the other rows.
 							tableRow.ReEnsureChildren();
 							_captionBox = (TableCaptionBox)box;
-							Children.Add(tableRow);
+							Children.Insert(index, tableRow);
+							index++;
 							flag = false;
 							break;
 						}
