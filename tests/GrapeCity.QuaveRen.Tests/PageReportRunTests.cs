@@ -231,5 +231,22 @@ namespace GrapeCity.QuaveRen.Tests
 				Assert.Equal(new[] { "16" }, Assert.Single(pages.Pages));
 			}
 		}
+
+		// A table whose name holds "repeat" never asked for filler rows: its group page breaks are kept.
+		[Fact]
+		public void TableNamedWithRepeatKeepsItsGroupPageBreaks()
+		{
+			using (var report = new PageReport(new StringReader(Rdlx.Replace("Name=\"OrdersTable\"", "Name=\"repeatOrders\""))))
+			{
+				report.ConfigurationProvider = new HostConfiguration();
+				report.ResourceLocator = new MemoryLocator();
+				var run = (IReport)typeof(Document.PageDocument).GetMethod("GetRenderableReport", BindingFlags.NonPublic | BindingFlags.Instance,
+					null, new[] { typeof(bool), typeof(bool) }, null).Invoke(report.Document, new object[] { false, false });
+				var pages = new PageTextExtension();
+				pages.Render(run, new MemoryStreamProvider());
+				Assert.Equal(2, pages.Pages.Count);
+				Assert.Equal(new[] { "Alice", "10", "Line", "20" }, pages.Pages[0]);
+			}
+		}
 	}
 }

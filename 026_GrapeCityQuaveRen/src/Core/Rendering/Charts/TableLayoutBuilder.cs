@@ -42,7 +42,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
             this.table = table;
             detailsGroup = new TableGroupAdapter(table);
             this.isLastChunk = isLastChunk;
-            this.repeatToFill = (context.IsFpl && table.RepeatToFill  || table.Name.Contains("repeat")) && !context.GalleyMode;
+            this.repeatToFill = context.IsFpl && table.RepeatToFill && !context.GalleyMode;
             var tbl = table as Table;
             // The keys are the upper-cased names of the first item in each detail cell that has an
             // auto-merge mode set. The value is true for Restricted merging. Duplicate item names
