@@ -248,5 +248,28 @@ namespace GrapeCity.QuaveRen.Tests
 				Assert.Equal(new[] { "Alice", "10", "Line", "20" }, pages.Pages[0]);
 			}
 		}
+
+		// A can-shrink text box turned upright (Angle 90) keeps the height its text runs along, not its width.
+		[Fact]
+		public void UprightTextBoxThatCanShrinkKeepsTheLengthOfItsText()
+		{
+			var start = Rdlx.IndexOf("<Table ");
+			var rdlx = Rdlx.Remove(start, Rdlx.IndexOf("</Table>") + "</Table>".Length - start).Insert(start,
+				@"<Textbox Name=""Upright""><Value>Quarterly sales</Value><CanShrink>true</CanShrink><Top>0in</Top><Left>0in</Left><Width>0.3in</Width><Height>2in</Height>
+  <Style><dd:Angle xmlns:dd=""http://schemas.datadynamics.com/reporting/2005/02/reportdefinition"">90</dd:Angle></Style></Textbox>");
+			using (var report = new PageReport(new StringReader(rdlx)))
+			using (var metrics = new TextMetricsProvider())
+			{
+				report.ConfigurationProvider = new HostConfiguration();
+				report.ResourceLocator = new MemoryLocator();
+				var run = (IReport)typeof(Document.PageDocument).GetMethod("GetRenderableReport", BindingFlags.NonPublic | BindingFlags.Instance,
+					null, new[] { typeof(bool), typeof(bool) }, null).Invoke(report.Document, new object[] { false, false });
+				using (var layout = LayoutEngineFactory.GetLayoutEngine().Layout(run, metrics, PageReportModel.TargetDeviceKind.Paper, InteractivityType.None))
+				{
+					var box = Assert.Single(layout.Pages.Single().BodyArea.Children.Cast<ILayoutArea>());
+					Assert.True(box.Height > 2 * box.Width, box.Width + " x " + box.Height);
+				}
+			}
+		}
 	}
 }

@@ -181,9 +181,9 @@ namespace GrapeCity.QuaveRen.Layout
 				if( textBox.CanGrow || textBox.CanShrink )
 				{
 					// For rotated boxes that can grow or shrink, the result is capped at the
-					// measuring area plus margins.
-					boundsHeight = Math.Min( boundsHeight, measuringSize.Height + vertMarginsAndBorders );
-					boundsWidth = Math.Min( boundsWidth, measuringSize.Width + horzMarginsAndBorders );
+					// measuring area, swapped back for vertical text, plus margins.
+					boundsHeight = Math.Min( boundsHeight, ( vert ? measuringSize.Width : measuringSize.Height ) + vertMarginsAndBorders );
+					boundsWidth = Math.Min( boundsWidth, ( vert ? measuringSize.Height : measuringSize.Width ) + horzMarginsAndBorders );
 				}
 			}
 

@@ -236,8 +236,8 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			CalculateBoundSizeForAngle(item as ITextBox, isVerticalAngled, ref availWidth, ref availHeight);
 			if (item is ITextBox textBox && textBox.Style.Angle != 0 && (textBox.CanGrow || textBox.CanShrink))
 			{
-				availHeight = Math.Min(availHeight, availableSize.Height + vertMarginsAndBorders);
-				availWidth = Math.Min(availWidth, availableSize.Width + specMarginsAndBorders);
+				availHeight = Math.Min(availHeight, (isVerticalAngled ? availableSize.Width : availableSize.Height) + vertMarginsAndBorders);
+				availWidth = Math.Min(availWidth, (isVerticalAngled ? availableSize.Height : availableSize.Width) + specMarginsAndBorders);
 			}
 			return new TextMeasurement(
 				(int)Math.Ceiling(availWidth), (int)Math.Ceiling(availHeight),
