@@ -39,7 +39,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			// Strings for Length use its explicit string conversion, for example "2mm".
 			if (svalue != null && requiredType == typeof(Length))
 				return (T)(object)((Length)svalue);
-			if (svalue != null && !(value is IConvertible))
+			if (svalue != null && !typeof(IConvertible).IsAssignableFrom(requiredType))
 				return (T)System.ComponentModel.TypeDescriptor.GetConverter(type).ConvertFromString(svalue);
 			// Strings are formatted with the invariant culture so output does not depend on the
 			// thread's culture.
