@@ -29,8 +29,10 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 
         public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
         {
-            // Advances the reader to the token whose raw value becomes the Variant.
-            JsonExtentions.MustRead(reader);
+            // The reader already stands on the token whose raw value becomes the Variant;
+            // it is advanced only when no token has been read yet.
+            if (reader.TokenType == JsonToken.None)
+                JsonExtentions.MustRead(reader);
             return Variant.FromObject(reader.Value);
         }
 
