@@ -250,6 +250,9 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts {
                     if ((state.columnMembers == null)) {
                         state.columnMembers = new DataTreeSnapshotConverter<T0>.TablixReaders.TablixNode[0];
                     }
+                    if ((state.rowMembers == null)) {
+                        state.rowMembers = new DataTreeSnapshotConverter<T0>.TablixReaders.TablixNode[0];
+                    }
                     if ((state.jsonBody != null)) {
                         state.rows = DataTreeSnapshotConverter<T0>.TablixReaders.ReadRows(state.jsonBody.CreateReader(), state.serializer, this.cellFns, state.columnMembers, state.rowMembers);
                     }
