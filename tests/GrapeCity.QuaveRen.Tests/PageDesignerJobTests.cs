@@ -465,5 +465,22 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.Equal("=Max(1,2)", converter.ConvertFrom(null, german, "=Max(1,2)").ToString());
 			Assert.Equal("2.5", converter.ConvertFrom(null, german, "2,5").ToString());
 		}
+
+		/// <summary>A bullet's last range removed and a range added again: the new range starts with the default bound, not the removed one's.</summary>
+		[Fact]
+		public void BulletRangeAddedAfterARemovalStartsWithTheDefaultBound()
+		{
+			var host = NewReport(out _);
+			var bullet = AddDashboardItem(host, "BulletChartDesigner", "Bullet");
+			var ranges = (IList)Get(Designer(host, bullet), "Ranges");
+			ranges.Add(Call(ranges, "CreateItem", 0));
+			ranges.Add(Call(ranges, "CreateItem", 1));
+			var bound = ranges[1].GetType().GetProperty("BoundValue");
+			var unset = bound.GetValue(ranges[1]).ToString();
+			bound.SetValue(ranges[1], ExpressionInfo.Parse("=50"));
+			ranges.RemoveAt(1);
+			ranges.Add(Call(ranges, "CreateItem", 1));
+			Assert.Equal(unset, bound.GetValue(ranges[1]).ToString());
+		}
 	}
 }

@@ -109,6 +109,7 @@ namespace GrapeCity.QuaveRen.Dashboard.Design
         }
       }
       // Runs for every removal, including removal of the last item, where no rebuild is needed.
+      CreateItem(InnerList.Count).ResetProperties();
       _countProperty.SetValue(_reportItem, InnerList.Count);
       base.OnRemoveComplete(index, value);
     }
