@@ -482,5 +482,15 @@ namespace GrapeCity.QuaveRen.Tests
 			ranges.Add(Call(ranges, "CreateItem", 1));
 			Assert.Equal(unset, bound.GetValue(ranges[1]).ToString());
 		}
+
+		/// <summary>The property grid asks whether a bullet's target style (a compound property with a default text) can be reset: it answers.</summary>
+		[Fact]
+		public void BulletTargetStyleAnswersWhetherItCanBeReset()
+		{
+			var host = NewReport(out _);
+			var bullet = AddDashboardItem(host, "BulletChartDesigner", "Bullet");
+			var property = TypeDescriptor.GetProperties(bullet)["TargetStyle"];
+			Assert.Null(Record.Exception(() => property.CanResetValue(bullet)));
+		}
 	}
 }

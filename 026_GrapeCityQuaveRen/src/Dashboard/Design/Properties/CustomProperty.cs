@@ -72,7 +72,8 @@ namespace GrapeCity.QuaveRen.Dashboard.Design.Properties
                 if (_defaultValue == null)
                 {
                     DefaultValueAttribute attribute = this.Attributes[typeof(DefaultValueAttribute)] as DefaultValueAttribute;
-                    if (attribute != null)
+                    if (attribute != null &&
+                        (attribute.Value == null || Converter.CanConvertFrom(attribute.Value.GetType())))
                     {
                         _defaultValue = Converter.ConvertFrom(attribute.Value);
                     }
