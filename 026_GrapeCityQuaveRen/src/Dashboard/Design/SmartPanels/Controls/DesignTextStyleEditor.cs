@@ -222,6 +222,9 @@ namespace GrapeCity.QuaveRen.Dashboard.Design.SmartPanels.Controls
 				else
 				{
 					viewstring = (string)expressionString;
+					_fontFamily.Text = viewstring;
+					_fontFamily.Focus();
+					return;
 				}
 				_fontFamily.Text = viewstring;
 			}

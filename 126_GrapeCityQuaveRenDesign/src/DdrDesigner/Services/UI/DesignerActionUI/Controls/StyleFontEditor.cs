@@ -517,14 +517,16 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Con
                 else
                 {
                     result = oldExpression;
+                    _fontFamily.Text = result;
+                    _fontFamily.Focus();
+                    return;
                 }
 
                 _fontFamily.Text = result;
             }
 
             // The selected entry becomes the family written to the font. Index 0 holds the
-            // expression entry, so after the dialog this reads the new expression on OK, or the
-            // unchanged entry on Cancel.
+            // expression entry, so after the dialog this reads the new expression.
             _fontFamilyExpression = _fontFamily.Items[_fontFamily.SelectedIndex] as ExpressionInfo;
             _fontFamily.Focus();
             OnExpressionEditorChangedCallback(_fontFamily, null);

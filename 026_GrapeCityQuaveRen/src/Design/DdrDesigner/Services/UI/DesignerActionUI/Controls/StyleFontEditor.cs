@@ -451,6 +451,9 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Con
 				else
 				{
 					newValue = expressionString;
+					_fontFamily.Text = newValue;
+					_fontFamily.Focus();
+					return;
 				}
 				_fontFamily.Text = newValue;
 			}
