@@ -36,9 +36,9 @@ namespace GrapeCity.QuaveRen.Dashboard.Design.SmartPanels
                     DockStyle dock = childControl.Dock;
 
                     int maxInnerWidth = displayRectangle.Size.Width - childControl.Margin.Horizontal;
-                    // The space left below the current offset limits the height; this value can
-                    // become negative once children overflow.
-                    int maxInnerHeight = displayRectangle.Size.Height - childControl.Margin.Vertical - offset.Y;
+                    // The space left below the current offset limits the height; this value
+                    // stays at zero once children overflow.
+                    int maxInnerHeight = Max(0, displayRectangle.Size.Height - childControl.Margin.Vertical - offset.Y);
                     Size preferredSize = childControl.GetPreferredSize(new Size(maxInnerWidth, maxInnerHeight));
 
                     // NOTE: if the control's height is not enough to display all items, 

@@ -132,9 +132,9 @@ namespace GrapeCity.QuaveRen.Dashboard.Design.SmartPanels
 				{
 					var controlSize = control.Size;
 					var width = dislayClientRectangle.Size.Width - control.Margin.Horizontal;
-					// The height left below the current offset; it can be negative once earlier
+					// The height left below the current offset; it stays at zero once earlier
 					// controls fill the area.
-					var height = dislayClientRectangle.Size.Height - control.Margin.Vertical - offset.Y;
+					var height = Math.Max(0, dislayClientRectangle.Size.Height - control.Margin.Vertical - offset.Y);
 					// The margin is applied after width and height are computed, so the top margin
 					// of this control is not subtracted from the height left.
 					offset.Offset(control.Margin.Left, control.Margin.Top);
