@@ -29,6 +29,11 @@ namespace GrapeCity.QuaveRen.Dashboard.Design.SmartPanels
 
             foreach (Control child in Controls)
             {
+                if (!child.Visible)
+                {
+                    continue;
+                }
+
                 Size childPreferredSize = child.GetPreferredSize(proposedSize);
                 childPreferredSize.Height = Max(childPreferredSize.Height, child.Height);
                 height = Max(height, childPreferredSize.Height + child.Margin.Vertical);

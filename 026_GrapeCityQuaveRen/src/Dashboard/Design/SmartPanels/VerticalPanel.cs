@@ -29,6 +29,11 @@ namespace GrapeCity.QuaveRen.Dashboard.Design.SmartPanels
 
             foreach (Control child in Controls)
             {
+                if (!child.Visible)
+                {
+                    continue;
+                }
+
                 Size childSize = child.Size;
 
                 // Docked or auto-size children are measured; the others keep their current size.
