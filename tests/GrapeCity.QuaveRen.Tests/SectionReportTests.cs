@@ -299,6 +299,29 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.DoesNotContain("abcd", box.Text);
 		}
 
+		// Job: a report is run over a CSV file that has its header line but no rows yet.
+		[Fact]
+		public void CsvReportWithoutRowsPrintsNoDetail()
+		{
+			var file = Path.Combine(Path.GetTempPath(), "quaveren-orders-" + Guid.NewGuid().ToString("N") + ".csv");
+			File.WriteAllText(file, "Region,Customer,Amount\r\n");
+			try
+			{
+				var report = MakeReport();
+				Section(report, SectionType.Detail).Controls.Add(new Label { Name = "RowLabel", Text = "Row", Location = new PointF(4, 0), Size = new SizeF(1, 0.2f) });
+				report.DataSource = new GrapeCity.QuaveRen.Data.CsvDataSource
+				{
+					ConnectionString = new GrapeCity.BI.Data.DataProviders.Csv.CsvConnectionString { Path = file, ColumnsSeparator = ",", RowsSeparator = "\r\n", HasHeaders = true }.ToString()
+				};
+				RunBehindLicenceCheck(report);
+				Assert.DoesNotContain("Row", report.Document.Pages.Cast<Page>().SelectMany(Texts));
+			}
+			finally
+			{
+				File.Delete(file);
+			}
+		}
+
 		/// <summary>
 		/// Under Mono, GDI+ fonts and brushes the runs left to the finalizer crash the test host
 		/// when they are finalized while the test domain unloads; they are finalized here instead.

@@ -83,8 +83,7 @@ namespace GrapeCity.QuaveRen.Data
 				return reportResourceLocator.GetResource(new ResourceInfo(path, ResourceType.Csv)).Value;
 			}) : null);
 			//Move a first row!!!
-			if (_reader.Read())
-				_eof = false;
+			_eof = !_reader.Read();
 		}
 
 		/// <summary>
