@@ -400,8 +400,7 @@ namespace GrapeCity.QuaveRen.Data
 
 		internal FieldTypeEnum GetFieldTypeEnumFromString(string val)
 		{
-			// Names are matched case-insensitively; unknown names, including "boolean", map to
-			// None.
+			// Names are matched case-insensitively; unknown names map to None.
 			val = val.ToLower(CultureInfo.InvariantCulture);
 
 			switch (val)
@@ -413,11 +412,14 @@ namespace GrapeCity.QuaveRen.Data
 				case "date":
 					return FieldTypeEnum.Date;
 				case "int":
+				case "int32":
 					return FieldTypeEnum.Int32;
 				case "float":
 					return FieldTypeEnum.Float;
 				case "double":
 					return FieldTypeEnum.Double;
+				case "boolean":
+					return FieldTypeEnum.Boolean;
 				default:
 					return FieldTypeEnum.None;
 			}
