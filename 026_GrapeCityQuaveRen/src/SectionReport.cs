@@ -841,6 +841,7 @@ namespace GrapeCity.QuaveRen
                 for (int i = 0; i < nCalcCount; i++)
                 {
                     flds.Add(calculatedFields[i]);
+                    calculatedFields[i].fieldCollection = calculatedFields;
                 }
                 return flds;
             }

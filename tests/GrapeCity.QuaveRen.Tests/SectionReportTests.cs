@@ -322,6 +322,33 @@ namespace GrapeCity.QuaveRen.Tests
 			}
 		}
 
+		// Job: a layout with an Int32 calculated field is saved, loaded back, and the field renamed.
+		[Fact]
+		public void Int32CalculatedFieldLoadsBackAndCanBeRenamed()
+		{
+			var report = MakeReport();
+			report.CalculatedFields.Add(new GrapeCity.QuaveRen.Data.Field { Name = "Quantity", FieldType = GrapeCity.QuaveRen.Data.FieldTypeEnum.Int32, DefaultValue = "7" });
+			string rpx = SaveLayout(report);
+
+			var loaded = new SectionReport();
+			loaded.LoadLayout(XmlReader.Create(new StringReader(rpx)));
+			Assert.Equal(GrapeCity.QuaveRen.Data.FieldTypeEnum.Int32, loaded.CalculatedFields["Quantity"].FieldType);
+			loaded.CalculatedFields["Quantity"].Name = "Count";
+			Assert.NotNull(loaded.CalculatedFields["Count"]);
+		}
+
+		// Job: a report with a calculated field is run, then the field is renamed.
+		[Fact]
+		public void CalculatedFieldRenamedAfterARunIsFoundByItsNewName()
+		{
+			var report = MakeReport();
+			report.DataSource = Orders(4);
+			report.CalculatedFields.Add(new GrapeCity.QuaveRen.Data.Field { Name = "Quantity", DefaultValue = "7" });
+			RunBehindLicenceCheck(report);
+			report.CalculatedFields["Quantity"].Name = "Count";
+			Assert.NotNull(report.CalculatedFields["Count"]);
+		}
+
 		/// <summary>
 		/// Under Mono, GDI+ fonts and brushes the runs left to the finalizer crash the test host
 		/// when they are finalized while the test domain unloads; they are finalized here instead.

@@ -88,9 +88,11 @@ namespace GrapeCity.QuaveRen.Data
 			newColl.cloning = true;
 			for (var i = 0; i < Count; i++)
 			{
-				// Add sets each field's fieldCollection to the new collection, so the shared Field
-				// objects point at the clone afterwards.
-				newColl.Add(this[i]);
+				// Add sets each field's fieldCollection to the new collection; it is set back so the
+				// shared Field objects keep pointing at this collection.
+				var sharedField = this[i];
+				newColl.Add(sharedField);
+				sharedField.fieldCollection = this;
 			}
 			newColl.fieldsOwner = fieldsOwner;
 			newColl.dataLayer = dataLayer;
@@ -298,8 +300,9 @@ namespace GrapeCity.QuaveRen.Data
 			// surface.
 			if (((IComponent)field).Site == null && fieldsOwner != null && fieldsOwner.Site != null)
 			{
-				var host = (IDesignerHost)fieldsOwner.Site.GetService(typeof(IDesignerHost));
-				host.Container.Add(field, field.name);
+				var host = fieldsOwner.Site.GetService(typeof(IDesignerHost)) as IDesignerHost;
+				if (host != null)
+					host.Container.Add(field, field.name);
 			}
 		}
 		/// <summary>
@@ -554,6 +557,7 @@ namespace GrapeCity.QuaveRen.Data
 
 				// Adds through List directly, skipping Add's duplicate check and registration;
 				// duplicate names in the XML are kept, and the later position wins in the index.
+				field.fieldCollection = this;
 				List.Add(field);
 			}
 

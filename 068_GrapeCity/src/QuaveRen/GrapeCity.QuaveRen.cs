@@ -787,6 +787,7 @@ namespace GrapeCity.QuaveRen
             for (int index = 0; index < calculatedCount; index++)
             {
                 allFields.Add(calculatedFields[index]);
+                calculatedFields[index].fieldCollection = calculatedFields;
             }
             return allFields;
         }

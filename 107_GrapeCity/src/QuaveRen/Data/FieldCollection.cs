@@ -75,7 +75,10 @@ namespace GrapeCity.QuaveRen.Data
 			fieldCollection._cloning = true;
 			for (int i = 0; i < Count; i++)
 			{
-				fieldCollection.Add(this[i]);
+				// Add points the shared field at the copy; it is pointed back at this collection.
+				Field sharedField = this[i];
+				fieldCollection.Add(sharedField);
+				sharedField.fieldCollection = this;
 			}
 			// _parent is assigned only after the loop, so Add's designer registration does nothing
 			// for the copied fields.
@@ -303,7 +306,7 @@ namespace GrapeCity.QuaveRen.Data
 			}
 			if (_parent != null && _parent.Site != null)
 			{
-				((IDesignerHost)_parent.Site.GetService(typeof(IDesignerHost))).Container.Add(field, field.name);
+				(_parent.Site.GetService(typeof(IDesignerHost)) as IDesignerHost)?.Container.Add(field, field.name);
 			}
 		}
 
@@ -556,6 +559,7 @@ namespace GrapeCity.QuaveRen.Data
 					field.ReadXml(xmlNode);
 					// List.Add is used directly, so the duplicate check and the designer
 					// registration in Add are not applied here.
+					field.fieldCollection = this;
 					List.Add(field);
 				}
 			}
