@@ -342,6 +342,8 @@ namespace GrapeCity.QuaveRen.Data
 
 			object target = null;
 			var i = 0;
+			if (propertiesStrings.Length == 1)
+				return GetTargetObject(null, propertiesStrings[0], -1);
 			// Resolves each path segment in turn from the current item; the loop stops early when
 			// the second-to-last segment gives an object.
 			while (i < propertiesStrings.Length)
@@ -482,14 +484,14 @@ namespace GrapeCity.QuaveRen.Data
 
 			for (var i = 0; i < values.Length; i++)
 			{
-				// The number of values filled is limited by the item count, not the column count,
-				// yet the array length is always returned.
-				if (i >= listSource.Count)
+				// The number of values filled is limited by the column count, and that number is
+				// returned.
+				if (i >= FieldCount)
 					break;
 
 				values[i] = GetValue(i);
 			}
-			return values.Length;
+			return Math.Min(values.Length, FieldCount);
 		}
 
 		/// <summary>
