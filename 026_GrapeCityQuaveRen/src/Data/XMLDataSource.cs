@@ -122,12 +122,12 @@ namespace GrapeCity.QuaveRen.Data
 				// A new raw pattern discards any processed form so ProcessedRecordsetPattern falls
 				// back to this value.
 				_processedRecordsetPattern = null;
-				// The pattern is applied immediately only when a document is already loaded and no
-				// list exists yet; text containing "<%" is left for later processing instead of
-				// being run as XPath.
-				if (_nodes == null && _document != null && !string.IsNullOrEmpty(_recordsetPattern)
+				// The pattern is applied immediately when a document is already loaded; text
+				// containing "<%" is left for later processing instead of being run as XPath.
+				if (_document != null && !string.IsNullOrEmpty(_recordsetPattern)
 					&& !_recordsetPattern.Contains("<%"))
 				{
+					_currentNode = null;
 					ExecutePattern(_document, _recordsetPattern, ref _nodes);
 				}
 				// Counts and cursor flags are recomputed even when no query ran, so a stale count
@@ -147,9 +147,9 @@ namespace GrapeCity.QuaveRen.Data
 			}
 			set
 			{
-				// Assigning the raw pattern again is ignored, leaving the current node list and
+				// Assigning the pattern already in effect is ignored, leaving the current node list and
 				// cursor untouched.
-				if (value == _recordsetPattern)
+				if (value == ProcessedRecordsetPattern)
 				{
 					return;
 				}
@@ -525,10 +525,10 @@ namespace GrapeCity.QuaveRen.Data
 				_nodes = null;
 				ExecutePattern(_document, ProcessedRecordsetPattern, ref _nodes);
 
-				// A successful query returns without InitializeValues, so the existing counts and
-				// position are kept.
+				// A successful query recomputes the counts and position for the new list.
 				if (_nodes != null)
 				{
+					InitializeValues();
 					return true;
 				}
 			}
@@ -581,8 +581,8 @@ namespace GrapeCity.QuaveRen.Data
 		public void MoveFirst()
 		{
 			EnsureNodeListAvailable();
-			// Moves to the node at the current position rather than to index zero; call Reset to
-			// rewind first.
+			// Rewinds to index zero and resets BOF/EOF before taking the first node.
+			InitializeValues();
 			if (_position < _nodeCount)
 			{
 				_currentNode = _nodes[_position];
