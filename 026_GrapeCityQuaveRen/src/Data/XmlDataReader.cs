@@ -287,8 +287,8 @@ namespace GrapeCity.QuaveRen.Data
 			// Handle child nodes creation
 			foreach (XmlNode child in root.ChildNodes)
 			{
-                // Text and unnamed nodes do not become columns.
-                if (child == null || string.IsNullOrEmpty(child.LocalName) || child.LocalName == "#text")
+                // Text, comment, CDATA and unnamed nodes do not become columns.
+                if (child == null || string.IsNullOrEmpty(child.LocalName) || child.LocalName == "#text" || child.NodeType == XmlNodeType.Comment || child.NodeType == XmlNodeType.CDATA)
                     continue;
 				var columnName = child.LocalName;
 				if (!String.IsNullOrEmpty(parentNodeName))

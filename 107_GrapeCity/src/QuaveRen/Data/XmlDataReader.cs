@@ -273,7 +273,7 @@ namespace GrapeCity.QuaveRen.Data
 
             foreach (XmlNode node in root.ChildNodes)
             {
-                if (node == null || string.IsNullOrEmpty(node.LocalName) || node.LocalName == "#text")
+                if (node == null || string.IsNullOrEmpty(node.LocalName) || node.LocalName == "#text" || node.NodeType == XmlNodeType.Comment || node.NodeType == XmlNodeType.CDATA)
                     continue;
 
                 string columnName = node.Name;
