@@ -261,9 +261,8 @@ namespace GrapeCity.QuaveRen.Data
     /// </summary>
     internal void BuildFieldTree(XmlElement xmlElement)
     {
-      // The root element is added under its LocalName, while child nodes use their Name, which
-      // includes any prefix.
-      var treeBuilderField = AddFieldTreeItem(null, xmlElement.LocalName);
+      // The root element is added under its Name, like child nodes, which includes any prefix.
+      var treeBuilderField = AddFieldTreeItem(null, xmlElement.Name);
 
       WalkNodes(treeBuilderField, xmlElement.ChildNodes);
     }
