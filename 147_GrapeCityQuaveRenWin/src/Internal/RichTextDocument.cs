@@ -2685,13 +2685,11 @@ namespace GrapeCity.QuaveRen.Win.Internal
 			mod.SetUnderlineStyle(unchecked((byte)(font.Underline ? 1 : 0)));
 
 			int styleIndex;
-		    // The formatting goes through FormatEx in both cases. The optimized list is built only
-		    // when Format fails.
+		    // The formatting goes through FormatEx in both cases.
 		    if( m_textRuns.Format(cp, len, mod, out styleIndex ) )
                 m_textRuns.FormatEx(cp, len, mod, styleIndex);		    
 			else
 			{
-				CreateOptimizedModList (cp, mod);
                 m_textRuns.FormatEx(cp, len, mod, styleIndex);
 			}
             ResetCachedData();
@@ -2803,8 +2801,6 @@ namespace GrapeCity.QuaveRen.Win.Internal
 
 			if (!m_textRuns.Format(cp, len, mod, out styleIndex))
             {
-                CreateOptimizedModList(cp, mod);
-
 			    m_textRuns.FormatEx(cp, len, mod, styleIndex);
             }
             ResetCachedData();
@@ -2830,8 +2826,6 @@ namespace GrapeCity.QuaveRen.Win.Internal
 			// Saving the trouble of having to merge in the form actually.
 			if (!m_textRuns.Format(cp, len, mod, out styleIndex))
             {
-                CreateOptimizedModList(cp, mod);
-
 			    m_textRuns.FormatEx(cp, len, mod, styleIndex);
             }
             ResetCachedData();
@@ -2866,8 +2860,6 @@ namespace GrapeCity.QuaveRen.Win.Internal
 			// Saving the trouble of having to merge in the form actually.
 			if (!m_textRuns.Format(cp, len, mod, out styleIndex))
             {
-                CreateOptimizedModList(cp, mod);
-
                 m_textRuns.FormatEx(cp, len, mod, styleIndex);
             }
             ResetCachedData();
@@ -2930,8 +2922,6 @@ namespace GrapeCity.QuaveRen.Win.Internal
 			// Saving the trouble of having to merge in the form actually.
 			if (!m_textRuns.Format(cp, len, mod, out styleIndex))
             {
-                CreateOptimizedModList(cp, mod);
-
 			    m_textRuns.FormatEx(cp, len, mod, styleIndex);
             }
             ResetCachedData();
@@ -2979,8 +2969,8 @@ namespace GrapeCity.QuaveRen.Win.Internal
 			{
 				charFormat = m_textRuns.GetCachedChp(fileDefaultCHP, textRun);
 			}
-            //replace by symbol font since current one doesn’t support required symbol
-			int fontIndex = FindFontEntry("Symbol", SYMBOL_CHARSET);
+            //replace by the given symbol font since current one doesn’t support required symbol
+			int fontIndex = FindFontEntry(fontName, SYMBOL_CHARSET);
 			if (fontIndex == -1)
 			{
                 //create new font entry
@@ -2988,7 +2978,7 @@ namespace GrapeCity.QuaveRen.Win.Internal
 				{
 					charSet = SYMBOL_CHARSET,
 					fontfamily = 0,
-					m_faceName = "Symbol",
+					m_faceName = fontName,
 					pitch = 0
 				};
 				if (m_fontTable == null)
@@ -3002,10 +2992,10 @@ namespace GrapeCity.QuaveRen.Win.Internal
 			
 			SyncCharFormat (charFormat);
 			int styleIndex;
-			if (!m_textRuns.Format(cp, 1, m_selMod, out styleIndex))
+			if (!m_textRuns.Format(cp, len, m_selMod, out styleIndex))
             {
                 CreateOptimizedModList(cp, m_selMod);
-                m_textRuns.FormatEx(cp, 1, m_selMod, styleIndex);
+                m_textRuns.FormatEx(cp, len, m_selMod, styleIndex);
             }
             ResetCachedData();
         }

@@ -684,8 +684,7 @@ namespace DataDynamics.EvviRio
 				string curStr = value;
 				// Lines are split on '\r' first and on '\n' only when no '\r' remains. For
 				// example, "a\r\nb" becomes "a", a paragraph break, "b". The '\n' right after '\r'
-				// is consumed, but it also ends a second paragraph, so CRLF input gets an extra
-				// empty paragraph.
+				// is consumed without ending a second paragraph.
 				int pos = curStr.IndexOf('\r');
 
 				if ( pos ==-1)
@@ -707,15 +706,15 @@ namespace DataDynamics.EvviRio
 						return;
 					}
 
+					bool bCR = curStr[pos] == '\r';
 					ExternalInsertString( curStr.Substring( 0, pos ) );
 					curStr = curStr.Substring( pos + 1 );
 
 					ExternalEndParagraph();
 
-					if( curStr.Length > 0 && curStr[0] == '\n' )
+					if( bCR && curStr.Length > 0 && curStr[0] == '\n' )
 					{
 						curStr = curStr.Substring( 1 );
-						ExternalEndParagraph();
 					}
 
 					pos = curStr.IndexOf( '\r' );
@@ -1483,8 +1482,8 @@ namespace DataDynamics.EvviRio
                 {
                     tableRow = new WPTableRow();
 
-                    // This branch first creates a new row; if curRowIndex is already set, it
-                    // reuses that row and adds it to the table again.
+                    // The first row starts empty; a later row starts with copies of the previous
+                    // row's cells.
                     if (curRowIndex == -1)
                     {
                         tableRow = new WPTableRow();
@@ -2029,11 +2028,10 @@ namespace DataDynamics.EvviRio
 			mod.SetStrike(font.Strikeout);
 			mod.SetUnderlineStyle((byte)(font.Underline?1:0));
 
-			// Format returns false when the range cannot take mod as it is. A difference list is
-			// then built against the paragraph style and applied as a new run at index.
+			// Format returns false when the range cannot take mod as it is. mod is then applied
+			// as a new run at index.
 			if( !m_textRuns.Format( cp, len, mod,out var index))
 			{
-				CreateOptimizedModList(  cp, mod );
 				m_textRuns.FormatEx( cp, len, mod, index);
 			}
 			ResetCachedData();
@@ -2129,7 +2127,6 @@ namespace DataDynamics.EvviRio
 
 			if( !m_textRuns.Format( cp, len, mod,out var index))
 			{
-				CreateOptimizedModList(  cp, mod );
 				m_textRuns.FormatEx( cp, len, mod, index);
 			}
 			ResetCachedData();
@@ -2145,7 +2142,6 @@ namespace DataDynamics.EvviRio
 
 			if( !m_textRuns.Format( cp, len, mod,out var index))
 			{
-				CreateOptimizedModList(  cp, mod );
 				m_textRuns.FormatEx( cp, len, mod, index);
 			}
 			ResetCachedData();
@@ -2169,7 +2165,6 @@ namespace DataDynamics.EvviRio
 
 			if( !m_textRuns.Format( cp, len, mod,out var index))
 			{
-				CreateOptimizedModList(  cp, mod );
 				m_textRuns.FormatEx( cp, len, mod, index);
 			}
 			ResetCachedData();
@@ -2218,7 +2213,6 @@ namespace DataDynamics.EvviRio
 
 			if( !m_textRuns.Format( cp, len, mod,out var index))
 			{
-				CreateOptimizedModList(  cp, mod );
 				m_textRuns.FormatEx( cp, len, mod, index);
 			}
 			ResetCachedData();
@@ -2261,16 +2255,15 @@ namespace DataDynamics.EvviRio
                 charFormat = m_textRuns.GetCachedChp(chp, textRun);
             }
             
-			// Whatever fontName is passed, this applies the "Symbol" font with the symbol
-			// character set to the first character only.
-			int fontIndex = FindFontEntry("Symbol", SYMBOL_CHARSET);
+			// This applies fontName with the symbol character set to the given range.
+			int fontIndex = FindFontEntry(fontName, SYMBOL_CHARSET);
 			if (fontIndex == -1)
             {
 				FontEntry fontEntry=new FontEntry
 				{
 					charSet = SYMBOL_CHARSET,
 					fontfamily =  0,
-					m_faceName = "Symbol",
+					m_faceName = fontName,
 					pitch = 0
 				};
 
@@ -2282,10 +2275,10 @@ namespace DataDynamics.EvviRio
             
             charFormat.iFontIndex = ( short) fontIndex;
             this.SyncCharFormat(charFormat);
-			if(!m_textRuns.Format( cp, 1, m_selMod,out var index))
+			if(!m_textRuns.Format( cp, len, m_selMod,out var index))
 			{
 				CreateOptimizedModList( cp, m_selMod );
-				m_textRuns.FormatEx( cp, 1, m_selMod, index);
+				m_textRuns.FormatEx( cp, len, m_selMod, index);
 			}
             ResetCachedData();
         }

@@ -726,8 +726,8 @@ namespace DataDynamics.EvviRio
                 //For multiple line edit controls, professional grids
                 //we need to convert cr and lf characters to cr/lf
                 string str = value;
-                // Input is split at CR or LF into paragraphs. An LF right after the split
-                // character ends one more paragraph.
+                // Input is split at CR or LF into paragraphs. An LF right after a CR belongs to
+                // the same break.
                 int pos = str.IndexOf('\r');
                 if (pos == -1)
                 {
@@ -737,15 +737,15 @@ namespace DataDynamics.EvviRio
                 {
                     if (pos != -1)
                     {
+                        bool afterCr = str[pos] == '\r';
                         ExternalInsertString(str.Substring(0, pos));
                         str = str.Substring(pos + 1);
                         ExternalEndParagraph();
                         if (str.Length > 0)	//look ahead
                         {
-                            if (str[0] == '\n')
+                            if (afterCr && str[0] == '\n')
                             {
                                 str = str.Substring(1);
-                                ExternalEndParagraph();
                             }
                         }
                         pos = str.IndexOf('\r');
@@ -1882,7 +1882,6 @@ namespace DataDynamics.EvviRio
 			mod.SetUnderlineStyle(font.Underline ? (byte)1 : (byte)0);
 			if (m_textRuns.Format(cp, len, mod, out destIndex) == false)
 			{
-				CreateOptimizedModList(cp, mod);
 				m_textRuns.FormatEx(cp, len, mod, destIndex);
 			}
 			ResetCachedData();
@@ -1972,7 +1971,6 @@ namespace DataDynamics.EvviRio
 			int destIndex;
 			if (m_textRuns.Format(cp, len, mod, out destIndex) == false)
 			{
-				CreateOptimizedModList(cp, mod);
 				m_textRuns.FormatEx(cp, len, mod, destIndex);
 			}
 			ResetCachedData();
@@ -1995,7 +1993,6 @@ namespace DataDynamics.EvviRio
 			int textRunIndex;
 			if (m_textRuns.Format(cp, len, mod, out textRunIndex) == false)
 			{
-				CreateOptimizedModList(cp, mod);
 				m_textRuns.FormatEx(cp, len, mod, textRunIndex);
 			}
 			ResetCachedData();
@@ -2017,7 +2014,6 @@ namespace DataDynamics.EvviRio
 			int textRunIndex;
 			if (m_textRuns.Format(cp, len, mod, out textRunIndex) == false)
 			{
-				CreateOptimizedModList(cp, mod);
 				m_textRuns.FormatEx(cp, len, mod, textRunIndex);
 			}
 			ResetCachedData();
@@ -2066,7 +2062,6 @@ namespace DataDynamics.EvviRio
 			int textRunIndex;
 			if (m_textRuns.Format(cp, len, mod, out textRunIndex) == false)
 			{
-				CreateOptimizedModList(cp, mod);
 				m_textRuns.FormatEx(cp, len, mod, textRunIndex);
 			}
 			ResetCachedData();
@@ -2098,15 +2093,15 @@ namespace DataDynamics.EvviRio
 				temp = m_textRuns.GetCachedChp(basePChp, textRun);
 			}
 
-			// The font is always set to the Symbol entry, created with SYMBOL_CHARSET if it is
-			// missing. The format goes through SyncCharFormat and applies to one character at cp.
-			int index = FindFontEntry("Symbol", SYMBOL_CHARSET);
+			// The font is set to the fontName entry, created with SYMBOL_CHARSET if it is
+			// missing. The format goes through SyncCharFormat and applies to the len characters at cp.
+			int index = FindFontEntry(fontName, SYMBOL_CHARSET);
 			if (index == -1)
 			{
 				FontEntry newFont = new FontEntry();
 				newFont.charSet = SYMBOL_CHARSET;
 				newFont.fontfamily = 0;
-				newFont.m_faceName = "Symbol";
+				newFont.m_faceName = fontName;
 				newFont.pitch = 0;
 				m_fontTable.Add(newFont);
 				index = m_fontTable.Count - 1;
@@ -2115,10 +2110,10 @@ namespace DataDynamics.EvviRio
 
 			SyncCharFormat(temp);
 			int destIndex;
-			if (m_textRuns.Format(cp, 1, m_selMod, out destIndex) == false)
+			if (m_textRuns.Format(cp, len, m_selMod, out destIndex) == false)
 			{
 				CreateOptimizedModList(cp, m_selMod);
-				m_textRuns.FormatEx(cp, 1, m_selMod, destIndex);
+				m_textRuns.FormatEx(cp, len, m_selMod, destIndex);
 			}
 
 			ResetCachedData();
