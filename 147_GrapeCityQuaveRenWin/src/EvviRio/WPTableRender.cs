@@ -30,8 +30,8 @@ namespace GrapeCity.QuaveRen.Win.EvviRio
                 pageContext.page.SaveClip();
 
                 var pageTable = pageContext.page.DrawTable(bounds);
-                // Layout stays suspended while attributes are copied one by one; no matching
-                // resume is issued here.
+                // Layout stays suspended while attributes and rows are copied; it resumes once
+                // the rows are added.
                 pageTable.SuspendLayout();
                 pageTable.Attributes.Width.Type = table.Attributes.Width.Type;
                 pageTable.Attributes.Width.Value = table.Attributes.Width.Value;
@@ -100,6 +100,7 @@ namespace GrapeCity.QuaveRen.Win.EvviRio
                     }
                 }
 
+                pageTable.ResumeLayout();
                 pageContext.page.RestoreClip();
                 return true;
             }

@@ -29,7 +29,7 @@ namespace DataDynamics.EvviRio
 				// The result is discarded, so rect keeps the raw bounds passed in the context.
 				table.Border.InflateInches( rc.cache.Graphics, rect );
 				PageTable pageTable = rc.page.DrawTable( rect );
-				// The page table stays suspended for the rest of this method while rows are added.
+				// The page table stays suspended while rows are added.
 				pageTable.SuspendLayout();
 
 				pageTable.Attributes.Width.Type = table.Attributes.Width.Type;
@@ -102,6 +102,7 @@ namespace DataDynamics.EvviRio
 					pageRow.Render(rc);
 				}
 
+				pageTable.ResumeLayout();
 				rc.page.RestoreClip();
 				return true;
 			}

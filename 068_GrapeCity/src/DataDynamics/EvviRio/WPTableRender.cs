@@ -88,6 +88,7 @@ namespace DataDynamics.EvviRio
 						((WPTableRow)row).Render(wpcontext);
 					}
 				}
+				tb.ResumeLayout();
 				wpcontext.page.RestoreClip();
 				return true;
 

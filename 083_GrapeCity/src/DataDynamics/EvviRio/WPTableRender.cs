@@ -153,6 +153,7 @@ namespace DataDynamics.EvviRio
 
                 }
 
+                pageTable.ResumeLayout();
                 ctx.page.RestoreClip();
                 return true;
             }
