@@ -358,5 +358,14 @@ namespace GrapeCity.QuaveRen.Tests
 			GC.Collect();
 			GC.WaitForPendingFinalizers();
 		}
+
+		// Job: a text box with an output format shows a true/false value.
+		[Fact]
+		public void TextBoxWithAFormatShowsABooleanValue()
+		{
+			var box = new TextBox { OutputFormat = "{0}" };
+			box.Value = true;
+			Assert.Equal("True", box.Text);
+		}
 	}
 }

@@ -502,7 +502,7 @@ namespace DataDynamics.JaldaFen
 				else
 				{									
 					typCode = System.Convert.GetTypeCode(expression);
-					if ((typCode != TypeCode.String) && (typCode != TypeCode.DBNull))
+					if ((typCode != TypeCode.String) && (typCode != TypeCode.DBNull) && (typCode != TypeCode.Boolean))
 						throw new System.ArgumentException("Invalid value.", "expression");
 				}
 
@@ -2359,6 +2359,7 @@ namespace DataDynamics.JaldaFen
 				if (Value == null)
 					return null;
 
+				ValidateCulture(ref culture);
 				IConvertible TypeConvertible = null;
 				if (Value is IConvertible)
 					TypeConvertible = ((IConvertible) Value);
@@ -2378,8 +2379,8 @@ namespace DataDynamics.JaldaFen
 						case TypeCode.Int64:
 							return FromLong(TypeConvertible.ToInt64(culture));
 						case TypeCode.Single:
-							// The culture must not be null for the float, double and decimal
-							// cases, because culture.NumberFormat is read here.
+							// The float, double and decimal cases read culture.NumberFormat;
+							// a null culture was replaced by the thread culture above.
 							return FromSingle(TypeConvertible.ToSingle(culture), culture.NumberFormat);
 						case TypeCode.Double:
 							return FromDouble(TypeConvertible.ToDouble(culture), culture.NumberFormat);
@@ -2583,7 +2584,7 @@ namespace DataDynamics.JaldaFen
 
 			public static double FromObject(object Value, CultureInfo culture)
 			{
-				return FromObject(Value, null, culture);
+				return FromObject(Value, culture == null ? null : culture.NumberFormat, culture);
 			}
 			
 			public static double FromObject (object Value, NumberFormatInfo NumberFormat, CultureInfo culture)
@@ -2915,7 +2916,7 @@ namespace DataDynamics.JaldaFen
 							
 							case System.TypeCode.String:
 								//Use lazy coercion, Since leading/trailing space is OK.
-								return FromString((string) Value);
+								return FromString((string) Value, culture);
 						}
 					}					
 				}
