@@ -339,5 +339,20 @@ namespace GrapeCity.QuaveRen.Tests
 			new HtmlExport().Export(report.Document, output, "1");
 			Assert.Contains("href=\"http://localhost/orders?region=East&amp;q=R%26D\"", Assert.Single(output.Pages));
 		}
+
+		[Fact]
+		public void XlsExportEndsWithALineThroughACornerOfTheClip()
+		{
+			using (var document = new Document.SectionDocument())
+			using (var stream = new MemoryStream())
+			{
+				var page = new Document.Section.Page();
+				page.IntersectClip(0.21f, 4.77f, 4.72f, 4.77f);
+				page.DrawLine(-4.19f, 0f, 9.01f, 14.31f);
+				document.Pages.Add(page);
+				var export = System.Threading.Tasks.Task.Run(() => new XlsExport().Export(document, stream));
+				Assert.True(export.Wait(TimeSpan.FromSeconds(30)));
+			}
+		}
 	}
 }

@@ -198,12 +198,12 @@ namespace DataDynamics.QuaveRen.Export.InternalC
 
 				// IntersectLines works on infinite lines, so hits can fall beyond the rectangle.
 				// Only hits on the rectangle are kept. The rectangle grows by 0.01 each pass until
-				// exactly two distinct points have been collected, which absorbs rounding at
+				// at least two distinct points have been collected, which absorbs rounding at
 				// corners.
 				int processN = tmpPtsList.Count;
 				RectangleF checkRect = pCR;
 				var pts = new List<PointF>();
-				for (int nTry = 0; nTry != 2; )
+				for (int nTry = 0; nTry < 2; )
 				{
 					for (int pi = 0; pi < processN; ++pi)
 					{
@@ -224,9 +224,22 @@ namespace DataDynamics.QuaveRen.Export.InternalC
 					checkRect.Inflate(new SizeF(0.01f, 0.01f));
 				}
 
-				// Assumes two points were found by the loop above.
+				// The loop above found at least two points. A line through a corner meets two edges
+				// there, so the ends are the two points farthest apart.
 				pt = pts[0];
 				pt3 = pts[1];
+				foreach (PointF p in pts)
+					if (Math.Abs(p.X - pt.X) + Math.Abs(p.Y - pt.Y) > Math.Abs(pt3.X - pt.X) + Math.Abs(pt3.Y - pt.Y))
+						pt3 = p;
+				foreach (PointF p in pts)
+					if (Math.Abs(p.X - pt3.X) + Math.Abs(p.Y - pt3.Y) > Math.Abs(pt.X - pt3.X) + Math.Abs(pt.Y - pt3.Y))
+						pt = p;
+				// A line passing outside a corner yields hits whose midpoint lies off the clip.
+				if (!CanvasUtils.IsRectangleIncludesPoint(pCR, new PointF((pt.X + pt3.X) / 2f, (pt.Y + pt3.Y) / 2f)))
+				{
+					pNew = null;
+					return true;
+				}
 				pNew = new LineItem(pt.X, pt.Y, pt3.X, pt3.Y);
 
 				#endregion
@@ -269,7 +282,7 @@ namespace DataDynamics.QuaveRen.Export.InternalC
 			int processNX = tmpPtsList.Count;
 			RectangleF checkRectX = pCR;
 			var ptsX = new List<PointF>();
-			for (int nTry = 0; nTry != 2; )
+			for (int nTry = 0; nTry < 2; )
 			{
 				for (int pi = 0; pi < processNX; ++pi)
 				{
@@ -421,13 +434,15 @@ namespace DataDynamics.QuaveRen.Export.InternalC
 			
 			if (oBorder.Bounds.Top < clipRect.Top)
 			{
-				oBorder.Bounds = new RectangleF(new PointF(oBorder.Bounds.Left, clipRect.Top), oBorder.Bounds.Size);
+				oBorder.Bounds = RectangleF.FromLTRB(oBorder.Bounds.Left, clipRect.Top,
+				                                     oBorder.Bounds.Right, oBorder.Bounds.Bottom);
 				oBorder.InternalBorder.TopStyle = BorderLineStyle.None;
 			}
 
 			if (oBorder.Bounds.Left < clipRect.Left)
 			{
-				oBorder.Bounds = new RectangleF(new PointF(clipRect.Left, oBorder.Bounds.Top), oBorder.Bounds.Size);
+				oBorder.Bounds = RectangleF.FromLTRB(clipRect.Left, oBorder.Bounds.Top,
+				                                     oBorder.Bounds.Right, oBorder.Bounds.Bottom);
 				oBorder.InternalBorder.LeftStyle = BorderLineStyle.None;
 			}
 
