@@ -472,7 +472,7 @@ namespace GrapeCity.QuaveRen
 					var report = GetService<Report>(serviceProvider);
                     if (report == null)
                     {
-                        throw new Exception("Could not get embedded resource.");
+                        return null;
                     }
 					var embeddedImages = report.EmbeddedImages;
 					if (embeddedImages is null)

@@ -651,7 +651,7 @@ namespace GrapeCity.QuaveRen
 
                     if (report == null)
                     {
-                        throw new Exception("Could not get embedded resource.");
+                        return null;
                     }
 
                     EmbeddedImageCollection embeddedImageCollection = report.EmbeddedImages;

@@ -232,6 +232,13 @@ namespace GrapeCity.QuaveRen.Tests
 			}
 		}
 
+		// An embedded image is asked of the default locator with no report to take it from: no stream comes back.
+		[Fact]
+		public void DefaultLocatorGivesNoEmbeddedImageWithoutAReport()
+		{
+			Assert.Null(new DefaultResourceLocator().GetResource(new ResourceInfo("embeddedimage:logo", ResourceType.Image)).Value);
+		}
+
 		// A table whose name holds "repeat" never asked for filler rows: its group page breaks are kept.
 		[Fact]
 		public void TableNamedWithRepeatKeepsItsGroupPageBreaks()
