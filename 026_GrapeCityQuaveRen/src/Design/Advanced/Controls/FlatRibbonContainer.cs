@@ -353,6 +353,9 @@ namespace GrapeCity.QuaveRen.Design.Advanced.Controls
 						}
 					}
 
+					if (designer == null)
+						continue;
+
 					// The chart type selector is switched off and the template set inside one
 					// ComponentUpdate scope.
 					using (new ComponentUpdate(designer.ReportItem))
