@@ -457,7 +457,7 @@ namespace GrapeCity.QuaveRen.AdvancedDesigner.Controls
 			RibbonContainer.ReportPanel.Visible = false;
 			RibbonContainer.RichTextBoxPanel.Visible = false;
 			RibbonContainer.ControlsAlignmentPanel.Visible = true;
-			homeBtn.Active = reportBtn.Active = false;
+			homeBtn.Active = reportBtn.Active = rtbBtn.Active = false;
 		}
 	}
 }

@@ -418,7 +418,7 @@ namespace GrapeCity.QuaveRen.Design.Advanced.Controls
       RibbonContainer.RichTextBoxPanel.Visible = false;
       RibbonContainer.ChartPanel.Visible = false;
       RibbonContainer.ControlsAlignmentPanel.Visible = true;
-      homeBtn.Active = reportBtn.Active = false;
+      homeBtn.Active = reportBtn.Active = rtbBtn.Active = chartBtn.Active = false;
     }
     private void chartBtn_Click(object sender, EventArgs e)
     {
