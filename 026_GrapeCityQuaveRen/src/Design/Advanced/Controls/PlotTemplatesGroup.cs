@@ -19,6 +19,9 @@ namespace GrapeCity.QuaveRen.Design.Advanced.Controls
 		[DllImport("User32.dll", ExactSpelling = true, CharSet = CharSet.Auto)]
 		public static extern IntPtr GetDCEx(IntPtr hWnd, IntPtr hRgn, int flags);
 
+		[DllImport("User32.dll", ExactSpelling = true)]
+		private static extern int ReleaseDC(IntPtr hWnd, IntPtr hDC);
+
 		private readonly Color SeparatorColor = Color.FromArgb(224, 224, 224);
 
 		private string _label;
@@ -177,12 +180,20 @@ namespace GrapeCity.QuaveRen.Design.Advanced.Controls
 			var canvasHandle = this.Handle;
 			var someHandle = IntPtr.Zero;
 			var flags = DeviceContextValues.Default | DeviceContextValues.WindowRegion;
-			using var canvas = Graphics.FromHdc(GetDCEx(canvasHandle, someHandle, (int)flags));
-			// Draws on this control's device context, so the separator's position is shifted by
-			// panel1's offset: (53 + 5, 0 + 17 / 2 + 4) gives a line starting at (58, 12).
-			var rect = new Rectangle(separatorPanel.Left + panel1.Left, separatorPanel.Top + separatorPanel.Height / 2 + panel1.Top, separatorPanel.Width, 0);
-			using var p = new Pen(SeparatorColor, 1);
-			canvas.DrawLine(p, rect.Left, rect.Top, rect.Right - 5, rect.Top);
+			var hdc = GetDCEx(canvasHandle, someHandle, (int)flags);
+			try
+			{
+				using var canvas = Graphics.FromHdc(hdc);
+				// Draws on this control's device context, so the separator's position is shifted by
+				// panel1's offset: (53 + 5, 0 + 17 / 2 + 4) gives a line starting at (58, 12).
+				var rect = new Rectangle(separatorPanel.Left + panel1.Left, separatorPanel.Top + separatorPanel.Height / 2 + panel1.Top, separatorPanel.Width, 0);
+				using var p = new Pen(SeparatorColor, 1);
+				canvas.DrawLine(p, rect.Left, rect.Top, rect.Right - 5, rect.Top);
+			}
+			finally
+			{
+				ReleaseDC(canvasHandle, hdc);
+			}
 		}
 
 		public string Label
