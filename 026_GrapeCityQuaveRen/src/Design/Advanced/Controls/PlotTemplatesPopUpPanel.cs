@@ -60,9 +60,9 @@ namespace GrapeCity.QuaveRen.Design.Advanced.Controls
             spiralGroup.AddButton(CommonResources.DvChartSpiralPercentStacked, DvChartTemplateType.SpiralPercent,
                 CommonResources.Spiral + " " + CommonResources.PercentStacked, action);
             polarGroup.AddButton(CommonResources.DvChartPolar, DvChartTemplateType.Polar, CommonResources.Polar, action);
-            polarGroup.AddButton(CommonResources.DvChartPolarStacked, DvChartTemplateType.Polar,
+            polarGroup.AddButton(CommonResources.DvChartPolarStacked, DvChartTemplateType.PolarStacked,
                 CommonResources.Polar + " " + CommonResources.Stacked, action);
-            polarGroup.AddButton(CommonResources.DvChartPolarPercentStacked, DvChartTemplateType.Polar,
+            polarGroup.AddButton(CommonResources.DvChartPolarPercentStacked, DvChartTemplateType.PolarPercent,
                 CommonResources.Polar + " " + CommonResources.PercentStacked, action);
             miscGroup.AddButton(CommonResources.DvChartPyramid, DvChartTemplateType.Pyramid, CommonResources.Pyramid, action);
             miscGroup.AddButton(CommonResources.DvChartFunnel, DvChartTemplateType.Funnel, CommonResources.Funnel, action);
