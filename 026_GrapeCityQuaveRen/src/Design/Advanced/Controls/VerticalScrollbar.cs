@@ -273,16 +273,15 @@ namespace GrapeCity.QuaveRen.Design.Advanced.Controls
 				else if (value > maxThumbPos)
 				{
 					this._moThumbTop = value = maxThumbPos;
-					return;
 				}
 				else
 				{
 					this._moThumbTop = y - FPos;
 				}
 				// Converts the thumb top back to a document offset: 75*800/200 = 300. The offset
-				// is applied only if the view would not run past the end.
-				var newDocPosition = _moThumbTop * _moMaximum / this.Height;
-				if (newDocPosition + _scrolledControl.Height < _moMaximum)
+				// is clamped so that the view stops at the end.
+				var newDocPosition = Math.Min(_moThumbTop * _moMaximum / this.Height, _moMaximum - _scrolledControl.Height);
+				if (newDocPosition + _scrolledControl.Height <= _moMaximum)
 					_scrolledControl.AutoScrollPosition = new Point(_scrolledControl.AutoScrollPosition.X, newDocPosition);
 
 				// Pumps messages so the scrolled control repaints during the drag.
