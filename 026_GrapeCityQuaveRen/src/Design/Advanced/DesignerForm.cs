@@ -43,6 +43,9 @@ namespace GrapeCity.QuaveRen.Design.Advanced
         [DllImport("User32.dll")]
         public static extern IntPtr GetDCEx(IntPtr hWnd, IntPtr hRgn, int flags);
 
+        [DllImport("User32.dll")]
+        private static extern int ReleaseDC(IntPtr hWnd, IntPtr hDC);
+
         /// <summary>
         /// The smallest width, in pixels, the design area may shrink to.
         /// </summary>
@@ -670,15 +673,23 @@ namespace GrapeCity.QuaveRen.Design.Advanced
                 return;
             // The line is drawn on the form's window device context, so its points are in form
             // coordinates.
-            using (var graphics = Graphics.FromHdc(GetDCEx(Handle, IntPtr.Zero, (int)(DeviceContextValues.Cache | DeviceContextValues.Window | DeviceContextValues.LockWindowUpdate))))
+            var hdc = GetDCEx(Handle, IntPtr.Zero, (int)(DeviceContextValues.Cache | DeviceContextValues.Window | DeviceContextValues.LockWindowUpdate));
+            try
             {
-                var controlPoint = ribbonPanel.FindForm().PointToClient(ribbonPanel.PointToScreen(ribbonPanel.Location));
-                var newRectangle = new Rectangle(controlPoint, ribbonContainer.Size);
-                using (var pen = new Pen(SeparatorColor, 1))
+                using (var graphics = Graphics.FromHdc(hdc))
                 {
-                    // A 1 px line along the ribbon's bottom edge, starting 4 px in from its left.
-                    graphics.DrawLine(pen, newRectangle.Left + 4, newRectangle.Bottom, newRectangle.Right, newRectangle.Bottom);
+                    var controlPoint = ribbonPanel.FindForm().PointToClient(ribbonPanel.PointToScreen(ribbonPanel.Location));
+                    var newRectangle = new Rectangle(controlPoint, ribbonContainer.Size);
+                    using (var pen = new Pen(SeparatorColor, 1))
+                    {
+                        // A 1 px line along the ribbon's bottom edge, starting 4 px in from its left.
+                        graphics.DrawLine(pen, newRectangle.Left + 4, newRectangle.Bottom, newRectangle.Right, newRectangle.Bottom);
+                    }
                 }
+            }
+            finally
+            {
+                ReleaseDC(Handle, hdc);
             }
         }
     }
