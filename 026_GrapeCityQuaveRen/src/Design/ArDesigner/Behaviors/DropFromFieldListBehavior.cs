@@ -183,9 +183,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Behaviors
 
 						string baseName = string.Format("txt{0}", fieldName);
 
-						// If creation throws, the message is shown and newControl keeps the
-						// previous iteration's value (null on the first), so the property calls
-						// below act on that.
+						// If creation throws, the message is shown and the entry is skipped.
 						name = CreateUniqueName(container, baseName);
 						if (isTotalSymbol)
 						{
@@ -199,6 +197,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Behaviors
 					catch (Exception ex_)
 					{
 						MessageBox.Show(ex_.ToString());
+						continue;
 					}
 
 					BehaviorsImpl.SetProperty(newControl, "Text", isTotalSymbol ? fieldName : name);
