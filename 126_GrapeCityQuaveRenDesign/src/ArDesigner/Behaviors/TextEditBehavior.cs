@@ -53,6 +53,16 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Behaviors
                 case Keys.LWin:
                 case Keys.RWin:
                 case Keys.Apps:
+                case Keys.Left:
+                case Keys.Up:
+                case Keys.Right:
+                case Keys.Down:
+                case Keys.Delete:
+                case Keys.Insert:
+                case Keys.Home:
+                case Keys.End:
+                case Keys.PageUp:
+                case Keys.PageDown:
                 case Keys.F1:
                 case Keys.F2:
                 case Keys.F3:
