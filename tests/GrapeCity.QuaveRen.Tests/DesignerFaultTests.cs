@@ -101,5 +101,18 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.Equal(0, parameters.IndexOf(parameter));
 			Assert.Equal(0, changes);
 		}
+
+		/// <summary>A chart's legends as the designer's Legends collection gives them to a list made from it (as a collection editor copies them): the list holds the chart's legends.</summary>
+		[Fact]
+		public void AListMadeFromTheChartDesignersLegendsHoldsTheChartsLegends()
+		{
+			var asm = typeof(Designer).Assembly;
+			var chart = new ChartControl();
+			chart.Legends.Add(new GrapeCity.QuaveRen.Chart.Legend());
+			var legends = (System.Collections.ICollection)Activator.CreateInstance(asm.GetType("GrapeCity.QuaveRen.Design.ArDesigner.Designers.LegendsCollection", true),
+				BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { chart }, null);
+			Assert.Equal(chart.Legends.Cast<object>(), new System.Collections.ArrayList(legends).Cast<object>());
+		}
+
 	}
 }

@@ -108,9 +108,12 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Designers
 
 		public void CopyTo(Array array, int index)
 		{
-			// Any array that is not a Legend[] is silently ignored.
+			// Any array that is not a Legend[] receives the legends one by one.
 			if (array is Legend[])
 				chart.Legends.CopyTo(array as Legend[], index);
+			else
+				for (int i = 0; i < chart.Legends.Count; i++)
+					array.SetValue(chart.Legends[i], index + i);
 		}
 
         [Browsable(false)]

@@ -134,9 +134,12 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Designers
 		/// <param name="index">The zero-based index in array at which copying begins. </param>
 		public void CopyTo(Array array, int index)
 		{								
-			// Arrays of other element types are left untouched.
+			// Arrays of other element types receive the legends one by one.
 			if(array is GrapeCity.QuaveRen.Chart.Legend[])
                 chart.Legends.CopyTo(array as GrapeCity.QuaveRen.Chart.Legend[], index);
+			else
+				for (int i = 0; i < chart.Legends.Count; i++)
+					array.SetValue(chart.Legends[i], index + i);
 		}
 		/// <summary>
 		/// Always returns null.
