@@ -109,7 +109,13 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Designers
 			// Reactivating first closes the current session, and the edits from that session are
 			// written back to its field.
 			if (_isActive)
+			{
+				SectionReportModel.RichTextBox arControl = _arControl;
+				System.Windows.Forms.Control surface = _surface;
 				Deactivate();
+				_arControl = arControl;
+				_surface = surface;
+			}
 			if (type == RichTextType.Html)
 			{
 				_editor = new HtmlSyntaxRichTextBox();
@@ -620,8 +626,10 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Designers
 		{
 			if (_editor == null)
 				return;
-			_editor.SelectedText = string.Empty;
-			DDRichTextBoxExtension.SendMessage2(new HandleRef(_editor, _editor.Handle), WM_KEYDOWN, VK_DELETE, 0);
+			if (_editor.SelectionLength > 0)
+				_editor.SelectedText = string.Empty;
+			else
+				DDRichTextBoxExtension.SendMessage2(new HandleRef(_editor, _editor.Handle), WM_KEYDOWN, VK_DELETE, 0);
 		}
 
 		#region IRichEditDesignTarget Members
