@@ -121,13 +121,15 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Designers
 		}
 
 		/// <summary>
-		/// Copies only into a Series[] array. For any other array type the call does nothing and
-		/// throws nothing.
+		/// Copies into a Series[] array directly; any other array is filled element by element.
 		/// </summary>
 		public void CopyTo(Array array, int index)
 		{
 			if (array is Series[])
 				chart.Series.CopyTo(array as Series[], index);
+			else
+				for (int i = 0; i < chart.Series.Count; i++)
+					array.SetValue(chart.Series[i], index + i);
 		}
 
         [Browsable(false)]

@@ -141,9 +141,12 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Designers
 		/// <param name="index">The zero-based index in array at which copying begins. </param>
 		public void CopyTo(Array array, int index)
 		{								
-			// Other array types are ignored without error.
+			// Other array types are filled element by element.
 			if(array is GrapeCity.QuaveRen.Chart.Series[])
                 chart.Series.CopyTo(array as GrapeCity.QuaveRen.Chart.Series[], index);
+			else
+				for (int i = 0; i < chart.Series.Count; i++)
+					array.SetValue(chart.Series[i], index + i);
 		}
 		/// <summary>
 		/// Always returns null.
