@@ -114,5 +114,26 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.Equal(chart.Legends.Cast<object>(), new System.Collections.ArrayList(legends).Cast<object>());
 		}
 
+		/// <summary>
+		/// A legend added to a chart in the designer through its Legends collection (as the collection editor adds it): the
+		/// relinking of the chart's series and titles that follows is told to the designer as changes of the chart.
+		/// </summary>
+		[Fact]
+		public void RelinkingAfterALegendIsAddedIsAChangeOfTheChart()
+		{
+			var asm = typeof(Designer).Assembly;
+			var host = DesignerJobTests.NewHost();
+			DesignerJobTests.Load(host, Activator.CreateInstance(asm.GetType("GrapeCity.QuaveRen.Design.ArDesigner.EndUserDesignerLoader", true)));
+			var detail = ((SectionReport)host.RootComponent).Sections.Cast<Section>().Single(s => s is Detail);
+			var chart = (ChartControl)new System.Drawing.Design.ToolboxItem(typeof(ChartControl)).CreateComponents(host).Single();
+			detail.Controls.Add(chart);
+			var legends = (System.Collections.IList)Activator.CreateInstance(asm.GetType("GrapeCity.QuaveRen.Design.ArDesigner.Designers.LegendsCollection", true),
+				BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { chart }, null);
+			var changed = new System.Collections.Generic.List<string>();
+			((IComponentChangeService)host).ComponentChanged += (sender, e) => { if (e.Component == chart) changed.Add(e.Member?.Name); };
+			legends.Add(new GrapeCity.QuaveRen.Chart.Legend());
+			Assert.Contains("Series", changed);
+			Assert.Contains("Titles", changed);
+		}
 	}
 }

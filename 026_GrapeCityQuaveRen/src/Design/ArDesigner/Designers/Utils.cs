@@ -38,7 +38,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Designers
 							as IComponentChangeService;
 					}
 				}
-				return null;
+				return _componentChangeService;
 			}
 		}
 
