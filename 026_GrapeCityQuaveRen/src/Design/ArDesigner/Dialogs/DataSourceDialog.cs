@@ -358,6 +358,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Dialogs
 			this.odbcPage.Controls.Add(this.odbcConnection);
 			this.odbcPage.Controls.Add(this.odbcQueryLabel);
 			this.odbcPage.Controls.Add(this.odbcQuery);
+			this.odbcPage.Controls.Add(this.btnOdbcBuildConnection);
 			this.odbcPage.Dock = ((System.Windows.Forms.DockStyle)(resources.GetObject("odbcPage.Dock")));
 			this.odbcPage.Enabled = ((bool)(resources.GetObject("odbcPage.Enabled")));
 			this.odbcPage.Font = ((System.Drawing.Font)(resources.GetObject("odbcPage.Font")));
