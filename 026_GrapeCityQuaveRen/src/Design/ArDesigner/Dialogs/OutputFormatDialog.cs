@@ -981,6 +981,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Dialogs
 			this.btnApply.Text = resources.GetString("btnApply.Text");
 			this.btnApply.TextAlign = ((System.Drawing.ContentAlignment)(resources.GetObject("btnApply.TextAlign")));
 			this.btnApply.Visible = ((bool)(resources.GetObject("btnApply.Visible")));
+			this.btnApply.Click += new System.EventHandler(this.btnOk_Click);
 			// 
 			// lblGeneral
 			// 
