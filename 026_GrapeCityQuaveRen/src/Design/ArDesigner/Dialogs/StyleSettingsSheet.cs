@@ -404,6 +404,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Dialogs
 			// 
 			resources.ApplyResources(this.ovTextDeco, "ovTextDeco");
 			this.ovTextDeco.Name = "ovTextDeco";
+			this.ovTextDeco.CheckedChanged += new System.EventHandler(this.OverrideCheckedChanged);
 			this.tableLayoutPanel1.SetRowSpan(this.ovTextDeco, 2);
 			// 
 			// ovBackColor
@@ -618,9 +619,9 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Dialogs
 			}
 
 			cbFontName.Text = text;
-			// Compares the unquoted display text with the parent's stored name, which keeps its
+			// Compares the stored name with the parent's stored name, both keeping their
 			// quotes.
-			ovFontName.Checked = cbFontName.Text != fontNameParentStyle;
+			ovFontName.Checked = fontName != fontNameParentStyle;
 
 			ovFontSize.Checked = style.FontSize != null;
 			if (style.FontSize != null)
@@ -671,7 +672,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Dialogs
 			if (style.FontItalic != null)
 				italicValue = (bool)style.FontItalic;
 			else if (style.Parent != null)
-				italicValue = (bool)style.Parent.FontItalic;
+				italicValue = style.Parent.FontItalic != null && (bool)style.Parent.FontItalic;
 
 			cbItalic.SelectedIndex = italicValue ? 0 : 1;
 
@@ -726,11 +727,11 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Dialogs
 			// The first style cannot be deleted, so the sheet is never emptied from this page.
 			btnDeleteStyle.Enabled = (styleListBox.SelectedIndex != 0);
 
-			// Cleared before the script list is rebuilt, so the font-name change that rebuilding
-			// triggers can again update the style.
-			bSkipOverrideProcessing = false;
+			// Cleared after the script list is rebuilt and its selection set, so neither change
+			// writes a character set into the style.
 			UpdateComboScripts();
 			UpdateScriptSelection();
+			bSkipOverrideProcessing = false;
 		}
 
 		/// <summary>
@@ -751,9 +752,9 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Dialogs
 
 				if (cb.Equals(ovFontName))
 				{
-					style.FontName = style.Parent.FontName;
+					style.FontName = null;
 					bSkipOverrideProcessing = true;
-					cbFontName.Text = (string)style.Parent.FontName;
+					cbFontName.Text = style.Parent.FontName == null ? null : ((string)style.Parent.FontName).Trim('"');
 					bSkipOverrideProcessing = false;
 				}
 
@@ -761,7 +762,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Dialogs
 				{
 					style.FontSize = null;
 					bSkipOverrideProcessing = true;
-					cbFontSize.Text = ((float)(style.Parent.FontSize)).ToString();
+					cbFontSize.Text = style.Parent.FontSize != null ? ((float)(style.Parent.FontSize)).ToString() : "10";
 					bSkipOverrideProcessing = false;
 				}
 
@@ -769,7 +770,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Dialogs
 				{
 					style.FontBold = null;
 					bSkipOverrideProcessing = true;
-					cbBold.SelectedIndex = (bool)style.Parent.FontBold ? 0 : 1;
+					cbBold.SelectedIndex = style.Parent.FontBold != null && (bool)style.Parent.FontBold ? 0 : 1;
 					bSkipOverrideProcessing = false;
 				}
 
@@ -777,7 +778,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Dialogs
 				{
 					style.FontItalic = null;
 					bSkipOverrideProcessing = true;
-					cbItalic.SelectedIndex = (bool)style.Parent.FontItalic ? 0 : 1;
+					cbItalic.SelectedIndex = style.Parent.FontItalic != null && (bool)style.Parent.FontItalic ? 0 : 1;
 					bSkipOverrideProcessing = false;
 				}
 
@@ -785,8 +786,8 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Dialogs
 				{
 					style.FontUnderline = null;
 					bSkipOverrideProcessing = true;
-					cbUnderline.SelectedIndex = (bool)style.Parent.FontUnderline ? 0 : 1;
-					cbStrikeThrough.SelectedIndex = (bool)style.Parent.FontStrikeThrough ? 0 : 1;
+					cbUnderline.SelectedIndex = style.Parent.FontUnderline != null && (bool)style.Parent.FontUnderline ? 0 : 1;
+					cbStrikeThrough.SelectedIndex = style.Parent.FontStrikeThrough != null && (bool)style.Parent.FontStrikeThrough ? 0 : 1;
 					bSkipOverrideProcessing = false;
 				}
 
