@@ -78,6 +78,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.ReportDesigner
                     _componentTray.Dispose();
                 }
             }
+			base.Dispose(disposing);
 		}
 
 		public ReportComponentTray Tray
