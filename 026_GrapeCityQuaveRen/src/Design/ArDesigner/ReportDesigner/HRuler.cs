@@ -213,9 +213,9 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.ReportDesigner
 			for (int i = 0; i < m_theVerticalGuides.Count; i++)
 			{
 				float position = m_theVerticalGuides[i].Position;
-				// Guide positions are converted without the zoom factor, unlike the highlight
+				// Guide positions are converted with the zoom factor, like the highlight
 				// ranges above.
-				RectangleF guideRect = new RectangleF(rangeArea.Left + InchesToPixelsX(position), rangeArea.Top + 1, 1, rangeArea.Height);
+				RectangleF guideRect = new RectangleF(rangeArea.Left + InchesToPixelsX(position) * this.m_fZoomFactor, rangeArea.Top + 1, 1, rangeArea.Height);
 
 				using (Brush brush = new SolidBrush(this.guideColor))
 					g.FillRectangle(brush, guideRect);
