@@ -984,15 +984,14 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.ReportDesigner
             {
                 // The pattern is a space, the old name and an underscore, as in " Detail_". The
                 // prompt appears only when the script contains a name used this way. The
-                // replacement then changes every occurrence of the old name text in the script,
-                // not only those matches.
+                // replacement then changes only those matches in the script.
                 var putBracket = $" {args.OldValue}_";
                 if(_report.Script.Contains(putBracket))
                 {
                     var uiSvc = (IUIService)_designerHost.GetService(typeof(IUIService));
                     if(uiSvc.ShowMessage(CommonResources.Designer_SectionNameChanged_Message,
                         CommonResources.Designer_SectionNameChanged_Caption, MessageBoxButtons.YesNo) == DialogResult.Yes)
-                        _report.Script = _report.Script.Replace(args.OldValue.ToString(), args.NewValue.ToString());
+                        _report.Script = _report.Script.Replace(putBracket, $" {args.NewValue}_");
                 }
             }
         }
