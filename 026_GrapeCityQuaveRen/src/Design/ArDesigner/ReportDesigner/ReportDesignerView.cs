@@ -405,7 +405,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.ReportDesigner
 				return;
 			}
 
-			if (e.BandIndex != -1)
+			if (e.BandIndex > 0)
 			{
 				// For a resize, BandIndex is one-based, so band 1 maps to section 0.
 				Section selSection=_report.Sections[e.BandIndex-1];
