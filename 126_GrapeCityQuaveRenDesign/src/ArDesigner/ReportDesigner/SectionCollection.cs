@@ -39,7 +39,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.ReportDesigner
 				{
 					_pdSections = TypeDescriptor.GetProperties(_rpt)["Sections"];
 
-					if (_rpt != null)
+					if (_rpt != null && _rpt.Site != null)
 					{
 						_componentChangeService = _rpt.Site.GetService(typeof(IComponentChangeService))
 							as IComponentChangeService;

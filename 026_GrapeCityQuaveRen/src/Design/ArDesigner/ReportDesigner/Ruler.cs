@@ -698,9 +698,9 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.ReportDesigner
 					// change notification uses it.
 					_pdSections = System.ComponentModel.TypeDescriptor.GetProperties(_rpt)["Sections"];
 					System.ComponentModel.IComponent component = _rpt as System.ComponentModel.IComponent;
-					// Site is dereferenced without a check, so this throws if the report is a
-					// component that is not sited.
-					if (component != null)
+					// A report component that is not sited yet gives no service, so the lookup is
+					// retried on a later call.
+					if (component != null && component.Site != null)
 						_componentChangeService = component.Site.GetService(typeof(System.ComponentModel.Design.IComponentChangeService)) as System.ComponentModel.Design.IComponentChangeService;
 				}
 				return _componentChangeService;
