@@ -221,8 +221,8 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.ReportDesigner
 						return HitArea.Size;
 					}
 
-					paint.Y = prevRulerBottom;
-					paint.Height = tmpTopBorder - prevRulerBottom;
+					paint.Y = prevRulerBottom + m_fScrollAmount;
+					paint.Height = tmpTopBorder - paint.Y;
 					paint.Offset(0, -m_fScrollAmount);
 					if (paint.Contains(pt))
 					{
@@ -335,7 +335,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.ReportDesigner
 				return false;
 			}
 			ReportDesignerView parent = (ReportDesignerView)Parent;
-			if (parent.Report == null || parent.Report.Sections.Count < band)
+			if (parent.Report == null || parent.Report.Sections.Count <= band)
 			{
 				return false;
 			}
