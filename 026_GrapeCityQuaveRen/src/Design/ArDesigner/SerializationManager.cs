@@ -176,13 +176,18 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner
             // Clone never set primarySelection.
             var checkForPrimarySelection = !string.IsNullOrEmpty(primarySelectionName);
             XmlNodeList nodes = xmlDoc.DocumentElement.ChildNodes;
-            // The array has one slot per child node, and each slot is filled in order. Every child
-            // must carry a Type attribute, or reading it fails before any control is stored.
-            ARControl[] controls = new ARControl[nodes.Count];
+            // Controls are collected in document order. Children without a Type attribute are not
+            // ARControls and are skipped.
+            var controls = new List<ARControl>();
             for (var i = 0; i < nodes.Count; i++)
             {
                 XmlNode child = nodes[i];
-                var typeName = child.Attributes[TypeAttributeName].Value;
+                var typeAttribute = child.Attributes?[TypeAttributeName];
+                if (typeAttribute == null)
+                {
+                    continue;
+                }
+                var typeName = typeAttribute.Value;
                 var modifiers = SafeGetAttributeValue(child.Attributes[ModifiersAttributeName]);
                 var controlName = SafeGetAttributeValue(child.Attributes["Name"]);
                 if (adjustName != null)
@@ -205,7 +210,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner
                     attr.Value = control.Name;
                 }
                 ((IPersistControl)control).ReadXml(child);
-                controls[i] = control;
+                controls.Add(control);
 
                 // The match uses the name from the XML after adjustName, not the name the host
                 // assigned. A control renamed because of a clash is still found as the primary
