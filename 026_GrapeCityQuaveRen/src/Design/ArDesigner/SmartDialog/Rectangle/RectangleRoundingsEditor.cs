@@ -310,7 +310,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.SmartDialog.Rectangle
 					float newRadius = GetSameCheckedRadius(checkBoxEx) ?? RectangleRoundingsEditorUtils.GetDefaultRadius(_rectangleDesigner);
 					// The tolerance prevents a redundant write when the two radii differ only by
 					// unit conversion.
-					if (Math.Abs(newRadius - RectangleRoundingsEditorUtils.GetRadius(_cornersRadius, GetCornerType(checkBoxEx))) > 0.001f) // Different radiuses are possible because of measure units
+					if (Math.Abs(newRadius - RectangleRoundingsEditorUtils.GetRadius(RectangleRoundingsEditorUtils.GetCornersRadius(_rectangleDesigner), GetCornerType(checkBoxEx))) > 0.001f) // Different radiuses are possible because of measure units
 					{
 						SetCornerValue(newRadius, GetCornerType(checkBoxEx), false);
 					}
