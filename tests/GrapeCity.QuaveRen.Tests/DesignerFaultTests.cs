@@ -135,5 +135,26 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.Contains("Series", changed);
 			Assert.Contains("Titles", changed);
 		}
+
+		/// <summary>The design surface given another report after it showed the first: it shows (and hit-tests) the sections of the new report.</summary>
+		[Fact]
+		public void DesignSurfaceShowsTheSectionsOfAReportAssignedLater()
+		{
+			var asm = typeof(Designer).Assembly;
+			var host = DesignerJobTests.NewHost();
+			DesignerJobTests.Load(host, Activator.CreateInstance(asm.GetType("GrapeCity.QuaveRen.Design.ArDesigner.EndUserDesignerLoader", true)));
+			var viewType = asm.GetType("GrapeCity.QuaveRen.Design.ArDesigner.SurfaceItems.DesignSurfaceView", true);
+			using (var view = (System.Windows.Forms.Control)Activator.CreateInstance(viewType, host))
+			{
+				var reportProperty = viewType.GetProperty("Report", BindingFlags.Instance | BindingFlags.NonPublic);
+				reportProperty.SetValue(view, host.RootComponent);
+				Assert.NotEmpty((System.Collections.IList)viewType.GetProperty("Items").GetValue(view));
+				var next = new SectionReport();
+				next.Sections.Add(GrapeCity.QuaveRen.Document.Section.SectionType.Detail, "Detail");
+				reportProperty.SetValue(view, next);
+				Assert.NotNull(viewType.GetMethod("GetSectionTitle").Invoke(view, new object[] { next.Sections[0] }));
+				Assert.NotNull(viewType.GetMethod("GetSectionSurface", new[] { typeof(Section) }).Invoke(view, new object[] { next.Sections[0] }));
+			}
+		}
 	}
 }

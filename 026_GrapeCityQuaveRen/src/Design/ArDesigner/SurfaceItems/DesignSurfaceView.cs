@@ -261,9 +261,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.SurfaceItems
 
 		public SectionTitleSurface GetSectionTitle(Section section)
 		{
-			// This reads the field directly, so it does not trigger a rebuild and will throw if
-			// the cache is null.
-			return _designSurfaceItems.OfType<SectionTitleSurface>().FirstOrDefault(t => t.Section == section);
+			return DesignSurfaceItems.OfType<SectionTitleSurface>().FirstOrDefault(t => t.Section == section);
 		}
 
 		public void InvalidateLayout()
@@ -1065,8 +1063,8 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.SurfaceItems
 			get { return _report; }
 			set
 			{
-				// Section events are moved from the old report to the new one. This does not clear
-				// the cached surfaces.
+				// Section events are moved from the old report to the new one, and the cached
+				// surfaces are cleared so they are rebuilt for the new report.
 				if (_report != value)
 				{
 					if (_report != null)
@@ -1074,6 +1072,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.SurfaceItems
 						_report.SectionAdded -= report_SectionAdded;
 						_report.SectionRemoved -= report_SectionRemoved;
 					}
+					ClearCachedSurfaceItems();
 					_report = value;
 					if (_report != null)
 					{
@@ -1441,9 +1440,12 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.SurfaceItems
 					_report.SectionAdded -= report_SectionAdded;
 					_report.SectionRemoved -= report_SectionRemoved;
 				}
-				_componentChangeService.ComponentChanging -= componentChangeService_ComponentChanging;
-				_componentChangeService.ComponentChanged -= componentChangeService_ComponentChanged;
-				_componentChangeService.ComponentRename -= componentChangeService_ComponentRename;
+				if (_componentChangeService != null)
+				{
+					_componentChangeService.ComponentChanging -= componentChangeService_ComponentChanging;
+					_componentChangeService.ComponentChanged -= componentChangeService_ComponentChanged;
+					_componentChangeService.ComponentRename -= componentChangeService_ComponentRename;
+				}
                 Globals.PropertyChanged -= OnGlobalPropertyChanged;
 				if (_selectionService != null)
 				{
