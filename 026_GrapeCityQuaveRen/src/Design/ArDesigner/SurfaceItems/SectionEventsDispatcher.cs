@@ -274,6 +274,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.SurfaceItems
 					throw new InvalidOperationException("behavior captured and released don't match");
 				}
 				_captureBehavior = null;
+				_captureItem = null;
 			}
 		}
 
