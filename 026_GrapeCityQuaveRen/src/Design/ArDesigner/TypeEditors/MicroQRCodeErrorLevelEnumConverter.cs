@@ -61,9 +61,8 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.TypeEditors
             }
             if (m != null)
             {
-                micNone = Enum.Parse(typeof(MicroQRErrorLevel), "None");
-                // None is parsed from MicroQRErrorLevel here, while L, M and Q come from
-                // BarCodes.MicroQRCodeErrorLevel.
+                micNone = Enum.Parse(typeof(BarCodes.MicroQRCodeErrorLevel), "None");
+                // None, L, M and Q all come from BarCodes.MicroQRCodeErrorLevel.
                 micL = Enum.Parse(typeof(BarCodes.MicroQRCodeErrorLevel), "L");
                 micM = Enum.Parse(typeof(BarCodes.MicroQRCodeErrorLevel), "M");
                 micQ = Enum.Parse(typeof(BarCodes.MicroQRCodeErrorLevel), "Q");
