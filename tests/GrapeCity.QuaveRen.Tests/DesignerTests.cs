@@ -232,5 +232,19 @@ namespace GrapeCity.QuaveRen.Tests
 			public void DropDownControl(System.Windows.Forms.Control control) { }
 			public System.Windows.Forms.DialogResult ShowDialog(System.Windows.Forms.Form dialog) => System.Windows.Forms.DialogResult.Cancel;
 		}
+
+		/// <summary>A chart's 3D switch set in the designer inside an update block: when the block ends, the chart's 3D properties take the value.</summary>
+		[Fact]
+		public void ChartThreeDSwitchSetInAnUpdateBlockReachesTheChart()
+		{
+			var chart = new GrapeCity.QuaveRen.PageReportModel.Chart();
+			new System.ComponentModel.Container().Add(chart);
+			var design = Activator.CreateInstance(typeof(EnumExpressionInfoConverter).Assembly.GetType("GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Chart.DesignThreeDProperties", true), chart);
+			var composite = design.GetType().GetInterfaces().Single(i => i.Name == "ICompositeDesignProperty");
+			composite.GetMethod("BeginUpdate").Invoke(design, null);
+			design.GetType().GetMethod("SetValue", new[] { typeof(string), typeof(object), typeof(bool) }).Invoke(design, new object[] { "Enabled", true, false });
+			composite.GetMethod("EndUpdate").Invoke(design, null);
+			Assert.True(chart.ThreeDProperties.Enabled);
+		}
 	}
 }

@@ -373,7 +373,7 @@ namespace GrapeCity.QuaveRen.Design
             {
                 // Compares by reference. Boxed value types that are equal still count as
                 // different, so they are always taken as changes.
-                if (!forceUpdate && this.currentValue == value)
+                if (!forceUpdate && this.GetValue(component) == value)
                 {
                     return;
                 }
@@ -418,7 +418,7 @@ namespace GrapeCity.QuaveRen.Design
                 else
                 {//we are in the process of updating the component and cannot modifying the
                     //wrapped object with designer transactions (RS is in call with serialization engine). 
-                    this.propertyInfo.SetValue(compositeProperty.wrappedObject, this.currentValue, null);
+                    this.propertyInfo.SetValue(this.owner, this.currentValue, null);
                 }
                 this.pendingCommit = false;
 
