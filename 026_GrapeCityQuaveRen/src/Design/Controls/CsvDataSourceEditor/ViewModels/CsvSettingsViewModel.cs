@@ -36,7 +36,8 @@ namespace GrapeCity.QuaveRen.Design.Controls.CsvDataSourceEditor.ViewModels
 					try
 					{
 						var resource = _resourceLocator.GetResource(new ResourceInfo(path, ResourceType.Csv));
-						return resource.Value != null;
+						using (var stream = resource.Value)
+							return stream != null;
 					}
 					catch (Exception)
 					{
