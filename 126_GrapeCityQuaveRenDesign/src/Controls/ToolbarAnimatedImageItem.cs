@@ -28,8 +28,9 @@ namespace GrapeCity.QuaveRen.Design.Controls
 		{
 			// Frame changes arrive off the UI thread, so the repaint is marshalled with
 			// BeginInvoke, which needs a live parent with a created handle.
-			if (Parent != null && !Parent.Disposing && !Parent.IsDisposed && Parent.IsHandleCreated)
-				Parent.BeginInvoke(new MethodInvoker(() => Parent.Invalidate(Bounds)));
+			var parent = Parent;
+			if (parent != null && !parent.Disposing && !parent.IsDisposed && parent.IsHandleCreated)
+				parent.BeginInvoke(new MethodInvoker(() => parent.Invalidate(Bounds)));
 		}
 
 		protected override void OnPaint(PaintEventArgs e)

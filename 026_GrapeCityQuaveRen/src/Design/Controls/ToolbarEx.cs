@@ -239,7 +239,7 @@ namespace GrapeCity.QuaveRen.Design.Controls
 			int xPos = Renderer.ItemSpacing;
 			bool fixRightItemsPadding = false;
 
-			for (int i = 0; i < itemIndex; i++)
+			for (int i = 0; i <= itemIndex; i++)
 			{
 				ToolbarExItem item = items[i];
 				if (!item.Visible) continue;
@@ -259,6 +259,7 @@ namespace GrapeCity.QuaveRen.Design.Controls
 					fixRightItemsPadding = true;
 				}
 
+				if (i == itemIndex) break;
 				xPos += item.Bounds.Width + Renderer.ItemSpacing;
 			}
 			return xPos;
@@ -454,11 +455,12 @@ namespace GrapeCity.QuaveRen.Design.Controls
 		{
 			// Frame changes arrive off the UI thread. BeginInvoke needs a live handle and does not
 			// block the animator.
-			if (Parent != null && !Parent.Disposing && !Parent.IsDisposed && Parent.IsHandleCreated)
+			var parent = Parent;
+			if (parent != null && !parent.Disposing && !parent.IsDisposed && parent.IsHandleCreated)
 			{
-				Parent.BeginInvoke(new MethodInvoker(() =>
+				parent.BeginInvoke(new MethodInvoker(() =>
 				{
-					Parent.Invalidate(Bounds);
+					parent.Invalidate(Bounds);
 				}));
 			}
 		}
