@@ -254,15 +254,15 @@ namespace GrapeCity.QuaveRen.Design.Controls
 		    // 
 		    this.trackBar.BackColor = System.Drawing.Color.Transparent;
 		    this.trackBar.BorderColor = System.Drawing.SystemColors.ActiveBorder;
-		    this.trackBar.DefaultValue = 100f;
+		    this.trackBar.DefaultValue = LinToLog(100f);
 		    this.trackBar.FocusRectVisible = false;
 		    resources.ApplyResources(this.trackBar, "trackBar");
 		    this.trackBar.ForeColor = System.Drawing.Color.Transparent;
 		    this.trackBar.IndentHeight = 0;
 		    this.trackBar.IndentWidth = 0;
 		    this.trackBar.LargeChange = 1;
-		    this.trackBar.Maximum = 400F;
-		    this.trackBar.Minimum = 50F;
+		    this.trackBar.Maximum = LinToLog(400F);
+		    this.trackBar.Minimum = LinToLog(50F);
 		    this.trackBar.Name = "trackBar";
 		    this.trackBar.TickColor = System.Drawing.SystemColors.ControlDark;
 		    this.trackBar.TickHeight = 4;
@@ -275,7 +275,7 @@ namespace GrapeCity.QuaveRen.Design.Controls
 		    this.trackBar.TrackerHotGradientColor = System.Drawing.SystemColors.GradientActiveCaption;
 		    this.trackBar.TrackLineColor = System.Drawing.SystemColors.ControlDarkDark;
 		    this.trackBar.TrackLineHeight = 3;
-		    this.trackBar.Value = 100F;
+		    this.trackBar.Value = LinToLog(100F);
 		    this.trackBar.ValueChanged += new ValueChangedHandler(this.TrackBarValueChanged);
 		    // 
 		    // ZoomSlider
