@@ -127,9 +127,9 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Actions
 			string newValue;
 			string oldValue = Evaluator.EvaluateAsString(fontStyle.FontWeight);
 			var elements = GetSelectedElements().ToList();
-			// Any non-empty selection, even a single item, goes through the shared decision;
-			// OnItalic and OnUnderline use it only for more than one item.
-			if (elements.Any())
+			// A single item flips its own state; only a multi-selection needs the shared decision,
+			// as in OnItalic and OnUnderline.
+			if (elements.Count > 1)
 			{
 				newValue = IsBold(elements, Evaluator, "Bold") ?
 					"Bold" :
@@ -137,7 +137,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Actions
 			}
 			else
 			{
-				// No text items are selected, so the toggle just flips this component's own
+				// At most one text item is selected, so the toggle just flips this component's own
 				// weight.
 				newValue = Utils.IsBold(oldValue) ?
 					"Normal" :
