@@ -1192,7 +1192,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Behavior
 
 				Parent = owner;
 
-				DoubleBuffered = true;
+				DoubleBuffered = false;
 			}
 
 			protected override CreateParams CreateParams
@@ -1322,7 +1322,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Behavior
 				}
 
 				if (BehaviorService.Adorners.Count == 0)
-					return null;
+					return selectedGlyphs;
 
 				// Root adorners are painted first and without the owner clip. The other adorners
 				// are then clipped to the sections panel and painted from the last index to the
@@ -2221,7 +2221,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Behavior
 							BehaviorService.SelectionService.SetSelectedComponents(new[] { obj }, selectionType);
 
 						//process context menu
-						if (BehaviorService.CoreUIService != null && BehaviorService.CoreUIService.CommandBarMenuService)
+						if (e.Button == MouseButtons.Right && BehaviorService.CoreUIService != null && BehaviorService.CoreUIService.CommandBarMenuService)
 						{
 							BehaviorService.CoreUIService.ShowContextMenu(activeGlyph.Component, activeGlyph.UIContext, PointToScreen(new Point(e.X, e.Y)));
 						}
