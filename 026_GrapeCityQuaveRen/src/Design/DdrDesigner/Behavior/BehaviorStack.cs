@@ -38,7 +38,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Behavior
             // gives null.
             int indy = IndexOf(behavior);
 
-            if (indy >= (Count - 1))
+            if (indy < 0 || indy >= (Count - 1))
             {
                 Trace.TraceInformation("Behavior.GetNext: there are no more objects on the stack");
                 return null;
