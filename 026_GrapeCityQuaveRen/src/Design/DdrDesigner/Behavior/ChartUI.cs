@@ -1666,10 +1666,10 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Behavior
                 }
                 var rectangle = Rectangle.Round(_chartUI.designer.ConversionService.Scale(bounds));
                 _firstEnd = rectangle.Location;
-                // The second end is stored from the rounded rectangle's Width and Height, and
+                // The second end is stored from the rounded rectangle's Right and Bottom, and
                 // Bounds and GetHitTest then treat it as a point. Keep that pairing in mind when
                 // changing either side.
-                _secondEnd = new Point(rectangle.Width, rectangle.Height);
+                _secondEnd = new Point(rectangle.Right, rectangle.Bottom);
             }
         }
 
