@@ -252,7 +252,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
                         // drawing, even on an exception.
                         pe.Graphics.TranslateTransform(boundsInAdorner.Left, boundsInAdorner.Top);
                         DesignerHelpers.DrawGrid(pe.Graphics,
-                            new System.Drawing.Rectangle(0, 0, pe.ClipRectangle.Width, pe.ClipRectangle.Height),
+                            new System.Drawing.Rectangle(0, 0, boundsInAdorner.Width, boundsInAdorner.Height),
                             this.designer.ReportDesigner, DesignerHelpers.GetBackgroundColor(this.designer),
                             this.designer.ConversionService, false);
                     }

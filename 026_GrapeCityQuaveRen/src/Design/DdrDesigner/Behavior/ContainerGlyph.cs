@@ -97,10 +97,9 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Behavior
 					// The grid is drawn in glyph-local coordinates, so the origin is moved to the
 					// top-left of the glyph bounds first.
 					pe.Graphics.TranslateTransform(Bounds.Left, Bounds.Top);
-					// Only the clip size is used, and it is placed at the local origin rather than
-					// at the clip's own position.
+					// The grid covers the whole glyph; the clip limits what is painted.
 					Utils.DrawGrid(pe.Graphics, new Rectangle(0, 0,
-						pe.ClipRectangle.Width, pe.ClipRectangle.Height),
+						Bounds.Width, Bounds.Height),
 						_designer.ReportDesigner, Utils.GetBackgroundColor(_designer), _designer.ConversionService,
 						Utils.NeedsMajorLines(_designer.Component));
 				}

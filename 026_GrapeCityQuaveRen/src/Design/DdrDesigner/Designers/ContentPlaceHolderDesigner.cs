@@ -430,7 +430,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 						// The grid is drawn with the origin at the item's top-left corner, and the
 						// saved graphics state is restored even if drawing throws.
 						pe.Graphics.TranslateTransform(bounds.Left, bounds.Top);
-						Utils.DrawGrid(pe.Graphics, new Rectangle(0, 0, pe.ClipRectangle.Width, pe.ClipRectangle.Height),
+						Utils.DrawGrid(pe.Graphics, new Rectangle(0, 0, bounds.Width, bounds.Height),
 							this.designer.ReportDesigner, Utils.GetBackgroundColor(this.designer), this.designer.ConversionService,
 							false);
 					}

@@ -422,7 +422,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 						pe.Graphics.TranslateTransform(this.Bounds.Left, this.Bounds.Top);
 						Utils.DrawGrid(
 							pe.Graphics,
-							new Rectangle(0, 0, pe.ClipRectangle.Width, pe.ClipRectangle.Height),
+							new Rectangle(0, 0, this.Bounds.Width, this.Bounds.Height),
 							_designer.ReportDesigner,
 							Utils.GetBackgroundColor(_designer),
 							ConversionService,
