@@ -94,15 +94,16 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Behavior
 
 			internal override IEnumerable<Glyph> GetAllSnapGlyphs()
 			{
-				// Cells are read as soon as any exist, so every cell is assumed to have a designer
-				// and a glyph here.
+				// Cells are read as soon as any exist; cells without a designer or a glyph are
+				// skipped.
 				if (grid.GridAdapter.Cells == null || grid.GridAdapter.Cells.Count == 0)
 					return base.GetAllSnapGlyphs();
 
 				var glyphs = new List<Glyph>();
 				foreach (Cell cell in grid.GridAdapter.Cells)
 				{
-					glyphs.AddRange(cell.Designer.ControlGlyph.GetAllSnapGlyphs());
+					if (cell != null && cell.Designer != null && cell.Designer.ControlGlyph != null)
+						glyphs.AddRange(cell.Designer.ControlGlyph.GetAllSnapGlyphs());
 				}
 
 				glyphs.AddRange(base.GetAllSnapGlyphs());
@@ -1752,12 +1753,10 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Behavior
 				{
 					return null;
 				}
-				// The first read builds and registers the glyph but still returns null. Only later
-				// reads return it, so callers must handle null.
+				// The first read builds and registers the glyph and returns it.
 				if (controlGlyph == null)
 				{
-					GetControlGlyph();
-					return null;
+					return GetControlGlyph();
 				}
 				return controlGlyph;
 			}
@@ -3112,9 +3111,9 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Behavior
 					_mouseOldLoc = mouseLoc;
 
 					bool shiftCapture = Control.ModifierKeys == Keys.Shift, ctrlCapture = Control.ModifierKeys == Keys.Control;
-					// Shift keeps the anchor from an earlier click. Without one, the anchor is
-					// cleared so the range uses the clicked cell.
-					_startCell = (shiftCapture == false || _startCell == null) ? cell : null;
+					// Shift keeps the anchor from an earlier click. Without one, the clicked cell
+					// becomes the anchor.
+					_startCell = (shiftCapture == false || _startCell == null) ? cell : _startCell;
 					_startColumn = CanChangeStartColumnRow(_startColumn) ? fromColumn : NullRowColumnIndex;
 
 					_startRow = CanChangeStartColumnRow(_startRow) ? fromRow : NullRowColumnIndex;
