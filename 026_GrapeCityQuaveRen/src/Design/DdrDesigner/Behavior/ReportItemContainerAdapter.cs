@@ -611,7 +611,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Behavior
 		        if (left.IsUndefined || left > itLeft)
 			        left = itLeft;
 		        if (top.IsUndefined || top > itTop)
-			        top = reportItem.Top;
+			        top = itTop;
 		        if (right.IsUndefined || itRight > right)
 			        right = itRight;
 		        if (bottom.IsUndefined || itBottom > bottom)
