@@ -120,7 +120,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 
 		/// <summary>
 		/// Any IBackgroundImage can compare equal, not just this class. Source must be non-null and
-		/// so must each member of this instance, because Equals is called on them directly.
+		/// the other members may be null, in which case they equal only a null member.
 		/// </summary>
 		public override bool Equals(object obj)
 		{
@@ -131,9 +131,9 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 			}
 
 			return Source.Equals(that.Source)
-				&& Value.Equals(that.Value)
-				&& MIMEType.Equals(that.MIMEType)
-				&& BackgroundRepeat.Equals(that.BackgroundRepeat);
+				&& object.Equals(Value, that.Value)
+				&& object.Equals(MIMEType, that.MIMEType)
+				&& object.Equals(BackgroundRepeat, that.BackgroundRepeat);
 		}
 	}
 }
