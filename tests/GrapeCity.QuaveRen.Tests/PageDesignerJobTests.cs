@@ -466,6 +466,28 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.Equal("2.5", converter.ConvertFrom(null, german, "2,5").ToString());
 		}
 
+		/// <summary>A banded list set to consume white space, saved and reopened in the designer: the list's designer reads the setting
+		/// back, and clearing it there stores false.</summary>
+		[Fact]
+		public void BandedListReopenedKeepsItsConsumeWhiteSpace()
+		{
+			var host = NewReport(out var loader);
+			var listTool = Asm.GetType("GrapeCity.QuaveRen.Design.DdrDesigner.Designers.BandedList.BandedListDesigner", true);
+			var list = Call(Get(Designer(host, ((PageReport)host.RootComponent).Report.Body), "Designers"), "Add", listTool);
+			SetProperty(Get(Designer(host, list), "_bandedListComponent"), "ConsumeWhiteSpace", true);
+
+			var services = new ServiceContainer();
+			services.AddService(typeof(ServiceContainer), services);
+			var reopened = (IDesignerHost)Activator.CreateInstance(Asm.GetType("GrapeCity.QuaveRen.Design.DesignerHost.DesignerHost", true), new object[] { services });
+			Call(reopened, "LoadDocument", Activator.CreateInstance(Asm.GetType("GrapeCity.QuaveRen.Design.DdrDesigner.HostingDesignerLoader", true),
+				services, "Report1", new MemoryStream(System.Text.Encoding.UTF8.GetBytes(Save(loader)))), null);
+			var item = (CustomReportItem)((PageReport)reopened.RootComponent).Report.Body.ReportItems[0];
+			var component = Get(Designer(reopened, item), "_bandedListComponent");
+			Assert.True((bool)Get(component, "ConsumeWhiteSpace"));
+			SetProperty(component, "ConsumeWhiteSpace", false);
+			Assert.Equal("False", item.CustomProperties["ConsumeWhiteSpace"].Value.ToString());
+		}
+
 		/// <summary>A bullet's last range removed and a range added again: the new range starts with the default bound, not the removed one's.</summary>
 		[Fact]
 		public void BulletRangeAddedAfterARemovalStartsWithTheDefaultBound()

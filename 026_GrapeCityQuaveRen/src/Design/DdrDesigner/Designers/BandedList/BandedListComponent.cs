@@ -477,6 +477,9 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.BandedList
 			// null check.
 			_groups = new GroupCollection(this);
 			ReadInnerXml(_customReportItem.InnerXml);
+			var consumeWhiteSpace = _customReportItem.CustomProperties["ConsumeWhiteSpace"];
+			if (consumeWhiteSpace != null)
+				bool.TryParse(Convert.ToString(consumeWhiteSpace.Value, CultureInfo.InvariantCulture), out _consumeWhiteSpace);
 			// Renaming before initialising gives the bands their derived names ("<Name>_Header"
 			// and so on) before their items are set up.
 			RenameBands();
