@@ -977,7 +977,8 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Barcode
 
 			// The designer is notified even when the property was only removed. The old value is
 			// null when the property did not exist before.
-			_changeService.OnComponentChanged(_customReportItem, null, oldValue, value);
+			if (_changeService != null)
+				_changeService.OnComponentChanged(_customReportItem, null, oldValue, value);
 		}
 
 		/// <summary>
