@@ -164,20 +164,20 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 
         /// <summary>
         /// Compares in the order Default, Left, Right, Top, Bottom, and the first nonzero result
-        /// wins. When a field on this instance is null, the result is -1 and the later fields are
-        /// skipped.
+        /// wins. When a field on this instance is null, it matches a null field on the other side;
+        /// otherwise the result is -1 and the later fields are skipped.
         /// </summary>
         public int CompareTo(IBorderWidth other)
         {
-            int c = Default == null ? -1 : Default.CompareTo(other.Default);
+            int c = Default == null ? (other.Default == null ? 0 : -1) : Default.CompareTo(other.Default);
             if (c == 0)
-                c = Left == null ? -1 : Left.CompareTo(other.Left);
+                c = Left == null ? (other.Left == null ? 0 : -1) : Left.CompareTo(other.Left);
             if (c == 0)
-                c = Right == null ? -1 : Right.CompareTo(other.Right);
+                c = Right == null ? (other.Right == null ? 0 : -1) : Right.CompareTo(other.Right);
             if (c == 0)
-                c = Top == null ? -1 : Top.CompareTo(other.Top);
+                c = Top == null ? (other.Top == null ? 0 : -1) : Top.CompareTo(other.Top);
             if (c == 0)
-                c = Bottom == null ? -1 : Bottom.CompareTo(other.Bottom);
+                c = Bottom == null ? (other.Bottom == null ? 0 : -1) : Bottom.CompareTo(other.Bottom);
             return c;
         }
 
