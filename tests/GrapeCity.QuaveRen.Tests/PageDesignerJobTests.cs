@@ -488,6 +488,24 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.Equal("False", item.CustomProperties["ConsumeWhiteSpace"].Value.ToString());
 		}
 
+		/// <summary>A chart's category groupings as its designer lists them: one moved to the list's end (the index past the last)
+		/// goes to the end of the chart's groupings, and none is lost.</summary>
+		[Fact]
+		public void ChartCategoryGroupingMovedToTheEndIsKept()
+		{
+			var host = NewReport(out _);
+			var chart = AddToBody<GrapeCity.QuaveRen.PageReportModel.Chart>(host);
+			var groupings = Get(Designer(host, chart), "CategoryGroupings");
+			CategoryGrouping first = new CategoryGrouping(), second = new CategoryGrouping();
+			Call(groupings, "Add", first);
+			Call(groupings, "Add", second);
+			var count = chart.CategoryGroupings.Count;
+			Call(groupings, "Move", count - 2, count);
+			Assert.Equal(count, chart.CategoryGroupings.Count);
+			Assert.Same(second, chart.CategoryGroupings[count - 2]);
+			Assert.Same(first, chart.CategoryGroupings[count - 1]);
+		}
+
 		/// <summary>A bullet's last range removed and a range added again: the new range starts with the default bound, not the removed one's.</summary>
 		[Fact]
 		public void BulletRangeAddedAfterARemovalStartsWithTheDefaultBound()

@@ -224,6 +224,8 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Chart
                 throw new ArgumentOutOfRangeException("currentIndex");
             if (newIndex < 0 || newIndex > this.Count)
                 throw new ArgumentOutOfRangeException("newIndex");
+            if (newIndex == this.Count)
+                newIndex = this.Count - 1;
             var item = this.InnerList[currentIndex];
             if (item == null) return;
 
@@ -552,6 +554,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Chart
         private readonly ChartDesigner designer;
         private readonly IComponentChangeService componentChangeService;
         private ListChangedEventHandler _bindingListListChangedStorage;
+        private readonly bool excludeStaticSeries;
 
         private int supressBindingListNotifications;
         #endregion Fields
@@ -566,6 +569,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Chart
             : base(designer.ReportItem, "SeriesGroupings", designer.ReportItem)
         {
             this.designer = designer;
+            this.excludeStaticSeries = excludeStaticSeries;
 
             var chart = designer.ReportItem;
 
@@ -630,18 +634,26 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Chart
 
         protected override void CommitAll()
         {
-            // The model is refilled from this list in proxy order, so it ends up holding exactly
-            // the groupings listed here.
-            this.designer.ReportItem.SeriesGroupings.Clear();
-            foreach (DesignSeriesGrouping designSeriesGrouping in this)
+            // The model is refilled from this list in proxy order. Groupings left out of this list
+            // because of their static series keep their places in the model.
+            var groupings = this.designer.ReportItem.SeriesGroupings;
+            var modelGroupings = groupings.ToList();
+            groupings.Clear();
+            int next = 0;
+            foreach (var seriesGrouping in modelGroupings)
             {
-                this.designer.ReportItem.SeriesGroupings.Add((SeriesGrouping)designSeriesGrouping);
+                if (excludeStaticSeries && HasStaticSeries(seriesGrouping))
+                    groupings.Add(seriesGrouping);
+                else if (next < this.Count)
+                    groupings.Add((SeriesGrouping)this[next++]);
             }
+            for (; next < this.Count; next++)
+                groupings.Add((SeriesGrouping)this[next]);
         }
 
         protected override void CommitInsert(int index)
         {
-            this.designer.ReportItem.SeriesGroupings.Insert(index, (SeriesGrouping)this[index]);
+            this.designer.ReportItem.SeriesGroupings.Insert(ToModelIndex(index), (SeriesGrouping)this[index]);
         }
 
         protected override void CommitRemove(object value)
@@ -652,11 +664,34 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Chart
         protected override void CommitSet(int index)
         {
             // An index at or past the model's count has nothing to replace, so the set is skipped.
-            if (this.designer.ReportItem.SeriesGroupings.Count <= index)
+            var modelIndex = ToModelIndex(index);
+            if (this.designer.ReportItem.SeriesGroupings.Count <= modelIndex)
             {
                 return;
             }
-            this.designer.ReportItem.SeriesGroupings[index] = (SeriesGrouping)this[index];
+            this.designer.ReportItem.SeriesGroupings[modelIndex] = (SeriesGrouping)this[index];
+        }
+
+        private static bool HasStaticSeries(object grouping)
+        {
+            var seriesGrouping = grouping as SeriesGrouping;
+            return seriesGrouping != null && seriesGrouping.StaticSeries != null && seriesGrouping.StaticSeries.Count > 0;
+        }
+
+        private int ToModelIndex(int index)
+        {
+            var groupings = this.designer.ReportItem.SeriesGroupings;
+            if (!excludeStaticSeries)
+                return index;
+            for (int i = 0; i < groupings.Count; i++)
+            {
+                if (HasStaticSeries(groupings[i]))
+                    continue;
+                if (index == 0)
+                    return i;
+                index--;
+            }
+            return groupings.Count;
         }
 
         // Protected Methods (5) 
@@ -688,6 +723,8 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Chart
                 throw new ArgumentOutOfRangeException("currentIndex");
             if (newIndex < 0 || newIndex > this.Count)
                 throw new ArgumentOutOfRangeException("newIndex");
+            if (newIndex == this.Count)
+                newIndex = this.Count - 1;
             var item = this.InnerList[currentIndex];
             if (item == null) return;
             BeginUpdate();
