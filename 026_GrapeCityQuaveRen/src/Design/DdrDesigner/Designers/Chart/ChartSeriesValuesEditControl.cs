@@ -416,8 +416,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Chart
 
 		/// <summary>
 		/// Reads DataValues[dataValueIndex] of the series' first data point. When it is missing and
-		/// createIfNotExists is set, a value is appended; for an index beyond Count that lands at
-		/// Count rather than at the index asked for.
+		/// createIfNotExists is set, empty values are appended until the index asked for exists.
 		/// </summary>
 		private DesignDataValue GetDataValue(int dataValueIndex, bool createIfNotExists)
 		{
@@ -432,9 +431,13 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Chart
 
 				if (dataValue == null & createIfNotExists)
 				{
-					var realDataValue = new DataValue();
-					realDataValue.Value = ExpressionInfo.Parse("", ExpressionResultType.Variant);
-					var index = dataPoint.DataValues.Add(realDataValue);
+					int index;
+					do
+					{
+						var realDataValue = new DataValue();
+						realDataValue.Value = ExpressionInfo.Parse("", ExpressionResultType.Variant);
+						index = dataPoint.DataValues.Add(realDataValue);
+					} while (index < dataValueIndex);
 					dataValue = dataPoint.DataValues[index];
 				}
 			}
