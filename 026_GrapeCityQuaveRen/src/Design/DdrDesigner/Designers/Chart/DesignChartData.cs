@@ -239,6 +239,11 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Chart
 				throw new ArgumentOutOfRangeException("newIndex");
 			}
 
+			if (newIndex == Count)
+			{
+				newIndex = Count - 1;
+			}
+
 			object theItem = InnerList[currentIndex];
 
 			if (theItem == null)
