@@ -397,27 +397,23 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Chart
 		private PageReports.DataPoint _realDataPoint;
 
 		private PageReports.Action action;
-		private PageReports.DataElementOutput dataElementOutput;
 
 		private DesignDataValueCollection dataValues;
 		private DesignDataLabel dataLabel;
 		private DesignMarker marker;
-		private string dataElementName;
 
 		public DesignDataPoint(DesignDataPointCollection designDataPointCollection, PageReports.DataPoint dataPoint)
 		:
 			base(dataPoint, "DataPoint", designDataPointCollection)
 		{
-			// Action, DataElementName and DataElementOutput are copied into fields here. Style and
-			// ToolTip are read from the wrapped point on each access.
+			// Action is copied into a field here. Style, ToolTip, DataElementName and
+			// DataElementOutput are read from the wrapped point on each access.
 			_realDataPoint = dataPoint;
 
 			dataValues = new DesignDataValueCollection(this, dataPoint.DataValues);
 			marker = new DesignMarker(this, dataPoint.Marker);
 			action = dataPoint.Action;
 			dataLabel = new DesignDataLabel(this, dataPoint.DataLabel);
-			dataElementName = dataPoint.DataElementName;
-			dataElementOutput = dataPoint.DataElementOutput;
 
 			AddReflectedShadowProperty("DataValues");
 			AddReflectedShadowProperty(nameof(Style));
@@ -470,7 +466,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Chart
 		{
 			get
 			{
-				return dataElementName;
+				return _realDataPoint.DataElementName;
 			}
 			set
 			{
@@ -488,7 +484,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Chart
 		{
 			get
 			{
-				return dataElementOutput;
+				return _realDataPoint.DataElementOutput;
 			}
 			set
 			{
