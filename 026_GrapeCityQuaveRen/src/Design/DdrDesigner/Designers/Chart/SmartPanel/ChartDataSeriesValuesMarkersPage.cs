@@ -154,7 +154,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Chart.SmartPanel
 			{
 				UpdatePlotTypeControls();
 
-				if (_ownerList.SelectedChartSeries == null)
+				if (_ownerList.SelectedChartSeries == null || _ownerList.SelectedChartSeries.DataPoints == null || _ownerList.SelectedChartSeries.DataPoints.Count == 0)
 				{
 					// _markerType is only created for non-DotPlot charts, so every use must repeat
 					// this check or hit a null reference.
