@@ -266,9 +266,11 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Chart.SmartPanel
 
 			void OnUIControlChangedHandler(object sender, EventArgs e)
 			{
-				// Visibility toggles only re-enable dependent editors; unlike the other editors it
-				// raises no change notification.
+				// Visibility toggles re-enable dependent editors and, for a real series, raise a
+				// change notification like the other editors.
 				SetEnabled();
+				if (_isInitialized && IsChartSeriesValid)
+					RaiseComponentChanged();
 			}
 
 			bool IsChartSeriesValid
