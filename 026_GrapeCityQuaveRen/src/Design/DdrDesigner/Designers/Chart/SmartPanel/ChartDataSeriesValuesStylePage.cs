@@ -165,7 +165,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Chart.SmartPanel
                 _borderEditor.RebindStyle(new StyleDesigner(emptyStyle, Chart) {Site = Chart.Site});
 				_fillEditor.RebindStyle(new StyleDesigner(new Style(), Chart) {Site = Chart.Site});
 			}
-			else if (_ownerList.SelectedChartSeries.DataPoints != null && _ownerList.SelectedChartSeries.DataPoints.Count > 0)
+			else
 			{
 				var dataPoints = _ownerList.SelectedChartSeries.DataPoints;
 				// Border and fill share one designer over the first data point's style, so both
