@@ -328,13 +328,11 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
                 if (ymax.IsUndefined || location.Top + size.Height > ymax) ymax = location.Top + size.Height;
             }
 
-            // The width passed on is the span of all container bounds scaled by 1.3 and kept in
-            // the unit of xmin. For example, containers spanning 1000 to 3000 twips pass 2600
-            // twips as the width and 2000 twips less than the full span as nothing; the height is
-            // passed unscaled as ymax minus ymin.
+            // The width passed on is the span of all container bounds, xmax minus xmin; the
+            // height is passed as ymax minus ymin.
             SetBounds(
                 new DesignPoint(xmin, ymin),
-                new DesignSize(Length.FromTwips((xmax - xmin).ToTwips() * 1.3f, xmin.OriginalUnit), ymax - ymin)
+                new DesignSize(xmax - xmin, ymax - ymin)
             );
         }
 
