@@ -231,5 +231,47 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.Single(dataSet.Query.QueryParameters);
 			Assert.Single(dataSet.Filters);
 		}
+
+		/// <summary>
+		/// A SQL data set with a calculated field: its query checked on the data set dialog's query step gives the fields
+		/// step the query's columns followed by the calculated field, which OK leaves in the data set.
+		/// </summary>
+		[Fact]
+		public void CheckedQueryKeepsTheDataSetsCalculatedField()
+		{
+			var connectionString = "Driver=SQLite3;Database=" + Path.Combine(_folder, "shop.db");
+			using (var connection = new System.Data.Odbc.OdbcConnection(connectionString))
+			{
+				connection.Open();
+				var command = connection.CreateCommand();
+				command.CommandText = "create table Orders (Customer text, Amount real)";
+				command.ExecuteNonQuery();
+			}
+			var dataSource = new DataSource { Name = "Shop" };
+			dataSource.ConnectionProperties.DataProvider = "ODBC";
+			dataSource.ConnectionProperties.ConnectString = ExpressionInfo.FromString(connectionString);
+			var host = Open(dataSource);
+			var report = ((PageReport)host.RootComponent).Report;
+			dataSource = report.DataSources.Cast<DataSource>().Single();
+			var dataSet = report.DataSets.Cast<DataSet>().Single();
+			dataSet.Fields.Add(new Field("Doubled", string.Empty, ExpressionInfo.FromString("=Fields!Amount.Value * 2")));
+
+			var setDialog = Asm.GetType(Ns + "Designers.DataSet.SmartPanel.DataSetWizard", true).GetMethod("BuildDataSetWizard")
+				.Invoke(null, new object[] { host, dataSet, dataSource, report });
+			var panel = (System.Windows.Forms.Control)Activator.CreateInstance(Asm.GetType(Ns + "Services.UI.DesignerActionUI.SmartPanelControl", true), (IServiceProvider)host);
+			panel.GetType().GetProperty("WizardGroup").SetValue(panel, setDialog);
+			using (var form = new System.Windows.Forms.Form())
+			{
+				form.Controls.Add(panel);
+				form.Show();
+				var query = Pages(setDialog).Single(p => p.GetType().Name == "DataSetQueryPage");
+				var editor = (System.Windows.Forms.TextBox)Member(query, "_queryEditor");
+				editor.Text = "select Customer, Amount from Orders";
+				Call(query, "ValidateQueryAndGetSchema");
+				Call(query, "_queryEditor_Validated", editor, EventArgs.Empty);
+				Ok(setDialog);
+			}
+			Assert.Equal(new[] { "Customer", "Amount", "Doubled" }, dataSet.Fields.Cast<Field>().Select(f => f.Name));
+		}
 	}
 }

@@ -801,7 +801,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSet.SmartPanel
     {
       var schemaView = _schemaProvider.GetSchema(DataSource, dataSet, credentials);
       // A missing schema gives an empty field list rather than an exception.
-      var dbFields = Utils.GetFieldsFromSchema(schemaView?.Fields ?? new ReadOnlyCollection<ISchemaField>(null));
+      var dbFields = Utils.GetFieldsFromSchema(schemaView?.Fields ?? new ReadOnlyCollection<ISchemaField>(new List<ISchemaField>()));
 
       // JSON field names are paths; only the last segment is kept, so clashes are resolved by
       // appending a counter. Example: "a.id" and "b.id" both become "id", then the second becomes
@@ -821,7 +821,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSet.SmartPanel
             // A name is also taken if a calculated field (one with no DataField) already uses it,
             // because those fields are appended to the list below.
             while (fieldNames.Contains(fieldName) ||
-              dataSet.Fields.Any(f => string.IsNullOrEmpty(f.DataField) && f.Name == fieldName))
+              DataSet.Fields.Any(f => string.IsNullOrEmpty(f.DataField) && f.Name == fieldName))
             {
               ++i;
               fieldName = string.Format("{0}{1}", baseName, i);
@@ -834,7 +834,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSet.SmartPanel
       }
 
       // All the calculated fields - we add them from current dataset
-      foreach (var field in dataSet.Fields.Where(f => string.IsNullOrEmpty(f.DataField)))
+      foreach (var field in DataSet.Fields.Where(f => string.IsNullOrEmpty(f.DataField)))
       {
         dbFields.Add(field);
       }
