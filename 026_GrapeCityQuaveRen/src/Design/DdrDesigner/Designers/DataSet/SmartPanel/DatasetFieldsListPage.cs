@@ -94,7 +94,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSet.SmartPanel
             }
             // If the list got shorter, the selection is clamped to the last row. For example,
             // index 4 with 3 rows selects index 2.
-            if (index > -1) {
+            if (index > -1 && _fieldsListView.Items.Count > 0) {
                 if (index >= _fieldsListView.Items.Count)
                     index = _fieldsListView.Items.Count - 1;
                 _fieldsListView.Items[index].Selected = true;
