@@ -213,9 +213,10 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource
         {
             DialogResult = DialogResult.OK;
             // Preorder from the root, so a parent's path comes before its children's.
+            if (jsonTree.Nodes.Count > 0)
             foreach (TreeNode node in TreeWalker.Walk(jsonTree.Nodes[0], n => n.Nodes.Cast<TreeNode>()))
             {
-                if (node.Checked)
+                if (jsonTree.CheckBoxes && node.Checked)
                     _queryes.Add(node.Name);
             }
 
@@ -288,7 +289,8 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource
             {
                 e.Cancel = true;
             }
-            _afterCollapse = true;
+            _afterCollapse = jsonTree.SelectedNode != null && jsonTree.SelectedNode != e.Node
+                && TreeWalker.Walk(e.Node, n => n.Nodes.Cast<TreeNode>()).Contains(jsonTree.SelectedNode);
         }
 
         private void jsonTree_AfterCheck(object sender, TreeViewEventArgs e)
