@@ -223,6 +223,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource.SmartPanel
 			{
 				if (_connectionChangesSinceValidationStarted)
 				{
+					DataSchemaProvider.ValidateDataSourceCompleted -= OnDataSourceValidationCompleted;
 					return;
 				}
 
