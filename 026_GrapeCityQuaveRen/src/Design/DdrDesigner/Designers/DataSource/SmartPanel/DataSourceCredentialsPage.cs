@@ -56,6 +56,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource.SmartPanel
 		{
 			_smartPanelMode = smartPanelMode;
 			InitializeComponents();
+			SetActiveConnectionBuilder();
 			AttachConnectionBuilderEvents();
 			ConnectionBuilderManager.ConnectionBuilderChanged += OnConnectionBuilderChanged;
 
