@@ -110,14 +110,12 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource.SmartPanel
 			if (_connectionBuilder.ConnectionString.IsConstant)
 			{
 				UpdateUI();
-				SetInitialSavePasswordState();
 			}
 		}
 
 		void OnConnectionPropertyChanged(object sender, EventArgs e)
 		{
 			UpdateUI();
-			SetInitialSavePasswordState();
 		}
 
 		void OnCheckboxCheckedChanged(object sender, EventArgs e)

@@ -126,7 +126,6 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource.SmartPanel
       if (this._connectionBuilder.ConnectionString.IsConstant)
       {
         this.UpdateUI();
-        SetInitialSavePasswordState();
       }
     }
 
@@ -135,7 +134,6 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource.SmartPanel
       // Unlike the connection string handler, this refreshes whatever the kind of connection
       // string.
       this.UpdateUI();
-      SetInitialSavePasswordState();
     }
 
     private void OnCheckboxCheckedChanged(object sender, EventArgs e)
