@@ -198,15 +198,15 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource.SmartPanel
 			{
 				if (parameterAndItsValue.Contains("="))
 				{
-					string[] tmp = parameterAndItsValue.Split(new char[] { '=' });
+					string[] tmp = parameterAndItsValue.Split(new char[] { '=' }, 2);
 					if (tmp != null && tmp.Length > 0)
 					{
 						string parameter = tmp[0];
 						// Only the key is trimmed; the value keeps any surrounding spaces.
 						if (!String.IsNullOrEmpty(parameter))
 							parameter = parameter.Trim();
-						// When a segment holds more than one '=', as in "A=b=c", it splits into
-						// three parts and the value is taken as empty.
+						// When a segment holds more than one '=', as in "A=b=c", it splits only at
+						// the first '=' and the value keeps the rest, "b=c".
 						string parameterValue = tmp.Length == 2 ? tmp[1] : string.Empty;
 						SetConnectionProperty(parameter, parameterValue);
 					}
