@@ -392,6 +392,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource.SmartPanel
 			_textBoxServerFileName.Text = _oleDbConnectionBuilder["Data Source"];
 			_textBoxLocation.Text = _oleDbConnectionBuilder["Location"];
 			_textBoxUserName.Text = _oleDbConnectionBuilder[_oleDbConnectionBuilder.GetUsernameKey()];
+			_textBoxPassword.Text = _oleDbConnectionBuilder.GetPassword();
 			// The data source flag takes priority over what the string says. Otherwise, "True" or
 			// "SSPI" (any case) means integrated security, and empty or "False" means user name
 			// and password. Any other value leaves the radio buttons as they are.
@@ -414,7 +415,6 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource.SmartPanel
 						_radioButtonUseUserNameAndPassword.Checked = true;
 				}
 			}
-			_textBoxPassword.Text = _oleDbConnectionBuilder.GetPassword();
 			_initialCatalogComboBox.Text = _oleDbConnectionBuilder["Initial Catalog"];
 			if (_oleDbConnectionBuilder.SavePassword)
 			{
@@ -443,9 +443,9 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource.SmartPanel
 		private void UpdatePropertyValue(string newValue, string key)
 		{
 			var oldValue = _oleDbConnectionBuilder[key];
-			// The comparison ignores case, so changing only the case of a value, for example a
-			// password "abc" to "ABC", is treated as no change and is not written.
-			if (string.Compare(newValue, oldValue, true, System.Globalization.CultureInfo.InvariantCulture) == 0)
+			// A value equal to the stored one is not written; a change of letter case, for example a
+			// password "abc" to "ABC", is written.
+			if (string.Equals(newValue, oldValue, StringComparison.Ordinal))
 				return;
 
 			var isPasswordKey = key == _oleDbConnectionBuilder.GetPasswordKey();

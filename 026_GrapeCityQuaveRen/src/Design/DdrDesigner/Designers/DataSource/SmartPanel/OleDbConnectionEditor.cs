@@ -407,10 +407,10 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource.SmartPanel
             if (_suppressUIUpdate)
                 return;
 
-            _oleDbProviderComboBox.Text = _oleDbConnectionBuilder["Provider"];
             _textBoxServerFileName.Text = _oleDbConnectionBuilder["Data Source"];
             _textBoxLocation.Text = _oleDbConnectionBuilder["Location"];
             _textBoxUserName.Text = _oleDbConnectionBuilder["User Id"];
+            _textBoxPassword.Text = _oleDbConnectionBuilder["Password"];
 
             // The data source's IntegratedSecurity flag takes precedence over the
             // connection-string keyword. The keyword is only consulted when the flag is false.
@@ -435,7 +435,6 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource.SmartPanel
                 }
             }
 
-            _textBoxPassword.Text = _oleDbConnectionBuilder["Password"];
             _initialCatalogComboBox.Text = _oleDbConnectionBuilder["Initial Catalog"];
 
             // Only "True" or "False", ignoring case, change the check box. When the key is absent
@@ -454,6 +453,10 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource.SmartPanel
                     _checkBoxAllowSavingPassword.Checked = false;
                 }
             }
+
+            // The provider is set last, because its change handler may rewrite the logon keys
+            // from the fields filled above.
+            _oleDbProviderComboBox.Text = _oleDbConnectionBuilder["Provider"];
         }
 
         /// <summary>
@@ -471,11 +474,11 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource.SmartPanel
         /// </summary>
         private void UpdatePropertyValue(string newValue, string key)
         {
-            // The compare ignores case, so a value that differs only in letter case is never
-            // written. This avoids raising a builder change event, and a possible refresh, when
-            // nothing meaningful changed. For example, "sspi" over "SSPI" is skipped.
+            // A value equal to the bound one is never written. This avoids raising a builder
+            // change event, and a possible refresh, when nothing changed. For example, "SSPI"
+            // over "SSPI" is skipped.
             string boundValue = _oleDbConnectionBuilder[key];
-            if (String.Compare(newValue, boundValue, true, System.Globalization.CultureInfo.InvariantCulture) == 0)
+            if (String.Equals(newValue, boundValue, StringComparison.Ordinal))
                 return;
 
             _oleDbConnectionBuilder[key] = newValue;

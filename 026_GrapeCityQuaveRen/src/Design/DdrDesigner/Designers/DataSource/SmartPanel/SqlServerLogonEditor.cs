@@ -330,8 +330,8 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource.SmartPanel
     private void UpdatePropertyValue(string newValue, string key)
     {
       string connectionStringValue = _sqlConnectionBuilder[key];
-      // Comparison ignores case, so a value that differs only in letter case is not written back.
-      if (string.Compare(newValue, connectionStringValue, true, CultureInfo.InvariantCulture) == 0)
+      // A value equal to the stored one is not written back; a change of letter case is written.
+      if (string.Equals(newValue, connectionStringValue, StringComparison.Ordinal))
       {
         return;
       }
