@@ -81,5 +81,14 @@ namespace GrapeCity.QuaveRen.Tests
 
 			Assert.Equal("c2VjcmV0MQ==", Get(builder, "Password"));
 		}
+
+		/// <summary>A SQL Server connection string's password holding an equals sign (as a base64 one ends) is read whole, not as an empty value.</summary>
+		[Fact]
+		public void ASqlPasswordWithAnEqualsSignIsKeptWhole()
+		{
+			var builder = SqlBuilder("Server=db1;Password=c2VjcmV0MQ==");
+
+			Assert.Equal("c2VjcmV0MQ==", Get(builder, "Password"));
+		}
 	}
 }

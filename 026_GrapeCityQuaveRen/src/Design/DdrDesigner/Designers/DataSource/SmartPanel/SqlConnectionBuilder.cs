@@ -231,14 +231,14 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource.SmartPanel
 				return;
 
 			string tmpCS = EvaluateExpressionAsString(connectionString);
-			// Values containing ';' or '=' are not handled: "a=b=c" splits into three parts and
-			// yields an empty value for "a".
+			// Values containing ';' are not handled; only the first '=' separates a key from its
+			// value, so "a=b=c" yields "b=c" for "a".
 			string[] CSvalues = tmpCS.Split(';');
 			foreach (string nameValue in CSvalues)
 			{
 				if (nameValue.Contains("="))
 				{
-					string[] splitted = nameValue.Split('=');
+					string[] splitted = nameValue.Split(new char[] { '=' }, 2);
 					if (splitted.Length >= 1)
 					{
 						string key = splitted[0];
