@@ -180,6 +180,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource.SmartPanel.
 							{
 								using (var sr = new StreamReader(stream))
 								{
+									_tbData.Enabled = true;
 									_tbData.Text = sr.ReadToEnd();
 									_tbData.Enabled = _tbData.Text.Length <= 65536;
 								}
@@ -226,11 +227,13 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource.SmartPanel.
 				}
 				catch (IOException)
 				{
+					_tbData.Enabled = true;
 					_tbData.Text = string.Empty;
 					_dradeVoperty.SetValue(string.Empty);
 				}
 				catch (WebException)
 				{
+					_tbData.Enabled = true;
 					_tbData.Text = string.Empty;
 					_dradeVoperty.SetValue(string.Empty);
 				}
