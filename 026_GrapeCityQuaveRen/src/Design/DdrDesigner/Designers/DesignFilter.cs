@@ -127,7 +127,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
             }
             else if (filter.Operator.Equals(FilterOperator.In))
             {
-                foreach (ExpressionInfo expressionInfo in designFilter.InValues)
+                foreach (ExpressionInfo expressionInfo in designFilter.InValues ?? new ExpressionInfoCollection())
                 {
                     filter.FilterValues.Add(expressionInfo);
                 }
@@ -152,7 +152,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
             else if (this._filterOperator.Equals(FilterOperator.In))
             {
                 var strValue = string.Empty;
-                foreach (ExpressionInfo expressionInfo in _inValues)
+                foreach (ExpressionInfo expressionInfo in _inValues ?? new ExpressionInfoCollection())
                 {
                     // A value that converts to an empty string leaves strValue empty, so the next
                     // value is added without a separator.
