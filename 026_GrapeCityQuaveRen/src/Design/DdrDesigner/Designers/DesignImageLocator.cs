@@ -116,7 +116,9 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 			try
 			{
 				stream = new MemoryStream(Convert.FromBase64String(embeddedImage.ImageData));
-				return Image.FromStream(stream);
+				var image = Image.FromStream(stream);
+				stream = null;
+				return image;
 			}
 			catch (Exception)
 			{
@@ -145,7 +147,9 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 			try
 			{
 				stream = new MemoryStream(byteArray);
-				return Image.FromStream(stream);
+				var image = Image.FromStream(stream);
+				stream = null;
+				return image;
 			}
 			catch (Exception)
 			{
