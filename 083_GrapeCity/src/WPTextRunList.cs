@@ -47,10 +47,10 @@ _list.Insert(i,nextRun);run.Len-=formatLen;run.Start=cp+formatLen;return true;}}
 (exIndex,nextRun);}public void InsertData(long pos,int size){int middle;WpTextRun run;if(_list.Count==0){run=new WpTextRun(0,size);_list.Add(run);
 // With no runs yet, the inserted text becomes one run starting at 0.
 return;}int count=_list.Count;int left=0;int right=count-1;do{middle=(left+right)>>1;run=_list[middle];if(pos>=run.Start)
-{if(pos<(run.Start+run.Len)){break;}if(middle!=(count-1))left=middle+1;else left=middle;}else{if(middle!=0)right=middle-1;else right=middle;}}while(left!=right);
+{if(pos<(run.Start+run.Len)){break;}if(middle!=(count-1))left=middle+1;else left=middle;}else{if(middle!=0)right=middle-1;else right=middle;}}while(left<right);
 // A position past every run is dropped and no run is shifted; text inserted before the found run
 // moves it, while text inside it lengthens it.
-if(left==right){middle=-1;run=_list[left];if(pos>=run.Start&&pos<(run.Start+run.Len))middle=left;}if(middle==-1)return;if(run.Start>pos)run.Start+=
+if(left>=right){middle=-1;run=_list[left];if(pos>=run.Start&&pos<(run.Start+run.Len))middle=left;}if(middle==-1)return;if(run.Start>pos)run.Start+=
 size;else run.Len+=size;middle++;for(;middle<count;middle++){run=GetAt(middle);run.Start+=size;}}public void AppendData(int len){WpTextRun run=_list
 [_list.Count-1];run.Len+=len;}public void DeleteData(int pos,int size){int i;WpTextRun run=null;if(size==0)return;int count=_list.Count;for(i=0;i<count;i++)
 {run=GetAt(i);if(pos<=(run.Start+run.Len-1)){break;}}if(i==count)return;if((pos+size-1)<run.Start){}else if(pos>=run.Start){if((pos+size)>(run.Start+

@@ -537,9 +537,9 @@ namespace DataDynamics.EvviRio
 				}
 
 				highBound = index;
-			} while (lowBound != highBound);
+			} while (lowBound < highBound);
 
-			if (lowBound == highBound)
+			if (lowBound >= highBound)
 			{
 				index = -1;
 				textRun = _list[lowBound];
