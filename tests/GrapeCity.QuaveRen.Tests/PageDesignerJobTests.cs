@@ -506,6 +506,22 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.Same(first, chart.CategoryGroupings[count - 1]);
 		}
 
+		/// <summary>A data set with no fields dropped on a banded list's band (its data given to a text box, as the band's drop does): the
+		/// list is bound to the data set, and the drop doesn't fail.</summary>
+		[Fact]
+		public void DataSetWithoutFieldsDroppedInABandedListBindsTheList()
+		{
+			var host = NewReport(out _);
+			var dataSet = AddDataSet(host);
+			var listTool = Asm.GetType("GrapeCity.QuaveRen.Design.DdrDesigner.Designers.BandedList.BandedListDesigner", true);
+			var list = (CustomReportItem)Call(Get(Designer(host, ((PageReport)host.RootComponent).Report.Body), "Designers"), "Add", listTool);
+			var band = ((IEnumerable)Get(Designer(host, list), "ContainerGlyphs")).Cast<object>().First();
+			var service = host.GetService(Asm.GetType("GrapeCity.QuaveRen.Design.DdrDesigner.Services.Data.IDataObjectService", true));
+			var category = Enum.Parse(Asm.GetType("GrapeCity.QuaveRen.Design.DdrDesigner.Services.Data.DataObjectNavigator+Category", true), "ReportData");
+			Call(Get(band, "Behavior"), "AssignDataToReportItem", Designer(host, AddToBody<TextBox>(host)), Call(service, "CreateDataObjectNavigator", category, dataSet), true);
+			Assert.Equal("Sales", list.CustomData.DataSetName);
+		}
+
 		/// <summary>A bullet's last range removed and a range added again: the new range starts with the default bound, not the removed one's.</summary>
 		[Fact]
 		public void BulletRangeAddedAfterARemovalStartsWithTheDefaultBound()

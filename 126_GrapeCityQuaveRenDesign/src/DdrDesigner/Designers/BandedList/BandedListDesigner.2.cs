@@ -509,9 +509,9 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.BandedList
                     else
                     {
                         // Otherwise the control is shifted up so its bottom lands on maxBottom.
-                        // With maxBottom 1000 and a height of 300, the new top is 700 and the
-                        // height is kept.
-                        var newTop = maxBottom - _designer.Height;
+                        // Y is measured from the top margin, as X is from the left one: with
+                        // maxTop 900 and a height of 300, the new top is 600 and the height is kept.
+                        var newTop = maxTop - _designer.Height;
                         _designer.SetShadowProperty("ComponentLocation",
                             convert.DisplayPointToDesignPointWithGridSpacing(
                                 new Point(_designer.Left - minLeft, newTop), unit));

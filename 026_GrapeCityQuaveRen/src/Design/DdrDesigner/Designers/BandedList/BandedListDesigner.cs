@@ -1335,7 +1335,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.BandedList
 					var newBandHeight = ConversionService.ToGridSize(new DesignSize(new Length(), newChildBottom)).Height;
 					var newComponentWidth = ConversionService.ToGridSize(new DesignSize(childLeft, new Length())).Width;
 
-					if (ComponentLeft + ComponentWidth < newComponentWidth)
+					if (ComponentWidth < newComponentWidth)
 					{
 						ComponentSize = new DesignSize(newComponentWidth, ComponentHeight);
 						changed = true;
@@ -2905,7 +2905,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.BandedList
 				ExpressionInfo reportItemExpr = ExpressionInfo.FromString(String.Empty);
 				IDataSet dataset = navigator.GetObject() as IDataSet;
 				ISchemaField field = null;
-				if (dataset != null || navigator.Nodes.Count > 0)
+				if (navigator.Nodes.Count > 0)
 				{
 					field = navigator.Nodes[0].GetObject() as ISchemaField;
 				}
@@ -3707,7 +3707,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.BandedList
 					{
 						if (_designer.Height < fullPageHeight)
 						{
-							int movement = bottomMargin - _designer.Height;
+							int movement = fullPageHeight - _designer.Height;
 							_designer.SetShadowProperty("ComponentLocation", converter.DisplayPointToDesignPointWithGridSpacing(new Point(_designer.Left - leftMargin, movement), unit));
 						}
 						else
