@@ -301,10 +301,9 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Chart.SmartPanel
 
 				// Rebuilds the filtered list and rebinds it after the collection has changed.
 				SetInitialValues();
-				// The list shows only groupings without static series, so the full-collection
-				// index is shifted by their count. For example, 5 groupings with 2 static and a
-				// full index of 3 gives a list index of 1.
-				_listGroupings.SelectedIndex = index -(SeriesGroupings.Count - _nonStaticGroupings.Count);
+				// The list shows only groupings without static series, so the list index is the
+				// number of such groupings before the full-collection index.
+				_listGroupings.SelectedIndex = GetListIndexOfGrouping(index);
 				
 				OnSelectedGroupingChanged();
 			}
@@ -334,7 +333,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Chart.SmartPanel
 				SeriesGroupings.Move(index, index+=1);
 
 				SetInitialValues();
-				_listGroupings.SelectedIndex = index - (SeriesGroupings.Count - _nonStaticGroupings.Count);
+				_listGroupings.SelectedIndex = GetListIndexOfGrouping(index);
 				
 				OnSelectedGroupingChanged();
 			}
@@ -358,6 +357,18 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Chart.SmartPanel
 					return i;
 			}
 			return -1;
+		}
+
+		int GetListIndexOfGrouping(int index)
+		{
+			int listIndex = 0;
+			for (int i = 0; i < index; i++)
+			{
+				DesignSeriesGrouping item = SeriesGroupings[i];
+				if (item.StaticSeries == null || item.StaticSeries.Count == 0)
+					listIndex++;
+			}
+			return listIndex;
 		}
 
 		public void AddItem()

@@ -303,10 +303,9 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Chart.SmartPanel
 				// from index to index - 1 and leaves index at the new position.
 				SeriesGroupings.Move(index, index = index - 1);
 				SetInitialValues();
-				// Converts the full-collection position to a list position by subtracting the
-				// number of static groupings; e.g. 7 groupings, 5 non-static, new index 4 gives
-				// list index 2. This holds only while all static groupings come first.
-				_listGroupings.SelectedIndex = index - (SeriesGroupings.Count - _nonStaticGroupings.Count);
+				// Converts the full-collection position to a list position by counting the
+				// non-static groupings that come before it.
+				_listGroupings.SelectedIndex = GetListIndexOfGrouping(index);
 
 				OnSelectedGroupingChanged();
 			}
@@ -334,7 +333,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Chart.SmartPanel
 
 				SeriesGroupings.Move(index, index = index + 1);
 				SetInitialValues();
-				_listGroupings.SelectedIndex = index - (SeriesGroupings.Count - _nonStaticGroupings.Count);
+				_listGroupings.SelectedIndex = GetListIndexOfGrouping(index);
 
 				OnSelectedGroupingChanged();
 			}
@@ -359,6 +358,18 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Chart.SmartPanel
 						return i;
 			}
 			return -1;
+		}
+
+		private int GetListIndexOfGrouping(int index)
+		{
+			int listIndex = 0;
+			for (int i = 0; i < index; i++)
+			{
+				var series = SeriesGroupings[i];
+				if (series.StaticSeries == null || series.StaticSeries.Count == 0)
+					listIndex++;
+			}
+			return listIndex;
 		}
 
 		/// <summary>
