@@ -299,6 +299,30 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.DoesNotContain("abcd", box.Text);
 		}
 
+		// Job: a CSV report's report footer shows a column that the detail does not show.
+		[Fact]
+		public void CsvReportFooterShowsAColumnOfTheLastRow()
+		{
+			var file = Path.Combine(Path.GetTempPath(), "quaveren-orders-" + Guid.NewGuid().ToString("N") + ".csv");
+			File.WriteAllText(file, "Region,Customer,Amount,Note\r\nEast,Customer 0,10,first\r\nWest,Customer 1,11,last\r\n");
+			try
+			{
+				var report = MakeReport();
+				report.Sections.InsertReportHF();
+				Section(report, SectionType.ReportFooter).Controls.Add(new TextBox { Name = "NoteBox", DataField = "Note", Location = new PointF(0, 0), Size = new SizeF(2, 0.2f) });
+				report.DataSource = new GrapeCity.QuaveRen.Data.CsvDataSource
+				{
+					ConnectionString = new GrapeCity.BI.Data.DataProviders.Csv.CsvConnectionString { Path = file, ColumnsSeparator = ",", RowsSeparator = "\r\n", HasHeaders = true }.ToString()
+				};
+				RunBehindLicenceCheck(report);
+				Assert.Contains("last", report.Document.Pages.Cast<Page>().SelectMany(Texts));
+			}
+			finally
+			{
+				File.Delete(file);
+			}
+		}
+
 		// Job: a report is run over a CSV file that has its header line but no rows yet.
 		[Fact]
 		public void CsvReportWithoutRowsPrintsNoDetail()

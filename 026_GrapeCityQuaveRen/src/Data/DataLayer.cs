@@ -988,6 +988,12 @@ namespace GrapeCity.QuaveRen.Data
 					csvDS.MoveNext();
 					eof = csvDS.EOF;
 				}
+				if (!eof && _dataReader != null)
+				{
+					var row = new object[_dataReader.FieldCount];
+					_dataReader.GetValues(row);
+					_lastRow = new List<object>(row);
+				}
 				_recordIndex++;
 				if (_recordIndex == 1) NoRecordsAvail = eof;
 

@@ -1066,6 +1066,12 @@ namespace GrapeCity.QuaveRen.Data
                     xd.MoveNext();
                     eof = xd.EOF;
                 }
+                if (!eof && _dataReader != null)
+                {
+                    object[] temp = new object[_dataReader.FieldCount];
+                    _dataReader.GetValues(temp);
+                    _lastRow = new List<object>(temp);
+                }
 
                 _recordIndex++;
 
