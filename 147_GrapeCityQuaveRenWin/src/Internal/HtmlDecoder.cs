@@ -3062,7 +3062,7 @@ namespace GrapeCity.QuaveRen.Win.Internal
 			string resultString = null;
 			int toModifyCounter = counter - romanType + 1;
 			if (toModifyCounter <= 0)
-				toModifyCounter = romanType + toModifyCounter;
+				toModifyCounter = romanType + toModifyCounter - 1;
 
 			char romanChar = (char)romanType;
 			char charA = 'v';
@@ -3096,6 +3096,13 @@ namespace GrapeCity.QuaveRen.Win.Internal
 		private static string GetCurrentBulletFromChar(int number, int baseChar)
 		{
 			string resultString = null;
+			if (number < baseChar)
+			{
+				// numeric start values count from the first letter
+				number = baseChar + number - 1;
+				if (number - baseChar < 26)
+					return char.ToString((char)number);
+			}
 			int numberOfIterations = (number - baseChar) / 26;
 			int remainder = (number - baseChar) % 26;
 			if (numberOfIterations == 0)

@@ -3878,7 +3878,7 @@ namespace DataDynamics.EvviRio.Decoder
             int diff = counter - romanType + 1;
             if(diff <= 0)
             {
-                diff = romanType + diff;
+                diff = romanType + diff - 1;
             }
 
             char roman1 = (char)romanType; // corresponds to 'i' or 'I'
@@ -3922,6 +3922,13 @@ namespace DataDynamics.EvviRio.Decoder
         private static string GetCurrentBulletFromChar(int number, int baseChar)
         {
             string result = null;
+            if (number < baseChar)
+            {
+                // numeric start values count from the first letter
+                number = baseChar + number - 1;
+                if (number - baseChar < 26)
+                    return Char.ToString((char)number);
+            }
             int quotient = (number - baseChar) / 26;
             int remainder = (number - baseChar) % 26; // correct offset for alphabetical index
             if(quotient == 0)

@@ -2819,7 +2819,7 @@ namespace DataDynamics.EvviRio.Decoder
             string retVal = null;
             var finalCounter = (counter - romanType) + 1;
             if (finalCounter <= 0)
-                finalCounter = romanType + finalCounter;
+                finalCounter = romanType + finalCounter - 1;
             var baseChar = (char)romanType;
             var modifierChar = 'v';
             var specChar = 'x';
@@ -2854,6 +2854,13 @@ namespace DataDynamics.EvviRio.Decoder
         private static string GetCurrentBulletFromChar(int number, int baseChar)
         {
             string output = null;
+            if (number < baseChar)
+            {
+                // numeric start values count from the first letter
+                number = baseChar + number - 1;
+                if (number - baseChar < 26)
+                    return Convert.ToString(Convert.ToChar(number));
+            }
             var divisor = (number - baseChar) / 26;
             var remainder = (number - baseChar) % 26;
             if (divisor == 0)

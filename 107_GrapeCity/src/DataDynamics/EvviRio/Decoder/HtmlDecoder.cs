@@ -3123,7 +3123,7 @@ namespace DataDynamics.EvviRio.Decoder
 			int number = counter - romanType + 1;
 			if (number <= 0)
 			{
-				number = number + romanType;
+				number = number + romanType - 1;
 			}
 
 			char unit = (char)romanType;
@@ -3168,6 +3168,13 @@ namespace DataDynamics.EvviRio.Decoder
 		private static string GetCurrentBulletFromChar(int number, int baseChar)
 		{
 			string returnString = null;
+			if (number < baseChar)
+			{
+				// numeric start values count from the first letter
+				number = baseChar + number - 1;
+				if (number - baseChar < 26)
+					return char.ToString((char)number);
+			}
 			int j = (number - baseChar) / 26;
 			int m = (number - baseChar) % 26;
 			if (j == 0)
