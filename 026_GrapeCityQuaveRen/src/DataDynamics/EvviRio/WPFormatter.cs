@@ -1635,7 +1635,6 @@ namespace DataDynamics.EvviRio
 							}
 						}
 					}
-					docRange.Height += curLine.lineHeight;
 
 					// A picture that is not followed by a paragraph mark keeps the line open, so
 					// that text can follow it on the same line.
@@ -1647,6 +1646,7 @@ namespace DataDynamics.EvviRio
 					}
 					else
 					{
+						docRange.Height += curLine.lineHeight;
 						curLine = null;
 
 						if (!bMultiline)
@@ -2448,9 +2448,8 @@ namespace DataDynamics.EvviRio
 
             var firstLinePiece = lineDesc.GetPiece(0);
 
-            // A factor of 96 is hard-coded here where other code uses the graphics DPI, so the
-            // positions assume 96 dpi.
-            var sumWidth = firstLinePiece.X*96;
+            // Positions are converted to device units with the graphics DPI.
+            var sumWidth = firstLinePiece.X*g.DpiX;
             
             // A two-character first piece ending in a tab is a bullet. Justification then starts
             // at the second piece's X, and the bullet is not stretched.
@@ -2458,7 +2457,7 @@ namespace DataDynamics.EvviRio
 
             if (leftIndentDiffers)
             {
-                sumWidth = lineDesc.GetPiece(1).X * 96;
+                sumWidth = lineDesc.GetPiece(1).X * g.DpiX;
             }
 
             var layoutAreaX = outRectDev.Width - sumWidth;
@@ -2472,7 +2471,7 @@ namespace DataDynamics.EvviRio
                     continue;
 
                 var piece = lineDesc.GetPiece(i);
-                textSize.Width = piece.width*96;
+                textSize.Width = piece.width*g.DpiX;
                 textSize.Height = (int) Math.Ceiling(piece.font.GetHeight(g));
                 
                 var text = GetPieceText(piece.Text, i, firstTraverseTextPieceIndex, lastTraverseTextPieceIndex);
@@ -2518,7 +2517,7 @@ namespace DataDynamics.EvviRio
             // pieces. With no whitespace nothing is spread.
             var xIncrement = whiteSpaceCount == 0 ? 0.0f : (layoutAreaX)/whiteSpaceCount;
 
-            var pieceRange = outRectDev.X + firstLinePiece.X * 96;
+            var pieceRange = outRectDev.X + firstLinePiece.X * g.DpiX;
 
             var numWhiteSpaces = 0;
             for (var i = 0; i < pieceCount; i++)
@@ -2526,9 +2525,9 @@ namespace DataDynamics.EvviRio
 
                 var piece = lineDesc.GetPiece(i);
                 if (i == 1 & leftIndentDiffers)
-                    pieceRange = outRectDev.X + piece.X*96;
+                    pieceRange = outRectDev.X + piece.X*g.DpiX;
                 
-                textSize.Width = piece.width*96;
+                textSize.Width = piece.width*g.DpiX;
                 textSize.Height = (float)piece.font.Height;
 
                 var text = GetPieceText(piece.Text, i, firstTraverseTextPieceIndex, lastTraverseTextPieceIndex);

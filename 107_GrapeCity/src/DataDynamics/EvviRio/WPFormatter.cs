@@ -1687,8 +1687,6 @@ namespace DataDynamics.EvviRio
 								}
 							}
 						}
-						texty += curLine.lineHeight;
-
 						// An image followed by more content on its line keeps the line open, so
 						// text can follow on the same line.
 						if ( measuredImage && textPos < _textBuffer.Length - 1 &&
@@ -1700,6 +1698,7 @@ namespace DataDynamics.EvviRio
 						}
 						else
 						{
+							texty += curLine.lineHeight;
 							curLine = null;
 							if ( !bMultiline )
 							{
@@ -2549,13 +2548,13 @@ namespace DataDynamics.EvviRio
 
 		/// <summary>
 		/// Stretches a distributed line by spreading the free width evenly over its whitespace.
-		/// Widths are in pixels, with piece positions scaled by 96 per inch. Underlined text is
+		/// Widths are in pixels, with piece positions scaled by the graphics DPI. Underlined text is
 		/// drawn without its underline and gets one continuous line per piece.
 		/// </summary>
 		static void RenderJustifiedLine( Graphics g, RectangleF textRect, StringFormat stringFormat,
 										 RectangleF outRectDev, LineDesc lineDesc )
 		{
-			const int tabAccountedWidth = 96;
+			float tabAccountedWidth = g.DpiX;
 			int textPiecesCount = lineDesc.GetPieceCount();
 			if ( textPiecesCount == 0 )
 				return;
