@@ -171,9 +171,11 @@ namespace GrapeCity.QuaveRen
 				throw new ArgumentNullException("expression");
 			}
 			var item = new Expression(name, expression);
-			_scriptData.Expressions.Add(item);
 			// Expression overrides Equals, so an item with the same name and value as an earlier
-			// one returns the earlier index.
+			// one is not added again and returns the earlier index.
+			var existingIndex = _scriptData.Expressions.IndexOf(item);
+			if (existingIndex >= 0) return existingIndex;
+			_scriptData.Expressions.Add(item);
 			return _scriptData.Expressions.IndexOf(item);
 		}
 

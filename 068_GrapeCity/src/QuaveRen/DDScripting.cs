@@ -123,6 +123,9 @@ namespace GrapeCity.QuaveRen
                 throw new ArgumentNullException("expression");
 
             Expression e = new Expression(name, expression);
+            int existingIndex = _scriptData.Expressions.IndexOf(e);
+            if (existingIndex >= 0)
+                return existingIndex;
             _scriptData.Expressions.Add(e);
             // The returned index is the handle ExecuteExpression takes. It stays valid until
             // Clear, because expressions are only appended.
