@@ -77,5 +77,22 @@ namespace GrapeCity.QuaveRen.Tests
 
 			Assert.True(both.Height >= emojiOnly.Height + tailOnly.Height / 2);
 		}
+
+		// Text the body's :before rule adds is drawn with the rest of the body.
+		[Fact]
+		public void BodyBeforeTextIsDrawn()
+		{
+			using (var metrics = new TextMetricsProvider())
+			using (var bitmap = new Bitmap(400, 200))
+			using (var graphics = Graphics.FromImage(bitmap))
+			{
+				var block = ContainingBlockFactory.Create("<html><head><style>body:before { content: 'Note' }</style></head><body>Quarterly sales</body></html>",
+					null, metrics, null, () => new SizeF(Width, 100000));
+				block.Measure(new SizeF(Width, 100000));
+				graphics.Clear(Color.White);
+				block.Draw(new GraphicsRenderContext(null, GraphicsCanvasFactory.Create(graphics, GraphicsUnit.Inch), metrics, Rendering.Tools.RenderersFactory.Instance, null));
+				Assert.Contains(Enumerable.Range(0, bitmap.Width), x => Enumerable.Range(0, bitmap.Height).Any(y => bitmap.GetPixel(x, y).ToArgb() != Color.White.ToArgb()));
+			}
+		}
 	}
 }

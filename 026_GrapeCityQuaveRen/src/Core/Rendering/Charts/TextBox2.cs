@@ -523,7 +523,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
             var box = new System.Drawing.RectangleF(Location.X, Location.Y + breakHeight, Size.Width, Size.Height);
             var background = new System.Drawing.RectangleF(box.X, box.Y, Size.Width, Size.Height);
             var display = new RectangleF(box.X, box.Y, Size.Width, Size.Height);
-            if ((Container as LayoutBox).BoxKind == BoxType.Inline)
+            if (Container is LayoutBox && (Container as LayoutBox).BoxKind == BoxType.Inline)
             {
                 var borders = new SideValues<float, float, float, float>(GetBorderWidth(BoxSide.Left), GetBorderWidth(BoxSide.Right), GetBorderWidth(BoxSide.Top), GetBorderWidth(BoxSide.Bottom));
                 var paddings = new SideValues<float, float, float, float>(GetMargin(BoxSide.Left), GetMargin(BoxSide.Right), GetMargin(BoxSide.Top), GetMargin(BoxSide.Bottom));

@@ -734,7 +734,7 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout.Boxes
             RectangleF backRectangleHeight = new RectangleF(rectangle.X, rectangle.Y, Size.Width, Size.Height);
             RectangleF backRectangle = new RectangleF(rectangle.X, rectangle.Y, Size.Width, Size.Height);
 
-            if (((Box)Container).Type == BoxType.Inline)
+            if (Container is Box && ((Box)Container).Type == BoxType.Inline)
             {
                 var padding = (
                  top: GetBorderWidth(BoxSide.Top), right: GetBorderWidth(BoxSide.Right),
