@@ -182,9 +182,9 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart
         }
 
         /// <summary>
-        /// The chart can be moved only by its control glyph and only while the data adorner exists
-        /// and is not on screen.
+        /// The chart can be moved only by its control glyph and only while the data adorner
+        /// is not on screen.
         /// </summary>
-        public override bool CanMoveGlyph(Glyph glyph) => base.CanMoveGlyph(glyph) && glyph == _designer.ControlGlyph && _designer.DataAdorner != null && !_designer.BehaviorService.Adorners.Contains(_designer.DataAdorner.Adorner);
+        public override bool CanMoveGlyph(Glyph glyph) => base.CanMoveGlyph(glyph) && glyph == _designer.ControlGlyph && (_designer.DataAdorner == null || !_designer.BehaviorService.Adorners.Contains(_designer.DataAdorner.Adorner));
     }
 }
