@@ -211,7 +211,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart
 					retVal.AddRange(new List<object>(Enumerable.Range(0, 16).Select(scope =>
 					{
 						var dataEntry = new ExpandoObject() as IDictionary<string, object>;
-						plot.Encodings.Values.ForEach(v =>
+						plot.Encodings.Values?.ForEach(v =>
 						{
 							if (!(v.Field is ComplexField field)) return;
 							field.Subfields.ForEach(f =>
@@ -241,7 +241,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart
 					// scatter plot always gets 17 rows. With no details the product is 0, and
 					// Math.Max below still forces 4 rows.
 					var dataSize = plot.Type == ChartType.Scatter ? stubValues.Length - 1 : valuesResult.Count * 4 * (detailsResult.Count * stackedSubGroups);
-					var stackedGroup = plot.Encodings.Details.FirstOrDefault()?.Group == DetailEncoding.GroupType.Stack;
+					var stackedGroup = plot.Encodings.Details?.FirstOrDefault()?.Group == DetailEncoding.GroupType.Stack;
 					var xAxis = chart.PlotArea.Axes.FirstOrDefault(a => a.Type == AxisType.X);
 					var min = float.TryParse(yAxis?.Min as string, out var minimum);
 					var max = float.TryParse(yAxis?.Max as string, out var maximum);
