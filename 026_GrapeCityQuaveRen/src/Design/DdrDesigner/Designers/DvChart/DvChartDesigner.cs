@@ -480,13 +480,13 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart
 			{
 				return _selectedItem;
 			}
-			// Setting from null always selects the chart itself rather than the passed value; a
+			// Setting null selects the chart itself rather than leaving no selection; a
 			// plot selection also becomes the selected plot and drives data adorner visibility.
 			set
 			{
 				if (!Equals(_selectedItem, value))
 				{
-					if (_selectedItem == null)
+					if (value == null)
 						_selectedItem = _designer.Component;
 					else
 						_selectedItem = value;
