@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Data;
 using System.Linq;
@@ -22,9 +23,22 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart
         /// does not report removals that SetItems already reported.
         /// </summary>
         private bool _okClicked;
+
+        /// <summary>
+        /// The form of the current session. Its OK button sets the form's DialogResult before its
+        /// click handler commits, so an OK pressed from the keyboard is told apart from Cancel too.
+        /// </summary>
+        private CollectionForm _form;
+
+        public override object EditValue(ITypeDescriptorContext context, IServiceProvider provider, object value)
+        {
+            _okClicked = false;
+            return base.EditValue(context, provider, value);
+        }
         protected override CollectionForm CreateCollectionForm()
         {
             var form = base.CreateCollectionForm();
+            _form = form;
             // Found by control name inside the base form; if no such control exists, the handler
             // attach throws.
             var okButton = form.Controls.Find("okButton", true).FirstOrDefault();
@@ -56,7 +70,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart
 
         protected override void DestroyInstance(object instance)
         {
-            if (!_okClicked)
+            if (!_okClicked && _form.DialogResult != DialogResult.OK)
             {
                 PlotDesigner plotDesigner = instance as PlotDesigner;
                 RemovedPlot?.Invoke(plotDesigner?.Component.Name, plotDesigner?.Parent.Name);
