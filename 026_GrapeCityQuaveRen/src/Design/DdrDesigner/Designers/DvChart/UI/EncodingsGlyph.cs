@@ -193,7 +193,9 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart.UI
             // current plot state.
             _menu = GetMenu();
             if (_activeMenuIndex >= _menu.Count)
-                _activeMenuIndex = _menu.Count - 1;
+            {
+                _activeMenuIndex = Math.Max(0, _menu.Count - 1);
+            }
 
             rect = DrawHeader(pe.Graphics, rect);
 
