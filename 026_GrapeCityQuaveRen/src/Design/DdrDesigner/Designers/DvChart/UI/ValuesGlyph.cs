@@ -21,6 +21,10 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart.UI
         /// must use identical padding and spacing.
         /// </summary>
         private int[] _itemWidths;
+        /// <summary>
+        /// Area below the header where the last Paint laid out the items.
+        /// </summary>
+        private Rectangle _itemsArea;
         private readonly Action<PlotEncodingsType> _changeSelectedEncodingType;
 
 
@@ -68,8 +72,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart.UI
         internal override object GetObjectAtPoint(Point point)
         {
             int itemIndex = -1;
-            var bounds = Bounds;
-            bounds.Inflate(-AdornerBorderWidth / 2, -AdornerBorderWidth / 2);
+            var bounds = _itemsArea;
             var left = bounds.Left + FieldItemsHorzPadding;
             var top = bounds.Top + FieldItemsVertPadding;
             var height = bounds.Height - 2 * FieldItemsVertPadding;
@@ -111,6 +114,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart.UI
             var data = _designer.GetPlotValuesLabel(out var selectedItemIndex);
 
             rect = DrawHeader(pe.Graphics, rect);
+            _itemsArea = rect;
 
             pe.Graphics.FillRectangle(AdornerBackgroundBrush, rect);
 
