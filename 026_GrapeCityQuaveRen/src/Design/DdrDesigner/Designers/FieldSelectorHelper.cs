@@ -57,8 +57,8 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
             {
                 var setCount = report.Report.DataSets.Count;
                 var sourceCount = report.Report.DataSources.Count;
-                // Shared data sets are counted as one extra source; they show up under a source
-                // entry with a null DataSource.
+                // Shared data sets are counted as one extra source; they are listed through a
+                // null DataSource.
                 if (report.Report.DataSets.Any(x => x.SharedDataSet != null))
                 {
                     sourceCount++;
@@ -133,6 +133,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
                 PopulateDataSets(schemaProvider, report.DataSets, source, itemClickCallback, menuItem.DropDownItems, fieldSelectorDesigner);
                 parent.Add(menuItem);
             }
+            PopulateDataSets(schemaProvider, report.DataSets, null, itemClickCallback, parent, fieldSelectorDesigner);
         }
 
         private static void PopulateDataSets(IDataSourceSchemaCacheService schemaProvider, DataSetCollection dataSets, PageReportModel.DataSource dataSource,
