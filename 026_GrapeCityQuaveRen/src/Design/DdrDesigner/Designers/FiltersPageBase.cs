@@ -240,7 +240,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
             get
             {
                 var idx = this._filtersListBox.SelectedIndex;
-                if (this._designFiltersCollection == null || this._designFiltersCollection.Count == 0 || idx > this._designFiltersCollection.Count)
+                if (this._designFiltersCollection == null || this._designFiltersCollection.Count == 0 || idx >= this._designFiltersCollection.Count)
                 {
                     return null;
                 }
