@@ -828,8 +828,8 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.FixedPage
 
         internal void DuplicatePage(int pageIndex)
         {
-            // pageIndex may equal Pages.Count. In that case the last page is copied, and Insert at
-            // pageIndex + 1 must still be a valid position.
+            // pageIndex may equal Pages.Count. In that case the last page is copied, and the copy
+            // is inserted right after its source page.
             if (pageIndex < 0 || pageIndex > FixedPage.Pages.Count)
             {
                 Trace.TraceError("invalid page index");
@@ -856,11 +856,11 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.FixedPage
                     // The order matters. The page goes into the model first, then old glyphs are
                     // cleared and descriptors recreated for the new count, and only then is the
                     // copy selected. The chains are linked last, once the new page exists.
-                    FixedPage.Pages.Insert(pageIndex + 1, newPage);
+                    FixedPage.Pages.Insert(sourceIndex + 1, newPage);
                     ClearContainerGlyphs();
                     EnsurePageDescriptorsInitialized();
                     UpdateReportItemAndNotify();
-                    SelectPage(pageIndex + 1);
+                    SelectPage(sourceIndex + 1);
                     MaintainOverflowChains(sourcePage, overflowMap);
                 }
             }
