@@ -95,8 +95,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 		}
 
 		/// <summary>
-		/// Matches any IFont. This instance's members must be non-null, because Equals is called on
-		/// them directly.
+		/// Matches any IFont. Members may be null; two null members compare as equal.
 		/// </summary>
 		public override bool Equals(object obj)
 		{
@@ -105,8 +104,8 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 			{
 				return false;
 			}
-			return FontStyle.Equals(that.FontStyle) && FontFamily.Equals(that.FontFamily) &&
-				FontSize.Equals(that.FontSize) && FontWeight.Equals(that.FontWeight);
+			return object.Equals(FontStyle, that.FontStyle) && object.Equals(FontFamily, that.FontFamily) &&
+				object.Equals(FontSize, that.FontSize) && object.Equals(FontWeight, that.FontWeight);
 		}
 
 		/// <summary>
