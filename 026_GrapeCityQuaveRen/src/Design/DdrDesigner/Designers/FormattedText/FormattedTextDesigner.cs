@@ -414,7 +414,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.FormattedText
 					{
 						// Properties declared on the designer are bound to the designer, and the
 						// rest are bound to the report item.
-						actionItems.Add(new DesignerActionPropertyItem(descriptor, descriptor.ComponentType.IsAssignableFrom(typeof(CustomReportItemDesigner)) ? _designer : (IComponent)_designer.ReportItem));
+						actionItems.Add(new DesignerActionPropertyItem(descriptor, typeof(CustomReportItemDesigner).IsAssignableFrom(descriptor.ComponentType) ? _designer : (IComponent)_designer.ReportItem));
 					}
 				}
 
