@@ -120,7 +120,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.FormattedText
 						new TextMetricsProvider(_fontsFactory, true), RenderersFactory.Instance,
 						null, null, true, true, true);
 
-					textBox.Draw(context);
+					textBox?.Draw(context);
 				}
 			}
 			finally
