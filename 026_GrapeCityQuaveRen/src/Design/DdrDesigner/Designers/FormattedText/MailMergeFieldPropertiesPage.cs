@@ -203,8 +203,8 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.FormattedText
                 width = ClientSize.Width - indention;
                 _valueEditor.SetBounds(indention, y, width, 0, BoundsSpecified.X | BoundsSpecified.Y | BoundsSpecified.Width);
 
-                // The height reported is the value editor's top, not its bottom.
-                _cachedLayoutSize = new System.Drawing.Size(Width, y);
+                // The height reported is the value editor's bottom.
+                _cachedLayoutSize = new System.Drawing.Size(Width, _valueEditor.Bottom);
             }
 
             return _cachedLayoutSize;
