@@ -235,7 +235,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Grid
 				}
 				else if (isReportData)
 				{
-					reportItem = _viewModel.CreateCellItem(typeof(System.Windows.Forms.TextBox), cellFromPoint);
+					reportItem = _viewModel.CreateCellItem(typeof(GrapeCity.QuaveRen.PageReportModel.TextBox), cellFromPoint);
 				}
 			}
 			if (reportItem == null)
