@@ -548,5 +548,17 @@ namespace GrapeCity.QuaveRen.Tests
 			var property = TypeDescriptor.GetProperties(bullet)["TargetStyle"];
 			Assert.Null(Record.Exception(() => property.CanResetValue(bullet)));
 		}
+
+		/// <summary>Items converted to a grid, one a little taller than its row with empty cells below it: it spans two rows, not all.</summary>
+		[Fact]
+		public void GridCellOfASlightlyTallerItemSpansTwoRows()
+		{
+			TextBox Item(string name, string left, string top, string height) =>
+				new TextBox { Name = name, Left = new Length(left), Top = new Length(top), Width = new Length("1in"), Height = new Length(height) };
+			var items = new System.Collections.Generic.List<ReportItem> { Item("Tall", "0in", "0in", "0.3in"),
+				Item("B", "1.5in", "0in", "0.25in"), Item("C", "1.5in", "0.5in", "0.25in"), Item("D", "1.5in", "1in", "0.25in") };
+			var grid = (GrapeCity.QuaveRen.PageReportModel.Grid)Asm.GetType("GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Grid.GridConverter", true).GetMethod("ConvertToGrid").Invoke(null, new object[] { items });
+			Assert.Equal(2, grid.Cells.Single(c => c.ReportItemName == "Tall").RowSpan);
+		}
 	}
 }

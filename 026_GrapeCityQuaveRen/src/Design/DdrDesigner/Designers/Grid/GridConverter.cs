@@ -274,15 +274,16 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Grid
         {
             var areaItem = matrix[currentRowIndex, currentColumnIndex];
             var rowSpan = 1;
+            var spannedHeight = grid.Rows[currentRowIndex].Height;
 
             for (var rowIndex = currentRowIndex + 1; rowIndex < grid.Rows.Count; ++rowIndex)
             {
                 var innerItem = matrix[rowIndex, currentColumnIndex];
                 var overlaps = false;
 
-                // Spanning stops at an occupied cell, when the item is no taller than its own row,
-                // or when the span already covers every row.
-                if (innerItem != null || areaItem.Height <= grid.Rows[currentRowIndex].Height || rowSpan >= grid.Rows.Count)
+                // Spanning stops at an occupied cell, when the item is no taller than the rows it
+                // already spans, or when the span already covers every row.
+                if (innerItem != null || areaItem.Height <= spannedHeight || rowSpan >= grid.Rows.Count)
                 {
                     break;
                 }
@@ -318,6 +319,8 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Grid
                 {
                     break;
                 }
+
+                spannedHeight = spannedHeight + grid.Rows[rowIndex].Height;
             }
 
             return rowSpan;
@@ -330,15 +333,16 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Grid
         {
             var areaItem = matrix[currentRowIndex, currentColumnIndex];
             var colSpan = 1;
+            var spannedWidth = grid.Columns[currentColumnIndex].Width;
 
             for (var colIndex = currentColumnIndex + 1; colIndex < grid.Columns.Count; ++colIndex)
             {
                 var innerItem = matrix[currentRowIndex, colIndex];
                 var overlaps = false;
 
-                // Spanning stops at an occupied cell, when the item is no wider than its own
-                // column, or when the span already covers every column.
-                if (innerItem != null || areaItem.Width <= grid.Columns[currentColumnIndex].Width || colSpan >= grid.Columns.Count)
+                // Spanning stops at an occupied cell, when the item is no wider than the columns
+                // it already spans, or when the span already covers every column.
+                if (innerItem != null || areaItem.Width <= spannedWidth || colSpan >= grid.Columns.Count)
                 {
                     break;
                 }
@@ -372,6 +376,8 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Grid
                 {
                     break;
                 }
+
+                spannedWidth = spannedWidth + grid.Columns[colIndex].Width;
             }
 
             return colSpan;
