@@ -152,6 +152,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
                     return;
                 }
 
+                var originalImage = image;
                 switch (sizing)
                 {
                     case ImageSizing.Fit:
@@ -280,6 +281,11 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
                         graphics.DrawImage(image, destinationPoints, sourceRectangle, GraphicsUnit.Inch, attributes);
                         break;
                     }
+                }
+
+                if (!ReferenceEquals(image, originalImage))
+                {
+                    image.Dispose();
                 }
             }
 
@@ -708,7 +714,10 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 
 				// An AutoSize item is refitted whenever its value changes.
 				if(Sizing == ImageSizing.AutoSize)
+				{
 					AdjustForAutoSize();
+					ReportItem.Sizing = ImageSizing.AutoSize;
+				}
 			}
 		}
 
