@@ -232,9 +232,8 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map
 				}
 				set
 				{
-					// The check reads the current name, not the new value, so an unnamed parameter
-					// cannot be renamed this way, while a named one can take any value.
-					if (string.IsNullOrEmpty(_realParameter.Name))
+					// The check reads the new value, so a parameter cannot be given an empty name.
+					if (string.IsNullOrEmpty(value))
 					{
 						throw new ArgumentNullException(CommonResources.ParameterEditor_RebindGrid_Name);
 					}
