@@ -231,7 +231,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map
 			// newName while the element's field still has oldName.
 			MapFieldDefinitionDesigner designer = _fieldDefinitions.FirstOrDefault(x => x.Name == newName);
 			if (designer == null) throw new InvalidOperationException();
-			MapField field = _el.MapFields.FirstOrDefault(x => x.Name == oldName);
+			MapField field = _el.MapFields.FirstOrDefault(x => string.Equals(x.Name, oldName, StringComparison.OrdinalIgnoreCase));
 			if (field == null) throw new InvalidOperationException();
 			field.Name = newName;
 			RemoveFieldProperty(oldName);
@@ -351,6 +351,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map
 					}
 					catch (Exception)
 					{
+						_shape = null;
 						_el.VectorData = Convert.ToBase64String(Encoding.ASCII.GetBytes(value));
 					}
 				}
