@@ -560,5 +560,14 @@ namespace GrapeCity.QuaveRen.Tests
 			var grid = (GrapeCity.QuaveRen.PageReportModel.Grid)Asm.GetType("GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Grid.GridConverter", true).GetMethod("ConvertToGrid").Invoke(null, new object[] { items });
 			Assert.Equal(2, grid.Cells.Single(c => c.ReportItemName == "Tall").RowSpan);
 		}
+
+		/// <summary>A point inside a custom map view, as a point layer embedded with only its visible shapes tests it: it is kept.</summary>
+		[Fact]
+		public void PointInsideTheMapViewIsVisible()
+		{
+			var layer = Asm.GetType("GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map.VectorLayerDesigner", true);
+			var point = new GrapeCity.QuaveRen.Extensibility.Rendering.Components.Map.GeoData.GeoPoint(5, 5);
+			Assert.True((bool)Call(layer, "IsShapeVisible", point, new System.Drawing.RectangleF(0, 0, 10, 10)));
+		}
 	}
 }

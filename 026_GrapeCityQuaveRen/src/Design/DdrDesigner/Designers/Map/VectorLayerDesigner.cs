@@ -143,7 +143,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map
             if (viewportRect.IsEmpty) return true;
             // A shape is kept if any part of its bounds overlaps the viewport, even when most of
             // it lies outside.
-            return !RectangleF.Intersect(shape.Bounds, viewportRect).IsEmpty;
+            return viewportRect.IntersectsWith(shape.Bounds);
         }
 
         private RectangleF GetViewportRect()
