@@ -569,5 +569,20 @@ namespace GrapeCity.QuaveRen.Tests
 			var point = new GrapeCity.QuaveRen.Extensibility.Rendering.Components.Map.GeoData.GeoPoint(5, 5);
 			Assert.True((bool)Call(layer, "IsShapeVisible", point, new System.Drawing.RectangleF(0, 0, 10, 10)));
 		}
+
+		/// <summary>A matrix's first row grouping deleted from the smart panel while its last one is selected: the selection stays on a
+		/// grouping that is left.</summary>
+		[Fact]
+		public void MatrixRowGroupingDeletedKeepsTheSelectionInTheGroupings()
+		{
+			var host = NewReport(out _);
+			var matrix = AddToBody<Matrix>(host);
+			var designer = Designer(host, matrix);
+			Command(designer, "OnAddRowGroup", new[] { 0 });
+			var selected = designer.GetType().GetProperty("SelectedGroupIndex", All);
+			selected.SetValue(designer, matrix.RowGroupings.Count - 1);
+			Command(designer, "OnDeleteDynamicRowGroup", new[] { 0 });
+			Assert.InRange((int)selected.GetValue(designer), 0, matrix.RowGroupings.Count - 1);
+		}
 	}
 }

@@ -670,10 +670,11 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Matrix
                     designer.StartTransaction();
                 }
                 // Parameters that are not an int[] cause an early return. If this call started the
-                // transaction, it is left open.
+                // transaction, it is ended first.
                 var paramsInInt = paramsIn as int[];
                 if (paramsInInt == null)
                 {
+                    if (isExecutedBySmartTag == false) designer.EndTransaction();
                     return CommandStatus.CreateExecutionError("Invalid parameters. Parameters must contain a group index to delete");
                 }
                 var listIndex = paramsInInt[0];
@@ -687,8 +688,8 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Matrix
                 try
                 {
                     DeleteDynamicRowGroup(listIndex);
-                    // The clamp uses the total grid row count, not the number of row groupings.
-                    var numberOfGroups = designer.GetNumberOfRows();
+                    // The clamp uses the number of row groupings.
+                    var numberOfGroups = designer.ReportItem.RowGroupings.Count;
                     if (designer.SelectedGroupIndex >= numberOfGroups)
                     {
                         designer.SelectedGroupIndex = numberOfGroups - 1;
@@ -717,6 +718,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Matrix
                 var paramsInInt = paramsIn as int[];
                 if (paramsInInt == null)
                 {
+                    if (isExecutedBySmartTag == false) designer.EndTransaction();
                     return CommandStatus.CreateExecutionError("Invalid parameters. Parameters must contain a group index to delete");
                 }
                 var listIndex = paramsInInt[0];
@@ -728,7 +730,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Matrix
                 try
                 {
                     DeleteDynamicColumnGroup(listIndex);
-                    var numberOfGroups = designer.GetNumberOfColumns();
+                    var numberOfGroups = designer.ReportItem.ColumnGroupings.Count;
                     if (designer.SelectedGroupIndex >= numberOfGroups)
                     {
                         designer.SelectedGroupIndex = numberOfGroups - 1;
@@ -1481,8 +1483,8 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Matrix
         {
             get
             {
-                // First throws if no layer matches, so the null check after it never fires.
-                var layer = GetReportDefinition().Report.Layers.First(l => l.Name == LayerName);
+                // If no layer matches, the matrix is treated as visible.
+                var layer = GetReportDefinition().Report.Layers.FirstOrDefault(l => l.Name == LayerName);
                 return layer == null || layer.DesignerVisible;
             }
         }
