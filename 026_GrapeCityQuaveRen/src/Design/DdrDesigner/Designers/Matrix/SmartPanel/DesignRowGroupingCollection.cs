@@ -83,7 +83,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Matrix.SmartPanel
 				object item = InnerList[index];
 				if (item == null) return;
 				// Remove the item
-				RemoveAt(index);
+				InnerList.RemoveAt(index);
 				// Now, place it in a location before this one
 				InnerList.Insert(index - 1, item);
 
@@ -108,7 +108,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Matrix.SmartPanel
 				object item = InnerList[index];
 				if (item == null) return;
 				// Remove the item
-				RemoveAt(index);
+				InnerList.RemoveAt(index);
 				// Now, place it in a location after this one
 				InnerList.Insert(index + 1, item);
 
