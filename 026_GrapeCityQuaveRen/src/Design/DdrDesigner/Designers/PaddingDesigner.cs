@@ -22,28 +22,28 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 
 		public ExpressionInfo Left
 		{
-			get { return _left; }
+			get { return Style.PaddingLeft; }
 		}
 
 		public ExpressionInfo Right
 		{
-			get { return _right; }
+			get { return Style.PaddingRight; }
 		}
 
 		public ExpressionInfo Top
 		{
-			get { return _top; }
+			get { return Style.PaddingTop; }
 		}
 
 		public ExpressionInfo Bottom
 		{
-			get { return _bottom; }
+			get { return Style.PaddingBottom; }
 		}
 
 		public PaddingDesigner(Style style)
 			: base(style)
 		{
-			// The four sides are read once; the getters return these copies, not live style
+			// The four sides are read once here; the getters return the live style
 			// values.
 			_left = Style.PaddingLeft;
 			_right = Style.PaddingRight;
@@ -97,8 +97,8 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 		}
 
 		/// <summary>
-		/// Matches any IPadding. Each side of this instance must be non-null because Equals is
-		/// called on it.
+		/// Matches any IPadding. A null side of this instance equals only a null side of the
+		/// other.
 		/// </summary>
 		public override bool Equals(object obj)
 		{
@@ -107,8 +107,8 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 			{
 				return false;
 			}
-			return Left.Equals(that.Left) && Right.Equals(that.Right) &&
-				Top.Equals(that.Top) && Bottom.Equals(that.Bottom);
+			return object.Equals(Left, that.Left) && object.Equals(Right, that.Right) &&
+				object.Equals(Top, that.Top) && object.Equals(Bottom, that.Bottom);
 		}
 	}
 }
