@@ -65,7 +65,11 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 			ReportItem.KeepTogether = from.KeepTogether;
 			ReportItem.PageBreakAtEnd = from.PageBreakAtEnd;
 			ReportItem.PageBreakAtStart = from.PageBreakAtStart;
-			ReportItem.RoundingRadius = from.RoundingRadius;
+			ReportItem.RoundingRadius.Default = from.RoundingRadius.Default;
+			ReportItem.RoundingRadius.TopLeft = from.RoundingRadius.TopLeft;
+			ReportItem.RoundingRadius.TopRight = from.RoundingRadius.TopRight;
+			ReportItem.RoundingRadius.BottomLeft = from.RoundingRadius.BottomLeft;
+			ReportItem.RoundingRadius.BottomRight = from.RoundingRadius.BottomRight;
 		}
 
 		private static readonly Styles[] StylesArray = new[]
