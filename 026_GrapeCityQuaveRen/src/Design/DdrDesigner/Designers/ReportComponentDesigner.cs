@@ -2026,6 +2026,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
                 }
                 // Moves to the parent's offset so the same test runs one level up with the
                 // parent's possibly grown size.
+                value = size != DesignSize.Empty ? size : new DesignSize(par.ComponentWidth, par.ComponentHeight);
                 lw = par.ComponentLeft;
                 tw = par.ComponentTop;
                 par = par.Parent;
