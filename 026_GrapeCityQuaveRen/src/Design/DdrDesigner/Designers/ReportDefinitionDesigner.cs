@@ -250,8 +250,8 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
                 {
                     var hfd = (HeaderFooterDesigner)this.Controls[0];
                     ClearAll(hfd);
-                    Controls[0].Dispose();
                     this.Controls.RemoveAt(0);
+                    hfd.Dispose();
                 }
 
                 if (header != null)
