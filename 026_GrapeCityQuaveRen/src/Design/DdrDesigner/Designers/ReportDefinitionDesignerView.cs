@@ -34,6 +34,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
         private CustomLayoutContainer _customLayoutContainer;
         private CoreNotificationService _notificationService;
         private FplTabController _fplTabController;
+        private CustomTabControl _fplTabControl;
         private bool _previewTabVisible;
         private bool _scriptTabVisible;
         private bool _codeEditorViewCreated;
@@ -178,17 +179,23 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
             var container = _designerHost.GetService(typeof(IServiceContainer)) as IServiceContainer;
 
             // Each run creates a new tab control and adds it to the design panel. The old
-            // controller is disposed here, but the old tab control is left to the disposables
-            // collection, which is released only when the view is disposed.
+            // controller is disposed here, and the old tab control is removed from the design
+            // panel and disposed.
             if (_fplTabController != null)
             {
                 ThemeManager?.RemoveControl(_fplTabController);
+                if (_fplTabControl != null)
+                {
+                    _pageDesigner.Controls.Remove(_fplTabControl);
+                    _fplTabControl.Dispose();
+                }
                 _fplTabController.SelectedTabIndexChanging -= FplTabController_OnSelectedTabIndexChanging;
                 _fplTabController.SelectedTabIndexChanged -= FplTabController_OnSelectedTabIndexChanged;
                 _fplTabController.Dispose();
             }
 
             _fplTabController = new FplTabController(tabControl, behaviorService, undoService, _reportDefinitionDesigner, DesignerControl);
+            _fplTabControl = tabControl;
             _fplTabController.SelectedTabIndexChanging += FplTabController_OnSelectedTabIndexChanging;
             _fplTabController.SelectedTabIndexChanged += FplTabController_OnSelectedTabIndexChanged;
             // The controller and tab control are registered before the service container check, so
