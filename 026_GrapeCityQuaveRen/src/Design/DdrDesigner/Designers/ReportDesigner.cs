@@ -1397,7 +1397,8 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 				_notificationService.ScaleChanged -= OnScaleChanged;
 			}
 
-			SelectionService.SelectionChanged -= SelectionServiceOnSelectionChanged;
+			if (_selectionService != null)
+				_selectionService.SelectionChanged -= SelectionServiceOnSelectionChanged;
 
 			Globals.PropertyChanged -= OnGlobalsPropertyChanged;
 
