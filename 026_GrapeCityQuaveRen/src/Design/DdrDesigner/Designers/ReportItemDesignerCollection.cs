@@ -302,6 +302,9 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
                 }
             }
 
+            if (designer == null)
+                return true;
+
             DesignSize componentSize = new DesignSize(designer.ComponentWidth, designer.ComponentHeight);
 
             ReportComponentDesigner containerDesigner = Host.GetDesigner(_reportComponentContainer) as ReportComponentDesigner;
@@ -664,7 +667,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
                 _reportComponentContainer.ReportItems.Remove(oldInstance);
                 // The old item is treated as changed when its type or name differs from the
                 // replacement.
-                var itemChanged = oldInstance.GetType() != newInstance.GetType() || oldInstance.Name != newInstance.Name;
+                var itemChanged = newInstance == null || oldInstance.GetType() != newInstance.GetType() || oldInstance.Name != newInstance.Name;
                 Utils.DestroyRecursively(Host, oldInstance, null, itemChanged);
             }
 
@@ -967,22 +970,23 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
         {
             if (_layoutContainer.Controls.Count == 0)
                 return new Rectangle();
-            // -1 marks unset, so a control at a negative position keeps being replaced by the next
-            // one.
+            // The first control sets all four extents; later controls only widen them.
+            bool first = true;
             int left = -1;
             int top = -1;
             int right = -1;
             int bottom = -1;
             foreach (Control item in _layoutContainer.Controls)
             {
-                if (left < 0 || left > item.Left)
+                if (first || left > item.Left)
                     left = item.Left;
-                if (top < 0 || top > item.Top)
+                if (first || top > item.Top)
                     top = item.Top;
-                if (right < 0 || item.Left + item.Width > right)
+                if (first || item.Left + item.Width > right)
                     right = item.Left + item.Width;
-                if (bottom < 0 || item.Top + item.Height > bottom)
+                if (first || item.Top + item.Height > bottom)
                     bottom = item.Top + item.Height;
+                first = false;
             }
             return new Rectangle(left, top, right - left, bottom - top);
         }
@@ -1293,7 +1297,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
                 return;
 
             // Child designers are disposed before events are detached; a second call does nothing.
-            foreach (var item in _layoutContainer.Controls)
+            foreach (var item in _layoutContainer.Controls.OfType<Control>().ToArray())
                 (item as Control).Dispose();
 
             _layoutContainer.Controls.Clear();
