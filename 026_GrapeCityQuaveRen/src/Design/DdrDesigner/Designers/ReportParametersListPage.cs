@@ -255,7 +255,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
                 BindListBox();
                 // Example: 3 items with index 2 restores fine, while index 4 is logged and
                 // skipped; -1 restores "no selection".
-                if (selectedIndex > _listParameters.Items.Count)
+                if (selectedIndex >= _listParameters.Items.Count)
                 {
                     Trace.TraceError("Unable to reset the report parameters listbox binding. Invalid number of report parameters.");
                     return;
