@@ -584,5 +584,21 @@ namespace GrapeCity.QuaveRen.Tests
 			Command(designer, "OnDeleteDynamicRowGroup", new[] { 0 });
 			Assert.InRange((int)selected.GetValue(designer), 0, matrix.RowGroupings.Count - 1);
 		}
+
+		/// <summary>A table group moved up in the groups list: a bound list is told of one move only, and the table keeps both groups.</summary>
+		[Fact]
+		public void TableGroupMovedUpIsReportedAsAMove()
+		{
+			var table = new Table();
+			TableGroup first = new TableGroup(), second = new TableGroup();
+			table.TableGroups.Add(first);
+			table.TableGroups.Add(second);
+			var groups = (IBindingList)Activator.CreateInstance(Asm.GetType("GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Table.SmartPanel.DesignTableGroupCollection", true), table.TableGroups);
+			var changes = new System.Collections.Generic.List<ListChangedType>();
+			groups.ListChanged += (s, e) => changes.Add(e.ListChangedType);
+			Call(groups, "MoveUp", 1);
+			Assert.Equal(ListChangedType.ItemMoved, Assert.Single(changes));
+			Assert.Equal(new[] { second, first }, table.TableGroups);
+		}
 	}
 }

@@ -68,10 +68,9 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Table.SmartPanel
                 return;
             }
 
-            // RemoveAt raises ItemDeleted and removes from the real collection; the insert goes
-            // straight into InnerList, so no ItemAdded fires and a single ItemMoved is sent
-            // instead.
-            RemoveAt(index);
+            // The removal and the insert go straight into InnerList, so no ItemDeleted or
+            // ItemAdded fires and a single ItemMoved is sent instead.
+            InnerList.RemoveAt(index);
             InnerList.Insert(index - 1, item);
             // The real collection is rebuilt from the whole list, because the reinsertion above
             // bypassed it.
@@ -95,7 +94,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Table.SmartPanel
                 return;
             }
 
-            RemoveAt(index);
+            InnerList.RemoveAt(index);
             InnerList.Insert(index + 1, item);
             UpdateRealCollection();
 
