@@ -60,6 +60,11 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Table.SmartPanel
         /// </summary>
         private void OnSelectedTableGroupChanged(object sender, EventArgs e)
         {
+            if (_owner.IsDetailGrouping)
+            {
+                return;
+            }
+
             _activeTableGroup = _owner.SelectedTableGroup;
 
             var enabled = _activeTableGroup != null;
