@@ -394,10 +394,11 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Table.SmartPanel
 						_keepTogether.SetBounds(_typedValueRepeatGroupFooter.Left, yPos, elemWidth, 0,
 								BoundsSpecified.X | BoundsSpecified.Y | BoundsSpecified.Width);
 						yPos = Math.Max(_typedValueNewSection.Bottom, _keepTogether.Bottom);
-						// The full-width row ends one gutter short of the right edge. Its height
-						// is not added to yPos, so the reported height ends at the row above it.
+						// The full-width row ends one gutter short of the right edge. Its bottom
+						// becomes the reported height.
 						_checkboxPreventOrphanedFooter.SetBounds(indention, yPos, ClientSize.Width - indention - gutter, 0,
 								BoundsSpecified.X | BoundsSpecified.Y | BoundsSpecified.Width);
+						yPos = _checkboxPreventOrphanedFooter.Bottom;
 					}
 					else
 					{
