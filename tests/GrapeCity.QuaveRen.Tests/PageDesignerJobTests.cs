@@ -600,5 +600,22 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.Equal(ListChangedType.ItemMoved, Assert.Single(changes));
 			Assert.Equal(new[] { second, first }, table.TableGroups);
 		}
+
+		/// <summary>A table group without header rows replaced by one with a header row: the table grows by that row.</summary>
+		[Fact]
+		public void TableGroupGivenAHeaderRowEnlargesTheTable()
+		{
+			var host = NewReport(out _);
+			var table = AddToBody<Table>(host);
+			var designer = Designer(host, table);
+			Command(designer, "OnInsertGroup", new[] { 0 });
+			Call(designer, "SetTableGroup", 0, new TableGroup());
+			var height = table.Height;
+			var group = new TableGroup();
+			var row = (TableRow)Call(designer, "InitializeDefaultRow");
+			group.Header.TableRows.Add(row);
+			Call(designer, "SetTableGroup", 0, group);
+			Assert.Equal((height + row.Height).ToTwips(), table.Height.ToTwips());
+		}
 	}
 }

@@ -377,9 +377,11 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Table
                 ReportItem.TableGroups[groupNumber].Header.TableRows.Count == 0 &&
                 groupDefinition.Header.TableRows.Count > 0)
             {
-                // The height is read from the current group. When rows are added, the current
-                // collection is empty, so the sum is zero and the height does not change.
-                var groupHeight = GetRowCollectionHeight(ReportItem.TableGroups[groupNumber].Header.TableRows);
+                // The height is read from the current group when rows are removed, and from the
+                // new definition when rows are added.
+                var groupHeight = GetRowCollectionHeight(groupDefinition.Header.TableRows.Count == 0
+                    ? ReportItem.TableGroups[groupNumber].Header.TableRows
+                    : groupDefinition.Header.TableRows);
                 if (groupDefinition.Header.TableRows.Count == 0)
                 {
                     tableHeight -= groupHeight;
@@ -396,7 +398,9 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Table
                 ReportItem.TableGroups[groupNumber].Footer.TableRows.Count == 0 &&
                 groupDefinition.Footer.TableRows.Count > 0)
             {
-                var groupHeight = GetRowCollectionHeight(ReportItem.TableGroups[groupNumber].Footer.TableRows);
+                var groupHeight = GetRowCollectionHeight(groupDefinition.Footer.TableRows.Count == 0
+                    ? ReportItem.TableGroups[groupNumber].Footer.TableRows
+                    : groupDefinition.Footer.TableRows);
                 if (groupDefinition.Footer.TableRows.Count == 0)
                 {
                     tableHeight -= groupHeight;
