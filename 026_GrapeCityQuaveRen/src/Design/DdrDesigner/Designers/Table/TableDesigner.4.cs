@@ -319,7 +319,18 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Table
                     this.Controls.Remove(newDesigner);
                     tableCell.ReportItems.Clear();
                     oldCellItems.ForEach(tableCell.ReportItems.Add);
+                    var destroyedOldItems = oldCellItems.Where(i => i.Name == reportItem.Name).ToArray();
                     Utils.DestroyRecursively(GetDesignerHost(), reportItem, null, true);
+                    foreach (var oldItem in destroyedOldItems)
+                    {
+                        Utils.SiteReportComponent(GetDesignerHost(), oldItem);
+                        if (cell.Designer.ReportItem == oldItem && GetDesignerHost().GetDesigner(oldItem) is ReportItemDesigner oldDesigner)
+                        {
+                            this.Controls.Remove(cell.Designer);
+                            this.Controls.Add(oldDesigner);
+                            cell.Designer = oldDesigner;
+                        }
+                    }
                 ((IUIService)GetDesignerHost().GetService(typeof(IUIService)))
                     .ShowMessage(CommonResources.TableOperationRollbackMessage,
                                  CommonResources.TableOperationCaption, System.Windows.Forms.MessageBoxButtons.OK);
