@@ -423,9 +423,9 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Table
 						ApplyBorderStyles(tableItem.Details.TableRows, selection, index, borderStyle, widthValue);
 						index += tableItem.Details.TableRows.Count;
 					}
-					// Group footers are walked in the same forward order as group headers,
-					// matching the flattened row order.
-					foreach (var group in tableItem.TableGroups)
+					// Group footers are walked innermost-first, the reverse of the group header
+					// order, matching the flattened row order.
+					foreach (var group in Enumerable.Reverse(tableItem.TableGroups))
 					{
 						ApplyBorderStyles(group.Footer.TableRows, selection, index, borderStyle, widthValue);
 						index += group.Footer.TableRows.Count;
