@@ -104,6 +104,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Table
 				}
 
 				return new CommandState(
+					selection.Cells != null && selection.Cells.Length > 0 &&
 					selection.Cells
 						.GroupBy(c =>
 						{
@@ -261,18 +262,25 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Table
 				}
 
 				PropertyDescriptor styleDescriptor = TypeDescriptor.GetProperties(typeof(ReportItem))["Style"];
+				int columnCount = rows[0].TableCells.Sum(c => c.ColSpan);
+				TableCell[,] matrix = GetMatrix(rows, columnCount);
 
 				for (int i = 0; i < rows.Count; i++)
 				{
 					var row = rows[i];
 					// TableCells holds one entry per cell, not per grid column, so a merged cell
-					// takes up several columns. offsetCol adds up the extra columns covered so far
-					// to turn j into a grid column. For example, with cells of ColSpan 2 and 1,
-					// the second cell sits in grid column 2.
+					// takes up several columns. offsetCol adds up the extra columns covered so far,
+					// including columns covered by cells spanning down from earlier rows, to turn
+					// j into a grid column. For example, with cells of ColSpan 2 and 1, the second
+					// cell sits in grid column 2.
 					int offsetCol = 0;
 					for (int j = 0; j < row.TableCells.Count; j++)
 					{
 						var cell = row.TableCells[j];
+						while (matrix[i, j + offsetCol] != cell)
+						{
+							offsetCol++;
+						}
 						// Selection coordinates are table-wide, so the section's starting row is
 						// added to the row index within the section.
 						if (selectionShape.ContainsCell(startRowIndex + i, j + offsetCol))
