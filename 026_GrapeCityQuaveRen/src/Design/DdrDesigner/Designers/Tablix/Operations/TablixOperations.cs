@@ -1387,7 +1387,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Tablix.Operations
 			TablixDesigner designer = context.ViewModel.Designer;
 			Length width = designer.ComponentWidth;
 			Length height = designer.ComponentHeight;
-			foreach (INode node in mergingNodes.ToArray())
+			foreach (INode node in mergingNodes.OrderByDescending(n => Node.Level(n)).ToArray())
 			{
 				// These are reset for every node, so each qualifying node removes its own level.
 				int removingLevel = -1;
