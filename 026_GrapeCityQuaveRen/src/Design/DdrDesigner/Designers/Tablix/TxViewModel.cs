@@ -1881,7 +1881,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Tablix
 				}
 
 				// remains rounding
-				var remainHeight = sumHeights - rows.Sum(x => x.Height.ToTwips());
+				var remainHeight = sumHeights - currHeights.Sum(x => x.ToTwips());
 				if (remainHeight != 0)
 				{
 					var indexToChange = remainHeight > 0 ? currHeights.IndexOf(currHeights.Min()) : minHeights.IndexOf(minHeights.Min());
@@ -1918,7 +1918,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Tablix
 				}
 
 				// remains rounding
-				var remainWidth = sumWidths - columns.Sum(x => x.Width.ToTwips());
+				var remainWidth = sumWidths - currWidths.Sum(x => x.ToTwips());
 				if (remainWidth != 0)
 				{
 					var indexToChange = remainWidth > 0 ? currWidths.IndexOf(currWidths.Min()) : minWidths.IndexOf(minWidths.Min());
