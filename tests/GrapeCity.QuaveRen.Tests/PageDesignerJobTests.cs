@@ -601,6 +601,16 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.Equal(new[] { second, first }, table.TableGroups);
 		}
 
+		/// <summary>A text box's initial toggle state set to a constant text that names no state: reading it back gives the text.</summary>
+		[Fact]
+		public void InitialToggleStateOfAnyConstantTextIsReadBack()
+		{
+			var host = NewReport(out _);
+			var textBox = AddToBody<TextBox>(host);
+			textBox.ToggleImage.InitialState = ExpressionInfo.Parse("Open", ExpressionResultType.Variant);
+			Assert.Equal("Open", Get(Designer(host, textBox), "InitialToggleState").ToString());
+		}
+
 		/// <summary>A table group without header rows replaced by one with a header row: the table grows by that row.</summary>
 		[Fact]
 		public void TableGroupGivenAHeaderRowEnlargesTheTable()

@@ -346,9 +346,15 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
                     IExpressionEvaluatorService svc = ReportItem.Site.GetService(typeof(IExpressionEvaluatorService)) as IExpressionEvaluatorService;
                     if (svc != null && svc.IsValid(expr))
                     {
-                        return ExpressionInfo.Parse(
-                            Convert.ToBoolean(svc.Evaluate(expr)) ? InitialToggleStateValue.Expanded.ToString() : InitialToggleStateValue.Collapsed.ToString(),
-                            ExpressionResultType.Variant);
+                        try
+                        {
+                            return ExpressionInfo.Parse(
+                                Convert.ToBoolean(svc.Evaluate(expr)) ? InitialToggleStateValue.Expanded.ToString() : InitialToggleStateValue.Collapsed.ToString(),
+                                ExpressionResultType.Variant);
+                        }
+                        catch (FormatException)
+                        {
+                        }
                     }
                 }
                 return expr;
