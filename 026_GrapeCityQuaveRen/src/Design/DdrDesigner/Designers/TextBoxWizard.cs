@@ -631,9 +631,9 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 					// the live sort, if there are any.
 					if (_cachedUserSort != null)
 					{
-						_activeUserSort.SortExpression = _cachedUserSort.SortExpression;
-						_activeUserSort.SortExpressionScope = _cachedUserSort.SortExpressionScope;
-						_activeUserSort.SortTarget = _cachedUserSort.SortTarget;
+						_activeUserSort.SortExpression = _cachedSortExpression;
+						_activeUserSort.SortExpressionScope = _cachedSortExpressionScope;
+						_activeUserSort.SortTarget = _cachedSortTarget;
 					}
 					SetControlEnabledState(true);
 				}
@@ -641,6 +641,9 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 				{
 					//cache user sort
 					_cachedUserSort = _activeUserSort;
+					_cachedSortExpression = _activeUserSort.SortExpression;
+					_cachedSortExpressionScope = _activeUserSort.SortExpressionScope;
+					_cachedSortTarget = _activeUserSort.SortTarget;
 					//clear user sort
 					_activeUserSort.SortExpression = ExpressionInfo.FromString(string.Empty);
 					_activeUserSort.SortExpressionScope = string.Empty;
@@ -759,6 +762,9 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 			private AssociatedControlGroup _sortScopeControlGroup;
 			private readonly UserSortWrapper _activeUserSort;
 			private UserSortWrapper _cachedUserSort;
+			private ExpressionInfo _cachedSortExpression;
+			private string _cachedSortExpressionScope;
+			private string _cachedSortTarget;
 			private readonly bool _isInitialized;
 
 			/// <summary>
