@@ -1208,8 +1208,10 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 				// condense rate is in effect; otherwise text is drawn unrotated. The angle is
 				// parsed with the invariant culture, so a value such as "45.5" reads the same on
 				// every locale.
+				float parsedAngle;
 				var angle = (ComponentDesigner is TextBoxDesigner) && !IsMinCondenseRateSet
-					? float.Parse(ComponentDesigner.StyleDesigner.ComputedStyle.Angle.ToString(), CultureInfo.InvariantCulture)
+					&& float.TryParse(ComponentDesigner.StyleDesigner.ComputedStyle.Angle.ToString(), NumberStyles.Float, CultureInfo.InvariantCulture, out parsedAngle)
+					? parsedAngle
 					: 0;
 
 				var ts = new TextSettings
