@@ -105,8 +105,13 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Editors.ColorEditor
 				if (expressionEvaluatorService != null && !Utils.IsEmptyExpression(expressionForDVs)) {
 					string expressionResult = Convert.ToString(expressionEvaluatorService.Evaluate(expressionForDVs));
 					if (!string.IsNullOrEmpty(expressionResult)) {
-						colorColor = ColorTranslator.FromHtml(expressionResult);
-						colorColor = Utils.CheckKnownColors(colorColor);
+						try {
+							colorColor = ColorTranslator.FromHtml(expressionResult);
+							colorColor = Utils.CheckKnownColors(colorColor);
+						}
+						catch (Exception) {
+							colorColor = Color.Empty;
+						}
 					}
 				}
 			}
