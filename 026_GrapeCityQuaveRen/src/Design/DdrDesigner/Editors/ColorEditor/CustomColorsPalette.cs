@@ -154,11 +154,10 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Editors.ColorEditor
 
 						// A right-click on a custom slot (49-64) opens the color dialog. The
 						// chosen color is stored through SelectedColor while the index still
-						// points at the clicked slot, and only then is the selection cleared to 0.
+						// points at the clicked slot.
 						if(mSelectedColor > 48 && e.Button == MouseButtons.Right)
 						{
 							OnOpenColorDialog(mpc[mSelectedColor-1]);
-							mSelectedColor = 0;
 							return;
 						}
 
@@ -304,10 +303,9 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Editors.ColorEditor
 			ColorDialog cd = new ColorDialog();
 			cd.Color = color;
 			cd.FullOpen = true;
-			// The dialog result is not checked. After a cancel, cd.Color still holds the color
-			// that was passed in.
-			cd.ShowDialog();
-			OnColorChanged(cd.Color);
+			// The chosen color is applied only when the dialog is confirmed.
+			if (cd.ShowDialog() == DialogResult.OK)
+				OnColorChanged(cd.Color);
 		}
 
 		#region Public methodes
