@@ -143,5 +143,21 @@ namespace GrapeCity.QuaveRen.Tests
 				Assert.Equal(editor.ClientSize, editor.Controls.OfType<SplitContainer>().Single().Size);
 			}
 		}
+
+		/// <summary>
+		/// The data set's expression editor (no report behind it): a picked node updates the help grid without failing.
+		/// </summary>
+		[Fact]
+		public void DataSetExpressionEditorShowsHelpOfAPickedNode()
+		{
+			using (var form = (Form)Activator.CreateInstance(typeof(GrapeCity.QuaveRen.Design.DdrDesigner.Tools.ExpressionForm), true))
+			{
+				var editor = PageDesignerJobTests.Get(form, "expressionEditor");
+				var tree = (TreeView)PageDesignerJobTests.Get(editor, "tvFields");
+				tree.SelectedNode = Node(tree, "Common Functions", "Aggregate", "Sum");
+				PageDesignerJobTests.Call(editor, "tvFields_AfterSelect", tree, new TreeViewEventArgs(tree.SelectedNode));
+				Assert.DoesNotContain(((DataGridView)PageDesignerJobTests.Get(editor, "exprHelp")).Rows.Cast<DataGridViewRow>(), r => r.Visible);
+			}
+		}
 	}
 }

@@ -204,6 +204,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Editors
         internal void Initialize()
         {
             PopulateFieldsTree();
+            PopulateExpressionHelper();
         }
 
         /// <summary>
