@@ -627,5 +627,21 @@ namespace GrapeCity.QuaveRen.Tests
 			Call(designer, "SetTableGroup", 0, group);
 			Assert.Equal((height + row.Height).ToTwips(), table.Height.ToTwips());
 		}
+
+		/// <summary>A report file another program holds locked is not opened as an empty report, whose save would overwrite it.</summary>
+		[Fact]
+		public void LockedReportFileIsNotOpenedAsEmptyReport()
+		{
+			var path = Path.GetTempFileName();
+			try
+			{
+				using (new FileStream(path, FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+				{
+					var e = Assert.Throws<TargetInvocationException>(() => Activator.CreateInstance(Asm.GetType("GrapeCity.QuaveRen.Design.DdrDesigner.HostingDesignerLoader", true), new ServiceContainer(), "Report1", path));
+					Assert.IsAssignableFrom<IOException>(e.InnerException);
+				}
+			}
+			finally { File.Delete(path); }
+		}
 	}
 }

@@ -549,7 +549,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner
 			/// <summary>
 			/// Loads the file if it exists. Otherwise it builds the default report, with custom
 			/// properties that mark a master or name its master. Returns null if no culture service
-			/// is registered. An IOException while reading leaves an empty stream.
+			/// is registered. An IOException while reading is traced and rethrown.
 			/// </summary>
 			private static Stream InitializeTemporaryStorage(string fullName, ReportType reportType, string masterReport)
 			{
@@ -606,6 +606,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner
 					catch (IOException e)
 					{
 						Trace.TraceError(e.Message);
+						throw;
 					}
 					finally
 					{
