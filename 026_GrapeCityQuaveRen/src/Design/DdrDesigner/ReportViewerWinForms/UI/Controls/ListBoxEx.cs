@@ -263,9 +263,9 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI.Controls
         /// <param name="value">The value of the item to be removed.</param>
         public void RemoveByItemValue(object value)
         {
-            // The match uses reference equality on object, so boxed value types with equal values
-            // are not matched. Only the first match is removed.
-            var item = Items.OfType<ListItemEx>().FirstOrDefault(lie => lie.Value == value);
+            // The match uses value equality, so boxed value types with equal values are
+            // matched. Only the first match is removed.
+            var item = Items.OfType<ListItemEx>().FirstOrDefault(lie => object.Equals(lie.Value, value));
             if (item != null)
             {
                 Items.Remove(item);
