@@ -139,7 +139,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI.Controls
 
         private Rectangle GetItemRectangle(int index)
         {
-            return Items[index].Bounds;
+            return index < Items.Count ? Items[index].Bounds : Rectangle.Empty;
         }
 
         /// <summary>
