@@ -259,7 +259,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.Behavior.SizeMove
 					SizeF deltaTwips = _designSurfaceConstraintsService.ConversionService.ToDesignTwips(delta);
 					// The result is the snapped delta, which may differ from the input, and it is
 					// what later decoration painting uses.
-					SizeF result = SurfaceConstraints.MoveControls(deltaTwips, MoveControlsOptions.Copy);
+					SizeF result = SurfaceConstraints.MoveControls(deltaTwips, GetMoveControlsOptions());
 					_designSurfaceConstraintsService.ConstrainedDelta = result;
 					if (SurfaceConstraints is SnapGridLinesSurface)
 					{
