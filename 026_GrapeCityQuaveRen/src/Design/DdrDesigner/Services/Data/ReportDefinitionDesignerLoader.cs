@@ -114,6 +114,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.Data
 		private CoreUIService _coreUIService;
 		private bool _isDirty;
 		private bool _isWritingDocData;
+		private Exception _loadError;
 		public EventHandler IsDirtyChanged;
 		private bool isDisposed;
 
@@ -382,6 +383,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.Data
 			catch (Exception ex)
 			{
 				Trace.TraceError(ex.Message);
+				_loadError = ex;
 			}
 			finally
 			{
@@ -509,7 +511,12 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.Data
 			}
 			ArrayList errors = new ArrayList();
 			string designerFullName = _pageReport.GetType().FullName;
+			_loadError = null;
 			LoadDesignerFromDocData();
+			if (_loadError != null)
+			{
+				errors.Add(_loadError);
+			}
 			_designer = _host.GetDesigner(_pageReport) as ReportDefinitionDesigner;
 			if (_designer == null)
 			{
@@ -521,8 +528,8 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.Data
 			    UpdateCoreServices(sc);
 			}
 			NotificationService.OnReportLoaded();
-			// The empty error list marks the load as successful to the host.
-			_host.EndLoad(designerFullName, true, errors);
+			// An empty error list marks the load as successful to the host.
+			_host.EndLoad(designerFullName, errors.Count == 0, errors);
 			// Assigned directly rather than through SetSyncState so loading never raises
 			// IsDirtyChanged.
 			this._syncState = DesignerDocDataSyncState.InSync;
