@@ -152,6 +152,10 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.Data
 				return null;
 			}
 			var item = DeserializeWithoutSiting(host);
+			if (item == null)
+			{
+				return null;
+			}
 			// The check covers the item and all nested components. It runs before siting, so a
 			// refused item never reaches the host.
 			if (!CheckIfCompositeDdesignerCantAcceptItem(item, parentDesigner))
