@@ -643,5 +643,16 @@ namespace GrapeCity.QuaveRen.Tests
 			}
 			finally { File.Delete(path); }
 		}
+
+		/// <summary>A border colour typed as a hex value in the toolbar's border colour box is taken as that colour.</summary>
+		[Fact]
+		public void BorderColourTypedAsHexValueIsTaken()
+		{
+			System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(GrapeCity.QuaveRen.Design.Designer).TypeHandle);
+			var elements = Asm.GetType("GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure.BorderStyles+BorderStyleElements", true);
+			var args = new object[] { new ServiceContainer(), "#123456", Activator.CreateInstance(elements) };
+			Assert.True((bool)Call(elements, "SetColor", args));
+			Assert.Equal("#123456", Get(args[2], "Color"));
+		}
 	}
 }

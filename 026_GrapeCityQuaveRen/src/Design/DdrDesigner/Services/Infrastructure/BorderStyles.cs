@@ -7,6 +7,7 @@ using GrapeCity.QuaveRen.PageReportModel;
 using System;
 using System.Collections;
 using System.Drawing;
+using System.Globalization;
 using static GrapeCity.QuaveRen.Design.Resources.Ddr.Resources;
 using BorderStyle = GrapeCity.QuaveRen.Design.DdrDesigner.Tools.Enums.BorderStyle;
 
@@ -244,15 +245,16 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure
 
         Color c = System.Drawing.Color.FromName(color);
 
-        // FromName gives an empty-valued color for an unknown name, so an unknown name is refused.
-        if (c.ToArgb() == System.Drawing.Color.Empty.ToArgb())
+        // FromName gives an empty-valued color for an unknown name, so an unknown name that is not
+        // a hex value is refused.
+        if (c.ToArgb() == System.Drawing.Color.Empty.ToArgb() && !IsHexColor(color))
           return false;
 
         color = ColorTranslator.ToHtml(c);
 
         // A named color that is not a known color gets a "#" prefix added to the text from
         // ColorTranslator.
-        if (c.IsNamedColor && !c.IsKnownColor)
+        if (c.IsNamedColor && !c.IsKnownColor && !color.StartsWith("#"))
         {
           color = "#" + color;
         }
@@ -260,6 +262,15 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure
         styleElements = new BorderStyleElements(styleElements.style, styleElements.width, color, styleElements.localizedStyle);
 
         return true;
+      }
+
+      private static bool IsHexColor(string value)
+      {
+        if (string.IsNullOrEmpty(value))
+          return false;
+
+        uint parsed;
+        return uint.TryParse(value.TrimStart('#'), NumberStyles.HexNumber, CultureInfo.InvariantCulture, out parsed);
       }
     }      
 
