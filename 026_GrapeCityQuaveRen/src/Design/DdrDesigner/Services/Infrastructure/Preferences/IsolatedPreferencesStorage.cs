@@ -321,6 +321,11 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure.Preferen
                 System.Diagnostics.Trace.TraceWarning("Couldn't read preferences from a storage file : {0}", x.ToString());
                 return null;
             }
+            catch (InvalidOperationException x)
+            {
+                System.Diagnostics.Trace.TraceWarning("Couldn't read preferences from a storage file : {0}", x.ToString());
+                return null;
+            }
             finally
             {
                 if (file != null)
