@@ -463,10 +463,10 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure
                 unit.Close();
                 this.list.RemoveAt(i);
 
-                // Removing a unit at or before Position shifts the later units down one slot, so
+                // Removing a unit before Position shifts the later units down one slot, so
                 // Position follows them and never drops below 0. With Position 3, discarding index
                 // 1 gives Position 2.
-                if (this.position >= i)
+                if (this.position > i)
                 {
                     this.position = Math.Max(0, this.position - 1);
                 }
