@@ -138,6 +138,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI
 			{
 				IConfigurationProvider designerProvider = new DesignerConfigurationProvider();
 				GlobalServices.Instance.AddService(typeof(IConfigurationProvider), designerProvider);
+				configurationProvider = designerProvider;
 			}
 			var manager = GlobalServices.Instance.GetService(typeof(IConfigurationManager)) as IConfigurationManager;
 			if (manager == null)
