@@ -102,7 +102,13 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Con
 
 			using(new SuspendLayoutTransaction(this, true))
 			{
+				Control[] oldControls = new Control[Controls.Count];
+				Controls.CopyTo(oldControls, 0);
 				Controls.Clear();
+				foreach(Control oldControl in oldControls)
+				{
+					oldControl.Dispose();
+				}
 
 				_heading = new ControlGroupHeadingLabel(ServiceProvider);
 				_heading.Dock = DockStyle.Top;
