@@ -103,8 +103,9 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Con
 				// Convert.FromBase64String throws FormatException on malformed data, and
 				// Image.FromStream throws ArgumentException on bytes that are not an image.
 				using(var ms = new MemoryStream(Convert.FromBase64String(ImageData)))
+				using(var streamImage = Image.FromStream(ms))
 				{
-					_image = Image.FromStream(ms);
+					_image = new Bitmap(streamImage);
 				}
 			}
 			else
