@@ -86,8 +86,14 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Con
 			_initialGroupName = _grouping.Name;
 			// These editors exist only when their fields were not excluded; with an exclusion they
 			// stay null at this point.
-			_typedValueDocumentMapLabel.ComponentProperty = ComponentProperty.Create(_grouping, "Label");
-			_typedValueParentGroup.ComponentProperty = ComponentProperty.Create(_grouping, "Parent");
+			if (!_excludeMapLabel)
+			{
+				_typedValueDocumentMapLabel.ComponentProperty = ComponentProperty.Create(_grouping, "Label");
+			}
+			if (!_excludeParentGroup)
+			{
+				_typedValueParentGroup.ComponentProperty = ComponentProperty.Create(_grouping, "Parent");
+			}
 			_typedValueName.ComponentProperty = ComponentProperty.Create(_grouping, "Name");
 			BindExpressionGrid();
 		}
