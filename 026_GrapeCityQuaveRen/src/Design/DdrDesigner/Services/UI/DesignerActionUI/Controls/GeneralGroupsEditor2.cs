@@ -99,9 +99,11 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Con
 			_initialGroupName = _grouping.Name;
 
 			// These editors exist only when the map label and parent editors were included at
-			// construction; ResetGrouping assumes both were created.
-			_typedValueDocumentMapLabel.ComponentProperty = ComponentProperty.Create(_grouping, "Label");
-			_typedValueParentGroup.ComponentProperty = ComponentProperty.Create(_grouping, "Parent");
+			// construction; ResetGrouping rebinds only those that were created.
+			if (_typedValueDocumentMapLabel != null)
+				_typedValueDocumentMapLabel.ComponentProperty = ComponentProperty.Create(_grouping, "Label");
+			if (_typedValueParentGroup != null)
+				_typedValueParentGroup.ComponentProperty = ComponentProperty.Create(_grouping, "Parent");
 			_typedValueName.ComponentProperty = ComponentProperty.Create(_grouping, "Name");
 
 			BindExpressionGrid();
