@@ -120,7 +120,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Con
             _expressionEditor.ValueChanged += (b, arg) =>
             {
                 UpdateActualCollection();
-                BindSortingsList();
+                UpdateSelectedRow();
             };
             var directionLabel = new LabelEx(ServiceProvider, null) { Text = TextBoxSmartPanel.Direction };
             _radioButtonAscending = new RadioButtonEx(ServiceProvider) { Text = CommonResources.SortingEditor_InitializeComponents_Ascending };
@@ -153,7 +153,19 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Con
             // the ascending button is unchecked as descending becomes checked.
             selectedSorting.SortBy.Direction = _radioButtonAscending.Checked ? SortByDirection.Ascending : SortByDirection.Descending;
             UpdateActualCollection();
-            BindSortingsList();
+            UpdateSelectedRow();
+        }
+
+        private void UpdateSelectedRow()
+        {
+            var selectedSorting = SelectedSorting;
+            if (selectedSorting == null)
+            {
+                return;
+            }
+            var item = SortingExpressionsListView.Items[SortingExpressionsListView.SelectedIndices[0]];
+            item.Text = string.Format(SortingItemFormat, selectedSorting);
+            item.ImageIndex = GetDirectionIconIndex(selectedSorting.SortBy.Direction);
         }
 
         private void UpdateActualCollection()
