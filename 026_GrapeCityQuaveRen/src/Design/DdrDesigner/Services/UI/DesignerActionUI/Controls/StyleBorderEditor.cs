@@ -175,10 +175,18 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Con
 
         public void RebindStyle(StyleDesigner styleDesigner, TypedValueEditor alternateColorEditor)
 		{
+			_borderLabel.Dispose();
+			_borderStyle.Dispose();
+			_borderWidth.Dispose();
+			_borderColor.ValueChanged -= OnExpressionEditorChangedCallback;
+			if (_borderColor != alternateColorEditor)
+			{
+				_borderColor.Dispose();
+			}
 			_styleDesigner = styleDesigner;
 			_alternateValueEditor = alternateColorEditor;
-			// Rebuilds every editor so they bind to the new style; the old editors are dropped by
-			// Controls.Clear.
+			// Rebuilds every editor so they bind to the new style; the old editors are disposed
+			// above, except a colour editor passed in again, which is only unhooked.
 			InitializeComponent();
 		}
 
