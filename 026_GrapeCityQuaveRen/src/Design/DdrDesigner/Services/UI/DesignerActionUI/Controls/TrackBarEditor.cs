@@ -165,6 +165,8 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Con
             var value = GetValue();
             if (value.HasValue)
             {
+                var wasInitialized = _isInitialized;
+                _isInitialized = false;
                 if (_convertTo != null)
                 {
                     _trackBar.Value = _convertTo(value.Value);
@@ -173,6 +175,8 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Con
                 {
                     _trackBar.Value = value.Value;
                 }
+                _isInitialized = wasInitialized;
+                _valueLabel.Text = string.Format(CultureInfo.InvariantCulture, _trackBarInfo.Format, _trackBar.Value);
             }
         }
 
