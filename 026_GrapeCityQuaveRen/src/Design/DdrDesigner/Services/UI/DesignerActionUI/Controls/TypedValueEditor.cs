@@ -568,7 +568,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Con
 		private object GetValueFromParent(string name, string parentPropertyName)
 		{
 			var svc =
-				_typeDescriptorContext.Instance as IComponent;
+				TypeDescriptorContext.Instance as IComponent;
 			if (svc != null)
 			{
 				var targetObject = TypeDescriptor.GetProperties(svc)[parentPropertyName].GetValue(svc);
@@ -585,7 +585,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Con
 		private void SetParentToValue(string name, object value, string parentPropertyName)
 		{
 			var svc =
-				_typeDescriptorContext.Instance as IComponent;
+				TypeDescriptorContext.Instance as IComponent;
 			if (svc != null)
 			{
 
