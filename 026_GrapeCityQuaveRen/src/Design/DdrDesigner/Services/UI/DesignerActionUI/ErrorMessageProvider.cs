@@ -56,10 +56,10 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI
 					// Joins allowed values with the current culture's list separator plus a space,
 					// e.g. "," gives "A, B, C".
 					string str = CultureInfo.CurrentCulture.TextInfo.ListSeparator + " ";
-					// Data["Values"] is passed as a single object, so a string array is joined
-					// element by element.
+					// Data["Values"] is passed as an array when it is one, so a string array is
+					// joined element by element.
 					return CommonResources.InvalidExpressionEnumerator
-						+ String.Join(str, iea.Data["Values"]);
+						+ String.Join(str, iea.Data["Values"] as object[] ?? new object[] { iea.Data["Values"] });
 				}
 			}
 
