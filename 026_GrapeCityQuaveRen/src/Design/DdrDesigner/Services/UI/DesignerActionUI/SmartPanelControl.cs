@@ -124,6 +124,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI
 
 		private void ClearMessages()
 		{
+			EnsureTooltipFormDestroyed();
 			UpdateToolbarState(hasError: false);
 		}
 
