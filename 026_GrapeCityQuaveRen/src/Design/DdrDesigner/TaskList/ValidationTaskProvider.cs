@@ -37,10 +37,13 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.TaskList
       {
         Trace.TraceError("ValidationTaskProvider cannot locate the notification service.");
       }
-      // The handlers are attached before the designer host is checked, so loading and saving still
-      // trigger validation even when the host lookup fails and the constructor returns early.
-      this._notificationService.ReportLoaded += new EventHandler(this.LoadCompleted);
-      this._notificationService.Saving += new EventHandler(this.Saving);
+      else
+      {
+        // The handlers are attached before the designer host is checked, so loading and saving still
+        // trigger validation even when the host lookup fails and the constructor returns early.
+        this._notificationService.ReportLoaded += new EventHandler(this.LoadCompleted);
+        this._notificationService.Saving += new EventHandler(this.Saving);
+      }
       IDesignerHost designerHost = serviceContainer.GetService(typeof(IDesignerHost)) as IDesignerHost;
       if (designerHost == null)
       {
@@ -211,9 +214,12 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.TaskList
     private void LoadCompleted(object sender, EventArgs e)
     {
       this.PerformContextualValidation();
-      // Throws if the task list service was not found in the constructor, because _parentTaskList
+      // Skipped if the task list service was not found in the constructor, because _parentTaskList
       // is then null.
-      this._parentTaskList.RefreshTasks(this._id);
+      if (this._parentTaskList != null)
+      {
+        this._parentTaskList.RefreshTasks(this._id);
+      }
     }
 
     /// <summary>
@@ -226,7 +232,10 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.TaskList
       // Validation runs again on save so the task list reflects edits made since the report
       // loaded.
       this.PerformContextualValidation();
-      this._parentTaskList.RefreshTasks(this._id);
+      if (this._parentTaskList != null)
+      {
+        this._parentTaskList.RefreshTasks(this._id);
+      }
     }
 
     #endregion
