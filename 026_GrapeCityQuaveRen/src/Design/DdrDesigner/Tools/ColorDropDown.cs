@@ -255,9 +255,9 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 				else
 				{
 					// Entries that are neither Color nor string[] are the leading items added by
-					// ResetColorListBoxPallete. Index 1 is read as the data-visualizer entry when
-					// that is enabled, and any other such entry as the expression.
-					_userChoice = _supportsDataVisualizer && colorList.SelectedIndex == 1 ? Choice.DataVisualizer : Choice.Expression;
+					// ResetColorListBoxPallete. The data-visualizer entry, when enabled, follows the
+					// expression entry if there is one, and any other such entry is the expression.
+					_userChoice = _supportsDataVisualizer && colorList.SelectedIndex == (_supportsExpressions ? 1 : 0) ? Choice.DataVisualizer : Choice.Expression;
 				}
 			}
 			OnSelectedColorChanged();
@@ -327,11 +327,12 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 		/// <param name="e">The event arguments.</param>
 		private void OnColorListBoxKeyDown(object sender, KeyEventArgs e)
 		{
-			if (e.KeyCode == Keys.Up || e.KeyCode == Keys.Down)
+			if ((e.KeyCode == Keys.Up || e.KeyCode == Keys.Down) && !_arrowKeyHeld)
 			{
 				// Held while Up or Down is pressed, so stepping through the list updates the
 				// choice without raising SelectedColorChanged. KeyUp must balance every KeyDown,
 				// or the event stays muted.
+				_arrowKeyHeld = true;
 				_suppressColorChangedEvent++;
 			}
 		}
@@ -343,8 +344,9 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 		/// <param name="e">The event arguments.</param>
 		private void OnColorListBoxKeyUp(object sender, KeyEventArgs e)
 		{
-			if (e.KeyCode == Keys.Up || e.KeyCode == Keys.Down)
+			if ((e.KeyCode == Keys.Up || e.KeyCode == Keys.Down) && _arrowKeyHeld)
 			{
+				_arrowKeyHeld = false;
 				_suppressColorChangedEvent--;
 			}
 		}
@@ -382,7 +384,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 					}
 					else
 					{
-						_userChoice = _supportsDataVisualizer && colorList.SelectedIndex == 1 ? Choice.DataVisualizer : Choice.Expression;
+						_userChoice = _supportsDataVisualizer && colorList.SelectedIndex == (_supportsExpressions ? 1 : 0) ? Choice.DataVisualizer : Choice.Expression;
 					}
 				}
 				OnSelectedColorChanged();
@@ -422,6 +424,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 		/// </summary>
 		public event EventHandler SelectedColorChanged;
 		private int _suppressColorChangedEvent;
+		private bool _arrowKeyHeld;
 
 		/// <summary>
 		/// Raises the SelectedColorChanged event.
@@ -571,6 +574,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 				expression = ddown._expression;
 			}
 
+			ddown.Dispose();
 			return ddown._userChoice;
 		}
 		#region OnPaint
