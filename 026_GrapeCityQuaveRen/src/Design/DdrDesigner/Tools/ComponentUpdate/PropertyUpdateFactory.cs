@@ -155,9 +155,12 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools.ComponentUpdate
                     componentChangeService.OnComponentChanging(component, descriptor);
 
                     object newValue = descriptor.GetValue(component);
-                    // An undo unit is always added here, with no UndoInProgress or equality check
-                    // as in the base class.
-                    undoService.AddUndoUnit(new ReportSectionUndoUnit(component as Report, descriptor, oldValue as PageHeaderFooter, newValue as PageHeaderFooter));
+                    // An undo unit is added unless undo is replaying; unlike the base class there
+                    // is no equality check.
+                    if(!undoService.UndoInProgress)
+                    {
+                        undoService.AddUndoUnit(new ReportSectionUndoUnit(component as Report, descriptor, oldValue as PageHeaderFooter, newValue as PageHeaderFooter));
+                    }
 
                     PageHeaderFooter oldSection = oldValue as PageHeaderFooter;
                     // The replaced section's designer components are torn down once it has been
