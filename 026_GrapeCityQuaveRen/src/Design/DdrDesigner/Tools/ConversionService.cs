@@ -440,7 +440,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 
         DesignPoint ToGridPoint(DesignPoint designPoint, bool forceAlign)
         {
-            if (ReportDesigner.SnapToGrid == false)
+            if (ReportDesigner?.SnapToGrid != true)
                 return designPoint;
             // SnapToGrid is already known to be true here, so spacing is always GridSpacing and
             // forceAlign has no effect.
@@ -466,7 +466,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 
         internal DesignSize ToGridSize(DesignSize designSize)
         {
-            if (ReportDesigner.SnapToGrid == false)
+            if (ReportDesigner?.SnapToGrid == false)
                 return designSize;
             var spacing = GridSpacingIfSnap;
             if (spacing.IsUndefined || spacing.IsZero)
