@@ -51,8 +51,9 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools.DataVisualizers
 			}
 			var exp = ExpressionInfo.FromString("=" + text);
 			// Text that is invalid, untyped or a constant with no result type is quoted as a
-			// string literal; valid typed text stays as an expression.
-			if (!_expressionEvaluator.IsValid(exp) ||
+			// string literal; valid typed text stays as an expression. Without an evaluator only
+			// the type is checked, so a number such as "0" stays a number.
+			if ((_expressionEvaluator != null && !_expressionEvaluator.IsValid(exp)) ||
 				exp.ResultType == ExpressionResultType.Variant ||
 				(exp.IsConstant && exp.ResultType == default(ExpressionResultType)))
 			{
