@@ -48,6 +48,18 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 			}
 		}
 
+		private void UpdateWrapperIndexes()
+		{
+			for (int i = 0; i < InnerList.Count; i++)
+			{
+				var wrapper = InnerList[i] as ExpressionInfoWrapper;
+				if (wrapper != null)
+				{
+					wrapper.SetIndex(i);
+				}
+			}
+		}
+
 		public ExpressionInfoWrapper CreateDesignWrapper(
 			ExpressionInfo realObject, int index)
 		{
@@ -89,16 +101,13 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 			{
 				return;
 			}
-			// RemoveAt also removes the item from the real collection through OnRemove, and the
-			// Insert on InnerList below raises no hooks. UpdateRealCollection then restores the
-			// full order.
-			RemoveAt(index);
+			// RemoveAt and Insert on InnerList below raise no hooks. UpdateRealCollection then
+			// restores the full order.
+			InnerList.RemoveAt(index);
 			InnerList.Insert(index - 1, value);
 			UpdateRealCollection();
-			if (ListChanged != null)
-			{
-				ListChanged(this, new ListChangedEventArgs(ListChangedType.ItemMoved, index - 1, index));
-			}
+			UpdateWrapperIndexes();
+			OnListChanged(ListChangedType.ItemMoved, index - 1, index);
 		}
 
 		public void MoveDown(int index)
@@ -113,13 +122,11 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 			{
 				return;
 			}
-			RemoveAt(index);
+			InnerList.RemoveAt(index);
 			InnerList.Insert(index + 1, value);
 			UpdateRealCollection();
-			if (ListChanged != null)
-			{
-				ListChanged(this, new ListChangedEventArgs(ListChangedType.ItemMoved, index + 1, index));
-			}
+			UpdateWrapperIndexes();
+			OnListChanged(ListChangedType.ItemMoved, index + 1, index);
 		}
 
 		public ExpressionInfoWrapper this[int index]
