@@ -171,6 +171,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 			{
 				_customTabControl.TabPages.RemoveAt(NewPageTabIndex);
 				_newPageTabIsVisible = false;
+				UpdateTabNames();
 			}
 		}
 
