@@ -628,6 +628,18 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.Equal((height + row.Height).ToTwips(), table.Height.ToTwips());
 		}
 
+		/// <summary>An existing parameter's row put in edit in the parameters grid and the edit cancelled: the parameter stays.</summary>
+		[Fact]
+		public void CancelledEditOfAnExistingParameterKeepsIt()
+		{
+			var stored = new ParameterCollection { new Parameter { Name = "Year" } };
+			var parameters = (IList)Activator.CreateInstance(Asm.GetType("GrapeCity.QuaveRen.Design.DdrDesigner.Tools.ParameterCollectionBindingList", true), stored, null);
+			var row = (IEditableObject)parameters[0];
+			row.BeginEdit();
+			row.CancelEdit();
+			Assert.Equal("Year", Assert.Single(stored).Name);
+		}
+
 		/// <summary>A report file another program holds locked is not opened as an empty report, whose save would overwrite it.</summary>
 		[Fact]
 		public void LockedReportFileIsNotOpenedAsEmptyReport()

@@ -977,10 +977,15 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Tools.Proxies;
 			this._owner = owner;
 			if (parameter != null)
 			{
+				this.isNew = false;
 				this._realParameter = parameter;
 			}
+			else
+			{
+				this.isNew = true;
+				this._realParameter = new Parameter();
+			}
 
-			this.isNew = true;
 			this._converter = new VariantExpressionInfoConverter();
 		}
 
@@ -1453,9 +1458,9 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Tools.Proxies;
 
 		public object AddNew()
 		{
-			// A fresh Parameter is passed in, so the wrapper always has a model object to edit.
-			// Cancelling the row removes it from both lists.
-			ParameterWrapper parameter = this.CreateDesignWrapper(new Parameter());
+			// A null Parameter is passed in, so the wrapper creates its own model object and is
+			// marked new. Cancelling the row removes it from both lists.
+			ParameterWrapper parameter = this.CreateDesignWrapper(null);
 			this._realCollection.Add((Parameter) parameter);
 			List.Add(parameter);
 			return parameter;
