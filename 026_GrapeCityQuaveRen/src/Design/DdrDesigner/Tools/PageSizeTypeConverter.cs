@@ -87,13 +87,15 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 			{
 				return ((DesignPaperSize) value).Name;
 			}
-			// A null context means no report to read, so the size is compared unswapped; the
-			// context is still read further down.
+			// A null context means no report to read, so the size is compared unswapped and
+			// without a stored paper size name.
 			var doSwap = context != null && ((Report) context.Instance).PaperOrientation == PaperOrientation.Landscape;
 			// Stored sizes are portrait, so a landscape value is swapped back before comparing.
 			// For example, 11in x 8.5in becomes 8.5in x 11in and then matches Letter.
 			var designSize = Swap((DesignSize) value, doSwap);
-			var name = Utils.GetDesignPaperSizeName(context.Container as DesignerHost.DesignerHost, (Report)context.Instance);
+			var name = context != null
+				? Utils.GetDesignPaperSizeName(context.Container as DesignerHost.DesignerHost, (Report)context.Instance)
+				: null;
 			// A size matches by name or by dimensions. If nothing matches, the value shows as the
 			// custom page size text.
 			var paperSize = _paperSizes.FirstOrDefault(ps => PaperSizesProvider.CompareSizes(name, ps, designSize));
