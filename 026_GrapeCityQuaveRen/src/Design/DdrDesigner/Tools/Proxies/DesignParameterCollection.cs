@@ -315,9 +315,9 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools.Proxies
 			{
 				try
 				{
-					// ServiceProvider is passed as the changing component. UpdateProperty reports
-					// the owner component instead.
-					_componentChangeService.OnComponentChanging(ServiceProvider, PropertyDescriptor);
+					// The owner component is passed as the changing component, as in
+					// UpdateProperty.
+					_componentChangeService.OnComponentChanging(GetOwnerComponent(), PropertyDescriptor);
 				}
 				catch (Exception e)
 				{
