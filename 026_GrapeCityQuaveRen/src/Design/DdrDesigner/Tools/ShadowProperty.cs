@@ -226,7 +226,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
             }
 
             // The transaction is created only when asked for and only for a sited component. It is
-            // committed only on success; on an exception it is not committed.
+            // committed only on success; on an exception it is cancelled.
             var transaction = _useTransaction ? CreateTransaction(component as IComponent) : null;
             try
             {
@@ -234,6 +234,9 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
             }
             catch (Exception ex)
             {
+                if (transaction != null)
+                    transaction.Cancel();
+
                 var msg = GetLocalizedErrorMessage(component, ex);
 
                 // When the provider gives back the same text or nothing, the original exception is
