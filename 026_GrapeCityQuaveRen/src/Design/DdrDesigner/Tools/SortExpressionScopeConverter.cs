@@ -484,7 +484,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 			// nested groupings. Column groupings are never offered in that case.
 			if (isInTable)
 			{
-				for (int i = 0; i < cri.CustomData.DataRowGroupings.Count; i++)
+				for (int i = 0; cri.CustomData.DataRowGroupings != null && i < cri.CustomData.DataRowGroupings.Count; i++)
 				{
 					var dataPart = cri.CustomData.DataRowGroupings[i];
 					var groupingName = dataPart.Grouping.Name;
@@ -512,6 +512,11 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 		private static bool GetScopesForCRIDataGroupingCollection(TextBox selectedTextBox,
 			DataGroupingCollection dataGroupings, StringCollection stringCollection)
 		{
+			if (dataGroupings == null)
+			{
+				return false;
+			}
+
 			var originalScopeCount = stringCollection.Count;
 
 			var foundMatchingDataGrouping = false;
