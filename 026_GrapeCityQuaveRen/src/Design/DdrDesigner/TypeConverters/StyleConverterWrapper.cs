@@ -54,7 +54,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.TypeConverters
         public object ConvertTo(ITypeDescriptorContext context, CultureInfo culture, object value, Type destinationType)
         {
             if (context == null || destinationType != typeof(string))
-                return GetRealTypeConverter(context).ConvertTo(context, culture, value, destinationType);
+                return GetConverterForValue(context, value).ConvertTo(context, culture, value, destinationType);
 
             string concat = null;
             // For a multi-selection, the text is shown only if every selected instance formats
@@ -90,6 +90,15 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.TypeConverters
                 _realTypeConverter = (TypeConverter)Activator.CreateInstance(converterType);
 
             return _realTypeConverter;
+        }
+
+        private TypeConverter GetConverterForValue(ITypeDescriptorContext context, object value)
+        {
+            // Without a context the enum type is taken from the value, and nothing is cached.
+            if (context == null && _realTypeConverter == null && typeof(T).IsSubclassOf(typeof(EnumConverter)))
+                return value is Enum ? (TypeConverter)Activator.CreateInstance(typeof(T), value.GetType()) : new TypeConverter();
+
+            return GetRealTypeConverter(context);
         }
 
         public static void SetSiteToInstance(ITypeDescriptorContext context, ItemDesignerBase instance)
