@@ -43,7 +43,8 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.UITypeEditors.ActionTypeEditor
                 {
                     if (_saveAbsolutePath)
                     {
-                        value = fileDialog.FileName;
+                        value = converter != null ? converter.ConvertFromString(context, Thread.CurrentThread.CurrentCulture, fileDialog.FileName)
+                            : fileDialog.FileName;
                     }
                     else
                     {
