@@ -144,10 +144,10 @@ namespace GrapeCity.QuaveRen.Design
 
 				switch (action)
 				{
-					// The chart wizard item is enabled only while the wizard is on. Because
-					// Execute toggles it, it cannot be turned back on through an enabled check.
+					// The chart wizard item is always enabled, since Execute toggles it on
+					// and off.
 					case DesignerAction.EnableChartWizard:
-						return EnableChartWizard;
+						return true;
 					case DesignerAction.EditScript:
 						return true;
 					case DesignerAction.EditPreview:
