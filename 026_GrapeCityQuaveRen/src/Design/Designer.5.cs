@@ -146,8 +146,7 @@ namespace GrapeCity.QuaveRen.Design
                     case DesignerAction.MouseModePan:
                         return _rootDesigner.BehaviorService.MouseMode == MouseMode.Pan;
                     default:
-                        var state = CmdTarget.QueryStatus(Map(action));
-                        return state.IsSelected;
+                        return CmdTarget != null && CmdTarget.QueryStatus(Map(action)).IsSelected;
                 }
             }
 
@@ -481,7 +480,7 @@ namespace GrapeCity.QuaveRen.Design
                 // ConvertToMaster additionally requires the report to have no master report
                 // attached, while SetMasterReport ignores that condition.
                 return !Utils.IsFplReport(_rootDesigner.PageReport)
-                    && !_masterContentService.IsMaster
+                    && (_masterContentService == null || !_masterContentService.IsMaster)
                     && (commandID.ID == _DdrCommands.SetMasterReport.ID || string.IsNullOrEmpty(_rootDesigner.PageReport.Report.MasterReport));
             }
 
