@@ -31,6 +31,9 @@ namespace GrapeCity.QuaveRen.Design
 		[DllImport("User32.dll", EntryPoint = "GetDCEx")]
 		internal static extern IntPtr GetDCEx(IntPtr hWnd, IntPtr hRgn, int flags);
 
+		[DllImport("User32.dll", EntryPoint = "ReleaseDC")]
+		private static extern int ReleaseDC(IntPtr hWnd, IntPtr hDC);
+
 		private void separatorPaint(object sender, PaintEventArgs e)
 		{
 			// The separator is drawn straight onto a window DC taken from this control's handle,
@@ -40,13 +43,21 @@ namespace GrapeCity.QuaveRen.Design
 			// GetDCEx is called with the control's own handle, not the tools panel's, even though
 			// this runs from the panel's Paint event.
 			var screen = Handle;
-			using (var graph = Graphics.FromHdc(GetDCEx(screen,
-				IntPtr.Zero, (int)(DeviceContextValues.LockWindowUpdate | DeviceContextValues.Window | DeviceContextValues.Cache))))
+			var hdc = GetDCEx(screen,
+				IntPtr.Zero, (int)(DeviceContextValues.LockWindowUpdate | DeviceContextValues.Window | DeviceContextValues.Cache));
+			try
 			{
-				using (var pen = new Pen(lightGray, 1f))
+				using (var graph = Graphics.FromHdc(hdc))
 				{
-					graph.DrawLine(pen, new Point(4, _btnNew.Bottom), new Point(_toolsPanel.Right - 4, _btnNew.Bottom));
+					using (var pen = new Pen(lightGray, 1f))
+					{
+						graph.DrawLine(pen, new Point(4, _btnNew.Bottom), new Point(_toolsPanel.Right - 4, _btnNew.Bottom));
+					}
 				}
+			}
+			finally
+			{
+				ReleaseDC(screen, hdc);
 			}
 		}
 
@@ -218,6 +229,8 @@ namespace GrapeCity.QuaveRen.Design
 
 		private void DataGridView_CellContentClick(object sender, DataGridViewCellEventArgs e)
 		{
+			if (e.RowIndex < 0)
+				return;
 			if (listBase.DataGridView.Columns[e.ColumnIndex].Name == "Visibility")
 			{
 				// The image columns only display a state; the bool is kept in the bound property
