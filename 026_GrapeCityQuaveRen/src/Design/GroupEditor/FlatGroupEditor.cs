@@ -26,6 +26,9 @@ namespace GrapeCity.QuaveRen.Design.GroupEditor
 		[DllImport("User32.dll")]
 		internal static extern IntPtr GetDCEx(IntPtr hWnd, IntPtr hRgn, int flags);
 
+		[DllImport("User32.dll")]
+		private static extern int ReleaseDC(IntPtr hWnd, IntPtr hDC);
+
 		private void OnPaint(object sender, PaintEventArgs e)
 		{
 			var lineColor = Color.FromArgb(0xE0, 0xE0, 0xE0);
@@ -38,12 +41,20 @@ namespace GrapeCity.QuaveRen.Design.GroupEditor
 			// Draws through a window DC from GetDCEx instead of e.Graphics, so the line is painted
 			// on this control's window rather than inside toolPanel's clip. It is redrawn on every
 			// toolPanel paint.
-			using (var graphics = Graphics.FromHdc(GetDCEx(handle, regionHandle, (int) flags)))
-			using (var pen = new Pen(lineColor, 1))
+			var hdc = GetDCEx(handle, regionHandle, (int) flags);
+			try
 			{
-				// The separator runs under modeToggleButton, inset 4 px from the panel's left edge
-				// and 2 px from its right edge.
-				graphics.DrawLine(pen, new Point(toolPanel.Left + 4, modeToggleButton.Bottom), new Point(toolPanel.Right - 2, modeToggleButton.Bottom));
+				using (var graphics = Graphics.FromHdc(hdc))
+				using (var pen = new Pen(lineColor, 1))
+				{
+					// The separator runs under modeToggleButton, inset 4 px from the panel's left edge
+					// and 2 px from its right edge.
+					graphics.DrawLine(pen, new Point(toolPanel.Left + 4, modeToggleButton.Bottom), new Point(toolPanel.Right - 2, modeToggleButton.Bottom));
+				}
+			}
+			finally
+			{
+				ReleaseDC(handle, hdc);
 			}
 		}
 
