@@ -386,8 +386,9 @@ namespace GrapeCity.QuaveRen.Design.GroupEditor
 		internal void ShowContextMenu(Control control, Point point)
 		{
 			// Rebuilt on each show because _groupItem and _totalItem may currently belong to
-			// AddContextMenuStrip. The group and total items' enabled states here are whatever the
-			// last CheckOperations call left.
+			// AddContextMenuStrip. The group and total items' enabled states are recomputed from a
+			// fresh context before each show.
+			CheckOperations();
 			ItemContextMenuStrip.Items.Clear();
 			ItemContextMenuStrip.Items.Add(_groupItem);
 			ItemContextMenuStrip.Items.Add(_totalItem);
