@@ -190,7 +190,7 @@ namespace GrapeCity.QuaveRen.Design
 		{
 			// Any cell click, including on the toggle columns, makes the clicked layer the
 			// designer's single selected component.
-			SelectionService.SetSelectedComponents(new[] { SelectedLayer }, SelectionTypes.Replace);
+			SelectionService?.SetSelectedComponents(new[] { SelectedLayer }, SelectionTypes.Replace);
 		}
 
 		private void OnLoad(object sender, EventArgs eventArgs)
@@ -235,10 +235,10 @@ namespace GrapeCity.QuaveRen.Design
 
 		private ICoreSelectionTrackService _selectionService;
 		/// <summary>
-		/// Resolved through the bound report's site, so it needs _report to be set.
+		/// Resolved through the bound report's site. It stays null while no report is bound.
 		/// </summary>
 		internal ICoreSelectionTrackService SelectionService => _selectionService ??=
-		   _report.Component.Site.GetService(typeof(ICoreSelectionTrackService)) as ICoreSelectionTrackService;
+		   _report.IfNotNull(x => x.Component.Site.GetService(typeof(ICoreSelectionTrackService)) as ICoreSelectionTrackService);
 
 		private CoreNotificationService _notificationService;
 		internal CoreNotificationService NotificationService => _notificationService ??=
