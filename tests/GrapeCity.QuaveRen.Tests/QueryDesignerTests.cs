@@ -128,5 +128,12 @@ namespace GrapeCity.QuaveRen.Tests
 			Set(info, "Query", "SELECT o.Total FROM dbo.Orders o");
 			Assert.Equal("select o.Total\r\nfrom dbo.Orders o", Get(Call(service, "Cancel"), "Sql"));
 		}
+
+		[Fact]
+		public void SpacesInsideAStringLiteralOfTheFilterAreKept()
+		{
+			var designer = Designer(Parse("SELECT c.Id FROM dbo.Customers c WHERE c.Name = 'a  b'"));
+			Assert.Equal("select c.Id\r\nfrom dbo.Customers c\r\nwhere c.Name = 'a  b'", Get(designer, "Sql"));
+		}
 	}
 }

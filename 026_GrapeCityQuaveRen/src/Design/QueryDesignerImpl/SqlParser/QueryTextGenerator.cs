@@ -138,21 +138,26 @@ namespace GrapeCity.QuaveRen.Design.QueryDesignerImpl.SqlParser
     }
 
     /// <summary>
-    /// Fills the template placeholders in order, then normalises the whitespace. An empty clause
-    /// leaves a blank line or double space that CollapseWhiteSpaces removes.
+    /// Removes the placeholders of empty clauses, normalises the template whitespace, then fills the
+    /// remaining placeholders in order. An empty clause leaves a blank line or double space that
+    /// CollapseWhiteSpaces removes.
     /// </summary>
     internal string FillTemplate(Query query)
     {
-      return GetTemplate()
-        .Replace("%TOPOPTION%", GetTopOption(query))
-        .Replace("%SELECTRESCTRICOPTION%", GetSelectRestrictOption(query))
-        .Replace("%SELECTLIST%", GetSelectList(query))
-        .Replace("%FROMCLAUSE%", GetFromClause(query))
-        .Replace("%WHERECLAUSE%", GetWhereClause(query))
-        .Replace("%GROUPCLAUSE%", GetGroupClause(query))
-        .Replace("%HAVINGCLAUSE%", GetHavingClause(query))
-        .Replace("%ORDERCLAUSE%", GetOrderClause(query))
+      var values = new[]
+      {
+        new KeyValuePair<string, string>("%TOPOPTION%", (GetTopOption(query) ?? "").Trim()),
+        new KeyValuePair<string, string>("%SELECTRESCTRICOPTION%", (GetSelectRestrictOption(query) ?? "").Trim()),
+        new KeyValuePair<string, string>("%SELECTLIST%", (GetSelectList(query) ?? "").Trim()),
+        new KeyValuePair<string, string>("%FROMCLAUSE%", (GetFromClause(query) ?? "").Trim()),
+        new KeyValuePair<string, string>("%WHERECLAUSE%", (GetWhereClause(query) ?? "").Trim()),
+        new KeyValuePair<string, string>("%GROUPCLAUSE%", (GetGroupClause(query) ?? "").Trim()),
+        new KeyValuePair<string, string>("%HAVINGCLAUSE%", (GetHavingClause(query) ?? "").Trim()),
+        new KeyValuePair<string, string>("%ORDERCLAUSE%", (GetOrderClause(query) ?? "").Trim())
+      };
+      var text = values.Aggregate(GetTemplate(), (t, v) => v.Value.Length == 0 ? t.Replace(v.Key, "") : t)
         .Trim().CollapseWhiteSpaces();
+      return values.Aggregate(text, (t, v) => t.Replace(v.Key, v.Value));
     }
 
     public string ParameterSymbol { get; private set; }
