@@ -135,5 +135,14 @@ namespace GrapeCity.QuaveRen.Tests
 			var designer = Designer(Parse("SELECT c.Id FROM dbo.Customers c WHERE c.Name = 'a  b'"));
 			Assert.Equal("select c.Id\r\nfrom dbo.Customers c\r\nwhere c.Name = 'a  b'", Get(designer, "Sql"));
 		}
+
+		[Fact]
+		public void MovingASortedColumnPastTheLastPlaceKeepsItsSort()
+		{
+			var designer = Designer(Parse("SELECT o.Id, o.Total FROM dbo.Orders o ORDER BY o.Total"));
+			var total = Items(Get(designer, "Columns")).First(c => (string)Get(c, "Expression") == "Total");
+			Assert.Throws<TargetInvocationException>(() => Set(total, "SortOrder", Get(total, "MaxSortOrder")));
+			Assert.Equal(1, Get(total, "SortOrder"));
+		}
 	}
 }

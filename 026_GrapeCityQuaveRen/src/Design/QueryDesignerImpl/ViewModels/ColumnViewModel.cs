@@ -549,6 +549,12 @@ namespace GrapeCity.QuaveRen.Design.QueryDesignerImpl.ViewModels
 					Query.GroupBy.Add(column.Expr);
 			});
 
+			if (_owner == null)
+			{
+				updateColumn(this);
+				return;
+			}
+
 			foreach (ColumnViewModel column in _owner.Columns)
 				updateColumn(column);
 
@@ -682,12 +688,12 @@ namespace GrapeCity.QuaveRen.Design.QueryDesignerImpl.ViewModels
 					var orderBy = Query.OrderBy[index];
 					int newIndex = value - 1;
 
-					Query.OrderBy.RemoveAt(index);
-
-					// After removal the list is one shorter, so the last allowed position is
+					// Moving a term leaves the list one shorter, so the last allowed position is
 					// checked again here.
-					if (newIndex > Query.OrderBy.Count)
+					if (newIndex > Query.OrderBy.Count - 1)
 						throw new ArgumentOutOfRangeException("Sort Order");
+
+					Query.OrderBy.RemoveAt(index);
 
 					Query.OrderBy.Insert(newIndex, orderBy);
 				}
