@@ -144,5 +144,15 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.Throws<TargetInvocationException>(() => Set(total, "SortOrder", Get(total, "MaxSortOrder")));
 			Assert.Equal(1, Get(total, "SortOrder"));
 		}
+
+		[Fact]
+		public void FilterOfTwoCriteriaFollowsANewColumnExpression()
+		{
+			var designer = Designer(Parse("SELECT o.Total FROM dbo.Orders o"));
+			var cell = Cell(designer, "Total");
+			Set(cell, "Filter", "> 1 and < 5");
+			Set(Get(cell, "Column"), "Expression", "Id");
+			Assert.EndsWith("where o.Id > 1 and o.Id < 5", (string)Get(designer, "Sql"));
+		}
 	}
 }

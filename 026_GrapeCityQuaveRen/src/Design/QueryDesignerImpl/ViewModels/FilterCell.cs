@@ -182,7 +182,9 @@ namespace GrapeCity.QuaveRen.Design.QueryDesignerImpl.ViewModels
         {
             if (Expresion == null)
                 return;
-            Expresion = (Column.Expr.HasWildcard()) ? null : Expression.Parse(Column.Expr.Format(SqlDialect.MsSql) + " " + Filter, SqlDialect.MsSql);
+            // Each part of a criterion joined by "and" gets the new column text.
+            var columnName = Column.Expr.Format(SqlDialect.MsSql);
+            Expresion = (Column.Expr.HasWildcard()) ? null : Expression.Parse(string.Join(" and ", Expresion.SplitAnd().Select(e => columnName + " " + FormatFilter(e)).ToArray()), SqlDialect.MsSql);
         }
 
         /// <summary>
