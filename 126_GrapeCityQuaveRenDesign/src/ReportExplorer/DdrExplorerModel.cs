@@ -601,6 +601,7 @@ namespace GrapeCity.QuaveRen.Design.ReportExplorer
                 // Events are moved to the new designer and the pending update queue is cleared
                 // first, so queued actions for the old report never run against the new one.
                 UnsubscribeDesignerEvents();
+                UnsubscribeEvents();
                 ClearUpdateActionsQueue();
                 _reportDesigner = value;
                 SubsrcibeDesignerEvents();
@@ -684,6 +685,7 @@ namespace GrapeCity.QuaveRen.Design.ReportExplorer
             {
                 services.AddService(typeof(IReportExplorerModel), this);
             }
+            UnsubscribeEvents();
             ServiceProvider = services;
 
             NotificationService = this.GetService<CoreNotificationService>("Unable to retrieve CoreNotificationService");

@@ -510,6 +510,7 @@ namespace GrapeCity.QuaveRen.Design.ReportExplorer
                     return;
 
                 UnsubscribeDesignerEvents();
+                UnsubscribeEvents();
                 ClearUpdateActionsQueue();
                 _reportDesigner = value;
                 SubsrcibeDesignerEvents();
@@ -592,6 +593,7 @@ namespace GrapeCity.QuaveRen.Design.ReportExplorer
             else
                 serviceContainer.AddService(typeof(IReportExplorerModel), this);
 
+            UnsubscribeEvents();
             ServiceProvider = serviceContainer;
             NotificationService = GetService<CoreNotificationService>("Unable to retrieve CoreNotificationService");
             MasterContentService = GetService<IMasterContentService>("Unable to retrieve IMasterContentService");
