@@ -275,6 +275,8 @@ namespace GrapeCity.QuaveRen.Design.ReportExplorer
 		#region GetDC
 		[System.Runtime.InteropServices.DllImport("User32.dll")]
 		internal static extern IntPtr GetDCEx(IntPtr hWnd, IntPtr hRgn, int flags);
+		[System.Runtime.InteropServices.DllImport("User32.dll")]
+		internal static extern int ReleaseDC(IntPtr hWnd, IntPtr hDC);
 		#endregion
 
 		#region Paint Border
@@ -285,11 +287,13 @@ namespace GrapeCity.QuaveRen.Design.ReportExplorer
 			var flags = DeviceContextValues.LockWindowUpdate | DeviceContextValues.Cache | DeviceContextValues.Window;
 			var handle = Handle;
 			var region = IntPtr.Zero;
-			using(var graphics = Graphics.FromHdc(GetDCEx(handle, region, (int)flags)))
+			var hdc = GetDCEx(handle, region, (int)flags);
+			using(var graphics = Graphics.FromHdc(hdc))
 			using(var pen = new Pen(lineColor, 1f))
 				graphics.DrawLine(pen,
 				new Point(toolbarPanel.Left + 4, toolbarPanel.Bottom - 1),
 				new Point(toolbarPanel.Right - 2, toolbarPanel.Bottom - 1));
+			ReleaseDC(handle, hdc);
 		}
 		#endregion
 	}
