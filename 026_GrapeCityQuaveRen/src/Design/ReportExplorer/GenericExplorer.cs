@@ -535,6 +535,8 @@ namespace GrapeCity.QuaveRen.Design.ReportExplorer
 			}
 			ThreadSafeUpdateUI(() =>
 			{
+				if (_model == null)
+					return;
 				var modelSelectedItem = _model.SelectedItem;
 
 				if (modelSelectedItem == null)
