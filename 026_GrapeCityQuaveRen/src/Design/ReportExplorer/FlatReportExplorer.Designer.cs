@@ -46,13 +46,13 @@ namespace GrapeCity.QuaveRen.Design.ReportExplorer
 
 		internal override void UpdateToolbarCommandsAction()
 		{
-			if(Model == DummyModel.Instance)
+			if(Model is DummyModel)
 				return;
 			_addPanel.UpdateModel(Model);
 			_addDropDown = new Viewer.Win.Controls.PopUpDropDown(_addPanel, addPanelVerticalOffset, addPanelHorizontalOffset);
 			_addDropDown.IsDropDown = true;
 			_addPanel.ClickAction += () => _addDropDown.Close();
-			bAdd.Visible = Model != DummyModel.Instance && ContentsVisible;
+			bAdd.Visible = !(Model is DummyModel) && ContentsVisible;
 			bEdit.Visible = bRemove.Visible = ToolbarVisible;
 			SetButtonEnabling(bEdit);
 			SetButtonEnabling(bRemove);

@@ -17,7 +17,7 @@ namespace GrapeCity.QuaveRen.Design.ReportExplorer
 			BindToModel();
 			InitTooltips();
 			// Created before the first toolbar update, which calls _addPanel.UpdateModel whenever
-			// the model is not DummyModel.Instance.
+			// the model is not a DummyModel.
 			_addPanel = new FlatReportExplorerAddPopupPanel(null);
 			toolbarPanel.Paint += OnPaint;
 			UpdateToolbarCommandsAvailability();

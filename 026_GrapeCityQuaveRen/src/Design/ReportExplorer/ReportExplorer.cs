@@ -109,7 +109,7 @@ namespace GrapeCity.QuaveRen.Design.ReportExplorer
 		internal override void UpdateToolbarCommandsAction()
 		{
 			// With no real model, every top-level toolbar item is hidden.
-			if (Model == DummyModel.Instance)
+			if (Model is DummyModel)
 			{
 				toolbarToolStrip.Items.Cast<ToolStripItem>().ForEach(item => item.Visible = false);
 			}

@@ -30,17 +30,11 @@ namespace GrapeCity.QuaveRen.Design.ReportExplorer
 		#region Model of the explorer
 
 		/// <summary>
-		/// Dummy explorer model.
+		/// Dummy explorer model. Each control holds its own, so _model is never null before
+		/// disposal; dummy models are recognised by type.
 		/// </summary>
 		internal sealed class DummyModel : ExplorerModelBase
 		{
-			/// <summary>
-			/// Shared null-object model, so _model is never null before disposal. ToolbarVisible
-			/// recognises it by reference, and its empty Dispose lets the single instance survive
-			/// being replaced.
-			/// </summary>
-			internal static readonly DummyModel Instance = new DummyModel();
-
 			public override IExplorerItem SelectedItem { get => null; set { } }
 			public override void ProcessDoubleClick(IExplorerItem item)
 			{ }
@@ -65,7 +59,7 @@ namespace GrapeCity.QuaveRen.Design.ReportExplorer
 		}
 
 		//common model for both ARModel and DDRExplorerModel
-		private ExplorerModelBase _model = DummyModel.Instance;
+		private ExplorerModelBase _model = new DummyModel();
 		
 		internal ExplorerModelBase Model => _model;
 		#endregion
@@ -95,6 +89,11 @@ namespace GrapeCity.QuaveRen.Design.ReportExplorer
 		{
 			if (disposing)
 			{
+				UnsubscribeFromModelEvents(_model);
+				if (_model.ReportDesigner != null)
+				{
+					UnsubscribeFromDesignerEvents(_model.ReportDesigner);
+				}
 				UnbindFromModel();
 			}
 			base.Dispose(disposing);
@@ -123,7 +122,7 @@ namespace GrapeCity.QuaveRen.Design.ReportExplorer
 		{
 			set
 			{
-				// Null is rejected; use DummyModel.Instance to mean "no model".
+				// Null is rejected; use a DummyModel to mean "no model".
 				if (value == null)
 				{
 					throw new ArgumentNullException();
@@ -181,7 +180,7 @@ namespace GrapeCity.QuaveRen.Design.ReportExplorer
 		/// Defines if the toolbar with buttons should be shown.
 		/// <para><value>True</value> if it should be active, <value>False</value> otherwise.</para>
 		/// </summary>
-		protected bool ToolbarVisible => ARModel == null && !ReferenceEquals(_model, DummyModel.Instance) && ContentsVisible;
+		protected bool ToolbarVisible => ARModel == null && !(_model is DummyModel) && ContentsVisible;
 
 		internal abstract void InitializeToolbar();
 
@@ -313,7 +312,7 @@ namespace GrapeCity.QuaveRen.Design.ReportExplorer
 				if (value == null)
 				{
 					// The dummy model gets no event subscriptions.
-					CurrentModel = DummyModel.Instance;
+					CurrentModel = new DummyModel();
 				}
 				else
 				{
