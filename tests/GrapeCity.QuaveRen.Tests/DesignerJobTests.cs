@@ -282,5 +282,29 @@ namespace GrapeCity.QuaveRen.Tests
 		[System.Runtime.InteropServices.DllImport("libX11.so.6")] private static extern int XFlush(IntPtr display);
 		[System.Runtime.InteropServices.DllImport("libX11.so.6")] private static extern IntPtr XDefaultRootWindow(IntPtr display);
 		[System.Runtime.InteropServices.DllImport("libX11.so.6")] private static extern int XQueryTree(IntPtr display, IntPtr window, out IntPtr root, out IntPtr parent, out IntPtr children, out int count);
+
+		[Fact]
+		public void ReportsLibraryStoresASharedDataSourceOnceForAContainerOfTwoLists()
+		{
+			const string rdlx = @"<?xml version=""1.0"" encoding=""utf-8""?>
+<Report xmlns=""http://schemas.microsoft.com/sqlserver/reporting/2005/01/reportdefinition"">
+  <DataSources><DataSource Name=""Source""><ConnectionProperties><DataProvider>CSV</DataProvider><ConnectString>Path=a.csv</ConnectString></ConnectionProperties></DataSource></DataSources>
+  <DataSets><DataSet Name=""A""><Query><DataSourceName>Source</DataSourceName><CommandText>x</CommandText></Query><Fields><Field Name=""F""><DataField>F</DataField></Field></Fields></DataSet>
+    <DataSet Name=""B""><Query><DataSourceName>Source</DataSourceName><CommandText>y</CommandText></Query><Fields><Field Name=""G""><DataField>G</DataField></Field></Fields></DataSet></DataSets>
+  <Body><ReportItems><Rectangle Name=""Box""><ReportItems>
+    <List Name=""ListA""><DataSetName>A</DataSetName></List><List Name=""ListB""><DataSetName>B</DataSetName></List></ReportItems></Rectangle></ReportItems><Height>1in</Height></Body>
+  <Width>6.5in</Width>
+</Report>";
+			var asm = typeof(Designer).Assembly;
+			var library = Activator.CreateInstance(asm.GetType("GrapeCity.QuaveRen.Design.ReportsLibrary.ReportsLibraryModel", true));
+			library.GetType().GetMethod("AddReport", new[] { typeof(PageReport), typeof(string) }).Invoke(library, new object[] { new PageReport(new StringReader(rdlx)), "Box" });
+
+			var root = library.GetType().GetProperty("Root").GetValue(library);
+			var report = ((System.Collections.IEnumerable)root.GetType().GetProperty("Children").GetValue(root)).Cast<object>().Single();
+			var box = ((System.Collections.IEnumerable)report.GetType().GetProperty("Children").GetValue(report)).Cast<object>().First();
+			var dependencies = ((System.Collections.IEnumerable)box.GetType().GetProperty("Dependencies").GetValue(box)).Cast<object>()
+				.Select(d => d.GetType().GetProperty("Type").GetValue(d) + " " + d.GetType().GetProperty("Name").GetValue(d));
+			Assert.Equal(new[] { "DataSource Source", "DataSet A", "DataSet B" }, dependencies);
+		}
 	}
 }

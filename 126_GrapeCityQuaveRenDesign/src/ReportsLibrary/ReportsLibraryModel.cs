@@ -43,6 +43,9 @@ namespace GrapeCity.QuaveRen.Design.ReportsLibrary
         [ThreadStatic]
         private static HashSet<Tuple<ReportsLibraryReportItem, string>> _dataSetsInProgress;
 
+        [ThreadStatic]
+        private static HashSet<Tuple<ReportsLibraryReportItem, string>> _parametersInProgress;
+
         public ReportsLibraryModel()
         {
             Root = new ReportsLibraryRoot("Root");
@@ -169,14 +172,19 @@ namespace GrapeCity.QuaveRen.Design.ReportsLibrary
                 if (customReportItem.CustomProperties != null)
                 {
                     foreach (var prop in customReportItem.CustomProperties)
-                        ProcessDataSetWithFieldDependency(prop.Value, reportItemLibraryItem, serializationProvider, report);
+                        if (customReportItem.IsDataRegion && string.Equals(Convert.ToString(prop.Name), "DataSetName") &&
+                            IsNotNullOrEmpty(prop.Value) && !string.IsNullOrEmpty(prop.Value.ToString()))
+                            ProcessDataSetDependency(prop.Value.ToString(), reportItemLibraryItem, serializationProvider, report);
+                        else
+                            ProcessDataSetWithFieldDependency(prop.Value, reportItemLibraryItem, serializationProvider, report);
                 }
             }
 
             var map = reportItem as Map;
             if (map != null)
                 foreach (var mapDataRegion in map.MapDataRegions)
-                    ProcessDataSetDependency(mapDataRegion.DataSetName, reportItemLibraryItem, serializationProvider, report);
+                    if (!string.IsNullOrEmpty(mapDataRegion.DataSetName))
+                        ProcessDataSetDependency(mapDataRegion.DataSetName, reportItemLibraryItem, serializationProvider, report);
 
             var image = reportItem as Image;
             if (image != null && IsNotNullOrEmpty(image.Value))
@@ -263,7 +271,8 @@ namespace GrapeCity.QuaveRen.Design.ReportsLibrary
                 throw new ReportsLibraryDependencyException(ReportsLibraryItemDependencyType.DataSet, dataSetName);
 
             // A data set backed by a shared data set needs no data source copied here.
-            if (dataSet.SharedDataSet == null)
+            if (dataSet.SharedDataSet == null &&
+                !reportLibraryItem.Dependencies.Any(d => d.Type == ReportsLibraryItemDependencyType.DataSource && d.Name == dataSet.Query.DataSourceName))
             {
                 var dataSource =
                     report.DataSources.Cast<DataSource>().FirstOrDefault(ds => ds.Name == dataSet.Query.DataSourceName);
@@ -386,9 +395,8 @@ namespace GrapeCity.QuaveRen.Design.ReportsLibrary
         /// </summary>
         internal void ProcessReportParameterDependency(string reportParameterName, ReportsLibraryReportItem reportLibraryItem, IComponentSerializationProvider serializationProvider, Report report)
         {
-            // This check ends recursion between parameters that refer to each other, but a
-            // parameter is only added after its own references, so a parameter that refers back to
-            // itself before it is stored recurses again.
+            // A parameter is only added after its own references, so one still in progress is
+            // skipped as well; this ends recursion between parameters that refer to each other.
             if (reportLibraryItem.Dependencies.Any(d => d.Type == ReportsLibraryItemDependencyType.ReportParameter && d.Name == reportParameterName))
                 return;
 
@@ -396,31 +404,43 @@ namespace GrapeCity.QuaveRen.Design.ReportsLibrary
             if (reportParameter == null)
                 return;
 
-            if (reportParameter.ValidValues != null && reportParameter.ValidValues.DataSetReference != null && !string.IsNullOrEmpty(reportParameter.ValidValues.DataSetReference.DataSetName))
-                ProcessDataSetDependency(reportParameter.ValidValues.DataSetReference.DataSetName, reportLibraryItem, serializationProvider, report);
-            if (reportParameter.ValidValues != null && reportParameter.ValidValues.ParameterValues != null)
+            var inProgressKey = Tuple.Create(reportLibraryItem, reportParameterName);
+            if (_parametersInProgress == null)
+                _parametersInProgress = new HashSet<Tuple<ReportsLibraryReportItem, string>>();
+            if (!_parametersInProgress.Add(inProgressKey))
+                return;
+            try
             {
-                foreach (var value in reportParameter.ValidValues.ParameterValues.Cast<ParameterValue>())
+                if (reportParameter.ValidValues != null && reportParameter.ValidValues.DataSetReference != null && !string.IsNullOrEmpty(reportParameter.ValidValues.DataSetReference.DataSetName))
+                    ProcessDataSetDependency(reportParameter.ValidValues.DataSetReference.DataSetName, reportLibraryItem, serializationProvider, report);
+                if (reportParameter.ValidValues != null && reportParameter.ValidValues.ParameterValues != null)
                 {
-                    var parameterName = GetParameterName(value.Label);
-                    if (!string.IsNullOrEmpty(parameterName))
-                        ProcessReportParameterDependency(parameterName, reportLibraryItem, serializationProvider, report);
-                    parameterName = GetParameterName(value.Value);
-                    if (!string.IsNullOrEmpty(parameterName))
-                        ProcessReportParameterDependency(parameterName, reportLibraryItem, serializationProvider, report);
+                    foreach (var value in reportParameter.ValidValues.ParameterValues.Cast<ParameterValue>())
+                    {
+                        var parameterName = GetParameterName(value.Label);
+                        if (!string.IsNullOrEmpty(parameterName))
+                            ProcessReportParameterDependency(parameterName, reportLibraryItem, serializationProvider, report);
+                        parameterName = GetParameterName(value.Value);
+                        if (!string.IsNullOrEmpty(parameterName))
+                            ProcessReportParameterDependency(parameterName, reportLibraryItem, serializationProvider, report);
+                    }
+                }
+
+                if (reportParameter.DefaultValue != null && reportParameter.DefaultValue.DataSetReference != null && !string.IsNullOrEmpty(reportParameter.DefaultValue.DataSetReference.DataSetName))
+                    ProcessDataSetDependency(reportParameter.DefaultValue.DataSetReference.DataSetName, reportLibraryItem, serializationProvider, report);
+                if (reportParameter.DefaultValue != null && reportParameter.DefaultValue.Values != null)
+                {
+                    foreach (var value in reportParameter.DefaultValue.Values)
+                    {
+                        var parameterName = GetParameterName(value);
+                        if (!string.IsNullOrEmpty(parameterName))
+                            ProcessReportParameterDependency(parameterName, reportLibraryItem, serializationProvider, report);
+                    }
                 }
             }
-
-            if (reportParameter.DefaultValue != null && reportParameter.DefaultValue.DataSetReference != null && !string.IsNullOrEmpty(reportParameter.DefaultValue.DataSetReference.DataSetName))
-                ProcessDataSetDependency(reportParameter.DefaultValue.DataSetReference.DataSetName, reportLibraryItem, serializationProvider, report);
-            if (reportParameter.DefaultValue != null && reportParameter.DefaultValue.Values != null)
+            finally
             {
-                foreach (var value in reportParameter.DefaultValue.Values)
-                {
-                    var parameterName = GetParameterName(value);
-                    if (!string.IsNullOrEmpty(parameterName))
-                        ProcessReportParameterDependency(parameterName, reportLibraryItem, serializationProvider, report);
-                }
+                _parametersInProgress.Remove(inProgressKey);
             }
 
             var serializer = serializationProvider.GetSerializer(reportParameter.GetType()) as IComponentSerializationService;

@@ -58,6 +58,9 @@ namespace GrapeCity.QuaveRen.Design.ReportsLibrary
 		[ThreadStatic]
 		private static HashSet<Tuple<ReportsLibraryReportItem, string>> _dataSetsInProgress;
 
+		[ThreadStatic]
+		private static HashSet<Tuple<ReportsLibraryReportItem, string>> _parametersInProgress;
+
 		#endregion
 
 		#region Constructors and Destructors
@@ -212,7 +215,11 @@ namespace GrapeCity.QuaveRen.Design.ReportsLibrary
 				{
 					foreach (var customPropertyDefinition in customReportItem.CustomProperties)
 					{
-						ProcessDataSetWithFieldDependency(customPropertyDefinition.Value, reportItemLibraryItem, serializationProvider, report);
+						if (customReportItem.IsDataRegion && string.Equals(Convert.ToString(customPropertyDefinition.Name), "DataSetName") &&
+							IsNotNullOrEmpty(customPropertyDefinition.Value) && !string.IsNullOrEmpty(customPropertyDefinition.Value.ToString()))
+							ProcessDataSetDependency(customPropertyDefinition.Value.ToString(), reportItemLibraryItem, serializationProvider, report);
+						else
+							ProcessDataSetWithFieldDependency(customPropertyDefinition.Value, reportItemLibraryItem, serializationProvider, report);
 					}
 				}
 			}
@@ -222,10 +229,11 @@ namespace GrapeCity.QuaveRen.Design.ReportsLibrary
 
 			if (map != null)
 			{
-				// No empty-name check is done here. A region with no data set name reaches the
-				// lookup and throws.
+				// A region with no data set name, such as one using embedded spatial data, is
+				// skipped.
 				foreach (var mapDataRegion in map.MapDataRegions)
-					ProcessDataSetDependency(mapDataRegion.DataSetName, reportItemLibraryItem, serializationProvider, report);
+					if (!string.IsNullOrEmpty(mapDataRegion.DataSetName))
+						ProcessDataSetDependency(mapDataRegion.DataSetName, reportItemLibraryItem, serializationProvider, report);
 			}
 
 			// 1.4 type is PageReportModel.Image and Source is Embedded, where:
@@ -345,7 +353,8 @@ namespace GrapeCity.QuaveRen.Design.ReportsLibrary
 			if (dataSet == null)
 				throw new ReportsLibraryDependencyException(ReportsLibraryItemDependencyType.DataSet, dataSetName);
 
-			if (dataSet.SharedDataSet == null)
+			if (dataSet.SharedDataSet == null &&
+				!reportLibraryItem.Dependencies.Any(d => d.Type == ReportsLibraryItemDependencyType.DataSource && d.Name == dataSet.Query.DataSourceName))
 			{
 				var dataSource = report.DataSources.Cast<PageReportModel.DataSource>().FirstOrDefault(ds => ds.Name == dataSet.Query.DataSourceName);
 				if (dataSource == null)
@@ -473,9 +482,9 @@ namespace GrapeCity.QuaveRen.Design.ReportsLibrary
 		/// </summary>
 		internal void ProcessReportParameterDependency(string reportParameterName, ReportsLibraryReportItem reportLibraryItem, IComponentSerializationProvider serializationProvider, Report report)
 		{
-			// The duplicate check only sees parameters that are already serialized. A chain of
-			// parameters that refer to each other is not stopped by this check, because each one
-			// is added only after its references are processed.
+			// The duplicate check sees parameters that are already serialized. Parameters still
+			// being processed are tracked separately, so a chain of parameters that refer to each
+			// other stops when it reaches one already in progress.
 			if (reportLibraryItem.Dependencies.Any(d => d.Type == ReportsLibraryItemDependencyType.ReportParameter && d.Name == reportParameterName))
 				return;
 
@@ -483,42 +492,54 @@ namespace GrapeCity.QuaveRen.Design.ReportsLibrary
 			if (reportParameter == null)
 				return;
 
-			// Process valid values dependencies
-			if (reportParameter.ValidValues != null)
+			var inProgressKey = Tuple.Create(reportLibraryItem, reportParameterName);
+			if (_parametersInProgress == null)
+				_parametersInProgress = new HashSet<Tuple<ReportsLibraryReportItem, string>>();
+			if (!_parametersInProgress.Add(inProgressKey))
+				return;
+			try
 			{
-				if (reportParameter.ValidValues.DataSetReference != null && !string.IsNullOrEmpty(reportParameter.ValidValues.DataSetReference.DataSetName))
-					ProcessDataSetDependency(reportParameter.ValidValues.DataSetReference.DataSetName, reportLibraryItem, serializationProvider, report);
-
-				if (reportParameter.ValidValues.ParameterValues != null)
+				// Process valid values dependencies
+				if (reportParameter.ValidValues != null)
 				{
-					foreach (var parameterValue in reportParameter.ValidValues.ParameterValues.Cast<ParameterValue>())
-					{
-						var label = GetParameterName(parameterValue.Label);
-						if (!string.IsNullOrEmpty(label))
-							ProcessReportParameterDependency(label, reportLibraryItem, serializationProvider, report);
+					if (reportParameter.ValidValues.DataSetReference != null && !string.IsNullOrEmpty(reportParameter.ValidValues.DataSetReference.DataSetName))
+						ProcessDataSetDependency(reportParameter.ValidValues.DataSetReference.DataSetName, reportLibraryItem, serializationProvider, report);
 
-						var value = GetParameterName(parameterValue.Value);
-						if (!string.IsNullOrEmpty(value))
-							ProcessReportParameterDependency(value, reportLibraryItem, serializationProvider, report);
+					if (reportParameter.ValidValues.ParameterValues != null)
+					{
+						foreach (var parameterValue in reportParameter.ValidValues.ParameterValues.Cast<ParameterValue>())
+						{
+							var label = GetParameterName(parameterValue.Label);
+							if (!string.IsNullOrEmpty(label))
+								ProcessReportParameterDependency(label, reportLibraryItem, serializationProvider, report);
+
+							var value = GetParameterName(parameterValue.Value);
+							if (!string.IsNullOrEmpty(value))
+								ProcessReportParameterDependency(value, reportLibraryItem, serializationProvider, report);
+						}
+					}
+				}
+
+				// Process default values dependencies
+				if (reportParameter.DefaultValue != null)
+				{
+					if (reportParameter.DefaultValue.DataSetReference != null && !string.IsNullOrEmpty(reportParameter.DefaultValue.DataSetReference.DataSetName))
+						ProcessDataSetDependency(reportParameter.DefaultValue.DataSetReference.DataSetName, reportLibraryItem, serializationProvider, report);
+
+					if (reportParameter.DefaultValue.Values != null)
+					{
+						foreach (var expressionInfo in reportParameter.DefaultValue.Values)
+						{
+							var value = GetParameterName(expressionInfo);
+							if (!string.IsNullOrEmpty(value))
+								ProcessReportParameterDependency(value, reportLibraryItem, serializationProvider, report);
+						}
 					}
 				}
 			}
-
-			// Process default values dependencies
-			if (reportParameter.DefaultValue != null)
+			finally
 			{
-				if (reportParameter.DefaultValue.DataSetReference != null && !string.IsNullOrEmpty(reportParameter.DefaultValue.DataSetReference.DataSetName))
-					ProcessDataSetDependency(reportParameter.DefaultValue.DataSetReference.DataSetName, reportLibraryItem, serializationProvider, report);
-
-				if (reportParameter.DefaultValue.Values != null)
-				{
-					foreach (var expressionInfo in reportParameter.DefaultValue.Values)
-					{
-						var value = GetParameterName(expressionInfo);
-						if (!string.IsNullOrEmpty(value))
-							ProcessReportParameterDependency(value, reportLibraryItem, serializationProvider, report);
-					}
-				}
+				_parametersInProgress.Remove(inProgressKey);
 			}
 
 			// Process report parameter serialization
