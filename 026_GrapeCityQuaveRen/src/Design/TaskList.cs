@@ -105,8 +105,8 @@ namespace GrapeCity.QuaveRen.Design
         private SortOrder _setSortOrder = SortOrder.Ascending;
 
         /// <summary>
-        /// The returned id is the provider's list position. Unregistering removes by position,
-        /// which shifts the positions of providers registered after it.
+        /// The returned id is the provider's list position. Unregistering clears that position,
+        /// so the ids of other providers stay valid.
         /// </summary>
         public int RegisterTaskProvider(ITaskProvider provider)
         {
@@ -115,14 +115,19 @@ namespace GrapeCity.QuaveRen.Design
 
         public void UnregisterTaskProvider(int providerId)
         {
-            _taskProviders.RemoveAt(providerId);
+            _taskProviders[providerId] = null;
         }
 
         public void RefreshTasks(int providerId)
         {
             // The list is rebuilt from scratch for this provider only.
             this.listTaskItems.Items.Clear();
-            IEnumerator taskItems = GetTaskProviderById(providerId).TaskItems;
+            ITaskProvider provider = GetTaskProviderById(providerId);
+            if (provider == null)
+            {
+                return;
+            }
+            IEnumerator taskItems = provider.TaskItems;
             while (taskItems.MoveNext())
             {
                 var taskItem = taskItems.Current as ITaskItem;
