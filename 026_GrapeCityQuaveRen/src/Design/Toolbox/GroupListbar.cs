@@ -191,7 +191,7 @@ namespace GrapeCity.QuaveRen.Design.Toolbox
 		/// Restores the fields written by GetObjectData. A missing entry stops the restore, leaving
 		/// the fields read so far in place, and the control is repainted either way.
 		/// </summary>
-		protected GroupListbar(SerializationInfo info, StreamingContext context)
+		protected GroupListbar(SerializationInfo info, StreamingContext context) : this(false)
 		{
 			try
 			{
@@ -366,6 +366,7 @@ namespace GrapeCity.QuaveRen.Design.Toolbox
 				if (this._groupSelected == null && this._groups != null && this._groups.Count > 0)
 				{
 					this._groupSelected = this._groups[0];
+					this._firstVisibleTool = 0;
 
 					this.PerformLayout();
 					this.Invalidate();
@@ -395,8 +396,7 @@ namespace GrapeCity.QuaveRen.Design.Toolbox
 
 					if (!this.IsDisposed)
 					{
-						// The first selection after empty plays no animation and does not reset
-						// scrolling or lay out again.
+						// The first selection after empty plays no animation.
 						bool bInitialEmpty = this._groupSelected == null;
 						RectangleF newBoundsFrom = RectangleF.Empty;
 						RectangleF newBoundsTo = RectangleF.Empty;
@@ -487,16 +487,11 @@ namespace GrapeCity.QuaveRen.Design.Toolbox
 						// the second snapshot reflect the new group.
 						this._groupSelected = value;
 
-						if (bInitialEmpty)
-						{
-							return;
-						}
-
 						this._firstVisibleTool = 0;
 						this._lastVisibleTool = 0;
 						this.PerformLayout();
 
-						if (this.IsHandleCreated)
+						if (this.IsHandleCreated && !bInitialEmpty)
 						{
 							if (graphics == null)
 							{
@@ -1234,6 +1229,8 @@ namespace GrapeCity.QuaveRen.Design.Toolbox
 			}
 
 			this._isInternalDragDrop = false;
+			this._timerTopLeftScroll.Enabled = false;
+			this._timerBottomRightScroll.Enabled = false;
 			if (!this._dropIndicatorRectangle.IsEmpty)
 			{
 				this._dropIndicatorRectangle = (RectangleF)System.Drawing.Rectangle.Empty;
@@ -1560,6 +1557,8 @@ namespace GrapeCity.QuaveRen.Design.Toolbox
 			}
 
 			this._isInternalDragDrop = false;
+			this._timerTopLeftScroll.Enabled = false;
+			this._timerBottomRightScroll.Enabled = false;
 			if (!this._dropIndicatorRectangle.IsEmpty)
 			{
 				this._dropIndicatorRectangle = (RectangleF)System.Drawing.Rectangle.Empty;
@@ -2200,6 +2199,7 @@ namespace GrapeCity.QuaveRen.Design.Toolbox
 			this._groupSelected = null;
 			this._groupHover = null;
 			this._groupAfterSelected = null;
+			this._firstVisibleTool = 0;
 			BinaryReader br = new BinaryReader(stream, System.Text.Encoding.Unicode);
 			long i64StartPosition = br.ReadInt64();
 
