@@ -115,7 +115,7 @@ namespace GrapeCity.QuaveRen.Design.Toolbox
 		private void AddButton(Object sender, EventArgs args)
 		{
 			IDesignerHost host = ( IDesignerHost )GetService( typeof( IDesignerHost ) );
-			if( host != null )
+			if( host != null && listbar.Selected != null )
 			{
                 PropertyDescriptor member = TypeDescriptor.GetProperties(typeof(Group))["Tools"];
                 if( host != null )
@@ -128,7 +128,8 @@ namespace GrapeCity.QuaveRen.Design.Toolbox
 							// The transaction name is the site name plus the action, e.g.
 							// "groupListbar1AddButton".
 							tx = host.CreateTransaction( Component.Site.Name + "AddButton" );
-							RaiseComponentChanging( member );
+							if( componentChangeService != null )
+								componentChangeService.OnComponentChanging( listbar.Selected, member );
 						}
 						catch (CheckoutException ex)
 						{
@@ -142,7 +143,8 @@ namespace GrapeCity.QuaveRen.Design.Toolbox
 
 						Button but = (Button)host.CreateComponent(typeof(Button));
 						listbar.Selected.Tools.Add(but);
-						RaiseComponentChanged(member, null, null);
+						if( componentChangeService != null )
+							componentChangeService.OnComponentChanged(listbar.Selected, member, null, null);
 					}
 					finally
 					{
@@ -172,7 +174,8 @@ namespace GrapeCity.QuaveRen.Design.Toolbox
                             try
                             {
                                 tx = host.CreateTransaction(Component.Site.Name + "AddLinkButton");
-                                RaiseComponentChanging(member);
+                                if (componentChangeService != null)
+                                    componentChangeService.OnComponentChanging(listbar.Selected, member);
                             }
                             catch (CheckoutException ex)
                             {
@@ -184,7 +187,8 @@ namespace GrapeCity.QuaveRen.Design.Toolbox
 
                             LinkButton linkButton = (LinkButton)host.CreateComponent(typeof(LinkButton));
                             listbar.Selected.Tools.Add(linkButton);
-                            RaiseComponentChanged(member, null, null);
+                            if (componentChangeService != null)
+                                componentChangeService.OnComponentChanged(listbar.Selected, member, null, null);
                         }
                         finally
                         {
