@@ -71,7 +71,9 @@ namespace GrapeCity.QuaveRen.Design.Toolbox
 		{
 			if (e.KeyData == Keys.Escape)
 			{
+				m_theButton.Pressed = false;
 				Capture = false;
+				m_theButton.ScrollTimer.Enabled = false;
 				Hide();
 			}
 		}
