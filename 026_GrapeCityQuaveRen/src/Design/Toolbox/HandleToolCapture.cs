@@ -67,7 +67,7 @@ namespace GrapeCity.QuaveRen.Design.Toolbox
 			// IsMouseDown is cleared on both exit paths, release and Escape.
 			listBar.IsMouseDown = false;
 			object hitObject = listBar.HitTest(ptTest.X, ptTest.Y);
-			if (hitObject != null && hitObject == m_theTool)
+			if (hitObject != null && hitObject == m_theTool && m_theTool.Enabled)
 			{
 				// A link tool with a non-empty Url opens it through the shell instead of raising a
 				// tool click; without a Url it acts like any other tool.
