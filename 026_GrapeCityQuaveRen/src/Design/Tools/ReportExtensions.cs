@@ -31,7 +31,8 @@ namespace GrapeCity.QuaveRen.Design.Tools
 
         public static string GetReportServerUri(this Report report)
         {
-            return (string)report.CustomProperties["ReportServerUri"].Value;
+            var reportServerUriProp = report.CustomProperties["ReportServerUri"];
+            return reportServerUriProp != null ? (string)reportServerUriProp.Value : null;
         }
 
         /// <summary>
