@@ -428,7 +428,7 @@ namespace GrapeCity.QuaveRen.Design
 			StringCollection stringCollection = new StringCollection();
 			// Matching on the dataset name ignores case. Fields from every dataset with that name
 			// are concatenated, each as "=" plus its value expression.
-			stringCollection.AddRange(report.DataSets.Where(x => dataSetName.Equals(x.Name, StringComparison.InvariantCultureIgnoreCase)).SelectMany(x => x.Fields).Select(x => String.Format("={0}", GenerateFieldValueExpression(x.Name))).ToArray());
+			stringCollection.AddRange(report.DataSets.Where(x => string.Equals(dataSetName, x.Name, StringComparison.InvariantCultureIgnoreCase)).SelectMany(x => x.Fields).Select(x => String.Format("={0}", GenerateFieldValueExpression(x.Name))).ToArray());
 			return stringCollection;
 		}
 
