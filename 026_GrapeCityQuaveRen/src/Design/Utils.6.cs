@@ -331,7 +331,7 @@ namespace GrapeCity.QuaveRen.Design
             }
 
             // Gets all the input field elements of the report.
-            var components = designerHost.Container.Components.OfType<CustomReportItem>().Where(c => c.Type == "InputField").ToList();
+            var components = designerHost.Container.Components.OfType<CustomReportItem>().Where(c => IsInputFieldType(c.Type)).ToList();
             // Increase the FieldName value until it finds one that doesn't exist.
             string newFieldName = fieldName;
             // The loop stops at the first free name, so a free fieldName comes back unchanged. It
@@ -343,6 +343,13 @@ namespace GrapeCity.QuaveRen.Design
 
             // Return the new name.
             return newFieldName;
+        }
+
+        private static bool IsInputFieldType(string type)
+        {
+            // The type may be namespace- or assembly-qualified, as the parsing of defType above allows.
+            string defType = (type ?? String.Empty).Split(',')[0].Trim();
+            return defType.Substring(defType.LastIndexOf('.') + 1) == "InputField";
         }
 
         /// <summary>
