@@ -306,5 +306,18 @@ namespace GrapeCity.QuaveRen.Tests
 				.Select(d => d.GetType().GetProperty("Type").GetValue(d) + " " + d.GetType().GetProperty("Name").GetValue(d));
 			Assert.Equal(new[] { "DataSource Source", "DataSet A", "DataSet B" }, dependencies);
 		}
+
+		/// <summary>
+		/// A picture in a sibling folder whose name only starts with the report folder's name is made relative with a
+		/// step up to the parent, not cut inside its folder name.
+		/// </summary>
+		[Fact]
+		public void PathInASiblingFolderWithALongerNameIsMadeRelativeThroughTheParent()
+		{
+			var relativeTo = typeof(Designer).Assembly.GetType("GrapeCity.QuaveRen.Design.Utils", true).GetMethod("GetPathRelativeTo", BindingFlags.Static | BindingFlags.NonPublic);
+			var root = Path.GetTempPath();
+			Assert.Equal(Path.Combine("..", "Images2", "logo.png"),
+				relativeTo.Invoke(null, new object[] { Path.Combine(root, "Reports", "Images2", "logo.png"), Path.Combine(root, "Reports", "Images") }));
+		}
 	}
 }

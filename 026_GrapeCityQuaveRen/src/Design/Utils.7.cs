@@ -323,8 +323,8 @@ namespace GrapeCity.QuaveRen.Design
 			// compare segments of folders
 			int length = Math.Min( path.Length, relativeTo.Length );
 			// lastCommonRoot ends on the last separator both paths share, or one past the end when
-			// the shorter string matches all the way; chars are compared one by one, so case
-			// matters.
+			// the shorter string matches all the way up to a folder boundary; chars are compared
+			// one by one, so case matters.
 			int lastCommonRoot = -1;
 
 			for ( int index = 0; index < length; index++ )
@@ -334,7 +334,9 @@ namespace GrapeCity.QuaveRen.Design
 
 				if ( IsDirectorySeparatorChar( path[index] ) )
 					lastCommonRoot = index;
-				else if ( length - 1 == index )
+				else if ( length - 1 == index
+						  && ( index + 1 == path.Length || IsDirectorySeparatorChar( path[index + 1] ) )
+						  && ( index + 1 == relativeTo.Length || IsDirectorySeparatorChar( relativeTo[index + 1] ) ) )
 					lastCommonRoot = index + 1;
 			}
 
