@@ -755,7 +755,11 @@ namespace GrapeCity.QuaveRen.Design
 					var localResourceName = localResourceFullName.Substring(pointPos + 1);
 					// The localized value is rewritten under the name of the item mapped from the
 					// stored name, so pasted copies with new names receive the source item's text.
-					var report1ItemName = itemsMap[localItemName].Name;
+					if (!itemsMap.TryGetValue(localItemName, out var mappedItem))
+					{
+						continue;
+					}
+					var report1ItemName = mappedItem.Name;
 					SetLocalizedValue(report, languageName, report1ItemName, localResourceName, resource.Value);
 				}
 			}
