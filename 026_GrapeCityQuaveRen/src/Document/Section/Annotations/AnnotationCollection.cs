@@ -225,7 +225,9 @@ namespace GrapeCity.QuaveRen.Document.Section.Annotations
 					this.List.Add(anno);
 				}
 				catch (Exception)
-				{					
+				{
+					// No item length is stored, so the rest of the stream cannot be realigned.
+					throw;
 				}
 			}
 		}
