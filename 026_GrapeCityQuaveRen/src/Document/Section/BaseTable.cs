@@ -744,9 +744,9 @@ namespace GrapeCity.QuaveRen.Document.Section
 			// Layout is suspended while attributes, columns and rows load. One layout then runs at
 			// the end if a change asked for it.
 			this.SuspendLayout();
-			this.attributes.Load(reader, fileVersion);
-			this.columns.Load(reader, fileVersion);
-			this.rows.Load(reader, fileVersion);
+			this.Attributes.Load(reader, fileVersion);
+			this.Columns.Load(reader, fileVersion);
+			this.Rows.Load(reader, fileVersion);
 			this.ResumeLayout(true);
 			return true;
 		}
@@ -765,9 +765,9 @@ namespace GrapeCity.QuaveRen.Document.Section
 			this.SuspendLayout();
 
 			short fileVersion = 8;
-			this.attributes.Load(reader, fileVersion);
-			this.columns.Load(reader, fileVersion);
-			((IQuickSaveAndLoad)this.rows).QuickLoad(reader);
+			this.Attributes.Load(reader, fileVersion);
+			this.Columns.Load(reader, fileVersion);
+			((IQuickSaveAndLoad)this.Rows).QuickLoad(reader);
 			this.ResumeLayout(true);
 		}
 		protected void ClonePrivateTo(BaseTable clone)
@@ -979,6 +979,10 @@ namespace GrapeCity.QuaveRen.Document.Section
 				if(this.SuspendLayoutCount <= 0)
 				{
 					this.PerformLayout();
+				}
+				else
+				{
+					this.pendingLayout++;
 				}
 			}
 		}
