@@ -142,6 +142,7 @@ namespace GrapeCity.QuaveRen.Document.Section
 		[EditorBrowsable(EditorBrowsableState.Never), Browsable(false)]
 		public void GenerateBookmarks()
 		{
+			if (_pages == null) return;
 			// The list is rebuilt from scratch, so bookmarks added directly to this collection are
 			// discarded.
 			List.Clear();
