@@ -104,13 +104,14 @@ namespace GrapeCity.QuaveRen.Document.Section.CanvasRenderers
 			// grow to fit the text; for example 192 pixels at 96 DPI is 2 inches.
 			SizeF tsize = context.Graphics.MeasureString(canvas.Text, context.Font);
 
+			float right = rect.Right;
 			rect.Width = Math.Max(rect.Width, tsize.Width / context.Graphics.DpiX);
 			rect.Height = Math.Max(rect.Height, tsize.Height / context.Graphics.DpiY);
 
 			// When the text is right aligned and the box has grown, the right edge stays fixed by
 			// moving X left.
 			if (context.TextAlignment == GrapeCity.QuaveRen.Drawing.TextAlignment.Right)
-				rect.X = rect.Right - rect.Width;
+				rect.X = right - rect.Width;
 
 			RText rtext = new RText(canvas.Text,
 									context.Font,
