@@ -339,6 +339,10 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
         protected override void OnSetComplete(int index, object oldValue, object newValue)
         {
             base.OnSetComplete(index, oldValue, newValue);
+            using (new ComponentUpdate(_report, _descriptor))
+            {
+                _realCollection[index] = newValue as string;
+            }
             // These forwarders let bound controls see changes made through the CollectionBase API.
             OnListChanged(ListChangedType.ItemChanged, index, -1);
         }
