@@ -382,7 +382,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.FormattedText
 
         /// <summary>
         /// Creates a field with a unique "FieldN" name and an empty expression, stores it in the
-        /// underlying collection, and returns the new list index rather than the item.
+        /// underlying collection, and returns the new item.
         /// </summary>
         public object AddNew()
         {
@@ -394,7 +394,8 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.FormattedText
 
             var mailMergeField = new DesignMailMergeField(realField, this);
 
-            return List.Add(mailMergeField);
+            List.Add(mailMergeField);
+            return mailMergeField;
         }
 
         void IBindingList.ApplySort(PropertyDescriptor property, ListSortDirection direction)
