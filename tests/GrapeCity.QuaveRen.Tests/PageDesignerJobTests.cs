@@ -570,6 +570,15 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.True((bool)Call(layer, "IsShapeVisible", point, new System.Drawing.RectangleF(0, 0, 10, 10)));
 		}
 
+		/// <summary>Three map templates in a picker area one item high and four wide: the grid gives them three columns of one row.</summary>
+		[Fact]
+		public void ThreeMapTemplatesInOneRowGetThreeColumns()
+		{
+			var list = Asm.GetType("GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map.MapUi+ListContainer", true);
+			var grid = Call(list, "CalculateGridSize", new System.Drawing.SizeF(100, 60), new System.Drawing.SizeF(400, 100), 3);
+			Assert.Equal(new System.Drawing.Size(3, 1), grid);
+		}
+
 		/// <summary>A matrix's first row grouping deleted from the smart panel while its last one is selected: the selection stays on a
 		/// grouping that is left.</summary>
 		[Fact]

@@ -515,13 +515,13 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map
 
 			private static Size CalculateGridSize(SizeF itemSize, SizeF area, int count)
 			{
-				// Worked example: item height 60, count 3, area height 100 gives maxRows =
-				// ceil(180 / 100) = 2; the column count is capped by this value.
-				var maxRows = (int)Math.Ceiling(itemSize.Height * count / area.Height);
-				var columns = Math.Min((int)(area.Width / itemSize.Width), maxRows);
 				// Rows are capped by the item count and by how many full cells fit vertically;
 				// with height 100 and item 60 that is 1 row.
 				var rows = Math.Min(count, (int)(area.Height / itemSize.Height));
+				// Worked example: item height 60, count 3, area height 100 gives 1 row and
+				// maxRows = ceil(3 / 1) = 3; the column count is capped by this value.
+				var maxRows = rows == 0 ? 0 : (count + rows - 1) / rows;
+				var columns = Math.Min((int)(area.Width / itemSize.Width), maxRows);
 				return new Size(columns, rows);
 			}
 		}
