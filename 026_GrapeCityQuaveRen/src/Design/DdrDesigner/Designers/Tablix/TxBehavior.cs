@@ -18,7 +18,7 @@ using GrapeCity.QuaveRen.PageReportModel;
 using Image = GrapeCity.QuaveRen.PageReportModel.Image;
 using Ctx = GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Tablix.Adorners.TxHeaderAdorner.TxHeaderColumnsGlyph;
 using Rtx = GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Tablix.Adorners.TxHeaderAdorner.TxHeaderRowsGlyph;
-using TextBox = System.Windows.Forms.TextBox;
+using TextBox = GrapeCity.QuaveRen.PageReportModel.TextBox;
 using Control = System.Windows.Forms.Control;
 using Trace = System.Diagnostics.Trace;
 
