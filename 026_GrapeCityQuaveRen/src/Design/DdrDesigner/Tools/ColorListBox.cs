@@ -292,6 +292,10 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
             string itemText = string.Empty;
 
             e.DrawBackground();
+            if (e.Index < 0)
+            {
+                return;
+            }
             if (this.Items[e.Index] is Color)
             {
                 itemColor = (Color)this.Items[e.Index];
