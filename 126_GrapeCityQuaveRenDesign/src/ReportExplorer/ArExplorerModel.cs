@@ -370,7 +370,7 @@ namespace GrapeCity.QuaveRen.Design.ReportExplorer
 					section.RemoveControl(item.Tag as IComponent, host);
 
 					//Select containing this control in parent section.
-					SelectionService?.SetSelectedComponents(new[] { section }, SelectionTypes.Replace);
+					SelectionService?.SetSelectedComponents(new[] { section.Component }, SelectionTypes.Replace);
 					//Select Parent in LayoutChanged
 					designer?.OnLayoutChanged(LayoutChangeType.ControlDelete);
 				}, "Controls", Resources.CommonResources.DeleteControl);

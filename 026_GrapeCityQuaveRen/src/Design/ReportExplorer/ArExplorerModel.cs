@@ -505,7 +505,7 @@ namespace GrapeCity.QuaveRen.Design.ReportExplorer
 					// After deletion the owning section becomes the selection, so the removed
 					// control is no longer selected.
 					if (SelectionService != null)
-						SelectionService.SetSelectedComponents(new object[] { section }, SelectionTypes.Replace);
+						SelectionService.SetSelectedComponents(new object[] { section.Component }, SelectionTypes.Replace);
 
 					if (designerService != null)
 					{
