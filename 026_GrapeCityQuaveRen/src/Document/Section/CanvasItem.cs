@@ -198,7 +198,7 @@ namespace GrapeCity.QuaveRen.Document.Section
 					}
 				}
 			}
-			else if (StringSearch.BackwardSearch(regEx, str, ref searchLength, ref _searchOffset))
+			else while (StringSearch.BackwardSearch(regEx, str, ref searchLength, ref _searchOffset))
 			{
 				// The backward selection starts one after the offset, so the offset points just
 				// before the match.
@@ -210,6 +210,9 @@ namespace GrapeCity.QuaveRen.Document.Section
 						_selectionOffset = _searchOffset + 1;
 						return true;
 					}
+					// An empty pattern does not move the offset, so it gets one try.
+					if (regEx.Length == 0)
+						break;
 				}
 				else
 				{
