@@ -172,7 +172,7 @@ namespace GrapeCity.QuaveRen.Document.Section.Document.Filters
         {
             int[] pagesToAdd;
             // Filter the specified pages
-            if (ParseCommaDelimitedPageList(range, out pagesToAdd))
+            if (ParseCommaDelimitedPageList(range, sourceDocument.PagesCount, out pagesToAdd))
             {
                 var filteredPages = new System.Collections.Generic.List<IFilteredPage>(pagesToAdd.Length);
                 foreach (int p in pagesToAdd)
@@ -213,7 +213,8 @@ namespace GrapeCity.QuaveRen.Document.Section.Document.Filters
         }
 
         //Comma Delimited: 1,2,4,5,8,10-13,18
-        private static bool ParseCommaDelimitedPageList(string rangeStr, out int[] pageNumbers)
+        // Range parts are expanded only within 1..maxPage.
+        private static bool ParseCommaDelimitedPageList(string rangeStr, int maxPage, out int[] pageNumbers)
         {
             // False here means "no range", which the caller treats as all pages.
             if (string.IsNullOrEmpty(rangeStr))
@@ -298,7 +299,8 @@ namespace GrapeCity.QuaveRen.Document.Section.Document.Filters
                         catch (System.OverflowException) { pageNumbers = null; return false; }
 
                         // Reversed ranges are allowed, so "8-5" gives 5,6,7,8 in ascending order.
-                        for (int iCurPage = System.Math.Min(iStart, iEnd); iCurPage <= System.Math.Max(iStart, iEnd); iCurPage++)
+                        int iLast = System.Math.Min(System.Math.Max(iStart, iEnd), maxPage);
+                        for (int iCurPage = System.Math.Max(System.Math.Min(iStart, iEnd), 1); iCurPage <= iLast && iCurPage > 0; iCurPage++)
                         {
                             arLst.Add(iCurPage);
                         }
