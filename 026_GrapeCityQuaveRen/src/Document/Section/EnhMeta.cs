@@ -107,8 +107,10 @@ namespace GrapeCity.QuaveRen.Document.Section
 						int index = 0;	//index into our buffer
 						while (index < Size)
 						{
-							int bytesRead = reader.BaseStream.Read(chunk, 0, 1024);	//get as much as we can
-							chunk.CopyTo(buffer, index);	//copy it over												
+							int bytesRead = reader.BaseStream.Read(chunk, 0, Math.Min(1024, Size - index));	//get as much as we can
+							if (bytesRead <= 0)
+								break;
+							Array.Copy(chunk, 0, buffer, index, bytesRead);	//copy it over												
 							index+=bytesRead;						//increment the index
 						}
 						MemoryStream stream = new MemoryStream(buffer);
