@@ -200,5 +200,21 @@ namespace GrapeCity.QuaveRen.Tests
 				Assert.Equal(0.3f, clone.BottomBorderWidth);
 			}
 		}
+
+		[Fact]
+		public void OverlaidTextStillDrawsAfterItsDocumentIsClosed()
+		{
+			using (var target = new SectionDocument())
+			{
+				target.Pages.Add(new Page());
+				using (var source = new SectionDocument())
+				{
+					source.Pages.Add(MakePage());
+					target.Pages[0].Overlay(source.Pages[0]);
+				}
+				using (var bitmap = Render(target.Pages[0]))
+					Assert.True(DarkPixels(bitmap, new Rectangle(100, 100, 500, 100)) > 200, "text");
+			}
+		}
 	}
 }

@@ -96,7 +96,7 @@ namespace GrapeCity.QuaveRen.Document.Section
 					}
 				}
 				if (!bFound)
-					rslt[nFontIndx] = (short) this.List.Add(fnt);
+					rslt[nFontIndx] = (short) this.List.Add((System.Drawing.Font) fnt.Clone());
 			}
 			return rslt;
 		}
