@@ -148,5 +148,28 @@ namespace GrapeCity.QuaveRen.Tests
 				return base.Read(buffer, offset, Math.Min(count, 10));
 			}
 		}
+
+		[Fact]
+		public void ImageLeftToTheHostIsSavedAndLoadedBack()
+		{
+			using (var stream = new MemoryStream())
+			using (var logo = new Bitmap(4, 3))
+			{
+				using (var document = new SectionDocument())
+				{
+					var page = new Page();
+					document.Pages.Add(page);
+					page.DrawImage(logo, false, 1f, 1f, 2f, 1.5f);
+					document.Save(stream);
+				}
+				stream.Position = 0;
+				using (var loaded = new SectionDocument())
+				{
+					loaded.Load(stream);
+					using (var image = loaded.Pages[0].CanvasItems.OfType<PngImage>().Single().GetImage())
+						Assert.Equal(new Size(4, 3), image.Image.Size);
+				}
+			}
+		}
 	}
 }

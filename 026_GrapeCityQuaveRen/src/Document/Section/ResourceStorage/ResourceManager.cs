@@ -438,8 +438,14 @@ namespace GrapeCity.QuaveRen.Document.Section.ResourceStorage
             writer.Write(ResourceRecordType);
             writer.Write(resource.Id);
             writer.Write(refCount);
-            // The memory pool indexer is expected to hold the serialized data; PrepareToSave must
-            // have purged the GDI+ copy first.
+            // Unmanaged items are serialized directly; for managed items the memory pool indexer is
+            // expected to hold the serialized data, and PrepareToSave must have purged the GDI+ copy first.
+            IResource unmanaged;
+            if (_unmanagedItems.TryGetValue(resource, out unmanaged))
+            {
+                writer.Write(unmanaged.ToByteArray());
+                return;
+            }
             var resource1 = _memoryPool[resource];
             writer.Write(resource1.ToByteArray());
         }
