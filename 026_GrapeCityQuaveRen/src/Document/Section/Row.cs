@@ -608,7 +608,7 @@ namespace GrapeCity.QuaveRen.Document.Section
 					IInternalTableCell cell = cells[ i ] as IInternalTableCell;
 				// Cells that are not IInternalTableCell give null here, and hidden cells are
 				// skipped.
-				if ( ( cell as ITableCell ).Visible )
+				if ( cell != null && ( cell as ITableCell ).Visible )
 						cell.Render( context );
 				}
 			}
@@ -696,7 +696,7 @@ namespace GrapeCity.QuaveRen.Document.Section
             r.table = table;
             // The cells field is read directly, so it is null if Cells was never used on the
             // source.
-            r.cells = cells.ShallowClone();
+            r.cells = cells == null ? null : cells.ShallowClone();
             // Attributes are shared. InternalShallowClone stops this clone from disposing them.
             r.attributes = attributes;
             r.InternalShallowClone = true;
@@ -712,8 +712,8 @@ namespace GrapeCity.QuaveRen.Document.Section
 			Row r = new Row();
 			r.Cloned = true;
 			r.table = table;
-			// Cells are deep-copied, and the attributes too when present.
-			r.cells = cells.Clone();			
+			// Cells and attributes are deep-copied when present.
+			r.cells = cells == null ? null : cells.Clone();			
 			if ( attributes != null )
 			{
 				r.Attributes = attributes.Clone();
