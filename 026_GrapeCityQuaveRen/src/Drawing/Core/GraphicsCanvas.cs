@@ -254,7 +254,7 @@ namespace GrapeCity.QuaveRen.Drawing.Core
             // Clip regions pushed since the last PushState are popped and disposed here, before
             // the outer list is restored. Both the graphics clip stack and the region objects are
             // released in one pass.
-            foreach (var clip in _clipRegions)
+            foreach (var clip in _clipRegions.Reverse())
             {
                 _graphics.PopClip(clip);
                 clip.Dispose();
