@@ -319,7 +319,7 @@ namespace GrapeCity.QuaveRen.Drawing.Gdi
                 var doEllipsisTrimming = isEllipsis && doEllipsisReplacement && split > 0 && context.WithEllipsisTrimming();
                 if (doEllipsisTrimming)
                 {
-                    var splitEllipsis = DetermineSplitIndex(context, out success, out outOfWidth);
+                    var splitEllipsis = DetermineSplitIndex(context, out _, out outOfWidth);
                     context.WithoutEllipsisTrimming();
 
                     // If nothing fits next to the ellipsis, the split from the first measurement
