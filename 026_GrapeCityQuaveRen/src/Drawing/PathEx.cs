@@ -559,8 +559,8 @@ namespace GrapeCity.QuaveRen.Drawing
                         // points.
                         _gpath.Add(
                             cur.Type == SegmentType.BezierTo ? Segment.BezierTo(cur.Point2, cur.Point1, segment.LastPoint) :
-                            cur.Type == SegmentType.LineTo ? Segment.LineTo(segment.Point1) :
-                            Segment.MoveTo(segment.Point1)
+                            cur.Type == SegmentType.LineTo ? Segment.LineTo(segment.LastPoint) :
+                            Segment.MoveTo(segment.LastPoint)
                         );
                         break;
                 }
@@ -1004,7 +1004,7 @@ namespace GrapeCity.QuaveRen.Drawing
         /// midpoint is emitted. Otherwise each half is refined on its own. The end point is never
         /// emitted here.
         /// </summary>
-        private static void RecursiveBezierFlatten(Vector2 p1, Vector2 c1, Vector2 c2, Vector2 p2, float flatness, Action<Vector2> addPoint)
+        private static void RecursiveBezierFlatten(Vector2 p1, Vector2 c1, Vector2 c2, Vector2 p2, float flatness, Action<Vector2> addPoint, int depth = 0)
         {
             float x1 = (p1.X + c1.X) / 2.0f;
             float y1 = (p1.Y + c1.Y) / 2.0f;
@@ -1025,15 +1025,19 @@ namespace GrapeCity.QuaveRen.Drawing
             double d3 = Math.Abs(((c2.X - p2.X) * dy - (c2.Y - p2.Y) * dx));
 
             // The squared deviation of the control points from the chord, compared with flatness
-            // times the squared chord length.
-            if ((d2 + d3) * (d2 + d3) < flatness * (dx * dx + dy * dy))
+            // times the squared chord length. A split whose half equals the whole curve, or the
+            // 16th split, which a zero flatness reaches, also stops.
+            if ((d2 + d3) * (d2 + d3) < flatness * (dx * dx + dy * dy)
+                || x1 == c1.X && y1 == c1.Y && x12 == c2.X && y12 == c2.Y && x123 == p2.X && y123 == p2.Y
+                || x123 == p1.X && y123 == p1.Y && x23 == c1.X && y23 == c1.Y && x3 == c2.X && y3 == c2.Y
+                || depth == 16)
             {
                 addPoint(new Vector2(x123, y123));
                 return;
             }
 
-            RecursiveBezierFlatten(p1, new Vector2(x1, y1), new Vector2(x12, y12), new Vector2(x123, y123), flatness, addPoint);
-            RecursiveBezierFlatten(new Vector2(x123, y123), new Vector2(x23, y23), new Vector2(x3, y3), p2, flatness, addPoint);
+            RecursiveBezierFlatten(p1, new Vector2(x1, y1), new Vector2(x12, y12), new Vector2(x123, y123), flatness, addPoint, depth + 1);
+            RecursiveBezierFlatten(new Vector2(x123, y123), new Vector2(x23, y23), new Vector2(x3, y3), p2, flatness, addPoint, depth + 1);
         }
 
         /// <summary>
@@ -1163,7 +1167,7 @@ namespace GrapeCity.QuaveRen.Drawing
             // The first piece continues the current open figure with a line, or starts a new
             // figure.
             if (first)
-                _gpath.Add(_gpath.Count > 0 && !_gpath.Last().Closed ? Segment.LineTo(new Vector2((float)ax, (float)ay)) : Segment.MoveTo(new Vector2((float)ax, (float)ay)));
+                _gpath.Add(_gpath.Count > 0 && _gpath.Last().Type != SegmentType.FigureEnd ? Segment.LineTo(new Vector2((float)ax, (float)ay)) : Segment.MoveTo(new Vector2((float)ax, (float)ay)));
 
             _gpath.Add(Segment.BezierTo(new Vector2((float)(cx + rx * (cosA1 - a * sinA1)), (float)(cy + ry * (sinA1 + (a * cosA1)))), new Vector2((float)(cx + rx * (cosA2 + (a * sinA2))), (float)(cy + ry * (sinA2 - (a * cosA2)))), new Vector2((float)(cx + rx * cosA2), (float)(cy + ry * sinA2))));
         }
