@@ -32,9 +32,16 @@ namespace GrapeCity.QuaveRen.Export.Image.Page
             Type t = typeof(T);
             if (t.IsEnum)
             {
-                // Enum.Parse is outside the try below, so an unknown enum name throws
-                // ArgumentException to the caller instead of falling back to the default.
-                return (T)Enum.Parse(t, v, true);
+                // An unknown enum name falls back to the default value.
+                try
+                {
+                    return (T)Enum.Parse(t, v, true);
+                }
+                catch (ArgumentException ex)
+                {
+                    Trace.TraceWarning(@"Could not set specified '{0}' value. Default value will be used. The error is {1}", name, ex.Message);
+                    return defval;
+                }
             }
 
             try
