@@ -321,6 +321,8 @@ namespace GrapeCity.QuaveRen.Export.Rdf.Renderer
 			var h = dstImage.Height / verticalDpi;
 
 			page.DrawImage(dstImage, x, y, w, h);
+			srcImage.Dispose();
+			imageData.Stream.Dispose();
 		}
 
 		/// <summary>
