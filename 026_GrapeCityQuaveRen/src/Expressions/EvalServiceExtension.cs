@@ -63,8 +63,8 @@ namespace GrapeCity.QuaveRen.Expressions
 				{
 					refValue = evaluator.Evaluate(exp);
 				}
-				// A null or unconvertible value throws rather than falling back to defVal.
-				return (bool)Convert.ChangeType(refValue, typeof(bool), CultureInfo.InvariantCulture);
+				// A null value gives defVal; an unconvertible value throws rather than falling back to defVal.
+				return (bool)ConvertTo(refValue, typeof(bool), defVal);
 			}
 			return defVal;
 		}
