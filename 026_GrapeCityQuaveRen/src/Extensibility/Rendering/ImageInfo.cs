@@ -62,13 +62,14 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering
 			if (s1.Length != s2.Length)
 				return false;
 			var bytes1 = new byte[s1.Length];
-			// Reads from the current position and rewinds to zero afterwards, so a stream not at
-			// zero compares wrong, and unseekable streams throw. A single Read may return fewer
-			// bytes than asked, leaving the rest zero. Lengths above int.MaxValue overflow the
-			// cast.
+			// Rewinds to zero before reading and afterwards, so unseekable streams throw. A single
+			// Read may return fewer bytes than asked, leaving the rest zero. Lengths above
+			// int.MaxValue overflow the cast.
+			s1.Position = 0;
 			s1.Read(bytes1, 0, (int)s1.Length);
 			s1.Position = 0;
 			var bytes2 = new byte[s2.Length];
+			s2.Position = 0;
 			s2.Read(bytes2, 0, (int)s2.Length);
 			s2.Position = 0;
 			return bytes1.SequenceEqual(bytes2);
