@@ -132,9 +132,9 @@ namespace GrapeCity.QuaveRen.FormattedText.Layout.Utils
 
 				var ss = box.ComputedStyle() != null ? box.ComputedStyle().CssText : string.Empty;
 				var mso = doc.CreateAttribute("style");
-				// This assumes a computed style, since cellspacing and cellpadding are null
-				// without one.
-				mso.Value = string.Format(CultureInfo.InvariantCulture, "{0};mso-cellspacing:{1}in;mso-cellpadding:{2}in;width:{3};mso-padding-alt:0in 0in 0in 0in;", ss, cellspacing.Value, cellpadding.Value, width.Value);
+				// Without a computed style, cellspacing and cellpadding are null, and 0 is
+				// written for them.
+				mso.Value = string.Format(CultureInfo.InvariantCulture, "{0};mso-cellspacing:{1}in;mso-cellpadding:{2}in;width:{3};mso-padding-alt:0in 0in 0in 0in;", ss, cellspacing?.Value ?? "0", cellpadding?.Value ?? "0", width.Value);
 				boxElement.Attributes.Append(mso);
 				WriteChildren((TableBox)box, doc, boxElement, contentRange, ftArea);
 			}
