@@ -229,5 +229,19 @@ namespace GrapeCity.QuaveRen.Tests
 					Assert.True(reader.HasRows);
 			}
 		}
+
+		// A CSV reader over a file with data rows says so before the first Read.
+		[Fact]
+		public void CsvReaderOverRowsHasRows()
+		{
+			var file = Path.Combine(_folder, "orders.csv");
+			File.WriteAllText(file, "Customer,Amount\r\nAlice,10\r\n");
+			var connection = CsvDataProviderFactory.Instance.CreateConnection();
+			connection.ConnectionString = "Path=" + file + ";ColumnsSeparator=,;RowsSeparator=\r\n;TextQualifier=\";HasHeaders=True";
+			((IResourceLocatorEnabled)connection).ResourceLocator = File.OpenRead;
+			using (var command = connection.CreateCommand())
+			using (var reader = command.ExecuteReader())
+				Assert.True(reader.HasRows);
+		}
 	}
 }

@@ -241,7 +241,11 @@ namespace GrapeCity.BI.Data.DataProviders.Csv
 
         public override bool HasRows
         {
-            get { return hasRows; }
+            get
+            {
+                EnsureInitialized();
+                return hasRows || values != null || (!isFinished && !parser.EndOfStream);
+            }
         }
 
         public override Type GetFieldType(int i)
