@@ -1111,6 +1111,8 @@ namespace GrapeCity.Enterprise.Data.DataEngine.Aggregates
 				// When this side never met a true condition, the other side is returned as is.
 				if (_aggregate == null)
 					return aiAggregate;
+				if (aiAggregate._aggregate == null)
+					return this;
 
 				var combined = new AggregateIfAggregate { _aggregate = _aggregate.Combine(aiAggregate._aggregate) };
 				return combined;
