@@ -707,7 +707,7 @@ namespace GrapeCity.Enterprise.Data.DataEngine.DataProcessing
                 if (res == null && path.Length == 0)
                 {
                     EvalContext current = null;
-                    var distance = 0;
+                    var distance = 1;
                     for (var ctx = Parent; ctx != null; ctx = ctx.Parent)
                     {
                         current = ctx.Previous;

@@ -123,7 +123,7 @@ namespace GrapeCity.Enterprise.Data.DataEngine.DataProcessing
 				if (previous == null && path.Length == 0)
 				{
 					var prev = (EvalContext) null;
-					var offset = 0;
+					var offset = 1;
 					var scope = Parent;
 					while (scope != null)
 					{
