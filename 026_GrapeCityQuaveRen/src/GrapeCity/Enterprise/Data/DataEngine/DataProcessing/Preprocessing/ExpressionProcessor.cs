@@ -480,7 +480,7 @@ namespace GrapeCity.Enterprise.Data.DataEngine.DataProcessing.Preprocessing
 
 			static AggregateScope GetLastTablixContext(AggregateScope scope)
 			{
-				AggregateScope last = null;
+				AggregateScope last = scope.Region is Definitions.Tablix ? scope : null;
 				var current = scope;
 				while (current.Parent != null)
 				{
