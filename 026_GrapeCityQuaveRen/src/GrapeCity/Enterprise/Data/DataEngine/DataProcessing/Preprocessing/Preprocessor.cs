@@ -104,9 +104,9 @@ namespace GrapeCity.Enterprise.Data.DataEngine.DataProcessing.Preprocessing
         {
           // The result pass reads parameter values from the aggregate pass. The aggregate data set
           // keeps the original parameters.
-          var parameters = dataset.Parameters.Select(parameter => new Def.Parameter(parameter.Name, ExpressionProcessor.RequestExpression(scope, parameter.Value)));
+          var parameters = dataset.Parameters.Select(parameter => new Def.Parameter(parameter.Name, ExpressionProcessor.RequestExpression(scope, parameter.Value))).ToArray();
           return Pair.Of(
-            new Def.DataSet(region.Name, filters, content.Aggregate, dataset.FieldNames, dataset.Parameters),
+            new Def.DataSet(region.Name, filters, CompleteContent(scope, content.Aggregate), dataset.FieldNames, dataset.Parameters),
             new Def.DataSet(region.Name, null, content.Result, dataset.FieldNames, parameters));
         }
       }
