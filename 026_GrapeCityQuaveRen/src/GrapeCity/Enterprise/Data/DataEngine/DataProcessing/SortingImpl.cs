@@ -65,7 +65,7 @@ namespace GrapeCity.Enterprise.Data.DataEngine.DataProcessing
 		{
 			var context = EvalEx.MakeCompileContext(dataSet);
 			var eval = ExpressionEvaluation.Eval.Compile(sort.Expression, context);
-			return MakeFn(sort, ctx => eval(ctx));
+			return MakeFn<ExecutionContext>(sort, ctx => eval(ctx));
 		}
 
 		private static SortFn<T> MakeFn<T>(Definitions.Sort sort, Func<T, Variant> eval)
