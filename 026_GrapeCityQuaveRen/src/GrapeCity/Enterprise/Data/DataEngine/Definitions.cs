@@ -432,8 +432,8 @@ namespace GrapeCity.Enterprise.Data.DataEngine
             }
 
             /// <summary>
-            /// This overload leaves Group and Sort null and leaves GroupContent null. Equals and
-            /// the serialize checks on this object then read those fields without a null guard.
+            /// This overload leaves Group and Sort null and leaves GroupContent null, so the
+            /// members below must handle null.
             /// </summary>
             public List(string name, Content content, IEnumerable<Filter> filters)
                 : base(name, filters, content)
@@ -450,9 +450,9 @@ namespace GrapeCity.Enterprise.Data.DataEngine
                 if (!base.PropertiesEquals(other))
                     return false;
                 var otherList = (List) other;
-                return Group.Equals(otherList.Group)
-                       && Sort.ListEquals(otherList.Sort)
-                       && GroupContent.Equals(otherList.GroupContent);
+                return Equals(Group, otherList.Group)
+                       && (Sort == null || otherList.Sort == null ? Sort == otherList.Sort : Sort.ListEquals(otherList.Sort))
+                       && Equals(GroupContent, otherList.GroupContent);
             }
 
             public override int GetHashCode()
@@ -468,7 +468,7 @@ namespace GrapeCity.Enterprise.Data.DataEngine
             [EditorBrowsable(EditorBrowsableState.Never)]
             public bool ShouldSerializeSort()
             {
-                return Sort.Length > 0;
+                return Sort != null && Sort.Length > 0;
             }
 
             [EditorBrowsable(EditorBrowsableState.Never)]
