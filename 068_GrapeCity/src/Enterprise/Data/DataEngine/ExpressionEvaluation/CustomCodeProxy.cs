@@ -39,8 +39,7 @@ namespace GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation
         }
 
         /// <summary>
-        /// Instance methods win over module methods. Module failures are reported as null, not
-        /// thrown.
+        /// Instance methods win over module methods. Module failures are thrown.
         /// </summary>
         public object Invoke(string name, object[] args)
         {
@@ -56,7 +55,7 @@ namespace GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation
             }
             catch(Exception)
             {
-                return null;
+                throw;
             }
         }
     }

@@ -83,8 +83,8 @@ namespace GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation
 			catch (Exception)
 			{
 				// Any failure in the module call, including an unknown name, surfaces to the
-				// expression as null rather than an exception.
-				return null;
+				// expression as an exception.
+				throw;
 			}
 		}
 	}
