@@ -196,7 +196,9 @@ namespace GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation
             var convertible = value as IConvertible;
 
             // Nullable targets skip the switch, because Type.GetTypeCode reports Object for them
-            // and the switch would return the value unconverted; the type converter handles them.
+            // and the switch would return the value unconverted; non-string values convert to the
+            // underlying type, and the type converter handles strings.
+            if (convertible != null && IsNullable(type) && !(value is string)) return ToType(value, Nullable.GetUnderlyingType(type));
             if (convertible != null && !IsNullable(type))
             {
                 switch (Type.GetTypeCode(type))
