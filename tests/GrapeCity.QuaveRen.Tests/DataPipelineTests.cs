@@ -113,5 +113,20 @@ namespace GrapeCity.QuaveRen.Tests
 
 			Assert.Equal(0.25, Convert.ToDouble(Evaluate(new RecordSet(records), "=VarP(Fields!Amount.Value)")), 6);
 		}
+
+		[Fact]
+		public void AMemoizedSourceThatFailedFailsAgainOnTheNextRead()
+		{
+			var buffer = GrapeCity.Enterprise.Data.DataEngine.Extensions.EnumerableExtensions.Memoize(OneThenFailure());
+			Assert.Throws<InvalidOperationException>(() => buffer[1]);
+			var again = System.Threading.Tasks.Task.Run(() => Assert.Throws<InvalidOperationException>(() => buffer[1]));
+			Assert.True(again.Wait(5000));
+		}
+
+		private static System.Collections.Generic.IEnumerable<int> OneThenFailure()
+		{
+			yield return 1;
+			throw new InvalidOperationException();
+		}
 	}
 }

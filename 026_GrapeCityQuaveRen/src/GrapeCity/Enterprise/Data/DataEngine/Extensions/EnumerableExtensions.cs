@@ -341,6 +341,10 @@ namespace GrapeCity.Enterprise.Data.DataEngine.Extensions
 					// exception below is thrown, and by then the whole source has been cached.
 					while (!_cached)
 					{
+						if (_exception != null)
+						{
+							throw _exception;
+						}
 						CacheItem();
 						if (_list != null && i < _list.Count)
 						{
