@@ -178,5 +178,12 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.Null(removed.NewItems);
 			Assert.Equal("a", Assert.Single(removed.OldItems));
 		}
+
+		[Fact]
+		public void AnOpaqueColourRoundTripsThroughItsArgb()
+		{
+			var black = GrapeCity.Viewer.Common.Color.Black;
+			Assert.True(GrapeCity.Viewer.Common.Color.FromArgb(black.ToArgb()) == black);
+		}
 	}
 }

@@ -98,13 +98,12 @@ namespace GrapeCity.Viewer.Common
         }
 
         /// <summary>
-        /// An int with the high bit set, such as unchecked((int)0xff000000), is sign-extended to a
-        /// negative long. R, G, B and A still read correctly, but Value and equality then differ
-        /// from a colour built from the same bits as a positive long.
+        /// An int with the high bit set, such as unchecked((int)0xff000000), is masked to its low
+        /// 32 bits, so Value and equality match a colour built from the same bits as a positive long.
         /// </summary>
         public static Color FromArgb(int value)
         {
-            return new Color(value);
+            return new Color(value & (0xffffffff /*4294967295*/));
         }
 
         public int ToArgb()
