@@ -45,8 +45,11 @@ namespace GrapeCity.Viewer.Common.Model
 
 		public override bool Equals(object obj)
 		{
-			// This is an unboxing cast, so comparing against null or another type throws instead
-			// of returning false.
+			// Null or another type compares unequal; otherwise the value is unboxed and compared.
+			if (!(obj is Bookmark))
+			{
+				return false;
+			}
 			var other = (Bookmark)obj;
 			return _name == other._name && PageIndex == other.PageIndex && Area.Equals(other.Area);
 		}
