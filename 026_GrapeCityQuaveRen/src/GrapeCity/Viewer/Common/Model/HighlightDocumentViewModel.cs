@@ -72,7 +72,7 @@ namespace GrapeCity.Viewer.Common.Model
 			// including any index while PageCount is null, give Empty.
 			return pageIndex =>
 			{
-				if (pageIndex < 0 || pageIndex >= document.PageCount)
+				if (pageIndex < 0 || !(pageIndex < document.PageCount))
 				{
 					return HighlightPage.Empty;
 				}
