@@ -185,5 +185,16 @@ namespace GrapeCity.QuaveRen.Tests
 			var black = GrapeCity.Viewer.Common.Color.Black;
 			Assert.True(GrapeCity.Viewer.Common.Color.FromArgb(black.ToArgb()) == black);
 		}
+
+		[Fact]
+		public void ReplacedItemIsReportedAsOld()
+		{
+			var list = new ObservableCollection<string> { "a" };
+			NotifyCollectionChangedEventArgs replaced = null;
+			list.CollectionChanged += (sender, args) => replaced = args;
+			list[0] = "b";
+			Assert.Equal("b", Assert.Single(replaced.NewItems));
+			Assert.Equal("a", Assert.Single(replaced.OldItems));
+		}
 	}
 }

@@ -39,10 +39,10 @@ namespace GrapeCity.Viewer.Common
 
         protected override void SetItem(int index, T item)
         {
+            var oldItem = this[index];
             base.SetItem(index, item);
-            // This args constructor puts the new item in both NewItems and OldItems, so the
-            // replaced old value is not reported.
-            RaiseCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Replace, item, index));
+            // The replaced old value is read before the set so it can be reported in OldItems.
+            RaiseCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Replace, item, oldItem, index));
         }
 
         protected override void InsertItem(int index, T item)
