@@ -196,5 +196,22 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.Equal("b", Assert.Single(replaced.NewItems));
 			Assert.Equal("a", Assert.Single(replaced.OldItems));
 		}
+
+		[Fact]
+		public void ViewModelMadeOverALoadedDocumentHasItsUIEnabled()
+		{
+			using (var rdf = SavedDocument("Alpha page", "Beta page"))
+			{
+				var model = new ViewerModel();
+				var viewModel = new ViewerViewModel(new ApplicationContext(model), model);
+				viewModel.Load.Execute(new StreamDocumentLoader(rdf, DocumentFormat.Rdf));
+				model.Report.Run.Execute(null);
+				for (var i = 0; i < 200 && model.Document.PageCount != 2; i++)
+					Thread.Sleep(25);
+
+				var second = new ViewerViewModel(new ApplicationContext(model), model);
+				Assert.True(second.PrimaryReportPane.SinglePageViewModel.IsUIEnabled);
+			}
+		}
 	}
 }

@@ -67,6 +67,7 @@ namespace GrapeCity.Viewer.Common.ViewModel
             // Setup Properties that consists of complex logic
 
             _areBehaviorsEnabled = _viewerModel.Document.PageCount > 0;
+            _isUIEnabled = _viewerModel.Document.PageCount > 0;
 
             // Resolves the annotation layer for the current page on each access. With no
             // annotations, no current page (-1) or an index past the end, the empty layer is
