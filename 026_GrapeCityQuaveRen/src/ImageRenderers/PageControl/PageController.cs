@@ -117,6 +117,8 @@ namespace GrapeCity.QuaveRen.ImageRenderers.PageControl
 
 			int result = lastPageNumber;
 			lastPageNumber = Math.Min(readyPagesCount + 1, lastPageNumber + step);
+			if (_settings.EndPage > 0 && lastPageNumber > _settings.EndPage)
+				lastPageNumber = _settings.EndPage + 1;
 
 			// No new ready pages since the last call, so there is nothing to place.
 			if (lastPageNumber == result)
