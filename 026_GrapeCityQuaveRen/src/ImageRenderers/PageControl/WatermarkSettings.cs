@@ -172,10 +172,10 @@ namespace GrapeCity.QuaveRen.ImageRenderers.PageControl
                 // angle turns the text counter-clockwise on screen about the page centre. For
                 // example, 45 gives 2π − π/4.
                 transform = transform.RotateAt((float)(2 * Math.PI - settings.Angle * Math.PI / 180), new System.Numerics.Vector2(pageSize.Width / 2, pageSize.Height / 2), MatrixOrderEx.Append); //rotate translate
-                // This replaces the canvas transform instead of combining with it, so any prior
-                // transform is ignored while the text is drawn. The saved matrix is restored right
+                // The rotation is combined with the current canvas transform, so any prior
+                // transform still applies while the text is drawn. The saved matrix is restored right
                 // after.
-                canvas.Transform = transform;
+                canvas.Transform = transform * prevMatrix;
 
                 canvas.DrawString(settings.Title, font, brush, new RectangleF(pageSize.X, pageSize.Y, pageSize.Width, pageSize.Height), stringFormat);
                 canvas.Transform = prevMatrix;
