@@ -91,6 +91,7 @@ namespace GrapeCity.QuaveRen.JpCalendar
 		private int GetGregorianYear(int year, int era,
 			bool throwError)
 		{
+			if (era == CurrentEra) era = 1;
 			var eraInfo = GetEraInfo(era);
 			if (eraInfo == null)
 			{
