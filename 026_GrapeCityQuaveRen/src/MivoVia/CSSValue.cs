@@ -366,7 +366,7 @@ namespace MivoVia
         }
 
         /// <summary>
-        /// The branch order matters: strings, then integers, then colours, and everything else
+        /// The branch order matters: strings, then integers, then colours, then percentages, and everything else
         /// falls through to the float setter. That last path clears units below Number, such as
         /// Null, and leaves them Null.
         /// </summary>
@@ -384,6 +384,10 @@ namespace MivoVia
             else if (aSource.IsColorUnit())
             {
                 SetColorValue(aSource.Unit, aSource.GetColorValue(), aSource.GetStringValue());
+            }
+            else if (eCSSUnit.Percent == aSource.Unit)
+            {
+                SetPercentValue(aSource.GetPercentValue());
             }
             else
             {
@@ -437,6 +441,13 @@ namespace MivoVia
                 else if (IsColorUnit())
                 {
                     if (GetColorValue() != val.GetColorValue())
+                    {
+                        return false;
+                    }
+                }
+                else if (eCSSUnit.Percent == Unit)
+                {
+                    if (GetPercentValue() != val.GetPercentValue())
                     {
                         return false;
                     }
