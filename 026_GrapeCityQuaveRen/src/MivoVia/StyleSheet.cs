@@ -364,9 +364,9 @@ namespace MivoVia
         int i = 0;
         foreach (object val in m_list)
         {
-          // This list search uses a case-sensitive CompareTo, while the table is case-insensitive.
-          // A name that differs only in case is not found here, so the rule is appended instead.
-          if (((StyleSheetRule)(val)).ClassName.CompareTo(ssRule.ClassName) == 0)
+          // This list search ignores case, like the table, so a name that differs only in case
+          // finds the existing rule.
+          if (CaseInsensitiveComparer.Default.Compare(((StyleSheetRule)(val)).ClassName, ssRule.ClassName) == 0)
           {
             found = true;
             break;
