@@ -25,5 +25,13 @@ namespace GrapeCity.QuaveRen.Tests
 			var rule = new StyleSheet().Add("Body", "margin: 1pt 2pt; color: red");
 			Assert.Equal(Color.Red.ToArgb(), rule.ForeColor.ToArgb());
 		}
+
+		[Fact]
+		public void RuleWithoutADeclarationReadsItsDefaultColors()
+		{
+			var rule = new StyleSheet().Add("Body", "color: red");
+			rule.Declaration = null;
+			Assert.Equal(Color.Transparent.ToArgb(), rule.ForeColor.ToArgb());
+		}
 	}
 }

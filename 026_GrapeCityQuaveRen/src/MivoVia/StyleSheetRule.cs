@@ -623,9 +623,9 @@ namespace MivoVia
 		{
 			get
 			{
-				CSSValue value = m_declaration.m_pColor.m_vBackColor;
 				if(m_declaration != null)
 				{
+					CSSValue value = m_declaration.m_pColor.m_vBackColor;
 					bool inheritFound = false;
 					if(value.Unit == eCSSUnit.Null)
 						inheritFound = true;
@@ -682,9 +682,9 @@ namespace MivoVia
 		{
 			get
 			{
-				CSSValue value = m_declaration.m_pColor.m_vColor;
 				if(m_declaration != null)
 				{
+					CSSValue value = m_declaration.m_pColor.m_vColor;
 					bool inheritFound = false;
 					if(value.Unit == eCSSUnit.Null)
 						inheritFound = true;
@@ -789,6 +789,8 @@ namespace MivoVia
 				{
 					if(IsParentDeclarationValid())
 						return m_parentStyle.VerticalAlign;
+					else
+						return ddVerticalAlignTypes.Inherit;
 				}
 
 				CSSValue vertAlign = m_declaration.m_pText.m_vVerticalAlign;
@@ -847,6 +849,8 @@ namespace MivoVia
 				{
 					if(IsParentDeclarationValid())
 						return m_parentStyle.WhiteSpace;
+					else
+						return ddWhiteSpaceTypes.Inherit;
 				}
 
 				CSSValue wspace = m_declaration.m_pText.m_vWhiteSpace;
@@ -888,6 +892,8 @@ namespace MivoVia
 				{
 					if(IsParentDeclarationValid())
 						return m_parentStyle.WrapMode;
+					else
+						return ddWrapModeTypes.Inherit;
 				}
 
 				CSSValue wrapMode = m_declaration.m_pText.m_vWrapMode;
@@ -961,6 +967,8 @@ namespace MivoVia
 			{
 				// The declaration is reset before parsing so that properties missing from the new
 				// text do not carry over from the old one.
+				if(m_declaration == null)
+					m_declaration = new CSSDeclaration();
 				m_declaration.Reset();
 				CSSParser parser = new CSSParser();
 				parser.ParseDeclarationBlock(value, m_declaration);
