@@ -33,5 +33,11 @@ namespace GrapeCity.QuaveRen.Tests
 			rule.Declaration = null;
 			Assert.Equal(Color.Transparent.ToArgb(), rule.ForeColor.ToArgb());
 		}
+
+		[Fact]
+		public void FractionalPointLengthIsRoundedToWholeTwips()
+		{
+			Assert.Equal(30f, new CSSValue(1.5f, eCSSUnit.Point).GetLengthTwips(1f));
+		}
 	}
 }

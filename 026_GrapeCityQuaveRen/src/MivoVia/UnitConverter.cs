@@ -120,19 +120,19 @@ namespace MivoVia
 		}
 
 		/// <summary>
-		/// Adds or subtracts one half away from zero but never truncates, so the result keeps its
-		/// fraction; 2.3 becomes 2.8, not 2.
+		/// Adds or subtracts one half away from zero and then truncates, so the result is a whole
+		/// number; 2.3 becomes 2.
 		/// </summary>
 		private static float ToCoordRound(float aValue)
 		{
 			if (aValue >= 0.0f)
-			  return (float)(aValue + ROUND_CONST_FLOAT);
+			  return (float)System.Math.Truncate(aValue + ROUND_CONST_FLOAT);
 			else
-			  return (float)(aValue - ROUND_CONST_FLOAT);
+			  return (float)System.Math.Truncate(aValue - ROUND_CONST_FLOAT);
 		}
 
 		/// <summary>
-		/// 1.5 points gives 30 twips, then the half is added, returning 30.5.
+		/// 1.5 points gives 30 twips, then the half is added and the value truncated, returning 30.
 		/// </summary>
 		public static float FloatPointsToTwips(float aPoints)
 		{
