@@ -198,9 +198,9 @@ namespace GrapeCity.QuaveRen.PageReportModel
 				}
 				if (dataGrouping != null)
 				{
-					return new IScopeDefinition[1] { dataGrouping };
+					scopes.Add(dataGrouping);
 				}
-				return new IScopeDefinition[0];
+				return scopes;
 			}
 		}
 

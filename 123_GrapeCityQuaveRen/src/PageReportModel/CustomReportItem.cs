@@ -740,8 +740,7 @@ namespace GrapeCity.QuaveRen.PageReportModel
                 int index;
                 // Requires Parent and its CustomData to be set. The grouping is looked up first
                 // among row groupings, then column groupings; its child scope is the next grouping
-                // in the same list. Items in this grouping that define scopes are gathered but not
-                // returned.
+                // in the same list, listed after the items in this grouping that define scopes.
                 if ((index = this.Parent.CustomData.DataRowGroupings.IndexOf(this)) >= 0)
                     groups = this.Parent.CustomData.DataRowGroupings;
                 else
@@ -759,9 +758,9 @@ namespace GrapeCity.QuaveRen.PageReportModel
                 }
                 if (next != null)
                 {
-                   return new IScopeDefinition[]{next};
+                   scopes.Add(next);
                 }
-                return new IScopeDefinition[] { };
+                return scopes;
             }
         }
 
