@@ -230,10 +230,9 @@ namespace GrapeCity.QuaveRen.PageReportModel
 			get
 			{
 				var reportItems = new List<ReportItem>();
-				// Header and Footer are dereferenced without a null check, so a group whose header
-				// or footer was set to null throws here.
-				foreach (var reportItem in TableRowCollection.ReportItemsFromTableRows(Header.TableRows)) reportItems.Add(reportItem);
-				foreach (var reportItem in TableRowCollection.ReportItemsFromTableRows(Footer.TableRows)) reportItems.Add(reportItem);
+				// A header or footer that was set to null contributes no report items.
+				if (Header != null) foreach (var reportItem in TableRowCollection.ReportItemsFromTableRows(Header.TableRows)) reportItems.Add(reportItem);
+				if (Footer != null) foreach (var reportItem in TableRowCollection.ReportItemsFromTableRows(Footer.TableRows)) reportItems.Add(reportItem);
 				return reportItems;
 			}
 		}
