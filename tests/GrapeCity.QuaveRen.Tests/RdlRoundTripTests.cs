@@ -410,5 +410,17 @@ namespace GrapeCity.QuaveRen.Tests
 			var cell = report.Body.ReportItems.OfType<CustomReportItem>().Single().CustomData.DataRows[0].DataCells[0];
 			Assert.Equal("Needle", cell.ReportItems.Single().Name);
 		}
+
+		[Fact]
+		public void InvalidLengthsMadeOnOneThreadStayDistinctOnAnother()
+		{
+			var wide = new Length("wide");
+			var narrow = new Length("narrow");
+			var same = true;
+			var thread = new System.Threading.Thread(() => same = wide.Equals(narrow));
+			thread.Start();
+			thread.Join();
+			Assert.False(same);
+		}
 	}
 }

@@ -17,13 +17,12 @@ namespace GrapeCity.QuaveRen.PageReportModel
     public partial struct Length : IComparable
     {
         /// <summary>
-        /// ThreadStatic means each thread has its own table of invalid strings. An index made on
-        /// one thread reads a different table, or none, on another.
+        /// One table of invalid strings is shared by all threads and guarded by _invalidLock, so an
+        /// index made on one thread reads the same text on another.
         /// </summary>
-        [ThreadStatic]
         private static IDictionary<string, int> _invalidMap;
-        [ThreadStatic]
         private static List<string> _invalidLengths;
+        private static readonly object _invalidLock = new object();
         /// <summary>
         /// The magnitude is kept in the unit it was given in, so "2.54cm" stays 2.54 cm and is not
         /// turned into inches.
@@ -121,22 +120,26 @@ namespace GrapeCity.QuaveRen.PageReportModel
                     // in comparisons. Only its string tells it apart from others.
                     this._length = 0.0;
                     this._unit = Length.Unit.Unknown;
-                    if(_invalidLengths == null)
+                    lock (_invalidLock)
                     {
-                        // The table is created lazily on each thread. Slots 0 and 1 hold
-                        // placeholder empty strings, so the first real invalid string gets index 2
-                        // and never collides with the "undefined" or "valid" codes.
-                        _invalidMap = new Dictionary<string, int>(StringComparer.InvariantCulture) { { string.Empty, 0 } };
-                        _invalidLengths = new List<string> { string.Empty, string.Empty };
+                        if(_invalidLengths == null)
+                        {
+                            // The table is created lazily on first use. Slots 0 and 1 hold
+                            // placeholder empty strings, so the first real invalid string gets index 2
+                            // and never collides with the "undefined" or "valid" codes.
+                            _invalidMap = new Dictionary<string, int>(StringComparer.InvariantCulture) { { string.Empty, 0 } };
+                            _invalidLengths = new List<string> { string.Empty, string.Empty };
+                        }
+                        // A repeated invalid string reuses its existing index, so equal bad inputs
+                        // share one slot and the table grows only by distinct strings.
+                        if (_invalidMap.TryGetValue(length, out _invalidIdx))
+                            return;
+                        // The new index is taken before the map is filled. The string itself is added
+                        // at that same position.
+                        _invalidIdx = _invalidLengths.Count;
+                        _invalidMap.Add(length, _invalidIdx);
+                        _invalidLengths.Add(length);
                     }
-                    // A repeated invalid string reuses its existing index, so equal bad inputs
-                    // share one slot and the table grows only by distinct strings.
-                    if (_invalidMap.TryGetValue(length, out _invalidIdx))
-                        return;
-                    // The new index is taken before the map is filled. The string itself is added
-                    // after the if/else, at that same position.
-                    _invalidIdx = _invalidLengths.Count;
-                    _invalidMap.Add(length, _invalidIdx);
                 }
             }
             else
@@ -147,7 +150,6 @@ namespace GrapeCity.QuaveRen.PageReportModel
                 this._unit = Unit.Unknown;
                 return;
             }
-            _invalidLengths.Add(length);
         }
 
         /// <summary>
@@ -318,9 +320,10 @@ namespace GrapeCity.QuaveRen.PageReportModel
         {
             get
             {
-                // This is null on a thread that never stored an invalid string, and then gives an
+                // This is null until any invalid string has been stored, and then gives an
                 // empty string.
                 if(_invalidLengths != null)                
+                   lock (_invalidLock)
                    if (_invalidIdx < _invalidLengths.Count)
                         return _invalidLengths[_invalidIdx];
                 return string.Empty;

@@ -11,14 +11,13 @@ namespace GrapeCity.QuaveRen.PageReportModel
 	public struct Length : IComparable
 	{
 		/// <summary>
-		/// Each thread keeps its own table of invalid strings, so an invalid Length is looked up in
-		/// the table of whichever thread reads it.
+		/// One table of invalid strings is shared by all threads and guarded by _invalidLock, so an
+		/// index made on one thread reads the same text on another.
 		/// </summary>
-		[ThreadStatic]
 		private static IDictionary<string, int> _invalidMap;
 
-		[ThreadStatic]
 		private static List<string> _invalidLengths;
+		private static readonly object _invalidLock = new object();
 
 		/// <summary>
 		/// Gets a value that represents an empty size.
@@ -133,20 +132,23 @@ namespace GrapeCity.QuaveRen.PageReportModel
 
 				// The lists are seeded so that index 0 means undefined and index 1 means valid.
 				// Stored invalid strings therefore start at index 2.
-				if (_invalidLengths == null)
+				lock (_invalidLock)
 				{
-					_invalidMap = new Dictionary<string, int>(StringComparer.InvariantCulture) { { string.Empty, 0 } };
-					_invalidLengths = new List<string> { string.Empty, string.Empty };
-				}
+					if (_invalidLengths == null)
+					{
+						_invalidMap = new Dictionary<string, int>(StringComparer.InvariantCulture) { { string.Empty, 0 } };
+						_invalidLengths = new List<string> { string.Empty, string.Empty };
+					}
 
-				// The same invalid text always reuses its first index, so the table grows only by
-				// distinct strings.
-				if (!_invalidMap.TryGetValue(length, out _invalidIdx))
-				{
-					_invalidIdx = _invalidLengths.Count;
-					_invalidMap.Add(length, _invalidIdx);
+					// The same invalid text always reuses its first index, so the table grows only by
+					// distinct strings.
+					if (!_invalidMap.TryGetValue(length, out _invalidIdx))
+					{
+						_invalidIdx = _invalidLengths.Count;
+						_invalidMap.Add(length, _invalidIdx);
 
-					_invalidLengths.Add(length);
+						_invalidLengths.Add(length);
+					}
 				}
 			}
 			else
@@ -368,8 +370,7 @@ namespace GrapeCity.QuaveRen.PageReportModel
 			{
 				if (_invalidLengths != null)
 				{
-					// An index created on another thread may fall outside this thread's table, in
-					// which case the result is empty.
+					lock (_invalidLock)
 					if (_invalidIdx < _invalidLengths.Count)
 						return _invalidLengths[_invalidIdx];
 				}
