@@ -135,7 +135,7 @@ namespace GrapeCity.QuaveRen.PageReportModel
 			// grouping; otherwise an error is reported.
 			if (ReportValidationHelpers.ContainsDataRegionOrOverflowPlaceHolder(this))
 			{
-				bool hasGroupingName = Grouping.Name.Length != 0;
+				bool hasGroupingName = Grouping != null && Grouping.Name.Length != 0;
 				if (!hasGroupingName)
 				{
 					string msg = string.Format(System.Globalization.CultureInfo.InvariantCulture, Resources.DataRegionWithNoGrouping, Name);
@@ -154,7 +154,7 @@ namespace GrapeCity.QuaveRen.PageReportModel
 			// Grouping settings count only when at least one group expression exists. The
 			// new-section notice and the grouping validation below are both skipped for a grouping
 			// with no expressions, even if it has a name.
-			var hasGroupingExpressions = Grouping.GroupExpressions.Count > 0;
+			var hasGroupingExpressions = Grouping != null && Grouping.GroupExpressions.Count > 0;
 			if (NewSection)
 			{
 				// A non-empty result names the enclosing container's new-section setting, which
