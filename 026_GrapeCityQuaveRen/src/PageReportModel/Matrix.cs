@@ -78,8 +78,8 @@ namespace GrapeCity.QuaveRen.PageReportModel
             get { return _corner; }
             set
             {
-                // A null corner is accepted and stored, but ChildScopes and Validate dereference
-                // Corner without a null check.
+                // A null corner is accepted and stored, but ChildScopes dereferences Corner
+                // without a null check.
                 _corner = value;
                 if (_corner != null)
                     _corner.Parent = this;
@@ -429,7 +429,8 @@ namespace GrapeCity.QuaveRen.PageReportModel
 
             // Corner errors are added before the base class entries, so the order of the returned
             // array follows these calls.
-            errors.AddRange(Corner.Validate(context));
+            if (Corner != null)
+                errors.AddRange(Corner.Validate(context));
             errors.AddRange(base.Validate(context));
             return errors.ToArray();
         }
