@@ -422,5 +422,14 @@ namespace GrapeCity.QuaveRen.Tests
 			thread.Join();
 			Assert.False(same);
 		}
+
+		[Fact]
+		public void ReportWithAnUnreadableIsMasterPropertyIsNoMaster()
+		{
+			var report = Load("<Report xmlns=\"http://schemas.microsoft.com/sqlserver/reporting/2005/01/reportdefinition\"><CustomProperties><CustomProperty><Name>IsMaster</Name><Value>Yes</Value></CustomProperty></CustomProperties>"
+				+ "<Body><Height>1in</Height></Body><Width>6.5in</Width></Report>");
+
+			Assert.False(report.IsMaster);
+		}
 	}
 }

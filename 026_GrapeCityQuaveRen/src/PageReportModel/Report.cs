@@ -799,10 +799,14 @@ namespace GrapeCity.QuaveRen.PageReportModel
         try
         {
             // Only the text "True" or "False" in any letter case converts; other text throws
-            // FormatException, which is not caught here.
+            // FormatException, which is caught below and gives false.
             return Convert.ToBoolean((string)expression);
         }
         catch (InvalidCastException)
+        {
+            Trace.TraceError("Failed to evaluate boolean expression");
+        }
+        catch (FormatException)
         {
             Trace.TraceError("Failed to evaluate boolean expression");
         }
