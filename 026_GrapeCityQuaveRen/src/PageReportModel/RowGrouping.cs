@@ -98,7 +98,7 @@ namespace GrapeCity.QuaveRen.PageReportModel
 				// subtotal's components.
 				return new ReportComponentCollection(
 					StaticRows.Cast<IReportComponent>()
-					.Concat(DynamicRows.Components)
+					.Concat(DynamicRows != null ? DynamicRows.Components : new ReportComponentCollection(new IReportComponent[0]))
 					.ToArray());
 			}
 		}
@@ -208,7 +208,7 @@ namespace GrapeCity.QuaveRen.PageReportModel
 			int staticRowsCount = StaticRows.Count;
 			// A grouping may not have static rows together with dynamic rows that hold report
 			// items.
-			if (staticRowsCount > 0 && DynamicRows.ReportItems.Count > 0)
+			if (staticRowsCount > 0 && DynamicRows != null && DynamicRows.ReportItems.Count > 0)
 			{
 				string message = Resources.InvalidMatrixColumnGrouping;
 				entries.Add(new ValidationEntry(Severity.Error, message, new InvalidOperationException(message), this));

@@ -72,7 +72,7 @@ namespace GrapeCity.QuaveRen.PageReportModel
 		{
 			get 
 			{
-				return new ReportComponentCollection(StaticRows.Cast<IReportComponent>().Concat(DynamicRows.Components).ToArray());
+				return new ReportComponentCollection(StaticRows.Cast<IReportComponent>().Concat(DynamicRows != null ? DynamicRows.Components : new ReportComponentCollection(new IReportComponent[0])).ToArray());
 			}
 		}
 
