@@ -130,11 +130,6 @@ namespace GrapeCity.QuaveRen.PageReportModel
 					validationEntries.Add( new ValidationEntry( Severity.Error, message, this ) );
 				}
 			}
-			else if( TablixHeader != null && TablixHeader.CellContents != null && TablixHeader.CellContents.ReportItem != null )
-			{
-				var message = Resources.InvalidDataElementName;
-				validationEntries.Add( new ValidationEntry( Severity.Error, message, this ) );
-			}
 
 			return (ValidationEntry[])validationEntries.ToArray( typeof( ValidationEntry ) );
 		}
