@@ -203,7 +203,8 @@ namespace GrapeCity.QuaveRen.PageReportModel
 			}
 			finally
 			{
-				_context.ComponentStack.Pop();
+				if (component != null)
+					_context.ComponentStack.Pop();
 			}
 
 			// Only Standard mode stops at the first error. Other modes collect every entry and
