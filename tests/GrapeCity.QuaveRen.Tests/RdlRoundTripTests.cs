@@ -431,5 +431,21 @@ namespace GrapeCity.QuaveRen.Tests
 
 			Assert.False(report.IsMaster);
 		}
+
+		[Fact]
+		public void DvChartCategoryBoundAsSubfieldsInJsonIsSavedAgain()
+		{
+			var report = Load(File.ReadAllText(DataFile("Orders.rdlx")));
+			var plot = new PageReportModel.DV.Plot { Name = "Plot1", PlotChartType = PageReportModel.DV.PlotChartType.Bar }.SetDefault();
+			var chart = new PageReportModel.DV.Chart { Name = "Sales", DataSetName = "OrderLines" };
+			chart.Plots.Add(plot);
+			report.Body.ReportItems.Add(chart);
+			var json = ReportJsonSerializer.Serialize(report);
+			var category = json.IndexOf("\"Field\":{\"FieldType\":\"Simple\"", json.IndexOf("\"Category\":"));
+			json = json.Substring(0, category) + "\"Field\":{\"FieldType\":\"Complex\",\"Subfields\":[{\"Key\":\"name\",\"Value\":\"=Fields!Customer.Value\"}]" + json.Substring(json.IndexOf('}', category));
+
+			var saved = ReportJsonSerializer.Serialize(ReportJsonSerializer.Deserialize(json));
+			Assert.Contains("\"Sales\"", saved);
+		}
 	}
 }

@@ -96,7 +96,7 @@ namespace GrapeCity.QuaveRen.Rdl.Json.Mapper
 		/// Any type other than Simple is treated as Complex. The cast to ComplexField assumes that
 		/// every non-simple field really is a ComplexField.
 		/// </summary>
-		internal static Design.DVEncodingField ConvertField(EncodingField field) => field.Type == EncodingField.FieldType.Simple
+		internal static Design.DVEncodingField ConvertField(EncodingField field) => field == null ? null : field.Type == EncodingField.FieldType.Simple
 			? new Design.DVEncodingField
 			{
 				FieldType = EncodingField.FieldType.Simple,

@@ -103,6 +103,10 @@ namespace GrapeCity.QuaveRen.Rdl.Json.Mapper
 
         internal static DVEncodingField ConvertField(EncodingField field)
         {
+            if (field == null)
+            {
+                return null;
+            }
             // Anything that is not Simple is cast to ComplexField. That cast throws for any other
             // concrete field type.
             if (field.Type == EncodingField.FieldType.Simple)
