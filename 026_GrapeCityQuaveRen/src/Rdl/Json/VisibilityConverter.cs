@@ -61,6 +61,8 @@ namespace GrapeCity.QuaveRen.Rdl.Json
         public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
         {
             var visibility = serializer.Deserialize<Visibility>(reader);
+            if (visibility == null)
+                return null;
             // Hidden is restored through ToString, so JSON true comes back as "True". An absent
             // Hidden leaves the model default.
             return visibility.Hidden == null ?
