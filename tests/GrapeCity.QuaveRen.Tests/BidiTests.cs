@@ -17,5 +17,11 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.Equal("\u05D2\u05D1\u05D0 abc", BiDiHelper.ProcessString("abc \u05D0\u05D1\u05D2", true));
 			Assert.Equal("\u05D2 123 \u05D1\u05D0", BiDiHelper.ProcessString("\u05D0\u05D1 123 \u05D2", false));
 		}
+
+		[Fact]
+		public void SupplementaryCharacterInARightToLeftRunKeepsItsSurrogatePair()
+		{
+			Assert.Equal("abc \u05D1\uD83D\uDE00\u05D0", BiDiHelper.ProcessString("abc \u05D0\uD83D\uDE00\u05D1", false));
+		}
 	}
 }

@@ -180,7 +180,7 @@ namespace GrapeCity.QuaveRen.Rendering.Bidi
 		}
 
 		/// <summary>
-		/// Reverses by UTF-16 char, so a surrogate pair in text comes out with its halves swapped.
+		/// Reverses by UTF-16 char, keeping each surrogate pair in text together in its original order.
 		/// </summary>
 		private static string ReverseCharacters(string text)
 		{
@@ -188,6 +188,12 @@ namespace GrapeCity.QuaveRen.Rendering.Bidi
 			for (var i = 0; i < text.Length; i++)
 			{
 				var tmpChr = text[i];
+				if (char.IsHighSurrogate(tmpChr) && i + 1 < text.Length && char.IsLowSurrogate(text[i + 1]))
+				{
+					retStr.Insert(0, text.Substring(i, 2));
+					i++;
+					continue;
+				}
 				retStr.Insert(0, tmpChr);
 			}
 			return retStr.ToString();
