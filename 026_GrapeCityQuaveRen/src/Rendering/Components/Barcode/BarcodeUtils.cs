@@ -703,7 +703,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Barcode
 
             // For example, 12 main characters, 5 supplement characters and 1700 twips after
             // spacing give ratio 12/17, so the main symbol gets 1200 twips and the supplement 500.
-            var ratio = barcodeData.Length/(float) (barcodeData.Length + supplementBarcodeData.Length);
+            var ratio = barcodeData.Length/(float) (barcodeData.Length + (supplementBarcodeData ?? string.Empty).Length);
 
             var mainDim = fullDim*ratio;
 
