@@ -312,7 +312,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart
                 return ((DateTime)o).ToOADate();
             }
 
-            var value = Convert.ToString(o);
+            var value = Convert.ToString(o, CultureInfo.InvariantCulture);
             // A null result, or one whose text is empty, also counts as not set.
             if (string.IsNullOrEmpty(value))
             {
