@@ -190,11 +190,10 @@ namespace GrapeCity.QuaveRen.Rendering.Components
                     return -1;
                 var num = reportItem1.ZIndex.CompareTo(reportItem2.ZIndex);
                 // On equal ZIndex, a cumulative text box sorts after the other item so it is drawn
-                // later. When both are cumulative, the first check decides, returning 1 either
-                // way.
-                if (num == 0 && IsCumulativeItem(reportItem1))
+                // later. When both are cumulative, their original order decides.
+                if (num == 0 && IsCumulativeItem(reportItem1) && !IsCumulativeItem(reportItem2))
                     return 1;
-                if (num == 0 && IsCumulativeItem(reportItem2))
+                if (num == 0 && IsCumulativeItem(reportItem2) && !IsCumulativeItem(reportItem1))
                     return -1;
                 return num == 0 ? x.Value.CompareTo(y.Value) : num;
             }
