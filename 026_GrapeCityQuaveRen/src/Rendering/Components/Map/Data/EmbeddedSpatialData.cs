@@ -152,7 +152,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Map.Data
 			// Field names match without regard to case. A missing field or a null value yields
 			// null.
 			var field = el.MapFields.FirstOrDefault(f => string.Compare(f.Name, fieldName, StringComparison.OrdinalIgnoreCase) == 0);
-			return field?.Value == null ? null : ChangeType(field.Value, _fieldDefinitions[field.Name]);
+			return field?.Value == null ? null : ChangeType(field.Value, _fieldDefinitions.TryGetValue(field.Name, out var type) ? type : _fieldDefinitions.First(d => string.Compare(d.Key, field.Name, StringComparison.OrdinalIgnoreCase) == 0).Value);
 		}
 
 		private static object ChangeType(string value, MapDataType dataType)
