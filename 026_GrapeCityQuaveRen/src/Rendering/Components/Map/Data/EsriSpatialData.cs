@@ -68,10 +68,9 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Map.Data
 			if (String.IsNullOrEmpty(url))
 				return Enumerable.Empty<SpatialData>();
 
-			// Source must be an absolute URI; a relative path makes this constructor throw rather
-			// than return empty.
-			var uri = new Uri(url);
-			if (!File.Exists(uri.LocalPath))
+			// Source must be an absolute URI; a relative path yields no data.
+			Uri uri;
+			if (!Uri.TryCreate(url, UriKind.Absolute, out uri) || !File.Exists(uri.LocalPath))
 				return Enumerable.Empty<SpatialData>();
 
 			var records = EsriDataDecoder.Decode(uri.LocalPath);
