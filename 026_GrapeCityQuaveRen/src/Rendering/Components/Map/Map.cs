@@ -102,10 +102,9 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Map
 			{
 				dataSource = _mapDataScopes[mapVectorLayer.MapDataRegionName];
 			}
-			// Reading Viewport here assumes the definition has a MapViewport. The viewport Lazy
-			// returns null otherwise, and this line then throws when the layer list is first
-			// built.
-			var resolution = Viewport.SimplificationResolution;
+			// The viewport Lazy returns null when the definition has no MapViewport. The
+			// resolution is then zero, which leaves the data unsimplified.
+			var resolution = Viewport?.SimplificationResolution ?? 0d;
 			switch (definition)
 			{
 				case PageReportModel.MapPolygonLayer polygonLayer:
