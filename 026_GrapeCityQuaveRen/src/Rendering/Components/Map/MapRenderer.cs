@@ -341,11 +341,12 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Map
 
 					// An element entered more than once keeps one entry, and its path gathers the
 					// bounds from every entry. Its name is fixed on the first entry from the
-					// elements open at that moment, joined with dots, for example a parent named
-					// "Map" and an element named "Legend" give "Map.Legend".
+					// innermost open element's name, which already holds its ancestors, joined with
+					// dots, for example a parent named "Layer1.Pt3" and an element named "Marker"
+					// give "Layer1.Pt3.Marker".
 					if (!_interactiveElements.TryGetValue(element, out var current))
 					{
-						var name = _stack.Select(x => x.Name).Concat(new[] { Map.ResolveElementName(element) }).Aggregate((a, x) => a + "." + x);
+						var name = _stack.Take(1).Select(x => x.Name).Concat(new[] { Map.ResolveElementName(element) }).Aggregate((a, x) => a + "." + x);
 						_interactiveElements.Add(element, current = new InteractiveElement(element, name, new PathEx(), !transparent));
 					}
 
