@@ -341,6 +341,9 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 
 						if (j >= 0)
 						{
+							if (scope.Scope.IsEmpty)
+								return -1;
+
 							var dataRegion = scope.Scope.Regions[i];
 							// An empty runtime scope has no child regions to index, so the target
 							// cannot be resolved.
