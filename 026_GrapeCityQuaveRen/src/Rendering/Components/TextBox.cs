@@ -222,7 +222,8 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 			RenderingContext.DocumentMapContext.Reset();
 		}
 
-		public bool InitialState => IsExpanded;
+		// IsExpanded is the initial state, flipped once the item has been toggled.
+		public bool InitialState => IsExpanded != RenderingContext.Interactivity.ToggleStates.IsToggleStateChanged(ReportItemKey);
 
 		#endregion
 

@@ -204,9 +204,9 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 
 		#region implementation of ISortingController
 		/// <summary>
-		/// Reports the wrapped item's IsExpanded state.
+		/// Reports the wrapped item's initial toggle state.
 		/// </summary>
-		bool IToggleController.InitialState => (_textBox as IToggleController)?.IsExpanded == true;
+		bool IToggleController.InitialState => (_textBox as IToggleController)?.InitialState == true;
 
         string IToggleController.ActionKey => (_textBox as IToggleController)?.ActionKey ?? string.Empty;
 
