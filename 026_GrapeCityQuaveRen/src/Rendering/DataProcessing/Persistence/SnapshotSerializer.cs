@@ -346,7 +346,7 @@ namespace GrapeCity.QuaveRen.Rendering.DataProcessing.Persistence
             // Properties are cut down to those matching a constructor parameter name, ignoring
             // case. Anything the constructor does not take is neither written nor read. Renaming a
             // parameter silently drops that value from snapshots.
-            properties = properties.Where(x => ctorParams.Contains(x.PropertyName, StringComparer.CurrentCultureIgnoreCase)).ToList();
+            properties = properties.Where(x => ctorParams.Contains(x.PropertyName, StringComparer.OrdinalIgnoreCase)).ToList();
             // "$type" is written as an ordinary leading property, even by serializers created
             // without TypeNameHandling. The deserializer, which uses TypeNameHandling.Objects,
             // expects it first in order to pick the concrete type before calling the constructor.
