@@ -319,5 +319,26 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.Equal(new string('a', 74), lines[0]);
 			Assert.All(lines, line => Assert.True(line.Length <= 76, "line of " + line.Length + ": " + line));
 		}
+
+		[Fact]
+		public void NonPaginatedImageExportFromTheSecondPageWritesThePagesFromThere()
+		{
+			using (var report = new PageReport(new StringReader(PageReportRunTests.Rdlx)))
+			{
+				report.ConfigurationProvider = new PageReportRunTests.HostConfiguration();
+				report.ResourceLocator = new PageReportRunTests.MemoryLocator();
+				var export = new Export.Image.Page.ImageRenderingExtension();
+				Assert.Throws<System.ComponentModel.LicenseException>(() => report.Document.Render(export, new MemoryStreamProvider()));
+				var run = (IReport)typeof(Document.PageDocument).GetMethod("GetRenderableReport", BindingFlags.NonPublic | BindingFlags.Instance,
+					null, new[] { typeof(bool), typeof(bool) }, null).Invoke(report.Document, new object[] { false, false });
+				var streams = new MemoryStreamProvider();
+				export.Render(run, streams, new NameValueCollection { { "ImageType", "PNG" }, { "Pagination", "False" }, { "StartPage", "2" } });
+
+				var page = Assert.Single(streams.GetSecondaryStreams());
+				using (var image = new System.Drawing.Bitmap(page.OpenStream()))
+					Assert.Equal(System.Drawing.Imaging.ImageFormat.Png, image.RawFormat);
+			}
+		}
+
 	}
 }

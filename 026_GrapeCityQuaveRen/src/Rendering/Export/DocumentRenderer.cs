@@ -120,11 +120,10 @@ namespace GrapeCity.QuaveRen.Rendering.Export
         var evalMessageInfo = new EvalMessageInfo(tree.EvaluationMessage, includePageMargins, evalPosition);
         if (!pageSettings.IsPaginated)
         {
-          // In the non-paginated path, a page before StartPage ends the whole loop rather than
-          // skipping it.
+          // In the non-paginated path, a page before StartPage is skipped.
           if (pageSettings.StartPage > 0 && pageIndex < pageSettings.StartPage)
           {
-            break;
+            continue;
           }
 
           if (pageSettings.EndPage > 0 && pageIndex > pageSettings.EndPage)
