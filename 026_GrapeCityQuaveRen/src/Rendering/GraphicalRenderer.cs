@@ -168,7 +168,7 @@ namespace GrapeCity.QuaveRen.Rendering
                 return;
             }
 
-            // Cell content is drawn for every row first, then the first cell of each row is framed
+            // Cell content is drawn for every row first, then every cell of each row is framed
             // in a second pass. This keeps borders on top of neighbouring rows' content.
             foreach (var row in tableArea.Children)
             {
@@ -190,11 +190,14 @@ namespace GrapeCity.QuaveRen.Rendering
                 {
                     continue;
                 }
-                if (row.Children.FirstOrDefault()?.ReportItem != null)
+                foreach (var cell in row.Children)
                 {
-                    // The frame is drawn borders-only (no background), and only when that cell's
-                    // item is not hidden.
-                    FrameRenderer.RenderFrame(context.Canvas, row.Children.First(), false, !row.Children.First().ReportItem.Hidden);
+                    if (cell?.ReportItem != null)
+                    {
+                        // The frame is drawn borders-only (no background), and only when that cell's
+                        // item is not hidden.
+                        FrameRenderer.RenderFrame(context.Canvas, cell, false, !cell.ReportItem.Hidden);
+                    }
                 }
             }
         }
@@ -964,9 +967,8 @@ namespace GrapeCity.QuaveRen.Rendering
                     canvasEx?.PostRender(area);
                 }
 
-                // A section area with a report item would reach PostRender twice, once above and
-                // once here.
-                if (area is LayoutSectionArea)
+                // A section area without a report item gets its PostRender here.
+                if (area.ReportItem == null && area is LayoutSectionArea)
                 {
                     canvasEx?.PostRender(area);
                 }
