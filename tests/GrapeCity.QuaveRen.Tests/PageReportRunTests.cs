@@ -278,5 +278,19 @@ namespace GrapeCity.QuaveRen.Tests
 				}
 			}
 		}
+
+		// A PNG whose pHYs chunk gives the pixels' aspect ratio only (unit 0) is measured at the default 96 dpi.
+		[Fact]
+		public void PngWithAnAspectRatioOnlyResolutionIsMeasuredAtTheDefaultResolution()
+		{
+			var png = new byte[]
+			{
+				0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A,
+				0, 0, 0, 13, (byte)'I', (byte)'H', (byte)'D', (byte)'R', 0, 0, 0, 96, 0, 0, 0, 48, 8, 2, 0, 0, 0, 0, 0, 0, 0,
+				0, 0, 0, 9, (byte)'p', (byte)'H', (byte)'Y', (byte)'s', 0, 0, 0, 1, 0, 0, 0, 1, 0, 0, 0, 0, 0,
+				0, 0, 0, 0, (byte)'I', (byte)'E', (byte)'N', (byte)'D', 0, 0, 0, 0,
+			};
+			Assert.Equal(new System.Drawing.SizeF(1440, 720), Rendering.Image.ImageHelper.GetDimensions(new MemoryStream(png)));
+		}
 	}
 }

@@ -178,7 +178,9 @@ namespace GrapeCity.QuaveRen.Rendering.Image
 					{
 						// The actual size of the pixels remains unspecified only pixel aspect ratio specified
 						case 0:
-							throw new NotImplementedException("pHYs chunk defines pixel aspect ratio only; the actual size of the pixels remains unspecified");
+							height = height * TwipsPerInch / DefaultDpi;
+							width = width * TwipsPerInch / DefaultDpi;
+							break;
 
 						// Unit is the metre
 						case 1:
@@ -245,6 +247,7 @@ namespace GrapeCity.QuaveRen.Rendering.Image
 					int exifDataSize = 0;
 
 					binaryReader.ReadBytes(6);
+					long exifStart = binaryReader.BaseStream.Position;
 					Tuple<int, int, int, int> result = TryDecodeExif(binaryReader);
 					if (result != null)
 					{
@@ -255,6 +258,10 @@ namespace GrapeCity.QuaveRen.Rendering.Image
 						densityUnit = result.Item3;
 						exifDataSize = result.Item4;
 						resolutionRead = true;
+					}
+					else
+					{
+						exifDataSize = (int)(binaryReader.BaseStream.Position - exifStart);
 					}
 					// The 6 skipped bytes are the identifier that precedes the TIFF header.
 					binaryReader.SkipBytes(length - 2 /*length*/ - 6 /*may be other info started with "Exif"*/ - exifDataSize);
