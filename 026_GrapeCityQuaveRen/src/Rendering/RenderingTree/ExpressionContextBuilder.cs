@@ -51,9 +51,8 @@ namespace GrapeCity.QuaveRen.Rendering.RenderingTree
 				return new Parameters(paramCollection);
 			foreach (var p in parameters)
 			{
-				// Every parameter is created with the DateTime type and HasValidValue state,
-				// whatever its definition declares.
-				var rp = Parameter.Create(p.Name, p.Prompt, ParameterType.DateTime, ParameterState.HasValidValue, p.Nullable,
+				// Every parameter is created with its declared data type and the HasValidValue state.
+				var rp = Parameter.Create(p.Name, p.Prompt, (ParameterType)Enum.Parse(typeof(ParameterType), p.DataType.ToString()), ParameterState.HasValidValue, p.Nullable,
 					p.AllowBlank, p.Hidden, p.MultiValue, false, p.Multiline, p.DateOnly);
 				SetValue(rp, p.DefaultValue, dataParameters, evaluationContext);
 				paramCollection.Add(rp);
