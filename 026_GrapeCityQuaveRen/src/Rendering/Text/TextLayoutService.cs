@@ -120,7 +120,7 @@ namespace GrapeCity.QuaveRen.Rendering.Text
             else
             {
                 // Culture order: numeral language, then style language, then report culture. An
-                // invalid language name here gives null and LCID access throws.
+                // invalid language name here gives null, which falls back to the report culture.
                 if (!string.IsNullOrEmpty(style.NumeralLanguage))
                     ti = TextLayoutService.CultureFromLanguage(style.NumeralLanguage);
                 else if (!string.IsNullOrEmpty(style.Language))
@@ -129,7 +129,7 @@ namespace GrapeCity.QuaveRen.Rendering.Text
                     ti = reportCulture;
                 substitute = StringDigitSubstituteEx.Traditional;
             }
-            language = ti.LCID;
+            language = (ti ?? reportCulture).LCID;
             return true;
         }
 
