@@ -139,9 +139,23 @@ namespace GrapeCity.QuaveRen.Rendering.Tools
 		}
 		public static void Intersect(this CompiledRegion rgn, PathEx path)
 		{
+			// The first figure cuts the region itself; every other figure cuts a copy of the
+			// region as it was and its pieces are added, which leaves the part of the region
+			// covered by the path.
+			var source = new List<CompiledRegion.Entity>(rgn.Entities);
+			var first = true;
 			foreach (var polygon in GetPolygons(path))
 			{
-				rgn.Intersect(polygon.ToArray());
+				if (first)
+				{
+					rgn.Intersect(polygon.ToArray());
+					first = false;
+					continue;
+				}
+				var piece = new CompiledRegion(source);
+				piece.Intersect(polygon.ToArray());
+				foreach (CompiledRegion.Entity a in piece.Entities)
+					rgn.Union(a.Points);
 			}
 		}
 
