@@ -340,5 +340,14 @@ namespace GrapeCity.QuaveRen.Tests
 			}
 		}
 
+		[Fact]
+		public void PdfSettingsKeepCombinedPermissionsThroughTheirNameValueSettings()
+		{
+			var settings = new Export.Pdf.Page.PdfSettings();
+			settings.SecurityInfo.Permissions = GrapeCity.QuaveRen.Export.Pdf.Settings.PdfPermissions.AllowPrint | GrapeCity.QuaveRen.Export.Pdf.Settings.PdfPermissions.AllowCopy;
+
+			var copy = new Export.Pdf.Page.PdfSettings(((ISettings)settings).GetSettings());
+			Assert.Equal(GrapeCity.QuaveRen.Export.Pdf.Settings.PdfPermissions.AllowPrint | GrapeCity.QuaveRen.Export.Pdf.Settings.PdfPermissions.AllowCopy, copy.SecurityInfo.Permissions);
+		}
 	}
 }

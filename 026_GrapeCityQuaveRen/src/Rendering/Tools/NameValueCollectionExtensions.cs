@@ -25,7 +25,8 @@ namespace GrapeCity.QuaveRen.Rendering.Tools
 			// written; other types are skipped.
 			var properties = data.GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
 			foreach (var property in properties)
-				SetValue(settings, property.PropertyType, property.Name, property.GetValue(data, null));
+				if (property.CanRead && property.GetIndexParameters().Length == 0)
+					SetValue(settings, property.PropertyType, property.Name, property.GetValue(data, null));
 
 			//only public non-constant fields
 			var fields = data.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public);
@@ -40,7 +41,7 @@ namespace GrapeCity.QuaveRen.Rendering.Tools
 			if (type == typeof(bool) || type == typeof(int))
 				settings.Set(name, Convert.ToString(value ?? string.Empty));
 			else if (type.IsEnum)
-				settings.Set(name, Enum.GetName(type, value ?? string.Empty));
+				settings.Set(name, Convert.ToString(value ?? string.Empty));
 			else if (type == typeof(string))
 				settings.Set(name, (string)value ?? string.Empty);
 		}
