@@ -198,8 +198,11 @@ namespace GrapeCity.QuaveRen.Rendering.Tools
 				if (value is string str)
 					return LengthResult(str.Length >= state.minLength, str.Length <= state.maxLength, ref state);
 
-				// Anything that is not a string throws instead of returning a failed result. This
-				// includes a null string property, which fails the type test.
+				// A null value is measured as an empty string.
+				if (value == null)
+					return LengthResult(0 >= state.minLength, 0 <= state.maxLength, ref state);
+
+				// Anything else that is not a string throws instead of returning a failed result.
 				throw new ArgumentException("Value is not a string");
 			}
 
