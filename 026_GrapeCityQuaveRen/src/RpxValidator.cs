@@ -16,7 +16,7 @@ namespace GrapeCity.QuaveRen
 			{
 				if (node == null)
 					continue;
-				if (parseNames)
+				if (parseNames && node.Attributes != null)
 				{
 					XmlNode nameAtt = GetNodeNameAttribute(node);
 					if (nameAtt != null && nameAtt.Value != null)

@@ -391,5 +391,19 @@ namespace GrapeCity.QuaveRen.Tests
 			box.Value = true;
 			Assert.Equal("True", box.Text);
 		}
+
+		// Job: a layout of an older version with a comment after a control of a section is loaded.
+		[Fact]
+		public void OldLayoutWithACommentAmongControlsLoads()
+		{
+			string rpx = SaveLayout(MakeReport()).Replace("Version=\"3.3\"", "Version=\"3\"");
+			int control = rpx.IndexOf("<Control ");
+			int end = rpx.IndexOf("/>", control) + 2;
+			rpx = rpx.Insert(end, "<!-- note -->");
+
+			var loaded = new SectionReport();
+			loaded.LoadLayout(XmlReader.Create(new StringReader(rpx)));
+			Assert.NotNull(Section(loaded, SectionType.PageHeader).Controls["Title"]);
+		}
 	}
 }
