@@ -1096,7 +1096,7 @@ namespace GrapeCity.QuaveRen
 			if (!isCurrentDetail)
 			{
 				string detailName = sectionNames[detailNodeIndex];
-				if (detailIndex != detailNodeIndex)
+				if (detailIndex != 0)
 					Insert(detailIndex, SectionType.Detail, detailName);
 				else
 					Add(SectionType.Detail, detailName);

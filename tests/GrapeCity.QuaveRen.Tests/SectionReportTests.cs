@@ -392,6 +392,24 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.Equal("True", box.Text);
 		}
 
+		// Job: a layout with a page header, a detail and a page footer is loaded into a report that
+		// holds only a page header and footer.
+		[Fact]
+		public void LayoutLoadedIntoAReportWithoutADetailPutsTheDetailBetweenHeaderAndFooter()
+		{
+			var report = new SectionReport();
+			report.Sections.Add(SectionType.Detail, "Detail");
+			report.Sections.InsertPageHF();
+			Section(report, SectionType.Detail).Controls.Add(new TextBox { Name = "CustomerBox", DataField = "Customer", Location = new PointF(0, 0), Size = new SizeF(2, 0.2f) });
+			string rpx = SaveLayout(report);
+
+			var loaded = new SectionReport();
+			loaded.Sections.InsertPageHF();
+			loaded.LoadLayout(XmlReader.Create(new StringReader(rpx)));
+			Assert.Equal(new[] { "PageHeader", "Detail", "PageFooter" }, loaded.Sections.Cast<Section>().Select(section => section.Type.ToString()));
+			Assert.NotNull(Section(loaded, SectionType.Detail).Controls["CustomerBox"]);
+		}
+
 		// Job: a layout of an older version with a comment after a control of a section is loaded.
 		[Fact]
 		public void OldLayoutWithACommentAmongControlsLoads()
