@@ -1324,7 +1324,7 @@ namespace GrapeCity.QuaveRen
                         SaveXmlLayout(layoutDoc);
                         layoutDoc.Save(fileName);
                         if (ResourceLocator != null)
-                            ResourceLocator.BaseUri = new Uri(fileName);
+                            ResourceLocator.BaseUri = new Uri(System.IO.Path.GetFullPath(fileName));
                     }
                     break;
                 default:

@@ -410,6 +410,26 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.NotNull(Section(loaded, SectionType.Detail).Controls["CustomerBox"]);
 		}
 
+		// Job: a layout is saved to a file name relative to the working directory.
+		[Fact]
+		public void LayoutSavedToARelativeFileName()
+		{
+			var report = MakeReport();
+			string file = "SectionReportTests-" + Guid.NewGuid().ToString("N") + ".rpx";
+			try
+			{
+#pragma warning disable 618
+				report.SaveLayout(file);
+#pragma warning restore 618
+				Assert.True(File.Exists(file));
+				Assert.Equal(new Uri(Path.GetFullPath(file)), report.ResourceLocator.BaseUri);
+			}
+			finally
+			{
+				File.Delete(file);
+			}
+		}
+
 		// Job: a layout of an older version with a comment after a control of a section is loaded.
 		[Fact]
 		public void OldLayoutWithACommentAmongControlsLoads()
