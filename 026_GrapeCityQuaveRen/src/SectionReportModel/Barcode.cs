@@ -1384,7 +1384,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 
         /// <summary>
         /// A composite is drawn only when a composite type is set, a composite value is given, and
-        /// the style is RSS14Stacked or RSSLimited.
+        /// the style is one of the GS1 DataBar (RSS) styles that GetCompositeColumn handles.
         /// </summary>
         private bool IsCompositeBarcode()
         {
@@ -1394,7 +1394,12 @@ namespace GrapeCity.QuaveRen.SectionReportModel
                 switch (_barcodeStyle)
                 {
                     case BarCodeStyle.RSS14Stacked:
+                    case BarCodeStyle.RSS14StackedOmnidirectional:
                     case BarCodeStyle.RSSLimited:
+                    case BarCodeStyle.RSS14:
+                    case BarCodeStyle.RSS14Truncated:
+                    case BarCodeStyle.RSSExpanded:
+                    case BarCodeStyle.RSSExpandedStacked:
                         return true;
                 }
             }
