@@ -760,7 +760,13 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 								publickeyValue = publickey;
 							}
 
-							fClassInstance = Assembly.Load(name + ", Version=0.0.0.0, Culture=neutral, PublicKeyToken=" + publickeyValue).CreateInstance(_controlType);
+							try
+							{
+								fClassInstance = Assembly.Load(name + ", Version=0.0.0.0, Culture=neutral, PublicKeyToken=" + publickeyValue).CreateInstance(_controlType);
+							}
+							catch (Exception)
+							{
+							}
 						}
 					}
 				}
