@@ -549,18 +549,18 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 					if (queryCollection.ContainsKey(key))
 						queryCollection.Remove(key);
 				}
+			}
 
-				//remove old params no longer in the query
-				if (queryCollection.Count > 0)
+			//remove old params no longer in the query
+			if (queryCollection.Count > 0)
+			{
+				var enumerator = queryCollection.GetEnumerator();
+				while (enumerator.MoveNext())
 				{
-					var enumerator = queryCollection.GetEnumerator();
-					while (enumerator.MoveNext())
-					{
-						if (List.Contains(enumerator.Current))
-							List.Remove(enumerator.Current);
-					}
-					Modified?.Invoke(this, new ParameterCollectionModifiedEventArgs(true));
+					if (List.Contains(enumerator.Value))
+						List.Remove(enumerator.Value);
 				}
+				Modified?.Invoke(this, new ParameterCollectionModifiedEventArgs(true));
 			}
 			_parseResult = ParseResultCode.Success;
 		}
