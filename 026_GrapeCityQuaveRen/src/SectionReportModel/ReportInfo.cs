@@ -1016,7 +1016,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel
                     var linesToCut = (int)(startPos / lineHeight);
 
                     // Every line was already shown on a previous piece, so nothing is drawn here.
-                    if (linesToCut == lines.Length)
+                    if (linesToCut >= lines.Length)
                         return;
 
                     var newLen = lines.Length - linesToCut;
