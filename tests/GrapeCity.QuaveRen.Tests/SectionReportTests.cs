@@ -410,6 +410,19 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.NotNull(Section(loaded, SectionType.Detail).Controls["CustomerBox"]);
 		}
 
+		// Job: a section with a white background is saved and loaded back.
+		[Fact]
+		public void WhiteSectionBackgroundLoadsBack()
+		{
+			var report = MakeReport();
+			Section(report, SectionType.Detail).BackColor = Color.White;
+			string rpx = SaveLayout(report);
+
+			var loaded = new SectionReport();
+			loaded.LoadLayout(XmlReader.Create(new StringReader(rpx)));
+			Assert.Equal(Color.White.ToArgb(), Section(loaded, SectionType.Detail).BackColor.ToArgb());
+		}
+
 		// Job: a layout is saved to a file name relative to the working directory.
 		[Fact]
 		public void LayoutSavedToARelativeFileName()

@@ -2395,7 +2395,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 						if (ctlBounds.Right > pageWidth || ctlBounds.Bottom - 0.00001f /* epsilon */ > m_height)
 						{
 							page.SaveClip();
-							page.IntersectClip(pageOffset.X, pageOffset.Y, pageWidth, drawEndPos - drawStartPos);
+							page.IntersectClip(pageOffset.X, pageOffset.Y, pageWidth, drawHeight);
 							needRestoreClip2 = true;
 						}
 					}
@@ -3018,7 +3018,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 				vInt = int.Parse(attr.Value);
 			PropertyDescriptor pdd = pdc["BackColor"];
 			// BackStyle 0 means transparent. Otherwise BackColor is read, with a missing value
-			// giving transparent.
+			// giving white.
 			if (vInt == 0)
 				pdd.SetValue(this, Color.Transparent);
 			else
@@ -3027,7 +3027,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 				if (XmlNames.ReadInt32(node, "BackColor", ref vInt))
 					pdd.SetValue(this, ARUtils.RGBIntToColor(vInt));
 				else
-					pdd.SetValue(this, Color.Transparent);
+					pdd.SetValue(this, Color.White);
 			}
 
 			m_newPage = DEFAULT_NEWPAGE;
