@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Reflection;
+using System.Globalization;
 
 namespace GrapeCity.QuaveRen.Tools
 {
@@ -45,6 +46,18 @@ namespace GrapeCity.QuaveRen.Tools
 					return;
 				case bool b:
 					Write(writer, b);
+					return;
+				case long l:
+					writer.Write(l.ToString(CultureInfo.InvariantCulture));
+					return;
+				case double d:
+					writer.Write(d.ToString("R", CultureInfo.InvariantCulture));
+					return;
+				case float f:
+					writer.Write(f.ToString("R", CultureInfo.InvariantCulture));
+					return;
+				case decimal m:
+					writer.Write(m.ToString(CultureInfo.InvariantCulture));
 					return;
 			}
 
@@ -109,6 +122,13 @@ namespace GrapeCity.QuaveRen.Tools
 		{
 			writer.Write('"');
 			writer.Write(value);
+			writer.Write('"');
+		}
+
+		static void Write(TextWriter writer, DateTime value)
+		{
+			writer.Write('"');
+			writer.Write(value.ToString("o", CultureInfo.InvariantCulture));
 			writer.Write('"');
 		}
 
@@ -207,10 +227,10 @@ namespace GrapeCity.QuaveRen.Tools
 				value = Expression.Convert(value, typeof(int));
 
 			// int, bool and string go to the static Write overloads. Everything else goes back
-			// through Serialize by runtime type. DateTime and Guid are excluded from that path,
-			// but only Guid has a Write overload.
+			// through Serialize by runtime type. DateTime and Guid are excluded from that path
+			// and have their own Write overloads.
 			return IsObject(value.Type) ?
-				Expression.Call(Expression.Constant(this), "Serialize", Empty, writer, value) :
+				Expression.Call(Expression.Constant(this), "Serialize", Empty, writer, Expression.Convert(value, typeof(object))) :
 				Expression.Call(typeof(SimpleJsonSerializer), "Write", Empty, writer, value);
 		}
 
