@@ -253,6 +253,7 @@ namespace GrapeCity.QuaveRen.Extensibility.Printing
                 // Stored even when the driver cannot accept it, so the setting still round-trips
                 // through SaveSettings.
                 _landscape = value;
+                _defaultBounds = RectangleF.Empty;
             }
         }
 
@@ -416,6 +417,7 @@ namespace GrapeCity.QuaveRen.Extensibility.Printing
             set
             {
                 _paperSizeDirty = true;
+                _defaultBounds = RectangleF.Empty;
                 if (IsVirtual)
                     _paperSize = value;
                 else
@@ -434,8 +436,7 @@ namespace GrapeCity.QuaveRen.Extensibility.Printing
                 // Needs a usable printer to create the graphics.
                 Graphics g = PrinterSettings.CreateMeasurementGraphics();
 
-                // Taken once per instance and never refreshed, so later paper or orientation
-                // changes do not show in the result.
+                // Taken once and refreshed after a paper size or orientation change.
                 if (_defaultBounds == RectangleF.Empty)
                 {
                     _defaultBounds = DefaultPageSettings.Bounds;
@@ -527,15 +528,15 @@ namespace GrapeCity.QuaveRen.Extensibility.Printing
                 Landscape = binReader.ReadBoolean();
             if ((flags & (uint)SaveFlags.Paperkind) != 0)
                 PaperKind = (PaperKind)binReader.ReadInt32();
-            // Width and height are read only when the loaded kind is Custom; otherwise those bytes
-            // stay unread and the stream is left out of step.
+            // Width and height are always read when flagged, and applied only when the loaded kind
+            // is Custom, so the stream stays in step.
             if ((flags & (uint)SaveFlags.Papersize) != 0)
+            {
+                int width = binReader.ReadInt32();
+                int height = binReader.ReadInt32();
                 if (PaperKind == PaperKind.Custom)
-                {
-                    int width = binReader.ReadInt32();
-                    int height = binReader.ReadInt32();
                     PaperSize = new PaperSize("Custom", width, height);
-                }
+            }
         }
 
         protected override void Dispose(bool disposing)

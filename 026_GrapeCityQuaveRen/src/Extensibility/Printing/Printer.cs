@@ -252,6 +252,7 @@ using(PrintDocument doc = new PrintDocument())
                 // Kept even when the device rejects it, so saved settings still record the
                 // requested orientation.
                 _landscape = value;
+                _defaultBounds = RectangleF.Empty;
             }
         }
 
@@ -424,6 +425,7 @@ using(PrintDocument doc = new PrintDocument())
             set
             {
 				_paperSizeDirty = true;
+				_defaultBounds = RectangleF.Empty;
 				if(IsVirtual)
 				{
 					_paperSize = value;
@@ -443,7 +445,7 @@ using(PrintDocument doc = new PrintDocument())
 				// inch: X 25 at 600 DPI gives 150.
 				var measurementGraphics = PrinterSettings.CreateMeasurementGraphics();
 
-				// Page bounds are read once and then reused for every later call.
+				// Page bounds are read once and reused until the paper size or orientation changes.
 				if (_defaultBounds == RectangleF.Empty)
 					_defaultBounds = DefaultPageSettings.Bounds;
 
@@ -536,10 +538,15 @@ using(PrintDocument doc = new PrintDocument())
 				Landscape = binReader.ReadBoolean();
 			if((saveFlags & (uint)SaveFlags.Paperkind) != 0)
 				PaperKind = (PaperKind)binReader.ReadInt32();
-			// If the loaded kind is not Custom, the two size ints are left unread and the stream
-			// position no longer matches the writer.
-			if((saveFlags & (uint)SaveFlags.Papersize) != 0 && PaperKind == PaperKind.Custom)
-				PaperSize = new PaperSize("Custom", binReader.ReadInt32(), binReader.ReadInt32());
+			// The two size ints are always read when flagged, and applied only if the loaded
+			// kind is Custom.
+			if((saveFlags & (uint)SaveFlags.Papersize) != 0)
+			{
+				int width = binReader.ReadInt32();
+				int height = binReader.ReadInt32();
+				if(PaperKind == PaperKind.Custom)
+					PaperSize = new PaperSize("Custom", width, height);
+			}
 		}
 
         protected override void Dispose(bool disposing)
