@@ -43,5 +43,13 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.Equal("var type = GrapeCity.QuaveRen.Document.Section.SectionType.Detail;",
 				GrapeCity.QuaveRen.General.ScriptUpdater.UpdateScript("var type = DataDynamics.QuaveRen.SectionType.Detail;"));
 		}
+
+		// Job: an old script naming only SpreadBuilder types is updated.
+		[Fact]
+		public void OldSpreadBuilderNameIsUpdated()
+		{
+			Assert.Equal("var sheets = new GrapeCity.SpreadBuilder.DDSheets();",
+				GrapeCity.QuaveRen.General.ScriptUpdater.UpdateScript("var sheets = new DataDynamics.SpreadBuilder.DDSheets();"));
+		}
 	}
 }

@@ -409,7 +409,7 @@ namespace GrapeCity.QuaveRen.General
 			// Fast exit: text with neither marker cannot contain any legacy name handled below, so
 			// it is returned as is. "DataSources." also catches data source names written without
 			// the DataDynamics prefix.
-			if (!code.Contains("DataDynamics.QuaveRen.") && !code.Contains("DataSources.")) return code;
+			if (!code.Contains("DataDynamics.") && !code.Contains("DataSources.")) return code;
 
 			// The minimal table goes first, so its precise targets win over the generic prefix
 			// rewrite at the end.
