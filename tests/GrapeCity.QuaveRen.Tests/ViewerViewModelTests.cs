@@ -180,6 +180,12 @@ namespace GrapeCity.QuaveRen.Tests
 		}
 
 		[Fact]
+		public void RangeForAnOpenEndIsOpen()
+		{
+			Assert.True(Range.For(0, int.MaxValue).IsEndOpen);
+		}
+
+		[Fact]
 		public void AnOpaqueColourRoundTripsThroughItsArgb()
 		{
 			var black = GrapeCity.Viewer.Common.Color.Black;

@@ -214,10 +214,10 @@ namespace GrapeCity.Viewer.Common.Model
 		/// <returns>Range object.</returns>
     public static Range For(int start, int end)
     {
-      // This is written as start >= end + 1 so that start > end gives Empty.
-      if (start >= end + 1)
+      // start > end gives Empty.
+      if (start > end)
         return Empty;
-      return new Range(start, end - start + 1);
+      return new Range(start, end - start == int.MaxValue ? (int?) null : end - start + 1);
     }
 
     /// <summary>
