@@ -27,6 +27,13 @@ namespace GrapeCity.QuaveRen.Tests
 		}
 
 		[Fact]
+		public void UnknownPropertyKeepsItsValueText()
+		{
+			var rule = new StyleSheet().Add("Body", "x-spacing: 2pt");
+			Assert.Equal("x-spacing: 2pt", rule.CSSText);
+		}
+
+		[Fact]
 		public void RuleWithoutADeclarationReadsItsDefaultColors()
 		{
 			var rule = new StyleSheet().Add("Body", "color: red");

@@ -2031,7 +2031,7 @@ namespace MivoVia
 		/// </summary>
 		private bool GatherAllUntil(ref int nErrorCode, ref StringBuilder sbResult, char[] caStopSymbols)
 		{
-			bool haveToken = true;
+			bool haveToken = GetToken(ref nErrorCode, true);
 			ArrayList stopSymbols = new ArrayList(caStopSymbols);
 			for (; haveToken; haveToken = GetToken(ref nErrorCode, false))
 			{
