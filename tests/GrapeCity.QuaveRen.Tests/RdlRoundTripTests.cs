@@ -424,6 +424,23 @@ namespace GrapeCity.QuaveRen.Tests
 		}
 
 		[Fact]
+		public void TablixCellSpanningTwoRowsAndTwoColumnsIsValid()
+		{
+			var tablix = new Tablix();
+			for (var i = 0; i < 2; i++)
+			{
+				tablix.TablixBody.TablixColumns.Add(new TablixColumn());
+				var row = new TablixRow();
+				row.TablixCells.Add(new TablixCell());
+				row.TablixCells.Add(new TablixCell());
+				tablix.TablixBody.TablixRows.Add(row);
+			}
+			tablix.TablixBody.TablixRows[0].TablixCells[0].CellContents = new CellContents { ReportItem = new TextBox { Name = "Total" }, RowSpan = 2, ColSpan = 2 };
+
+			Assert.Empty(tablix.TablixBody.Validate(new ValidationContext(ValidationMode.DesignTime)));
+		}
+
+		[Fact]
 		public void ReportWithAnUnreadableIsMasterPropertyIsNoMaster()
 		{
 			var report = Load("<Report xmlns=\"http://schemas.microsoft.com/sqlserver/reporting/2005/01/reportdefinition\"><CustomProperties><CustomProperty><Name>IsMaster</Name><Value>Yes</Value></CustomProperty></CustomProperties>"

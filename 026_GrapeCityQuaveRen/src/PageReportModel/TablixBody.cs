@@ -80,7 +80,7 @@ namespace GrapeCity.QuaveRen.PageReportModel
 				}
 			}
 
-			var rowLeafCount = GetLeafCount( tablix.TablixRowHierarchy, out _, out var hasRowHeaders );
+			var rowLeafCount = GetLeafCount( tablix.TablixRowHierarchy, out var dynamicRows, out var hasRowHeaders );
 			var rowCount = _tablixRows.Count;
 			if( rowCount < rowLeafCount )
 			{
@@ -88,9 +88,8 @@ namespace GrapeCity.QuaveRen.PageReportModel
 				validationEntries.Add( new ValidationEntry( Severity.Error, message, this ) );
 			}
 
-			// With any body column present this is always true, so the page-break warning is not
-			// limited to dynamic layouts.
-			var hasDynamics = dynamicColumns || hasRowHeaders || ( TablixColumns.Count > 0 );
+			// True when either hierarchy groups dynamically or the rows have headers.
+			var hasDynamics = dynamicColumns || hasRowHeaders || dynamicRows;
 			// track vertical and horizontal merged cells to ensure no cell contents is defined on them
 			var mergedCells = new bool[ rowCount, TablixColumns.Count ];
 			var rowIndex = 0;
@@ -120,16 +119,16 @@ namespace GrapeCity.QuaveRen.PageReportModel
 						}
 						else
 						{
-							// Marks only the first column downward and the first row rightward, so
-							// a 2x2 span leaves the diagonal cell unmarked.
-							for( var lcv = 1 ; lcv < cell.CellContents.RowSpan && rowIndex + lcv < rowCount ; lcv++ )
+							// Marks every cell covered by the span, limited to the grid.
+							for( var lcv = 0 ; lcv < cell.CellContents.RowSpan && rowIndex + lcv < rowCount ; lcv++ )
 							{
-								mergedCells[ rowIndex + lcv, colIndex ] = true;
-							}
-
-							for( var lcv = 1 ; lcv < cell.CellContents.ColSpan && colIndex + lcv < TablixColumns.Count ; lcv++ )
-							{
-								mergedCells[ rowIndex, colIndex + lcv ] = true;
+								for( var col = 0 ; col < cell.CellContents.ColSpan && colIndex + col < TablixColumns.Count ; col++ )
+								{
+									if( lcv > 0 || col > 0 )
+									{
+										mergedCells[ rowIndex + lcv, colIndex + col ] = true;
+									}
+								}
 							}
 
 							if( hasDynamics && ReportValidationHelpers.HasPageBreakInDataRegion( cell.CellContents ) )

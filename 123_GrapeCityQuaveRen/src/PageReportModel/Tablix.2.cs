@@ -93,12 +93,12 @@ namespace GrapeCity.QuaveRen.PageReportModel
                     {
                         if (cell.CellContents != null)
                         {
-                            // Positions of a RowSpan or ColSpan that lie past the grid edge are not
-                            // marked. A span of 1 or less marks nothing.
-                            for (int i = 1; i < cell.CellContents.RowSpan && r + i < rowCount; i++)
-                                cells[r + i, c] = true;
-                            for (int i = 1; i < cell.CellContents.ColSpan && c + i < colCount; i++)
-                                cells[r, c + i] = true;
+                            // Every position the span covers is marked; positions past the grid
+                            // edge are not. A span of 1 or less marks nothing.
+                            for (int i = 0; i < cell.CellContents.RowSpan && r + i < rowCount; i++)
+                                for (int j = 0; j < cell.CellContents.ColSpan && c + j < colCount; j++)
+                                    if (i > 0 || j > 0)
+                                        cells[r + i, c + j] = true;
                             // The check that flags a page break inside a data region reports it
                             // with the empty-cell warning text.
                             if (ReportComponentChecks.HasPageBreakInDataRegion(cell.CellContents))
@@ -915,7 +915,7 @@ namespace GrapeCity.QuaveRen.PageReportModel
             }
 
             // Indicate whether to do the empty cells check
-            bool checkCells = hasDynamicColumns || hasRowHeaders || colCount > 0;
+            bool checkCells = hasDynamicColumns || hasRowHeaders || hasDynamicRows;
 
             // Marks positions covered by an earlier cell's RowSpan or ColSpan; such positions must
             // be empty, all others must have contents.
@@ -946,11 +946,12 @@ namespace GrapeCity.QuaveRen.PageReportModel
                         }
                         else
                         {
-                            // Span positions beyond the last row or column are not marked.
-                            for (int i = 1; i < tc.CellContents.RowSpan && r + i < rowCount; i++)
-                                cells[r + i, c] = true;
-                            for (int i = 1; i < tc.CellContents.ColSpan && c + i < colCount; i++)
-                                cells[r, c + i] = true;
+                            // Every position the span covers is marked; positions beyond the
+                            // last row or column are not.
+                            for (int i = 0; i < tc.CellContents.RowSpan && r + i < rowCount; i++)
+                                for (int j = 0; j < tc.CellContents.ColSpan && c + j < colCount; j++)
+                                    if (i > 0 || j > 0)
+                                        cells[r + i, c + j] = true;
                             if (checkCells && ReportComponentChecks.HasPageBreakInDataRegion(tc.CellContents))
                             {
                                 var message = Resources.WarnCellIsEmpty;
