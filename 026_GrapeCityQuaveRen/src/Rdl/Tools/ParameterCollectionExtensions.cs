@@ -36,16 +36,16 @@ namespace GrapeCity.QuaveRen.Rdl.Tools
                 var list = new List<ReportParameter>();
                 foreach (var param in parameter.ValidValues.ParameterValues)
                 {
-                    var refParam = Find(param.Value, parameters);
-                    if (refParam != null && !list.Contains(refParam))
-                        list.Add(refParam);
+                    foreach (var refParam in Find(param.Value, parameters))
+                        if (!list.Contains(refParam))
+                            list.Add(refParam);
                 }
 
                 foreach (var exp in parameter.DefaultValue.Values)
                 {
-                    var refParam = Find(exp, parameters);
-                    if (refParam != null && !list.Contains(refParam))
-                        list.Add(refParam);
+                    foreach (var refParam in Find(exp, parameters))
+                        if (!list.Contains(refParam))
+                            list.Add(refParam);
                 }
 
                 map.Add(parameter, list); 
@@ -54,10 +54,9 @@ namespace GrapeCity.QuaveRen.Rdl.Tools
         }
 
         /// <summary>
-        /// Returns the first referenced name that matches a parameter in the collection, so at most
-        /// one dependency is taken per expression. Returns null when nothing matches.
+        /// Returns every referenced name that matches a parameter in the collection.
         /// </summary>
-        private static ReportParameter Find(ExpressionInfo expParam, ReportParameterCollection parameters)
+        private static IEnumerable<ReportParameter> Find(ExpressionInfo expParam, ReportParameterCollection parameters)
         {
             var refParameters = expParam.GetReferencedParameters();
 
@@ -66,9 +65,8 @@ namespace GrapeCity.QuaveRen.Rdl.Tools
                 var refparam = refParameters[i];
                 var match = parameters.FirstOrDefault(n => n.Name == refparam);
                 if (match != null)
-                    return match;
+                    yield return match;
             }
-            return null;
         }
 
         private static void CheckCyclicParameters(IOrderedDictionary cascadParameters)
