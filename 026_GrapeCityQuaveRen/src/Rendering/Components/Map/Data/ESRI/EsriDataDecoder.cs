@@ -344,16 +344,16 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Map.Data.ESRI
 
                 NumParts = ReadCount(data, ref position, IntSize);
 
+                // Each point takes at least two doubles (X and Y), which is the smallest size used
+                // in the bounds check.
+                NumPoints = ReadCount(data, ref position, 2 * DoubleSize);
+
                 var parts = new List<int>(NumParts);
                 for (int i = 0; i < NumParts; i++)
                 {
                     parts.Add(ReadInt(data, ref position, ByteOrder.LittleEndian));
                 }
                 Parts = parts.ToItemCollection();
-
-                // Each point takes at least two doubles (X and Y), which is the smallest size used
-                // in the bounds check.
-                NumPoints = ReadCount(data, ref position, 2 * DoubleSize);
 
                 // Each point is decoded from X and Y only, without a per-point record header.
                 var points = ReadPoints(data, ref position, NumPoints, ToPointType(Type), position - (11 + NumParts) * IntSize + ContentLength * 2);
