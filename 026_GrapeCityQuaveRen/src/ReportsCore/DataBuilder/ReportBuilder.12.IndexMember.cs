@@ -1,5 +1,5 @@
-// Moved unchanged out of ReportBuilder.12.cs: another version of IndexMember (ReportBuilder.4.cs, which its callers use: pre-order, parents
-// included); this one yields only leaves and is called by no one but itself; left out (OtherVersions.props).
+// Moved unchanged out of ReportBuilder.12.cs: another version of IndexMember (ReportBuilder.4.cs, which its callers use; it too yields
+// only leaves); this one is called by no one but itself; left out (OtherVersions.props).
 using System.Collections.Generic;
 using System.Linq;
 using GrapeCity.QuaveRen.PageReportModel;

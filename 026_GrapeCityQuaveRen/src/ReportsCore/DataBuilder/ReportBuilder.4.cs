@@ -46,12 +46,13 @@ namespace GrapeCity.QuaveRen.ReportsCore.DataBuilder
             hierarchy.TablixMembers.SelectMany(c => c.IndexMember());
 
         /// <summary>
-        /// Yields the hierarchy depth-first in pre-order, parent before children. The flat order
+        /// Yields the leaf members of the hierarchy depth-first, in order. The flat order
         /// lines up with the body rows or columns that the leaf members map to.
         /// </summary>
         private static IEnumerable<TablixMember> IndexMember(this TablixMember member)
         {
-            yield return member;
+            if (!member.TablixMembers.Any())
+                yield return member;
             foreach (var child in member.TablixMembers.SelectMany(c => c.IndexMember()))
                 yield return child;
         }
