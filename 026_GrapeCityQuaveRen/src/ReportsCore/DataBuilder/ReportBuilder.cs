@@ -113,9 +113,10 @@ namespace GrapeCity.QuaveRen.ReportsCore.DataBuilder
 			var fields = ds.Fields.Select(x => x.Name).ToArray();
 			// When a shared data set was resolved, its filters are applied after the local ones.
 			var filters = ((serverds == null ? ds.Filters : Concat(ds.Filters, serverds.Filters))).ToArray();
-			// qParams is null when the query has no parameter collection.
+			// qParams is null when the query has no parameter collection. A parameter the region
+			// passes under a query parameter's name gives that parameter's value.
 			var qParams = ds.Query.QueryParameters?.Cast<QueryParameter>()
-				.Select(param => new Parameter(param.Name, param.Value));
+				.Select(param => parameters?.FirstOrDefault(p => p.Name == param.Name) ?? new Parameter(param.Name, param.Value));
 			return new DataSet(ds.Name, Filters(filters), content, fields, qParams);
 		}
 
