@@ -1106,7 +1106,8 @@ namespace GrapeCity.QuaveRen.SectionReportModel
                             _oleHandler = InteropAssembly.Instance.GreateOleHandler();
                             if (_oleHandler == null) return;
                             // must set ole handler data inside thread since it is STA
-                            DataValue = oleDataStream;
+                            if (oleDataStream != null)
+                                DataValue = oleDataStream;
                             run = form.BeginInvoke((System.Windows.Forms.MethodInvoker)(() =>
                             {
                                 action();
