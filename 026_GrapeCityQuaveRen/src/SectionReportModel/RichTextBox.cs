@@ -1214,6 +1214,8 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 				// previous record stays.
 				RTF = null;
 				Text = string.Empty;
+				_html = null;
+				_htmlItem = null;
 				return;
 			}
 
