@@ -147,8 +147,8 @@ namespace GrapeCity.QuaveRen.Document.Section
 			{
 				bounds.X = Globals.TwipsToInchesX(reader.ReadInt32());
 				bounds.Y = Globals.TwipsToInchesY(reader.ReadInt32());
-				bounds.Width = Globals.TwipsToInchesX(reader.ReadInt32());
-				bounds.Height = Globals.TwipsToInchesY(reader.ReadInt32());
+				bounds.Width = Globals.TwipsToInchesX(reader.ReadInt32()) - bounds.X;
+				bounds.Height = Globals.TwipsToInchesY(reader.ReadInt32()) - bounds.Y;
 			}
 			else
 			{
@@ -202,9 +202,10 @@ namespace GrapeCity.QuaveRen.Document.Section
 			{
 				writer.Write(Globals.InchesToTwipsX(bounds.X));
 				writer.Write(Globals.InchesToTwipsY(bounds.Y));
-				// The old format stores width and height, as Read takes them.
-				writer.Write(Globals.InchesToTwipsX(bounds.Width));
-				writer.Write(Globals.InchesToTwipsY(bounds.Height));
+				// The old format stores right and bottom edges, which Read turns back into width
+				// and height.
+				writer.Write(Globals.InchesToTwipsX(bounds.Right));
+				writer.Write(Globals.InchesToTwipsY(bounds.Bottom));
 			}
 			else
 			{

@@ -146,8 +146,8 @@ namespace GrapeCity.QuaveRen.Document.Section
 				// Old files store coordinates in twips.
 				bounds.X = Globals.TwipsToInchesX(reader.ReadInt32());
 				bounds.Y = Globals.TwipsToInchesY(reader.ReadInt32());
-				bounds.Width = Globals.TwipsToInchesX(reader.ReadInt32());
-				bounds.Height = Globals.TwipsToInchesY(reader.ReadInt32());
+				bounds.Width = Globals.TwipsToInchesX(reader.ReadInt32()) - bounds.X;
+				bounds.Height = Globals.TwipsToInchesY(reader.ReadInt32()) - bounds.Y;
 			}
 			else
 			{
@@ -196,9 +196,9 @@ namespace GrapeCity.QuaveRen.Document.Section
 			{
 				writer.Write(Globals.InchesToTwipsX(bounds.X));
 				writer.Write(Globals.InchesToTwipsY(bounds.Y));
-				// The old layout stores width and height, as Read takes them.
-				writer.Write(Globals.InchesToTwipsX(bounds.Width));
-				writer.Write(Globals.InchesToTwipsY(bounds.Height));
+				// The old layout stores the right and bottom edges rather than width and height.
+				writer.Write(Globals.InchesToTwipsX(bounds.Right));
+				writer.Write(Globals.InchesToTwipsY(bounds.Bottom));
 			}
 			else
 			{

@@ -165,8 +165,8 @@ namespace GrapeCity.QuaveRen.Document.Section
 				// convert to inches - just in case
 				bounds.X = TwipConverter.TwipsToInchesX(reader.ReadInt32());
 				bounds.Y = TwipConverter.TwipsToInchesY(reader.ReadInt32());
-				bounds.Width = TwipConverter.TwipsToInchesX(reader.ReadInt32());
-				bounds.Height = TwipConverter.TwipsToInchesY(reader.ReadInt32());
+				bounds.Width = TwipConverter.TwipsToInchesX(reader.ReadInt32()) - bounds.X;
+				bounds.Height = TwipConverter.TwipsToInchesY(reader.ReadInt32()) - bounds.Y;
 			}
 			else
 			{
@@ -210,8 +210,8 @@ namespace GrapeCity.QuaveRen.Document.Section
 			{
 				writer.Write(TwipConverter.InchesToTwipsX(bounds.X));
 				writer.Write(TwipConverter.InchesToTwipsY(bounds.Y));
-				writer.Write(TwipConverter.InchesToTwipsX(bounds.Width));
-				writer.Write(TwipConverter.InchesToTwipsY(bounds.Height));
+				writer.Write(TwipConverter.InchesToTwipsX(bounds.Right));
+				writer.Write(TwipConverter.InchesToTwipsY(bounds.Bottom));
 			}
 			else
 			{

@@ -169,8 +169,8 @@ namespace GrapeCity.QuaveRen.Document.Section
                 // go through the rounded conversion, X and Width through the plain one.
                 this.tblBounds.X = Globals.TwipsToInches(reader.ReadInt32());
                 this.tblBounds.Y = Globals.RoundedTwipsToInches(reader.ReadInt32());
-                this.tblBounds.Width = Globals.TwipsToInches(reader.ReadInt32());
-                this.tblBounds.Height = Globals.RoundedTwipsToInches(reader.ReadInt32());
+                this.tblBounds.Width = Globals.TwipsToInches(reader.ReadInt32()) - this.tblBounds.X;
+                this.tblBounds.Height = Globals.RoundedTwipsToInches(reader.ReadInt32()) - this.tblBounds.Y;
             }
             else 
             {
@@ -222,8 +222,8 @@ namespace GrapeCity.QuaveRen.Document.Section
             {
                 writer.Write(Globals.InchesToTwips(this.tblBounds.X));
                 writer.Write(Globals.RoundedInchesToTwips(this.tblBounds.Y));
-                writer.Write(Globals.InchesToTwips(this.tblBounds.Width));
-                writer.Write(Globals.RoundedInchesToTwips(this.tblBounds.Height));
+                writer.Write(Globals.InchesToTwips(this.tblBounds.Right));
+                writer.Write(Globals.RoundedInchesToTwips(this.tblBounds.Bottom));
             }
             else 
             {
