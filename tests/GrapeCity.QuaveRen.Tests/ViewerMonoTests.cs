@@ -136,5 +136,27 @@ namespace GrapeCity.QuaveRen.Tests
 				Assert.Equal(0, DarkPixels(bitmap, new Rectangle(pageArea.X, pageArea.Y, 90, 300)));
 			}
 		}
+
+		/// <summary>The thumb bar under a scrolled panel (the designer ribbon's): its thumb dragged past the bar's right end scrolls the panel to its end.</summary>
+		[Fact]
+		public void ThumbBarDraggedPastItsEndScrollsThePanelToItsEnd()
+		{
+			using (var form = new Form { ClientSize = new Size(400, 300) })
+			{
+				var panel = new Panel { AutoScroll = true, Size = new Size(200, 100) };
+				panel.Controls.Add(new Panel { Size = new Size(795, 50) });
+				var bar = new GrapeCity.QuaveRen.Viewer.Win.Controls.HorizontalScrollbar();
+				form.Controls.Add(panel);
+				form.Controls.Add(bar);
+				form.Show();
+				bar.SetScrolledControl(panel);
+
+				// The thumb (50 of the bar's 200 pixels) pressed at its left edge and dragged to x 1000.
+				var flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+				bar.GetType().GetField("_moThumbDown", flags).SetValue(bar, true);
+				bar.GetType().GetMethod("MoveThumb", flags).Invoke(bar, new object[] { 1000 });
+				Assert.Equal(panel.DisplayRectangle.Width - panel.ClientSize.Width, -panel.AutoScrollPosition.X);
+			}
+		}
 	}
 }

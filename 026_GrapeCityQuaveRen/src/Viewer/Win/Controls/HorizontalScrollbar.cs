@@ -280,7 +280,6 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Controls
 					if (d > delta)
 					{
 						_moThumbLeft = d = delta;
-						return;
 					}
 					else
 					{
@@ -289,8 +288,8 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Controls
 				}
 				// Converts the thumb position back to a content offset: left 75, content 800 and
 				// width 200 give 300.
-				int pos = _moThumbLeft * _moMaximum / Width;
-				if (pos + _scrolledControl.Width < _moMaximum) _scrolledControl.AutoScrollPosition = new Point(pos, _scrolledControl.AutoScrollPosition.Y);
+				int pos = d == delta ? _moMaximum - _scrolledControl.Width : _moThumbLeft * _moMaximum / Width;
+				if (pos + _scrolledControl.Width <= _moMaximum) _scrolledControl.AutoScrollPosition = new Point(pos, _scrolledControl.AutoScrollPosition.Y);
 				Application.DoEvents();
 				Invalidate();
 			}
