@@ -272,7 +272,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Controls
 			{
 				// Mirrors the requested offset for right-to-left layout before the same overscroll
 				// rules are applied as for left-to-right.
-				value = maxScrollPosition - Math.Abs(value);
+				value = Math.Abs(value) - maxScrollPosition;
 			}
 
 			var scrollValue = -value;
