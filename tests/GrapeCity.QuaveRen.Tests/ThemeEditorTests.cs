@@ -52,5 +52,19 @@ namespace GrapeCity.QuaveRen.Tests
 				file.Delete();
 			}
 		}
+
+		/// <summary>A constant's name typed on the constants page is refused unless it is an identifier as a whole.</summary>
+		[Fact]
+		public void ConstantsPageRefusesANameThatIsNoIdentifier()
+		{
+			var type = typeof(ThemeEditor).Assembly.GetType("GrapeCity.QuaveRen.Viewer.Win.Controls.ThemeEditor.ConstantsEditor", true);
+			using (var constants = (Control)Activator.CreateInstance(type, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new object[] { null }, null))
+			{
+				var isValidName = type.GetMethod("PerformIsValidIdentifier", BindingFlags.Instance | BindingFlags.NonPublic);
+				Assert.True((bool)isValidName.Invoke(constants, new object[] { "Brand_2" }));
+				Assert.False((bool)isValidName.Invoke(constants, new object[] { "Main colour" }));
+				Assert.False((bool)isValidName.Invoke(constants, new object[] { "Brand.Blue" }));
+			}
+		}
 	}
 }

@@ -88,7 +88,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Controls.ThemeEditor
 
         private static bool IsValidIdentifier(string name)
         {
-            var rgx = new Regex(@"\w+$", RegexOptions.Compiled | RegexOptions.IgnoreCase | RegexOptions.Singleline);
+            var rgx = new Regex(@"^\w+\z", RegexOptions.Compiled | RegexOptions.IgnoreCase | RegexOptions.Singleline);
             return rgx.IsMatch(name);
         }
 
