@@ -366,7 +366,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Controls
 					index -= _colCount;
 					if (index < 0)
 					{
-						index = 0;
+						index = Math.Min(0, _pageCount - 1);
 					}
 
 					SelectedIndex = index;
@@ -394,8 +394,11 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Controls
 					return true;
 
 				case Keys.Home:
-					// Home selects index 0 even when there are no pages.
-					SelectedIndex = 0;
+					// Home selects index 0 when there are pages.
+					if (_pageCount > 0)
+					{
+						SelectedIndex = 0;
+					}
 					return true;
 			}
 			return base.ProcessCmdKey(ref msg, keyData);
