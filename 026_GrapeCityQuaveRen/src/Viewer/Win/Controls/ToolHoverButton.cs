@@ -83,17 +83,17 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Controls
 			if (!string.IsNullOrEmpty(Text))
 			{
 				var fontColor = Enabled ? ForeColor : _disableFontColor;
-				// The measured size is not used.
-				e.Graphics.MeasureString(Text, Font);
+				// The measured height is used to place the text.
+				var textSize = e.Graphics.MeasureString(Text, Font);
 				// The offsets set only X positions; text is vertically centred on the button's
 				// midline.
-				var textPoint = new Point(HorizontalTextOffset, Height / 2);
+				var textPoint = new Point(HorizontalTextOffset, (int)(Height - textSize.Height) / 2);
 				TextRenderer.DrawText(e.Graphics, Text, Font, textPoint, fontColor, textPlacement);
 
 				// The hotkey hint is drawn only when the main text is present.
 				if (!string.IsNullOrEmpty(HotkeyText))
 				{
-					var hotkeyTextPoint = new Point(HorizontalHotkeyTextOffset, Height / 2);
+					var hotkeyTextPoint = new Point(HorizontalHotkeyTextOffset, textPoint.Y);
 					TextRenderer.DrawText(e.Graphics, HotkeyText, Font, hotkeyTextPoint, fontColor, textPlacement);
 				}
 			}
