@@ -39,6 +39,8 @@ namespace GrapeCity.QuaveRen.Viewer.Win
 				// adds the viewer to viewerPanel and restyles it.
 				if (value == null)
 					return;
+				if (_viewer != null && _viewer != value)
+					viewerPanel.Controls.Remove(_viewer);
 				_viewer = value;
 				// The viewer's own tool strip is hidden because toolStripContainer supplies the
 				// toolbar here.
