@@ -12,6 +12,8 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Theming
         private Func<bool> _flatEUDRunning;
         protected bool DrawDropDownButton = true;
         private bool _firstTimePainted = true;
+        private IntPtr _staticBrush = IntPtr.Zero;
+        private Color _staticBrushColor;
 
         public virtual Color BorderColor { get; set; } = SystemColors.ActiveBorder;
         public Color ItemBorderColor { get; set; } = SystemColors.Control;
@@ -59,17 +61,34 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Theming
             if (m.Msg == (int) Win32.WM_CTLCOLORSTATIC)
             {
                 Win32.SetBkColor(m.WParam, ColorTranslator.ToWin32(BackColor));
-                var brush = Win32.CreateSolidBrush(ColorTranslator.ToWin32(BackColor));
-                m.Result = brush;
+                if (_staticBrush == IntPtr.Zero || _staticBrushColor != BackColor)
+                {
+                    if (_staticBrush != IntPtr.Zero)
+                        Win32.DeleteObject(_staticBrush);
+                    _staticBrush = Win32.CreateSolidBrush(ColorTranslator.ToWin32(BackColor));
+                    _staticBrushColor = BackColor;
+                }
+                m.Result = _staticBrush;
             }
 
             if (m.Msg == (int) Win32.WM_PAINT)
             {
-                using (var pe = new PaintEventArgs(Graphics.FromHwnd(Handle), ClientRectangle))
+                using (var g = Graphics.FromHwnd(Handle))
+                using (var pe = new PaintEventArgs(g, ClientRectangle))
                 {
                     OnPaint(pe);
                 }
             }
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (_staticBrush != IntPtr.Zero)
+            {
+                Win32.DeleteObject(_staticBrush);
+                _staticBrush = IntPtr.Zero;
+            }
+            base.Dispose(disposing);
         }
 
         protected override void OnPaint(PaintEventArgs e)
