@@ -32,7 +32,8 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Theming
             if (m.Msg != (int) Win32.WM_PAINT)
                 return;
 
-            using (var pe = new PaintEventArgs(Graphics.FromHwnd(Handle), ClientRectangle))
+            using (var g = Graphics.FromHwnd(Handle))
+            using (var pe = new PaintEventArgs(g, ClientRectangle))
             {
                 this.OnPaint(pe);
             }
