@@ -17,7 +17,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Theming
         /// </summary>
         private class CustomDropDownButton : NativeWindow
         {
-            private readonly Rectangle _buttonArea;
+            private Rectangle _buttonArea;
 
             public Color BackColor { get; set; } = SystemColors.ButtonFace;
             public Color HoverBackColor { get; set; } = SystemColors.ButtonHighlight;
@@ -26,9 +26,14 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Theming
 
             public CustomDropDownButton(ComboBox comboBox)
             {
+                UpdateButtonArea(comboBox.Handle);
+            }
+
+            private void UpdateButtonArea(IntPtr handle)
+            {
                 var uiinfo = new Win32.COMBOBOXINFO();
                 uiinfo.cbSize = Marshal.SizeOf(uiinfo);
-                Win32.SendMessageW(comboBox.Handle, Win32.CB_GETCOMBOBOXINFO, IntPtr.Zero, out uiinfo);
+                Win32.SendMessageW(handle, Win32.CB_GETCOMBOBOXINFO, IntPtr.Zero, out uiinfo);
                 var width = uiinfo.rcButton.Right - uiinfo.rcButton.Left;
                 // The left quarter of the native button rectangle is dropped and the top is moved
                 // down 1 pixel. For example, a 16-pixel-wide button becomes a 12-pixel-wide area
@@ -55,6 +60,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Theming
 
             private void DrawDropDownArrow(Color backColor, Color glyphColor)
             {
+                UpdateButtonArea(Handle);
                 using (var graphics = Graphics.FromHwnd(Handle))
                 {
                     using (var brush = new SolidBrush(backColor))
