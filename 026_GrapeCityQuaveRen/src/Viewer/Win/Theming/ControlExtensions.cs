@@ -438,7 +438,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Theming
                     0);
                 ControlPaint.DrawBorder(
                     args.Graphics,
-                    args.ClipRectangle,
+                    box.ClientRectangle,
                     borderColor,
                     ButtonBorderStyle.Solid
                 );
