@@ -753,11 +753,12 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Views
 
 			// Only inactive views get the grayed overlay, drawn over the whole clipped area after
 			// the pages.
-			if (_model.IsActive)
-				return;
-			using (Brush brush = new SolidBrush(_model.GrayedAreaColor.ToSystem()))
+			if (!_model.IsActive)
 			{
-				e.Graphics.FillRectangle(brush, e.ClipRectangle);
+				using (Brush brush = new SolidBrush(_model.GrayedAreaColor.ToSystem()))
+				{
+					e.Graphics.FillRectangle(brush, e.ClipRectangle);
+				}
 			}
 			UpdateSnapshotRectangle(e.Graphics);
 		}
