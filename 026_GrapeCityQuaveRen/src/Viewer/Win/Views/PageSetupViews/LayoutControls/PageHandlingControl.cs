@@ -101,6 +101,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Views.PageSetupViews.LayoutControls
         private static void FillComboboxValues<T>(ComboBox cb, IEnumerable<ComboboxItem<T>> items)
         {
             cb.BeginUpdate();
+            cb.DataSource = null;
             cb.Items.Clear();
             // ValueMember and DisplayMember are set before DataSource, so each item shows its
             // Value text and reports its Key as the selected value.
