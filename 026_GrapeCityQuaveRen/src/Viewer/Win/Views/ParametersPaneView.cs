@@ -38,7 +38,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Views
 			_subscribes = new Dictionary<ParameterViewModel, IDisposable>();
 			InitializeComponent();
 			// Rebuilds the parameter controls whenever Params changes on the model.
-			model.Bind(m => m.Params, panelParameters, PopulateParametersControls);
+			var paramsBinding = model.Bind(m => m.Params, panelParameters, PopulateParametersControls);
 			buttonExecute.Click += (sender, e) => {
 				IDelegateCommand command = model.RefreshReport;
 				// The refresh runs only when the command allows it; otherwise the click does
@@ -50,10 +50,16 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Views
 			// keeps ContextMenuStrip in step with it, and a value that is not a ContextMenuStrip
 			// clears the menu.
 			model.ContextMenu = this.ContextMenuStrip;
-			model.Bind(m => m.ContextMenu, this, (c, menu) => c.ContextMenuStrip = menu as ContextMenuStrip);
-			model.Bind(m => m.Text, this, (c, text) => c.Text = text);
-			// Releases the per-parameter representation bindings along with the pane.
-			this.Disposed += (_, __) => UnSubscribe();
+			var menuBinding = model.Bind(m => m.ContextMenu, this, (c, menu) => c.ContextMenuStrip = menu as ContextMenuStrip);
+			var textBinding = model.Bind(m => m.Text, this, (c, text) => c.Text = text);
+			// Releases the model bindings and the per-parameter representation bindings along with the pane.
+			this.Disposed += (_, __) =>
+			{
+				paramsBinding.Dispose();
+				menuBinding.Dispose();
+				textBinding.Dispose();
+				UnSubscribe();
+			};
 		}
 
 		#region IColorableControl
@@ -188,9 +194,9 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Views
 		/// <param name="oldControl">Control to replace</param>
 		internal void ReplaceControl(ParameterViewModel pvm, Control oldControl)
 		{
-			// A posted call can arrive after the control already matches the representation; then
-			// nothing changes.
-			if (!RequiredNewValueControl(pvm, oldControl))
+			// A posted call can arrive after the control already matches the representation, or
+			// after the list was rebuilt and the control disposed; then nothing changes.
+			if (oldControl.IsDisposed || !RequiredNewValueControl(pvm, oldControl))
 			{
 				return;
 			}
