@@ -344,12 +344,19 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Views
 			// The line is drawn on the sidebar's own window DC, not the panel's, at the panel's
 			// coordinates within the sidebar.
 			var hdc = GetDCEx(this.Handle, IntPtr.Zero, (int)(NativeMethods.DeviceContextValues.Window | NativeMethods.DeviceContextValues.Cache | NativeMethods.DeviceContextValues.LockWindowUpdate));
-			using (var g = System.Drawing.Graphics.FromHdc(hdc))
-			using (var borderPen = new System.Drawing.Pen(borderColor, 1))
+			try
 			{
-				// This is one pixel below the panel's top edge, inset 4 pixels at the left and 2
-				// at the right. The colour matches the flat buttons' ActiveColor.
-				g.DrawLine(borderPen, new Point(flatToolsPanel.Left + 4, flatToolsPanel.Top + 1), new Point(flatToolsPanel.Right - 2, flatToolsPanel.Top + 1));
+				using (var g = System.Drawing.Graphics.FromHdc(hdc))
+				using (var borderPen = new System.Drawing.Pen(borderColor, 1))
+				{
+					// This is one pixel below the panel's top edge, inset 4 pixels at the left and 2
+					// at the right. The colour matches the flat buttons' ActiveColor.
+					g.DrawLine(borderPen, new Point(flatToolsPanel.Left + 4, flatToolsPanel.Top + 1), new Point(flatToolsPanel.Right - 2, flatToolsPanel.Top + 1));
+				}
+			}
+			finally
+			{
+				ReleaseDC(this.Handle, hdc);
 			}
 		}
 
@@ -612,5 +619,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Views
 		#endregion
 		[DllImport("User32.dll", EntryPoint = "GetDCEx")]
 		internal static extern IntPtr GetDCEx(IntPtr hWnd, IntPtr hRgn, int flags); 
+		[DllImport("User32.dll", EntryPoint = "ReleaseDC")]
+		private static extern int ReleaseDC(IntPtr hWnd, IntPtr hDC);
 	}
 }
