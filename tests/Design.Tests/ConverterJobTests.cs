@@ -236,4 +236,24 @@ public class ConverterJobTests
             throw e.InnerException;
         }
     }
+
+    /// <summary>
+    /// A page's Register directive naming the old web assembly under either old public key token
+    /// names the new assembly with the new token.
+    /// </summary>
+    [Fact]
+    public void AspxRegisterDirectiveGetsTheNewPublicKeyToken()
+    {
+        using (var project = new FakeProject())
+        {
+            var mode = Enum.Parse(Package.GetType("GrapeCity.QuaveRen.VisualStudio.Converter.ProcessingMode", true), "MinAr6Update");
+            foreach (var token in new[] { "cc3b692c8fd27fdb", "d557f2f30a260da2" })
+            {
+                var page = New("AspxFile", mode, project.AddFile("Default.aspx"), new Mock<IUIService>().Object, System.Text.Encoding.UTF8);
+                var content = (string)Call(page, "ProcessContent", "<%@ Register TagPrefix=\"ar\" Namespace=\"DataDynamics.QuaveRen.Web\" Assembly=\"QuaveRen.Web, Version=6.0.0.0, Culture=neutral, PublicKeyToken=" + token + "\" %>", "");
+                Assert.Contains("Assembly=\"GrapeCity.QuaveRen.Web, Version=", content);
+                Assert.Contains("PublicKeyToken=cc4967777c49a3ff\"", content);
+            }
+        }
+    }
 }

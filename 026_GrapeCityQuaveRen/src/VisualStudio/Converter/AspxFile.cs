@@ -64,7 +64,7 @@ namespace GrapeCity.QuaveRen.VisualStudio.Converter
                             // Both tokens end up as cc4967777c49a3ff, so a later pattern still
                             // finds the rewritten directive. Mapping that directive again must
                             // therefore leave its name unchanged.
-                            newRefItem = newRefItem.Replace("d557f2f30a260da2", "cc3b692c8fd27fdb");
+                            newRefItem = newRefItem.Replace("d557f2f30a260da2", "cc4967777c49a3ff").Replace("cc3b692c8fd27fdb", "cc4967777c49a3ff");
                             // This replaces every identical copy of the directive text in the
                             // page, not only the match.
                             content = content.Replace(oldRefItem, newRefItem);
