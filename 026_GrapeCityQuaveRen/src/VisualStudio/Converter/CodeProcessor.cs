@@ -357,7 +357,10 @@ namespace GrapeCity.QuaveRen.VisualStudio.Converter
 								if (newImportName != importName)
 								{
 									oldImports.Add(codeImport);
-									newAliases[importAlias] = newImportName;
+									if (string.IsNullOrEmpty(importAlias))
+										newImports.Add(newImportName);
+									else
+										newAliases[importAlias] = newImportName;
 								}
 							}
 						}
