@@ -68,17 +68,17 @@ namespace GrapeCity.QuaveRen.VisualStudio.Converter
             projectFile.LoadXml(File.ReadAllText(project.FileName));
 
             var nsmgr = new XmlNamespaceManager(projectFile.NameTable);
-            // Projects with the MSBuild namespace need the "x" prefix in XPath. The new ItemGroup,
-            // though, is created with no namespace.
+            // Projects with the MSBuild namespace need the "x" prefix in XPath. The new ItemGroup
+            // is created in the same namespace as the project element.
             nsmgr.AddNamespace("x", projectFile.DocumentElement.NamespaceURI);
 
             var target = projectFile.SelectSingleNode("//x:Project", nsmgr);
 
-            var itemGroup = projectFile.CreateElement("ItemGroup");
+            var itemGroup = projectFile.CreateElement("ItemGroup", projectFile.DocumentElement.NamespaceURI);
 
             foreach (var item in packages)
             {
-                var packageReference = projectFile.CreateElement("PackageReference");
+                var packageReference = projectFile.CreateElement("PackageReference", projectFile.DocumentElement.NamespaceURI);
 
                 packageReference.SetAttribute("Include", item.Key);
                 packageReference.SetAttribute("Version", item.Value);
