@@ -162,7 +162,7 @@ namespace GrapeCity.QuaveRen.VisualStudio.Converter
             // Dependencies are installed before the main packages.
             var treeDependencies = PackageDependencies.GetDependencies(installationPack);
 
-            FilterDependencies(treeDependencies);
+            treeDependencies = FilterDependencies(treeDependencies);
 
             PkgManager.InstallPackages(Project, treeDependencies);
             #endregion
