@@ -82,7 +82,10 @@ namespace GrapeCity.QuaveRen.VisualStudio.Converter
 		        
                 // Returning here keeps the web site lookup from adding the same children a second
                 // time.
-                return;
+                if (_allChildItems.Count > 0)
+                {
+                    return;
+                }
 		    }
        
 		    // A missing related file on disk just leaves the child lists shorter, so construction
