@@ -181,9 +181,9 @@ namespace GrapeCity.QuaveRen.VisualStudio.Converter
                             if (!string.IsNullOrEmpty(newAssembly))
                             {
                                 var oldStatement = match.ToString();
-                                // "ssembly=" with no leading letter avoids caring about the case
-                                // of the A in assembly.
-                                var newStatement = oldStatement.Replace(OldNamespace, NewNamespace).Replace("ssembly=" + oldAssembly, "ssembly=" + newAssembly);
+                                // The namespace and assembly parts are rebuilt separately so that
+                                // renaming one cannot disturb the other.
+                                var newStatement = "clr-namespace:" + reportNamespace.Replace(OldNamespace, NewNamespace) + ";assembly=" + newAssembly + "\"";
                                 // The whole-text Replace also rewrites identical mappings that
                                 // appear elsewhere, so a later duplicate match finds its text
                                 // already changed and has no effect.
