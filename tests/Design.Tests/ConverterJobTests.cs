@@ -256,4 +256,39 @@ public class ConverterJobTests
             }
         }
     }
+
+    /// <summary>
+    /// The wizard's package update throws: the failure is logged as an error (the closing message
+    /// then tells of errors) instead of the update being told a success.
+    /// </summary>
+    [Fact]
+    public void FailedPackageUpdateIsLoggedAsAnError()
+    {
+        using (var project = new FakeProject())
+        {
+            var wizard = (Form)Activator.CreateInstance(Package.GetType("GrapeCity.QuaveRen.VisualStudio.Dialogs.RpxForm", true),
+                BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null,
+                new object[] { new[] { "MyWeb.csproj" }, (Func<bool>)(() => true), (Action)(() => throw new InvalidOperationException("feed unreachable")), project.Dir }, null);
+            var ok = (Button)wizard.Controls.Find("_btnOK", true).Single();
+            var close = (Button)wizard.Controls.Find("_btnClose", true).Single();
+            var log = Path.Combine(project.Dir, "UpgradeLog.txt");
+            var timer = new Timer { Interval = 50 };
+            var watch = System.Diagnostics.Stopwatch.StartNew();
+            timer.Tick += (s, e) =>
+            {
+                foreach (var box in Application.OpenForms.Cast<Form>().Where(f => f != wizard && f.Visible).ToList())
+                    box.Close();
+                if (ok.Enabled)
+                    ok.PerformClick();
+                else if ((close.Enabled && File.Exists(log)) || watch.Elapsed > TimeSpan.FromMinutes(1))
+                    wizard.Close();
+            };
+            timer.Start();
+            using (wizard)
+            using (timer)
+                wizard.ShowDialog();
+
+            Assert.Contains("ErrorLogEntry", project.Read("UpgradeLog.txt"));
+        }
+    }
 }

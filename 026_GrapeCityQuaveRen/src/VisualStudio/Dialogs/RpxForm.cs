@@ -318,6 +318,12 @@ namespace GrapeCity.QuaveRen.VisualStudio.Dialogs
                 packageUpdatingTask.ContinueWith(b =>
                 {
                     _btnClose.Enabled = true;
+                    if (b.IsFaulted)
+                    {
+                        hasErrors = true;
+                        UpgradeLog.AppendText(string.Format(Resources.ErrorLogEntry.Replace("\\r\\n", "\r\n"), b.Exception.GetBaseException().Message));
+                        ScrollDown();
+                    }
                     if (hasErrors)
                     {
                         MessageBox.Show(Resources.UpdateCompletedWithErrors);
