@@ -583,6 +583,8 @@ namespace GrapeCity.QuaveRen.VisualStudio.Editor
 			// Only script tasks reach this point, and each was built by this class with a handler,
 			// so t is an ArErrorTask.
 			var positionData = t.Exception.Data["pos"];
+			if (positionData == null)
+				return;
 			var position = (Point)positionData;
 			t.Handle.Invoke(position);
 		}
@@ -1140,12 +1142,12 @@ namespace GrapeCity.QuaveRen.VisualStudio.Editor
 		/// <param name="pIsActive">True or false</param>
 		int IVsMultiViewDocumentView.IsLogicalViewActive(ref Guid rguidLogicalView, out int pIsActive)
 		{
-			// This reports the designer view as active while the script tab is showing, and the
-			// code view as active otherwise. Any other view GUID is reported as active.
+			// This reports the code view as active while the script tab is showing, and the
+			// designer view as active otherwise. Any other view GUID is reported as active.
 			if (VSConstants.LOGVIEWID_Designer == rguidLogicalView)
-				pIsActive = IsScriptTabActive ? 1 : 0;
-			else if (rguidLogicalView == VSConstants.LOGVIEWID_Code)
 				pIsActive = IsScriptTabActive ? 0 : 1;
+			else if (rguidLogicalView == VSConstants.LOGVIEWID_Code)
+				pIsActive = IsScriptTabActive ? 1 : 0;
 			else
 				pIsActive = 1;
 
@@ -1181,6 +1183,8 @@ namespace GrapeCity.QuaveRen.VisualStudio.Editor
 				{
 					var content = GetText();
 					LoadFromText(content);
+					ReportChanged -= OnReportChanged;
+					ReportChanged += OnReportChanged;
 
 				}
 				catch (XmlException exc)
