@@ -504,6 +504,14 @@ namespace GrapeCity.Win.Spread.InputMan.CellType.Design
             {
                 components.Dispose();
             }
+            if (disposing)
+            {
+                var targetCell = this.EditComponent as GcCharMaskCellType;
+                if (targetCell != null)
+                {
+                    targetCell.CharBoxes.CollectionChanged -= Fields_CollectionChanged;
+                }
+            }
             base.Dispose(disposing);
         }
         public CharMaskCellTypeGeneralPage()
@@ -546,8 +554,15 @@ namespace GrapeCity.Win.Spread.InputMan.CellType.Design
                     // This runs only when the cell already has a suggested value. The editor text
                     // is written back to the cell, and the editor then shows whatever the cell
                     // keeps.
-                    targetCell.RecommendedValue = multiLineEditorRecommandValue.Value.ToString();
-                    this.multiLineEditorRecommandValue.Value = targetCell.RecommendedValue;
+                    try
+                    {
+                        targetCell.RecommendedValue = multiLineEditorRecommandValue.Value.ToString();
+                        this.multiLineEditorRecommandValue.Value = targetCell.RecommendedValue;
+                    }
+                    catch (Exception)
+                    {
+                        // A value the new boxes reject is marked by the check below.
+                    }
                 }
             }
             // Running the value handler again checks the suggested value against the new set of
