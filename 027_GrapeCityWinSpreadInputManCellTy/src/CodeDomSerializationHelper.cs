@@ -256,11 +256,25 @@ namespace GrapeCity.Win.Spread.InputMan.CellType.Design
 
 				ComponentSerializationService service = designSurface.GetService(typeof(ComponentSerializationService)) as ComponentSerializationService;
 				// The component is placed in the surface's container only while code is generated,
-				// and is removed again before the surface is disposed.
+				// and is removed again before the surface is disposed, then returned to its
+				// original container, if it had one.
+				IContainer origContainer = component.Site != null ? component.Site.Container : null;
+				string origName = component.Site != null ? component.Site.Name : null;
 				designSurface.ComponentContainer.Add(component);
-				// A null provider means the loader's own C# provider is used.
-				string retString = designerLoader.GenerateCode(codeDomProvider);
-				designSurface.ComponentContainer.Remove(component);
+				string retString;
+				try
+				{
+					// A null provider means the loader's own C# provider is used.
+					retString = designerLoader.GenerateCode(codeDomProvider);
+				}
+				finally
+				{
+					designSurface.ComponentContainer.Remove(component);
+					if (origContainer != null)
+					{
+						origContainer.Add(component, origName);
+					}
+				}
 
 				return retString;
 			}
