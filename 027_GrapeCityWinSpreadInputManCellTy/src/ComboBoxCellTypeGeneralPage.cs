@@ -49,7 +49,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType.Design
         private void numberEditorMaxLength_ValueChanged(object sender, EventArgs e)
         {
             (this.EditComponent as GcComboBoxCellType).MaxLength = (int)this.numberEditorMaxLength.Value;
-            (this.EditComponent as GcComboBoxCellType).RecommendedValue = multilineEditorRecommendedValue.Value.ToString();
+            this.txtBoxRecommendedValue_TextChanged(this.multilineEditorRecommendedValue, EventArgs.Empty);
         }
         protected override void Dispose(bool disposing)
         {
