@@ -342,9 +342,9 @@ namespace GrapeCity.Win.Spread.InputMan.CellType.Design
             this.tableLayoutPanel1.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 50F));
             this.tableLayoutPanel1.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 50F));
             this.tableLayoutPanel1.Controls.Add(this.lblEditMode, 0, 0);
-            this.tableLayoutPanel1.Controls.Add(this.cmbClipContent, 0, 1);
+            this.tableLayoutPanel1.Controls.Add(this.cmbClipContent, 1, 1);
             this.tableLayoutPanel1.Controls.Add(this.cmbFieldsEditMode, 1, 5);
-            this.tableLayoutPanel1.Controls.Add(this.lblClipContent, 0, 0);
+            this.tableLayoutPanel1.Controls.Add(this.lblClipContent, 1, 0);
             this.tableLayoutPanel1.Controls.Add(this.cmbEditMode, 0, 1);
             this.tableLayoutPanel1.Controls.Add(this.lblFieldsEditMode, 1, 4);
             this.tableLayoutPanel1.Controls.Add(this.lblValidateMode, 0, 4);
