@@ -59,9 +59,9 @@ namespace GrapeCity.Win.Spread.InputMan.CellType.Design {
                 return _storedValue;
             }
             set {
-                // Convert.ToDateTime turns a null argument into DateTime.MinValue, so the stored
-                // value is never null after this setter runs.
-                _storedValue = Convert.ToDateTime(value);
+                // Convert.ToDateTime turns a null argument into DateTime.MinValue, so null is
+                // stored as null without conversion.
+                _storedValue = value == null ? (DateTime?)null : Convert.ToDateTime(value);
             }
         }
 
