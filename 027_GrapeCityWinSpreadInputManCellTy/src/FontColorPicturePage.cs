@@ -57,7 +57,8 @@ namespace GrapeCity.Win.Spread.InputMan.CellType.Design
         void colorList_SelectedIndexChanged(object sender, EventArgs e)
         {
             ColorItem colorItem = colorList.SelectedItem as ColorItem;
-            colorComboBox.Value = colorItem.Color;
+            if (colorItem != null)
+                colorComboBox.Value = colorItem.Color;
         }
 
         void colorComboBox_ErrorRaised(object sender, System.IO.ErrorEventArgs e)
