@@ -101,6 +101,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType.Design
 
         protected override void OnLayout(LayoutEventArgs levent)
         {
+            base.OnLayout(levent);
             _noButton.Location = new System.Drawing.Point(ClientSize.Width - (_noButton.Size.Width + 12), ClientSize.Height - (_noButton.Size.Height + 12));
             _okButton.Location = new System.Drawing.Point(_noButton.Location.X - (_okButton.Size.Width + 12), ClientSize.Height - (_okButton.Size.Height + 12));
         }
