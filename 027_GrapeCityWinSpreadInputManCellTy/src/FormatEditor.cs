@@ -72,7 +72,9 @@ namespace GrapeCity.Win.Spread.InputMan.CellType.Design
 					return value;
 				}
 
-				windowsFormsEditorService.DropDownControl( this.Control );
+				ListBox list = this.Control;
+				list.ClearSelected();
+				windowsFormsEditorService.DropDownControl( list );
 				// When nothing is selected the incoming value is kept.
 				if( this.Control.SelectedItem != null )
 				{

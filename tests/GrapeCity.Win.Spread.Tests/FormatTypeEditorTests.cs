@@ -1,4 +1,7 @@
+using System;
 using System.Drawing.Design;
+using System.Windows.Forms;
+using System.Windows.Forms.Design;
 using GrapeCity.Win.Spread.InputMan.CellType.Design;
 using Xunit;
 
@@ -13,6 +16,30 @@ namespace GrapeCity.Win.Spread.Tests
             var editor = new CharMaskFormatTypeEditor();
             Assert.Equal(UITypeEditorEditStyle.Modal, editor.GetEditStyle(null));
             Assert.Equal("AA", editor.EditValue(null, null, "AA"));
+        }
+
+        sealed class DropDownService : IWindowsFormsEditorService, IServiceProvider
+        {
+            public int? Pick;
+            public object GetService(Type serviceType) { return serviceType == typeof(IWindowsFormsEditorService) ? this : null; }
+            public void CloseDropDown() { }
+            public DialogResult ShowDialog(Form dialog) { return DialogResult.None; }
+            public void DropDownControl(Control control)
+            {
+                if (Pick.HasValue)
+                    ((ListBox)control).SelectedIndex = Pick.Value;
+            }
+        }
+
+        [Fact]
+        public void MaskCharacterDropDownClosedWithoutAPickKeepsTheIncomingValue()
+        {
+            var editor = new FormatEditor();
+            var service = new DropDownService { Pick = 2 };
+            Assert.Equal("A", editor.EditValue(null, service, "9"));
+            // opened again and dismissed without choosing: the earlier pick is not returned
+            service.Pick = null;
+            Assert.Equal("9", editor.EditValue(null, service, "9"));
         }
     }
 }
