@@ -142,8 +142,8 @@ namespace GrapeCity.Win.Spread.InputMan.CellType.Design
                 startItemIndex = 0;
             }
 
-            // The check uses > Count, so End == Count is not clamped.
-            if (endItemIndex > patternItems.Count)
+            // The check uses >= Count, so End == Count is also clamped.
+            if (endItemIndex >= patternItems.Count)
             {
                 endItemIndex = patternItems.Count - 1;
             }
