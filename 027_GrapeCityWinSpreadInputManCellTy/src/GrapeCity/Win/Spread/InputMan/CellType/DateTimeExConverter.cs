@@ -70,13 +70,13 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
 			if(destinationType == typeof(InstanceDescriptor) && value != null && value is DateTime)
 			{
 				DateTime dt = (DateTime)value;
-				ConstructorInfo info = typeof(DateTime).GetConstructor(new Type[] {typeof(DateTime)});
+				ConstructorInfo info = typeof(DateTime).GetConstructor(new Type[] {typeof(long)});
 
 				// If no matching constructor is found, control falls through to the base
 				// conversion.
 				if(info != null)
 				{
-					return new InstanceDescriptor((MemberInfo)info, (System.Collections.ICollection) new object[] {dt});
+					return new InstanceDescriptor((MemberInfo)info, (System.Collections.ICollection) new object[] {dt.Ticks});
 				}
 				
 			}
