@@ -937,24 +937,42 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
 						var hol = CurrentHoliday as Holiday;
 						var hol_temp = this.ppgEditor.SelectedObject as HolidaysValue;
 						hol.Name = hol_temp.Name;
-						hol.StartMonth = hol_temp.StartDate.Value.Month;
-						hol.StartDay = hol_temp.StartDate.Value.Day;
-						hol.EndMonth = hol_temp.EndDate.Value.Month;
-						hol.EndDay = hol_temp.EndDate.Value.Day;
+						if (hol_temp.StartDate.HasValue)
+						{
+							hol.StartMonth = hol_temp.StartDate.Value.Month;
+							hol.StartDay = hol_temp.StartDate.Value.Day;
+						}
+						if (hol_temp.EndDate.HasValue)
+						{
+							hol.EndMonth = hol_temp.EndDate.Value.Month;
+							hol.EndDay = hol_temp.EndDate.Value.Day;
+						}
 						break;
 					case "ForceHoliday":
 						var forceHol = CurrentHoliday as ForceHoliday;
 						var forceHol_temp = this.ppgEditor.SelectedObject as ForceHolidaysValue;
 						forceHol.Name = forceHol_temp.Name;
-						forceHol.Start = forceHol_temp.StartDate.Value;
-						forceHol.End = forceHol_temp.EndDate.Value;
+						if (forceHol_temp.StartDate.HasValue)
+						{
+							forceHol.Start = forceHol_temp.StartDate.Value;
+						}
+						if (forceHol_temp.EndDate.HasValue)
+						{
+							forceHol.End = forceHol_temp.EndDate.Value;
+						}
 						break;
 					case "ForceWorkday":
 						var forceWorkday = CurrentHoliday as ForceWorkday;
 						var forceWorkday_temp = this.ppgEditor.SelectedObject as ForceWorkdaysValue;
 						forceWorkday.Name = forceWorkday_temp.Name;
-						forceWorkday.Start = forceWorkday_temp.StartDate.Value;
-						forceWorkday.End = forceWorkday_temp.EndDate.Value;
+						if (forceWorkday_temp.StartDate.HasValue)
+						{
+							forceWorkday.Start = forceWorkday_temp.StartDate.Value;
+						}
+						if (forceWorkday_temp.EndDate.HasValue)
+						{
+							forceWorkday.End = forceWorkday_temp.EndDate.Value;
+						}
 						break;
 					default:
 						break;
@@ -1198,6 +1216,11 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
 						var oldIndex = HolidayStyles.IndexOf(_oldKey);
 						HolidayStyles.Remove(_oldKey);
 						HolidayStyles.Insert(oldIndex, this.txtKey.Text, CurrentHolidayStyle);
+						var activeIndex = Array.IndexOf(ActiveHolidayStyles, _oldKey);
+						if (activeIndex >= 0)
+						{
+							ActiveHolidayStyles[activeIndex] = this.txtKey.Text;
+						}
 						RefreshHolidayStyleList();
 						clstActiveHolidayStyles.SelectedItem = this.txtKey.Text;
 						_oldKey = this.txtKey.Text;
