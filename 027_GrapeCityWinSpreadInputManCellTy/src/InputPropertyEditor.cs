@@ -419,8 +419,8 @@ namespace GrapeCity.Win.Spread.InputMan.CellType.Design
             set
             {
                 // Selecting by enum name raises SelectedIndexChanged, whose handler reenters this
-                // setter with a selection present and so raises AllowSpaceChanged.
-                if (this.cmbAllowSpace.SelectedItem == null)
+                // setter with the matching selection present and so raises AllowSpaceChanged.
+                if (this.cmbAllowSpace.SelectedItem == null || !this.cmbAllowSpace.SelectedItem.Equals(Enum.GetName(typeof(GrapeCity.Win.Spread.InputMan.CellType.AllowSpace), value)))
                 {
                     this.cmbAllowSpace.SelectedItem = Enum.GetName(typeof(GrapeCity.Win.Spread.InputMan.CellType.AllowSpace), value);
                 }
