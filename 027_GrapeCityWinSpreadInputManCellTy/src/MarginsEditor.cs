@@ -315,14 +315,13 @@ namespace GrapeCity.Win.Spread.InputMan.CellType.Design
             }
             set 
             { 
-                // A null value is treated as Margins, so the later cast gives null and reading its
-                // Top throws. The Padding branch's null check therefore never applies to a null
-                // value.
+                // A null value is treated as Margins with every side 0. The Padding branch's null
+                // check therefore never applies to a null value.
                 _currentType =value==null?typeof(System.Drawing.Printing.Margins):value.GetType();
                 switch (_currentType.FullName.Trim())
                 {
                     case "System.Drawing.Printing.Margins":
-                        System.Drawing.Printing.Margins margins = value as System.Drawing.Printing.Margins;
+                        System.Drawing.Printing.Margins margins = value as System.Drawing.Printing.Margins ?? new System.Drawing.Printing.Margins(0, 0, 0, 0);
                         // Padding.Top and the other side setters change All as well, so All holds
                         // the shared value only when the four sides agree.
                         _value.Top = margins.Top;
@@ -382,7 +381,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType.Design
                 switch (_currentType.FullName.Trim())
                 {
                     case "System.Drawing.Printing.Margins":
-                        System.Drawing.Printing.Margins margins = value as System.Drawing.Printing.Margins;
+                        System.Drawing.Printing.Margins margins = value as System.Drawing.Printing.Margins ?? new System.Drawing.Printing.Margins(0, 0, 0, 0);
                         _restoredPadding.Top = margins.Top;
                         _restoredPadding.Bottom = margins.Bottom;
                         _restoredPadding.Left = margins.Left;
