@@ -111,6 +111,8 @@ namespace GrapeCity.Win.Spread.InputMan.CellType.Design
             {
                 ValueIsChanging = true;
                 RecommendedValueIsChanging = true;
+                Spread.InputMan.CellType.Fields.MaskFieldInfo[] previousFields = new Spread.InputMan.CellType.Fields.MaskFieldInfo[mask.Fields.Count];
+                mask.Fields.CopyTo(previousFields, 0);
                 try
                 {
                     // Clearing first makes the field list match the editor's format exactly
@@ -120,6 +122,8 @@ namespace GrapeCity.Win.Spread.InputMan.CellType.Design
                 }
                 catch
                 {
+                    mask.Fields.Clear();
+                    mask.Fields.AddRange(previousFields);
                 }
                 finally
                 {
