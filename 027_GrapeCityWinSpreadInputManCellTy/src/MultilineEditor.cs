@@ -59,7 +59,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType.Design
             set
             {
                 // A null value records object as the type, so the getter later returns plain text.
-                // The default branch below then calls ToString on null and throws.
+                // The default branch below then shows empty text for it.
                 _currentType = value == null ? typeof (object) : value.GetType();
 
                 try
@@ -82,7 +82,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType.Design
                                 this.Text = value.ToString();
                             break;
                         default:
-                            this.Text = value.ToString();
+                            this.Text = value == null ? string.Empty : value.ToString();
                             break;
                     }
                 }
