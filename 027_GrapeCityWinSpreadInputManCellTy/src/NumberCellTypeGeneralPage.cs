@@ -139,7 +139,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType.Design
 
         private void numRecommendedValue_Enter(object sender, EventArgs e)
         {
-            CachedRecommendedValue = (decimal)this.numRecommendedValue.Value;
+            CachedRecommendedValue = (decimal?)this.numRecommendedValue.Value;
         }
 
         private void numRecommendedValue_Leave(object sender, EventArgs e)
