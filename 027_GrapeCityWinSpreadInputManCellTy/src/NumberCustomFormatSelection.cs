@@ -183,8 +183,8 @@ namespace GrapeCity.Win.Spread.InputMan.CellType.Design
 
         /// <summary>
         /// Validation is done by NeedValidFromatTextChanged subscribers throwing. The exception
-        /// message becomes the error shown next to the field's button, or next to the sender itself
-        /// for the affix fields. That error is what the Leave handlers check before restoring the
+        /// message becomes the error shown next to the field's button, for the digit and the affix
+        /// fields alike. That error is what the Leave handlers check before restoring the
         /// cached text.
         /// </summary>
         private void formatTextChanged(object sender, EventArgs e)
@@ -206,14 +206,19 @@ namespace GrapeCity.Win.Spread.InputMan.CellType.Design
             }
             else
             {
-                errorProvider.SetError(sender as Control, string.Empty);
+                Control errorTarget = sender == PositivePrefixEditor ? (Control)PositivePrefixButton
+                    : sender == PositiveSuffixEditor ? PositiveSuffixButton
+                    : sender == NegativePrefixEditor ? NegativePrefixButton
+                    : sender == NegativeSuffixEditor ? NegativeSuffixButton
+                    : sender as Control;
+                errorProvider.SetError(errorTarget, string.Empty);
                 try
                 {
                     OnNeedValidFromatTextChanged(EventArgs.Empty);
                 }
                 catch (Exception ex)
                 {
-                    errorProvider.SetError(sender as Control, ex.Message);
+                    errorProvider.SetError(errorTarget, ex.Message);
                 }
             }
 
