@@ -92,9 +92,8 @@ namespace GrapeCity.Win.Spread.InputMan.CellType.Design
 
         public override T[] BuildTemplatesFromResult<T>(List<String> formatFields)
         {
-            // Target is narrowed to GcNumberCellType, so a GcNumber target becomes null here and
-            // falls through to NotSupportedException.
-            var result = this.BuildTemplatesFromResult<T>(formatFields, Target as GcNumberCellType);
+            // Target is passed as is, so both GcNumberCellType and GcNumber targets are handled.
+            var result = this.BuildTemplatesFromResult<T>(formatFields, Target);
             return result;
         }
 
