@@ -473,8 +473,9 @@ namespace GrapeCity.Win.Spread.InputMan.CellType.Design
         private void AddNodesByType(TreeNodeCollection treeNodeCollection)
         {
             if (treeNodeCollection == null) return;
-            // The type grouping is built once and cached. Later changes to AllControls or Filter
-            // do not regroup it in ByType view.
+            // The type grouping is rebuilt on each call, so changes to AllControls or Filter
+            // are picked up in ByType view.
+            _fieldEditorControls = null;
             if (_fieldEditorControls == null)
             {
                 _fieldEditorControls = new
