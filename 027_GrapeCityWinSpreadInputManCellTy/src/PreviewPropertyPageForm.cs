@@ -73,13 +73,34 @@ namespace GrapeCity.Win.Spread.InputMan.CellType.Design
             _previewPanel.AutoScroll = true;
             _previewPanel.Font = _previewControl.Font;
             _previewPanel.Cursor = _previewControl.Cursor;
+            Control oldParent = _previewControl.Parent;
+            Rectangle oldBounds = _previewControl.Bounds;
+            int oldIndex = oldParent != null ? oldParent.Controls.GetChildIndex(_previewControl) : -1;
             _previewPanel.Controls.Add(_previewControl);
 
             //_previewControl layout
             _previewControl.Size = new Size(GetPreviewControlSize(component).Width, GetPreviewControlSize(component).Height);
 
             LayoutPreviewControl();
-            _previewControl.SizeChanged += ((sender, e) => LayoutPreviewControl());
+            EventHandler sizeChangedHandler = (sender, e) => LayoutPreviewControl();
+            _previewControl.SizeChanged += sizeChangedHandler;
+            if (ReferenceEquals(_previewControl, component))
+            {
+                // The edited control is only borrowed for the preview and goes back to its own
+                // parent, bounds and position when the form closes.
+                FormClosed += (sender, e) =>
+                {
+                    Control preview = _previewControl;
+                    preview.SizeChanged -= sizeChangedHandler;
+                    _previewPanel.Controls.Remove(preview);
+                    preview.Bounds = oldBounds;
+                    if (oldParent != null)
+                    {
+                        oldParent.Controls.Add(preview);
+                        oldParent.Controls.SetChildIndex(preview, oldIndex);
+                    }
+                };
+            }
 
 
             // Everything below the preview moves down by its height plus a 6-pixel gap. For a
