@@ -728,7 +728,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType.Design
                 case "System.Windows.Forms.TextBox":
                 {
                     TextBox textBox = control as TextBox;
-                    textBox.Text = prop.GetValue(previewControl).ToString();
+                    textBox.Text = Convert.ToString(prop.GetValue(previewControl));
                     if (IsFirstActivate())
                     {
                         textBox.TextChanged += OnValueChanged;
