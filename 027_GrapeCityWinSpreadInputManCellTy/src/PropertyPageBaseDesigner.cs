@@ -162,9 +162,9 @@ namespace GrapeCity.Win.Spread.InputMan.CellType.Design
                         }
                         else
                         {
-                            // Closing with nothing selected yields an empty name, not the previous
-                            // value.
-                            value = string.Empty;
+                            // Closing with nothing selected keeps the previous value, or an empty
+                            // name when there was none.
+                            value = value ?? string.Empty;
                         }
                     }
                 }

@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using System.Drawing.Design;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
@@ -40,6 +41,28 @@ namespace GrapeCity.Win.Spread.Tests
             // opened again and dismissed without choosing: the earlier pick is not returned
             service.Pick = null;
             Assert.Equal("9", editor.EditValue(null, service, "9"));
+        }
+
+        // the drop-down closes with nothing picked, as when the user presses Escape
+        sealed class EscapedDropDown : ITypeDescriptorContext, IWindowsFormsEditorService
+        {
+            public IContainer Container { get { return null; } }
+            public object Instance { get { return null; } }
+            public PropertyDescriptor PropertyDescriptor { get { return null; } }
+            public bool OnComponentChanging() { return true; }
+            public void OnComponentChanged() { }
+            public object GetService(Type serviceType) { return serviceType == typeof(IWindowsFormsEditorService) ? this : null; }
+            public void CloseDropDown() { }
+            public DialogResult ShowDialog(Form dialog) { return DialogResult.None; }
+            public void DropDownControl(Control control) { }
+        }
+
+        [Fact]
+        public void SelectedPropertyNameIsKeptWhenTheDropDownClosesWithNothingPicked()
+        {
+            var dropDown = new EscapedDropDown();
+            var editor = new PropertyPageBaseDesigner.SelectdPropertyTypeEditor();
+            Assert.Equal("Text", editor.EditValue(dropDown, dropDown, "Text"));
         }
     }
 }
