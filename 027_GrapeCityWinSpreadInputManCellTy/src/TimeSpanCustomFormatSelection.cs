@@ -316,7 +316,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType.Design
         private void PositivePrefixEditor_Leave(object sender, EventArgs e)
         {
             this._shouldCachValue = true;
-            if (this.errorProvider.GetError(this.PatternButton) != string.Empty)
+            if (this.errorProvider.GetError(this.PositivePrefixEditor) != string.Empty)
             {
                 this.PositivePrefixEditor.Text = this._cachedPositivePrefix;
             }
@@ -325,7 +325,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType.Design
         private void PositiveSuffixEditor_Leave(object sender, EventArgs e)
         {
             this._shouldCachValue = true;
-            if (this.errorProvider.GetError(this.PatternButton) != string.Empty)
+            if (this.errorProvider.GetError(this.PositiveSuffixEditor) != string.Empty)
             {
                 this.PositiveSuffixEditor.Text = this._cachedPositiveSuffix;
             }
@@ -334,7 +334,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType.Design
         private void NegativePrefixEditor_Leave(object sender, EventArgs e)
         {
             this._shouldCachValue = true;
-            if (this.errorProvider.GetError(this.PatternButton) != string.Empty)
+            if (this.errorProvider.GetError(this.NegativePrefixEditor) != string.Empty)
             {
                 this.NegativePrefixEditor.Text = this._cachedNegativePrefix;
             }
@@ -343,7 +343,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType.Design
         private void NegativeSuffixEditor_Leave(object sender, EventArgs e)
         {
             this._shouldCachValue = true;
-            if (this.errorProvider.GetError(this.PatternButton) != string.Empty)
+            if (this.errorProvider.GetError(this.NegativeSuffixEditor) != string.Empty)
             {
                 this.NegativeSuffixEditor.Text = this._cachedNegativeSuffix;
             }
@@ -352,7 +352,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType.Design
         private void DecimalPointEditor_Leave(object sender, EventArgs e)
         {
             this._shouldCachValue = true;
-            if (this.errorProvider.GetError(this.PatternButton) != string.Empty)
+            if (this.errorProvider.GetError(this.DecimalPointEditor) != string.Empty)
             {
                 this.DecimalPointEditor.Text = this._cachedDecimalPoint;
             }
@@ -372,7 +372,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType.Design
         private void DecimalPlacesEditor_Leave(object sender, EventArgs e)
         {
             this._shouldCachValue = true;
-            if (this.errorProvider.GetError(this.PatternButton) != string.Empty)
+            if (this.errorProvider.GetError(this.DecimalPlacesEditor) != string.Empty)
             {
                 this.DecimalPlacesEditor.Text = this._cachedDecimalPlaces.ToString();
             }
@@ -445,12 +445,12 @@ namespace GrapeCity.Win.Spread.InputMan.CellType.Design
                     new char[] { Convert.ToChar(TimeSpanFormatSampleUserControl.FormatCap, CultureInfo.CurrentCulture) },
                     StringSplitOptions.None);
 
-                this.DecimalPlacesEditor.Text = strArray[1];
-                this.DecimalPointEditor.Text = strArray[2];
-                this.PositiveSuffixEditor.Text = strArray[3];
-                this.PositivePrefixEditor.Text = strArray[4];
-                this.NegativeSuffixEditor.Text = strArray[5];
-                this.NegativePrefixEditor.Text = strArray[6];
+                this.DecimalPlacesEditor.Text = strArray[strArray.Length - 6];
+                this.DecimalPointEditor.Text = strArray[strArray.Length - 5];
+                this.PositivePrefixEditor.Text = strArray[strArray.Length - 4];
+                this.PositiveSuffixEditor.Text = strArray[strArray.Length - 3];
+                this.NegativePrefixEditor.Text = strArray[strArray.Length - 2];
+                this.NegativeSuffixEditor.Text = strArray[strArray.Length - 1];
 
                 // The pattern may itself contain the separator, which splits it into several
                 // leading pieces. Everything before the last six pieces is joined back with the
