@@ -236,7 +236,10 @@ namespace GrapeCity.Win.Spread.InputMan.CellType.Design
             {
                 try
                 {
-                    this.UpdateValue(this.ConvertTextToValue(this.Text));
+                    object value = this.ConvertTextToValue(this.Text);
+                    object old = this._value;
+                    this._value = value;
+                    this.Modified = !object.Equals(old, value) | !string.Equals(old == null ? null : old.ToString(), value == null ? null : value.ToString());
                 }
                 catch (Exception error)
                 {
