@@ -52,9 +52,9 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Behaviors
 					break;
 				case NativeMethods.RENREVO_ROTATE:
 					// Only the low 16 bits of the arguments are used as the rotation value. The
-					// subtraction wraps in ushort, giving a per-message change.
+					// difference of the mapped angles gives a per-message change.
 					var lastGestureAgrumentCentimal = (ushort)(IsBegin ? 0 : previousGestureEventArgs.GestureArguments);
-					RotateAngle = RotateAngleFromGestureArgument((ushort)(gestureInfo.ullArguments - lastGestureAgrumentCentimal));
+					RotateAngle = RotateAngleFromGestureArgument((ushort)gestureInfo.ullArguments) - (IsBegin ? 0 : RotateAngleFromGestureArgument(lastGestureAgrumentCentimal));
 					break;
 				case NativeMethods.RENREVO_PAN:
 					PanTranslation = IsBegin ?
