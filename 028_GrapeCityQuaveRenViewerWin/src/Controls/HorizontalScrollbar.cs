@@ -375,6 +375,9 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Controls
 				{
 					pos = maxLeft;
 					_moThumbLeft = pos;
+					_scrolledControl.AutoScrollPosition = new Point(_moMaximum - _scrolledControl.Width, _scrolledControl.AutoScrollPosition.Y);
+					Application.DoEvents();
+					Invalidate();
 					return;
 				}
 				else
