@@ -383,10 +383,10 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Controls.ThemeEditor
 
 		private void OnFontSizeChanged(object sender, EventArgs e)
 		{
-			// Nothing selected, as after UpdateSizesList finds no match, means Length.Empty.
+			// Nothing selected, as after UpdateSizesList finds no match, keeps the current size.
 			GrapeCity.QuaveRen.PageReportModel.Length fontSize = listFontSizes.SelectedItem != null
 				? (GrapeCity.QuaveRen.PageReportModel.Length)listFontSizes.SelectedItem
-				: GrapeCity.QuaveRen.PageReportModel.Length.Empty;
+				: EditedFont.Size;
 			if (fontSize != EditedFont.Size)
 			{
 				_isDirty = true;
