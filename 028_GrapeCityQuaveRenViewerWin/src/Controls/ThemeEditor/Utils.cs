@@ -37,7 +37,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Controls.ThemeEditor
 		public static string DefaultMinorFontStyle = "Normal";
 		public static string DefaultMajorFontWeight = "Bold";
 		public static string DefaultMinorFontWeight = "Normal";
-		public static string DefaultImageMimeType = "image\\gif";
+		public static string DefaultImageMimeType = "image/gif";
 		public static string DefaultImageName = "Logo";
 
 		/// <summary>
