@@ -156,7 +156,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Internal.Export
                     break;
 
             }
-            btnOK.Enabled = exports.Length != 0;
+            btnOK.Enabled = exports.Length != 0 && viewer.CanExport;
             this.pgOptions.ReportType = reportType;
             var selecteIndex = cboExportFormat.SelectedIndex;
             cboExportFormat.Items.Clear();
