@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using System.Reflection;
+using System.IO;
 
 namespace GrapeCity.QuaveRen.Viewer.Win
 {
@@ -21,9 +22,8 @@ namespace GrapeCity.QuaveRen.Viewer.Win
         {
             try
             {
-                // The file name is relative, so where the assembly is looked for depends on the
-                // current working directory.
-                uiAutomationProvider = Assembly.LoadFrom("UIAutomationProviders.dll");
+                // The assembly is looked for in the application's base directory.
+                uiAutomationProvider = Assembly.LoadFrom(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "UIAutomationProviders.dll"));
             }
             catch
             {
