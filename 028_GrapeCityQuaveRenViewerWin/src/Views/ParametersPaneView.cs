@@ -158,6 +158,10 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Views
     /// </summary>
     internal void ReplaceControl(ParameterViewModel pvm, Control oldControl)
     {
+      // A rebuild posted before the parameter list was replaced targets a control that is gone.
+      if (oldControl.IsDisposed || !this._subscribes.ContainsKey(pvm))
+        return;
+
       // If the current control type already matches, nothing is rebuilt, so repeated notifications
       // are harmless.
       if (!RequiredNewValueControl(pvm, oldControl))
