@@ -23,6 +23,9 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Views
 		[DllImport("User32.dll")]
 		internal static extern IntPtr GetDCEx(IntPtr hWnd, IntPtr hRgn, int flags);
 
+		[DllImport("User32.dll")]
+		private static extern int ReleaseDC(IntPtr hWnd, IntPtr hDC);
+
 		private readonly DisposablesCollection _listeners = new DisposablesCollection();
 		private readonly DisposablesCollection _viewListeners = new DisposablesCollection();
 		private readonly ThumbnailsView _thumbsView;
@@ -517,7 +520,8 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Views
 			// Draws through a device context taken from this control's handle, not the panel's, so
 			// the line coordinates are in this control's client space; that is why the panel's
 			// Left, Top and Right are used.
-			var g = Graphics.FromHdc(GetDCEx(Handle, IntPtr.Zero, (int)NativeMethods.DeviceContextValues.Cache | 0x00000401));
+			var hdc = GetDCEx(Handle, IntPtr.Zero, (int)NativeMethods.DeviceContextValues.Cache | 0x00000401);
+			var g = Graphics.FromHdc(hdc);
 			try
 			{
 				using (var pen = new Pen(borderColor, 1))
@@ -529,6 +533,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Views
 			finally
 			{
 				g?.Dispose();
+				ReleaseDC(Handle, hdc);
 			}
 		}
 
