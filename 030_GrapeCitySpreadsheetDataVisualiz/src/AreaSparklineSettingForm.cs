@@ -230,8 +230,8 @@ namespace GrapeCity.Spreadsheet.DataVisualization
 				sheet.View.GetActiveCell(out row0, out col0);
 
 				// Unparsing and colour evaluation are relative to the active cell. ExitContext in
-				// finally keeps the engine's context balanced even when the early return below is
-				// taken.
+				// finally keeps the engine's context balanced even when an exception is
+				// thrown out of the block.
 				context.EnterContext(sheet, row0, col0);
 				try
 				{
@@ -248,7 +248,7 @@ namespace GrapeCity.Spreadsheet.DataVisualization
 						// than the calc engine supports. The dialog then opens with only the
 						// default colours and empty fields.
 						if ((expr == null) || ((count = expr.NodeCount) == 0) || (count - 1 > GrapeCity.CalcEngine.Function.MaxSupportedArguments))
-							return;
+							count = 0;
 
 						if (count >= 1)
 						{
