@@ -164,6 +164,8 @@ namespace GrapeCity.Spreadsheet.DataVisualization
                         // supports, leaves the fields at their defaults.
                         if (exp == null || exp.NodeCount == 0 || exp.NodeCount - 1 > GrapeCity.CalcEngine.Function.MaxSupportedArguments)
                         {
+                            MaxArgs = PARAM_NUM;
+                            AttachEvents();
                             return;
                         }
 
