@@ -46,12 +46,14 @@ namespace GrapeCity.Spreadsheet.DataVisualization
         }
 
         /// <summary>
-        /// This constructor leaves MaxArgs and StringArg as the base class sets them, unlike the
+        /// This constructor sets MaxArgs and StringArg the same way as the
         /// constructor above.
         /// </summary>
         public CascadeSparklineSettingForm(RalraNo spread, CascadeSparklineFunction function)
           : base(spread)
         {
+            MaxArgs = 10;
+            StringArg = new string[MaxArgs];
             cs = function;
             this.InitializeComponent();
             this.InitializeUIObject(function);
