@@ -135,5 +135,41 @@ namespace GrapeCity.Win.Spread.Tests
                     new[] { bitmap.GetPixel(10, 5).ToArgb(), bitmap.GetPixel(10, 15).ToArgb(), bitmap.GetPixel(30, 5).ToArgb(), bitmap.GetPixel(30, 15).ToArgb() });
             }
         }
+
+        private sealed class HistogramForm : GrapeCity.Spreadsheet.DataVisualization.Dialogs.HistogramSparklineSettingForm
+        {
+            public HistogramForm(RalraNo spread) : base(spread) { }
+
+            public void Open() => OnLoad(System.EventArgs.Empty);
+
+            public string Argument(int index)
+            {
+                GetParameter(index, out string param);
+                return param;
+            }
+        }
+
+        [Fact]
+        public void TheHistogramFormWritesAFractionalScaleAndBarWidthWithAPointInACommaCulture()
+        {
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                using (var spread = new RalraNo(LegacyBehaviors.None))
+                using (var form = new HistogramForm(spread))
+                {
+                    form.Open();
+                    ((TextBox)form.Controls.Find("txtScale", true)[0]).Text = "2,5";
+                    ((NumericUpDown)form.Controls.Find("numBarWidth", true)[0]).Value = 50;
+                    form.ModifyFlags = (1 << 3) | (1 << 4);
+                    Assert.Equal(new[] { "2.5", "0.5" }, new[] { form.Argument(3), form.Argument(4) });
+                }
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
     }
 }

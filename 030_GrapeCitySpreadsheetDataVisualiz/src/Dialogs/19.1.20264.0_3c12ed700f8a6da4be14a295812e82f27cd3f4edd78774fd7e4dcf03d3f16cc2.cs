@@ -507,7 +507,7 @@ namespace GrapeCity.Spreadsheet.DataVisualization.Dialogs
                         }
                     case 3:
                         {
-                            param = this.txtScale.Text;
+                            param = double.TryParse(this.txtScale.Text, out var scaleValue) ? scaleValue.ToString(CultureInfo.InvariantCulture) : this.txtScale.Text;
                             break;
                         }
                     case 4:
@@ -521,7 +521,7 @@ namespace GrapeCity.Spreadsheet.DataVisualization.Dialogs
                             }
                             else
                             {
-                                param = scale.ToString();
+                                param = scale.ToString(CultureInfo.InvariantCulture);
                             }
                             break;
                         }
