@@ -246,13 +246,21 @@ namespace GrapeCity.Spreadsheet.DataVisualization.Dialogs
                         // A formula that fails to parse leaves the fields at their defaults.
                         var expr = sheet.ParseFormula(formula, row, col, isA1Style, false);
                         if (expr == null)
+                        {
+                            base.MaxArgs = _args;
+                            this.AttachEvent();
                             return;
+                        }
 
                         // A node count above the engine's supported argument limit is treated as
                         // no arguments.
                         var argCount = (expr != null) && (expr.NodeCount > 0) && ((expr.NodeCount - 1) <= GrapeCity.CalcEngine.Function.MaxSupportedArguments) ? expr.NodeCount : 0;
                         if (argCount < 1)
+                        {
+                            base.MaxArgs = _args;
+                            this.AttachEvent();
                             return;
+                        }
 
 
                         // Arguments beyond the eight this dialog edits are ignored.
