@@ -72,5 +72,17 @@ namespace GrapeCity.Win.Spread.Tests
                 Assert.Equal("CASCADESPARKLINE(A1:A4,2)", spread.ActiveSheet.GetFormula(0, 3));
             }
         }
+
+        [Fact]
+        public void TheSettingFormMadeForAFunctionReadsTheCellsArguments()
+        {
+            using (var spread = GridWithPoints())
+            using (var form = new CascadeSparklineSettingForm(spread, new CascadeSparklineFunction()))
+            {
+                spread.ActiveSheet.SetActiveCell(0, 3);
+                form.Show();
+                Assert.Equal("1", ((TextBox)form.Controls.Find("tbPointIndex", true)[0]).Text);
+            }
+        }
     }
 }

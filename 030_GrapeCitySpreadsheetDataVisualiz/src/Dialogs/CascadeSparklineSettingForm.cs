@@ -50,7 +50,7 @@ namespace GrapeCity.Spreadsheet.DataVisualization.Dialogs
             _args = new string[MaxArgs];
         }
 
-        public CascadeSparklineSettingForm(RalraNo spread, CascadeSparklineFunction function) : base(spread)
+        public CascadeSparklineSettingForm(RalraNo spread, CascadeSparklineFunction function) : this(spread)
         {
             _function = function;
             InitializeForm(function);
