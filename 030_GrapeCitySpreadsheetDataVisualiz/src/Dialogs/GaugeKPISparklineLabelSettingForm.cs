@@ -83,26 +83,26 @@ namespace GrapeCity.Spreadsheet.DataVisualization.Dialogs
 					switch ( i )
 					{
 						case 0:
-							cbFontNameTargetV.Text = Fonts[0].Name;
+							cbFontNameTargetV.Text = ToListFontName( Fonts[0].Name );
 							cbFontSizeTargetV.Text = Fonts[0].Size.ToString();
 							tbTargetBold.IsToggled = Fonts[0].Bold;
 							tbTargetItalic.IsToggled = Fonts[0].Italic;
 							break;
 						case 1:
-							cbFontNameCurrentV.Text = Fonts[1].Name;
+							cbFontNameCurrentV.Text = ToListFontName( Fonts[1].Name );
 							cbFontSizeCurrentV.Text = Fonts[1].Size.ToString();
 							tbCurrentBold.IsToggled = Fonts[1].Bold;
 							tbCurrentItalic.IsToggled = Fonts[1].Italic;
 							break;
 						case 2:
-							cbFontNameMinV.Text = Fonts[2].Name;
+							cbFontNameMinV.Text = ToListFontName( Fonts[2].Name );
 							cbFontSizeMinV.Text = Fonts[2].Size.ToString();
 							tbMinBold.IsToggled = Fonts[2].Bold;
 							tbMinItalic.IsToggled = Fonts[2].Italic;
 							break;
 						case 3:
 						default:
-							cbFontNameMaxV.Text = Fonts[3].Name;
+							cbFontNameMaxV.Text = ToListFontName( Fonts[3].Name );
 							cbFontSizeMaxV.Text = Fonts[3].Size.ToString();
 							tbMaxBold.IsToggled = Fonts[3].Bold;
 							tbMaxItalic.IsToggled = Fonts[3].Italic;
@@ -165,6 +165,13 @@ namespace GrapeCity.Spreadsheet.DataVisualization.Dialogs
 			// to 8, giving 32, 64, 128 and 256, which OnFormClosing tests. Every font control
 			// shares 9 (512), so any font edit sets the same single bit.
 			this.ChangedFlags |= 1 << index;
+		}
+
+		private string ToListFontName( string name )
+		{
+			if ( name == null || cbFontNameTargetV.Items.Contains( name ) )
+				return name;
+			return name.Replace( "-", " " );
 		}
 
 		protected override void OnShown( EventArgs e )
