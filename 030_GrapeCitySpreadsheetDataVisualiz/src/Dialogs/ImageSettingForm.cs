@@ -444,7 +444,6 @@ namespace GrapeCity.Spreadsheet.DataVisualization.Dialogs
 						{
 							var expression = worksheet.ParseFormula(formular, row, column, useA1Style, false);
 							int nodeCount = expression == null ? 0 : expression.NodeCount;
-							context.EnterContext(worksheet, row, column);
 
 							for (int i = 0; i < MaxArgs; i++)
 							{
