@@ -458,7 +458,7 @@ namespace GrapeCity.Spreadsheet.DataVisualization.Dialogs
                         var expression = worksheet.ParseFormula(originalFormula, row, column, useA1Reference, false);
                         bool isFunction = expression != null;
                         // With no colour argument, the first picker starts black.
-                        if (expression.NodeCount <= 1)
+                        if (isFunction && expression.NodeCount <= 1)
                         {
                             qclColor1.Color = GrapeCity.Spreadsheet.Color.FromKnownColor(System.Drawing.KnownColor.Black, 0);
                             qclColor1.ColorSelected += ColorPicker_ColorSelected;
