@@ -540,7 +540,7 @@ namespace GrapeCity.Spreadsheet.DataVisualization.Dialogs
             this.tblMain.ColumnStyles.Add( new ColumnStyle( SizeType.Percent, 50F ) );
             this.tblMain.ColumnStyles.Add( new ColumnStyle() );
             this.tblMain.ColumnStyles.Add( new ColumnStyle( SizeType.Percent, 50F ) );
-            this.tblMain.Controls.Add( this.txtPoints1, 0, 0 );
+            this.tblMain.Controls.Add( this.txtPoints1, 1, 0 );
             this.tblMain.Controls.Add( this.txtPoints2, 3, 0 );
             this.tblMain.Controls.Add( this.cboColor2, 3, 6 );
             this.tblMain.Controls.Add( this.cboColor1, 1, 6 );
