@@ -133,6 +133,8 @@ namespace GrapeCity.Spreadsheet.DataVisualization.Dialogs
                         if (formulaLastCopy == null || formulaLastCopy.NodeCount == 0
                                                     || formulaLastCopy.NodeCount - 1 > _maxArgSize * 2)
                         {
+                            cboColorScheme.Color = color;
+                            MaxArgs = _maxArgSize * 2 + 1;
                             return;
                         }
 
