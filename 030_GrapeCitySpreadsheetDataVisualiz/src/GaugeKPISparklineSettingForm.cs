@@ -210,7 +210,7 @@ namespace GrapeCity.Spreadsheet.DataVisualization
                     case 12:
                         // The spinner holds a percentage, and the formula takes a fraction. For
                         // example, 75 becomes 0.75.
-                        param = (this.nuRadiusRatio.Value / 100).ToString(); // 1 => 0.01
+                        param = (this.nuRadiusRatio.Value / 100).ToString(System.Globalization.CultureInfo.InvariantCulture); // 1 => 0.01
                         break;
                     case 13:
                         // The graph type is passed as the combo box index. Index 0 is the layout

@@ -435,7 +435,7 @@ namespace GrapeCity.Spreadsheet.DataVisualization.Dialogs
                         // Converts the percentage back to the fraction the formula stores, e.g. 35
                         // becomes 0.35; this is the reverse of the scaling done when the formula
                         // is read.
-                        param = ( nuRadiusRatio.Value / 100 ).ToString();
+                        param = ( nuRadiusRatio.Value / 100 ).ToString( System.Globalization.CultureInfo.InvariantCulture );
                         break;
                     case 13:
                         param = cbGraphType.SelectedIndex.ToString();
