@@ -451,7 +451,7 @@ namespace GrapeCity.Spreadsheet.DataVisualization
                         {
                             num = 0.0;
                         }
-                        param = (num == 0.0) ? "" : num.ToString();
+                        param = (num == 0.0) ? "" : num.ToString(CultureInfo.InvariantCulture);
                         break;
                     }
                     case 5:
