@@ -198,9 +198,9 @@ namespace GrapeCity.Spreadsheet.DataVisualization
                     {
                         var parsedExpression = sheet.ParseFormula(formula, activeRow, activeColumn, referA1);
                         bool valid = parsedExpression != null;
-                        // Read before the null check on the line above, so an unparsable formula
-                        // throws here instead of reaching the argument checks.
-                        var count = parsedExpression.NodeCount;
+                        // An unparsable formula counts as zero nodes, so it reaches the argument
+                        // checks below and leaves through their early return.
+                        var count = valid ? parsedExpression.NodeCount : 0;
                         // A formula with at most one node has no colour argument, so the first
                         // colour row starts as black and still records later picks in its Tag.
                         if (count <= 1)
