@@ -369,6 +369,7 @@ namespace GrapeCity.Spreadsheet.DataVisualization.VisualFunctions
 						if (foreColor.IsNoDefinedColor())
 						{
 							labelBrush = new System.Drawing.SolidBrush(System.Drawing.Color.FromArgb(BlackColor));
+							disposeLabelBrush = true;
 						}
 						else
 						{
@@ -380,8 +381,9 @@ namespace GrapeCity.Spreadsheet.DataVisualization.VisualFunctions
 					graphics.DrawString(labels[i], font, labelBrush, layoutRectangle, stringFormat);
 				}
 				// Only brushes and pens made here are disposed; the label brush is disposed only
-				// when it was made from a workbook color.
+				// when it was made here.
 				defaultBarBrush?.Dispose();
+				sharedBrush?.Dispose();
 				if (disposeLabelBrush)
 				{
 					labelBrush.Dispose();
