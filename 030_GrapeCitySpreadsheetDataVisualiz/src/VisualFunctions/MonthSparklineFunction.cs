@@ -794,6 +794,8 @@ namespace GrapeCity.Spreadsheet.DataVisualization.VisualFunctions
                // offset shifts each day of the year into its week column, so that week 0 is the
                // column holding January 1.
                int offset = (int)monthStart.DayOfWeek - (int)firstDayOfWeek;
+               if (offset < 0)
+                  offset += 7;
                int endPosition = 0;
                int startPosition = 0;
                int startPositionFirstColumn = 0;
@@ -841,7 +843,7 @@ namespace GrapeCity.Spreadsheet.DataVisualization.VisualFunctions
                      int endWeekPosition;
                      // If the year does not end on the last weekday row, the outline steps around
                      // the partly filled final column.
-                     if ((int)monthStart.DayOfWeek - (int)firstDayOfWeek != 6)
+                     if (day != 6)
                      {
                         endWeekPosition = (int)Math.Round(week * ((w + 2d) / weeksCount), MidpointRounding.AwayFromZero) + left;
                         ge.DrawLine(pen2, endWeekPosition - 1, y, endWeekPosition - 1, y2);
