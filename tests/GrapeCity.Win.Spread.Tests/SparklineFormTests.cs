@@ -171,5 +171,19 @@ namespace GrapeCity.Win.Spread.Tests
                 System.Threading.Thread.CurrentThread.CurrentCulture = culture;
             }
         }
+
+        [Fact]
+        public void ANumericColourOptionWithAFullAlphaByteIsReadAsThatArgb()
+        {
+            using (var spread = new RalraNo())
+            {
+                var setting = GrapeCity.Spreadsheet.DataVisualization.VisualFunctions.CompatibleSparklineFunction.CreateDefaultSetting();
+                var option = new GrapeCity.CalcEngine.CellValue("axisColor");
+                var value = new GrapeCity.CalcEngine.CellValue((double)0xFFFF0000u);
+                IWorkbook book = spread.AsWorkbook();
+                GrapeCity.Spreadsheet.DataVisualization.VisualFunctions.CompatibleSparklineFunction.ApplyOption(book, setting, ref option, ref value);
+                Assert.Equal(unchecked((int)0xFFFF0000), book.WorkbookSet.ColorManager.ToArgbColor(book, setting.AxisColor).ToArgb());
+            }
+        }
     }
 }

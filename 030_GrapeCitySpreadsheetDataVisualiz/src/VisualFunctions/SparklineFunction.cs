@@ -426,7 +426,7 @@ namespace GrapeCity.Spreadsheet.DataVisualization.VisualFunctions
                         {
                             // The whole 32-bit value is passed to FromArgb as it stands. No
                             // RGB/ARGB split is made here, unlike the scheme-colour helpers.
-                            int c = (int)b;
+                            int c = (int)(uint)b;
                             return Color.FromArgb(c);
                         }
                     }
