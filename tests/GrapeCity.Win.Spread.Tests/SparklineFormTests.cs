@@ -185,5 +185,15 @@ namespace GrapeCity.Win.Spread.Tests
                 Assert.Equal(unchecked((int)0xFFFF0000), book.WorkbookSet.ColorManager.ToArgbColor(book, setting.AxisColor).ToArgb());
             }
         }
+
+        [Fact]
+        public void AScatterSpreadSparklineValueInTheBillionsTakesItsSamplesByItsCount()
+        {
+            var data = new GrapeCity.Spreadsheet.DataVisualization.VisualFunctions.SpreadSparklineFunction.SparklineData(new[] { 3e9 })
+            {
+                Counts = new System.Collections.Generic.List<int> { 2 }
+            };
+            Assert.Equal(100 + 2 - 1, data.GetRandomSamples(0, new System.Random(1)).Length);
+        }
     }
 }

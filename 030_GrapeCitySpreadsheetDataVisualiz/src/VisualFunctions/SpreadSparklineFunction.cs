@@ -608,10 +608,10 @@ namespace GrapeCity.Spreadsheet.DataVisualization.VisualFunctions
                 var random2 = values[index];
                 if (random2 == null)
                 {
-                    // The sample count comes from the value stored at this index. For a value of
-                    // 3, length is Math.Max(100, 30) = 100, and 100 + 3 - 1 = 102 samples are
-                    // drawn.
-                    int count = Math.Abs((int)this.Values[index]);
+                    // The sample count comes from the occurrence count stored at this index. For a
+                    // count of 3, length is Math.Max(100, 30) = 100, and 100 + 3 - 1 = 102 samples
+                    // are drawn.
+                    int count = Counts[index];
                     int length = Math.Max(100, count * 10);
 
                     var offset = length + count - 1;
