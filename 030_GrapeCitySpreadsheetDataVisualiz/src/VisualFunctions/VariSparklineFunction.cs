@@ -246,9 +246,9 @@ namespace GrapeCity.Spreadsheet.DataVisualization.VisualFunctions
                             }
                         }
                         Brush topColor = null;
-                        // If the reference is omitted, baseValue is NaN, so this comparison is
-                        // false and the negative colour argument is the one read.
-                        int topIndex = (total >= baseValue) ? PositiveColorIndex : NegativeColorIndex;
+                        // If the reference is omitted, baseValue is NaN, so it is compared as 0,
+                        // the same value the renderer draws for it.
+                        int topIndex = (total >= (double.IsNaN(baseValue) ? 0 : baseValue)) ? PositiveColorIndex : NegativeColorIndex;
                         if (topIndex < argumentCount)
                         {
                             topColor = ToBrush(evaluationContext, arguments[topIndex]);
