@@ -223,7 +223,7 @@ namespace GrapeCity.Win.Spread.Design.Surface.Core
                 si = styleModel.GetDirectInfo(-1, -1, null);
             }
             // Clearing the default style before the emptiness check and the enumerations keeps it
-            // out of both. si is put back either at the early return below or through DefaultStyle
+            // out of both. si is put back at the early returns below or through DefaultStyle
             // after collection.
             styleModel.SetDirectInfo(-1, -1, null);
 
@@ -276,6 +276,7 @@ namespace GrapeCity.Win.Spread.Design.Surface.Core
                             // same flag skip their work at the cancel check. Nothing has been
                             // generated yet, so the collection returned is empty.
                             cancel.Cancel = true;
+                            styleModel.SetDirectInfo(-1, -1, si);
                             serializationStatusDialog.Close();
                             return statements;
                         }
@@ -325,6 +326,7 @@ namespace GrapeCity.Win.Spread.Design.Surface.Core
                                 if (quit)
                                 {
                                     cancel.Cancel = true;
+                                    styleModel.SetDirectInfo(-1, -1, si);
                                     serializationStatusDialog.Close();
                                     return statements;
                                 }
@@ -365,6 +367,7 @@ namespace GrapeCity.Win.Spread.Design.Surface.Core
                             if (quit)
                             {
                                 cancel.Cancel = true;
+                                styleModel.SetDirectInfo(-1, -1, si);
                                 serializationStatusDialog.Close();
                                 return statements;
                             }
@@ -393,6 +396,7 @@ namespace GrapeCity.Win.Spread.Design.Surface.Core
                         if (quit)
                         {
                             cancel.Cancel = true;
+                            styleModel.SetDirectInfo(-1, -1, si);
                             serializationStatusDialog.Close();
                             return statements;
                         }
@@ -425,6 +429,7 @@ namespace GrapeCity.Win.Spread.Design.Surface.Core
                             if (quit)
                             {
                                 cancel.Cancel = true;
+                                styleModel.SetDirectInfo(-1, -1, si);
                                 serializationStatusDialog.Close();
                                 return statements;
                             }
@@ -457,6 +462,7 @@ namespace GrapeCity.Win.Spread.Design.Surface.Core
                             if (quit)
                             {
                                 cancel.Cancel = true;
+                                styleModel.SetDirectInfo(-1, -1, si);
                                 serializationStatusDialog.Close();
                                 return statements;
                             }
@@ -485,6 +491,7 @@ namespace GrapeCity.Win.Spread.Design.Surface.Core
                         if (quit)
                         {
                             cancel.Cancel = true;
+                            styleModel.SetDirectInfo(-1, -1, si);
                             serializationStatusDialog.Close();
                             return statements;
                         }
@@ -517,6 +524,7 @@ namespace GrapeCity.Win.Spread.Design.Surface.Core
                             if (quit)
                             {
                                 cancel.Cancel = true;
+                                styleModel.SetDirectInfo(-1, -1, si);
                                 serializationStatusDialog.Close();
                                 return statements;
                             }
@@ -549,6 +557,7 @@ namespace GrapeCity.Win.Spread.Design.Surface.Core
                             if (quit)
                             {
                                 cancel.Cancel = true;
+                                styleModel.SetDirectInfo(-1, -1, si);
                                 serializationStatusDialog.Close();
                                 return statements;
                             }
@@ -577,6 +586,7 @@ namespace GrapeCity.Win.Spread.Design.Surface.Core
                         if (quit)
                         {
                             cancel.Cancel = true;
+                            styleModel.SetDirectInfo(-1, -1, si);
                             serializationStatusDialog.Close();
                             return statements;
                         }
@@ -609,6 +619,7 @@ namespace GrapeCity.Win.Spread.Design.Surface.Core
                             if (quit)
                             {
                                 cancel.Cancel = true;
+                                styleModel.SetDirectInfo(-1, -1, si);
                                 serializationStatusDialog.Close();
                                 return statements;
                             }
@@ -641,6 +652,7 @@ namespace GrapeCity.Win.Spread.Design.Surface.Core
                             if (quit)
                             {
                                 cancel.Cancel = true;
+                                styleModel.SetDirectInfo(-1, -1, si);
                                 serializationStatusDialog.Close();
                                 return statements;
                             }
@@ -995,15 +1007,21 @@ namespace GrapeCity.Win.Spread.Design.Surface.Core
                                             {
                                                 if (!cultureInfoCreated)
                                                 {
-                                                    // Only the local flag is set here. It stops later
-                                                    // cells in this call from declaring cultureInfo
-                                                    // again.
+                                                    // The name cultureInfo is also registered with the
+                                                    // manager, so neither later cells in this call nor
+                                                    // later Serialize calls declare it again.
                                                     statements.Insert(0, new CodeVariableDeclarationStatement(typeof(CultureInfo), "cultureInfo",
                                                         new CodeObjectCreateExpression(typeof(CultureInfo),
                                                         new CodePrimitiveExpression(System.Threading.Thread.CurrentThread.CurrentCulture.Name),
                                                         new CodePrimitiveExpression(false))));
 
+                                                    manager.CreateInstance(typeof(CultureInfo),
+                                                            new object[] { System.Threading.Thread.CurrentThread.CurrentCulture.Name, false },
+                                                            "cultureInfo", false);
                                                     cultureInfoCreated = true;
+                                                    // The declaration at index 0 moves the
+                                                    // ParseFormatString statement one slot right.
+                                                    tempCount++;
                                                 }
 
                                                 // hostInfo is null for a provider that is neither a
