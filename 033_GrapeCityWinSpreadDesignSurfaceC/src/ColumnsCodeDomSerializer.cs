@@ -170,9 +170,9 @@ namespace GrapeCity.Win.Spread.Design.Surface.Core
             // the result is null rather than an empty collection.
             if (targetObject == null)
                 return (object)null;
-            // Sort flags are only gathered for the sheet's own columns. The header, row header and
-            // footer are excluded.
-            if (!isRowHeader && !(parent is ColumnHeader))
+            // Sort flags are only gathered for the sheet's own columns. The header, row header,
+            // corner and footer are excluded.
+            if (!isRowHeader && !(parent is ColumnHeader) && !(parent is SheetCorner))
             {
                 if (sheetView.InternalShouldSerializeAutoSortColumns())
                 {
