@@ -27,10 +27,7 @@ namespace GrapeCity.Win.Spread.Design.Surface.Core.Editors
         {
             Type[] result = new Type[]
             {
-                typeof(BestFitColumnRule),
-                typeof(LandscapeRule),
-                typeof(ScaleRule),
-                typeof(SmartPaperRule)
+                typeof(SpreadChart)
             };
             return result;
         }
