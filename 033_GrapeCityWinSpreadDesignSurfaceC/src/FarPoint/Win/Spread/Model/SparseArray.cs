@@ -457,11 +457,11 @@ namespace FarPoint.Win.Spread.Model
             {
                 int oldVal = MAX_UNPACKED_LENGTH;
                 MAX_UNPACKED_LENGTH = value;
-                // Lowering the limit is meant to move the entries that now lie beyond it into the
-                // packed list and then shrink the plain array.
+                // Lowering the limit moves the entries that now lie beyond it into the packed list
+                // and then shrinks the plain array.
                 if (oldVal > value && mnused > value)
                 {
-                    for (int i = mnused; i < value; i++)
+                    for (int i = value, end = mnused; i < end; i++)
                     {
                         BinaryInsert(i, marray[i]);
                         marray[i] = null;
@@ -480,7 +480,7 @@ namespace FarPoint.Win.Spread.Model
                     // plain array. The packed list is sorted, so they are all at its front.
                     while (sz < mnelements_packed && mpacked[sz].Index < value)
                     {
-                        if (mnalloc_array < mpacked[sz].Index)
+                        if (mnalloc_array <= mpacked[sz].Index)
                         {
                             ResizeArray(mpacked[sz].Index + 1);
                         }
@@ -489,7 +489,7 @@ namespace FarPoint.Win.Spread.Model
                     }
                     if (sz > 0)
                     {
-                        mnused = mpacked[sz - 1].Index;
+                        mnused = mpacked[sz - 1].Index + 1;
                         mnelements_packed -= sz;
                         // Moves the remaining packed entries down to the start of the list so that
                         // it stays sorted and begins at slot 0.
@@ -1440,7 +1440,7 @@ namespace FarPoint.Win.Spread.Model
             else
             {
                 index = index - 1;
-                while (index >= 0 && marray[index] != null)
+                while (index >= 0 && index < mnused && marray[index] != null)
                     index -= 1;
 
                 if (index < mnlength)
