@@ -125,14 +125,15 @@ namespace FarPoint.Win.Spread.Model
         {
             // Compute mnelementCount to support loading from session files saved before SaveVersion when the
             // property was added.
+            mnelementCount = 0;
             int row = 0;
             // Starting at row 0 skips the column-count array in slot 0 and visits only stored
             // rows.
             SparseArray rowArray = (SparseArray)mrows.NextNonNull(ref row);
             while (rowArray != null)
             {
-                // Adds to the value read in the constructor, so for version 1 streams the count
-                // ends up as the saved value plus the recomputed one.
+                // Recomputes the count from zero, so for version 1 streams it matches the saved
+                // value.
                 mnelementCount += GetRowUsed(rowArray);
                 rowArray = (SparseArray)mrows.NextNonNull(ref row);
             }
@@ -316,13 +317,13 @@ namespace FarPoint.Win.Spread.Model
             // found holds the bottom cell.
             int used = GetColUsed(column);
             int index = -1;
-            do
+            while (used > 0)
             {
                 index = NextNonEmptyRow(index);
                 SparseArray tmpArray = mrows[index + 1] as SparseArray;
                 if (tmpArray != null && tmpArray[column + 1] != null)
                     used--;
-            } while (used > 0);
+            }
 
             return index;
         }
@@ -493,6 +494,8 @@ namespace FarPoint.Win.Spread.Model
                     {
                         DecrementRowUsed(rowarray); //remove column in SparseArray
                         rowarray[column + 1] = null;
+                        if (GetRowUsed(rowarray) == 0)
+                            mrows[row] = null;
                     }
                     rowarray = (SparseArray)mrows.NextNonNull(ref row);
                 }
@@ -845,7 +848,7 @@ namespace FarPoint.Win.Spread.Model
                 {
                     destrow = (SparseArray)newrows[colindex];
                     srcrow = (SparseArray)mrows[rowindex];
-                    if (destrow == null)
+                    if (destrow == null && srcrow[colindex] != null)
                     {
                         destrow = new SparseArray(mnrows + 1);
                         destrow.MaxUnpackedLength = 16384;
@@ -854,7 +857,8 @@ namespace FarPoint.Win.Spread.Model
                     // Cell (r, c) at mrows[r + 1][c + 1] lands in newrows[c + 1][r + 1]; index 0
                     // on both sides carries the count arrays across, with per-row counts becoming
                     // per-column counts.
-                    destrow[rowindex] = srcrow[colindex];
+                    if (destrow != null)
+                        destrow[rowindex] = srcrow[colindex];
                     mrows.NextNonNull(ref rowindex);
                 }
 
