@@ -134,6 +134,7 @@ namespace GrapeCity.Win.Spread.Design.Surface.Core
                     {
                         cancelFlag.Cancel = true;
                         dlg.Close();
+                        defaultStyleModel.SetDirectInfo(-1, -1, presetDefault);
                         return statements;
                     }
 
