@@ -938,6 +938,7 @@ namespace GrapeCity.Win.Spread.Design.Surface.Core
 
                                         CodeDomSerializer serializer2 = (CodeDomSerializer)manager.GetSerializer(table.GetType(), typeof(CodeDomSerializer));
                                         CodeExpression parameter = SerializeToResourceExpression(manager, table);
+                                        manager.Context.Pop();
                                         CodeMethodInvokeExpression methodInvoke = new CodeMethodInvokeExpression(expression2, "AddTable", parameter);
                                         statementCollection.Add(methodInvoke);
                                     }
@@ -1231,10 +1232,10 @@ namespace GrapeCity.Win.Spread.Design.Surface.Core
             finally
             {
                 LocalSupport.ignoreLocalSupport = ignoreLocalSupport;
-                // The flag is popped here only when redim is false. On the retry path the flag was
-                // already popped inside the loop and redim became true, so a second pop would
+                // The flag is popped here only when it is still set. On the retry path the flag was
+                // already popped inside the loop and set to null, so a second pop would
                 // remove an unrelated context entry.
-                if (!redim)
+                if (flag != null)
                 {
                     manager.Context.Pop();
                 }
