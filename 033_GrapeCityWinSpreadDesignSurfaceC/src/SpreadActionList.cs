@@ -268,10 +268,21 @@ namespace GrapeCity.Win.Spread.Design.Surface.Core
 		{
 		    dt = host.CreateTransaction("RenameRalraNo");
 		}
+		try
+		{
         propertyDescriptor.SetValue(ralraNo, value);
 		if (dt != null)
 		{
 		    dt.Commit();
+		    dt = null;
+		}
+		}
+		finally
+		{
+		    if (dt != null)
+		    {
+			dt.Cancel();
+		    }
 		}
 	    }
 	
