@@ -249,11 +249,12 @@ namespace GrapeCity.Win.Spread.Design.Surface.Core
                 column = 0;
                 columnCount = sheetView.ColumnCount;
             }
-            bool isSpreadSheetview = false;
+            bool isSpreadSheetview = false, anyRowVisible = false, anyColumnVisible = false;
             foreach (SeriesDataField data in dataSource.Data)
             {
                 if (data != null)
                 {
+                    rowVisible = columnVisible = isSpreadSheetview = false;
                     foreach (ISegmentData segment in data.Segments)
                     {
                         // Array data does not depend on sheet cells, so it always counts as
@@ -302,15 +303,17 @@ namespace GrapeCity.Win.Spread.Design.Surface.Core
                         changed = true;
                         data.Visible = !data.Visible;
                     }
+                    anyRowVisible |= rowVisible;
+                    anyColumnVisible |= columnVisible;
                 }
             }
             // With several data fields, a hidden first field hides the whole series.
             if (dataSource.Data.Count > 1 && !dataSource.Data[0].Visible)
-                columnVisible = rowVisible = false;
+                anyColumnVisible = anyRowVisible = false;
 
             // ShowHiddenData overrides the hidden-cell test, so only the series' own Visible flag
             // counts.
-            result = (dataSource.DataSetting != null && dataSource.DataSetting.ShowHiddenData) ? series.Visible : series.Visible && rowVisible && columnVisible;
+            result = (dataSource.DataSetting != null && dataSource.DataSetting.ShowHiddenData) ? series.Visible : series.Visible && anyRowVisible && anyColumnVisible;
             return result;
         }
 
