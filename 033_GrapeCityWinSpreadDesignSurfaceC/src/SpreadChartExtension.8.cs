@@ -319,6 +319,7 @@ namespace GrapeCity.Win.Spread.Design.Surface.Core
             //カテゴリを指定していない場合は、最初のデータをカテゴリに指定します。
             if (!HasCategoryNames(type)
                 && !typeof(XYZSurfaceSeries).IsAssignableFrom(type)
+                && dataSource.Category == null
                 && Instance.GetDataRowCount(type) ==
                 dataSource.Data.Count)
             {

@@ -223,6 +223,29 @@ namespace SpreadDesign.Tests
             Assert.Null(response.Instance);
         }
 
+        [Fact]
+        public void AnXYSeriesKeepsTheXValuesItsSourceGives()
+        {
+            var spread = new RalraNo(LegacyBehaviors.None);
+            var x = new SeriesDataField(spread, "X", "Sheet1!$A$1:$A$3");
+            var y = new SeriesDataField(spread, "Y", "Sheet1!$B$1:$B$3");
+            var z = new SeriesDataField(spread, "Z", "Sheet1!$C$1:$C$3");
+            var source = new SeriesDataSource(null, null, x, new[] { y, z });
+
+            // an XY line takes two rows; with its x values given, neither value row becomes them
+            Extension("AssignDataSource", new XYLineSeries(), source);
+
+            Assert.Same(x, source.Category);
+            Assert.Equal(new[] { y, z }, source.Data);
+        }
+
+        /// <summary>Calls a method of the server's chart extension (033's SpreadChartExtension.Instance).</summary>
+        private static void Extension(string method, params object[] arguments)
+        {
+            Type extension = DesignerSession.ServerAssembly.GetType("GrapeCity.Win.Spread.Design.Surface.Core.SpreadChartExtension", true);
+            extension.GetMethod(method).Invoke(extension.GetProperty("Instance").GetValue(null), arguments);
+        }
+
         /// <summary>Sends the request while the user works the named dialog that the server shows.</summary>
         private static T WithDialog<T>(string dialogName, System.Action<Form> user, System.Func<T> send)
         {
