@@ -660,7 +660,7 @@ namespace GrapeCity.Win.Spread.Design.Surface.Core
                 // service; any failure gives an empty string.
                 FieldInfo info = service.GetType().GetField("_project", flag);
                 object val = info.GetValue(service);
-                object strVal = TypeDescriptor.GetProperties(val)["FileName"];
+                object strVal = TypeDescriptor.GetProperties(val)["FileName"]?.GetValue(val);
                 return (strVal is string) ? (string)strVal : string.Empty;
             }
             catch
@@ -819,6 +819,19 @@ namespace GrapeCity.Win.Spread.Design.Surface.Core
             }
         }
 
+        private void RestoreUndoAfterDesigner(UndoEngine engine, object newUndoEngine, bool oldValue)
+        {
+            this.RaiseComponentChanged(null, null, null);
+            if (engine != null)
+            {
+                engine.Enabled = oldValue;
+            }
+            else if (newUndoEngine != null)
+            {
+                newUndoEngine.GetType().GetProperty("Enabled").SetValue(newUndoEngine, oldValue);
+            }
+        }
+
         internal void ShowSpreadDesigner()
         {
             Object mainForm;
@@ -842,24 +855,28 @@ namespace GrapeCity.Win.Spread.Design.Surface.Core
                     if (undoEngineType != null)
                     {
                         newUndoEngine = this.GetService(undoEngineType);
-                        oldValue = (bool)newUndoEngine
-                            .GetType()
-                            .GetProperty("Enabled")
-                            .GetValue(newUndoEngine);
-                        newUndoEngine
-                            .GetType()
-                            .GetProperty("Enabled")
-                            .SetValue(newUndoEngine, false);
+                        if (newUndoEngine != null)
+                        {
+                            oldValue = (bool)newUndoEngine
+                                .GetType()
+                                .GetProperty("Enabled")
+                                .GetValue(newUndoEngine);
+                            newUndoEngine
+                                .GetType()
+                                .GetProperty("Enabled")
+                                .SetValue(newUndoEngine, false);
+                        }
                     }
                 }
             }
 
             // RaiseComponentChanging comes before the inherited checks, so the early returns below
-            // leave a changing event with no matching changed event.
+            // raise the matching changed event and restore undo first.
             this.RaiseComponentChanging(null);
             if (DesignerUtilities.IsInherited(ralraNo))
             {
                 MessageBox.Show(RalraNoResource.MessageStrings.GetString("RalraNo.SpreadDesignerNotAvailableForInheritedControl"));
+                RestoreUndoAfterDesigner(engine, newUndoEngine, oldValue);
                 return;
             }
             foreach (SheetView sheetView in ralraNo.Sheets)
@@ -867,6 +884,7 @@ namespace GrapeCity.Win.Spread.Design.Surface.Core
                 if (DesignerUtilities.IsInherited(sheetView))
                 {
                     MessageBox.Show(RalraNoResource.MessageStrings.GetString("RalraNo.SpreadDesignerNotAvailableForControlContainingInheritedSheet"));
+                    RestoreUndoAfterDesigner(engine, newUndoEngine, oldValue);
                     return;
                 }
             }
@@ -976,6 +994,10 @@ namespace GrapeCity.Win.Spread.Design.Surface.Core
                                 .SetValue(newUndoEngine, oldValue);
                         }
                     });
+            }
+            else
+            {
+                RestoreUndoAfterDesigner(engine, newUndoEngine, oldValue);
             }
         }
 
