@@ -75,7 +75,7 @@ namespace GrapeCity.QuaveRen.Aspnetcore.Designer.Licensing
             return parameter;
           }
           return (DbParameter) null;
-        }).Where(p => p != null);
+        }).Where(p => p != null).ToList();
       }
       catch (NotSupportedException)
       {
