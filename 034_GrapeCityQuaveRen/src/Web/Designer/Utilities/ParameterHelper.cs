@@ -85,7 +85,7 @@ namespace GrapeCity.QuaveRen.Web.Designer.Utilities
 					param.ParameterName = p.Name;
 					param.Value = p.Value.EvalConst(false) ?? DBNull.Value;
 					return param;
-				}).Where(p => p != null);
+				}).Where(p => p != null).ToList();
 			}
 			catch (NotSupportedException)
 			{
