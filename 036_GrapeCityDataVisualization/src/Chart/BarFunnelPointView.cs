@@ -83,10 +83,10 @@ namespace GrapeCity.DataVisualization.Chart
                 double num7 = (num5 != 0.0) ? ((max2 - min2) / num5) : 1.0;
                 // Centre line of the funnel on the value axis. Every bar is laid out symmetrically
                 // above and below this value.
-                double num8 = (max2 - min2) * 47.0 + min2;
+                double num8 = (max2 - min2) * 0.5 + min2;
                 // Half-height of this bar after scaling. For a bar spanning 10..35 with the factor
-                // 4, this gives 25 * 47 * 4 = 4700.
-                double num9 = (num4 - num3) * 47.0 * num7;
+                // 4, this gives 25 * 0.5 * 4 = 50.
+                double num9 = (num4 - num3) * 0.5 * num7;
                 // A bar with zero or negative height gets no polygon and falls through to being
                 // hidden.
                 bool flag4 = num9 > 0.0;
@@ -174,8 +174,8 @@ namespace GrapeCity.DataVisualization.Chart
                 // Unlike the variant above, the centre here is taken from the axis scale model's
                 // minimum and maximum, not from the scale's value range, and no tallest-bar factor
                 // is applied.
-                double num7 = (num3 - num4) * 47.0 + num4;
-                double num8 = (num5 - num6) * 47.0;
+                double num7 = (num3 - num4) * 0.5 + num4;
+                double num8 = (num5 - num6) * 0.5;
                 bool flag7 = num8 > 0.0;
                 if (flag7)
                 {
@@ -196,8 +196,8 @@ namespace GrapeCity.DataVisualization.Chart
                         double num13 = (maximum != null) ? ((double)iDataDomain3._max) : 0.0;
                         maximum = iDataDomain3._min;
                         double num14 = (maximum != null) ? ((double)iDataDomain3._min) : 0.0;
-                        double num15 = num7 + (num13 - num14) * 47.0;
-                        double num16 = num7 - (num13 - num14) * 47.0;
+                        double num15 = num7 + (num13 - num14) * 0.5;
+                        double num16 = num7 - (num13 - num14) * 0.5;
                         double? yVal1 = axisView2._scaleModel._value(new double?(num15));
                         double? yVal2 = axisView2._scaleModel._value(new double?(num16));
                         // A null result from the scale mapping becomes pixel 0. The previous bar's
