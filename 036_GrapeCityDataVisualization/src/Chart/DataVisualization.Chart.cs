@@ -219,11 +219,11 @@ namespace GrapeCity.DataVisualization.Chart
             {
                 groupWidth = _itemizedLegendView()._legendListView()._groupWidth();
                 groupMaxWidth = _itemizedLegendView()._legendListView()._groupMaxWidth();
-                // With a maximum group width set, the measuring width is the group width capped by
+                // With a maximum group width set, the measuring width is the maximum group width capped by
                 // the suggested width; with only a group width, that width is used as it is.
                 if (groupMaxWidth != null)
                 {
-                    measureWidth = GrapeCity.DataVisualization.TypeScript.Math.min(groupWidth, suggestedSize.width);
+                    measureWidth = GrapeCity.DataVisualization.TypeScript.Math.min(groupMaxWidth.Value, suggestedSize.width);
                 }
                 else if (groupWidth != null)
                 {

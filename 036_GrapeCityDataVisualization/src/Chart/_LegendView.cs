@@ -353,7 +353,7 @@ namespace GrapeCity.DataVisualization.Chart
         double? maxSize = null;
         if (groupMaxWidth != null)
         {
-          maxSize = Math.min(groupWidth, result.width);
+          maxSize = Math.min(groupMaxWidth.Value, result.width);
         }
         else if (groupWidth != null)
         {
