@@ -165,7 +165,7 @@ namespace GrapeCity.DataVisualization.Chart {
 		}
 
 		/// <summary>
-		/// Moves entries from column a to the next one until it is no lower than height b, creating
+		/// Moves entries from column a to the next one until it is lower than height b, creating
 		/// the next column if needed and cascading the overflow onward.
 		/// </summary>
 		private void _enlarge(double a, double b) {
@@ -180,7 +180,7 @@ namespace GrapeCity.DataVisualization.Chart {
 				ArrayExtension.@set(columns, a + 1, new LegendItemLayoutColumn(this));
 			}
 			var column = ArrayExtension.@get(columns, a);
-			while (column.height > b) {
+			while (column.height >= b) {
 				this._enlarge(a + 1, b);
 				ArrayExtension.@get(columns, a + 1).insert(column.pop());
 			}
