@@ -264,7 +264,7 @@ public class LegendItemLayoutRow : LegendItemLayoutBar
             var rowHeight = row._height();
             var rowWidth = row.width;
 
-            height = rowHeight;
+            height = height + rowHeight;
 
             if(rowWidth > width) {
                 width = rowWidth;
