@@ -71,13 +71,13 @@ namespace GrapeCity.DataVisualization.Chart
 
         protected override bool _hasConntectLine()
         {
-            // When the base class reports no line, the result depends on whether the anchored
-            // connection point falls inside the point. This assumes the transform info implements
+            // When the base class reports a line, it is kept only if the anchored connection
+            // point falls outside the point. This assumes the transform info implements
             // IAnchoredTransformInfo.
-            if (!base._hasConntectLine())
+            if (base._hasConntectLine())
             {
                 var tf = _getMatrixTransformInfo() as IAnchoredTransformInfo;
-                return BELROVANLabelUtil.pointContains(___pointView, tf._getConnectionPoint());
+                return !BELROVANLabelUtil.pointContains(___pointView, tf._getConnectionPoint());
              }
             return false;
         }
