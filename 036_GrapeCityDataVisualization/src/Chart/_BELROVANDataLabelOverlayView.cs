@@ -134,8 +134,8 @@ namespace GrapeCity.DataVisualization.Chart
 			else if ((Options.OverlappingLabels)_ownerView._dataPointDataLabelOption().overlappingLabels == Options.OverlappingLabels.OutsideBasedOnCenter ||
 				(Options.OverlappingLabels)_ownerView._dataPointDataLabelOption().overlappingLabels == Options.OverlappingLabels.OutsideBasedOnEdge)
 			{
-				// Both outside modes are checked with OutsideBasedOnCenter.
-				_LabelOverlapChecker._checkOverlap(context, _labelViews(), Options.OverlappingLabels.OutsideBasedOnCenter);
+				// Each outside mode is checked with the mode that is set.
+				_LabelOverlapChecker._checkOverlap(context, _labelViews(), (Options.OverlappingLabels)_ownerView._dataPointDataLabelOption().overlappingLabels);
 				_drawOverlayViews(render, context);
 			}
 			else
