@@ -198,7 +198,7 @@ namespace GrapeCity.DataVisualization.Chart
             {
                 return true;
             }
-            else if (opt.xPlacement == XPlacement.OutEnd && opt.yPlacement == YPlacement.Center)
+            else if (opt.xPlacement == XPlacement.Center && opt.yPlacement == YPlacement.Center)
             {
                 return true;
             }
