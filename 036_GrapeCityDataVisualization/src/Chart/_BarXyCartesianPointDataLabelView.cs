@@ -51,9 +51,9 @@ namespace GrapeCity.DataVisualization.Chart
 
             var dataLabelClipRectangle = context._dataLabelClipRectangle;
             var rect = this._rotatedRectangle();
-            // The label is drawn when there is no clip rectangle, when the value is in range, or
-            // when any corner of the rotated label is inside the clip area.
-            if ((dataLabelClipRectangle == null || showDataLabel) || dataLabelClipRectangle.contains(rect.leftTop) || dataLabelClipRectangle.contains(rect.leftBottom) || dataLabelClipRectangle.contains(rect.rightTop) || dataLabelClipRectangle.contains(rect.rightBottom))
+            // The label is drawn when the value is in range and either there is no clip rectangle
+            // or any corner of the rotated label is inside the clip area.
+            if (showDataLabel && (dataLabelClipRectangle == null || dataLabelClipRectangle.contains(rect.leftTop) || dataLabelClipRectangle.contains(rect.leftBottom) || dataLabelClipRectangle.contains(rect.rightTop) || dataLabelClipRectangle.contains(rect.rightBottom)))
             {
                 base._drawView(render, context);
             }
