@@ -1,5 +1,7 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Text.Json;
+using GrapeCity.DataVisualization.Chart;
 using GrapeCity.DataVisualization.Options;
 using Xunit;
 
@@ -32,6 +34,18 @@ namespace GrapeCity.Documents.Tests
             Assert.Equal(3, data.values.Count);
             var feb = (IDictionary<string, object>)data.values[1];
             Assert.Equal("Feb", feb["month"]);
+        }
+
+        [Fact]
+        public void BaseLineNextToItsOpenEndsStaysAtTheBaseValue()
+        {
+            var baseLine = new _BaseLine(null, 2);
+            baseLine._mergeBaseLinePoints(new List<IPoint> { new _Point(1, 3), new _Point(2, 5) });
+
+            var points = baseLine._getDataPointsOnBaseLine(0, 3);
+
+            Assert.Equal(new[] { 0.0, 1, 1, 2, 2, 3 }, points.Select(p => p.x));
+            Assert.Equal(new[] { 2.0, 2, 3, 5, 2, 2 }, points.Select(p => p.y));
         }
     }
 }

@@ -76,7 +76,7 @@ namespace GrapeCity.DataVisualization.Chart
                         {
                             GrapeCity.DataVisualization.TypeScript.ArrayExtension.push<IPoint>(result, new _Point(
                                 start,
-                                (point.y - previousPoint.y) / (point.x - previousPoint.x) * (start - previousPoint.x) + previousPoint.y
+                                this._interpolateY(previousPoint, point, start)
                                 ));
                         }
                         else if (points.Count <= 0)
@@ -99,7 +99,7 @@ namespace GrapeCity.DataVisualization.Chart
                         {
                             GrapeCity.DataVisualization.TypeScript.ArrayExtension.push<IPoint>(result, new _Point(
                                 start,
-                                (point.y - previousPoint.y) / (point.x - previousPoint.x) * (start - previousPoint.x) + previousPoint.y
+                                this._interpolateY(previousPoint, point, start)
                                 ));
                         }
                         else if (points.Count <= 0)
@@ -133,7 +133,7 @@ namespace GrapeCity.DataVisualization.Chart
                         {
                             GrapeCity.DataVisualization.TypeScript.ArrayExtension.push<IPoint>(result, new _Point(
                                 start,
-                                (point.y - previousPoint.y) / (point.x - previousPoint.x) * (start - previousPoint.x) + previousPoint.y
+                                this._interpolateY(previousPoint, point, start)
                                 ));
                         }
                         else if (points.Count <= 0)
@@ -152,7 +152,7 @@ namespace GrapeCity.DataVisualization.Chart
                     {
                         GrapeCity.DataVisualization.TypeScript.ArrayExtension.push<IPoint>(result, new _Point(
                             end,
-                            (point.y - previousPointB.y) / (point.x - previousPointB.x) * (end - previousPointB.x) + previousPointB.y
+                            this._interpolateY(previousPointB, point, end)
                             ));
                         shouldAddCut = true;
                     }
@@ -213,7 +213,7 @@ namespace GrapeCity.DataVisualization.Chart
                         if (previousPoint != null && previousPoint.x < start)
                         {
                             var x = start;
-                            var y = (point.y - previousPoint.y) / (point.x - previousPoint.x) * (start - previousPoint.x) + previousPoint.y;
+                            var y = this._interpolateY(previousPoint, point, start);
                             var xyLocation1 = this._tryConvertToXYLocation(x, y, this._owner);
                             if (xyLocation1 != null)
                             {
@@ -243,7 +243,7 @@ namespace GrapeCity.DataVisualization.Chart
                         if (previousPoint != null && previousPoint.x < start)
                         {
                             var x = start;
-                            var y = (point.y - previousPoint.y) / (point.x - previousPoint.x) * (start - previousPoint.x) + previousPoint.y;
+                            var y = this._interpolateY(previousPoint, point, start);
                             var xyLocation1 = this._tryConvertToXYLocation(x, y, this._owner);
                             if (xyLocation1 != null)
                             {
@@ -284,7 +284,7 @@ namespace GrapeCity.DataVisualization.Chart
                         if (previousPoint != null && previousPoint.x < start)
                         {
                             var x = start;
-                            var y = (point.y - previousPoint.y) / (point.x - previousPoint.x) * (start - previousPoint.x) + previousPoint.y;
+                            var y = this._interpolateY(previousPoint, point, start);
                             var xyLocation1 = this._tryConvertToXYLocation(x, y, this._owner);
                             if (xyLocation1 != null)
                             {
@@ -305,7 +305,7 @@ namespace GrapeCity.DataVisualization.Chart
                     if (previousPointB != null && previousPointB.x < end)
                     {
                         var x = end;
-                        var y = (point.y - previousPointB.y) / (point.x - previousPointB.x) * (end - previousPointB.x) + previousPointB.y;
+                        var y = this._interpolateY(previousPointB, point, end);
                         var xyLocation1 = this._tryConvertToXYLocation(x, y, this._owner);
                         if (xyLocation1 != null)
                         {
@@ -383,7 +383,7 @@ namespace GrapeCity.DataVisualization.Chart
                     {
                         GrapeCity.DataVisualization.TypeScript.ArrayExtension.push<IPoint>(pointsForMerging, new _Point(
                             dataPoint2.x,
-                            (linePoint.y - previousPoint.y) / (linePoint.x - previousPoint.x) * (dataPoint2.x - previousPoint.x) + previousPoint.y
+                            this._interpolateY(previousPoint, linePoint, dataPoint2.x)
                             ));
                     }
                     GrapeCity.DataVisualization.TypeScript.ArrayExtension.push<IPoint>(pointsForMerging, GrapeCity.DataVisualization.TypeScript.ArrayExtension.toArray<IPoint>(points));
@@ -428,7 +428,7 @@ namespace GrapeCity.DataVisualization.Chart
                         {
                             GrapeCity.DataVisualization.TypeScript.ArrayExtension.push<IPoint>(pointsForMerging, new _Point(
                                 dataPoint.x,
-                                (linePoint.y - previousPointB.y) / (linePoint.x - previousPointB.x) * (dataPoint.x - previousPointB.x) + previousPointB.y
+                                this._interpolateY(previousPointB, linePoint, dataPoint.x)
                                 ));
                         }
                         shouldMergeEnd2 = true;
@@ -501,7 +501,7 @@ namespace GrapeCity.DataVisualization.Chart
                     {
                         GrapeCity.DataVisualization.TypeScript.ArrayExtension.push<IPoint>(pointsForMerging, new _Point(
                             dataX,
-                            (linePoint.y - previousPoint.y) / (linePoint.x - previousPoint.x) * (dataX - previousPoint.x) + previousPoint.y
+                            this._interpolateY(previousPoint, linePoint, dataX)
                             ));
                     }
                     this._pushDataValuesToBaseLines(pointsForMerging, xDataValues, yDataValues);
@@ -542,7 +542,7 @@ namespace GrapeCity.DataVisualization.Chart
                         {
                             GrapeCity.DataVisualization.TypeScript.ArrayExtension.push<IPoint>(pointsForMerging, new _Point(
                                 dataXLastIndex,
-                                (linePoint.y - previousPointB.y) / (linePoint.x - previousPointB.x) * (dataXLastIndex - previousPointB.x) + previousPointB.y
+                                this._interpolateY(previousPointB, linePoint, dataXLastIndex)
                                 ));
                         }
                         shouldMergeEnd2 = true;
@@ -583,6 +583,19 @@ namespace GrapeCity.DataVisualization.Chart
                 return new _XyLocation(point.x, point.y);
             }
             return null;
+        }
+
+        /// <summary>
+        /// Linear y at x between previous and next. The segment to the right of the
+        /// negative-infinity sentinel is flat at the sentinel's y.
+        /// </summary>
+        private double _interpolateY(IPoint previous, IPoint next, double x)
+        {
+            if (System.Double.IsNegativeInfinity(previous.x))
+            {
+                return previous.y;
+            }
+            return (next.y - previous.y) / (next.x - previous.x) * (x - previous.x) + previous.y;
         }
     }
 }
