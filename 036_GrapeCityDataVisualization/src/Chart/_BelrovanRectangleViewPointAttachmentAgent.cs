@@ -250,7 +250,7 @@ namespace GrapeCity.DataVisualization.Chart
             }
             else if (xpos == 0)
             {
-                r = (pointView._getRadius() + pointView._getInnerRadius()) / 16;
+                r = (pointView._getRadius() + pointView._getInnerRadius()) / 2;
             }
             else
             {
