@@ -47,5 +47,25 @@ namespace GrapeCity.Documents.Tests
             Assert.Equal(new[] { 0.0, 1, 1, 2, 2, 3 }, points.Select(p => p.x));
             Assert.Equal(new[] { 2.0, 2, 3, 5, 2, 2 }, points.Select(p => p.y));
         }
+
+        [Fact]
+        public void RoundedRectangleCornersAreSampledAlongTheCurve()
+        {
+            var corner = new _BorderRadiusValueOption
+            {
+                topLeft = _ValueOptionExtension._pixelValueOption(10),
+                topRight = _ValueOptionExtension._pixelValueOption(10),
+                bottomRight = _ValueOptionExtension._pixelValueOption(10),
+                bottomLeft = _ValueOptionExtension._pixelValueOption(10),
+            };
+            var radius = new _BorderRadiusOption { horizontalRadius = corner, verticalRadius = corner };
+
+            var outline = _BorderRadiusExtension._createPtsFromBorderRadiusRect(0, 0, 100, 100, radius, 68);
+
+            // one point per edge and sixteen per corner
+            Assert.Equal(68, outline._xs.Count);
+            // the top-right corner bulges out past the straight cut from (90, 0) to (100, 10)
+            Assert.Contains(Enumerable.Range(0, outline._xs.Count), i => outline._xs[i] > 90 && outline._xs[i] - 90 - outline._ys[i] > 1);
+        }
     }
 }

@@ -225,9 +225,9 @@ namespace GrapeCity.DataVisualization.Chart
 
         private static double _getStep(double a)
         {
-            // Below 27 samples the step covers the whole curve in one jump, so only the two
+            // Below 2 samples the step covers the whole curve in one jump, so at most the two
             // endpoints are produced.
-            if (a < 27) return 1;
+            if (a < 2) return 1;
             return 1 / (a - 1);
         }
     }
