@@ -23,13 +23,15 @@ namespace GrapeCity.DataVisualization.Chart
 
         protected override void _layoutContent(IRender render, IRenderContext context)
         {
-            // start and end are in data units; NaN in either means no band, and the method returns
-            // before ___xs and ___ys are reassigned, so they keep any earlier layout's points.
+            // start and end are in data units; NaN in either means no band, and the method clears
+            // ___xs and ___ys before returning, so no earlier layout's points are kept.
             double start = _cartesianReferenceBandOverlayView()._start();
             double end = _cartesianReferenceBandOverlayView()._end();
 
             if (double.IsNaN(start) || double.IsNaN(end))
             {
+                ___xs = new List<double>();
+                ___ys = new List<double>();
                 return;
             }
 
