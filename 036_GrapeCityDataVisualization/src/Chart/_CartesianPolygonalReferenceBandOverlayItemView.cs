@@ -12,9 +12,11 @@ namespace GrapeCity.DataVisualization.Chart
         {
             double start = _cartesianReferenceBandOverlayView()._start();
             double end = _cartesianReferenceBandOverlayView()._end();
-            // A NaN bound leaves ___xs and ___ys as they were, so the band is not recomputed.
+            // A NaN bound empties ___xs and ___ys, so no band is drawn.
             if (isNaN(start) || isNaN(end))
             {
+                ___xs = new List<double> { };
+                ___ys = new List<double> { };
                 return;
             }
             IPolyline polyline = new _Polyline(new List<double> { }, new List<double> { });
