@@ -63,7 +63,7 @@ namespace GrapeCity.DataVisualization.Chart
                 return new _Polyline(new List<double>(), new List<double>());
             }
             // Each tick on the angular axis becomes one vertex. With N ticks the ring has N
-            // vertices. The ring is not closed back to the first vertex here.
+            // vertices. The ring is closed back to the first vertex here.
             var levels = axis._scaleModel._ticks();
 
             var coordinatesX = new List<double>();
@@ -77,6 +77,12 @@ namespace GrapeCity.DataVisualization.Chart
 
                 coordinatesY.push((Math.sin(ang) * radius) + axis._cy);
                 coordinatesX.push((Math.cos(ang) * radius) + axis._cx);
+            }
+
+            if (coordinatesX.Count > 0)
+            {
+                coordinatesX.push(coordinatesX[0]);
+                coordinatesY.push(coordinatesY[0]);
             }
 
             return new _Polyline(coordinatesX, coordinatesY);
