@@ -83,13 +83,6 @@ namespace GrapeCity.DataVisualization.Chart
         {
             render.beginTransform();
             _OptionUtility._applyTextStyleOption(render, axis._getDefinition()._option.labelStyle);
-            if (!_isHorizontal(axis))
-            {
-                // Vertical axes receive the size transposed so that the width and height logic
-                // below stays the same for both orientations. The rotation that follows turns the
-                // result back into screen terms.
-                suggestedSize = new _Size(suggestedSize.height, suggestedSize.width);
-            }
             ISize size = _calculateMaxLabelSize(axis, labels, axisLabelLayoutPolicy, render, suggestedSize);
             double width = size.width;
             double height = size.height;
