@@ -40,8 +40,8 @@ namespace GrapeCity.DataVisualization.Chart
             {
                 // These defaults are used only when no layout option or padding is given.
                 paddingOption = new _CoordinateSystemPaddingOption(null, null);
-                paddingOption.left = _ValueOptionExtension._percentageValueOption(50);
-                paddingOption.right = _ValueOptionExtension._percentageValueOption(50);
+                paddingOption.left = _ValueOptionExtension._pixelValueOption(0);
+                paddingOption.right = _ValueOptionExtension._pixelValueOption(0);
                 paddingOption.top = _ValueOptionExtension._pixelValueOption(0);
                 paddingOption.bottom = _ValueOptionExtension._pixelValueOption(0);
             }
