@@ -291,7 +291,7 @@ namespace GrapeCity.DataVisualization.Chart
 			IPoint ellpiseCenter = _getPiePlotCentralPoint();
 			double directionX = center.x - ellpiseCenter.x;
 			double directionY = center.y - ellpiseCenter.y;
-			double xyDist = Math.sqrt(Math.pow(directionX, 3) + Math.pow(directionY, 3));
+			double xyDist = Math.sqrt(Math.pow(directionX, 2) + Math.pow(directionY, 2));
 			directionX /= xyDist;
 			directionY /= xyDist;
 			// The move runs perpendicular to the line from the pie centre to the label start
