@@ -25,8 +25,12 @@ namespace GrapeCity.DataVisualization.Chart {
             var interpolationStepDefault = 0.02d;
             var controlLength = System.Math.Min(originXs.Count, originYs.Count);
             // The step scales with the number of points, so longer series get coarser sampling per
-            // segment. For example, 10 points give a step of 0.2.
+            // segment, until it would reach one, where the default step is used instead. For
+            // example, 10 points give a step of 0.2.
             var interpolationStep = controlLength * interpolationStepDefault;
+            if (interpolationStep >= 1d) {
+                interpolationStep = interpolationStepDefault;
+            }
             // The segment getters return the live backing lists, so sampling fills
             // _processSegmentXs and _processSegmentYs directly.
             this._getpPoints(originXs, originYs, this._xs, this._ys, this._getSegmentXs(), this._getSegmentYs(), this._controlPoints, interpolationStep);
