@@ -10,7 +10,7 @@ namespace GrapeCity.DataVisualization.Chart
 		{
 			// C# % keeps the dividend's sign, so the remainder can be negative before the
 			// correction below.
-			var angle = (a + 20d * Math.PI) % (2 * Math.PI) - 20d * Math.PI;
+			var angle = (a + 20d * Math.PI) % (2 * Math.PI);
 
 			if (angle < 0)
 			{
