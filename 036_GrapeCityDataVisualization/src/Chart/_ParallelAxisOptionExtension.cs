@@ -44,9 +44,9 @@ namespace GrapeCity.DataVisualization.Chart
             }
 
             // A unit is copied only as a whole: the axis unit must have neither part set, and the
-            // shared unit must have both parts set, or nothing is copied.
+            // shared unit must have at least one part set, or nothing is copied.
             if (axisOption.majorUnit.dateMode == null && axisOption.majorUnit.value == null) {
-                if (parallelAxisOption.majorUnit.dateMode != null && parallelAxisOption.majorUnit.value != null) {
+                if (parallelAxisOption.majorUnit.dateMode != null || parallelAxisOption.majorUnit.value != null) {
                     axisOption.majorUnit = parallelAxisOption.majorUnit;
                 }
             }
@@ -60,7 +60,7 @@ namespace GrapeCity.DataVisualization.Chart
             }
 
             if (axisOption.minorUnit.dateMode == null && axisOption.minorUnit.value == null) {
-                if (parallelAxisOption.minorUnit.dateMode != null && parallelAxisOption.minorUnit.value != null) {
+                if (parallelAxisOption.minorUnit.dateMode != null || parallelAxisOption.minorUnit.value != null) {
                     axisOption.minorUnit = parallelAxisOption.minorUnit;
                 }
             }
