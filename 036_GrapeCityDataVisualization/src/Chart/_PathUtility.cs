@@ -196,12 +196,6 @@ namespace GrapeCity.DataVisualization.Chart
                         pathCommands.push(builder._buildLineToPathCommand(point.x, point.y, false));
                     }
                 }
-                if (points.Count > 0)
-                {
-                    // Each polyline is closed, which makes the result a set of closed outlines
-                    // rather than open lines.
-                    pathCommands.push(builder._buildClosePathCommand());
-                }
             }
             return _PathBuilder._defaultPathBuilder._buildPath(pathCommands);
         }
