@@ -18,7 +18,7 @@ namespace GrapeCity.DataVisualization.Chart
 		{ this._pointView = pointView; this._overlayItem = overlayItem; }
 
 		/// <summary>
-		/// Only accepts plots whose axes are not swapped and whose axis mode is XY or YX; every
+		/// Only accepts plots whose axes are not swapped and whose axis mode is Radial or Polar; every
 		/// other case is refused.
 		/// </summary>
 		public override bool _filter(IQueryInterface obj)
@@ -27,7 +27,7 @@ namespace GrapeCity.DataVisualization.Chart
 			var mode = plotView._getCartesianPlotDefinition()._getAxisMode();
 			if (!plotView._isSwapedAxes())
 			{
-				if (mode == AxisMode.XY || mode == AxisMode.YX)
+				if (mode == AxisMode.Radial || mode == AxisMode.Polar)
 				{
 					return true;
 				}
