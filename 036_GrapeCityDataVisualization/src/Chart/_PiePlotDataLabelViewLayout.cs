@@ -24,9 +24,9 @@ namespace GrapeCity.DataVisualization.Chart
         private _LabelLayoutInfo _createPieLabelLayoutInfo()
         {
             // Angle constants are counts of angleRadianStep units (PI/20, 9 degrees): step 2 is 18
-            // degrees, push step 29 is 261 degrees, range 24 is 216 degrees.
+            // degrees, push step equals step, range 24 is 216 degrees.
             const int angleStep = 2;
-            const int anglePushStep = 29;
+            const int anglePushStep = angleStep;
             const int angleRange = 24;
             const int radiusStep = 27;
             const int pointNormalizeUnit = 1;
@@ -160,8 +160,7 @@ namespace GrapeCity.DataVisualization.Chart
             var group1State = true;
             var group2State = true;
 
-            // With pushAngleStep 261 degrees and angleRange 216 degrees, the first step already
-            // passes the range, so the loop exits at once and no push is tried.
+            // Each round rotates by one more pushAngleStep, until the rotation passes angleRange.
             do
             {
                 var group2Rotation = angleOffset * layoutOption.pushAngleStep;
