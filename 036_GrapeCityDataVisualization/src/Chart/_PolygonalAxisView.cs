@@ -375,7 +375,7 @@ namespace GrapeCity.DataVisualization.Chart
 								break;
 						}
 
-						while (endIndex < minorTicks.Count)
+						while (endIndex < minorTicks.Count - 1)
 						{
 							if (majorTicks.indexOf(minorTicks.get(endIndex)) < 0)
 								endIndex++;
@@ -383,8 +383,7 @@ namespace GrapeCity.DataVisualization.Chart
 								break;
 						}
 
-						// Both indices are clamped above, so these reads stay in range unless
-						// endIndex reaches the count.
+						// Both indices are clamped above, so these reads stay in range.
 						var startTick = minorTicks.get(startIndex);
 						var endTick = minorTicks.get(endIndex);
 						var tickAngle = xValue.Value;
