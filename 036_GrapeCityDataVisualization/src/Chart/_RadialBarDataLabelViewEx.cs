@@ -148,7 +148,7 @@ namespace GrapeCity.DataVisualization.Chart
             }
             if (position == TextPosition.outsideEnd)
             {
-                offsetRadius = radius - offset;
+                offsetRadius = radius + offset;
                 var rotatedRectangle = dataLabelView.getDefaultLabelRectangle(
                     position, radialCenter, labelAngle, offsetRadius, labelSize);
                 if (this._checkRectangleRange(bounds1, rotatedRectangle))
@@ -213,11 +213,19 @@ namespace GrapeCity.DataVisualization.Chart
                 startAngle -= Math.PI;
             }
 
-            // The line angle is shifted by whole turns of π until it falls within ±π/16 of the
-            // label angle. If no shift ever lands in that window, this loop does not end.
-            while (!LayoutHelper.isBetween(startAngle, defaultStartAngle, defaultEndAngle))
+            // The line angle is shifted by whole turns of π to lie nearest the label angle, and is
+            // then held within ±π/16 of it.
+            while (startAngle > angle + Math.PI / 2)
+            {
+                startAngle -= Math.PI;
+            }
+            while (startAngle < angle - Math.PI / 2)
             {
                 startAngle += Math.PI;
+            }
+            if (!LayoutHelper.isBetween(startAngle, defaultStartAngle, defaultEndAngle))
+            {
+                startAngle = startAngle < angle ? defaultStartAngle : defaultEndAngle;
             }
 
             var centerX = center.x;
