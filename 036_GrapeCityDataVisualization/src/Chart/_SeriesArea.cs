@@ -28,6 +28,16 @@ namespace GrapeCity.DataVisualization.Chart
             var lowers = lowerPoints.map(it => this._convert(it));
             var lowersF = lowers.filter(it => it != null);
 
+            // Original indices of the points kept in uppersF and lowersF.
+            var upperIdx = new List<int>();
+            for (var i = 0; i < upperPoints.Count; i++)
+                if (this._convert(upperPoints[i]) != null)
+                    upperIdx.Add(i);
+            var lowerIdx = new List<int>();
+            for (var i = 0; i < lowerPoints.Count; i++)
+                if (this._convert(lowerPoints[i]) != null)
+                    lowerIdx.Add(i);
+
             // If any lower point reports a negative range, no cuts are made, and the whole area
             // becomes a single piece.
             bool hasNegativeRange = lowerPoints.some(it => (object)it is IRangeAreaPoint irp && irp._hasNegativeRange);
@@ -39,9 +49,9 @@ namespace GrapeCity.DataVisualization.Chart
 
             if(!hasNegativeRange)
             {
-                for (var u = 0; u < upperPoints.Count - 1; u++)
+                for (var u = 0; u < upperIdx.Count - 1; u++)
                 {
-                    for (var l = 0; l < lowerPoints.Count - 1; l++)
+                    for (var l = 0; l < lowerIdx.Count - 1; l++)
                     {
                         var up = uppersF.get(u);
                         var up1 = uppersF.get(u + 1);
@@ -61,17 +71,17 @@ namespace GrapeCity.DataVisualization.Chart
                         // Upper points from ll through u are included. For example, ll = 0 and a
                         // crossing on segment 2-3 give points 0, 1 and 2; point 3 starts the next
                         // piece.
-                        for (var l2 = ll; l2 <= u; l2++)
+                        for (var l2 = ll; l2 <= upperIdx[u]; l2++)
                             pUppers.push(upperPoints[l2]);
 
                         var pLowers = new List<TLocation>();
-                        for (var u2 = lu; u2 <= l; u2++)
+                        for (var u2 = lu; u2 <= lowerIdx[l]; u2++)
                             pLowers.push(lowerPoints[u2]);
 
                         var piece = this._createSeriesAreaPiece(this, pUppers, pLowers, preCrossPoint, crossPoint);
                         // The next piece starts just after the segments that crossed.
-                        ll = u + 1;
-                        lu = l + 1;
+                        ll = upperIdx[u] + 1;
+                        lu = lowerIdx[l] + 1;
 
                         pieces.push(piece);
 
