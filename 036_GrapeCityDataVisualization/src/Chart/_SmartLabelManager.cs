@@ -75,10 +75,10 @@ namespace GrapeCity.DataVisualization.Chart
 
                 if (label != null && label._isVisible())
                 {
-                    // j starts at i, so a visible label always meets itself first and is marked;
+                    // j starts after i, so a label is compared only with the labels that follow it;
                     // the scan stops at the first null or non-intersecting neighbour, so later
                     // overlaps past a gap are not seen.
-                    for (var j = i; j < ai; j += 1)
+                    for (var j = i + 1; j < ai; j += 1)
                     {
                         var _label = labels.get(j);
                         if (_label == null)
