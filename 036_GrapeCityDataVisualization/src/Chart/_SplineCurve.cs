@@ -230,7 +230,7 @@ namespace GrapeCity.DataVisualization.Chart
             IPoint last = this.Evaluate(0, count, a, b, c, d);
             curveXs.Add(last.x);
             curveYs.Add(last.y);
-            step = stepFactor * count;
+            step = stepFactor / count;
             toleranceX = 0.001 * scaleX;
             toleranceY = 0.001 * scaleY;
             // Each segment starts at the previous segment's end point, so adjacent segments share
@@ -240,7 +240,7 @@ namespace GrapeCity.DataVisualization.Chart
             for (int index = 0; index < count - 1; index += 1)
             {
                 // Intermediate samples lie strictly between the span's ends. Whether any are taken
-                // depends on step, which is 0.5 * count.
+                // depends on step, which is 0.5 / count.
                 for (double t = step; t < 1; t += step)
                 {
                     IPoint point = this.Evaluate(t + index, count, a, b, c, d);
