@@ -52,7 +52,7 @@ namespace GrapeCity.DataVisualization.Chart
                 plotBase = _getPlotCenter();
                 // The angle comes from the axis scale value. A point with no display value gets
                 // the default 0, so its label is pushed along the positive x direction.
-                angle = (double)_getPointAngle();
+                angle = _getPointAngle() ?? 0;
                 var radius = (double)_calculateRadius(plotView._verticalAxisView() as IRadialAxisView, angle);
                 if (position == Options.TextPosition.Auto)
                 {
