@@ -3,6 +3,7 @@ using System.Linq;
 using System.Text.Json;
 using GrapeCity.DataVisualization.Chart;
 using GrapeCity.DataVisualization.Options;
+using StringExtension = GrapeCity.DataVisualization.TypeScript.StringExtension;
 using Xunit;
 
 namespace GrapeCity.Documents.Tests
@@ -66,6 +67,15 @@ namespace GrapeCity.Documents.Tests
             Assert.Equal(68, outline._xs.Count);
             // the top-right corner bulges out past the straight cut from (90, 0) to (100, 10)
             Assert.Contains(Enumerable.Range(0, outline._xs.Count), i => outline._xs[i] > 90 && outline._xs[i] - 90 - outline._ys[i] > 1);
+        }
+
+        [Fact]
+        public void StringSearchesStartAtTheGivenIndexAndAnEmptySeparatorSplitsIntoCharacters()
+        {
+            Assert.Equal(3, StringExtension.indexOf("abcabc", "a", 1));
+            Assert.Equal(0, StringExtension.lastIndexOf("abcabc", "a", 2));
+            Assert.Equal("Xabc", StringExtension.replace("abc", "", "X"));
+            Assert.Equal(new List<string> { "a", "b", "c" }, StringExtension.split("abc", ""));
         }
     }
 }

@@ -63,7 +63,7 @@ namespace GrapeCity.DataVisualization.TypeScript
                 return -1;
             }
 
-            int index = text.IndexOf(subStr);
+            int index = text.IndexOf(subStr, (int)System.Math.Min(System.Math.Max(fromIndex, 0), text.Length));
             if (index < 0)
             {
                 return -1;
@@ -87,7 +87,7 @@ namespace GrapeCity.DataVisualization.TypeScript
                 return -1;
             }
 
-            int index = text.LastIndexOf(subStr);
+            int index = text.Substring(0, (int)System.Math.Min(text.Length, System.Math.Max(fromIndex, 0) + subStr.Length)).LastIndexOf(subStr);
 
             fromIndex = fromIndex < 0 ? 0 : fromIndex;
             if (index < 0)
@@ -182,6 +182,11 @@ namespace GrapeCity.DataVisualization.TypeScript
             if (subStr == null)
             {
                 return text;
+            }
+
+            if (subStr.Length == 0)
+            {
+                return newSubStr + text;
             }
 
             return text.Replace(subStr, newSubStr);
@@ -392,7 +397,7 @@ namespace GrapeCity.DataVisualization.TypeScript
         {
             int iLimit = (int)limit > 0 ? (int)limit : Int32.MaxValue;
 
-            var spliteText = separator == null ? new string[] { text } : text.Split(new string[] { separator }, Int32.MaxValue, StringSplitOptions.None);
+            var spliteText = separator == null ? new string[] { text } : separator.Length == 0 ? System.Array.ConvertAll(text.ToCharArray(), c => c.ToString()) : text.Split(new string[] { separator }, Int32.MaxValue, StringSplitOptions.None);
 
             var result = new List<string>();
 
