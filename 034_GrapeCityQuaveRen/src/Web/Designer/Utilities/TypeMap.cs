@@ -28,7 +28,7 @@ namespace GrapeCity.QuaveRen.Web.Designer.Utilities
             dbToSystem[System.Data.DbType.UInt64] = typeof(ulong);
             dbToSystem[System.Data.DbType.Single] = typeof (float);
             dbToSystem[System.Data.DbType.VarNumeric] = typeof (float);
-            dbToSystem[System.Data.DbType.Currency] = typeof (float);
+            dbToSystem[System.Data.DbType.Currency] = typeof (decimal);
             dbToSystem[System.Data.DbType.Double] = typeof (double);
             dbToSystem[System.Data.DbType.Decimal] = typeof (decimal);
             dbToSystem[System.Data.DbType.Boolean] = typeof(Boolean);

@@ -24,7 +24,7 @@ namespace GrapeCity.QuaveRen.Web.Designer.Utilities
 			dbToSystem[DbType.UInt64] = typeof(ulong);
 			dbToSystem[DbType.Single] = typeof(float);
 			dbToSystem[DbType.VarNumeric] = typeof(float);
-			dbToSystem[DbType.Currency] = typeof(float);
+			dbToSystem[DbType.Currency] = typeof(decimal);
 			dbToSystem[DbType.Double] = typeof(double);
 			dbToSystem[DbType.Decimal] = typeof(decimal);
 			dbToSystem[DbType.Boolean] = typeof(bool);
