@@ -30,6 +30,7 @@ namespace GrapeCity.QuaveRen.Interop
 			{
 				void* hdcPointer = handle.ToPointer();
 				int clipState;
+				int savedRgn = 0;
 
 				HRGN__* hgobj = null;
 				// Clipping is needed only when the object rectangle reaches outside the clip area.
@@ -42,14 +43,14 @@ namespace GrapeCity.QuaveRen.Interop
 				{
 					clipState = 1;
 					hgobj = Module1.CreateRectRgn(0, 0, 0, 0);
-					_ = Module1.GetClipRgn((HDC__*)hdcPointer, hgobj);
+					savedRgn = Module1.GetClipRgn((HDC__*)hdcPointer, hgobj);
 					_ = Module1.IntersectClipRect((HDC__*)hdcPointer, clipLeft, clipTop, clipLeft + clipW, clipTop + clipH);
 				}
 				Module1.ny(this.m_pHost, (HDC__*)hdcPointer, Left, Top, Width, Height);
 				if (clipState == 1)
 				{
-					// Selecting a null region removes all clipping from the device context.
-					Module1.SelectClipRgn((HDC__*)hdcPointer, (HRGN__*)null);
+					// Restore the saved clip region, or remove clipping if the context had none.
+					Module1.SelectClipRgn((HDC__*)hdcPointer, savedRgn == 1 ? hgobj : (HRGN__*)null);
 					Module1.DeleteObject((void*)hgobj);
 				}
 			}
