@@ -154,8 +154,8 @@ namespace GrapeCity.Spreadsheet.Win.AutoFilter
             Array.Copy(_filterColumns[aoutoFilterColumnIndex]._filters, index, _filterColumns[aoutoFilterColumnIndex]._filters, index + 1, _filterColumns[aoutoFilterColumnIndex]._filterLength - index - 1);
             _filterColumns[aoutoFilterColumnIndex]._filters[index] = lastItem;
             // An active index at or after the insert point moves up by one so it still points at
-            // the same filter.
-            _filterColumns[aoutoFilterColumnIndex].ActiveFilterIndex = _filterColumns[aoutoFilterColumnIndex].ActiveFilterIndex < index ? _filterColumns[aoutoFilterColumnIndex].ActiveFilterIndex : _filterColumns[aoutoFilterColumnIndex].ActiveFilterIndex + 1;
+            // the same filter; an active last filter follows it to index.
+            _filterColumns[aoutoFilterColumnIndex].ActiveFilterIndex = _filterColumns[aoutoFilterColumnIndex].ActiveFilterIndex == _filterColumns[aoutoFilterColumnIndex]._filterLength - 1 ? index : (_filterColumns[aoutoFilterColumnIndex].ActiveFilterIndex < index ? _filterColumns[aoutoFilterColumnIndex].ActiveFilterIndex : _filterColumns[aoutoFilterColumnIndex].ActiveFilterIndex + 1);
         }
 
         internal IAutoFilterOwner ScContainer
