@@ -200,8 +200,10 @@ internal sealed class CalcEngineConvert
                 return (int)((DateTime)value).ToOADate();
             if (value is TimeSpan)
                 return (int)((TimeSpan)value).TotalDays;
-            // Strings go to Convert.ToInt32, which needs integer text. "1.5" fails and throws
-            // InvalidCastException.
+            // Strings are parsed as double in the current culture and then truncated like the
+            // double branch.
+            if (value is string)
+                return (int)Double.Parse((string)value, NumberStyles.Any, CultureInfo.CurrentCulture);
             return System.Convert.ToInt32(value, CultureInfo.CurrentCulture);
         }
         catch
