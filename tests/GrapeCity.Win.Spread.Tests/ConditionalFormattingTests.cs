@@ -114,5 +114,14 @@ namespace GrapeCity.Win.Spread.Tests
                 Assert.Equal(1, spread.ActiveSheet.AsWorksheet().Cells[0, 0].FormatConditions.Count);
             }
         }
+
+        [Fact]
+        public void AnIntersectionKeepsOnlyTheRangesThatMeetTheTarget()
+        {
+            var formatting = new GrapeCity.Spreadsheet.Win.ConditionalFormatting.SpreadConditionalFormatting();
+            formatting.SetRangesReferenceInternal(new[] { new GrapeCity.Spreadsheet.Reference(0, 0, 1, 1), new GrapeCity.Spreadsheet.Reference(10, 10, 11, 11) });
+            formatting.IntersectWith(new GrapeCity.Spreadsheet.Reference(0, 0, 5, 5));
+            Assert.Equal(new[] { new GrapeCity.Spreadsheet.Reference(0, 0, 1, 1) }, formatting.RangeReferences);
+        }
     }
 }

@@ -61,12 +61,11 @@ namespace GrapeCity.Spreadsheet.Win.ConditionalFormatting
                         nHasIntersectedRef++;
                     }
                 }
-                // The array is shrunk to one slot more than the kept count, so when something is
-                // dropped the last entry is left as default(Reference). With 5 ranges and 2 kept,
-                // the length becomes 3.
-                if (nHasIntersectedRef < length - 1)
+                // The array is shrunk to the kept count when something is dropped. With 5 ranges
+                // and 2 kept, the length becomes 2.
+                if (nHasIntersectedRef < length)
                 {
-                    Array.Resize(ref intersectRefs, nHasIntersectedRef + 1);
+                    Array.Resize(ref intersectRefs, nHasIntersectedRef);
                 }
             }
             this._refs = intersectRefs;
@@ -118,7 +117,7 @@ namespace GrapeCity.Spreadsheet.Win.ConditionalFormatting
         {
             var engine = GetFormulaEngine();
             // CloneInstance returns whatever CreateNewInstance gives; this base version returns
-            // this, so a subclass must override CreateNewInstance to get a separate object.
+            // a new plain instance, and a subclass overrides CreateNewInstance for its own type.
             var result = CloneInstance(null, engine, engine);
             result._refs = GrapeCity.CalcEngine.ArrayHelper.Clone(this._refs);
             for (var i = 0; i < _itemLength; i++)
@@ -166,7 +165,7 @@ namespace GrapeCity.Spreadsheet.Win.ConditionalFormatting
 
         internal virtual GrapeCity.Spreadsheet.ConditionalFormatting CreateNewInstance()
         {
-            return this;
+            return new SpreadConditionalFormatting();
         }
     }
 
