@@ -31,8 +31,8 @@ public sealed class EuroFunction : CalcEngine.Function, ISerializable
     {
         CalcEngine.IEvaluationContext context = arguments.EvaluationContext;
         var str = ((CalcEngine.IReadonlyPrimitiveValue)arguments[0]).GetText(context, true);
-        // Rounds the rate to 2 places, so DEM gives 1.96 and IEP gives 0.79.
-        var num = one_euro(str, 2);
+        // Keeps the full official rate, so DEM gives 1.95583 and IEP gives 0.787564.
+        var num = one_euro(str, 15);
         // A negative result is the "unknown code" signal, because every real rate is positive.
         if (num >= 0.0)
             ((CalcEngine.IPrimitiveValue)result).SetValue(context, num);
