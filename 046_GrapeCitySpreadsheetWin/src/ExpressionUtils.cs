@@ -159,11 +159,14 @@ namespace GrapeCity.Spreadsheet.Win
             return (CellReference)expr.ConstantValue;
         }
 
+        [ThreadStatic]
+        private static HashSet<object> _subtotalVisitedNames;
+
         /// <summary>
         /// True when SUBTOTAL appears anywhere reachable from the expression. The walk unwraps
         /// parentheses, unary and binary operators and function arguments, and it follows a defined
-        /// name into the formula it stands for. A defined name whose formula refers back to itself
-        /// would recurse without end, since nothing here tracks visited names.
+        /// name into the formula it stands for. A defined name already being followed is not
+        /// followed again, so a name whose formula refers back to itself ends the walk there.
         /// </summary>
         public static bool IsSubtotal(GrapeCity.CalcEngine.Expression expr)
         {
@@ -194,8 +197,20 @@ namespace GrapeCity.Spreadsheet.Win
             }
             else if(expr is DefinedNameExpression definedExpr)
             {
-                innerExpr = definedExpr.GetDefinedName().Expression;
-                result = IsSubtotal(innerExpr);
+                var definedName = definedExpr.GetDefinedName();
+                var visited = _subtotalVisitedNames ?? (_subtotalVisitedNames = new HashSet<object>());
+                if (visited.Add(definedName))
+                {
+                    try
+                    {
+                        innerExpr = definedName.Expression;
+                        result = IsSubtotal(innerExpr);
+                    }
+                    finally
+                    {
+                        visited.Remove(definedName);
+                    }
+                }
             }
             
             return result;
