@@ -139,10 +139,14 @@ namespace GrapeCity.QuaveRen.VisualStudio.Editor
             editor.Disposed += (b, e) =>
             {
                 ((IPackageService)_package)?.ThemeManager?.RemoveControl(editor);
+                if (_lastCreatedEditorPane == editor)
+                {
+                    _lastCreatedEditorPane = null;
+                }
                 editor = null;
             };
-            // Only the most recent pane is kept; it decides the licence check and the reopen path
-            // for later requests with existing document data.
+            // Only the most recent pane is kept, until it is disposed; it decides the licence check
+            // and the reopen path for later requests with existing document data.
             _lastCreatedEditorPane = editor;
 
             // Create the editor pane
