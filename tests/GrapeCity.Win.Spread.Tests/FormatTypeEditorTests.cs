@@ -19,9 +19,15 @@ namespace GrapeCity.Win.Spread.Tests
             Assert.Equal("AA", editor.EditValue(null, null, "AA"));
         }
 
-        sealed class DropDownService : IWindowsFormsEditorService, IServiceProvider
+        // a null Pick closes the drop-down with nothing picked, as when the user presses Escape
+        sealed class DropDownService : ITypeDescriptorContext, IWindowsFormsEditorService
         {
             public int? Pick;
+            public IContainer Container { get { return null; } }
+            public object Instance { get { return null; } }
+            public PropertyDescriptor PropertyDescriptor { get { return null; } }
+            public bool OnComponentChanging() { return true; }
+            public void OnComponentChanged() { }
             public object GetService(Type serviceType) { return serviceType == typeof(IWindowsFormsEditorService) ? this : null; }
             public void CloseDropDown() { }
             public DialogResult ShowDialog(Form dialog) { return DialogResult.None; }
@@ -43,24 +49,10 @@ namespace GrapeCity.Win.Spread.Tests
             Assert.Equal("9", editor.EditValue(null, service, "9"));
         }
 
-        // the drop-down closes with nothing picked, as when the user presses Escape
-        sealed class EscapedDropDown : ITypeDescriptorContext, IWindowsFormsEditorService
-        {
-            public IContainer Container { get { return null; } }
-            public object Instance { get { return null; } }
-            public PropertyDescriptor PropertyDescriptor { get { return null; } }
-            public bool OnComponentChanging() { return true; }
-            public void OnComponentChanged() { }
-            public object GetService(Type serviceType) { return serviceType == typeof(IWindowsFormsEditorService) ? this : null; }
-            public void CloseDropDown() { }
-            public DialogResult ShowDialog(Form dialog) { return DialogResult.None; }
-            public void DropDownControl(Control control) { }
-        }
-
         [Fact]
         public void SelectedPropertyNameIsKeptWhenTheDropDownClosesWithNothingPicked()
         {
-            var dropDown = new EscapedDropDown();
+            var dropDown = new DropDownService();
             var editor = new PropertyPageBaseDesigner.SelectdPropertyTypeEditor();
             Assert.Equal("Text", editor.EditValue(dropDown, dropDown, "Text"));
         }

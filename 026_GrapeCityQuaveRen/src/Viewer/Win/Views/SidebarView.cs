@@ -356,7 +356,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Views
 			}
 			finally
 			{
-				ReleaseDC(this.Handle, hdc);
+				Win32.ReleaseDC(this.Handle, hdc);
 			}
 		}
 
@@ -619,7 +619,5 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Views
 		#endregion
 		[DllImport("User32.dll", EntryPoint = "GetDCEx")]
 		internal static extern IntPtr GetDCEx(IntPtr hWnd, IntPtr hRgn, int flags); 
-		[DllImport("User32.dll", EntryPoint = "ReleaseDC")]
-		private static extern int ReleaseDC(IntPtr hWnd, IntPtr hDC);
 	}
 }
