@@ -40,7 +40,7 @@ namespace GrapeCity.Spreadsheet.Win
                         if (worksheet != null)
                         {
                             ICalcWorksheet cellSource = adjustData.CellSource;
-                            IReferenceSource contextSource = adjustData.ReferenceSource;
+                            IReferenceSource contextSource = adjustData.ContextSource;
                             FormulaEngine parser = adjustData.Engine;
                             SpreadsheetFormulaEngine formulaEngine = worksheet._workbook._formulaEngine;
                             adjustData.CellSource = worksheet;
