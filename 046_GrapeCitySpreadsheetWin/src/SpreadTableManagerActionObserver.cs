@@ -257,7 +257,6 @@ namespace GrapeCity.Spreadsheet.Win
                                 tableManager.AdjustRowColumnFormulaBeforeAddRemoveTableRowColumn(-1, actionData.ToColumn, -1, cellMovedColCount, currentTable, true);
                                 break;
                             case StructuredObjectAction.RemoveHeaderRowInCell:
-                            case StructuredObjectAction.TableMoveRow:
                                 if (!actionData._ignoreFireEvents)
                                 {
                                     currentTable.FireRowRemovingEvent(actionData.ToRow, -1, cellMovedRowCount, -1);
@@ -270,6 +269,7 @@ namespace GrapeCity.Spreadsheet.Win
                                     currentTable.FireTableColumnMovingEvent(row, currentTableCol, rowCount, currentTableColCount);
                                 }
                                 break;
+                            case StructuredObjectAction.TableMoveRow:
                             case StructuredObjectAction.TableMoveRowAndColumn:
                                 if (!actionData._ignoreFireEvents)
                                 {
@@ -321,7 +321,7 @@ namespace GrapeCity.Spreadsheet.Win
                                 {
                                     if (isFilled1)
                                     {
-                                        currentTable.FireRowAddingEvent(currentTable.Range.Row, currentTableCol, actionData.Row2 - currentTable.Range.Row2, currentTableColCount);
+                                        currentTable.FireRowAddingEvent(currentTable.Range.Row2, currentTableCol, actionData.Row2 - currentTable.Range.Row2, currentTableColCount);
                                     }
                                     else
                                     {
