@@ -31,7 +31,7 @@ namespace GrapeCity.Spreadsheet.Win
                     GrapeCity.Spreadsheet.Reference rangeRef = table._rangeRef;
                     // Only tables whose visible header row lies within the rows given get their
                     // header column names resynced. The column span is clipped to the table.
-                    if (table.ShowHeaders && ((row <= rangeRef.Row) && (row2 >= rangeRef.Row)))
+                    if (table.ShowHeaders && ((row < 0) || ((row <= rangeRef.Row) && (row2 >= rangeRef.Row))))
                     {
                         data.AddSyncRequiredTable(new GrapeCity.Spreadsheet.Table.SyncRequiredTableColumnSegment(table, Math.Max(column, rangeRef.Column), Math.Min(column2, rangeRef.Column2), true, true, false));
                     }
