@@ -11,9 +11,9 @@ namespace GrapeCity.Spreadsheet.Win
         {
             var retval = base.Load(packagePart, context, defaultInstance);
 
-            // Rich text entries are flattened to plain strings when rich text is supported and the
+            // Rich text entries are flattened to plain strings when rich text is not supported and the
             // PbiCompatible import option is off.
-            if (context.Workbook.CompatibleFeatures.RichText && (context._options & ImportOptions.PbiCompatible) == 0)
+            if (!context.Workbook.CompatibleFeatures.RichText && (context._options & ImportOptions.PbiCompatible) == 0)
             {
                 var stringStorage = retval._stringStorage;
 
