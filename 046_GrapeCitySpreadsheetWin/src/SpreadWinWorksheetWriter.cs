@@ -234,8 +234,8 @@ namespace GrapeCity.Spreadsheet.Win
 						writer.WriteAttributeString("s", excelRow.StyleIndex.ToString(numberInvariant));
 					}
 				}
-				// A row that has cells but writes none of them can leave this end call with no
-				// open row element.
+				// A row that has cells but writes none of them is closed only when its row element
+				// was opened.
 				var haveCells = cellCount > 0;
 				if (haveCells)
 				{
@@ -448,7 +448,10 @@ namespace GrapeCity.Spreadsheet.Win
 							writer.WriteEndElement();
 						}
 					}
-					writer.WriteEndElement();
+					if (writeRow || !emptyRow)
+					{
+						writer.WriteEndElement();
+					}
 				}
 				else if (writeRow)
 				{
