@@ -206,11 +206,11 @@ namespace GrapeCity.Spreadsheet.Win
             tables.GetTable(row, column);
 
         /// <summary>
-        /// Binds to the static Tables.IsValidName because static methods win over this extension
-        /// during lookup, so this does not recurse.
+        /// Calls the instance Tables.IsValidName, which takes an out error message, so this does
+        /// not recurse.
         /// </summary>
         public static bool IsValidName(this Tables tables, string name) => 
-            IsValidName(tables, name);
+            tables.IsValidName(name, out _);
 
         public static ActionResult<Table> Create(this Tables tables, int row, int column, int row2, int column2, bool includeHeaders, bool headerVisible, bool totalVisible, string name = null, string tableStyle = null)
         {
