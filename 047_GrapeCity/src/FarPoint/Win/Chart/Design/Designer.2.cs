@@ -71,7 +71,7 @@ namespace FarPoint.Win.Chart.Design
 			{
 				// Only the system close command (title-bar button, Alt+F4, system menu) marks the
 				// close as user-initiated. Other commands pass through unchanged.
-				if (m.WParam.ToInt32() == SC_CLOSE)
+				if ((m.WParam.ToInt32() & 0xFFF0) == SC_CLOSE)
 				{
 					closeClick = true;
 				}
@@ -641,6 +641,7 @@ namespace FarPoint.Win.Chart.Design
 			}
 			catch(NotSupportedException nse)
 			{
+				suppressChanged = false;
 				MessageBox.Show(nse.Message);
 			}
 		}
