@@ -581,7 +581,7 @@ namespace FarPoint.Win.Chart.Design
         }
         /// <summary>
         /// itemChanged is raised before undo, redo and grip actions. It is cleared by
-        /// GripActionDone and at the end of UndoManager_UndoComplete.
+        /// GripActionDone and at the end of UndoManager_UndoComplete and UndoManager_RedoComplete.
         /// </summary>
         private void UndoManager_UndoPerforming(object sender, UndoRedoCancelEventArgs e)
         {
@@ -642,6 +642,7 @@ namespace FarPoint.Win.Chart.Design
         private void UndoManager_RedoComplete(object sender, UndoRedoEventArgs e)
         {
             UndoManager_ActionComplete(sender, e);
+            this.itemChanged = false;
         }
 
         /// <summary>
