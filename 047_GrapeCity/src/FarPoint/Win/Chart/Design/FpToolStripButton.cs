@@ -52,6 +52,7 @@ namespace FarPoint.Win.Chart.Design
             if (timer != null) 
             {
                 timer.Dispose();
+                timer = null;
             }
         }
 
