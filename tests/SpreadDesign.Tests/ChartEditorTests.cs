@@ -261,5 +261,19 @@ namespace SpreadDesign.Tests
             try { return send(); }
             finally { timer.Dispose(); }
         }
+
+        [Fact]
+        public void FillDialogListsAndKeepsAutomaticFillsAsNull()
+        {
+            var session = new DesignerSession();
+            var fills = new FillCollection { null };
+            var viewModel = Open(session, "FarPoint.Win.Chart.Design.FillCollectionEditor", fills);
+
+            session.Client.SendRequest<GetFillCollectionResponse>(new GetFillCollectionRequest(viewModel));
+            session.Client.SendRequest<AddFillResponse>(new AddFillRequest(viewModel, "Automatic"));
+            session.Client.SendRequest<FillCollectionOKClickResponse>(new FillCollectionOKClickRequest(viewModel));
+
+            Assert.Equal(new Fill[] { null, null }, fills);
+        }
     }
 }

@@ -118,7 +118,7 @@ namespace GrapeCity.Win.Chart.Design.Surface.Core.Editors
                 var items = new FillItemData[_items.Count];
                 for (var i = 0; i < _items.Count; i++)
                 {
-                    items[i] = _items[i].ToData();
+                    items[i] = GetItem(i);
                 }
                 return items;
             }
@@ -141,15 +141,15 @@ namespace GrapeCity.Win.Chart.Design.Surface.Core.Editors
             }
 
             /// <summary>
-            /// Unwraps each item, so OK writes the Fill objects themselves, placeholders included,
-            /// in list order.
+            /// Unwraps each item, so OK writes the Fill objects themselves in list order, with null
+            /// in place of each Automatic placeholder.
             /// </summary>
             public void OKClick()
             {
                 var values = new object[_items.Count];
                 for (var i = 0; i < _items.Count; i++)
                 {
-                    values[i] = _items[i].Value.Value;
+                    values[i] = _items[i].Value.Value is Automatic ? null : _items[i].Value.Value;
                 }
 
                 this.Items = values;
