@@ -9,6 +9,7 @@ using FarPoint.Win.Chart.Design;
 using FarPoint.Win.Spread;
 using FarPoint.Win.Spread.Chart;
 using GrapeCity.Win.Spread.Protocol.Endpoints.FillCollection;
+using GrapeCity.Win.Spread.Protocol.Endpoints.LineCollection;
 using GrapeCity.Win.Spread.Protocol.Endpoints.PlotAreaCollection;
 using GrapeCity.Win.Spread.Protocol.Endpoints.SeriesCollection;
 using GrapeCity.Win.Spread.Protocol.Endpoints.SpreadChartCollection;
@@ -274,6 +275,20 @@ namespace SpreadDesign.Tests
             session.Client.SendRequest<FillCollectionOKClickResponse>(new FillCollectionOKClickRequest(viewModel));
 
             Assert.Equal(new Fill[] { null, null }, fills);
+        }
+
+        [Fact]
+        public void LineDialogListsAndKeepsAutomaticLinesAsNull()
+        {
+            var session = new DesignerSession();
+            var lines = new LineCollection { null };
+            var viewModel = Open(session, "FarPoint.Win.Chart.Design.LineCollectionEditor", lines);
+
+            session.Client.SendRequest<GetLineCollectionResponse>(new GetLineCollectionRequest(viewModel));
+            session.Client.SendRequest<AddLineResponse>(new AddLineRequest(viewModel, "Automatic"));
+            session.Client.SendRequest<LineCollectionOKClickResponse>(new LineCollectionOKClickRequest(viewModel));
+
+            Assert.Equal(new Line[] { null, null }, lines);
         }
     }
 }

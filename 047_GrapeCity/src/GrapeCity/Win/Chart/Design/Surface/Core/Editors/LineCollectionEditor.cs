@@ -118,7 +118,7 @@ namespace GrapeCity.Win.Chart.Design.Surface.Core.Editors
             /// <summary>
             /// A wrapper holding a null line is replaced, in place in the working list, with an
             /// Automatic line, so the returned data always names a type and a later OKClick writes
-            /// the Automatic object back.
+            /// null back for it.
             /// </summary>
             public LineItemData GetItem(int index)
             {
@@ -137,15 +137,15 @@ namespace GrapeCity.Win.Chart.Design.Surface.Core.Editors
             }
 
             /// <summary>
-            /// This writes back the unwrapped Line objects, which can include Automatic instances
-            /// made by this editor.
+            /// This writes back the unwrapped Line objects, with null in place of any Automatic
+            /// instances made by this editor.
             /// </summary>
             public void OKClick()
             {
                 object[] items = new object[_items.Count];
                 for (int i = 0; i < _items.Count; i++)
                 {
-                    items[i] = _items[i].Value.Value;
+                    items[i] = _items[i].Value.Value is Automatic ? null : _items[i].Value.Value;
                 }
                 Items = items;
             }
@@ -170,7 +170,7 @@ namespace GrapeCity.Win.Chart.Design.Surface.Core.Editors
             }
 
             [Browsable(false)]
-            public string Name => itemValue.Value.GetType().Name;
+            public string Name => itemValue.Value == null ? nameof(Automatic) : itemValue.Value.GetType().Name;
 
             /// <summary>
             /// The wrapper itself is passed on rather than the Line, so whatever uses the data can
