@@ -10,6 +10,7 @@ using FarPoint.Win.Spread;
 using FarPoint.Win.Spread.Chart;
 using GrapeCity.Win.Spread.Protocol.Endpoints.FillCollection;
 using GrapeCity.Win.Spread.Protocol.Endpoints.LineCollection;
+using GrapeCity.Win.Spread.Protocol.Endpoints.MarkerCollection;
 using GrapeCity.Win.Spread.Protocol.Endpoints.PlotAreaCollection;
 using GrapeCity.Win.Spread.Protocol.Endpoints.SeriesCollection;
 using GrapeCity.Win.Spread.Protocol.Endpoints.SpreadChartCollection;
@@ -289,6 +290,20 @@ namespace SpreadDesign.Tests
             session.Client.SendRequest<LineCollectionOKClickResponse>(new LineCollectionOKClickRequest(viewModel));
 
             Assert.Equal(new Line[] { null, null }, lines);
+        }
+
+        [Fact]
+        public void MarkerDialogListsANullMarkerAndKeepsItNull()
+        {
+            var session = new DesignerSession();
+            var markers = new MarkerCollection { new NoMarker(), null };
+            var viewModel = Open(session, "FarPoint.Win.Chart.Design.MarkerCollectionEditor", markers);
+
+            session.Client.SendRequest<GetMarkerCollectionResponse>(new GetMarkerCollectionRequest(viewModel));
+            session.Client.SendRequest<MarkerCollectionOKClickResponse>(new MarkerCollectionOKClickRequest(viewModel));
+
+            Assert.IsType<NoMarker>(markers[0]);
+            Assert.Null(markers[1]);
         }
     }
 }

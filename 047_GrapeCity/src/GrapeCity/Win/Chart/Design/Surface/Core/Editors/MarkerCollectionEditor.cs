@@ -112,15 +112,14 @@ namespace GrapeCity.Win.Chart.Design.Surface.Core.Editors
                 MarkerItemData[] items = new MarkerItemData[_items.Count];
                 for (int i = 0; i < _items.Count; i++)
                 {
-                    items[i] = _items[i].ToData();
+                    items[i] = GetItem(i);
                 }
                 return items;
             }
 
             /// <summary>
             /// A wrapper holding a null marker is replaced in place with an Automatic marker, so
-            /// the returned data always has a type name and OKClick later writes that Automatic
-            /// back.
+            /// the returned data always has a type name and OKClick later writes null back for it.
             /// </summary>
             public MarkerItemData GetItem(int index)
             {
@@ -139,14 +138,15 @@ namespace GrapeCity.Win.Chart.Design.Surface.Core.Editors
             }
 
             /// <summary>
-            /// This writes back the unwrapped Marker objects, in the order of the list.
+            /// This writes back the unwrapped Marker objects, in the order of the list, with null in
+            /// place of any Automatic instances made by this editor.
             /// </summary>
             public void OKClick()
             {
                 object[] items = new object[_items.Count];
                 for (int i = 0; i < _items.Count; i++)
                 {
-                    items[i] = _items[i].Value.Value;
+                    items[i] = _items[i].Value.Value is Automatic ? null : _items[i].Value.Value;
                 }
                 Items = items;
             }
