@@ -274,25 +274,29 @@ namespace C1.WPF.SpreadSheet.Toolbar
 
         /// <summary>
         /// The checks run in the order small, medium, large, so the first visible view is measured.
-        /// The large view is also the fallback when neither of the other two is visible. This
-        /// method expects all three views to exist.
+        /// The large view is also the fallback when neither of the other two is visible. A view
+        /// missing from the template is skipped, and an empty size is returned if none is found.
         /// </summary>
         private Size MeasureView(Size availableSize)
         {
-            if (smallView.Visibility == Visibility.Visible)
+            if (smallView != null && smallView.Visibility == Visibility.Visible)
             {
                 smallView.Measure(availableSize);
                 return smallView.DesiredSize;
             }
-            else if (mediumView.Visibility == Visibility.Visible)
+            else if (mediumView != null && mediumView.Visibility == Visibility.Visible)
             {
                 mediumView.Measure(availableSize);
                 return mediumView.DesiredSize;
             }
-            else
+            else if (largeView != null)
             {
                 largeView.Measure(availableSize);
                 return largeView.DesiredSize;
+            }
+            else
+            {
+                return new Size();
             }
         }
 
