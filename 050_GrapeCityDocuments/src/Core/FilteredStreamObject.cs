@@ -144,6 +144,7 @@ namespace GrapeCity.Documents.Core
 				// actual length written in its place.
 				long length = -1;
 				if (this is DocumentStreamObject docStream
+					&& docStream.Document?.IncrementalSource != null
 					&& docStream.Document.IncrementalSource.TryGetStreamLength(docStream, out long storedLength, out long actualLength)
 					&& storedLength != actualLength)
 				{
