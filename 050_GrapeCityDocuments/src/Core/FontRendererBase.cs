@@ -146,7 +146,7 @@ namespace GrapeCity.Documents.Core {
 
     String fontName, fullFontName;
     fullFontName = font.FullFontName;
-    if (!font.FontBold && !font.FontItalic || fullFontName.Contains("-")) {
+    if (!font.FontBold && !font.FontItalic || (fullFontName != null && fullFontName.Contains("-"))) {
     fontName = fullFontName;
     if (String.IsNullOrEmpty(fontName)) {
     fontName = font.FontFamilyName;

@@ -141,7 +141,7 @@ namespace GrapeCity.Documents.OpenType
             // Unstyled fonts, and styled fonts whose full name contains a hyphen, use the full
             // name unchanged apart from spaces. Only the family name and "Unknown" get a style
             // suffix.
-            if ((!textFont.FontBold && !textFont.FontItalic) || fullFontName.Contains("-"))
+            if ((!textFont.FontBold && !textFont.FontItalic) || (fullFontName != null && fullFontName.Contains("-")))
             {
                 s = fullFontName;
 
