@@ -253,9 +253,17 @@ namespace GrapeCity.Documents.Core
 
             public override int GetHashCode()
             {
-                // Hashes the array reference, not its contents. Two Equals-equal values with
-                // separate arrays will usually hash differently.
-                return this.Components.GetHashCode() ^ this.colorSpace.GetHashCode();
+                // Hashes the component values and the color space, so values that are
+                // Equals-equal hash alike.
+                unchecked
+                {
+                    int hash = this.colorSpace.GetHashCode();
+                    for (int i = 0; i < this.Components.Length; i++)
+                    {
+                        hash = hash * 31 + this.Components[i].GetHashCode();
+                    }
+                    return hash;
+                }
             }
 
             public override bool TryGetColor(byte alpha, out Color color)
