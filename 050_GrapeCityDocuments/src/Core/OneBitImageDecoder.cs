@@ -77,7 +77,7 @@ namespace GrapeCity.Documents.Core
 
 				// The padding bits at the end of a row are skipped by always stepping past the
 				// partial byte, so the next row starts byte-aligned.
-				if (fullPixels < width)
+				if (fullPixels < width && src < srcEnd)
 				{
 					byte last = *src;
 					int x = fullPixels;
