@@ -412,9 +412,9 @@ namespace GrapeCity.Documents.Core
 			{
 				float[] decode = image.GetDecode();
 
-				// The direct copy applies only when the converter is the shared constant itself,
-				// or an indexed space whose base is that constant.
-				if (state.BitsPerComponent == 8 && decode == null)
+				// The direct copy applies only to three-component samples whose converter is the
+				// shared constant itself.
+				if (state.BitsPerComponent == 8 && decode == null && state.ComponentCount == 3)
 				{
 					if ((ReferenceEquals(state.ColorConverter, @in.ColorSpaceConstants.b) ||
 						 (state.ColorConverter is io.IndexedColorSpace indexed &&
@@ -593,7 +593,7 @@ namespace GrapeCity.Documents.Core
 		}
 
 		/// <summary>
-		/// Returns null unless a single Read call delivers all width * height bytes, which makes
+		/// Returns null unless the stream delivers all width * height bytes, which makes
 		/// the caller fall back to the general path.
 		/// </summary>
 		private static byte[] ReadBytes(Stream stream, int width, int height)
@@ -601,7 +601,12 @@ namespace GrapeCity.Documents.Core
 			int length = checked(width * height);
 
 			byte[] data = new byte[length];
-			int read = stream.Read(data, 0, length);
+			int read = 0;
+			int chunk;
+			while (read < length && (chunk = stream.Read(data, read, length - read)) > 0)
+			{
+				read += chunk;
+			}
 
 			if (read != length)
 			{
