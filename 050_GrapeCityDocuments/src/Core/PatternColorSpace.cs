@@ -149,8 +149,8 @@ namespace GrapeCity.Documents.Core
 
             public override string ToString()
             {
-                // Throws when Resource is null, as for Default or a value parsed without context.
-                return string.Concat((string)"[", this.Name, (string)" (", this.Resource.ObjID.ToString(), (string)")] (", this.ColorSpace.ToString(), (string)")");
+                // Leaves the object id empty when Resource is null, as for Default or a value parsed without context.
+                return string.Concat((string)"[", this.Name, (string)" (", this.Resource?.ObjID.ToString(), (string)")] (", this.ColorSpace.ToString(), (string)")");
             }
 
             public override bool IsEqualTo(GroupKind.PaintSpec other)
