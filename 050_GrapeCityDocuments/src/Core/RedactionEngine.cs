@@ -812,9 +812,10 @@ namespace GrapeCity.Documents.Core
             private const float MinCoveredFraction = 0.05f;
 
             /// <summary>
-            /// This buffer is shared by all instances, so ApplyTo is not reentrant across threads.
+            /// This buffer is shared by all instances on the same thread.
             /// </summary>
-            private static readonly ByteList ByteBuffer = new ByteList();
+            [ThreadStatic]
+            private static ByteList ByteBuffer;
 
             public RedactTextOperatorEdit(int operatorIndex) : base(operatorIndex)
             {
@@ -888,6 +889,10 @@ namespace GrapeCity.Documents.Core
 
                         default:
                             PdfArray textArray = new GrapeCity.Documents.Pdf.Spec.PdfArray();
+                            if (ByteBuffer == null)
+                            {
+                                ByteBuffer = new ByteList();
+                            }
                             ByteBuffer.Clear();
 
                             foreach (GlyphRun2 run in newRuns)
@@ -1085,12 +1090,13 @@ namespace GrapeCity.Documents.Core
                 }
 
                 // The handler's image is only modified on a copy the code owns. An image that
-                // cannot be converted is left as it is.
+                // cannot be converted is removed.
                 GcBitmap bitmap = handler.Image.ToGcBitmap(out bool isOwnCopy);
 
                 if (bitmap == null)
                 {
-                    return 0;
+                    operators.RemoveAt(OperatorIndex);
+                    return -1;
                 }
 
                 if (!isOwnCopy)

@@ -65,10 +65,9 @@ namespace GrapeCity.Documents.OpenType
 		/// </summary>
 		private const float MinCoverage = 0.05f;
 		/// <summary>
-		/// Shared scratch buffer for the bytes of rebuilt text strings, so redaction must not run
-		/// on two threads at once.
+		/// Scratch buffer for the bytes of rebuilt text strings, one per redaction run.
 		/// </summary>
-		private static readonly ByteList byteBuffer = new ByteList();
+		private readonly ByteList byteBuffer = new ByteList();
 
 		private readonly IList<RedactAnnotation> annotations;
 		private readonly RedactOptions options;
