@@ -25,6 +25,8 @@ namespace GrapeCity.Documents.Core
             foreach(var v in obj.Array)
             {
                 var avu = v.UnwrapPostponedInit();
+                if(avu == null)
+                    continue;
                 // Indirect children get their own write-or-recurse decision. Direct children are
                 // walked here to reach any indirect objects nested inside them.
                 if(avu.Indirect)
