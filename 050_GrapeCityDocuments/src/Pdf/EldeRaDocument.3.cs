@@ -254,7 +254,7 @@ namespace GrapeCity.Documents.Pdf
             writer.AddDictEntryObjRef(PdfName.Std.Root, catalogBeginPos);
             writer.EndDict();
             writer.Write(PdfTokens.WHITESPACE);
-            writer.Write(PdfTokens.StartxRef);
+            writer.Write("%%EOF");
             writer.Write(PdfTokens.WHITESPACE);
         }
 
