@@ -726,7 +726,7 @@ namespace GrapeCity.Documents.Pdf
                 float angle;
                 Matrix3x2 rectMatrix;
                 DocumentUtils.DecomposeQuad(pt, out rectLocation, out rectSize, out angle, out rectMatrix);
-                gr.ApplyTransform(Matrix3x2.Multiply(Matrix3x2.Multiply(rectMatrix, matrix), origTf));
+                gr.Transform = Matrix3x2.Multiply(Matrix3x2.Multiply(rectMatrix, matrix), origTf);
                 switch (type)
                 {
                     case TextMarkupType.StrikeOut:
@@ -2295,11 +2295,11 @@ namespace GrapeCity.Documents.Pdf
                 TextLayout tl = g.CreateTextLayout();
                 if (multiLine)
                 {
-                    ConfigureTextLayout(tl, textRect.Width, textRect.Height, textFormat, text, false, textAlign, ParagraphAlignment.Near, extendLines: true);
+                    ConfigureTextLayout(tl, textRect.Width, textRect.Height, textFormat, text, false, textAlign, ParagraphAlignment.Near);
                 }
                 else
                 {
-                    ConfigureTextLayout(tl, textRect.Width, textRect.Height, textFormat, text, true, textAlign, ParagraphAlignment.Center);
+                    ConfigureTextLayout(tl, textRect.Width, textRect.Height, textFormat, text, true, textAlign, ParagraphAlignment.Center, extendLines: true);
                 }
 
                 using (PushClipIfOverflow(g, textRect, tl.ContentWidth, tl.ContentHeight))
