@@ -153,7 +153,7 @@ namespace GrapeCity.Documents.Pdf.Graphics.Images
       int bpp = _BitsPerComponent * 3;
       int len = n * bpp;
       // Only alpha is not stored: the method leaves it null.
-      int nbytes = (len + 7) >> 3;
+      int nbytes = ((w * bpp + 7) >> 3) * h;
 
       data = new byte[nbytes];
       alpha = null;
@@ -180,7 +180,7 @@ namespace GrapeCity.Documents.Pdf.Graphics.Images
           }
 
           if (jbits != 8 - _BitsPerComponent)
-            pBmp++;
+            pD++;
         }
 
         if (disposeBmp) src.Dispose();
