@@ -29,7 +29,7 @@ namespace GrapeCity.Documents.Pdf.Operators
         public PdfOperatorPosition Clone()
         {
             // Copies the index array, so Inc, Push or Pop on the clone never change this position.
-            return new PdfOperatorPosition { Index = (int[])Index.Clone() };
+            return new PdfOperatorPosition { Index = Index != null ? (int[])Index.Clone() : null };
         }
 
         /// <summary>

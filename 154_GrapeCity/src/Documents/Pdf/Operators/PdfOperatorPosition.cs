@@ -46,7 +46,7 @@ namespace GrapeCity.Documents.Pdf.Operators
         {
             return new PdfOperatorPosition
             {
-                Index = (int[])Index.Clone()
+                Index = Index != null ? (int[])Index.Clone() : null
             };
         }
 
