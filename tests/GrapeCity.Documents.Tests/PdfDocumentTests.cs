@@ -288,5 +288,20 @@ namespace GrapeCity.Documents.Tests
             doc.Load(new MemoryStream(System.Text.Encoding.ASCII.GetBytes(pdf.ToString())));
             return doc;
         }
+
+        // Job: the operators of a page that shows text with ' before any font is set are listed.
+        [Fact]
+        public void DescribeNextLineTextWithoutFont()
+        {
+            var doc = LoadObjects(new[]
+            {
+                "<< /Type /Catalog /Pages 2 0 R >>",
+                "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 200] /Contents 4 0 R >>",
+                "<< /Length 11 >>\nstream\nBT (x) ' ET\nendstream",
+            }, "");
+            var ops = GrapeCity.Documents.Pdf.Operators.OperatorList.Build(doc.Pages[0], 72, 72, true, false);
+            Assert.Equal("Move to the next line and show text []", ops.Find(o => o.Name == "'").Desc);
+        }
     }
 }

@@ -127,7 +127,7 @@ namespace GrapeCity.Documents.Pdf.Operators
         internal GlyphBounds GetGlyphRectangles()
         {
             var gm = Font;
-            if (gm == null)
+            if (gm == null || gm.Count == 0)
                 return null;
             var gs = GraphicsState;
             // Clip rendering mode draws nothing visible, so no glyph boxes are reported.
@@ -331,8 +331,8 @@ namespace GrapeCity.Documents.Pdf.Operators
         /// </summary>
         public override string Desc
         {
-            // Unlike ShowText, this reads Font directly and throws when there is no glyph data.
-            get { return "Move to the next line and show text [" + Font.e() + "]"; }
+            // Like ShowText, this shows empty text when there is no glyph data.
+            get { return "Move to the next line and show text [" + (Font == null ? string.Empty : Font.e()) + "]"; }
         }
 
     }
@@ -372,7 +372,7 @@ namespace GrapeCity.Documents.Pdf.Operators
         /// </summary>
         public override string Desc
         {
-            get { return "Move to the next line and show text [" + Font.e() + "]"; }
+            get { return "Move to the next line and show text [" + (Font == null ? string.Empty : Font.e()) + "]"; }
         }
 
         internal override void WriteOperands(ContentWriter a)

@@ -39,7 +39,7 @@ namespace GrapeCity.Documents.Pdf.Operators
             get { return "'"; }
         }
 
-        public override string Desc => $"Move to the next line and show text [{Font.GetText()}]";
+        public override string Desc => $"Move to the next line and show text [{Font?.GetText() ?? String.Empty}]";
     }
 
     /// <summary>
@@ -61,7 +61,7 @@ namespace GrapeCity.Documents.Pdf.Operators
 
         public override string Name => "\"";
 
-        public override string Desc => $"Move to the next line and show text [{Font.GetText()}]";
+        public override string Desc => $"Move to the next line and show text [{Font?.GetText() ?? String.Empty}]";
 
         internal override void WriteOperands(ContentWriter a)
         {
