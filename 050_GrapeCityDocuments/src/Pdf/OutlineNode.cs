@@ -161,6 +161,7 @@ namespace GrapeCity.Documents.Pdf
                 k != Spec.PdfName.Std.Last &&
                 k != Spec.PdfName.Std.Prev &&
                 k != Spec.PdfName.Std.Next);
+            Expanded = src.Expanded;
             if (src.HasChildren)
             {
                 foreach (OutlineNode chd in src.Children)

@@ -99,6 +99,7 @@ public class OutlineNode : PdfDictWrapper, IOwnedObject
 		// They describe the source tree, and the copied node gets its place through Children
 		// instead.
 		m_PdfObject = IPdfDictExt.CopyForMerge(src.m_PdfObject, data, IsCustomKey);
+		Expanded = src.Expanded;
 		if (src.HasChildren)
 		{
 			foreach (var child in src.Children)
