@@ -82,11 +82,11 @@ namespace GrapeCity.Documents.Pdf.Structure
                     // gives A at revision 2 and B at 0.
                     if (i < n - 1) // check maybe there's a revision number
                     {
-                        // The number itself is still passed to the parser on the next pass; items
-                        // it yields are added too.
+                        // The number is consumed here and is not passed to the parser.
                         if (a1[i + 1] is IPdfNumber num)
                         {
                             item.revisionNumber = num;
+                            i++;
                         }
                     }
                     res.Add(item);

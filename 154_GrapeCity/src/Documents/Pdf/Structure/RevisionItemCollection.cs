@@ -21,8 +21,8 @@ namespace GrapeCity.Documents.Pdf.Structure
 
                 for (int i = 0, cnt = arr.Length; i < cnt; i++)
                 {
-                    // A number that follows an item fails conversion here and is logged, so the
-                    // converter is expected to return null for numbers.
+                    // A number that follows an item is its revision number and is consumed
+                    // below, so it never reaches the converter.
                     var rev = revisonItem(arr[i]);
                     if (rev == null)
                     {
@@ -35,7 +35,10 @@ namespace GrapeCity.Documents.Pdf.Structure
                         // Shares the number object read from the file instead of copying its
                         // value.
                         if (arr[i + 1] is IPdfNumber r)
+                        {
                             rev.revisionNumber = r;
+                            i++;
+                        }
                     }
 
                     res.Add(rev);
