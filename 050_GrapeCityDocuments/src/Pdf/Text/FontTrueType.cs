@@ -144,7 +144,12 @@ namespace GrapeCity.Documents.Pdf.Text
 						if( tj.TryGetFloat( firstStringIndex, out offs, true ) )
 						{
 							offs = -offs / 1000;
-							// An adjustment before any string indexes -1 and fails.
+							// An adjustment before any character moves the text start instead.
+							if( charsProcessed == 0 )
+							{
+								state.AdvanceTextMatrix( offs * convDenom * shared.HorizontalScale / 100 );
+								continue;
+							}
 							glyphWidths[ charsProcessed - 1 ] += offs; //apply adjustment to the previous char
 							totalTextWidth += offs;
 						}
