@@ -550,7 +550,7 @@ namespace GrapeCity.Documents.Pdf.Writer
             if(writeZeroEntry)
             {
                 // The standard head of the free list: object 0, generation 65535, marked free.
-                this.Write("0000000000 65535 f");
+                this.Write("0000000000 65535 f ");
                 this.Write('\n');
             }
         }
@@ -566,8 +566,8 @@ namespace GrapeCity.Documents.Pdf.Writer
             int gen = obj != null ? obj.ObjID.Gen : 0;
 
             // Entries are fixed width, e.g. offset 1234, gen 0 gives "0000001234 00000 n" plus the
-            // line break, 20 bytes in all.
-            Write($"{offset:D10} {gen:D5} n");
+            // space and line break, 20 bytes in all.
+            Write($"{offset:D10} {gen:D5} n ");
             this.Write('\n');
         }
 
