@@ -100,9 +100,8 @@ namespace GrapeCity.Documents.Barcode
     {
       set
       {
-        // Checks the current field, not the incoming value, so a non-positive value can still be
-        // stored while the field is positive.
-        if (_supplementSpacing <= 0)
+        // Checks the incoming value, so only positive values can be stored.
+        if (value <= 0)
           throw new ArgumentOutOfRangeException(nameof(value), BarcodeMessages.PositiveValueMessage);
 
         if (_supplementSpacing == value)
