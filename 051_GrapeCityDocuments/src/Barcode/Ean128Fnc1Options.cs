@@ -130,13 +130,13 @@ namespace GrapeCity.Documents.Barcode
 			string[] vals = options.Split(new char[] { ';' });
 			try
 			{
-				// The fields are parsed in order. The first empty, missing or non-numeric field
-				// throws, and the exception is swallowed below. Fields before it keep their parsed
-				// values, and fields after it keep their defaults. For "144;x;0", Dpi becomes 144
-				// while BarAdjust and ModuleSize stay 0.
-				_dpi = int.Parse(vals[0], CultureInfo.InvariantCulture);
-				_barAdjust = int.Parse(vals[1], CultureInfo.InvariantCulture);
-				_moduleSize = int.Parse(vals[2], CultureInfo.InvariantCulture);
+				// The fields are parsed in order. Empty or missing fields are skipped and keep their
+				// defaults. The first non-numeric field throws, and the exception is swallowed below.
+				// Fields before it keep their parsed values, and fields after it keep their defaults.
+				// For "144;x;0", Dpi becomes 144 while BarAdjust and ModuleSize stay 0.
+				if (vals[0].Length > 0) _dpi = int.Parse(vals[0], CultureInfo.InvariantCulture);
+				if (vals.Length > 1 && vals[1].Length > 0) _barAdjust = int.Parse(vals[1], CultureInfo.InvariantCulture);
+				if (vals.Length > 2 && vals[2].Length > 0) _moduleSize = int.Parse(vals[2], CultureInfo.InvariantCulture);
 			}
 			catch (Exception)
 			{
