@@ -189,10 +189,24 @@ namespace GrapeCity.Documents.Barcode
 				}
 				else if ((item.Length > 4) && (item.Substring(0, 4).ToLower(CultureInfo.CurrentCulture) == "con="))
 				{
-					// Any "Con=" item turns structured append on. The number is stored without the
-					// 0..15 check, and a version of -1 is not raised to 1 here.
-					_con = true;
-					_conNo = int.Parse((item.Substring(4)), CultureInfo.CurrentCulture);
+					// "Con=True" or "Con=False" sets structured append; a number turns it on and sets
+					// the number. The number is stored without the 0..15 check, and a version of -1
+					// is not raised to 1 here.
+					string conText = item.Substring(4);
+					bool conFlag;
+					if (bool.TryParse(conText, out conFlag))
+					{
+						_con = conFlag;
+					}
+					else
+					{
+						_con = true;
+						_conNo = int.Parse(conText, CultureInfo.CurrentCulture);
+					}
+				}
+				else if ((item.Length > 6) && (item.Substring(0, 6).ToLower(CultureInfo.CurrentCulture) == "conno="))
+				{
+					_conNo = int.Parse(item.Substring(6), CultureInfo.CurrentCulture);
 				}
 				else if ((item.Length > 17) && (item.Substring(0, 17).ToLower(CultureInfo.CurrentCulture) == "encodingcodepage="))
 				{
