@@ -317,6 +317,10 @@ namespace GrapeCity.Documents.DataMatrix
                                 {
                                     buffer[length++] = 101;
                                 }
+                                else
+                                {
+                                    buffer[length++] = (byte)(value + 64);
+                                }
                             }
                             else
                             {
