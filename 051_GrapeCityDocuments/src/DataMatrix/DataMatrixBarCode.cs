@@ -1085,7 +1085,7 @@ namespace GrapeCity.Documents.DataMatrix
 			fallbackData[position++] = 231;
 			if (length > 249)
 			{
-				fallbackData[position++] = Randomize((byte)(249 + length / 249), position, byte.MaxValue);
+				fallbackData[position++] = Randomize((byte)(249 + length / 250), position, byte.MaxValue);
 			}
 			fallbackData[position++] = Randomize((byte)(length % 250), position, byte.MaxValue);
 			for (int i = start; i < start + length; ++i)
