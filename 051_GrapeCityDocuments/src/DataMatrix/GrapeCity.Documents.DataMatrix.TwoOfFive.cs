@@ -8,7 +8,7 @@ namespace GrapeCity.Documents.DataMatrix
 		public const char EmQuad = '\x2001';
 
 		/// <summary>
-		/// Weights digits 3,1,3,... from the leftmost non-zero digit and returns the amount that
+		/// Weights digits ...,1,3,1,3 ending with 3 at the rightmost digit and returns the amount that
 		/// brings the sum to a multiple of 10.
 		/// </summary>
 		public static char ComputeCheckDigit(string str)
@@ -16,7 +16,7 @@ namespace GrapeCity.Documents.DataMatrix
 			// Leading zeros are removed so the weighting starts at the first significant digit; an
 			// all-zero or empty string yields '0'.
 			str = str.TrimStart('0');
-			bool bCode = true;
+			bool bCode = str.Length % 2 == 1;
 			int val = 0;
 			foreach (var c in str)
 			{
