@@ -436,8 +436,8 @@ namespace GrapeCity.Documents.DataMatrix
 			}
 
 			int n = c_len - 1;
-			// Trailing zero groups are trimmed; a zero product ends with no groups.
-			while (n >= 0 && c.groups[n] == 0)
+			// Trailing zero groups are trimmed; a zero product keeps one zero group.
+			while (n > 0 && c.groups[n] == 0)
 			{
 				n--;
 				c_len--;
@@ -445,8 +445,8 @@ namespace GrapeCity.Documents.DataMatrix
 			if (c.groups.Count != c_len)
 				c.groups.RemoveRange(c_len, c.groups.Count - c_len);
 
-			// The sign is the exclusive-or of the operand signs.
-			c.isNegative = a.isNegative != b.isNegative;
+			// The sign is the exclusive-or of the operand signs; a zero product stays positive.
+			c.isNegative = a.isNegative != b.isNegative && !(c.groups.Count == 1 && c.groups[0] == 0);
 
 			return c;
 		}
@@ -822,7 +822,7 @@ namespace GrapeCity.Documents.DataMatrix
 
 			// High zero groups are trimmed so later count comparisons stay valid.
 			int n = a_len - 1;
-			while (n >= 0 && result.groups[n] == 0)
+			while (n > 0 && result.groups[n] == 0)
 			{
 				n--;
 				a_len--;
@@ -886,8 +886,9 @@ namespace GrapeCity.Documents.DataMatrix
 				quotient = BigNumber.Add(quotient, body);
 			}
 			BigNumber r = ff ? quotient : remainder;
-			// Both quotient and remainder take the exclusive-or of the operand signs.
-			r.isNegative = a.isNegative ^ b.isNegative;
+			// The quotient takes the exclusive-or of the operand signs and the remainder the sign
+			// of a; a zero result stays positive.
+			r.isNegative = (ff ? a.isNegative ^ b.isNegative : a.isNegative) && BigNumber.Compare(r, new BigNumber(0), false) != 0;
 			return r;
 		}
 		#endregion Private Methods
