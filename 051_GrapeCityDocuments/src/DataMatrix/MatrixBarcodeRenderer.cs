@@ -102,8 +102,8 @@ namespace GrapeCity.Documents.DataMatrix
                     }
                     x += ScalePercent(BarHeight);
                 }
-                // The row step is scaled a second time, unlike the rectangle height.
-                top += ScalePercent(rowHeight);
+                // The row step matches the rectangle height.
+                top += rowHeight;
             }
         }
     }
