@@ -103,7 +103,7 @@ namespace GrapeCity.Documents.DataMatrix
                     }
                     x += this.ScalePercent(this.BarHeight);
                 }
-                y += ScalePercent(h);
+                y += h;
             }
         }
     }
@@ -224,6 +224,9 @@ namespace GrapeCity.Documents.DataMatrix
 
         internal override void Encode()
         {
+            Array.Clear(DATA_MAX_WORDS, 0, DATA_MAX_WORDS.Length);
+            this.DataPos = 0;
+            this._numericMode = TextMode.Numeric;
             EncodeGs1();
             // DataPos is the total number of bits written, so it sets how many bytes are emitted.
             m_Cdwds = Vectortoreverse(DATA_MAX_WORDS, DataPos);
