@@ -108,7 +108,7 @@ namespace GrapeCity.Documents.DataMatrix
                     cg += ScalePercent(BarHeight);
                 }
 
-                cd += ScalePercent(this.rowHeight);
+                cd += this.rowHeight;
             }
             return;
         }
