@@ -164,7 +164,7 @@ namespace GrapeCity.Documents.DataMatrix
 			// This draws the middle separator row: single modules from module 5 onward, every
 			// second module, 21 in all.
 			barRight = BarHeight * 5.0;
-			scaleTop = ScaleFactor + BarHeight;
+			scaleTop = ScaleFactor + maximumWidth;
 			for (int iSep = 4; iSep < 46; iSep += 2)
 			{
 				DrawRectangle(g, color, scaleLeft + barRight + baseTop, scaleTop + startroll, scaleLeft + barRight + BarHeight + baseTop, scaleTop + maximumWidth + startroll);
@@ -172,7 +172,7 @@ namespace GrapeCity.Documents.DataMatrix
 			}
 
 			barRight = 0.0;
-			scaleTop += BarHeight * 2.0;
+			scaleTop += maximumWidth * 2.0;
 			DrawRectangle(g, color, scaleLeft + barRight + baseTop, scaleTop + startroll, scaleLeft + barRight + ScalePercent(BarHeight) + baseTop, scaleTop + ScaleFactor + startroll);
 			barRight += BarHeight * 2.0;
 
