@@ -116,7 +116,7 @@ namespace GrapeCity.Documents.DataMatrix
 			DrawRectangle(g, color, scaleLeft + barRight + baseTop, scaleTop + startroll, scaleLeft + barRight + ScalePercent(BarHeight) + baseTop, iHeight + startroll);
 
 			barRight = 0.0;
-			scaleTop = iHeight + BarHeight;
+			scaleTop = iHeight + maximumWidth;
 			iHeight = scaleTop + maximumWidth * 7.0;
 			DrawRectangle(g, color, scaleLeft + barRight + baseTop, scaleTop + startroll, scaleLeft + barRight + ScalePercent(BarHeight) + baseTop, iHeight + startroll);
 			barRight += (BarHeight * 2);
