@@ -25,6 +25,8 @@ namespace GrapeCity.Documents.DataMatrix
         {
             int barsPerChar = 21;
             int charCount = fallbackData.Length / barsPerChar;
+            if (charCount == 0)
+                return 0;
             if ((int)this.Gs1Composite == (int)(BarCodeCaptionPosition.None))
                 if (this.RowCount > charCount)
                     this.RowCount = charCount;
@@ -179,7 +181,7 @@ namespace GrapeCity.Documents.DataMatrix
                 double maxX = this.BarHeight * (rowChars * 49);// maximum x
 
                 if (barDrawn)
-                    this.DrawRectangle(device, color, startX + startXsep + captionOffset, startY, startX + startXsep + this.ScalePercent(step), startY + this.ScaleFactor + captionOffset);
+                    this.DrawRectangle(device, color, startX + startXsep, startY + captionOffset, startX + startXsep + this.ScalePercent(step), startY + this.ScaleFactor + captionOffset);
 
                 barDrawn = !barDrawn;
                 startXsep += step;
