@@ -58,7 +58,7 @@ namespace GrapeCity.QuaveRen.Web.Viewer.Endpoints
         /// </summary>
         /// <param name="ex"></param>
         /// <returns><see cref="HttpResult"/></returns>
-		public static HttpResult Error(Exception ex) => new ObjectResult(500, new { error = ex.Message, code = ex.Message, message = ex.ToString() });
+		public static HttpResult Error(Exception ex) => new ObjectResult(500, new { error = ex.Message, code = ex.Message, message = ex.Message });
 
 		public static readonly HttpResult NotFound = new HttpResult((int) HttpStatusCode.NotFound);
 		public static readonly HttpResult Success = new HttpResult((int) HttpStatusCode.OK);
