@@ -49,5 +49,19 @@ namespace Web.Tests
             Assert.Contains("\"status\":\"Failed\"", export.Text);
             Assert.Contains("\"errorCode\":\"NoLicense\"", export.Text);
         }
+
+        [Fact]
+        public void AnIntegerParameterBeyondItsRangeIsKeptAsSubmitted()
+        {
+            const string rdlx = "<Report xmlns=\"http://schemas.microsoft.com/sqlserver/reporting/2005/01/reportdefinition\"><ReportParameters>" +
+                "<ReportParameter Name=\"Count\"><DataType>Integer</DataType><Prompt>Count</Prompt></ReportParameter></ReportParameters>" +
+                "<Body><Height>1in</Height></Body><Width>6.5in</Width></Report>";
+            var renderings = ReportServiceFactory.GetRenderingService(new RenderingConfiguration(null, null, null, new System.Collections.ObjectModel.Collection<GrapeCity.QuaveRen.Web.Viewer.DataProviderInfo>()));
+            var context = new ViewerContext(new DelegateReportProvider(id => new GrapeCity.QuaveRen.PageReport(new StringReader(rdlx))), null, renderings, null, false);
+
+            var values = Write(ReportEndpoints.ReportParameterValues("Count.rdlx", new ReportEndpoints.ParameterValuesQuery { Values = new Dictionary<string, object[]> { ["Count"] = new object[] { "99999999999" } }, Request = new[] { "Count" } }, context));
+            Assert.Equal(200, values.StatusCode);
+            Assert.Contains("\"vals\":[\"99999999999\"]", values.Text);
+        }
     }
 }

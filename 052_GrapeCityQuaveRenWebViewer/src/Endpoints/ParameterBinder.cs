@@ -164,6 +164,10 @@ namespace GrapeCity.QuaveRen.Web.Viewer.Endpoints {
             {
                 return val;
             }
+            catch (OverflowException)
+            {
+                return val;
+            }
         }
 
 		public static ParameterCollection GetDocumentParameters(this Report report, RenderingConfiguration config) {
