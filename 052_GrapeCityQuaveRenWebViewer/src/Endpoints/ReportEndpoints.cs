@@ -89,7 +89,7 @@ namespace GrapeCity.QuaveRen.Web.Viewer.Endpoints
 				{
 					IsCanceled = true,
 					ProgressCounter = renderTask.ProgressCounter,
-					Status = renderTask.IsCanceled ? "Cancelled" : "Complete"
+					Status = renderTask.IsCanceled ? "Cancelled" : renderTask.Task.IsFaulted ? "Failed" : "Complete"
 				} );
 			}
 
@@ -303,10 +303,11 @@ namespace GrapeCity.QuaveRen.Web.Viewer.Endpoints
 				}
 				catch( Exception ex )
 				{
-					// Errors inside the continuation are kept in a local rather than thrown, so
-					// the request can still reply with a formatted "Failed" result instead of an
-					// unobserved task fault.
+					// Errors inside the continuation are kept in a local, so the request can still
+					// reply with a formatted "Failed" result, and are rethrown so the view task
+					// faults when the request has already answered.
 					exception = ex;
+					throw;
 				}
 
 			}, viewTask.CancellationToken.Token, TaskContinuationOptions.OnlyOnRanToCompletion, TaskScheduler.Current );
@@ -394,7 +395,7 @@ namespace GrapeCity.QuaveRen.Web.Viewer.Endpoints
 					errorCode = errorCode,
 					data = data,
 					exceptionType = exception.GetType().Name,
-					stackTrace = exception.StackTrace
+					stackTrace = ( string )null
 				}
 			};
 
