@@ -71,7 +71,7 @@ namespace GrapeCity.QuaveRen.Web.Viewer.Endpoints
 
             // Raw HTML is chosen only by the presence of the RawHtml key. Its value is not read,
             // so "false" also turns it on.
-            var useRawHtml = (exportSettings?.Settings).Get("RawHtml") != null;
+            var useRawHtml = exportSettings?.Settings?.Get("RawHtml") != null;
 
             if (onPageReady != null)
             {
