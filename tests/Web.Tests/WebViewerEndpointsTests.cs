@@ -63,5 +63,17 @@ namespace Web.Tests
             Assert.Equal(200, values.StatusCode);
             Assert.Contains("\"vals\":[\"99999999999\"]", values.Text);
         }
+
+        [Fact]
+        public void ASectionDocumentExportedToXlsxIsAnOpenXmlWorkbook()
+        {
+            var document = new GrapeCity.QuaveRen.Document.SectionDocument();
+            document.Pages.Add(new GrapeCity.QuaveRen.Document.Section.Page());
+
+            var output = new MemoryStream();
+            var format = new ReportRenderer2().Export("Xlsx", document, output, new ExportRequest(TypedId<DocumentTask>.New(), new Dictionary<string, string>(), "Xlsx"));
+            Assert.Equal(".xlsx", format.FileExtension);
+            Assert.Equal("PK", Encoding.ASCII.GetString(output.ToArray(), 0, 2));
+        }
     }
 }

@@ -502,7 +502,10 @@ namespace GrapeCity.QuaveRen.Web.Viewer.Endpoints
                     {
                         using (var outputStream = originalStream.UseMemoryBuffer())
                         {
-                            SettingsExtensions.ApplyTo(exportSettings.Settings, new Xls.XlsExport(), true, false).Export(document, outputStream);
+                            // The format is set after the settings, which reset it to its default (Xls).
+                            var xlsxExport = SettingsExtensions.ApplyTo(exportSettings.Settings, new Xls.XlsExport(), true, false);
+                            xlsxExport.FileFormat = global::GrapeCity.SpreadBuilder.FileFormat.Xlsx;
+                            xlsxExport.Export(document, outputStream);
                         }
                         return new OutputFormat("application/vnd.openxmlformats-officedocument.spreadsheetml.sheet", ".xlsx");
                     }
