@@ -170,7 +170,7 @@ internal static class BaseRenderingService
         // Presort runs before the parameter manager is created, so the parameters are read from
         // the presorted report.
         report.Presort();
-        var reportParameters = GetDocumentParameters(report);
+        var reportParameters = GetDocumentParameters(report, config);
         ApplyParameters(reportParameters, renderSettings.Parameters);
         // A multi-value parameter passes its whole value array. A single-value parameter passes
         // only the first element, and a parameter with no values passes null. For example,
