@@ -38,12 +38,12 @@ namespace GrapeCity.QuaveRen.Aspnetcore.Viewer.Implementation
                         view.Cancel.Cancel();
                         // Waits for the view's HTML export to finish before its buffer is
                         // disposed, so the export never writes into a released buffer.
-                        view.ExportHtmlTask.Wait();
+                        try { view.ExportHtmlTask.Wait(); } catch (AggregateException) { }
                         (view.StreamBuffer as IDisposable)?.Dispose();
                     }
                 }
 
-                (task.Task.Result as RdlDocument)?.SaveToStreamBuffer.Wait();
+                try { (task.Task.Result as RdlDocument)?.SaveToStreamBuffer.Wait(); } catch (AggregateException) { }
                 task.Dispose();
             }
         }
