@@ -77,7 +77,7 @@ namespace GrapeCity.QuaveRen.Aspnetcore.Viewer
             // Waits at most one second for the HTML export. If it is still running, the reply is
             // 202 and carries the ready page count inside a JSON string rather than as a plain
             // field.
-            if (!view.ExportHtmlTask.Wait(1000))
+            if (Task.WaitAny(new[] { view.ExportHtmlTask }, 1000) < 0)
             {
                 return Response.Json(202, new
                 {
@@ -85,6 +85,15 @@ namespace GrapeCity.QuaveRen.Aspnetcore.Viewer
                     json = JsonConvert.SerializeObject(new { ReadyPagesCount = view.ReadyPagesCount, ViewId = viewId }),
                     errorMessage = (object)null,
                     status = (object)null,
+                });
+            }
+            else if (view.ExportHtmlTask.IsFaulted)
+            {
+                return Response.Json(200, new
+                {
+                    status = "Failed",
+                    error = false,
+                    errorMessage = view.ExportHtmlTask.Exception?.InnerException?.Message,
                 });
             }
             else
@@ -110,9 +119,9 @@ namespace GrapeCity.QuaveRen.Aspnetcore.Viewer
                 // the view and wait for its export. Only after that are the view's buffer and the
                 // document disposed, so no write lands in a disposed stream.
                 doc.Cancel.Cancel();
-                (doc.Task.Result as RdlDocument)?.SaveToStreamBuffer.Wait();
+                try { (doc.Task.Result as RdlDocument)?.SaveToStreamBuffer.Wait(); } catch (AggregateException) { }
                 view.Cancel.Cancel();
-                view.ExportHtmlTask.Wait();
+                Task.WaitAny(view.ExportHtmlTask);
                 (view.StreamBuffer as IDisposable)?.Dispose();
                 doc.Dispose();
             }
@@ -207,7 +216,7 @@ namespace GrapeCity.QuaveRen.Aspnetcore.Viewer
             var viewTask = new ViewTask(documentId, streamBuffer);
             docTask.RegisterViewTask(viewId);
             // The continuation runs even when rendering fails. t.Result then throws inside the
-            // try, and the error is returned through exception instead of propagating.
+            // try, and the error is recorded in exception and the task is left faulted.
             var task = docTask.Task.ContinueWith(t => {
                 try
                 {
@@ -221,6 +230,7 @@ namespace GrapeCity.QuaveRen.Aspnetcore.Viewer
                 catch(Exception e)
                 {
                     exception = e;
+                    throw;
                 }
             });
 
