@@ -73,9 +73,8 @@ namespace GrapeCity.QuaveRen.Aspnetcore.Viewer
         /// <returns>A Response object.</returns>
         public static Response Error(Exception ex)
         {
-            // The body includes the full exception text with its stack trace, not only the
-            // message.
-            return new JsonResponse(500, new { error = ex.Message, details = ex.ToString() });
+            // The body carries only the exception message; the stack trace stays on the server.
+            return new JsonResponse(500, new { error = ex.Message, details = ex.Message });
         }
 
         /// <summary>
