@@ -64,7 +64,7 @@ internal static partial class OwinBridge {
             }
         }
         public void Add(string key, string[] values) {
-            headers.Add(key, values);
+            headers.AppendValues(key, values);
         }
     }
 }
