@@ -22,7 +22,7 @@ namespace GrapeCity.QuaveRen.Imports.Excel.Deflate
             if (hslColor.Lightness > 1)
                 hslColor.Lightness = 1.0;
             else if (hslColor.Lightness <= 0)
-                hslColor.Lightness = 0.1f;
+                hslColor.Lightness = a;
             return hslColor.HslToRgb();
         }
 

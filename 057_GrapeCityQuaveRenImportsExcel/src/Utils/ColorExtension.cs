@@ -26,7 +26,7 @@ namespace GrapeCity.QuaveRen.Imports.Excel.Utils
             if (hsl.Lightness > 1)
                 hsl.Lightness = 1;
             else if (hsl.Lightness <= 0)
-                hsl.Lightness = 0.1f;
+                hsl.Lightness = percent;
 
             return hsl.HslToRgb();
         }
