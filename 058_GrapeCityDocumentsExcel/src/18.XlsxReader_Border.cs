@@ -400,8 +400,8 @@ namespace GrapeCity.Documents.Excel
 
         /// <summary>
         /// Rebuilds EdgeFlags from values: an edge is flagged when its line style is not None.
-        /// HorizontalBorder and VerticalBorder are neither refreshed nor flagged here, so their
-        /// flags are always dropped by this call.
+        /// HorizontalBorder and VerticalBorder are refreshed and flagged the same way as the
+        /// four sides.
         /// </summary>
         public void ApplyDefaults()
         {
@@ -418,6 +418,12 @@ namespace GrapeCity.Documents.Excel
             this.BottomBorder.ApplyDefaults();
             if (this.BottomBorder.PartFlags != BorderParts.None)
                 this.EdgeFlags |= BorderEdges.Bottom;
+            this.HorizontalBorder.ApplyDefaults();
+            if (this.HorizontalBorder.PartFlags != BorderParts.None)
+                this.EdgeFlags |= BorderEdges.Horizontal;
+            this.VerticalBorder.ApplyDefaults();
+            if (this.VerticalBorder.PartFlags != BorderParts.None)
+                this.EdgeFlags |= BorderEdges.Vertical;
             this.DiagonalBorder.ApplyDefaults();
             if (this.DiagonalBorder.PartFlags != BorderParts.None)
                 this.EdgeFlags |= BorderEdges.Diagonal;
