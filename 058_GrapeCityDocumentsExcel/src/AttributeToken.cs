@@ -25,7 +25,7 @@ namespace GrapeCity.Documents.Excel
 
         public override FormulaToken2 CreateInstance()
         {
-            return new AttributeToken(Position);
+            return new AttributeToken(Position) { IsOptional = isOptional };
         }
 
         public override void Write(FragmentBuilder builder, FormulaCell context)
