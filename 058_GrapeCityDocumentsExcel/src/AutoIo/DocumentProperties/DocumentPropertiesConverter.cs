@@ -79,7 +79,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.DocumentProperties
         case CellValueType.DateTime:
           value = new PropertyValue()
           {
-            DateValue = Convert.ToDateTime(property.k).ToString("s", (IFormatProvider) CultureInfo.InvariantCulture) + "Z"
+            DateValue = Convert.ToDateTime(property.k).ToUniversalTime().ToString("s", (IFormatProvider) CultureInfo.InvariantCulture) + "Z"
           };
           break;
         case CellValueType.String:
