@@ -1,5 +1,6 @@
 using Newtonsoft.Json;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace GrapeCity.Documents.Excel.AutoIo
 {
@@ -29,8 +30,8 @@ namespace GrapeCity.Documents.Excel.AutoIo
       if (value.DoubleValue.HasValue)
         return value.DoubleValue.Value;
       double result;
-      // This parse uses the current culture, so "1,5" can read differently between machines.
-      return value.TextValue != null && double.TryParse(value.TextValue, out result) ? result : 0.0;
+      // This parse uses the invariant culture, so the text reads the same on every machine.
+      return value.TextValue != null && double.TryParse(value.TextValue, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out result) ? result : 0.0;
     }
 
     public DoubleOrTextValue Clone() => (DoubleOrTextValue) this.MemberwiseClone();
