@@ -85,9 +85,13 @@ namespace GrapeCity.Documents.Excel.AutoIo
             {
                 CacheableType propertyType = property.Target;
                 var mapping = propertyType.Mapping;
-                // Every value without a mapping is parsed as a 32-bit integer, so non-integer
-                // properties need a mapping.
+                // Every value without a mapping is parsed as a 32-bit integer, except nullable
+                // doubles, which are parsed with the invariant culture.
                 string valueExpression = "Convert.ToInt32(value)";
+                if (mapping == null && propertyType.ValueType == typeof(double?))
+                {
+                    valueExpression = "Convert.ToDouble(value, global::System.Globalization.CultureInfo.InvariantCulture)";
+                } // End If
                 if (mapping != null)
                 {
                     valueExpression = mapping.GetTypeName(TypeNameFormatter.ToCSharpName) + ".Default.Convert(" + valueExpression + ")";
@@ -231,7 +235,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 else
                 {
                     // Without a mapping the Java reader uses the boxed type's valueOf, unlike the
-                    // C# reader, which always uses Convert.ToInt32.
+                    // C# reader, which uses Convert.ToInt32 for all but nullable doubles.
                     toValue = TypeNameFormatter.GetJavaTypeName(propertyType.ValueType) + ".valueOf(numValue)";
                 } // End If
                 if (propertyType.Options != null)
