@@ -155,7 +155,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                     .Name("dropStyle")
                     .EnumType(new object[]
                     {
-                        "Combo", 
+                        "combo", 
                         "comboedit", 
                         "simple"
                     });
