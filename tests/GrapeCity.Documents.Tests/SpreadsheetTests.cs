@@ -253,5 +253,29 @@ namespace GrapeCity.Documents.Tests
             var workbook = new Workbook();
             Assert.Throws<System.ArgumentException>(() => workbook.Open(new MemoryStream(new byte[8]), (OpenFileFormat)99));
         }
+
+        // A check box list's items come back from JSON as they were set, and an item given as a plain value in the
+        // file is read as an item and kept when the workbook is saved and opened again.
+        [Fact]
+        public void CheckBoxListItemsRoundTripThroughJson()
+        {
+            var workbook = new Workbook();
+            var cellType = new CheckBoxListCellType();
+            cellType.Items.Add(new SelectFieldItem { Text = "A", Value = "a" });
+            cellType.Items.Add(new SelectFieldItem { Text = "One", Value = 1d });
+            workbook.Worksheets[0].Range["A1"].CellType = cellType;
+            string json = workbook.ToJson();
+            int items = json.IndexOf("\"items\":[");
+            Assert.True(items >= 0);
+            json = json.Insert(items + 9, "\"b\",");
+
+            var loaded = new Workbook();
+            loaded.FromJson(json);
+            var again = new Workbook();
+            again.FromJson(loaded.ToJson());
+            var back = (CheckBoxListCellType)again.Worksheets[0].Range["A1"].CellType;
+            Assert.Equal(new object[] { "b", "a", 1d }, back.Items.Select(i => i.Value));
+        }
+
     }
 }

@@ -116,8 +116,16 @@ namespace GrapeCity.Documents.Excel.AutoIo.Styles
                 {
                     foreach (ConditionalSpec item in Cells)
                     {
-                        // Assumes every entry has a Rule; unlike BuildComboItems there is no null
-                        // check here.
+                        // An entry without a Rule holds a plain value, taken in the order
+                        // BuildComboItems uses; it becomes an item with that value and no text.
+                        // Entries with no value at all are dropped.
+                        if (item.Rule == null)
+                        {
+                            object plain = item.Threshold.HasValue ? (object)item.Threshold.Value : item.Name ?? (object)item.Flag;
+                            if (plain != null)
+                                SelectFieldItemList.Add(new SelectFieldItem() { Value = plain });
+                            continue;
+                        }
                         SelectFieldItem sf = new SelectFieldItem() { Text = item.Rule.Text };
                         if (item.Rule.Value != null)
                         {
@@ -223,16 +231,32 @@ namespace GrapeCity.Documents.Excel.AutoIo.Styles
         public string Orientation { get => shapeFormat?.Tag; set { EnsureShapeFormat(); shapeFormat.Tag = value; } }
         public Newtonsoft.Json.Linq.JObject Extras { get => _ExtendProperties; set => _ExtendProperties = value; }
 
+        private static DoubleOrTextValue ToCellValue(object value)
+        {
+            if (value == null)
+                return null;
+            switch (value)
+            {
+                case float f:
+                case double db:
+                case int i32:
+                case long lg:
+                    return new DoubleOrTextValue() { DoubleValue = Convert.ToDouble(value) };
+                default:
+                    return new DoubleOrTextValue() { TextValue = value.ToString() };
+            }
+        }
+
         /// <summary>
         /// Writes a cached list back into Cells. The select-item list takes precedence if both
         /// lists exist; with neither list, Cells is left unchanged.
         /// </summary>
         internal void SyncCells()
         {
-            // Each value is stored as JSON text, so a double 1 becomes TextValue "1" and a string
-            // "a" becomes "\"a\"", not the plain string.
+            // Each value is stored as in the combo path: float, double, int and long become
+            // DoubleValue, any other value becomes TextValue through ToString.
             if (SelectFieldItemList != null)
-                this.Cells = SelectFieldItemList?.Select(a => new ConditionalSpec() { Rule = new CellDetail() { Text = Convert.ToString(a.Text, CultureInfo.InvariantCulture), Value = new DoubleOrTextValue() { TextValue = Newtonsoft.Json.JsonConvert.SerializeObject(a.Value) } } }).ToList();
+                this.Cells = SelectFieldItemList?.Select(a => new ConditionalSpec() { Rule = new CellDetail() { Text = Convert.ToString(a.Text, CultureInfo.InvariantCulture), Value = ToCellValue(a.Value) } }).ToList();
             else if (SelectFieldValueList != null)
                 this.Cells = SelectFieldValueList?.Select(
                     a =>
