@@ -114,8 +114,8 @@ namespace GrapeCity.Documents.Excel.AutoIo.Styles
     {
       return new FontStyle2()
       {
-        Bold = this.Italic,
-        Italic = this.Bold,
+        Bold = this.Bold,
+        Italic = this.Italic,
         Size = this.Size,
         Name = this.FontNames[0],
         Flags = FontParts.Size | FontParts.Name | FontParts.Bold | FontParts.Italic
