@@ -949,11 +949,11 @@ namespace GrapeCity.Documents.Excel.AutoIo.Styles
         public override int GetHashCode()
         {
             // For the lists, only the counts go into the hash, with -1 for null. Data is hashed
-            // through EqualityComparer<JToken>.Default, which uses the token object's own
-            // GetHashCode. That is not the structural measure DeepEquals uses, so a deep-equal
-            // Data can give a different hash. The rest of the fields follow the same order as
+            // through JToken.EqualityComparer, which hashes the token's structure and values.
+            // That is the same structural measure DeepEquals uses, so a deep-equal Data gives
+            // the same hash. The rest of the fields follow the same order as
             // Equals.
-            return (((((((unchecked(-199533508 * -1521134295) + this.Rows.GetHashCode()) * -1521134295 + this.Columns.GetHashCode()) * -1521134295 + (this.Headers == null ? -1 : this.Headers.Count)) * -1521134295 + (this.Footers == null ? -1 : this.Footers.Count)) * -1521134295 + (this.Cells == null ? -1 : this.Cells.Count)) * -1521134295 + System.Collections.Generic.EqualityComparer<Newtonsoft.Json.Linq.JToken>.Default.GetHashCode(this.Data)) * -1521134295 + this.MinValue.GetHashCode()) * -1521134295 + this.MaxValue.GetHashCode();
+            return (((((((unchecked(-199533508 * -1521134295) + this.Rows.GetHashCode()) * -1521134295 + this.Columns.GetHashCode()) * -1521134295 + (this.Headers == null ? -1 : this.Headers.Count)) * -1521134295 + (this.Footers == null ? -1 : this.Footers.Count)) * -1521134295 + (this.Cells == null ? -1 : this.Cells.Count)) * -1521134295 + Newtonsoft.Json.Linq.JToken.EqualityComparer.GetHashCode(this.Data)) * -1521134295 + this.MinValue.GetHashCode()) * -1521134295 + this.MaxValue.GetHashCode();
         }
     }
 
