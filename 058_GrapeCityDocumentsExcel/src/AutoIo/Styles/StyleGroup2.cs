@@ -38,7 +38,15 @@ namespace GrapeCity.Documents.Excel.AutoIo.Styles
 		public override int GetHashCode()
 		{
 			int hashCode = -241785374;
-			hashCode = hashCode * -1521134295 + EqualityComparer<IReadOnlyList<CombinedStyle>>.Default.GetHashCode(Entries);
+			int entriesHash = 0;
+			if (Entries != null)
+			{
+				foreach (CombinedStyle entry in Entries)
+				{
+					entriesHash = entriesHash * -1521134295 + EqualityComparer<CombinedStyle>.Default.GetHashCode(entry);
+				}
+			}
+			hashCode = hashCode * -1521134295 + entriesHash;
 			hashCode = hashCode * -1521134295 + EqualityComparer<ExtendedStyle>.Default.GetHashCode(Extended);
 			return hashCode;
 		}
