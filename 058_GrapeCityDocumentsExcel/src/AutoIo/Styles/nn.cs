@@ -750,6 +750,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.Styles
     internal class LegendEntry
     {
         private ListGroup _primary;
+        private ListGroup _secondary;
         private string _code;
         private ShapeData _mode;
 
@@ -773,8 +774,8 @@ namespace GrapeCity.Documents.Excel.AutoIo.Styles
 
         public ListGroup Secondary
         {
-            get { return _primary; }
-            set { _primary = value; }
+            get { return _secondary; }
+            set { _secondary = value; }
         }
         
         /// <summary>
