@@ -229,9 +229,9 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 }
                 else if (useAngleBracketArgs)
                 {
-                    // The argument list is placed before the type name here, so List<int> yields
-                    // "<Integer>List".
-                    return "<" + string.Join(",", genericTypes.Select(t => FormatJavaName(t, useAngleBracketArgs, omitTypeArguments))) + ">" + typeName;
+                    // The argument list follows the type name, so List<int> yields
+                    // "List<Integer>".
+                    return typeName + "<" + string.Join(",", genericTypes.Select(t => FormatJavaName(t, useAngleBracketArgs, omitTypeArguments))) + ">";
                 }
                 else
                 {
