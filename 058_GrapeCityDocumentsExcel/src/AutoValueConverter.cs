@@ -20,8 +20,7 @@ namespace GrapeCity.Documents.Excel
             {
                 return false;
             }
-            // Only Int16, Int32 and Int64 are claimed, yet WriteJson unboxes to int, so a boxed
-            // Int16 or Int64 would throw an invalid cast there.
+            // Only Int16, Int32 and Int64 are claimed.
             return (objectType == typeof(Int16) || objectType == typeof(Int32) || objectType == typeof(Int64));
         }
 
@@ -37,14 +36,14 @@ namespace GrapeCity.Documents.Excel
                 // Any string is read as -1, not just "auto".
                 if (reader.TokenType == JsonToken.String)
                 {
-                    return -1;
+                    return Convert.ChangeType(-1, Nullable.GetUnderlyingType(objectType) ?? objectType);
                 }
 
-                // Convert.ToInt32 throws OverflowException for values out of int range; the catch
-                // below turns that into a serialization exception.
+                // Convert.ChangeType throws OverflowException for values out of the target type's
+                // range; the catch below turns that into a serialization exception.
                 if (reader.TokenType == JsonToken.Integer)
                 {
-                    return Convert.ToInt32(reader.Value);
+                    return Convert.ChangeType(reader.Value, Nullable.GetUnderlyingType(objectType) ?? objectType);
                 }
             }
             catch (Exception)
@@ -62,8 +61,8 @@ namespace GrapeCity.Documents.Excel
                 writer.WriteNull();
                 return;
             }
-            // Unboxing requires the value to be a boxed int.
-            int val = (int)value;
+            // Any of the claimed integer types widens to a 64-bit value.
+            long val = Convert.ToInt64(value);
             if (val == -1)
             {
                 writer.WriteValue("auto");
