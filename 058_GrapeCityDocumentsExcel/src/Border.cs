@@ -114,7 +114,7 @@ namespace GrapeCity.Documents.Excel
                     }
                     BorderEdge edge = default(BorderEdge);
                     edge.Color = new ExcelColor();
-                    if (value == 0)
+                    if (value == 0 || value == -4105)
                     {
                         edge.Color.Kind = ColorKind.Auto;
                         edge.Color.Value = 0;

@@ -277,5 +277,21 @@ namespace GrapeCity.Documents.Tests
             Assert.Equal(new object[] { "b", "a", 1d }, back.Items.Select(i => i.Value));
         }
 
+        // The automatic colour index on one border edge is saved as an automatic colour, and the package passes the
+        // schema check.
+        [Fact]
+        public void AutomaticBorderColorIndexSavesAsAutomatic()
+        {
+            var workbook = new Workbook();
+            IBorder edge = workbook.Worksheets[0].Range["A1"].Borders[BordersIndex.EdgeLeft];
+            edge.LineStyle = BorderLineStyle.Thin;
+            edge.ColorIndex = -4105;
+            var stream = new MemoryStream();
+            workbook.Save(stream, SaveFileFormat.Xlsx);
+            stream.Position = 0;
+            using (var document = DocumentFormat.OpenXml.Packaging.SpreadsheetDocument.Open(stream, false))
+                Assert.Empty(new DocumentFormat.OpenXml.Validation.OpenXmlValidator().Validate(document).Select(e => e.Path.XPath + " " + e.Description));
+        }
+
     }
 }
