@@ -56,8 +56,8 @@ namespace GrapeCity.Documents.Excel
                 }
                 BorderEdge edge = default(BorderEdge);
                 edge.Color = new ExcelColor();
-                // 0 means automatic. -1 and -4142 both mean no colour.
-                if (value == 0)
+                // 0 and -4105 mean automatic. -1 and -4142 both mean no colour.
+                if (value == 0 || value == -4105)
                 {
                     edge.Color.Kind = ColorKind.Auto;
                     edge.Color.Value = 0;
