@@ -471,6 +471,8 @@ namespace GrapeCity.Documents.Excel
             _evaluator = null;
             _rangeGroups = null;
             _extraRefs = null;
+            _cellRef = null;
+            _spans = null;
             _usingRangeFunction = default;
             _isUnderArrayFormulaRange = default;
             _rangeAxes = default;
