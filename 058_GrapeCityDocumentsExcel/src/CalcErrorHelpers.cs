@@ -34,6 +34,8 @@ namespace GrapeCity.Documents.Excel
                     return "#CONNECT!";
                 case CalcError.Blocked:
                     return "#BLOCKED!";
+                case CalcError.Busy:
+                    return "#BUSY!";
                 default:
                     // Unlisted values fall back to the enum name.
                     return error.ToString();
@@ -74,6 +76,8 @@ namespace GrapeCity.Documents.Excel
                 error = CalcError.Blocked;
             else if (text == "#CONNECT!")
                 error = CalcError.Connect;
+            else if (text == "#BUSY!")
+                error = CalcError.Busy;
             else
             {
                 error = CalcError.None;

@@ -293,5 +293,14 @@ namespace GrapeCity.Documents.Tests
                 Assert.Empty(new DocumentFormat.OpenXml.Validation.OpenXmlValidator().Validate(document).Select(e => e.Path.XPath + " " + e.Description));
         }
 
+        // A busy error in a cell shows as its error text.
+        [Fact]
+        public void BusyErrorShowsItsErrorText()
+        {
+            var workbook = new Workbook();
+            workbook.Worksheets[0].Range["A1"].Value = CalcError.Busy;
+            Assert.Equal("#BUSY!", workbook.Worksheets[0].Range["A1"].Text);
+        }
+
     }
 }
