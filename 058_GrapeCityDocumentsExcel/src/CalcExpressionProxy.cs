@@ -62,9 +62,9 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         public override CalcValue GetValueFor(EvalContext context) => source.Evaluate(context);
 
-        public override CalcValue GetCell(int row, int column) => source.GetCell(row, column);
+        public override CalcValue GetCell(int row, int column) => source.GetCell(column, row);
 
-        public override CalcValue GetCell(int area, int row, int column) => source.GetCell(area, row, column);
+        public override CalcValue GetCell(int area, int row, int column) => source.GetCell(area, column, row);
 
         public override bool TryGetValue(out CalcValue value) => source.TryGetValue(out value);
 
