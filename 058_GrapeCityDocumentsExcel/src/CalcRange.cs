@@ -767,7 +767,7 @@ namespace GrapeCity.Documents.Excel
                     error = CalcError.Value;
                     return 0d;
                 }
-                if (this.references.Count == 0)
+                if (this.kind == ReferenceKind2.Reference && this.references.Count == 0)
                 {
                     error = CalcError.Null;
                     return 0d;
@@ -1549,6 +1549,7 @@ namespace GrapeCity.Documents.Excel
         public void SetReferences(IEnumerable<CellReference> values)
         {
             this.references = values.ToList();
+            this.areasResolved = false;
             this.matrix = null;
             this.boxedValue = null;
             this.kind = ReferenceKind2.Reference;
@@ -1557,6 +1558,7 @@ namespace GrapeCity.Documents.Excel
         {
             this.references = new List<CellReference>();
             this.references.Add(reference);
+            this.areasResolved = false;
             this.matrix = null;
             this.boxedValue = null;
             this.kind = ReferenceKind2.Reference;
@@ -1695,8 +1697,8 @@ namespace GrapeCity.Documents.Excel
             if (this.currentArea != null)
             {
                 // The clone points at its own cloned area rather than at this instance's area.
-                // This assumes that when currentArea is set, areas holds currentIndex.
-                q.currentArea = q.areas[q.currentIndex];
+                // An index left past the end by an exhausted walk maps to the last area.
+                q.currentArea = q.areas[Math.Min(q.currentIndex, q.areas.Count - 1)];
             }
             return q;
         }
