@@ -82,7 +82,7 @@ namespace GrapeCity.Documents.Excel
         /// <inheritdoc />
         public void Remove(string fieldName)
         {
-            // Matching ignores case, but the _dataList lookup below does not.
+            // Matching ignores case, as does the _dataList lookup below.
             PivotField2 pivotField = _pivotTableData.PivotFields.Find(matched => string.Equals(matched.CustomName, fieldName, StringComparison.OrdinalIgnoreCase));
 
             if (pivotField == null)
@@ -92,10 +92,10 @@ namespace GrapeCity.Documents.Excel
 
             (_pivotTableData.Sheet.DataTables as IPivotTable2).ApplyFieldChangeForCache(_pivotTableData.CacheDefinition, pivotField.FieldIndex);
 
-            _pivotTableData.CacheDefinition.RemoveField(fieldName);
+            _pivotTableData.CacheDefinition.RemoveField(pivotField.CustomName);
 
-            // If the case differs, FindIndex returns -1 and RemoveAt throws.
-            int index = _dataList.FindIndex(x => x.Field.CustomName.Equals(fieldName));
+            // The lookup ignores case so that it finds the same field matched above.
+            int index = _dataList.FindIndex(x => string.Equals(x.Field.CustomName, fieldName, StringComparison.OrdinalIgnoreCase));
             _dataList.RemoveAt(index);
         }
     }
