@@ -74,7 +74,7 @@ namespace GrapeCity.Documents.Excel
 		/// </summary>
 		public void BeginBatch(bool clear) 
 		{
-			clearPending = clear;
+			clearPending |= clear;
 			dirty = true;
 			batchDepth++;
 		}
@@ -229,6 +229,7 @@ namespace GrapeCity.Documents.Excel
 					// pass was running.
 					if (clearPending)
 					{
+						clearPending = false;
 						foreach (ICalcTask task in tasks)
 						{
 							if (task != null)
@@ -257,6 +258,10 @@ namespace GrapeCity.Documents.Excel
 			{
 				idleSemaphore.Release();
 				holdsSemaphore = false;
+			}
+			if (rerunRequested)
+			{
+				this.ScheduleRun();
 			}
 		}
 
