@@ -562,7 +562,7 @@ namespace GrapeCity.Documents.Excel
                 if (precision == 0 || !spec.IsFraction)
                     writer.n(v);
                 else
-                    writer.q(v, precision);
+                    spec.FormatInteger(v, precision, writer, true);
             }
             else
             {
