@@ -47,7 +47,7 @@ namespace GrapeCity.Documents.Excel
         internal static int GetRowIndex(string text)
         {
             if (string.IsNullOrEmpty(text))
-                return 0;
+                return -1;
             int result = 0;
             int i;
             for (i = 0; i < text.Length; i++)
