@@ -247,9 +247,9 @@ namespace GrapeCity.Documents.Excel
         set
         {
           this.CheckBounds(row, column);
-          // A value whose RawType is default is not stored while the dictionary is still null, so
+          // A value equal to the default is not stored while the dictionary is still null, so
           // reads keep falling back to the default value without allocating.
-          if (value.RawType == default && this.values == null)
+          if (this.values == null && value.Equals(this.defaultValue))
             return;
           if (this.values == null)
             this.values = new Dictionary<long, CalcValue>();
@@ -424,14 +424,15 @@ namespace GrapeCity.Documents.Excel
 
       public override CellMatrix.GridStorage Copy()
       {
-        CalcValue[][] copies = new CalcValue[this.chunks.Length][];
+        CellMatrix.ChunkedStorage copy = new CellMatrix.ChunkedStorage(this.rowCount, this.columnCount, this.defaultValue, this.chunkRows);
+        CalcValue[][] copies = copy.chunks;
         for (int index = 0; index < this.chunks.Length; ++index)
         {
           CalcValue[] source = this.chunks[index];
           if (source != null)
             copies[index] = ((IEnumerable<CalcValue>) source).ToArray<CalcValue>();
         }
-        return (CellMatrix.GridStorage) new CellMatrix.ChunkedStorage(copies, this.chunkRows, this.columnCount, this.rowCount);
+        return (CellMatrix.GridStorage) copy;
       }
 
       public override void Release() => this.ReleaseChunks(true);
