@@ -293,11 +293,17 @@ namespace GrapeCity.Documents.Excel
                 JsonHelper.WriteObject(a, b[0], AutoIo.StyleJsonWriter.WriteIconOptions);
                 return;
             }
-            // Unlike buttons and masks, no commas are written between decoration elements here.
+            // As with buttons and masks, commas are written between decoration elements here.
+            bool gk = true;
             a.StartArray();
             foreach (AutoIo.Styles.StyleRule ea in b)
             {
+                if (!gk)
+                {
+                    a.WriteRawContent(",");
+                }
                 JsonHelper.WriteObject(a, ea, AutoIo.StyleJsonWriter.WriteIconOptions);
+                gk = false;
             }
             a.EndArray();
         }
