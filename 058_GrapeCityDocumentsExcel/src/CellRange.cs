@@ -65,7 +65,7 @@ namespace GrapeCity.Documents.Excel
             {
                 if (!ReferenceEquals(worksheet.Workbook, wsImpl.Book))
                 {
-                    string path = worksheet.Workbook.Path;
+                    string path = wsImpl.Book.Path;
                     if (path != null)
                     {
                         prefix = "[" + path + "]";
@@ -407,7 +407,7 @@ namespace GrapeCity.Documents.Excel
                 OwnerSheet.SetArrayFormula(CellRanges, value, true, true, true);
                 if (_formulaListener != null)
                 {
-                    _formulaListener.ApplyFilterValue(value, false);
+                    _formulaListener.ApplyFilterValue(value, true);
                 }
                 if (OwnerSheet.Core.Workbook.CalculationEngine.IterativeCalculations)
                 {
@@ -1382,7 +1382,12 @@ namespace GrapeCity.Documents.Excel
         {
             get
             {
-                return _styleTarget.GetFormat().Alignment.TextReadingOrder;
+                CellFormat3 fmt = _styleTarget.GetFormat();
+                if (fmt.Alignment == null)
+                {
+                    return default(ReadingOrder);
+                }
+                return fmt.Alignment.TextReadingOrder;
             }
             set
             {
@@ -7035,7 +7040,7 @@ namespace GrapeCity.Documents.Excel
                     {
                         if (area != null)
                         {
-                            groupArea.UnionWith(area);
+                            groupArea.IntersectWith(area);
                         }
                         if (!groupArea.IsEmpty)
                         {
@@ -7075,7 +7080,7 @@ namespace GrapeCity.Documents.Excel
                     sizeRanges = new Dictionary<double, IntervalList>();
                 }
                 RangeMap<double> sizes = GetSizeSeries(range.OwnerSheet);
-                RangeSet hidden = range.OwnerSheet.GetSelection(true);
+                RangeSet hidden = range.OwnerSheet.GetSelection(!(this is ColumnWidthFinder));
                 double defaultSize = GetSizeDefault((Worksheet3)range.OwnerSheet.Core);
                 // Runs whose size differs from the default are matched. Hidden runs are reported
                 // with size 0, so they always count as non-default.
