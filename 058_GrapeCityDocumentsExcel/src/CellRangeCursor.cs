@@ -77,6 +77,7 @@ namespace GrapeCity.Documents.Excel
 				Store = Store,
 				Column = Column,
 				BlockIndex = BlockIndex,
+				RangeStart = RangeStart,
 				RangeEnd = RangeEnd,
 				ValueOffset = ValueOffset,
 				SpanChanged = SpanChanged,
@@ -654,7 +655,7 @@ namespace GrapeCity.Documents.Excel
 			SharedStringSink strings = Strings;
 			for (int i = first; i < last; i++)
 			{
-				int index = (forward ? i : (last - 1 - i));
+				int index = (forward ? i : (last - 1 - i + first));
 				string text = strings.GetString(Store.TextIds[index]);
 				if (pattern.IsMatch(text))
 				{
@@ -689,7 +690,7 @@ namespace GrapeCity.Documents.Excel
 					double? best = null;
 					for (int i = first; i < last; i++)
 					{
-						int index = (forward ? i : (last - 1 - i));
+						int index = (forward ? i : (last - 1 - i + first));
 						double number = Store.Numbers[index];
 						// The comparison against a null best is false, so the HasValue test is
 						// what lets the first number seed the candidate.
@@ -708,7 +709,7 @@ namespace GrapeCity.Documents.Excel
 					double? best = null;
 					for (int i = first; i < last; i++)
 					{
-						int index = (forward ? i : (last - 1 - i));
+						int index = (forward ? i : (last - 1 - i + first));
 						double number = Store.Numbers[index];
 						if (number == target)
 						{
@@ -742,7 +743,7 @@ namespace GrapeCity.Documents.Excel
 					string best = null;
 					for (int i = first; i < last; i++)
 					{
-						int index = (forward ? i : (last - 1 - i));
+						int index = (forward ? i : (last - 1 - i + first));
 						int textId = Store.TextIds[index];
 						string text = strings.GetString(textId);
 						if (string.IsNullOrEmpty(best) || string.Compare(text, best, StringComparison.OrdinalIgnoreCase) > 0)
@@ -761,7 +762,7 @@ namespace GrapeCity.Documents.Excel
 					string best = null;
 					for (int i = first; i < last; i++)
 					{
-						int index = (forward ? i : (last - 1 - i));
+						int index = (forward ? i : (last - 1 - i + first));
 						int textId = Store.TextIds[index];
 						// Length is compared before the text itself. Only strings of equal length
 						// are compared case-insensitively. For unequal lengths a longer string
@@ -812,7 +813,7 @@ namespace GrapeCity.Documents.Excel
 					int last = end - Context.TopRow + ValueOffset;
 					for (int i = first; i < last; i++)
 					{
-						int index = (forward ? i : (last - 1 - i));
+						int index = (forward ? i : (last - 1 - i + first));
 						if (Store.Logicals[index])
 						{
 							return index - ValueOffset + Context.TopRow;
@@ -833,7 +834,7 @@ namespace GrapeCity.Documents.Excel
 					int last = end - Context.TopRow + ValueOffset;
 					for (int i = first; i < last; i++)
 					{
-						int index = (forward ? i : (last - 1 - i));
+						int index = (forward ? i : (last - 1 - i + first));
 						bool logical = Store.Logicals[index];
 						if (logical == target)
 						{
@@ -1138,10 +1139,10 @@ namespace GrapeCity.Documents.Excel
 				break;
 			}
 			case ValueTypeFlags.Error:
-				if (error == CalcError.None || Context.TopRow + start < errorRow)
+				if (error == CalcError.None || start < errorRow)
 				{
 					error = Store.Errors[ValueOffset + start - Context.TopRow];
-					errorRow = Context.TopRow + start;
+					errorRow = start;
 				}
 				break;
 			case ValueTypeFlags.Mixed:
@@ -1349,9 +1350,9 @@ namespace GrapeCity.Documents.Excel
 			{
 				for (int i = 0; i < chunk.Item2.Length; i++)
 				{
-					// Item1 is used directly as the array index, so chunk positions are taken
-					// relative to start.
-					int index = chunk.Item1 + i;
+					// Item1 is a sheet row, so chunk positions are taken relative to start to
+					// give the array index.
+					int index = chunk.Item1 - start + i;
 					if (error != CalcError.None && index >= errorIndex)
 					{
 						break;
@@ -1468,12 +1469,12 @@ namespace GrapeCity.Documents.Excel
 				if (run.Target == ValueTypeFlags.Error)
 				{
 					int row = Math.Max(start, run.OldStart);
-					if (error != CalcError.None && row >= errorIndex)
+					if (error != CalcError.None && row - start >= errorIndex)
 					{
 						break;
 					}
 					error = Store.Errors[row - run.OldStart + run.NewStart];
-					errorIndex = row - run.OldStart;
+					errorIndex = row - start;
 					break;
 				}
 				if (run.Target == ValueTypeFlags.UserDefined)
@@ -2964,7 +2965,7 @@ namespace GrapeCity.Documents.Excel
 			}
 			for (int i = start; i < end; i++)
 			{
-				int index = (forward ? i : (end - 1 - i));
+				int index = (forward ? i : (end - 1 - i + start));
 				CellValue4 cell = Store.GetFormulaResult(index - start + row, index, false, false, false);
 				if (value.Type == ValueKind2.Empty)
 				{
@@ -3111,7 +3112,7 @@ namespace GrapeCity.Documents.Excel
 			SharedStringSink strings = Strings;
 			for (int i = start; i < end; i++)
 			{
-				int index = (forward ? i : (end - 1 - i));
+				int index = (forward ? i : (end - 1 - i + start));
 				CellValue4 cell = Store.GetFormulaResult(index - start + row, index, false, false, false);
 				if (cell.Kind == ValueKind2.Text)
 				{
@@ -3526,7 +3527,7 @@ namespace GrapeCity.Documents.Excel
 									if (best == null || string.Compare(text, (string)best, StringComparison.OrdinalIgnoreCase) > 0)
 									{
 										best = text;
-										result = index - ValueOffset + Context.TopRow;
+										result = index + start;
 									}
 								}
 							}
@@ -4373,7 +4374,7 @@ namespace GrapeCity.Documents.Excel
 							double? best = null;
 							for (int i = first; i < last; i++)
 							{
-								int index = (forward ? i : (last - 1 - i));
+								int index = (forward ? i : (last - 1 - i + first));
 								double number = Store.Numbers[index];
 								if (number == target)
 								{
@@ -4382,12 +4383,12 @@ namespace GrapeCity.Documents.Excel
 								if (matchMode == 1 && number > target && (!best.HasValue || number < best))
 								{
 									best = number;
-									result = index - ValueOffset + Context.TopRow;
+									result = index - run.NewStart + run.OldStart;
 								}
 								else if (matchMode == -1 && number < target && (!best.HasValue || number > best))
 								{
 									best = number;
-									result = index - ValueOffset + Context.TopRow;
+									result = index - run.NewStart + run.OldStart;
 								}
 							}
 							break;
@@ -4397,7 +4398,7 @@ namespace GrapeCity.Documents.Excel
 							string best = null;
 							for (int i = first; i < last; i++)
 							{
-								int index = (forward ? i : (last - 1 - i));
+								int index = (forward ? i : (last - 1 - i + first));
 								string text = strings.GetString(Store.TextIds[index]);
 								int comparison = string.Compare(value.TextValue, text, StringComparison.OrdinalIgnoreCase);
 								if (comparison == 0)
@@ -4425,7 +4426,7 @@ namespace GrapeCity.Documents.Excel
 							bool target = value.LogicalValue;
 							for (int i = first; i < last; i++)
 							{
-								int index = (forward ? i : (last - 1 - i));
+								int index = (forward ? i : (last - 1 - i + first));
 								bool logical = Store.Logicals[index];
 								if (logical == target)
 								{
@@ -4501,10 +4502,10 @@ namespace GrapeCity.Documents.Excel
 				{
 					if (run.Target == ValueTypeFlags.Text)
 					{
-						int i = Math.Max(start, run.OldStart) - run.OldStart + run.NewStart;
-						for (int last = Math.Min(end, run.OldEnd) - run.OldStart + run.NewStart; i < last; i++)
+						int first = Math.Max(start, run.OldStart) - run.OldStart + run.NewStart;
+						for (int i = first, last = Math.Min(end, run.OldEnd) - run.OldStart + run.NewStart; i < last; i++)
 						{
-							int index = (forward ? i : (last - 1 - i));
+							int index = (forward ? i : (last - 1 - i + first));
 							string text = strings.GetString(Store.TextIds[index]);
 							if (pattern.IsMatch(text))
 							{

@@ -67,5 +67,16 @@ namespace GrapeCity.Documents.Tests
             Assert.True(sheet.Range["A2"].Font.Bold);
             Assert.False(sheet.Range["A3"].Font.Bold);
         }
+
+        // A lookup from the end reads every row of a range that starts below the column's first value.
+        [Fact]
+        public void ReverseLookupReadsTheWholeRange()
+        {
+            var workbook = new Workbook();
+            IWorksheet sheet = workbook.Worksheets[0];
+            sheet.Range["A1:B5"].Value = new object[,] { { 1, "a" }, { 2, "b" }, { 3, "c" }, { 2, "d" }, { 5, "e" } };
+            sheet.Range["C1"].Formula = "=XLOOKUP(5,A2:A5,B2:B5,\"none\",0,-1)";
+            Assert.Equal("e", sheet.Range["C1"].Value);
+        }
     }
 }
