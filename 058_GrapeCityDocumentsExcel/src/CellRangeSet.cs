@@ -20,12 +20,16 @@ namespace GrapeCity.Documents.Excel
 
         public void Add(int row, int column)
         {
+            if (ranges == null)
+            {
+                ranges = new IntervalList();
+            }
             ranges.AddRegion(new CellRange4(row, column, 1, 1));
         }
 
         public bool IsCellSelected(int row, int column)
         {
-            return ranges.ContainsAt(row, column);
+            return ranges != null && ranges.ContainsAt(row, column);
         }
 
         /// <summary>
@@ -51,10 +55,9 @@ namespace GrapeCity.Documents.Excel
                 {
                     for (int j = column; j < column + columnCount; j++)
                     {
-                        // The test uses offsets relative to the block against a copy clipped to
-                        // absolute coordinates, so this check only matches where the block lies at
-                        // the sheet origin.
-                        if (selected.ContainsAt(i - row, j - column))
+                        // The test uses absolute coordinates, matching the copy clipped to the
+                        // block.
+                        if (selected.ContainsAt(i, j))
                         {
                             ranges.AddRegion(new CellRange4(order[i - row] + row, j, 1, 1));
                         }
@@ -66,7 +69,7 @@ namespace GrapeCity.Documents.Excel
             {
                 for (int l = column; l < column + columnCount; l++)
                 {
-                    if (selected.ContainsAt(k - row, l - column))
+                    if (selected.ContainsAt(k, l))
                     {
                         ranges.AddRegion(new CellRange4(k, order[l - column] + column, 1, 1));
                     }
