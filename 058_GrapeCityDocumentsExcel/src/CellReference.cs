@@ -821,6 +821,8 @@ namespace GrapeCity.Documents.Excel {
         r.Sheet = b;
       else if ((object)a.Workbook == (object)b.Workbook)
         r.Sheet = Sheet;
+      else
+        r.Sheet = null;
       return r;
     }
   }
