@@ -530,9 +530,8 @@ namespace GrapeCity.Documents.Excel
                     for (int l = column; l < column + columnCount; l++)
                     {
                         int index = snapshot[k - row, l - column];
-                        // Skips ids at or below 0, so the empty marker -1 and id 0 are both
-                        // dropped.
-                        if (index <= 0)
+                        // Skips ids below 0, so only the empty marker -1 is dropped.
+                        if (index < 0)
                         {
                             continue;
                         }
@@ -549,7 +548,7 @@ namespace GrapeCity.Documents.Excel
                     for (int n = column; n < column + columnCount; n++)
                     {
                         int index1 = snapshot[m - row, n - column];
-                        if (index1 <= 0)
+                        if (index1 < 0)
                         {
                             continue;
                         }

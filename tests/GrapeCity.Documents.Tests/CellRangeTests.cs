@@ -68,6 +68,19 @@ namespace GrapeCity.Documents.Tests
             Assert.False(sheet.Range["A3"].Font.Bold);
         }
 
+        // Sorting moves a cell's tag with its row, the first tag stored (id 0) too.
+        [Fact]
+        public void SortMovesTheFirstTagWithItsRow()
+        {
+            var workbook = new Workbook();
+            IWorksheet sheet = workbook.Worksheets[0];
+            sheet.Range["A1:A3"].Value = new object[,] { { "b" }, { "c" }, { "a" } };
+            sheet.Range["A3"].Tag = "tag";
+            sheet.Range["A1:A3"].Sort(sheet.Range["A1:A3"], SortOrder.Ascending);
+            Assert.Equal("tag", sheet.Range["A1"].Tag);
+            Assert.Null(sheet.Range["A3"].Tag);
+        }
+
         // A lookup from the end reads every row of a range that starts below the column's first value.
         [Fact]
         public void ReverseLookupReadsTheWholeRange()
