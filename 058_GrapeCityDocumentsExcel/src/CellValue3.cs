@@ -144,7 +144,7 @@ namespace GrapeCity.Documents.Excel
       {
         kind = kind
       };
-      copy.SetRaw(kind, this.GetValue());
+      copy.SetRaw(kind, kind == ValueKind.Formula ? formula : this.GetValue());
       return copy;
     }
 
@@ -174,7 +174,7 @@ namespace GrapeCity.Documents.Excel
           return formula == other.formula;
         case ValueKind.Error:
           return error == other.error;
-        case ValueKind.Object: return obj.Equals(other.obj);
+        case ValueKind.Object: return object.Equals(obj, other.obj);
         // A value whose kind was never set is not equal to anything, including itself.
         default:
           return false;
@@ -183,14 +183,9 @@ namespace GrapeCity.Documents.Excel
 
     public override int GetHashCode()
     {
-      // All fields feed the hash, including those left over from an earlier kind.
+      // Only the field of the current kind feeds the hash, together with the kind.
       var hash = -997443934;
-      hash = hash * -1521134295 + number.GetHashCode();
-      hash = hash * -1521134295 + boolean.GetHashCode();
-      hash = hash * -1521134295 + EqualityComparer<string>.Default.GetHashCode(text);
-      hash = hash * -1521134295 + error.GetHashCode();
-      hash = hash * -1521134295 + EqualityComparer<ITableBinding>.Default.GetHashCode(formula);
-      hash = hash * -1521134295 + EqualityComparer<object>.Default.GetHashCode(obj);
+      hash = hash * -1521134295 + EqualityComparer<object>.Default.GetHashCode(kind == ValueKind.Formula ? formula : GetValue());
       hash = hash * -1521134295 + kind.GetHashCode();
       return hash;
     }
