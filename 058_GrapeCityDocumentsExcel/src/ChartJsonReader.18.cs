@@ -336,7 +336,6 @@ namespace GrapeCity.Documents.Excel
 				}
 				if ((reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName) && ((string)reader.Value == "AnchorBaseList"))
 				{
-					var items = new List<AnchoredShape>();
 					// This step moves onto the StartArray token, so that the depth recorded next
 					// belongs to the array and not to the property.
 					reader.Read();
@@ -351,7 +350,7 @@ namespace GrapeCity.Documents.Excel
 						}
 						if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
 						{
-							items.Add(ReadAnchorBase(reader));
+							result.Shapes.Add(ReadAnchorBase(reader));
 						}
 					}
 				}
