@@ -211,7 +211,7 @@ namespace GrapeCity.Documents.Excel
                             // The reader is left on the next unconsumed node, so the flag makes
                             // the loop process it without another Read.
                             x.Grouping = ReadAlternateContent(r);
-                            flag = true;
+                            flag = !r.IsEmptyElement;
                             break;
                         }
                         case "clientData":
@@ -294,7 +294,7 @@ namespace GrapeCity.Documents.Excel
                             // Same rule as the one-cell anchor: the next loop pass must examine
                             // the current node instead of reading past it.
                             x.Grouping = ReadAlternateContent(r);
-                            flag = true;
+                            flag = !r.IsEmptyElement;
                             break;
                         }
                         case "clientData":
@@ -368,10 +368,10 @@ namespace GrapeCity.Documents.Excel
                             ShapeGroup2 group = ReadAlternateContent(r);
                             // Reference is always set when a Choice was present. A block that has
                             // only a Fallback would leave it null here.
-                            item = group.Reference.TwoCellAnchor;
+                            item = group.Reference?.TwoCellAnchor;
                             if (item == null)
                             {
-                                item = group.Reference.OneCellAnchor;
+                                item = group.Reference?.OneCellAnchor;
                             }
                             if (item != null)
                             {
