@@ -842,10 +842,10 @@ namespace GrapeCity.Documents.Excel
 						@do.Guid = a.ReadContentAsString();
 						break;
 					case "showDataLabelsRange":
-						// ReadBoolValue is called while the reader sits on an attribute; it then
-						// walks that attribute's siblings, so the attribute loop here may end
-						// early.
-						@do.Flag = ReadBoolValue(a);
+						// The attribute value is read in place so the attribute loop keeps its
+						// position.
+						@do.Flag = new BoolFlag();
+						@do.Flag.Value = a.ReadContentAsBoolean();
 						break;
 					}
 				}
