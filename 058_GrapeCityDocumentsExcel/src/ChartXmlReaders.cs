@@ -1619,9 +1619,22 @@ namespace GrapeCity.Documents.Excel
                             geoData.Parameters.Add(ReadGeoPolygons(reader));
                             break;
                         case "copyrights":
-                            // ReadElementContentAsString leaves the reader after the end tag, so a
-                            // sibling that comes straight after it isn't seen by the switch.
-                            geoData.Labels.Add(reader.ReadElementContentAsString());
+                            // Each copyright child holds one text; the reader stops on the
+                            // wrapper's end tag.
+                            if (!reader.IsEmptyElement)
+                            {
+                                int copyrightsDepth = reader.Depth;
+                                bool skipRead = false;
+                                while ((skipRead || reader.Read()) && reader.Depth > copyrightsDepth)
+                                {
+                                    skipRead = false;
+                                    if ((reader.NodeType == XmlNodeType.Element) && (reader.LocalName == "copyright"))
+                                    {
+                                        geoData.Labels.Add(reader.ReadElementContentAsString());
+                                        skipRead = true;
+                                    }
+                                }
+                            }
                             break;
                     }
                 }
@@ -1861,7 +1874,7 @@ namespace GrapeCity.Documents.Excel
                 return entityTypes;
             }
             int depth = reader.Depth;
-            // After ReadContentAsString the reader already sits on the node after the text.
+            // After ReadElementContentAsString the reader already sits on the node after the end tag.
             // skipRead looks at that node before reading again, so that a following entityType
             // isn't skipped.
             bool skipRead = false;
@@ -1874,7 +1887,7 @@ namespace GrapeCity.Documents.Excel
                 }
                 if ((reader.NodeType == XmlNodeType.Element) && (reader.LocalName == "entityType"))
                 {
-                    entityTypes.Colors.Add((LocationLevel) Enum.Parse(typeof(LocationLevel), reader.ReadContentAsString()));
+                    entityTypes.Colors.Add((LocationLevel) Enum.Parse(typeof(LocationLevel), reader.ReadElementContentAsString()));
                     skipRead = true;
                 }
                 if (reader.Depth <= depth)
@@ -1906,8 +1919,10 @@ namespace GrapeCity.Documents.Excel
                 return query;
             }
             int depth = reader.Depth;
-            while (reader.Read())
+            bool skipRead = false;
+            while (skipRead || reader.Read())
             {
+                skipRead = false;
                 if (reader.Depth <= depth)
                 {
                     break;
@@ -1916,7 +1931,8 @@ namespace GrapeCity.Documents.Excel
                 // added in order.
                 if ((reader.NodeType == XmlNodeType.Element) && (reader.LocalName == "geoChildTypes"))
                 {
-                    query.Palette.Add((LocationLevel) Enum.Parse(typeof(LocationLevel), reader.ReadContentAsString()));
+                    query.Palette.Add((LocationLevel) Enum.Parse(typeof(LocationLevel), reader.ReadElementContentAsString()));
+                    skipRead = true;
                 }
                 if (reader.Depth <= depth)
                 {

@@ -46,5 +46,38 @@ namespace GrapeCity.Documents.Tests
             }
             Assert.Equal("ab\ncd", document.Text);
         }
+
+        // A geo cache's entity types are each read from their element's text.
+        [Fact]
+        public void GeoEntityTypesAreReadFromTheirElements()
+        {
+            string xml = "<cx:entityTypes xmlns:cx=\"http://schemas.microsoft.com/office/drawing/2014/chartex\"><cx:entityType>CountryRegion</cx:entityType><cx:entityType>AdminDistrict</cx:entityType></cx:entityTypes>";
+            using (var reader = System.Xml.XmlReader.Create(new System.IO.StringReader(xml)))
+            {
+                reader.MoveToContent();
+                var types = global::GrapeCity.Documents.Excel.ChartXmlReaders.ReadEntityTypes(reader);
+                Assert.Equal(new[] { global::GrapeCity.Documents.Excel.Drawing.OOModels.LocationLevel.CountryRegion, global::GrapeCity.Documents.Excel.Drawing.OOModels.LocationLevel.AdminDistrict }, types.Colors.ToArray());
+            }
+        }
+
+        // A geo cache's copyrights, as written, are read back from their wrapper's children.
+        [Fact]
+        public void GeoDataCopyrightsRoundTrip()
+        {
+            var data = new global::GrapeCity.Documents.Excel.Drawing.OOModels.PathGeometry();
+            data.Labels.Add("first");
+            data.Labels.Add("second");
+            var text = new System.IO.StringWriter();
+            using (var writer = System.Xml.XmlWriter.Create(text))
+            {
+                global::GrapeCity.Documents.Excel.ChartXmlWriter.WriteGeoData(writer, "cx", "geoData", "http://schemas.microsoft.com/office/drawing/2014/chartex", data);
+            }
+            using (var reader = System.Xml.XmlReader.Create(new System.IO.StringReader(text.ToString())))
+            {
+                reader.MoveToContent();
+                var read = global::GrapeCity.Documents.Excel.ChartXmlReaders.ReadGeoEntityData(reader);
+                Assert.Equal(new[] { "first", "second" }, read.Labels.ToArray());
+            }
+        }
     }
 }
