@@ -219,7 +219,7 @@ namespace GrapeCity.Documents.Excel
         }
 
         /// <summary>
-        /// Writes a string dimension. Its children go in this order: lvl elements, then nf, then f.
+        /// Writes a string dimension. Its children go in this order: f, then nf, then lvl elements.
         /// The order matches the order of elements expected inside strDim.
         /// </summary>
         public static void WriteStringDimension(XmlWriter writer, string prefix, string localName, string ns, OOModels.CategoryAxisRange dimension)
@@ -227,6 +227,15 @@ namespace GrapeCity.Documents.Excel
             StartElement(writer, prefix, localName, ns);
             // The type attribute is always present. It holds the enum name of Settings.
             writer.WriteAttributeString("type", dimension.Settings.ToString());
+            // End maps to nf and Start maps to f. The f element is written before the nf element.
+            if (dimension.Start != null)
+            {
+                WriteTextDirection(writer, prefix, "f", ns, dimension.Start);
+            }
+            if (dimension.End != null)
+            {
+                WriteTextDirection(writer, prefix, "nf", ns, dimension.End);
+            }
             if (dimension.Levels != null && dimension.Levels.Count > 0)
             {
                 for (int i = 0; i < dimension.Levels.Count; i++)
@@ -236,15 +245,6 @@ namespace GrapeCity.Documents.Excel
                         WriteStringLevelData(writer, "", "lvl", "", dimension.Levels[i]);
                     }
                 }
-            }
-            // End maps to nf and Start maps to f. The nf element is written before the f element.
-            if (dimension.End != null)
-            {
-                WriteTextDirection(writer, prefix, "nf", ns, dimension.End);
-            }
-            if (dimension.Start != null)
-            {
-                WriteTextDirection(writer, prefix, "f", ns, dimension.Start);
             }
             writer.WriteEndElement();
         }
@@ -285,12 +285,20 @@ namespace GrapeCity.Documents.Excel
         }
 
         /// <summary>
-        /// Same layout as WriteStringDimension, with numeric levels: lvl elements, then nf, then f.
+        /// Same layout as WriteStringDimension, with numeric levels: f, then nf, then lvl elements.
         /// </summary>
         public static void WriteNumericDimension(XmlWriter writer, string prefix, string localName, string ns, OOModels.DataSourceRange dimension)
         {
             StartElement(writer, prefix, localName, ns);
             writer.WriteAttributeString("type", dimension.Options.ToString());
+            if (dimension.Start != null)
+            {
+                WriteTextDirection(writer, prefix, "f", ns, dimension.Start);
+            }
+            if (dimension.End != null)
+            {
+                WriteTextDirection(writer, prefix, "nf", ns, dimension.End);
+            }
             if (dimension.Series != null && dimension.Series.Count > 0)
             {
                 for (int i = 0; i < dimension.Series.Count; i++)
@@ -300,14 +308,6 @@ namespace GrapeCity.Documents.Excel
                         WriteNumericLevelData(writer, "", "lvl", "", dimension.Series[i]);
                     }
                 }
-            }
-            if (dimension.End != null)
-            {
-                WriteTextDirection(writer, prefix, "nf", ns, dimension.End);
-            }
-            if (dimension.Start != null)
-            {
-                WriteTextDirection(writer, prefix, "f", ns, dimension.Start);
             }
             writer.WriteEndElement();
         }
@@ -1023,7 +1023,7 @@ namespace GrapeCity.Documents.Excel
             }
             if (data.Labels != null && data.Labels.Count > 0)
             {
-                StartElement(writer, prefix, localName, ns);
+                StartElement(writer, prefix, "copyrights", ns);
                 for (int j = 0; j < data.Labels.Count; j++)
                 {
                     if (data.Labels[j] != null)
