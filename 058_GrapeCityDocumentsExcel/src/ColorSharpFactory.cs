@@ -18,8 +18,8 @@ FormatNode positiveSection = nodes[0];
 FormatNode negativeSection = nodes[2];
 IReadOnlyList<FormatNode> positiveNodes = positiveSection.ChildNodes;
 IReadOnlyList<FormatNode> negativeNodes = negativeSection.ChildNodes;
-// positiveNodes[1] is read, so a positive section with one node would throw here.
-if (negativeNodes.Count > 1 && negativeNodes[0].Kind == NumberFormatTokenKind.Color && positiveNodes[1].Kind == NumberFormatTokenKind.SharpSequence)
+// positiveNodes[1] is read only when the positive section has more than one node.
+if (negativeNodes.Count > 1 && negativeNodes[0].Kind == NumberFormatTokenKind.Color && positiveNodes.Count > 1 && positiveNodes[1].Kind == NumberFormatTokenKind.SharpSequence)
 {
 // If the no-escape positive pattern matches but the negative does not, the general currency
 // patterns are not tried.

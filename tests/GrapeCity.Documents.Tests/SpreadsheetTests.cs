@@ -302,5 +302,15 @@ namespace GrapeCity.Documents.Tests
             Assert.Equal("#BUSY!", workbook.Worksheets[0].Range["A1"].Text);
         }
 
+        // A two-section code whose positive section is a lone # and whose negative section starts with a colour formats.
+        [Fact]
+        public void CodeWithALoneSharpAndAColouredNegativeSectionFormats()
+        {
+            var workbook = new Workbook();
+            IWorksheet sheet = workbook.Worksheets[0];
+            sheet.Range["A1"].Value = 5;
+            sheet.Range["A1"].NumberFormat = "#;[Red]#";
+            Assert.Equal("5", sheet.Range["A1"].Text);
+        }
     }
 }
