@@ -595,9 +595,9 @@ namespace GrapeCity.Documents.Excel
             }
             else if (info.Kind == ColorKind.Index)
             {
-                // The tint is passed both to the indexed lookup and to the conversion that
-                // follows.
-                var indexedColor = sheetCore.GetIndexedColor(info.Value, info.Tint);
+                // The tint is applied only by the conversion that follows, not by the indexed
+                // lookup.
+                var indexedColor = sheetCore.GetIndexedColor(info.Value, 0d);
                 if (isARGB)
                 {
                     ret = StyleWriter.ToCssRgb(indexedColor, info.Tint);
