@@ -212,9 +212,10 @@ namespace GrapeCity.Documents.Excel
             if (!this.invalidated)
             {
                 var area = new CellRange4(row, column, rowCount, columnCount);
-                for (var i = 0; i < this.ranges.Count; i++)
+                var applied = this.AppliesTo;
+                for (var i = 0; applied != null && i < applied.Count; i++)
                 {
-                    if (area.Intersects(this.ranges[i]))
+                    if (area.Intersects(applied[i]))
                     {
                         this.Refresh();
                         this.invalidated = true;
