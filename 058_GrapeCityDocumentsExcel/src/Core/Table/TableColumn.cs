@@ -381,6 +381,7 @@ namespace GrapeCity.Documents.Excel.Core.Table
       tableColumn.TotalsFunction = this.TotalsFunction;
       tableColumn.TotalsFormulaValue = this.TotalsFormulaValue;
       tableColumn.totalsFormulaText = this.totalsFormulaText;
+      tableColumn.isArray = this.isArray;
       tableColumn.TotalsLabel = this.TotalsLabel;
       tableColumn.RowOffset = this.RowOffset;
       tableColumn.ColumnOffset = this.ColumnOffset;
