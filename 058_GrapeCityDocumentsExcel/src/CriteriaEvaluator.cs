@@ -61,9 +61,9 @@ namespace GrapeCity.Documents.Excel
 				CompareOp.EqualsTo => left == right, 
 				CompareOp.NotEqualsTo => left != right, 
 				CompareOp.GreaterThan => left && !right, 
-				CompareOp.GreaterThanOrEqualsTo => !right, 
+				CompareOp.GreaterThanOrEqualsTo => left || !right, 
 				CompareOp.LessThan => !left && right, 
-				CompareOp.LessThanOrEqualsTo => !left, 
+				CompareOp.LessThanOrEqualsTo => !left || right, 
 				_ => false, 
 			};
 		}

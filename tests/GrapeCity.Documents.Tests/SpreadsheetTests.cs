@@ -302,6 +302,22 @@ namespace GrapeCity.Documents.Tests
             Assert.Equal("#BUSY!", workbook.Worksheets[0].Range["A1"].Text);
         }
 
+        // COUNTIF with a logical criterion counts the equal logicals for >= and <=.
+        [Fact]
+        public void CountIfCountsEqualLogicalsForOrEqualCriteria()
+        {
+            var workbook = new Workbook();
+            IWorksheet sheet = workbook.Worksheets[0];
+            sheet.Range["A1"].Value = true;
+            sheet.Range["A2"].Value = true;
+            sheet.Range["A3"].Value = false;
+            sheet.Range["B1"].Formula = "=COUNTIF(A1:A3,\">=TRUE\")";
+            sheet.Range["B2"].Formula = "=COUNTIF(A1:A3,\"<=TRUE\")";
+            workbook.Calculate();
+            Assert.Equal(2d, sheet.Range["B1"].Value);
+            Assert.Equal(3d, sheet.Range["B2"].Value);
+        }
+
         // A two-section code whose positive section is a lone # and whose negative section starts with a colour formats.
         [Fact]
         public void CodeWithALoneSharpAndAColouredNegativeSectionFormats()
