@@ -311,11 +311,12 @@ namespace GrapeCity.Documents.Excel
                 }
 
                 double doubleValue;
-                // Parsing uses the current culture, but the value is then stored with an invariant
-                // format.
+                // Parsing uses the current culture. Text already in the invariant form (as read from
+                // a file) is kept; other text is stored as the parsed value in the invariant format.
                 if (double.TryParse(criterion.Text, out doubleValue))
                 {
-                    filter = new NumericCriterion(operators, new ValidationCell(criterion.Text, InvariantFormats.e, ValidationType.Decimal));
+                    string numberText = double.TryParse(criterion.Text, NumberStyles.Float, CultureInfo.InvariantCulture, out _) ? criterion.Text : doubleValue.ToString("R", (IFormatProvider) CultureInfo.InvariantCulture);
+                    filter = new NumericCriterion(operators, new ValidationCell(numberText, InvariantFormats.e, ValidationType.Decimal));
                     (filter as NumericCriterion).useFloor = this.IncludeBlanks;
                 }
                 else
