@@ -121,7 +121,7 @@ namespace GrapeCity.Documents.Excel.Cryptography
       for (int index = this.Count - 1; index >= 0; --index)
       {
         SignatureShape signature = this[index];
-        if (signature.Shape.LifecycleState == PictureShape2.SignaturesCollectionSynchronizationState.PendingRemove)
+        if (signature.Shape != null && signature.Shape.LifecycleState == PictureShape2.SignaturesCollectionSynchronizationState.PendingRemove)
           this.Remove(signature);
       }
     }
