@@ -83,7 +83,7 @@ namespace GrapeCity.Documents.Excel.Cryptography
             }
 
             var signedXml = new PackageDigitalSignatureManager(package);
-            signedXml.CertificateOption = CertificateEmbeddingOption.NotEmbedded;
+            signedXml.CertificateOption = CertificateEmbeddingOption.InSignaturePart;
 
             var setupId = a.SignatureGuid;
             var officeObj = CreateOfficeObject(setupId.HasValue ? setupId.Value.ToString("B").ToUpperInvariant() : string.Empty, a);
