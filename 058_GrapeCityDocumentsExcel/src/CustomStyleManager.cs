@@ -102,9 +102,11 @@ namespace GrapeCity.Documents.Excel
 			if (this.ContainsStyle(name))
 				return null;
 
-			// An unknown prototypeName makes FindStyle return null, CloneStyle pass it on, and the
-			// next line throw a NullReferenceException.
+			// An unknown prototypeName makes FindStyle return null and CloneStyle pass it on, so
+			// null is returned and nothing is added.
 			var style = prototypeName != null ? this.CloneStyle(this.FindStyle(prototypeName)) : new TableStyleDefinition();
+			if (style == null)
+				return null;
 			style.Name = name;
 			// Styles added here are custom: IsVisible false marks them as not built-in, so
 			// RemoveStyle accepts them and their formats are read from column styles.
