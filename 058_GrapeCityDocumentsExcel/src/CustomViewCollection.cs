@@ -256,7 +256,7 @@ namespace GrapeCity.Documents.Excel
                     sheet.CalculationOptions.Workbook.Add(j);
                 }
 
-                // The two title parts are joined with a comma only when the first one is
+                // The two title parts are joined with a comma only when both are
                 // non-empty. With only the second part, the text is that part alone.
                 if (!string.IsNullOrEmpty(sheet.CalculationOptions.PrintTitleRows) || !string.IsNullOrEmpty(sheet.CalculationOptions.PrintTitleColumns))
                 {
@@ -266,7 +266,7 @@ namespace GrapeCity.Documents.Excel
 
                     if (!string.IsNullOrEmpty(s1))
                     {
-                        s3 = s1 + ",";
+                        s3 = string.IsNullOrEmpty(s2) ? s1 : s1 + ",";
                     }
 
                     s3 += s2;
