@@ -61,12 +61,12 @@ namespace GrapeCity.Documents.Excel
         }
         else
         {
-          this.root.Provider = new NodeBindings(this.root);
           listStorage = (IList) this.root.Value;
-          // An empty root list returns null before rootItems is set, but Provider has already been
-          // assigned. A later call then reads rootItems as null.
+          // An empty root list returns null before Provider is assigned, so a later call builds
+          // again instead of reading rootItems as null.
           if (listStorage.Count == 0)
             return (object) null;
+          this.root.Provider = new NodeBindings(this.root);
           this.rootItems = new List<ContextNode>();
           for (int index = 0; index < listStorage.Count; ++index)
           {
@@ -252,8 +252,8 @@ namespace GrapeCity.Documents.Excel
             if (nullable.HasValue)
               intList.Add(nullable.Value);
           }
-          // With no matching condition intList is empty, and items[intList[0]] throws.
-          if (intList.Count <= 1)
+          // With no matching condition intList is empty and the whole list is kept.
+          if (intList.Count == 1)
           {
             store1 = items[intList[0]];
             if (arrPropName.Length > 1)
@@ -393,10 +393,10 @@ namespace GrapeCity.Documents.Excel
         }
         else
         {
-          this.root.Provider = new NodeBindings(this.root);
           listStorage = (IList) this.root.Value;
           if (listStorage.Count == 0)
             return (object) null;
+          this.root.Provider = new NodeBindings(this.root);
           this.rootItems = new List<ContextNode>();
           for (int index1 = 0; index1 < listStorage.Count; ++index1)
           {
