@@ -1053,6 +1053,8 @@ namespace GrapeCity.Documents.Excel
             // Only the first run is read, since the query covers a single column.
             foreach (var calcPos in arrayResults[0].Values)
             {
+                if (calcPos.Tag < 0)
+                    continue;
                 CellEntry item = nodes[calcPos.Tag];
                 CalcValue[] values = new CalcValue[calcPos.Length];
                 for (int i = 0; i < calcPos.Length; ++i)
@@ -1063,6 +1065,8 @@ namespace GrapeCity.Documents.Excel
                 re.Add(new ValueTuple<int, CalcValue[]>(calcPos.Start, values));
             }
 
+            if (re.Count == 0)
+                return null;
             return re.ToArray();
         }
 
