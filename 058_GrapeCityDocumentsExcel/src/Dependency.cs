@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace GrapeCity.Documents.Excel
 {
@@ -83,9 +84,9 @@ namespace GrapeCity.Documents.Excel
 		{
 			this.dependencies.Remove(dependency);
 			dependency.dependents.Remove(this);
-			// A dependency with no dependents left leaves the graph, even if it was added as a
+			// A dependency with no dependents left leaves the graph, unless it was added as a
 			// node.
-			if (dependency.dependents.Count == 0)
+			if (dependency.dependents.Count == 0 && dependency.graph != null && !dependency.graph.Nodes.Contains(dependency))
 			{
 				dependency.graph = null;
 			}
