@@ -418,10 +418,10 @@ namespace GrapeCity.Documents.Excel
                         {
                             // The fill lies inside the fraction part. Integer tokens and fraction
                             // tokens before the fill go to the prefix; fraction tokens from the
-                            // point onward go to the suffix.
-                            AddRunRange(list5, 0, fillIndex, true);
-                            AddRunRange(list5, fillIndex, decimalPointIndex, false);
-                            AddRunRange(list4, decimalPointIndex, this.formatTokens.Count, false);
+                            // fill onward go to the suffix.
+                            AddRunRange(list5, 0, decimalPointIndex, true);
+                            AddRunRange(list5, decimalPointIndex, fillIndex, false);
+                            AddRunRange(list4, fillIndex, this.formatTokens.Count, false);
                         }
 
                         info.SuffixTokens = list4;
@@ -451,7 +451,6 @@ namespace GrapeCity.Documents.Excel
                 else if (fillIndex == this.formatTokens.Count)
                 {
                     var list9 = new List<FormatPart2>();
-                    AddRunRange(list9, 0, this.formatTokens.Count, true);
                     info.PrefixTokens = list9;
                     if (state.isNegative && !Context.IsNegativeBound)
                     {
@@ -461,6 +460,7 @@ namespace GrapeCity.Documents.Excel
                             Color = textColor
                         });
                     }
+                    AddRunRange(list9, 0, this.formatTokens.Count, true);
                 }
                 else
                 {
