@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 #nullable disable
 
@@ -253,7 +254,8 @@ namespace GrapeCity.Documents.Excel
             }
             else if (string.Equals(name, "RevisionNumber"))
             {
-                return workbook.Version;
+                int revision;
+                return int.TryParse(workbook.Version, NumberStyles.Integer, CultureInfo.InvariantCulture, out revision) ? (object)revision : workbook.Version;
             }
             else if (string.Equals(name, "ScaleCrop"))
             {
@@ -419,8 +421,8 @@ namespace GrapeCity.Documents.Excel
             }
             else if (string.Equals(name, "RevisionNumber"))
             {
-                // This entry is numeric in GetPropertyType but is stored and cast as a string.
-                workbook.Version = (string)value;
+                // This entry is numeric in GetPropertyType but is stored as a string.
+                workbook.Version = value == null ? null : Convert.ToString(value, CultureInfo.InvariantCulture);
             }
             else if (string.Equals(name, "ScaleCrop"))
             {
