@@ -567,7 +567,8 @@ namespace GrapeCity.Documents.Excel.Drawing
                          Color = new SolidColorFormat(shape)
                          {
                              ColorType = SolidColorType.Theme,
-                             ObjectThemeColor = ThemeColor.Accent1
+                             ObjectThemeColor = ThemeColor.Accent1,
+                             TintAndShade = tint
                          }
                      });
 
