@@ -174,13 +174,13 @@ namespace GrapeCity.Documents.Excel.Drawing
             switch (value)
             {
                 case LightingDirection.LightingTopLeft: return LightRigDirection.t;
-                case LightingDirection.LightingTop: return LightRigDirection.r;
+                case LightingDirection.LightingTop: return LightRigDirection.t;
                 case LightingDirection.LightingTopRight: return LightRigDirection.b;
                 case LightingDirection.LightingLeft: return LightRigDirection.t;
                 case LightingDirection.LightingNone: return LightRigDirection.t;
                 case LightingDirection.LightingRight: return LightRigDirection.b;
                 case LightingDirection.LightingBottomLeft: return LightRigDirection.t;
-                case LightingDirection.LightingBottom: return LightRigDirection.l;
+                case LightingDirection.LightingBottom: return LightRigDirection.b;
                 case LightingDirection.LightingBottomRight: return LightRigDirection.b;
                 default: return LightRigDirection.tl;
             }
