@@ -63,9 +63,9 @@ namespace GrapeCity.Documents.Excel.Drawing
                 }
             }
             ChartAxis axis = new ChartAxis(this, type, axisGroup);
-            // The id is the list position at the time of adding. Ids are not renumbered after a
-            // Remove.
-            axis.Extension = (uint)this.items.Count;
+            // The id is one more than the highest id in use at the time of adding. Ids are not
+            // renumbered after a Remove.
+            axis.Extension = this.items.Count == 0 ? 0u : (uint)this.items.Max(a => a.Extension) + 1;
             this.items.Add(axis);
             return axis;
         }
