@@ -60,6 +60,16 @@ namespace GrapeCity.Documents.Tests
             }
         }
 
+        // The value axis of a chart without series shows the General number format.
+        [Fact]
+        public void AxisNumberFormatOfAChartWithoutSeriesIsGeneral()
+        {
+            var sheet = new GrapeCity.Documents.Excel.Workbook().Worksheets[0];
+            IChart chart = sheet.Shapes.AddChart(ChartType.ColumnClustered, 0, 0, 300, 200).Chart;
+
+            Assert.Equal("General", chart.Axes.Item(AxisType.Value).TickLabels.NumberFormat);
+        }
+
         // A geo cache's copyrights, as written, are read back from their wrapper's children.
         [Fact]
         public void GeoDataCopyrightsRoundTrip()

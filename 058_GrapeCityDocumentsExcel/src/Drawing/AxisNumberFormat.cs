@@ -176,10 +176,10 @@ namespace GrapeCity.Documents.Excel.Drawing
                             series = this.axis.Owner.Chart.SeriesCollection.GetVisibleSeries(false, AxisGroup.Secondary)[0];
                         }
                     }
-                    // With no series the method returns null, not "General".
+                    // With no series the method returns the stored code, or "General".
                     if(series == null)
                     {
-                        return null;
+                        return string.IsNullOrEmpty(text) ? "General" : text;
                     }
                     List<CellReference> list = null;
                     if(this.axis.Type == AxisType.Category)
