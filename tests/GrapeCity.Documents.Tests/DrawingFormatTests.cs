@@ -60,6 +60,21 @@ namespace GrapeCity.Documents.Tests
             }
         }
 
+        // Tick labels turned to 90 degrees can be turned to another angle afterwards.
+        [Fact]
+        public void TickLabelOrientationCanChangeAfterNinetyDegrees()
+        {
+            var sheet = new GrapeCity.Documents.Excel.Workbook().Worksheets[0];
+            sheet.Range["A1:A3"].Value = new object[,] { { 1 }, { 2 }, { 3 } };
+            IChart chart = sheet.Shapes.AddChart(ChartType.ColumnClustered, 0, 0, 300, 200).Chart;
+            chart.SeriesCollection.Add(sheet.Range["A1:A3"], RowCol.Columns, false, false);
+            ITickLabels labels = chart.Axes.Item(AxisType.Category).TickLabels;
+
+            labels.Orientation = 90;
+            labels.Orientation = 45;
+            Assert.Equal(45, labels.Orientation);
+        }
+
         // The value axis of a chart without series shows the General number format.
         [Fact]
         public void AxisNumberFormatOfAChartWithoutSeriesIsGeneral()

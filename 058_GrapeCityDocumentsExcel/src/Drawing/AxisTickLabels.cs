@@ -70,7 +70,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 			{
 				// An angle is stored only while text is horizontal; otherwise the value is
 				// ignored.
-				if (Direction == TextDirection.Horizontal)
+				if (Labels.Direction == TextDirection.Horizontal)
 				{
 					Labels.Interval = value;
 				}
