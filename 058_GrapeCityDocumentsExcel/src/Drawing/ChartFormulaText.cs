@@ -192,6 +192,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         formulaLink.Changed -= new EventHandler(OnFormulaChanged);
         formulaLink.Resized -= new EventHandler(OnFormulaChanged);
         formulaLink.Reset -= new EventHandler(OnFormulaChanged);
+        formulaLink = null;
       }
       if (!string.IsNullOrEmpty(formula))
       {
@@ -272,7 +273,7 @@ namespace GrapeCity.Documents.Excel.Drawing
       if (values == null)
         return "";
       sb.Append("=");
-      for (var i = 0; i < values.Rank - 1; ++i)
+      for (var i = 0; i < values.GetDimension(0); ++i)
       {
         if (i != 0)
           sb.Append(",");
