@@ -60,6 +60,20 @@ namespace GrapeCity.Documents.Tests
             }
         }
 
+        // A chart with two series on the primary axis: moving its chart group to the secondary axis moves the series.
+        [Fact]
+        public void ChartGroupMovedToSecondaryAxisTakesItsSeries()
+        {
+            var sheet = new GrapeCity.Documents.Excel.Workbook().Worksheets[0];
+            sheet.Range["A1:B3"].Value = new object[,] { { 1, 4 }, { 2, 5 }, { 3, 6 } };
+            IChart chart = sheet.Shapes.AddChart(ChartType.ColumnClustered, 0, 0, 300, 200).Chart;
+            chart.SeriesCollection.Add(sheet.Range["A1:B3"], RowCol.Columns, false, false);
+
+            chart.ColumnGroups[0].AxisGroup = AxisGroup.Secondary;
+            Assert.Equal(AxisGroup.Secondary, chart.SeriesCollection[0].AxisGroup);
+            Assert.Equal(AxisGroup.Secondary, chart.SeriesCollection[1].AxisGroup);
+        }
+
         // Tick labels turned to 90 degrees can be turned to another angle afterwards.
         [Fact]
         public void TickLabelOrientationCanChangeAfterNinetyDegrees()

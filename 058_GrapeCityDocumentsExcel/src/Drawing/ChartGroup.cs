@@ -76,13 +76,14 @@ namespace GrapeCity.Documents.Excel.Drawing
             set
             {
                 // Moving the group moves every member series, with updates suspended so the chart
-                // gets one change for "AxisGroup" instead of one per series. GetSeries runs after
-                // _axisGroup is already changed, so it matches series by the new axis group.
+                // gets one change for "AxisGroup" instead of one per series. The series are
+                // collected before _axisGroup is changed, so they are matched by the old axis group.
                 if (value != _axisGroup)
                 {
+                    var series = GetSeries().ToList();
                     _axisGroup = value;
                     _chart.SuspendUpdates();
-                    foreach (var item in GetSeries())
+                    foreach (var item in series)
                     {
                         item.AxisGroup = value;
                     }
@@ -1251,9 +1252,10 @@ namespace GrapeCity.Documents.Excel.Drawing
                 {
                     foreach (IntValue f in item.Items)
                     {
-                        if (!bars.Contains(f.Count) && !list2.Contains(item))
+                        if (!bars.Contains(f.Count))
                         {
-                            list2.Add(item);
+                            if (!list2.Contains(item))
+                                list2.Add(item);
                         }
                         else if (!lists.Contains(item))
                         {
