@@ -2107,8 +2107,8 @@ internal class ChartObject : ChartObjectHolder, IConverter<ChartPartModel>, ISha
 		}
 		if (model.Transform != null)
 		{
-			// Every entry writes all flags, so the last entry decides the result. An entry without
-			// a flag set clears all five display flags.
+			// An entry sets the flags it carries. An entry carrying neither the display flags nor
+			// the leader-line flag clears them all.
 			foreach (ExtensionEntry entry in model.Transform.Entries)
 			{
 				if (entry.ColorValue != null)
@@ -2119,7 +2119,7 @@ internal class ChartObject : ChartObjectHolder, IConverter<ChartPartModel>, ISha
 					SeriesFlags.ShowCategory = entry.ColorValue.IsSelected.Value;
 					SeriesFlags.ShowBubbleSize = entry.ColorValue.IsEnabled.Value;
 				}
-				else
+				else if (entry.AlignmentValue == null)
 				{
 					SeriesFlags.ShowValue = false;
 					SeriesFlags.ShowSeriesName = false;
@@ -2131,7 +2131,7 @@ internal class ChartObject : ChartObjectHolder, IConverter<ChartPartModel>, ISha
 				{
 					SeriesFlags.ShowLeaderLines = entry.AlignmentValue.Flag.Value;
 				}
-				else
+				else if (entry.ColorValue == null)
 				{
 					SeriesFlags.ShowLeaderLines = false;
 				}
