@@ -512,16 +512,16 @@ namespace GrapeCity.Documents.Excel.Drawing
 									CellReference other = ranges[index];
 									for (int r = other.Row; r < other.Row + other.RowCount; r++)
 									{
-										anchor.Shapes.Add(ChartTypeHelper.CreateCellRange(sheetName, r, current, other.RowCount, 1));
+										anchor.Shapes.Add(ChartTypeHelper.CreateCellRange(sheetName, r, current, 1, 1));
 										if (categoryRange.HasValue)
 										{
-											anchor.Points.Add(ChartTypeHelper.CreateCellRange(sheetName, r, categoryRange.Value.Column, other.RowCount, 1));
+											anchor.Points.Add(ChartTypeHelper.CreateCellRange(sheetName, r, categoryRange.Value.Column, 1, 1));
 										}
 									}
 								}
-								// Adds the same anchor object again, so it can appear in the
-								// result more than once.
-								result.Add(anchor);
+								// Adds the anchor only if it is not already in the result.
+								if (!result.Contains(anchor))
+									result.Add(anchor);
 							}
 						}
 						else
@@ -546,7 +546,8 @@ namespace GrapeCity.Documents.Excel.Drawing
 										}
 									}
 								}
-								result.Add(anchor);
+								if (!result.Contains(anchor))
+									result.Add(anchor);
 							}
 						}
 					}
@@ -1235,11 +1236,10 @@ namespace GrapeCity.Documents.Excel.Drawing
 			{
 				if (s.ChartType == ChartType.BoxWhisker && !s.LegendVisible)
 				{
-					// Assigns rather than merges. A box-whisker series replaces whatever min and
-					// max the earlier series produced, so the series order decides the result.
+					// Merges the box-whisker bounds with the min and max of the other series.
 					var bounds = GetBoxWhiskerBounds(s.Values);
-					maxVal = bounds.Item1;
-					minVal = bounds.Item2;
+					maxVal = Math.Max(maxVal, bounds.Item1);
+					minVal = Math.Min(minVal, bounds.Item2);
 				}
 				else
 				{
