@@ -176,7 +176,10 @@ namespace GrapeCity.Documents.Excel.Drawing
         result.Font = body.Create(seriesContext, copyValueContent);
       }
       else
+      {
+        result.Group = null;
         result.Font = body.Create(seriesContext, copyValueContent);
+      }
       return result;
     }
 
