@@ -680,7 +680,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 
 		public override bool Equals(object obj)
 		{
-			return Model.Equals(obj);
+			return obj is LegendEntryKey other ? Model.Equals(other.Model) : Model.Equals(obj);
 		}
 
 		public override int GetHashCode()
