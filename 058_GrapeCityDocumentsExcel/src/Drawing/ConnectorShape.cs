@@ -241,7 +241,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 			ConnectorShape shape = new ConnectorShape(sheet);
 			// The copy goes through a full model round trip, read in the source workbook's context
 			// and applied in the target's, so flips, connections and names carry over.
-			AnchoredShape data = Create(OwnerWorksheet.Workbook, true);
+			AnchoredShape data = Create(OwnerWorksheet.Workbook, false);
 			shape.Apply(data, sheet.Workbook);
 			return shape;
 		}
