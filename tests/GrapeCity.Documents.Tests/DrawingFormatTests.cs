@@ -89,6 +89,22 @@ namespace GrapeCity.Documents.Tests
             Assert.Equal(45, labels.Orientation);
         }
 
+        // A pie slice set back to no explosion stays unexploded when its series is exploded.
+        [Fact]
+        public void PointExplosionZeroOverridesTheSeries()
+        {
+            var sheet = new GrapeCity.Documents.Excel.Workbook().Worksheets[0];
+            sheet.Range["A1:A3"].Value = new object[,] { { 1 }, { 2 }, { 3 } };
+            IChart chart = sheet.Shapes.AddChart(ChartType.Pie, 0, 0, 300, 200).Chart;
+            chart.SeriesCollection.Add(sheet.Range["A1:A3"], RowCol.Columns, false, false);
+            ISeries series = chart.SeriesCollection[0];
+
+            series.Explosion = 20;
+            series.Points[1].Explosion = 0;
+            Assert.Equal(0, series.Points[1].Explosion);
+            Assert.Equal(20, series.Points[0].Explosion);
+        }
+
         // The value axis of a chart without series shows the General number format.
         [Fact]
         public void AxisNumberFormatOfAChartWithoutSeriesIsGeneral()

@@ -44,7 +44,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// Values outside 0..400 and values equal to the stored one are ignored without marking the
         /// property dirty.
         /// </summary>
-        public int Explosion { get => !TryAdd(SeriesProperty.Explosion) ? series.Explosion : explosion; set { if (value != explosion && value >= 0 && value <= 400) { explosion = value; Dirty(SeriesProperty.Explosion); } } }
+        public int Explosion { get => !TryAdd(SeriesProperty.Explosion) ? series.Explosion : explosion; set { if (value != Explosion && value >= 0 && value <= 400) { explosion = value; Dirty(SeriesProperty.Explosion); } } }
 
         public IChartFormat Format2 { get => Format; }
 
