@@ -125,7 +125,7 @@ namespace GrapeCity.Documents.Core
             // sibling run is walked forward once, from its first visited node.
             if (prev == null)
             {
-                for (var last = node; last.TryGet<IPdfDict>(PdfName.Std.Next, out next, true) && next != node; last = next)
+                for (var last = node; last.TryGet<IPdfDict>(PdfName.Std.Next, out next, true) && next != node && !traversed.Contains(next); last = next)
                 {
                     _TraverseOutlineNode(next, parent, last, traversed);
                 }
@@ -144,7 +144,7 @@ namespace GrapeCity.Documents.Core
             }
 
             // children
-            if (node.TryGet<IPdfDict>(PdfName.Std.First, out next, true))
+            if (node.TryGet<IPdfDict>(PdfName.Std.First, out next, true) && !traversed.Contains(next))
             {
                 // This loop follows First again from each reached node, descending one First
                 // chain. Sibling runs are covered by the Next walk inside each call.
@@ -153,7 +153,7 @@ namespace GrapeCity.Documents.Core
                 {
                     _TraverseOutlineNode(next, last, null, traversed);
                     last = next;
-                } while (last.TryGet<IPdfDict>(PdfName.Std.First, out next, true) && next != node);
+                } while (last.TryGet<IPdfDict>(PdfName.Std.First, out next, true) && next != node && !traversed.Contains(next));
             }
             if (node.TryGet<IPdfDict>(PdfName.Std.Last, out next, true) && !traversed.Contains(next))
             {
