@@ -134,5 +134,33 @@ namespace GrapeCity.Documents.Tests
                 Assert.Equal(new[] { "first", "second" }, read.Labels.ToArray());
             }
         }
+
+        // A value axis saved with a named display unit, reopened and switched to a custom unit keeps the custom unit through the next save.
+        [Fact]
+        public void CustomDisplayUnitReplacesTheNamedUnitOnResave()
+        {
+            var workbook = new GrapeCity.Documents.Excel.Workbook();
+            var sheet = workbook.Worksheets[0];
+            sheet.Range["A1:A3"].Value = new object[,] { { 1000000 }, { 2000000 }, { 3000000 } };
+            IChart chart = sheet.Shapes.AddChart(ChartType.ColumnClustered, 0, 0, 300, 200).Chart;
+            chart.SeriesCollection.Add(sheet.Range["A1:A3"], RowCol.Columns, false, false);
+            chart.Axes.Item(AxisType.Value).DisplayUnit = DisplayUnit.Millions;
+            var file = new System.IO.MemoryStream();
+            workbook.Save(file);
+
+            var loaded = new GrapeCity.Documents.Excel.Workbook();
+            loaded.Open(new System.IO.MemoryStream(file.ToArray()));
+            IAxis axis = loaded.Worksheets[0].Shapes[0].Chart.Axes.Item(AxisType.Value);
+            axis.DisplayUnit = DisplayUnit.Custom;
+            axis.DisplayUnitCustom = 500;
+            file = new System.IO.MemoryStream();
+            loaded.Save(file);
+
+            var reloaded = new GrapeCity.Documents.Excel.Workbook();
+            reloaded.Open(new System.IO.MemoryStream(file.ToArray()));
+            axis = reloaded.Worksheets[0].Shapes[0].Chart.Axes.Item(AxisType.Value);
+            Assert.Equal(DisplayUnit.Custom, axis.DisplayUnit);
+            Assert.Equal(500d, axis.DisplayUnitCustom);
+        }
     }
 }

@@ -124,11 +124,12 @@ namespace GrapeCity.Documents.Excel.Drawing
             {
                 model = new FormatSet();
             }
-            // Only one of Appearance and Unit is written here. The other keeps whatever the reused
-            // model already held.
+            // Only one of Appearance and Unit is written here. A custom number also clears Unit;
+            // otherwise Appearance keeps whatever the reused model already held.
             if(this.axis.DisplayUnitKind == DisplayUnit.Custom)
             {
                 model.Appearance = (DoubleValue)this.axis.CustomDisplayUnit;
+                model.Unit = null;
             }
             else
             {
@@ -144,9 +145,12 @@ namespace GrapeCity.Documents.Excel.Drawing
             {
                 return;
             }
-            // Billions, trillions and percentage all load as Custom, and any unlisted kind loads
-            // as None.
+            // Percentage loads as Custom, and any unlisted kind loads as None.
             this.axis.DisplayUnitKind = this.ToDisplayUnit(model.Options);
+            if(model.Unit == null && model.Appearance != null)
+            {
+                this.axis.CustomDisplayUnit = model.Appearance.Number;
+            }
             this.ApplyLabelModel(model.Container, context);
         }
         public ChartExtensionModel SaveUnitModel(WorkbookContext3 context, bool styles = true)
@@ -168,15 +172,20 @@ namespace GrapeCity.Documents.Excel.Drawing
             if(this.axis.DisplayUnitKind == DisplayUnit.Custom)
             {
                 model.Appearance = (DoubleValue)this.axis.CustomDisplayUnit;
+                model.Unit = null;
             }
             else
             {
                 model.Unit = (UnitValue)ChartTypeHelper.ToModelDisplayUnit(this.axis.DisplayUnitKind);
             }
-            // Container is left as it was when the label is hidden. It is not cleared.
+            // Container is cleared when the label is hidden.
             if(this.Axis.ShowDisplayUnitLabel)
             {
                 model.Container = this.CreateLabelModel(context, styles);
+            }
+            else
+            {
+                model.Container = null;
             }
             return model;
         }
@@ -199,7 +208,9 @@ namespace GrapeCity.Documents.Excel.Drawing
                 case DisplayUnitType.hundredMillions:
                     return DisplayUnit.HundredMillions;
                 case DisplayUnitType.billions:
+                    return DisplayUnit.ThousandMillions;
                 case DisplayUnitType.trillions:
+                    return DisplayUnit.MillionMillions;
                 case DisplayUnitType.percentage:
                     return DisplayUnit.Custom;
             }
