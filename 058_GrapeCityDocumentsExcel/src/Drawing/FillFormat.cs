@@ -1409,6 +1409,8 @@ namespace GrapeCity.Documents.Excel.Drawing
             clone.gradientWeight = gradientWeight;
             clone.gradientStops = gradientStops;
             clone.gradientVariant = gradientVariant;
+            clone.gradientStyle = gradientStyle;
+            clone.pathShape = pathShape;
             clone.pattern = pattern;
             clone.presetGradientType = presetGradientType;
             clone.presetTexture = presetTexture;
