@@ -124,7 +124,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 
         private CategoryNode GetOrAddNode(List<CategoryNode> siblings, object key)
         {
-            if (siblings.Count > 0 && siblings[siblings.Count - 1].Key == key)
+            if (siblings.Count > 0 && object.Equals(siblings[siblings.Count - 1].Key, key))
             {
                 siblings[siblings.Count - 1].Count++;
                 return siblings[siblings.Count - 1];
@@ -281,7 +281,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                     usedKeys.Add(key, true);
                 }
             }
-            else if ((levelKeys.Count > level && key != levelKeys[level]) | forceUnique)
+            else if ((levelKeys.Count > level && !object.Equals(key, levelKeys[level])) | forceUnique)
             {
                 object uniqueKey = key;
                 while (usedKeys.ContainsKey(uniqueKey) && (levelKeys.Count > level && uniqueKey != levelKeys[level]) | forceUnique)
@@ -379,7 +379,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 
         private object GetCategoryValue(object[] categories, int index, int level, int row)
         {
-            if (categories != null && level < categories.Length)
+            if (categories != null && index < categories.Length)
             {
                 return categories[index];
             }
