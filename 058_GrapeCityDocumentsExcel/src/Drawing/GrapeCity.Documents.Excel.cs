@@ -371,7 +371,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                             // reports a match.
                             if (formattedFromRange.FormatCode != null && IsNumericValue(formulaFromRange))
                             {
-                                var number = formulaFromRange is double ? (double)formulaFromRange : Convert.ToDouble(formulaFromRange);
+                                var number = TryConvertToNumber(formulaFromRange, out var converted) && converted.HasValue ? converted.Value : 0d;
                                 // ahz chosen as IsNegative: the sheet reads that test as "shown as a date" (CreateValue, MangoConnector); HasDateXValues picks a time scale from it.
                                 matchesFormat = FormatFactory.ParseFormat(formattedFromRange.FormatCode, worksheetAccessor.Workbook.Culture).IsNegative(number);
                             }
