@@ -60,8 +60,8 @@ namespace GrapeCity.Documents.Excel.Drawing
             }
             if (_textLink != null)
             {
-                // The clone flag reads inverted here: false returns a copy and true returns the
-                // stored model itself.
+                // As in the other shapes, false returns a copy and true returns the stored model
+                // itself.
                 if (!clone) return _textLink.Clone();
                 else return _textLink;
             }
@@ -84,7 +84,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         public override ShapeBase CreateOnSheet(DrawingContext parent)
         {
             var shape = new GraphicFrameShape(parent);
-            var model = Create(OwnerWorksheet.Workbook, true);
+            var model = Create(OwnerWorksheet.Workbook, false);
             shape.Apply(model, parent.Workbook);
             return shape;
         }
