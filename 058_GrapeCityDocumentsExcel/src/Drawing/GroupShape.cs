@@ -470,6 +470,8 @@ namespace GrapeCity.Documents.Excel.Drawing
 			base.ApplyModelOffset(model, rowOffset, columnOffset);
 			foreach (ShapeBase groupItem in GroupItems)
 			{
+				double width2 = groupItem.Width;
+				double height2 = groupItem.Height;
 				double num = groupItem.Width / width;
 				double num2 = groupItem.Height / height;
 				groupItem.Width = num * base.Width;
@@ -484,22 +486,22 @@ namespace GrapeCity.Documents.Excel.Drawing
 				// children from its pre-move bounds.
 				if (groupItem is GroupShape)
 				{
-					((GroupShape)groupItem).ScaleNestedChildren(groupItem.Model, rowOffset, columnOffset, left2, top2);
+					((GroupShape)groupItem).ScaleNestedChildren(groupItem.Model, rowOffset, columnOffset, left2, top2, width2, height2);
 				}
 			}
 		}
 
 		/// <summary>
-		/// Like ApplyModelOffset, but the group's old position comes from the caller, because the
-		/// parent has already moved this group before the call.
+		/// Like ApplyModelOffset, but the group's old position and size come from the caller,
+		/// because the parent has already moved and resized this group before the call.
 		/// </summary>
-		internal void ScaleNestedChildren(AnchoredShape model, int rowOffset, int columnOffset, double oldLeft, double oldTop)
+		internal void ScaleNestedChildren(AnchoredShape model, int rowOffset, int columnOffset, double oldLeft, double oldTop, double width, double height)
 		{
-			double width = base.Width;
-			double height = base.Height;
 			base.ApplyModelOffset(model, rowOffset, columnOffset);
 			foreach (ShapeBase groupItem in GroupItems)
 			{
+				double oldWidth = groupItem.Width;
+				double oldHeight = groupItem.Height;
 				double num = groupItem.Width / width;
 				double num2 = groupItem.Height / height;
 				groupItem.Width = num * base.Width;
@@ -510,7 +512,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 				groupItem.Top = (groupItem.Top - oldTop) / height * base.Height + base.Top;
 				if (groupItem is GroupShape)
 				{
-					((GroupShape)groupItem).ScaleNestedChildren(groupItem.Model, rowOffset, columnOffset, left, top);
+					((GroupShape)groupItem).ScaleNestedChildren(groupItem.Model, rowOffset, columnOffset, left, top, oldWidth, oldHeight);
 				}
 			}
 		}
