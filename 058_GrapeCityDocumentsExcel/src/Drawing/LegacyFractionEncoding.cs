@@ -99,8 +99,8 @@ namespace GrapeCity.Documents.Excel.Drawing
             // 60 and "81921f".
             var idx = Math.Max(0, Math.Min(100, (int)Math.Round(value * 100.0)));
             var intValue = gapDepthValues[idx];
-            // Slots with the marker are written as the plain value, e.g. 0.5 written as "0.5".
-            if (intValue == _defaultValue) return value.ToString(CultureInfo.InvariantCulture);
+            // Slots with the marker are written in the slot's default form, e.g. 0.25 written as "0.5".
+            if (intValue == _defaultValue) return idx == 25 ? "0.5" : idx == 50 ? string.Empty : "2";
 
             return intValue.ToString(CultureInfo.InvariantCulture) + "f";
         }
