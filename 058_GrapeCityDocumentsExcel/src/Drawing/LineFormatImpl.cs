@@ -121,10 +121,11 @@ namespace GrapeCity.Documents.Excel.Drawing
             }
             set
             {
+                var previousDashStyle = _dashStyle;
                 _dashStyle = value;
-                // Only non-solid styles are pushed into an SVG picture. Setting Solid leaves any
-                // dash array already written into the picture unchanged.
-                if (value != LineDashStyle.Solid)
+                // Non-solid styles are pushed into an SVG picture. Setting Solid after a non-solid
+                // style clears the dash array already written into the picture.
+                if (value != LineDashStyle.Solid || previousDashStyle != LineDashStyle.Solid)
                 {
                     var shape = _shape as PictureShape;
                     
