@@ -525,7 +525,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 		}
 
 		/// <summary>
-		/// The list has no setter and its field is readonly, so callers edit it in place. It is
+		/// The list has no setter, so callers edit it in place. It is
 		/// never null.
 		/// </summary>
 		public System.Collections.Generic.List<string> Lines
@@ -545,10 +545,11 @@ namespace GrapeCity.Documents.Excel.Drawing
 		}
 
 		public NoteFormat Clone() {
-			// MemberwiseClone leaves Lines and Indexes shared with the original. Adding to or
-			// removing from a clone's list changes the original's list too. Only Border is given
-			// its own copy.
+			// MemberwiseClone leaves Lines and Indexes shared with the original, so the clone is
+			// given its own copies of them, and of Border.
 			NoteFormat clone = (NoteFormat)MemberwiseClone();
+			clone.lines = new System.Collections.Generic.List<string>(this.lines);
+			clone.indexes = new System.Collections.Generic.List<int>(this.indexes);
 			if (this.Border != null) {
 				clone.Border = this.Border.Clone();
 			}
@@ -634,9 +635,9 @@ namespace GrapeCity.Documents.Excel.Drawing
 		private bool active;
 
 		/// <summary>
-		/// Created once per instance and never reassigned, so the Lines getter never returns null.
+		/// Created once per instance and only replaced by a copy in Clone, so the Lines getter never returns null.
 		/// </summary>
-		private readonly System.Collections.Generic.List<string> lines = new System.Collections.Generic.List<string>();
+		private System.Collections.Generic.List<string> lines = new System.Collections.Generic.List<string>();
 
 		private bool showHeader;
 
@@ -646,6 +647,6 @@ namespace GrapeCity.Documents.Excel.Drawing
 
 		private bool grouped;
 
-		private readonly System.Collections.Generic.List<int> indexes = new System.Collections.Generic.List<int>();
+		private System.Collections.Generic.List<int> indexes = new System.Collections.Generic.List<int>();
 	}
 }
