@@ -93,12 +93,12 @@ namespace GrapeCity.Documents.Excel.Drawing.OOModels
                 fFormatInfo2.Reference.Identifier = fFormatInfo.Reference.Identifier;
                 if (this is OneCellAnchor)
                 {
-                    // The new reference points at the source anchor (this), not at the copy.
-                    fFormatInfo2.Reference.OneCellAnchor = (OneCellAnchor)this;
+                    // The new reference points at the copy.
+                    fFormatInfo2.Reference.OneCellAnchor = (OneCellAnchor)model;
                 }
                 else if (this is TwoCellAnchor)
                 {
-                    fFormatInfo2.Reference.TwoCellAnchor = (TwoCellAnchor)this;
+                    fFormatInfo2.Reference.TwoCellAnchor = (TwoCellAnchor)model;
                 }
                 else
                 {
