@@ -226,7 +226,7 @@ namespace GrapeCity.Documents.Excel.Drawing.OOModels
 		}
 
 		/// <summary>
-		/// MinBound and MaxBound are not copied, so the clone shares those objects with the source.
+		/// MinBound and MaxBound are copied into new settings, so the clone does not share them with the source.
 		/// </summary>
 		public ChartPlotOptions Clone()
 		{
@@ -254,6 +254,20 @@ namespace GrapeCity.Documents.Excel.Drawing.OOModels
 			if (reflection != null)
 			{
 				clone.reflection = reflection.Clone();
+			}
+			if (minBound != null)
+			{
+				clone.minBound = new OoIntSettingD
+				{
+					Value = minBound.Value
+				};
+			}
+			if (maxBound != null)
+			{
+				clone.maxBound = new OoIntSettingD
+				{
+					Value = maxBound.Value
+				};
 			}
 			return clone;
 		}
