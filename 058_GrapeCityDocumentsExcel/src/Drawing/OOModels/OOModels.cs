@@ -480,12 +480,28 @@ namespace GrapeCity.Documents.Excel.Drawing.OOModels
         }
 
         /// <summary>
-        /// Each edge starts as its own new OoIntSettingD. The copy carries the four fields over
-        /// exactly as MemberwiseClone leaves them.
+        /// Each edge starts as its own new OoIntSettingD. The copy gets its own clone of each
+        /// non-null edge.
         /// </summary>
         public EdgeValues Clone()
         {
             EdgeValues o = (EdgeValues)MemberwiseClone();
+            if (_left != null)
+            {
+                o._left = _left.Clone();
+            }
+            if (_top != null)
+            {
+                o._top = _top.Clone();
+            }
+            if (_right != null)
+            {
+                o._right = _right.Clone();
+            }
+            if (_bottom != null)
+            {
+                o._bottom = _bottom.Clone();
+            }
             return o;
         }
 
