@@ -130,8 +130,11 @@ namespace GrapeCity.Documents.Excel.Drawing.OOModels
 			clone.valuesAb = CloneList(valuesAb, item => item.Clone());
 			clone.valuesAc = CloneList(valuesAc, item => item.Clone());
 			clone.extraListAd = CloneList(extraListAd, item => item.Clone());
-			// SettingAf, SettingAg and SettingAh are not replaced here, so the clone and the
-			// original refer to the same three objects.
+			// SettingAf, SettingAg and SettingAh are replaced with their own copies, so the clone
+			// and the original do not refer to the same three objects.
+			clone.settingAf = settingAf?.Clone();
+			clone.settingAg = settingAg?.Clone();
+			clone.settingAh = settingAh?.Clone();
 			clone.extraListAe = CloneList(extraListAe, item => item.Clone());
 
 			return clone;
