@@ -49,9 +49,14 @@ namespace GrapeCity.Documents.Excel.Drawing.OOModels
 
         public PlotLimits Clone()
         {
-            // The member-wise copy shares the maximum and minimum objects, so changing Value on
-            // one copy also changes it on the other.
-            return (PlotLimits)base.MemberwiseClone();
+            // The member-wise copy gets its own maximum and minimum objects, so changing Value on
+            // one copy does not change it on the other.
+            PlotLimits clone = (PlotLimits)base.MemberwiseClone();
+            clone.maximum = new OoIntSettingD();
+            clone.maximum.Value = this.maximum.Value;
+            clone.minimum = new OoIntSettingD();
+            clone.minimum.Value = this.minimum.Value;
+            return clone;
         }
     }
 }
