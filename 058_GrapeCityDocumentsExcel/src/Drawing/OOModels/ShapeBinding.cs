@@ -390,6 +390,8 @@ namespace GrapeCity.Documents.Excel.Drawing.OOModels
                 copy.theme = theme.Clone();
             if (format != null)
                 copy.format = format.Clone();
+            if (palette != null)
+                copy.palette = palette.Clone();
             return copy;
         }
         /// <summary>
