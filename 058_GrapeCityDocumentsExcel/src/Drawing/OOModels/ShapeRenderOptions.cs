@@ -29,11 +29,17 @@ internal class ShapeRenderOptions
 	}
 
 	/// <summary>
-	/// Shallow copy, so Limits is shared with the source.
+	/// Copy with its own Limits object, separate from the source.
 	/// </summary>
 	public ShapeRenderOptions DeepClone()
 	{
-		return (ShapeRenderOptions)MemberwiseClone();
+		var clone = (ShapeRenderOptions)MemberwiseClone();
+		if (limits != null)
+		{
+			clone.limits = new OoIntSettingD();
+			clone.limits.Value = limits.Value;
+		}
+		return clone;
 	}
 }
 }
