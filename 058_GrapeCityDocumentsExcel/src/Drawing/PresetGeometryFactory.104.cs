@@ -178,7 +178,7 @@ internal partial class PresetGeometryFactory
         connection2.Name = "cd2";
         connection2.Link = new LinkTarget();
         connection2.Link.Address = "l";
-        connection2.Link.DisplayText = "y2";
+        connection2.Link.DisplayText = "y3";
         geometry.LegendDetails.LinkedStyles.Add(connection2);
         var connection3 = new LinkedStyle();
         connection3.Name = "cd4";
@@ -190,7 +190,7 @@ internal partial class PresetGeometryFactory
         connection4.Name = "0";
         connection4.Link = new LinkTarget();
         connection4.Link.Address = "r";
-        connection4.Link.DisplayText = "y2";
+        connection4.Link.DisplayText = "y3";
         geometry.LegendDetails.LinkedStyles.Add(connection4);
         // Text is confined to the box, from (l, y2) to (r, b), so it never overlaps the arrow.
         geometry.TitleText = new FontSettings();
