@@ -315,8 +315,8 @@ namespace GrapeCity.Documents.Excel.Drawing
             strokePath.Kind = (ColorModification)Enum.Parse(typeof(ColorModification), "none");
             strokePath.Items = new List<CloneableBase>();
 
-            // Follows the same segments as fillPath. It has no close segment, and a second move
-            // breaks it into two open strokes, so the curl edges stay visible over the fill.
+            // Follows the same segments as fillPath. It has no close segment and is drawn as one
+            // open stroke, so the curl edges stay visible over the fill.
             DataSeries2 strokeMove1 = new DataSeries2();
             strokeMove1.Range = PathSegmentType.PathMove;
             LinkTarget strokeMove1Point = new LinkTarget();
@@ -376,10 +376,10 @@ namespace GrapeCity.Documents.Excel.Drawing
 
             strokePath.Items.Add(strokeArc4);
 
-            // Restarts at (x3, t) instead of drawing a line. This matches the point fillPath
-            // reaches by a line at this step, so no extra edge is stroked.
+            // Draws a line to (x3, t). This matches the point fillPath reaches by a line at this
+            // step, so the top edge is stroked.
             DataSeries2 strokeMove2 = new DataSeries2();
-            strokeMove2.Range = PathSegmentType.PathMove;
+            strokeMove2.Range = PathSegmentType.PathLine;
             LinkTarget strokeMove2Point = new LinkTarget();
             strokeMove2Point.Address = "x3";
             strokeMove2Point.DisplayText = "t";
