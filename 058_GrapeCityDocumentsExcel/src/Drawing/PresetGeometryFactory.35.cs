@@ -268,7 +268,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             cxnSiteEntry2.Link.DisplayText = "y4";
             presetGeom.LegendDetails.LinkedStyles.Add(cxnSiteEntry2);
             var cxnSiteEntry3 = new LinkedStyle();
-            cxnSiteEntry3.Name = "cd3";
+            cxnSiteEntry3.Name = "cd2";
             cxnSiteEntry3.Link = new LinkTarget();
             cxnSiteEntry3.Link.Address = "l";
             cxnSiteEntry3.Link.DisplayText = "y6";
