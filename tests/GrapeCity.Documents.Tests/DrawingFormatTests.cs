@@ -162,5 +162,21 @@ namespace GrapeCity.Documents.Tests
             Assert.Equal(DisplayUnit.Custom, axis.DisplayUnit);
             Assert.Equal(500d, axis.DisplayUnitCustom);
         }
+
+        // A trendline label turned to 90 degrees can be turned back to 0 afterwards.
+        [Fact]
+        public void TrendlineLabelOrientationCanChangeAfterNinetyDegrees()
+        {
+            var sheet = new GrapeCity.Documents.Excel.Workbook().Worksheets[0];
+            sheet.Range["A1:A3"].Value = new object[,] { { 1 }, { 2 }, { 3 } };
+            IChart chart = sheet.Shapes.AddChart(ChartType.ColumnClustered, 0, 0, 300, 200).Chart;
+            chart.SeriesCollection.Add(sheet.Range["A1:A3"], RowCol.Columns, false, false);
+            ITrendline trendline = chart.SeriesCollection[0].Trendlines.Add();
+            trendline.DisplayEquation = true;
+
+            trendline.DataLabel.Orientation = 90;
+            trendline.DataLabel.Orientation = 0;
+            Assert.Equal(0, trendline.DataLabel.Orientation);
+        }
     }
 }

@@ -223,7 +223,7 @@ namespace GrapeCity.Documents.Excel.Drawing
       {
         // Rotation is only stored while the label is horizontal. In any other direction the set is
         // ignored without error.
-        if (Direction == TextDirection.Horizontal)
+        if (Core.Direction == TextDirection.Horizontal)
         {
           Core.Rotation = value;
         }
