@@ -178,5 +178,20 @@ namespace GrapeCity.Documents.Tests
             trendline.DataLabel.Orientation = 0;
             Assert.Equal(0, trendline.DataLabel.Orientation);
         }
+
+        // Unlinking the number format of labels on a series of typed-in values keeps the labels' format.
+        [Fact]
+        public void LabelsOfLiteralValuesCanBeUnlinked()
+        {
+            var sheet = new GrapeCity.Documents.Excel.Workbook().Worksheets[0];
+            IChart chart = sheet.Shapes.AddChart(ChartType.ColumnClustered, 0, 0, 300, 200).Chart;
+            ISeries series = chart.SeriesCollection.NewSeries();
+            series.Values = new double?[] { 1, 2, 3 };
+            series.HasDataLabels = true;
+
+            series.DataLabels.NumberFormatLinked = false;
+            Assert.False(series.DataLabels.NumberFormatLinked);
+            Assert.Equal("General", series.DataLabels.NumberFormat);
+        }
     }
 }

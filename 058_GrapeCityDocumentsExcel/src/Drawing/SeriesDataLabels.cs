@@ -110,7 +110,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             {
                 // Unlinking copies the format of the first linked value cell, so the label keeps
                 // the format it showed while linked.
-                if (!value)
+                if (!value && chartSource.ValueReferences != null && chartSource.ValueReferences.Count > 0)
                 {
                     numberFormatText = GetLinkedNumberFormat();
                     Dirty(DataLabelProperty.NumberFormat);
