@@ -328,5 +328,23 @@ namespace GrapeCity.Documents.Tests
             sheet.Range["A1"].NumberFormat = "#;[Red]#";
             Assert.Equal("5", sheet.Range["A1"].Text);
         }
+
+        // A shape moved right after the workbook is opened keeps its size.
+        [Fact]
+        public void ShapeMovedAfterOpeningKeepsItsSize()
+        {
+            var workbook = new Workbook();
+            workbook.Worksheets[0].Shapes.AddShape(GrapeCity.Documents.Excel.Drawing.AutoShapeType.Rectangle, 10, 10, 100, 50);
+            var stream = new MemoryStream();
+            workbook.Save(stream, SaveFileFormat.Xlsx);
+            stream.Position = 0;
+
+            var loaded = new Workbook();
+            loaded.Open(stream, OpenFileFormat.Xlsx);
+            GrapeCity.Documents.Excel.Drawing.IShape shape = loaded.Worksheets[0].Shapes[0];
+            shape.Top = 40;
+            Assert.Equal(100, shape.Width, 1);
+            Assert.Equal(50, shape.Height, 1);
+        }
     }
 }

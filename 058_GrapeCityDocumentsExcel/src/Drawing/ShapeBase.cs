@@ -411,6 +411,8 @@ namespace GrapeCity.Documents.Excel.Drawing
             {
                 if (value != TopPoints)
                 {
+                    if (SizeDirty)
+                        UpdateSizeFromCells();
                     TopPoints = value;
                     RefreshAnchors();
                 }
@@ -430,6 +432,8 @@ namespace GrapeCity.Documents.Excel.Drawing
             {
                 if (value != LeftPoints)
                 {
+                    if (SizeDirty)
+                        UpdateSizeFromCells();
                     LeftPoints = value;
                     RefreshAnchors();
                 }
