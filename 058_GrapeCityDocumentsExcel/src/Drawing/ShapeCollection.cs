@@ -97,7 +97,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 			{
 				return false;
 			}
-			if (this.Children.Remove(shape))
+			if (!this.Children.Remove(shape))
 			{
 				return false;
 			}
