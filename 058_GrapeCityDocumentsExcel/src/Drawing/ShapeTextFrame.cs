@@ -244,10 +244,10 @@ namespace GrapeCity.Documents.Excel.Drawing
 			txt._shape = shape;
 			txt._textInternal = null;
 
-			// Create returns null when the source has no text body, and Clone on that null result
-			// throws.
+			// Create returns null when the source has no text body, and the copy then has none
+			// either.
 			OOModels.GroupedExtension textEx = this.Create(_shape.OwnerWorksheet.Workbook); // to copy the default font properties from the source textframe
-			txt.Apply(textEx.Clone(), (WorkbookContext3)shape.OwnerWorksheet.Workbook);
+			txt.Apply(textEx?.Clone(), (WorkbookContext3)shape.OwnerWorksheet.Workbook);
 
 			return txt;
 		}
