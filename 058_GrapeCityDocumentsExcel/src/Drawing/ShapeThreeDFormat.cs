@@ -83,7 +83,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 			set
 			{
 				// Setting the same value again leaves the flag and the camera preset untouched.
-				if (value != _rotX)
+				if (value != _rotX || !HasFlag(ThreeDProperty.RotationX))
 				{
 					_rotX = value;
 					Insert(ThreeDProperty.RotationX, true);
@@ -125,7 +125,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 			get => (!TryAdd(ThreeDProperty.RotationZ, false) && _parent != null) ? _parent.RotationZ : ((this.Visible) ? _rotZ : 0);
 			set
 			{
-				if (value != _rotZ)
+				if (value != _rotZ || !HasFlag(ThreeDProperty.RotationZ))
 				{
 					_rotZ = value;
 					Insert(ThreeDProperty.RotationZ, true);
@@ -234,6 +234,10 @@ namespace GrapeCity.Documents.Excel.Drawing
 			ret._rotZ = _rotZ;
 			ret._visible = _visible;
 			ret._z = _z;
+			ret._isAutoScale = _isAutoScale;
+			ret._depthPercent = _depthPercent;
+			ret._heightPercent = _heightPercent;
+			ret._rAngAxLeg = _rAngAxLeg;
 			ret.flags = this.flags;
 			ret._parent = _parent;
 			return ret;
