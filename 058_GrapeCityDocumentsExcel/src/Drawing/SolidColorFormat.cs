@@ -811,8 +811,8 @@ namespace GrapeCity.Documents.Excel.Drawing
 
     public SolidColorFormat Clone()
     {
-      // The copy shares the model, parent reference and automatic source. Transparency,
-      // isFillTarget and isAutomaticEnabled are not copied.
+      // The copy shares the model, parent reference and automatic source. isFillTarget and
+      // isAutomaticEnabled are not copied.
       return new SolidColorFormat(this.shape, null)
       {
         brightness = this.brightness,
@@ -821,6 +821,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         rgbColor = this.rgbColor,
         themeColor = this.themeColor,
         tintAndShade = this.tintAndShade,
+        transparency = this.transparency,
         model = this.model,
         flags = this.flags,
         parentFormat = this.parentFormat,
