@@ -189,12 +189,12 @@ namespace GrapeCity.Documents.Excel.Drawing
         #region IHierarchyNode
 
         /// <summary>
-        /// The property counts as set if either layer has set it. Both sources are dereferenced
-        /// with no null check, so a null override throws here, even though the getters accept one.
+        /// The property counts as set if either layer has set it. As in the getters, a null
+        /// override is skipped.
         /// </summary>
         public bool Validate(FontPropertyKind key, bool includeOverride)
         {
-            return FirstFormatSource.Validate(key, includeOverride) || SecondFormatSource.Validate(key, includeOverride);
+            return FirstFormatSource.Validate(key, includeOverride) || (OverrideFormat != null && SecondFormatSource.Validate(key, includeOverride));
         }
 
         // The remaining node members follow the getters and setters above: checks read both
@@ -367,9 +367,8 @@ namespace GrapeCity.Documents.Excel.Drawing
 
         public bool Validate(ColorProperty key, bool includeOverride)
         {
-            // Both sources are dereferenced, so a null override or a format without IHierarchyNode
-            // throws here.
-            return FirstFormatSource.Validate(key, includeOverride) || SecondFormatSource.Validate(key, includeOverride);
+            // As in the getters, a null override is skipped.
+            return FirstFormatSource.Validate(key, includeOverride) || (OverrideFormat != null && SecondFormatSource.Validate(key, includeOverride));
         }
 
         // The remaining node members follow the getters and setters above: checks read both
