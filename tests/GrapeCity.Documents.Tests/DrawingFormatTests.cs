@@ -193,5 +193,30 @@ namespace GrapeCity.Documents.Tests
             Assert.False(series.DataLabels.NumberFormatLinked);
             Assert.Equal("General", series.DataLabels.NumberFormat);
         }
+
+        // Under a culture with a decimal comma, a polynomial trendline over fractional values shows the fitted equation.
+        [Fact]
+        public void PolynomialTrendlineEquationUnderCommaCulture()
+        {
+            var culture = System.Globalization.CultureInfo.CurrentCulture;
+            try
+            {
+                System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+                var sheet = new GrapeCity.Documents.Excel.Workbook().Worksheets[0];
+                sheet.Range["A1:B4"].Value = new object[,] { { "a", 0.5 }, { "b", 2.0 }, { "c", 4.5 }, { "d", 8.0 } };
+                IChart chart = sheet.Shapes.AddChart(ChartType.ColumnClustered, 0, 0, 300, 200).Chart;
+                chart.SeriesCollection.Add(sheet.Range["A1:B4"], RowCol.Columns, false, true);
+                ITrendline trendline = chart.SeriesCollection[0].Trendlines.Add();
+                trendline.Type = TrendlineType.Polynomial;
+                trendline.Order = 2;
+                trendline.DisplayEquation = true;
+
+                Assert.StartsWith("y = 0,5x2 ", trendline.DataLabel.Text);
+            }
+            finally
+            {
+                System.Globalization.CultureInfo.CurrentCulture = culture;
+            }
+        }
     }
 }

@@ -1,6 +1,7 @@
 using GrapeCity.Documents.Excel.Drawing.OOModels;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text;
 
 namespace GrapeCity.Documents.Excel.Drawing
@@ -134,7 +135,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             {
                 foreach (double num in list)
                 {
-                    str.Append(num.ToString());
+                    str.Append(num.ToString(CultureInfo.InvariantCulture));
                     str.Append(",");
                 }
             }
@@ -762,9 +763,9 @@ namespace GrapeCity.Documents.Excel.Drawing
             {
                 return value.ToString("0E+00");
             }
-            int num = ((int)value).ToString().Replace("-", "").Length;
+            int num = ((long)value).ToString().Replace("-", "").Length;
             int num2 = 5 - num;
-            return (num2 > 0) ? value.ToString("0." + new string('0', num2)).TrimEnd('0').TrimEnd('.') : ((int)Math.Round(value)).ToString();
+            return (num2 > 0) ? value.ToString("0." + new string('0', num2)).TrimEnd('0').TrimEnd('.') : ((long)Math.Round(value)).ToString();
         }
 
         public ITextFrame TextFrame => textFrame;
