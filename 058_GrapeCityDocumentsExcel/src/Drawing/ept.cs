@@ -213,8 +213,8 @@ namespace GrapeCity.Documents.Excel.Drawing
         }
 
         /// <summary>
-        /// Placeholder adjustments that report a fixed Count of 8. Indexing or enumerating it
-        /// throws, so callers must not loop over Count and index into it.
+        /// Placeholder adjustments that report a Count of 0. Indexing or enumerating it
+        /// throws, so a loop over Count reads no items.
         /// </summary>
         private class DefaultAdjustments : IAdjustments
         {
@@ -238,13 +238,13 @@ namespace GrapeCity.Documents.Excel.Drawing
             {
                 get
                 {
-                    // Fixed value. It does not reflect any real adjustment handles.
-                    return 8;
+                    // No adjustment handles are exposed, so no index is valid.
+                    return 0;
                 }
             }
 
             /// <summary>
-            /// A foreach over this object throws at once, even though Count is nonzero.
+            /// A foreach over this object throws at once.
             /// </summary>
             public System.Collections.IEnumerator GetEnumerator()
             {
