@@ -102,14 +102,15 @@ namespace GrapeCity.Documents.Excel
             }
             // Shapes are written in collection order, which becomes their document order in the
             // part.
+            HashSet<object> writtenParents = new HashSet<object>();
             foreach (AnchoredShape shape in drawing.Shapes)
             {
                 // A shape that has a parent is written through its parent's alternate content and
-                // skipped here. Which entries share a parent, and whether that parent was already
-                // written, is not checked in this loop.
+                // skipped here. Each parent is written only once in this loop, for its first child.
                 if (shape.HasParent)
                 {
-                    WriteAlternateContent(writer, "mc", "AlternateContent", MarkupCompatibilityNamespace, shape.Parent, rels, false);
+                    if (writtenParents.Add(shape.Parent))
+                        WriteAlternateContent(writer, "mc", "AlternateContent", MarkupCompatibilityNamespace, shape.Parent, rels, false);
                     continue;
                 }
                 if (shape is OneCellAnchor)
@@ -557,10 +558,9 @@ namespace GrapeCity.Documents.Excel
                 WriteTextFont(writer, "a", "cs", DrawingMlNamespace, model.TertiaryImage);
             if (model.QuaternaryImage != null)
                 WriteTextFont(writer, "a", "sym", DrawingMlNamespace, model.QuaternaryImage);
-            // The two hyperlink elements are passed different namespaces, so the element name and
-            // namespace each gets come from these arguments.
+            // The element name and namespace each hyperlink element gets come from these arguments.
             if (model.LeftAnchor != null)
-                WriteHyperlink(writer, "a", "hlinkClick", RelationshipNamespace, model.LeftAnchor, rels);
+                WriteHyperlink(writer, "a", "hlinkClick", DrawingMlNamespace, model.LeftAnchor, rels);
             if (model.RightAnchor != null)
                 WriteHyperlink(writer, "a", "hlinkMouseOver", DrawingMlNamespace, model.RightAnchor, rels);
             if (model.Placement != null)
