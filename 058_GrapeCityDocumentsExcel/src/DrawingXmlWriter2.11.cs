@@ -318,13 +318,13 @@ namespace GrapeCity.Documents.Excel
                     }
                     hyperlinks.Add(xml.Name);
                 }
-                // Style entries use fixed ids, "rId2" for colours and "rid1" for the chart style,
-                // instead of the counter. Chart XML has no reference to them, and the names in the
+                // Style entries use ids past the list length for colours and "rid1" for the chart
+                // style, instead of the counter. Chart XML has no reference to them, and the names in the
                 // rels file only need to be unique within that file.
                 foreach (var style in chartColorStyleXmls)
                 {
                     writer.WriteStartElement("Relationship");
-                    writer.WriteAttributeString("Id", "rId2");
+                    writer.WriteAttributeString("Id", "rId" + (list.Count + 1).ToString());
                     writer.WriteAttributeString("Type", "http://schemas.microsoft.com/office/2011/relationships/chartColorStyle");
                     writer.WriteAttributeString("Target", style.Key);
                     writer.WriteEndElement();
