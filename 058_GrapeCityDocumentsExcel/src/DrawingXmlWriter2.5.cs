@@ -860,7 +860,7 @@ namespace GrapeCity.Documents.Excel
 			}
 			if (toWrite.FormulaSettings != null)
 			{
-				WriteStringCache(sw, "c", "dlblRangeCache", ChartNamespace, toWrite.FormulaSettings);
+				WriteStringCache(sw, "c15", "dlblRangeCache", Chart15Namespace, toWrite.FormulaSettings);
 			}
 			sw.WriteEndElement();
 		}
