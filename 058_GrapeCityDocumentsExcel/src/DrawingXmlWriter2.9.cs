@@ -3,6 +3,7 @@ using System.Text;
 using GrapeCity.Documents.Excel.Drawing;
 using GrapeCity.Documents.Excel.Drawing.OOModels;
 using System.Xml;
+using System.Security;
 using System.ComponentModel;
 using TwoCellAnchor = GrapeCity.Documents.Excel.Drawing.OOModels.TwoCellAnchor; // two imported namespaces hold this name: the one this file means
 
@@ -926,9 +927,9 @@ namespace GrapeCity.Documents.Excel
 			// one id.
 			int shapeId = context.Counters.NextIndex(context.Owner.Slots);
 			builder.Append(string.Format("<xdr:graphicFrame macro=\"\"><xdr:nvGraphicFramePr><xdr:cNvPr id=\"{0}\" name=\"", shapeId));
-			// Only newlines are escaped in the name before it is placed inside the quoted
-			// attribute.
-			builder.Append(NewlineEscaper.EscapeNewlines(model.Reference));
+			// XML markup characters and newlines are escaped in the name before it is placed
+			// inside the quoted attribute.
+			builder.Append(NewlineEscaper.EscapeNewlines(SecurityElement.Escape(model.Reference)));
 			builder.Append("\"");
 			// The hidden attribute is added only when the whole chain of references down to the
 			// frame's drawing properties is non-null and its flag is set. If any link is null, the
@@ -960,7 +961,7 @@ namespace GrapeCity.Documents.Excel
 			// The frame's offset and extent are written as zero. The sle prefix is declared on the
 			// slicer element, so the slicer name inside it resolves correctly.
 			builder.Append("</xdr:nvGraphicFramePr><xdr:xfrm><a:off x=\"0\" y=\"0\"/><a:ext cx=\"0\" cy=\"0\"/></xdr:xfrm><a:graphic><a:graphicData uri=\"http://schemas.microsoft.com/office/drawing/2010/slicer\"><sle:slicer xmlns:sle=\"http://schemas.microsoft.com/office/drawing/2010/slicer\" name=\"");
-			builder.Append(NewlineEscaper.EscapeNewlines(model.Container));
+			builder.Append(NewlineEscaper.EscapeNewlines(SecurityElement.Escape(model.Container)));
 			// The fallback is a fixed rectangle with id 0, a fixed position and size, a white fill
 			// and a green outline. Its message is added without escaping, so it must not contain
 			// XML markup characters.
