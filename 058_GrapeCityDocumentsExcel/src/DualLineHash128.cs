@@ -45,13 +45,15 @@ namespace GrapeCity.Documents.Excel
         }
 
         /// <summary>
-        /// The 64-byte buffer is reallocated on every call, so no partial block survives. The state
-        /// is seeded only when absent, so calling this mid-message does not discard blocks already
-        /// processed.
+        /// The 64-byte buffer and the state are made only when absent, so calling this mid-message
+        /// discards neither the bytes of a partial block nor the blocks already processed.
         /// </summary>
         protected override void Prepare()
         {
-            Buffer = new byte[64];
+            if (Buffer == null)
+            {
+                Buffer = new byte[64];
+            }
             if (this.state == null)
             {
                 this.state = new uint[4] { 1732584193u, 4023233417u, 2562383102u, 271733878u };
@@ -80,7 +82,15 @@ namespace GrapeCity.Documents.Excel
             // This pushes the padding through the normal block path, so the final one or two
             // blocks are compressed exactly like message blocks.
             HashCore(padding, 0, paddingLength);
-            return Buffer;
+            byte[] digest = new byte[16];
+            for (int i = 0; i < 4; i++)
+            {
+                digest[i * 4] = (byte)this.state[i];
+                digest[i * 4 + 1] = (byte)(this.state[i] >> 8);
+                digest[i * 4 + 2] = (byte)(this.state[i] >> 16);
+                digest[i * 4 + 3] = (byte)(this.state[i] >> 24);
+            }
+            return digest;
         }
 
         /// <summary>

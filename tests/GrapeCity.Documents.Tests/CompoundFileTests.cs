@@ -54,5 +54,14 @@ namespace GrapeCity.Documents.Tests
             loaded.Open(new MemoryStream(file.ToArray()), new XlsxOpenOptions { Password = "secret" });
             Assert.Equal(2d, loaded.Worksheets[0].Range["A1"].Value);
         }
+
+        // The 128-bit fallback hash of an encrypted file gives the standard digest of a short
+        // message.
+        [Fact]
+        public void FallbackHashGivesTheStandardDigest()
+        {
+            byte[] digest = new DualLineHash128().ComputeHash(System.Text.Encoding.ASCII.GetBytes("abc"));
+            Assert.Equal("C1-4A-12-19-9C-66-E4-BA-84-63-6B-0F-69-14-4C-77", System.BitConverter.ToString(digest));
+        }
     }
 }
