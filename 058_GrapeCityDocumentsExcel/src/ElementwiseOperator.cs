@@ -99,7 +99,7 @@ namespace GrapeCity.Documents.Excel
             else
             {
                 bool handled = false;
-                if (cellCount >= 100)
+                if (cellCount >= 100 && commonColumns == columnCount)
                 {
                     // All three cursors must be available, because the cursor path walks left,
                     // right and result in step.
@@ -170,7 +170,7 @@ namespace GrapeCity.Documents.Excel
         {
             if (!ElementwiseOperator.IsOutside(row, column, left) && ElementwiseOperator.IsOutside(row, column, right))
             {
-                var value = left[row, column];
+                var value = left[left.RowCount == 1 ? 0 : row, left.ColumnCount == 1 ? 0 : column];
                 if (value.LogicalValue)
                 {
                     result[row, column] = new CalcValue {ErrorValue = CalcError.NA};
