@@ -251,13 +251,9 @@ namespace GrapeCity.Documents.Excel.Encryption
             {
                 DirectoryEntry entry = new DirectoryEntry();
                 entry.Read(binaryReader);
-                // Unused slots (type Empty) are dropped, but this shifts the positions of the
-                // remaining entries, and RebuildLinks uses those positions as indices.
-                bool flag = entry.EntryType > DirectoryEntryType.Empty;
-                if (flag)
-                {
-                    entries.Add(entry);
-                }
+                // Unused slots (type Empty) are kept so that the positions of the remaining
+                // entries match the indices RebuildLinks uses.
+                entries.Add(entry);
             }
         }
 
@@ -294,8 +290,14 @@ namespace GrapeCity.Documents.Excel.Encryption
             context.Sectors = new List<byte[]>();
             Stream baseStream = reader.BaseStream;
             List<byte[]> sectors = context.Sectors;
-            // A trailing partial sector is read short. The 512-byte header was consumed first, so
-            // list index 0 is file sector 0.
+            // A trailing partial sector is read short. The 512-byte header was consumed first and
+            // the rest of a larger header sector is skipped, so list index 0 is file sector 0.
+            bool flag = context.SectorSize > 512;
+            if (flag)
+            {
+                reader.ReadBytes(context.SectorSize - 512);
+            }
+
             while (baseStream.Position < baseStream.Length)
             {
                 sectors.Add(reader.ReadBytes(context.SectorSize));
