@@ -91,7 +91,7 @@ namespace GrapeCity.Documents.Excel.Encryption
         /// Encrypts the package with the password into a compound file holding both encryption
         /// streams: the standard (3.2, 128-bit AES) header OfficeEncryption builds, and the package
         /// it encrypts under that header's key. Returns false, with a null result, when the header
-        /// refuses the password (null or over 256 characters).
+        /// refuses the password (null or over 255 characters).
         /// </summary>
         public static bool TryEncrypt(Stream source, out MemoryStream result, string password)
         {

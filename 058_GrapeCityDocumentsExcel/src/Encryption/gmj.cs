@@ -384,7 +384,7 @@ namespace GrapeCity.Documents.Excel.Encryption
         /// <summary>
         /// Builds a version 3.2 standard-encryption header for 128-bit AES with a fresh random salt
         /// and verifier. The values are written in the field order that ParseEncryptionInfo reads
-        /// back. A null password, or one over 256 characters, yields null.
+        /// back. A null password, or one over 255 characters, yields null.
         /// </summary>
         internal MemoryStream CreateEncryptionInfo(string password)
         {
@@ -413,7 +413,10 @@ namespace GrapeCity.Documents.Excel.Encryption
             cj.Write((short)0);
             // The salt size, which must match the 16-byte salt written next.
             cj.Write(16);
-            GenerateVerifier(password);
+            if (!GenerateVerifier(password))
+            {
+                return null;
+            }
             // The verifier fields are written only if a round-trip decrypt of the new verifier
             // succeeds. Otherwise the stream ends after the salt size.
             if (VerifyVerifier())
@@ -432,7 +435,7 @@ namespace GrapeCity.Documents.Excel.Encryption
         /// <summary>
         /// Sets salt, Key, encryptedVerifier and encryptedVerifierHash as side effects. Key becomes
         /// the 16-byte standard key derived from the password and the new salt. This rejects more
-        /// than 255 characters, while CreateEncryptionInfo allows 256.
+        /// than 255 characters, and CreateEncryptionInfo then yields null.
         /// </summary>
         private bool GenerateVerifier(string password)
         {
