@@ -49,7 +49,7 @@ namespace GrapeCity.Documents.Excel
             {
                 IPivotFilter2 f = _table.AutoFilter.AutoFilter.Cells[i].Criteria;
                 if (f != null)
-                    worksheet.ApplyAutoFilter(_table.Range, i, f, true, false);
+                    worksheet.ApplyAutoFilter(_table.RangeWithoutTotals, i, f, true, false);
             }
         }
 
