@@ -236,7 +236,7 @@ namespace GrapeCity.Documents.Excel
         if (sColor.Length == 3)
           result.Value = Color2.FromArgb(Convert.ToInt32(sColor[0]), Convert.ToInt32(sColor[1]), Convert.ToInt32(sColor[2])).Argb;
         else
-          result.Value = Color2.FromArgb((int)(Math.Min(Convert.ToDouble(sColor[3]), 1) * 255),
+          result.Value = Color2.FromArgb((int)(Math.Min(Convert.ToDouble(sColor[3], InvariantFormats.Culture), 1) * 255),
             Convert.ToInt32(sColor[0]), Convert.ToInt32(sColor[1]), Convert.ToInt32(sColor[2])).Argb;
         result.Flags |= ColorParts.ColorType | ColorParts.Value;
       }
