@@ -566,8 +566,8 @@ namespace GrapeCity.Documents.Excel
 				var fi = Model.PivotTable.CacheDefinition.Fields[Model.FieldIndex].Grouping;
 				// Month and quarter groups are ordered by item index rather than by value. Each
 				// direction then moves one end item: ascending moves the first item to just before
-				// the last two, and descending moves the former first item to position 1. For 14
-				// index items [0..13], ascending gives [1..11, 0, 12, 13]. Both branches need at
+				// the last one, and descending moves the former first item to position 1. For 14
+				// index items [0..13], ascending gives [1..12, 0, 13]. Both branches need at
 				// least two index items, or the list access or Insert throws.
 				if (fi != null && (fi.Unit == GroupByType.Months || fi.Unit == GroupByType.Quarters))
 				{
@@ -576,7 +576,7 @@ namespace GrapeCity.Documents.Excel
 					{
 						var o = idxItems[0];
 						idxItems.RemoveAt(0);
-						idxItems.Insert(idxItems.Count - 2, o);
+						idxItems.Insert(idxItems.Count - 1, o);
 					}
 					else if (order == SortOrder.Descending)
 					{
@@ -833,9 +833,9 @@ namespace GrapeCity.Documents.Excel
 
 		public IEnumerator<IPivotItem> GetEnumerator()
 		{
-			// The loop runs over raw list indexes up to the adjusted Count, and skips Default
+			// The loop runs over all raw list indexes, and skips Default
 			// items along the way.
-			for (int i = 0; i < Count; i++)
+			for (int i = 0; i < items.Count; i++)
 			{
 				var item = items[i];
 				if (item.Source == PivotSubtotalType.Default) continue;
@@ -853,7 +853,7 @@ namespace GrapeCity.Documents.Excel
 		{
 			get
 			{
-				for (int i = 0; i < Count; i++)
+				for (int i = 0; i < items.Count; i++)
 				{
 					var item = this[i];
 					if (item != null && str.Equals(item.Name, name))
