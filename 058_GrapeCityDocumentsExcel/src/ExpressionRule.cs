@@ -74,12 +74,12 @@ namespace GrapeCity.Documents.Excel
             if (this.PriorityIndex.StartsWith("=", StringComparison.Ordinal))
             {
               // A formula text is used without its leading "="; literal text is quoted. Embedded
-              // quotes are not escaped.
+              // quotes are doubled.
               quotedText = this.PriorityIndex.Substring(1);
             }
             else
             {
-              quotedText = "\"" + this.PriorityIndex + "\"";
+              quotedText = "\"" + this.PriorityIndex.Replace("\"", "\"\"") + "\"";
             }
             switch (this.Priority)
             {
