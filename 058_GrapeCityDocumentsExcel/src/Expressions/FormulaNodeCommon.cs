@@ -221,7 +221,7 @@ namespace GrapeCity.Documents.Excel.Expressions
             if (x == y)
                 return true;
 
-            if (x == null)
+            if (x == null || y == null)
                 return false;
 
             if (x.GetUpperBound(0) != y.GetUpperBound(0) || x.GetUpperBound(1) != y.GetUpperBound(1))
