@@ -346,5 +346,23 @@ namespace GrapeCity.Documents.Tests
             Assert.Equal(100, shape.Width, 1);
             Assert.Equal(50, shape.Height, 1);
         }
+
+        // Formula text parses as written: two sign prefixes, and a decimal in an array constant under a comma culture.
+        [Fact]
+        public void FormulaTextParsesAsWritten()
+        {
+            Assert.Equal("-+1", GrapeCity.Documents.Excel.Expressions.SyntaxNode.Parse("-+1").ToString());
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal("{1.5}", GrapeCity.Documents.Excel.Expressions.SyntaxNode.Parse("{1.5}").ToString());
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
     }
 }

@@ -375,9 +375,8 @@ namespace GrapeCity.Documents.Excel.Expressions
                 object item;
                 if (lookahead.Kind == FormulaTokenKind.Number)
                 {
-                    // This parse uses the current culture, not _context.FormulaSettings as
-                    // ParseConstant does.
-                    item = double.Parse(new string(_formula, lookahead.Start, lookahead.Length));
+                    // This parse uses _context.FormulaSettings, as ParseConstant does.
+                    item = double.Parse(new string(_formula, lookahead.Start, lookahead.Length), _context.FormulaSettings);
                 }
                 else if (lookahead.Kind == FormulaTokenKind.Sub)
                 {
@@ -389,7 +388,7 @@ namespace GrapeCity.Documents.Excel.Expressions
                         throw new InvalidFormulaException(new string(_formula));
                     }
 
-                    item = -double.Parse(new string(_formula, lookahead.Start, lookahead.Length));
+                    item = -double.Parse(new string(_formula, lookahead.Start, lookahead.Length), _context.FormulaSettings);
                 }
                 else if (lookahead.Kind == FormulaTokenKind.Text)
                 {
@@ -556,7 +555,7 @@ namespace GrapeCity.Documents.Excel.Expressions
                 syntaxNode = ParseTerminal(lookahead);
                 // A number literal absorbs the prefix entry with SubKind 2 by negating its own
                 // value, and one stack entry is dropped in exchange.
-                if (syntaxNode is NumberNode && stack != null && stack.Count > 0 && stack.Last().SubKind == 2)
+                if (syntaxNode is NumberNode && stack != null && stack.Count > 0 && stack.Peek().SubKind == 2)
                 {
                     ((NumberNode)syntaxNode).Value = -((NumberNode)syntaxNode).Value;
                     stack.Pop();
@@ -1334,9 +1333,8 @@ namespace GrapeCity.Documents.Excel.Expressions
                     return referenceNode3;
                 }
 
-                // Checks lookahead2, which still holds the range token at this point, not the
-                // token after the sheet.
-                if (lookahead2.IsName)
+                // Checks the token after the sheet.
+                if (Peek(2).IsName)
                 {
                     lookahead2 = Next();
                     string text4;
