@@ -1064,7 +1064,7 @@ namespace GrapeCity.Documents.Excel
 		{
 			NameScope type = NameScope.General;
 			char c = this.Current();
-			while (this.IsNameChar(c, false) || (this.options.IsLocalized && this.formula[this.position - 1] == '\\'))
+			while (this.IsNameChar(c, false) || (c != EndOfInput && this.options.IsLocalized && this.formula[this.position - 1] == '\\'))
 			{
 				c = this.Next();
 			}
@@ -1664,7 +1664,7 @@ namespace GrapeCity.Documents.Excel
             if (ch == ':')
             {
                 // A space right before or after ':' between columns is an error.
-                if (this.formula[this.position - 1] == ' ' || this.formula[this.position + 1] == ' ')
+                if (this.formula[this.position - 1] == ' ' || this.Peek(1) == ' ')
                 {
                     return TokenKind.Error;
                 }

@@ -1081,7 +1081,7 @@ namespace GrapeCity.Documents.Excel.Expressions
             char c = Current();
             // In a defined name, a character after a backslash is kept even if it would normally
             // end the name.
-            while (IsNameChar(c, false) || (_context.IsInDefinedName && _formula[_position - 1] == '\\'))
+            while (IsNameChar(c, false) || (c != EndOfInput && _context.IsInDefinedName && _formula[_position - 1] == '\\'))
             {
                 c = Next();
             }
@@ -1615,7 +1615,7 @@ namespace GrapeCity.Documents.Excel.Expressions
             if (c == ':')
             {
                 // Spaces next to ':' between column names are rejected.
-                if (_formula[_position - 1] == ' ' || _formula[_position + 1] == ' ')
+                if (_formula[_position - 1] == ' ' || Peek(1) == ' ')
                 {
                     return ParserState.Error;
                 }
