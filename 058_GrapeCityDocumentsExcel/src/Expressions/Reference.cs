@@ -120,7 +120,7 @@ namespace GrapeCity.Documents.Excel.Expressions
           return;
         }
         Row = 0;
-        LastRow = 0;
+        _lastRow = 0;
         ClearFlags(ReferenceFlags.Row);
       }
     }
@@ -143,7 +143,7 @@ namespace GrapeCity.Documents.Excel.Expressions
           return;
         }
         Column = 0;
-        LastColumn = 0;
+        _lastColumn = 0;
         ClearFlags(ReferenceFlags.Column);
       }
     }
