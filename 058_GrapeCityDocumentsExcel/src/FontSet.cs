@@ -81,7 +81,7 @@ namespace GrapeCity.Documents.Excel
         }
 
         /// <summary>
-        /// Compares against only the first non-null entry in the same priority order as
+        /// Compares against only the entry chosen in the same priority order as
         /// GetTypeface; comparison is ordinal and case-sensitive.
         /// </summary>
         public bool MatchesTypeface(string typeface, WorkbookContext3 context)
@@ -90,7 +90,9 @@ namespace GrapeCity.Documents.Excel
             if (string.IsNullOrEmpty(typeface)) return false;
             if (context.Culture.cg)
             {
-                if (this.EastAsian != null) return typeface.Equals(this.EastAsian.Typeface);
+                ScriptFont fontItem = this.FindSupplement(context.Culture.cf);
+                if (fontItem != null) return typeface.Equals(fontItem.Typeface);
+                if (this.EastAsian != null && !string.IsNullOrEmpty(EastAsian.Typeface)) return typeface.Equals(this.EastAsian.Typeface);
                 if (this.Latin != null) return typeface.Equals(this.Latin.Typeface);
                 if (this.ComplexScript != null) return typeface.Equals(this.ComplexScript.Typeface);
             }
