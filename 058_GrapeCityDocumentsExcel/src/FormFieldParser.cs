@@ -18,7 +18,7 @@ namespace GrapeCity.Documents.Excel { internal class FormFieldParser {
             if (json != null)
             {
                 //encoding json string
-                json = json.Replace("\n", "\\n");
+                json = EscapeNewlinesInStrings(json);
             }
             //parsing json string
             ElementStyle iPdfFormField;
@@ -1009,6 +1009,42 @@ namespace GrapeCity.Documents.Excel { internal class FormFieldParser {
                 result = new WidthOptions();
             }
             return result;
+        }
+        private static string EscapeNewlinesInStrings(string json)
+        {
+            StringBuilder sb = new StringBuilder(json.Length);
+            char quote = '\0';
+            bool escaped = false;
+            foreach (char c in json)
+            {
+                if (quote != '\0')
+                {
+                    if (c == '\n')
+                    {
+                        sb.Append("\\n");
+                        escaped = false;
+                        continue;
+                    }
+                    if (escaped)
+                    {
+                        escaped = false;
+                    }
+                    else if (c == '\\')
+                    {
+                        escaped = true;
+                    }
+                    else if (c == quote)
+                    {
+                        quote = '\0';
+                    }
+                }
+                else if (c == '"' || c == '\'')
+                {
+                    quote = c;
+                }
+                sb.Append(c);
+            }
+            return sb.ToString();
         }
         private bool IsTextType(string type)
         {
