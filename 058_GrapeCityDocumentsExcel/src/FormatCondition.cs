@@ -601,6 +601,7 @@ namespace GrapeCity.Documents.Excel
             borders = null;
             font = null;
             this.interior = null;
+            this.Refresh();
         }
 
         /// <summary>
