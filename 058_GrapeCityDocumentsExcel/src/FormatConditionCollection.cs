@@ -370,6 +370,8 @@ namespace GrapeCity.Documents.Excel
             item.Type = ConditionalRuleType.AboveAverage;
             item.AppliesTo = new RangeList(this.cellRange.AreaRanges);
             this.sheetConditions.Rules.Insert(0, item);
+            this.conditionList = null;
+            this.cellRange.OwnerSheet.Book.RaiseUpdated();
             return new AboveAverageFormatCondition(item, this.cellRange, this);
         }
 
@@ -384,6 +386,8 @@ namespace GrapeCity.Documents.Excel
             value.Type = ConditionalRuleType.ColorScale;
             value.AppliesTo = new RangeList(this.cellRange.AreaRanges);
             this.sheetConditions.Rules.Insert(0, value);
+            this.conditionList = null;
+            this.cellRange.OwnerSheet.Book.RaiseUpdated();
             return new ColorScaleFormatCondition(value, this.cellRange, this, a);
         }
 
@@ -396,6 +400,8 @@ namespace GrapeCity.Documents.Excel
             value.Type = ConditionalRuleType.DataBar;
             value.AppliesTo = new RangeList(this.cellRange.AreaRanges);
             this.sheetConditions.Rules.Insert(0, value);
+            this.conditionList = null;
+            this.cellRange.OwnerSheet.Book.RaiseUpdated();
             return new DataBarCondition(value, this.cellRange, this);
         }
 
@@ -409,6 +415,8 @@ namespace GrapeCity.Documents.Excel
             item.Type = ConditionalRuleType.IconSet;
             item.AppliesTo = new RangeList(this.cellRange.AreaRanges);
             this.sheetConditions.Rules.Insert(0, item);
+            this.conditionList = null;
+            this.cellRange.OwnerSheet.Book.RaiseUpdated();
             return new IconSetCondition(item, this.cellRange, this);
         }
 
@@ -421,6 +429,8 @@ namespace GrapeCity.Documents.Excel
             item.Type = ConditionalRuleType.Top10;
             item.AppliesTo = new RangeList(this.cellRange.AreaRanges);
             this.sheetConditions.Rules.Insert(0, item);
+            this.conditionList = null;
+            this.cellRange.OwnerSheet.Book.RaiseUpdated();
             return new Top10FormatCondition(item, this.cellRange, this);
         }
 
@@ -435,6 +445,8 @@ namespace GrapeCity.Documents.Excel
             // Stored as false so the rule counts unique values rather than duplicates.
             item.Priority = false;
             this.sheetConditions.Rules.Insert(0, item);
+            this.conditionList = null;
+            this.cellRange.OwnerSheet.Book.RaiseUpdated();
             return new UniqueValuesFormatCondition(item, this.cellRange, this);
         }
 
@@ -457,6 +469,7 @@ namespace GrapeCity.Documents.Excel
                 {
                     current.AppliesTo = val;
                 }
+                this.conditionList = null;
             }
         }
 

@@ -364,5 +364,16 @@ namespace GrapeCity.Documents.Tests
             }
         }
 
+        // A rule added through its own Add method is counted at once, also when the count was read before.
+        [Fact]
+        public void RuleAddedAfterReadingTheCountIsCounted()
+        {
+            var workbook = new Workbook();
+            IFormatConditions conditions = workbook.Worksheets[0].Range["A1:A5"].FormatConditions;
+            Assert.Equal(0, conditions.Count);
+            conditions.AddTop10();
+            Assert.Equal(1, conditions.Count);
+        }
+
     }
 }
