@@ -110,9 +110,12 @@ namespace GrapeCity.Documents.Excel.Forms
                 if (selected)
                 {
                     SelectedIndex = i;
-                    // Returns early, so buttons after the selected one are not visited. When
-                    // isChecked is true they keep their old CheckedValue.
-                    return;
+                    // Returns early only when unchecking. When isChecked is true the loop goes on
+                    // so buttons after the selected one are unchecked too.
+                    if (!isChecked)
+                    {
+                        return;
+                    }
                 }
             }
         }
@@ -225,6 +228,7 @@ namespace GrapeCity.Documents.Excel.Forms
                     {
                         curFirstButton.Collection = false;
                         FormCellLinkHelper.SetLinkedRange(curFirstButton.Context, null, null);
+                        FormCellLinkHelper.SetLinkedRange(button.Context, linked_cell_to_apply, ((BaseFormControl)button).Collection.Worksheet);
                     }
                     else
                     {
