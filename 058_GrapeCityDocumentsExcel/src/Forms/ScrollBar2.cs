@@ -73,9 +73,16 @@ namespace GrapeCity.Documents.Excel.Forms
                 context.AddTypeError("LargeChange", "Int32");
                 return;
             }
-            // Unlike the base imports, an out-of-range value here is not caught, so
-            // ArgumentOutOfRangeException escapes the import.
-            LargeChange = parsed;
+            // As in the base imports, an out-of-range value is recorded as an error
+            // rather than aborting the import.
+            try
+            {
+                LargeChange = parsed;
+            }
+            catch (ArgumentOutOfRangeException ex)
+            {
+                context.AddImportError("LargeChange", ex.Message);
+            }
         }
 
         #endregion
