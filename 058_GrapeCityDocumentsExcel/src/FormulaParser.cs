@@ -196,6 +196,10 @@ namespace GrapeCity.Documents.Excel
             CurrentToken = 0;
 
             FormulaToken2 expression = ParseExpression(true);
+            if (tokens.Skip(CurrentToken).Any(tk => tk.Kind != FormulaTokenType2.RightParenthesis))
+            {
+                throw new InvalidFormulaException(new string(Formula));
+            }
             return new ArrayFormulaAnalyzer(Formula, expression);
         }
 
@@ -662,7 +666,7 @@ namespace GrapeCity.Documents.Excel
                 // when it is the operator nearest the number, giving a negative constant instead
                 // of a negation node.
                 if (ne != null
-                    && st != null && st.Count > 0 && st.Last().Subtype == 2)
+                    && st != null && st.Count > 0 && st.Peek().Subtype == 2)
                 {
                     ne.Value = -ne.Value;
                     st.Pop();

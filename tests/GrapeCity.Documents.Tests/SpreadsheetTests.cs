@@ -375,5 +375,15 @@ namespace GrapeCity.Documents.Tests
             Assert.Equal(1, conditions.Count);
         }
 
+        // A number after a minus and then a plus prefix keeps the minus.
+        [Fact]
+        public void MinusThenPlusPrefixKeepsTheSign()
+        {
+            var workbook = new Workbook();
+            IWorksheet sheet = workbook.Worksheets[0];
+            sheet.Range["A1"].Formula = "=-+5";
+            workbook.Calculate();
+            Assert.Equal(-5d, sheet.Range["A1"].Value);
+        }
     }
 }

@@ -198,7 +198,12 @@ namespace GrapeCity.Documents.Excel.Expressions
             _position = 0;
             // The top level parses with union allowed, so "A1,B1" outside any function becomes a
             // union.
-            return new TableItemDetector(ParseExpression(true));
+            SyntaxNode root = ParseExpression(true);
+            if (_tokens.Skip(_position).Any(tk => tk.Kind != FormulaTokenKind.RightParenthesis))
+            {
+                throw new InvalidFormulaException(new string(_formula));
+            }
+            return new TableItemDetector(root);
         }
 
         public string Normalize(string formula, ParseContext context)
