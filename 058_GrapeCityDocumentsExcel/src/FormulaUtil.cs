@@ -693,7 +693,7 @@ namespace GrapeCity.Documents.Excel
             if (openIndex == 0)
             {
                 int closeIndex = s.LastIndexOf(']');
-                if (!HasNoReservedChars(s.Substring(1, closeIndex)))
+                if (!HasNoReservedChars(closeIndex > 0 ? s.Substring(1, closeIndex - 1) : s.Substring(1)))
                 {
                     return true;
                 }
