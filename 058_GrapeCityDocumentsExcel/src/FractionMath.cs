@@ -244,7 +244,7 @@ namespace GrapeCity.Documents.Excel
                 'E'
             });
             // Shifts back by -decimals in the same textual way.
-            result = Convert.ToDouble(strArray[0] + "E" + Convert.ToString(strArray.Length >= 2 ? Convert.ToInt32(strArray[1], (IFormatProvider) CultureInfo.InvariantCulture) - decimals : -decimals), (IFormatProvider) CultureInfo.InvariantCulture);
+            result = Convert.ToDouble(strArray[0] + "E" + Convert.ToString(strArray.Length >= 2 ? Convert.ToInt32(strArray[1], (IFormatProvider) CultureInfo.InvariantCulture) - decimals : -decimals, (IFormatProvider) CultureInfo.InvariantCulture), (IFormatProvider) CultureInfo.InvariantCulture);
             return true;
         }
     }

@@ -1132,7 +1132,7 @@ namespace GrapeCity.Documents.Excel.Functions
 			array = n.ToString(CultureInfo.InvariantCulture).Split('E');
 			// Shifts the rounded value back by num: 123 prints without an exponent, so it becomes
 			// "123E-9", which is 1.23E-7.
-			result = Convert.ToDouble(array[0] + "E" + Convert.ToString(array.Length >= 2 ? Convert.ToInt32(array[1], CultureInfo.InvariantCulture) - num : -num), CultureInfo.InvariantCulture);
+			result = Convert.ToDouble(array[0] + "E" + Convert.ToString(array.Length >= 2 ? Convert.ToInt32(array[1], CultureInfo.InvariantCulture) - num : -num, CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
 			return true;
 		}
 	}
