@@ -755,7 +755,7 @@ namespace GrapeCity.Documents.Excel
                 var list2 = new List<FormatPart2>();
 
                 var current = list;
-                if (parts.isNegative)
+                if (parts.isNegative && !base.Context.IsNegativeBound)
                 {
                     current.Add(new FormatPart2 { Text = "-", Color = this.color });
                 }
@@ -766,7 +766,7 @@ namespace GrapeCity.Documents.Excel
                 }
                 int index = 0;
 
-                if (integerDigits >= 0)
+                if (integerDigits > 0)
                 {
                     parts.partKind = NumberPart.IntegerPart;
                     if (fillIndex > 0 && fillIndex < integerEnd)
@@ -777,7 +777,7 @@ namespace GrapeCity.Documents.Excel
                     }
                     else
                     {
-                        AppendDenominatorRuns(current, 0, integerEnd);
+                        AppendRuns(current, 0, integerEnd);
                     }
                     index = integerEnd;
                 }
@@ -788,7 +788,7 @@ namespace GrapeCity.Documents.Excel
 
                 if (parts.isWholeValue)
                 {
-                    int start = orderedTokens[index].Span.Start;
+                    int start = originalTokens[index].Span.Start;
                     int length = Tokens[Tokens.Count - 1].Span.End - start;
                     var span = new TokenSpan(start, length);
                     // When the padded span overlaps the fill, the padding is split around the fill
@@ -797,12 +797,12 @@ namespace GrapeCity.Documents.Excel
                     {
                         if (span.Start != fillSpan.Start)
                         {
-                            current.Add(new FormatPart2 { Text = Pattern.Substring(span.Start, fillSpan.Start), Color = PaletteColor.Transparent });
+                            current.Add(new FormatPart2 { Text = Pattern.Substring(span.Start, fillSpan.Start - span.Start), Color = PaletteColor.Transparent });
                         }
                         current = list2;
-                        if (fillSpan.End != span.Last)
+                        if (fillSpan.End != span.End)
                         {
-                            current.Add(new FormatPart2 { Text = Pattern.Substring(fillSpan.End, span.Last), Color = PaletteColor.Transparent });
+                            current.Add(new FormatPart2 { Text = Pattern.Substring(fillSpan.End, span.End - fillSpan.End), Color = PaletteColor.Transparent });
 
                         }
                     }
@@ -816,7 +816,7 @@ namespace GrapeCity.Documents.Excel
                     if (numeratorDigits >= 0)
                     {
                         parts.partKind = NumberPart.NumeratorPart;
-                        if (fillIndex > index && index < slashIndex)
+                        if (fillIndex > index && fillIndex < slashIndex)
                         {
                             AppendRuns(current, index, fillIndex);
                             current = list2;
@@ -824,7 +824,7 @@ namespace GrapeCity.Documents.Excel
                         }
                         else
                         {
-                            AppendDenominatorRuns(current, index, slashIndex);
+                            AppendRuns(current, index, slashIndex);
                         }
                         index = slashIndex;
                     }
@@ -834,7 +834,7 @@ namespace GrapeCity.Documents.Excel
                     }
 
                     parts.partKind = NumberPart.DenominatorPart;
-                    if (fillIndex > index && orderedTokens.Count < fillIndex)
+                    if (fillIndex > index && fillIndex < orderedTokens.Count)
                     {
                         AppendRuns(current, index, fillIndex);
                         current = list2;
