@@ -69,9 +69,8 @@ namespace GrapeCity.Documents.Excel
             int openIndex = text.IndexOf('(', this.Start, this.Length);
             if (openIndex >= 0)
             {
-                // The search for ')' runs over the whole string, not just the span. A later call's
-                // ')' can therefore widen the result.
-                int closeIndex = text.LastIndexOf(')');
+                // The search for ')' runs over the span only, so a later call's ')' is not taken.
+                int closeIndex = text.LastIndexOf(')', this.Start + this.Length - 1, this.Length);
                 if (closeIndex > openIndex)
                 {
                     return text.Substring(openIndex + 1, closeIndex - openIndex - 1);
