@@ -900,9 +900,9 @@ namespace GrapeCity.Documents.Excel.Functions
 					double num1 = min + RandomProvider.GetRandom().NextDouble() * (index - min);
 					if (wholeNumber)
 					{
-						// The cast truncates toward zero. Because NextDouble never returns 1, the
-						// max value is never produced.
-						num1 = (int)num1;
+						// Draws a uniform integer between the bounds, both included.
+						double low = Math.Ceiling(min);
+						num1 = Math.Floor(low + RandomProvider.GetRandom().NextDouble() * (Math.Floor(index) - low + 1));
 					}
 
 					var cell = default(CalcValue);
