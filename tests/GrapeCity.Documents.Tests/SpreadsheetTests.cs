@@ -385,5 +385,16 @@ namespace GrapeCity.Documents.Tests
             workbook.Calculate();
             Assert.Equal(-5d, sheet.Range["A1"].Value);
         }
+
+        // ARABIC of a lone minus sign gives #VALUE!.
+        [Fact]
+        public void ArabicOfALoneMinusIsValueError()
+        {
+            var workbook = new Workbook();
+            IWorksheet sheet = workbook.Worksheets[0];
+            sheet.Range["A1"].Formula = "=ARABIC(\"-\")";
+            workbook.Calculate();
+            Assert.Equal(CalcError.Value, sheet.Range["A1"].Value);
+        }
     }
 }

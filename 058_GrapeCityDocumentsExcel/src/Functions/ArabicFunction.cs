@@ -37,6 +37,11 @@ namespace GrapeCity.Documents.Excel.Functions
             if (negative)
             {
                 text = text.Substring(1);
+                if (text.Length == 0)
+                {
+                    context.Error = CalcError.Value;
+                    return 0;
+                }
             }
 
             int index = text.Length - 1;
