@@ -32,9 +32,17 @@ namespace GrapeCity.Documents.Excel.Functions
                 FontStyle = reader.GetTextAt(context, index + 1),
                 FontColor = reader.GetTextAt(context, index + 2),
                 BackColor = reader.GetTextAt(context, index + 3),
-                FontName = reader.GetTextAt(context, index + 4),
-                FontSize = ParseLength(reader.GetScalarAt(context, index + 5), reader)
+                FontName = reader.GetTextAt(context, index + 4)
             };
+
+            try
+            {
+                settings.FontSize = ParseLength(reader.GetScalarAt(context, index + 5), reader);
+            }
+            catch (System.Exception e) when (e is System.FormatException || e is System.OverflowException)
+            {
+                context.Error = CalcError.Value;
+            }
 
             return settings;
         }
@@ -76,8 +84,8 @@ namespace GrapeCity.Documents.Excel.Functions
 
         /// <summary>
         /// Accepts a number or text such as "12px", which becomes 12. Every "px" in the text is
-        /// removed, not only the suffix. Non-integer text makes int.Parse throw instead of setting
-        /// a calc error.
+        /// removed, not only the suffix. Non-integer text makes int.Parse throw; BuildLabelSettings
+        /// turns that into a #VALUE! error.
         /// </summary>
         internal static int ParseLength(CalcValue value, ArgumentReader reader)
         {
