@@ -375,6 +375,18 @@ namespace GrapeCity.Documents.Tests
             Assert.Equal(1, conditions.Count);
         }
 
+        // COUNTIFS whose second criteria range has another row count than the first gives #VALUE!.
+        [Fact]
+        public void CountIfsWithRangesOfOtherRowCountsIsValueError()
+        {
+            var workbook = new Workbook();
+            IWorksheet sheet = workbook.Worksheets[0];
+            sheet.Range["A1:B3"].Value = 1;
+            sheet.Range["C1"].Formula = "=COUNTIFS(A1:A3,1,B1:B2,1)";
+            workbook.Calculate();
+            Assert.Equal(CalcError.Value, sheet.Range["C1"].Value);
+        }
+
         // A number after a minus and then a plus prefix keeps the minus.
         [Fact]
         public void MinusThenPlusPrefixKeepsTheSign()

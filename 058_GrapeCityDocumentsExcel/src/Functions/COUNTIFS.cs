@@ -85,7 +85,7 @@ namespace GrapeCity.Documents.Excel.Functions
 			// Each range is checked against the size of the first range; a mismatch gives #VALUE!.
 			for (int i = 0; i < ranges.Length; i++)
 			{
-				if (ranges[i].AreaCount != 1 && ranges[i].RowCount != nRows && ranges[i].ColumnCount != nColumns)
+				if (ranges[i].AreaCount != 1 || ranges[i].RowCount != nRows || ranges[i].ColumnCount != nColumns)
 				{
 					context.Error = CalcError.Value;
 					return 0.0;
