@@ -387,6 +387,19 @@ namespace GrapeCity.Documents.Tests
             Assert.Equal(CalcError.Value, sheet.Range["C1"].Value);
         }
 
+        // COMBIN truncates fractional arguments before counting: five choose three and a half is ten.
+        [Fact]
+        public void CombinTruncatesFractionalArguments()
+        {
+            var workbook = new Workbook();
+            IWorksheet sheet = workbook.Worksheets[0];
+            sheet.Range["A1"].Formula = "=COMBIN(5,3.5)";
+            sheet.Range["A2"].Formula = "=COMBIN(5.5,2)";
+            workbook.Calculate();
+            Assert.Equal(10d, sheet.Range["A1"].Value);
+            Assert.Equal(10d, sheet.Range["A2"].Value);
+        }
+
         // A number after a minus and then a plus prefix keeps the minus.
         [Fact]
         public void MinusThenPlusPrefixKeepsTheSign()

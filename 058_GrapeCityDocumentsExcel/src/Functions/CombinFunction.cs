@@ -54,7 +54,9 @@ namespace GrapeCity.Documents.Excel.Functions
 
             // Symmetry C(n, m) = C(n, n - m) shortens the loop. Multiplying before dividing keeps
             // each partial value a whole binomial: C(5,2) goes 5, then 5 * 4 / 2 = 10. Fractional
-            // m effectively rounds up through the loop bound.
+            // arguments are truncated to integers first.
+            n = Math.Truncate(n);
+            m = Math.Truncate(m);
             m = Math.Min(n - m, m);
             for (double num2 = 1; num2 <= m; num2++)
             {
