@@ -53,6 +53,12 @@ namespace GrapeCity.Documents.Excel.Functions
             int maxUpper = upperA + letterOffset;
             for (int i = 0; i < text.Length; i++)
             {
+                if (result > (long.MaxValue - (radix - 1)) / radix)
+                {
+                    context.Error = CalcError.Num;
+                    return 0;
+                }
+
                 result *= radix;
                 char c = text[i];
                 int lowered = (int)(c | ' ');
