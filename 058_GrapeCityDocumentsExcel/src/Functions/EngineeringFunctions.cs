@@ -602,6 +602,7 @@ namespace GrapeCity.Documents.Excel.Functions
         {
             // Reset so a unit found without a prefix contributes a neutral prefix factor of 1.0.
             a2 = 1.0;
+            var prefixFound = false;
             var counter = 0;
             // Each table factor counts how many of that unit make one of the table's first unit,
             // and d1/d0 are prefix factors (1.0 without a prefix), so this goes source → base →
@@ -627,6 +628,7 @@ namespace GrapeCity.Documents.Excel.Functions
                         && AllowsPrefix(str, context))
                     {
                         a2 = to[counter].Factor;
+                        prefixFound = true;
                     }
                 }
             }
@@ -636,7 +638,7 @@ namespace GrapeCity.Documents.Excel.Functions
             counter = 0;
             for (; from[counter].Name != null; counter++)
             {
-                if (StringHelper.CompareRange(str, 1, from[counter].Name, 0, from[counter].Name.Length, CompareOptions.None, context) == 0
+                if (prefixFound && StringHelper.CompareRange(str, 1, from[counter].Name, 0, from[counter].Name.Length, CompareOptions.None, context) == 0
                     && AllowsPrefix(str, context))
                 {
                     a1 = from[counter].Factor;
