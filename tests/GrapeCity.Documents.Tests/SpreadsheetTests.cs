@@ -421,5 +421,21 @@ namespace GrapeCity.Documents.Tests
             workbook.Calculate();
             Assert.Equal(CalcError.Value, sheet.Range["A1"].Value);
         }
+
+        // T.TEST of type 2 on samples of different sizes uses their pooled variance.
+        [Fact]
+        public void TTestOfEqualVarianceWithUnequalSizes()
+        {
+            var workbook = new Workbook();
+            IWorksheet sheet = workbook.Worksheets[0];
+            for (int i = 1; i <= 6; i++)
+                sheet.Range["A" + i].Value = i;
+            sheet.Range["B1"].Value = 2;
+            sheet.Range["B2"].Value = 4;
+            sheet.Range["B3"].Value = 9;
+            sheet.Range["C1"].Formula = "=T.TEST(A1:A6,B1:B3,2,2)";
+            workbook.Calculate();
+            Assert.Equal(0.422940926680219, (double)sheet.Range["C1"].Value, 12);
+        }
     }
 }

@@ -727,6 +727,11 @@ namespace GrapeCity.Documents.Excel.Functions
       // The count to drop is rounded down to an even number and split between both ends. For
       // example, 10 values at 0.25 gives 2.5 -> 2, so one value is dropped from each end and 8 are
       // averaged.
+      if (values.Count == 0)
+      {
+        context.Error = CalcError.Num;
+        return 0;
+      }
       int frac = (int)(values.Count * percentage) / 2;
       for (int i = frac; i < values.Count - frac; ++i)
       {
@@ -734,7 +739,7 @@ namespace GrapeCity.Documents.Excel.Functions
       }
 
       // The divisor is never zero, because fewer than all values are trimmed whenever percentage <
-      // 1. The exception is an empty list, where the divisor is 0.
+      // 1, and an empty list has already returned #NUM!.
       return retValue / (double)(values.Count - 2 * frac);
     }
   }
@@ -864,6 +869,9 @@ namespace GrapeCity.Documents.Excel.Functions
         else
         {
           df = num1 + num2 - 2;
+          var pooled = ((num1 - 1) * variance1 + (num2 - 1) * variance2) / df;
+          variance1 = pooled;
+          variance2 = pooled;
         }
 
         T = (mean1 - mean2) /
