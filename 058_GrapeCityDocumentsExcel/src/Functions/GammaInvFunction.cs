@@ -114,13 +114,13 @@ namespace GrapeCity.Documents.Excel.Functions
             }
             L = temp1;
             // Small degrees of freedom relative to -log p: start from the small-x series inverse.
-            // Results below plimit return NaN.
+            // Results below plimit are returned directly.
             if (T < -1.24 * Math.Log(p))
             {
                 XN = Math.Pow(p * alpha * Math.Exp(L + alpha * 0.69314718055994534), 1.0 / alpha);
                 if (XN < plimit)
                 {
-                    return double.NaN;
+                    return 0.5 * beta * XN;
                 }
             }
             else if (T > 0.32)
