@@ -82,7 +82,7 @@ namespace GrapeCity.Documents.Excel.Functions
                     }
                     else
                     {
-                        if (temp <= 0)
+                        if (a.Error == CalcError.None && temp <= 0)
                         {
                             a.Error = CalcError.Num;
                             return 0;
