@@ -108,8 +108,8 @@ namespace GrapeCity.Documents.Excel.Functions
                     {
                         double x = knowns_x[i, j];
                         double ly = knowns_y[i, j];
-                        // Negative y gives Num; zero slips through and takes log 0 = -infinity.
-                        if (ly < 0)
+                        // Zero or negative y gives Num, since its log is not finite.
+                        if (ly <= 0)
                         {
                             a.Error = CalcError.Num;
                             return null;
@@ -171,7 +171,7 @@ namespace GrapeCity.Documents.Excel.Functions
                     knowns_ly = new double[xArrLen1];
                     for (int i = 0; i < xArrLen1; ++i)
                     {
-                        if (knowns_y[i, 0] < 0)
+                        if (knowns_y[i, 0] <= 0)
                         {
                             a.Error = CalcError.Num;
                             return null;
@@ -197,7 +197,7 @@ namespace GrapeCity.Documents.Excel.Functions
                     knowns_ly = new double[xArrLen1];
                     for (int i = 0; i < xArrLen1; ++i)
                     {
-                        if (knowns_y[0, i] < 0)
+                        if (knowns_y[0, i] <= 0)
                         {
                             a.Error = CalcError.Num;
                             return null;
