@@ -40,9 +40,9 @@ namespace GrapeCity.Documents.Excel.Functions
                     {
                         if (resultL.ValueType == ValueKind2.Number)
                         {
-                            // Only negatives are rejected here; a zero adds infinity to the
+                            // Zero and negatives are rejected here; a zero would add infinity to the
                             // reciprocal sum.
-                            if (resultL.NumberValue < 0)
+                            if (resultL.NumberValue <= 0)
                             {
                                 a.Error = CalcError.Num;
                                 return 0;
