@@ -119,7 +119,7 @@ namespace GrapeCity.Documents.Excel.Functions
 
             // Excess kurtosis: n(n + 1) / ((n - 1)(n - 2)(n - 3)) times the sum, minus 3(n - 1)^2
             // / ((n - 2)(n - 3)).
-            return (double)(count * (count + 1)) * num3 / (double)((count - 1) * (count - 2) * (count - 3)) - (double)(3 * (count - 1) * (count - 1)) / (double)((count - 2) * (count - 3));
+            return (double)count * (count + 1) * num3 / ((double)(count - 1) * (count - 2) * (count - 3)) - 3.0 * (count - 1) * (count - 1) / ((double)(count - 2) * (count - 3));
         }
 
     }
