@@ -422,6 +422,26 @@ namespace GrapeCity.Documents.Tests
             Assert.Equal(CalcError.Value, sheet.Range["A1"].Value);
         }
 
+        // LOGEST with y in a row and one row of x per variable fits y = 2 * 3^x1 * 5^x2.
+        [Fact]
+        public void LogEstWithVariablesInRows()
+        {
+            var workbook = new Workbook();
+            IWorksheet sheet = workbook.Worksheets[0];
+            double[] x1 = { 1, 2, 3, 4 }, x2 = { 1, 0, 2, 1 };
+            for (int i = 0; i < 4; i++)
+            {
+                sheet.Range[0, i].Value = 2 * System.Math.Pow(3, x1[i]) * System.Math.Pow(5, x2[i]);
+                sheet.Range[1, i].Value = x1[i];
+                sheet.Range[2, i].Value = x2[i];
+            }
+            sheet.Range["F1"].Formula = "=INDEX(LOGEST(A1:D1,A2:D3),1,1)";
+            sheet.Range["F2"].Formula = "=INDEX(LOGEST(A1:D1,A2:D3),1,2)";
+            workbook.Calculate();
+            Assert.Equal(5.0, (double)sheet.Range["F1"].Value, 9);
+            Assert.Equal(3.0, (double)sheet.Range["F2"].Value, 9);
+        }
+
         // T.TEST of type 2 on samples of different sizes uses their pooled variance.
         [Fact]
         public void TTestOfEqualVarianceWithUnequalSizes()

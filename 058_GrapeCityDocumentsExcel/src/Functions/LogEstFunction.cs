@@ -79,6 +79,12 @@ namespace GrapeCity.Documents.Excel.Functions
 					context.Error = CalcError.Value;
 					return null;
 				}
+				// ln of a non-positive y is undefined, so such values give #NUM!.
+				if (yValue.NumberValue <= 0.0)
+				{
+					context.Error = CalcError.Num;
+					return null;
+				}
 			}
 			// Single-variable path: y and x have the same shape. It also handles stats without a
 			// constant only when the shapes match and a constant is used, or when no stats are
@@ -104,8 +110,6 @@ namespace GrapeCity.Documents.Excel.Functions
 						return null;
 					}
 					context.Error = error;
-					// ln of a non-positive y gives NaN or -infinity, and the code does not reject
-					// it here.
 					y = Math.Log(y);
 					double x;
 					if (!NumericExtensions.TryGetDouble(ref error, knownX, out x))
@@ -310,7 +314,7 @@ namespace GrapeCity.Documents.Excel.Functions
 							return null;
 						}
 						context.Error = xError;
-						xValues[index / variables, index % variables] = value;
+						xValues[index % observations, index / observations] = value;
 						index++;
 					}
 				}
@@ -518,10 +522,11 @@ namespace GrapeCity.Documents.Excel.Functions
 				}
 				if (withStats)
 				{
-					// Total sum of squares in ln space: sum(lnY^2) - (sum lnY)^2 / n. Residual sum
+					// Total sum of squares in ln space: sum(lnY^2) - (sum lnY)^2 / n with a
+					// constant, and sum(lnY^2) without one. Residual sum
 					// of squares = sum(lnY^2) - sum(coef_i * rhs_i), using the unreduced
 					// right-hand side.
-					double totalSquares = rhs[variables + 1] - rhs[0] * rhs[0] / (double)observations;
+					double totalSquares = useConst ? rhs[variables + 1] - rhs[0] * rhs[0] / (double)observations : rhs[variables + 1];
 					double residualSquares = rhs[variables + 1];
 					for (int i = 0; i < variables + 1; i++)
 					{
