@@ -24,8 +24,8 @@ namespace GrapeCity.Documents.Excel.Functions
       EvalContext context,
       ArgumentReader args)
     {
-      double number = args.GetNumberAt(context, 0);
-      double chosen = args.GetNumberAt(context, 1);
+      double number = System.Math.Truncate(args.GetNumberAt(context, 0));
+      double chosen = System.Math.Truncate(args.GetNumberAt(context, 1));
       double result = 1.0;
       if (number < 0 || chosen < 0 || number < chosen)
       {
@@ -34,7 +34,7 @@ namespace GrapeCity.Documents.Excel.Functions
       }
 
       // This is the product of the top k factors of n: for n=5 and k=2 it is 4*5=20. Fractional
-      // inputs are not truncated, and k=0 yields 1.
+      // inputs are truncated to integers, and k=0 yields 1.
       for (double factor = number - chosen + 1.0; factor <= number; ++factor)
       {
         result *= factor;
