@@ -110,7 +110,8 @@ namespace GrapeCity.Documents.Excel.Functions
       // https://msdn.microsoft.com/en-us/library/bb226873(v=vs.110).aspx
       // If any probability in prob_range is less than or equal to 0 or greater than 1, PROB returns the #NUM! error value.
       // If the sum of the probabilities in prob_range is not equal to 1, PROB returns the #NUM! error value.
-      if (total != 1.0)
+      // The sum is compared to 1 within the rounding error that accumulates over the additions.
+      if (Math.Abs(total - 1.0) > xs.Count * Math.Pow(2, -52))
       {
         context.Error = CalcError.Num;
         return 0.0;
