@@ -208,10 +208,10 @@ namespace GrapeCity.Documents.Excel.Functions
             res = QUARTILE(sortedValues, x, inclusive);
 
             // Rounding truncates to dp2 decimals by scaling. For example, 0.66666 with dp2 = 3
-            // becomes round(666.66) / 1000 = 0.667. Zero is returned unrounded.
+            // becomes truncate(666.66) / 1000 = 0.666. Zero is returned unrounded.
             if (res != 0.0)
             {
-                res = Math.Round(res * Math.Pow(10.0, dp2)) / Math.Pow(10.0, dp2);
+                res = Math.Truncate(res * Math.Pow(10.0, dp2)) / Math.Pow(10.0, dp2);
             }
 
             return res;
@@ -752,15 +752,15 @@ namespace GrapeCity.Documents.Excel.Functions
         }
 
         /// <summary>
-        /// 171.62 is about the point where Γ overflows a double. At or above it, the value of
-        /// GammaOf is returned directly, not its logarithm.
+        /// 171.62 is about the point where Γ overflows a double. At or above it, the logarithm
+        /// is computed directly, without forming Γ.
         /// </summary>
         private static double LogGammaApprox(double x)
         {
             double num = 171.624376956302;
             if (x >= num)
             {
-                return GammaOf(x);
+                return LogGammaStirling(x);
             }
 
             if (x >= 1.0)
@@ -773,9 +773,9 @@ namespace GrapeCity.Documents.Excel.Functions
                 return Math.Log(GammaOf(x + 1.0) / x);
             }
 
-            // For x < 0.5 this uses Γ(x) = Γ(x + 2) / (x(x + 1)). Here GammaOf is not passed
-            // through Math.Log.
-            return GammaOf(x + 2.0) - Math.Log(x + 1.0) - Math.Log(x);
+            // For x < 0.5 this uses Γ(x) = Γ(x + 2) / (x(x + 1)), taken in logarithms term by
+            // term.
+            return Math.Log(GammaOf(x + 2.0)) - Math.Log(x + 1.0) - Math.Log(x);
         }
 
         /// <summary>
@@ -1034,7 +1034,7 @@ namespace GrapeCity.Documents.Excel.Functions
 
                 if (x <= 0.01)
                 {
-                    return q + q * Math.Exp((q - 1.0) * Math.Log(1.0 - x)) - 1.0;
+                    return q * Math.Exp((q - 1.0) * Math.Log(1.0 - x));
                 }
 
                 return q * Math.Pow(0.5 - x + 0.5, q - 1.0);
@@ -1354,10 +1354,10 @@ namespace GrapeCity.Documents.Excel.Functions
             // Prefactor x^α (1 − x)^β / B(α, β), computed from log-gamma values. It is 0 at the
             // endpoints, where the logarithms would be infinite.
             double num = ((x != 0.0 && x != 1.0) ? Math.Exp(StatisticalFunctions.LogGamma(alpha + beta) - StatisticalFunctions.LogGamma(alpha) - StatisticalFunctions.LogGamma(beta) + alpha * Math.Log(x) + beta * Math.Log(1.0 - x)) : 0.0);
-            // The shapes are swapped and x is reflected when x is below (α + 1)/(α + β + 2). The
+            // The shapes are swapped and x is reflected when x is above (α + 1)/(α + β + 2). The
             // complement is taken at the end. The prefactor is symmetric under this swap, so it
             // stays valid.
-            bool flag = x < (alpha + 1.0) / (alpha + beta + 2.0);
+            bool flag = x > (alpha + 1.0) / (alpha + beta + 2.0);
             if (flag)
             {
                 double num2 = alpha;
