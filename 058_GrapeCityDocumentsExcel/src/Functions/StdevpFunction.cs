@@ -116,9 +116,8 @@ namespace GrapeCity.Documents.Excel.Functions
           count++;
         }
       }
-      // A single value also gives #DIV/0! here, although the population formula itself would allow
-      // it.
-      if (count <= 1)
+      // No values gives #DIV/0!; a single value yields 0 through the population formula.
+      if (count < 1)
       {
         if (error == CalcError.None)
         { error = CalcError.Div0; }
