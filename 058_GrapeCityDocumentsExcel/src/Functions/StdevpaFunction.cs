@@ -94,9 +94,9 @@ namespace GrapeCity.Documents.Excel.Functions
         }
       }
 
-      // Even though the population formula needs only one point, a single point is still rejected
-      // with #DIV/0!.
-      if (count <= 1)
+      // The population formula needs only one point; with no points the result is
+      // #DIV/0!.
+      if (count < 1)
       {
         context.Error = CalcError.Div0;
         return 0.0;
