@@ -283,7 +283,7 @@ namespace GrapeCity.Documents.Excel.Functions
                 {
                     // name="xmlns" value="xxx" は name="" value="xxx" に変換する
                     var name = attr.Name;
-                    var prefix = name == "xmlns" ? string.Empty : name;
+                    var prefix = name == "xmlns" ? string.Empty : attr.LocalName;
                     nmsgr.AddNamespace(prefix, attr.FirstChild.Value);
                 }
             }
