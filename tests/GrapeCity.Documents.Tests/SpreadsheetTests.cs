@@ -422,6 +422,20 @@ namespace GrapeCity.Documents.Tests
             Assert.Equal(CalcError.Value, sheet.Range["A1"].Value);
         }
 
+        // TEXTSPLIT with ignore_empty drops an empty row and keeps the rows after it, and text of
+        // delimiters alone gives an error value.
+        [Fact]
+        public void TextSplitIgnoringEmptyRows()
+        {
+            var workbook = new Workbook();
+            IWorksheet sheet = workbook.Worksheets[0];
+            sheet.Range["A1"].Formula2 = "=TEXTSPLIT(\"a,b;;c\",\",\",\";\",TRUE,0,\"\")";
+            sheet.Range["E1"].Formula2 = "=TEXTSPLIT(\",,\",\",\",\";\",TRUE,0,\"\")";
+            workbook.Calculate();
+            Assert.Equal("c", sheet.Range["A2"].Value);
+            Assert.Equal("#VALUE!", sheet.Range["E1"].Text);
+        }
+
         // LOGEST with y in a row and one row of x per variable fits y = 2 * 3^x1 * 5^x2.
         [Fact]
         public void LogEstWithVariablesInRows()

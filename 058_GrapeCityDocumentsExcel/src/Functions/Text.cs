@@ -192,10 +192,20 @@ namespace GrapeCity.Documents.Excel.Functions
             // Rows are split first, and each row is then split by the column delimiters.
             string[] strRow = this.SplitText(text, rowDelim);
 
-            // When there are no column delimiters the result is a single column, and empty row
-            // pieces become #VALUE!.
+            // When there are no column delimiters the result is a single column. Empty row
+            // pieces are dropped when ignoreEmpty is set, otherwise they become #VALUE!.
             if (colDelim.Length == 0)
             {
+                if (ignoreEmpty)
+                {
+                    strRow = strRow.Where(a => !string.IsNullOrEmpty(a)).ToArray();
+                    if (strRow.Length == 0)
+                    {
+                        CellMatrix noRows = new CellMatrix(1, 1);
+                        noRows[0, 0] = new CalcValue() { ErrorValue = CalcError.Value };
+                        return noRows;
+                    }
+                }
                 CellMatrix list = new CellMatrix(strRow.Length, 1);
                 for (int rr = 0; rr < strRow.Length; rr++)
                 {
@@ -234,6 +244,12 @@ namespace GrapeCity.Documents.Excel.Functions
 
             // Max throws if strList is empty, for example when every piece was empty and
             // ignoreEmpty removed every row.
+            if (strList.Count == 0)
+            {
+                CellMatrix noPieces = new CellMatrix(1, 1);
+                noPieces[0, 0] = new CalcValue() { ErrorValue = CalcError.Value };
+                return noPieces;
+            }
             var colCount = strList.Max(a => a.Length);
 
             //convert the string[][] to CellMatrix
@@ -244,9 +260,9 @@ namespace GrapeCity.Documents.Excel.Functions
                 int col = 0;
                 for (; col < strList[row].Length; col++)
                 {
-                    // The check uses strRow[row], while the values come from strList. These rows
-                    // can differ once empty rows have been dropped.
-                    if (string.IsNullOrEmpty(strRow[row]))
+                    // The check uses strList[row], the same row the values come from, so it
+                    // stays aligned once empty rows have been dropped.
+                    if (strList[row].Length == 1 && string.IsNullOrEmpty(strList[row][0]))
                     {
                         if (strRow.Length > 1 && col == 0)
                         {
