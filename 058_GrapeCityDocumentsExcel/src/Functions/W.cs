@@ -24,6 +24,12 @@ namespace GrapeCity.Documents.Excel.Functions
             CalcReferenceBase a = c.EvaluateAt(context, 0);
             CalcReferenceBase b = c.EvaluateAt(context, 1);
             CalcReferenceBase d = c.EvaluateAt(context, 2); // 該当しない場合
+            if (a == null)
+            {
+                if (context.Error == CalcError.None)
+                    context.Error = CalcError.Value;
+                return null;
+            }
             // The include argument must be a vector (or a single value); a 2-D include gives
             // #VALUE!.
             if (b == null || (b.RowCount > 1 && b.ColumnCount > 1))
@@ -157,11 +163,11 @@ namespace GrapeCity.Documents.Excel.Functions
             var sortIndex = (int)c.GetNumberAt(context, 1);
             var sortOrder = (int)c.GetNumberAt(context, 2);
             var byCol = c.GetLogicalAt(context, 3);
+            // The dimensions are read after the error check; any argument error returns null.
+            if (context.Error != CalcError.None || inputArray == null)
+                return null;
             var rows = inputArray.RowCount;
             var cols = inputArray.ColumnCount;
-            // The dimensions are read before the error check; any argument error returns null.
-            if (context.Error != CalcError.None)
-                return null;
             // The sort index is 1-based and must be within the rows when sorting columns, or the
             // columns when sorting rows.
             if (sortIndex < 1 || sortIndex > (byCol ? rows : cols))
