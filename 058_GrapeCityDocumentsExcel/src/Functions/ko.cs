@@ -853,11 +853,10 @@ namespace GrapeCity.Documents.Excel.Functions
             var num = NumericExtensions.ParseComplex(args.GetTextAt(context, 0));
             var realNum = num.Real;
             var imagNum = num.Imaginary;
-            // Zero is rejected with #NUM! before its angle is taken.
+            // Zero has the root zero and is returned before its angle is taken.
             if (realNum == 0 && imagNum == 0)
             {
-                context.Error = CalcError.Num;
-                return string.Empty;
+                return NumericExtensions.FormatComplex(0, 0, "i");
             }
 
             var modulus = Math.Sqrt(realNum * realNum + imagNum * imagNum);
@@ -1118,9 +1117,9 @@ namespace GrapeCity.Documents.Excel.Functions
                 var err = context.Error;
                 var inum = NumericExtensions.ParseComplexCell(complexElem, out unit, ref err, args.Settings);
                 context.Error = err;
-                // Any input with a zero real part yields #NUM!, and that includes purely imaginary
-                // values.
-                if (inum.Real == 0)
+                // An input whose cosine is exactly zero yields #NUM!, because the tangent has a
+                // pole there.
+                if (Complex.Cos(inum) == 0)
                 {
                     context.Error = CalcError.Num;
                     return string.Empty;
@@ -1234,8 +1233,8 @@ namespace GrapeCity.Documents.Excel.Functions
                 var err = context.Error;
                 var inum = NumericExtensions.ParseComplexCell(complexElem, out unit, ref err, args.Settings);
                 context.Error = err;
-                // Any input with a zero real part yields #NUM! before the secant is computed.
-                if (inum.Real == 0)
+                // An input whose cosine is exactly zero yields #NUM! before the secant is computed.
+                if (Complex.Cos(inum) == 0)
                 {
                     context.Error = CalcError.Num;
                     return string.Empty;
@@ -1272,9 +1271,9 @@ namespace GrapeCity.Documents.Excel.Functions
                 var err = context.Error;
                 var inum = NumericExtensions.ParseComplexCell(complexElem, out unit, ref err, args.Settings);
                 context.Error = err;
-                // Any input with a zero real part yields #NUM! before the hyperbolic secant is
+                // An input whose cosh is exactly zero yields #NUM! before the hyperbolic secant is
                 // computed.
-                if (inum.Real == 0)
+                if (Complex.Cosh(inum) == 0)
                 {
                     context.Error = CalcError.Num;
                     return string.Empty;
