@@ -512,9 +512,9 @@ namespace GrapeCity.Documents.Excel
 				Flags |= GradientParts.FillType;
 			}
 
-			// Stops is marked set only when the list is empty, not when it differs from the two
-			// default stops; Stops must be non-null.
-			if (Stops.Count == 0)
+			// Stops is marked set when the list differs from the two default stops; Stops must be
+			// non-null.
+			if (Stops.Count != 2 || !Stops[0].IsEqualTo(GradientStop5.FromPosition(0.0)) || !Stops[1].IsEqualTo(GradientStop5.FromPosition(1.0)))
 			{
 				Flags |= GradientParts.Stops;
 			}
