@@ -90,6 +90,7 @@ namespace GrapeCity.Documents.Excel
         {
             GradientFillStyle fill = (GradientFillStyle)source.GetFormat().Fill;
             fill.Stops.Clear();
+            LoadStops();
             fill.Flags = GradientParts.Stops;
             // Fill is flagged as applied here so that merging an empty stop list still counts as a
             // fill change.
@@ -183,8 +184,8 @@ namespace GrapeCity.Documents.Excel
             }
             set
             {
-                // Only the end positions 0.0 and 1.0 are accepted; any other value throws.
-                if (value != 0.0 && value != 1.0)
+                // Positions from 0.0 to 1.0 inclusive are accepted; any other value throws.
+                if (value < 0.0 || value > 1.0)
                 {
                     throw new ArgumentOutOfRangeException();
                 }
@@ -269,13 +270,13 @@ namespace GrapeCity.Documents.Excel
         }
 
         /// <summary>
-        /// Replaces the whole stop list with an empty one rather than removing only this index, and
-        /// Fill is flagged as applied so the empty list is merged.
+        /// Removes only the stop at this index from the stop list, and Fill is flagged as applied so
+        /// the shorter list is merged.
         /// </summary>
         public void Delete()
         {
             GradientFillStyle fill = (GradientFillStyle)source.GetFormat().Fill;
-            fill.Stops = new List<GradientStop5>();
+            fill.Stops.RemoveAt(Index);
             fill.Flags = GradientParts.Stops;
             CellFormat3 format = new CellFormat3();
             format.Fill = fill;

@@ -471,5 +471,22 @@ namespace GrapeCity.Documents.Tests
             workbook.Calculate();
             Assert.Equal(0.422940926680219, (double)sheet.Range["C1"].Value, 12);
         }
+
+        // A linear gradient's inner stop moves to another inner position, and deleting it keeps the two end stops.
+        [Fact]
+        public void GradientStopMovesInsideAndIsDeletedAlone()
+        {
+            var workbook = new Workbook();
+            IRange cell = workbook.Worksheets[0].Range["A1"];
+            cell.Interior.Pattern = Pattern.LinearGradient;
+            IColorStops stops = ((ILinearGradient)cell.Interior.Gradient).ColorStops;
+            stops.Add(0.5);
+            stops[1].Position = 0.25;
+            Assert.Equal(0.25, ((ILinearGradient)cell.Interior.Gradient).ColorStops[1].Position);
+            stops[1].Delete();
+            IColorStops left = ((ILinearGradient)cell.Interior.Gradient).ColorStops;
+            Assert.Equal(new[] { 0d, 1d }, new[] { left[0].Position, left[1].Position });
+            Assert.Equal(2, left.Count);
+        }
     }
 }
