@@ -1147,7 +1147,7 @@ namespace GrapeCity.Documents.Excel
 			while (low <= high)
 			{
 				// Binary search over paths from start; it only narrows correctly if paths are
-				// sorted by their first row index.
+				// sorted by their row indexes, pair by pair.
 				int middle = (low + high) / 2;
 				BindingPath candidate = this.paths[middle];
 				BindingPath longer = item.Path;
@@ -1199,11 +1199,10 @@ namespace GrapeCity.Documents.Excel
 				int length = System.Math.Min(item.Path.Count, candidate.Count);
 				for (int i = 0; i < length; i++)
 				{
-					// Only the first pair of each path is compared on every pass of this loop, so
-					// the search narrows on the outermost row index alone; deeper pairs never
-					// steer it.
-					int itemIndex = item.Path[0].Count;
-					int candidateIndex = candidate[0].Count;
+					// Pairs are compared in order, so the first differing row index steers the
+					// search.
+					int itemIndex = item.Path[i].Count;
+					int candidateIndex = candidate[i].Count;
 					if (itemIndex < candidateIndex)
 					{
 						high = middle - 1;
@@ -1217,8 +1216,8 @@ namespace GrapeCity.Documents.Excel
 						break;
 					}
 				}
-				// Equal first indexes with no match means neither half can be ruled out, so the
-				// search stops rather than loop forever.
+				// Equal indexes on every shared pair with no match means neither half can be ruled
+				// out, so the search stops rather than loop forever.
 				if (!moved)
 				{
 					break;
@@ -1539,14 +1538,18 @@ namespace GrapeCity.Documents.Excel
                 if (this.source.ValueProvider != null)
 				{
 					list = this.items;
+					if (list == null)
+					{
+						return null;
+					}
 				}
 				else
 				{
 					this.source.ValueProvider = this.source.CreateValueProvider();
 					System.Collections.IList rows = (System.Collections.IList)obj;
 					// An empty table or list yields null. The value provider is already set at
-					// this point, so the next call takes the cached branch and reads items, which
-					// is still null.
+					// this point, so the next call takes the cached branch, finds items still
+					// null and yields null too.
 					if (rows.Count == 0)
 					{
 						return null;
