@@ -742,12 +742,19 @@ namespace GrapeCity.Documents.Excel {
 		}
 		/// <summary>
 		/// Makes a deep copy of the value arrays and runs, trimmed to their used counts. Arrays
-		/// that are empty or null stay shared through MemberwiseClone. The copy's CursorIndex is
+		/// that are empty or null are left null in the copy. The copy's CursorIndex is
 		/// kept as it is, and FindRunIndex clamps it when needed.
 		/// </summary>
 		public RunStore Clone()
 		{
 			RunStore copy = (RunStore)MemberwiseClone();
+			copy.NumberValues = null;
+			copy.TextValues = null;
+			copy.UserDefinedValues = null;
+			copy.LogicalValues = null;
+			copy.ErrorValues = null;
+			copy.FormulaValues = null;
+			copy.Runs = null;
 			if (NumberValues != null && NumberCount > 0) {
 				copy.NumberValues = new double[NumberCount];
 				Array.Copy(NumberValues, copy.NumberValues, NumberCount);
@@ -803,7 +810,9 @@ namespace GrapeCity.Documents.Excel {
 		}
 		public void RemoveAt(int index)
 		{
-			items[index].Owner = null;
+			if (items[index] != null) {
+				items[index].Owner = null;
+			}
 			items.RemoveAt(index);
 		}
 		public CellRunStore this[int index] { get {
@@ -826,7 +835,9 @@ namespace GrapeCity.Documents.Excel {
 		public void Clear()
 		{
 			foreach (CellRunStore item in items) {
-				item.Owner = null;
+				if (item != null) {
+					item.Owner = null;
+				}
 			}
 			items.Clear();
 		}
@@ -858,7 +869,9 @@ namespace GrapeCity.Documents.Excel {
 		public bool Remove(CellRunStore item)
 		{
 			if (items.Remove(item)) {
-				item.Owner = null;
+				if (item != null) {
+					item.Owner = null;
+				}
 				return true;
 			}
 			return false;
