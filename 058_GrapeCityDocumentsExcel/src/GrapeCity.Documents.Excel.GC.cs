@@ -204,9 +204,8 @@ namespace GrapeCity.Documents.Excel
         var item = this[0];
         if (item.Start == 0 && item.End == int.MaxValue)
         {
-          // The single-band case keeps the original End of int.MaxValue; only the multi-band case
-          // below is capped at 16384.
-          result = Clone();
+          // The single-band case is capped at 16384, the same as the multi-band case below.
+          result.Add(new TextSpan() { Start = 0, End = 16384, Formats = item.Formats.Clone() }, true);
         }
       } else
       {
@@ -444,8 +443,8 @@ namespace GrapeCity.Documents.Excel
       }
 
       // After the shift, the left remainder and the right remainder can touch. They are joined
-      // when they touch, without checking whether their row sets match.
-      if(i1>0 && intervals[i1-1].End == intervals[i2].Start )
+      // when they touch and their row sets match.
+      if(i1>0 && intervals[i1-1].End == intervals[i2].Start && intervals[i1-1].Formats.Equals(intervals[i2].Formats))
       {
           intervals[i1 - 1].End = intervals[i2].End;
           i2++;
