@@ -760,7 +760,7 @@ namespace GrapeCity.Documents.SolvoVio
             list.Add(
                 this.BuildLock(shape.Anchor)
             );
-            if (shape.ClientInfo == null || (shape.ShapeKind != default && "Note".Equals(shape.ClientInfo)))
+            if (shape.ClientInfo != null)
             {
                 list.Add(
                     this.BuildClientData(shape.ClientInfo)
