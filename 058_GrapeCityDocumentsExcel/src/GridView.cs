@@ -114,8 +114,8 @@ namespace GrapeCity.Documents.Excel
       }
       [MethodImpl(MethodImplOptions.AggressiveInlining)] set
       {
-        // Writing the default value is skipped, so a missing chunk stays unallocated.
-        if (value.Equals(this.defaultValue))
+        // Writing the default value to a missing chunk is skipped, so that chunk stays unallocated.
+        if (this.isEmptyChunk && value.Equals(this.defaultValue))
           return;
         if (this.isEmptyChunk)
         {
