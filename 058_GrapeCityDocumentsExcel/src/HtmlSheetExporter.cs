@@ -1385,7 +1385,7 @@ namespace GrapeCity.Documents.Excel
         var fontName = sheet?.Workbook2?.GetSheetFormat(0)?.Font?.Name;
         if (fontName != null)
         {
-          columnHeaderStyles[HtmlNode.FontFamilyProp] = fontName;
+          columnHeaderStyles[HtmlNode.FontFamilyProp] = EscapeCssString(fontName);
         }
 
         styleSheet.AddRule(this._cssTexthAlign, columnHeaderStyles);
@@ -1399,7 +1399,7 @@ namespace GrapeCity.Documents.Excel
         rowHeaderStyles[HtmlNode.ColorProp] = "#444444";
         if (fontName != null)
         {
-          rowHeaderStyles[HtmlNode.FontFamilyProp] = fontName;
+          rowHeaderStyles[HtmlNode.FontFamilyProp] = EscapeCssString(fontName);
         }
         styleSheet.AddRule(this._cssTaggingHAlign, rowHeaderStyles);
       }
@@ -1588,7 +1588,7 @@ namespace GrapeCity.Documents.Excel
 
               if (nRange.RowCount > 1)
               {
-                var bottomSpan = nRange.EndRow <= this._spanRight ? nRange.RowCount : (this._spanRight - rowPos);
+                var bottomSpan = nRange.RowCount;
 
                 if (this._spanLeft > nRange.FirstRow)
                 {
@@ -1961,7 +1961,7 @@ namespace GrapeCity.Documents.Excel
 
       if (!string.IsNullOrEmpty(text))
       {
-        if (text.IndexOf("<br />", System.StringComparison.Ordinal) > -1)
+        if (text.IndexOf("<br/>", System.StringComparison.Ordinal) > -1)
         {
           var innerTable = new HtmlTable();
 
@@ -2925,7 +2925,7 @@ namespace GrapeCity.Documents.Excel
     {
       if (!string.IsNullOrEmpty(font.Name))
       {
-        styles[HtmlNode.FontFamilyProp] = string.Format("\"{0}\", \"{1}\"", font.Name, StyleWriter.ToFontFamilyName(font.Family));
+        styles[HtmlNode.FontFamilyProp] = string.Format("\"{0}\", \"{1}\"", EscapeCssString(font.Name), StyleWriter.ToFontFamilyName(font.Family));
       }
 
       if (font.Size > 0)
@@ -2964,6 +2964,25 @@ namespace GrapeCity.Documents.Excel
       {
         styles[HtmlNode.ColorProp] = color;
       }
+    }
+
+    private static string EscapeCssString(string value)
+    {
+      var sb = new StringBuilder();
+
+      foreach (var c in value)
+      {
+        if (c == '"' || c == '\'' || c == '\\' || c == '<' || c == '>' || c == '&' || char.IsControl(c))
+        {
+          sb.AppendFormat(System.Globalization.CultureInfo.InvariantCulture, "\\{0:X} ", (int)c);
+        }
+        else
+        {
+          sb.Append(c);
+        }
+      }
+
+      return sb.ToString();
     }
 
     private string GetTextDecoration(FontStyle2 font)
