@@ -24,8 +24,8 @@ namespace GrapeCity.Documents.Excel
 
         public override void ReadChildren(JsonReaderBase reader)
         {
-            // linkColor and underline are declared outside the per-entry loop. Once one entry sets
-            // them, they carry over to every later entry in the same array.
+            // linkColor and underline are declared outside the per-entry loop. They are reset at
+            // the start of each entry.
             ExcelColor? linkColor = null;
             UnderlineType underline = UnderlineType.None;
             // Depth of the array start. The outer loop ends only at the EndArray at this same
@@ -44,6 +44,8 @@ namespace GrapeCity.Documents.Excel
                 Hyperlink2 item = new Hyperlink2();
                 string key = "";
                 bool hasRelationId = false;
+                linkColor = null;
+                underline = UnderlineType.None;
                 while (reader.Read())
                 {
                     // depth + 1 is the closing brace of the entry object itself. The nested
@@ -138,8 +140,8 @@ namespace GrapeCity.Documents.Excel
                                             break;
 
                                         case "drawUnderline":
-                                            // A false value leaves underline as it was, so a true
-                                            // from an earlier entry is not cleared.
+                                            // A false value leaves underline as it was for this
+                                            // entry.
                                             if (!reader.ReadBool())
                                             {
                                                 break;
