@@ -31,11 +31,13 @@ namespace GrapeCity.Documents.Excel
             CalcError e = CalcError.None;
             // Only the first area's top-left cell is checked, and a sheet-less reference resolves
             // against the current sheet.
-            var address = er.GetRanges(context.Sheet.Name, ref e).First();
+            var ranges = er.GetRanges(context.Sheet.Name, ref e);
             if (e != CalcError.None)
             {
                 context.Error = e;
+                return false;
             }
+            var address = ranges.First();
 
             // The sheet is looked up by the name carried in the resolved address, so a reference
             // to another sheet checks that sheet.
