@@ -24,6 +24,7 @@ namespace GrapeCity.Documents.Excel
 				Type = ConditionalRuleType.TimePeriod
 			};
 			CellFormat3 style = null;
+			bool previousResolveStrings = reader.ResolveStrings;
 			reader.ResolveStrings = this.PreserveRaw;
 			int? timePeriod = null;
 			while (reader.Read())
@@ -102,8 +103,8 @@ namespace GrapeCity.Documents.Excel
 					ConditionalFormatSerializer.ClearUnusedFontFlags(style);
 				}
 			}
-			// String resolution is switched back on for the parts read after this one.
-			reader.ResolveStrings = true;
+			// String resolution is set back to its earlier value for the parts read after this one.
+			reader.ResolveStrings = previousResolveStrings;
 			// A rule is added only with both a type and a ranges array, and only when styles are
 			// included.
 			if (timePeriod.HasValue && rule.AppliesTo != null && this.Workbook.OpenOptions.IncludeStyles)

@@ -65,7 +65,8 @@ namespace GrapeCity.Documents.Excel
         {
             this.OnBeforeLoad();
             // Lossless data is read with string resolution off, then the setting is restored; it
-            // is set back to true when the part is done.
+            // is set back to its earlier value when the part is done.
+            var previousResolveStrings = reader.ResolveStrings;
             reader.ResolveStrings = PreserveRaw;
             while (reader.Read())
             {
@@ -99,7 +100,7 @@ namespace GrapeCity.Documents.Excel
                     }
                 }
             }
-            reader.ResolveStrings = true;
+            reader.ResolveStrings = previousResolveStrings;
             this.OnAfterLoad();
         }
 

@@ -1381,8 +1381,9 @@ namespace GrapeCity.Documents.Excel
 
         public override void WriteTo(JsonReaderBase reader)
         {
-            // String resolution is switched on for the whole array. It is not put back to its
-            // earlier value when this method returns.
+            // String resolution is switched on for the whole array, and put back to its earlier
+            // value when this method returns.
+            var previousResolveStrings = reader.ResolveStrings;
             reader.ResolveStrings = true;
             int depth = reader.GetDepth();
             while (reader.Read())
@@ -1395,6 +1396,7 @@ namespace GrapeCity.Documents.Excel
                     this.ReadDefinedName(reader);
                 }
             }
+            reader.ResolveStrings = previousResolveStrings;
         }
 
         private void ReadDefinedName(JsonReaderBase reader)
