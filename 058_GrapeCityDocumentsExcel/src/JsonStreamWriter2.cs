@@ -89,7 +89,7 @@ namespace GrapeCity.Documents.Excel
                 case TypeCode.Int64:
                 case TypeCode.UInt64:
                     double aya = Convert.ToDouble(value);
-                    if (aya <= int.MaxValue)
+                    if (aya <= int.MaxValue && aya >= int.MinValue)
                     {
                         WriteValue((int)aya);
                     }
