@@ -77,10 +77,10 @@ namespace GrapeCity.Documents.Excel
                 double ds;
                 // Entries that read as dates are stored as serial numbers, so a date cell matches
                 // by its serial.
-                if (DateTime.TryParse(sValue, null, System.Globalization.DateTimeStyles.NoCurrentDateDefault, out d))
-                    _doubleList.Add(DateSerial.DateTimeToSerialRounded(d));
-                else if (double.TryParse(sValue, out ds))
+                if (double.TryParse(sValue, out ds))
                     _doubleList.Add(ds);
+                else if (DateTime.TryParse(sValue, null, System.Globalization.DateTimeStyles.NoCurrentDateDefault, out d))
+                    _doubleList.Add(DateSerial.DateTimeToSerialRounded(d));
                 else
                     _list.Add(sValue);
             }

@@ -488,5 +488,16 @@ namespace GrapeCity.Documents.Tests
             Assert.Equal(new[] { 0d, 1d }, new[] { left[0].Position, left[1].Position });
             Assert.Equal(2, left.Count);
         }
+
+        // A list validation of decimal entries accepts a cell holding one of those numbers.
+        [Fact]
+        public void ListValidationAcceptsADecimalEntry()
+        {
+            var workbook = new Workbook();
+            IRange cell = workbook.Worksheets[0].Range["A1"];
+            cell.Value = 1.5;
+            cell.Validation.Add(ValidationType.List, ValidationAlertStyle.Stop, ValidationOperator.Between, "1.5,2.5");
+            Assert.True(cell.Validation.Value);
+        }
     }
 }
