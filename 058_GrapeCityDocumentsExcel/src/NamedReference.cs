@@ -561,10 +561,10 @@ namespace GrapeCity.Documents.Excel
                     if (this.Function.ResultType == ArgumentValueFlags.Value && rrvs != null) rrvs[vn.Row, vn.Column] = rv1;
                     else if (rrm != null) rrm[vn.Row, vn.Column] = ConvertResult<CalcValue>(rv1, context);
 
-                    // Advances across the row, then down to the next row. Only the CellMatrix path
-                    // steps forward this way. After the last cell, the node becomes Valid.
-                    if (rrm != null && vn.Column < rrm.ColumnCount - 1) ++vn.Column;
-                    else if (rrm != null && vn.Row < rrm.RowCount - 1)
+                    // Advances across the row, then down to the next row, within the grid size.
+                    // After the last cell, the node becomes Valid.
+                    if (vn.Column < idd - 1) ++vn.Column;
+                    else if (vn.Row < id - 1)
                     {
                         ++vn.Row;
                         vn.Column = 0;
@@ -634,6 +634,7 @@ namespace GrapeCity.Documents.Excel
             var la = new List<Argument>();
             foreach (var arg in this.Arguments.Items)
             {
+                if (arg == null) { la.Add(null); continue; }
                 context.ResetError();
                 CalcReferenceBase arg2 = arg.Evaluate(context);
                 if (context.Error != CalcError.None && (arg2 == null || arg2.IsVolatile || arg2.RefKind == ReferenceKind2.Reference))
@@ -675,9 +676,8 @@ namespace GrapeCity.Documents.Excel
             {
                 for (int ii = 0; ii < columns; ii++)
                 {
-                    // Unlike the column case, this does not check for null, so every entry in the
-                    // row must be set.
-                    if (rows < results[0, ii].RowCount) rows = results[0, ii].RowCount;
+                    // Like the column case, a null entry is skipped here.
+                    if (results[0, ii] != null && rows < results[0, ii].RowCount) rows = results[0, ii].RowCount;
                 }
                 CellMatrix rrq = new CellMatrix(rows, columns);
                 for (int ii = 0; ii < rows; ii++)
