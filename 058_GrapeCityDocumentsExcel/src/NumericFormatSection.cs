@@ -257,6 +257,8 @@ namespace GrapeCity.Documents.Excel
         reverseCount = this.decimalIndex;
         if (this.decimalIndex < 0)
           reverseCount = this.exponentIndex;
+        if (reverseCount < 0)
+          reverseCount = list.Count;
         list.Reverse(0, reverseCount);
       }
     }
@@ -330,6 +332,8 @@ namespace GrapeCity.Documents.Excel
         int end = this.decimalIndex;
         if (this.decimalIndex < 0)
           end = this.exponentIndex;
+        if (end < 0)
+          end = this.parts.Count;
         for (int index = 0; index < end; ++index)
         {
           FormatToken part = this.parts[index];
@@ -342,11 +346,11 @@ namespace GrapeCity.Documents.Excel
         this.writer.Clear();
       }
       this.state.section = NumericFormatSection.NumberSection.DecimalPart;
-      // The decimal loop stops at exponentIndex, which is -1 when there is no exponent, so the
-      // range is then empty.
-      if (this.decimalIndex > 0)
+      // The decimal loop stops at exponentIndex, or at the end of the parts when there is no
+      // exponent.
+      if (this.decimalIndex >= 0)
       {
-        for (int index = System.Math.Max(0, this.decimalIndex); index < this.exponentIndex; ++index)
+        for (int index = System.Math.Max(0, this.decimalIndex); index < (this.exponentIndex < 0 ? this.parts.Count : this.exponentIndex); ++index)
         {
           FormatToken part = this.parts[index];
           part.Reset();
@@ -418,13 +422,14 @@ namespace GrapeCity.Documents.Excel
           Color = this.color
         });
       int position = 0;
-      // integerDigitCount is never negative, so this always runs; AddRuns receives -1 bounds when
-      // the decimal or exponent position is missing.
+      // integerDigitCount is never negative, so this always runs; without a decimal point the
+      // integer runs end at the exponent, as in BuildText.
+      int integerEnd = this.decimalIndex < 0 ? this.exponentIndex : this.decimalIndex;
       if (this.integerDigitCount >= 0)
       {
         this.state.section = NumericFormatSection.NumberSection.IntegerPart;
-        this.AddRuns(runs, 0, this.decimalIndex, true);
-        position = this.decimalIndex;
+        this.AddRuns(runs, 0, integerEnd, true);
+        position = integerEnd;
       }
       if (this.decimalDigitCount >= 0)
       {
@@ -460,33 +465,34 @@ namespace GrapeCity.Documents.Excel
         if (this.fillIndex == 0)
           current = suffixParts;
         int position = 0;
+        int integerEnd = this.decimalIndex < 0 ? this.exponentIndex : this.decimalIndex;
         if (this.integerDigitCount >= 0)
         {
           this.state.section = NumericFormatSection.NumberSection.IntegerPart;
-          if (this.fillIndex > 0 && this.fillIndex < this.decimalIndex)
+          if (this.fillIndex > 0 && this.fillIndex < integerEnd)
           {
             this.AddRuns(current, 0, this.fillIndex, true);
             current = suffixParts;
-            this.AddRuns(current, this.fillIndex, this.decimalIndex, true);
+            this.AddRuns(current, this.fillIndex, integerEnd, true);
           }
           else
-            this.AddRuns(current, 0, this.decimalIndex, true);
-          position = this.decimalIndex;
+            this.AddRuns(current, 0, integerEnd, true);
+          position = integerEnd;
         }
         if (this.fillIndex > 0 && this.fillIndex == position)
           current = suffixParts;
         if (this.decimalDigitCount >= 0)
         {
           this.state.section = NumericFormatSection.NumberSection.DecimalPart;
-          if (this.fillIndex > position && position < this.exponentDigitCount)
+          if (this.fillIndex > position && this.fillIndex < this.exponentIndex)
           {
             this.AddRuns(current, position, this.fillIndex, false);
             current = suffixParts;
-            this.AddRuns(current, this.fillIndex, this.exponentDigitCount, false);
+            this.AddRuns(current, this.fillIndex, this.exponentIndex, false);
           }
           else
-            this.AddRuns(current, position, this.exponentDigitCount, false);
-          position = this.exponentDigitCount;
+            this.AddRuns(current, position, this.exponentIndex, false);
+          position = this.exponentIndex;
         }
         if (this.fillIndex > 0 && this.exponentDigitCount > 0 && this.fillIndex == position)
           current = suffixParts;
