@@ -43,8 +43,8 @@ namespace GrapeCity.Documents.Excel
         }
 
         /// <summary>
-        /// The law of cosines gives the angle at the origin, and a quadrant offset of 90, 180 or
-        /// 270 degrees is then added. When x is 0 but y is not, the divisor is 0 and the result is
+        /// The law of cosines gives the angle at the origin, which is then mapped into the point's
+        /// quadrant (0 to 360 degrees). When x is 0 but y is not, the divisor is 0 and the result is
         /// not finite.
         /// </summary>
         public static double GetAngle(double x, double y, double radius)
@@ -55,9 +55,10 @@ namespace GrapeCity.Documents.Excel
             }
             double num = ((x*x) + (radius*radius) - (y*y))/Math.Abs(2.0*x*radius);
             double num2 = 0.0;
-            if (x < 0.0 && y > 0.0)
+            double num3 = Math.Acos(num)*180.0/3.1415926535897931;
+            if (x < 0.0 && y >= 0.0)
             {
-                num2 = 90.0;
+                num3 = 180.0 - num3;
             }
             else if (x < 0.0 && y < 0.0)
             {
@@ -65,9 +66,9 @@ namespace GrapeCity.Documents.Excel
             }
             else if (x > 0.0 && y < 0.0)
             {
-                num2 = 270.0;
+                num3 = 360.0 - num3;
             }
-            return (Math.Acos(num)*180.0/3.1415926535897931) + num2;
+            return num3 + num2;
         }
 
         /// <summary>
