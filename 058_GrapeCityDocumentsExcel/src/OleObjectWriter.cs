@@ -174,8 +174,10 @@ namespace GrapeCity.Documents.Excel
         writer.WriteString("\"");
       }
       writer.WriteString(">");
-      WriteMarker(writer, anchor.From, "from");
-      WriteMarker(writer, anchor.To, "to");
+      if (anchor.From != null)
+        WriteMarker(writer, anchor.From, "from");
+      if (anchor.To != null)
+        WriteMarker(writer, anchor.To, "to");
       writer.WriteString("</anchor>");
     }
 
