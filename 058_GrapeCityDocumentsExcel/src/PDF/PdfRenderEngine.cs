@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Globalization;
 using System.Linq;
 using System.Numerics;
 using GrapeCity.Documents.Drawing;
@@ -32,6 +33,7 @@ namespace GrapeCity.Documents.Excel.PDF
         private readonly IFontCollection _fonts;
         private DoubleRect _bounds;
         private Matrix3x2 _oldTransform;
+        private readonly Stack<Matrix3x2> _transforms = new Stack<Matrix3x2>();
         private int _opacityRed;
         private int _opacityGreen;
         private int _opacityBlue;
@@ -78,8 +80,8 @@ namespace GrapeCity.Documents.Excel.PDF
         public void endRenderGroup()
         {
 
-            // This restores the transform that the most recent ApplyMatrix saved.
-            _graphics.Transform = _oldTransform;
+            // This restores the transform that the matching ApplyMatrix saved.
+            _graphics.Transform = _transforms.Count > 0 ? _transforms.Pop() : _oldTransform;
             if (_regions.Count > 0)
             {
                 // Only non-null entries were actually pushed onto the graphics, so null
@@ -121,6 +123,7 @@ namespace GrapeCity.Documents.Excel.PDF
             // The transform in place before this group is saved before any change, so
             // endRenderGroup can restore it even when matrix is null.
             _oldTransform = _graphics.Transform;
+            _transforms.Push(_oldTransform);
 
             if (matrix != null)
             {
@@ -152,9 +155,10 @@ namespace GrapeCity.Documents.Excel.PDF
 
             //draw fill
             var fill = GetColor(this.fill);
-            // The test uses the reduced string, so a gradient whose first stop is "none" or
-            // "transparent", or a pattern whose background is, is not filled at all.
-            if (!string.IsNullOrEmpty(fill) && !string.Equals(fill, "none", StringComparison.OrdinalIgnoreCase) && !string.Equals(fill, "transparent", StringComparison.OrdinalIgnoreCase))
+            // Gradient and pattern fills are always filled. Other fills use the reduced string
+            // test.
+            if (this.fill is _LinearGradientColor || this.fill is _RadialGradientColor || this.fill is _PatternColor ||
+                (!string.IsNullOrEmpty(fill) && !string.Equals(fill, "none", StringComparison.OrdinalIgnoreCase) && !string.Equals(fill, "transparent", StringComparison.OrdinalIgnoreCase)))
             {
                 MatchColor(fill);
                 needDrawFill = true;
@@ -178,8 +182,7 @@ namespace GrapeCity.Documents.Excel.PDF
                 if (needDrawFill)
                 {
 
-                    // The concrete type decides the brush. The string from GetColor only decides
-                    // whether anything is filled.
+                    // The concrete type decides the brush.
                     if (this.fill is _LinearGradientColor)
                     {
                         _graphics.FillPath(drawingPath, GetLinearGradientBrush(this.fill as _LinearGradientColor));
@@ -246,7 +249,8 @@ namespace GrapeCity.Documents.Excel.PDF
         {
             //draw fill
             var fill = GetColor(this.fill);
-            if (!string.IsNullOrEmpty(fill) && !string.Equals(fill, "none", StringComparison.OrdinalIgnoreCase) && !string.Equals(fill, "transparent", StringComparison.OrdinalIgnoreCase))
+            if (this.fill is _LinearGradientColor || this.fill is _RadialGradientColor || this.fill is _PatternColor ||
+                (!string.IsNullOrEmpty(fill) && !string.Equals(fill, "none", StringComparison.OrdinalIgnoreCase) && !string.Equals(fill, "transparent", StringComparison.OrdinalIgnoreCase)))
             {
                 var rectF = new RectangleF((float)x, (float)y, (float)width, (float)height);
                 if (this.fill is _LinearGradientColor)
@@ -342,7 +346,8 @@ namespace GrapeCity.Documents.Excel.PDF
 
             //draw fill
             var fill = GetColor(this.fill);
-            if (!string.IsNullOrEmpty(fill) && !string.Equals(fill, "none", StringComparison.OrdinalIgnoreCase) && !string.Equals(fill, "transparent", StringComparison.OrdinalIgnoreCase))
+            if (this.fill is _LinearGradientColor || this.fill is _RadialGradientColor || this.fill is _PatternColor ||
+                (!string.IsNullOrEmpty(fill) && !string.Equals(fill, "none", StringComparison.OrdinalIgnoreCase) && !string.Equals(fill, "transparent", StringComparison.OrdinalIgnoreCase)))
             {
                 if (this.fill is _LinearGradientColor)
                 {
@@ -397,7 +402,8 @@ namespace GrapeCity.Documents.Excel.PDF
 
             //draw fill
             var fill = GetColor(this.fill);
-            if (!string.IsNullOrEmpty(fill) && !string.Equals(fill, "none", StringComparison.OrdinalIgnoreCase) && !string.Equals(fill, "transparent", StringComparison.OrdinalIgnoreCase))
+            if (this.fill is _LinearGradientColor || this.fill is _RadialGradientColor || this.fill is _PatternColor ||
+                (!string.IsNullOrEmpty(fill) && !string.Equals(fill, "none", StringComparison.OrdinalIgnoreCase) && !string.Equals(fill, "transparent", StringComparison.OrdinalIgnoreCase)))
             {
                 if (this.fill is _LinearGradientColor)
                 {
@@ -712,8 +718,8 @@ namespace GrapeCity.Documents.Excel.PDF
         }
 
         /// <summary>
-        /// The dash array is a comma-separated list of numbers. float.Parse uses the current
-        /// culture, so the number format must suit it. A null dash array means a solid line.
+        /// The dash array is a comma-separated list of numbers. float.Parse uses the invariant
+        /// culture. A null dash array means a solid line.
         /// </summary>
         private float[] GetPenDash()
         {
@@ -723,7 +729,7 @@ namespace GrapeCity.Documents.Excel.PDF
             float[] dashArr = new float[dashArrString.Length];
             for (int i = 0; i < dashArrString.Length; i++)
             {
-                dashArr[i] = float.Parse(dashArrString[i]);
+                dashArr[i] = float.Parse(dashArrString[i], CultureInfo.InvariantCulture);
             }
             return dashArr;
         }
@@ -737,6 +743,7 @@ namespace GrapeCity.Documents.Excel.PDF
         {
             var drawingPath = _graphics.CreatePath();
             var eles = path.ToString().Trim().Split(',');
+            var closed = false;
 
             foreach (var ele in eles)
             {
@@ -770,9 +777,9 @@ namespace GrapeCity.Documents.Excel.PDF
                         x = InvariantNumber.ParseInvariant(items[i + 1], null);
                         y = InvariantNumber.ParseInvariant(items[i + 2], null);
                         var point = new PointF((float)x, (float)y);
-                        // Only an M at the very start of a comma-separated element begins a
-                        // figure. Any later M is drawn as a line to that point.
-                        if (i == 0)
+                        // Only an M at the very start of a comma-separated element, or right
+                        // after a Z, begins a figure. Any other M is drawn as a line to that point.
+                        if (i == 0 || string.Equals(items[i - 1], "Z", StringComparison.OrdinalIgnoreCase))
                         {
                             drawingPath.BeginFigure(point);
                         }
@@ -816,14 +823,20 @@ namespace GrapeCity.Documents.Excel.PDF
                     }
                     else if (string.Equals(items[i], "Z", StringComparison.OrdinalIgnoreCase))
                     {
-                        // Z closes the current figure and also closes the path.
+                        // Z closes the current figure. The path is closed after all figures are added.
                         drawingPath.EndFigure(FigureEnd.Closed);
-                        drawingPath.Close();
+                        closed = true;
+                        i = i + 1;
+                    }
+                    else
+                    {
                         i = i + 1;
                     }
                 }
             }
 
+            if (closed)
+                drawingPath.Close();
             return drawingPath;
         }
 
