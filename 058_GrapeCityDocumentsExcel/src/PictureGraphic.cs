@@ -32,6 +32,8 @@ namespace GrapeCity.Documents.Excel
             // Binds to an existing shape with the same id, if there is one, so earlier pictures
             // are picked up.
             _graphic = FindGraphicObject(id);
+            if (_graphic != null)
+                _aspectRatio = _graphic.Style.Width.Value / _graphic.Style.Height.Value;
         }
 
         public PictureGraphic(string id, IWorksheet2 book, IHeaderFooter headerFooter)
@@ -40,6 +42,8 @@ namespace GrapeCity.Documents.Excel
             _book = book;
             _headerFooter = headerFooter;
             _graphic = FindGraphicObject(id);
+            if (_graphic != null)
+                _aspectRatio = _graphic.Style.Width.Value / _graphic.Style.Height.Value;
         }
 
         /// <inheritdoc cref="GrapeCity.Documents.Excel.IGraphic.Width"/>

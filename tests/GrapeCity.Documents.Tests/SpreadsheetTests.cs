@@ -499,5 +499,31 @@ namespace GrapeCity.Documents.Tests
             cell.Validation.Add(ValidationType.List, ValidationAlertStyle.Stop, ValidationOperator.Between, "1.5,2.5");
             Assert.True(cell.Validation.Value);
         }
+    
+
+        // A header picture locked to its aspect ratio keeps that ratio when resized after the workbook is opened again.
+        [Fact]
+        public void LockedHeaderPictureKeepsItsRatioAfterReopening()
+        {
+            var png = new MemoryStream();
+            using (var bitmap = new System.Drawing.Bitmap(40, 20))
+                bitmap.Save(png, System.Drawing.Imaging.ImageFormat.Png);
+            png.Position = 0;
+            var workbook = new Workbook();
+            IWorksheet sheet = workbook.Worksheets[0];
+            sheet.PageSetup.CenterHeader = "&G";
+            sheet.PageSetup.CenterHeaderPicture.SetGraphicStream(png, GrapeCity.Documents.Excel.Drawing.ImageType.PNG);
+            sheet.PageSetup.CenterHeaderPicture.LockAspectRatio = true;
+            var stream = new MemoryStream();
+            workbook.Save(stream, SaveFileFormat.Xlsx);
+            stream.Position = 0;
+
+            var loaded = new Workbook();
+            loaded.Open(stream, OpenFileFormat.Xlsx);
+            IGraphic picture = loaded.Worksheets[0].PageSetup.CenterHeaderPicture;
+            Assert.True(picture.LockAspectRatio);
+            picture.Width = 80;
+            Assert.Equal(40d, picture.Height, 3);
+        }
     }
 }
