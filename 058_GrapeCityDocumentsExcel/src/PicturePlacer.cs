@@ -33,7 +33,7 @@ namespace GrapeCity.Documents.Excel
                 string text = node.Tag.ToString();
                 int commaIndex = text.LastIndexOf(",", StringComparison.Ordinal);
                 imageData = Convert.FromBase64String(text.Substring(commaIndex + 1));
-                imageFormat = PicturePlacer.GetImageFormat(text);
+                imageFormat = PicturePlacer.GetImageFormat(text) ?? imageFormat;
             }
             // Widths come back in points and are turned into pixels; row heights are used as
             // returned.
@@ -188,7 +188,7 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         public static string GetImageFormat(string dataUri)
         {
-            return PicturePlacer.MatchMimeType(dataUri).Groups[1].Value.ToLowerInvariant();
+            return PicturePlacer.MatchMimeType(dataUri)?.Groups[1].Value.ToLowerInvariant();
         }
         /// <summary>
         /// Scales by the smaller ratio so both sides fit, e.g. 200x100 into 100x100 gives scale 0.5

@@ -645,7 +645,7 @@ namespace GrapeCity.Documents.Excel.Template
                         // base64. The image format is read from the full string.
                         int length = text2.LastIndexOf(",", StringComparison.Ordinal);
                         array = Convert.FromBase64String(text2.Substring(length + 1));
-                        text = PicturePlacer.GetImageFormat(text2);
+                        text = PicturePlacer.GetImageFormat(text2) ?? text;
                     }
                     // The cell's width and height and its top-left offset are measured in pixels,
                     // so that the picture lands inside the cell.

@@ -602,7 +602,7 @@ namespace GrapeCity.Documents.Excel.Template
           // Accepts raw bytes or a base64 string; everything up to the last comma is treated as a
           // prefix and dropped before decoding.
           imageData = Convert.FromBase64String(str.Substring(i + 1));
-          imageCodec = PicturePlacer.GetImageFormat(str);
+          imageCodec = PicturePlacer.GetImageFormat(str) ?? imageCodec;
         }
 
         double sheetWidth = workbook.GetRowsHeight(ExportFormat.Screen, column, cutColumnCount, false);
