@@ -489,7 +489,7 @@ namespace GrapeCity.Documents.Excel
 
         /// <summary>
         /// The duplicate-name check here is case-sensitive, while field lookups by name in formulas
-        /// are case-insensitive. The new field's Id is its position at the time it is added.
+        /// are case-insensitive. The new field's Id is one more than the largest existing field Id.
         /// </summary>
         public void AddField(string name, string formula)
         {
@@ -497,7 +497,7 @@ namespace GrapeCity.Documents.Excel
             {
                 throw new ArgumentException(GrapeCity.Documents.Excel.Resources.ResourceStrings.PivotFieldNameExist2 + name);
             }
-            var field = new PivotField(this, this.Fields.Count);
+            var field = new PivotField(this, this.Fields.Count == 0 ? 0 : this.Fields.Max(f => f.Id) + 1);
             field.Formula = formula;
             field.Name = name;
             // Calculated fields are flagged not visible. GetGroupedIndex therefore returns -1 for
@@ -576,21 +576,24 @@ namespace GrapeCity.Documents.Excel
             this.Fields[fieldIndex].Items.Remove(item);
             // KeyValuePair compares by value, so the pair with this key and item is removed if
             // present.
-            this.ItemsByField[fieldIndex].Remove(new KeyValuePair<int, PivotItem2>(itemIndex, item));
-            var shifted = new List<KeyValuePair<int, PivotItem2>>();
-            foreach (var pair in this.ItemsByField[fieldIndex])
+            if (this.ItemsByField.ContainsKey(fieldIndex))
             {
-                if (pair.Key > itemIndex)
+                this.ItemsByField[fieldIndex].Remove(new KeyValuePair<int, PivotItem2>(itemIndex, item));
+                var shifted = new List<KeyValuePair<int, PivotItem2>>();
+                foreach (var pair in this.ItemsByField[fieldIndex])
                 {
-                    shifted.Add(pair);
+                    if (pair.Key > itemIndex)
+                    {
+                        shifted.Add(pair);
+                    }
                 }
-            }
-            // Shifted pairs are collected first because the list cannot be changed while it is
-            // being enumerated. For example, removing item 2 turns key 3 into key 2.
-            foreach (var pair in shifted)
-            {
-                this.ItemsByField[fieldIndex].Remove(pair);
-                this.ItemsByField[fieldIndex].Add(new KeyValuePair<int, PivotItem2>(pair.Key - 1, pair.Value));
+                // Shifted pairs are collected first because the list cannot be changed while it is
+                // being enumerated. For example, removing item 2 turns key 3 into key 2.
+                foreach (var pair in shifted)
+                {
+                    this.ItemsByField[fieldIndex].Remove(pair);
+                    this.ItemsByField[fieldIndex].Add(new KeyValuePair<int, PivotItem2>(pair.Key - 1, pair.Value));
+                }
             }
             var removed = new List<CellFilter>();
             foreach (var calculatedItem in this.CalculatedItems)
@@ -638,8 +641,8 @@ namespace GrapeCity.Documents.Excel
         {
             get
             {
-                // Rebuilt only when the field count differs from the cached count.
-                if (this.fieldCaptions.Count != this.Fields.Count)
+                // Rebuilt when the cached names differ from the current field names.
+                if (this.fieldCaptions.Count != this.Fields.Count || !this.fieldCaptions.SequenceEqual(this.Fields.Select(f => f.Name)))
                 {
                     this.fieldCaptions.Clear();
                     foreach (var @field in this.Fields)
