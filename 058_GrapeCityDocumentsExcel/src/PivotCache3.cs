@@ -10,7 +10,7 @@ namespace GrapeCity.Documents.Excel
   internal class PivotCache3 : IPivotCache
   {
     private readonly PivotCache2 cache;
-    private readonly Worksheet2 worksheet;
+    private Worksheet2 worksheet;
 
     public PivotCache3(PivotCache2 cache, Worksheet2 worksheet)
     {
@@ -40,8 +40,9 @@ namespace GrapeCity.Documents.Excel
         CellRange range = (CellRange) value;
         if (range.CellRanges.Count > 1)
           throw new NotSupportedException(ResourceStrings.ExceptionRangeMultiSelection2);
-        // Only the sheet name and range are stored; the worksheet field used by the getter stays
-        // the one given at construction.
+        // The sheet name and range are stored, and the worksheet field used by the getter is
+        // updated to the range's worksheet.
+        this.worksheet = (Worksheet2) value.Worksheet;
         this.Cache.SheetName = value.Worksheet.Name;
         this.Cache.Range = range.CellRanges[0];
       }

@@ -499,6 +499,21 @@ namespace GrapeCity.Documents.Tests
             cell.Validation.Add(ValidationType.List, ValidationAlertStyle.Stop, ValidationOperator.Between, "1.5,2.5");
             Assert.True(cell.Validation.Value);
         }
+
+        // A pivot cache whose source is moved to a range on another sheet reads back on that sheet.
+        [Fact]
+        public void PivotCacheSourceMovedToAnotherSheetReadsBackOnThatSheet()
+        {
+            var workbook = new Workbook();
+            IWorksheet first = workbook.Worksheets[0];
+            IWorksheet second = workbook.Worksheets.Add();
+            object[,] data = { { "Item", "Amount" }, { "a", 1d }, { "b", 2d } };
+            first.Range["A1:B3"].Value = data;
+            second.Range["A1:B3"].Value = data;
+            IPivotCache cache = workbook.PivotCaches.Create(first.Range["A1:B3"]);
+            cache.SourceData = second.Range["A1:B3"];
+            Assert.Equal(second.Name, cache.SourceData.Worksheet.Name);
+        }
     
 
         // A header picture locked to its aspect ratio keeps that ratio when resized after the workbook is opened again.
