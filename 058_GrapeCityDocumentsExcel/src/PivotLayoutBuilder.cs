@@ -610,7 +610,7 @@ namespace GrapeCity.Documents.Excel
                                 {
                                     // Repeated outer labels are copied into subtotal rows as well,
                                     // so each subtotal row stays self-describing.
-                                    Sheet.SetValue(firstRow + rowIndex, firstColumn + level, repeatedLabels[level], false);
+                                    Sheet.SetValue(firstRow + rowIndex, firstColumn + RowIndentLevels[level], repeatedLabels[level], false);
                                 }
                             }
                         }
@@ -1474,7 +1474,7 @@ namespace GrapeCity.Documents.Excel
             Array.Resize(ref values, values.Length - skipped);
             values = values.Distinct().ToArray();
             Array.Sort(values);
-            rank = Array.IndexOf(values, value);
+            rank = Array.IndexOf(values, Convert.ToDouble(value));
             if (ascending)
             {
                 return rank + 1;
@@ -1833,10 +1833,17 @@ namespace GrapeCity.Documents.Excel
         {
             var result = new object[2];
             result[0] = value;
-            // A row total is computed once per row and reused for every column in that row. It is
-            // the value over all records of the column axis root intersected with this row item.
-            result[1] = valueCache.RowValues[row];
-            if (result[1] != null)
+            // A row total is computed once per row and data field and reused for every column in
+            // that row. It is the value over all records of the column axis root intersected with
+            // this row item.
+            var totals = valueCache.RowValues[row] as Dictionary<DataFieldModel, object>;
+            if (totals == null)
+            {
+                totals = new Dictionary<DataFieldModel, object>();
+                valueCache.RowValues[row] = totals;
+            }
+
+            if (totals.TryGetValue(dataField, out result[1]) && result[1] != null)
             {
                 return result;
             }
@@ -1844,7 +1851,7 @@ namespace GrapeCity.Documents.Excel
             var root = GetRoot(ColumnAxisItems[column].PivotField);
             var indexes = Intersect(root.Indices, RowAxisItems[row].PivotItemIndexes);
             result[1] = AggregateForField(dataField, indexes);
-            valueCache.RowValues[row] = result[1];
+            totals[dataField] = result[1];
             return result;
         }
 
@@ -1852,10 +1859,16 @@ namespace GrapeCity.Documents.Excel
         {
             var result = new object[2];
             result[0] = value;
-            // A column total is computed once per column, over all records of the row axis root
-            // intersected with this column item.
-            result[1] = valueCache.ColumnValues[column];
-            if (result[1] != null)
+            // A column total is computed once per column and data field, over all records of the
+            // row axis root intersected with this column item.
+            var totals = valueCache.ColumnValues[column] as Dictionary<DataFieldModel, object>;
+            if (totals == null)
+            {
+                totals = new Dictionary<DataFieldModel, object>();
+                valueCache.ColumnValues[column] = totals;
+            }
+
+            if (totals.TryGetValue(dataField, out result[1]) && result[1] != null)
             {
                 return result;
             }
@@ -1863,7 +1876,7 @@ namespace GrapeCity.Documents.Excel
             var root = GetRoot(RowAxisItems[row].PivotField);
             var indexes = Intersect(root.Indices, ColumnAxisItems[column].PivotItemIndexes);
             result[1] = AggregateForField(dataField, indexes);
-            valueCache.ColumnValues[column] = result[1];
+            totals[dataField] = result[1];
             return result;
         }
 
@@ -1871,17 +1884,23 @@ namespace GrapeCity.Documents.Excel
         {
             var result = new object[2];
             result[0] = value;
-            // The grand total is cached in Tag on first use. It aggregates every record under the
-            // row axis root and is shared by all cells.
-            result[1] = valueCache.Tag;
-            if (result[1] != null)
+            // The grand total is cached in Tag per data field on first use. It aggregates every
+            // record under the row axis root and is shared by all cells of that data field.
+            var totals = valueCache.Tag as Dictionary<DataFieldModel, object>;
+            if (totals == null)
+            {
+                totals = new Dictionary<DataFieldModel, object>();
+                valueCache.Tag = totals;
+            }
+
+            if (totals.TryGetValue(dataField, out result[1]) && result[1] != null)
             {
                 return result;
             }
 
             var root = GetRoot(RowAxisItems[row].PivotField);
             result[1] = AggregateForField(dataField, root.Indices);
-            valueCache.Tag = result[1];
+            totals[dataField] = result[1];
             return result;
         }
 

@@ -514,6 +514,27 @@ namespace GrapeCity.Documents.Tests
             cache.SourceData = second.Range["A1:B3"];
             Assert.Equal(second.Name, cache.SourceData.Worksheet.Name);
         }
+
+        // Two data fields shown as percent of the grand total each divide by their own total.
+        [Fact]
+        public void PivotDataFieldsShownAsPercentOfTotalUseTheirOwnTotals()
+        {
+            var workbook = new Workbook();
+            IWorksheet sheet = workbook.Worksheets[0];
+            sheet.Range["A1:C3"].Value = new object[,] { { "Item", "X", "Y" }, { "a", 1d, 10d }, { "b", 3d, 30d } };
+            IPivotTable table = workbook.PivotCaches.Create(sheet.Range["A1:C3"]).CreatePivotTable(sheet.Range["E1"]);
+            table.PivotFields["Item"].Orientation = PivotFieldOrientation.RowField;
+            table.AddDataField(table.PivotFields["X"], "Share of X", ConsolidationFunction.Sum).Calculation = PivotFieldCalculation.PercentOfTotal;
+            table.AddDataField(table.PivotFields["Y"], "Share of Y", ConsolidationFunction.Sum).Calculation = PivotFieldCalculation.PercentOfTotal;
+            table.Refresh();
+            IRange body = table.TableRange1;
+            var shares = new System.Collections.Generic.List<double>();
+            for (int row = 0; row < body.RowCount; row++)
+                for (int column = 0; column < body.ColumnCount; column++)
+                    if (body[row, column].Value is double share)
+                        shares.Add(share);
+            Assert.Equal(new[] { 0.25, 0.25, 0.75, 0.75, 1d, 1d }, shares);
+        }
     
 
         // A header picture locked to its aspect ratio keeps that ratio when resized after the workbook is opened again.
