@@ -230,9 +230,8 @@ namespace GrapeCity.Documents.Excel
             {
                 if (x.Children.Count > 0)
                 {
-                    // The result is overwritten here, so it reflects the last node with children
-                    // before the OR below.
-                    result = HasFieldDescendants(x.Children);
+                    // The result accumulates, so any node with field descendants makes it true.
+                    result |= HasFieldDescendants(x.Children);
                 }
                 result |= x.sourceField != null;
             }
