@@ -525,7 +525,7 @@ namespace GrapeCity.Documents.Excel
                     int size = this.RowAxisFields.Contains(-2) ? this.DataFields.Count : 1;
                     range.Row = this.StartCol + 1;
                     range.Column = this.DataStartRow + (this.ColItems != null ? this.ColItems.Count : 0) - size;
-                    range.RowCount = this.RowAxisFields != null ? this.RowItems.Count : 0;
+                    range.RowCount = this.RowItems != null ? this.RowItems.Count : 0;
                     range.ColumnCount = size;
                 }
                 return range;
