@@ -243,7 +243,7 @@ namespace GrapeCity.Documents.Excel
                 {
                     if (row > this.area.Start)
                     {
-                        this.sheetIndex += row - this.RowOffset;
+                        this.sheetIndex += row - (this.RowOffset + this.ColumnAnchor);
                         this.ColumnAnchor = row - this.range.Row;
                     }
                     else if (row >= 0)
