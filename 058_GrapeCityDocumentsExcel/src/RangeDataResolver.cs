@@ -279,7 +279,7 @@ namespace GrapeCity.Documents.Excel
                                 mismatched = true;
                                 match = null;
                                 // Only a conflict on the ordering key can narrow the search. A
-                                // conflict on any other key leaves the bounds unchanged.
+                                // conflict on any other key ends the search for this path.
                                 if (index == sortIndex)
                                 {
                                     if (leftValue < rightValue)
@@ -290,6 +290,10 @@ namespace GrapeCity.Documents.Excel
                                     {
                                         low = mid + 1;
                                     }
+                                }
+                                else
+                                {
+                                    high = low - 1;
                                 }
                                 start = low;
                                 // A conflicting candidate must not yield a partial path built from
@@ -324,6 +328,10 @@ namespace GrapeCity.Documents.Excel
                 {
                     target.Add(match);
                     // Only the first agreeing candidate is taken for each left path.
+                    break;
+                }
+                else if (sortIndex < 0)
+                {
                     break;
                 }
             }
