@@ -2219,6 +2219,7 @@ namespace GrapeCity.Documents.Excel
                 spans = new RunList<int>();
             }
             spans.SetRegion(new CellRange4(row, column, rowCount, columnCount), style);
+            resolvedFormats = null;
         }
 
         /// <summary>
@@ -4106,6 +4107,7 @@ namespace GrapeCity.Documents.Excel
                         spans.SetFromRanges(item.Value, newStyle);
                     }
                 }
+                resolvedFormats = null;
             }
         }
 
@@ -4142,6 +4144,7 @@ namespace GrapeCity.Documents.Excel
                     }
                 }
             }
+            resolvedFormats = null;
         }
 
         /// <summary>
