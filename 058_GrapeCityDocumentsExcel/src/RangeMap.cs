@@ -1466,7 +1466,7 @@ namespace GrapeCity.Documents.Excel
     {
       // Intersection keeps values of this map where both maps hold non-default segments; the
       // default values must match.
-      if (!DefaultValue.Equals(other.DefaultValue))
+      if (!EqualityComparer<T0>.Default.Equals(DefaultValue, other.DefaultValue))
         throw new InvalidOperationException();
 
       if (Count == 0)
@@ -1805,7 +1805,7 @@ namespace GrapeCity.Documents.Excel
     /// <returns></returns>
     public void ExceptWith(RangeMap<T0> other)
     {
-      if (!DefaultValue.Equals(other.DefaultValue))
+      if (!EqualityComparer<T0>.Default.Equals(DefaultValue, other.DefaultValue))
         throw new InvalidOperationException();
 
       if (Count == 0 || other.Count == 0)
