@@ -1107,7 +1107,7 @@ namespace GrapeCity.Documents.Excel
 		}
 
 		/// <summary>
-		/// This does not clear the index, so positions can go stale after a removal.
+		/// This clears the index after a removal, so positions cannot go stale.
 		/// </summary>
 		public void RemoveEmptyRanges()
 		{
@@ -1117,6 +1117,7 @@ namespace GrapeCity.Documents.Excel
 				if (isEmpty)
 				{
 					this.ranges.RemoveAt(i);
+					this.index = null;
 				}
 			}
 		}
