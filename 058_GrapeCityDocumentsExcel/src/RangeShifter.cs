@@ -1528,10 +1528,10 @@ namespace GrapeCity.Documents.Excel
                 // sheet. A reference with an end sheet spans several sheets and is never rewritten
                 // here.
                 bool inOldSheet = (v.SheetName == null ? currentWorkbook.Name.Equals(oldWorkbook.Name) : v.SheetName.Equals(oldWorkbook.Name)) && !v.HasEndSheet;
-                // A reference naming the destination sheet is also classified, because cells
-                // pasted there can cover or overwrite it. Only SheetIndex 0 reaches this test,
-                // since positive indexes were skipped above.
-                if (inOldSheet || v.SheetIndex == 0 && v.SheetName.Equals(newWorkbook.Name))
+                // A reference on the destination sheet (named, or unnamed in a formula of that
+                // sheet) is also classified, because cells pasted there can cover or overwrite it.
+                // Only SheetIndex 0 reaches this test, since positive indexes were skipped above.
+                if (inOldSheet || v.SheetIndex == 0 && (v.SheetName == null ? currentWorkbook.Name.Equals(newWorkbook.Name) : v.SheetName.Equals(newWorkbook.Name)))
                 {
                     BorderEdges2 oldEdges;
                     BorderEdges2 newEdges;

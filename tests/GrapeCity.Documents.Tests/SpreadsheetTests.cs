@@ -561,5 +561,23 @@ namespace GrapeCity.Documents.Tests
             picture.Width = 80;
             Assert.Equal(40d, picture.Height, 3);
         }
+
+        // Cells cut onto another sheet land on cells that a validation rule of that sheet refers to,
+        // so its reference is pasted over, as on one sheet.
+        [Fact]
+        public void CutOntoCellsAnotherSheetsValidationReadsMovesTheCells()
+        {
+            var workbook = new Workbook();
+            IWorksheet source = workbook.Worksheets[0];
+            IWorksheet target = workbook.Worksheets.Add();
+            source.Range["A1"].Value = 1;
+            source.Range["A2"].Value = 2;
+            target.Range["D1:D5"].Validation.Add(ValidationType.Custom, ValidationAlertStyle.Stop, ValidationOperator.Between, "=B1>0");
+            source.Range["A1:A2"].Cut(target.Range["B1"]);
+            Assert.Equal(1d, target.Range["B1"].Value);
+            Assert.Equal(2d, target.Range["B2"].Value);
+            Assert.Null(source.Range["A1"].Value);
+            Assert.Equal("=#REF!>0", target.Range["D5"].Validation.Formula1);
+        }
     }
 }
