@@ -45,7 +45,7 @@ namespace GrapeCity.Documents.Excel.Reader
       // The converted chart is stored before the source is set. A null chart space leaves Value
       // null but still assigns Source.
       binding.Value = this.ReadChartSpace(reader.a);
-      binding.Source = reader.a.Title;
+      binding.Source = reader.a?.Title;
     }
 
     private ChartPartModel ReadChartSpace(ChartSpace node) {
