@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.IO;
+using System.Globalization;
 using GrapeCity.Documents.Excel.AutoIo;
 using GrapeCity.Documents.Excel.AutoIo.VmlDrawing;
 using ImageModel = GrapeCity.Documents.Excel.Drawing.OOModels.ImageData;
@@ -34,6 +35,10 @@ namespace GrapeCity.Documents.Excel.Reader
       part.Write(stream);
       AutoIo.VmlDrawing.VmlDrawingPart root = part.Root;
       _vmlDrawing = BuildDrawing(root);
+      if (_vmlDrawing == null)
+      {
+        return;
+      }
       // The whole drawing is attached to the sheet before the loop runs, so it is attached even
       // when no group matches a known kind.
       _sheet.Events.VmlDrawing = _vmlDrawing;
@@ -263,9 +268,9 @@ namespace GrapeCity.Documents.Excel.Reader
       }
       else
       {
-        // This runs with the current culture's number format. A null or empty Caption fails to
+        // This runs with the invariant number format. A null or empty Caption fails to
         // parse, so ZOrder keeps its default.
-        if (double.TryParse(definition.Caption, out double fraction))
+        if (double.TryParse(definition.Caption, NumberStyles.Float, CultureInfo.InvariantCulture, out double fraction))
         {
           fill.ZOrder = (int)(fraction * 65536);
         }
@@ -274,7 +279,7 @@ namespace GrapeCity.Documents.Excel.Reader
       fill.Name = definition.Opacity;
       fill.Formula = definition.Size;
       // An unparseable Angle leaves Rotation at its default.
-      if (double.TryParse(definition.Angle, out double angle))
+      if (double.TryParse(definition.Angle, NumberStyles.Float, CultureInfo.InvariantCulture, out double angle))
       {
         fill.Rotation = angle;
       }
