@@ -389,6 +389,8 @@ namespace GrapeCity.Documents.Excel
                 ColumnCursor++;
                 if (Columns != null && ColumnCursor < Columns.Length)
                     CurrentColumnData = Columns[ColumnCursor];
+                else
+                    CurrentColumnData = null;
                 RowCursor = 0;
             }
             else
@@ -996,7 +998,7 @@ namespace GrapeCity.Documents.Excel
                 }
                 return sum;
             }
-            else if (criteria is CalcError && error != CalcError.None)
+            else if (criteria is CalcError && error == CalcError.None)
             {
                 CalcError target = (CalcError)criteria;
                 Reset();

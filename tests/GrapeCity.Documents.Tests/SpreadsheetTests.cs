@@ -562,6 +562,20 @@ namespace GrapeCity.Documents.Tests
             Assert.Equal(40d, picture.Height, 3);
         }
 
+        // AVERAGEIF with an error criterion averages the matching error cells, so their error is the result.
+        [Fact]
+        public void AverageIfWithAnErrorCriterionReturnsTheMatchedError()
+        {
+            var workbook = new Workbook();
+            IWorksheet sheet = workbook.Worksheets[0];
+            sheet.Range["A1"].Value = 1;
+            sheet.Range["A2"].Formula = "=\"a\"+1";
+            sheet.Range["A3"].Value = 3;
+            sheet.Range["B1"].Formula = "=AVERAGEIF(A1:A3,\"#VALUE!\")";
+            workbook.Calculate();
+            Assert.Equal(CalcError.Value, sheet.Range["B1"].Value);
+        }
+
         // Cells cut onto another sheet land on cells that a validation rule of that sheet refers to,
         // so its reference is pasted over, as on one sheet.
         [Fact]
