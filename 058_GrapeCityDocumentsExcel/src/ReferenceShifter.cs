@@ -1967,7 +1967,7 @@ namespace GrapeCity.Documents.Excel
             var entry = CreateMovedEntry(sourceSheet, targetSheet, calcSheet, localFormula, row, column, ranges, sourceRange, targetRange, CellEditOperation.Cut);
 
             var sheet = calcSheet;
-            if (sourceRange.ContainsCell(column, row))
+            if (sourceSheet == calcSheet && sourceRange.ContainsCell(column, row))
                 sheet = targetSheet;
 
             AddEntry(result, sheet, entry);
@@ -2432,7 +2432,10 @@ namespace GrapeCity.Documents.Excel
                     extra.RemoveRegion(tail);
                 }
 
-                runs.DeleteRange(start, count);
+                // Columns move only on the edited sheet. On other sheets, only the band boundaries
+                // matter.
+                if (calcSheet == sourceSheet)
+                    runs.DeleteRange(start, count);
                 runs.Overlay(extra);
                 ClampToSheet(runs);
             }
@@ -2449,7 +2452,8 @@ namespace GrapeCity.Documents.Excel
                     extra.OffsetColumns(0, count - 1);
                 }
 
-                runs.SplitAndOffset(start, count);
+                if (calcSheet == sourceSheet)
+                    runs.SplitAndOffset(start, count);
                 // Clamp before the overlay so the inherited columns are not cut off.
                 ClampToSheet(runs);
                 runs.Overlay(extra);
