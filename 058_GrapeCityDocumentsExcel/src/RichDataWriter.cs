@@ -171,8 +171,8 @@ internal class RichDataWriter
             xmlWriter.WriteStartElement("blip");
             string rid2 = string.Format("rid{0}", num++);
             // The format comes from the name's extension, so "a.JPG" gives "jpg". An unparsed
-            // extension falls back to png. A name with no extension makes Substring(1) throw.
-            string lower = System.IO.Path.GetExtension(image.Name).Substring(1).ToLower();
+            // extension falls back to png. A name with no extension also falls back to png.
+            string lower = System.IO.Path.GetExtension(image.Name).TrimStart('.').ToLower();
             ImageFileFormat format;
             if (!System.Enum.TryParse<ImageFileFormat>(lower, true, out format))
               format = ImageFileFormat.png;
