@@ -128,6 +128,10 @@ namespace GrapeCity.Documents.Excel
       // instead of throwing.
       if (lower == 0 && upper == 0)
         return 0;
+      if (function(lower).Item2 - target == 0)
+        return lower;
+      if (function(upper).Item2 - target == 0)
+        return upper;
 
       double middle = 0;
       for (int iteration = 0; iteration < bisectionIterations; iteration++)
