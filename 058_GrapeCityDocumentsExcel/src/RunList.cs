@@ -913,6 +913,7 @@ internal class RunList<T0> : IEnumerable<TypedTextSpan<T0>>
     public bool SetRegion(CellRange4 range, T0 value)
     {
         range.Normalize();
+        SummaryValid = false;
         // With AutoCompact on, the default value is never stored, so setting it is the same as
         // clearing the region.
         if (AutoCompactFlag && value.Equals(Fallback))
