@@ -16,8 +16,8 @@ namespace GrapeCity.Documents.Excel
 
 		/// <summary>
 		/// Cached flag for Bounds; every method that replaces or reshapes Segments through Merge,
-		/// ExceptWith, RemoveIntervals or Intersect clears it. InsertGap, DeleteRange, InsertAt and
-		/// CollapseRange do not clear it.
+		/// ExceptWith, RemoveIntervals or Intersect clears it. InsertAt and CollapseRange clear it
+		/// too. InsertGap and DeleteRange do not clear it.
 		/// </summary>
 		bool boundsValid;
 
@@ -1093,7 +1093,7 @@ namespace GrapeCity.Documents.Excel
 					{
 						break;
 					}
-					current = spans[i];
+					current = spans[i].Clone();
 				}
 				while (j < removals.Count && removals[j].End <= current.Start)
 				{
@@ -1115,13 +1115,13 @@ namespace GrapeCity.Documents.Excel
 					list.Add(new SpanWithValues<T>
 					{
 						Start = current.Start,
-						Length = removal.Start - current.Start,
+						Length = Math.Min(current.End, removal.Start) - current.Start,
 						Values = current.Values.Clone()
 					});
 				}
 				SortedValueSet<T> values = current.Values.Clone();
 				values.ExceptWith(removal.Values);
-				if (!values.IsEmpty)
+				if (!values.IsEmpty && removal.Start < current.End)
 				{
 					list.Add(new SpanWithValues<T>
 					{
@@ -1247,17 +1247,18 @@ namespace GrapeCity.Documents.Excel
 					continue;
 				}
 				// Nothing ends after the deleted block. Spans after first start inside it and are
-				// dropped, and first loses count rows if it starts before the block. This assumes
-				// first itself reaches past the block end.
+				// dropped, and first is cut at the block start if it starts before the block, or
+				// dropped too if it does not.
 				if (last == -1)
 				{
 					if (segment.Segments[first].Start < start)
 					{
 						SpanWithValues<T> span = segment.Segments[first];
-						span.Length -= count;
+						span.Length = start - span.Start;
 						segment.Segments[first] = span;
+						first++;
 					}
-					segment.Segments.RemoveRange(first + 1, segment.Segments.Count - first - 1);
+					segment.Segments.RemoveRange(first, segment.Segments.Count - first);
 					continue;
 				}
 				if (first == last)
@@ -1271,14 +1272,13 @@ namespace GrapeCity.Documents.Excel
 					else
 					{
 						SpanWithValues<T> span = segment.Segments[last];
-						span.Length = span.End - end;
-						span.Start = start;
+						span.SetBounds(Math.Max(span.Start, end) - count, span.End - count);
 						segment.Segments[last] = span;
 					}
 					for (int j = last + 1; j < segment.Segments.Count; j++)
 					{
 						SpanWithValues<T> span = segment.Segments[j];
-						span.Start -= count;
+						span.Shift(-count);
 						segment.Segments[j] = span;
 					}
 					continue;
@@ -1323,6 +1323,7 @@ namespace GrapeCity.Documents.Excel
 		/// </summary>
 		public void InsertAt(int position, int count)
 		{
+			boundsValid = false;
 			int index = -1;
 			for (int i = 0; i < Segments.Count; i++)
 			{
@@ -1360,6 +1361,7 @@ namespace GrapeCity.Documents.Excel
 		/// </summary>
 		public void CollapseRange(int position, int count)
 		{
+			boundsValid = false;
 			int end = position + count;
 			int first = -1;
 			int last = -1;
@@ -1396,8 +1398,8 @@ namespace GrapeCity.Documents.Excel
 				}
 				else
 				{
-					Segments[last].Length = Segments[last].End - end;
-					Segments[last].Start = position;
+					Segments[last].Length = Segments[last].End - Math.Max(Segments[last].Start, end);
+					Segments[last].Start = Math.Max(Segments[last].Start, end) - count;
 				}
 				for (int j = last + 1; j < Segments.Count; j++)
 				{
@@ -1448,7 +1450,7 @@ namespace GrapeCity.Documents.Excel
 			{
 				if (column >= Segments[i].End)
 				{
-					break;
+					continue;
 				}
 				if (column >= Segments[i].Start)
 				{
@@ -1457,7 +1459,7 @@ namespace GrapeCity.Documents.Excel
 					{
 						if (row >= list[j].End)
 						{
-							return new List<T>();
+							continue;
 						}
 						if (row >= list[j].Start)
 						{
