@@ -37,9 +37,9 @@ namespace GrapeCity.Documents.Excel
 			get
 			{
 				// Works on a clone so adding typeName does not change the stored extras.
-				JToken token = ((JToken)StyleData.Extras).DeepClone();
-				// Reads the field directly; after the string constructor it is set, but Extras may
-				// be null after the ColumnSpec constructor.
+				JToken token = StyleData.Extras != null ? ((JToken)StyleData.Extras).DeepClone() : new JObject();
+				// Reads the field directly; the StyleData read above has set it. Null extras give
+				// an object holding only typeName.
 				token["typeName"] = (JToken)styleData.Identifier;
 				return token.ToString();
 			}
