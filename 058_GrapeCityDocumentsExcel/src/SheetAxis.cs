@@ -211,6 +211,7 @@ namespace GrapeCity.Documents.Excel
             }
 
             ShiftRunsOnInsert(hiddenRuns, start, count);
+            effectiveSizes = null;
             ShiftRunsOnInsert(hiddenMarkRuns, start, count);
             ShiftRunsOnInsert(wrapRuns, start, count);
             ShiftRunsOnInsert(styleRuns, start, count);
@@ -250,6 +251,7 @@ namespace GrapeCity.Documents.Excel
             Invalidate();
 
             hiddenRuns.Remove(start, count);
+            effectiveSizes = null;
             hiddenMarkRuns.Remove(start, count);
 
             // Size runs that reach the column limit (16384) are put back after the delete, so a
@@ -376,7 +378,7 @@ namespace GrapeCity.Documents.Excel
             target.FillRuns.UnionWith(fillCopy);
 
             var changed = new RangeSet();
-            changed.InsertMerge(sourceStart, count);
+            changed.InsertMerge(targetStart, count);
             // The notice goes to the target's owner, since the target may belong to a different
             // sheet.
             target.Owner.ApplyAxisChange(changed, !isColumn, EditKind.Copy);
@@ -442,6 +444,12 @@ namespace GrapeCity.Documents.Excel
             wrapCopy.OffsetAll(targetStart - sourceStart, 0);
             wrapRuns.Excise(sourceStart, count);
             target.WrapRuns.UnionWith(wrapCopy);
+
+            var styleCopy = styleRuns.Clone();
+            styleCopy.ExceptWith(sourceStart, count);
+            styleCopy.OffsetAll(targetStart - sourceStart, 0);
+            styleRuns.Excise(sourceStart, count);
+            target.StyleRuns.UnionWith(styleCopy);
 
             var alignCopy = alignRuns.Clone();
             alignCopy.ExceptWith(sourceStart, count);
@@ -1294,9 +1302,9 @@ namespace GrapeCity.Documents.Excel
 
                 if (!isColumn)
                 {
-                    // For rows, XOR with the wrap flags drops indexes that are already marked for
-                    // wrapping. Indexes that have wrap but no font flag are added.
-                    fontRuns.SymmetricExceptWith(WrapRuns);
+                    // For rows, indexes that are already marked in the wrap flags are dropped.
+                    foreach (IndexSpan k in WrapRuns)
+                        fontRuns.Excise(k.Start, k.Length);
                 }
             }
             else
