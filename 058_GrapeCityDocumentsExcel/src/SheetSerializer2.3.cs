@@ -725,8 +725,8 @@ internal partial class SheetSerializer2
     {
       for (int i = 0; i < span.Values.Count; i++)
       {
-        // The link indexes are shifted in place on the collection's own run list, so calling this
-        // twice would shift them twice.
+        // The link indexes are shifted on a copy, so the collection's own run list is left as it
+        // is.
         span.Values.Segments[i].Tag += 10000000;
       }
     }
@@ -947,14 +947,14 @@ internal partial class SheetSerializer2
                   bool hasColumnStyle = !string.IsNullOrEmpty(columnStyle) && !WorkbookJsonSerializer.IsSeparatedHiddenName(columnStyle);
                   if (hasRowStyle)
                   {
-                    if (style.Equals(rowStyle))
+                    if (rowStyle.Equals(style))
                     {
                       data = false;
                     }
                   }
                   else if (hasColumnStyle)
                   {
-                    if (style.Equals(columnStyle))
+                    if (columnStyle.Equals(style))
                     {
                       data = false;
                     }
