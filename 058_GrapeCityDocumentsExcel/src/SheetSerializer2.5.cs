@@ -366,25 +366,23 @@ namespace GrapeCity.Documents.Excel
                             string newName = style.styleName + " " + sheet.Name;
                             if (!isSame && !styles.ContainsKey(newName))
                             {
-                                // Each loop stops at its first match, so only one pending
-                                // reference to the old name is redirected per loop. The first loop
-                                // also stops at the first definition whose name is not a known
-                                // style.
+                                // Each loop redirects every pending reference to the old name. The
+                                // first loop skips definitions whose name is not a known style.
                                 foreach (StyleDefinition2 definition in deferredRangesC)
                                 {
                                     if (definition.DisplayName == oldName)
                                     {
                                         definition.DisplayName = newName;
-                                        break;
+                                        continue;
                                     }
                                     else if (!styles.ContainsKey(definition.DisplayName))
                                     {
-                                        break;
+                                        continue;
                                     }
                                     else if (styles[definition.DisplayName].basedOnName == oldName)
                                     {
                                         styles[definition.DisplayName].basedOnName = newName;
-                                        break;
+                                        continue;
                                     }
                                 }
 
@@ -393,7 +391,7 @@ namespace GrapeCity.Documents.Excel
                                     if (columnStyle.DisplayName == oldName)
                                     {
                                         columnStyle.DisplayName = newName;
-                                        break;
+                                        continue;
                                     }
                                 }
 
@@ -402,7 +400,7 @@ namespace GrapeCity.Documents.Excel
                                     if (chartStyle.DisplayName == oldName)
                                     {
                                         chartStyle.DisplayName = newName;
-                                        break;
+                                        continue;
                                     }
                                 }
 
