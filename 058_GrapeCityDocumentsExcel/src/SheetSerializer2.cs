@@ -288,9 +288,9 @@ namespace GrapeCity.Documents.Excel
                             var sz = dtJToken["0"];
                             foreach (TextSpan rr in aReg)
                             {
-                                // The loop bound is the span's Length, not Start plus Length, so
-                                // the column index is compared against the length as given.
-                                for (int c1 = rr.Start; c1 < rr.Length; c1++)
+                                // The loop bound is the span's Start plus Length, so every
+                                // column in the span is visited.
+                                for (int c1 = rr.Start; c1 < rr.Start + rr.Length; c1++)
                                 {
                                     var f = s.Bindings.Columns.GetValueAt(0, c1);
                                     var str = f.Format;
