@@ -57,6 +57,9 @@ namespace GrapeCity.Documents.Excel
             {
                 modelSheet = sheet.CopyTo(sheet.Workbook, sheet.Index);
                 sheetList.Add(modelSheet);
+                bool[] modelFlags = model.Flags;
+                Array.Resize(ref modelFlags, model.Document.Count);
+                model.Flags = modelFlags;
                 originSheetName = sheet.Name;
             }
 
@@ -151,12 +154,16 @@ namespace GrapeCity.Documents.Excel
                 {
                     s = name + serialStr;
                 }
+                else if (s.Length > 31)
+                {
+                    s = s.Substring(0, 31);
+                }
                 needContinue = false;
                 foreach (Worksheet4 item in p.Workbook.Worksheets)
                 {
                     // p itself is skipped, so a sheet being renamed to its own current name is not
                     // seen as a clash.
-                    if (item.Name.Equals(s) && !item.Equals(p))
+                    if (item.Name.Equals(s, StringComparison.OrdinalIgnoreCase) && !item.Equals(p))
                     {
                         needContinue = true;
                         break;
@@ -176,8 +183,8 @@ namespace GrapeCity.Documents.Excel
                 return;
 
             // oldActions was sized from this collection's count when captured; entries added later
-            // are not visited beyond that length only if the count has not grown.
-            for (int i = 0; i < parseResult.Count; i++)
+            // are not visited.
+            for (int i = 0; i < parseResult.Count && i < oldActions.Length; i++)
             {
                 Action<ViewState2, string> action = oldActions[i];
                 if (action == null)
