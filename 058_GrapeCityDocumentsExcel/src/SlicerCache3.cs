@@ -432,7 +432,7 @@ namespace GrapeCity.Documents.Excel
             else
             {
                 CellRange4 w = t.DataBodyRange;
-                CellRange4 sss = new(w.Row, tableState.ColumnIndex, w.RowCount, 1);
+                CellRange4 sss = new(w.Row, w.Column + col.Index, w.RowCount, 1);
                 noDataItems = new HashSet<object>(t.Sheet.GetRanges(new[] { sss }, false));
             }
 
