@@ -50,15 +50,15 @@ internal static class SlicerWriter
           }
           w.WriteEndElement();
         }
-        // Tabular data is written only when there are item states. Olap data is written whenever
-        // filters exist, so both can appear.
+        // Tabular data is written only when there are item states. Olap data is written when
+        // filters exist and no tabular data was written, so only one data element appears.
         if (slicerCache.sortState != null && slicerCache.sortState.ItemStates.Count > 0)
         {
           w.WriteStartElement("data");
           SlicerWriter.WriteTabularData(slicerCache.sortState, w);
           w.WriteEndElement();
         }
-        if (slicerCache.pivotFilters != null)
+        else if (slicerCache.pivotFilters != null)
         {
           w.WriteStartElement("data");
           SlicerWriter.WriteOlapData(slicerCache.pivotFilters, w);
@@ -81,7 +81,7 @@ internal static class SlicerWriter
     // The customized flag is recorded as an empty hide-items-with-no-data marker.
     if (slicerCache.isCustomized)
     {
-      writer.WriteStartElement("ext");
+      writer.WriteStartElement("x", "ext", null);
       writer.WriteAttributeString("uri", "{470722E0-AACD-4C17-9CDC-17EF765DBC7E}");
       writer.WriteAttributeString("xmlns", "x15", null, "http://schemas.microsoft.com/office/spreadsheetml/2010/11/main");
       writer.WriteStartElement("x15", "slicerCacheHideItemsWithNoData", null);
