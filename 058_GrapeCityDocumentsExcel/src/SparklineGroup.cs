@@ -251,6 +251,9 @@ namespace GrapeCity.Documents.Excel
                 }
             }
             this._sparkLineGroup = newSparkLineGroup;
+            this._sparkAxes = null;
+            this._points = null;
+            this._seriesColor = null;
         }
 
         public string ToJson()
