@@ -194,9 +194,9 @@ namespace GrapeCity.Documents.Excel
 						int styleId = rule.PriorityIndex[index];
 						if (rule.AppliesTo.Count > 0)
 						{
-							// Indexes AppliesTo with the style index, so it assumes at least as
-							// many ranges as per-state styles.
-							font = sheet.GetCellFormat(rule.AppliesTo[index].Row, rule.AppliesTo[index].Column).Font;
+							// The first range's top-left cell font serves as base font for every
+							// per-state style.
+							font = sheet.GetCellFormat(rule.AppliesTo[0].Row, rule.AppliesTo[0].Column).Font;
 						}
 						StateRulesSerializer.WriteStyle(sheet.Workbook2, styleId, writer, font);
 					}
