@@ -163,6 +163,8 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         public static TextDecoration? ToUnderlineStyle(FontStyle2 font)
         {
+            if (font == null) return null;
+
             if (!font.Flags.HasFlag(FontParts.Underline) && !font.Flags.HasFlag(FontParts.Strike))
                 return null;
 
@@ -360,7 +362,7 @@ namespace GrapeCity.Documents.Excel
                 switch (gradient.FillType)
                 {
                     case GradientFillType.Linear:
-                        return new StyleDefinitionEntry { Definition = new DrawingStyle { Items = ToGradientStops(document, gradient) } };
+                        return new StyleDefinitionEntry { Definition = new DrawingStyle { Items = ToGradientStops(document, gradient), Scale = gradient.Flags.HasFlag(GradientParts.Degree) ? gradient.Degree : (double?)null } };
                     case GradientFillType.Path:
                         return new StyleDefinitionEntry
                         {
@@ -664,7 +666,7 @@ namespace GrapeCity.Documents.Excel
             {
                 Background = drawing.Source != null ? ExcelColor.FromString(drawing.Source) : default(ExcelColor),
                 Foreground = drawing.Title != null ? ExcelColor.FromString(drawing.Title) : default(ExcelColor),
-                PatternType = StylesheetReader2.ConvertFillPattern(drawing.Alignment.Mode ?? default),
+                PatternType = StylesheetReader2.ConvertFillPattern(drawing.Alignment?.Mode ?? default),
                 Flags = FillParts.PatterType
             };
 

@@ -593,5 +593,19 @@ namespace GrapeCity.Documents.Tests
             Assert.Null(source.Range["A1"].Value);
             Assert.Equal("=#REF!>0", target.Range["D5"].Validation.Formula1);
         }
+        // A fill written with a background colour but no pattern type reads back as that colour.
+        [Fact]
+        public void FillWithoutPatternTypeReadsBack()
+        {
+            var style = new GrapeCity.Documents.Excel.AutoIo.WorksheetStyles.CellFormat
+            {
+                Font = new GrapeCity.Documents.Excel.AutoIo.WorksheetStyles.StyleDefinitionEntry
+                {
+                    Definition = new GrapeCity.Documents.Excel.AutoIo.WorksheetStyles.DrawingStyle { Source = "#FF0000" }
+                }
+            };
+            var fill = Assert.IsType<PatternFillStyle>(StyleConverter.ToStyleModel(style).Fill);
+            Assert.Equal(FillParts.Background, fill.Flags & FillParts.Background);
+        }
     }
 }
