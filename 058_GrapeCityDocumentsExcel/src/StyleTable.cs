@@ -152,9 +152,9 @@ namespace GrapeCity.Documents.Excel
 				sheet.Borders = borderSides.Select(side => { return StyleConverters.c(side); }).ToList();
 			}
 
-			// Only the number-format index goes into Columns. LoadStyleSheet reads Columns back
-			// with IsStandard set to true, so every saved entry reloads as standard, whatever
-			// IsStandard held.
+			// Standard entries put their number-format index into Columns and the others into
+			// Rows. LoadStyleSheet reads Columns back with IsStandard set to true and Rows without
+			// it.
 			if (numberFormats.Count > 0)
 			{
 				var settings = new List<GridSettings>();
@@ -163,7 +163,14 @@ namespace GrapeCity.Documents.Excel
 				{
 					var setting = new GridSettings();
 
-					setting.Columns = format.Index;
+					if (format.IsStandard)
+					{
+						setting.Columns = format.Index;
+					}
+					else
+					{
+						setting.Rows = format.Index;
+					}
 
 					settings.Add(setting);
 				}
@@ -186,9 +193,8 @@ namespace GrapeCity.Documents.Excel
 				sheet.DifferentialFormats = namedFormats.Select(record => { return StyleConverters.p(record); }).ToList();
 			}
 
-			// The dictionary is handed over as is, not copied, so later changes to namedIndices
-			// show in the sheet.
-			sheet.IndexByKey = namedIndices;
+			// The dictionary is copied, so later changes to namedIndices do not show in the sheet.
+			sheet.IndexByKey = new Dictionary<string, int>(namedIndices);
 
 			if (styleNames.Count > 0)
 			{
@@ -1309,8 +1315,12 @@ namespace GrapeCity.Documents.Excel
 
 			var record = numberFormats.GetItem(index);
 
-			// The number format index must point to an entry that is not null; a null entry fails
-			// here even though AddCellFormat can store one.
+			// A null entry, stored by AddCellFormat for a null number format, gives null.
+			if (record == null)
+			{
+				return null;
+			}
+
 			numberFormat.FormatCode = numberFormatRecords.GetItem(record.Index).FormatCode;
 
 			if (record.HasValue(StandardStyleRecord.IsStandardProperty))

@@ -593,6 +593,18 @@ namespace GrapeCity.Documents.Tests
             Assert.Null(source.Range["A1"].Value);
             Assert.Equal("=#REF!>0", target.Range["D5"].Validation.Formula1);
         }
+
+        // Style tables saved to a style sheet and loaded back keep their named styles.
+        [Fact]
+        public void StyleTablesLoadedFromTheirOwnSheetKeepNamedStyles()
+        {
+            var tables = new StyleTables();
+            int index = tables.Plain.AddStyle(new CellFormat(), true);
+            tables.Plain.NamedIndices["Heading"] = index;
+            tables.Load(tables.Build());
+            Assert.Equal(index, tables.Plain.NamedIndices["Heading"]);
+        }
+
         // A fill written with a background colour but no pattern type reads back as that colour.
         [Fact]
         public void FillWithoutPatternTypeReadsBack()
