@@ -73,9 +73,8 @@ namespace GrapeCity.Documents.Excel
         }
 
         /// <summary>
-        /// With no existing format, the given one is stored and its new index kept; otherwise only
-        /// the first applied part in order Fill, Border, Font, FormatCode, Alignment is copied, and
-        /// the rest are ignored.
+        /// With no existing format, the given one is stored and its new index kept; otherwise every
+        /// applied part among Fill, Border, Font, FormatCode and Alignment is copied.
         /// </summary>
         public void SetFormat(CellFormat3 format, bool useDifferential)
         {
@@ -92,24 +91,24 @@ namespace GrapeCity.Documents.Excel
                 }
                 return;
             }
-            // The else-if chain copies at most one part per call, even when several flags are set.
+            // Each applied part is copied, so several flags may be honoured in one call.
             if ((format.AppliedFlags & StyleParts.Fill) == StyleParts.Fill)
             {
                 existing.Fill = format.Fill;
             }
-            else if ((format.AppliedFlags & StyleParts.Border) == StyleParts.Border)
+            if ((format.AppliedFlags & StyleParts.Border) == StyleParts.Border)
             {
                 existing.Border = format.Border;
             }
-            else if ((format.AppliedFlags & StyleParts.Font) == StyleParts.Font)
+            if ((format.AppliedFlags & StyleParts.Font) == StyleParts.Font)
             {
                 existing.Font = format.Font;
             }
-            else if ((format.AppliedFlags & StyleParts.FormatCode) == StyleParts.FormatCode)
+            if ((format.AppliedFlags & StyleParts.FormatCode) == StyleParts.FormatCode)
             {
                 existing.FormatCode = format.FormatCode;
             }
-            else if ((format.AppliedFlags & StyleParts.Alignment) == StyleParts.Alignment)
+            if ((format.AppliedFlags & StyleParts.Alignment) == StyleParts.Alignment)
             {
                 existing.Alignment = format.Alignment;
             }
