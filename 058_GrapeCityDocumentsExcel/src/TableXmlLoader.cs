@@ -423,10 +423,10 @@ namespace GrapeCity.Documents.Excel
                                 if (xr.Depth <= depth3)
                                     break;
 
-                                var cf = new FilterCriterion();
-                                cs.Criteria.Add(cf);
-                                if (xr.LocalName == "customFilter")
+                                if (xr.NodeType == XmlNodeType.Element && xr.LocalName == "customFilter")
                                 {
+                                    var cf = new FilterCriterion();
+                                    cs.Criteria.Add(cf);
                                     while (xr.MoveToNextAttribute())
                                     {
                                         if (xr.LocalName == "val")
@@ -692,7 +692,6 @@ namespace GrapeCity.Documents.Excel
                         switch (xr.LocalName)
                         {
                             case "calculatedColumnFormula":
-                                isLoaded = true;
                                 // MoveToAttribute leaves the reader on the attribute.
                                 // MoveToElement must run before ReadElementContentAsString, which
                                 // requires an element.
@@ -703,6 +702,7 @@ namespace GrapeCity.Documents.Excel
                                     isLoaded = false;
                                 }
                                 br.DataFormulaText = xr.ReadElementContentAsString();
+                                isLoaded = true;
                                 break;
                             case "totalsRowFormula":
                                 // ReadElementContentAsString throws if the element has child

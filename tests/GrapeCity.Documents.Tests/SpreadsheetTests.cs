@@ -619,5 +619,23 @@ namespace GrapeCity.Documents.Tests
             var fill = Assert.IsType<PatternFillStyle>(StyleConverter.ToStyleModel(style).Fill);
             Assert.Equal(FillParts.Background, fill.Flags & FillParts.Background);
         }
+
+        // A table's custom filters with whitespace between them read back as just those filters.
+        [Fact]
+        public void TableCustomFiltersWithWhitespaceReadTheirTwoConditions()
+        {
+            var filter = new AutoFilterColumn();
+            string xml = "<autoFilter ref=\"A1:A5\"><filterColumn colId=\"0\"><customFilters and=\"1\">\n"
+                + "  <customFilter operator=\"greaterThan\" val=\"1\"/>\n"
+                + "  <customFilter operator=\"lessThan\" val=\"5\"/>\n"
+                + "</customFilters></filterColumn></autoFilter>";
+            using (var reader = System.Xml.XmlReader.Create(new StringReader(xml)))
+            {
+                reader.MoveToContent();
+                TableXmlLoader.ReadAutoFilterContent(reader, filter);
+            }
+            var criteria = Assert.IsType<CriteriaFilter>(filter.Cells[0].Criteria).Criteria;
+            Assert.Equal(new[] { "1", "5" }, criteria.Select(c => c.Text));
+        }
     }
 }
