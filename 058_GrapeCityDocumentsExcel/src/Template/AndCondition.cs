@@ -403,9 +403,8 @@ namespace GrapeCity.Documents.Excel.Template
 
                 if (source == null)
                 {
-                    // Returns null rather than an empty set, so callers that clone or union the
-                    // result must handle null.
-                    return null;
+                    // Returns an empty set, so callers can clone or union the result directly.
+                    return new RangeSet();
                 }
 
                 if (source == table)
@@ -414,7 +413,7 @@ namespace GrapeCity.Documents.Excel.Template
 
                     for (int row = 0; row < table.DataSource.GetRowCount(); row++)
                     {
-                        if (this.Bind(row, table, scope, node))
+                        if (this is NotEqualCondition ? MatchEquals(row, table, scope, node) : this.Bind(row, table, scope, node))
                         {
                             rows.Add(row, 1, true);
                         }
@@ -699,9 +698,9 @@ namespace GrapeCity.Documents.Excel.Template
                 return 0;
             }
 
-            // For a negative step with no start, the start is rowCount + 1; the row test then
+            // For a negative step with no start, the start is rowCount - 1; the row test then
             // covers every row from the last one down.
-            return rowCount + 1;
+            return rowCount - 1;
         }
 
         public bool Bind(int row, TableSource table, NestedScope scope, INode node)
