@@ -716,6 +716,7 @@ namespace GrapeCity.Documents.Excel.Template
             ReportNode result = context.Scope;
             foreach (var item in path.Paths)
             {
+                result = context.Scope;
                 for (int index = 0; index < item.Count; index++)
                 {
                     var step = item[index] as DirectionStep;
@@ -855,6 +856,7 @@ namespace GrapeCity.Documents.Excel.Template
             ReportNode result = context.Scope;
             foreach (var item in path.Paths)
             {
+                result = context.Scope;
                 for (int index = 0; index < item.Count; index++)
                 {
                     var step = item[index] as DirectionStep;
