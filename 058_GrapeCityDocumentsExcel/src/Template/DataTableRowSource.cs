@@ -26,8 +26,11 @@ namespace GrapeCity.Documents.Excel.Template
 
     public object GetValue(string name)
     {
-      // The value is looked up by column name in the fixed row; an unknown name or an out-of-range
-      // row throws.
+      // The value is looked up by the name map's column index in the fixed row, or by column name
+      // when the map lacks it; an unknown name or an out-of-range row throws.
+      int index;
+      if (_dictFieldNameToIndex.TryGetValue(name, out index))
+        return _dt.Rows[_rowIndex][index];
       return _dt.Rows[_rowIndex][name];
     }
   }
