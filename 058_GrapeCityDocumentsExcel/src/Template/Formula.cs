@@ -263,10 +263,13 @@ namespace GrapeCity.Documents.Excel.Template
             }
 
             // Runs after a char matched none of the cases. Only end of text ends lexing. Name
-            // start chars not handled above, such as non-ASCII letters, start a name. Anything
-            // else, including '#', gives Error, which makes _Lex return false.
+            // start chars not handled above, such as non-ASCII letters, start a name. '#' starts
+            // an error value. Anything else gives Error, which makes _Lex return false.
             if (ch == UInt16.MaxValue)
                 return TemplateParserState.End;
+
+            if (ch == '#')
+                return TemplateParserState.ErrorSymbol;
 
             if (_IsValidNameStartChar(ch, true))
                 return TemplateParserState.Name;
