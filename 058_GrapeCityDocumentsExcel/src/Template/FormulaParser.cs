@@ -893,7 +893,7 @@ namespace GrapeCity.Documents.Excel.Template
                 if (token.Kind == TemplateLexemeKind.Name)
                 {
                     var path = new StringBuilder();
-                    for (; token.Kind != TemplateLexemeKind.Mul && token.Kind != TemplateLexemeKind.RightParenthesis && token.Kind != TemplateLexemeKind.Comma; token = CurrentToken())
+                    for (; token.Kind != TemplateLexemeKind.Mul && token.Kind != TemplateLexemeKind.RightParenthesis && token.Kind != TemplateLexemeKind.Eof && token.Kind != TemplateLexemeKind.Comma; token = CurrentToken())
                     {
                         if (token.Kind == TemplateLexemeKind.Name)
                         {
@@ -2111,6 +2111,11 @@ namespace GrapeCity.Documents.Excel.Template
             var values = new List<object>();
             for (; token.Kind != TemplateLexemeKind.RightBrace; token = NextToken())
             {
+                if (token.Kind == TemplateLexemeKind.Eof)
+                {
+                    ThrowInvalid();
+                }
+
                 if (token.Kind == TemplateLexemeKind.Number)
                 {
                     values.Add(double.Parse(GetTokenText(token)));
