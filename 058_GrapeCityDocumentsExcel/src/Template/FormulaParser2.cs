@@ -416,14 +416,14 @@ namespace GrapeCity.Documents.Excel.Template
                 object item = null;
                 if (token.Type == TemplateTokenKind.Number)
                 {
-                    item = double.Parse(new string(chars, token.Start, token.Length));
+                    item = double.Parse(new string(chars, token.Start, token.Length), context.Options);
                 }
                 else if (token.Type == TemplateTokenKind.Sub)
                 {
                     token = NextToken();
                     if (token.Type == TemplateTokenKind.Number)
                     {
-                        item = 0.0 - double.Parse(new string(chars, token.Start, token.Length));
+                        item = 0.0 - double.Parse(new string(chars, token.Start, token.Length), context.Options);
                     }
                     else
                     {
