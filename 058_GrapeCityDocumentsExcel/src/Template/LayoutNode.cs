@@ -207,6 +207,7 @@ namespace GrapeCity.Documents.Excel.Template
     {
       this._cells.Add(p);
       p.Link = this;
+      this.ResetBounds();
     }
 
     public LayoutNode(ReportNode g)
