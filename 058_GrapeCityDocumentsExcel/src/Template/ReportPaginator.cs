@@ -123,7 +123,7 @@ namespace GrapeCity.Documents.Excel.Template
 
                 // Page-level recalculation runs after insertions, because the inserted rows and
                 // columns change the cell positions it fills.
-                page.Recalculate(sheet, true, true, templateOptions.InsertMode, false, cancellationToken);
+                page.Recalculate(sheet, true, true, SelectionTarget.EntireRowColumn, false, cancellationToken);
             }
             // This restores the visibility captured when the first template sheet was replaced by
             // its copy, which was made visible temporarily.
@@ -1705,9 +1705,9 @@ namespace GrapeCity.Documents.Excel.Template
                 while (true)
                 {
                     // j is reset on every attempt so that a retry starts again from child i. list2
-                    // is not cleared between attempts, so a retry only happens when the first
-                    // attempt took no children or appended children that the retry then re-adds.
+                    // is cleared as well, so a retry measures the same children afresh.
                     j = i;
+                    list2.Clear();
                     while (j < wrapList.Children.Count)
                     {
                         var node = wrapList.Children[j];
@@ -3021,7 +3021,7 @@ namespace GrapeCity.Documents.Excel.Template
         /// </summary>
         private void GroupSiblings(ReportNode node)
         {
-            if (node.Children == null || node.Children.Count == 1)
+            if (node.Children == null)
             {
                 return;
             }
