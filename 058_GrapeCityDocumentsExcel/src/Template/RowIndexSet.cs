@@ -104,6 +104,7 @@ namespace GrapeCity.Documents.Excel.Template
         {
             hash = source.hash;
             this.isShared = true;
+            source.isShared = true;
         }
 
         /// <summary>
