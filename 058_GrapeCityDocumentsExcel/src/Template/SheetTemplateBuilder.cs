@@ -245,7 +245,7 @@ namespace GrapeCity.Documents.Excel.Template
                         table.IsVisible = source.IsVisible;
                         table.LastIndex = source.LastIndex;
                         table.IsPivotSourced = source.IsPivotSourced;
-                        table.Caption = table.Comment;
+                        table.Caption = source.Comment;
                         table.headerRowCount = source.headerRowCount;
                         table.HasHeaderRow = source.HasHeaderRow;
                         table.totalsChanged = source.totalsChanged;
