@@ -77,10 +77,18 @@ namespace GrapeCity.Documents.Excel.Template
         }
 
         /// <summary>
-        /// No padding here: List.RemoveRange throws if index + count runs past either list.
+        /// Pads both lists to index + count first, so removing unset slots works and the lists stay in step.
         /// </summary>
         public void RemoveSlots(int index, int count)
         {
+            while (numbers.Count < index + count)
+            {
+                numbers.Add(0.0);
+            }
+            while (objects.Count < index + count)
+            {
+                objects.Add(null);
+            }
             numbers.RemoveRange(index, count);
             objects.RemoveRange(index, count);
         }
