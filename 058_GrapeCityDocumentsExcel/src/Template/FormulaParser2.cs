@@ -570,7 +570,7 @@ namespace GrapeCity.Documents.Excel.Template
             {
                 node = ParseOperandToken(token);
                 NumberNode2 number;
-                if (node is NumberNode2 && stack != null && stack.Count > 0 && stack.Last().Subtype == 2)
+                if (node is NumberNode2 && stack != null && stack.Count > 0 && stack.Peek().Subtype == 2)
                 {
                     number = ((NumberNode2)node);
                     number.Value = 0.0 - number.Value;

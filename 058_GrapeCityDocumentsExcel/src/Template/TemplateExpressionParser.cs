@@ -369,14 +369,14 @@ namespace GrapeCity.Documents.Excel.Template
 				object item = null;
 				if (token.Type == TemplateTokenKind.Number)
 				{
-					item = double.Parse(new string(this.formulaChars, token.Start, token.Length));
+					item = double.Parse(new string(this.formulaChars, token.Start, token.Length), this.parseContext.Options);
 				}
 				else if (token.Type == TemplateTokenKind.Sub)
 				{
 					token = this.NextToken();
 					if (token.Type == TemplateTokenKind.Number)
 					{
-						item = -double.Parse(new string(this.formulaChars, token.Start, token.Length));
+						item = -double.Parse(new string(this.formulaChars, token.Start, token.Length), this.parseContext.Options);
 					}
 					else
 					{
@@ -520,10 +520,9 @@ namespace GrapeCity.Documents.Excel.Template
 			else
 			{
 				node = this.ParseOperand(token);
-				// Enumerable.Last on a Stack returns the first sign pushed, while Pop removes the
-				// last one pushed. A number can absorb one '-' this way instead of getting a
-				// wrapper node.
-				if (node is NumberNode2 && prefixOperators != null && prefixOperators.Count > 0 && System.Linq.Enumerable.Last<FormulaToken>(prefixOperators).Subtype == 2)
+				// Peek returns the sign nearest the number, which Pop then removes. A number can
+				// absorb one '-' this way instead of getting a wrapper node.
+				if (node is NumberNode2 && prefixOperators != null && prefixOperators.Count > 0 && prefixOperators.Peek().Subtype == 2)
 				{
 					NumberNode2 number = (NumberNode2)node;
 					number.Value = -number.Value;
