@@ -707,9 +707,10 @@ namespace GrapeCity.Documents.Excel.Template
 			// marked Calculated below.
 			if (items != null && items.Count > 0)
 			{
-				if (items.Count > 1)
+				if (items.Count > 1 && !Replicate(items.Count - 1))
 				{
-					Replicate(items.Count - 1);
+					State = ExpansionState2.NotExpanded;
+					return;
 				}
 				// Replication leaves Link.Children with one entry per item, so index i pairs child
 				// i with item i.
