@@ -404,7 +404,7 @@ namespace GrapeCity.Documents.Excel.Template
               foreach (var r7 in r6.Value)
                 r7.OffsetX += d;
             }
-            else if (r6.Key.Bounds.EndRow >= r2.BottomEdge && r6.Key.Orientation != PasteMode.Overwrite)
+            else if (r6.Key.Bounds.EndRow >= r2.BottomEdge && r6.Key.Flags != Direction2.V)
             {
               foreach (var r7 in r6.Value)
               {
