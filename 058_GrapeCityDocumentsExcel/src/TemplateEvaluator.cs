@@ -237,6 +237,7 @@ namespace GrapeCity.Documents.Excel
                         bool matches = true;
                         foreach (BindingPath path in bindings)
                         {
+                            matches = true;
                             foreach (KeyCountPair pair in path)
                             {
                                 int? count = null;
