@@ -52,7 +52,7 @@ namespace GrapeCity.Documents.Excel
 
         public static bool IsBeforeOrOverlapping(this TokenSpan span, TokenSpan other)
         {
-            return span.Start <= other.Last || other.Start <= span.Start;
+            return span.Start <= other.Last || span.Last <= other.Start;
         }
 
         /// <summary>
@@ -511,9 +511,9 @@ namespace GrapeCity.Documents.Excel
             }
             else
             {
-                // This searches the whole text rather than starting at index, and accepts only
+                // This checks the text at index only, and accepts only
                 // "[dbnum" followed by exactly one digit and ']', which is 8 characters.
-                var dbnum = text.IndexOf("[dbnum", StringComparison.Ordinal);
+                var dbnum = string.CompareOrdinal(text, index, "[dbnum", 0, 6) == 0 ? index : -1;
                 if (dbnum >= 0 && text.Length >= dbnum + 8 && Char.IsDigit(text[6 + dbnum]) && text[7 + dbnum] == ']')
                 {
                     length = 8;
