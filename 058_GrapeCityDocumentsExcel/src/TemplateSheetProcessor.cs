@@ -51,7 +51,7 @@ internal static class TemplateSheetProcessor
       // Cells are written only after all inserts, so write positions already reflect the final
       // shifted layout.
       TemplateSheetProcessor.WriteSection(dirtyRegions, section, binding);
-      TemplateSheetProcessor.RepeatFormats(dirtyRegions, source, originalExtents, cutOriginalRange, pasteRange, groups, sheet);
+      TemplateSheetProcessor.RepeatFormats(dirtyRegions, source, originalExtents, ref cutOriginalRange, ref pasteRange, groups, sheet);
       // The shift uses the final cut and paste ranges, including growth added by overlap groups.
       TemplateSheetProcessor.ShiftOtherSections(sections, section, cutOriginalRange, pasteRange);
     }
@@ -336,8 +336,8 @@ internal static class TemplateSheetProcessor
     IntervalList dirtyRegions,
     List<TemplateCell> cells,
     List<CellRange4> originalExtents,
-    CellRange4 cutOriginalRange,
-    CellRange4 pasteRange,
+    ref CellRange4 cutOriginalRange,
+    ref CellRange4 pasteRange,
     Dictionary<int, List<OverlapGroup>> groupsByCell,
     Worksheet4 sheet)
   {
