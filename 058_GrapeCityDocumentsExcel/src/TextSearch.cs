@@ -230,7 +230,7 @@ namespace GrapeCity.Documents.Excel
                 // With folding, a match can span more or fewer source characters than find.Length.
                 // This probe, limited to find.Length characters, decides which way to search for
                 // the span actually consumed.
-                int first = TextSearch.IndexOfMatch(text, find, position, matchCase, matchByte, formats, Math.Min(find.Length, text.Length - position));
+                int first = TextSearch.IndexOfMatch(text, find, index, matchCase, matchByte, formats, Math.Min(find.Length, text.Length - index));
                 if (first < 0)
                 {
                     // The pattern's narrow and wide lengths are computed at most once per call and
@@ -240,7 +240,7 @@ namespace GrapeCity.Documents.Excel
                         narrowLength = ConvertWidth(find, MatchWidth.Narrow, formats).Length;
                     }
                     // The match does not fit in find.Length characters, so longer spans are tried
-                    // up to the narrow length, and the last one that matches sets the resume
+                    // up to the narrow length, and the first one that matches sets the resume
                     // position. If none matches, the narrow length is used.
                     for (int length = first + 1; length < narrowLength; length++)
                     {
@@ -248,6 +248,7 @@ namespace GrapeCity.Documents.Excel
                         {
                             position = index + length;
                             found = true;
+                            break;
                         }
                     }
                     if (!found)
