@@ -83,11 +83,14 @@ namespace GrapeCity.Documents.Excel
       {
         EnsureWritable();
         _fontName = value;
-        ((ThemeFontsImpl)Owner.Owner.Major).supplementalFonts?.Clear();
-        ((ThemeFontsImpl)Owner.Owner.Minor).supplementalFonts?.Clear();
+        if (Owner != null && Owner.Owner != null)
+        {
+          ((ThemeFontsImpl)Owner.Owner.Major).supplementalFonts?.Clear();
+          ((ThemeFontsImpl)Owner.Owner.Minor).supplementalFonts?.Clear();
+        }
         // Setting Name clears the panose and the supplemental fonts of both the major and minor
-        // sets, so a renamed font keeps no stale data. This requires the font to be attached to a
-        // font set that belongs to a scheme.
+        // sets, so a renamed font keeps no stale data. The supplemental fonts are cleared only when
+        // the font is attached to a font set that belongs to a scheme.
         _panose = string.Empty;
         FontChanged();
       }
