@@ -102,9 +102,9 @@ namespace GrapeCity.Documents.Excel
       {
         foreach (Type baseInterface in type.GetInterfaces())
         {
-          if (string.Equals(baseInterface.Name, fullName, StringComparison.Ordinal))
+          if (string.Equals(baseInterface.FullName, fullName, StringComparison.Ordinal))
           {
-            match = type;
+            match = baseInterface;
             return true;
           }
         }
