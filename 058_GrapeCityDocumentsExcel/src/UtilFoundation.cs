@@ -263,12 +263,6 @@ namespace GrapeCity.Documents.Excel
           break;
         }
 
-        // EndRow is exclusive, and rows appear in ascending order, so the first row at or past it
-        // ends the whole read.
-        if (row >= range.EndRow)
-        {
-          return;
-        }
         // Only one-letter attribute names are tested; among these, only "r" is used on a row.
         while (reader.ReadAttribute())
         {
@@ -280,6 +274,12 @@ namespace GrapeCity.Documents.Excel
               row = reader.ParseIntValue() - 1;
             }
           }
+        }
+        // EndRow is exclusive, and rows appear in ascending order, so the first row at or past it
+        // ends the whole read.
+        if (row >= range.EndRow)
+        {
+          return;
         }
         if (reader.nodeKind != TagPosition.StartEnd)
         {
