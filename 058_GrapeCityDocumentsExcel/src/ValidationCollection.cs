@@ -133,9 +133,8 @@ using System.Linq;
 			int maxRow = int.MinValue;
 			int minColumn = int.MaxValue;
 			int maxColumn = int.MinValue;
-			// KeepOnly trims the cached union in place, so after this call the cache covers only
-			// the searched range.
-			IntervalList covered = CoveredRanges;
+			// KeepOnly trims in place, so it works on a copy and the cached union stays whole.
+			IntervalList covered = CoveredRanges.Clone();
 			covered.KeepOnly(range);
 			if (!covered.IsEmpty)
 			{
