@@ -42,6 +42,8 @@ namespace GrapeCity.Documents.Excel
       }
       if (a is IComparable)
       {
+        if (b is double || b is string || b is bool)
+          return 1;
         if (!(b is IComparable))
           return -1;
         // When both are comparable but of different types, CompareTo may throw.
