@@ -190,6 +190,7 @@ namespace GrapeCity.Documents.Excel
             StringBuilder _oValue = new StringBuilder(see);
 
             // escape all regex elements
+            _oValue.Replace("\\", "\\\\");
             _oValue.Replace("^", "\\^");
             _oValue.Replace("$", "\\$");
             _oValue.Replace("(", "\\(");
@@ -236,8 +237,8 @@ namespace GrapeCity.Documents.Excel
 
             StringBuilder _oValue = new StringBuilder(Regex.Escape(see));
 
-            _oValue.Replace("~?", "{113E2532-EAF5-444c-A5CB-3D7446971C4D}");
-            _oValue.Replace("~*", "{E21523B3-0F1F-458f-B547-23D25713D0EC}");
+            _oValue.Replace("~\\?", "{113E2532-EAF5-444c-A5CB-3D7446971C4D}");
+            _oValue.Replace("~\\*", "{E21523B3-0F1F-458f-B547-23D25713D0EC}");
 
             // if does not contain wildcard chars there is no need to convert to reg
             if (!see.Contains('?') && !see.Contains('*'))
@@ -246,10 +247,10 @@ namespace GrapeCity.Documents.Excel
             }
 
             // replace wildcard chars with regex
-            _oValue.Replace("?", ".");
-            _oValue.Replace("*", ".?*)");
+            _oValue.Replace("\\?", ".");
+            _oValue.Replace("\\*", "(.*?)");
             _oValue.Replace("{113E2532-EAF5-444c-A5CB-3D7446971C4D}", "\\?");
-            _oValue.Replace("{E21523B3-0F1F-458f-B547-23D25713D0EC}", "*");
+            _oValue.Replace("{E21523B3-0F1F-458f-B547-23D25713D0EC}", "\\*");
 
             return _oValue.ToString();
         }

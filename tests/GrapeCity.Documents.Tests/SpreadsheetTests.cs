@@ -620,6 +620,17 @@ namespace GrapeCity.Documents.Tests
             Assert.Equal(FillParts.Background, fill.Flags & FillParts.Background);
         }
 
+        // SEARCH with a star wildcard finds the text the star spans.
+        [Fact]
+        public void SearchWithAStarWildcardFindsTheText()
+        {
+            var workbook = new Workbook();
+            IWorksheet sheet = workbook.Worksheets[0];
+            sheet.Range["A1"].Formula = "=SEARCH(\"b*d\",\"abcd\")";
+            workbook.Calculate();
+            Assert.Equal(2d, sheet.Range["A1"].Value);
+        }
+
         // A table's custom filters with whitespace between them read back as just those filters.
         [Fact]
         public void TableCustomFiltersWithWhitespaceReadTheirTwoConditions()
