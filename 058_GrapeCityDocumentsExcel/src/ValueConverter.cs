@@ -94,6 +94,10 @@ namespace GrapeCity.Documents.Excel
 				{
 					return default(int?);
 				}
+				catch (OverflowException)
+				{
+					return default(int?);
+				}
 			}
 			int parsed;
 			if (value is string && int.TryParse(value as string, NumberStyles.Any, InvariantFormats.e, out parsed))
@@ -107,6 +111,10 @@ namespace GrapeCity.Documents.Excel
 				return new int?(Convert.ToInt32(value, InvariantFormats.e));
 			}
 			catch (InvalidCastException)
+			{
+				return default(int?);
+			}
+			catch (FormatException)
 			{
 				return default(int?);
 			}
