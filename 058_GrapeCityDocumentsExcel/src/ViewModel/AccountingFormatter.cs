@@ -249,8 +249,10 @@ namespace GrapeCity.Documents.Excel.ViewModel
 
                 if (items == null || items.Count == 0)
                 {
-                    // An empty list does not update measuredItems or itemWidths, so a later
-                    // arrange must not depend on them.
+                    // An empty list does not update itemWidths, so a later arrange must not
+                    // depend on them.
+                    this.measuredItems = items;
+                    this.itemsWidth = 0;
                     return 0;
                 }
 
