@@ -138,7 +138,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 					{
 						for (int l = run2.Start; l < run2.End; l++)
 						{
-							this.verticalGrid[k2, l] = border2;
+							this.verticalGrid[l, k2] = border2;
 						}
 					}
 				}
