@@ -3004,7 +3004,10 @@ namespace GrapeCity.Documents.Excel.ViewModel
           if (IntegerValue.ToIntOrZero(Field.Decoration) == 2 || IntegerValue.ToIntOrZero(Field.Decoration) == 1)
           {
             base.Visible2 = Padding.WaterMark;
-            base.X.Font.Color = ExcelColor.FromString("Gray");
+            if (base.X != null)
+            {
+              base.X.Font.Color = ExcelColor.FromString("Gray");
+            }
             return;
           }
         }
