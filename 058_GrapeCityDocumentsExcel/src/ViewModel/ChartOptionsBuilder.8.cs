@@ -53,7 +53,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 fill = ((point.Format2 != null && point.Format2.Fill != null) ? point.Format2.Fill : null);
                 // An automatic solid fill is left to the engine's palette, so no fill override is
                 // written for it.
-                if (!this.IsAutomaticFill(fill))
+                if (fill != null && !this.IsAutomaticFill(fill))
                 {
                     IColorOption fillColor = CreateFillColor(fill, false, true, false, false);
                     properties.Add(new _RuleActionPropertyOption
@@ -199,7 +199,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 if (axis != null && axis.DisplayUnitKind != DisplayUnit.None)
                 {
                     double factor = axis.DisplayUnitFactor(axis.DisplayUnitKind);
-                    text3 = ":" + string.Join("", new object[5] { "{formatter:", text, ",displayUnitValue:", factor, " " });
+                    text3 = ":" + string.Join("", new object[5] { "{formatter:", text, ",displayUnitValue:", factor, "}" });
                 }
                 else if (!string.IsNullOrEmpty(text))
                 {
