@@ -471,7 +471,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
         else if (seriesType == ChartType.Line)
         {
           options.ChartKind = "HighLowOpenClose";
-          options.Mode = 0;
+          options.Mode = 1;
         }
       }
       else if (chartType == ChartType.StockOHLC)
