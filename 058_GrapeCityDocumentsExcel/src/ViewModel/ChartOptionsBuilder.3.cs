@@ -217,7 +217,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             // styles with a positive size are recorded in textStyles.
             if (num > 0.0)
             {
-                _TextStyleOption.fontSize = (num * b).ToString() + "";
+                _TextStyleOption.fontSize = (num * b).ToString(System.Globalization.CultureInfo.InvariantCulture) + "";
                 this.textStyles.Add(_TextStyleOption);
             }
             return _TextStyleOption;

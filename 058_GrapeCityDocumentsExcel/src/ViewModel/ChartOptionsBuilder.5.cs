@@ -493,11 +493,11 @@ namespace GrapeCity.Documents.Excel.ViewModel
 				{
 					ITextStyleOption textStyle = axisOption.textStyle;
 					double fontSize = font.Size * (double)zoom;
-					textStyle.fontSize = fontSize.ToString() ?? "";
+					textStyle.fontSize = fontSize.ToString(CultureInfo.InvariantCulture) ?? "";
 				}
 				else
 				{
-					axisOption.textStyle.fontSize = (10 * zoom).ToString() ?? "";
+					axisOption.textStyle.fontSize = (10 * zoom).ToString(CultureInfo.InvariantCulture) ?? "";
 				}
 				textStyles.Add(axisOption.textStyle);
 			}

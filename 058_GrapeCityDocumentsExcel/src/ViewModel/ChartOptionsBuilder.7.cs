@@ -631,11 +631,11 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 // scale of 1.5 the result is "15". The value is stored as a string.
                 if (back_text_FontSize > 0)
                 {
-                    back_text_FontSizeValue = (back_text_FontSize * tmpToSVGScaleEx).ToString();
+                    back_text_FontSizeValue = (back_text_FontSize * tmpToSVGScaleEx).ToString(System.Globalization.CultureInfo.InvariantCulture);
                 }
                 else
                 {
-                    back_text_FontSizeValue = (10 * tmpToSVGScaleEx).ToString();
+                    back_text_FontSizeValue = (10 * tmpToSVGScaleEx).ToString(System.Globalization.CultureInfo.InvariantCulture);
                 }
 
                 //字体粗体

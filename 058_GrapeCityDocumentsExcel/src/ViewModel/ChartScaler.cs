@@ -79,7 +79,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             {
                 // fontSize is stored as text, so it is parsed, scaled and written back in
                 // invariant form; for example "10" with scaleY 1.5 becomes "15".
-                double fontSize = Convert.ToDouble(textStyle.fontSize);
+                double fontSize = Convert.ToDouble(textStyle.fontSize, System.Globalization.CultureInfo.InvariantCulture);
                 textStyle.fontSize = InvariantNumber.FormatInvariant(fontSize * scaleY, null);
             }
             foreach (GrapeCity.DataVisualization.Options.IRuleActionPropertyOption action in ruleActions)
@@ -88,7 +88,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 // string, while the stroke widths are unboxed as double.
                 if (string.Equals(action.name, "text.textStyle.fontSize"))
                 {
-                    double fontSize = Convert.ToDouble((string)action.value);
+                    double fontSize = Convert.ToDouble((string)action.value, System.Globalization.CultureInfo.InvariantCulture);
                     action.value = InvariantNumber.FormatInvariant(fontSize * scaleY, null);
                 }
                 else if (string.Equals(action.name, "text.style.strokeWidth"))

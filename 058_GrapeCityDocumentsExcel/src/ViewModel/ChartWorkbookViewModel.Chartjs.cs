@@ -97,7 +97,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
         {
             _LabelStyleOption labelStyteOption = new _LabelStyleOption();
             // Zoom multiplies the point size. For example, 11 at zoom 3 becomes "33".
-            string fontSize = ((pt.Gridlines.Font.Size <= 0 ? 10 : pt.Gridlines.Font.Size) * zoom).ToString();                      
+            string fontSize = ((pt.Gridlines.Font.Size <= 0 ? 10 : pt.Gridlines.Font.Size) * zoom).ToString(System.Globalization.CultureInfo.InvariantCulture);                      
             labelStyteOption.color = ChartTypeHelper.ToCssColor(pt.Gridlines.Font.Color, isAxisLabel, isBarChart, isPrimary);
             labelStyteOption.fontFamily = pt.Gridlines.Font.Name;
             labelStyteOption.fontSize = fontSize;
@@ -376,7 +376,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 // Title size is looked up in order: first run, then first paragraph, then title
                 // font, then DefaultFontSize. Only sizes explicitly set at a level count.
                 titleSize = titleSize > 0 ? titleSize : title.DefaultFontSize;
-                headerOption.textStyle.fontSize = (titleSize * zoom).ToString();
+                headerOption.textStyle.fontSize = (titleSize * zoom).ToString(System.Globalization.CultureInfo.InvariantCulture);
                 textStyles.Add(headerOption.textStyle);
                 headerOption.style.fill = new _CssColorOption()
                 {
@@ -522,7 +522,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 titleOption.fontFamily = area.Name;
                 if (area.Size > 0)
                 {
-                    titleOption.fontSize = (area.Size * zoom).ToString();
+                    titleOption.fontSize = (area.Size * zoom).ToString(System.Globalization.CultureInfo.InvariantCulture);
                     // A text style is recorded only when it carries a size. Color-only styles are
                     // not registered.
                     textStyles.Add(titleOption);
