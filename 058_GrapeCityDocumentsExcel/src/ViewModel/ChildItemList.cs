@@ -22,13 +22,27 @@ namespace GrapeCity.Documents.Excel.ViewModel
         public ViewModelItem this[int index]
         {
             get => items[index];
-            // Replacing an item detaches the old one before attaching the new one. Unlike Insert,
-            // this setter does not check for null or for an existing parent.
+            // Replacing an item detaches the old one before attaching the new one. Like Insert,
+            // this setter rejects null and an item that already has a parent.
             set
             {
                 var oldItem = items[index];
                 if (oldItem != value)
                 {
+                    if (value == null)
+                    {
+                        var argEx = new ArgumentNullException("The item can not be null!");
+                        logger.LogError(argEx, "List indexer set failed");
+                        throw argEx;
+                    }
+
+                    if (value.Parent != null)
+                    {
+                        var argEx = new ArgumentException("The item is already a child of another ViewModelItem!");
+                        logger.LogError(argEx, "List indexer set failed");
+                        throw argEx;
+                    }
+
                     items[index] = value;
                     OnItemRemoved(oldItem);
                     OnItemAdded(value);
