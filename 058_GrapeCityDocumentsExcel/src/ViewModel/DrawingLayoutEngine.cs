@@ -362,7 +362,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             labels = new List<CellStyleData>();
             labelMap = new RunList<int>();
             // The vertical pass follows the horizontal one. A label inside a merge that covers its
-            // own cell takes the merge's raw bounds and is not measured.
+            // own cell takes the merge's column bounds and is not measured.
             ok = false;
             foreach (CellStyleData label in verticalCells)
             {
@@ -394,8 +394,8 @@ namespace GrapeCity.Documents.Excel.ViewModel
                     else if (merge.FirstRow <= label.Indent && merge.EndRow >= label.Indent)
                     {
                         merged = true;
-                        label.BorderTop = merge.FirstColumn;
-                        label.BorderBottom = merge.EndColumn;
+                        label.BorderTop = this.RowRuns.ToCompactIndex(merge.FirstColumn);
+                        label.BorderBottom = this.RowRuns.ToCompactIndex(merge.EndColumn - 1);
                     }
                 }
                 if (!merged)
