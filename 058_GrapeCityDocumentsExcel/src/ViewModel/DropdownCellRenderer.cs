@@ -158,7 +158,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
         // Convert.ToInt32 rounds to the nearest integer and sends halves to the even one. For
         // example, 2.5 becomes 2 and 3.5 becomes 4.
         int index = Convert.ToInt32(((CellRenderBase)this).Visible2);
-        if (this.GetItems() != null && this.GetItems().Count > index)
+        if (this.GetItems() != null && index >= 0 && this.GetItems().Count > index)
         {
           ConditionalSpec item = this.GetItems()[index];
           if (item != null)
