@@ -147,6 +147,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 										{
 											candidate.Region.ExpandToInclude(region);
 											flag = true;
+											break;
 										}
 									}
 								}
