@@ -896,7 +896,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                         for (int column = 0; column < cellRange.ColumnCount; column++)
                         {
                             renderer = new PageRenderer();
-                            renderer.Initialize(page, startRow, startColumn, startRow, startColumn, pageSettings, renderOption, true, customBorders, false);
+                            renderer.Initialize(page, startRow + row, startColumn + column, startRow + row, startColumn + column, pageSettings, renderOption, true, customBorders, false);
                             renderer.X = x;
                             renderer.Y = y;
                             Children.Add(renderer);
@@ -917,7 +917,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 for (int row = 0; row < cellRange.RowCount; row++)
                 {
                     rowRenderer = new PageRenderer();
-                    rowRenderer.Initialize(page, startRow, startColumn, startRow, endColumn, pageSettings, renderOption, true, customBorders, false);
+                    rowRenderer.Initialize(page, startRow + row, startColumn, startRow + row, endColumn, pageSettings, renderOption, true, customBorders, false);
                     rowRenderer.X = 0d;
                     rowRenderer.Y = top;
                     Children.Add(rowRenderer);
@@ -939,7 +939,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                     for (int column = 0; column < cellRange.ColumnCount; column++)
                     {
                         columnRenderer = new PageRenderer();
-                        columnRenderer.Initialize(page, startRow, startColumn, endRow, startColumn, pageSettings, renderOption, true, customBorders, false);
+                        columnRenderer.Initialize(page, startRow, startColumn + column, endRow, startColumn + column, pageSettings, renderOption, true, customBorders, false);
                         columnRenderer.X = left;
                         columnRenderer.Y = 0d;
                         Children.Add(columnRenderer);
