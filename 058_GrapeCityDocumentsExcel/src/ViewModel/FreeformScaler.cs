@@ -59,25 +59,25 @@ namespace GrapeCity.Documents.Excel.ViewModel
         }
 
         /// <summary>
-        /// Paths are copied into a new list but the path objects are shared, so scaling the clone
-        /// changes the original paths too. Handles is the same list, not a copy; only EndHead is
-        /// cloned.
+        /// Paths, handles and both heads are copied, so moving or scaling the clone leaves the
+        /// original as it is.
         /// </summary>
         public override DrawingElement Clone()
         {
             FreeformScaler copy = new FreeformScaler();
             copy.Host = Host;
             copy.Rotation = Rotation;
-            copy.Paths.AddRange(Paths);
+            foreach (ShapePath path in Paths)
+                copy.Paths.Add(path.Clone());
             copy.Line = Line;
             copy.Angle = Angle;
             copy.Fill = Fill;
-            copy.StartHead = StartHead;
+            copy.StartHead = StartHead?.Clone() as GroupShape;
             if (EndHead != null)
             {
                 copy.EndHead = EndHead.Clone() as ImageShape;
             }
-            copy.Handles = Handles;
+            copy.Handles = new List<Tuple<double, int, System.Numerics.Vector2>>(Handles);
             copy.Name = Name;
             copy.IsLocked = IsLocked;
             return copy;
@@ -301,9 +301,8 @@ namespace GrapeCity.Documents.Excel.ViewModel
 
         public override DrawingElement Clone()
         {
-            // The handle array is passed by reference, so the clone and the original share the
-            // same points.
-            return new ConnectorHandles(Host, LineWidth, Context, Anchor, Handles);
+            // The handle array is copied, so the clone's points move apart from the original's.
+            return new ConnectorHandles(Host, LineWidth, Context, Anchor, (DoublePoint[])Handles.Clone());
         }
 
         protected override void Offset(double dx, double dy)

@@ -62,14 +62,14 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 clone.OffsetX = OffsetX;
                 clone.OffsetY = OffsetY;
             }
-            // Points and the image data are shared by reference. Paths goes into the clone's own
-            // list, but the ShapePath objects in it are the same objects, so ShiftPaths or Scale
-            // on either shape changes both.
-            clone.Points = Points;
+            // The image data is shared by reference; Points and Paths are copied, so ShiftPaths,
+            // Offset or Scale on the clone leave this shape as it is.
+            clone.Points = new List<Tuple<double, int, Vector2>>(Points);
             clone.Label = Label;
             clone.IsRotated = IsRotated;
             clone.Layout = Layout;
-            clone.Paths.AddRange(Paths);
+            foreach (ShapePath path in Paths)
+                clone.Paths.Add(path.Clone());
             clone.ImageKind = ImageKind;
             clone.IsTransparent = IsTransparent;
             return clone;

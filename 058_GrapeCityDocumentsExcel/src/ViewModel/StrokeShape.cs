@@ -34,9 +34,9 @@ namespace GrapeCity.Documents.Excel.ViewModel
             clone.JoinStyle = JoinStyle;
             clone.DashStyle = DashStyle;
             clone.Angle = Angle;
-            // Points is shared with the clone, so moving or scaling either shape also changes the
-            // other's points.
-            clone.Points = Points;
+            // Points is copied, so moving or scaling the clone leaves this shape's points as they
+            // are.
+            clone.Points = new List<Tuple<double, int, Vector2>>(Points);
             return clone;
         }
 

@@ -27,8 +27,8 @@ namespace GrapeCity.Documents.Excel.ViewModel
         }
 
         /// <summary>
-        /// Figures, Points and Curves are assigned by reference, so a later Offset or Scale on
-        /// either shape also changes the other shape's lists.
+        /// Figures is assigned by reference; Points and Curves are copied, so a later Offset or
+        /// Scale on the clone leaves this shape's points and curves as they are.
         /// </summary>
         public override DrawingElement Clone()
         {
@@ -38,8 +38,8 @@ namespace GrapeCity.Documents.Excel.ViewModel
             clone.Settings = Settings;
             clone.Label = Label;
             clone.Figures = Figures;
-            clone.Points = Points;
-            clone.Curves = Curves;
+            clone.Points = new List<Tuple<double, int, Vector2>>(Points);
+            clone.Curves = new List<Tuple<double, Vector2, Vector2>>(Curves);
             clone.IsClosed = IsClosed;
             clone.IsFilled = IsFilled;
             clone.ScaleX = ScaleX;
