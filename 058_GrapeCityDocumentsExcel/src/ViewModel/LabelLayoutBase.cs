@@ -86,6 +86,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             BorderLine connector = GetConnector(size);
             if (connector != null)
             {
+                this.FlipLine(connector, size);
                 double width = Math.Abs(connector.EndX - connector.StartX);
                 double height = Math.Abs(connector.EndY - connector.StartY);
                 // Absolute values are never negative, so this check only filters out NaN extents.
@@ -103,10 +104,10 @@ namespace GrapeCity.Documents.Excel.ViewModel
             if (!double.IsInfinity(size.Width) && !double.IsInfinity(size.Height))
             {
                 List<BackgroundFill> labels = new List<BackgroundFill>();
-                // The maximum is stored as lowerBound and the minimum as upperBound. Points count
+                // The minimum is stored as lowerBound and the maximum as upperBound. Points count
                 // as out of range by comparison against these two values.
-                double lowerBound = axis.ResolveMaximum();
-                double upperBound = axis.ResolveMinimum();
+                double lowerBound = axis.ResolveMinimum();
+                double upperBound = axis.ResolveMaximum();
                 foreach (int index in axis.VisibleIndexes)
                 {
                     double? value = axis.GetValue(index);
