@@ -631,6 +631,23 @@ namespace GrapeCity.Documents.Tests
             Assert.Equal(2d, sheet.Range["A1"].Value);
         }
 
+        // A print page range that starts at page zero prints the pages it names that exist.
+        [Fact]
+        public void PrintPageRangeFromPageZeroSavesAsPdf()
+        {
+            var workbook = new Workbook();
+            IWorksheet sheet = workbook.Worksheets[0];
+            sheet.Range["A1"].Value = "first";
+            sheet.PageSetup.PrintPageRange = "0-1";
+
+            var stream = new MemoryStream();
+            workbook.Save(stream, SaveFileFormat.Pdf);
+            stream.Position = 0;
+            var pdf = new GrapeCity.Documents.Pdf.EldeRaDocument();
+            pdf.Load(stream);
+            Assert.Contains("first", pdf.Pages[0].GetText());
+        }
+
         // A table's custom filters with whitespace between them read back as just those filters.
         [Fact]
         public void TableCustomFiltersWithWhitespaceReadTheirTwoConditions()

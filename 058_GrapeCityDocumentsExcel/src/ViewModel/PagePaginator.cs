@@ -938,6 +938,11 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 for (int index = 0; index < printPageIndexs.Count; index++)
                 {
                     var pageIndex = printPageIndexs[index] - 1;
+                    if (pageIndex < 0)
+                    {
+                        continue;
+                    }
+
                     // The list is sorted, so the first number past the end means all the rest are
                     // past it too.
                     if (pageIndex >= result.Count)
