@@ -198,9 +198,9 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 }
                 if (hasTailColumns)
                 {
-                    // Only this region passes null for customBorders instead of the shared
-                    // dictionary.
-                    PrintRangeLayout repeatTail = new PrintRangeLayout(page, repeatStart, info.TailColumnStart, repeatEnd, info.TailColumnEnd, settings, true, false, printFlag, null);
+                    // This region passes the shared customBorders dictionary like the other
+                    // regions.
+                    PrintRangeLayout repeatTail = new PrintRangeLayout(page, repeatStart, info.TailColumnStart, repeatEnd, info.TailColumnEnd, settings, true, false, printFlag, customBorders);
                     repeatTail.X = left;
                     repeatTail.Y = top;
                     this.regions[row, column] = repeatTail;
