@@ -57,7 +57,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 
             if (activeCellRect.Top > celltextRect.Top)
             {
-                var tmp = new DoubleRect(celltextRect.Top, activeCellRect.Left, activeCellRect.Width, activeCellRect.Top - celltextRect.Top);
+                var tmp = new DoubleRect(activeCellRect.Left, celltextRect.Top, activeCellRect.Width, activeCellRect.Top - celltextRect.Top);
                 border.Elements.Add(new BackgroundFill(tmp, gray, null));
             }
 
