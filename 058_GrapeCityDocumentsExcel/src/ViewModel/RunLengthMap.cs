@@ -420,7 +420,14 @@ namespace GrapeCity.Documents.Excel.ViewModel
                     }
                     if (start > last)
                     {
-                        start = end;
+                        if (j < runs.Count - 1)
+                        {
+                            start = Math.Min(runs[j + 1].Start, end);
+                        }
+                        else
+                        {
+                            start = end;
+                        }
                     }
                     return new Tuple<int, int>(start, end);
                 }
