@@ -88,13 +88,15 @@ namespace GrapeCity.Documents.Excel.ViewModel
 							Vector2 rotated = this.Rotate(rotation, source.X, source.Y);
 							((PathPointCommand)command).X = (double)rotated.X;
 							((PathPointCommand)command).Y = (double)rotated.Y;
-							// The bounds are tracked after each rotation is applied, not only once
-							// at the end. The box can therefore include intermediate positions as
-							// well as the final ones.
-							minX = Math.Min((long)rotated.X, minX);
-							maxX = Math.Max((long)rotated.X, maxX);
-							minY = Math.Min((long)rotated.Y, minY);
-							maxY = Math.Max((long)rotated.Y, maxY);
+							// The bounds are tracked only after the last rotation is applied, so
+							// the box holds final positions and no intermediate ones.
+							if (object.ReferenceEquals(rotation, this.Rotations[this.Rotations.Count - 1]))
+							{
+								minX = Math.Min((long)rotated.X, minX);
+								maxX = Math.Max((long)rotated.X, maxX);
+								minY = Math.Min((long)rotated.Y, minY);
+								maxY = Math.Max((long)rotated.Y, maxY);
+							}
 							break;
 						}
 						case PathCommand2.ArcTo:
