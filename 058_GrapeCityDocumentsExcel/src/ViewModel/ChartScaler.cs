@@ -236,7 +236,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 
         public override DrawingElement Clone()
         {
-            return new ShapeGroupScaler(Shapes, Context);
+            return new ShapeGroupScaler(Shapes == null ? null : (DoublePoint[])Shapes.Clone(), Context);
         }
 
         protected override void Offset(double dx, double dy)

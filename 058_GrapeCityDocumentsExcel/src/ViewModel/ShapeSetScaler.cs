@@ -2,7 +2,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 {
     /// <summary>
     /// Holds a point array and a colour; Offset and Scale change the points in place, and a clone
-    /// holds the same array.
+    /// holds its own copy of the array.
     /// </summary>
     internal class ShapeSetScaler : DrawingElement
     {
@@ -18,7 +18,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 
         public override DrawingElement Clone()
         {
-            return new ShapeSetScaler(Shapes, Context);
+            return new ShapeSetScaler(Shapes == null ? null : (DoublePoint[])Shapes.Clone(), Context);
         }
 
         protected override void Offset(double dx, double dy)
