@@ -499,7 +499,10 @@ namespace GrapeCity.Documents.Excel.ViewModel
             {
                 str = signDate.Value.ToShortDateString();
             }
-            StatusText.Text = OrEmpty(str);
+            if (State != SignatureState.ValidSignature && State != SignatureState.RecoverableSignature && State != SignatureState.InvalidSignature)
+            {
+                StatusText.Text = OrEmpty(str);
+            }
             byte[] array = null;
             IReadOnlySignatureDetails details = signature.Details;
             if (details != null)
