@@ -720,8 +720,8 @@ namespace GrapeCity.Documents.Excel.ViewModel
 		}
 
 		/// <summary>
-		/// Built lazily from Style.Tags. A string counts as 0 and null stays null. A CalcError is
-		/// skipped entirely, so later indexes here no longer match the Tags positions.
+		/// Built lazily from Style.Tags. A string counts as 0 and null stays null. A CalcError
+		/// becomes NaN, so indexes here match the Tags positions.
 		/// </summary>
 		public List<double?> NumericValues
 		{
@@ -742,6 +742,10 @@ namespace GrapeCity.Documents.Excel.ViewModel
 							else if (!(obj is CalcError))
 							{
 								this.numericValues.Add(Convert.ToDouble(obj));
+							}
+							else
+							{
+								this.numericValues.Add(double.NaN);
 							}
 						}
 						else
