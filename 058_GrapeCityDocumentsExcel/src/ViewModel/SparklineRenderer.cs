@@ -309,6 +309,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             {
                 axisMin = lowest;
                 minValue = lowest;
+                baseOffset = -lowest;
             }
             else
             {
@@ -338,9 +339,21 @@ namespace GrapeCity.Documents.Excel.ViewModel
             // subtracted.
             int direction = isVertical ? -1 : 1;
             double range = axisMax - axisMin;
+            if (range == 0)
+            {
+                foreach (BarInfo b in bars)
+                {
+                    axisMax = Math.Max(axisMax, b.Start + b.Length);
+                    axisMin = Math.Min(axisMin, b.Start);
+                }
+
+                baseOffset = -axisMin;
+                range = axisMax - axisMin;
+            }
+
             DoubleRect clip = new DoubleRect(left + padding, top + padding, width - 2 * padding, height - 2 * padding);
-            // range is zero when every cumulative point is 0, giving an infinite or NaN scale.
-            double scale = axisLength / range;
+            // When every cumulative point is 0 the range is widened to the bars; if still zero the scale is 0.
+            double scale = range > 0 ? axisLength / range : 0;
             BarInfo current = bars[barIndex - 1];
             double currentValue = current.Value;
             double barStart = axisStart + direction * (current.Start + baseOffset) * scale;
