@@ -82,7 +82,7 @@ namespace GrapeCity.Documents.Excel
 
                             foreach (var vmlDrawing in item.Shapes)
                             {
-                                if (vmlDrawing.Identity != null)
+                                if (vmlDrawing.Identity != null && vmlDrawing.ImageData != null && vmlDrawing.ImageData.picture != null)
                                 {
                                     byte[] imageByte = vmlDrawing.ImageData.picture.Bytes;
                                     // Each picture is only queued on the workbook here, not built.
