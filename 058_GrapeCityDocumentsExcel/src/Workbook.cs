@@ -1713,12 +1713,12 @@ namespace GrapeCity.Documents.Excel
             ((WorkbookDocument) this.impl).Signatures.Save(a);
           }
           // This must run before the signed buffer is copied to 'stream' below. With a password,
-          // 'a' is disposed here, so the copy that follows only works on the unencrypted path.
+          // 'a' is disposed here, so the copy that follows reads from outStream instead.
           Workbook.TryEncrypt(a, b, outStream);
           if (flag2)
           {
-            a.Position = 0L;
-            a.CopyTo(stream);
+            outStream.Position = 0L;
+            outStream.CopyTo(stream);
           }
           this.RaiseAfterSave();
         }
@@ -2093,6 +2093,7 @@ namespace GrapeCity.Documents.Excel
               str = "Comment " + num.ToString();
             }
             comment.Name = str;
+            ++num;
             comment.SyncPosition();
           }
         }
