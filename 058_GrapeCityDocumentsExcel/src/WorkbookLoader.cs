@@ -279,10 +279,11 @@ namespace GrapeCity.Documents.Excel
                 }
                 else
                 {
-                    // A relative target that already starts with "xl/" leaves Target null. That
-                    // sheet is then treated like one without a part.
+                    // A relative target that already starts with "xl/" is used as it is.
                     if (!target.StartsWith("xl/", StringComparison.Ordinal))
                         sr.Target = "xl/" + target;
+                    else
+                        sr.Target = target;
                 }
             }
             return sr;
