@@ -1273,6 +1273,7 @@ namespace GrapeCity.Documents.Excel
 
                     if (!refilled && !this.FillReadBuffer(true, reader, buffer))
                     {
+                        this.StoreCsvField(row, column, buffer, this.cachedCount, this.cachedRow - 1, options, culture);
                         this.CellData.RowCount = row + 1;
                         return;
                     }
@@ -1379,6 +1380,7 @@ namespace GrapeCity.Documents.Excel
                         // Input ended right after a closing quote. The end is moved back two
                         // places to drop the quote.
                         this.StoreCsvField(row, column, buffer, this.cachedCount, this.cachedRow - 2, options, culture);
+                        this.CellData.RowCount = row + 1;
                         return;
                     }
 

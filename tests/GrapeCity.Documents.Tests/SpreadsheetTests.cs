@@ -665,5 +665,17 @@ namespace GrapeCity.Documents.Tests
             var criteria = Assert.IsType<CriteriaFilter>(filter.Cells[0].Criteria).Criteria;
             Assert.Equal(new[] { "1", "5" }, criteria.Select(c => c.Text));
         }
+
+        // A CSV that exactly fills the reader's 64K buffer and ends without a line break keeps its last value.
+        [Fact]
+        public void CsvFillingTheReadBufferKeepsItsLastValue()
+        {
+            string csv = string.Concat(Enumerable.Repeat("1\n", 32766)) + "7777";
+            var workbook = new Workbook();
+            workbook.Open(new MemoryStream(System.Text.Encoding.UTF8.GetBytes(csv)), OpenFileFormat.Csv);
+            IWorksheet sheet = workbook.Worksheets[0];
+            Assert.Equal(1d, sheet.Range["A32766"].Value);
+            Assert.Equal(7777d, sheet.Range["A32767"].Value);
+        }
     }
 }
