@@ -229,9 +229,8 @@ namespace GrapeCity.Documents.Excel
 				}
 				if (variable == null)
 				{
-					// When no row value is found, the template value at index 0 is used, so every
-					// row gets the same value.
-					variable = this.dataAdapter.GetTemplateValue(b, 0);
+					// When no row value is found, the template value at the row's index is used.
+					variable = this.dataAdapter.GetTemplateValue(b, i);
 				}
 				if (this.dataAdapter.Context == DataSourceKind.Json)
 				{
@@ -897,9 +896,8 @@ namespace GrapeCity.Documents.Excel
 				blob = (NamedBlob)this.Workbook2.SheetModel.LazyObjectTable.GetObject(key.First);
 			}
 			// The extension without its leading dot must parse as an ImageFileFormat, or null is
-			// returned. A name with no extension gives an empty string, and Substring(1) on it
-			// throws.
-			if (Enum.TryParse(Path.GetExtension(blob.Name).Substring(1), out ImageFileFormat result))
+			// returned. A name with no extension gives an empty string, which does not parse.
+			if (Enum.TryParse(Path.GetExtension(blob.Name).TrimStart('.'), out ImageFileFormat result))
 			{
 				return new ImageSparkline
 				{
