@@ -575,7 +575,7 @@ namespace GrapeCity.Documents.Excel
             }
         }
 
-        IWorkbookDrawing DrawingContext.Workbook => base.Parent as WorkbookDocument;
+        IWorkbookDrawing DrawingContext.Workbook => this.Workbook2;
 
         Workbook2 DrawingContext.WorkbookModel => this.Workbook2;
 
