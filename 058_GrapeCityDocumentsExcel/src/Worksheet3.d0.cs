@@ -583,8 +583,8 @@ namespace GrapeCity.Documents.Excel
 
             if (result == null && buf2 == null) {
                 // This returns the shared default format. With includeRules set, the rule style is
-                // merged into that same default object.
-                cellbuf = defCellData;
+                // merged into a copy of that default object.
+                cellbuf = includeRules ? defCellData.Clone() : defCellData;
             }
             if (includeRules) {
                 // The rule style is cloned so ResetDefaults and the merge do not change the stored
