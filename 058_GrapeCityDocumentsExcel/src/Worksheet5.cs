@@ -535,6 +535,7 @@ namespace GrapeCity.Documents.Excel
         Dictionary<int, int> textMap = new Dictionary<int, int>();
         Dictionary<int, int> objectMap = new Dictionary<int, int>();
         Dictionary<int, int> valueMap = new Dictionary<int, int>();
+        Dictionary<int, int> cachedObjectMap = new Dictionary<int, int>();
         Dictionary<int, int> formulaMap = new Dictionary<int, int>();
         Dictionary<int, int> indexMap = Book.IndexRemap ?? new Dictionary<int, int>();
         foreach (CellRunStore column in wa.columns)
@@ -627,7 +628,7 @@ namespace GrapeCity.Documents.Excel
               {
                 var hash = (int)fx.NumberValue;
                 int hash2;
-                if (valueMap.TryGetValue(hash, out hash2))
+                if (cachedObjectMap.TryGetValue(hash, out hash2))
                 {
                   fx.NumberValue = hash2;
                 }
@@ -638,7 +639,7 @@ namespace GrapeCity.Documents.Excel
                   {
                     hash2 = wa.FormulaStore.GetObjectId(o);
                     fx.NumberValue = hash2;
-                    valueMap.Add(hash, hash2);
+                    cachedObjectMap.Add(hash, hash2);
                   }
                 }
               }
@@ -854,10 +855,14 @@ namespace GrapeCity.Documents.Excel
       {
         int g = f + column;
         CellRunStore cr = columns[g];
+        if (cr == null)
+          continue;
         for (int i = 0; i < rowCount; i++)
         {
           int j = i + row;
           int k = cr.FindRunIndex(j);
+          if (k < 0)
+            break;
           RangeShift cs = cr.Runs[k];
           int l = j - cs.OldStart + cs.NewStart;
           if (j >= cs.OldStart && j < cs.OldEnd)
@@ -1651,9 +1656,9 @@ namespace GrapeCity.Documents.Excel
       {
         for (int h = source.ColumnCount - 1; h >= 0; --h)
         {
-          // The right-moving branch reads source columns from Columns directly rather than through
-          // GetColumn.
-          CellRunStore cr = Columns[source.Column + h];
+          // The right-moving branch reads source columns through GetColumn, as the left-moving
+          // branch does.
+          CellRunStore cr = GetColumn(source.Column + h, includeSpills);
           if (rowOffset <= 0)
             for (int i = 0; i < source.RowCount; ++i)
             {
@@ -4064,7 +4069,7 @@ namespace GrapeCity.Documents.Excel
           {
             bool bb = parse;
             var h = values.GetValue(g, f);
-            var calcedFormat = this.FormulaContext.GetDisplayText(target.Row + f, target.Column + g);
+            var calcedFormat = this.FormulaContext.GetDisplayText(target.Row + g, target.Column + f);
             if (h is string)
             {
               string ff = (string)h;
@@ -4092,8 +4097,8 @@ namespace GrapeCity.Documents.Excel
                 {
                   if (hal)
                   {
-                    int qb = target.Row + f;
-                    int qc = target.Column;
+                    int qb = target.Row + g;
+                    int qc = target.Column + f;
                     this.AddDateFormat(formats, r, qb, qc);
                   }
                   else if (!string.IsNullOrEmpty(r) && r != "General")
@@ -4306,9 +4311,9 @@ namespace GrapeCity.Documents.Excel
     {
       format = null;
       InvariantFormats d = this.book.Book.Culture;
-      // These cultures use the library's own number and date parsers. Any other culture falls back
-      // to TimeSpan.TryParse and then DateTime.TryParse. The time-span check runs first, so text
-      // that parses as both is taken as a time span.
+      // These cultures use the library's own number and date parsers. Any other culture tries a
+      // plain number, then TimeSpan.TryParse and then DateTime.TryParse. The time-span check runs
+      // before the date check, so text that parses as both is taken as a time span.
       if (d.IsInvariant || d.Name == "en-US" || d.Name == "es-ES" || d.cc == System.Globalization.CultureInfo.InvariantCulture)
       {
         if (this.numberParser.c(text, out value, out format, d))
@@ -4317,6 +4322,9 @@ namespace GrapeCity.Documents.Excel
           return true;
         return false;
       }
+
+      if (double.TryParse(text, System.Globalization.NumberStyles.Float, d.cc, out value))
+        return true;
 
       if (TimeSpan.TryParse(text, out TimeSpan t))
       {

@@ -648,6 +648,41 @@ namespace GrapeCity.Documents.Tests
             Assert.Contains("first", pdf.Pages[0].GetText());
         }
 
+        // A 2-D array of times written to a block gives every cell of the block the time format.
+        [Fact]
+        public void TimesWrittenAsABlockFormatEachOfTheirCells()
+        {
+            var workbook = new Workbook();
+            IWorksheet sheet = workbook.Worksheets[0];
+            var time = new System.TimeSpan(1, 30, 0);
+            sheet.Range["A1:B2"].Value = new System.TimeSpan[,] { { time, time }, { time, time } };
+            string format = sheet.Range["A1"].NumberFormat;
+            Assert.NotEqual("General", format);
+            Assert.Equal(format, sheet.Range["B1"].NumberFormat);
+            Assert.Equal(format, sheet.Range["B2"].NumberFormat);
+        }
+
+        // A whole number typed into a German workbook that parses its input stays a plain number.
+        [Fact]
+        public void WholeNumberTextInAGermanWorkbookIsAPlainNumber()
+        {
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                var workbook = new Workbook();
+                workbook.AutoParse = true;
+                IWorksheet sheet = workbook.Worksheets[0];
+                sheet.Range["A1"].Value = "42";
+                Assert.Equal(42d, sheet.Range["A1"].Value);
+                Assert.Equal("General", sheet.Range["A1"].NumberFormat);
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
         // A table's custom filters with whitespace between them read back as just those filters.
         [Fact]
         public void TableCustomFiltersWithWhitespaceReadTheirTwoConditions()
