@@ -338,10 +338,11 @@ namespace GrapeCity.Documents.Excel
 		{
 			// Each copy's name is collected so the returned view covers the new sheets rather than
 			// the originals.
-			string[] array = new string[this.Count];
-			for (int i = 0; i < this.Count; i++)
+			IWorksheet[] sheets = this.ToArray<IWorksheet>();
+			string[] array = new string[sheets.Length];
+			for (int i = 0; i < sheets.Length; i++)
 			{
-				IWorksheet worksheet = this[i].Copy(targetWorkbook);
+				IWorksheet worksheet = sheets[i].Copy(targetWorkbook);
 				array[i] = worksheet.Name;
 			}
 			if (targetWorkbook != null)
@@ -353,12 +354,13 @@ namespace GrapeCity.Documents.Excel
 
 		public IWorksheets CopyAfter(IWorksheet sheet)
 		{
-			string[] array = new string[this.Count];
+			IWorksheet[] sheets = this.ToArray<IWorksheet>();
+			string[] array = new string[sheets.Length];
 			// Copying from last to first after the same anchor leaves the copies in their original
 			// order, e.g. A,B after X gives X,A,B.
-			for (int i = this.Count - 1; i >= 0; i--)
+			for (int i = sheets.Length - 1; i >= 0; i--)
 			{
-				IWorksheet worksheet = this[i].CopyAfter(sheet);
+				IWorksheet worksheet = sheets[i].CopyAfter(sheet);
 				array[i] = worksheet.Name;
 			}
 			return sheet.Workbook.Worksheets[array];
@@ -366,10 +368,11 @@ namespace GrapeCity.Documents.Excel
 
 		public IWorksheets CopyBefore(IWorksheet sheet)
 		{
-			string[] array = new string[this.Count];
-			for (int i = 0; i < this.Count; i++)
+			IWorksheet[] sheets = this.ToArray<IWorksheet>();
+			string[] array = new string[sheets.Length];
+			for (int i = 0; i < sheets.Length; i++)
 			{
-				IWorksheet worksheet = this[i].CopyBefore(sheet);
+				IWorksheet worksheet = sheets[i].CopyBefore(sheet);
 				array[i] = worksheet.Name;
 			}
 			return sheet.Workbook.Worksheets[array];

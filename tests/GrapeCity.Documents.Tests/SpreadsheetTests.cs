@@ -648,6 +648,24 @@ namespace GrapeCity.Documents.Tests
             Assert.Contains("first", pdf.Pages[0].GetText());
         }
 
+        // Every sheet of the workbook copied before its first sheet: each sheet is copied once, in order.
+        [Fact]
+        public void AllSheetsCopiedBeforeTheFirstAreEachCopiedOnce()
+        {
+            var workbook = new Workbook();
+            IWorksheet first = workbook.Worksheets[0];
+            IWorksheet second = workbook.Worksheets.Add();
+            first.Range["A1"].Value = 1;
+            second.Range["A1"].Value = 2;
+            IWorksheets copies = workbook.Worksheets.CopyBefore(first);
+            Assert.Equal(4, workbook.Worksheets.Count);
+            Assert.Equal(2, copies.Count);
+            Assert.Equal(1d, copies[0].Range["A1"].Value);
+            Assert.Equal(2d, copies[1].Range["A1"].Value);
+            Assert.Equal(1d, workbook.Worksheets[0].Range["A1"].Value);
+            Assert.Equal(2d, workbook.Worksheets[1].Range["A1"].Value);
+        }
+
         // A 2-D array of times written to a block gives every cell of the block the time format.
         [Fact]
         public void TimesWrittenAsABlockFormatEachOfTheirCells()
