@@ -4053,10 +4053,12 @@ namespace GrapeCity.Documents.Excel
 				}
 				else if (reader.Value == "u")
 				{
+					bool hasUnderlineValue = false;
 					while (reader.ReadAttribute())
 					{
 						if (reader.AttributeName() == "val")
 						{
+							hasUnderlineValue = true;
 							string underline = reader.AttributeValue();
 							if (underline == "double")
 							{
@@ -4073,10 +4075,14 @@ namespace GrapeCity.Documents.Excel
 						}
 						else
 						{
-							// Any attribute other than val on u sets Single, so <u/> alone sets
-							// nothing.
+							// Any attribute other than val on u sets Single.
 							font.Underline = UnderlineType.Single;
 						}
+					}
+					// A u element without val means a single underline.
+					if (!hasUnderlineValue)
+					{
+						font.Underline = UnderlineType.Single;
 					}
 				}
 				else if (reader.Value == "strike")
