@@ -82,9 +82,11 @@ namespace GrapeCity.Documents.Excel
         {
             foreach (SheetInfo sheet in context.Sheets)
             {
-                // The indexer throws KeyNotFoundException for a sheet that was named in sheetNames
-                // but had no entry in sheetDataSet.
-                RunList<string> values = valuesBySheet[sheet.Name];
+                // A sheet that was named in sheetNames but had no entry in sheetDataSet is
+                // skipped.
+                RunList<string> values;
+                if (!valuesBySheet.TryGetValue(sheet.Name, out values))
+                    continue;
                 sheet.Sheet.CellValues.SetNames(values, true);
             }
         }
