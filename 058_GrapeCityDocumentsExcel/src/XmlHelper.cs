@@ -205,7 +205,7 @@ namespace GrapeCity.Documents.Excel
     /// <summary>
     /// Walks the text with a stack of open tag names and the index where each name ends. When a
     /// closing tag does not match the top of the stack, a '/' is inserted before the '&gt;' at or
-    /// before the popped tag's recorded index, which turns it into a self-closing element.
+    /// after the popped tag's recorded index, which turns it into a self-closing element.
     /// </summary>
     private static string CloseUnclosedTags(string xml)
     {
@@ -267,7 +267,7 @@ namespace GrapeCity.Documents.Excel
                 // The closing tag matches the popped open tag, so no repair is needed.
                 if (!(str != tag.Name))
                   break;
-                for (int index3 = tag.Position; index3 >= 0; --index3)
+                for (int index3 = tag.Position; index3 < xml.Length; ++index3)
                 {
                   if (xml[index3] == '>')
                   {
@@ -307,7 +307,7 @@ namespace GrapeCity.Documents.Excel
           {
             int index2 = index1 - 1;
             // Walks back to the whitespace before the name. The key therefore includes that
-            // whitespace, which is dropped by starting the removal one character later.
+            // whitespace, which is removed together with the attribute.
             while (!XmlHelper.IsWhitespace(xml[index2]))
               --index2;
             string item = xml.Substring(index2, index1 - index2);
@@ -316,9 +316,9 @@ namespace GrapeCity.Documents.Excel
               int index3 = index1 + 1;
               // The value ends at the next whitespace, so a value containing spaces is only partly
               // covered.
-              while (!XmlHelper.IsWhitespace(xml[index3]))
+              while (index3 < xml.Length && !XmlHelper.IsWhitespace(xml[index3]) && xml[index3] != '>' && !(xml[index3] == '/' && index3 + 1 < xml.Length && xml[index3 + 1] == '>'))
                 ++index3;
-              tupleList.Add(new Tuple<int, int>(index2 + 1, index3 - index2));
+              tupleList.Add(new Tuple<int, int>(index2, index3 - index2));
             }
             else
               stringList.Add(item);
