@@ -182,14 +182,14 @@ namespace GrapeCity.Documents.Excel
                 {
                 }
             }
-            for (int index = 0; index < count; index++)
+            for (int index = 0; index < (flag ? sortedValues.Count : count); index++)
             {
                 object obj;
                 BindingPathList paths;
                 if (flag)
                 {
                     // The sorted list holds only the non-null values, so it can be shorter than
-                    // count. Indexing by count then throws when the collection contains nulls.
+                    // count. The loop then stops at the end of the sorted list.
                     CellValue2 sortedValue = sortedValues[index];
                     obj = sortedValue.Value;
                     paths = new BindingPathList();
@@ -240,9 +240,8 @@ namespace GrapeCity.Documents.Excel
                     cell.Children.Add(copy);
                 }
             }
-            // The full collection count is passed here, not the count that may have been capped at
-            // 1 earlier.
-            totalCount = collection.Count;
+            // The number of cells actually written is passed here, not the full collection count.
+            totalCount = list.Count;
             ReportCellExpander.ShiftFollowingCells(cell, section, list, totalCount);
         }
 
@@ -376,7 +375,7 @@ namespace GrapeCity.Documents.Excel
                         int start = extent.Column;
                         if (cell.Layout.Group != null)
                         {
-                            start += cell.Layout.Group.Start - cell.Layout.Top;
+                            start += cell.Layout.Group.Start - cell.Layout.Left;
                         }
                         shifted = RangeDependencies.GetShiftedRanges(0, 0, start, extraItems * step, step, list, cell);
                     }
@@ -426,7 +425,7 @@ namespace GrapeCity.Documents.Excel
                     }
                     else if (cell.Direction == Direction2.None)
                     {
-                        int position = box.Left - cell.Layout.Left + cell.Row;
+                        int position = box.Top - cell.Layout.Top + cell.Row;
                         int related = ReportCellExpander.CollectByRow(section, box, position, expanded);
                         if (num < related)
                         {
