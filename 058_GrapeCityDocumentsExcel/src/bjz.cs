@@ -321,13 +321,13 @@ namespace GrapeCity.Documents.Excel
             DecimalNumber.DigitSlice intPart = rounded.IntegerDigits;
             if (intPart.PaddedLength > 0)
             {
-                if (this.globalTag.IsFraction)
+                if (cjkDigits != null)
                     this.globalTag.FormatValue(intPart, this.dbNumber, this.writer);
                 else
                     this.writer.c(intPart, 1);
             }
             else
-                this.writer.h(cjkDigits[0]);
+                this.writer.h(cjkDigits != null ? cjkDigits[0] : '0');
 
             string tail = null;
             DecimalNumber.DigitSlice fracPart = rounded.FractionDigits;
@@ -350,7 +350,7 @@ namespace GrapeCity.Documents.Excel
                 {
                     int count = fracPart.PaddedLength;
                     for (int i = 0; i < count; i++)
-                        sb.Append(cjkDigits[fracPart[i]]);
+                        sb.Append(cjkDigits != null ? cjkDigits[fracPart[i]] : (char)('0' + fracPart[i]));
                 }
 
                 using (var buffer = new StringBuilderBuffer(sb))
@@ -458,8 +458,9 @@ namespace GrapeCity.Documents.Excel
             FormatSymbolInfo info = new FormatSymbolInfo();
             info.Symbol = this.fillCharacter;
 
-            int valuePos = rounded.IsNonNegative ? this.layout.pointStart : this.layout.pointEnd;
-            int splitPos = rounded.IsNonNegative ? this.layout.exponentStart : this.layout.exponentEnd;
+            bool negative = rounded.IsNegative && !this.Context.IsNegativeBound;
+            int valuePos = !negative ? this.layout.pointStart : this.layout.pointEnd;
+            int splitPos = !negative ? this.layout.exponentStart : this.layout.exponentEnd;
             // Offsets in the layout ignore the inserted value. When the general part comes before
             // the fill, the fill split point has to move by the value's length.
             if (this.generalSectionIndex < this.fillCharacterSectionIndex)
@@ -490,7 +491,7 @@ namespace GrapeCity.Documents.Excel
                     // and negative values shift them by one more for the '-'.
                     if (valuePos <= start)
                     { start += this.valueEnd; end += this.valueEnd; }
-                    if (rounded.IsNegative)
+                    if (negative)
                     { start++; end++; }
                     int gap = start - begin;
                     int length = end - start;
@@ -504,7 +505,7 @@ namespace GrapeCity.Documents.Excel
                         });
                     // Reaching the fill token's position switches output to the suffix list, so
                     // the fill character ends up between prefix and suffix.
-                    if (this.fillCharacterIndex + (rounded.IsNegative ? 1 : 0) == start)
+                    if (this.fillCharacterIndex + (negative ? 1 : 0) == start)
                         split = list2;
                     // Zero-width literal runs are drawn without the section colour.
                     split.Add(new FormatPart2()
@@ -517,9 +518,9 @@ namespace GrapeCity.Documents.Excel
 
                 if (splitPos == begin)
                     split = list2;
-                // Only the text up to valueEnd is emitted after the loop. Any trailing literal
-                // after that is not added here.
-                int rn = this.valueEnd - begin;
+                // All remaining text after the last run is emitted after the loop, including any
+                // trailing literal.
+                int rn = text.Length - begin;
                 if (rn > 0)
                     split.Add(new FormatPart2()
                     {

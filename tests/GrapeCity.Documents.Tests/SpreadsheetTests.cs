@@ -730,5 +730,18 @@ namespace GrapeCity.Documents.Tests
             Assert.Equal(1d, sheet.Range["A32766"].Value);
             Assert.Equal(7777d, sheet.Range["A32767"].Value);
         }
+
+        // A Chinese locale tag without a DBNum setting shows a value with decimals in plain digits.
+        [Fact]
+        public void ChineseLocaleGeneralShowsDecimalsInPlainDigits()
+        {
+            var workbook = new Workbook();
+            IWorksheet sheet = workbook.Worksheets[0];
+            sheet.Range["A1:A2"].NumberFormat = "[$-804]General";
+            sheet.Range["A1"].Value = 0.5;
+            sheet.Range["A2"].Value = 12.5;
+            Assert.Equal("0.5", sheet.Range["A1"].Text);
+            Assert.Equal("12.5", sheet.Range["A2"].Text);
+        }
     }
 }
