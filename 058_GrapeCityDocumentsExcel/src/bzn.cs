@@ -841,7 +841,8 @@ namespace GrapeCity.Documents.Excel
       @do.sheet = a;
       if (this.Pane != null)
         @do.Pane = this.Pane.Copy();
-      @do.Selection = Selection.Copy();
+      if (this.Selection != null)
+        @do.Selection = this.Selection.Copy();
       return @do;
     }
 
