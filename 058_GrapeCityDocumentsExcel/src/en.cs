@@ -523,11 +523,11 @@ namespace GrapeCity.Documents.Excel
                 return;
             }
 
-            // A value with neither a comma nor "base64" is kept as a plain raw source. Anything
+            // A value with no comma, or without "base64", is kept as a plain raw source. Anything
             // else is decoded as base64 after the last comma: "data:image/png;base64,iVBO" decodes
             // "iVBO". In that case rawSource is left unchanged. An invalid payload makes Convert
             // throw FormatException.
-            if (url.LastIndexOf(",", StringComparison.Ordinal) == -1 && !url.Contains("base64"))
+            if (url.LastIndexOf(",", StringComparison.Ordinal) == -1 || !url.Contains("base64"))
             {
                 rawSource = url;
                 return;
@@ -582,9 +582,9 @@ namespace GrapeCity.Documents.Excel
         public override int GetHashCode()
         {
             var hashCode = 735081210;
-            // The default comparer hashes byte[] by reference, so two equal-content copies hash
-            // differently even though Equals says they are equal.
-            hashCode = hashCode * -1521134295 + EqualityComparer<byte[]>.Default.GetHashCode(bytes);
+            // The byte array is hashed by content, so two equal-content copies hash alike, as
+            // Equals requires.
+            hashCode = hashCode * -1521134295 + (bytes == null ? 0 : ((System.Collections.IStructuralEquatable) bytes).GetHashCode(EqualityComparer<byte>.Default));
             return hashCode * -1521134295 + HasRawSource.GetHashCode();
         }
     }
@@ -701,8 +701,8 @@ namespace GrapeCity.Documents.Excel
 
         /// <summary>
         /// Buttons, drop-downs and label data are deep-cloned. The background image is shared by
-        /// reference. Decorations, masks, features, showTip, tabStop and worksheetOverlay are not
-        /// copied, so the clone keeps its field defaults: null, None, true and true.
+        /// reference. Decorations and masks are copied into new lists; features, showTip, tabStop
+        /// and worksheetOverlay are copied as they are.
         /// </summary>
         public object Clone()
         {
@@ -741,6 +741,20 @@ namespace GrapeCity.Documents.Excel
             }
 
             a.imageLayout = this.imageLayout;
+            a.showTip = this.showTip;
+            a.tabStop = this.tabStop;
+            a.features = this.features;
+            a.worksheetOverlay = this.worksheetOverlay;
+            if (this.decorations != null)
+            {
+                a.decorations = new List<GrapeCity.Documents.Excel.AutoIo.Styles.StyleRule>(this.decorations);
+            }
+
+            if (this.masks != null)
+            {
+                a.masks = new List<GrapeCity.Documents.Excel.AutoIo.Styles.StyleFlags>(this.masks);
+            }
+
             return a;
         }
 
