@@ -52,10 +52,9 @@ namespace GrapeCity.Documents.Excel {
             }
         }
         public void InvalidateJson() {
-            // When this cache is already null, the ancestors are not visited again. This holds as
-            // long as a parent's cached JSON is only built after its children's, which happens
-            // because a parent's JSON is produced by serializing its children.
-            if (this.json != null) {
+            // The ancestors are visited even when this cache is already null, because a parent's
+            // JSON is produced by serializing its children without building their own caches.
+            {
                 this.json = null;
                 // The cached JSON of every enclosing bag embeds this bag's JSON, so clearing it
                 // must travel up the parent chain. Lists such as ChildList are skipped over, and
@@ -92,8 +91,12 @@ namespace GrapeCity.Documents.Excel {
             this.InvalidateJson();
         }
         public void RemoveValue(PropertyKey a) {
-            if (this.entries.ContainsKey(a)) {
+            if (this.entries.TryGetValue(a, out var old)) {
                 this.entries.Remove(a);
+                if (old is IHasParent childNode) {
+                    childNode.Parent = null;
+                }
+                this.InvalidateJson();
             }
         }
         public bool HasValue(PropertyKey a) {
@@ -112,10 +115,13 @@ namespace GrapeCity.Documents.Excel {
             } else if (a.IsAutoCreated) {
                 // When a container key has no value yet, reading it creates an empty instance and
                 // stores it. A later Add on the returned list then goes into this bag, not into a
-                // throwaway object. The stored instance gets no parent, and the cached JSON is not
-                // cleared.
+                // throwaway object. The stored instance gets this bag as its parent, and the cached
+                // JSON is not cleared.
                 object obj = Activator.CreateInstance(a.ValueType);
                 this.entries.Add(a, obj);
+                if (obj is IHasParent childNode) {
+                    childNode.Parent = this;
+                }
                 return obj;
             }
             // For any other key, a missing value gives the key's default, and nothing is stored.
@@ -129,7 +135,7 @@ namespace GrapeCity.Documents.Excel {
                 // An empty collection is left out of the output. An auto-created list that was
                 // read but never filled therefore serializes the same as one that was never
                 // touched.
-                if (kv.Value is ICollection c && c.Count == 0) {
+                if (kv.Value is ICollection c && c.Count == 0 || kv.Value is IItemContainer && kv.Value is IEnumerable e && !e.GetEnumerator().MoveNext()) {
                     continue;
                 }
                 var value = kv.Value;
@@ -269,18 +275,18 @@ namespace GrapeCity.Documents.Excel {
                     if (!(this.entries.ContainsKey(kv.Key) && this.entries[kv.Key] != null)) {
                         // this doesn't have a value, copy from other.
                         if (kv.Value is ICloneable oc) {
-                            this.entries[kv.Key] = oc.Clone();
+                            this.SetValue(kv.Key, oc.Clone());
                         } else {
-                            this.entries[kv.Key] = kv.Value;
+                            this.SetValue(kv.Key, kv.Value);
                         }
                         changed = true;
                     } else {
                         var this_value = this.entries[kv.Key];
                         if (kv.Value == null) {
                             if (kv.Value is ICloneable oc) {
-                                this.entries[kv.Key] = oc.Clone();
+                                this.SetValue(kv.Key, oc.Clone());
                             } else {
-                                this.entries[kv.Key] = kv.Value;
+                                this.SetValue(kv.Key, kv.Value);
                             }
                             changed = true;
                         } else {
@@ -313,9 +319,9 @@ namespace GrapeCity.Documents.Excel {
                 if (!(this.entries.ContainsKey(kv.Key) && this.entries[kv.Key] != null)) {
                     // this doesn't have a value, copy from other.
                     if (kv.Value is ICloneable oc) {
-                        this.entries[kv.Key] = oc.Clone();
+                        this.SetValue(kv.Key, oc.Clone());
                     } else {
-                        this.entries[kv.Key] = kv.Value;
+                        this.SetValue(kv.Key, kv.Value);
                     }
                     changed = true;
                 } else {
@@ -325,9 +331,9 @@ namespace GrapeCity.Documents.Excel {
                     if (kv.Value == null ||
                         this_value.GetType() != kv.Value.GetType()) {
                         if (kv.Value is ICloneable oc) {
-                            this.entries[kv.Key] = oc.Clone();
+                            this.SetValue(kv.Key, oc.Clone());
                         } else {
-                            this.entries[kv.Key] = kv.Value;
+                            this.SetValue(kv.Key, kv.Value);
                         }
                         changed = true;
                     } else {
@@ -338,9 +344,9 @@ namespace GrapeCity.Documents.Excel {
                         } else {
                             // sealed values are not compared but directly copied.
                             if (kv.Value is ICloneable oc) {
-                                this.entries[kv.Key] = oc.Clone();
+                                this.SetValue(kv.Key, oc.Clone());
                             } else {
-                                this.entries[kv.Key] = kv.Value;
+                                this.SetValue(kv.Key, kv.Value);
                             }
                             changed = true;
                         }
@@ -469,6 +475,14 @@ namespace GrapeCity.Documents.Excel {
                 node.Parent = this;
             }
         }
+        private void NotifyChanged() {
+            for (IHasParent node = this.parent; node != null; node = node.Parent) {
+                if (node is PropertyBag bag) {
+                    bag.InvalidateJson();
+                    return;
+                }
+            }
+        }
         private void Detach(object a) {
             // The link is cleared only when this list is still the parent, so an item that was
             // moved elsewhere keeps its new owner.
@@ -499,10 +513,12 @@ namespace GrapeCity.Documents.Excel {
         public void Add(object item) {
             this.items.Add((T)item);
             this.Attach(item);
+            this.NotifyChanged();
         }
         public void Add(T item) {
             this.items.Add(item);
             this.Attach(item);
+            this.NotifyChanged();
         }
         public void Clear() {
             foreach (var item in this.items) {
@@ -542,6 +558,7 @@ namespace GrapeCity.Documents.Excel {
         public void Insert(int a, T b) {
             this.items.Insert(a, b);
             this.Attach(b);
+            this.NotifyChanged();
         }
         public bool Remove(T a) {
             this.Detach(a);
