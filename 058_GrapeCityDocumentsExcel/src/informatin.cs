@@ -196,23 +196,23 @@ namespace GrapeCity.Documents.Excel
                 }
 
                 // A range suffix is added only for areas after the first. For relative areas the
-                // end coordinate is computed from Row and Column, not from LastRow and LastColumn.
+                // end coordinate is computed from LastRow and LastColumn plus the evaluation offset.
                 if (i > 0 && (region.ColumnCount > 1 || region.RowCount > 1))
                 {
                     refString.Append(":");
 
                     if (ectx.Sheet.Workbook.IsCalcDirty)
                     {
-                        var regionLastRow = region.IsAbsolute ? region.LastRow + 1 : ectx.RowOffset + region.Row + 1;
-                        var regionLastCol = region.IsAbsolute ? region.LastColumn + 1 : ectx.ColumnOffset + region.Column + 1;
+                        var regionLastRow = region.IsAbsolute ? region.LastRow + 1 : ectx.RowOffset + region.LastRow + 1;
+                        var regionLastCol = region.IsAbsolute ? region.LastColumn + 1 : ectx.ColumnOffset + region.LastColumn + 1;
 
                         ReferenceTextWriter.AppendNamedIndex(refString, "R", regionLastRow, false);
                         ReferenceTextWriter.AppendNamedIndex(refString, "C", regionLastCol, false);
                     }
                     else
                     {
-                        var regionLastRow = region.IsAbsolute ? region.LastRow + 1 : ectx.RowOffset + region.Row + 1;
-                        var regionLastCol = region.IsAbsolute ? region.LastColumn + 1 : ectx.ColumnOffset + region.Column + 1;
+                        var regionLastRow = region.IsAbsolute ? region.LastRow + 1 : ectx.RowOffset + region.LastRow + 1;
+                        var regionLastCol = region.IsAbsolute ? region.LastColumn + 1 : ectx.ColumnOffset + region.LastColumn + 1;
 
                         ReferenceTextWriter.AppendColumnLetters(refString, regionLastCol, false);
                         ReferenceTextWriter.AppendRowNumber(refString, regionLastRow, false);
