@@ -200,7 +200,7 @@ namespace GrapeCity.Documents.Excel
         private ITextRun SlicePlainText(int start, int length)
         {
             string plainText = GetPlainText();
-            if (start < plainText.Length)
+            if (plainText != null && start < plainText.Length)
             {
                 RichTextRun result = null;
                 string before = plainText.Substring(0, start);
@@ -463,9 +463,9 @@ namespace GrapeCity.Documents.Excel
 
         /// <summary>
         /// Returns (run index, offset within that run) for a character position, or null when the
-        /// position lies past the last run. The end of each run is inclusive, so a position on a
-        /// boundary maps to the earlier run. For example, with runs "abc","def", position 3 gives
-        /// (0,3), not (1,0). Null runs are skipped but still take up an index.
+        /// position lies past the last run. The end of each run is exclusive, so a position on a
+        /// boundary maps to the later run. For example, with runs "abc","def", position 3 gives
+        /// (1,0), not (0,3). Null runs are skipped but still take up an index.
         /// </summary>
         private Tuple<int, int> FindRunPosition(List<RichTextRun> source, int position)
         {
@@ -476,9 +476,9 @@ namespace GrapeCity.Documents.Excel
                 RichTextRun run = source[i];
                 if (run != null)
                 {
-                    // Upper bound is <= rather than <, which gives the boundary behaviour
+                    // Upper bound is < rather than <=, which gives the boundary behaviour
                     // described above.
-                    if (position >= runStart && position <= runStart + run.Text.Length)
+                    if (position >= runStart && position < runStart + run.Text.Length)
                     {
                         int item = i;
                         offset = position - runStart;
@@ -562,7 +562,7 @@ namespace GrapeCity.Documents.Excel
 
         /// <summary>
         /// A run whose font is null or has no parts flagged reports the cell's default font
-        /// instead. That font is a copy from DefaultFormat.
+        /// instead. That font is a copy from DefaultFormat and is stored on the run.
         /// </summary>
         public IFont Font
         {
@@ -571,7 +571,8 @@ namespace GrapeCity.Documents.Excel
                 FontStyle2 font;
                 if (run.Font == null || run.Font.Flags == FontParts.None)
                 {
-                    font = owner.DefaultFormat();
+                    run.Font = owner.DefaultFormat();
+                    font = run.Font;
                 }
                 else
                 {
@@ -976,13 +977,13 @@ namespace GrapeCity.Documents.Excel
         }
 
         /// <summary>
-        /// Merges all styles into styles[0] itself, not into a copy, through Subsumes in list
+        /// Merges all styles into a copy of styles[0], not into styles[0] itself, through Subsumes in list
         /// order. A null first entry is replaced by a new style. A null entry after that is
         /// skipped.
         /// </summary>
         private FontStyle2 GetMergedStyle()
         {
-            FontStyle2 style = styles[0];
+            FontStyle2 style = styles[0] != null ? (FontStyle2)styles[0].Clone() : null;
             if (style == null)
             {
                 style = new FontStyle2();

@@ -700,6 +700,16 @@ namespace GrapeCity.Documents.Tests
                 System.Threading.Thread.CurrentThread.CurrentCulture = culture;
             }
         }
+        // Characters from the first character of a later rich text run give that character.
+        [Fact]
+        public void CharactersFromTheStartOfALaterRunGiveThatCharacter()
+        {
+            var workbook = new Workbook();
+            IRange cell = workbook.Worksheets[0].Range["A1"];
+            cell.RichText.Add("abc");
+            cell.RichText.Add("def");
+            Assert.Equal("d", cell.Characters(3, 1).Text);
+        }
 
         // A table's custom filters with whitespace between them read back as just those filters.
         [Fact]
