@@ -77,8 +77,8 @@ namespace GrapeCity.Documents.Excel
 
         public int Count
         {
-            // The count follows the range's current column count, but the item list below is built
-            // only once.
+            // The count follows the range's current column count, and the item list below is rebuilt
+            // when the range has grown past it.
             get { return autoFilter.Range.ColumnCount; }
         }
 
@@ -92,9 +92,9 @@ namespace GrapeCity.Documents.Excel
                 }
 
                 // On first access this fills one empty item per column, then attaches each column
-                // rule by its ColumnId. If the range later grows past the cached list, indexing
-                // can fail.
-                if (items == null)
+                // rule by its ColumnId. If the range later grows past the cached list, the list is
+                // built again.
+                if (items == null || items.Count < autoFilter.Range.ColumnCount)
                 {
                     this.items = new List<FilterItem2>();
                     for (int j = autoFilter.Range.ColumnCount; j > 0; j--)

@@ -700,6 +700,22 @@ namespace GrapeCity.Documents.Tests
                 System.Threading.Thread.CurrentThread.CurrentCulture = culture;
             }
         }
+
+        // A table's filters, once read, still give a filter for a column the table gains afterwards.
+        [Fact]
+        public void TableFiltersReachAColumnAddedAfterReadingThem()
+        {
+            var workbook = new Workbook();
+            IWorksheet sheet = workbook.Worksheets[0];
+            sheet.Range["A1:C3"].Value = new object[,] { { "a", "b", "c" }, { 1d, 2d, 3d }, { 4d, 5d, 6d } };
+            ITable table = sheet.Tables.Add(sheet.Range["A1:B3"], true);
+            IFilters filters = table.AutoFilter.Filters;
+            Assert.False(filters[0].On);
+            table.Resize(sheet.Range["A1:C3"]);
+            Assert.Equal(3, filters.Count);
+            Assert.False(filters[2].On);
+        }
+
         // Characters from the first character of a later rich text run give that character.
         [Fact]
         public void CharactersFromTheStartOfALaterRunGiveThatCharacter()
