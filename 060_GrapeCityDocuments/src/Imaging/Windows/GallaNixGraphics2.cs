@@ -276,7 +276,10 @@ namespace GrapeCity.Documents.Imaging.Windows
       public RectangleF GetBounds()
       {
         if (_hasFigures)
+        {
+          Close();
           return _geometry.GetBounds().ToRectangleF();
+        }
         return RectangleF.Empty;
       }
 
@@ -284,6 +287,7 @@ namespace GrapeCity.Documents.Imaging.Windows
       {
         if (_hasFigures)
         {
+          Close();
           var m = new DX.Matrix3x2(transform.M11, transform.M12, transform.M21, transform.M22, transform.M31, transform.M32);
           return _geometry.GetBounds(m).ToRectangleF();
         }
