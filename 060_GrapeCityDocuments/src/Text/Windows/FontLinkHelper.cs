@@ -99,10 +99,10 @@ namespace GrapeCity.Documents.Text.Windows
                             for (int j = 0; j < values.Length; j++)
                             {
                                 string[] linkedFontEntry = values[j].Split(',');
-                                // Only "file,face" entries trigger a load, and only when no font
-                                // from that file name is loaded yet, so a file is never registered
-                                // twice.
-                                if (linkedFontEntry.Length == 2 && fontCollection.FindFileName(linkedFontEntry[0]) == null)
+                                // Only "file,face" and "file,face,actual,setting" entries trigger a
+                                // load, and only when no font from that file name is loaded yet, so
+                                // a file is never registered twice.
+                                if ((linkedFontEntry.Length == 2 || linkedFontEntry.Length == 4) && fontCollection.FindFileName(linkedFontEntry[0]) == null)
                                 {
                                     string fontFileName = Path.Combine(sFontsFolder, linkedFontEntry[0]);
                                     if (File.Exists(fontFileName))

@@ -62,9 +62,9 @@ namespace GrapeCity.QuaveRen.Drawing.Core
 						for (var j = 0; j < linkedFontArray.Length; j++)
 						{
 							var linkedFont = linkedFontArray[j].Split(new[] { ',' });
-							// Skips entries that are not exactly "file,face" or whose file is
-							// already loaded.
-							if (linkedFont.Length != 2 || fontCollection.FindFileName(linkedFont[0]) != null) continue;
+							// Skips entries that are not "file,face" or "file,face,actual,setting",
+							// or whose file is already loaded.
+							if ((linkedFont.Length != 2 && linkedFont.Length != 4) || fontCollection.FindFileName(linkedFont[0]) != null) continue;
 
 							var fontFilePath = System.IO.Path.Combine(_fontsPath, linkedFont[0]);
 							if (System.IO.File.Exists(fontFilePath))
