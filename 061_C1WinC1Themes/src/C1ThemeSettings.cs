@@ -55,7 +55,7 @@ namespace C1.Win.C1Themes
         internal static Color _findColorValue(string themeSettigsString, string parameterName)
         {
             string strColor = _findStringArgument(themeSettigsString, parameterName);
-            if (strColor.Length < 12)
+            if (strColor == null || strColor.Length < 12)
             {
                 return Color.Empty;
             }
@@ -83,6 +83,10 @@ namespace C1.Win.C1Themes
         internal static string _findStringArgument(string themeSettigsString, string parameterName)
         {
             int index = themeSettigsString.IndexOf(parameterName);
+            if (index < 0)
+            {
+                return null;
+            }
             int start = themeSettigsString.IndexOf("=", index) + 1;
             int end = themeSettigsString.IndexOf(";", start);
             return themeSettigsString.Substring(start, end - start);

@@ -165,5 +165,14 @@ namespace GrapeCity.Win.Spread.Tests
             Assert.False(bag.Children.Contains("Primary"));
             Assert.Same(bag.Children[0], bag.Children["Accent"]);
         }
+
+        [Fact]
+        public void MaterialSettingsWithoutASecondaryColourKeepThePrimaryOne()
+        {
+            var settings = (C1MaterialThemeSettings)C1ThemeSettings.FromString("ThemeFamily=1;PrimaryColor=255033150243;");
+            Assert.Equal(Color.FromArgb(255, 33, 150, 243), settings.PrimaryColor);
+            Assert.Equal(Color.Empty, settings.SecondaryColor);
+            Assert.Null(C1ThemeSettings.FromString("PrimaryColor=255033150243;"));
+        }
     }
 }
