@@ -225,6 +225,8 @@ namespace C1.Win.C1Themes.Design
     }
 
     private void dgvControls_CellContentClick(object sender, DataGridViewCellEventArgs e) {
+      if (e.RowIndex < 0)
+        return;
       var oi = _objects[e.RowIndex];
       if (e.ColumnIndex == 3) {
         OpenSettingsDialog(oi);
@@ -283,7 +285,8 @@ namespace C1.Win.C1Themes.Design
       foreach (var oi in _objects) {
         // Each object is bracketed by changing and changed calls around its SetTheme and
         // SetThemeSettings.
-        _designer.ChangeService.OnComponentChanging(oi.Obj, null);
+        if (_designer.ChangeService != null)
+          _designer.ChangeService.OnComponentChanging(oi.Obj, null);
         _designer.ThemeController.SetTheme(oi.Obj, oi.ThemeName);
         var se = oi.Settings;
         if (se == null && C1ThemeController.IsDefaultThemeName(oi.ThemeName)) {
@@ -293,7 +296,8 @@ namespace C1.Win.C1Themes.Design
           se = (C1ThemeController.IsDefaultThemeName(_defaultThemeInfo.ThemeName) ? _appThemeInfo.Settings : _defaultThemeInfo.Settings);
         }
         _designer.ThemeController.SetThemeSettings(oi.Obj, se);
-        _designer.ChangeService.OnComponentChanged(oi.Obj, null, null, null);
+        if (_designer.ChangeService != null)
+          _designer.ChangeService.OnComponentChanged(oi.Obj, null, null, null);
       }
 
       if (_designer.ChangeService != null) {
