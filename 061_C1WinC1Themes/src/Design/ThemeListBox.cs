@@ -47,6 +47,7 @@ namespace C1.Win.C1Themes.Design
 			if (current == index && height <= clientHeight)
 				return;
 
+			current = index;
 			height = this.GetItemHeight(current);
 
 			// A row at least as tall as the view is put at the top.
@@ -65,7 +66,7 @@ namespace C1.Win.C1Themes.Design
 				current--;
 			}
 
-			this.TopIndex = (height <= clientHeight) ? current : current + 1;
+			this.TopIndex = (height <= clientHeight) ? current + 1 : current + 2;
 		}
 
 		protected override void OnMeasureItem(MeasureItemEventArgs e)
