@@ -937,8 +937,8 @@ namespace C1.Win.C1Themes.Serialization
 		/// <returns></returns>
 		public object Read(XmlReader reader)
 		{
-			// Clears state from any earlier run. m_ser is not cleared, so Obj can still hold the
-			// root of a previous run until ReadObject sets it.
+			// Clears state from any earlier run, including m_ser, so ReadObject sets the new root.
+			m_ser = null;
 			m_reader = reader;
 			m_refs.Clear();
 			m_log.Clear();
