@@ -212,11 +212,12 @@ namespace C1.Win.C1Themes.Shared
                     else
                     {
                         // perform explicit clipping
+                        Bitmap copy = null;
                         if (img is Metafile) // workaround for http://support.microsoft.com/kb/831419/en-us
                         {
                             // Metafiles are drawn through a Bitmap copy when clipping applies, as
                             // the linked knowledge-base note describes.
-                            img = new Bitmap(img);
+                            img = copy = new Bitmap(img);
                         }
 
                         // The previous clip region is restored after drawing so the intersection
@@ -226,6 +227,11 @@ namespace C1.Win.C1Themes.Shared
                             g.IntersectClip(bounds);
                             g.DrawImage(img, imgBounds);
                             g.Clip = oldClip;
+                        }
+
+                        if (copy != null)
+                        {
+                            copy.Dispose();
                         }
                     }
 
