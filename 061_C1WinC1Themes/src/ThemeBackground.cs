@@ -115,11 +115,11 @@ namespace C1.Win.C1Themes
                 return Convert(ThemeBackgroundType.Solid);
             // When the mask allows more than one kind, the order of these tests picks the winner:
             // two-colour linear, then two-colour radial, then the multi-colour kinds.
-            if ((allowedTypes & ThemeBackgroundType.TwoColorLinear) != 0)
+            if ((allowedTypes & ThemeBackgroundType.TwoColorLinear) == ThemeBackgroundType.TwoColorLinear)
                 return Convert(ThemeBackgroundType.TwoColorLinear);
-            if ((allowedTypes & ThemeBackgroundType.TwoColorRadial) != 0)
+            if ((allowedTypes & ThemeBackgroundType.TwoColorRadial) == ThemeBackgroundType.TwoColorRadial)
                 return Convert(ThemeBackgroundType.TwoColorRadial);
-            if ((allowedTypes & ThemeBackgroundType.MultiColorLinear) != 0)
+            if ((allowedTypes & ThemeBackgroundType.MultiColorLinear) == ThemeBackgroundType.MultiColorLinear)
                 return Convert(ThemeBackgroundType.MultiColorLinear);
             if ((allowedTypes & ThemeBackgroundType.MultiColorRadial) != 0)
                 return Convert(ThemeBackgroundType.MultiColorRadial);
