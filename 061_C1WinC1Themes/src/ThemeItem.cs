@@ -80,6 +80,10 @@ namespace C1.Win.C1Themes
     {
       SetFlag(HiddenFlag, false);
       _ref = null;
+      _displayName = null;
+      _description = null;
+      VisibleChildList = null;
+      HiddenChildList = null;
       if (_children != null) ((ISerializable)_children).Reset();
     }
 
