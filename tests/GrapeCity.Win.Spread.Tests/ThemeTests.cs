@@ -167,6 +167,24 @@ namespace GrapeCity.Win.Spread.Tests
         }
 
         [Fact]
+        public void AThemeWithAnImageIsSavedAndLoadsTheImageBack()
+        {
+            var theme = MakeTheme(Color.Red);
+            using (var picture = new Bitmap(7, 5))
+            {
+                theme.Children[0].Children[0].Children.AddInt(new ImageProp { Name = "Logo", Value = new ThemeImage(picture) });
+                var stream = new MemoryStream();
+                theme.Save(stream);
+
+                var loaded = new C1Theme();
+                loaded.Load(new MemoryStream(stream.ToArray()));
+                var image = loaded.GetImage(@"BaseThemeProperties\Material\Logo");
+                Assert.NotNull(image);
+                Assert.Equal(new Size(7, 5), image.Size);
+            }
+        }
+
+        [Fact]
         public void MaterialSettingsWithoutASecondaryColourKeepThePrimaryOne()
         {
             var settings = (C1MaterialThemeSettings)C1ThemeSettings.FromString("ThemeFamily=1;PrimaryColor=255033150243;");

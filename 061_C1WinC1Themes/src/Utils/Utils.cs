@@ -623,7 +623,7 @@ namespace C1.Win.C1Themes.Utils
 					// determine the metafile's original format (Emf or Wmf). If you need to preserve a
 					// metafile's original format, use the GetMetafileHeader method to get a
 					// MetafileHeader that specifies the format."
-					if ((ImageCodecInfo)m_findEncoderMethod.Invoke(imageFormat, null) == null)
+					if (FindEncoder(imageFormat) == null)
 					{
 						// If it fails, it fails.
 						image.Save(ms, ImageFormat.Png);
