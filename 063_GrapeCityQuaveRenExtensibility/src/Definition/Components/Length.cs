@@ -654,8 +654,10 @@ namespace GrapeCity.QuaveRen.Extensibility.Definition.Components
 		/// </summary>
 		public string ToString(IFormatProvider provider)
 		{
-			// Output keeps the original unit, for example "1.5cm". Invalid and undefined lengths
-			// fall to the default branch and print "0in".
+			// Output keeps the original unit, for example "1.5cm". Invalid lengths return their
+			// cached original text. Undefined lengths fall to the default branch and print "0in".
+			if (!IsValid && !IsUndefined)
+				return InvalidString;
 			switch (OriginalUnit)
 			{
 				case Unit.Centimeters:
