@@ -86,8 +86,8 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components.Map.GeoData
 		{
 			get
 			{
-				// Throws when there are no rings, unlike Bounds, which falls back to Empty.
-				return ExteriorRing.Center;
+				// Falls back to the default point when there are no rings, as Bounds falls back to Empty.
+				return ExteriorRing != null ? ExteriorRing.Center : default(PointFEx);
 			}
 		}
 
