@@ -64,9 +64,8 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components.Map.GeoData
 
 		public override RectangleFEx Bounds
 		{
-			// Uses exterior rings only; a polygon with no rings would throw on its null
-			// ExteriorRing.
-			get { return _bounds ?? (_bounds = GetPointsBounds(Polygons.SelectMany(x => x.ExteriorRing.Points))).Value; }
+			// Uses exterior rings only; polygons with no rings are skipped.
+			get { return _bounds ?? (_bounds = IsEmpty ? RectangleFEx.Empty : GetPointsBounds(Polygons.Where(x => x.ExteriorRing != null).SelectMany(x => x.ExteriorRing.Points))).Value; }
 		}
 
 		#endregion Properties 
