@@ -58,12 +58,18 @@ namespace GrapeCity.QuaveRen.Extensibility
 			// The previous provider is saved so the one-time provider does not outlive this call.
 			var currentServiceProvider = this.ServiceProvider;
 			this.ServiceProvider = serviceProvider;
-			// If the abstract overload throws, the restore below is skipped and the one-time
-			// provider stays installed. Concurrent calls on one instance also see each other's
+			// The previous provider is restored even if the abstract overload throws.
+			// Concurrent calls on one instance also see each other's
 			// provider.
-			var resource = this.GetResource(resourceInfo);
-			this.ServiceProvider = currentServiceProvider;
-			return resource;
+			try
+			{
+				var resource = this.GetResource(resourceInfo);
+				return resource;
+			}
+			finally
+			{
+				this.ServiceProvider = currentServiceProvider;
+			}
 		}
 	}
 }

@@ -76,8 +76,14 @@ namespace GrapeCity.QuaveRen
             {
                 var storedServiceProvider = ServiceProvider;
                 ServiceProvider = serviceProvider;
-                resource = GetResource(resourceInfo);
-                ServiceProvider = storedServiceProvider;
+                try
+                {
+                    resource = GetResource(resourceInfo);
+                }
+                finally
+                {
+                    ServiceProvider = storedServiceProvider;
+                }
             }
 
             return resource;
