@@ -109,7 +109,8 @@ internal sealed class SvgDrawingCanvas: IDrawingCanvasEx, IDrawingCanvas
       // does not add fills to a stale path.
       this._barcodePath = null;
       this._barcodeBrush = null;
-      this._currentLayoutArea = this._currentContainerArea.Pop();
+      this._currentContainerArea.Pop();
+      this._currentLayoutArea = this._currentContainerArea.Count > 0 ? this._currentContainerArea.Peek() : null;
     }
 
     void IDrawingCanvasEx.DrawStringWithDelayedContent(FontInfo font, BrushEx brush, RectangleF layoutRectangle, StringFormatEx format, ITextItem textBox)
