@@ -139,9 +139,12 @@ internal sealed class SvgGenerator : IGenerator, IDisposable
 	{
 		if (_interactivityType == InteractivityType.Embedded)
 		{
-			// Uses the current running offset, not the source page offset, so the view is placed
-			// below the most recently added page.
-			_graphics.AddView(sourcePage + "_" + key, new RectangleF(targetArea.X, targetArea.Y + _verticalOffset, targetArea.Width, targetArea.Height).ToSvgRect());
+			// Uses the target page offset, falling back to the current running offset when the
+			// target page has not been added yet.
+			float pageOffset;
+			if (!_verticalOffsets.TryGetValue(targetPage, out pageOffset))
+				pageOffset = _verticalOffset;
+			_graphics.AddView(sourcePage + "_" + key, new RectangleF(targetArea.X, targetArea.Y + pageOffset, targetArea.Width, targetArea.Height).ToSvgRect());
 		}
 		else if (_interactivityType == InteractivityType.Action)
 		{
@@ -152,7 +155,7 @@ internal sealed class SvgGenerator : IGenerator, IDisposable
 			// Target coordinates are converted to pixels and formatted with invariant culture, so
 			// the decimal separator is always a dot.
 			var target = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0} {1}", targetArea.X.ToSvgX(), targetArea.Y.ToSvgY());
-			RenderCustomAttributes("bookmark", target, sourceArea, targetPage);
+			RenderCustomAttributes("bookmark", target, sourceArea.ToSvgRect(), targetPage);
 		}
 	}
 
