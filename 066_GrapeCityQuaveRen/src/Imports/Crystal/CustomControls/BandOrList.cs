@@ -232,11 +232,10 @@ namespace GrapeCity.QuaveRen.Imports.Crystal.CustomControls
         {
             DataGrouping result = null;
 
-            // The scan stops at the first group that has an empty name or has an expression. A
-            // named group with no expression is skipped.
+            // The scan stops at the first group that has an expression. A group with no
+            // expression is skipped.
             for (;index != _groups.Count;index++)
-                if (String.IsNullOrEmpty(_groups[index].Name) ||
-                    _groups[index].GroupExpression != null)
+                if (_groups[index].GroupExpression != null)
                     break;
 
             //if index is past the group count, then add the detail grouping
