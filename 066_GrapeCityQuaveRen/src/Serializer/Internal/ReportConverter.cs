@@ -69,6 +69,9 @@ namespace GrapeCity.QuaveRen.Serializer.Internal
 				_rptGroupFields.Clear();
 				_rptParameters.Clear();
 				_groupCount = 0;
+				_isXmlDataSoure = false;
+				_xmlDataSourceDocument = null;
+				_xmlFilePath = "";
 
 				//Load report doucment
 				CR10Engine.ReportDocument rptCrystal = new CR10Engine.ReportDocument();
