@@ -145,7 +145,6 @@ namespace GrapeCity.BI.Data.DataProviders.Json
                 if (first == ';')
                     return stringBuilder.ToString();
                 stringBuilder.Append(TextFieldTokenizer.ReadToChar(reader, ';', false));
-                reader.Read();
                 return stringBuilder.ToString();
             }
 

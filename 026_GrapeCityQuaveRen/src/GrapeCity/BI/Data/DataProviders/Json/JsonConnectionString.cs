@@ -125,9 +125,7 @@ namespace GrapeCity.BI.Data.DataProviders.Json {
                         return result.ToString();
                     default:
                         result.Append(QuaveRen.Core.DataProviders.Support.StringReaderExtensions.ReadUntilChar(b, ';', false));
-                        // Consumes the ';' after a plain value; the caller's following skip then
-                        // begins inside the next pair.
-                        b.Read();
+                        // Leaves the ';' after a plain value for the caller's following skip.
                         return result.ToString();
                 }
 
