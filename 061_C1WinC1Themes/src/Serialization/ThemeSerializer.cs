@@ -800,7 +800,7 @@ namespace C1.Win.C1Themes.Serialization
 
 				if (themeItem.Ref.Name == BackImagePropName || themeItem.Ref.Name == BackImageAlignmentPropName || themeItem.Ref.Name == BackImageScalingPropName)
 				{
-					ThemePropBase nonBackgroundRefProp = themeItem.Ref.Parent.Children.GetItemByPath(themeItem.Ref.Name) as ThemePropBase;
+					ThemePropBase nonBackgroundRefProp = themeItem.Ref.Parent.Parent.Children.GetItemByPath(themeItem.Ref.Name) as ThemePropBase;
 					if (nonBackgroundRefProp != null && !nonBackgroundRefProp.Hidden)
 					{
 						themeItem.Ref = nonBackgroundRefProp;
