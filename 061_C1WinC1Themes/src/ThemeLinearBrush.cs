@@ -369,7 +369,8 @@ namespace C1.Win.C1Themes
 		    // colors.
 		    var result = new LinearGradientBrush(brushRect, Color.White, Color.Black, Angle);
             result.GammaCorrection = GammaCorrection;
-			result.InterpolationColors = interpolationColors;
+			if (interpolationColors != null)
+				result.InterpolationColors = interpolationColors;
 			return result;
 		}
 

@@ -185,6 +185,14 @@ namespace GrapeCity.Win.Spread.Tests
         }
 
         [Fact]
+        public void AMultiColourLinearBrushWithoutColoursStillPaints()
+        {
+            var brush = new ThemeMultiColorLinearBrush { Angle = 90 };
+            using (var gdiBrush = brush.GetBrush(new Rectangle(0, 0, 10, 10)))
+                Assert.NotNull(gdiBrush);
+        }
+
+        [Fact]
         public void MaterialSettingsWithoutASecondaryColourKeepThePrimaryOne()
         {
             var settings = (C1MaterialThemeSettings)C1ThemeSettings.FromString("ThemeFamily=1;PrimaryColor=255033150243;");
