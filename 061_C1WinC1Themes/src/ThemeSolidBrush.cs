@@ -38,6 +38,7 @@ namespace C1.Win.C1Themes
 
 		protected override void SerializeReset()
 		{
+			this.color = defColor;
 		}
 
 		protected override void SerializeReadProp(Serializer serializer, string propName, Type type, string objectName)
