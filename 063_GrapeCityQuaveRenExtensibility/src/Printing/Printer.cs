@@ -466,7 +466,8 @@ namespace GrapeCity.QuaveRen.Extensibility.Printing
                 if (!_isPrintControllerInitialized)
                 {
                     // Goes through the setter so the event handlers move onto the new controller.
-                    PrintController = _printControllerInitializer();
+                    if (_printControllerInitializer != null)
+                        PrintController = _printControllerInitializer();
                     _isPrintControllerInitialized = true;
                 }
                 return base.PrintController;
