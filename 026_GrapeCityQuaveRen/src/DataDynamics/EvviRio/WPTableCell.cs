@@ -419,7 +419,7 @@ namespace DataDynamics.EvviRio
 		/// </summary>
 		IInternalTableCell IInternalTableCell.ShallowClone()
 		{
-			var cell = new WPTableCell
+			var cell = new WPTableCell(m_isHtmlCell)
 			{
 				TableCellInfo = this.TableCellInfo,
 				attributes = attributes,

@@ -979,7 +979,7 @@ namespace DataDynamics.EvviRio
         /// </summary>
         IInternalTableCell IInternalTableCell.ShallowClone()
         {
-            return new WPTableCell
+            return new WPTableCell(m_isHtmlCell)
             {
                 TableCellInfo = TableCellInfo,
                 attributes = attributes,
