@@ -182,6 +182,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
         public void InvalidateRegion(DoubleRect region)
         {
             LayoutDirty = true;
+            Parent?.InvalidateChildren();
             foreach (var item in Children)
             {
                 if (item.Bounds.OverlapsStrictly(region))
