@@ -4,7 +4,7 @@ using System.Xml.Linq;
 using GrapeCity.QuaveRen.VisualStudio.Wizard;
 using Xunit;
 
-/// <summary>The report template wizards of Visual Studio's new item and new project dialogs (issue 49).</summary>
+/// <summary>The report template wizards of Visual Studio's new item and new project dialogs.</summary>
 public class WizardFaultTests
 {
     /// <summary>

@@ -13,7 +13,7 @@ using Xunit;
 namespace GrapeCity.QuaveRen.Tests
 {
 	/// <summary>
-	/// The page designer's data dialogs (issue 32) behind the Designer's licence check: a report opened on the designer
+	/// The page designer's data dialogs behind the Designer's licence check: a report opened on the designer
 	/// host through the Designer's loader, whose schema service (SmartDataSourceSchemaProvider) the data set dialog's
 	/// query step checks a query with and takes the data set's fields from; the data source and data set dialogs
 	/// driven as their controls and OK button drive them.

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace GrapeCity.QuaveRen.Tests
 {
-	/// <summary>Faults found by use in the section designer and the section report (issue 49).</summary>
+	/// <summary>Faults found by use in the section designer and the section report.</summary>
 	public class DesignerFaultTests
 	{
 		/// <summary>

@@ -12,7 +12,7 @@ using TextBox = GrapeCity.QuaveRen.PageReportModel.TextBox;
 namespace GrapeCity.QuaveRen.Tests
 {
 	/// <summary>
-	/// The page report expression editor (issue 32) as the property grid opens it: a text box's Value on a report opened
+	/// The page report expression editor as the property grid opens it: a text box's Value on a report opened
 	/// in the designer host (behind the Designer's licence check, as PageDesignerJobTests).
 	/// </summary>
 	public class ExpressionEditorJobTests : IDisposable

@@ -14,7 +14,7 @@ using Xunit;
 namespace GrapeCity.QuaveRen.Tests
 {
 	/// <summary>
-	/// The page report item designers (issue 32) on the design surface as the Designer hosts a page report: the
+	/// The page report item designers on the design surface as the Designer hosts a page report: the
 	/// designer host (<c>DesignerHost</c>) loads the report through the Designer's loader (<c>HostingDesignerLoader</c>),
 	/// which makes the <c>PageReport</c> the root and sites the report's items with their designers.
 	/// </summary>

@@ -19,7 +19,7 @@ namespace GrapeCity.QuaveRen.Tests
 	using Size = System.Drawing.Size;
 
 	/// <summary>
-	/// The Windows viewer's page view under Mono (issue 49): the report pane the Viewer makes behind its licence check,
+	/// The Windows viewer's page view under Mono: the report pane the Viewer makes behind its licence check,
 	/// in a form, with scroll bars; and a page report's page drawn as the single page view draws it.
 	/// </summary>
 	public class ViewerMonoTests
