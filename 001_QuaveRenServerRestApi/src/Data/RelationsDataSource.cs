@@ -61,13 +61,13 @@ namespace QuaveRen.Server.RestApi.Data
 
 			// Only LogicalRelation entries are taken from the model; foreign keys come from the
 			// live schema below.
-			var lgrl = ((RelationalDataSourceView)dsv).Relations.Find(table).Where(x => x is LogicalRelation);
+			var logicalRelations = ((RelationalDataSourceView)dsv).Relations.Find(table).Where(x => x is LogicalRelation);
 			// With a null filter the whole foreign key schema is read. Matching is then done by
 			// table name only, not by schema.
-			var dbrl = GetDbRelations(dsv, table.DbTableName, null);
+			var dbRelations = GetDbRelations(dsv, table.DbTableName, null);
 			// The result is lazy: foreign keys are read when it is enumerated. It is sorted by
 			// name, and equal names from both sources are all kept.
-			return lgrl.Select(RelationInfo.CreateFromRelation).Concat(dbrl).OrderBy(x => x.Name);
+			return logicalRelations.Select(RelationInfo.CreateFromRelation).Concat(dbRelations).OrderBy(x => x.Name);
 		}
 
 		public string InsertLogicalRelation(SemanticModel model, Entity dorraViotity, IEnumerable<string> sourceColumns, Entity targetEntity, IEnumerable<string> targetColumns,
