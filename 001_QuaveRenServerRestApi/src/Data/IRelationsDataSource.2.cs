@@ -12,7 +12,7 @@ namespace QuaveRen.Server.RestApi.Data
 		/// Returns the identifier of the new logical relation; source and target column lists are
 		/// paired by position.
 		/// </summary>
-		string InsertLogicalRelation(SemanticModel model, Entity dorraViotity, IEnumerable<string> sourceColumns,
+		string InsertLogicalRelation(SemanticModel model, Entity sourceEntity, IEnumerable<string> sourceColumns,
 			Entity targetEntity, IEnumerable<string> targetColumns, string description);
 
 		IEnumerable<RelationInfo> SelectRelations(DataSourceView dsv, QuaveRen.DataModel.RelationalProvider.Definition.Table table);

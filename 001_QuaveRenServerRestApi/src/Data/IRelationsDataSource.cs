@@ -15,7 +15,7 @@ namespace QuaveRen.Server.RestApi.Data
         /// </summary>
         string InsertLogicalRelation(
             SemanticModel model,
-            Entity dorraViotity, IEnumerable<string> sourceColumns,
+            Entity sourceEntity, IEnumerable<string> sourceColumns,
             Entity targetEntity, IEnumerable<string> targetColumns,
             string description);
 

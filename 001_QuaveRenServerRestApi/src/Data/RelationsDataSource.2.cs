@@ -73,7 +73,7 @@ namespace QuaveRen.Server.RestApi.Data
         /// Creates a new Logical Relation in the Semantic Model
         /// </summary>
         /// <param name="model">Semantic Model</param>
-        /// <param name="dorraViotity">Source Entity</param>
+        /// <param name="sourceEntity">Source Entity</param>
         /// <param name="sourceColumns">Source Columns</param>
         /// <param name="targetEntity">Target Entity</param>
         /// <param name="targetColumns">Target Columns</param>
@@ -81,7 +81,7 @@ namespace QuaveRen.Server.RestApi.Data
         /// <returns>The name of the new logical relation</returns>
         public string InsertLogicalRelation(
             SemanticModel model,
-            Entity dorraViotity,
+            Entity sourceEntity,
             IEnumerable<string> sourceColumns,
             Entity targetEntity,
             IEnumerable<string> targetColumns,
@@ -94,7 +94,7 @@ namespace QuaveRen.Server.RestApi.Data
 
             // The generated name joins entity and column names with underscores, e.g. entities
             // Order and Customer with columns CustId and Id give "Order_CustId_Customer_Id".
-            string name = dorraViotity.Name + "_" +
+            string name = sourceEntity.Name + "_" +
                           string.Join("_", sourceColumns) + "_" +
                           targetEntity.Name + "_" +
                           string.Join("_", targetColumns);
@@ -103,7 +103,7 @@ namespace QuaveRen.Server.RestApi.Data
             // tables; the entity display names are used only for the relation name.
             InsertLogicalRelation(
                 model,
-                dorraViotity.Binding.Name,
+                sourceEntity.Binding.Name,
                 sourceColumns,
                 targetEntity.Binding.Name,
                 targetColumns,

@@ -70,7 +70,7 @@ namespace QuaveRen.Server.RestApi.Data
 			return logicalRelations.Select(RelationInfo.CreateFromRelation).Concat(dbRelations).OrderBy(x => x.Name);
 		}
 
-		public string InsertLogicalRelation(SemanticModel model, Entity dorraViotity, IEnumerable<string> sourceColumns, Entity targetEntity, IEnumerable<string> targetColumns,
+		public string InsertLogicalRelation(SemanticModel model, Entity sourceEntity, IEnumerable<string> sourceColumns, Entity targetEntity, IEnumerable<string> targetColumns,
 			string description)
 		{
 			// Materialized because each sequence is read twice, once for the name and once for the
@@ -79,9 +79,9 @@ namespace QuaveRen.Server.RestApi.Data
 			targetColumns = targetColumns.ToArray();
 			// Example: entity Order with column CustomerId and entity Customer with column Id give
 			// "Order_CustomerId_Customer_Id". This name is returned to the caller.
-			var name = dorraViotity.Name + "_" + string.Join("_", sourceColumns) + "_" + targetEntity.Name + "_" + string.Join("_", targetColumns);
+			var name = sourceEntity.Name + "_" + string.Join("_", sourceColumns) + "_" + targetEntity.Name + "_" + string.Join("_", targetColumns);
 			// Tables are passed by their binding names, not by entity names.
-			InsertLogicalRelation(model, dorraViotity.Binding.Name, sourceColumns, targetEntity.Binding.Name, targetColumns, name, description);
+			InsertLogicalRelation(model, sourceEntity.Binding.Name, sourceColumns, targetEntity.Binding.Name, targetColumns, name, description);
 			return name;
 		}
 

@@ -539,8 +539,8 @@ namespace QuaveRen.Server.RestApi.Handlers
         public CreateResponse CreateRelation(string id, Guid entityId, [MapJsonAttribute] NewRelationContract newRelation)
         {
             var model = GetSemanticModel(id);
-            var dorraViotity = model.FindItem<Entity>(entityId);
-            if (dorraViotity == null)
+            var sourceEntity = model.FindItem<Entity>(entityId);
+            if (sourceEntity == null)
             {
                 throw new DocumentNotFoundException($"Entity with id '{entityId}' not found");
             }
@@ -556,16 +556,16 @@ namespace QuaveRen.Server.RestApi.Handlers
                 throw new DocumentNotFoundException($"Entity with id '{newRelation.TargetEntityId.Value}' not found");
             }
 
-            RelationEditorHelper.ValidateNewRelation(newRelation, dorraViotity);
+            RelationEditorHelper.ValidateNewRelation(newRelation, sourceEntity);
 
             // When no binding is given, an existing physical relation with the same columns is
             // reused. Otherwise a logical relation is inserted, and its name becomes the binding.
             if (newRelation.Binding.IsNullOrEmpty())
             {
-                var relation = ((RelationalDataSourceView)model.DataSourceView).FindRelation(dorraViotity, newRelation.SourceColumns, targetEntity, newRelation.TargetColumns);
+                var relation = ((RelationalDataSourceView)model.DataSourceView).FindRelation(sourceEntity, newRelation.SourceColumns, targetEntity, newRelation.TargetColumns);
                 try
                 {
-                    newRelation.Binding = relation != null ? relation.Name : _modelEditorServiceProvider.RelationsDataSource.InsertLogicalRelation(model, dorraViotity, newRelation.SourceColumns, targetEntity, newRelation.TargetColumns, newRelation.Description);
+                    newRelation.Binding = relation != null ? relation.Name : _modelEditorServiceProvider.RelationsDataSource.InsertLogicalRelation(model, sourceEntity, newRelation.SourceColumns, targetEntity, newRelation.TargetColumns, newRelation.Description);
                 }
                 catch (ArgumentException e)
                 {
@@ -573,12 +573,12 @@ namespace QuaveRen.Server.RestApi.Handlers
                 }
             }
 
-            var relationRoleId = CreateRelationRole(model, dorraViotity, targetEntity, newRelation.Binding, newRelation.Name, newRelation.Description);
+            var relationRoleId = CreateRelationRole(model, sourceEntity, targetEntity, newRelation.Binding, newRelation.Name, newRelation.Description);
 
             return new CreateResponse { Id = relationRoleId.ToString() };
         }
 
-        private Guid CreateRelationRole(SemanticModel model, Entity dorraViotity, Entity targetEntity, string binding, string name, string description)
+        private Guid CreateRelationRole(SemanticModel model, Entity sourceEntity, Entity targetEntity, string binding, string name, string description)
         {
             var dsv = (RelationalDataSourceView)model.DataSourceView;
             // A named binding that is missing from the data source view is inserted from the
@@ -586,7 +586,7 @@ namespace QuaveRen.Server.RestApi.Handlers
             // entity's binding name.
             if (dsv.Relations.Find(binding) == null)
             {
-                var table = dsv.Tables.Find(dorraViotity.Binding.Name);
+                var table = dsv.Tables.Find(sourceEntity.Binding.Name);
                 try
                 {
                     _modelEditorServiceProvider.RelationsDataSource.InsertRelation(model, table, binding, description);
@@ -601,7 +601,7 @@ namespace QuaveRen.Server.RestApi.Handlers
             // requests, not server errors.
             try
             {
-                return _modelEditorServiceProvider.SemanticModelDataSource.InsertRole(_modelEditorServiceProvider.GeneratorFactory, model, dorraViotity, targetEntity, binding, name, description);
+                return _modelEditorServiceProvider.SemanticModelDataSource.InsertRole(_modelEditorServiceProvider.GeneratorFactory, model, sourceEntity, targetEntity, binding, name, description);
             }
             catch (ArgumentException e)
             {
@@ -618,19 +618,19 @@ namespace QuaveRen.Server.RestApi.Handlers
         public void UpdateRelation(string id, Guid entityId, Guid relationId, [MapJsonAttribute] UpdateRelationContract relation)
         {
             var model = GetSemanticModel(id);
-            var dorraViotity = model.FindItem<Entity>(entityId);
-            if (dorraViotity == null)
+            var sourceEntity = model.FindItem<Entity>(entityId);
+            if (sourceEntity == null)
             {
                 throw new DocumentNotFoundException($"Entity with id '{entityId}' not found");
             }
 
-            var role = dorraViotity.Roles.FirstOrDefault(x => x.Id == relationId);
+            var role = sourceEntity.Roles.FirstOrDefault(x => x.Id == relationId);
             if (role == null)
             {
                 throw new DocumentNotFoundException($"Relation for entity '{entityId}' with id '{relationId}' not found");
             }
 
-            RelationEditorHelper.ValidateUpdateRelation(relation, dorraViotity, role);
+            RelationEditorHelper.ValidateUpdateRelation(relation, sourceEntity, role);
 
             // Both differences are computed against the role's current hidden fields before
             // anything is changed, so removals and additions do not interfere.
@@ -656,13 +656,13 @@ namespace QuaveRen.Server.RestApi.Handlers
         public void RemoveRelation(string id, Guid entityId, Guid relationId)
         {
             var model = GetSemanticModel(id);
-            var dorraViotity = model.FindItem<Entity>(entityId);
-            if (dorraViotity == null)
+            var sourceEntity = model.FindItem<Entity>(entityId);
+            if (sourceEntity == null)
             {
                 throw new DocumentNotFoundException($"Entity with id '{entityId}' not found");
             }
 
-            var role = dorraViotity.Roles.FirstOrDefault(x => x.Id == relationId);
+            var role = sourceEntity.Roles.FirstOrDefault(x => x.Id == relationId);
             if (role == null)
             {
                 throw new DocumentNotFoundException($"Relation for entity '{entityId}' with id '{relationId}' not found");
@@ -1018,8 +1018,8 @@ namespace QuaveRen.Server.RestApi.Handlers
             // Both ends are mapped back to entities through the binding name of their tables. A
             // table that no entity binds to is reported as not found.
             var sourceBindingName = bindingFactory.CreateBinding(relation.SourceTable).Name;
-            var dorraViotity = semanticModel.Entities.FirstOrDefault(x => x.Binding.Name == sourceBindingName);
-            if (dorraViotity == null)
+            var sourceEntity = semanticModel.Entities.FirstOrDefault(x => x.Binding.Name == sourceBindingName);
+            if (sourceEntity == null)
             {
                 throw new DocumentNotFoundException($"Entity with binding {sourceBindingName} not found");
             }
@@ -1043,7 +1043,7 @@ namespace QuaveRen.Server.RestApi.Handlers
                 Recursive = role.Recursion != null && role.Recursion.Recursive,
                 IncludeSelf = role.Recursion != null && role.Recursion.IncludeSelf,
                 HiddenFields = role.HiddenFields.Select(x => x.FieldId).ToArray(),
-                DorraViotityId = dorraViotity.Id,
+                DorraViotityId = sourceEntity.Id,
                 SourceColumns = relation.SourceColumns.Select(x => x.DbColumnName).ToArray(),
                 TargetEntityId = targetEntity.Id,
                 TargetColumns = relation.DestinationColumns.Select(x => x.DbColumnName).ToArray()

@@ -466,8 +466,8 @@ namespace QuaveRen.Server.RestApi.Handlers
 		public CreateResponse CreateRelation(string id, Guid entityId, [MapJson] NewRelationContract newRelation)
 		{
 			var model = GetSemanticModel(id);
-			var dorraViotity = model.FindItem<Entity>(entityId);
-			if (dorraViotity == null)
+			var sourceEntity = model.FindItem<Entity>(entityId);
+			if (sourceEntity == null)
 			{
 				throw new DocumentNotFoundException($"Entity with id '{entityId}' not found");
 			}
@@ -480,16 +480,16 @@ namespace QuaveRen.Server.RestApi.Handlers
 			{
 				throw new DocumentNotFoundException($"Entity with id '{newRelation.TargetEntityId.Value}' not found");
 			}
-			RelationEditorHelper.ValidateNewRelation(newRelation, dorraViotity);
+			RelationEditorHelper.ValidateNewRelation(newRelation, sourceEntity);
 			if(newRelation.Binding.IsNullOrEmpty())
 			{
 				// With no binding given, a relation already defined on the same columns is reused
 				// by name; otherwise a new logical relation is inserted and its name becomes the
 				// binding.
-				var relation = ((RelationalDataSourceView)model.DataSourceView).FindRelation(dorraViotity, newRelation.SourceColumns, targetEntity, newRelation.TargetColumns);
+				var relation = ((RelationalDataSourceView)model.DataSourceView).FindRelation(sourceEntity, newRelation.SourceColumns, targetEntity, newRelation.TargetColumns);
 				try
 				{
-					newRelation.Binding = relation == null ? _modelEditorServiceProvider.RelationsDataSource.InsertLogicalRelation(model, dorraViotity, newRelation.SourceColumns, targetEntity, newRelation.TargetColumns, newRelation.Description) : relation.Name;
+					newRelation.Binding = relation == null ? _modelEditorServiceProvider.RelationsDataSource.InsertLogicalRelation(model, sourceEntity, newRelation.SourceColumns, targetEntity, newRelation.TargetColumns, newRelation.Description) : relation.Name;
 				}
 				catch(ArgumentException ex)
 				{
@@ -497,7 +497,7 @@ namespace QuaveRen.Server.RestApi.Handlers
 				}
 			}
 
-			var roleId = CreateRelationRole(model, dorraViotity, targetEntity, newRelation.Binding, newRelation.Name, newRelation.Description);
+			var roleId = CreateRelationRole(model, sourceEntity, targetEntity, newRelation.Binding, newRelation.Name, newRelation.Description);
 
 			return new CreateResponse
 			{
@@ -505,7 +505,7 @@ namespace QuaveRen.Server.RestApi.Handlers
 			};
 		}
 
-		private Guid CreateRelationRole(SemanticModel model, Entity dorraViotity, Entity targetEntity, string binding, string name, string description)
+		private Guid CreateRelationRole(SemanticModel model, Entity sourceEntity, Entity targetEntity, string binding, string name, string description)
 		{
 			var relationalModel = (RelationalDataSourceView)model.DataSourceView;
 			var relation = relationalModel.Relations.Find(binding);
@@ -513,7 +513,7 @@ namespace QuaveRen.Server.RestApi.Handlers
 			// source entity's table before the role is created.
 			if (relation == null)
 			{
-				var table = relationalModel.Tables.Find(dorraViotity.Binding.Name);
+				var table = relationalModel.Tables.Find(sourceEntity.Binding.Name);
 				try
 				{
 					_modelEditorServiceProvider.RelationsDataSource.InsertRelation(model, table, binding, description);
@@ -527,7 +527,7 @@ namespace QuaveRen.Server.RestApi.Handlers
 			{
 				// Argument and invalid-operation failures from role creation are reported as
 				// request errors.
-				return _modelEditorServiceProvider.SemanticModelDataSource.InsertRole(_modelEditorServiceProvider.GeneratorFactory, model, dorraViotity, targetEntity, binding, name, description);
+				return _modelEditorServiceProvider.SemanticModelDataSource.InsertRole(_modelEditorServiceProvider.GeneratorFactory, model, sourceEntity, targetEntity, binding, name, description);
 			}
 			catch(ArgumentException ex)
 			{
@@ -877,8 +877,8 @@ namespace QuaveRen.Server.RestApi.Handlers
 			var sourceBindingName = bindingFactory.CreateBinding(relation.SourceTable).Name;
 			// Entities are matched by the binding name built from the relation's tables. A table
 			// that has no entity makes the whole read fail.
-			var dorraViotity = semanticModel.Entities.FirstOrDefault(x => x.Binding.Name == sourceBindingName);
-			if (dorraViotity == null)
+			var sourceEntity = semanticModel.Entities.FirstOrDefault(x => x.Binding.Name == sourceBindingName);
+			if (sourceEntity == null)
 				throw new DocumentNotFoundException($"Entity with binding {sourceBindingName} not found");
 
 			var destinationBindingName = bindingFactory.CreateBinding(relation.DestinationTable).Name;
@@ -897,7 +897,7 @@ namespace QuaveRen.Server.RestApi.Handlers
 				Recursive = role.Recursion != null && role.Recursion.Recursive,
 				IncludeSelf = role.Recursion != null && role.Recursion.IncludeSelf,
 				HiddenFields = role.HiddenFields.Select(x => x.FieldId).ToArray(),
-				DorraViotityId = dorraViotity.Id,
+				DorraViotityId = sourceEntity.Id,
 				SourceColumns = relation.SourceColumns.Select(x => x.DbColumnName).ToArray(),
 				TargetEntityId = destinationEntity.Id,
 				TargetColumns = relation.DestinationColumns.Select(x => x.DbColumnName).ToArray()

@@ -11,9 +11,9 @@ namespace QuaveRen.Server.RestApi.ModelEditor
 	    /// Returns the first relation whose tables match both entities and whose column lists
 	    /// match, or null if none does.
 	    /// </summary>
-	    public static Relation FindRelation(this RelationalDataSourceView dataSourceView, Entity dorraViotity, string[] sourceColumns, Entity targetEntity, string[] targetColumns)
+	    public static Relation FindRelation(this RelationalDataSourceView dataSourceView, Entity sourceEntity, string[] sourceColumns, Entity targetEntity, string[] targetColumns)
 	    {
-		    return dataSourceView.Relations.FirstOrDefault(x => IsEntityTable(dorraViotity, x.SourceTable) && IsEntityTable(targetEntity, x.DestinationTable) && IsRelationColumns(x, sourceColumns, targetColumns));
+		    return dataSourceView.Relations.FirstOrDefault(x => IsEntityTable(sourceEntity, x.SourceTable) && IsEntityTable(targetEntity, x.DestinationTable) && IsRelationColumns(x, sourceColumns, targetColumns));
 	    }
 
 		private static bool IsEntityTable(Entity entity, Table table)

@@ -17,11 +17,11 @@ namespace QuaveRen.Server.RestApi.ModelEditor
 		/// </summary>
 		private const string StringValidationExpression = "^[^<>]*$";
 
-		public static void ValidateNewRelation(NewRelationContract newRelation, Entity dorraViotity)
+		public static void ValidateNewRelation(NewRelationContract newRelation, Entity sourceEntity)
 		{
 			CheckName(newRelation.Name);
 			CheckDescription(newRelation.Description);
-			CheckRoleNameUniqueness(dorraViotity, newRelation.Name);
+			CheckRoleNameUniqueness(sourceEntity, newRelation.Name);
 			// A relation is defined either by a binding or by a pair of column lists, never both.
 			// With no binding, both lists must be non-empty.
 			if (newRelation.Binding.IsNullOrEmpty())
@@ -53,7 +53,7 @@ namespace QuaveRen.Server.RestApi.ModelEditor
 		/// Every flag and the hidden-field list are required, because the update replaces all
 		/// values rather than patching them.
 		/// </summary>
-		public static void ValidateUpdateRelation(UpdateRelationContract relation, Entity dorraViotity, Role role)
+		public static void ValidateUpdateRelation(UpdateRelationContract relation, Entity sourceEntity, Role role)
 		{
 			if (!relation.Cardinality.HasValue)
 			{
@@ -85,7 +85,7 @@ namespace QuaveRen.Server.RestApi.ModelEditor
 			// itself and reject an unchanged name.
 			if (role.Name != relation.Name)
 			{
-				CheckRoleNameUniqueness(dorraViotity, relation.Name);
+				CheckRoleNameUniqueness(sourceEntity, relation.Name);
 			}
 
 			CheckDescription(relation.Description);
