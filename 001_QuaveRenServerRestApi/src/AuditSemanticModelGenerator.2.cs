@@ -438,7 +438,7 @@ namespace QuaveRen.Server.RestApi
         };
 
         /// <summary>
-        /// DorraViotityId and DestinationEntityId must equal Ids in Entities. The column lists pair
+        /// SourceEntityId and DestinationEntityId must equal Ids in Entities. The column lists pair
         /// up by position, so they must be the same length.
         /// </summary>
         private static readonly IEnumerable<RoleInfo> Roles = new List<RoleInfo>
@@ -448,7 +448,7 @@ namespace QuaveRen.Server.RestApi
                 // Audit Records RequestID links to Semantic Attributes RequestID.
                 Id = new Guid("{DDBE4B11-8E36-4306-B70D-3B97298B3A81}"),
                 RelatedRoleId = new Guid("{8153B6EF-3D07-49C8-90B4-F9908B657446}"),
-                DorraViotityId = new Guid("{97AC468D-5C6D-4D15-A2F4-B3A6FC5CE875}"),
+                SourceEntityId = new Guid("{97AC468D-5C6D-4D15-A2F4-B3A6FC5CE875}"),
                 SourceColumns = new List<string> { "RequestID" },
                 DestinationEntityId = new Guid("{FD8B0316-C9F5-4392-A3C0-BD76443C347A}"),
                 DestinationColumns = new List<string> { "RequestID" }
@@ -457,7 +457,7 @@ namespace QuaveRen.Server.RestApi
             {
                 Id = new Guid("{F062CC63-7EF3-41F8-9862-74CD99A8DEA6}"),
                 RelatedRoleId = new Guid("{F7C47D30-F21B-4CF4-BE7F-79BC8F3BE39B}"),
-                DorraViotityId = new Guid("{97AC468D-5C6D-4D15-A2F4-B3A6FC5CE875}"),
+                SourceEntityId = new Guid("{97AC468D-5C6D-4D15-A2F4-B3A6FC5CE875}"),
                 SourceColumns = new List<string> { "RequestID" },
                 DestinationEntityId = new Guid("{595476CC-14AD-4DDE-98C0-F2198B4F74E7}"),
                 DestinationColumns = new List<string> { "RequestID" }
@@ -1043,7 +1043,7 @@ namespace QuaveRen.Server.RestApi
         {
             public Guid Id { get; set; }
             public Guid RelatedRoleId { get; set; }
-            public Guid DorraViotityId { get; set; }
+            public Guid SourceEntityId { get; set; }
             public Guid DestinationEntityId { get; set; }
             public IEnumerable<string> SourceColumns { get; set; }
             public IEnumerable<string> DestinationColumns { get; set; }

@@ -13,7 +13,7 @@ namespace QuaveRen.Server.RestApi
         /// </summary>
         void CreateRole(SemanticModel model, RoleInfo roleInfo)
         {
-            var source = model.FindItem<Entity>(roleInfo.DorraViotityId);
+            var source = model.FindItem<Entity>(roleInfo.SourceEntityId);
             var destination = model.FindItem<Entity>(roleInfo.DestinationEntityId);
             var view = (RelationalDataSourceView)model.DataSourceView;
             var relation = new Relation

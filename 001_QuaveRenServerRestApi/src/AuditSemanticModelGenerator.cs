@@ -353,8 +353,8 @@ namespace QuaveRen.Server.RestApi
         /// Attributes, the second to Operation Infos.
         /// </summary>
         static readonly IEnumerable<RoleInfo> Roles = new List<RoleInfo> {
-            new RoleInfo { Id = new Guid("{DDBE4B11-8E36-4306-B70D-3B97298B3A81}"), RelatedRoleId = new Guid("{8153B6EF-3D07-49C8-90B4-F9908B657446}"), DorraViotityId = new Guid("{97AC468D-5C6D-4D15-A2F4-B3A6FC5CE875}"), SourceColumns = new[] { "RequestID" }, DestinationEntityId = new Guid("{FD8B0316-C9F5-4392-A3C0-BD76443C347A}"), DestinationColumns = new[] { "RequestID" } },
-            new RoleInfo { Id = new Guid("{F062CC63-7EF3-41F8-9862-74CD99A8DEA6}"), RelatedRoleId = new Guid("{F7C47D30-F21B-4CF4-BE7F-79BC8F3BE39B}"), DorraViotityId = new Guid("{97AC468D-5C6D-4D15-A2F4-B3A6FC5CE875}"), SourceColumns = new[] { "RequestID" }, DestinationEntityId = new Guid("{595476CC-14AD-4DDE-98C0-F2198B4F74E7}"), DestinationColumns = new[] { "RequestID" } }
+            new RoleInfo { Id = new Guid("{DDBE4B11-8E36-4306-B70D-3B97298B3A81}"), RelatedRoleId = new Guid("{8153B6EF-3D07-49C8-90B4-F9908B657446}"), SourceEntityId = new Guid("{97AC468D-5C6D-4D15-A2F4-B3A6FC5CE875}"), SourceColumns = new[] { "RequestID" }, DestinationEntityId = new Guid("{FD8B0316-C9F5-4392-A3C0-BD76443C347A}"), DestinationColumns = new[] { "RequestID" } },
+            new RoleInfo { Id = new Guid("{F062CC63-7EF3-41F8-9862-74CD99A8DEA6}"), RelatedRoleId = new Guid("{F7C47D30-F21B-4CF4-BE7F-79BC8F3BE39B}"), SourceEntityId = new Guid("{97AC468D-5C6D-4D15-A2F4-B3A6FC5CE875}"), SourceColumns = new[] { "RequestID" }, DestinationEntityId = new Guid("{595476CC-14AD-4DDE-98C0-F2198B4F74E7}"), DestinationColumns = new[] { "RequestID" } }
         };
 
         /// <summary>
@@ -436,7 +436,7 @@ namespace QuaveRen.Server.RestApi
 
             public Guid RelatedRoleId { get; set; }
 
-            public Guid DorraViotityId { get; set; }
+            public Guid SourceEntityId { get; set; }
 
             public Guid DestinationEntityId { get; set; }
 
