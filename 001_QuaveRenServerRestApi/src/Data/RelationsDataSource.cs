@@ -194,9 +194,9 @@ namespace QuaveRen.Server.RestApi.Data
 				if (stableName == tableName || dtableName == tableName) {
 					var scolumns = new List<string>();
 					var dcolumns = new List<string>();
-					foreach (var reczord in relation.Relations) {
-						scolumns.Add(reczord.Source.ColumnName);
-						dcolumns.Add(reczord.Target.ColumnName);
+					foreach (var columnPair in relation.Relations) {
+						scolumns.Add(columnPair.Source.ColumnName);
+						dcolumns.Add(columnPair.Target.ColumnName);
 					}
 
 					// A table missing from the view leaves its column list empty while its names
