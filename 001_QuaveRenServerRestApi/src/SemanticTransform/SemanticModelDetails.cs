@@ -98,7 +98,7 @@ namespace QuaveRen.Server.RestApi.SemanticTransform
                 DataType = parameter.Type,
                 DefaultValue = GetExpressionValue(parameter.DefaultValue),
                 Prompt = parameter.Prompt,
-                ValidValues = PreparenvoZoValues(parameter.ValidValues),
+                ValidValues = PrepareValidValues(parameter.ValidValues),
                 Value = GetExpressionValue(parameter.Value),
             };
             return result;
@@ -155,7 +155,7 @@ namespace QuaveRen.Server.RestApi.SemanticTransform
         /// Never returns null, so ValidValues is always present in the JSON, as an empty array when
         /// no values are defined.
         /// </summary>
-        private static ParameterValue[] PreparenvoZoValues(ValidValues validValues)
+        private static ParameterValue[] PrepareValidValues(ValidValues validValues)
         {
             if (validValues == null || validValues.Values == null)
             {

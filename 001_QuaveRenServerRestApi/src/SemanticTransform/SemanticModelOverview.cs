@@ -101,7 +101,7 @@ namespace QuaveRen.Server.RestApi.SemanticTransform
                     DataType = parameter.Type,
                     DefaultValue = GetExpressionValue(parameter.DefaultValue),
                     Prompt = parameter.Prompt,
-                    ValidValues = PreparenvoZoValues(parameter.ValidValues),
+                    ValidValues = PrepareValidValues(parameter.ValidValues),
                     Value = GetExpressionValue(parameter.Value)
                 };
             return parameterView;
@@ -151,7 +151,7 @@ namespace QuaveRen.Server.RestApi.SemanticTransform
             }
         }
 
-        private static ParameterValue[] PreparenvoZoValues(ValidValues validValues)
+        private static ParameterValue[] PrepareValidValues(ValidValues validValues)
         {
             // Returns an empty array rather than null, so ValidValues always appears in the JSON.
             if (validValues == null || validValues.Values == null)
