@@ -371,9 +371,9 @@ namespace Valtatia.SMSOrders
 			// accounting accuracy digits config
 			var dbConfigDefaultAccountingAccuracyDigits = DbSmsConfig.LoadByID("DefaultAccountingAccuracyDigits", scSmsConnection, stSmsTransaction);
 			int? intDefaultAccountingAccuracyDigits = null;
-			int iaad;
-			if (dbConfigDefaultAccountingAccuracyDigits != null && int.TryParse(dbConfigDefaultAccountingAccuracyDigits.fldConfigValue, out iaad))
-				intDefaultAccountingAccuracyDigits = iaad;
+			int intAccuracyDigits;
+			if (dbConfigDefaultAccountingAccuracyDigits != null && int.TryParse(dbConfigDefaultAccountingAccuracyDigits.fldConfigValue, out intAccuracyDigits))
+				intDefaultAccountingAccuracyDigits = intAccuracyDigits;
 
 			//Load all products anyway to decrease reconing
 			var dProducts = DbSmsProduct.GetLookup(scSmsConnection, stSmsTransaction);
@@ -415,9 +415,9 @@ namespace Valtatia.SMSOrders
 			// load accounting accuracy to decrease any possible recon
 			var dbConfigDefaultAccountingAccuracyDigits = DbSmsConfig.LoadByID("DefaultAccountingAccuracyDigits", scSmsConnection, stSmsTransaction);
 			int? intDefaultAccountingAccuracyDigits = null;
-			int iaad;
-			if (dbConfigDefaultAccountingAccuracyDigits != null && int.TryParse(dbConfigDefaultAccountingAccuracyDigits.fldConfigValue, out iaad))
-				intDefaultAccountingAccuracyDigits = iaad;
+			int intAccuracyDigits;
+			if (dbConfigDefaultAccountingAccuracyDigits != null && int.TryParse(dbConfigDefaultAccountingAccuracyDigits.fldConfigValue, out intAccuracyDigits))
+				intDefaultAccountingAccuracyDigits = intAccuracyDigits;
 
 			//Load all products anyway to decrease reconing
 			var dProducts = DbSmsProduct.GetLookup(scSmsConnection, stSmsTransaction);
