@@ -124,8 +124,7 @@ namespace QuaveRen.Server.RestApi.Diagnostics
 		private static XElement Download(Uri uri)
 		{
 			var webClient = new WebClient();
-			var root = XDocument.Parse(webClient.DownloadString(uri)).Root;
-			return root;
+			return XDocument.Parse(webClient.DownloadString(uri)).Root;
 		}
 
 		/// <summary>
