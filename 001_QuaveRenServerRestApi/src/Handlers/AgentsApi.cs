@@ -53,8 +53,7 @@ namespace QuaveRen.Server.RestApi.Handlers
         {
             EnsureAdminUser();
 
-            var response = AgentsDataSource.Select().ToArray();
-            return response;
+            return AgentsDataSource.Select().ToArray();
         }
 
         [Route("/workers")]
@@ -65,8 +64,7 @@ namespace QuaveRen.Server.RestApi.Handlers
             var agentWatcherActor = _selsaLorFacility.ActorSystem.SelectAgentWatcher();
             // If the watcher does not answer within 5 seconds, Akka's Ask fails with a timeout
             // exception and no list is returned.
-            var list = await agentWatcherActor.Ask(new WorkersInfoRequest(), TimeSpan.FromSeconds(5));
-            return list;
+            return await agentWatcherActor.Ask(new WorkersInfoRequest(), TimeSpan.FromSeconds(5));
         }
 
         [Route("/{id}")]
