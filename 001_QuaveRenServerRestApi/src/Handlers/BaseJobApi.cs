@@ -97,8 +97,7 @@ namespace QuaveRen.Server.RestApi.Handlers
                 // instance on each call.
                 task.AllowedAgents.Add(agentId);
 
-                var p = JobFacade.StartJob(task, options.UseCache, options.Priority);
-                return p;
+                return JobFacade.StartJob(task, options.UseCache, options.Priority);
             });
 
             await WaitForJob(handles.Select(a => a.Id).ToArray(), options.Timeout, handler);
