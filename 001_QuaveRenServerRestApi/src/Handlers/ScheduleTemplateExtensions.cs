@@ -54,8 +54,7 @@ namespace QuaveRen.Server.RestApi.Handlers
             string id)
         {
             var schedule = session.GetSheduleTemplate(id);
-            var templateData = schedule.Item2;
-            return templateData;
+            return schedule.Item2;
         }
 
 
