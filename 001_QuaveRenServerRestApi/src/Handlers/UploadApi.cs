@@ -1128,8 +1128,7 @@ namespace QuaveRen.Server.RestApi.Handlers
             using (var stream = session.GetContent(document))
             {
                 var serializationManager = new SemanticModelSerializationManager();
-                var semanticModel = serializationManager.Read(stream);
-                return semanticModel;
+                return serializationManager.Read(stream);
             }
         }
 
