@@ -163,8 +163,7 @@ namespace QuaveRen.Server.RestApi.SemanticTransform
             }
             // Value and Label go through the same literal formatting, so a non-literal label
             // becomes an empty string.
-            var words = validValues.Values.Select(validValue => new ParameterValue { Value = GetExpressionValue(validValue.Value), Label = GetExpressionValue(validValue.Label) }).ToArray();
-            return words;
+            return validValues.Values.Select(validValue => new ParameterValue { Value = GetExpressionValue(validValue.Value), Label = GetExpressionValue(validValue.Label) }).ToArray();
         }
 
         public class ParameterValue 
