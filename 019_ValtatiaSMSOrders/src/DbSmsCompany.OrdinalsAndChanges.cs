@@ -430,8 +430,7 @@ namespace Valtatia.SMSOrders
             // The command is given the caller's connection and transaction unchanged, so the
             // #Source temporary table has to exist on that same connection. A temporary table
             // belongs to the session that created it and cannot be seen from another one.
-            var scmCmd = new SqlCommand(strCommand, scConnection, stTransaction) { CommandTimeout = SQLTIMEOUT };
-            return scmCmd;
+            return new SqlCommand(strCommand, scConnection, stTransaction) { CommandTimeout = SQLTIMEOUT };
         }
         #endregion
 
