@@ -16,8 +16,7 @@ internal partial class DbSmsOrder: INotifyPropertyChanged
     {
             // The order number is passed as a parameter rather than built into the SQL text.
             using var selCmd = DbSmsOrder.CreateSelect(new[] {"[OrderID] = @OrderID"}, new[] {DbSmsOrder.CreateParam("@OrderID", SqlDbType.Int, OrderID)}, null, connection, transaction);
-            var loadedObject = await DbSmsOrder.LoadFromCommandAsync(selCmd);
-            return loadedObject;
+            return await DbSmsOrder.LoadFromCommandAsync(selCmd);
     }
     public async Task SaveAsync(SqlConnection connection = null, SqlTransaction transaction = null)
     {
@@ -84,8 +83,7 @@ internal partial class DbSmsOrder: INotifyPropertyChanged
     }
     public static async Task<int> BulkDeleteAsync(List<DbSmsOrder> objectList, SqlConnection connection, SqlTransaction transaction)
     {
-            var deletedCount = await DbSmsOrder.BulkDeleteAsync(objectList.ToArray(), connection, transaction);
-            return deletedCount;
+            return await DbSmsOrder.BulkDeleteAsync(objectList.ToArray(), connection, transaction);
     }
 
     private static async Task<Changes> BulkMergeAsync(DbSmsOrder[] oa, bool blnInclInserts, bool blnInclUpdates, bool blnInclDeletes, SqlConnection connection, SqlTransaction transaction)
