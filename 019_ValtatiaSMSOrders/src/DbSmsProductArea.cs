@@ -735,42 +735,42 @@ namespace Valtatia.SMSOrders
             // ProcessMerge.
             string cmdText = "CREATE TABLE [#Source] ([ProductAreaID] INT, [ProductAreaDescription] VARCHAR(MAX), [ProductAreaActive] BIT, [ProductAreaSortOrder] INT, [IntegrationSystemProductAreaID] NVARCHAR(MAX), [__RecordIndex__] BIGINT IDENTITY(0, 1), [__MODIFIED__] BIT NOT NULL)";
             using SqlCommand sqlCommand = new SqlCommand(cmdText, scConnection, stTransaction);
-            sqlCommand.CommandTimeout = 30000;
+            sqlCommand.CommandTimeout = SQLTIMEOUT;
             sqlCommand.ExecuteNonQuery();
         }
         protected static async Task CreateMergeSourceTempTableAsync(SqlConnection scConnection, SqlTransaction stTransaction)
         {
             string cmdText = "CREATE TABLE [#Source] ([ProductAreaID] INT, [ProductAreaDescription] VARCHAR(MAX), [ProductAreaActive] BIT, [ProductAreaSortOrder] INT, [IntegrationSystemProductAreaID] NVARCHAR(MAX), [__RecordIndex__] BIGINT IDENTITY(0, 1), [__MODIFIED__] BIT NOT NULL)";
             using SqlCommand sqlCommand = new SqlCommand(cmdText, scConnection, stTransaction);
-            sqlCommand.CommandTimeout = 30000;
+            sqlCommand.CommandTimeout = SQLTIMEOUT;
             await sqlCommand.ExecuteNonQueryAsync();
         }
         protected static void CreateDeleteSourceTempTable(SqlConnection scConnection, SqlTransaction stTransaction)
         {
             string cmdText = "CREATE TABLE [#Source] ([ProductAreaID] INT)";
             using SqlCommand sqlCommand = new SqlCommand(cmdText, scConnection, stTransaction);
-            sqlCommand.CommandTimeout = 30000;
+            sqlCommand.CommandTimeout = SQLTIMEOUT;
             sqlCommand.ExecuteNonQuery();
         }
         protected static async Task CreateDeleteSourceTempTableAsync(SqlConnection scConnection, SqlTransaction stTransaction)
         {
             string cmdText = "CREATE TABLE [#Source] ([ProductAreaID] INT)";
             using SqlCommand sqlCommand = new SqlCommand(cmdText, scConnection, stTransaction);
-            sqlCommand.CommandTimeout = 30000;
+            sqlCommand.CommandTimeout = SQLTIMEOUT;
             await sqlCommand.ExecuteNonQueryAsync();
         }
         protected static void DropSourceTempTable(SqlConnection scConnection, SqlTransaction stTransaction)
         {
             string cmdText = "DROP TABLE [#Source]";
             using SqlCommand sqlCommand = new SqlCommand(cmdText, scConnection, stTransaction);
-            sqlCommand.CommandTimeout = 30000;
+            sqlCommand.CommandTimeout = SQLTIMEOUT;
             sqlCommand.ExecuteNonQuery();
         }
         protected static async Task DropSourceTempTableAsync(SqlConnection scConnection, SqlTransaction stTransaction)
         {
             string cmdText = "DROP TABLE [#Source]";
             using SqlCommand sqlCommand = new SqlCommand(cmdText, scConnection, stTransaction);
-            sqlCommand.CommandTimeout = 30000;
+            sqlCommand.CommandTimeout = SQLTIMEOUT;
             await sqlCommand.ExecuteNonQueryAsync();
         }
         protected static DataTable CreateBulkMergeTable()
@@ -903,7 +903,7 @@ namespace Valtatia.SMSOrders
                 cmdText = cmdText + "\r\nWHERE (" + string.Join(")\r\nAND (", astrWhere) + ")";
             }
             SqlCommand sqlCommand = new SqlCommand(cmdText, scConnection, stTransaction);
-            sqlCommand.CommandTimeout = 30000;
+            sqlCommand.CommandTimeout = SQLTIMEOUT;
             if (aspParams != null && aspParams.Length > 0)
             {
                 sqlCommand.Parameters.AddRange(aspParams);
@@ -926,7 +926,7 @@ namespace Valtatia.SMSOrders
                 cmdText = cmdText + "\r\nORDER BY " + string.Join(", ", astrSort);
             }
             SqlCommand sqlCommand = new SqlCommand(cmdText, scConnection, stTransaction);
-            sqlCommand.CommandTimeout = 30000;
+            sqlCommand.CommandTimeout = SQLTIMEOUT;
             if (aspParams != null && aspParams.Length > 0)
             {
                 sqlCommand.Parameters.AddRange(aspParams);
@@ -940,7 +940,7 @@ namespace Valtatia.SMSOrders
             string cmdText = "DECLARE @Output TABLE([ProductAreaID] INT);\r\nINSERT INTO [ProductArea] ([ProductAreaDescription], [ProductAreaActive], [ProductAreaSortOrder], [IntegrationSystemProductAreaID])\r\nOUTPUT INSERTED.[ProductAreaID] INTO @Output\r\nVALUES (@ProductAreaDescription, @ProductAreaActive, @ProductAreaSortOrder, @IntegrationSystemProductAreaID);\r\nSELECT * FROM @Output";
             return new SqlCommand(cmdText, scConnection, stTransaction)
             {
-                CommandTimeout = 30000,
+                CommandTimeout = SQLTIMEOUT,
                 Parameters = 
                 {
                     { "@ProductAreaDescription", SqlDbType.NVarChar },
@@ -955,7 +955,7 @@ namespace Valtatia.SMSOrders
             string cmdText = "UPDATE [ProductArea]\r\nSET [ProductAreaDescription] = @ProductAreaDescription, [ProductAreaActive] = @ProductAreaActive, [ProductAreaSortOrder] = @ProductAreaSortOrder, [IntegrationSystemProductAreaID] = @IntegrationSystemProductAreaID\r\nWHERE ([ProductAreaID] = @ProductAreaID)";
             return new SqlCommand(cmdText, scConnection, stTransaction)
             {
-                CommandTimeout = 30000,
+                CommandTimeout = SQLTIMEOUT,
                 Parameters = 
                 {
                     { "@ProductAreaID", SqlDbType.Int },
@@ -971,7 +971,7 @@ namespace Valtatia.SMSOrders
             string cmdText = "DELETE FROM [ProductArea]\r\nWHERE [ProductAreaID] = @ProductAreaID";
             return new SqlCommand(cmdText, scConnection, stTransaction)
             {
-                CommandTimeout = 30000,
+                CommandTimeout = SQLTIMEOUT,
                 Parameters = 
                 {
                     { "@ProductAreaID", SqlDbType.Int }
@@ -1017,7 +1017,7 @@ namespace Valtatia.SMSOrders
             text += "SELECT * FROM @Output";
             return new SqlCommand(text, scConnection, stTransaction)
             {
-                CommandTimeout = 30000
+                CommandTimeout = SQLTIMEOUT
             };
         }
         protected static SqlCommand CreateBulkDelete(SqlConnection scConnection, SqlTransaction stTransaction)
@@ -1025,7 +1025,7 @@ namespace Valtatia.SMSOrders
             string cmdText = "DELETE d\r\nFROM [ProductArea] d\r\nINNER JOIN [#Source] s ON (((d.[ProductAreaID] IS NOT NULL AND s.[ProductAreaID] IS NOT NULL AND d.[ProductAreaID] = s.[ProductAreaID]) OR (d.[ProductAreaID] IS NULL AND s.[ProductAreaID] IS NULL)))";
             return new SqlCommand(cmdText, scConnection, stTransaction)
             {
-                CommandTimeout = 30000
+                CommandTimeout = SQLTIMEOUT
             };
         }
         /// <summary>
