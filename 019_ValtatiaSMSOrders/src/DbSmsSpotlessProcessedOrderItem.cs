@@ -548,7 +548,7 @@ namespace Valtatia.SMSOrders {
             using (SqlCommand sqlCommand = new SqlCommand(cmdText, scConnection, stTransaction)) {
                 // CommandTimeout is in seconds, so 30000 allows 500 minutes, about 8.3 hours, per
                 // command.
-                sqlCommand.CommandTimeout = 30000;
+                sqlCommand.CommandTimeout = SQLTIMEOUT;
                 sqlCommand.ExecuteNonQuery();
             }
         }
@@ -556,7 +556,7 @@ namespace Valtatia.SMSOrders {
         protected static async Task CreateMergeSourceTempTableAsync(SqlConnection scConnection, SqlTransaction stTransaction) {
             string cmdText = "CREATE TABLE [#Source] ([SpotlessItemID] INT, [OrderID] INT, [ProductID] INT, [LineNumber] VARCHAR(MAX), [__RecordIndex__] BIGINT IDENTITY(0, 1), [__MODIFIED__] BIT NOT NULL)";
             using (SqlCommand sqlCommand = new SqlCommand(cmdText, scConnection, stTransaction)) {
-                sqlCommand.CommandTimeout = 30000;
+                sqlCommand.CommandTimeout = SQLTIMEOUT;
                 await sqlCommand.ExecuteNonQueryAsync();
             }
         }
@@ -564,7 +564,7 @@ namespace Valtatia.SMSOrders {
         protected static void CreateDeleteSourceTempTable(SqlConnection scConnection, SqlTransaction stTransaction) {
             string cmdText = "CREATE TABLE [#Source] ([SpotlessItemID] INT)";
             using (SqlCommand sqlCommand = new SqlCommand(cmdText, scConnection, stTransaction)) {
-                sqlCommand.CommandTimeout = 30000;
+                sqlCommand.CommandTimeout = SQLTIMEOUT;
                 sqlCommand.ExecuteNonQuery();
             }
         }
@@ -572,7 +572,7 @@ namespace Valtatia.SMSOrders {
         protected static async Task CreateDeleteSourceTempTableAsync(SqlConnection scConnection, SqlTransaction stTransaction) {
             string cmdText = "CREATE TABLE [#Source] ([SpotlessItemID] INT)";
             using (SqlCommand sqlCommand = new SqlCommand(cmdText, scConnection, stTransaction)) {
-                sqlCommand.CommandTimeout = 30000;
+                sqlCommand.CommandTimeout = SQLTIMEOUT;
                 await sqlCommand.ExecuteNonQueryAsync();
             }
         }
@@ -580,7 +580,7 @@ namespace Valtatia.SMSOrders {
         protected static void DropSourceTempTable(SqlConnection scConnection, SqlTransaction stTransaction) {
             string cmdText = "DROP TABLE [#Source]";
             using (SqlCommand sqlCommand = new SqlCommand(cmdText, scConnection, stTransaction)) {
-                sqlCommand.CommandTimeout = 30000;
+                sqlCommand.CommandTimeout = SQLTIMEOUT;
                 sqlCommand.ExecuteNonQuery();
             }
         }
@@ -588,7 +588,7 @@ namespace Valtatia.SMSOrders {
         protected static async Task DropSourceTempTableAsync(SqlConnection scConnection, SqlTransaction stTransaction) {
             string cmdText = "DROP TABLE [#Source]";
             using (SqlCommand sqlCommand = new SqlCommand(cmdText, scConnection, stTransaction)) {
-                sqlCommand.CommandTimeout = 30000;
+                sqlCommand.CommandTimeout = SQLTIMEOUT;
                 await sqlCommand.ExecuteNonQueryAsync();
             }
         }
@@ -699,7 +699,7 @@ namespace Valtatia.SMSOrders {
             if (astrWhere != null && astrWhere.Length > 0)
                 cmdText = cmdText + "\r\nWHERE (" + string.Join(")\r\nAND (", astrWhere) + ")";
             SqlCommand sqlCommand = new SqlCommand(cmdText, scConnection, stTransaction);
-            sqlCommand.CommandTimeout = 30000;
+            sqlCommand.CommandTimeout = SQLTIMEOUT;
             if (aspParams != null && aspParams.Length > 0)
                 sqlCommand.Parameters.AddRange(aspParams);
             return sqlCommand;
@@ -721,7 +721,7 @@ namespace Valtatia.SMSOrders {
             if (astrSort != null && astrSort.Length > 0)
                 str = str + "\r\nORDER BY " + string.Join(", ", astrSort);
             SqlCommand sqlCommand = new SqlCommand(str, scConnection, stTransaction);
-            sqlCommand.CommandTimeout = 30000;
+            sqlCommand.CommandTimeout = SQLTIMEOUT;
             if (aspParams != null && aspParams.Length > 0)
                 sqlCommand.Parameters.AddRange(aspParams);
             return sqlCommand;
@@ -732,7 +732,7 @@ namespace Valtatia.SMSOrders {
             // single row read by Save.
             string str = "DECLARE @Output TABLE([SpotlessItemID] INT);\r\nINSERT INTO [SpotlessProcessedOrdersItems] ([OrderID], [ProductID], [LineNumber])\r\nOUTPUT INSERTED.[SpotlessItemID] INTO @Output\r\nVALUES (@OrderID, @ProductID, @LineNumber);\r\nSELECT * FROM @Output";
             SqlCommand insert = new SqlCommand(str, scConnection, stTransaction);
-            insert.CommandTimeout = 30000;
+            insert.CommandTimeout = SQLTIMEOUT;
             insert.Parameters.Add("@OrderID", SqlDbType.Int);
             insert.Parameters.Add("@ProductID", SqlDbType.Int);
             insert.Parameters.Add("@LineNumber", SqlDbType.NVarChar);
@@ -742,7 +742,7 @@ namespace Valtatia.SMSOrders {
         protected static SqlCommand CreateUpdate(SqlConnection scConnection, SqlTransaction stTransaction) {
             string str = "UPDATE [SpotlessProcessedOrdersItems]\r\nSET [OrderID] = @OrderID, [ProductID] = @ProductID, [LineNumber] = @LineNumber\r\nWHERE ([SpotlessItemID] = @SpotlessItemID)";
             SqlCommand update = new SqlCommand(str, scConnection, stTransaction);
-            update.CommandTimeout = 30000;
+            update.CommandTimeout = SQLTIMEOUT;
             update.Parameters.Add("@SpotlessItemID", SqlDbType.Int);
             update.Parameters.Add("@OrderID", SqlDbType.Int);
             update.Parameters.Add("@ProductID", SqlDbType.Int);
@@ -753,7 +753,7 @@ namespace Valtatia.SMSOrders {
         protected static SqlCommand CreateDelete(SqlConnection scConnection, SqlTransaction stTransaction) {
             string str = "DELETE FROM [SpotlessProcessedOrdersItems]\r\nWHERE [SpotlessItemID] = @SpotlessItemID";
             SqlCommand sqlCommand = new SqlCommand(str, scConnection, stTransaction);
-            sqlCommand.CommandTimeout = 30000;
+            sqlCommand.CommandTimeout = SQLTIMEOUT;
             sqlCommand.Parameters.Add("@SpotlessItemID", SqlDbType.Int);
             return sqlCommand;
         }
@@ -794,14 +794,14 @@ namespace Valtatia.SMSOrders {
             string str3 = str1 + "OUTPUT INSERTED.[SpotlessItemID], $action, s.[__RecordIndex__] INTO @Output;\r\n";
             string cmdText = str3 + "SELECT * FROM @Output";
             SqlCommand sqlCommand = new SqlCommand(cmdText, scConnection, stTransaction);
-            sqlCommand.CommandTimeout = 30000;
+            sqlCommand.CommandTimeout = SQLTIMEOUT;
             return sqlCommand;
         }
 
         protected static SqlCommand CreateBulkDelete(SqlConnection scConnection, SqlTransaction stTransaction) {
             string cmdText = "DELETE d\r\nFROM [SpotlessProcessedOrdersItems] d\r\nINNER JOIN [#Source] s ON (((d.[SpotlessItemID] IS NOT NULL AND s.[SpotlessItemID] IS NOT NULL AND d.[SpotlessItemID] = s.[SpotlessItemID]) OR (d.[SpotlessItemID] IS NULL AND s.[SpotlessItemID] IS NULL)))";
             SqlCommand sqlCommand = new SqlCommand(cmdText, scConnection, stTransaction);
-            sqlCommand.CommandTimeout = 30000;
+            sqlCommand.CommandTimeout = SQLTIMEOUT;
             return sqlCommand;
         }
 
