@@ -271,15 +271,15 @@ namespace QuaveRen.Server.RestApi.SiteHandlers
         {
             using (IDocumentSession session = _engine.OpenSession(Users.Anonymous))
             {
-                var redorraViovelope = session.Resources().Get(id);
-                if (redorraViovelope == null)
+                var resource = session.Resources().Get(id);
+                if (resource == null)
                 {
                     response.StatusCode = 404;
                     return;
                 }
 
-                response.ContentType = redorraViovelope.Value.MimeType;
-                using (var stream = session.OpenAttachmentRead(redorraViovelope.Attachments[0]))
+                response.ContentType = resource.Value.MimeType;
+                using (var stream = session.OpenAttachmentRead(resource.Attachments[0]))
                 {
                     stream.CopyTo(response.Body);
                     // The response body is closed after copying, which ends the response; nothing
