@@ -250,9 +250,9 @@ namespace QuaveRen.Server.RestApi.Handlers
         {
             EnsureAdminUser();
 
-            var dataDorraViovelope = OwinContext.OpenDocumentSession(session => session.SharedDataSources()
+            var dataSource = OwinContext.OpenDocumentSession(session => session.SharedDataSources()
                                                                                        .Get((DocumentId)dataSourceId, null));
-            if (dataDorraViovelope == null)
+            if (dataSource == null)
             {
                 throw new DocumentNotFoundException("Data source with id {0} not found".Fmt(dataSourceId));
             }
