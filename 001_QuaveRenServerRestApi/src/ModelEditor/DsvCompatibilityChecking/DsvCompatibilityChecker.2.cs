@@ -255,8 +255,8 @@ namespace QuaveRen.Server.RestApi.ModelEditor.DsvCompatibilityChecking
     
     public IEnumerable<Column> GetColumns(string schema, string name, IDictionary<string, object> parameters, int? commandTimeout)
     {
-      var dataSourcaName = _dataSourceView.DataSources[0].Name;
-      var procedure = new ProcedureDescription(dataSourcaName, name, schema, parameters.Select(p => new ProcedureParameterDescription(p.Key, p.Value)));
+      var dataSourceName = _dataSourceView.DataSources[0].Name;
+      var procedure = new ProcedureDescription(dataSourceName, name, schema, parameters.Select(p => new ProcedureParameterDescription(p.Key, p.Value)));
 
       // Partial error tolerance lets the result schema be read even when the call reports some
       // errors.
