@@ -74,7 +74,7 @@ namespace QuaveRen.Server.RestApi
             // Reading Store throws ObjectDisposedException once this server is disposed, so
             // Restart cannot bring a disposed server back up.
             return ServerBuilder.New()
-                .WithPort(config.Port == 0 ? 42011 : config.Port)
+                .WithPort(config.Port == 0 ? ServerBuilder.DefaultPort : config.Port)
                 .WithDocumentStore(Store)
                 .WithAppExtensions(app => Configure(app, config))
                 .WithAuthProvider((db, token) => UserIdentificationImpl.ResolveUser(token, db, _serviceProvider))
@@ -207,7 +207,7 @@ namespace QuaveRen.Server.RestApi
         public sealed class Config
         {
             public DirectoryInfo SiteDirectory;
-            public int Port = 42011;
+            public int Port = ServerBuilder.DefaultPort;
         }
     }
 }
