@@ -43,18 +43,18 @@ namespace Valtatia.SMSOrders
             // From here on, each nullable column is copied into a Nullable so that NULL stays
             // distinct from 0, false or DateTime.MinValue. A missing rebate or flag is therefore
             // null, not zero.
-            short? compamyStatus;
+            short? companyStatus;
             if (!drReader.IsDBNull(14))
             {
                 short? nullable = new short?(Conversions.ToShort(drReader[14]));
-                compamyStatus = nullable;
+                companyStatus = nullable;
             }
             else
             {
                 short? comLevel = default(short?);
-                compamyStatus = comLevel;
+                companyStatus = comLevel;
             }
-            obj.m_shtCompanyStatus = compamyStatus;
+            obj.m_shtCompanyStatus = companyStatus;
             DbSmsCompany dbSmsCompany = this;
             DateTime? cEditDate;
             if (!drReader.IsDBNull(15))
@@ -70,18 +70,18 @@ namespace Valtatia.SMSOrders
             }
             dbSmsCompany.m_dCompanyEditDate = cEditDate;
             DbSmsCompany obj2 = this;
-            decimal? compamyRebate;
+            decimal? companyRebate;
             if (!drReader.IsDBNull(16))
             {
                 decimal? nullable3 = new decimal?(Conversions.ToDecimal(drReader[16]));
-                compamyRebate = nullable3;
+                companyRebate = nullable3;
             }
             else
             {
                 decimal? tmpCompRebate = default(decimal?);
-                compamyRebate = tmpCompRebate;
+                companyRebate = tmpCompRebate;
             }
-            obj2.m_decCompanyRebate = compamyRebate;
+            obj2.m_decCompanyRebate = companyRebate;
             DbSmsCompany obj3 = this;
             int? companyGroupID;
             if (!drReader.IsDBNull(17))
