@@ -51,8 +51,8 @@ namespace Valtatia.SMSOrders
             }
             else
             {
-                short? comLevel = default(short?);
-                companyStatus = comLevel;
+                short? tmpStatus = default(short?);
+                companyStatus = tmpStatus;
             }
             obj.m_shtCompanyStatus = companyStatus;
             DbSmsCompany dbSmsCompany = this;
