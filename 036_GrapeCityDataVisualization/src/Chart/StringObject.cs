@@ -57,8 +57,7 @@ namespace GrapeCity.DataVisualization.Chart
         public static string _toTemplateString(IStringObject obj)
         {
             var regResult = obj != null;
-            var output_ToTempString = regResult ? ("@{" + StringObject.__toString(obj) + "}") : ("");
-            return output_ToTempString;
+            return regResult ? ("@{" + StringObject.__toString(obj) + "}") : ("");
         }
         public static List<IStringObject> _parse(string str)
         {
