@@ -20,8 +20,7 @@ namespace GrapeCity.DataVisualization.Chart
 			if (path != null)
 			{
 				// Splits on separators while honouring escaped characters.
-				var pathArr = _EscapedCharacterStringUtility.slicePathArray(path);
-				return pathArr;
+				return _EscapedCharacterStringUtility.slicePathArray(path);
 			}
 			return new List<string>();
 		}
