@@ -173,8 +173,7 @@ namespace GrapeCity.DataVisualization.Chart
 
 		private HAlign? _findAlignment()
 		{
-			var alignment = this.textStyle.alignment ?? this._getAxisView()._getCoordinateSystemView()._getDefinition()._plotAreaOption.textStyle.alignment ?? this._getAxisView()._getCoordinateSystemView()._getDefinition()._dvConfigOption.textStyle.alignment;
-			return alignment;
+			return this.textStyle.alignment ?? this._getAxisView()._getCoordinateSystemView()._getDefinition()._plotAreaOption.textStyle.alignment ?? this._getAxisView()._getCoordinateSystemView()._getDefinition()._dvConfigOption.textStyle.alignment;
 		}
 
 		private ITextView _txtView;
