@@ -127,8 +127,7 @@ namespace GrapeCity.DataVisualization.Chart
 
 		public virtual List<double> generateMinorTicks(double min, double max, double logBase, double minorUnit)
 		{
-			var ticks = new List<double>();
-			return ticks;
+			return new List<double>();
 		}
 
 		public IDataDomain calculateValueRange(double min, double max)
