@@ -50,8 +50,7 @@ namespace GrapeCity.DataVisualization.Chart
         protected _ParallelAxesView _createAxesView(List<TAxisView> axisViews)
         {
             var axisViews2 = axisViews.map(a => (IParallelAxisView)a);
-            var axesView = new _ParallelAxesView(this, axisViews2);
-            return axesView;
+            return new _ParallelAxesView(this, axisViews2);
         }
 
         protected IAxisDefinition _findAxisDefintion(List<IAxisDefinition> axisDefinitions, IPlotDefinition plotDefinition, Options.IAxisOption axisOption)
