@@ -85,8 +85,7 @@ namespace GrapeCity.DataVisualization.Chart
             {
                 if ("parallel" == a.option().Value.toStringValue())
                 {
-                    var solidOption = new _ParallelPlotConfigOption(a.option(), (a as IOptionStrictMode)?._strictMode);
-                    return solidOption;
+                    return new _ParallelPlotConfigOption(a.option(), (a as IOptionStrictMode)?._strictMode);
                 }
             }
             return null;
