@@ -295,8 +295,7 @@ namespace GrapeCity.DataVisualization.Chart
         public virtual IDataLabelsRender _getDataLabelsRender()
         {
             var option = _dataPointDataLabelOption();
-            var render = new _DataLabelsRender(option.overlappingLabels);
-            return render;
+            return new _DataLabelsRender(option.overlappingLabels);
         }
 
         protected virtual void _layoutContent(IRender render, IRectangle rectangle, IRenderContext context)
