@@ -706,8 +706,7 @@ namespace GrapeCity.DataVisualization.Chart
         {
             if (this._data != null && aggregate != null)
             {
-                var value = this._data._getAggregateValue(dataField, (Aggregate)aggregate);
-                return value;
+                return this._data._getAggregateValue(dataField, (Aggregate)aggregate);
             }
             return default(DataValueType);
         }
