@@ -20,8 +20,7 @@ namespace GrapeCity.DataVisualization.Chart
         [MethodImpl(MethodImplOptions.Synchronized)]
         public static _CartesianAreaLegendSymbolStyleBuilder _cartesianAreaLegendSymbolStyleBuilder()
         {
-            var titledlegendsize = _instance ?? (_instance = new _CartesianAreaLegendSymbolStyleBuilder());
-            return titledlegendsize;
+            return _instance ?? (_instance = new _CartesianAreaLegendSymbolStyleBuilder());
         }
 
         /// <summary>
