@@ -137,8 +137,7 @@ namespace GrapeCity.DataVisualization.Chart
 
             if (encodingDefinition == null)
             {
-                var emptyLegendDefinition = new _EmptyLegendDefinition(plotDefinition, LegendType.Color, new _CartesianEmptyColorLegendBuilder(plotDefinition._legendAdopter));
-                return emptyLegendDefinition;
+                return new _EmptyLegendDefinition(plotDefinition, LegendType.Color, new _CartesianEmptyColorLegendBuilder(plotDefinition._legendAdopter));
             }
 
             return encodingDefinition;
