@@ -16,8 +16,7 @@ namespace GrapeCity.DataVisualization.Chart
         [MethodImpl(MethodImplOptions.Synchronized)]
         public static ILegendSymbolColorBuilder _cartesianLegendSymbolColorBuilder()
         {
-            var titledlegendsize = _instance ?? (_instance = new _CartesianLegendSymbolColorBuilder());
-            return titledlegendsize;
+            return _instance ?? (_instance = new _CartesianLegendSymbolColorBuilder());
         }
 
         public IColor _buildLegendSymbolColor(ILegendSymbolView legendSymbolView)
