@@ -14,8 +14,7 @@ namespace GrapeCity.DataVisualization.Chart
         [MethodImpl(MethodImplOptions.Synchronized)]
         public static ICartesianLineLegendSymbolStyleBuilder _cartesianLineLegendSymbolStyleBuilder()
         {
-            var titledlegendsize = _instance ?? (_instance = new _CartesianLineLegendSymbolStyleBuilder());
-            return titledlegendsize;
+            return _instance ?? (_instance = new _CartesianLineLegendSymbolStyleBuilder());
         }
 
         /// <summary>
