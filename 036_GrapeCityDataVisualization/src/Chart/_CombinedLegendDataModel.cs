@@ -88,8 +88,7 @@ namespace GrapeCity.DataVisualization.Chart
                 }
             }
 
-            var finds = plotAreaView._getPlotViews().filter(a => !(plotDefinitions.indexOf(a._getDefinition()) < 0));
-            return finds;
+            return plotAreaView._getPlotViews().filter(a => !(plotDefinitions.indexOf(a._getDefinition()) < 0));
         }
 
         public void _refresh(IPlotAreaView plotAreaView)
