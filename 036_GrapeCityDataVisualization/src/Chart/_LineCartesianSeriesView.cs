@@ -57,8 +57,7 @@ namespace GrapeCity.DataVisualization.Chart
             {
                 if (this._lineAspect == null)
                 {
-                    var definitionLineAspect = this._getDefinition()._plotConfigOption.lineAspect;
-                    return definitionLineAspect;
+                    return this._getDefinition()._plotConfigOption.lineAspect;
                 }
                 return this._lineAspect.Value;
             }
