@@ -16,8 +16,7 @@ namespace GrapeCity.DataVisualization.Chart
         /// </summary>
         public override ILegendDataModel _buildLegendDataModel(ILegendDefinition legendEncodingDefinition, ILegendOptionPickPolicy legendOptionPickPolicy)
         {
-            var legend = new _EmptyColorLegendDataModel(legendEncodingDefinition, _adopter);
-            return legend;
+            return new _EmptyColorLegendDataModel(legendEncodingDefinition, _adopter);
         }
     }
 }
