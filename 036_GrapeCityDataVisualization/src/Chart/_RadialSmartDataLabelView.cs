@@ -349,8 +349,7 @@ namespace GrapeCity.DataVisualization.Chart
 
         private GrapeCity.DataVisualization.Options.IStyleOption _connectingLineStyle(IPlotView plotView)
         {
-            var z = this._option.connectingLineStyle;
-            return z;
+            return this._option.connectingLineStyle;
         }
 
         protected void _applyConnectingLineStyle(IRender render, IPlotView plotView)
