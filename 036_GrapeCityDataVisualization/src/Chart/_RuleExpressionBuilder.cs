@@ -134,8 +134,7 @@ namespace GrapeCity.DataVisualization.Chart
                         map._set(match, rule);
                 }
 
-                var _new = this._createRuleExpression(exp, map);
-                return _new;
+                return this._createRuleExpression(exp, map);
             }
 
             return null;
