@@ -82,8 +82,7 @@ namespace GrapeCity.DataVisualization.Chart
             if (this.aggregateValues != null)
             {
                 var token = aggregate._toString() + "_" + fieldName;
-                var tokenValue = this.aggregateValues._get(token);
-                return tokenValue;
+                return this.aggregateValues._get(token);
             }
             return null;
         }
