@@ -200,8 +200,7 @@ namespace GrapeCity.DataVisualization.Chart
                     groupByFieldNames.push(field);
                 }
             });
-            var templateString = groups.join("");
-            return templateString;
+            return groups.join("");
         }
 
         #region DataPointShape
