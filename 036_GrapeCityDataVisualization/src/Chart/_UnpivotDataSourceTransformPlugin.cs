@@ -46,8 +46,7 @@ namespace GrapeCity.DataVisualization.Chart
                 return definedFieldNames;
             }
 
-            var valueSchemaFieldNames = valueFieldNames.filter((fieldName) => definedFieldNames.indexOf(fieldName) > -1);
-            return valueSchemaFieldNames;
+            return valueFieldNames.filter((fieldName) => definedFieldNames.indexOf(fieldName) > -1);
         }
 
         private string _extractCategoryFieldAs(IUnpivotCategoryOption category, IDataSource dataSource)
