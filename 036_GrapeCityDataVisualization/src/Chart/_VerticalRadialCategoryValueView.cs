@@ -40,8 +40,7 @@ namespace GrapeCity.DataVisualization.Chart
             var radians = _scaleValue - Math.PI * 270 / 180;
             var x = shape.center.x + Math.sin(radians) * distance;
             var y = shape.center.y - Math.cos(radians) * distance;
-            var point = new _Point(x, y);
-            return point;
+            return new _Point(x, y);
         }
     }
 }
