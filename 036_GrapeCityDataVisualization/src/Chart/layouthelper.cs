@@ -140,8 +140,7 @@ namespace GrapeCity.DataVisualization.Chart
             IPoint centerPoint = (IPoint)GrapeCity.DataVisualization.TypeScript.ArrayExtension.@get<object>(lineInfo, 2);
             // The segment length is the rectangle's width and lineWidth is its height, both
             // centred on the midpoint and rotated by the segment angle.
-            var lineRect = new _RectangleShape(centerPoint.x, centerPoint.y, height, lineWidth, angle);
-            return lineRect;
+            return new _RectangleShape(centerPoint.x, centerPoint.y, height, lineWidth, angle);
         }
 
         /// <summary>
