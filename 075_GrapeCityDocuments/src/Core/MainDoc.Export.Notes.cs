@@ -194,8 +194,7 @@ namespace GrapeCity.Documents.Core
 
         private DW.EndnoteReferenceMark WriteEndnoteReferenceMark(OpenXmlElement parent, EndnoteReferenceMark endnote)
         {
-            var endnoteXml = parent.AppendChild(new DW.EndnoteReferenceMark());
-            return endnoteXml;
+            return parent.AppendChild(new DW.EndnoteReferenceMark());
         }
 
         #endregion
@@ -381,8 +380,7 @@ namespace GrapeCity.Documents.Core
 
         private DW.FootnoteReferenceMark WriteFootnoteReferenceMark(OpenXmlElement parent, FootnoteReferenceMark footnote)
         {
-            var footnoteXml = parent.AppendChild(new DW.FootnoteReferenceMark());
-            return footnoteXml;
+            return parent.AppendChild(new DW.FootnoteReferenceMark());
         }
 
         #endregion
@@ -399,8 +397,7 @@ namespace GrapeCity.Documents.Core
 
         private DW.SeparatorMark WriteSeparatorMark(OpenXmlElement parent, SeparatorMark sepMark)
         {
-            var sepMarkXml = parent.AppendChild(new DW.SeparatorMark());
-            return sepMarkXml;
+            return parent.AppendChild(new DW.SeparatorMark());
         }
 
 
@@ -414,8 +411,7 @@ namespace GrapeCity.Documents.Core
 
         private DW.ContinuationSeparatorMark WriteContinuationSeparatorMark(OpenXmlElement parent, ContinuationSeparatorMark sepMark)
         {
-            var sepMarkXml = parent.AppendChild(new DW.ContinuationSeparatorMark());
-            return sepMarkXml;
+            return parent.AppendChild(new DW.ContinuationSeparatorMark());
         }
 
         #endregion
