@@ -123,8 +123,7 @@ namespace GrapeCity.Documents.Word
                 throw new ArgumentException(string.Format(Core.LocalizedMessages.Message078, id, "Id"));
             }
 
-            var result = CreatePart(xmlDocument, id, contentType, schemas);
-            return result;
+            return CreatePart(xmlDocument, id, contentType, schemas);
         }
 
         /// <summary>
