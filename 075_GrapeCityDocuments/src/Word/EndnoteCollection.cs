@@ -264,8 +264,7 @@ namespace GrapeCity.Documents.Word
 			Text.InsertAtEnd(body, text, styles[BuiltInStyleId.EndnoteText]);
 
 			// create a new run to display in the body for the endnote
-			var textRun = body.Paragraphs.First.GetRange().Runs.Insert(styles[BuiltInStyleId.EndnoteReference], InsertLocation.Start);
-			return textRun;
+			return body.Paragraphs.First.GetRange().Runs.Insert(styles[BuiltInStyleId.EndnoteReference], InsertLocation.Start);
 		}
 
 		void initializeSeparators()
