@@ -413,8 +413,7 @@ namespace GrapeCity.Documents.Word
         protected internal T GetFormatting<T>(string key, T defaultValue)
         {
             int level;
-            var retVal = this.GetFormatting<T>(key, defaultValue, out level);
-            return retVal;
+            return this.GetFormatting<T>(key, defaultValue, out level);
         }
 
         protected internal T GetFormatting<T>(string key, T defaultValue, out int level, bool isFullKey = false)
@@ -429,8 +428,7 @@ namespace GrapeCity.Documents.Word
                 return retVal2;
             }
 
-            var retVal = _formatting.GetProperty<T>(fullKey, defaultValue, out level);
-            return retVal;
+            return _formatting.GetProperty<T>(fullKey, defaultValue, out level);
         }
 
         protected internal T GetPropertyFormatting<T>(T defaultValue, [CallerMemberName] string propName = "")
