@@ -183,8 +183,7 @@ namespace GrapeCity.Documents.Word
         /// <returns>Inserted alpha ceiling effect.</returns>
         public AlphaCeiling InsertAlphaCeiling(int index)
         {
-            var e = Insert(index, ImageEffectType.AlphaCeiling) as AlphaCeiling;
-            return e;
+            return Insert(index, ImageEffectType.AlphaCeiling) as AlphaCeiling;
         }
         /// <summary>
         /// Inserts alpha floor effect at the specified index.
@@ -193,8 +192,7 @@ namespace GrapeCity.Documents.Word
         /// <returns>Inserted alpha floor effect.</returns>
         public AlphaFloor InsertAlphaFloor(int index)
         {
-            var e = Insert(index, ImageEffectType.AlphaFloor) as AlphaFloor;
-            return e;
+            return Insert(index, ImageEffectType.AlphaFloor) as AlphaFloor;
         }
         /// <summary>
         /// Inserts alpha inverse effect at the specified index.
@@ -306,8 +304,7 @@ namespace GrapeCity.Documents.Word
         /// <returns>Inserted fill overlay effect.</returns>
         public FillOverlay InsertFillOverlay(int index)
         {
-            var e = Insert(index, ImageEffectType.FillOverlay) as FillOverlay;
-            return e;
+            return Insert(index, ImageEffectType.FillOverlay) as FillOverlay;
         }
         /// <summary>
         /// Inserts grayscale effect at the specified index.
@@ -316,8 +313,7 @@ namespace GrapeCity.Documents.Word
         /// <returns>Inserted grayscale effect.</returns>
         public Grayscale InsertGrayscale(int index)
         {
-            var e = Insert(index, ImageEffectType.Grayscale) as Grayscale;
-            return e;
+            return Insert(index, ImageEffectType.Grayscale) as Grayscale;
         }
         /// <summary>
         /// Inserts HSL effect at the specified index.
