@@ -36,8 +36,7 @@ namespace GrapeCity.Documents.Word
         /// </summary>
         private static Uri OnSaveInvalidUri(Uri source)
         {
-            var originalUri = Original(source);
-            return originalUri;
+            return Original(source);
         }
 
         // helper
