@@ -169,8 +169,7 @@ namespace GrapeCity.Documents.Word
             // element is what gets transformed.
             var baseElement = new OpenXmlUnknownElement("dummy");
             BuiltInEquationBuilder converter = new BuiltInEquationBuilder();
-            var element = converter.ConvertContent(baseElement, source);
-            return element;
+            return converter.ConvertContent(baseElement, source);
         }
 
         static OpenXmlElement ToOpenXmlElement(RangeBase source)
@@ -195,8 +194,7 @@ namespace GrapeCity.Documents.Word
             // The stylesheets are embedded resources named by this prefix; an unknown name makes
             // the stream null and the load fails.
             var name = "GrapeCity.Documents.Word.Converters.MathML." + xsltName + ".xsl";
-            var s = assembly.GetManifestResourceStream(name);
-            return s;
+            return assembly.GetManifestResourceStream(name);
         }
     }
 }
