@@ -82,8 +82,7 @@ namespace GrapeCity.Documents.Word
         /// </summary>
         internal override ContentObject Clone(Body body)
         {
-            var m = new OMathPreSubSuperscript(body);
-            return m;
+            return new OMathPreSubSuperscript(body);
         }
     }
 }
