@@ -16,275 +16,275 @@ namespace GrapeCity.Documents.Core
 {
     internal partial class BuiltInEquationBuilder
     {
-        private void ReadRelativeWidth(WP14.RelativeWidth a, ShapeWidth b)
+        private void ReadRelativeWidth(WP14.RelativeWidth relativeWidth, ShapeWidth width)
         {
-            if (a == null) return;
+            if (relativeWidth == null) return;
 
-            if (a.ObjectId != null)
-                b.RelativeTo = (GrapeCity.Documents.Word.SizeRelativeHorizontally)(a.ObjectId.Value);
-            if (a.PercentageWidth != null)
+            if (relativeWidth.ObjectId != null)
+                width.RelativeTo = (GrapeCity.Documents.Word.SizeRelativeHorizontally)(relativeWidth.ObjectId.Value);
+            if (relativeWidth.PercentageWidth != null)
             {
                 // The percentage is re-parsed from its text as an integer. A value of 0 is treated
-                // as unset and leaves b.Relative unchanged.
-                var rpw=new Int32Value { InnerText = a.PercentageWidth.InnerText };
+                // as unset and leaves width.Relative unchanged.
+                var rpw=new Int32Value { InnerText = relativeWidth.PercentageWidth.InnerText };
                 if (rpw.Value != 0)
-                    b.Relative = ThousandthsToUnits(rpw.Value);
+                    width.Relative = ThousandthsToUnits(rpw.Value);
             }
         }
-        private WP14.RelativeWidth CreateRelativeWidth(ShapeWidth a)
+        private WP14.RelativeWidth CreateRelativeWidth(ShapeWidth width)
         {
             // With no reference object no element is produced, so the caller omits relative sizing
             // entirely.
-            if (a.RelativeTo == SizeRelativeHorizontally.None)
+            if (width.RelativeTo == SizeRelativeHorizontally.None)
                 return null;
             var rw = new WP14.RelativeWidth();
-            rw.ObjectId = (DocumentFormat.OpenXml.Office2010.Word.Drawing.SizeRelativeHorizontallyValues)(a.RelativeTo);
-            var b= UnitsToThousandths(a.Relative);
+            rw.ObjectId = (DocumentFormat.OpenXml.Office2010.Word.Drawing.SizeRelativeHorizontallyValues)(width.RelativeTo);
+            var b= UnitsToThousandths(width.Relative);
             // Invariant culture keeps the number free of locale-specific separators in the XML.
             rw.PercentageWidth = new WP14.PercentageWidth(b.ToString(CultureInfo.InvariantCulture));
             return rw;
         }
 
-        private void ReadGraphicIntoShape(A.Graphic a,ShapeBase b)
+        private void ReadGraphicIntoShape(A.Graphic graphic,ShapeBase shape)
         {
-            if (a == null)
+            if (graphic == null)
                 return;
             // Only an object whose runtime type is exactly ShapeBase keeps a deep clone of the
             // whole graphic. Subclasses are rebuilt from their model by BuildGraphic, so they
             // don't need the clone. A plain ShapeBase is written back from this clone through the
             // default branch there.
-            if (b.GetType() == typeof(ShapeBase))
-                b.Graphic = new AdjustValueCollection(a.CloneNode(true));
-            foreach (var item in a.Elements())
+            if (shape.GetType() == typeof(ShapeBase))
+                shape.Graphic = new AdjustValueCollection(graphic.CloneNode(true));
+            foreach (var item in graphic.Elements())
             {
-                ReadGraphicElement(item, b);
+                ReadGraphicElement(item, shape);
             }
         }
 
-        private A.Graphic BuildGraphic(ShapeBase a)
+        private A.Graphic BuildGraphic(ShapeBase shape)
         {
-            switch (a.ContentKind)
+            switch (shape.ContentKind)
             {
                 case ContentKind.Picture2:
-                    return CreatePictureGraphic(a as GcPicture);
+                    return CreatePictureGraphic(shape as GcPicture);
                 case ContentKind.Shape2:
-                    return CreateShapeGraphic(a as GcShape);
+                    return CreateShapeGraphic(shape as GcShape);
                 case ContentKind.Group2:
-                    return CreateGroupGraphic(a as GroupShape);
+                    return CreateGroupGraphic(shape as GroupShape);
                 case ContentKind.Canvas:
-                    return CreateCanvasGraphic(a as CanvasShape);
+                    return CreateCanvasGraphic(shape as CanvasShape);
                 case ContentKind.Ink:
-                    return CreateInkGraphic(a as InkShape);
+                    return CreateInkGraphic(shape as InkShape);
                 case ContentKind.GraphicFrame2:
                 default:
                     // Graphic frames and unknown kinds are written from the stored clone. The
                     // result is null when nothing was stored.
-                    return (A.Graphic)a.Graphic?.Clone().Element;
+                    return (A.Graphic)shape.Graphic?.Clone().Element;
             }
         }
 
-        private A.Graphic CreateShapeGraphic(GcShape a)
+        private A.Graphic CreateShapeGraphic(GcShape shape)
         {
             var graphic=new A.Graphic();
             var graphicData=graphic.GraphicData=new A.GraphicData();
             // Readers dispatch on this URI, so it must match the child element appended below.
             graphicData.Uri = "http://schemas.microsoft.com/office/word/2010/wordprocessingShape";
-            graphicData.AppendChild(CreateWordprocessingShape(a));
+            graphicData.AppendChild(CreateWordprocessingShape(shape));
             return graphic;
         }
 
-        private A.Graphic CreatePictureGraphic(GcPicture a)
+        private A.Graphic CreatePictureGraphic(GcPicture picture)
         {
             var graphic = new A.Graphic();
             var graphicData = graphic.GraphicData = new A.GraphicData();
             graphicData.Uri = "http://schemas.openxmlformats.org/drawingml/2006/picture";
             // A picture with no image data still gets a graphicData with the picture URI, but no
             // pic child.
-            if (a.ImageData.HasImage)
+            if (picture.ImageData.HasImage)
             {
-                CreatePicture(graphicData, a);
+                CreatePicture(graphicData, picture);
             }
             return graphic;
         }
 
-        private A.Graphic CreateGroupGraphic(GroupShape a)
+        private A.Graphic CreateGroupGraphic(GroupShape group)
         {
             var graphic = new A.Graphic();
             var graphicData = graphic.GraphicData = new A.GraphicData();
             graphicData.Uri = "http://schemas.microsoft.com/office/word/2010/wordprocessingGroup";
-            graphicData.AppendChild(CreateWordprocessingGroup<WPG.WordprocessingGroup>(a));
+            graphicData.AppendChild(CreateWordprocessingGroup<WPG.WordprocessingGroup>(group));
             return graphic;
         }
-        private A.Graphic CreateCanvasGraphic(CanvasShape a)
+        private A.Graphic CreateCanvasGraphic(CanvasShape canvas)
         {
             var graphic = new A.Graphic();
             var graphicData = graphic.GraphicData = new A.GraphicData();
             graphicData.Uri = "http://schemas.microsoft.com/office/word/2010/wordprocessingCanvas";
-            graphicData.AppendChild(CreateWordprocessingCanvas(a));
+            graphicData.AppendChild(CreateWordprocessingCanvas(canvas));
             return graphic;
         }
-        private A.Graphic CreateInkGraphic(InkShape a)
+        private A.Graphic CreateInkGraphic(InkShape ink)
         {
             var graphic = new A.Graphic();
             var graphicData = graphic.GraphicData = new A.GraphicData();
             graphicData.Uri = "http://schemas.microsoft.com/office/word/2010/wordprocessingInk";
-            graphicData.AppendChild(CreateContentPart(a));
+            graphicData.AppendChild(CreateContentPart(ink));
             return graphic;
         }
 
-        private void ReadGraphicElement(OpenXmlElement a, ShapeBase b)
+        private void ReadGraphicElement(OpenXmlElement element, ShapeBase shape)
         {
             // Only graphicData is interpreted; other children of the graphic are ignored when
             // reading.
-            switch (a.LocalName)
+            switch (element.LocalName)
             {
                 case "graphicData":
-                    ReadGraphicDataChildren(a as A.GraphicData, b);
+                    ReadGraphicDataChildren(element as A.GraphicData, shape);
                     break;
                 default:
                     break;
             }
         }
 
-        private void ReadGraphicDataChildren(A.GraphicData a, ShapeBase b)
+        private void ReadGraphicDataChildren(A.GraphicData graphicData, ShapeBase shape)
         {
-            if (a == null)
+            if (graphicData == null)
                 return;
-            foreach (var item in a.Elements())
+            foreach (var item in graphicData.Elements())
             {
-                DispatchGraphicChild(item, b);
+                DispatchGraphicChild(item, shape);
             }
         }
 
-        private void DispatchGraphicChild(OpenXmlElement a, ShapeBase b)
+        private void DispatchGraphicChild(OpenXmlElement element, ShapeBase shape)
         {
             // Dispatch is by local name only, and the namespace is not checked. If the model
             // object is of a different type, the cast yields null.
-            switch (a.LocalName)
+            switch (element.LocalName)
             {
                 case "pic":
-                    ApplyPictureElements(a as PIC.Picture, b as GcPicture);
+                    ApplyPictureElements(element as PIC.Picture, shape as GcPicture);
                     break;
                 case "wsp":
-                    ReadWordprocessingShape(a as DSP.WordprocessingShape, b as GcShape);
+                    ReadWordprocessingShape(element as DSP.WordprocessingShape, shape as GcShape);
                     break;
                 case "wgp":
-                    ReadWordprocessingGroup(a as WPG.WordprocessingGroup, b as GroupShape);
+                    ReadWordprocessingGroup(element as WPG.WordprocessingGroup, shape as GroupShape);
                     break;
                 case "wpc":
-                    ReadWordprocessingCanvas(a as WPC.WordprocessingCanvas, b as CanvasShape);
+                    ReadWordprocessingCanvas(element as WPC.WordprocessingCanvas, shape as CanvasShape);
                     break;
                 case "contentPart":
-                    ReadContentPart(a as DW.ContentPart, b as InkShape);
+                    ReadContentPart(element as DW.ContentPart, shape as InkShape);
                     break;
                 default:
                     break;
             }
         }
 
-        private void ReadWordprocessingShape(DSP.WordprocessingShape a, GcShape b)
+        private void ReadWordprocessingShape(DSP.WordprocessingShape wordprocessingShape, GcShape shape)
         {
-            if (a == null)
+            if (wordprocessingShape == null)
                 return;
-            foreach (var item in a.Elements())
+            foreach (var item in wordprocessingShape.Elements())
             {
-                ReadShapeChild(item, b);
+                ReadShapeChild(item, shape);
             }
             // Read after the children so that a value from the attribute always wins over anything
             // the child handlers set.
-            if(a.NormalEastAsianFlow!= null)
+            if(wordprocessingShape.NormalEastAsianFlow!= null)
             {
-                b.TextBodyFormat.NormalEastAsianFlow = a.NormalEastAsianFlow.Value;
+                shape.TextBodyFormat.NormalEastAsianFlow = wordprocessingShape.NormalEastAsianFlow.Value;
             }
         }
 
-        private DSP.WordprocessingShape CreateWordprocessingShape(GcShape a)
+        private DSP.WordprocessingShape CreateWordprocessingShape(GcShape shape)
         {
             var wordprocessingShape = new DSP.WordprocessingShape();
             // The attribute is written only when true; false leaves it absent.
-            if (a.TextBodyFormat.NormalEastAsianFlow)
+            if (shape.TextBodyFormat.NormalEastAsianFlow)
             {
                 wordprocessingShape.NormalEastAsianFlow = true;
             }
             // cNvPr is emitted here only for shapes nested inside another ShapeBase, such as a
             // group or canvas member. Otherwise the shape gets no cNvPr from this method.
-            if (a.ParentContent is ShapeBase)
+            if (shape.ParentContent is ShapeBase)
                 wordprocessingShape.NonVisualDrawingProperties =
-                    BuildNonVisualProperties<DSP.NonVisualDrawingProperties>(a);
+                    BuildNonVisualProperties<DSP.NonVisualDrawingProperties>(shape);
             // Connector and plain-shape non-visual properties are mutually exclusive. A
             // connector's cNvCnPr is written back verbatim, and no cNvSpPr is built for it.
-            if (a.ConnectorProperties != null)
-                wordprocessingShape.AppendChild((DSP.NonVisualConnectorProperties)a.ConnectorProperties.Clone().Element);
+            if (shape.ConnectorProperties != null)
+                wordprocessingShape.AppendChild((DSP.NonVisualConnectorProperties)shape.ConnectorProperties.Clone().Element);
             else
             {
                 var nonVisualDrawingShapeProperties = wordprocessingShape.AppendChild(new DSP.NonVisualDrawingShapeProperties());
-                if (a.TextFrame != null || a.LinkedTextFrame != null)
+                if (shape.TextFrame != null || shape.LinkedTextFrame != null)
                 {
                     nonVisualDrawingShapeProperties.TextBox = true;
                 }
-                nonVisualDrawingShapeProperties.ExtensionList = (A.ExtensionList)a.DrawingShapeExtensionList?.Clone().Element;
-                nonVisualDrawingShapeProperties.ShapeLocks = (A.ShapeLocks)a.ShapeLocks?.Clone().Element;
+                nonVisualDrawingShapeProperties.ExtensionList = (A.ExtensionList)shape.DrawingShapeExtensionList?.Clone().Element;
+                nonVisualDrawingShapeProperties.ShapeLocks = (A.ShapeLocks)shape.ShapeLocks?.Clone().Element;
             }
 
             // Children are appended in schema order: cNvPr, cNvSpPr or cNvCnPr, spPr, style,
             // extLst, text box content, then bodyPr. Reordering these calls changes the element
             // order in the output.
-            wordprocessingShape.AppendChild(CreateShapeProperties<DSP.ShapeProperties>(a));
-            IShapeFormat shapeFormat = a;
+            wordprocessingShape.AppendChild(CreateShapeProperties<DSP.ShapeProperties>(shape));
+            IShapeFormat shapeFormat = shape;
             // A shape style is written only for closed shapes.
             if (shapeFormat != null && shapeFormat.IsClosed)
-                wordprocessingShape.AppendChild(CreateShapeStyle<DSP.ShapeStyle>(a.Style));
-            wordprocessingShape.AppendChild((DSP.OfficeArtExtensionList)a.OfficeArtExtensionList?.Clone().Element);
+                wordprocessingShape.AppendChild(CreateShapeStyle<DSP.ShapeStyle>(shape.Style));
+            wordprocessingShape.AppendChild((DSP.OfficeArtExtensionList)shape.OfficeArtExtensionList?.Clone().Element);
             // A linked text frame takes precedence when both frames are set.
-            if (a.LinkedTextFrame != null)
-                ConvertContent(wordprocessingShape, a.LinkedTextFrame);
-            else if (a.TextFrame != null)
-                ConvertContent(wordprocessingShape, a.TextFrame);
-            wordprocessingShape.AppendChild(WriteTextBodyProperties(a.TextBodyFormat));
+            if (shape.LinkedTextFrame != null)
+                ConvertContent(wordprocessingShape, shape.LinkedTextFrame);
+            else if (shape.TextFrame != null)
+                ConvertContent(wordprocessingShape, shape.TextFrame);
+            wordprocessingShape.AppendChild(WriteTextBodyProperties(shape.TextBodyFormat));
             return wordprocessingShape;
         }
 
-        private void ReadShapeChild(OpenXmlElement a, GcShape b)
+        private void ReadShapeChild(OpenXmlElement element, GcShape shape)
         {
-            switch (a.LocalName)
+            switch (element.LocalName)
             {
                 case "spPr":
-                    ApplyShapeProperties(a as DSP.ShapeProperties, b);
+                    ApplyShapeProperties(element as DSP.ShapeProperties, shape);
                     break;
                 case "bodyPr":
-                    ReadTextBodyProperties(a as DSP.TextBodyProperties, b.TextBodyFormat);
+                    ReadTextBodyProperties(element as DSP.TextBodyProperties, shape.TextBodyFormat);
                     break;
                 case "cNvSpPr":
-                    ApplyShapeDrawingProperties(a as DSP.NonVisualDrawingShapeProperties, b);
+                    ApplyShapeDrawingProperties(element as DSP.NonVisualDrawingShapeProperties, shape);
                     break;
                 case "cNvPr":
-                    ApplyNonVisualDrawingProperties(a as DSP.NonVisualDrawingProperties, b);
+                    ApplyNonVisualDrawingProperties(element as DSP.NonVisualDrawingProperties, shape);
                     break;
                 case "cNvCnPr":
                     // Connector properties are kept verbatim; they are not mapped onto the model.
-                    b.ConnectorProperties = new AdjustValueCollection(a.CloneNode(true));
+                    shape.ConnectorProperties = new AdjustValueCollection(element.CloneNode(true));
                     break;
                 case "extLst":
-                    b.OfficeArtExtensionList = new AdjustValueCollection(a.CloneNode(true));
+                    shape.OfficeArtExtensionList = new AdjustValueCollection(element.CloneNode(true));
                     break;
                 case "style":
-                    ApplyShapeStyle(a as DSP.ShapeStyle, b.Style);
+                    ApplyShapeStyle(element as DSP.ShapeStyle, shape.Style);
                     break;
                 default:
                     // Any child not handled above, including text box content, is passed to the
                     // general converter with the shape as parent.
-                    ConvertElement(a, b, b.ParentBody);
+                    ConvertElement(element, shape, shape.ParentBody);
                     break;
             }
         }
 
-        private void ReadWordprocessingGroup(WPG.WordprocessingGroupType a, GroupShape b)
+        private void ReadWordprocessingGroup(WPG.WordprocessingGroupType wordprocessingGroup, GroupShape group)
         {
-            if (a == null)
+            if (wordprocessingGroup == null)
                 return;
-            foreach (var item in a.Elements())
+            foreach (var item in wordprocessingGroup.Elements())
             {
-                ReadGroupChild(item, b);
+                ReadGroupChild(item, group);
             }
         }
 
@@ -292,129 +292,129 @@ namespace GrapeCity.Documents.Core
         /// Generic so the same writer can build any WordprocessingGroupType element, such as a
         /// top-level group or a nested one.
         /// </summary>
-        private T CreateWordprocessingGroup<T>(GroupShape a) where T : WPG.WordprocessingGroupType,new()
+        private T CreateWordprocessingGroup<T>(GroupShape group) where T : WPG.WordprocessingGroupType,new()
         {
             var wordprocessingGroup = new T();
-            if (a.ParentContent is ShapeBase)
+            if (group.ParentContent is ShapeBase)
                 wordprocessingGroup.NonVisualDrawingProperties =
-                    BuildNonVisualProperties<WPG.NonVisualDrawingProperties>(a);
+                    BuildNonVisualProperties<WPG.NonVisualDrawingProperties>(group);
             var nonVisualGroupDrawingShapeProperties=wordprocessingGroup.AppendChild(new WPG.NonVisualGroupDrawingShapeProperties());
             nonVisualGroupDrawingShapeProperties.NonVisualGroupDrawingShapePropsExtensionList= 
-                (A.NonVisualGroupDrawingShapePropsExtensionList)a.NonVisualGroupDrawingShapePropsExtensionList?.Clone().Element;
-            nonVisualGroupDrawingShapeProperties.GroupShapeLocks = (A.GroupShapeLocks)a.GroupShapeLocks?.Clone().Element;
+                (A.NonVisualGroupDrawingShapePropsExtensionList)group.NonVisualGroupDrawingShapePropsExtensionList?.Clone().Element;
+            nonVisualGroupDrawingShapeProperties.GroupShapeLocks = (A.GroupShapeLocks)group.GroupShapeLocks?.Clone().Element;
 
-            wordprocessingGroup.GroupShapeProperties = CreateGroupShapeProperties(a);
+            wordprocessingGroup.GroupShapeProperties = CreateGroupShapeProperties(group);
 
             // Children are written in model order. Anything that is not a ShapeBase reaches
             // BuildShapeElement as null.
-            foreach (var item in a.Children)
+            foreach (var item in group.Children)
             {
                 BuildShapeElement(wordprocessingGroup, item as ShapeBase);
             }
 
             // The extension list is appended last, after the group members.
-            wordprocessingGroup.AppendChild((WPG.OfficeArtExtensionList)a.OfficeArtExtensionList?.Clone().Element);
+            wordprocessingGroup.AppendChild((WPG.OfficeArtExtensionList)group.OfficeArtExtensionList?.Clone().Element);
             return wordprocessingGroup;
         }
 
-        private void ReadGroupChild(OpenXmlElement a, GroupShape b)
+        private void ReadGroupChild(OpenXmlElement element, GroupShape group)
         {
-            switch (a.LocalName)
+            switch (element.LocalName)
             {
                 case "grpSpPr":
-                    ApplyGroupShapeProperties(a as WPG.GroupShapeProperties, b);
+                    ApplyGroupShapeProperties(element as WPG.GroupShapeProperties, group);
                     break;
                 case "cNvGrpSpPr":
-                    ApplyGroupDrawingProperties(a as WPG.NonVisualGroupDrawingShapeProperties, b);
+                    ApplyGroupDrawingProperties(element as WPG.NonVisualGroupDrawingShapeProperties, group);
                     break;
                 case "cNvPr":
-                    ApplyNonVisualDrawingProperties(a as WPG.NonVisualDrawingProperties, b);
+                    ApplyNonVisualDrawingProperties(element as WPG.NonVisualDrawingProperties, group);
                     break;
                 case "extLst":
-                    b.OfficeArtExtensionList = new AdjustValueCollection(a.CloneNode(true));
+                    group.OfficeArtExtensionList = new AdjustValueCollection(element.CloneNode(true));
                     break;
                 default:
-                    ConvertElement(a, b, b.ParentBody);
+                    ConvertElement(element, group, group.ParentBody);
                     break;
             }
         }
 
-        private void ReadWordprocessingCanvas(WPC.WordprocessingCanvas a, CanvasShape b)
+        private void ReadWordprocessingCanvas(WPC.WordprocessingCanvas wordprocessingCanvas, CanvasShape canvas)
         {
-            if (a == null) return;
-            foreach (var item in a.Elements())
+            if (wordprocessingCanvas == null) return;
+            foreach (var item in wordprocessingCanvas.Elements())
             {
-                ReadCanvasChild(item, b);
+                ReadCanvasChild(item, canvas);
             }
         }
 
-        private WPC.WordprocessingCanvas CreateWordprocessingCanvas(CanvasShape a)
+        private WPC.WordprocessingCanvas CreateWordprocessingCanvas(CanvasShape canvas)
         {
             var wordprocessingCanvas = new WPC.WordprocessingCanvas();
             // bg and whole are set before the child shapes are appended, so they come first in the
             // canvas.
-            wordprocessingCanvas.BackgroundFormatting = CreateBackgroundFormatting(a);
-            wordprocessingCanvas.WholeFormatting = CreateWholeFormatting(a);
+            wordprocessingCanvas.BackgroundFormatting = CreateBackgroundFormatting(canvas);
+            wordprocessingCanvas.WholeFormatting = CreateWholeFormatting(canvas);
 
-            foreach (var item in a.Children)
+            foreach (var item in canvas.Children)
             {
                 BuildShapeElement(wordprocessingCanvas, item as ShapeBase);
             }
             wordprocessingCanvas.AppendChild(
-                (WPC.OfficeArtExtensionList)a.OfficeArtExtensionList?.Clone().Element);
+                (WPC.OfficeArtExtensionList)canvas.OfficeArtExtensionList?.Clone().Element);
             return wordprocessingCanvas;
         }
 
-        private void ReadCanvasChild(OpenXmlElement a, CanvasShape b)
+        private void ReadCanvasChild(OpenXmlElement element, CanvasShape canvas)
         {
-            switch (a.LocalName)
+            switch (element.LocalName)
             {
                 case "bg":
-                    ApplyBackgroundFormatting(a as WPC.BackgroundFormatting, b);
+                    ApplyBackgroundFormatting(element as WPC.BackgroundFormatting, canvas);
                     break;
                 case "whole":
-                    ApplyWholeFormatting(a as WPC.WholeFormatting, b);
+                    ApplyWholeFormatting(element as WPC.WholeFormatting, canvas);
                     break;
                 case "extLst":
-                    b.OfficeArtExtensionList = new AdjustValueCollection(a.CloneNode(true));
+                    canvas.OfficeArtExtensionList = new AdjustValueCollection(element.CloneNode(true));
                     break;
                 case "wgp":
                     // A group inside a canvas becomes a new GroupShape child of the canvas rather
                     // than being read into the canvas itself.
-                    InsertGroup(a as WPG.WordprocessingGroup, b, b.ParentBody);
+                    InsertGroup(element as WPG.WordprocessingGroup, canvas, canvas.ParentBody);
                     break;
                 default:
-                    ConvertElement(a, b, b.ParentBody);
+                    ConvertElement(element, canvas, canvas.ParentBody);
                     break;
             }
         }
 
-        private void ReadContentPart(DW.ContentPart a, InkShape b)
+        private void ReadContentPart(DW.ContentPart contentPart, InkShape ink)
         {
-            if (a == null) return;
-            if(a.RelationshipId != null)
+            if (contentPart == null) return;
+            if(contentPart.RelationshipId != null)
             {
-                b.ContentPartId = a.RelationshipId.Value;
+                ink.ContentPartId = contentPart.RelationshipId.Value;
             }
-            if(a.BlackWhiteMode != null)
+            if(contentPart.BlackWhiteMode != null)
             {
-                b.BlackWhiteMode = (GrapeCity.Documents.Word.BlackWhiteMode)(a.BlackWhiteMode.Value);
+                ink.BlackWhiteMode = (GrapeCity.Documents.Word.BlackWhiteMode)(contentPart.BlackWhiteMode.Value);
             }
-            if(a.Transform2D != null)
+            if(contentPart.Transform2D != null)
             {
-                ApplyTransform(a.Transform2D, b);
+                ApplyTransform(contentPart.Transform2D, ink);
             }
             // Called even when the element is absent, so any null handling happens in the callee.
-            ApplyInkShapeProperties(a.WordNonVisualContentPartShapeProperties,b);
-            if (a.OfficeArtExtensionList != null)
-                b.OfficeArtExtensionList = new AdjustValueCollection(a.OfficeArtExtensionList.CloneNode(true));
+            ApplyInkShapeProperties(contentPart.WordNonVisualContentPartShapeProperties,ink);
+            if (contentPart.OfficeArtExtensionList != null)
+                ink.OfficeArtExtensionList = new AdjustValueCollection(contentPart.OfficeArtExtensionList.CloneNode(true));
         }
 
-        private DW.ContentPart CreateContentPart(InkShape a)
+        private DW.ContentPart CreateContentPart(InkShape ink)
         {
             // Without an ancestor there is no ExplicitId to use as the relationship id, so no
             // contentPart is produced.
-            var ci = a.FindAncestor();
+            var ci = ink.FindAncestor();
             if (ci == null)
                 return null;
 
@@ -423,96 +423,96 @@ namespace GrapeCity.Documents.Core
             DW.ContentPart reall=new DW.ContentPart
             {
                 RelationshipId = ci.ExplicitId,
-                BlackWhiteMode = (DocumentFormat.OpenXml.Drawing.BlackWhiteModeValues)(a.BlackWhiteMode),
-                Transform2D = CreateTransform<DW.Transform2D>(a),
+                BlackWhiteMode = (DocumentFormat.OpenXml.Drawing.BlackWhiteModeValues)(ink.BlackWhiteMode),
+                Transform2D = CreateTransform<DW.Transform2D>(ink),
                 WordNonVisualContentPartShapeProperties = new DW.WordNonVisualContentPartShapeProperties
                 {
                     NonVisualDrawingProperties = 
-                    a.ParentContent is ShapeBase?BuildNonVisualProperties<DW.NonVisualDrawingProperties>(a):null,
+                    ink.ParentContent is ShapeBase?BuildNonVisualProperties<DW.NonVisualDrawingProperties>(ink):null,
                     NonVisualInkContentPartProperties = new DW.NonVisualInkContentPartProperties
                     {
-                        IsComment = !a.IsComment? (BooleanValue)a.IsComment:null,
-                        ContentPartLocks = (CDPZ.ContentPartLocks)a.ContentPartLocks?.Clone().Element,
-                        OfficeArtExtensionList = (CDPZ.OfficeArtExtensionList)a.NonVisualInkContentPartPropertiesExtensionList?.Clone().Element
+                        IsComment = !ink.IsComment? (BooleanValue)ink.IsComment:null,
+                        ContentPartLocks = (CDPZ.ContentPartLocks)ink.ContentPartLocks?.Clone().Element,
+                        OfficeArtExtensionList = (CDPZ.OfficeArtExtensionList)ink.NonVisualInkContentPartPropertiesExtensionList?.Clone().Element
                     }
                 },
-                OfficeArtExtensionList= (DW.OfficeArtExtensionList)a.OfficeArtExtensionList?.Clone().Element
+                OfficeArtExtensionList= (DW.OfficeArtExtensionList)ink.OfficeArtExtensionList?.Clone().Element
             };
             return reall;
         }
         
 
         /// <summary>
-        /// The new object is inserted under b before any markup is read. Copying stays true only
+        /// The new object is inserted under parent before any markup is read. Copying stays true only
         /// while the markup is applied, and the same pattern is repeated in the Insert methods
         /// below.
         /// </summary>
-        private GcShape InsertShape(DSP.WordprocessingShape a, ContentObject b, Body c, InsertLocation? d=null)
+        private GcShape InsertShape(DSP.WordprocessingShape wordprocessingShape, ContentObject parent, Body body, InsertLocation? location=null)
         {
-            GcShape ret = new GcShape(c);
-            ret.Insert(b, d);
+            GcShape ret = new GcShape(body);
+            ret.Insert(parent, location);
             ret.Copying = true;
-            ReadWordprocessingShape(a, ret);
+            ReadWordprocessingShape(wordprocessingShape, ret);
             ret.Copying = false;
             return ret;
         }
 
-        private GcPicture InsertPicture(PIC.Picture a, ContentObject b, Body c, InsertLocation? d=null)
+        private GcPicture InsertPicture(PIC.Picture picture, ContentObject parent, Body body, InsertLocation? location=null)
         {
-            GcPicture ret = new GcPicture(c);
-            ret.Insert(b, d);
+            GcPicture ret = new GcPicture(body);
+            ret.Insert(parent, location);
             ret.Copying = true;
-            ApplyPictureElements(a, ret);
+            ApplyPictureElements(picture, ret);
             ret.Copying = false;
             return ret;
         }
         
-        private GroupShape InsertGroup(WPG.WordprocessingGroupType a, ContentObject b, Body c, InsertLocation? d=null)
+        private GroupShape InsertGroup(WPG.WordprocessingGroupType wordprocessingGroup, ContentObject parent, Body body, InsertLocation? location=null)
         {
-            GroupShape ret =new GroupShape(c);
-            ret.Insert(b, d);
+            GroupShape ret =new GroupShape(body);
+            ret.Insert(parent, location);
             ret.Copying = true;
-            ReadWordprocessingGroup(a, ret);
+            ReadWordprocessingGroup(wordprocessingGroup, ret);
             ret.Copying = false;
             return ret;
         }
 
-        private InkShape InsertInk(DW.ContentPart a,ContentObject b,Body c, InsertLocation? d = null)
+        private InkShape InsertInk(DW.ContentPart contentPart,ContentObject parent,Body body, InsertLocation? location = null)
         {
-            InkShape ret = new InkShape(c);
-            ret.Insert(b, d);
+            InkShape ret = new InkShape(body);
+            ret.Insert(parent, location);
             ret.Copying = true;
-            ReadContentPart(a, ret);
+            ReadContentPart(contentPart, ret);
             ret.Copying = false;
             return ret;
         }
 
-        private ShapeBase InsertShapeBase(OpenXmlElement a, ContentObject b, Body c, InsertLocation? d = null)
+        private ShapeBase InsertShapeBase(OpenXmlElement element, ContentObject parent, Body body, InsertLocation? location = null)
         {
-            ShapeBase ret = new ShapeBase(c);
-            ret.Insert(b, d);
+            ShapeBase ret = new ShapeBase(body);
+            ret.Insert(parent, location);
             ret.Copying = true;
-            ReadShapeBaseProperties(a, ret);
+            ReadShapeBaseProperties(element, ret);
             ret.Copying = false;
             return ret;
         }
 
-        private void ReadShapeBaseProperties(OpenXmlElement a, ShapeBase b)
+        private void ReadShapeBaseProperties(OpenXmlElement element, ShapeBase shape)
         {
-            if (a == null)
+            if (element == null)
                 return;
             // The whole element is kept so that children this method does not interpret still
             // survive a round trip. Only xfrm and cNvPr are mapped onto the model below.
-            b.GraphicFrame = new AdjustValueCollection(a.CloneNode(true));
-            foreach (var item in a)
+            shape.GraphicFrame = new AdjustValueCollection(element.CloneNode(true));
+            foreach (var item in element)
             {
                 switch (item.LocalName)
                 {
                     case "xfrm":
-                        ApplyTransform(item as WPG.Transform2D, b);
+                        ApplyTransform(item as WPG.Transform2D, shape);
                         break;
                     case "cNvPr":
-                        ApplyNonVisualDrawingProperties(item as WPG.NonVisualDrawingProperties, b);
+                        ApplyNonVisualDrawingProperties(item as WPG.NonVisualDrawingProperties, shape);
                         break;
                 }
             }
@@ -523,11 +523,11 @@ namespace GrapeCity.Documents.Core
         /// values; every other child is written back exactly as it was read. GraphicFrame must
         /// already be set, as ReadShapeBaseProperties does.
         /// </summary>
-        private T RefreshGraphicProperties<T>(ShapeBase a) where T:OpenXmlElement,new()
+        private T RefreshGraphicProperties<T>(ShapeBase shape) where T:OpenXmlElement,new()
         {
-            var ret = (T)a.GraphicFrame.Clone().Element;
-            ret.ReplaceChild(CreateTransform<WPG.Transform2D>(a), ret.GetFirstChild<WPG.Transform2D> ());
-            ret.ReplaceChild(BuildNonVisualProperties<WPG.NonVisualDrawingProperties>(a),ret.GetFirstChild<WPG.NonVisualDrawingProperties>());
+            var ret = (T)shape.GraphicFrame.Clone().Element;
+            ret.ReplaceChild(CreateTransform<WPG.Transform2D>(shape), ret.GetFirstChild<WPG.Transform2D> ());
+            ret.ReplaceChild(BuildNonVisualProperties<WPG.NonVisualDrawingProperties>(shape),ret.GetFirstChild<WPG.NonVisualDrawingProperties>());
             return ret;
         }
     }
