@@ -18,20 +18,20 @@ namespace GrapeCity.Documents.Core
         /// Save the contents of the BrabeVelDocument to a MainDocumentPart.
         /// </summary>
         /// <returns>MainDocumentPart containing the OpenXML document</returns>
-        private DOX.Wordprocessing.Document WriteMainDocument(DOX.Packaging.MainDocumentPart a, BrabeVelDocument b)
+        private DOX.Wordprocessing.Document WriteMainDocument(DOX.Packaging.MainDocumentPart mainDocumentPart, BrabeVelDocument wpDoc)
         {
-            this.currentPart = a;
+            this.currentPart = mainDocumentPart;
 
             // Create main document part
-            DOX.Wordprocessing.Document item = a.Document = new DOX.Wordprocessing.Document();
+            DOX.Wordprocessing.Document item = mainDocumentPart.Document = new DOX.Wordprocessing.Document();
             AddRootNamespaces(item);
-            if (b.ExtensionList != null)
+            if (wpDoc.ExtensionList != null)
             {
-                item.DocumentBackground = (DOX.Wordprocessing.DocumentBackground)b.ExtensionList.Clone().Element;
+                item.DocumentBackground = (DOX.Wordprocessing.DocumentBackground)wpDoc.ExtensionList.Clone().Element;
             }
             item.Body = new DOX.Wordprocessing.Body();
-            WriteMainDocumentParts(a, b);
-            WriteBody(item.Body, b.Body);
+            WriteMainDocumentParts(mainDocumentPart, wpDoc);
+            WriteBody(item.Body, wpDoc.Body);
             item.Save();
             return item;
         }
@@ -41,21 +41,21 @@ namespace GrapeCity.Documents.Core
         /// </summary>
         /// <param name="mainDocumentPart"></param>
         /// <param name="wpDoc"></param>
-        private void LoadHeaderParts(DOX.Packaging.MainDocumentPart a, BrabeVelDocument b)
+        private void LoadHeaderParts(DOX.Packaging.MainDocumentPart mainDocumentPart, BrabeVelDocument wpDoc)
         {
-            if (a.HeaderParts == null)
+            if (mainDocumentPart.HeaderParts == null)
                 return;
 
             headerParts.Clear();
 
-            foreach (DOX.Packaging.HeaderPart header in a.HeaderParts)
+            foreach (DOX.Packaging.HeaderPart header in mainDocumentPart.HeaderParts)
             {
                 this.currentPart = header;
 
                 // The relationship id is the key, so each header part gets its own entry in
                 // headerParts.
-                string key = a.GetIdOfPart(header);
-                HeaderFooter.HeaderFooterStory headerInfo = new HeaderFooter.HeaderFooterStory(b, true, key);
+                string key = mainDocumentPart.GetIdOfPart(header);
+                HeaderFooter.HeaderFooterStory headerInfo = new HeaderFooter.HeaderFooterStory(wpDoc, true, key);
                 // Images of the part are gathered into the story's maps before the header body is
                 // read.
                 CollectPartImages(header, headerInfo.Body.NamedItemMap, headerInfo.Body.NamedValueMap, false);
@@ -76,9 +76,9 @@ namespace GrapeCity.Documents.Core
         /// </summary>
         /// <param name="mainDocumentPart"></param>
         /// <param name="wpDoc"></param>
-        private void WriteSectionHeaders(DOX.Packaging.MainDocumentPart a, BrabeVelDocument b)
+        private void WriteSectionHeaders(DOX.Packaging.MainDocumentPart mainDocumentPart, BrabeVelDocument wpDoc)
         {
-            foreach (GrapeCity.Documents.Word.Section section in b.Body.Sections)
+            foreach (GrapeCity.Documents.Word.Section section in wpDoc.Body.Sections)
             {
                 if (section.HasHeaders)
                 {
@@ -93,7 +93,7 @@ namespace GrapeCity.Documents.Core
                             continue;
 
                         // New header
-                        DOX.Packaging.HeaderPart headerPart = a.AddNewPart<DOX.Packaging.HeaderPart>(header.Story.Key);
+                        DOX.Packaging.HeaderPart headerPart = mainDocumentPart.AddNewPart<DOX.Packaging.HeaderPart>(header.Story.Key);
                         this.currentPart = headerPart;
 
                         WriteImageParts(headerPart, header.Story.Body.NamedItemMap);
@@ -102,7 +102,7 @@ namespace GrapeCity.Documents.Core
                         {
                             // The generated id is stored back on the story, which is then passed
                             // to AddNewPart on the next save.
-                            header.Story.Key = a.GetIdOfPart(headerPart);
+                            header.Story.Key = mainDocumentPart.GetIdOfPart(headerPart);
                         }
 
                         // Create header
@@ -122,20 +122,20 @@ namespace GrapeCity.Documents.Core
         /// </summary>
         /// <param name="mainDocumentPart"></param>
         /// <param name="wpDoc"></param>
-        private void LoadFooterParts(DOX.Packaging.MainDocumentPart a, BrabeVelDocument b)
+        private void LoadFooterParts(DOX.Packaging.MainDocumentPart mainDocumentPart, BrabeVelDocument wpDoc)
         {
-            if (a.FooterParts == null)
+            if (mainDocumentPart.FooterParts == null)
                 return;
 
             footerParts.Clear();
 
-            foreach (DOX.Packaging.FooterPart footer in a.FooterParts)
+            foreach (DOX.Packaging.FooterPart footer in mainDocumentPart.FooterParts)
             {
                 this.currentPart = footer;
 
                 // Footers use the relationship id as key, the same as headers.
-                string key = a.GetIdOfPart(footer);
-                HeaderFooter.HeaderFooterStory footerInfo = new HeaderFooter.HeaderFooterStory(b, false, key);
+                string key = mainDocumentPart.GetIdOfPart(footer);
+                HeaderFooter.HeaderFooterStory footerInfo = new HeaderFooter.HeaderFooterStory(wpDoc, false, key);
                 CollectPartImages(footer, footerInfo.Body.NamedItemMap, footerInfo.Body.NamedValueMap, false);
 
                 if (footer.Footer != null)
@@ -153,9 +153,9 @@ namespace GrapeCity.Documents.Core
         /// </summary>
         /// <param name="mainDocumentPart"></param>
         /// <param name="wpDoc"></param>
-        private void WriteSectionFooters(DOX.Packaging.MainDocumentPart a, BrabeVelDocument b)
+        private void WriteSectionFooters(DOX.Packaging.MainDocumentPart mainDocumentPart, BrabeVelDocument wpDoc)
         {
-            foreach (GrapeCity.Documents.Word.Section section in b.Body.Sections)
+            foreach (GrapeCity.Documents.Word.Section section in wpDoc.Body.Sections)
             {
                 if (section.HasFooters)
                 {
@@ -169,7 +169,7 @@ namespace GrapeCity.Documents.Core
                         if (!footer.HasContent)
                             continue;
 
-                        DOX.Packaging.FooterPart footerPart = a.AddNewPart<DOX.Packaging.FooterPart>(footer.Story.Key);
+                        DOX.Packaging.FooterPart footerPart = mainDocumentPart.AddNewPart<DOX.Packaging.FooterPart>(footer.Story.Key);
                         this.currentPart = footerPart;
 
                         WriteImageParts(footerPart, footer.Story.Body.NamedItemMap);
@@ -177,7 +177,7 @@ namespace GrapeCity.Documents.Core
                         if (footer.Story.Key == null)
                         {
                             // The generated id is kept on the story, as in WriteSectionHeaders.
-                            footer.Story.Key = a.GetIdOfPart(footerPart);
+                            footer.Story.Key = mainDocumentPart.GetIdOfPart(footerPart);
                         }
 
                         // Create footer
@@ -195,20 +195,20 @@ namespace GrapeCity.Documents.Core
         /// </summary>
         /// <param name="composite"></param>
         /// <param name="body"></param>
-        private void ReadBodyElements(DOX.OpenXmlCompositeElement a, GrapeCity.Documents.Word.Body b)
+        private void ReadBodyElements(DOX.OpenXmlCompositeElement composite, GrapeCity.Documents.Word.Body body)
         {
             // make sure that we check for paragraphs or tables with section breaks.
             this.IsPendingInsert = false;
             // Headers and footers have no sections of their own, so no current section is set
             // while reading them.
-            this.currentSection = (b.IsMainBody ? b.Sections.Last : null);
+            this.currentSection = (body.IsMainBody ? body.Sections.Last : null);
 
-            foreach (DOX.OpenXmlElement item in a.Elements())
+            foreach (DOX.OpenXmlElement item in composite.Elements())
             {
-                ConvertElement(item, null, b);
+                ConvertElement(item, null, body);
             }
-            if (bodies.Contains(b))
-                b.EnsureTextFrame();
+            if (bodies.Contains(body))
+                body.EnsureTextFrame();
         }
 
         /// <summary>
@@ -216,12 +216,12 @@ namespace GrapeCity.Documents.Core
         /// </summary>
         /// <param name="composite"></param>
         /// <param name="body"></param>
-        private void WriteBody(DOX.OpenXmlCompositeElement a, GrapeCity.Documents.Word.Body b)
+        private void WriteBody(DOX.OpenXmlCompositeElement composite, GrapeCity.Documents.Word.Body body)
         {
             this.currentSection = null;
-            this.lastSection = b.Sections.Last;
+            this.lastSection = body.Sections.Last;
 
-            WordLicenseNotice docProp = b.Document.Document.LicenseContextProperty;
+            WordLicenseNotice docProp = body.Document.Document.LicenseContextProperty;
 
             if (!docProp.IsValid)
             {
@@ -230,31 +230,31 @@ namespace GrapeCity.Documents.Core
                 if (!string.IsNullOrEmpty(text))
                 {
                     // add Watermark note
-                    WriteLinkedText(a, b, text);
+                    WriteLinkedText(composite, body, text);
                 }
             }
 
             // The limit is applied only to the main body; see WriteBodyContent.
-            WriteBodyContent(a, b, docProp.ParagraphLimit);
+            WriteBodyContent(composite, body, docProp.ParagraphLimit);
 
             // The final section properties go after all content, as the last child of the body;
             // currentSection is whatever section the content conversion ended on.
-            a.AppendChild(CreateSectionProperties(currentSection));
+            composite.AppendChild(CreateSectionProperties(currentSection));
         }
 
-        private void WriteBodyContent(DOX.OpenXmlCompositeElement a, GrapeCity.Documents.Word.Body b, int c = 2147483647)
+        private void WriteBodyContent(DOX.OpenXmlCompositeElement composite, GrapeCity.Documents.Word.Body body, int paragraphLimit = 2147483647)
         {
             // The count restarts for every body, so each header, footer and main body is counted
             // on its own.
             this.ParsedElementCount = 0;
             // The paragraph limit is held in lowestIdSeen; headers and footers get the default
             // int.MaxValue, so no limit applies to them.
-            this.lowestIdSeen = c;
-            if (b.IsMainBody)
-                currentSection = b.Sections.First;
-            foreach (GrapeCity.Documents.Word.ContentObject child in b.Children)
+            this.lowestIdSeen = paragraphLimit;
+            if (body.IsMainBody)
+                currentSection = body.Sections.First;
+            foreach (GrapeCity.Documents.Word.ContentObject child in body.Children)
             {
-                ConvertContent(a, child);
+                ConvertContent(composite, child);
             }
         }
 
@@ -263,24 +263,24 @@ namespace GrapeCity.Documents.Core
         /// </summary>
         /// <param name="mainDocumentPart"></param>
         /// <param name="wpDoc"></param>
-        private void WriteDocumentAndGlossary(DOX.Packaging.MainDocumentPart a, BrabeVelDocument b)
+        private void WriteDocumentAndGlossary(DOX.Packaging.MainDocumentPart mainDocumentPart, BrabeVelDocument wpDoc)
         {
-            this.fontRegistry.ApplyFontSaveOptions(b);
-            WriteFontTable(a, b);
+            this.fontRegistry.ApplyFontSaveOptions(wpDoc);
+            WriteFontTable(mainDocumentPart, wpDoc);
 
             // The glossary font table is written only when there are building blocks, each after
             // its own font save options are applied.
-            if (!b.HasBuildingBlocks)
+            if (!wpDoc.HasBuildingBlocks)
                 return;
 
-            this.fontRegistry.ApplyFontSaveOptions(b.GlossaryDocument);
-            WriteFontTable(a.GlossaryDocumentPart, b.GlossaryDocument);
+            this.fontRegistry.ApplyFontSaveOptions(wpDoc.GlossaryDocument);
+            WriteFontTable(mainDocumentPart.GlossaryDocumentPart, wpDoc.GlossaryDocument);
         }
 
         // method inserts watermark note at the doc's beginning
-        private void WriteLinkedText(DOX.OpenXmlCompositeElement a, GrapeCity.Documents.Word.Body b, string c)
+        private void WriteLinkedText(DOX.OpenXmlCompositeElement composite, GrapeCity.Documents.Word.Body body, string noteText)
         {
-            ParagraphCollection paragraphs = b.Sections.First.GetRange().Paragraphs;
+            ParagraphCollection paragraphs = body.Sections.First.GetRange().Paragraphs;
             GrapeCity.Documents.Word.Paragraph paragraph = paragraphs.First;
             Paragraph paragraph2 = paragraphs.Insert(InsertLocation.Start);
             Range range = paragraph2.GetRange();
@@ -289,7 +289,7 @@ namespace GrapeCity.Documents.Core
             // "Note%uri|label%end" this gives run "Note", a link labelled "label", then run "end".
             // Text after a second bar is dropped, and new Uri throws if the target is not an
             // absolute URI.
-            string[] array = c.Split('%');
+            string[] array = noteText.Split('%');
             foreach (string text in array)
             {
                 if (text.Contains('|'))
@@ -311,7 +311,7 @@ namespace GrapeCity.Documents.Core
             // written a second time.
             if (!paragraph2.IsEquivalentTo(paragraph))
             {
-                ConvertContent(a, paragraph2);
+                ConvertContent(composite, paragraph2);
             }
             // The inserted paragraph exists only to be converted; deleting it leaves the in-memory
             // body as it was before the save.
@@ -319,15 +319,15 @@ namespace GrapeCity.Documents.Core
         }
 
         // returns the elements of the supported choice of an AlternateContent object, or else those of its fallback
-        private IEnumerable<DOX.OpenXmlElement> GetAlternateContentChoices(DOX.AlternateContent a)
+        private IEnumerable<DOX.OpenXmlElement> GetAlternateContentChoices(DOX.AlternateContent alternateContent)
         {
-            if (a == null)
+            if (alternateContent == null)
             {
                 return null;
             }
             // Only the first child is examined, so a second choice is never tried; a null result,
             // rather than an empty sequence, means nothing usable was found.
-            DOX.AlternateContentChoice alternateContentChoice = a.FirstChild as DOX.AlternateContentChoice;
+            DOX.AlternateContentChoice alternateContentChoice = alternateContent.FirstChild as DOX.AlternateContentChoice;
             if (alternateContentChoice == null || alternateContentChoice.Requires == null)
             {
                 return null;
@@ -345,24 +345,24 @@ namespace GrapeCity.Documents.Core
             return alternateContentFallback.Elements();
         }
 
-        private T CloneFromSource<T>(AdjustValueCollection a) where T : DOX.OpenXmlElement, new()
+        private T CloneFromSource<T>(AdjustValueCollection source) where T : DOX.OpenXmlElement, new()
         {
-            return this.CopyElement<T>((DOX.OpenXmlElement)a.Clone().Element);
+            return this.CopyElement<T>((DOX.OpenXmlElement)source.Clone().Element);
         }
 
-        private T CopyElement<T>(DOX.OpenXmlElement a) where T : DOX.OpenXmlElement, new()
+        private T CopyElement<T>(DOX.OpenXmlElement element) where T : DOX.OpenXmlElement, new()
         {
             T result = Activator.CreateInstance<T>();
             // The copy takes the attributes and inner XML of the source, but the element type
             // comes from T, so the source's own element name is not kept.
-            result.SetAttributes(a.GetAttributes());
-            result.InnerXml = a.InnerXml;
+            result.SetAttributes(element.GetAttributes());
+            result.InnerXml = element.InnerXml;
             return result;
         }
 
-        private T CreateUnprefixed<T>(Func<T> a) where T : DOX.OpenXmlElement
+        private T CreateUnprefixed<T>(Func<T> factory) where T : DOX.OpenXmlElement
         {
-            T val = a();
+            T val = factory();
             // The element's declaration of its own prefix is removed so it is not repeated on the
             // element.
             val.RemoveNamespaceDeclaration(val.Prefix);
@@ -374,42 +374,42 @@ namespace GrapeCity.Documents.Core
         /// (See section 11.3.9 "Common namespace prefixes" for a list of the namespaces).
         /// </summary>
         /// <param name="root"></param>
-        private void AddRootNamespaces(DOX.OpenXmlPartRootElement a)
+        private void AddRootNamespaces(DOX.OpenXmlPartRootElement root)
         {
             // Declaring all prefixes on the root lets descendants serialize with these prefixes
             // instead of redeclaring the namespaces on each element.
-            a.AddNamespaceDeclaration("wpc", "http://schemas.microsoft.com/office/word/2010/wordprocessingCanvas");
-            a.AddNamespaceDeclaration("cx", "http://schemas.microsoft.com/office/drawing/2014/chartex");
-            a.AddNamespaceDeclaration("cx1", "http://schemas.microsoft.com/office/drawing/2015/9/8/chartex");
-            a.AddNamespaceDeclaration("cx2", "http://schemas.microsoft.com/office/drawing/2015/10/21/chartex");
-            a.AddNamespaceDeclaration("cx3", "http://schemas.microsoft.com/office/drawing/2016/5/9/chartex");
-            a.AddNamespaceDeclaration("cx4", "http://schemas.microsoft.com/office/drawing/2016/5/10/chartex");
-            a.AddNamespaceDeclaration("cx5", "http://schemas.microsoft.com/office/drawing/2016/5/11/chartex");
-            a.AddNamespaceDeclaration("cx6", "http://schemas.microsoft.com/office/drawing/2016/5/12/chartex");
-            a.AddNamespaceDeclaration("cx7", "http://schemas.microsoft.com/office/drawing/2016/5/13/chartex");
-            a.AddNamespaceDeclaration("cx8", "http://schemas.microsoft.com/office/drawing/2016/5/14/chartex");
-            a.AddNamespaceDeclaration("mc", "http://schemas.openxmlformats.org/markup-compatibility/2006");
-            a.AddNamespaceDeclaration("aink", "http://schemas.microsoft.com/office/drawing/2016/ink");
-            a.AddNamespaceDeclaration("am3d", "http://schemas.microsoft.com/office/drawing/2017/model3d");
-            a.AddNamespaceDeclaration("o", "urn:schemas-microsoft-com:office:office");
-            a.AddNamespaceDeclaration("r", "http://schemas.openxmlformats.org/officeDocument/2006/relationships");
-            a.AddNamespaceDeclaration("m", "http://schemas.openxmlformats.org/officeDocument/2006/math");
-            a.AddNamespaceDeclaration("v", "urn:schemas-microsoft-com:vml");
-            a.AddNamespaceDeclaration("wp14", "http://schemas.microsoft.com/office/word/2010/wordprocessingDrawing");
-            a.AddNamespaceDeclaration("wp", "http://schemas.openxmlformats.org/drawingml/2006/wordprocessingDrawing");
-            a.AddNamespaceDeclaration("w10", "urn:schemas-microsoft-com:office:word");
-            a.AddNamespaceDeclaration("w", "http://schemas.openxmlformats.org/wordprocessingml/2006/main");
-            a.AddNamespaceDeclaration("w14", "http://schemas.microsoft.com/office/word/2010/wordml");
-            a.AddNamespaceDeclaration("w15", "http://schemas.microsoft.com/office/word/2012/wordml");
-            a.AddNamespaceDeclaration("w16cid", "http://schemas.microsoft.com/office/word/2016/wordml/cid");
-            a.AddNamespaceDeclaration("w16se", "http://schemas.microsoft.com/office/word/2015/wordml/symex");
-            a.AddNamespaceDeclaration("wpg", "http://schemas.microsoft.com/office/word/2010/wordprocessingGroup");
-            a.AddNamespaceDeclaration("wpi", "http://schemas.microsoft.com/office/word/2010/wordprocessingInk");
-            a.AddNamespaceDeclaration("wne", "http://schemas.microsoft.com/office/word/2006/wordml");
-            a.AddNamespaceDeclaration("wps", "http://schemas.microsoft.com/office/word/2010/wordprocessingShape");
+            root.AddNamespaceDeclaration("wpc", "http://schemas.microsoft.com/office/word/2010/wordprocessingCanvas");
+            root.AddNamespaceDeclaration("cx", "http://schemas.microsoft.com/office/drawing/2014/chartex");
+            root.AddNamespaceDeclaration("cx1", "http://schemas.microsoft.com/office/drawing/2015/9/8/chartex");
+            root.AddNamespaceDeclaration("cx2", "http://schemas.microsoft.com/office/drawing/2015/10/21/chartex");
+            root.AddNamespaceDeclaration("cx3", "http://schemas.microsoft.com/office/drawing/2016/5/9/chartex");
+            root.AddNamespaceDeclaration("cx4", "http://schemas.microsoft.com/office/drawing/2016/5/10/chartex");
+            root.AddNamespaceDeclaration("cx5", "http://schemas.microsoft.com/office/drawing/2016/5/11/chartex");
+            root.AddNamespaceDeclaration("cx6", "http://schemas.microsoft.com/office/drawing/2016/5/12/chartex");
+            root.AddNamespaceDeclaration("cx7", "http://schemas.microsoft.com/office/drawing/2016/5/13/chartex");
+            root.AddNamespaceDeclaration("cx8", "http://schemas.microsoft.com/office/drawing/2016/5/14/chartex");
+            root.AddNamespaceDeclaration("mc", "http://schemas.openxmlformats.org/markup-compatibility/2006");
+            root.AddNamespaceDeclaration("aink", "http://schemas.microsoft.com/office/drawing/2016/ink");
+            root.AddNamespaceDeclaration("am3d", "http://schemas.microsoft.com/office/drawing/2017/model3d");
+            root.AddNamespaceDeclaration("o", "urn:schemas-microsoft-com:office:office");
+            root.AddNamespaceDeclaration("r", "http://schemas.openxmlformats.org/officeDocument/2006/relationships");
+            root.AddNamespaceDeclaration("m", "http://schemas.openxmlformats.org/officeDocument/2006/math");
+            root.AddNamespaceDeclaration("v", "urn:schemas-microsoft-com:vml");
+            root.AddNamespaceDeclaration("wp14", "http://schemas.microsoft.com/office/word/2010/wordprocessingDrawing");
+            root.AddNamespaceDeclaration("wp", "http://schemas.openxmlformats.org/drawingml/2006/wordprocessingDrawing");
+            root.AddNamespaceDeclaration("w10", "urn:schemas-microsoft-com:office:word");
+            root.AddNamespaceDeclaration("w", "http://schemas.openxmlformats.org/wordprocessingml/2006/main");
+            root.AddNamespaceDeclaration("w14", "http://schemas.microsoft.com/office/word/2010/wordml");
+            root.AddNamespaceDeclaration("w15", "http://schemas.microsoft.com/office/word/2012/wordml");
+            root.AddNamespaceDeclaration("w16cid", "http://schemas.microsoft.com/office/word/2016/wordml/cid");
+            root.AddNamespaceDeclaration("w16se", "http://schemas.microsoft.com/office/word/2015/wordml/symex");
+            root.AddNamespaceDeclaration("wpg", "http://schemas.microsoft.com/office/word/2010/wordprocessingGroup");
+            root.AddNamespaceDeclaration("wpi", "http://schemas.microsoft.com/office/word/2010/wordprocessingInk");
+            root.AddNamespaceDeclaration("wne", "http://schemas.microsoft.com/office/word/2006/wordml");
+            root.AddNamespaceDeclaration("wps", "http://schemas.microsoft.com/office/word/2010/wordprocessingShape");
             // Every prefix listed in Ignorable must be declared on this root, or the
             // markup-compatibility attribute refers to unknown prefixes.
-            a.MCAttributes = new DOX.MarkupCompatibilityAttributes
+            root.MCAttributes = new DOX.MarkupCompatibilityAttributes
             {
                 Ignorable = "w14 w15 w16se w16cid wp14"
             };
@@ -420,36 +420,36 @@ namespace GrapeCity.Documents.Core
         /// </summary>
         /// <param name="mainDocumentPart"></param>
         /// <param name="wpDoc"></param>
-        private void SaveCustomXmlParts(DOX.Packaging.MainDocumentPart a, BrabeVelDocument b)
+        private void SaveCustomXmlParts(DOX.Packaging.MainDocumentPart mainDocumentPart, BrabeVelDocument wpDoc)
         {
-            GrapeCity.Documents.Word.CustomXmlPartCollection customXmlParts = b.CustomXmlParts;
+            GrapeCity.Documents.Word.CustomXmlPartCollection customXmlParts = wpDoc.CustomXmlParts;
             // Clearing first keeps parts from a previous load from piling up; the two property
             // parts are added before the custom parts.
             customXmlParts.ClearParts();
             // With no package both property parts are still created, from default XML.
             AddBuiltInPropertiesPart(wordDocument?.CoreFilePropertiesPart, "{6C3C8BC8-F283-45AE-878A-BAB7291924A1}", customXmlParts);
             AddBuiltInPropertiesPart(wordDocument?.ExtendedFilePropertiesPart, "{6668398D-A668-4E3E-A5EB-62B293D839F1}", customXmlParts);
-            foreach (DOX.Packaging.CustomXmlPart part in a.CustomXmlParts)
+            foreach (DOX.Packaging.CustomXmlPart part in mainDocumentPart.CustomXmlParts)
             {
-                string id = a.GetIdOfPart(part);
+                string id = mainDocumentPart.GetIdOfPart(part);
                 ReadCustomXmlPart(part, id, customXmlParts);
             }
         }
 
-        private bool IsInkContent(GrapeCity.Documents.Word.CustomXmlPart a)
+        private bool IsInkContent(GrapeCity.Documents.Word.CustomXmlPart customXmlPart)
         {
             // The content type is compared in lower case, so any casing of the ink type matches.
-            return a.ContentType.ToLower() == "application/inkml+xml";
+            return customXmlPart.ContentType.ToLower() == "application/inkml+xml";
         }
 
-        private void EnsureInkXml(GrapeCity.Documents.Word.CustomXmlPart a)
+        private void EnsureInkXml(GrapeCity.Documents.Word.CustomXmlPart customXmlPart)
         {
             // adding the root node of an InkML document
-            if (a.XmlDocument.DocumentElement == null)
+            if (customXmlPart.XmlDocument.DocumentElement == null)
             {
                 // An ink part with no root element gets an empty ink root so that a well-formed
                 // document is written.
-                a.XmlDocument.InnerXml = "<?xml version=\"1.0\" encoding=\"UTF-8\" standalone=\"yes\"?><inkml:ink xmlns:inkml=\"http://www.w3.org/2003/InkML\"></inkml:ink>";
+                customXmlPart.XmlDocument.InnerXml = "<?xml version=\"1.0\" encoding=\"UTF-8\" standalone=\"yes\"?><inkml:ink xmlns:inkml=\"http://www.w3.org/2003/InkML\"></inkml:ink>";
             }
         }
 
@@ -459,31 +459,31 @@ namespace GrapeCity.Documents.Core
         /// <param name="mainDocumentPart"></param>
         /// <param name="wpDoc"></param>
         /// <returns></returns>
-        private DOX.Packaging.CustomXmlPart[] CreateCustomXmlParts(DOX.Packaging.MainDocumentPart a, BrabeVelDocument b)
+        private DOX.Packaging.CustomXmlPart[] CreateCustomXmlParts(DOX.Packaging.MainDocumentPart mainDocumentPart, BrabeVelDocument wpDoc)
         {
             // Write document properties.
-            AddPropertiesPart<DOX.Packaging.CoreFilePropertiesPart>(b.CustomXmlParts["{6C3C8BC8-F283-45AE-878A-BAB7291924A1}"]);
+            AddPropertiesPart<DOX.Packaging.CoreFilePropertiesPart>(wpDoc.CustomXmlParts["{6C3C8BC8-F283-45AE-878A-BAB7291924A1}"]);
             // Property parts are written before custom XML parts; both are looked up under the
             // keys AddBuiltInPropertiesPart used when loading.
-            AddPropertiesPart<DOX.Packaging.ExtendedFilePropertiesPart>(b.CustomXmlParts["{6668398D-A668-4E3E-A5EB-62B293D839F1}"]);
+            AddPropertiesPart<DOX.Packaging.ExtendedFilePropertiesPart>(wpDoc.CustomXmlParts["{6668398D-A668-4E3E-A5EB-62B293D839F1}"]);
 
             // collect the custom XML parts that are added.
             List<DOX.Packaging.CustomXmlPart> list = new List<DOX.Packaging.CustomXmlPart>();
-            this.currentPart = a;
+            this.currentPart = mainDocumentPart;
             // Parts without XML content are skipped; the returned array keeps the order of the
             // collection.
-            foreach (GrapeCity.Documents.Word.CustomXmlPart item in b.CustomXmlParts.Where(HasXmlContent))
+            foreach (GrapeCity.Documents.Word.CustomXmlPart item in wpDoc.CustomXmlParts.Where(HasXmlContent))
             {
                 if (IsInkContent(item))
                 {
                     EnsureInkXml(item);
                 }
-                list.Add(AddCustomXmlPart(a, item));
+                list.Add(AddCustomXmlPart(mainDocumentPart, item));
             }
             return list.ToArray();
         }
 
-        private void AddBuiltInPropertiesPart(DOX.Packaging.OpenXmlPart a, string b, GrapeCity.Documents.Word.CustomXmlPartCollection c)
+        private void AddBuiltInPropertiesPart(DOX.Packaging.OpenXmlPart part, string partId, GrapeCity.Documents.Word.CustomXmlPartCollection customXmlParts)
         {
             // Load xml
             XmlDocument xmlDocument = new XmlDocument();
@@ -491,21 +491,21 @@ namespace GrapeCity.Documents.Core
             // instead of stopping the load.
             try
             {
-                if (a != null)
+                if (part != null)
                 {
-                    xmlDocument.Load(a.GetStream());
+                    xmlDocument.Load(part.GetStream());
                 }
             }
             catch
             {
             }
             // Get content type
-            string text = a?.ContentType;
+            string text = part?.ContentType;
             // Create default xml for part if loading failed or is incorrect
             if (xmlDocument.DocumentElement == null)
             {
                 string id;
-                if ((id = b) != null)
+                if ((id = partId) != null)
                 {
                     if (!(id == "{6C3C8BC8-F283-45AE-878A-BAB7291924A1}"))
                     {
@@ -524,16 +524,16 @@ namespace GrapeCity.Documents.Core
             }
             GrapeCity.Documents.Word.CustomXmlPart customXmlPart = new GrapeCity.Documents.Word.CustomXmlPart
             {
-                Id = b,
+                Id = partId,
                 BuiltIn = true,
                 ContentType = text,
                 XmlDocument = xmlDocument
             };
-            if (a != null)
+            if (part != null)
             {
                 // The package relationship id is kept so AddPropertiesPart can recreate the part
                 // under the same id.
-                customXmlPart.ExplicitId = wordDocument.GetIdOfPart(a);
+                customXmlPart.ExplicitId = wordDocument.GetIdOfPart(part);
             }
             XPathNavigator xPathNavigator = xmlDocument.CreateNavigator();
             // An empty document has no element, so no schemas are recorded; otherwise every
@@ -543,27 +543,27 @@ namespace GrapeCity.Documents.Core
                 customXmlPart.Schemas.AddRange(xPathNavigator.GetNamespacesInScope(XmlNamespaceScope.All).Values
                                                .Where(DelegateCache.Instance.TestNotXmlNamespace));
             }
-            c.AddPart(customXmlPart);
-            if (a != null)
+            customXmlParts.AddPart(customXmlPart);
+            if (part != null)
             {
-                pendingParts.Remove(a);
+                pendingParts.Remove(part);
             }
         }
 
-        private T AddPropertiesPart<T>(GrapeCity.Documents.Word.CustomXmlPart a) where T : DOX.Packaging.OpenXmlPart
+        private T AddPropertiesPart<T>(GrapeCity.Documents.Word.CustomXmlPart customXmlPart) where T : DOX.Packaging.OpenXmlPart
         {
-            T val = wordDocument.AddNewPart<T>(a.ContentType, a.ExplicitId);
+            T val = wordDocument.AddNewPart<T>(customXmlPart.ContentType, customXmlPart.ExplicitId);
             // With no stored id the package chooses one; it is stored back so a later save reuses
             // the same relationship id.
-            if (a.ExplicitId == null)
+            if (customXmlPart.ExplicitId == null)
             {
-                a.ExplicitId = wordDocument.GetIdOfPart(val);
+                customXmlPart.ExplicitId = wordDocument.GetIdOfPart(val);
             }
-            WriteXmlToPart(a, val);
+            WriteXmlToPart(customXmlPart, val);
             return val;
         }
 
-        private void ReadCustomXmlPart(DOX.Packaging.CustomXmlPart a, string b, GrapeCity.Documents.Word.CustomXmlPartCollection c)
+        private void ReadCustomXmlPart(DOX.Packaging.CustomXmlPart part, string explicitId, GrapeCity.Documents.Word.CustomXmlPartCollection customXmlParts)
         {
             // Load parts
             XmlDocument xmlDocument = new XmlDocument();
@@ -571,7 +571,7 @@ namespace GrapeCity.Documents.Core
             // content type survive a round trip.
             try
             {
-                xmlDocument.Load(a.GetStream());
+                xmlDocument.Load(part.GetStream());
             }
             catch
             {
@@ -579,11 +579,11 @@ namespace GrapeCity.Documents.Core
             GrapeCity.Documents.Word.CustomXmlPart customXmlPart = new GrapeCity.Documents.Word.CustomXmlPart
             {
                 BuiltIn = false,
-                ContentType = a.ContentType,
+                ContentType = part.ContentType,
                 XmlDocument = xmlDocument,
-                ExplicitId = b
+                ExplicitId = explicitId
             };
-            DOX.Packaging.CustomXmlPropertiesPart customXmlPropertiesPart = a.CustomXmlPropertiesPart;
+            DOX.Packaging.CustomXmlPropertiesPart customXmlPropertiesPart = part.CustomXmlPropertiesPart;
             if (customXmlPropertiesPart != null)
             {
                 DOX.CustomXmlDataProperties.DataStoreItem dataStoreItem = customXmlPropertiesPart.DataStoreItem;
@@ -610,40 +610,40 @@ namespace GrapeCity.Documents.Core
                 // ExplicitContentType receives the relationship id of the properties part, not a
                 // content type; AddCustomXmlPart passes it back as that part's id so the same id
                 // is kept on save.
-                customXmlPart.ExplicitContentType = a.GetIdOfPart(customXmlPropertiesPart);
+                customXmlPart.ExplicitContentType = part.GetIdOfPart(customXmlPropertiesPart);
                 pendingParts.Remove(customXmlPropertiesPart);
             }
-            c.AddPart(customXmlPart);
-            pendingParts.Remove(a);
+            customXmlParts.AddPart(customXmlPart);
+            pendingParts.Remove(part);
         }
 
-        private DOX.Packaging.CustomXmlPart AddCustomXmlPart(DOX.Packaging.MainDocumentPart a, GrapeCity.Documents.Word.CustomXmlPart b)
+        private DOX.Packaging.CustomXmlPart AddCustomXmlPart(DOX.Packaging.MainDocumentPart mainDocumentPart, GrapeCity.Documents.Word.CustomXmlPart part)
         {
-            DOX.Packaging.CustomXmlPart customXmlPart = a.AddCustomXmlPart(b.ContentType, b.ExplicitId);
+            DOX.Packaging.CustomXmlPart customXmlPart = mainDocumentPart.AddCustomXmlPart(part.ContentType, part.ExplicitId);
             // Same rule as AddPropertiesPart: a generated id is stored back for reuse on the next
             // save.
-            if (b.ExplicitId == null)
+            if (part.ExplicitId == null)
             {
-                b.ExplicitId = a.GetIdOfPart(customXmlPart);
+                part.ExplicitId = mainDocumentPart.GetIdOfPart(customXmlPart);
             }
-            WriteXmlToPart(b, customXmlPart);
+            WriteXmlToPart(part, customXmlPart);
             // A properties part is written only when there is an id, a stored relationship id or
             // at least one schema to put in it.
-            if (b.ExplicitContentType != null || b.Id != null || b.Schemas.Count > 0)
+            if (part.ExplicitContentType != null || part.Id != null || part.Schemas.Count > 0)
             {
-                DOX.Packaging.CustomXmlPropertiesPart customXmlPropertiesPart = customXmlPart.AddNewPart<DOX.Packaging.CustomXmlPropertiesPart>(b.ExplicitContentType);
-                if (b.ExplicitContentType == null)
+                DOX.Packaging.CustomXmlPropertiesPart customXmlPropertiesPart = customXmlPart.AddNewPart<DOX.Packaging.CustomXmlPropertiesPart>(part.ExplicitContentType);
+                if (part.ExplicitContentType == null)
                 {
-                    b.ExplicitContentType = customXmlPart.GetIdOfPart(customXmlPropertiesPart);
+                    part.ExplicitContentType = customXmlPart.GetIdOfPart(customXmlPropertiesPart);
                 }
                 DOX.CustomXmlDataProperties.DataStoreItem dataStoreItem = customXmlPropertiesPart.DataStoreItem = new DOX.CustomXmlDataProperties.DataStoreItem
                 {
-                    ItemId = (b.Id ?? string.Empty)
+                    ItemId = (part.Id ?? string.Empty)
                 };
-                if (b.Schemas.Count > 0)
+                if (part.Schemas.Count > 0)
                 {
                     DOX.CustomXmlDataProperties.SchemaReferences schemaReferences = dataStoreItem.SchemaReferences = new DOX.CustomXmlDataProperties.SchemaReferences();
-                    foreach (string schema in b.Schemas)
+                    foreach (string schema in part.Schemas)
                     {
                         // Blank schema names are skipped, but the SchemaReferences element is
                         // still created once any schema is listed.
@@ -661,18 +661,18 @@ namespace GrapeCity.Documents.Core
             return customXmlPart;
         }
 
-        private void WriteXmlToPart(GrapeCity.Documents.Word.CustomXmlPart a, DOX.Packaging.OpenXmlPart b)
+        private void WriteXmlToPart(GrapeCity.Documents.Word.CustomXmlPart customXmlPart, DOX.Packaging.OpenXmlPart openXmlPart)
         {
             // FileMode.Create truncates whatever the part held before, so the XML replaces earlier
             // content instead of overlaying it.
-            using (Stream stream = b.GetStream(FileMode.Create, FileAccess.ReadWrite))
+            using (Stream stream = openXmlPart.GetStream(FileMode.Create, FileAccess.ReadWrite))
             {
                 stream.Position = 0L;
                 // The writer is disposed before the stream so its buffered output reaches the
                 // part.
                 using (XmlWriter xmlWriter = XmlWriter.Create(stream))
                 {
-                    a.XmlDocument.Save(xmlWriter);
+                    customXmlPart.XmlDocument.Save(xmlWriter);
                 }
             }
         }
