@@ -242,7 +242,7 @@ namespace GrapeCity.Documents.Core
             composite.AppendChild(CreateSectionProperties(currentSection));
         }
 
-        private void WriteBodyContent(DOX.OpenXmlCompositeElement composite, GrapeCity.Documents.Word.Body body, int paragraphLimit = 2147483647)
+        private void WriteBodyContent(DOX.OpenXmlCompositeElement composite, GrapeCity.Documents.Word.Body body, int paragraphLimit = int.MaxValue)
         {
             // The count restarts for every body, so each header, footer and main body is counted
             // on its own.
