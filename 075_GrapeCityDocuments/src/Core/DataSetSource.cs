@@ -151,7 +151,7 @@ namespace GrapeCity.Documents.Core
 					num2 = count;
 				}
 			}
-			bool flag3 = num == 2147483647;
+			bool flag3 = num == int.MaxValue;
 			if (flag3)
 			{
 				num = 0;
