@@ -255,7 +255,7 @@ namespace GrapeCity.Documents.Core
         }
 
         /// <summary>
-        /// Every aggregate accepts from 1 up to 2147483647 (int.MaxValue) arguments, which in
+        /// Every aggregate accepts from 1 up to int.MaxValue arguments, which in
         /// practice means no upper limit. IsMultiArguments tells the editor that the single listed
         /// argument may repeat.
         /// </summary>
@@ -274,9 +274,9 @@ namespace GrapeCity.Documents.Core
                     }
                 }
             });
-            // The upper bound 2147483647 is int.MaxValue and stands for "any number of arguments".
+            // The upper bound int.MaxValue stands for "any number of arguments".
             // Calling with zero arguments fails the count check.
-            syntax.RegisterFunction("AVERAGE", 1, 2147483647, new Func<List<IExpression>, object>(AggregateFunctions.Average), ItemType.Aggregate);
+            syntax.RegisterFunction("AVERAGE", 1, int.MaxValue, new Func<List<IExpression>, object>(AggregateFunctions.Average), ItemType.Aggregate);
             syntax.AddItem(new ExpressionItem("First", "First()", ItemType.Aggregate)
             {
                 IsMultiArguments = true,
@@ -288,7 +288,7 @@ namespace GrapeCity.Documents.Core
                     }
                 }
             });
-            syntax.RegisterFunction("FIRST", 1, 2147483647, new Func<List<IExpression>, object>(AggregateFunctions.First), ItemType.Aggregate);
+            syntax.RegisterFunction("FIRST", 1, int.MaxValue, new Func<List<IExpression>, object>(AggregateFunctions.First), ItemType.Aggregate);
             syntax.AddItem(new ExpressionItem("Last", "Last()", ItemType.Aggregate)
             {
                 IsMultiArguments = true,
@@ -300,7 +300,7 @@ namespace GrapeCity.Documents.Core
                     }
                 }
             });
-            syntax.RegisterFunction("LAST", 1, 2147483647, new Func<List<IExpression>, object>(AggregateFunctions.Last), ItemType.Aggregate);
+            syntax.RegisterFunction("LAST", 1, int.MaxValue, new Func<List<IExpression>, object>(AggregateFunctions.Last), ItemType.Aggregate);
             syntax.AddItem(new ExpressionItem("Max", "Max()", ItemType.Aggregate)
             {
                 IsMultiArguments = true,
@@ -312,7 +312,7 @@ namespace GrapeCity.Documents.Core
                     }
                 }
             });
-            syntax.RegisterFunction("MAX", 1, 2147483647, new Func<List<IExpression>, object>(AggregateFunctions.Max), ItemType.Aggregate);
+            syntax.RegisterFunction("MAX", 1, int.MaxValue, new Func<List<IExpression>, object>(AggregateFunctions.Max), ItemType.Aggregate);
             syntax.AddItem(new ExpressionItem("Min", "Min()", ItemType.Aggregate)
             {
                 IsMultiArguments = true,
@@ -324,7 +324,7 @@ namespace GrapeCity.Documents.Core
                     }
                 }
             });
-            syntax.RegisterFunction("MIN", 1, 2147483647, new Func<List<IExpression>, object>(AggregateFunctions.Min), ItemType.Aggregate);
+            syntax.RegisterFunction("MIN", 1, int.MaxValue, new Func<List<IExpression>, object>(AggregateFunctions.Min), ItemType.Aggregate);
             syntax.AddItem(new ExpressionItem("Sum", "Sum()", ItemType.Aggregate)
             {
                 IsMultiArguments = true,
@@ -336,7 +336,7 @@ namespace GrapeCity.Documents.Core
                     }
                 }
             });
-            syntax.RegisterFunction("SUM", 1, 2147483647, new Func<List<IExpression>, object>(AggregateFunctions.Sum), ItemType.Aggregate);
+            syntax.RegisterFunction("SUM", 1, int.MaxValue, new Func<List<IExpression>, object>(AggregateFunctions.Sum), ItemType.Aggregate);
         }
 
         /// <summary>
@@ -900,7 +900,7 @@ namespace GrapeCity.Documents.Core
             });
             // Concat has a minimum of 1, unlike the operator form '&', which always has two
             // operands.
-            syntax.RegisterFunction("CONCAT", 1, 2147483647, new Func<List<IExpression>, object>(TextFunctions.Concat), ItemType.Text);
+            syntax.RegisterFunction("CONCAT", 1, int.MaxValue, new Func<List<IExpression>, object>(TextFunctions.Concat), ItemType.Text);
         }
 
         private static void RegisterLogicalFunctions(IExpressionSyntax syntax)
@@ -1254,8 +1254,8 @@ namespace GrapeCity.Documents.Core
                     }
                 }
             });
-            // 2147483647 is int.MaxValue, meaning no practical upper limit on arguments.
-            syntax.RegisterFunction("COUNT", 1, 2147483647, new Func<List<IExpression>, object>(LogicalFunctions.CountValues), ItemType.Aggregate);
+            // int.MaxValue means no practical upper limit on arguments.
+            syntax.RegisterFunction("COUNT", 1, int.MaxValue, new Func<List<IExpression>, object>(LogicalFunctions.CountValues), ItemType.Aggregate);
         }
 
         /// <summary>
