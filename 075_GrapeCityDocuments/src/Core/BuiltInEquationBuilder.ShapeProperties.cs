@@ -20,46 +20,46 @@ namespace GrapeCity.Documents.Core
 {
     internal partial class BuiltInEquationBuilder
     {
-	    private OpenXmlElement BuildShapeElement(OpenXmlElement a, ShapeBase b)
+	    private OpenXmlElement BuildShapeElement(OpenXmlElement parent, ShapeBase shape)
 		{
 			// Each content kind maps to its own markup element. The group and picture cases can
 			// fall through to return null without writing anything.
-			switch (b.ContentKind)
+			switch (shape.ContentKind)
 			{
 				case ContentKind.Shape2:
-					return a.AppendChild(CreateWordprocessingShape(b as Shape));
+					return parent.AppendChild(CreateWordprocessingShape(shape as Shape));
 				case ContentKind.Ink:
-					return a.AppendChild(CreateContentPart(b as InkShape));
+					return parent.AppendChild(CreateContentPart(shape as InkShape));
 				case ContentKind.Picture2:
 					Picture picture;
 					// A picture with no image data produces no element.
-					if ((picture = b as Picture) != null && picture.ImageData.HasImage)
+					if ((picture = shape as Picture) != null && picture.ImageData.HasImage)
 					{
-						return CreatePicture(a, picture);
+						return CreatePicture(parent, picture);
 					}
 					break;
 				case ContentKind.Group2:
 					// A nested group is written as grpSp and a group on a canvas as wgp. Under any
 					// other parent, nothing is written and null is returned.
-					if (b.ParentContent.ContentKind == ContentKind.Group2)
+					if (shape.ParentContent.ContentKind == ContentKind.Group2)
 					{
-						return a.AppendChild(CreateWordprocessingGroup<Office2010.Word.DrawingGroup.GroupShape>(b as GroupShape));
+						return parent.AppendChild(CreateWordprocessingGroup<Office2010.Word.DrawingGroup.GroupShape>(shape as GroupShape));
 					}
-					if (b.ParentContent.ContentKind == ContentKind.Canvas)
+					if (shape.ParentContent.ContentKind == ContentKind.Canvas)
 					{
-						return a.AppendChild(CreateWordprocessingGroup<Office2010.Word.DrawingGroup.WordprocessingGroup>(b as GroupShape));
+						return parent.AppendChild(CreateWordprocessingGroup<Office2010.Word.DrawingGroup.WordprocessingGroup>(shape as GroupShape));
 					}
 					break;
 				case ContentKind.GraphicFrame2:
-					if (b.GraphicFrame != null)
+					if (shape.GraphicFrame != null)
 					{
-						if (b.ParentContent is GroupShape)
+						if (shape.ParentContent is GroupShape)
 						{
-							a.AppendChild(RefreshGraphicProperties<Office2010.Word.DrawingGroup.GraphicFrame>(b));
+							parent.AppendChild(RefreshGraphicProperties<Office2010.Word.DrawingGroup.GraphicFrame>(shape));
 						}
-						else if (b.ParentContent is CanvasShape)
+						else if (shape.ParentContent is CanvasShape)
 						{
-							a.AppendChild(RefreshGraphicProperties<Office2010.Word.DrawingCanvas.GraphicFrameType>(b));
+							parent.AppendChild(RefreshGraphicProperties<Office2010.Word.DrawingCanvas.GraphicFrameType>(shape));
 						}
 					}
 					break;
@@ -70,222 +70,222 @@ namespace GrapeCity.Documents.Core
 			return null;
 		}
 
-    private void ApplyInkShapeProperties(Office2010.Word.WordNonVisualContentPartShapeProperties a, InkShape b)
+    private void ApplyInkShapeProperties(Office2010.Word.WordNonVisualContentPartShapeProperties properties, InkShape ink)
 		{
-			if (a == null)
+			if (properties == null)
 			{
 				return;
 			}
-			if (a.NonVisualDrawingProperties != null)
+			if (properties.NonVisualDrawingProperties != null)
 			{
-				ApplyNonVisualDrawingProperties(a.NonVisualDrawingProperties, b);
+				ApplyNonVisualDrawingProperties(properties.NonVisualDrawingProperties, ink);
 			}
-			if (a.NonVisualInkContentPartProperties != null)
+			if (properties.NonVisualInkContentPartProperties != null)
 			{
-				ApplyInkContentProperties(a.NonVisualInkContentPartProperties, b);
+				ApplyInkContentProperties(properties.NonVisualInkContentPartProperties, ink);
 			}
 		}
 
-		private void ApplyShapeDrawingProperties(Office2010.Word.DrawingShape.NonVisualDrawingShapeProperties a, Shape b)
+		private void ApplyShapeDrawingProperties(Office2010.Word.DrawingShape.NonVisualDrawingShapeProperties properties, Shape shape)
 		{
-			if (a == null)
+			if (properties == null)
 			{
 				return;
 			}
-			foreach (OpenXmlElement item in a.Elements())
+			foreach (OpenXmlElement item in properties.Elements())
 			{
 				switch (item.LocalName)
 				{
 				case "extLst":
 					// Extension lists and locks are deep-cloned, so the model never holds nodes of
 					// the source document. They are written back unchanged.
-					b.DrawingShapeExtensionList = new AdjustValueCollection(item.CloneNode(deep: true));
+					shape.DrawingShapeExtensionList = new AdjustValueCollection(item.CloneNode(deep: true));
 					break;
 				case "spLocks":
-					b.ShapeLocks = new AdjustValueCollection(item.CloneNode(deep: true));
+					shape.ShapeLocks = new AdjustValueCollection(item.CloneNode(deep: true));
 					break;
 				}
 			}
 		}
 
-		private void ApplyGroupDrawingProperties(Office2010.Word.DrawingGroup.NonVisualGroupDrawingShapeProperties a, GroupShape b)
+		private void ApplyGroupDrawingProperties(Office2010.Word.DrawingGroup.NonVisualGroupDrawingShapeProperties properties, GroupShape group)
 		{
-			if (a == null)
+			if (properties == null)
 			{
 				return;
 			}
-			foreach (OpenXmlElement item in a.Elements())
+			foreach (OpenXmlElement item in properties.Elements())
 			{
 				switch (item.LocalName)
 				{
 				case "extLst":
-					b.NonVisualGroupDrawingShapePropsExtensionList = new AdjustValueCollection(item.CloneNode(deep: true));
+					group.NonVisualGroupDrawingShapePropsExtensionList = new AdjustValueCollection(item.CloneNode(deep: true));
 					break;
 				case "grpSpLocks":
-					b.GroupShapeLocks = new AdjustValueCollection(item.CloneNode(deep: true));
+					group.GroupShapeLocks = new AdjustValueCollection(item.CloneNode(deep: true));
 					break;
 				}
 			}
 		}
 
-		private void ApplyPictureDrawingProperties(NonVisualPictureDrawingProperties a, Picture b)
+		private void ApplyPictureDrawingProperties(NonVisualPictureDrawingProperties properties, Picture picture)
 		{
-			if (a == null)
+			if (properties == null)
 			{
 				return;
 			}
-			if (a.PreferRelativeResize != null)
+			if (properties.PreferRelativeResize != null)
 			{
 				// PreferRelativeResize is copied only when present, so an absent attribute keeps
 				// the model's current value.
-				b.PreferRelativeResize = a.PreferRelativeResize;
+				picture.PreferRelativeResize = properties.PreferRelativeResize;
 			}
-			foreach (OpenXmlElement item in a.Elements())
+			foreach (OpenXmlElement item in properties.Elements())
 			{
 				switch (item.LocalName)
 				{
 				case "extLst":
-					b.NonVisualPicturePropertiesExtensionList = new AdjustValueCollection(item.CloneNode(deep: true));
+					picture.NonVisualPicturePropertiesExtensionList = new AdjustValueCollection(item.CloneNode(deep: true));
 					break;
 				case "picLocks":
-					b.PictureLocks = new AdjustValueCollection(item.CloneNode(deep: true));
+					picture.PictureLocks = new AdjustValueCollection(item.CloneNode(deep: true));
 					break;
 				}
 			}
 		}
 
-		private void ApplyInkContentProperties(Office2010.Word.NonVisualInkContentPartProperties a, InkShape b)
+		private void ApplyInkContentProperties(Office2010.Word.NonVisualInkContentPartProperties properties, InkShape ink)
 		{
-			if (a == null)
+			if (properties == null)
 			{
 				return;
 			}
 			// IsComment is copied only when present.
-			if (a.IsComment != null)
+			if (properties.IsComment != null)
 			{
-				b.IsComment = a.IsComment;
+				ink.IsComment = properties.IsComment;
 			}
-			foreach (OpenXmlElement item in a.Elements())
+			foreach (OpenXmlElement item in properties.Elements())
 			{
 				switch (item.LocalName)
 				{
 				case "extLst":
-					b.NonVisualInkContentPartPropertiesExtensionList = new AdjustValueCollection(item.CloneNode(deep: true));
+					ink.NonVisualInkContentPartPropertiesExtensionList = new AdjustValueCollection(item.CloneNode(deep: true));
 					break;
 				case "cpLocks":
-					b.ContentPartLocks = new AdjustValueCollection(item.CloneNode(deep: true));
+					ink.ContentPartLocks = new AdjustValueCollection(item.CloneNode(deep: true));
 					break;
 				}
 			}
 		}
 
-		private void ApplyPictureElements(Pictures.Picture a, Picture b)
+		private void ApplyPictureElements(Pictures.Picture pictureElement, Picture picture)
 		{
-			if (a == null)
+			if (pictureElement == null)
 			{
 				return;
 			}
-			foreach (OpenXmlElement item in a.Elements())
+			foreach (OpenXmlElement item in pictureElement.Elements())
 			{
-				ApplyPictureChild(item, b);
+				ApplyPictureChild(item, picture);
 			}
 		}
 
-		private Pictures.Picture CreatePicture(OpenXmlElement a, Picture b)
+		private Pictures.Picture CreatePicture(OpenXmlElement parent, Picture source)
 		{
 			// The picture is attached to the parent first, and its children are set afterwards.
-			Pictures.Picture picture = a.AppendChild(new Pictures.Picture());
-			picture.NonVisualPictureProperties = CreateNonVisualPictureProperties(b);
-			picture.BlipFill = CreateBlipFill<BlipFill>(b.ImageData);
-			picture.ShapeProperties = CreateShapeProperties<ShapeProperties>(b);
-			IShapeFormat shapeFormat = b;
+			Pictures.Picture picture = parent.AppendChild(new Pictures.Picture());
+			picture.NonVisualPictureProperties = CreateNonVisualPictureProperties(source);
+			picture.BlipFill = CreateBlipFill<BlipFill>(source.ImageData);
+			picture.ShapeProperties = CreateShapeProperties<ShapeProperties>(source);
+			IShapeFormat shapeFormat = source;
 			// A shape style is emitted only when the format is closed.
 			if (shapeFormat != null && shapeFormat.IsClosed)
 			{
-				picture.ShapeStyle = CreateShapeStyle<Office2010.Drawing.Pictures.ShapeStyle>(b.Style);
+				picture.ShapeStyle = CreateShapeStyle<Office2010.Drawing.Pictures.ShapeStyle>(source.Style);
 			}
-			picture.OfficeArtExtensionList = (Office2010.Drawing.Pictures.OfficeArtExtensionList)b.OfficeArtExtensionList?.Clone().Element;
+			picture.OfficeArtExtensionList = (Office2010.Drawing.Pictures.OfficeArtExtensionList)source.OfficeArtExtensionList?.Clone().Element;
 			return picture;
 		}
 
-		private void ApplyPictureChild(OpenXmlElement a, Picture b)
+		private void ApplyPictureChild(OpenXmlElement element, Picture picture)
 		{
-			switch (a.LocalName)
+			switch (element.LocalName)
 			{
 			case "blipFill":
-				ReadBlipFill(a as BlipFill, b.ImageData);
+				ReadBlipFill(element as BlipFill, picture.ImageData);
 				break;
 			case "spPr":
-				ApplyShapeProperties(a as ShapeProperties, b);
+				ApplyShapeProperties(element as ShapeProperties, picture);
 				break;
 			case "nvPicPr":
-				ApplyNonVisualPictureProperties(a as NonVisualPictureProperties, b);
+				ApplyNonVisualPictureProperties(element as NonVisualPictureProperties, picture);
 				break;
 			case "style":
-				ApplyShapeStyle(a as Office2010.Drawing.Pictures.ShapeStyle, b.Style);
+				ApplyShapeStyle(element as Office2010.Drawing.Pictures.ShapeStyle, picture.Style);
 				break;
 			case "extLst":
-				b.OfficeArtExtensionList = new AdjustValueCollection(a.CloneNode(deep: true));
+				picture.OfficeArtExtensionList = new AdjustValueCollection(element.CloneNode(deep: true));
 				break;
 			}
 		}
 
-		private void ApplyNonVisualPictureProperties(NonVisualPictureProperties a, Picture b)
+		private void ApplyNonVisualPictureProperties(NonVisualPictureProperties properties, Picture picture)
 		{
-			if (a == null)
+			if (properties == null)
 			{
 				return;
 			}
-			foreach (OpenXmlElement item in a.Elements())
+			foreach (OpenXmlElement item in properties.Elements())
 			{
 				switch (item.LocalName)
 				{
 				case "cNvPr":
-					ApplyNonVisualDrawingProperties(item as NonVisualDrawingProperties, b.ImageData);
+					ApplyNonVisualDrawingProperties(item as NonVisualDrawingProperties, picture.ImageData);
 					break;
 				case "cNvPicPr":
-					ApplyPictureDrawingProperties(item as NonVisualPictureDrawingProperties, b);
+					ApplyPictureDrawingProperties(item as NonVisualPictureDrawingProperties, picture);
 					break;
 				}
 			}
 		}
 
-		private NonVisualPictureProperties CreateNonVisualPictureProperties(Picture a)
+		private NonVisualPictureProperties CreateNonVisualPictureProperties(Picture picture)
 		{
 			NonVisualPictureProperties properties = new NonVisualPictureProperties
 			{
-				NonVisualDrawingProperties = BuildNonVisualProperties<NonVisualDrawingProperties>(a.ImageData)
+				NonVisualDrawingProperties = BuildNonVisualProperties<NonVisualDrawingProperties>(picture.ImageData)
 			};
 			NonVisualPictureDrawingProperties drawingProperties = (properties.NonVisualPictureDrawingProperties = new NonVisualPictureDrawingProperties());
-			drawingProperties.NonVisualPicturePropertiesExtensionList = (NonVisualPicturePropertiesExtensionList)a.NonVisualPicturePropertiesExtensionList?.Clone().Element;
-			drawingProperties.PictureLocks = (PictureLocks)a.PictureLocks?.Clone().Element;
+			drawingProperties.NonVisualPicturePropertiesExtensionList = (NonVisualPicturePropertiesExtensionList)picture.NonVisualPicturePropertiesExtensionList?.Clone().Element;
+			drawingProperties.PictureLocks = (PictureLocks)picture.PictureLocks?.Clone().Element;
 			return properties;
 		}
 
-		private void ApplyShapeProperties(OpenXmlElement a, ShapeBase b)
+		private void ApplyShapeProperties(OpenXmlElement element, ShapeBase shape)
 		{
-			if (a == null)
+			if (element == null)
 			{
 				return;
 			}
-			foreach (OpenXmlAttribute attribute in a.GetAttributes())
+			foreach (OpenXmlAttribute attribute in element.GetAttributes())
 			{
 				// Unrecognised bwMode values are ignored, and the property keeps its current
 				// value.
 				if (attribute.LocalName == "bwMode" && EnumParser<BlackWhiteModeValues>.TryParse(attribute.Value, out var v))
 				{
-					b.BlackWhiteMode = (GrapeCity.Documents.Word.BlackWhiteMode)v;
+					shape.BlackWhiteMode = (GrapeCity.Documents.Word.BlackWhiteMode)v;
 				}
 			}
-			IShapeFormat shapeFormat = b as IShapeFormat;
-			foreach (OpenXmlElement item in a.Elements())
+			IShapeFormat shapeFormat = shape as IShapeFormat;
+			foreach (OpenXmlElement item in element.Elements())
 			{
 				// The xfrm child needs a ShapeBase, but the other children need an IShapeFormat.
-				// When b is not one, ApplyShapeGeometryChild drops geometry, line and fill
+				// When shape is not one, ApplyShapeGeometryChild drops geometry, line and fill
 				// children.
 				if (item.LocalName == "xfrm")
 				{
-					ApplyTransform(item as Transform2D, b);
+					ApplyTransform(item as Transform2D, shape);
 				}
 				else
 				{
@@ -294,148 +294,148 @@ namespace GrapeCity.Documents.Core
 			}
 		}
 
-		private TElement CreateShapeProperties<TElement>(ShapeBase a) where TElement : OpenXmlElement, new()
+		private TElement CreateShapeProperties<TElement>(ShapeBase shape) where TElement : OpenXmlElement, new()
 		{
 			TElement val = new TElement();
 			// Auto is never written, so reading an spPr without bwMode leaves the mode untouched.
-			if (a.BlackWhiteMode != GrapeCity.Documents.Word.BlackWhiteMode.Auto)
+			if (shape.BlackWhiteMode != GrapeCity.Documents.Word.BlackWhiteMode.Auto)
 			{
-				BlackWhiteModeValues value = (BlackWhiteModeValues)a.BlackWhiteMode;
+				BlackWhiteModeValues value = (BlackWhiteModeValues)shape.BlackWhiteMode;
 				val.SetAttribute(new OpenXmlAttribute("bwMode", null, EnumParser<BlackWhiteModeValues>.GetText(value)));
 			}
-			val.AppendChild(CreateTransform<Transform2D>(a));
-			AppendGeometry(val, a as IShapeFormat);
+			val.AppendChild(CreateTransform<Transform2D>(shape));
+			AppendGeometry(val, shape as IShapeFormat);
 			return val;
 		}
 
-		private void ApplyGroupShapeProperties(Office2010.Word.DrawingGroup.GroupShapeProperties a, GroupShape b)
+		private void ApplyGroupShapeProperties(Office2010.Word.DrawingGroup.GroupShapeProperties properties, GroupShape group)
 		{
-			if (a == null)
+			if (properties == null)
 			{
 				return;
 			}
-			if (a.BlackWhiteMode != null)
+			if (properties.BlackWhiteMode != null)
 			{
-				b.BlackWhiteMode = (GrapeCity.Documents.Word.BlackWhiteMode)a.BlackWhiteMode.Value;
+				group.BlackWhiteMode = (GrapeCity.Documents.Word.BlackWhiteMode)properties.BlackWhiteMode.Value;
 			}
-			if (a.TransformGroup != null)
+			if (properties.TransformGroup != null)
 			{
-				ApplyTransformGroup(a.TransformGroup, b);
+				ApplyTransformGroup(properties.TransformGroup, group);
 			}
-			foreach (OpenXmlElement item in a.Elements())
+			foreach (OpenXmlElement item in properties.Elements())
 			{
-				ApplyGroupChild(item, b);
+				ApplyGroupChild(item, group);
 			}
 		}
 
-		private Office2010.Word.DrawingGroup.GroupShapeProperties CreateGroupShapeProperties(GroupShape a)
+		private Office2010.Word.DrawingGroup.GroupShapeProperties CreateGroupShapeProperties(GroupShape group)
 		{
 			Office2010.Word.DrawingGroup.GroupShapeProperties groupShapeProperties = new Office2010.Word.DrawingGroup.GroupShapeProperties();
-			if (a.BlackWhiteMode != GrapeCity.Documents.Word.BlackWhiteMode.Auto)
+			if (group.BlackWhiteMode != GrapeCity.Documents.Word.BlackWhiteMode.Auto)
 			{
-				groupShapeProperties.BlackWhiteMode = (BlackWhiteModeValues)a.BlackWhiteMode;
+				groupShapeProperties.BlackWhiteMode = (BlackWhiteModeValues)group.BlackWhiteMode;
 			}
-			groupShapeProperties.AppendChild(CreateTransformGroup(a));
-			AppendExtensionList(groupShapeProperties, a);
+			groupShapeProperties.AppendChild(CreateTransformGroup(group));
+			AppendExtensionList(groupShapeProperties, group);
 			return groupShapeProperties;
 		}
 
-		private void ApplyShapeGeometryChild(OpenXmlElement a, IShapeFormat b)
+		private void ApplyShapeGeometryChild(OpenXmlElement element, IShapeFormat format)
 		{
-			if (b == null)
+			if (format == null)
 			{
 				return;
 			}
-			switch (a.LocalName)
+			switch (element.LocalName)
 			{
 			case "prstGeom":
-				ApplyPresetGeometry(a as PresetGeometry, b);
+				ApplyPresetGeometry(element as PresetGeometry, format);
 				break;
 			case "custGeom":
 				// The custom geometry is kept verbatim in Anchor and written back by
 				// AppendGeometry. A prstGeom met later in the same spPr overrides GeometryType.
-				b.Anchor = new AdjustValueCollection(a.CloneNode(deep: true));
-				b.GeometryType = GeometryType.Custom;
+				format.Anchor = new AdjustValueCollection(element.CloneNode(deep: true));
+				format.GeometryType = GeometryType.Custom;
 				break;
 			case "ln":
-				ReadLineProperties(a as Outline, b.Line);
+				ReadLineProperties(element as Outline, format.Line);
 				break;
 			default:
 				// Fills, effects and extLst fall through to here.
-				ApplyGroupChild(a, b);
+				ApplyGroupChild(element, format);
 				break;
 			}
 		}
 
-		private void AppendGeometry(OpenXmlElement a, IShapeFormat b)
+		private void AppendGeometry(OpenXmlElement parent, IShapeFormat format)
 		{
-			a.AppendChild(CreatePresetGeometry(b));
-			if (b.GeometryType == GeometryType.Custom)
+			parent.AppendChild(CreatePresetGeometry(format));
+			if (format.GeometryType == GeometryType.Custom)
 			{
-				a.AppendChild((CustomGeometry)b.Anchor?.Clone().Element);
+				parent.AppendChild((CustomGeometry)format.Anchor?.Clone().Element);
 			}
-			AppendExtensionList(a, b);
+			AppendExtensionList(parent, format);
 			// This comes after the fill and outline from AppendExtensionList, so extLst ends the
 			// element.
-			a.AppendChild((ShapePropertiesExtensionList)b.Transform?.Clone().Element);
+			parent.AppendChild((ShapePropertiesExtensionList)format.Transform?.Clone().Element);
 		}
 
-		private void ApplyGroupChild(OpenXmlElement a, IShapeEffectsFormat b)
+		private void ApplyGroupChild(OpenXmlElement element, IShapeEffectsFormat format)
 		{
-			if (a.LocalName == "extLst")
+			if (element.LocalName == "extLst")
 			{
 				// An extLst found among fill and effect children is kept verbatim in Transform.
-				b.Transform = new AdjustValueCollection(a.CloneNode(deep: true));
+				format.Transform = new AdjustValueCollection(element.CloneNode(deep: true));
 			}
 			else
 			{
-				ReadFillAndEffects(a, b);
+				ReadFillAndEffects(element, format);
 			}
 		}
 
-		private void AppendExtensionList(OpenXmlElement a, IShapeEffectsFormat b)
+		private void AppendExtensionList(OpenXmlElement parent, IShapeEffectsFormat format)
 		{
-			WriteFillAndOutline(a, b);
+			WriteFillAndOutline(parent, format);
 			// Shape formats get their extLst from AppendGeometry as a
 			// ShapePropertiesExtensionList, after fill and outline. Writing it here too would emit
 			// it twice.
-			if (!(b is IShapeFormat))
+			if (!(format is IShapeFormat))
 			{
-				a.AppendChild((ExtensionList)b.Transform?.Clone().Element);
+				parent.AppendChild((ExtensionList)format.Transform?.Clone().Element);
 			}
 		}
 
-		private void ApplyBackgroundFormatting(Office2010.Word.DrawingCanvas.BackgroundFormatting a, IShapeFormatBase b)
+		private void ApplyBackgroundFormatting(Office2010.Word.DrawingCanvas.BackgroundFormatting backgroundFormatting, IShapeFormatBase format)
 		{
-			if (a == null)
+			if (backgroundFormatting == null)
 			{
 				return;
 			}
-			foreach (OpenXmlElement item in (OpenXmlElement)a)
+			foreach (OpenXmlElement item in (OpenXmlElement)backgroundFormatting)
 			{
-				ReadFillAndEffects(item, b);
+				ReadFillAndEffects(item, format);
 			}
 		}
 
-		private Office2010.Word.DrawingCanvas.BackgroundFormatting CreateBackgroundFormatting(IShapeFormatBase a)
+		private Office2010.Word.DrawingCanvas.BackgroundFormatting CreateBackgroundFormatting(IShapeFormatBase format)
 		{
 			// An invisible background writes nothing, and callers get null.
-			if (!a.IsVisible)
+			if (!format.IsVisible)
 			{
 				return null;
 			}
 			Office2010.Word.DrawingCanvas.BackgroundFormatting backgroundFormatting = new Office2010.Word.DrawingCanvas.BackgroundFormatting();
-			backgroundFormatting.AppendChild(CreateFillElement(a.Fill));
+			backgroundFormatting.AppendChild(CreateFillElement(format.Fill));
 			return backgroundFormatting;
 		}
 
-		private void ApplyShapeStyle(OpenXmlElement a, ShapeStyle b)
+		private void ApplyShapeStyle(OpenXmlElement element, ShapeStyle style)
 		{
-			if (a == null)
+			if (element == null)
 			{
 				return;
 			}
-			foreach (OpenXmlElement item in a.Elements())
+			foreach (OpenXmlElement item in element.Elements())
 			{
 				switch (item.LocalName)
 				{
@@ -445,10 +445,10 @@ namespace GrapeCity.Documents.Core
 					{
 						continue;
 					}
-					b.Line.ThemeLineIndex = lineReference.Index;
+					style.Line.ThemeLineIndex = lineReference.Index;
 					if (item.HasChildren)
 					{
-						ReadSolidColorChildren(item, b.Line.PlaceholderColor);
+						ReadSolidColorChildren(item, style.Line.PlaceholderColor);
 					}
 					break;
 				}
@@ -458,10 +458,10 @@ namespace GrapeCity.Documents.Core
 					{
 						continue;
 					}
-					b.Fill.ThemeFillIndex = fillReference.Index;
+					style.Fill.ThemeFillIndex = fillReference.Index;
 					if (item.HasChildren)
 					{
-						ReadSolidColorChildren(item, b.Fill.PlaceholderColor);
+						ReadSolidColorChildren(item, style.Fill.PlaceholderColor);
 					}
 					break;
 				}
@@ -471,10 +471,10 @@ namespace GrapeCity.Documents.Core
 					{
 						continue;
 					}
-					b.Effects.ThemeEffectsIndex = effectReference.Index;
+					style.Effects.ThemeEffectsIndex = effectReference.Index;
 					if (item.HasChildren)
 					{
-						ReadSolidColorChildren(item, b.Effects.PlaceholderColor);
+						ReadSolidColorChildren(item, style.Effects.PlaceholderColor);
 					}
 					break;
 				}
@@ -485,8 +485,8 @@ namespace GrapeCity.Documents.Core
 						// fontRef is stored whole and written back verbatim by CreateShapeStyle.
 						// StyleId is read from a clone, so the source tree is not referenced.
 						OpenXmlElement openXmlElement = fontReference.CloneNode(deep: true);
-						b.FontReference = new AdjustValueCollection(openXmlElement);
-						ApplyFontReferenceColor(openXmlElement, b);
+						style.FontReference = new AdjustValueCollection(openXmlElement);
+						ApplyFontReferenceColor(openXmlElement, style);
 					}
 					break;
 				}
@@ -494,9 +494,9 @@ namespace GrapeCity.Documents.Core
 			}
 		}
 
-		private void ApplyFontReferenceColor(OpenXmlElement a, ShapeStyle b)
+		private void ApplyFontReferenceColor(OpenXmlElement element, ShapeStyle style)
 		{
-			foreach (OpenXmlElement item in a.Elements())
+			foreach (OpenXmlElement item in element.Elements())
 			{
 				if (item.LocalName != "schemeClr")
 				{
@@ -506,7 +506,7 @@ namespace GrapeCity.Documents.Core
 				{
 					if (attribute.LocalName == "val")
 					{
-						b.StyleId = attribute.Value;
+						style.StyleId = attribute.Value;
 						break;
 					}
 				}
@@ -515,17 +515,17 @@ namespace GrapeCity.Documents.Core
 			}
 		}
 
-		private TElement CreateShapeStyle<TElement>(ShapeStyle a) where TElement : OpenXmlElement, new()
+		private TElement CreateShapeStyle<TElement>(ShapeStyle style) where TElement : OpenXmlElement, new()
 		{
 			TElement val = new TElement();
 			// Line, fill and effect references are always written, even when none were read. Their
 			// indexes come from the stored values.
-			val.AppendChild(CreateSolidColorElement<LineReference>(a.Line.PlaceholderColor)).Index = a.Line.ThemeLineIndex;
-			val.AppendChild(CreateSolidColorElement<FillReference>(a.Fill.PlaceholderColor)).Index = a.Fill.ThemeFillIndex;
-			val.AppendChild(CreateSolidColorElement<EffectReference>(a.Effects.PlaceholderColor)).Index = a.Effects.ThemeEffectsIndex;
-			if (a.FontReference != null)
+			val.AppendChild(CreateSolidColorElement<LineReference>(style.Line.PlaceholderColor)).Index = style.Line.ThemeLineIndex;
+			val.AppendChild(CreateSolidColorElement<FillReference>(style.Fill.PlaceholderColor)).Index = style.Fill.ThemeFillIndex;
+			val.AppendChild(CreateSolidColorElement<EffectReference>(style.Effects.PlaceholderColor)).Index = style.Effects.ThemeEffectsIndex;
+			if (style.FontReference != null)
 			{
-				val.AppendChild((FontReference)a.FontReference.Clone().Element);
+				val.AppendChild((FontReference)style.FontReference.Clone().Element);
 			}
 			else
 			{
@@ -557,133 +557,133 @@ namespace GrapeCity.Documents.Core
 			return fontReference;
 		}
 
-    private void ApplyTransform(OpenXmlElement a, ShapeBase b)
+    private void ApplyTransform(OpenXmlElement element, ShapeBase shape)
 		{
-			if (a == null)
+			if (element == null)
 			{
 				return;
 			}
-			foreach (OpenXmlAttribute attribute in a.GetAttributes())
+			foreach (OpenXmlAttribute attribute in element.GetAttributes())
 			{
 				switch (attribute.LocalName)
 				{
 				case "flipH":
 					// The same XmlConvert rule applies to flipH and flipV.
-					b.Rotation.HorizontalFlip = XmlConvert.ToBoolean(attribute.Value);
+					shape.Rotation.HorizontalFlip = XmlConvert.ToBoolean(attribute.Value);
 					break;
 				case "flipV":
-					b.Rotation.VerticalFlip = XmlConvert.ToBoolean(attribute.Value);
+					shape.Rotation.VerticalFlip = XmlConvert.ToBoolean(attribute.Value);
 					break;
 				case "rot":
 					// The rot attribute counts sixtieths of a thousandth of a degree, so 5400000
 					// is a quarter turn and 10800000 a half turn. int.Parse throws on a
 					// non-integer value.
-					b.Rotation.Angle = SixtyThousandthsToUnits(int.Parse(attribute.Value));
+					shape.Rotation.Angle = SixtyThousandthsToUnits(int.Parse(attribute.Value));
 					break;
 				}
 			}
-			foreach (OpenXmlElement item in a.Elements())
+			foreach (OpenXmlElement item in element.Elements())
 			{
 				switch (item.LocalName)
 				{
 				case "ext":
-					ApplyPositiveSize(item as Extents, b.Size);
+					ApplyPositiveSize(item as Extents, shape.Size);
 					break;
 				case "off":
 					// Offsets are only meaningful relative to a containing group or canvas. For
 					// top-level objects, off is ignored on read.
-					if (b.ParentContent is ShapeBase)
+					if (shape.ParentContent is ShapeBase)
 					{
 						PointF position = ReadPoint(item as Point2DType);
-						b.Position.Horizontal.Offset = position.X;
-						b.Position.Vertical.Offset = position.Y;
+						shape.Position.Horizontal.Offset = position.X;
+						shape.Position.Vertical.Offset = position.Y;
 					}
 					break;
 				}
 			}
 		}
 
-      private void ApplyTransformGroup(TransformGroup a, GroupShape b)
+      private void ApplyTransformGroup(TransformGroup transformGroup, GroupShape group)
 		{
-			if (a == null)
+			if (transformGroup == null)
 			{
 				return;
 			}
 			// The xfrm of a group carries rot, flips, off and ext like a shape's. chOff and chExt
 			// are read separately below.
-			ApplyTransform(a, b);
-			if (a.ChildExtents != null)
+			ApplyTransform(transformGroup, group);
+			if (transformGroup.ChildExtents != null)
 			{
 				// ChildExtents and ChildOffset define the coordinate space in which the group's
 				// children are placed.
-				b.ChildrenSize = ReadSize(a.ChildExtents);
+				group.ChildrenSize = ReadSize(transformGroup.ChildExtents);
 			}
-			if (a.ChildOffset != null)
+			if (transformGroup.ChildOffset != null)
 			{
-				b.ChildrenOffset = ReadPoint(a.ChildOffset);
+				group.ChildrenOffset = ReadPoint(transformGroup.ChildOffset);
 			}
 		}
 
-      private TElement CreateTransform<TElement>(ShapeBase a) where TElement : OpenXmlElement, new()
+      private TElement CreateTransform<TElement>(ShapeBase shape) where TElement : OpenXmlElement, new()
 		{
 			TElement val = new TElement();
 			// Rotation and flips are written only for visible objects and only when set. An absent
 			// attribute means no rotation and no flip.
-			if (a.HasDirectRotation)
+			if (shape.HasDirectRotation)
 			{
-				if (a.Rotation.Angle != 0f)
+				if (shape.Rotation.Angle != 0f)
 				{
-					val.SetAttribute(new OpenXmlAttribute("rot", null, UnitsToSixtyThousandths(a.Rotation.Angle).ToString()));
+					val.SetAttribute(new OpenXmlAttribute("rot", null, UnitsToSixtyThousandths(shape.Rotation.Angle).ToString()));
 				}
-				if (a.Rotation.HorizontalFlip)
+				if (shape.Rotation.HorizontalFlip)
 				{
-					val.SetAttribute(new OpenXmlAttribute("flipH", null, BoolToOnOffString(a.Rotation.HorizontalFlip)));
+					val.SetAttribute(new OpenXmlAttribute("flipH", null, BoolToOnOffString(shape.Rotation.HorizontalFlip)));
 				}
-				if (a.Rotation.VerticalFlip)
+				if (shape.Rotation.VerticalFlip)
 				{
-					val.SetAttribute(new OpenXmlAttribute("flipV", null, BoolToOnOffString(a.Rotation.VerticalFlip)));
+					val.SetAttribute(new OpenXmlAttribute("flipV", null, BoolToOnOffString(shape.Rotation.VerticalFlip)));
 				}
 			}
 			PointF position = default(PointF);
 			// For an object that is not inside a group or canvas, the offset is written as 0,0.
-			if (a.ParentContent is ShapeBase)
+			if (shape.ParentContent is ShapeBase)
 			{
-				position = new PointF(a.Position.Horizontal.Offset, a.Position.Vertical.Offset);
+				position = new PointF(shape.Position.Horizontal.Offset, shape.Position.Vertical.Offset);
 			}
 			val.AppendChild(CreatePoint<Offset>(position));
 			// Size is written from the model's width and height narrowed to float.
-			val.AppendChild(CreateSize<Extents>(new SizeF((float)a.Size.Width.Value, (float)a.Size.Height.Value)));
+			val.AppendChild(CreateSize<Extents>(new SizeF((float)shape.Size.Width.Value, (float)shape.Size.Height.Value)));
 			return val;
 		}
 
-      private TransformGroup CreateTransformGroup(GroupShape a)
+      private TransformGroup CreateTransformGroup(GroupShape group)
 		{
-			TransformGroup transformGroup = CreateTransform<TransformGroup>(a);
-			transformGroup.ChildOffset = CreatePoint<ChildOffset>(a.ChildrenOffset);
-			transformGroup.ChildExtents = CreateSize<ChildExtents>(a.ChildrenSize);
+			TransformGroup transformGroup = CreateTransform<TransformGroup>(group);
+			transformGroup.ChildOffset = CreatePoint<ChildOffset>(group.ChildrenOffset);
+			transformGroup.ChildExtents = CreateSize<ChildExtents>(group.ChildrenSize);
 			return transformGroup;
 		}
 
-      private void ApplyPresetGeometry(PresetGeometry a, IShapeFormat b)
+      private void ApplyPresetGeometry(PresetGeometry presetGeometry, IShapeFormat format)
 		{
-			if (a != null)
+			if (presetGeometry != null)
 			{
-				b.GeometryType = (GeometryType)a.Preset.Value;
-				if (a.AdjustValueList != null)
+				format.GeometryType = (GeometryType)presetGeometry.Preset.Value;
+				if (presetGeometry.AdjustValueList != null)
 				{
-					OpenXmlElement openXmlElement = ((OpenXmlElement)a.AdjustValueList).CloneNode(deep: true);
+					OpenXmlElement openXmlElement = ((OpenXmlElement)presetGeometry.AdjustValueList).CloneNode(deep: true);
 					// The whole avLst is kept verbatim in Position, and CreatePresetGeometry
 					// writes it back from there. AdjustmentValues only mirrors the parsed numbers.
-					b.Position = new AdjustValueCollection(openXmlElement);
-					ApplyAdjustValues(openXmlElement, b);
+					format.Position = new AdjustValueCollection(openXmlElement);
+					ApplyAdjustValues(openXmlElement, format);
 				}
 			}
 		}
 
-      private void ApplyAdjustValues(OpenXmlElement a, IShapeFormat b)
+      private void ApplyAdjustValues(OpenXmlElement element, IShapeFormat format)
 		{
 			System.Collections.Generic.List<int> list = null;
-			foreach (OpenXmlElement item in a.Elements())
+			foreach (OpenXmlElement item in element.Elements())
 			{
 				if (!(item.LocalName == "gd"))
 				{
@@ -705,7 +705,7 @@ namespace GrapeCity.Documents.Core
 						if (list == null)
 						{
 							list = new System.Collections.Generic.List<int>();
-							b.AdjustmentValues = list;
+							format.AdjustmentValues = list;
 						}
 						list.Add(result);
 						break;
@@ -714,18 +714,18 @@ namespace GrapeCity.Documents.Core
 			}
 		}
 
-		private PresetGeometry CreatePresetGeometry(IShapeFormat a)
+		private PresetGeometry CreatePresetGeometry(IShapeFormat format)
 		{
-			if (a == null)
+			if (format == null)
 			{
 				return null;
 			}
-			GeometryType geometryType = a.GeometryType;
+			GeometryType geometryType = format.GeometryType;
 			// Custom geometry with a stored custGeom writes no prstGeom at all. Without a stored
 			// custGeom it falls back to a rectangle preset so the shape still has geometry.
 			if (geometryType == GeometryType.Custom)
 			{
-				if (a.Anchor != null)
+				if (format.Anchor != null)
 				{
 					return null;
 				}
@@ -736,53 +736,53 @@ namespace GrapeCity.Documents.Core
 				Preset = (ShapeTypeValues)geometryType
 			};
 			// When no avLst was read, an empty one is written.
-			presetGeometry.AdjustValueList = (AdjustValueList)a.Position?.Clone().Element ?? new AdjustValueList();
+			presetGeometry.AdjustValueList = (AdjustValueList)format.Position?.Clone().Element ?? new AdjustValueList();
 			return presetGeometry;
 		}
 
-      private void ApplyNonVisualDrawingProperties(OpenXmlElement a, IDrawingProperties b)
+      private void ApplyNonVisualDrawingProperties(OpenXmlElement element, IDrawingProperties properties)
 		{
-			if (a == null)
+			if (element == null)
 			{
 				return;
 			}
-			foreach (OpenXmlAttribute attribute in a.GetAttributes())
+			foreach (OpenXmlAttribute attribute in element.GetAttributes())
 			{
 				switch (attribute.LocalName)
 				{
 				case "id":
 					// uint.Parse throws on a negative or non-numeric id.
-					b.ID = uint.Parse(attribute.Value);
+					properties.ID = uint.Parse(attribute.Value);
 					break;
 				case "name":
-					b.Name = attribute.Value;
+					properties.Name = attribute.Value;
 					break;
 				case "title":
-					b.Title = attribute.Value;
+					properties.Title = attribute.Value;
 					break;
 				case "descr":
-					b.AlternativeText = attribute.Value;
+					properties.AlternativeText = attribute.Value;
 					break;
 				case "hidden":
 					// XmlConvert.ToBoolean accepts only true, false, 1 and 0 and throws on
 					// anything else.
-					b.Hidden = XmlConvert.ToBoolean(attribute.Value);
+					properties.Hidden = XmlConvert.ToBoolean(attribute.Value);
 					break;
 				}
 			}
-			foreach (OpenXmlElement item in a.Elements())
+			foreach (OpenXmlElement item in element.Elements())
 			{
 				switch (item.LocalName)
 				{
 				case "hlinkClick":
-					ImportHyperlinkOnClick((DocumentFormat.OpenXml.Drawing.HyperlinkOnClick)item, b);
+					ImportHyperlinkOnClick((DocumentFormat.OpenXml.Drawing.HyperlinkOnClick)item, properties);
 					break;
 				case "hlinkHover":
-					ImportHyperlinkOnHover((DocumentFormat.OpenXml.Drawing.HyperlinkOnHover)item, b);
+					ImportHyperlinkOnHover((DocumentFormat.OpenXml.Drawing.HyperlinkOnHover)item, properties);
 					break;
 				case "extLst":
 					// The cNvPr extension list is kept verbatim in Parent.
-					b.Parent = new AdjustValueCollection(item.CloneNode(deep: true));
+					properties.Parent = new AdjustValueCollection(item.CloneNode(deep: true));
 					break;
 				}
 			}
