@@ -12,15 +12,15 @@ namespace GrapeCity.Documents.Core
         /// Dispatches on the element's local name. Elements not listed here add no effect. extLst
         /// is handed on to the extension reader instead of becoming an effect.
         /// </summary>
-        private void ReadBlipEffect(DocumentFormat.OpenXml.OpenXmlElement a, ImageData b)
+        private void ReadBlipEffect(DocumentFormat.OpenXml.OpenXmlElement element, ImageData imageData)
         {
-            var c = a.LocalName;
+            var c = element.LocalName;
             switch (c)
             {
                 case "alphaBiLevel":
                 {
-                        var a1 = a as A.AlphaBiLevel;
-                        var d = b.Effects.AddEffect(ImageEffectType.AlphaBiLevel) as AlphaBiLevel;
+                        var a1 = element as A.AlphaBiLevel;
+                        var d = imageData.Effects.AddEffect(ImageEffectType.AlphaBiLevel) as AlphaBiLevel;
                         // Each attribute is copied only when present, so a missing attribute
                         // leaves the model's value as it was. DrawingML stores percentages in
                         // thousandths of a percent, so 50000 means 50%.
@@ -30,34 +30,34 @@ namespace GrapeCity.Documents.Core
 
                 case "alphaCeiling":
                     {
-                        var effect = b.Effects.AddEffect(ImageEffectType.AlphaCeiling);
+                        var effect = imageData.Effects.AddEffect(ImageEffectType.AlphaCeiling);
                     }
                     break;
 
                 case "alphaFloor":
                     {
-                        var effect = b.Effects.AddEffect(ImageEffectType.AlphaFloor);
+                        var effect = imageData.Effects.AddEffect(ImageEffectType.AlphaFloor);
                     }
                     break;
 
                 case "alphaInv":
                     {
-                        var a1 = a as A.AlphaInverse;
-                        var d = b.Effects.AddEffect(ImageEffectType.AlphaInverse) as AlphaInverse;
+                        var a1 = element as A.AlphaInverse;
+                        var d = imageData.Effects.AddEffect(ImageEffectType.AlphaInverse) as AlphaInverse;
                         ReadSolidColorChildren(a1, d.Color);
                     }
                     break;
 
                 case "alphaMod":
                     {
-                        var a1 = a as A.AlphaModulationEffect;
-                        var d = b.Effects.AddEffect(ImageEffectType.AlphaModulationComplex) as AlphaModulationComplex;
+                        var a1 = element as A.AlphaModulationEffect;
+                        var d = imageData.Effects.AddEffect(ImageEffectType.AlphaModulationComplex) as AlphaModulationComplex;
 
                         // The effect entry is already added above, so an alphaMod without an
                         // effect container still comes back on save as an empty alphaMod.
                         if (a1.EffectContainer == null) break;
 
-                        d.Container = new AdjustValueCollection(a.CloneNode(true));
+                        d.Container = new AdjustValueCollection(element.CloneNode(true));
                     }
                     break;
 
@@ -66,43 +66,43 @@ namespace GrapeCity.Documents.Core
                         // alphaModFix maps to AlphaModulation, while alphaMod maps to
                         // AlphaModulationComplex. The typed check skips an element that shares the
                         // local name but is not A.AlphaModulationFixed.
-                        if (!(a is A.AlphaModulationFixed))
+                        if (!(element is A.AlphaModulationFixed))
                             break;
 
-                        var a1 = a as A.AlphaModulationFixed;
-                        var d = b.Effects.AddEffect(ImageEffectType.AlphaModulation) as AlphaModulation;
+                        var a1 = element as A.AlphaModulationFixed;
+                        var d = imageData.Effects.AddEffect(ImageEffectType.AlphaModulation) as AlphaModulation;
                         if (a1.Amount != null) d.Amount = ThousandthsToFraction(a1.Amount.Value);
                         break;
                     }
 
                 case "alphaRepl":
                     {
-                        var a1 = a as A.AlphaReplace;
-                        var d = b.Effects.AddEffect(ImageEffectType.AlphaReplace) as AlphaReplace;
+                        var a1 = element as A.AlphaReplace;
+                        var d = imageData.Effects.AddEffect(ImageEffectType.AlphaReplace) as AlphaReplace;
                         if (a1.Alpha != null) d.Alpha = ThousandthsToFraction(a1.Alpha.Value);
                     }
                     break;
 
                 case "biLevel":
                     {
-                        var a1 = a as A.BiLevel;
-                        var d = b.Effects.AddEffect(ImageEffectType.BiLevel) as BiLevel;
+                        var a1 = element as A.BiLevel;
+                        var d = imageData.Effects.AddEffect(ImageEffectType.BiLevel) as BiLevel;
                         if (a1.Threshold != null) d.Threshold = ThousandthsToFraction(a1.Threshold.Value);
                     }
                     break;
 
                 case "blur":
                     {
-                        var a1 = a as A.Blur;
-                        var d = b.Effects.AddEffect(ImageEffectType.Blur) as Blur;
+                        var a1 = element as A.Blur;
+                        var d = imageData.Effects.AddEffect(ImageEffectType.Blur) as Blur;
                         ReadBlur(a1, d, false);
                     }
                     break;
 
                 case "clrChange":
                     {
-                        var a1 = a as A.ColorChange;
-                        var d = b.Effects.AddEffect(ImageEffectType.ColorChange) as ColorChange;
+                        var a1 = element as A.ColorChange;
+                        var d = imageData.Effects.AddEffect(ImageEffectType.ColorChange) as ColorChange;
 
                         if (a1.UseAlpha != null) d.UseAlpha = a1.UseAlpha.Value;
 
@@ -118,16 +118,16 @@ namespace GrapeCity.Documents.Core
 
                 case "clrRepl":
                     {
-                        var a1 = a as A.ColorReplacement;
-                        var d = b.Effects.AddEffect(ImageEffectType.ColorReplacement) as ColorReplacement;
+                        var a1 = element as A.ColorReplacement;
+                        var d = imageData.Effects.AddEffect(ImageEffectType.ColorReplacement) as ColorReplacement;
                         ReadSolidColorChildren(a1, d.Color);
                     }
                     break;
 
                 case "duotone":
                     {
-                        var a1 = a as A.Duotone;
-                        var d = b.Effects.AddEffect(ImageEffectType.Duotone) as Duotone;
+                        var a1 = element as A.Duotone;
+                        var d = imageData.Effects.AddEffect(ImageEffectType.Duotone) as Duotone;
 
                         // Duotone holds two color children with no wrapper, so only their position
                         // tells Color1 from Color2. The writer keeps the same order.
@@ -137,8 +137,8 @@ namespace GrapeCity.Documents.Core
 
                 case "fillOverlay":
                     {
-                        var a1 = a as A.FillOverlay;
-                        var d = b.Effects.AddEffect(ImageEffectType.FillOverlay) as FillOverlay;
+                        var a1 = element as A.FillOverlay;
+                        var d = imageData.Effects.AddEffect(ImageEffectType.FillOverlay) as FillOverlay;
 
                         ReadFillOverlay(a1, d);
                     }
@@ -146,14 +146,14 @@ namespace GrapeCity.Documents.Core
 
                 case "grayscl":
                     {
-                        var effect = b.Effects.AddEffect(ImageEffectType.Grayscale);
+                        var effect = imageData.Effects.AddEffect(ImageEffectType.Grayscale);
                     }
                     break;
 
                 case "hsl":
                     {
-                        var a1 = a as A.Hsl;
-                        var d = b.Effects.AddEffect(ImageEffectType.Hsl) as HslEffect;
+                        var a1 = element as A.Hsl;
+                        var d = imageData.Effects.AddEffect(ImageEffectType.Hsl) as HslEffect;
 
                         // Angles are stored in 60000ths of a degree, so 5400000 means 90 degrees.
                         if (a1.Hue != null) d.Hue = SixtyThousandthsToUnits(a1.Hue.Value);
@@ -164,8 +164,8 @@ namespace GrapeCity.Documents.Core
 
                 case "lum":
                     {
-                        var a1 = a as A.LuminanceEffect;
-                        var d = b.Effects.AddEffect(ImageEffectType.Luminance) as Luminance;
+                        var a1 = element as A.LuminanceEffect;
+                        var d = imageData.Effects.AddEffect(ImageEffectType.Luminance) as Luminance;
 
                         if (a1.Brightness != null) d.Brightness = ThousandthsToFraction(a1.Brightness.Value);
                         if (a1.Contrast != null) d.Contrast = ThousandthsToFraction(a1.Contrast.Value);
@@ -174,8 +174,8 @@ namespace GrapeCity.Documents.Core
 
                 case "tint":
                     {
-                        var a1 = a as A.TintEffect;
-                        var d = b.Effects.AddEffect(ImageEffectType.Tint) as Tint;
+                        var a1 = element as A.TintEffect;
+                        var d = imageData.Effects.AddEffect(ImageEffectType.Tint) as Tint;
 
                         if (a1.Amount != null) d.Amount = ThousandthsToFraction(a1.Amount.Value);
                         if (a1.Hue != null) d.Hue = SixtyThousandthsToUnits(a1.Hue.Value);
@@ -184,8 +184,8 @@ namespace GrapeCity.Documents.Core
 
                 case "extLst":
                     {
-                        var a1 = a as A.BlipExtensionList;
-                        ReadBlipExtensionList(a1, b);
+                        var a1 = element as A.BlipExtensionList;
+                        ReadBlipExtensionList(a1, imageData);
                     }
                     break;
 			}
@@ -195,15 +195,15 @@ namespace GrapeCity.Documents.Core
         /// Effect types not listed here append nothing. Effects with Has* flags write only the
         /// attributes that were set.
         /// </summary>
-        private void WriteBlipEffect(DocumentFormat.OpenXml.OpenXmlElement a, ImageEffect b)
+        private void WriteBlipEffect(DocumentFormat.OpenXml.OpenXmlElement parent, ImageEffect effect)
         {
-            var t = b.EffectType;
+            var t = effect.EffectType;
             switch (t)
             {
                 case ImageEffectType.AlphaBiLevel:
                     {
-                        var c = b as AlphaBiLevel;
-                        var e = a.AppendChild(new A.AlphaBiLevel());
+                        var c = effect as AlphaBiLevel;
+                        var e = parent.AppendChild(new A.AlphaBiLevel());
                         // Threshold is written whether or not the file had it, unlike the optional
                         // attributes guarded by Has* flags below. The same applies to the
                         // AlphaReplace alpha and the BiLevel threshold.
@@ -213,28 +213,28 @@ namespace GrapeCity.Documents.Core
 
                 case ImageEffectType.AlphaCeiling:
                     {
-                        a.AppendChild(new A.AlphaCeiling());
+                        parent.AppendChild(new A.AlphaCeiling());
                     }
                     break;
 
                 case ImageEffectType.AlphaFloor:
                     {
-                        a.AppendChild(new A.AlphaFloor());
+                        parent.AppendChild(new A.AlphaFloor());
                     }
                     break;
 
                 case ImageEffectType.AlphaInverse:
                     {
-                        var c = b as AlphaInverse;
-                        var e = a.AppendChild(new A.AlphaInverse());
+                        var c = effect as AlphaInverse;
+                        var e = parent.AppendChild(new A.AlphaInverse());
                         WriteSolidColorChild(e, c.Color);
                     }
                     break;
 
                 case ImageEffectType.AlphaModulation:
                     {
-                        var c = b as AlphaModulation;
-                        var e = a.AppendChild(new A.AlphaModulationFixed());
+                        var c = effect as AlphaModulation;
+                        var e = parent.AppendChild(new A.AlphaModulationFixed());
                         if (c.HasDirectAmount)
                             e.Amount = UnitsToPercentThousandths(c.Amount);
                     }
@@ -242,8 +242,8 @@ namespace GrapeCity.Documents.Core
 
                 case ImageEffectType.AlphaModulationComplex:
                     {
-                        var c = b as AlphaModulationComplex;
-                        var e = a.AppendChild(new A.AlphaModulationEffect());
+                        var c = effect as AlphaModulationComplex;
+                        var e = parent.AppendChild(new A.AlphaModulationEffect());
                         // When no container data was read, the alphaMod element is written with no
                         // effect container.
                         if (c.Container != null)
@@ -253,31 +253,31 @@ namespace GrapeCity.Documents.Core
 
                 case ImageEffectType.AlphaReplace:
                     {
-                        var c = b as AlphaReplace;
-                        var e = a.AppendChild(new A.AlphaReplace());
+                        var c = effect as AlphaReplace;
+                        var e = parent.AppendChild(new A.AlphaReplace());
                         e.Alpha = UnitsToPercentThousandths(c.Alpha);
                     }
                     break;
 
                 case ImageEffectType.BiLevel:
                     {
-                        var c = b as BiLevel;
-                        var e = a.AppendChild(new A.BiLevel());
+                        var c = effect as BiLevel;
+                        var e = parent.AppendChild(new A.BiLevel());
                         e.Threshold = UnitsToPercentThousandths(c.Threshold);
                     }
                     break;
 
                 case ImageEffectType.Blur:
                     {
-                        var c = b as Blur;
-                        a.AppendChild(BuildBlur(c, false));
+                        var c = effect as Blur;
+                        parent.AppendChild(BuildBlur(c, false));
                     }
                     break;
 
                 case ImageEffectType.ColorChange:
                     {
-                        var c = b as ColorChange;
-                        var e = a.AppendChild(new A.ColorChange());
+                        var c = effect as ColorChange;
+                        var e = parent.AppendChild(new A.ColorChange());
 
                         if (c.HasDirectUseAlpha)
                             e.UseAlpha = c.UseAlpha;
@@ -290,16 +290,16 @@ namespace GrapeCity.Documents.Core
 
                 case ImageEffectType.ColorReplacement:
                     {
-                        var c = b as ColorReplacement;
-                        var e = a.AppendChild(new A.ColorReplacement());
+                        var c = effect as ColorReplacement;
+                        var e = parent.AppendChild(new A.ColorReplacement());
                         WriteSolidColorChild(e, c.Color);
                     }
                     break;
 
                 case ImageEffectType.Duotone:
                     {
-                        var c = b as Duotone;
-                        var e = a.AppendChild<A.Duotone>(new A.Duotone());
+                        var c = effect as Duotone;
+                        var e = parent.AppendChild<A.Duotone>(new A.Duotone());
                         WriteSolidColorChild(e, c.Color1);
                         WriteSolidColorChild(e, c.Color2);
                     }
@@ -307,21 +307,21 @@ namespace GrapeCity.Documents.Core
 
                 case ImageEffectType.FillOverlay:
                     {
-                        var c = b as FillOverlay;
-                        a.AppendChild(BuildFillOverlay(c));
+                        var c = effect as FillOverlay;
+                        parent.AppendChild(BuildFillOverlay(c));
                     }
                     break;
 
                 case ImageEffectType.Grayscale:
                     {
-                        a.AppendChild(new A.Grayscale());
+                        parent.AppendChild(new A.Grayscale());
                     }
                     break;
 
                 case ImageEffectType.Hsl:
                     {
-                        var c = b as HslEffect;
-                        var e = a.AppendChild(new A.Hsl());
+                        var c = effect as HslEffect;
+                        var e = parent.AppendChild(new A.Hsl());
                         if (c.HasDirectHue)
                             e.Hue = UnitsToSixtyThousandths(c.Hue);
                         if (c.HasDirectLuminance)
@@ -333,8 +333,8 @@ namespace GrapeCity.Documents.Core
 
                 case ImageEffectType.Luminance:
                     {
-                        var c = b as Luminance;
-                        var e = a.AppendChild(new A.LuminanceEffect());
+                        var c = effect as Luminance;
+                        var e = parent.AppendChild(new A.LuminanceEffect());
                         if (c.HasDirectBrightness)
                             e.Brightness = UnitsToPercentThousandths(c.Brightness);
                         if (c.HasDirectContrast)
@@ -344,8 +344,8 @@ namespace GrapeCity.Documents.Core
 
                 case ImageEffectType.Tint:
                     {
-                        var c = b as Tint;
-                        var e = a.AppendChild(new A.TintEffect());
+                        var c = effect as Tint;
+                        var e = parent.AppendChild(new A.TintEffect());
                         if (c.HasDirectAmount)
                             e.Amount = UnitsToPercentThousandths(c.Amount);
                         if (c.HasDirectHue)
@@ -360,9 +360,9 @@ namespace GrapeCity.Documents.Core
 		/// without a Uri is dropped and never reaches UnknownExtensions, so it is not written back
 		/// on save.
 		/// </summary>
-		private void ReadBlipExtensionList(A.BlipExtensionList a, ImageData b)
+		private void ReadBlipExtensionList(A.BlipExtensionList extensionList, ImageData imageData)
         {
-            foreach (DocumentFormat.OpenXml.OpenXmlElement e in (DocumentFormat.OpenXml.OpenXmlElement)a)
+            foreach (DocumentFormat.OpenXml.OpenXmlElement e in (DocumentFormat.OpenXml.OpenXmlElement)extensionList)
             {
                 if (e.LocalName == "ext")
                 {
@@ -381,7 +381,7 @@ namespace GrapeCity.Documents.Core
                                 // A recognized Uri is parsed into typed ImageData properties
                                 // instead of being kept as raw XML, and BuildBlipExtensionList
                                 // writes it again from those properties.
-                                ReadBlipExtension(ext, b);
+                                ReadBlipExtension(ext, imageData);
                                 break;
                              default:
                                  // The list is created only when an unrecognized extension turns
@@ -390,9 +390,9 @@ namespace GrapeCity.Documents.Core
                                  // extLst is needed. A deep clone keeps the whole subtree, so the
                                  // extension can be written back without this code knowing its
                                  // schema.
-                                 var extList = b.UnparsedExtensions ?? new List<AdjustValueCollection>();
+                                 var extList = imageData.UnparsedExtensions ?? new List<AdjustValueCollection>();
                                  extList.Add(new AdjustValueCollection(e.CloneNode(true)));
-                                 b.UnparsedExtensions = extList;
+                                 imageData.UnparsedExtensions = extList;
                                  break;
                         }
                     }
@@ -405,48 +405,48 @@ namespace GrapeCity.Documents.Core
         /// entirely. Recognized extensions are always written first, in a fixed order, and
         /// preserved unknown ones follow in the order they were read.
         /// </summary>
-        private A.BlipExtensionList BuildBlipExtensionList(ImageData a)
+        private A.BlipExtensionList BuildBlipExtensionList(ImageData imageData)
         {
             A.BlipExtensionList e = null;
-            if (a.HasDirectImageAdjustments)
+            if (imageData.HasDirectImageAdjustments)
             {
                  e = e ?? new A.BlipExtensionList();
                  var s = e.AppendChild<A.BlipExtension>(new A.BlipExtension());
                  s.Uri = "{BEBA8EAE-BF5A-486C-A8C5-ECC9F3942E4B}";
-                 s.AppendChild(CreateImageProperties(a.ImageAdjustments));
+                 s.AppendChild(CreateImageProperties(imageData.ImageAdjustments));
             }
 
-            if (a.HasDirectUseLocalCompression)
+            if (imageData.HasDirectUseLocalCompression)
             {
                  e = e ?? new A.BlipExtensionList();
                  var s = e.AppendChild<A.BlipExtension>(new A.BlipExtension());
                  s.Uri = "{28A0092B-C50C-407E-A947-70E740481C1C}";
 
-                 s.AppendChild(new DocumentFormat.OpenXml.Office2010.Drawing.UseLocalDpi() { Val = a.UseLocalCompression });
+                 s.AppendChild(new DocumentFormat.OpenXml.Office2010.Drawing.UseLocalDpi() { Val = imageData.UseLocalCompression });
             }
 
-            if (a.HasDirectWebVideoProperties)
+            if (imageData.HasDirectWebVideoProperties)
             {
                  e = e ?? new A.BlipExtensionList();
                  var s = e.AppendChild<A.BlipExtension>(new A.BlipExtension());
                  s.Uri = "{C809E66F-F1BF-436E-b5F7-EEA9579F0CBA}";
 
-                 s.AppendChild(CreateWebVideoProperty(a.WebVideoProperties));
+                 s.AppendChild(CreateWebVideoProperty(imageData.WebVideoProperties));
             }
 
-            if (a.HasComplementaryImage)
+            if (imageData.HasComplementaryImage)
             {
                  e = e ?? new A.BlipExtensionList();
                  var s = e.AppendChild<A.BlipExtension>(new A.BlipExtension());
                  s.Uri = "{96DAC541-7B7A-43D3-8B79-37D633B846F1}";
 
-                 s.AppendChild(CreateSvgBlip(a.ComplementaryVectorData));
+                 s.AppendChild(CreateSvgBlip(imageData.ComplementaryVectorData));
             }
 
-            if (a.UnparsedExtensions != null)
+            if (imageData.UnparsedExtensions != null)
             {
                 e = e ?? new A.BlipExtensionList();
-                foreach (var ext in a.UnparsedExtensions)
+                foreach (var ext in imageData.UnparsedExtensions)
                 {
                     e.AppendChild(ext.Clone().Element as DocumentFormat.OpenXml.OpenXmlElement);
                 }
@@ -459,9 +459,9 @@ namespace GrapeCity.Documents.Core
         /// One ext element may hold several children. Each is matched by local name and then by
         /// type, and children that match neither are not kept.
         /// </summary>
-        private void ReadBlipExtension(A.BlipExtension a, ImageData b)
+        private void ReadBlipExtension(A.BlipExtension extension, ImageData imageData)
         {
-            foreach (DocumentFormat.OpenXml.OpenXmlElement e in (DocumentFormat.OpenXml.OpenXmlElement)a)
+            foreach (DocumentFormat.OpenXml.OpenXmlElement e in (DocumentFormat.OpenXml.OpenXmlElement)extension)
             {
                 string s = e.LocalName;
                 switch (s)
@@ -471,7 +471,7 @@ namespace GrapeCity.Documents.Core
                             var e1 = e as DocumentFormat.OpenXml.Office2010.Drawing.ImageProperties;
                             if (e1 == null) break;
 
-                            ReadImageProperties(e1, b);
+                            ReadImageProperties(e1, imageData);
                         }
                         break;
                     case "useLocalDpi":
@@ -482,7 +482,7 @@ namespace GrapeCity.Documents.Core
                             // A useLocalDpi element without a val attribute counts as true. The
                             // writer always sets Val explicitly, so a saved file never depends on
                             // this default.
-                            b.UseLocalCompression = e1.Val == null ? true : e1.Val.Value;
+                            imageData.UseLocalCompression = e1.Val == null ? true : e1.Val.Value;
                         }
                         break;
                     case "webVideoPr":
@@ -490,7 +490,7 @@ namespace GrapeCity.Documents.Core
                             var e1 = e as DocumentFormat.OpenXml.Office2013.Word.Drawing.WebVideoProperty;
                             if (e1 == null) break;
 
-                            ReadWebVideoProperties(e1, b.WebVideoProperties);
+                            ReadWebVideoProperties(e1, imageData.WebVideoProperties);
                         }
                         break;
                     case "svgBlip":
@@ -498,33 +498,33 @@ namespace GrapeCity.Documents.Core
                             var e1 = e as DocumentFormat.OpenXml.Office2019.Drawing.SVG.SVGBlip;
                             if (e1 == null) break;
 
-                            ReadSvgBlip(e1, b);
+                            ReadSvgBlip(e1, imageData);
                         }
                         break;
 				}
 			}
 		}
 
-        private void ReadImageProperties(DocumentFormat.OpenXml.Office2010.Drawing.ImageProperties a, ImageData b)
+        private void ReadImageProperties(DocumentFormat.OpenXml.Office2010.Drawing.ImageProperties imageProperties, ImageData imageData)
         {
-            foreach (DocumentFormat.OpenXml.OpenXmlElement e in (DocumentFormat.OpenXml.OpenXmlElement)a)
+            foreach (DocumentFormat.OpenXml.OpenXmlElement e in (DocumentFormat.OpenXml.OpenXmlElement)imageProperties)
             {
                 if (e.LocalName == "imgLayer")
                 {
                     var layer = e as DocumentFormat.OpenXml.Office2010.Drawing.ImageLayer;
                     if (layer != null)
                     {
-                        ReadImageLayer(layer, b.ImageAdjustments);
+                        ReadImageLayer(layer, imageData.ImageAdjustments);
                     }
                 }
             }
         }
 
-        private DocumentFormat.OpenXml.Office2010.Drawing.ImageProperties CreateImageProperties(ImageFormatting a)
+        private DocumentFormat.OpenXml.Office2010.Drawing.ImageProperties CreateImageProperties(ImageFormatting formatting)
         {
             return new DocumentFormat.OpenXml.Office2010.Drawing.ImageProperties()
             {
-                ImageLayer = CreateImageLayer(a)
+                ImageLayer = CreateImageLayer(formatting)
             };
         }
 
@@ -532,51 +532,51 @@ namespace GrapeCity.Documents.Core
         /// The r:embed key becomes an image index only when it is known. An unknown key leaves
         /// ImageIndex unchanged.
         /// </summary>
-        private void ReadImageLayer(DocumentFormat.OpenXml.Office2010.Drawing.ImageLayer a, ImageFormatting b)
+        private void ReadImageLayer(DocumentFormat.OpenXml.Office2010.Drawing.ImageLayer imageLayer, ImageFormatting formatting)
         {
-            if (a.Embed != null)
-                ResolveEmbeddedImage(a.Embed.Value, b.Image);
+            if (imageLayer.Embed != null)
+                ResolveEmbeddedImage(imageLayer.Embed.Value, formatting.Image);
 
-            foreach (DocumentFormat.OpenXml.OpenXmlElement e in (DocumentFormat.OpenXml.OpenXmlElement)a)
+            foreach (DocumentFormat.OpenXml.OpenXmlElement e in (DocumentFormat.OpenXml.OpenXmlElement)imageLayer)
             {
                 if (e.LocalName == "imgEffect")
                 {
                     var effect = e as DocumentFormat.OpenXml.Office2010.Drawing.ImageEffect;
                     if (effect != null)
-                        ReadImageEffect(effect, b.LayerEffects);
+                        ReadImageEffect(effect, formatting.LayerEffects);
                 }
             }
         }
 
-        private DocumentFormat.OpenXml.Office2010.Drawing.ImageLayer CreateImageLayer(ImageFormatting a)
+        private DocumentFormat.OpenXml.Office2010.Drawing.ImageLayer CreateImageLayer(ImageFormatting formatting)
         {
             var e = new DocumentFormat.OpenXml.Office2010.Drawing.ImageLayer();
-            var s = GetEmbedKey(a.Image);
+            var s = GetEmbedKey(formatting.Image);
             if (s != null)
                 e.Embed = s;
             // Image effects are written in the order the collection holds them.
-            foreach (var p in a.LayerEffects)
+            foreach (var p in formatting.LayerEffects)
             {
                 e.AppendChild(CreateImageEffect(p));
             }
             return e;
         }
 
-        private void ResolveEmbeddedImage(string a, EmbeddedImageData b)
+        private void ResolveEmbeddedImage(string key, EmbeddedImageData imageData)
         {
-            if (b.GetContentTypeMap().ContainsKey(a))
-                b.BytesHash = b.GetContentTypeMap()[a];
+            if (imageData.GetContentTypeMap().ContainsKey(key))
+                imageData.BytesHash = imageData.GetContentTypeMap()[key];
         }
 
         /// <summary>
         /// A null result means the layer is written without an embed attribute. When HasImage is
         /// set, ImageIndex must be a valid index into GetImages().
         /// </summary>
-        private string GetEmbedKey(EmbeddedImageData a)
+        private string GetEmbedKey(EmbeddedImageData imageData)
         {
-            if (!a.HasImage)
+            if (!imageData.HasImage)
                 return null;
-            return a.GetImageStore()[a.BytesHash].Name;
+            return imageData.GetImageStore()[imageData.BytesHash].Name;
         }
 	}
 }
