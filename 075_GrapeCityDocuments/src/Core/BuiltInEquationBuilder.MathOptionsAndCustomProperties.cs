@@ -14,17 +14,17 @@ namespace GrapeCity.Documents.Core
 
     internal partial class BuiltInEquationBuilder
     {
-        private void ReadMathProperties(MathProperties a, OMathOptions b)
+        private void ReadMathProperties(MathProperties mathProperties, OMathOptions options)
         {
             // Children with other local names are skipped. A repeated child overwrites the value
             // read earlier.
-            foreach (var child in a.Elements())
+            foreach (var child in mathProperties.Elements())
             {
                 switch (child.LocalName)
                 {
                     case "mathFont":
                         var mathFont = child as MathFont;
-                        b.Font = mathFont.Val != null ? mathFont.Val.Value : string.Empty;
+                        options.Font = mathFont.Val != null ? mathFont.Val.Value : string.Empty;
                         break;
                     case "brkBin":
                         var brkBin = child as BreakBinary;
@@ -32,71 +32,71 @@ namespace GrapeCity.Documents.Core
                         // BreakBinaryOperatorValues must keep matching numeric values. A missing
                         // Val maps to the enum's zero member. The other enum casts in this class
                         // follow the same rule.
-                        b.BreakBinaryOperator = (OMathBreakBinaryOperator)(brkBin.Val != null ? brkBin.Val.Value : default);
+                        options.BreakBinaryOperator = (OMathBreakBinaryOperator)(brkBin.Val != null ? brkBin.Val.Value : default);
                         break;
                     case "brkBinSub":
                         var brkBinSub = child as BreakBinarySubtraction;
-                        b.BreakBinarySubtraction = (OMathBreakBinarySubtraction)(brkBinSub.Val != null ? brkBinSub.Val.Value : default);
+                        options.BreakBinarySubtraction = (OMathBreakBinarySubtraction)(brkBinSub.Val != null ? brkBinSub.Val.Value : default);
                         break;
                     case "smallFrac":
-                        b.SmallNestedFraction = IsOnOffEnabled((child as SmallFraction).Val, true);
+                        options.SmallNestedFraction = IsOnOffEnabled((child as SmallFraction).Val, true);
                         break;
                     case "dispDef":
-                        b.UseDisplayDefaults = IsOnOffEnabled((child as DisplayDefaults).Val, true);
+                        options.UseDisplayDefaults = IsOnOffEnabled((child as DisplayDefaults).Val, true);
                         break;
                     case "lMargin":
                         var lMargin = child as LeftMargin;
                         // When Val is absent, the left margin, right margin and wrap indent fall
                         // back to 72 points, and the spacings below fall back to 0.
-                        b.LeftMargin = lMargin.Val != null ? TwipsToPoints(lMargin.Val.Value) : 72f;
+                        options.LeftMargin = lMargin.Val != null ? TwipsToPoints(lMargin.Val.Value) : 72f;
                         break;
                     case "rMargin":
                         var rMargin = child as RightMargin;
-                        b.RightMargin = rMargin.Val != null ? TwipsToPoints(rMargin.Val.Value) : 72f;
+                        options.RightMargin = rMargin.Val != null ? TwipsToPoints(rMargin.Val.Value) : 72f;
                         break;
                     case "wrapIndent":
                         var wrapIndent = child as WrapIndent;
-                        b.WrapIndent = wrapIndent.Val != null ? TwipsToPoints(wrapIndent.Val.Value) : 72f;
+                        options.WrapIndent = wrapIndent.Val != null ? TwipsToPoints(wrapIndent.Val.Value) : 72f;
                         break;
                     case "wrapRight":
                         if (IsOnOffEnabled((child as WrapRight).Val, true))
-                            b.WrapIndent = -1;
+                            options.WrapIndent = -1;
                         break;
                     case "defJc":
                         var defJc = child as DefaultJustification;
                         // When Val is absent, the justification falls back to centerGroup and the
                         // integral limits fall back to subSup.
-                        b.Justification = (OMathJustification)(defJc.Val != null ? defJc.Val.Value : JustificationValues.CenterGroup);
+                        options.Justification = (OMathJustification)(defJc.Val != null ? defJc.Val.Value : JustificationValues.CenterGroup);
                         break;
                     case "intLim":
                         var intLim = child as IntegralLimitLocation;
-                        b.IntegralLimitLocation = (OMathLimitLocation)(intLim.Val != null ? intLim.Val.Value : LimitLocationValues.SubscriptSuperscript);
+                        options.IntegralLimitLocation = (OMathLimitLocation)(intLim.Val != null ? intLim.Val.Value : LimitLocationValues.SubscriptSuperscript);
                         break;
                     case "naryLim":
                         var naryLim = child as NaryLimitLocation;
-                        b.NaryLimitLocation = (OMathLimitLocation)(naryLim.Val != null ? naryLim.Val.Value : default);
+                        options.NaryLimitLocation = (OMathLimitLocation)(naryLim.Val != null ? naryLim.Val.Value : default);
                         break;
                     case "interSp":
                         var interSp = child as InterSpacing;
-                        b.InterSpacing = interSp.Val != null ? TwipsToPoints(interSp.Val.Value) : 0;
+                        options.InterSpacing = interSp.Val != null ? TwipsToPoints(interSp.Val.Value) : 0;
                         break;
                     case "intraSp":
                         var intraSp = child as IntraSpacing;
-                        b.IntraSpacing = intraSp.Val != null ? TwipsToPoints(intraSp.Val.Value) : 0;
+                        options.IntraSpacing = intraSp.Val != null ? TwipsToPoints(intraSp.Val.Value) : 0;
                         break;
                     case "postSp":
                         var postSp = child as PostSpacing;
-                        b.PostSpacing = postSp.Val != null ? TwipsToPoints(postSp.Val.Value) : 0;
+                        options.PostSpacing = postSp.Val != null ? TwipsToPoints(postSp.Val.Value) : 0;
                         break;
                     case "preSp":
                         var preSp = child as PreSpacing;
-                        b.PreSpacing = preSp.Val != null ? TwipsToPoints(preSp.Val.Value) : 0;
+                        options.PreSpacing = preSp.Val != null ? TwipsToPoints(preSp.Val.Value) : 0;
                         break;
                 }
             }
         }
 
-        private MathProperties CreateMathProperties(OMathOptions a)
+        private MathProperties CreateMathProperties(OMathOptions options)
         {
             // The font element is always written. The other children are written only when their
             // option was set directly on these options.
@@ -104,90 +104,90 @@ namespace GrapeCity.Documents.Core
             {
                 MathFont = new MathFont
                 {
-                    Val = a.Font
+                    Val = options.Font
                 }
             };
-            if (a.HasDirectBreakBinaryOperator)
+            if (options.HasDirectBreakBinaryOperator)
             {
                 mathProperties.BreakBinary = new BreakBinary
                 {
-                    Val = (BreakBinaryOperatorValues)a.BreakBinaryOperator
+                    Val = (BreakBinaryOperatorValues)options.BreakBinaryOperator
                 };
             }
-            if (a.HasDirectBreakBinarySubtraction)
+            if (options.HasDirectBreakBinarySubtraction)
             {
                 mathProperties.BreakBinarySubtraction = new BreakBinarySubtraction
                 {
-                    Val = (BreakBinarySubtractionValues)a.BreakBinarySubtraction
+                    Val = (BreakBinarySubtractionValues)options.BreakBinarySubtraction
                 };
             }
-            if (a.HasDirectSmallNestedFraction)
+            if (options.HasDirectSmallNestedFraction)
             {
                 SmallFraction smallFraction = mathProperties.SmallFraction = new SmallFraction();
                 // A bare smallFrac element reads as on, because IsOnOffEnabled defaults to true,
                 // so Val is written only to turn the option off.
-                if (!a.SmallNestedFraction)
+                if (!options.SmallNestedFraction)
                 {
                     smallFraction.Val = BooleanValues.Zero;
                 }
             }
-            if (a.HasDirectUseDisplayDefaults)
+            if (options.HasDirectUseDisplayDefaults)
             {
                 DisplayDefaults displayDefaults = mathProperties.DisplayDefaults = new DisplayDefaults();
                 // Same rule as smallFrac: the element alone means on, and only false gets an
                 // explicit Val.
-                if (!a.UseDisplayDefaults)
+                if (!options.UseDisplayDefaults)
                 {
                     displayDefaults.Val = BooleanValues.Zero;
                 }
             }
-            if (a.HasDirectLeftMargin)
+            if (options.HasDirectLeftMargin)
             {
                 mathProperties.LeftMargin = new LeftMargin
                 {
-                    Val = (uint)PointsToTwips(a.LeftMargin)
+                    Val = (uint)PointsToTwips(options.LeftMargin)
                 };
             }
-            if (a.HasDirectRightMargin)
+            if (options.HasDirectRightMargin)
             {
                 mathProperties.RightMargin = new RightMargin
                 {
-                    Val = (uint)PointsToTwips(a.RightMargin)
+                    Val = (uint)PointsToTwips(options.RightMargin)
                 };
             }
-            if (a.HasDirectJustification)
+            if (options.HasDirectJustification)
             {
                 mathProperties.DefaultJustification = new DefaultJustification
                 {
-                    Val = (JustificationValues)a.Justification
+                    Val = (JustificationValues)options.Justification
                 };
             }
-            if (a.HasDirectPreSpacing)
+            if (options.HasDirectPreSpacing)
             {
                 mathProperties.PreSpacing = new PreSpacing
                 {
-                    Val = (uint)PointsToTwips(a.PreSpacing)
+                    Val = (uint)PointsToTwips(options.PreSpacing)
                 };
             }
-            if (a.HasDirectPostSpacing)
+            if (options.HasDirectPostSpacing)
             {
                 mathProperties.PostSpacing = new PostSpacing
                 {
-                    Val = (uint)PointsToTwips(a.PostSpacing)
+                    Val = (uint)PointsToTwips(options.PostSpacing)
                 };
             }
-            if (a.HasDirectInterSpacing)
+            if (options.HasDirectInterSpacing)
             {
                 mathProperties.InterSpacing = new InterSpacing
                 {
-                    Val = (uint)PointsToTwips(a.InterSpacing)
+                    Val = (uint)PointsToTwips(options.InterSpacing)
                 };
             }
-            if (a.HasDirectWrapIndent)
+            if (options.HasDirectWrapIndent)
             {
                 // -1 is the sentinel for wrap-right set by ReadMathProperties, so it emits
                 // wrapRight instead of a wrapIndent width.
-                if (a.WrapIndent == -1f)
+                if (options.WrapIndent == -1f)
                 {
                     mathProperties.AppendChild(new WrapRight());
                 }
@@ -195,36 +195,36 @@ namespace GrapeCity.Documents.Core
                 {
                     mathProperties.AppendChild(new WrapIndent
                     {
-                        Val = (uint)PointsToTwips(a.WrapIndent)
+                        Val = (uint)PointsToTwips(options.WrapIndent)
                     });
                 }
             }
-            if (a.HasDirectIntegralLimitLocation)
+            if (options.HasDirectIntegralLimitLocation)
             {
                 mathProperties.AppendChild(new IntegralLimitLocation
                 {
-                    Val = (LimitLocationValues)a.IntegralLimitLocation
+                    Val = (LimitLocationValues)options.IntegralLimitLocation
                 });
             }
-            if (a.HasDirectNaryLimitLocation)
+            if (options.HasDirectNaryLimitLocation)
             {
                 mathProperties.AppendChild(new NaryLimitLocation
                 {
-                    Val = (LimitLocationValues)a.NaryLimitLocation
+                    Val = (LimitLocationValues)options.NaryLimitLocation
                 });
             }
             return mathProperties;
         }
 
         /// <summary>
-        /// A missing attribute returns b. True, on and one count as enabled and every other value
+        /// A missing attribute returns defaultValue. True, on and one count as enabled and every other value
         /// as disabled. The object must be an EnumValue&lt;BooleanValues&gt;, or the cast throws.
         /// </summary>
-        private bool IsOnOffEnabled(object a, bool b)
+        private bool IsOnOffEnabled(object attributeValue, bool defaultValue)
         {
-            if (a == null)
-                return b;
-            BooleanValues value = ((EnumValue<BooleanValues>)a).Value;
+            if (attributeValue == null)
+                return defaultValue;
+            BooleanValues value = ((EnumValue<BooleanValues>)attributeValue).Value;
             switch (value)
             {
                 case BooleanValues.True:
@@ -236,12 +236,12 @@ namespace GrapeCity.Documents.Core
             }
         }
 
-        private void ReadCustomProperties(BrabeVelDocument a)
+        private void ReadCustomProperties(BrabeVelDocument document)
         {
             if (wordDocument.CustomFilePropertiesPart == null)
                 return;
             currentPart = wordDocument.CustomFilePropertiesPart;
-            CustomPropertyCollection customProperties = a.Settings.CustomProperties;
+            CustomPropertyCollection customProperties = document.Settings.CustomProperties;
             customProperties.Label = wordDocument.GetIdOfPart(wordDocument.CustomFilePropertiesPart);
             Properties properties = wordDocument.CustomFilePropertiesPart.Properties;
             if (properties == null)
@@ -253,11 +253,11 @@ namespace GrapeCity.Documents.Core
             pendingParts.Remove(wordDocument.CustomFilePropertiesPart);
         }
 
-        private CustomFilePropertiesPart WriteCustomProperties(BrabeVelDocument a)
+        private CustomFilePropertiesPart WriteCustomProperties(BrabeVelDocument document)
         {
-            if (!a.Settings.HasCustomProperties)
+            if (!document.Settings.HasCustomProperties)
                 return null;
-            CustomPropertyCollection customProperties = a.Settings.CustomProperties;
+            CustomPropertyCollection customProperties = document.Settings.CustomProperties;
             // This reuses the relationship id recorded when the part was read. When that id is
             // null the SDK picks one, and it is stored back below so later saves keep it.
             CustomFilePropertiesPart customFilePropertiesPart = wordDocument.AddNewPart<CustomFilePropertiesPart>(customProperties.Label);
@@ -275,70 +275,70 @@ namespace GrapeCity.Documents.Core
             return customFilePropertiesPart;
         }
 
-        private void ReadCustomProperty(CustomDocumentProperty a, CustomPropertyCollection b)
+        private void ReadCustomProperty(CustomDocumentProperty property, CustomPropertyCollection customProperties)
         {
             // A property with no name or no value child is dropped without error.
-            if (a.Name == null)
+            if (property.Name == null)
                 return;
-            if (a.FirstChild == null)
+            if (property.FirstChild == null)
                 return;
-            DocumentProperty documentProperty = CreateDocumentProperty(a.FirstChild, false);
-            documentProperty.Name = a.Name.Value;
-            if (a.PropertyId != null)
-                documentProperty.PropertyId = a.PropertyId.Value;
-            if (a.FormatId != null)
-                documentProperty.FormatId = a.FormatId.Value;
-            if (a.LinkTarget != null)
-                documentProperty.LinkSource = a.LinkTarget.Value;
-            b.AddProperty(documentProperty);
+            DocumentProperty documentProperty = CreateDocumentProperty(property.FirstChild, false);
+            documentProperty.Name = property.Name.Value;
+            if (property.PropertyId != null)
+                documentProperty.PropertyId = property.PropertyId.Value;
+            if (property.FormatId != null)
+                documentProperty.FormatId = property.FormatId.Value;
+            if (property.LinkTarget != null)
+                documentProperty.LinkSource = property.LinkTarget.Value;
+            customProperties.AddProperty(documentProperty);
         }
 
-        private CustomDocumentProperty WriteCustomProperty(DocumentProperty a, Properties b)
+        private CustomDocumentProperty WriteCustomProperty(DocumentProperty property, Properties parent)
         {
-            CustomDocumentProperty customDocumentProperty = b.AppendChild(new CustomDocumentProperty());
-            customDocumentProperty.Name = a.Name;
-            customDocumentProperty.PropertyId = a.PropertyId;
+            CustomDocumentProperty customDocumentProperty = parent.AppendChild(new CustomDocumentProperty());
+            customDocumentProperty.Name = property.Name;
+            customDocumentProperty.PropertyId = property.PropertyId;
             // A format id read from the file is kept as it is. Only a missing one gets this fixed
             // id for custom properties.
-            customDocumentProperty.FormatId = a.FormatId ?? "{D5CDD505-2E9C-101B-9397-08002B2CF9AE}";
-            if (a.LinkSource != null)
-                customDocumentProperty.LinkTarget = a.LinkSource;
-            AppendPropertyValue(customDocumentProperty, a, true);
+            customDocumentProperty.FormatId = property.FormatId ?? "{D5CDD505-2E9C-101B-9397-08002B2CF9AE}";
+            if (property.LinkSource != null)
+                customDocumentProperty.LinkTarget = property.LinkSource;
+            AppendPropertyValue(customDocumentProperty, property, true);
             return customDocumentProperty;
         }
 
-        private DocumentProperty CreateDocumentProperty(OpenXmlElement a, bool b)
+        private DocumentProperty CreateDocumentProperty(OpenXmlElement element, bool isTypePropOfVariant)
         {
-            if (a == null)
+            if (element == null)
                 return null;
             // A variant only wraps one value, so it is unwrapped and the inner value is read with
-            // b set to true. An element at the top level is read with false.
-            if (a.LocalName == "variant")
-                return CreateDocumentProperty((a as Variant).FirstOrDefault(), true);
-            PropertyFormat format = DocumentProperty.LocalName2Format(a.LocalName);
+            // isTypePropOfVariant set to true. An element at the top level is read with false.
+            if (element.LocalName == "variant")
+                return CreateDocumentProperty((element as Variant).FirstOrDefault(), true);
+            PropertyFormat format = DocumentProperty.LocalName2Format(element.LocalName);
             switch (format)
             {
                 case PropertyFormat.Array:
-                    return ReadArrayProperty(a as VTArray, b);
+                    return ReadArrayProperty(element as VTArray, isTypePropOfVariant);
                 case PropertyFormat.Vector:
-                    return ReadVectorProperty(a as VTVector, b);
+                    return ReadVectorProperty(element as VTVector, isTypePropOfVariant);
                 case PropertyFormat.Empty:
                     // An empty value becomes an empty string and a null value becomes null, so the
                     // two stay apart when written back.
-                    return new DocumentProperty(string.Empty, format, b);
+                    return new DocumentProperty(string.Empty, format, isTypePropOfVariant);
                 case PropertyFormat.Null:
-                    return new DocumentProperty(null, format, b);
+                    return new DocumentProperty(null, format, isTypePropOfVariant);
                 case PropertyFormat.VStream:
                     // The stream keeps its content as raw text together with its optional version
                     // attribute.
-                    return new DocumentProperty(a.InnerText, format, b)
+                    return new DocumentProperty(element.InnerText, format, isTypePropOfVariant)
                     {
-                        VersionOfVStream = (a as VTVStreamData).Version?.Value
+                        VersionOfVStream = (element as VTVStreamData).Version?.Value
                     };
                 default:
                     // Scalar values keep their raw inner text. The format parsed from the element
                     // name says how the text is read.
-                    return new DocumentProperty(a.InnerText, format, b);
+                    return new DocumentProperty(element.InnerText, format, isTypePropOfVariant);
             }
         }
     }
