@@ -349,9 +349,9 @@ namespace GrapeCity.Documents.Core
 
         // ------------- Building Blocks
 
-        private void ReadGlossaryDocument(MainDocumentPart c, BrabeVelDocument dom)
+        private void ReadGlossaryDocument(MainDocumentPart mainDocumentPart, BrabeVelDocument dom)
         {
-            var bbPart = c.GlossaryDocumentPart;
+            var bbPart = mainDocumentPart.GlossaryDocumentPart;
             if (bbPart == null)
                 return;
 
@@ -360,7 +360,7 @@ namespace GrapeCity.Documents.Core
             var ourBB = dom.GlossaryDocument;
             // Keeps the relationship id of the glossary part. The save path passes it back to
             // AddNewPart so the part can keep its id.
-            ourBB.Name = c.GetIdOfPart(c.GlossaryDocumentPart);
+            ourBB.Name = mainDocumentPart.GetIdOfPart(mainDocumentPart.GlossaryDocumentPart);
 
             this.CollectGlossaryNumberingParts(bbPart, ourBB, false);
 
@@ -382,19 +382,19 @@ namespace GrapeCity.Documents.Core
             this.pendingParts.Remove(bbPart);
         }
 
-        private void WriteGlossaryDocument(MainDocumentPart d, BrabeVelDocument dom)
+        private void WriteGlossaryDocument(MainDocumentPart mainDocumentPart, BrabeVelDocument dom)
         {
             // No glossary part is created when the document has no building blocks.
             if (!dom.HasBuildingBlocks)
                 return;
 
-            var bbPart = d.AddNewPart<GlossaryDocumentPart>(dom.GlossaryDocument.Name);
+            var bbPart = mainDocumentPart.AddNewPart<GlossaryDocumentPart>(dom.GlossaryDocument.Name);
             this.currentPart = bbPart;
 
             var ourGlossary = dom.GlossaryDocument;
             // When no id was recorded on load, the id the new part received is kept instead.
             if (ourGlossary.Name == null)
-                ourGlossary.Name = d.GetIdOfPart(bbPart);
+                ourGlossary.Name = mainDocumentPart.GetIdOfPart(bbPart);
 
             if (ourGlossary.HasSettings)
             {
