@@ -190,24 +190,24 @@ namespace GrapeCity.Documents.Core
       }
     }
 
-    private Wordprocessing.Columns CreateColumns(GrapeCity.Documents.Word.TextColumnCollection a)
+    private Wordprocessing.Columns CreateColumns(GrapeCity.Documents.Word.TextColumnCollection textColumns)
     {
       Wordprocessing.Columns columns = new Wordprocessing.Columns();
       // Spacing is always written. The count is omitted when it is 1, which is the schema default.
-      columns.Space = (StringValue) PointsToTwips(a.Spacing).ToString((IFormatProvider) CultureInfo.InvariantCulture);
-      if (a.Count != 1)
-        columns.ColumnCount = (Int16Value) (short) a.Count;
-      if (a.LineBetween)
-        columns.Separator = (OnOffValue) a.LineBetween;
+      columns.Space = (StringValue) PointsToTwips(textColumns.Spacing).ToString((IFormatProvider) CultureInfo.InvariantCulture);
+      if (textColumns.Count != 1)
+        columns.ColumnCount = (Int16Value) (short) textColumns.Count;
+      if (textColumns.LineBetween)
+        columns.Separator = (OnOffValue) textColumns.LineBetween;
       // Per-column widths are written only for unequal columns. Evenly spaced columns are
       // described by count and spacing alone.
-      if (!a.EvenlySpaced)
+      if (!textColumns.EvenlySpaced)
       {
-        columns.EqualWidth = (OnOffValue) a.EvenlySpaced;
-        for (int index = 0; index < a.Count; ++index)
+        columns.EqualWidth = (OnOffValue) textColumns.EvenlySpaced;
+        for (int index = 0; index < textColumns.Count; ++index)
         {
           Wordprocessing.Column column = columns.AppendChild<Wordprocessing.Column>(new Wordprocessing.Column());
-          GrapeCity.Documents.Word.TextColumn textColumn = a[index];
+          GrapeCity.Documents.Word.TextColumn textColumn = textColumns[index];
           column.Width = (StringValue) PointsToTwips(textColumn.Width).ToString((IFormatProvider) CultureInfo.InvariantCulture);
           // A zero space after a column is omitted.
           if ((double) textColumn.SpaceAfter != 0.0)
@@ -321,15 +321,15 @@ namespace GrapeCity.Documents.Core
         b.LayoutMode = (GrapeCity.Documents.Word.LayoutMode)(a.Type.Value);
     }
 
-    private DocumentFormat.OpenXml.Wordprocessing.DocGrid CreateDocGrid(GrapeCity.Documents.Word.PageGrid a)
+    private DocumentFormat.OpenXml.Wordprocessing.DocGrid CreateDocGrid(GrapeCity.Documents.Word.PageGrid pageGrid)
     {
       DocumentFormat.OpenXml.Wordprocessing.DocGrid docGrid = new DocumentFormat.OpenXml.Wordprocessing.DocGrid();
-      if (a.LinePitch.HasValue)
-        docGrid.LinePitch = (Int32Value) PointsToTwips(a.LinePitch.Value);
-      if (a.CharsLineScale.HasValue)
-        docGrid.CharacterSpace = (Int32Value) UnitsToFixedPoint(a.CharsLineScale.Value);
-      if (a.LayoutMode != 0)
-        docGrid.Type = (DocGridValues) a.LayoutMode;
+      if (pageGrid.LinePitch.HasValue)
+        docGrid.LinePitch = (Int32Value) PointsToTwips(pageGrid.LinePitch.Value);
+      if (pageGrid.CharsLineScale.HasValue)
+        docGrid.CharacterSpace = (Int32Value) UnitsToFixedPoint(pageGrid.CharsLineScale.Value);
+      if (pageGrid.LayoutMode != 0)
+        docGrid.Type = (DocGridValues) pageGrid.LayoutMode;
       return docGrid;
     }
 
