@@ -375,7 +375,7 @@ namespace GrapeCity.Documents.Core
 
 		#region Write
 
-		internal void LoadBuiltInFormatting(BrabeVelDocument a)
+		internal void LoadBuiltInFormatting(BrabeVelDocument document)
 		{
 			// GetManifestResourceStream returns null when the resource name does not match, and
 			// StreamReader then throws ArgumentNullException.
@@ -384,13 +384,13 @@ namespace GrapeCity.Documents.Core
 			{
 				var mainPart = wd.MainDocumentPart;
 
-				ReadMainTheme(mainPart, a, true);
-				WriteMainSettings(mainPart, a);
-				this.CollectMainNumberingParts(mainPart, a, true);
-				WriteMainDocumentStyles(mainPart, a, true);
-				WriteMainNumbering(mainPart, a, true);
-				this.SaveCustomXmlParts(mainPart, a);
-				ReadMainFontTable(mainPart, a);
+				ReadMainTheme(mainPart, document, true);
+				WriteMainSettings(mainPart, document);
+				this.CollectMainNumberingParts(mainPart, document, true);
+				WriteMainDocumentStyles(mainPart, document, true);
+				WriteMainNumbering(mainPart, document, true);
+				this.SaveCustomXmlParts(mainPart, document);
+				ReadMainFontTable(mainPart, document);
 			}
 		}
 
