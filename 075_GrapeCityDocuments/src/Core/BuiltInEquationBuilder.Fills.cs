@@ -258,16 +258,16 @@ namespace GrapeCity.Documents.Core
             }
         }
 
-        public DocumentFormat.OpenXml.Drawing.Tile CreateTile(TileFill a)
+        public DocumentFormat.OpenXml.Drawing.Tile CreateTile(TileFill tileFill)
         {
             // Every attribute is always written, even when it holds its default value.
             DocumentFormat.OpenXml.Drawing.Tile r = new DocumentFormat.OpenXml.Drawing.Tile();
-            r.Alignment = (DocumentFormat.OpenXml.Drawing.RectangleAlignmentValues)a.Alignment;
-            r.Flip = (DocumentFormat.OpenXml.Drawing.TileFlipValues)a.Flip;
-            r.HorizontalRatio = UnitsToThousandths(a.HorizontalScale);
-            r.VerticalRatio = UnitsToThousandths(a.VerticalScale);
-            r.HorizontalOffset = (long)PointsToEmu(a.HorizontalOffset);
-            r.VerticalOffset = (long)PointsToEmu(a.VerticalOffset);
+            r.Alignment = (DocumentFormat.OpenXml.Drawing.RectangleAlignmentValues)tileFill.Alignment;
+            r.Flip = (DocumentFormat.OpenXml.Drawing.TileFlipValues)tileFill.Flip;
+            r.HorizontalRatio = UnitsToThousandths(tileFill.HorizontalScale);
+            r.VerticalRatio = UnitsToThousandths(tileFill.VerticalScale);
+            r.HorizontalOffset = (long)PointsToEmu(tileFill.HorizontalOffset);
+            r.VerticalOffset = (long)PointsToEmu(tileFill.VerticalOffset);
             return r;
         }
 
