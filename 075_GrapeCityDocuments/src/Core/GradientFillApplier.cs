@@ -25,26 +25,26 @@ namespace GrapeCity.Documents.Core
             CopyStopColors(target, source, placeholderColor);
         }
 
-        private static void CopyStopColors(FillFormat a, FillFormat b, SolidColor placeholderColor)
+        private static void CopyStopColors(FillFormat target, FillFormat source, SolidColor placeholderColor)
         {
-            a.GroupSolidFill = new SolidColor(a.Store, a.RootKey, false);
+            target.GroupSolidFill = new SolidColor(target.Store, target.RootKey, false);
 
             // Walks the source's stop count and indexes target stops with the same index, so the
             // target needs at least as many stops as the source.
-            for (int i = 0; i != b.GradientFill.Stops.Count(); i++)
+            for (int i = 0; i != source.GradientFill.Stops.Count(); i++)
             {
-                GradientStop bStop = b.GradientFill.Stops[i];
-                GradientStop aStop = a.GradientFill.Stops[i];
+                GradientStop sourceStop = source.GradientFill.Stops[i];
+                GradientStop targetStop = target.GradientFill.Stops[i];
 
                 // Only unthemed default stops get the placeholder color and the source stop's
                 // modifiers.
-                if (FillHelper.IsUnthemedDefaultSolid(bStop.Color))
+                if (FillHelper.IsUnthemedDefaultSolid(sourceStop.Color))
                 {
-                    placeholderColor.LinkParent(placeholderColor, aStop.Color);
-                    FillHelper.RenameKeyPrefix(a.GroupSolidFill.Store.DirectFormatting, placeholderColor.ParentKey, aStop.RootKey);
-                    foreach (var kvp in bStop.Color.ColorAdjustments)
+                    placeholderColor.LinkParent(placeholderColor, targetStop.Color);
+                    FillHelper.RenameKeyPrefix(target.GroupSolidFill.Store.DirectFormatting, placeholderColor.ParentKey, targetStop.RootKey);
+                    foreach (var kvp in sourceStop.Color.ColorAdjustments)
                     {
-                        aStop.Color.ColorAdjustments.AddAdjustment(kvp.Action, kvp.Mode, kvp.Amount);
+                        targetStop.Color.ColorAdjustments.AddAdjustment(kvp.Action, kvp.Mode, kvp.Amount);
                     }
                 }
             }
