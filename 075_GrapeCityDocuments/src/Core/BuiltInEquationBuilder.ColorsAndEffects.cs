@@ -465,7 +465,7 @@ namespace GrapeCity.Documents.Core
         /// <summary>
         /// Attributes are matched by local name; unknown ones are ignored.
         /// </summary>
-        private void ReadOuterShadow(OpenXmlElement e, Word.OuterShadow b)
+        private void ReadOuterShadow(OpenXmlElement e, Word.OuterShadow shadow)
         {
             foreach (var attr in e.GetAttributes())
             {
@@ -475,51 +475,51 @@ namespace GrapeCity.Documents.Core
                         // "none" is not a RectangleAlignmentValues member, so it is caught before
                         // parsing and kept as a null Alignment.
                         if (attr.Value == "none")
-                            b.Alignment = null;
+                            shadow.Alignment = null;
                         else
-                            b.Alignment = (Word.RectangleAlignment)ParseEnumValue<DocumentFormat.OpenXml.Drawing.RectangleAlignmentValues>(attr);
+                            shadow.Alignment = (Word.RectangleAlignment)ParseEnumValue<DocumentFormat.OpenXml.Drawing.RectangleAlignmentValues>(attr);
                         break;
                     case "blurRad":
                         // blurRad is in EMUs, 12700 per point, so 38100 is 3 pt.
-                        b.Blur = EmuToPoints(ParseIntValue(attr));
+                        shadow.Blur = EmuToPoints(ParseIntValue(attr));
                         break;
                     case "sx":
                         // Scale ratios are percentages in thousandths: 100000 = 100%, and negative
                         // values mirror.
-                        b.ScaleX = ThousandthsToUnits(ParseIntValue(attr));
+                        shadow.ScaleX = ThousandthsToUnits(ParseIntValue(attr));
                         break;
                     case "sy":
-                        b.ScaleY = ThousandthsToUnits(ParseIntValue(attr));
+                        shadow.ScaleY = ThousandthsToUnits(ParseIntValue(attr));
                         break;
                     case "kx":
                         // Skew angles are in 60000ths of a degree, e.g. 2700000 = 45°.
-                        b.SkewX = SixtyThousandthsToUnits(ParseIntValue(attr));
+                        shadow.SkewX = SixtyThousandthsToUnits(ParseIntValue(attr));
                         break;
                     case "ky":
-                        b.SkewY = SixtyThousandthsToUnits(ParseIntValue(attr));
+                        shadow.SkewY = SixtyThousandthsToUnits(ParseIntValue(attr));
                         break;
                     case "rotWithShape":
-                        b.RotateWithObject = ParseBoolValue(attr);
+                        shadow.RotateWithObject = ParseBoolValue(attr);
                         break;
                 }
             }
             // dist, dir and the colour child are read after the attribute loop, by the code shared
             // with the preset and inner shadows.
-            ReadShadowBase(e, b);
+            ReadShadowBase(e, shadow);
         }
 
-        private DocumentFormat.OpenXml.Drawing.OuterShadow CreateOuterShadow(Word.OuterShadow b)
+        private DocumentFormat.OpenXml.Drawing.OuterShadow CreateOuterShadow(Word.OuterShadow shadow)
         {
             var res = new DocumentFormat.OpenXml.Drawing.OuterShadow();
 
-            if (((Word.ShadowBase)b).HasDirectDistance)
-                res.Distance = (long)PointsToEmu(b.Distance);
-            if (((Word.ShadowBase)b).HasDirectAngle)
-                res.Direction = UnitsToSixtyThousandths(b.Angle);
+            if (((Word.ShadowBase)shadow).HasDirectDistance)
+                res.Distance = (long)PointsToEmu(shadow.Distance);
+            if (((Word.ShadowBase)shadow).HasDirectAngle)
+                res.Direction = UnitsToSixtyThousandths(shadow.Angle);
 
-            if (b.HasDirectDistance)
+            if (shadow.HasDirectDistance)
             {
-                if (b.Alignment is Word.RectangleAlignment x)
+                if (shadow.Alignment is Word.RectangleAlignment x)
                     res.Alignment = (DocumentFormat.OpenXml.Drawing.RectangleAlignmentValues)x;
                 else
                 {
@@ -531,56 +531,56 @@ namespace GrapeCity.Documents.Core
                 }
             }
 
-            if (((Word.InnerShadow)b).HasDirectDistance)
-                res.BlurRadius = (long)PointsToEmu(b.Blur);
-            if (b.HasDirectAngle)
-                res.HorizontalRatio = UnitsToThousandths(b.ScaleX);
-            if (b.HasDirectColor)
-                res.VerticalRatio = UnitsToThousandths(b.ScaleY);
-            if (b.HasDirectSkewX)
-                res.HorizontalSkew = UnitsToSixtyThousandths(b.SkewX);
-            if (b.HasDirectSkewY)
-                res.VerticalSkew = UnitsToSixtyThousandths(b.SkewY);
-            if (b.HasDirectRotateWithObject)
-                res.RotateWithShape = b.RotateWithObject;
+            if (((Word.InnerShadow)shadow).HasDirectDistance)
+                res.BlurRadius = (long)PointsToEmu(shadow.Blur);
+            if (shadow.HasDirectAngle)
+                res.HorizontalRatio = UnitsToThousandths(shadow.ScaleX);
+            if (shadow.HasDirectColor)
+                res.VerticalRatio = UnitsToThousandths(shadow.ScaleY);
+            if (shadow.HasDirectSkewX)
+                res.HorizontalSkew = UnitsToSixtyThousandths(shadow.SkewX);
+            if (shadow.HasDirectSkewY)
+                res.VerticalSkew = UnitsToSixtyThousandths(shadow.SkewY);
+            if (shadow.HasDirectRotateWithObject)
+                res.RotateWithShape = shadow.RotateWithObject;
 
             // A shadow without a colour throws here instead of being written without its colour
             // child. The partly built element is then discarded.
-            if (!((Word.ShadowBase)b).HasDirectColor)
+            if (!((Word.ShadowBase)shadow).HasDirectColor)
                 throw new Word.ShapeEffectAbsentColorException("OuterShadow");
             
-            WriteSolidColorChild(res, b.Color);
+            WriteSolidColorChild(res, shadow.Color);
             return res;
         }
 
-        private void ReadPresetShadow(DocumentFormat.OpenXml.Drawing.PresetShadow? b, Word.PresetShadow s)
+        private void ReadPresetShadow(DocumentFormat.OpenXml.Drawing.PresetShadow? presetShadow, Word.PresetShadow shadow)
         {
-            if (b == null)
+            if (presetShadow == null)
                 return;
 
-            // An absent preset attribute leaves s.Type unchanged.
-            if(b.Preset?.HasValue ?? false)
-                s.Type = (GrapeCity.Documents.Word.PresetShadowType)(b.Preset.Value);
-            ReadShadowBase(b, s);
+            // An absent preset attribute leaves shadow.Type unchanged.
+            if(presetShadow.Preset?.HasValue ?? false)
+                shadow.Type = (GrapeCity.Documents.Word.PresetShadowType)(presetShadow.Preset.Value);
+            ReadShadowBase(presetShadow, shadow);
         }
 
 
-        private DocumentFormat.OpenXml.Drawing.PresetShadow CreatePresetShadow(Word.PresetShadow b)
+        private DocumentFormat.OpenXml.Drawing.PresetShadow CreatePresetShadow(Word.PresetShadow shadow)
         {
             var res = new DocumentFormat.OpenXml.Drawing.PresetShadow();
-            if (((Word.ShadowBase)b).HasDirectDistance)
-                res.Distance = (long)PointsToEmu(b.Distance);
-            if (b.HasDirectAngle)
-                res.Direction = UnitsToSixtyThousandths(b.Angle);
+            if (((Word.ShadowBase)shadow).HasDirectDistance)
+                res.Distance = (long)PointsToEmu(shadow.Distance);
+            if (shadow.HasDirectAngle)
+                res.Direction = UnitsToSixtyThousandths(shadow.Angle);
 
             // The preset is always written, whether or not Type was set directly.
-            res.Preset = (DocumentFormat.OpenXml.Drawing.PresetShadowValues)(b.Type);
+            res.Preset = (DocumentFormat.OpenXml.Drawing.PresetShadowValues)(shadow.Type);
 
             // Same rule as the outer shadow: a preset shadow needs a direct colour.
-            if (!b.HasDirectColor)
+            if (!shadow.HasDirectColor)
                 throw new Word.ShapeEffectAbsentColorException("PresetShadow");
             
-            WriteSolidColorChild(res, b.Color);
+            WriteSolidColorChild(res, shadow.Color);
             return res;
         }
 
@@ -595,21 +595,21 @@ namespace GrapeCity.Documents.Core
             ReadShadowBase(x, y);
         }
 
-        private DocumentFormat.OpenXml.Drawing.InnerShadow CreateInnerShadow(Word.InnerShadow b)
+        private DocumentFormat.OpenXml.Drawing.InnerShadow CreateInnerShadow(Word.InnerShadow shadow)
         {
             var res = new DocumentFormat.OpenXml.Drawing.InnerShadow();
-            if (((Word.ShadowBase)b).HasDirectDistance)
-                res.Distance = (long)PointsToEmu(b.Distance);
-            if (b.HasDirectAngle)
-                res.Direction = UnitsToSixtyThousandths(b.Angle);
-            if (b.HasDirectDistance)
-                res.BlurRadius = (long)PointsToEmu(b.Blur);
+            if (((Word.ShadowBase)shadow).HasDirectDistance)
+                res.Distance = (long)PointsToEmu(shadow.Distance);
+            if (shadow.HasDirectAngle)
+                res.Direction = UnitsToSixtyThousandths(shadow.Angle);
+            if (shadow.HasDirectDistance)
+                res.BlurRadius = (long)PointsToEmu(shadow.Blur);
             
             // Same rule as the outer shadow: an inner shadow needs a direct colour.
-            if (!b.HasDirectColor)
+            if (!shadow.HasDirectColor)
                 throw new Word.ShapeEffectAbsentColorException("InnerShadow");
             
-            WriteSolidColorChild(res, b.Color);
+            WriteSolidColorChild(res, shadow.Color);
             return res;
         }
 
@@ -617,78 +617,78 @@ namespace GrapeCity.Documents.Core
         /// Shared by outer, preset and inner shadows. dist and dir apply only when present and
         /// parsable; otherwise the model keeps its values.
         /// </summary>
-        private void ReadShadowBase(OpenXmlElement e, Word.ShadowBase b)
+        private void ReadShadowBase(OpenXmlElement e, Word.ShadowBase shadow)
         {
             if (TryGetIntAttribute(e, "dist", out int ist))
-                b.Distance = EmuToPoints(ist);
+                shadow.Distance = EmuToPoints(ist);
             if (TryGetIntAttribute(e, "dir", out int ita))
-                b.Angle = SixtyThousandthsToUnits(ita);
+                shadow.Angle = SixtyThousandthsToUnits(ita);
 
             // Colour children are read only when the element has any, so a shadow without one
             // keeps its current colour.
             if (e.HasChildren)
-                ReadSolidColorChildren(e, b.Color);
+                ReadSolidColorChildren(e, shadow.Color);
         }
 
         /// <summary>
         /// Reflection has no colour child. All of its attributes, including dist and dir, are read
         /// in this loop, and unknown ones are ignored.
         /// </summary>
-        private void ReadReflection(OpenXmlElement e, Word.Reflection x)
+        private void ReadReflection(OpenXmlElement e, Word.Reflection reflection)
         {
             foreach (var attr in e.GetAttributes())
             {
                 switch (attr.LocalName)
                 {
                     case "dist":
-                        x.Distance = EmuToPoints(ParseIntValue(attr));
+                        reflection.Distance = EmuToPoints(ParseIntValue(attr));
                         break;
                     case "dir":
-                        x.Angle = SixtyThousandthsToUnits(ParseIntValue(attr));
+                        reflection.Angle = SixtyThousandthsToUnits(ParseIntValue(attr));
                         break;
                     case "blurRad":
-                        x.Blur = EmuToPoints(ParseIntValue(attr));
+                        reflection.Blur = EmuToPoints(ParseIntValue(attr));
                         break;
                     case "algn":
                         // As in ReadOuterShadow, "none" becomes a null Alignment instead of being
                         // parsed as an enum value.
                         if (attr.Value == "none")
-                            x.Alignment = null;
+                            reflection.Alignment = null;
                         else
-                            x.Alignment = (Word.RectangleAlignment)ParseEnumValue<DocumentFormat.OpenXml.Drawing.RectangleAlignmentValues>(attr);
+                            reflection.Alignment = (Word.RectangleAlignment)ParseEnumValue<DocumentFormat.OpenXml.Drawing.RectangleAlignmentValues>(attr);
                         break;
                     case "sx":
-                        x.ScaleX = ThousandthsToUnits(ParseIntValue(attr));
+                        reflection.ScaleX = ThousandthsToUnits(ParseIntValue(attr));
                         break;
                     case "sy":
-                        x.ScaleY = ThousandthsToUnits(ParseIntValue(attr));
+                        reflection.ScaleY = ThousandthsToUnits(ParseIntValue(attr));
                         break;
                     case "kx":
-                        x.SkewX = SixtyThousandthsToUnits(ParseIntValue(attr));
+                        reflection.SkewX = SixtyThousandthsToUnits(ParseIntValue(attr));
                         break;
                     case "ky":
-                        x.SkewY = SixtyThousandthsToUnits(ParseIntValue(attr));
+                        reflection.SkewY = SixtyThousandthsToUnits(ParseIntValue(attr));
                         break;
                     case "rotWithShape":
-                        x.RotateWithObject = ParseBoolValue(attr);
+                        reflection.RotateWithObject = ParseBoolValue(attr);
                         break;
                     case "stA":
                         // Opacities and their positions are percentages in thousandths: 100000 =
                         // 100% / fully opaque.
-                        x.StartOpacity = ThousandthsToUnits(ParseIntValue(attr));
+                        reflection.StartOpacity = ThousandthsToUnits(ParseIntValue(attr));
                         break;
                     case "endA":
-                        x.EndOpacity = ThousandthsToUnits(ParseIntValue(attr));
+                        reflection.EndOpacity = ThousandthsToUnits(ParseIntValue(attr));
                         break;
                     case "stPos":
-                        x.StartOpacityPosition = ThousandthsToUnits(ParseIntValue(attr));
+                        reflection.StartOpacityPosition = ThousandthsToUnits(ParseIntValue(attr));
                         break;
                     case "endPos":
-                        x.EndOpacityPosition = ThousandthsToUnits(ParseIntValue(attr));
+                        reflection.EndOpacityPosition = ThousandthsToUnits(ParseIntValue(attr));
                         break;
                     case "fadeDir":
                         // fadeDir is an angle in 60000ths of a degree, like dir.
-                        x.OpacityAngle = SixtyThousandthsToUnits(ParseIntValue(attr));
+                        reflection.OpacityAngle = SixtyThousandthsToUnits(ParseIntValue(attr));
                         break;
                 }
             }
