@@ -619,10 +619,10 @@ namespace GrapeCity.Documents.Core
         /// </summary>
         private void ReadShadowBase(OpenXmlElement e, Word.ShadowBase shadow)
         {
-            if (TryGetIntAttribute(e, "dist", out int ist))
-                shadow.Distance = EmuToPoints(ist);
-            if (TryGetIntAttribute(e, "dir", out int ita))
-                shadow.Angle = SixtyThousandthsToUnits(ita);
+            if (TryGetIntAttribute(e, "dist", out int distance))
+                shadow.Distance = EmuToPoints(distance);
+            if (TryGetIntAttribute(e, "dir", out int direction))
+                shadow.Angle = SixtyThousandthsToUnits(direction);
 
             // Colour children are read only when the element has any, so a shadow without one
             // keeps its current colour.
