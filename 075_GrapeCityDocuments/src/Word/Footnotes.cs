@@ -106,17 +106,17 @@ namespace GrapeCity.Documents.Word
             get { return contentTypes; }
         }
 
-        internal override void Insert(ContentObject target, InsertLocation location, bool c = false, bool d = false)
+        internal override void Insert(ContentObject target, InsertLocation location, bool validateParent = false, bool parentAsTarget = false)
         {
             // Registers the footnote by ID once it is placed. A later entry with the same ID
             // overwrites the earlier one.
-            base.Insert(target, location, c, d);
+            base.Insert(target, location, validateParent, parentAsTarget);
             this.Document.FootnoteStore.NotesById[this.ID] = this;
         }
 
-        internal override void Remove(bool a)
+        internal override void Remove(bool fixOwner)
         {
-            base.Remove(a);
+            base.Remove(fixOwner);
             // The check keeps removal harmless when the footnote was never registered.
             if (this.Document.FootnoteStore.NotesById.ContainsKey(this.ID))
                 this.Document.FootnoteStore.NotesById.Remove(this.ID);
