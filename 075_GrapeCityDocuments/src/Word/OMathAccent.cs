@@ -55,10 +55,10 @@ namespace GrapeCity.Documents.Word
 		/// <summary>
 		/// The base argument is removed first, then the structure itself.
 		/// </summary>
-		internal override void Remove(bool b)
+		internal override void Remove(bool fixOwner)
 		{
 			Base.Remove(true);
-			base.Remove(b);
+			base.Remove(fixOwner);
 		}
 
 
