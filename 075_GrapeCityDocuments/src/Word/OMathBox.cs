@@ -100,10 +100,10 @@ namespace GrapeCity.Documents.Word
 
 		#region Overrides
 
-		internal override void Remove(bool b)
+		internal override void Remove(bool fixOwner)
 		{
 			Base.Remove(true);
-			base.Remove(b);
+			base.Remove(fixOwner);
 		}
 
 
