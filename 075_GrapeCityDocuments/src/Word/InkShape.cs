@@ -72,9 +72,9 @@ namespace GrapeCity.Documents.Word
 		/// Order works as a reference count of the shapes using the part. The part is removed when
 		/// the last user goes.
 		/// </summary>
-		internal override void Remove(bool flag)
+		internal override void Remove(bool fixOwner)
 		{
-			base.Remove(flag);
+			base.Remove(fixOwner);
 
 			var part = FindAncestor();
 			if (part == null)
