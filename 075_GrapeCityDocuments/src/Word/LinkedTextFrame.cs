@@ -59,12 +59,12 @@ namespace GrapeCity.Documents.Word
 		/// Unlinks from the shared text before leaving the tree, so the TextFrame never keeps a
 		/// removed frame.
 		/// </summary>
-		internal override void Remove(bool flag)
+		internal override void Remove(bool fixOwner)
 		{
 			if (textFrame != null)
 				textFrame.RemoveLinkedFrame(this);
 
-			base.Remove(flag);
+			base.Remove(fixOwner);
 		}
 	}
 }
