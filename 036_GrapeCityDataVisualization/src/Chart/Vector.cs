@@ -45,7 +45,7 @@ namespace GrapeCity.DataVisualization.Chart
             }
             if (Math.abs(num2 + 1.0) < 9E-05)
             {
-                return 3.1415926535897931;
+                return Math.PI;
             }
             double num3 = Math.acos(num2);
             return ((a.cross(b) <= 0.0) ? num3 : (_Utility._PI2 - num3));
