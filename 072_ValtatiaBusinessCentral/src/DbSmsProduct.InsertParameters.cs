@@ -96,7 +96,7 @@ namespace Valtatia.BusinessCentral
                 // The bool? is unwrapped to a plain bool before boxing. The parameter then
                 // receives a boolean, or DBNull when the flag is unset; false is sent as false,
                 // not as NULL.
-                objProductTax = RuntimeHelpers.GetObjectValue((object)(bool)blnValue.GetValueOrDefault());
+                objProductTax = RuntimeHelpers.GetObjectValue((object)blnValue.GetValueOrDefault());
             }
             spProductTax.Value = RuntimeHelpers.GetObjectValue(objProductTax);
             SqlParameter spProductLocationID = scCommand.Parameters[32];
@@ -204,7 +204,7 @@ namespace Valtatia.BusinessCentral
             else
             {
                 blnValue = m_blnProductOrderWarn;
-                objProductOrderWarn = RuntimeHelpers.GetObjectValue((object)(bool)blnValue.GetValueOrDefault());
+                objProductOrderWarn = RuntimeHelpers.GetObjectValue((object)blnValue.GetValueOrDefault());
             }
             spProductOrderWarn.Value = RuntimeHelpers.GetObjectValue(objProductOrderWarn);
             SqlParameter spProductCustomText1 = scCommand.Parameters[40];
@@ -243,7 +243,7 @@ namespace Valtatia.BusinessCentral
             else
             {
                 blnValue = m_blnProductIsSynch;
-                objProductIsSynch = RuntimeHelpers.GetObjectValue((object)(bool)blnValue.GetValueOrDefault());
+                objProductIsSynch = RuntimeHelpers.GetObjectValue((object)blnValue.GetValueOrDefault());
             }
             spProductIsSynch.Value = RuntimeHelpers.GetObjectValue(objProductIsSynch);
             SqlParameter spPackSizeID = scCommand.Parameters[44];
@@ -584,7 +584,7 @@ namespace Valtatia.BusinessCentral
             else
             {
                 blnValue = m_blnProductExcludeOrderSearch;
-                objProductExcludeOrderSearch = RuntimeHelpers.GetObjectValue((object)(bool)blnValue.GetValueOrDefault());
+                objProductExcludeOrderSearch = RuntimeHelpers.GetObjectValue((object)blnValue.GetValueOrDefault());
             }
             spProductExcludeOrderSearch.Value = RuntimeHelpers.GetObjectValue(objProductExcludeOrderSearch);
             SqlParameter spProductAveWeight = scCommand.Parameters[72];
@@ -610,7 +610,7 @@ namespace Valtatia.BusinessCentral
             else
             {
                 blnValue = m_blnIsEnableCarton;
-                objIsEnableCarton = RuntimeHelpers.GetObjectValue((object)(bool)blnValue.GetValueOrDefault());
+                objIsEnableCarton = RuntimeHelpers.GetObjectValue((object)blnValue.GetValueOrDefault());
             }
             spIsEnableCarton.Value = RuntimeHelpers.GetObjectValue(objIsEnableCarton);
             SqlParameter spProductMarkProduction = scCommand.Parameters[74];
@@ -623,7 +623,7 @@ namespace Valtatia.BusinessCentral
             else
             {
                 blnValue = m_blnProductMarkProduction;
-                objProductMarkProduction = RuntimeHelpers.GetObjectValue((object)(bool)blnValue.GetValueOrDefault());
+                objProductMarkProduction = RuntimeHelpers.GetObjectValue((object)blnValue.GetValueOrDefault());
             }
             spProductMarkProduction.Value = RuntimeHelpers.GetObjectValue(objProductMarkProduction);
             SqlParameter spProductOnCost = scCommand.Parameters[75];
@@ -649,7 +649,7 @@ namespace Valtatia.BusinessCentral
             else
             {
                 blnValue = m_blnProductOnHold;
-                objProductOnHold = RuntimeHelpers.GetObjectValue((object)(bool)blnValue.GetValueOrDefault());
+                objProductOnHold = RuntimeHelpers.GetObjectValue((object)blnValue.GetValueOrDefault());
             }
             spProductOnHold.Value = RuntimeHelpers.GetObjectValue(objProductOnHold);
             SqlParameter spProductMaxPrice = scCommand.Parameters[77];
