@@ -39,8 +39,7 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
         /// </summary>
         internal static async Task<object> ExecuteScalarAsync(SqlCommand command)
         {
-            object ret = await command.ExecuteScalarAsync();
-            return ret;
+            return await command.ExecuteScalarAsync();
         }
 
         #endregion
