@@ -144,8 +144,7 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
             // A single failed order makes the whole result fail, while successes still list the
             // orders that worked. For example, with 3 orders and 1 failure the result is failed,
             // with 1 error and 2 successes.
-            var result = res.Count > 0 ? Result.Fail(res).WithSuccesses(succ) : Result.Ok().WithSuccesses(succ);
-            return result;
+            return res.Count > 0 ? Result.Fail(res).WithSuccesses(succ) : Result.Ok().WithSuccesses(succ);
         }
     }
 }
