@@ -41,8 +41,7 @@ public class SequenceNumberGenerator
     {
         // Interlocked makes concurrent callers each get a distinct value; before Init runs the
         // count starts from 0.
-        var value = Interlocked.Increment(ref _initial);
-        return value;    
+        return Interlocked.Increment(ref _initial);
     }
 
     /// <summary>
