@@ -23,8 +23,7 @@ namespace Valtatia.PcsServicePlugins.Garronor.Comparers
         public int GetHashCode(ProductMatch obj)
         {
             //Get hash code for the item code if it is not null.
-            int hashProductCode = obj.GarronorProduct?.ItemCode?.GetHashCode() ?? 0;
-            return hashProductCode;
+            return obj.GarronorProduct?.ItemCode?.GetHashCode() ?? 0;
         }
     }
 }
