@@ -27,8 +27,7 @@ namespace Valtatia.PcsServicePlugins.Garronor.Config
             {
                 // Value must be a JSON string array, e.g. ["a","b"]; invalid JSON throws
                 // JsonException.
-                var categories = JsonSerializer.Deserialize<string[]>(value);
-                return categories;
+                return JsonSerializer.Deserialize<string[]>(value);
             }
 
             throw new ApplicationException("Required task parameter '" + strParam + "' was not supplied.");
@@ -140,8 +139,7 @@ namespace Valtatia.PcsServicePlugins.Garronor.Config
             if (dicParameters.TryGetValue(strParam, out string value))
             {
                 // Parse the JSON string into a dictionary.
-                var dictionary = JsonSerializer.Deserialize<Dictionary<string, int>>(value);
-                return dictionary;
+                return JsonSerializer.Deserialize<Dictionary<string, int>>(value);
             }
 
             throw new ApplicationException("Required task parameter '" + strParam + "' was not supplied or was not in the expected format.");
