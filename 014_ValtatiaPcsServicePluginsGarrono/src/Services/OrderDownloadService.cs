@@ -110,8 +110,7 @@ namespace Valtatia.PcsServicePlugins.Garronor.Services
             importResult.Add(importOrderResult);
             importResult.Add(orderImportedResult);
 
-            var finalResult = importResult.Merge();
-            return finalResult;
+            return importResult.Merge();
 
         }
 
