@@ -68,7 +68,7 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
             else
             {
                 int processedlines = 0;
-                List<IError> list = new List<IError>();
+                List<IError> errors = new List<IError>();
                 List<ISuccess> successes = new List<ISuccess>();
                 // Built once and reused for every line of every invoice.
                 AccessTokenRequest accessToken = new AccessTokenRequest
@@ -90,7 +90,7 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
                     await connection.OpenAsync();
                     // Each invoice has its own try, so an exception in one invoice is recorded and
                     // the loop continues with the next.
-                    foreach (SyncSalesInvoiceResult result2 in lstSalesInvoiceRequests)
+                    foreach (SyncSalesInvoiceResult invoice in lstSalesInvoiceRequests)
                     {
                         try
                         {
@@ -98,22 +98,22 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
                             // Only lines with a blank ExternalLineNumber are sent. Lines stored on
                             // an earlier run are skipped, so a rerun resends only the lines that
                             // failed before.
-                            SyncSalesInvoiceLineResult[] array = (from x in result2.SalesInvoiceCreateRequest.SalesInvoiceLines
+                            SyncSalesInvoiceLineResult[] pendingLines = (from x in invoice.SalesInvoiceCreateRequest.SalesInvoiceLines
                                                                   where string.IsNullOrWhiteSpace(x.OrderDetailsRow.ExternalLineNumber)
                                                                   select x).ToArray<SyncSalesInvoiceLineResult>();
-                            SyncSalesInvoiceLineResult[] array2 = array;
+                            SyncSalesInvoiceLineResult[] array2 = pendingLines;
                             for (int i = 0; i < array2.Length; i++)
                             {
-                                SyncSalesInvoiceLineResult result3 = array2[i];
+                                SyncSalesInvoiceLineResult invoiceLine = array2[i];
                                 try
                                 {
-                                    TSalesInvoiceLineRequest salesInvoiceLine = _mapper.Map<TSalesInvoiceLineRequest>(result3.SalesInvoiceCreateRequest);
+                                    TSalesInvoiceLineRequest salesInvoiceLine = _mapper.Map<TSalesInvoiceLineRequest>(invoiceLine.SalesInvoiceCreateRequest);
                                     // The invoice is identified in Business Central by the order's
                                     // ExternalOrderID, which becomes the line's DocumentNo.
-                                    Result<ISalesInvoiceLineResponse> result4 = await CreateSalesInvoiceLine(result2.OrderRow.ExternalOrderID, result3.OrderDetailsRow.OrderID, result3.OrderDetailsRow.ProductID, salesInvoiceLine, accessToken, taskData);
-                                    if (result4.IsFailed)
+                                    Result<ISalesInvoiceLineResponse> lineResult = await CreateSalesInvoiceLine(invoice.OrderRow.ExternalOrderID, invoiceLine.OrderDetailsRow.OrderID, invoiceLine.OrderDetailsRow.ProductID, salesInvoiceLine, accessToken, taskData);
+                                    if (lineResult.IsFailed)
                                     {
-                                        list.AddRange(result4.Errors);
+                                        errors.AddRange(lineResult.Errors);
                                         // A failed line keeps its blank ExternalLineNumber, so it
                                         // is picked up again on the next run. It is also not
                                         // counted, which blocks the order from being marked
@@ -123,10 +123,10 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
                                     // The line number is saved straight after each successful
                                     // post. If a later line fails, already created lines are still
                                     // not sent again.
-                                    result3.OrderDetailsRow.ExternalLineNumber = Conversions.ToString(result4.Value.LineNumber);
-                                    await result3.OrderDetailsRow.SaveAsync(connection, null);
+                                    invoiceLine.OrderDetailsRow.ExternalLineNumber = Conversions.ToString(lineResult.Value.LineNumber);
+                                    await invoiceLine.OrderDetailsRow.SaveAsync(connection, null);
                                     processedlines = checked(processedlines + 1);
-                                    successes.Add(new Success(string.Format("Sales Invoice Line SMS Order ID: {0} Product ID: {1}", result3.OrderDetailsRow.OrderID, result3.OrderDetailsRow.ProductID) + string.Format(" successfully created in BC the BC identifier {0} has been stored in the OrdersDetails table.", result4.Value.LineNumber)));
+                                    successes.Add(new Success(string.Format("Sales Invoice Line SMS Order ID: {0} Product ID: {1}", invoiceLine.OrderDetailsRow.OrderID, invoiceLine.OrderDetailsRow.ProductID) + string.Format(" successfully created in BC the BC identifier {0} has been stored in the OrdersDetails table.", lineResult.Value.LineNumber)));
                                 }
                                 catch (Exception ex3)
                                 {
@@ -134,43 +134,43 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
                                     // and do not affect the error that is recorded.
                                     ProjectData.SetProjectError(ex3);
                                     Exception ex = ex3;
-                                    List<IError> list2 = list;
+                                    List<IError> list2 = errors;
                                     string format = "Exception caught in CreateSalesInvoiceLines. While processing Sales Invoice Line SMS Order ID: {0}";
-                                    object obj;
-                                    if (result3 == null)
+                                    object orderID;
+                                    if (invoiceLine == null)
                                     {
-                                        obj = null;
+                                        orderID = null;
                                     }
                                     else
                                     {
-                                        obj = result3.OrderDetailsRow?.OrderID;
+                                        orderID = invoiceLine.OrderDetailsRow?.OrderID;
                                     }
-                                    string text = string.Format(format, obj);
+                                    string text = string.Format(format, orderID);
                                     string format2 = " SMS Product ID: {0}";
-                                    object obj2;
-                                    if (result3 == null)
+                                    object productID;
+                                    if (invoiceLine == null)
                                     {
-                                        obj2 = null;
+                                        productID = null;
                                     }
                                     else
                                     {
-                                        obj2 = result3.OrderDetailsRow?.ProductID;
+                                        productID = invoiceLine.OrderDetailsRow?.ProductID;
                                     }
-                                    list2.Add(new ErrorWithException(text + string.Format(format2, obj2), ex, null, null));
+                                    list2.Add(new ErrorWithException(text + string.Format(format2, productID), ex, null, null));
                                     ProjectData.ClearProjectError();
                                 }
                             }
                             // The order is marked exported only if every pending line succeeded.
                             // When no lines were pending (for example, 0 of 0), the condition
                             // still holds and the order is marked exported.
-                            if (processedlines == array.Length)
+                            if (processedlines == pendingLines.Length)
                             {
-                                result2.OrderRow.OrderExportedBC = new bool?(true);
-                                result2.OrderRow.OrderExported = new bool?(true);
+                                invoice.OrderRow.OrderExportedBC = new bool?(true);
+                                invoice.OrderRow.OrderExported = new bool?(true);
                                 // Local server time, not UTC.
-                                result2.OrderRow.OrderExportedBCDate = new DateTime?(DateTime.Now);
-                                await result2.OrderRow.SaveAsync(connection, null);
-                                successes.Add(new Success(string.Format("Sales Invoice SMS Order ID: {0}", result2.OrderRow.OrderID) + string.Format(" successfully created in BC the BC identifier {0} has been stored in the Order table.", result2.OrderRow.ExternalOrderID)));
+                                invoice.OrderRow.OrderExportedBCDate = new DateTime?(DateTime.Now);
+                                await invoice.OrderRow.SaveAsync(connection, null);
+                                successes.Add(new Success(string.Format("Sales Invoice SMS Order ID: {0}", invoice.OrderRow.OrderID) + string.Format(" successfully created in BC the BC identifier {0} has been stored in the Order table.", invoice.OrderRow.ExternalOrderID)));
                             }
                             // Resets the count so the next invoice starts from zero.
                             processedlines = 0;
@@ -179,24 +179,24 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
                         {
                             ProjectData.SetProjectError(ex4);
                             Exception ex2 = ex4;
-                            List<IError> list2 = list;
+                            List<IError> list2 = errors;
                             string format = "Exception caught in CreateSalesInvoiceLines. While processing Sales Invoice SMS Order ID: {0}";
-                            object obj;
-                            if (result2 == null)
+                            object orderID;
+                            if (invoice == null)
                             {
-                                obj = null;
+                                orderID = null;
                             }
                             else
                             {
-                                obj = result2.OrderRow?.OrderID;
+                                orderID = invoice.OrderRow?.OrderID;
                             }
-                            list2.Add(new ErrorWithException(string.Format(format, obj) + string.Format(" BC identifier: {0}", (result2 != null) ? result2.OrderRow?.ExternalOrderID : null), ex2, null, null));
+                            list2.Add(new ErrorWithException(string.Format(format, orderID) + string.Format(" BC identifier: {0}", (invoice != null) ? invoice.OrderRow?.ExternalOrderID : null), ex2, null, null));
                             ProjectData.ClearProjectError();
                         }
                     }
                     // Fails if any line or invoice error occurred, but the result still carries
                     // every success, so partial progress is reported.
-                    result = ((list.Count > 0) ? Result.Fail(list).WithSuccesses(successes) : Result.Ok().WithSuccesses(successes));
+                    result = ((errors.Count > 0) ? Result.Fail(errors).WithSuccesses(successes) : Result.Ok().WithSuccesses(successes));
                 }
                 finally
                 {
