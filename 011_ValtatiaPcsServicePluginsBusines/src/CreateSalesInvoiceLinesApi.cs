@@ -211,9 +211,9 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
 
         /// <summary>
         /// Posts one line to Business Central. Failures come back as a failed Result instead of an
-        /// exception. gudOrderID and strPlu are used only in messages.
+        /// exception. intOrderID and intProductID are used only in messages.
         /// </summary>
-        private async Task<Result<ISalesInvoiceLineResponse>> CreateSalesInvoiceLine(string strSalesInvoiceNo, int gudOrderID, int strPlu, TSalesInvoiceLineRequest silSalesInvoiceLine, AccessTokenRequest accessToken, SalesInvoicesConfig taskData)
+        private async Task<Result<ISalesInvoiceLineResponse>> CreateSalesInvoiceLine(string strSalesInvoiceNo, int intOrderID, int intProductID, TSalesInvoiceLineRequest silSalesInvoiceLine, AccessTokenRequest accessToken, SalesInvoicesConfig taskData)
         {
             Result<ISalesInvoiceLineResponse> result;
             try
@@ -232,14 +232,14 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
                         if (_jsonService.IsValid(message))
                         {
                             businessCentralErrorResponse = JsonSerializer.Deserialize<BusinessCentralErrorResponse>(message, (JsonSerializerOptions)null);
-                            string format = string.Format("An error occurred calling CreateSalesInvoiceLine. For SMS Order ID: {0} Product ID: {1}", gudOrderID, strPlu);
+                            string format = string.Format("An error occurred calling CreateSalesInvoiceLine. For SMS Order ID: {0} Product ID: {1}", intOrderID, intProductID);
                             string format2 = " Status Code: {0} Reason: {1} ";
                             HttpStatusCode statusCode = response.StatusCode;
                             result2 = Result.Fail(new Error(format + string.Format(format2, statusCode.ToString(), response.ReasonPhrase) + string.Format("Error Code: {0} Error Message: {1}", businessCentralErrorResponse?.Error?.Code, businessCentralErrorResponse?.Error?.Message)));
                         }
                         else
                         {
-                            string format3 = string.Format("An error occurred calling CreateSalesInvoiceLine. For SMS Order ID: {0} Product ID: {1}", gudOrderID, strPlu);
+                            string format3 = string.Format("An error occurred calling CreateSalesInvoiceLine. For SMS Order ID: {0} Product ID: {1}", intOrderID, intProductID);
                             string format4 = " Status Code: {0} Reason: {1} ";
                             HttpStatusCode statusCode = response.StatusCode;
                             result2 = Result.Fail(new Error(format3 + string.Format(format4, statusCode.ToString(), response.ReasonPhrase) + string.Format(" Error Message: {0}", message)));
@@ -271,7 +271,7 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
             {
                 ProjectData.SetProjectError(ex5);
                 Exception ex2 = ex5;
-                result = Result.Fail(new ErrorWithException(string.Format("An Exception occurred calling the CreateSalesInvoiceLine endpoint. For SMS Order ID: {0} Product ID: {1}", gudOrderID, strPlu), ex2, null, null));
+                result = Result.Fail(new ErrorWithException(string.Format("An Exception occurred calling the CreateSalesInvoiceLine endpoint. For SMS Order ID: {0} Product ID: {1}", intOrderID, intProductID), ex2, null, null));
                 ProjectData.ClearProjectError();
             }
             return result;
