@@ -348,8 +348,8 @@ public class BusinessCentralApiService : IBusinessCentralApiService
 
     private async Task<Result<SalesInvoiceLineResponse>> CreateSalesInvoiceLine(
         string strSalesInvoiceNo,
-        int gudOrderID,
-        int strPlu,
+        int intOrderID,
+        int intProductID,
         CreateSalesInvoiceLineRequest silSalesInvoiceLine)
     {
         try
@@ -370,7 +370,7 @@ public class BusinessCentralApiService : IBusinessCentralApiService
                 return Result.Fail<SalesInvoiceLineResponse>(
                     new Error(
                             $"An error occurred calling CreateSalesInvoiceLine. " +
-                            $"For SMS Order ID: {gudOrderID} Product ID: {strPlu}" +
+                            $"For SMS Order ID: {intOrderID} Product ID: {intProductID}" +
                             $" Status Code: {response.StatusCode}" +
                             $" Reason: {response.ReasonPhrase} " +
                             $"Error Code: {errorResponse?.Error?.Code}" +
@@ -387,7 +387,7 @@ public class BusinessCentralApiService : IBusinessCentralApiService
         {
             return Result.Fail(
                 new ErrorWithException($"An Exception occurred calling the CreateSalesInvoiceLine endpoint." +
-                                       $" For SMS Order ID: {gudOrderID} Product ID: {strPlu}", ex));
+                                       $" For SMS Order ID: {intOrderID} Product ID: {intProductID}", ex));
         }
     }
     
