@@ -184,7 +184,7 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
         private async Task<Result<ISalesCreditLineResponse>> CreateSalesCreditLine(
             string strSalesInvoiceNo,
             int intOrderID,
-            int strPlu,
+            int intProductID,
             TSalesCreditLineRequest silSalesCreditLine,
             AccessTokenRequest accessToken,
             SalesCreditsConfig taskData)
@@ -214,13 +214,13 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
                     {
                         var response1 = JsonSerializer.Deserialize<BusinessCentralErrorResponse>(json);
                         return Result.Fail(
-                            new Error($"An error occurred calling CreateSalesCreditLine. For SMS Order ID: {intOrderID} Product ID: {strPlu}" +
+                            new Error($"An error occurred calling CreateSalesCreditLine. For SMS Order ID: {intOrderID} Product ID: {intProductID}" +
                                 $" Status Code: {response.StatusCode} Reason: {response.ReasonPhrase} " +
                                 $"Error Code: {response1?.Error?.Code} Error Message: {response1?.Error?.Message}"));
                     }
 
                     return Result.Fail(
-                        new Error($"An error occurred calling CreateSalesCreditLine. For SMS Order ID: {intOrderID} Product ID: {strPlu}" +
+                        new Error($"An error occurred calling CreateSalesCreditLine. For SMS Order ID: {intOrderID} Product ID: {intProductID}" +
                             $" Status Code: {response.StatusCode} Reason: {response.ReasonPhrase} " +
                             $" Error Message: {json}"));
                 }
@@ -235,7 +235,7 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
             catch (Exception ex)
             {
                 ProjectData.SetProjectError(ex);
-                Result<ISalesCreditLineResponse> result = Result.Fail(new ErrorWithException($"An Exception occurred calling the CreateSalesCreditLine endpoint. For SMS Order ID: {intOrderID} Product ID: {strPlu}", ex));
+                Result<ISalesCreditLineResponse> result = Result.Fail(new ErrorWithException($"An Exception occurred calling the CreateSalesCreditLine endpoint. For SMS Order ID: {intOrderID} Product ID: {intProductID}", ex));
                 ProjectData.ClearProjectError();
                 return result;
             }
