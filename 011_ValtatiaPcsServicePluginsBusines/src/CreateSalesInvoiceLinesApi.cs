@@ -226,25 +226,25 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
                     {
                         string message = await response.Content.ReadAsStringAsync();
                         BusinessCentralErrorResponse businessCentralErrorResponse;
-                        Result<ISalesInvoiceLineResponse> result2;
+                        Result<ISalesInvoiceLineResponse> failedResult;
                         // Error bodies are not always JSON. A parsable body contributes its code
                         // and message, and anything else is quoted as raw text.
                         if (_jsonService.IsValid(message))
                         {
                             businessCentralErrorResponse = JsonSerializer.Deserialize<BusinessCentralErrorResponse>(message, (JsonSerializerOptions)null);
-                            string format = string.Format("An error occurred calling CreateSalesInvoiceLine. For SMS Order ID: {0} Product ID: {1}", intOrderID, intProductID);
-                            string format2 = " Status Code: {0} Reason: {1} ";
+                            string errorPrefix = string.Format("An error occurred calling CreateSalesInvoiceLine. For SMS Order ID: {0} Product ID: {1}", intOrderID, intProductID);
+                            string statusFormat = " Status Code: {0} Reason: {1} ";
                             HttpStatusCode statusCode = response.StatusCode;
-                            result2 = Result.Fail(new Error(format + string.Format(format2, statusCode.ToString(), response.ReasonPhrase) + string.Format("Error Code: {0} Error Message: {1}", businessCentralErrorResponse?.Error?.Code, businessCentralErrorResponse?.Error?.Message)));
+                            failedResult = Result.Fail(new Error(errorPrefix + string.Format(statusFormat, statusCode.ToString(), response.ReasonPhrase) + string.Format("Error Code: {0} Error Message: {1}", businessCentralErrorResponse?.Error?.Code, businessCentralErrorResponse?.Error?.Message)));
                         }
                         else
                         {
-                            string format3 = string.Format("An error occurred calling CreateSalesInvoiceLine. For SMS Order ID: {0} Product ID: {1}", intOrderID, intProductID);
-                            string format4 = " Status Code: {0} Reason: {1} ";
+                            string errorPrefix = string.Format("An error occurred calling CreateSalesInvoiceLine. For SMS Order ID: {0} Product ID: {1}", intOrderID, intProductID);
+                            string statusFormat = " Status Code: {0} Reason: {1} ";
                             HttpStatusCode statusCode = response.StatusCode;
-                            result2 = Result.Fail(new Error(format3 + string.Format(format4, statusCode.ToString(), response.ReasonPhrase) + string.Format(" Error Message: {0}", message)));
+                            failedResult = Result.Fail(new Error(errorPrefix + string.Format(statusFormat, statusCode.ToString(), response.ReasonPhrase) + string.Format(" Error Message: {0}", message)));
                         }
-                        result = result2;
+                        result = failedResult;
                     }
                     else
                     {
