@@ -209,17 +209,17 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
 			scCommand.Parameters[0].Value = m_strCreditReasonDescription;
 			scCommand.Parameters[1].Value = m_blnCreditReasonActive;
 			var arg4 = scCommand.Parameters[2];
-			object obj = m_strCreditReasonNotificationEmail;
+			object objNotificationEmail = m_strCreditReasonNotificationEmail;
 			// A null Value would leave the parameter unsupplied and fail the statement, so null
 			// maps to DBNull.Value to store SQL NULL.
-			if (obj == null)
+			if (objNotificationEmail == null)
 			{
-				obj = DBNull.Value;
+				objNotificationEmail = DBNull.Value;
 			}
-			arg4.Value = RuntimeHelpers.GetObjectValue(obj);
+			arg4.Value = RuntimeHelpers.GetObjectValue(objNotificationEmail);
 			var arg5 = scCommand.Parameters[3];
-			bool? num = m_blnCreditReasonNotificationActive;
-			arg5.Value = RuntimeHelpers.GetObjectValue(num.HasValue ? (object)num.GetValueOrDefault() : DBNull.Value);
+			bool? blnNotificationActive = m_blnCreditReasonNotificationActive;
+			arg5.Value = RuntimeHelpers.GetObjectValue(blnNotificationActive.HasValue ? (object)blnNotificationActive.GetValueOrDefault() : DBNull.Value);
 		}
 		protected void SetParamsUpdate(SqlCommand scCommand)
 		{
@@ -229,15 +229,15 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
 			scCommand.Parameters[1].Value = m_strCreditReasonDescription;
 			scCommand.Parameters[2].Value = m_blnCreditReasonActive;
 			var arg6 = scCommand.Parameters[3];
-			object obj = m_strCreditReasonNotificationEmail;
-			if (obj == null)
+			object objNotificationEmail = m_strCreditReasonNotificationEmail;
+			if (objNotificationEmail == null)
 			{
-				obj = DBNull.Value;
+				objNotificationEmail = DBNull.Value;
 			}
-			arg6.Value = RuntimeHelpers.GetObjectValue(obj);
+			arg6.Value = RuntimeHelpers.GetObjectValue(objNotificationEmail);
 			var arg7 = scCommand.Parameters[4];
-			bool? num = m_blnCreditReasonNotificationActive;
-			arg7.Value = RuntimeHelpers.GetObjectValue(num.HasValue ? (object)num.GetValueOrDefault() : DBNull.Value);
+			bool? blnNotificationActive = m_blnCreditReasonNotificationActive;
+			arg7.Value = RuntimeHelpers.GetObjectValue(blnNotificationActive.HasValue ? (object)blnNotificationActive.GetValueOrDefault() : DBNull.Value);
 		}
 		protected void SetParamsDelete(SqlCommand scCommand)
 		{
@@ -252,16 +252,16 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
 			drRow[2] = m_blnCreditReasonActive;
 			var arg6 = drRow;
 			var arg7 = 3;
-			object obj = m_strCreditReasonNotificationEmail;
-			if (obj == null)
+			object objNotificationEmail = m_strCreditReasonNotificationEmail;
+			if (objNotificationEmail == null)
 			{
-				obj = DBNull.Value;
+				objNotificationEmail = DBNull.Value;
 			}
-			arg6[arg7] = RuntimeHelpers.GetObjectValue(obj);
+			arg6[arg7] = RuntimeHelpers.GetObjectValue(objNotificationEmail);
 			var arg8 = drRow;
 			var arg9 = 4;
-			bool? num = m_blnCreditReasonNotificationActive;
-			arg8[arg9] = RuntimeHelpers.GetObjectValue(num.HasValue ? (object)num.GetValueOrDefault() : DBNull.Value);
+			bool? blnNotificationActive = m_blnCreditReasonNotificationActive;
+			arg8[arg9] = RuntimeHelpers.GetObjectValue(blnNotificationActive.HasValue ? (object)blnNotificationActive.GetValueOrDefault() : DBNull.Value);
 			// Column 5 is [__MODIFIED__], which decides whether a matched row is updated. A new
 			// record is inserted whether or not this flag is set.
 			drRow[5] = m_blnIsDirty;
