@@ -69,39 +69,39 @@ public class DbPcsOrderDetail : INotifyPropertyChanged
 		/// </summary>
 		public Ordinals(SqlDataReader drReader, string? strFieldPrefix = null)
 		{
-			List<string> list = new List<string>();
-			// With zero columns num is -1, the loop never runs, and every ordinal ends up -1.
-			int num = checked(drReader.FieldCount - 1);
-			for (int i = 0; i <= num; i = checked(i + 1))
+			List<string> lstFields = new List<string>();
+			// With zero columns loopTo is -1, the loop never runs, and every ordinal ends up -1.
+			int loopTo = checked(drReader.FieldCount - 1);
+			for (int i = 0; i <= loopTo; i = checked(i + 1))
 			{
-				list.Add(drReader.GetName(i).ToLower());
+				lstFields.Add(drReader.GetName(i).ToLower());
 			}
 			// The reader names were lowercased but the prefix is not, so a prefix matches only
 			// when given in lower case. IndexOf returns the first column with that name, or -1
 			// when it is absent. Example: the prefix "od_" finds a column named "od_orderid".
-			FieldOrderDetailID = list.IndexOf((strFieldPrefix ?? string.Empty) + "orderdetailid");
-			FieldOrderID = list.IndexOf((strFieldPrefix ?? string.Empty) + "orderid");
-			FieldProductCode = list.IndexOf((strFieldPrefix ?? string.Empty) + "productcode");
-			FieldOrderDetailsUnitPrice = list.IndexOf((strFieldPrefix ?? string.Empty) + "orderdetailsunitprice");
-			FieldOrderDetailsQTYReceived = list.IndexOf((strFieldPrefix ?? string.Empty) + "orderdetailsqtyreceived");
-			FieldOrderDetailsItemNote = list.IndexOf((strFieldPrefix ?? string.Empty) + "orderdetailsitemnote");
-			FieldOrderDetailsQTYWeightReceived = list.IndexOf((strFieldPrefix ?? string.Empty) + "orderdetailsqtyweightreceived");
-			FieldOrderDetailsQTY = list.IndexOf((strFieldPrefix ?? string.Empty) + "orderdetailsqty");
-			FieldOrderDetailsItemType = list.IndexOf((strFieldPrefix ?? string.Empty) + "orderdetailsitemtype");
-			FieldOrderDetailsItemWeightBase = list.IndexOf((strFieldPrefix ?? string.Empty) + "orderdetailsitemweightbase");
-			FieldOrderDetailsItemPicked = list.IndexOf((strFieldPrefix ?? string.Empty) + "orderdetailsitempicked");
-			FieldOrderDetailsItemTax = list.IndexOf((strFieldPrefix ?? string.Empty) + "orderdetailsitemtax");
-			FieldOrderDetailDate = list.IndexOf((strFieldPrefix ?? string.Empty) + "orderdetaildate");
-			FieldOrderDetailComplete = list.IndexOf((strFieldPrefix ?? string.Empty) + "orderdetailcomplete");
-			FieldOrderDetailCommitted = list.IndexOf((strFieldPrefix ?? string.Empty) + "orderdetailcommitted");
-			FieldOrderDetailIsAveCalc = list.IndexOf((strFieldPrefix ?? string.Empty) + "orderdetailisavecalc");
-			FieldOrderDetailEstUnit = list.IndexOf((strFieldPrefix ?? string.Empty) + "orderdetailestunit");
-			FieldOrderDetailUpdatePrice = list.IndexOf((strFieldPrefix ?? string.Empty) + "orderdetailupdateprice");
-			FieldOrderDetailTempurature = list.IndexOf((strFieldPrefix ?? string.Empty) + "orderdetailtempurature");
-			FieldBatchID = list.IndexOf((strFieldPrefix ?? string.Empty) + "batchid");
-			FieldExternalLineNumber = list.IndexOf((strFieldPrefix ?? string.Empty) + "externallinenumber");
-			FieldExportedToBC = list.IndexOf((strFieldPrefix ?? string.Empty) + "exportedtobc");
-			FieldExportedToBCDate = list.IndexOf((strFieldPrefix ?? string.Empty) + "exportedtobcdate");
+			FieldOrderDetailID = lstFields.IndexOf((strFieldPrefix ?? string.Empty) + "orderdetailid");
+			FieldOrderID = lstFields.IndexOf((strFieldPrefix ?? string.Empty) + "orderid");
+			FieldProductCode = lstFields.IndexOf((strFieldPrefix ?? string.Empty) + "productcode");
+			FieldOrderDetailsUnitPrice = lstFields.IndexOf((strFieldPrefix ?? string.Empty) + "orderdetailsunitprice");
+			FieldOrderDetailsQTYReceived = lstFields.IndexOf((strFieldPrefix ?? string.Empty) + "orderdetailsqtyreceived");
+			FieldOrderDetailsItemNote = lstFields.IndexOf((strFieldPrefix ?? string.Empty) + "orderdetailsitemnote");
+			FieldOrderDetailsQTYWeightReceived = lstFields.IndexOf((strFieldPrefix ?? string.Empty) + "orderdetailsqtyweightreceived");
+			FieldOrderDetailsQTY = lstFields.IndexOf((strFieldPrefix ?? string.Empty) + "orderdetailsqty");
+			FieldOrderDetailsItemType = lstFields.IndexOf((strFieldPrefix ?? string.Empty) + "orderdetailsitemtype");
+			FieldOrderDetailsItemWeightBase = lstFields.IndexOf((strFieldPrefix ?? string.Empty) + "orderdetailsitemweightbase");
+			FieldOrderDetailsItemPicked = lstFields.IndexOf((strFieldPrefix ?? string.Empty) + "orderdetailsitempicked");
+			FieldOrderDetailsItemTax = lstFields.IndexOf((strFieldPrefix ?? string.Empty) + "orderdetailsitemtax");
+			FieldOrderDetailDate = lstFields.IndexOf((strFieldPrefix ?? string.Empty) + "orderdetaildate");
+			FieldOrderDetailComplete = lstFields.IndexOf((strFieldPrefix ?? string.Empty) + "orderdetailcomplete");
+			FieldOrderDetailCommitted = lstFields.IndexOf((strFieldPrefix ?? string.Empty) + "orderdetailcommitted");
+			FieldOrderDetailIsAveCalc = lstFields.IndexOf((strFieldPrefix ?? string.Empty) + "orderdetailisavecalc");
+			FieldOrderDetailEstUnit = lstFields.IndexOf((strFieldPrefix ?? string.Empty) + "orderdetailestunit");
+			FieldOrderDetailUpdatePrice = lstFields.IndexOf((strFieldPrefix ?? string.Empty) + "orderdetailupdateprice");
+			FieldOrderDetailTempurature = lstFields.IndexOf((strFieldPrefix ?? string.Empty) + "orderdetailtempurature");
+			FieldBatchID = lstFields.IndexOf((strFieldPrefix ?? string.Empty) + "batchid");
+			FieldExternalLineNumber = lstFields.IndexOf((strFieldPrefix ?? string.Empty) + "externallinenumber");
+			FieldExportedToBC = lstFields.IndexOf((strFieldPrefix ?? string.Empty) + "exportedtobc");
+			FieldExportedToBCDate = lstFields.IndexOf((strFieldPrefix ?? string.Empty) + "exportedtobcdate");
 		}
 	}
 
