@@ -51,15 +51,15 @@ public class DbSmsCompanyStatus : INotifyPropertyChanged
 		/// </summary>
 		public Ordinals(SqlDataReader drReader, string strFieldPrefix = null)
 		{
-			List<string> list = new List<string>();
-			int num = drReader.FieldCount - 1;
-			for (int i = 0; i <= num; i++)
+			List<string> lstFields = new List<string>();
+			int loopTo = drReader.FieldCount - 1;
+			for (int i = 0; i <= loopTo; i++)
 			{
-				list.Add(drReader.GetName(i).ToLower());
+				lstFields.Add(drReader.GetName(i).ToLower());
 			}
-			FieldCompanyStatusID = list.IndexOf((strFieldPrefix ?? string.Empty) + "companystatusid");
-			FieldCompanyStatusDescription = list.IndexOf((strFieldPrefix ?? string.Empty) + "companystatusdescription");
-			FieldCompanyStatusActive = list.IndexOf((strFieldPrefix ?? string.Empty) + "companystatusactive");
+			FieldCompanyStatusID = lstFields.IndexOf((strFieldPrefix ?? string.Empty) + "companystatusid");
+			FieldCompanyStatusDescription = lstFields.IndexOf((strFieldPrefix ?? string.Empty) + "companystatusdescription");
+			FieldCompanyStatusActive = lstFields.IndexOf((strFieldPrefix ?? string.Empty) + "companystatusactive");
 		}
 	}
 
