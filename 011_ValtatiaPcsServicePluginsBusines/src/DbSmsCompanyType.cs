@@ -1256,18 +1256,18 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
             public int FieldCompanyTypeInactive = -1;
             public Ordinals(SqlDataReader drReader, string strFieldPrefix = null)
             {
-                List<string> list = new List<string>();
-                int num = checked(drReader.FieldCount - 1);
-                for (int i = 0; i <= num; i = checked(i + 1))
+                List<string> lstFields = new List<string>();
+                int loopTo = checked(drReader.FieldCount - 1);
+                for (int i = 0; i <= loopTo; i = checked(i + 1))
                 {
-                    list.Add(drReader.GetName(i).ToLower());
+                    lstFields.Add(drReader.GetName(i).ToLower());
                 }
                 // Reader names are lower-cased but the prefix is not, so a prefix must be given in
                 // lower case. "ct_" finds a column named CT_CompanyTypeID, while "CT_" finds
                 // nothing. With duplicate names the first column wins.
-                FieldCompanyTypeID = list.IndexOf((strFieldPrefix ?? "") + "companytypeid");
-                FieldCompanyTypeDesc = list.IndexOf((strFieldPrefix ?? "") + "companytypedesc");
-                FieldCompanyTypeInactive = list.IndexOf((strFieldPrefix ?? "") + "companytypeinactive");
+                FieldCompanyTypeID = lstFields.IndexOf((strFieldPrefix ?? "") + "companytypeid");
+                FieldCompanyTypeDesc = lstFields.IndexOf((strFieldPrefix ?? "") + "companytypedesc");
+                FieldCompanyTypeInactive = lstFields.IndexOf((strFieldPrefix ?? "") + "companytypeinactive");
             }
         }
 
