@@ -1317,28 +1317,28 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
 			/// </summary>
 			public Ordinals(SqlDataReader drReader, string strFieldPrefix = null)
 			{
-			    var list = new List<string>();
+			    var lstFields = new List<string>();
 			    checked
 			    {
-			        var num = drReader.FieldCount - 1;
-			        var num2 = 0;
+			        var loopTo = drReader.FieldCount - 1;
+			        var i = 0;
 			        while (true)
 			        {
-			            if (num2 > num)
+			            if (i > loopTo)
 			            {
 			                // Names were lower-cased above, so strFieldPrefix must be given in
 			                // lower case to match. For example, prefix "cr_" finds a column named
 			                // "CR_CreditReasonID". A missing column yields -1, and with duplicate
 			                // names the first ordinal wins.
-			                FieldCreditReasonID = list.IndexOf((strFieldPrefix ?? string.Empty) + "creditreasonid");
-			                FieldCreditReasonDescription = list.IndexOf((strFieldPrefix ?? string.Empty) + "creditreasondescription");
-			                FieldCreditReasonActive = list.IndexOf((strFieldPrefix ?? string.Empty) + "creditreasonactive");
-			                FieldCreditReasonNotificationEmail = list.IndexOf((strFieldPrefix ?? string.Empty) + "creditreasonnotificationemail");
-			                FieldCreditReasonNotificationActive = list.IndexOf((strFieldPrefix ?? string.Empty) + "creditreasonnotificationactive");
+			                FieldCreditReasonID = lstFields.IndexOf((strFieldPrefix ?? string.Empty) + "creditreasonid");
+			                FieldCreditReasonDescription = lstFields.IndexOf((strFieldPrefix ?? string.Empty) + "creditreasondescription");
+			                FieldCreditReasonActive = lstFields.IndexOf((strFieldPrefix ?? string.Empty) + "creditreasonactive");
+			                FieldCreditReasonNotificationEmail = lstFields.IndexOf((strFieldPrefix ?? string.Empty) + "creditreasonnotificationemail");
+			                FieldCreditReasonNotificationActive = lstFields.IndexOf((strFieldPrefix ?? string.Empty) + "creditreasonnotificationactive");
 			                break;
 			            }
-			            list.Add(drReader.GetName(num2).ToLower());
-			            num2++;
+			            lstFields.Add(drReader.GetName(i).ToLower());
+			            i++;
 			        }
 			    }
 			}
