@@ -119,10 +119,10 @@ public class UploadSalesCredits : IScheduledTask2
 	        
 	        // Combines the set-aside header failures with the header and line upload results, so a
 	        // single notification covers all three steps.
-	        var r = Result.Merge(errorResult, result, resultLines);
+	        var mergedResult = Result.Merge(errorResult, result, resultLines);
 	        // The notification receives both errors and successes and is sent on every run that
 	        // gets this far, not only on failure.
-	        await notificationService.LogAndSendEmail(r.Errors, r.Successes, "Sale Credits Upload Failed", pspServiceProvider);
+	        await notificationService.LogAndSendEmail(mergedResult.Errors, mergedResult.Successes, "Sale Credits Upload Failed", pspServiceProvider);
         }
         catch (Exception e) //Exceptions that are not handled explicitly are ok to catch without Log Email
         {
