@@ -72,35 +72,35 @@ internal static class CornerMasks
 		System.Drawing.Imaging.BitmapData bitmapData = bitmap.LockBits(new System.Drawing.Rectangle(0, 0, width, height), System.Drawing.Imaging.ImageLockMode.ReadOnly, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
 		System.IntPtr scan = bitmapData.Scan0;
 		// Stride is given in bytes, so shifting right by 2 gives the row pitch in 32-bit pixels.
-		int num = bitmapData.Stride >> 2;
-		int num2 = width * height;
-		int[] array = new int[num2];
+		int rowPitch = bitmapData.Stride >> 2;
+		int pixelCount = width * height;
+		int[] array = new int[pixelCount];
 		// Copies width*height ints from the start of the buffer. This matches the rows only while
 		// the stride equals width*4, which holds for 32bpp with no row padding.
-		System.Runtime.InteropServices.Marshal.Copy(scan, array, 0, num2);
+		System.Runtime.InteropServices.Marshal.Copy(scan, array, 0, pixelCount);
 		bitmap.UnlockBits(bitmapData);
 		System.Drawing.Region region = new System.Drawing.Region();
 		region.MakeEmpty();
-		int num3 = 0;
+		int rowStart = 0;
 		for (int i = 0; i < height; i++)
 		{
 			for (int j = 0; j < width; j++)
 			{
-				if (array[num3 + j] == 0)
+				if (array[rowStart + j] == 0)
 				{
-					int num4 = j;
+					int runStart = j;
 					do
 					{
 						j++;
 					}
-					while (j < width && array[num3 + j] == 0);
-					// Here j points one past the run, so the width of the rectangle is j - num4.
+					while (j < width && array[rowStart + j] == 0);
+					// Here j points one past the run, so the width of the rectangle is j - runStart.
 					// The outer loop's j++ then skips a pixel that is already known to be
 					// non-zero.
-					region.Union(new System.Drawing.Rectangle(num4, i, j - num4, 1));
+					region.Union(new System.Drawing.Rectangle(runStart, i, j - runStart, 1));
 				}
 			}
-			num3 += num;
+			rowStart += rowPitch;
 		}
 		return region;
 	}
@@ -116,20 +116,20 @@ internal static class CornerMasks
 		region.Exclude(CornerMasks.formTopLeft);
 		// This 4 is the corner width. For example, a width of 800 puts the top-right mask at x =
 		// 796.
-		int num = width - 4;
-		CornerMasks.formTopRight.Translate(num, 0);
+		int rightCornerX = width - 4;
+		CornerMasks.formTopRight.Translate(rightCornerX, 0);
 		region.Exclude(CornerMasks.formTopRight);
-		CornerMasks.formTopRight.Translate(-num, 0);
+		CornerMasks.formTopRight.Translate(-rightCornerX, 0);
 		// When the flag is set, only the top corners are cut and the bottom edge stays square.
 		if (!removePredefinedQatLocation)
 		{
-			int num2 = height - 4;
-			CornerMasks.formBottomLeft.Translate(0, num2);
+			int bottomCornerY = height - 4;
+			CornerMasks.formBottomLeft.Translate(0, bottomCornerY);
 			region.Exclude(CornerMasks.formBottomLeft);
-			CornerMasks.formBottomLeft.Translate(0, -num2);
-			CornerMasks.formBottomRight.Translate(num, num2);
+			CornerMasks.formBottomLeft.Translate(0, -bottomCornerY);
+			CornerMasks.formBottomRight.Translate(rightCornerX, bottomCornerY);
 			region.Exclude(CornerMasks.formBottomRight);
-			CornerMasks.formBottomRight.Translate(-num, -num2);
+			CornerMasks.formBottomRight.Translate(-rightCornerX, -bottomCornerY);
 		}
 		if (removeRtl)
 		{
@@ -146,17 +146,17 @@ internal static class CornerMasks
 	{
 		System.Drawing.Region region = new System.Drawing.Region(new System.Drawing.Rectangle(0, 0, width, height));
 		region.Exclude(CornerMasks.popupTopLeft);
-		int num = width - 2;
-		int num2 = height - 2;
-		CornerMasks.popupTopRight.Translate(num, 0);
+		int rightCornerX = width - 2;
+		int bottomCornerY = height - 2;
+		CornerMasks.popupTopRight.Translate(rightCornerX, 0);
 		region.Exclude(CornerMasks.popupTopRight);
-		CornerMasks.popupTopRight.Translate(-num, 0);
-		CornerMasks.popupBottomLeft.Translate(0, num2);
+		CornerMasks.popupTopRight.Translate(-rightCornerX, 0);
+		CornerMasks.popupBottomLeft.Translate(0, bottomCornerY);
 		region.Exclude(CornerMasks.popupBottomLeft);
-		CornerMasks.popupBottomLeft.Translate(0, -num2);
-		CornerMasks.popupBottomRight.Translate(num, num2);
+		CornerMasks.popupBottomLeft.Translate(0, -bottomCornerY);
+		CornerMasks.popupBottomRight.Translate(rightCornerX, bottomCornerY);
 		region.Exclude(CornerMasks.popupBottomRight);
-		CornerMasks.popupBottomRight.Translate(-num, -num2);
+		CornerMasks.popupBottomRight.Translate(-rightCornerX, -bottomCornerY);
 		return region;
 	}
 
