@@ -273,7 +273,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
       Worksheet sheet = this.ActiveWorksheet;
       // Save, SaveAs and Print need an active sheet that is visible, or a hidden one when designer
       // behavior bit 2 is set.
-      bool flag = sheet != null && (sheet.Visible == SheetVisibility.Visible || ((int) this.Spread.DesignerBehaviors & 2) != 0);
+      bool canSaveOrPrint = sheet != null && (sheet.Visible == SheetVisibility.Visible || ((int) this.Spread.DesignerBehaviors & 2) != 0);
       foreach (RibbonItem leftPaneItem in (IEnumerable<RibbonItem>) applicationMenu.LeftPaneItems)
       {
         switch (leftPaneItem.Name)
@@ -286,7 +286,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
           case "Save":
           case "SaveAs":
           case "Print":
-            leftPaneItem.Enabled = flag;
+            leftPaneItem.Enabled = canSaveOrPrint;
             continue;
           default:
             continue;
@@ -307,12 +307,12 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
       // header list and its separator, before adding the current list.
       for (int index = menu.RightPaneItems.Count - 1; index > 1; --index)
         menu.RightPaneItems.Remove(menu.RightPaneItems[index]);
-      int num1 = 1;
+      int itemNumber = 1;
       foreach (global::RecentDocument fileItem in documents)
       {
         RibbonButton ribbonButton = new RibbonButton();
         RibbonListItem ribbonListItem = new RibbonListItem((RibbonItem) ribbonButton);
-        string text = string.Format("{0} {1}", (object) num1, (object) fileItem.DisplayName);
+        string text = string.Format("{0} {1}", (object) itemNumber, (object) fileItem.DisplayName);
         Graphics graphics = Graphics.FromHwnd(IntPtr.Zero);
         // The left panel width is read from resources once and cached; 135 is the fallback, though
         // TryParse writes zero on a bad string, which would trigger another read next time.
@@ -333,7 +333,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         ribbonListItem.Name = "OpenRecentDocument";
         ribbonListItem.CommandParameter = (object) fileItem.FilePath;
         menu.RightPaneItems.Add((RibbonItem) ribbonListItem);
-        ++num1;
+        ++itemNumber;
       }
     }
 
@@ -348,8 +348,8 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
       float width = e.Graphics.MeasureString(ribbonButton.Text, font).Width;
       // Text is right-aligned to whichever is nearer: the DPI-scaled drop-down width or the item's
       // right edge, then inset 4 pixels right and 2 from the bottom.
-      float num1 = Math.Min((float) applicationMenu.DropDownWidth * DPIUtils.ScaleFactor, (float) (e.Bounds.X + e.Bounds.Width));
-      e.Graphics.DrawString(ribbonButton.Text, font, (Brush) solidBrush, num1 - width - 4f, (float) (e.Bounds.Y + e.Bounds.Height) - height - 2f);
+      float rightEdge = Math.Min((float) applicationMenu.DropDownWidth * DPIUtils.ScaleFactor, (float) (e.Bounds.X + e.Bounds.Width));
+      e.Graphics.DrawString(ribbonButton.Text, font, (Brush) solidBrush, rightEdge - width - 4f, (float) (e.Bounds.Y + e.Bounds.Height) - height - 2f);
       solidBrush.Dispose();
       font.Dispose();
     }
@@ -432,12 +432,12 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
     private bool OpenDocument(object source)
     {
       this.Spread.StopEditing();
-      bool flag1 = false;
+      bool loadFailed = false;
       DialogResult dialogResult = DialogResult.None;
       global::OpenFlagsFileDialog obj = new global::OpenFlagsFileDialog();
       OpenFileDialog openFileDialog = (OpenFileDialog) (object) obj.InnerDialog;
       Form form = this.FindForm();
-      bool flag2 = false;
+      bool fromMemory = false;
       switch (source)
       {
         case null:
@@ -449,7 +449,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
           dialogResult = DialogResult.OK;
           break;
         case Tuple<GrapeCity.Core.ChunkedMemoryStream, bool, CalcFeatures> _:
-          flag2 = true;
+          fromMemory = true;
           dialogResult = DialogResult.OK;
           break;
         default:
@@ -459,8 +459,8 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
       if (dialogResult == DialogResult.OK)
       {
         LegacyBehaviors legacyBehaviors = this.spreadControl.LegacyBehaviors;
-        int num1 = -1;
-        int num2 = -1;
+        int activeRow = -1;
+        int activeColumn = -1;
         ResourceManager resource = GetResourceManager();
         this.spreadControl.SuspendLayout();
         try
@@ -473,31 +473,31 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             {
               if (!this.spreadControl.OpenExcel(openFileDialog.FileName, obj.SelectedFlags))
               {
-                flag1 = true;
+                loadFailed = true;
               }
               else
               {
-                num2 = this.spreadControl.ActiveSheet.ActiveColumnIndex;
-                num1 = this.spreadControl.ActiveSheet.ActiveRowIndex;
+                activeColumn = this.spreadControl.ActiveSheet.ActiveColumnIndex;
+                activeRow = this.spreadControl.ActiveSheet.ActiveRowIndex;
               }
               // The current path is cleared on failure so a later save does not target a file that
               // never loaded.
-              this.currentFilePath = flag1 ? (string) null : openFileDialog.FileName;
+              this.currentFilePath = loadFailed ? (string) null : openFileDialog.FileName;
             }
             else if (this.spreadControl.IsSpreadSSFile(openFileDialog.FileName))
             {
-              flag1 = !this.spreadControl.Open(openFileDialog.FileName);
-              this.currentFilePath = flag1 ? (string) null : openFileDialog.FileName;
+              loadFailed = !this.spreadControl.Open(openFileDialog.FileName);
+              this.currentFilePath = loadFailed ? (string) null : openFileDialog.FileName;
             }
             else if (this.spreadControl.IsSpreadXmlFile(openFileDialog.FileName))
             {
               if (!this.spreadControl.Open(openFileDialog.FileName))
-                flag1 = true;
-              this.currentFilePath = flag1 ? (string) null : openFileDialog.FileName;
-              if (!flag1 && this.spreadControl.ActiveSheet != null)
+                loadFailed = true;
+              this.currentFilePath = loadFailed ? (string) null : openFileDialog.FileName;
+              if (!loadFailed && this.spreadControl.ActiveSheet != null)
               {
-                num2 = this.spreadControl.ActiveSheet.ActiveColumnIndex;
-                num1 = this.spreadControl.ActiveSheet.ActiveRowIndex;
+                activeColumn = this.spreadControl.ActiveSheet.ActiveColumnIndex;
+                activeRow = this.spreadControl.ActiveSheet.ActiveRowIndex;
               }
             }
             else
@@ -559,18 +559,18 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 {
                   if (!this.spreadControl.Open(openFileDialog.FileName))
                   {
-                    flag1 = true;
+                    loadFailed = true;
                     this.currentFilePath = (string) null;
                   }
                 }
                 catch
                 {
-                  flag1 = true;
+                  loadFailed = true;
                 }
               }
             }
           }
-          else if (flag2)
+          else if (fromMemory)
           {
             Tuple<GrapeCity.Core.ChunkedMemoryStream, bool, CalcFeatures> tuple = (Tuple<GrapeCity.Core.ChunkedMemoryStream, bool, CalcFeatures>) source;
             if (tuple.Item2)
@@ -578,21 +578,21 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
               // Memory loads that are Excel use a fixed open flag, and the tuple's calc features
               // are written back afterwards because the open replaces the workbook's calculation
               // settings.
-              flag1 = !this.spreadControl.OpenExcel((Stream) tuple.Item1, (ExcelOpenFlags) 1073741824);
+              loadFailed = !this.spreadControl.OpenExcel((Stream) tuple.Item1, (ExcelOpenFlags) 1073741824);
               this.spreadControl.AsWorkbook().WorkbookSet.CalculationEngine.CalcFeatures = tuple.Item3;
             }
             else
-              flag1 = !this.spreadControl.Open((Stream) tuple.Item1, false);
+              loadFailed = !this.spreadControl.Open((Stream) tuple.Item1, false);
           }
         }
         catch
         {
           Cursor.Current = Cursors.Default;
-          flag1 = true;
+          loadFailed = true;
         }
         // Runs on both success and failure so the SuspendLayout before the try is always balanced.
         this.spreadControl.ResumeLayout();
-        if (flag1)
+        if (loadFailed)
         {
           // Any failure, including an exception from a loader, shows one generic message and turns
           // the result into No, yet the method still returns true below.
@@ -603,10 +603,10 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         {
           // Only indexes above zero are restored, so a saved active cell in row or column 0 is
           // left to whatever the load set, and the -1 starting values mean nothing to restore.
-          if (num2 > 0)
-            this.spreadControl.ActiveSheet.ActiveColumnIndex = num2;
-          if (num1 > 0)
-            this.spreadControl.ActiveSheet.ActiveRowIndex = num1;
+          if (activeColumn > 0)
+            this.spreadControl.ActiveSheet.ActiveColumnIndex = activeColumn;
+          if (activeRow > 0)
+            this.spreadControl.ActiveSheet.ActiveRowIndex = activeRow;
           if (!string.IsNullOrEmpty(openFileDialog.FileName))
           {
             this.commandHost.Add(openFileDialog.FileName);
