@@ -327,8 +327,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         graphics.Dispose();
         // The leading ampersand makes the list number before the name the item's access key, so "1
         // Book.xlsx" is picked with the 1 key.
-        string string1 = "&" + str;
-        ribbonButton.Text = string1;
+        ribbonButton.Text = "&" + str;
         ribbonListItem.Items.Add((RibbonItem) ribbonButton);
         ribbonListItem.Name = "OpenRecentDocument";
         ribbonListItem.CommandParameter = (object) fileItem.FilePath;
