@@ -27,18 +27,18 @@ internal struct HslColor2
 		int r = color.R;
 		int g = color.G;
 		int b = color.B;
-		int num = ((r < g) ? ((r < b) ? r : b) : ((g < b) ? g : b));
-		int num2 = ((r > g) ? ((r > b) ? r : b) : ((g > b) ? g : b));
+		int min = ((r < g) ? ((r < b) ? r : b) : ((g < b) ? g : b));
+		int max = ((r > g) ? ((r > b) ? r : b) : ((g > b) ? g : b));
 		this.hue = 0f;
-		if (num2 == num)
+		if (max == min)
 		{
 			// For greys the hue is set to 240 degrees, which is 2/3 once normalized, and the
 			// saturation is 0.
 			this.hue = 240f;
 		}
-		else if (num2 == r)
+		else if (max == r)
 		{
-			this.hue = 60f * (float)(g - b) / (float)(num2 - num);
+			this.hue = 60f * (float)(g - b) / (float)(max - min);
 			if (g < b)
 			{
 				// Wraps negative hues into the range 0 to 360. For example, pure magenta
@@ -46,27 +46,27 @@ internal struct HslColor2
 				this.hue += 360f;
 			}
 		}
-		else if (num2 == g)
+		else if (max == g)
 		{
-			this.hue = 60f * (float)(b - r) / (float)(num2 - num) + 120f;
+			this.hue = 60f * (float)(b - r) / (float)(max - min) + 120f;
 		}
-		else if (num2 == b)
+		else if (max == b)
 		{
-			this.hue = 60f * (float)(r - g) / (float)(num2 - num) + 240f;
+			this.hue = 60f * (float)(r - g) / (float)(max - min) + 240f;
 		}
 		// 510 is 2*255, so this is (min+max)/2 scaled to 0 to 1. For example, (255,0,0) gives 0.5.
-		this.lightness = (float)(num + num2) / 510f;
-		if (num2 == num)
+		this.lightness = (float)(min + max) / 510f;
+		if (max == min)
 		{
 			this.saturation = 0f;
 		}
 		else if (this.lightness <= 0.5f)
 		{
-			this.saturation = (float)(num2 - num) / (float)(num2 + num);
+			this.saturation = (float)(max - min) / (float)(max + min);
 		}
 		else
 		{
-			this.saturation = (float)(num2 - num) / (float)(510 - num2 - num);
+			this.saturation = (float)(max - min) / (float)(510 - max - min);
 		}
 		this.hue /= 360f;
 	}
@@ -83,16 +83,16 @@ internal struct HslColor2
 	/// </summary>
 	public HslColor2 Lighten(int percent)
 	{
-		float num = this.lightness;
+		float newLightness = this.lightness;
 		if (percent < 0)
 		{
-			num += (float)percent * num * 0.01f;
+			newLightness += (float)percent * newLightness * 0.01f;
 		}
 		else
 		{
-			num += (float)percent * (1f - num) * 0.01f;
+			newLightness += (float)percent * (1f - newLightness) * 0.01f;
 		}
-		return new HslColor2(this.hue, this.saturation, num);
+		return new HslColor2(this.hue, this.saturation, newLightness);
 	}
 
 	/// <summary>
@@ -100,84 +100,84 @@ internal struct HslColor2
 	/// </summary>
 	public HslColor2 Darken(int percent)
 	{
-		float num = this.lightness;
+		float newLightness = this.lightness;
 		if (percent < 0)
 		{
-			num -= (float)percent * (1f - num) * 0.01f;
+			newLightness -= (float)percent * (1f - newLightness) * 0.01f;
 		}
 		else
 		{
-			num -= (float)percent * num * 0.01f;
+			newLightness -= (float)percent * newLightness * 0.01f;
 		}
-		return new HslColor2(this.hue, this.saturation, num);
+		return new HslColor2(this.hue, this.saturation, newLightness);
 	}
 
 	public System.Drawing.Color ToColor()
 	{
-		// num is the upper bound and num2 the lower bound of the channel ramp. Each channel
+		// upper is the upper bound and lower the lower bound of the channel ramp. Each channel
 		// samples the hue shifted by +1/3, 0 and -1/3, wrapped into 0 to 1.
-		float num = ((!(this.lightness < 0.5f)) ? (this.lightness + this.saturation - this.lightness * this.saturation) : (this.lightness * (this.saturation + 1f)));
-		float num2 = this.lightness + this.lightness - num;
-		float num3 = this.hue + 0.33333334f;
-		if (num3 > 1f)
+		float upper = ((!(this.lightness < 0.5f)) ? (this.lightness + this.saturation - this.lightness * this.saturation) : (this.lightness * (this.saturation + 1f)));
+		float lower = this.lightness + this.lightness - upper;
+		float red = this.hue + 0.33333334f;
+		if (red > 1f)
 		{
-			num3 -= 1f;
+			red -= 1f;
 		}
-		float num4 = this.hue;
-		float num5 = this.hue - 0.33333334f;
-		if (num5 < 0f)
+		float green = this.hue;
+		float blue = this.hue - 0.33333334f;
+		if (blue < 0f)
 		{
-			num5 += 1f;
+			blue += 1f;
 		}
-		if (num3 < OneSixth)
+		if (red < OneSixth)
 		{
-			num3 = (num - num2) * num3 * 6f + num2;
+			red = (upper - lower) * red * 6f + lower;
 		}
-		else if (num3 < 0.5f)
+		else if (red < 0.5f)
 		{
-			num3 = num;
+			red = upper;
 		}
-		else if (num3 < TwoThird)
+		else if (red < TwoThird)
 		{
-			num3 = (num - num2) * (0.6666667f - num3) * 6f + num2;
-		}
-		else
-		{
-			num3 = num2;
-		}
-		if (num4 < OneSixth)
-		{
-			num4 = (num - num2) * num4 * 6f + num2;
-		}
-		else if (num4 < 0.5f)
-		{
-			num4 = num;
-		}
-		else if (num4 < TwoThird)
-		{
-			num4 = (num - num2) * (0.6666667f - num4) * 6f + num2;
+			red = (upper - lower) * (0.6666667f - red) * 6f + lower;
 		}
 		else
 		{
-			num4 = num2;
+			red = lower;
 		}
-		if (num5 < OneSixth)
+		if (green < OneSixth)
 		{
-			num5 = (num - num2) * num5 * 6f + num2;
+			green = (upper - lower) * green * 6f + lower;
 		}
-		else if (num5 < 0.5f)
+		else if (green < 0.5f)
 		{
-			num5 = num;
+			green = upper;
 		}
-		else if (num5 < TwoThird)
+		else if (green < TwoThird)
 		{
-			num5 = (num - num2) * (0.6666667f - num5) * 6f + num2;
+			green = (upper - lower) * (0.6666667f - green) * 6f + lower;
 		}
 		else
 		{
-			num5 = num2;
+			green = lower;
+		}
+		if (blue < OneSixth)
+		{
+			blue = (upper - lower) * blue * 6f + lower;
+		}
+		else if (blue < 0.5f)
+		{
+			blue = upper;
+		}
+		else if (blue < TwoThird)
+		{
+			blue = (upper - lower) * (0.6666667f - blue) * 6f + lower;
+		}
+		else
+		{
+			blue = lower;
 		}
 		// Results stay within 0 to 255 only if hue, saturation and lightness are within 0 to 1.
-		return System.Drawing.Color.FromArgb(System.Convert.ToInt32(num3 * 255f), System.Convert.ToInt32(num4 * 255f), System.Convert.ToInt32(num5 * 255f));
+		return System.Drawing.Color.FromArgb(System.Convert.ToInt32(red * 255f), System.Convert.ToInt32(green * 255f), System.Convert.ToInt32(blue * 255f));
 	}
 }
