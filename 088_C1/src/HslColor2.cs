@@ -118,13 +118,13 @@ internal struct HslColor2
 		// samples the hue shifted by +1/3, 0 and -1/3, wrapped into 0 to 1.
 		float upper = ((!(this.lightness < 0.5f)) ? (this.lightness + this.saturation - this.lightness * this.saturation) : (this.lightness * (this.saturation + 1f)));
 		float lower = this.lightness + this.lightness - upper;
-		float red = this.hue + 0.33333334f;
+		float red = this.hue + OneThird;
 		if (red > 1f)
 		{
 			red -= 1f;
 		}
 		float green = this.hue;
-		float blue = this.hue - 0.33333334f;
+		float blue = this.hue - OneThird;
 		if (blue < 0f)
 		{
 			blue += 1f;
@@ -139,7 +139,7 @@ internal struct HslColor2
 		}
 		else if (red < TwoThird)
 		{
-			red = (upper - lower) * (0.6666667f - red) * 6f + lower;
+			red = (upper - lower) * (TwoThird - red) * 6f + lower;
 		}
 		else
 		{
@@ -155,7 +155,7 @@ internal struct HslColor2
 		}
 		else if (green < TwoThird)
 		{
-			green = (upper - lower) * (0.6666667f - green) * 6f + lower;
+			green = (upper - lower) * (TwoThird - green) * 6f + lower;
 		}
 		else
 		{
@@ -171,7 +171,7 @@ internal struct HslColor2
 		}
 		else if (blue < TwoThird)
 		{
-			blue = (upper - lower) * (0.6666667f - blue) * 6f + lower;
+			blue = (upper - lower) * (TwoThird - blue) * 6f + lower;
 		}
 		else
 		{
