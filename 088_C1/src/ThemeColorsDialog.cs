@@ -108,19 +108,19 @@ internal class ThemeColorsDialog : Form
     // With no custom list the first candidate is returned and index stays 0.
     if (RibbonBar.CustomColorSchemes == null)
       return prefix + 1.ToString();
-    int length = 1;
-    string str = prefix + length;
+    int suffix = 1;
+    string str = prefix + suffix;
     bool nameTaken = true;
     while (nameTaken)
     {
       nameTaken = false;
-      int num2 = 0;
+      int schemePosition = 0;
       foreach (ThemeColorScheme customColorScheme in RibbonBar.CustomColorSchemes)
       {
         if (customColorScheme.Name == str)
         {
-          ++length;
-          str = prefix + length;
+          ++suffix;
+          str = prefix + suffix;
           nameTaken = true;
           break;
         }
@@ -128,8 +128,8 @@ internal class ThemeColorsDialog : Form
         // ignoring case. It is reset only at the start, so a value from a pass that ended in a
         // clash can stay when the final name sorts earlier.
         if (string.Compare(customColorScheme.Name, str, StringComparison.OrdinalIgnoreCase) < 0)
-          index = num2 + 1;
-        ++num2;
+          index = schemePosition + 1;
+        ++schemePosition;
       }
     }
     return str;
@@ -796,51 +796,51 @@ internal class ThemeColorsDialog : Form
     {
       Workbook workbook = (Workbook) this.dialog.spread.AsWorkbook();
       ThemeColorScheme themeColorScheme = this.dialog.scheme;
-      int num1 = (int) Math.Ceiling((double) height / 3.0);
-      int num2 = num1;
-      int num3 = right - left - 12;
+      int step = (int) Math.Ceiling((double) height / 3.0);
+      int barHeight1 = step;
+      int innerWidth = right - left - 12;
       g.DrawLine(pen, new System.Drawing.Point(left, baseline), new System.Drawing.Point(right, baseline));
       int x1 = left + 6;
       // The bar width is rounded up, so the six bars can run a few pixels past the right inset.
-      int num4 = (int) Math.Ceiling((double) num3 / 6.0);
-      System.Drawing.Rectangle rect1 = new System.Drawing.Rectangle(x1, baseline - num2, num4, num2);
+      int barWidth = (int) Math.Ceiling((double) innerWidth / 6.0);
+      System.Drawing.Rectangle rect1 = new System.Drawing.Rectangle(x1, baseline - barHeight1, barWidth, barHeight1);
       System.Drawing.Brush brush = (System.Drawing.Brush) new System.Drawing.SolidBrush(themeColorScheme[ThemeColors.Accent1].ToGdiColor((IWorkbook) workbook));
       g.FillRectangle(brush, rect1);
       g.DrawRectangle(pen, rect1);
       brush.Dispose();
-      int x2 = x1 + num4;
-      int num5 = num2 + num1;
-      System.Drawing.Rectangle rect2 = new System.Drawing.Rectangle(x2, baseline - num5, num4, num5);
+      int x2 = x1 + barWidth;
+      int barHeight2 = barHeight1 + step;
+      System.Drawing.Rectangle rect2 = new System.Drawing.Rectangle(x2, baseline - barHeight2, barWidth, barHeight2);
       brush = (System.Drawing.Brush) new System.Drawing.SolidBrush(themeColorScheme[ThemeColors.Accent2].ToGdiColor((IWorkbook) workbook));
       g.FillRectangle(brush, rect2);
       g.DrawRectangle(pen, rect2);
       brush.Dispose();
-      int x3 = x2 + num4;
-      int num6 = num5 + num1;
-      System.Drawing.Rectangle rect3 = new System.Drawing.Rectangle(x3, baseline - num6, num4, num6);
+      int x3 = x2 + barWidth;
+      int barHeight3 = barHeight2 + step;
+      System.Drawing.Rectangle rect3 = new System.Drawing.Rectangle(x3, baseline - barHeight3, barWidth, barHeight3);
       brush = (System.Drawing.Brush) new System.Drawing.SolidBrush(themeColorScheme[ThemeColors.Accent3].ToGdiColor((IWorkbook) workbook));
       g.FillRectangle(brush, rect3);
       g.DrawRectangle(pen, rect3);
       brush.Dispose();
-      int num7 = (int) Math.Ceiling((double) num1 * 0.8);
-      int x4 = x3 + num4;
-      int num8 = num6 - num7;
-      System.Drawing.Rectangle rect4 = new System.Drawing.Rectangle(x4, baseline - num8, num4, num8);
+      int fall = (int) Math.Ceiling((double) step * 0.8);
+      int x4 = x3 + barWidth;
+      int barHeight4 = barHeight3 - fall;
+      System.Drawing.Rectangle rect4 = new System.Drawing.Rectangle(x4, baseline - barHeight4, barWidth, barHeight4);
       brush = (System.Drawing.Brush) new System.Drawing.SolidBrush(themeColorScheme[ThemeColors.Accent4].ToGdiColor((IWorkbook) workbook));
       g.FillRectangle(brush, rect4);
       g.DrawRectangle(pen, rect4);
       brush.Dispose();
-      int x5 = x4 + num4;
-      int num9 = num8 - num7;
-      System.Drawing.Rectangle rect5 = new System.Drawing.Rectangle(x5, baseline - num9, num4, num9);
+      int x5 = x4 + barWidth;
+      int barHeight5 = barHeight4 - fall;
+      System.Drawing.Rectangle rect5 = new System.Drawing.Rectangle(x5, baseline - barHeight5, barWidth, barHeight5);
       brush = (System.Drawing.Brush) new System.Drawing.SolidBrush(themeColorScheme[ThemeColors.Accent5].ToGdiColor((IWorkbook) workbook));
       g.FillRectangle(brush, rect5);
       g.DrawRectangle(pen, rect5);
       brush.Dispose();
-      int num10 = (int) Math.Ceiling((double) num7 * 0.8);
-      int x6 = x5 + num4;
-      int num11 = num9 - num10;
-      System.Drawing.Rectangle rect6 = new System.Drawing.Rectangle(x6, baseline - num11, num4, num11);
+      int lastFall = (int) Math.Ceiling((double) fall * 0.8);
+      int x6 = x5 + barWidth;
+      int barHeight6 = barHeight5 - lastFall;
+      System.Drawing.Rectangle rect6 = new System.Drawing.Rectangle(x6, baseline - barHeight6, barWidth, barHeight6);
       brush = (System.Drawing.Brush) new System.Drawing.SolidBrush(themeColorScheme[ThemeColors.Accent6].ToGdiColor((IWorkbook) workbook));
       g.FillRectangle(brush, rect6);
       g.DrawRectangle(pen, rect6);
