@@ -70,11 +70,9 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             graphics.DrawLine(pen, rectX, rectf.Y, rectX, rectBottom);
             pen.Dispose();
 
-            // Despite the names, height is the horizontal size passed to FillRectangle as the
-            // swatch width, and width is the vertical size. At ratio 1 and 96 DPI a swatch is 6 x
-            // 5 with a 1-pixel gap.
-            var height = (int)System.Math.Round(6f * dpix * ratio, System.MidpointRounding.AwayFromZero);
-            var width = (int)System.Math.Round(5f * dpix * ratioHeight, System.MidpointRounding.AwayFromZero);
+            // At ratio 1 and 96 DPI a swatch is 6 x 5 with a 1-pixel gap.
+            var swatchWidth = (int)System.Math.Round(6f * dpix * ratio, System.MidpointRounding.AwayFromZero);
+            var swatchHeight = (int)System.Math.Round(5f * dpix * ratioHeight, System.MidpointRounding.AwayFromZero);
             // Negative, so the Inflate below shrinks the area by 3 pixels (at ratio 1) on every
             // side.
             var top = -(int)System.Math.Round(3f * dpix * ratio, System.MidpointRounding.AwayFromZero);
@@ -82,9 +80,9 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 
             rectf.Inflate(top, top);
             // Centres six swatches and five gaps. At ratio 1 that is 6*6 + 5*1 = 41 pixels.
-            rectX = rectf.X + ((rectf.Width - ((height * 6) + (dist * 5))) / 2);
-            rectY = rectf.Bottom - (width + 1);
-            var increase = height + dist;
+            rectX = rectf.X + ((rectf.Width - ((swatchWidth * 6) + (dist * 5))) / 2);
+            rectY = rectf.Bottom - (swatchHeight + 1);
+            var increase = swatchWidth + dist;
 
             //colors
             for (var key = GrapeCity.Core.SchemeThemeColors.Accent1; key <= GrapeCity.Core.SchemeThemeColors.Accent6; key = (GrapeCity.Core.SchemeThemeColors)((int)key + 1))
@@ -97,7 +95,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                     brush = new System.Drawing.SolidBrush(color);
                 }
 
-                graphics.FillRectangle(brush, rectX, rectY, height, width);
+                graphics.FillRectangle(brush, rectX, rectY, swatchWidth, swatchHeight);
                 rectX += increase;
                 brush.Dispose();
                 brush = null;
