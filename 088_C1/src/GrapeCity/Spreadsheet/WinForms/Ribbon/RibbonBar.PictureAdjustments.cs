@@ -68,11 +68,10 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             else
             {
                 index -= 5;
-                // Despite its name, "remainder" receives the quotient, which picks the contrast
-                // row. "colorDif" receives the remainder, which picks the brightness column. Each
+                // The quotient picks the contrast row and the remainder the brightness column. Each
                 // axis runs -0.4 to 0.4 in steps of 0.2.
-                var remainder = Math.DivRem(index, 5, out var colorDif);
-                command = PictureCommand.BrightnessContrast(picture, (colorDif - 2) * 0.2, (remainder - 2) * 0.2);
+                var contrastRow = Math.DivRem(index, 5, out var brightnessColumn);
+                command = PictureCommand.BrightnessContrast(picture, (brightnessColumn - 2) * 0.2, (contrastRow - 2) * 0.2);
             }
             return command;
         }
