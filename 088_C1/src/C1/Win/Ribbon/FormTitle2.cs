@@ -93,19 +93,18 @@ namespace C1.Win.Ribbon
                 return;
             int borderThick = form.GetFrameInset();
 
-            int x, y, textWidth, textHeight;
+            int x, y, textTop, buttonWidth;
 
             StyleConstSet scs = form.RibbonStyle.ConstSet;
             x = this.form.LogicalToDeviceUnits(scs[StyleConst.FormTextOffsetX]);
             y = this.form.LogicalToDeviceUnits(scs[StyleConst.FormTitleHeight]);
 
-            textWidth = 0;
-            // Despite the name, textHeight holds the caption button width; it is used in RTL to
-            // move past a button's slot.
-            textHeight = this.form.LogicalToDeviceUnits(scs[StyleConst.FormButtonWidth]);
+            textTop = 0;
+            // The caption button width is used in RTL to move past a button's slot.
+            buttonWidth = this.form.LogicalToDeviceUnits(scs[StyleConst.FormButtonWidth]);
 
-            // textWidth ends up as the frame inset and becomes the top of the text rectangle.
-            textWidth += borderThick;
+            // textTop ends up as the frame inset and becomes the top of the text rectangle.
+            textTop += borderThick;
             int left, right;
 
             // Right edge is the left edge of the leftmost visible button, checked from the
@@ -151,19 +150,19 @@ namespace C1.Win.Ribbon
                 // button width wide.
                 if (form.HelpButton.IsVisible)
                 {
-                    left = form.HelpButton.OffsetX + textHeight;
+                    left = form.HelpButton.OffsetX + buttonWidth;
                 }
                 else if (form.MinimizeButton.IsVisible)
                 {
-                    left = form.MinimizeButton.OffsetX + textHeight;
+                    left = form.MinimizeButton.OffsetX + buttonWidth;
                 }
                 else if (form.MaximizeButton.IsVisible)
                 {
-                    left = form.MaximizeButton.OffsetX + textHeight;
+                    left = form.MaximizeButton.OffsetX + buttonWidth;
                 }
                 else if (form.CloseButton.IsVisible)
                 {
-                    left = form.CloseButton.OffsetX + textHeight;
+                    left = form.CloseButton.OffsetX + buttonWidth;
                 }
                 else
                 {
@@ -181,7 +180,7 @@ namespace C1.Win.Ribbon
 
             // Height is the title height; width can be zero or negative when the caption is
             // crowded, which DrawTitle treats as too narrow.
-            bounds = new Rectangle(left, textWidth, right - left, y);
+            bounds = new Rectangle(left, textTop, right - left, y);
         }
 
         // Draws the caption.
