@@ -175,9 +175,8 @@ internal class FlingScroller
     {
         // Each axis defaults to 0 when no curve exists for it.
         float compensationx = 0f, compensationy = 0f;
-        // Despite its name, this becomes true once every existing curve has settled, and that ends
-        // the fling.
-        bool isActive = true;
+        // This becomes true once every existing curve has settled, and that ends the fling.
+        bool allSettled = true;
 
         // Applies a friction force to the velocity component on the x-y plane.
         if (curveX != null)
@@ -187,7 +186,7 @@ internal class FlingScroller
             // too.
             compensationy = curveY.Evaluate(elapsedTimeMicro);
 
-            isActive &= curveX.IsSettled & curveY.IsSettled;
+            allSettled &= curveX.IsSettled & curveY.IsSettled;
         }
 
         // Applies a friction force to the angular velocity.
@@ -195,12 +194,12 @@ internal class FlingScroller
         if (curveAngle != null)
         {
             compensationy0 = curveAngle.Evaluate(elapsedTimeMicro);
-            isActive &= curveAngle.IsSettled;
+            allSettled &= curveAngle.IsSettled;
         }
 
         // The final position goes through MoveAndRotate and every earlier step through
         // TranslateBy. Both receive the cumulative offset since launch, not a per-step delta.
-        if (isActive || finish)
+        if (allSettled || finish)
         {
             // Finishes inertial processing.
             this.finished = true;
