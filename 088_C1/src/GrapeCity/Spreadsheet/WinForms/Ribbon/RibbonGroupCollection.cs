@@ -10,14 +10,13 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 	public sealed class RibbonGroupCollection : IEnumerable<RibbonGroup>, System.Collections.IEnumerable
 	{
 		/// <summary>
-		/// Despite its name, this holds the tab item. Groups are read from its Groups list on every
-		/// call, so nothing is cached here.
+		/// Groups are read from the tab item's Groups list on every call, so nothing is cached here.
 		/// </summary>
-		private RibbonTabItem _groups;
+		private RibbonTabItem _tabItem;
 
-		internal RibbonGroupCollection(RibbonTabItem groups)
+		internal RibbonGroupCollection(RibbonTabItem tabItem)
 		{
-			_groups = groups;
+			_tabItem = tabItem;
 		}
 
 		/// <summary>
@@ -25,7 +24,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 		/// </summary>
 		public int Count
 		{
-			get { return _groups.Groups.Count; }
+			get { return _tabItem.Groups.Count; }
 		}
 
 		/// <summary>
@@ -35,7 +34,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 		/// <returns><b>Integer</b> type.</returns>
 		public int Add(RibbonGroup group)
 		{
-			return _groups.Groups.Add(group.NativeGroup);
+			return _tabItem.Groups.Add(group.NativeGroup);
 		}
 
 		/// <summary>
@@ -45,7 +44,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 		/// <param name="group"><b>RibbonGroup</b> type.</param>
 		public void Insert(int index, RibbonGroup group)
 		{
-			_groups.Groups.Insert(index, group.NativeGroup);
+			_tabItem.Groups.Insert(index, group.NativeGroup);
 		}
 
 		/// <summary>
@@ -54,7 +53,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 		/// <param name="group"><b>RibbonGroup</b> type.</param>
 		public void Remove(RibbonGroup group)
 		{
-			_groups.Groups.Remove(group.NativeGroup);
+			_tabItem.Groups.Remove(group.NativeGroup);
 		}
 
 		/// <summary>
@@ -62,7 +61,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 		/// </summary>
 		public void ClearAndDisposeGroups()
 		{
-			_groups.Groups.ClearAndDisposeGroups();
+			_tabItem.Groups.ClearAndDisposeGroups();
 		}
 
 		/// <summary>
@@ -71,7 +70,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 		/// </summary>
 		IEnumerator<RibbonGroup> GetEnumeratorCore()
 		{
-			var groups = _groups.Groups;
+			var groups = _tabItem.Groups;
 			for (int i = 0, count = groups.Count; i < count; ++i)
 			{
 				// A native group whose Tag is null yields null, and a Tag of another type throws
@@ -97,8 +96,8 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 		/// <returns><b>RibbonGroup</b> type.</returns>
 		public RibbonGroup this[int index]
 		{
-			get { return (RibbonGroup)_groups.Groups[index].Tag; }
-			set { _groups.Groups[index] = value.NativeGroup; }
+			get { return (RibbonGroup)_tabItem.Groups[index].Tag; }
+			set { _tabItem.Groups[index] = value.NativeGroup; }
 		}
 
 		/// <summary>
@@ -110,7 +109,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 		{
 			// The name lookup is left to the native collection; the result is mapped back through
 			// Tag.
-			get { return (RibbonGroup)_groups.Groups[name].Tag; }
+			get { return (RibbonGroup)_tabItem.Groups[name].Tag; }
 		}
 	}
 }
