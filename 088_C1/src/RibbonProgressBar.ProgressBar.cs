@@ -130,7 +130,7 @@ internal class ProgressBarItem : RibbonItem2
 	{
 		get
 		{
-			return SharedState.SmallStep;
+			return SharedState.CurrentValue;
 		}
 		set
 		{
@@ -142,7 +142,7 @@ internal class ProgressBarItem : RibbonItem2
 					DisplayHelpers.ThrowIfLessThanMinimum("RibbonProgressBar.Value", value, Minimum);
 				if (value > Maximum)
 					DisplayHelpers.ThrowIfGreaterThanMaximum("RibbonProgressBar.Value", value, Maximum);
-				SharedState.SmallStep = value;
+				SharedState.CurrentValue = value;
 				NotifyValueChanged();
 			}
 		}

@@ -60,9 +60,9 @@ internal class RibbonSlider : SharedItem
   }
 
   /// <summary>
-  /// Despite its name this holds the current value, pushed to Value2.
+  /// Holds the current value, pushed to Value2.
   /// </summary>
-  internal int SmallStep
+  internal int CurrentValue
   {
     get => this.currentValue;
     set
