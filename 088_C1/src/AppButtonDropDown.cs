@@ -206,9 +206,9 @@ internal class AppButtonDropDown : XRibbonDropDownBase
 	}
 
 	/// <summary>
-	/// Despite its name, this property reads and writes the pane's PaneWidth.
+	/// Reads and writes the pane's PaneWidth.
 	/// </summary>
-	internal int PaneIndex
+	internal int PaneWidth
 	{
 		get { return this.ItemPane.PaneWidth; }
 		set { this.ItemPane.PaneWidth = value; }

@@ -294,8 +294,8 @@ public class BackstageViewHost : DropDownBase, ISupportDeserialization
 	[DefaultValue(150)]
 	public int LeftWidth
 	{
-		get { return ((AppButtonDropDown)XRibbonElement).PaneIndex; }
-		set { ((AppButtonDropDown)XRibbonElement).PaneIndex = Math.Max(100, value); }
+		get { return ((AppButtonDropDown)XRibbonElement).PaneWidth; }
+		set { ((AppButtonDropDown)XRibbonElement).PaneWidth = Math.Max(100, value); }
 	}
 
 	/// <summary>
