@@ -273,7 +273,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
       Worksheet sheet = this.ActiveWorksheet;
       // Save, SaveAs and Print need an active sheet that is visible, or a hidden one when designer
       // behavior bit 2 is set.
-      bool canSaveOrPrint = sheet != null && (sheet.Visible == SheetVisibility.Visible || ((int) this.Spread.DesignerBehaviors & 2) != 0);
+      bool canSaveOrPrint = sheet != null && (sheet.Visible == SheetVisibility.Visible || ((int) this.Spread.DesignerBehaviors & (int) DesignerBehaviors.EditSheetHidden) != 0);
       foreach (RibbonItem leftPaneItem in (IEnumerable<RibbonItem>) applicationMenu.LeftPaneItems)
       {
         switch (leftPaneItem.Name)

@@ -303,7 +303,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                         Worksheet sheet = ActiveWorksheet;
                         // A sheet counts as active when it is visible, or when bit 2 of
                         // DesignerBehaviors is set, which allows hidden sheets to be edited.
-                        bool active = (sheet != null && (sheet.Visible == SheetVisibility.Visible || ((int)Spread.DesignerBehaviors & 2) != 0));
+                        bool active = (sheet != null && (sheet.Visible == SheetVisibility.Visible || ((int)Spread.DesignerBehaviors & (int)DesignerBehaviors.EditSheetHidden) != 0));
                         if (!active)
                         {
                             HideContextualGroup(null);
