@@ -1489,28 +1489,28 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 			if (integerPos >= 0)
 			{
 				System.Text.StringBuilder stringBuilder3 = new System.Text.StringBuilder(displayState.Title);
-				int num4 = stringBuilder3.Length;
-				System.Text.StringBuilder stringBuilder4 = new System.Text.StringBuilder(num4);
-				stringBuilder4.Append('1', num4);
+				int insertAt = stringBuilder3.Length;
+				System.Text.StringBuilder stringBuilder4 = new System.Text.StringBuilder(insertAt);
+				stringBuilder4.Append('1', insertAt);
 				int[] groupSizes = activeFormatter.GroupSizes;
 				if (groupSizes.Length != 0)
 				{
-					int num5 = 0;
+					int groupIndex = 0;
 					// Group sizes are applied from the right. The last size repeats and a size of
 					// 0 stops grouping. Example: Title "1234567", sizes {3}, separator ",":
 					// inserts at 4, then at 1, giving "1,234,567" with mask "101110111".
-					while (groupSizes[num5] > 0)
+					while (groupSizes[groupIndex] > 0)
 					{
-						num4 -= groupSizes[num5];
-						if (num4 <= 0)
+						insertAt -= groupSizes[groupIndex];
+						if (insertAt <= 0)
 						{
 							break;
 						}
-						stringBuilder3.Insert(num4, activeFormatter.GroupSeparator);
-						stringBuilder4.Insert(num4, new string('0', activeFormatter.GroupSeparator.Length));
-						if (num5 != groupSizes.Length - 1)
+						stringBuilder3.Insert(insertAt, activeFormatter.GroupSeparator);
+						stringBuilder4.Insert(insertAt, new string('0', activeFormatter.GroupSeparator.Length));
+						if (groupIndex != groupSizes.Length - 1)
 						{
-							num5++;
+							groupIndex++;
 						}
 					}
 				}
