@@ -14,15 +14,15 @@ namespace C1.Framework.Mathematics
 		/// </summary>
 		public static int CalculateGreatestCommonDivisor(int oneNumber, int anotherNumber)
 		{
-			int num = ((oneNumber >= anotherNumber) ? oneNumber : anotherNumber);
-			int num2 = ((num == oneNumber) ? anotherNumber : oneNumber);
-			while (num2 != 0)
+			int larger = ((oneNumber >= anotherNumber) ? oneNumber : anotherNumber);
+			int smaller = ((larger == oneNumber) ? anotherNumber : oneNumber);
+			while (smaller != 0)
 			{
-				int num3 = num % num2;
-				num = num2;
-				num2 = num3;
+				int remainder = larger % smaller;
+				larger = smaller;
+				smaller = remainder;
 			}
-			return num;
+			return larger;
 		}
 
 		public static int CalculateLeaseCommonMultiple(int oneNumber, int anotherNumber)
