@@ -61,8 +61,8 @@ namespace C1.Framework.Mathematics
 		/// </summary>
 		public static decimal Round(decimal value, int digits)
 		{
-			bool num = value < 0m;
-			if (num)
+			bool negative = value < 0m;
+			if (negative)
 			{
 				value = decimal.Negate(value);
 			}
@@ -74,18 +74,18 @@ namespace C1.Framework.Mathematics
 				d = decimal.Truncate(value);
 				value -= d;
 			}
-			int num2 = digits;
-			while (num2 != 0)
+			int scaleSteps = digits;
+			while (scaleSteps != 0)
 			{
-				if (num2 > 0)
+				if (scaleSteps > 0)
 				{
 					value *= new decimal(10);
-					num2--;
+					scaleSteps--;
 				}
-				else if (num2 < 0)
+				else if (scaleSteps < 0)
 				{
 					value /= new decimal(10);
-					num2++;
+					scaleSteps++;
 				}
 			}
 			decimal d2 = decimal.Truncate(value);
@@ -115,7 +115,7 @@ namespace C1.Framework.Mathematics
 			{
 				value += d;
 			}
-			if (num)
+			if (negative)
 			{
 				value = decimal.Negate(value);
 			}
