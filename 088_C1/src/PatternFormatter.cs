@@ -197,40 +197,40 @@ internal class PatternFormatter
 		// gives 2. A bare letter uses the context's default precision. Each builder treats a
 		// negative precision as "use the culture's default". A suffix that is not an integer makes
 		// int.Parse throw.
-		int num = (pattern.Length > 1) ? int.Parse(pattern.Substring(1), CultureInfo.InvariantCulture) : this.context.DecimalPlaces;
+		int precision = (pattern.Length > 1) ? int.Parse(pattern.Substring(1), CultureInfo.InvariantCulture) : this.context.DecimalPlaces;
 		switch (pattern[0])
 		{
 		case 'C':
 		case 'c':
-			this.BuildCurrency(num);
+			this.BuildCurrency(precision);
 			return;
 		case 'D':
 		case 'd':
-			this.BuildDecimal(num);
+			this.BuildDecimal(precision);
 			return;
 		case 'E':
 		case 'e':
-			this.BuildExponential(num, pattern[0] == 'E');
+			this.BuildExponential(precision, pattern[0] == 'E');
 			return;
 		case 'F':
 		case 'f':
-			this.BuildFixed(num);
+			this.BuildFixed(precision);
 			return;
 		case 'G':
 		case 'g':
-			this.BuildGeneral(num, pattern[0] == 'G');
+			this.BuildGeneral(precision, pattern[0] == 'G');
 			return;
 		case 'N':
 		case 'n':
-			this.BuildNumber(num);
+			this.BuildNumber(precision);
 			return;
 		case 'P':
 		case 'p':
-			this.BuildPercent(num);
+			this.BuildPercent(precision);
 			return;
 		case 'X':
 		case 'x':
-			this.BuildHex(num, pattern[0] == 'X');
+			this.BuildHex(precision, pattern[0] == 'X');
 			return;
 		}
 	}
