@@ -64,9 +64,9 @@ internal partial class InputTextRangeProvider : ITextRangeProvider
 			return 0;
 		}
 		InputTextRangeProvider obj = (InputTextRangeProvider)targetRange;
-		int num = ((endpoint != TextPatternRangeEndpoint.Start) ? itemEnd : itemStart);
+		int offset = ((endpoint != TextPatternRangeEndpoint.Start) ? itemEnd : itemStart);
 		int value = ((targetEndpoint != TextPatternRangeEndpoint.Start) ? obj.itemEnd : obj.itemStart);
-		return num.CompareTo(value);
+		return offset.CompareTo(value);
 	}
 
 	public void ExpandToEnclosingUnit(TextUnit unit)
@@ -97,42 +97,42 @@ internal partial class InputTextRangeProvider : ITextRangeProvider
 		// to the start of the text when nothing follows.
 		if (!backward)
 		{
-			int num = text.IndexOf(searchText, itemEnd, (!ignoreCase) ? StringComparison.CurrentCulture : StringComparison.CurrentCultureIgnoreCase);
-			if (num >= 0)
+			int forwardMatch = text.IndexOf(searchText, itemEnd, (!ignoreCase) ? StringComparison.CurrentCulture : StringComparison.CurrentCultureIgnoreCase);
+			if (forwardMatch >= 0)
 			{
-				return new InputTextRangeProvider(text, num, num + searchText.Length, control, controlRect);
+				return new InputTextRangeProvider(text, forwardMatch, forwardMatch + searchText.Length, control, controlRect);
 			}
-			num = text.IndexOf(searchText, (!ignoreCase) ? StringComparison.CurrentCulture : StringComparison.CurrentCultureIgnoreCase);
-			if (num >= 0)
+			forwardMatch = text.IndexOf(searchText, (!ignoreCase) ? StringComparison.CurrentCulture : StringComparison.CurrentCultureIgnoreCase);
+			if (forwardMatch >= 0)
 			{
-				return new InputTextRangeProvider(text, num, num + searchText.Length, control, controlRect);
+				return new InputTextRangeProvider(text, forwardMatch, forwardMatch + searchText.Length, control, controlRect);
 			}
 			return null;
 		}
-		int num2 = text.IndexOf(searchText, (!ignoreCase) ? StringComparison.CurrentCulture : StringComparison.CurrentCultureIgnoreCase);
-		if (num2 == -1)
+		int match = text.IndexOf(searchText, (!ignoreCase) ? StringComparison.CurrentCulture : StringComparison.CurrentCultureIgnoreCase);
+		if (match == -1)
 		{
 			return null;
 		}
 		// If the first match begins after itemStart, no match comes before the range, so the
 		// search wraps to the last match in the text.
-		if (num2 > itemStart)
+		if (match > itemStart)
 		{
-			num2 = text.LastIndexOf(searchText, (!ignoreCase) ? StringComparison.CurrentCulture : StringComparison.CurrentCultureIgnoreCase);
-			return new InputTextRangeProvider(text, num2, num2 + searchText.Length, control, controlRect);
+			match = text.LastIndexOf(searchText, (!ignoreCase) ? StringComparison.CurrentCulture : StringComparison.CurrentCultureIgnoreCase);
+			return new InputTextRangeProvider(text, match, match + searchText.Length, control, controlRect);
 		}
 		// Otherwise it walks forward through matches and keeps the last one starting at or before
 		// itemStart. Example: "a b a b a", search "a", itemStart 4 gives 4.
 		while (true)
 		{
-			int num3 = (num2 < text.Length) ? text.IndexOf(searchText, num2 + 1, (!ignoreCase) ? StringComparison.CurrentCulture : StringComparison.CurrentCultureIgnoreCase) : -1;
-			if (num3 > itemStart || num3 == -1)
+			int nextMatch = (match < text.Length) ? text.IndexOf(searchText, match + 1, (!ignoreCase) ? StringComparison.CurrentCulture : StringComparison.CurrentCultureIgnoreCase) : -1;
+			if (nextMatch > itemStart || nextMatch == -1)
 			{
 				break;
 			}
-			num2 = num3;
+			match = nextMatch;
 		}
-		return new InputTextRangeProvider(text, num2, num2 + searchText.Length, control, controlRect);
+		return new InputTextRangeProvider(text, match, match + searchText.Length, control, controlRect);
 	}
 
 	public double[] GetBoundingRectangles()
