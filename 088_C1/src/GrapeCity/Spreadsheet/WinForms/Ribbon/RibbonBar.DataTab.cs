@@ -342,7 +342,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         /// otherwise the cached state is invalidated so it is rebuilt when the tab is shown.
         /// IsUpdatingState is set for the whole run and cleared on every path at the end.
         /// </summary>
-        private void OnStateChanged2(GrapeCity.Spreadsheet.UI.StateEventArgs e)
+        private void OnDataTabStateChanged(GrapeCity.Spreadsheet.UI.StateEventArgs e)
         {
             IsUpdatingState = true;
             RibbonTabItem orInsert = FindTabContainer(RibbonTabType.Data, true);

@@ -241,7 +241,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
         /// group's visibility may have changed, which only the active cell or its formula can
         /// affect.
         /// </summary>
-        private void OnStateChanged3(GrapeCity.Spreadsheet.UI.StateEventArgs spreadState)
+        private void OnFormulasTabStateChanged(GrapeCity.Spreadsheet.UI.StateEventArgs spreadState)
         {
             bool flag1 = spreadState.RefreshAll;
             bool flag2 = flag1;

@@ -22,7 +22,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 		/// only invalidated and refreshed later, which skips group updates for a tab nobody can
 		/// see.
 		/// </summary>
-		private void UpdateRibbonState2(GrapeCity.Spreadsheet.UI.StateEventArgs a)
+		private void UpdateInsertTabState(GrapeCity.Spreadsheet.UI.StateEventArgs a)
 		{
 			// IsUpdatingState stays true for the whole refresh so that handlers raised by toggling
 			// controls can tell the change came from code. It is not reset if an exception escapes

@@ -313,7 +313,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon {
 			tab.Groups.Add(group);
 		}
 
-		private void OnStateChanged4(GrapeCity.Spreadsheet.UI.StateEventArgs e) {
+		private void OnReviewTabStateChanged(GrapeCity.Spreadsheet.UI.StateEventArgs e) {
 			// The flag covers the whole update, so item changes made here can be told apart from
 			// user actions.
 			this.IsUpdatingState = true;

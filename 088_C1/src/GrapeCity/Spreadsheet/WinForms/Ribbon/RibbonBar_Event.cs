@@ -464,16 +464,16 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                                     UpdateRibbonState(args);
                                     break;
                                 case RibbonTabType.Insert:
-                                    UpdateRibbonState2(args);
+                                    UpdateInsertTabState(args);
                                     break;
                                 case RibbonTabType.PageLayout:
                                     UpdatePageLayoutTab(args);
                                     break;
                                 case RibbonTabType.Formulas:
-                                    OnStateChanged3(args);
+                                    OnFormulasTabStateChanged(args);
                                     break;
                                 case RibbonTabType.Review:
-                                    OnStateChanged4(args);
+                                    OnReviewTabStateChanged(args);
                                     break;
                                 case RibbonTabType.View:
                                     OnWorksheetStateChanged(args);
@@ -482,7 +482,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                                     UpdateDeveloperTabState(args);
                                     break;
                                 case RibbonTabType.Data:
-                                    OnStateChanged2(args);
+                                    OnDataTabStateChanged(args);
                                     break;
                                 case RibbonTabType.Settings:
                                     // The Settings tab is refreshed only on a full refresh. For
