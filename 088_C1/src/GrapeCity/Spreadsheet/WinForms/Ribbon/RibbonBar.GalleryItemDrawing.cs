@@ -627,9 +627,9 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             RibbonTab tab = new RibbonTab(RibbonTabType.Slicer, "Slicer");
             AddSlicerGroup(tab);
             AddSlicerStylesGroup(tab, a);
-            RibbonGroup rg5 = CreateArrangeGroup2(tab, a);
+            RibbonGroup rg5 = CreateSlicerArrangeGroup(tab, a);
             CreateButtonsGroup(tab, a);
-            CreateSizeGroup2(tab, a);
+            CreateSlicerSizeGroup(tab, a);
             if (a == null) a = CreateRibbonResources();
             a.ApplyTabResources(tab.Core);
             RibbonSplitButton rsb1 = (RibbonSplitButton)rg5.Items["BringForward"];

@@ -484,7 +484,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 			}
 		}
 
-		RibbonGroup CreateArrangeGroup2(RibbonTab tab, RibbonResourceManager loader)
+		RibbonGroup CreateSlicerArrangeGroup(RibbonTab tab, RibbonResourceManager loader)
 		{
 			var group = new RibbonGroup("Arrange");
 			group.ResourceKeyBase = "PageLayout";
@@ -521,7 +521,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 			tab.Groups.Add(group);
 		}
 		
-		void CreateSizeGroup2(RibbonTab tab, RibbonResourceManager loader)
+		void CreateSlicerSizeGroup(RibbonTab tab, RibbonResourceManager loader)
 		{
 			var group = new RibbonGroup("Size");
 			group.ResourceKeyBase = "PictureFormat";
