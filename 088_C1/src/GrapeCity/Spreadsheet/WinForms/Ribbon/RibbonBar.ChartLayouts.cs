@@ -104,7 +104,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             RibbonButton button35 = new RibbonButton(names[n]);
             button35.OwnerDraw = true;
             button35.NativeButton.MeasureItem += new EventHandler<C1.Win.Ribbon.MeasureItemEventArgs>(MeasureGalleryItem);
-            button35.NativeButton.DrawItem += new EventHandler<C1.Win.Ribbon.DrawItemEventArgs>(DrawGalleryItem2);
+            button35.NativeButton.DrawItem += new EventHandler<C1.Win.Ribbon.DrawItemEventArgs>(DrawChartElementMenuItem);
             if (props != null)
             {
               // The DataLabels row has 14 parameters for its 14 names. "Above"/"Below" reuse the
@@ -141,7 +141,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
       e.ItemHeight = IconSize;
     }
 
-    private void DrawGalleryItem2(object sender, C1.Win.Ribbon.DrawItemEventArgs e)
+    private void DrawChartElementMenuItem(object sender, C1.Win.Ribbon.DrawItemEventArgs e)
     {
       // A new Font is built from the event font and disposed after drawing, so the event's own
       // Font is never disposed here.

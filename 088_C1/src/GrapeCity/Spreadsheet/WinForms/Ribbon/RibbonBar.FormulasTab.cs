@@ -31,7 +31,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
                 gallery.CommandName = "InsertFunction";
                 gallery.ItemSize = new Size(150, 30);
                 gallery.NativeGallery.OwnerDraw = true;
-                gallery.NativeGallery.DrawItem += this.DrawGalleryItem3;
+                gallery.NativeGallery.DrawItem += this.DrawFunctionGalleryItem;
                 var items = gallery.Items;
                 foreach (var index in functions[i])
                 {
@@ -55,7 +55,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             }
         }
 
-        private void DrawGalleryItem3(object sender, C1.Win.Ribbon.DrawItemEventArgs e)
+        private void DrawFunctionGalleryItem(object sender, C1.Win.Ribbon.DrawItemEventArgs e)
         {
             var item = (GalleryItemModel)e.Item;
             e.DrawBackground();
