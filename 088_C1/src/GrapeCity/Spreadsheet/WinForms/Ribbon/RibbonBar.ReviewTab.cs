@@ -58,7 +58,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon {
 		private RibbonTab CreateReviewTab(RibbonResourceManager resourceManager, bool isGrouped) {
 			RibbonTab tab = new RibbonTab(RibbonTabType.Review, "Review");
 			if (!isGrouped) {
-				AddCommentsGroup2(tab, resourceManager);
+				AddThreadedCommentsGroup(tab, resourceManager);
 				AddNotesGroup(tab, resourceManager);
 				AddProtectGroup(tab, resourceManager);
 			}
@@ -71,7 +71,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon {
 			return spreadView != null && (spreadView.IsPinnedColumnAvailable() || spreadView.IsPinnedRowAvailable());
 		}
 
-		private void AddCommentsGroup2(RibbonTab tab, ComponentResourceManager manager) {
+		private void AddThreadedCommentsGroup(RibbonTab tab, ComponentResourceManager manager) {
 			// Threaded comment commands exist only with the enhanced shape engine. Without it the
 			// Review tab has no Comments group, and its update returns early.
 			if (!this.spreadControl.Features.EnhancedShapeEngine) return;
@@ -328,7 +328,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon {
 					// shape events only when the selection changed. Worksheet events always
 					// refresh every group.
 					if (csea.Comment) {
-						UpdateCommentsGroup2(reviewTab);
+						UpdateThreadedCommentsGroup(reviewTab);
 					}
 				} else if (e is WorksheetStateEventArgs) {
 					refreshAll = true;
@@ -336,14 +336,14 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon {
 					DrawingObjectStateEventArgs saea = e as DrawingObjectStateEventArgs;
 					if (saea != null) {
 						if (saea.Selection) {
-							UpdateCommentsGroup2(reviewTab);
+							UpdateThreadedCommentsGroup(reviewTab);
 						}
 					} else {
 						refreshAll = e.RefreshAll;
 					}
 				}
 				if (refreshAll) {
-					UpdateCommentsGroup2(reviewTab);
+					UpdateThreadedCommentsGroup(reviewTab);
 					UpdateProtectGroup(reviewTab);
 					UpdateNotesGroup(reviewTab);
 				}
@@ -391,7 +391,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon {
 			}
 		}
 
-		private void UpdateCommentsGroup2(RibbonTabItem reviewTab) {
+		private void UpdateThreadedCommentsGroup(RibbonTabItem reviewTab) {
 			int nIndex = reviewTab.Groups.IndexOf("Comments");
 			if (nIndex == -1) {
 				return;
