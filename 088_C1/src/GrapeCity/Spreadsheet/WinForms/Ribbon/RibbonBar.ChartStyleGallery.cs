@@ -938,7 +938,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
       return workbook.WorkbookSet.CommandManager.Execute(command, (Workbook) workbook, true).Success;
     }
 
-    private void AddDataGroup2(RibbonTab tab, global::RibbonResourceManager res)
+    private void AddEnhancedChartDataGroup(RibbonTab tab, global::RibbonResourceManager res)
     {
       RibbonGroup ribbonGroup = new RibbonGroup("Data");
       ribbonGroup.Items.Add((RibbonItem) new RibbonButton("SwitchRowColumn")

@@ -928,7 +928,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
             RibbonTab ribbonTab = new RibbonTab(RibbonTabType.ChartDesignEnhanced, "ChartDesign");
             AddChartLayoutsGroup(ribbonTab, storage);
             AddChartStylesGroup(ribbonTab, storage);
-            AddDataGroup2(ribbonTab, storage);
+            AddEnhancedChartDataGroup(ribbonTab, storage);
             if (storage == null)
                 storage = CreateRibbonResources();
             storage.ApplyTabResources(ribbonTab.Core);
