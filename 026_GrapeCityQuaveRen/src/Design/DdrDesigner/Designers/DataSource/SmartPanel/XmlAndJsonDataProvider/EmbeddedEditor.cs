@@ -42,22 +42,22 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource.SmartPanel.
 	{
 		private readonly XmlAndJsonConnectionBuilder _connectionBuilder;
 		private readonly string _dataPropertyName;
-		private readonly string _dradeVopertyName;
+		private readonly string _filePropertyName;
 		protected TextBoxEx _tbData;
 		private PanelEx _panel;
 		private string _fileToEmbed;
 		private TypedValueEditor _editor;
 		private ComponentProperty _dataProperty;
-		private ComponentProperty _dradeVoperty;
+		private ComponentProperty _fileProperty;
 		private string _fileSourceTextBuffer;
 
-		public EmbeddedEditor(IServiceProvider serviceProvider, XmlAndJsonConnectionBuilder connectionBuilder, string dataPropertyName, string dradeVopertyName) : base(serviceProvider, "")
+		public EmbeddedEditor(IServiceProvider serviceProvider, XmlAndJsonConnectionBuilder connectionBuilder, string dataPropertyName, string filePropertyName) : base(serviceProvider, "")
 		{
 			_connectionBuilder = connectionBuilder;
 			_dataPropertyName = dataPropertyName;
-			_dradeVopertyName = dradeVopertyName;
+			_filePropertyName = filePropertyName;
 			_dataProperty = ComponentProperty.Create(_connectionBuilder, _dataPropertyName);
-			_dradeVoperty = ComponentProperty.Create(_connectionBuilder, _dradeVopertyName);
+			_fileProperty = ComponentProperty.Create(_connectionBuilder, _filePropertyName);
 
 			InitializeComponents();
 			ProviderType = connectionBuilder.ProviderType;
@@ -74,7 +74,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource.SmartPanel.
 				_tbData.Text = null;
 			}
 			_dataProperty = null;
-			_dradeVoperty = null;
+			_fileProperty = null;
 			_fileSourceTextBuffer = null;
 			base.Dispose(disposing);
 		}
@@ -89,9 +89,9 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource.SmartPanel.
 			{
 				_tbData.Text = (string)_dataProperty.GetValue();
 			}
-			else if (eventArgs.PropertyName == _dradeVopertyName)
+			else if (eventArgs.PropertyName == _filePropertyName)
 			{
-				FileToEmbed = (string)_dradeVoperty.GetValue();
+				FileToEmbed = (string)_fileProperty.GetValue();
 				// The editor is rebound so that it shows the new FileToEmbed value.
 				_editor.ComponentProperty = ComponentProperty.Create(this, nameof(FileToEmbed));
 			}
@@ -223,19 +223,19 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource.SmartPanel.
 					// The file property is written only after a successful read. IO and web
 					// failures clear both the text and the file property. Other exceptions
 					// propagate.
-					_dradeVoperty.SetValue(value);
+					_fileProperty.SetValue(value);
 				}
 				catch (IOException)
 				{
 					_tbData.Enabled = true;
 					_tbData.Text = string.Empty;
-					_dradeVoperty.SetValue(string.Empty);
+					_fileProperty.SetValue(string.Empty);
 				}
 				catch (WebException)
 				{
 					_tbData.Enabled = true;
 					_tbData.Text = string.Empty;
-					_dradeVoperty.SetValue(string.Empty);
+					_fileProperty.SetValue(string.Empty);
 				}
 			}
 		}

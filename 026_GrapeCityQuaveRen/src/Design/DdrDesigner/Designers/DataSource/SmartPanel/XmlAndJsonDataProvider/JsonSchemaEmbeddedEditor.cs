@@ -11,8 +11,8 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource.SmartPanel.
 	{
 		private readonly ToolTip _tooltip;
 		private bool _tooltipIsShown;
-		public JsonSchemaEmbeddedEditor(IServiceProvider serviceProvider, XmlAndJsonConnectionBuilder connectionBuilder, string dataPropertyName, string dradeVopertyName)
-			: base(serviceProvider, connectionBuilder, dataPropertyName, dradeVopertyName)
+		public JsonSchemaEmbeddedEditor(IServiceProvider serviceProvider, XmlAndJsonConnectionBuilder connectionBuilder, string dataPropertyName, string filePropertyName)
+			: base(serviceProvider, connectionBuilder, dataPropertyName, filePropertyName)
 		{
 			_tooltip = new ToolTip();
 			MouseMove += OnEmbeddedEditorMouseMove;

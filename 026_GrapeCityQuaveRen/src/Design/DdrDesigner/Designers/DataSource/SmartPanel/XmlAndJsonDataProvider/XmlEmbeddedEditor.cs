@@ -8,10 +8,10 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource.SmartPanel.
 	internal sealed class XmlEmbeddedEditor : EmbeddedEditor
 	{
 		public XmlEmbeddedEditor(IServiceProvider serviceProvider, XmlAndJsonConnectionBuilder connectionBuilder, string dataPropertyName,
-								 string dradeVopertyName, string xsltDradeVopertyName)
-			: base(serviceProvider, connectionBuilder, dataPropertyName, dradeVopertyName)
+								 string filePropertyName, string xsltFilePropertyName)
+			: base(serviceProvider, connectionBuilder, dataPropertyName, filePropertyName)
 		{
-			var xsltControl = AddEditor(DataSourceSmartPanel.ConnectionEditor_SelectXsltFileOrUrl, connectionBuilder, xsltDradeVopertyName);
+			var xsltControl = AddEditor(DataSourceSmartPanel.ConnectionEditor_SelectXsltFileOrUrl, connectionBuilder, xsltFilePropertyName);
 			// Docked at the bottom, below the embedded data editor.
 			xsltControl.Dock = System.Windows.Forms.DockStyle.Bottom;
 
@@ -21,7 +21,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource.SmartPanel.
 			if (notifier != null)
 				notifier.PropertyChanged += (sender, args) =>
 				   {
-					   if (args.PropertyName == xsltDradeVopertyName)
+					   if (args.PropertyName == xsltFilePropertyName)
 						   xsltControl.UpdateValue();
 				   };
 		}

@@ -8,10 +8,10 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource.SmartPanel.
 {
 	internal sealed class XmlExternalEditor : ExternalEditor
 	{
-		public XmlExternalEditor(IServiceProvider serviceProvider, XmlAndJsonConnectionBuilder connectionBuilder, string dradeVopertyName, string xsltDradeVopertyName)
-			: base(serviceProvider, connectionBuilder, dradeVopertyName)
+		public XmlExternalEditor(IServiceProvider serviceProvider, XmlAndJsonConnectionBuilder connectionBuilder, string filePropertyName, string xsltFilePropertyName)
+			: base(serviceProvider, connectionBuilder, filePropertyName)
 		{
-			var xsltFileControl = AddEditor(DataSourceSmartPanel.ConnectionEditor_SelectXsltFileOrUrl, connectionBuilder, xsltDradeVopertyName);
+			var xsltFileControl = AddEditor(DataSourceSmartPanel.ConnectionEditor_SelectXsltFileOrUrl, connectionBuilder, xsltFilePropertyName);
 			// Z-order decides docking. Bringing the control to the front docks it last, so it sits
 			// below any other controls docked at the top.
 			xsltFileControl.BringToFront();
@@ -22,7 +22,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource.SmartPanel.
 			if (notifier != null)
 				notifier.PropertyChanged += (sender, args) =>
 						{
-							if (args.PropertyName == xsltDradeVopertyName)
+							if (args.PropertyName == xsltFilePropertyName)
 								xsltFileControl.UpdateValue();
 						};
 		}

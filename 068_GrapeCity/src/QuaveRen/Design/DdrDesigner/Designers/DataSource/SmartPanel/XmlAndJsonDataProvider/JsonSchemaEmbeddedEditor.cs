@@ -8,8 +8,8 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource.SmartPanel.
 	/// </summary>
 	internal class JsonSchemaEmbeddedEditor : EmbeddedEditor
 	{
-		public JsonSchemaEmbeddedEditor(IServiceProvider serviceProvider, XmlAndJsonConnectionBuilder connectionBuilder, string dataPropertyName, string dradeVopertyName)
-			: base(serviceProvider, connectionBuilder, dataPropertyName, dradeVopertyName)
+		public JsonSchemaEmbeddedEditor(IServiceProvider serviceProvider, XmlAndJsonConnectionBuilder connectionBuilder, string dataPropertyName, string filePropertyName)
+			: base(serviceProvider, connectionBuilder, dataPropertyName, filePropertyName)
 		{
 			_tooltip = new ToolTip();
 

@@ -7,11 +7,11 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource.SmartPanel.
 {
 	internal sealed class XmlEmbeddedEditor : EmbeddedEditor
 	{
-		public XmlEmbeddedEditor(IServiceProvider serviceProvider, XmlAndJsonConnectionBuilder connectionBuilder, string dataPropertyName, string dradeVopertyName, string xsltDradeVopertyName)
-			: base(serviceProvider, connectionBuilder, dataPropertyName, dradeVopertyName)
+		public XmlEmbeddedEditor(IServiceProvider serviceProvider, XmlAndJsonConnectionBuilder connectionBuilder, string dataPropertyName, string filePropertyName, string xsltFilePropertyName)
+			: base(serviceProvider, connectionBuilder, dataPropertyName, filePropertyName)
 		{
 			// Docked at the bottom, below the embedded data box.
-			var xsltFileEditor = AddEditor(Resources.DataSourceSmartPanel.ConnectionEditor_SelectXsltFileOrUrl, connectionBuilder, xsltDradeVopertyName);
+			var xsltFileEditor = AddEditor(Resources.DataSourceSmartPanel.ConnectionEditor_SelectXsltFileOrUrl, connectionBuilder, xsltFilePropertyName);
 			xsltFileEditor.Dock = DockStyle.Bottom;
 
 			INotifyPropertyChanged notifier = connectionBuilder;
@@ -21,7 +21,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource.SmartPanel.
 				// connection string is parsed. Other property names are ignored.
 				notifier.PropertyChanged += (sender, args) =>
 				{
-					if (args.PropertyName == xsltDradeVopertyName)
+					if (args.PropertyName == xsltFilePropertyName)
 						xsltFileEditor.UpdateValue();
 				};
 			}

@@ -7,11 +7,11 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource.SmartPanel.
 {
 	internal sealed class XmlExternalEditor : ExternalEditor
 	{
-		public XmlExternalEditor(IServiceProvider serviceProvider, XmlAndJsonConnectionBuilder connectionBuilder, string dradeVopertyName,
-			string xsltDradeVopertyName)
-			: base(serviceProvider, connectionBuilder, dradeVopertyName)
+		public XmlExternalEditor(IServiceProvider serviceProvider, XmlAndJsonConnectionBuilder connectionBuilder, string filePropertyName,
+			string xsltFilePropertyName)
+			: base(serviceProvider, connectionBuilder, filePropertyName)
 		{
-			var xsltFileEditor = AddEditor(Resources.DataSourceSmartPanel.ConnectionEditor_SelectXsltFileOrUrl, connectionBuilder, xsltDradeVopertyName);
+			var xsltFileEditor = AddEditor(Resources.DataSourceSmartPanel.ConnectionEditor_SelectXsltFileOrUrl, connectionBuilder, xsltFilePropertyName);
 			// Windows Forms docks controls by z-order, so bringing this to the front sets where it
 			// lands among other top-docked controls.
 			xsltFileEditor.BringToFront();
@@ -24,7 +24,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource.SmartPanel.
 				// connection string is parsed.
 				notifier.PropertyChanged += (sender, args) =>
 				{
-					if (args.PropertyName == xsltDradeVopertyName)
+					if (args.PropertyName == xsltFilePropertyName)
 						xsltFileEditor.UpdateValue();
 				};
 			}
