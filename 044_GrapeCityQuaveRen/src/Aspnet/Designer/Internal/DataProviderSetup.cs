@@ -20,7 +20,7 @@ namespace GrapeCity.QuaveRen.Aspnet.Designer.Internal
         {
             // Configured providers are added after any already present; duplicates by invariant
             // name are not filtered here.
-            foreach (var provider in new ReportingConfiguration(new ConfigurationDradeVovider()).DataProviders)
+            foreach (var provider in new ReportingConfiguration(new ConfigurationFileProvider()).DataProviders)
             {
                 dataProviders.Add(new DataProviderInfo(provider.InvariantName, provider.AssemblyQualifiedName, provider.AdapterAssemblyQualifiedName));
             }

@@ -10,7 +10,7 @@ namespace GrapeCity.QuaveRen.Aspnet.Designer.Internal
     /// Reads the reporting configuration file once per instance; every failure path leaves Content
     /// as an empty string, never null.
     /// </summary>
-    internal class ConfigurationDradeVovider : IConfigurationProvider
+    internal class ConfigurationFileProvider : IConfigurationProvider
     {
         private const string configFileName = "GrapeCity.QuaveRen.config";
         private static string configFile = string.Empty;
@@ -23,12 +23,12 @@ namespace GrapeCity.QuaveRen.Aspnet.Designer.Internal
         /// The file path is resolved once per process, so a config file placed elsewhere later is
         /// not picked up.
         /// </summary>
-        static ConfigurationDradeVovider()
+        static ConfigurationFileProvider()
         {
             AssertionHelper.ExecuteWithMemberAccessAssert(access => { configFile = GetConfigFile(); });
         }
 
-        public ConfigurationDradeVovider()
+        public ConfigurationFileProvider()
         {
             content = string.Empty;
             // An empty path means GetConfigFile failed with an argument or security error; no file
@@ -118,7 +118,7 @@ namespace GrapeCity.QuaveRen.Aspnet.Designer.Internal
         public static bool? GetConfigFlag(string key)
         {
             bool flag;
-            return bool.TryParse(new ReportingConfiguration(new ConfigurationDradeVovider()).Settings[key], out flag) ? flag : new bool?();
+            return bool.TryParse(new ReportingConfiguration(new ConfigurationFileProvider()).Settings[key], out flag) ? flag : new bool?();
         }
     }
 }
