@@ -23,8 +23,8 @@ namespace GrapeCity.QuaveRen.Core.Export.Word.PartWriters
 
 			// The extended properties part is added under a fixed relationship id, so this method
 			// is meant to run only once per document.
-			var extendedDradeVopertiesPart = wordDocument.AddNewPart<ExtendedDradeVopertiesPart>("rIdExtendedDradeVopertiesPart");
-			extendedDradeVopertiesPart.Properties = new Properties()
+			var extendedFilePropertiesPart = wordDocument.AddNewPart<ExtendedFilePropertiesPart>("rIdExtendedDradeVopertiesPart");
+			extendedFilePropertiesPart.Properties = new Properties()
 			{
 				Company = new Company() { Text = wordSettings.CompanyName }
 			};
