@@ -24,7 +24,7 @@ namespace GrapeCity.QuaveRen.Design
 
 	/// <summary>
 	/// The Designer's open-report dialog with its extra ways to open a file (the "open as library" choice).
-	/// Written from its caller (Designer.2.cs): the extra choices need the Windows file dialog's customization
+	/// Written from its caller (Designer.Reports.cs): the extra choices need the Windows file dialog's customization
 	/// interface, which Windows Forms doesn't offer; this shows the plain dialog, and <c>selectedIndex</c> stays -1
 	/// (no extra choice: the file opens as a report).
 	/// </summary>
