@@ -27,7 +27,7 @@ namespace GrapeCity.QuaveRen.Design.DesignerHost
 	}
 
 	/// <summary>
-	/// The section designer's copy and paste of tray components (Designer.3.cs registers it, ReportComponentTray
+	/// The section designer's copy and paste of tray components (Designer.Services.cs registers it, ReportComponentTray
 	/// calls it). Written from its callers: a component is written as its type, its name and the values of the
 	/// properties a designer saves (visible, writable, changed from their default) through their type converters;
 	/// reading it back creates the component in the host's container and sets those values. With
