@@ -1,4 +1,4 @@
-// Moved unchanged out of ReportBuilder.12.cs: another version of IndexMember (ReportBuilder.4.cs, which its callers use; it too yields
+// Moved unchanged out of ReportBuilder.CornerExpressions.cs: another version of IndexMember (ReportBuilder.Totals.cs, which its callers use; it too yields
 // only leaves); this one is called by no one but itself; left out (OtherVersions.props).
 using System.Collections.Generic;
 using System.Linq;

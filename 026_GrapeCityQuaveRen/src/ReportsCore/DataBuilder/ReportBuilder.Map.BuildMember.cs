@@ -1,4 +1,4 @@
-// Moved unchanged out of ReportBuilder.Map.cs: another version of Map.BuildMember (ReportBuilder.8.cs), reading MapMember.MemberKind/Members/Name,
+// Moved unchanged out of ReportBuilder.Map.cs: another version of Map.BuildMember (ReportBuilder.Map.SpatialData.cs), reading MapMember.MemberKind/Members/Name,
 // which the built 123 MapMember (Group, ChildMember) does not have; left out (OtherVersions.props).
 using ExpressionInfo = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo;
 using System.Collections.Generic;
