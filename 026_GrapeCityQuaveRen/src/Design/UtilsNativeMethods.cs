@@ -5,7 +5,7 @@ using System.Text;
 namespace GrapeCity.QuaveRen
 {
 	/// <summary>
-	/// The declarations the designer's utilities (Design/Utils.3.cs, Utils.4.cs) and its rich text box
+	/// The declarations the designer's utilities (Design/Utils.DataBinding.cs, Utils.Fields.cs) and its rich text box
 	/// (Design/RichTextBoxFixed.cs) call: key and mouse input replay, window theme removal, the common
 	/// controls' version, the rich edit text messages and the list view's focus cue message
 	/// (Controls/ListViewWithoutFocusCues.cs). Windows only.

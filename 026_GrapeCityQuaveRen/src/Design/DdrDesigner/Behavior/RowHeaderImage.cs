@@ -46,7 +46,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Behavior
 			LeftBottom,
 			RightTop,
 			RightBottom,
-			// The table designer's names for its group rows' captions (TableDesigner.5.cs): under or over the group
+			// The table designer's names for its group rows' captions (TableDesigner.GridUIAdapter.cs): under or over the group
 			// image, or in its top-left corner (LeftTop).
 			BelowImage,
 			AboveImage,
