@@ -1,4 +1,4 @@
-// Moved unchanged out of Cl_.cs (the renderers there are not built yet): the snapshot serializer names this class.
+// Moved unchanged out of DataVisualizerRenderer.cs (the renderers there are not built yet): the snapshot serializer names this class.
 using System;
 using System.Drawing;
 using GrapeCity.QuaveRen.Core.Rendering.Charts;
