@@ -2737,7 +2737,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 			}
 
 			// Permits calculated fields to appear first in possible expression of the given
-			// calculated field. issue 6292, 6516
+			// calculated field.
 			if (field != null && field.cookie == -2)
 				field.expressionString = str;
 			fieldsInUse.Clear(); fieldsInUse = null;
