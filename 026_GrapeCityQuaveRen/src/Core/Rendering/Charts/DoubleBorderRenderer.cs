@@ -94,8 +94,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
             secondLine[3].X = end.X + firstLineWidth + firstLastPointOffset;
             secondLine[3].Y = end.Y - (float)(boxInfo.BorderWidths[2] * 0.65);
 
-            var result = new Tuple<PointF[], PointF[]>(firstLine, secondLine);
-            return result;
+            return new Tuple<PointF[], PointF[]>(firstLine, secondLine);
         }
 
         /// <summary>
@@ -137,8 +136,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
             secondLine[3].X = end.X - firstLineWidth - firstLastPointOffset;
             secondLine[3].Y = end.Y - (float)(boxInfo.BorderWidths[2] * 0.65);
 
-            var result = new Tuple<PointF[], PointF[]>(firstLine, secondLine);
-            return result;
+            return new Tuple<PointF[], PointF[]>(firstLine, secondLine);
         }
 
         /// <summary>
@@ -180,8 +178,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
             secondLine[3].X = end.X - (float)(boxInfo.BorderWidths[1] * 0.65);
             secondLine[3].Y = end.Y + firstLineWidth + firstLastPointOffset;
 
-            var result = new Tuple<PointF[], PointF[]>(firstLine, secondLine);
-            return result;
+            return new Tuple<PointF[], PointF[]>(firstLine, secondLine);
         }
 
         /// <summary>
@@ -223,8 +220,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
             secondLine[3].X = end.X - (float)(boxInfo.BorderWidths[1] * 0.65);
             secondLine[3].Y = end.Y - firstLineWidth - firstLastPointOffset;
 
-            var result = new Tuple<PointF[], PointF[]>(firstLine, secondLine);
-            return result;
+            return new Tuple<PointF[], PointF[]>(firstLine, secondLine);
         }
 
         #endregion
