@@ -166,8 +166,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart
 		private CommandStatus OnDelete(ICollection paramsIn, out ICollection paramsOut)
 		{
 			paramsOut = null;
-			var result = RemovePlotEncodingsSelectedItem();
-			return result;
+			return RemovePlotEncodingsSelectedItem();
 		}
 
 		private CommandState UpdateDeleteCommandStatus(int cookie)
@@ -197,8 +196,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart
 		private CommandStatus OnDeleteValue(ICollection paramsIn, out ICollection paramsOut)
 		{
 			paramsOut = null;
-			var result = RemovePlotEncodingsSelectedItem();
-			return result;
+			return RemovePlotEncodingsSelectedItem();
 		}
 
 		[UICommand("5A7F6AA2-6474-4897-AB24-DEAA14C3926F", 4177, "UpdateSelectedItemCommandStatus")]
@@ -216,8 +214,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart
 		private CommandStatus OnDeleteCategory(ICollection paramsIn, out ICollection paramsOut)
 		{
 			paramsOut = null;
-			var result = RemovePlotEncodingsSelectedItem();
-			return result;
+			return RemovePlotEncodingsSelectedItem();
 		}
 
 		[UICommand("5A7F6AA2-6474-4897-AB24-DEAA14C3926F", 4181, "UpdateSelectedItemCommandStatus")]
@@ -234,8 +231,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart
 		private CommandStatus OnDeleteDetail(ICollection paramsIn, out ICollection paramsOut)
 		{
 			paramsOut = null;
-			var result = RemovePlotEncodingsSelectedItem();
-			return result;
+			return RemovePlotEncodingsSelectedItem();
 		}
 
 		[UICommand("5A7F6AA2-6474-4897-AB24-DEAA14C3926F", 4183, "UpdateSelectedItemCommandStatus")]
@@ -250,8 +246,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart
 		private CommandStatus OnDeleteColor(ICollection paramsIn, out ICollection paramsOut)
 		{
 			paramsOut = null;
-			var result = RemovePlotEncodingsSelectedItem();
-			return result;
+			return RemovePlotEncodingsSelectedItem();
 		}
 
 		[UICommand("5A7F6AA2-6474-4897-AB24-DEAA14C3926F", 4185, "UpdateSelectedItemCommandStatus")]
@@ -266,8 +261,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart
 		private CommandStatus OnDeleteShape(ICollection paramsIn, out ICollection paramsOut)
 		{
 			paramsOut = null;
-			var result = RemovePlotEncodingsSelectedItem();
-			return result;
+			return RemovePlotEncodingsSelectedItem();
 		}
 
 		[UICommand("5A7F6AA2-6474-4897-AB24-DEAA14C3926F", 4193, "UpdateSelectedItemCommandStatus")]
@@ -282,8 +276,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart
 		private CommandStatus OnDeleteSize(ICollection paramsIn, out ICollection paramsOut)
 		{
 			paramsOut = null;
-			var result = RemovePlotEncodingsSelectedItem();
-			return result;
+			return RemovePlotEncodingsSelectedItem();
 		}
 
 		private CommandState UpdateSelectedItemCommandStatus(int cookie)
