@@ -218,8 +218,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Barcode
             // Encoding.GetEncoding throws ArgumentException for an unknown code page (and
             // NotSupportedException on some platforms, which is not caught here); on
             // ArgumentException the UTF-8 default is used.
-            var result = Encoding.GetEncoding(encodeValue);
-            return result;
+            return Encoding.GetEncoding(encodeValue);
           }
           catch (ArgumentException ex)
           {
@@ -612,8 +611,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Barcode
           {
             // Same code-page fallback as QRCodeEncoding: an invalid number is logged and UTF-8 is
             // returned.
-            var result = Encoding.GetEncoding(encodeValue);
-            return result;
+            return Encoding.GetEncoding(encodeValue);
           }
           catch (ArgumentException)
           {
