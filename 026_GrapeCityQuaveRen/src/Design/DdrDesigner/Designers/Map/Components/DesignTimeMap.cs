@@ -434,8 +434,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map.Components
 					// Simplification applies only for a positive resolution; zero, negative and
 					// NaN values leave the provider unchanged.
 					if (!(Viewport.SimplificationResolution > 0d)) return x;
-					var result = new SimplifiedSpatialData(x, Viewport.SimplificationResolution);
-					return result;
+					return new SimplifiedSpatialData(x, Viewport.SimplificationResolution);
 				};
 				switch (definition.MapSpatialData)
 				{
