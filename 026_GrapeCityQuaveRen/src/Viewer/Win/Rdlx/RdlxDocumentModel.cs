@@ -285,8 +285,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Rdlx
                 ResourceLocator = resourceLocator,
                 ConfigurationProvider = configurationProvider
             };
-            var result = new PageDocument(report);
-            return result;
+            return new PageDocument(report);
         }
 
         /// <summary>
