@@ -39,8 +39,7 @@ namespace GrapeCity.QuaveRen.Rendering
       var ss=new SubreportService(reportStore.RootReport, reportStore,templates);
 
       //build query
-      var result = ReportBuilder.Build(new ReportBuilder.Context(reportStore.RootReport, reportStore.ResourceLocator, reportStore,ss), reportStore.RootReport, true);
-      return result;
+      return ReportBuilder.Build(new ReportBuilder.Context(reportStore.RootReport, reportStore.ResourceLocator, reportStore,ss), reportStore.RootReport, true);
     }
 
     /// <summary>
