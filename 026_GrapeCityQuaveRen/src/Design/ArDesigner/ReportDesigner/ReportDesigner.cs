@@ -1704,8 +1704,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.ReportDesigner
                     return null;
 
                 default:
-                    var result = selection.OfType<ARControl>().ToArray();
-                    return result;
+                    return selection.OfType<ARControl>().ToArray();
             }
         }
 
