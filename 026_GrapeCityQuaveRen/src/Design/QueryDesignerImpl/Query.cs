@@ -87,8 +87,7 @@ namespace GrapeCity.QuaveRen.Design.QueryDesignerImpl
                 var parser = new GrammarParser(new SqlGrammar(dialect));
                 var tree = parser.Parse(sql);
                 QueryBuilderInternal qBuilder = new QueryBuilderInternal();
-                var res = qBuilder.BuildQuery(tree);
-                return res;
+                return qBuilder.BuildQuery(tree);
             }
             catch (Exception)
             {
