@@ -650,8 +650,7 @@ namespace GrapeCity.QuaveRen.Design.ReportExplorer
         {
             if (serviceProvider == null)
                 return null;
-            var res = serviceProvider.GetService(typeof(T)) as T;
-            return res;
+            return serviceProvider.GetService(typeof(T)) as T;
         }
 
         internal IDesignerHost DesignerHost => _reportDesigner?.DesignerHost;
