@@ -38,8 +38,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.ReportParameters.Extensions
             // The data set's filters are passed along and applied to the record set during
             // evaluation.
             var cache = parametersManager.GetRecordSet(dataSet);
-            var results = ExpressionEvaluator2.EvalExpressions(cache, dataSet.Filters, expressions);
-            return results;
+            return ExpressionEvaluator2.EvalExpressions(cache, dataSet.Filters, expressions);
         }
     }
 }
