@@ -1,39 +1,39 @@
-using GrapeCity.Documents.Pdf.Spec;
-using GrapeCity.Documents.Pdf.Writer;
+using GrapeCity.Documents.PostScript;
 
 namespace GrapeCity.Documents.OpenType
 {
-  /// <summary>
-  /// Number tree with int keys written under /Nums.
-  /// </summary>
-  internal abstract class IDivOperator<E> : IndexOperator<int, E> where E : class, IPdfObject
-  {
-    private protected IDivOperator()
+    /// <summary>
+    /// Implements "idiv": integer-only division whose quotient truncates toward zero, as C# does;
+    /// for example, -7 2 idiv gives -3.
+    /// </summary>
+    internal class IDivOperator : OperatorObject
     {
-    }
+        private IDivOperator()
+            : base(PsOperatorType.IDiv, "idiv")
+        {
+        }
 
-    protected override bool TryReadKey(IPdfArray arr, int arrIndex, out int key)
-    {
-      if (arr.TryGet(arrIndex, out IPdfNumber pnSimpleTable, true))
-      {
-        // Keys are cut to int through long, so a fraction is dropped: 3.9 becomes 3.
-        key = pnSimpleTable.AsInt();
-        return true;
-      }
-      else
-      {
-        // When the entry is not a number, key is set to 0 and false is returned, so the caller
-        // must check the result before using the key.
-        key = 0;
-        return false;
-      }
-    }
+        public static readonly IDivOperator IDivOperatorInstance = new IDivOperator();
 
-    protected override void WriteKey(PdfStreamWriterBase wr, int key)
-    {
-      wr.WriteInt(key);
-    }
+        public override void Execute(PostScriptContext ctx)
+        {
+            var o2 = ctx.OperandStackProperty.Pop();
+            var o1 = ctx.OperandStackProperty.Peek();
 
-    protected override PdfName GetEntryName() => PdfName.Std.Nums;
-  }
+            var i2 = o2.Value as IntegerObject;
+            var i1 = o1.Value as IntegerObject;
+            // Real operands are rejected rather than converted.
+            if (i1 == null || i2 == null)
+                ErrorThrower.ThrowPsError(PsError.TypeCheck);
+
+            // A zero divisor raises undefinedresult before the division, so no
+            // DivideByZeroException escapes.
+            if (i2.Value == 0)
+                ErrorThrower.ThrowPsError(PsError.UndefinedResult);
+
+            // int.MinValue / -1 overflows int; whether it throws depends on the runtime's handling
+            // of that case.
+            ctx.OperandStackProperty.Replace(new PsObjectValue(i1.Value / i2.Value));
+        }
+    }
 }
