@@ -76,7 +76,7 @@ namespace GrapeCity.CalcEngine
         IsDelegate = 1L << 62,
         IsRootNode = unchecked((long)(1UL << 63)),
         // No bit left for these (all 64 are named); only tested with != 0, so 0 reads as a bit never set.
-        ToFormula = 0, // read by CalculationEngine.6 and set by no file
-        ContainsVolatileFunctionArg = 0, // read by CalculationEngine.6 and set by no file
+        ToFormula = 0, // read by CalculationEngine.AdjustFormulas and set by no file
+        ContainsVolatileFunctionArg = 0, // read by CalculationEngine.AdjustFormulas and set by no file
     }
 }

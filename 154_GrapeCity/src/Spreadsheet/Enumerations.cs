@@ -428,10 +428,10 @@ namespace GrapeCity.Spreadsheet
         FullStack,
         ProcessedInsideUntouched,
         // Named by the calculation engine, held by no node here (no calc node of these types is made):
-        // cell-based types come before DefinedName (CalculationEngine.4).
+        // cell-based types come before DefinedName (CalculationEngine.ExpressionRanges).
         DynamicArrayPending,
         DefinedName,
-        // The cell-based bound (CalculationEngine.4 tests < DefinedName before the same move to untouched).
+        // The cell-based bound (CalculationEngine.ExpressionRanges tests < DefinedName before the same move to untouched).
         Attached = DefinedName,
         ExpressionRange = DefinedName,
         MeasureQuery,
