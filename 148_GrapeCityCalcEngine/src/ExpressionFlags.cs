@@ -133,9 +133,9 @@ namespace GrapeCity.CalcEngine
         IntersectConstant = 1L << 23,
         IsRebuilding = 1L << 31,
         IsIdBased = 1L << 38,
-        // Table.4: a calculated column that refers forward holds table ids (mapped back before Move, as Table.5 does for IsIdBased).
+        // Table.InsertMoveColumns: a calculated column that refers forward holds table ids (mapped back before Move, as Table.MoveRowsRemoveColumns does for IsIdBased).
         TableCalculatedColumnSpForwardReference = IsIdBased,
-        // TableColumn: an expression holding table ids, mapped back to the table objects before it is unparsed (as Table.5 does).
+        // TableColumn: an expression holding table ids, mapped back to the table objects before it is unparsed (as Table.MoveRowsRemoveColumns does).
         DeletedId = IsIdBased,
         AlwaysDependent = 1L << 39,
         ReferencingMappedObject = 1L << 40,
