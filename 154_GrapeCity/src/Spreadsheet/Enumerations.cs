@@ -414,7 +414,7 @@ namespace GrapeCity.Spreadsheet
     internal enum CalcNodeType : byte
     {
         None,
-        /// <summary>A range in no calc node yet (ColumnData.4 queues it; its ColumnData.3 twin tests None).</summary>
+        /// <summary>A range in no calc node yet (ColumnData.CopyTo queues it; its ColumnData.SetValue twin tests None).</summary>
         Unused = None,
         ExternalVariable,
         Tracking,
