@@ -414,7 +414,7 @@ namespace GrapeCity.Spreadsheet
         CrossingBorders = 0x4000000000000000L,
         LinkingCells = unchecked((long)0x8000000000000000UL),
         // No bit is left for the names below (R0): each is set by Worksheet.cs's AllManipulationOptions
-        // (a const read by no file), or read by Worksheet.8's width/height split and set by no file:
+        // (a const read by no file), or read by Worksheet.Transpose's width/height split and set by no file:
         // 0 reads as a bit never set.
         RecalculateDependents = 0,
         NotifyChangingCurrentCell = 0,
