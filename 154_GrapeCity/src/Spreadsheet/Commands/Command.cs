@@ -1,825 +1,676 @@
-using GrapeCity.Spreadsheet.Drawing;
-using GrapeCity.Spreadsheet.Localization;
-using GrapeCity.Spreadsheet.UI;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using System.IO;
+using GrapeCity.CalcEngine;
+using GrapeCity.Spreadsheet.UI;
 
 namespace GrapeCity.Spreadsheet.Commands
 {
-    [EditorBrowsable(EditorBrowsableState.Never)]
-    public sealed class CellStyleCommand : Command
+    /// <summary>Base class of all commands.</summary>
+    public abstract class Command : IDisposable
     {
-        Reference[] _ranges;
-        Reference[] _savedRanges;
-        BuiltInStyle _builtInStyle;
-        string _styleName;
-        string _newStyleName;
-        StyleFormat _styleFormat;
-        StyleFormat _oldStyleFormat;
-        StyleAction _action;
-        Worksheet _backupSheet;
-        IncludeStyle _includeStyle;
-        IncludeStyle _oldIncludeStyle;
-        CellStyleCommand(IWorksheet worksheet, Reference[] ranges) : base(worksheet)
+        private protected Worksheet targetWorksheet;
+        internal Workbook _workbook;
+        private bool _displayException;
+        private UndoSupport _undoSupport;
+        private bool _isDisposed;
+        private bool _isUIAction = true;
+
+        /// <summary>Initializes a new instance of the Command class.</summary>
+        protected Command()
         {
-            _ranges = ranges;
-            _action = StyleAction.Apply2;
-        }
-        public static CellStyleCommand Apply(IWorksheet worksheet, Reference[] ranges, string styleName)
-        {
-            return new CellStyleCommand(worksheet, ranges) { _styleName = styleName };
-        }
-        public static CellStyleCommand Apply(IWorksheet worksheet, Reference[] ranges, BuiltInStyle style)
-        {
-            return new CellStyleCommand(worksheet, ranges) { _builtInStyle = style };
+            this.UndoSupport = UndoSupport.Supported;
         }
 
-        public CellStyleCommand(IWorkbook workbook, string styleName, StyleFormat styleFormat, string newStyleName, IncludeStyle includeStyle) : base(workbook)
+        /// <summary>Initializes a new instance of the Command class for a workbook.</summary>
+        protected Command(IWorkbook workbook)
+            : this()
         {
-            _styleName = styleName;
-            _newStyleName = newStyleName;
-            _styleFormat = styleFormat;
-            _includeStyle = includeStyle;
-            // A null or empty style name means a new style is created under newStyleName;
-            // otherwise the named style is modified and may be renamed.
-            _action = String.IsNullOrEmpty(_styleName) ? StyleAction.Add : StyleAction.Modify;
-        }
-        CellStyleCommand(IWorkbook workbook) : base(workbook) { }
-
-        public static CellStyleCommand Delete(IWorkbook workbook, string styleName)
-        {
-            var command = new CellStyleCommand(workbook);
-            command._styleName = styleName;
-            command._action = StyleAction.Delete2;
-            return command;
-        }
-        public static CellStyleCommand Delete(IWorkbook workbook, BuiltInStyle style)
-        {
-            var command = new CellStyleCommand(workbook);
-            command._builtInStyle = style;
-            command._action = StyleAction.Delete2;
-            return command;
+            _workbook = (Workbook)workbook;
         }
 
-        public override Command Clone()
+        /// <summary>Initializes a new instance of the Command class for a worksheet.</summary>
+        public Command(IWorksheet worksheet)
+            : this()
         {
-            return this;
-        }
-        /// <summary>
-        /// Every include flag is written, so any bit left clear in includeStyle turns that part
-        /// off.
-        /// </summary>
-        void ApplyIncludeStyle(IncludeStyle includeStyle, IStyle style)
-        {
-            style.IncludeNumber = ((includeStyle & IncludeStyle.Number) != 0);
-            style.IncludeAlignment = ((includeStyle & IncludeStyle.Alignment) != 0);
-            style.IncludeFont = ((includeStyle & IncludeStyle.Font) != 0);
-            style.IncludeBorder = ((includeStyle & IncludeStyle.Border) != 0);
-            style.IncludePatterns = ((includeStyle & IncludeStyle.Patterns) != 0);
-            style.IncludeProtection = ((includeStyle & IncludeStyle.Protection) != 0);
+            targetWorksheet = (Worksheet)worksheet;
+            _workbook = targetWorksheet?._workbook;
         }
 
-        public override string ToString()
-        {
-            return Localizer.ResourceStrings.GetLocalizedText("Action.Description.Style", null);
-        }
-        internal override void ExecuteCoreInternal(ref CommandResult commandResult, bool redo)
-        {
-            bool allActions = false;
-            bool allowFireEvent = true;
-            switch (_action)
-            {
-                case StyleAction.Apply2:
-                    allActions = true;
-                    var range = targetWorksheet.Range(_ranges);
-                    if (range != null)
-                    {
-                        if (string.IsNullOrEmpty(_styleName))
-                            range.ApplyStyle(_builtInStyle);
-                        else
-                            range.ApplyStyle(_styleName);
-
-                        if (!targetWorksheet.Workbook.CompatibleFeatures.AutoRowHeight)
-                        {
-                            for (var i = 0; i < _ranges.Length; i++)
-                            {
-                                var reference = _ranges[i];
-                                targetWorksheet.AutoFitRow(reference.Row, reference.Column, reference.Row2, reference.Column2, false, false);
-                            }
-                        }
-                    }
-                    else
-                    {
-                        commandResult = CommandResult.Failed;
-                        return;
-                    }
-                    break;
-                case StyleAction.Modify:
-                    allActions = true;
-                    _workbook.Styles.Modify(_styleName, _styleFormat, false);
-                    ApplyIncludeStyle(_includeStyle, _workbook._styles.GetStyle(_styleName, false));
-                    if (_styleName != _newStyleName)
-                    {
-                        _workbook.Styles._workbookStyleStorage.UpdateStyleName(_styleName, _newStyleName);
-                    }
-                    _workbook.NotifyVisualChanged();
-                    break;
-                case StyleAction.Add:
-                    allActions = true;
-                    // If Add returns null, the style is treated as not yet existing, and Modify is
-                    // asked to create it.
-                    var createNew = _workbook.Styles.Add(_newStyleName, null) == null;
-                    _workbook.Styles.Modify(_newStyleName, _styleFormat, createNew);
-                    break;
-                case StyleAction.Delete2:
-                    allActions = true;
-                    var style = (String.IsNullOrEmpty(_styleName) ? _workbook._styles.GetStyle(_builtInStyle) : _workbook._styles.GetStyle(_styleName, false));
-                    if (style != null)
-                    {
-                        style.Delete();
-                        _workbook.NotifyVisualChanged();
-                    }
-                    break;
-            }
-
-            var workbookSet = targetWorksheet._workbookSet;
-            var uiManager = workbookSet._uiManager;
-            if (workbookSet._isUIManagerAttached && uiManager != null)
-            {
-                if (allowFireEvent)
-                {
-                    var category = ActionCategory.DefaultStyle;
-                    if (_action != StyleAction.Apply2)
-                        category = ActionCategory.NamedStyle;
-                    // Without automatic row height, or when the Normal style changes, row heights
-                    // may change, so layout is invalidated too.
-                    if (!targetWorksheet.Workbook.CompatibleFeatures.AutoRowHeight || string.Equals(_styleName, _workbook._styles.NormalStyle._name, StringComparison.OrdinalIgnoreCase))
-                        category |= ActionCategory.Layout;
-                    uiManager.Invalidate(targetWorksheet.Workbook, category);
-                }
-                if (allActions)
-                    NotifyStateChanged();
-            }
-        }
-
-
-        void NotifyStateChanged()
-        {
-            var uiManager = targetWorksheet._workbookSet._uiManager;
-            if (uiManager.ShouldFireStateChanged())
-            {
-                switch (_action)
-                {
-                    case StyleAction.Apply2:
-                        uiManager.OnStateChanged(new CellStateEventArgs
-                        {
-                            Font = FontAttributes.All,
-                            Fill = true,
-                            Alignment = AlignmentAttributes.All,
-                            NumberFormat = true,
-                            Style = true,
-                            Axis = targetWorksheet._workbook.CompatibleFeatures.AutoRowHeight ? false : true
-                        });
-                        break;
-                    case StyleAction.Modify:
-                        uiManager.OnStateChanged(new WorkbookStateEventArgs
-                        {
-                            Style = true
-                        });
-                        break;
-                    case StyleAction.Add:
-                    case StyleAction.Delete2:
-                        uiManager.OnStateChanged(new WorkbookStateEventArgs
-                        {
-                            Styles = true,
-                            Style = _action == StyleAction.Delete2 ? true : false
-                        });
-                        break;
-                }
-            }
-        }
-        public override CommandResult Undo(bool fireEvent)
-        {
-            bool allActions = false;
-            Reference reference;
-            switch (_action)
-            {
-                case StyleAction.Apply2:
-                    // note: Only restore cells range that we changed.
-                    for (var i = 0; i < _savedRanges.Length; i++)
-                    {
-                        reference = _savedRanges[i];
-                        var row = reference.Row;
-                        var column = reference.Column;
-                        _backupSheet.Copy(row, column, row, column, reference.RowCount, reference.ColumnCount, ManipulationOptions.Pastes, targetWorksheet);
-                        if (!targetWorksheet._workbook.CompatibleFeatures.AutoRowHeight)
-                        {
-                            row = reference.Row;
-                            // Row -1 marks a whole-column range, so row heights are copied back
-                            // from row 0 for the full sheet row count instead of from row -1.
-                            CopyRows(_backupSheet, row == -1 ? 0 : row, row == -1 ? targetWorksheet.RowCount : reference.RowCount, targetWorksheet, false);
-                        }
-                    }
-                    allActions = true;
-                    break;
-                case StyleAction.Modify:
-                    // Rename back first, so that RestoreStyleState finds the style under its old
-                    // name.
-                    if (_styleName != _newStyleName)
-                    {
-                        _workbook.Styles._workbookStyleStorage.UpdateStyleName(_newStyleName, _styleName);
-                    }
-                    RestoreStyleState(_styleName);
-                    allActions = true;
-                    break;
-                case StyleAction.Add:
-                    _workbook._styles.GetStyle(_newStyleName, false).Delete();
-                    allActions = true;
-                    break;
-                case StyleAction.Delete2:
-                    // A deleted style is added again under its name and its saved format and
-                    // include flags are restored. Only a name-based delete is restored here; the
-                    // saved state is likewise read by name.
-                    _workbook._styles.Add(_styleName, null);
-                    RestoreStyleState(_styleName);
-                    allActions = true;
-                    break;
-            }
-            switch (_action)
-            {
-                case StyleAction.Modify:
-                case StyleAction.Add:
-                case StyleAction.Delete2:
-                    var workbookSet = targetWorksheet._workbookSet;
-                    if (workbookSet._isUIManagerAttached) workbookSet._uiManager.Invalidate(targetWorksheet.Workbook, ActionCategory.NamedStyle);
-                    break;
-                default:
-                    break;
-            }
-            if (allActions) NotifyStateChanged();
-            return CommandResult.Succeed;
-        }
-
-        protected internal override void SaveUndoStateCore()
-        {
-            switch (_action)
-            {
-                case StyleAction.Apply2:
-                    var sheet = targetWorksheet;
-                    var managerFactory = sheet._workbookSet._factory;
-                    var workbookSet = managerFactory.GetWorkbookSet(sheet._workbookSet.Culture);
-                    // The backup sheet lives in a separate workbook set from the factory, so the
-                    // snapshot is not part of the edited workbook; its size is matched below so
-                    // every saved range fits.
-                    _backupSheet = workbookSet._workbooks.Add(sheet._workbook.Name)._worksheets.Add(sheet.Name, -1, WorksheetType.Worksheet);
-                    _backupSheet.RowCount = sheet.RowCount;
-                    _backupSheet.ColumnCount = sheet.ColumnCount;
-                    int num = (int)_ranges.Length;
-                    _savedRanges = new Reference[num];
-                    for (var i = 0; i < num; i++)
-                    {
-                        var reference = _ranges[i];
-                        // A range spanning every row is recorded with Row -1 so the copy and
-                        // restore treat it as whole columns; Column -1 below does the same for
-                        // whole rows.
-                        if (reference.Row == 0 && reference.RowCount == sheet.RowCount) { // whole row or column
-                            reference.Row = -1;
-                        }
-                        if (reference.Column == 0 && reference.ColumnCount == sheet.ColumnCount)
-                        {
-                            reference.Column = -1;
-                        }
-                        _savedRanges[i] = reference;
-                        // Only the listed ranges are snapshot, with Pastes options, so Undo can
-                        // copy exactly these cells back and nothing else.
-                        sheet.Copy(reference.Row, reference.Column, reference.Row, reference.Column, reference.RowCount, reference.ColumnCount, ManipulationOptions.Pastes, _backupSheet);
-                        // Without automatic row height, applying a style refits rows, so the row
-                        // heights must be saved too and restored on Undo.
-                        if (!sheet._workbook.CompatibleFeatures.AutoRowHeight)
-                        {
-                            var row = reference.Row;
-                            CopyRows(sheet, row == -1 ? 0 : row, row == -1 ? sheet.RowCount : reference.RowCount, _backupSheet, false);
-                        }
-                    }
-                    return;
-                case StyleAction.Modify:
-                case StyleAction.Delete2:
-                    SaveStyleState(_styleName);
-                    break;
-            }
-        }
-
-        void SaveStyleState(string styleName)
-        {
-            // Runs before Modify or Delete changes anything, so it keeps the format and include
-            // flags as they were before the edit.
-            var namedStyleDataID = _workbook._styles.GetNamedStyleDataID(styleName, false);
-            var workbookStyleStorage = _workbook._styles._workbookStyleStorage;
-            _oldStyleFormat = new StyleFormat(workbookStyleStorage, ref workbookStyleStorage._namedStyleDatas._valueLookup[namedStyleDataID]._styleData);
-            var style = _workbook._styles.GetStyle(_styleName, false);
-            _oldIncludeStyle = IncludeStyle.None;
-            if (style.IncludeAlignment) _oldIncludeStyle |= IncludeStyle.Alignment;
-            if (style.IncludeBorder) _oldIncludeStyle |= IncludeStyle.Border;
-            if (style.IncludeFont) _oldIncludeStyle |= IncludeStyle.Font;
-            if (style.IncludeNumber) _oldIncludeStyle |= IncludeStyle.Number;
-            if (style.IncludePatterns) _oldIncludeStyle |= IncludeStyle.Patterns;
-            if (style.IncludeProtection) _oldIncludeStyle |= IncludeStyle.Protection;
-        }
-        void RestoreStyleState(string styleName)
-        {
-            _workbook.Styles.Modify(styleName, _oldStyleFormat, false);
-            ApplyIncludeStyle(_oldIncludeStyle, _workbook.Styles.GetStyle(styleName, false));
-            var namedStyleDataID = _workbook._styles.GetNamedStyleDataID(styleName, false);
-            // The font flag is passed only for style id 0 when the saved format applies a font.
-            _workbook.Styles._workbookStyleStorage.NotifyToChild(namedStyleDataID, ((namedStyleDataID == 0) && ((_oldStyleFormat.Applyment & StyleFormatApplyment.Font) != 0)));
-        }
-        public enum IncludeStyle
-        {
-            None = 0,
-            Number = 1,
-            Alignment = 2,
-            Font = 4,
-            Border = 8,
-            Patterns = 16,
-            Protection = 32,
-            /// <summary>
-            /// All is the OR of the six flags: 1+2+4+8+16+32 = 63.
-            /// </summary>
-            All = 63
-        }
-        enum StyleAction
-        {
-            Apply2,
-            Modify,
-            Add,
-            Delete2
-        }
-    }
-    [EditorBrowsable(EditorBrowsableState.Never)]
-    public class ChartActionsCommand : Command
-    {
-        Actions _action;
-        GrapeCity.Spreadsheet.Charts.ChartObject _chart;
-        string _targetSheet;
-        bool _isNewSheet;
-        GrapeCity.Drawing.Size _movedDistance;
-        GrapeCity.Drawing.Size _resizeRatio;
-        ResizeAnchor _resizeAnchor;
-        Charts.Drawing.ChartElementShape _elementShape;
-        ChartActionsCommand(IWorksheet worksheet, Charts.IChartObject chart, Actions type) : base(worksheet)
-        {
-            _action = type;
-            _chart = (Charts.ChartObject)chart;
-        }
-        public ChartActionsCommand(IWorksheet worksheet, Charts.IChartObject chart, string targetSheet, bool isNewSheet) : this(worksheet, chart,Actions.MoveChart)
-        {
-            _targetSheet = targetSheet;
-            _isNewSheet = isNewSheet;
-        }
-
-        public static ChartActionsCommand MoveChart(Charts.IChartObject chartObject, string targetSheet)
-        {
-            var worksheet = ((Charts.ChartObject)chartObject).WorksheetDrawing.Worksheet;
-            return new ChartActionsCommand((IWorksheet)worksheet, chartObject, Actions.MoveChart) { 
-                _targetSheet = targetSheet,
-                _isNewSheet = worksheet._workbook._worksheets[targetSheet] == null };
-        }
-
-        public static ChartActionsCommand MoveElement(IShape chartElementShape, GrapeCity.Drawing.Size movedDistance)
-        {
-            Charts.Drawing.ChartElementShape elementShape = (Charts.Drawing.ChartElementShape)chartElementShape;
-            GraphicFrame frame = elementShape.Root as GraphicFrame;
-            Charts.ChartObject chart = frame.GraphicObject as Charts.ChartObject;
-            return new ChartActionsCommand((IWorksheet)chart.WorksheetDrawing.Worksheet, chart, Actions.MoveElement) { _movedDistance = movedDistance, _elementShape = elementShape };
-        }
-
-        public static ChartActionsCommand ResizeElement(IShape chartElementShape, ResizeAnchor resizeAnchor, GrapeCity.Drawing.Size resizeRatio)
-        {
-            Charts.Drawing.ChartElementShape elementShape = (Charts.Drawing.ChartElementShape)chartElementShape;
-            GraphicFrame frame = elementShape.Root as GraphicFrame;
-            var chart = frame.GraphicObject as Charts.ChartObject;
-            return new ChartActionsCommand((IWorksheet)chart.WorksheetDrawing.Worksheet, chart, Actions.ResizeElement) { 
-                _resizeAnchor = resizeAnchor,
-                _resizeRatio = resizeRatio ,
-                _elementShape = elementShape
-            };
-        }
-
-        public override UndoSupport UndoSupport => UndoSupport.Supported;
-
-        protected internal override CommandResult BeforeExecute(bool redo)
-        {
-            switch (_action)
-            {
-                case Actions.MoveChart:
-                    var toMoveSheet = targetWorksheet._workbook._worksheets[_targetSheet];
-                    // Moving into a worksheet with no rows or no columns fails. Chart sheets and
-                    // unknown names are left for Location to handle.
-                    if (toMoveSheet != null && toMoveSheet.Type != _WorksheetType.Chart)
-                        if (toMoveSheet.RowCount == 0 || toMoveSheet.ColumnCount == 0) return CommandResult.Failed;
-                    break;
-                case Actions.MoveElement:
-                    switch (_elementShape.ChartElement)
-                    {
-                        case Charts.ChartElement.PlotArea:
-                        case Charts.ChartElement.ChartArea:
-                            break;
-                        case Charts.ChartElement.Title:
-                            // TitleEx titles cannot be moved. Only the plot area, the chart area
-                            // and other titles may be moved, and resizing is allowed for the plot
-                            // and chart areas only.
-                            if ((_chart.Title) is Charts.TitleEx)
-                                return CommandResult.Failed;
-                            break;
-                        default:
-                            return CommandResult.Failed;
-                    }
-                    break;
-                case Actions.ResizeElement:
-                    switch (_elementShape.ChartElement)
-                    {
-                        case Charts.ChartElement.PlotArea:
-                        case Charts.ChartElement.ChartArea:
-                            break;
-                        default:
-                            return CommandResult.Failed;
-                    }
-                    break;
-            }
-            return base.BeforeExecute(redo);
-        }
-        protected internal override void SaveUndoStateCore()
-        {
-            base.SaveUndoStateCore();
-        }
-
-        internal override void ExecuteCoreInternal(ref CommandResult commandResult, bool redo)
-        {
-            switch (_action)
-            {
-                case Actions.MoveChart:
-                    var chartObject = _chart;
-                    var chartShape = chartObject._parent as Shape;
-                    var worksheet = targetWorksheet;
-                    if (chartShape == null || (IsUIAction && !worksheet.Drawing.CanProcessShape(new Shape[] { chartShape }, true, ShapeActionsCommand.Actions.Unspecified)))
-                    {
-                        commandResult.Success = false;
-                        return;
-                    }
-                    // The first chart on a chart sheet is moved through the sheet itself rather
-                    // than through the chart object.
-                    var isLockedChart = worksheet.Type == _WorksheetType.Chart && chartObject == worksheet.Drawing._chartObjects._innerArray[0];
-                    ((isLockedChart ? (Charts.IChart)worksheet : (Charts.IChart)chartObject))
-                        .Location(_isNewSheet ? Charts.ChartLocation.NewSheet : Charts.ChartLocation.Object, _targetSheet);
-                    commandResult.Success = true;
-                    break;
-                default:
-                    break;
-            }
-        }
-        [EditorBrowsable(EditorBrowsableState.Never)]
-        public enum Actions
-        {
-            MoveChart,
-            MoveElement,
-            ResizeElement
-        }
-    }
-    [EditorBrowsable(EditorBrowsableState.Never)]
-    public sealed class ClipboardCopyCommand : MultiRangeCommand
-    {
-        const int NoError = 0;
-        const int MultiRangeError = 1;
-        ManipulationOptions _manipulationOptions;
-        bool _cutting;
-        public ClipboardCopyCommand(Worksheet worksheet, int row, int column, int row2, int column2, ManipulationOptions manipulationOptions, bool cutting) : base(worksheet, row, column, row2, column2)
-        {
-            _manipulationOptions = manipulationOptions;
-            _cutting = cutting;
-        }
-        public ClipboardCopyCommand(Worksheet worksheet, Reference[] references, ManipulationOptions manipulationOptions, bool fromCutting) : 
-            base(worksheet, references)
-        {
-            _manipulationOptions = manipulationOptions;
-            _cutting = fromCutting;
-        }
-
-        public override Command Clone()
-        {
-            return this;
-        }
-
-        public override UndoSupport UndoSupport => UndoSupport.Ignore;
-
-        internal static void ExecuteClipboardCopy(ref CommandResult commandResult, Reference[] references, Worksheet worksheet, bool cutting, bool copySkipHiddenRange)
-        {
-            int errorCode;
-            if (!ValidateMultiRange(out errorCode, references))
-            {
-                commandResult.Success = false;
-                if (errorCode == MultiRangeError)
-                {
-                    commandResult._customData = Localizer.Exceptions.GetLocalizedText("Copy.CannotProcessOnMultiRange", null);
-                }
-                return;
-            }
-            int column;
-            int row;
-            int column2;
-            int row2;
-            WorksheetDataStorage dataStorage;
-            System.Text.StringBuilder stringBuilder;
-            System.IO.StringWriter writer;
-            GrapeCity.Spreadsheet.IO.Csv.CsvTransformer csvTransformer;
-            string stringAndRelease;
-            // Hidden rows and columns are skipped only for copy. A cut keeps its references
-            // unchanged.
-            if (!cutting && copySkipHiddenRange)
-            {
-                var referenceList = new List<Reference> ( );
-                var currentSheet = worksheet;
-                var layoutManager = currentSheet._layoutManager;
-                var count = (int)references.Length;
-                for (var i = 0; i < count; i++)
-                {
-                    var reference = references[i];
-                    if (!cutting && copySkipHiddenRange)
-                    {
-                        column = reference.Column;
-                        row = reference.Row;
-                        if (column < 0)
-                        {
-                            column = 0;
-                            column2 = worksheet.ColumnCount - 1;
-                        }
-                        else
-                        {
-                            column2 = reference.Column2;
-                        }
-                        if (row < 0)
-                        {
-                            row = 0;
-                            row2 = worksheet.RowCount - 1;
-                        }
-                        else
-                        {
-                            row2 = reference.Row2;
-                        }
-                        var rowAxisVisibilityAsIntervalBitmap = layoutManager.GetRowAxisVisibilityAsIntervalBitmap(row, currentSheet.RowCount, false);
-                        GrapeCity.CalcEngine.DynamicArray<Chunk> rowBlocks;
-                        if (!SpreadsheetHelper.GetVisibleBlocks(currentSheet, row, row2, rowAxisVisibilityAsIntervalBitmap, out rowBlocks))
-                        {
-                            commandResult.Success = false;
-                            return;
-                        }
-                        var columnCount = currentSheet.ColumnCount;
-                        var columnAxisVisibilityAsIntervalBitmap = layoutManager.GetColumnAxisVisibilityAsIntervalBitmap(column, columnCount);
-                        GrapeCity.CalcEngine.DynamicArray<Chunk> columnBlocks;
-                        if (!SpreadsheetHelper.GetVisibleBlocks(currentSheet, column, column2, columnAxisVisibilityAsIntervalBitmap, out columnBlocks))
-                        {
-                            commandResult.Success = false;
-                            return;
-                        }
-                        var columnBlockCount = columnBlocks._size;
-                        var rowBlockCount = rowBlocks._size;
-                        // Each visible column block is crossed with each visible row block, so one
-                        // reference becomes up to columnBlockCount x rowBlockCount references that
-                        // skip hidden lines. If either axis yields no block, the original
-                        // reference is kept.
-                        if (rowBlockCount > 0 && columnBlockCount > 0)
-                        {
-                            var references2 = new List<Reference> ( );
-                            var rowChunks = rowBlocks._innerArray;
-                            var columnChunks = columnBlocks._innerArray;
-                            for (var j = 0; j < columnBlockCount; j++)
-                            {
-                                var chunk = columnChunks[j];
-                                var startColumn = chunk.Index;
-                                var endColumn = chunk.Index2;
-                                for (var k = 0; k < rowBlockCount; k++)
-                                {
-                                    chunk = rowChunks[k];
-                                    references2.Add (new Reference (chunk.Index, startColumn, chunk.Index2, endColumn ) );
-                                }
-                            }
-                            foreach (var item in references2)
-                            {
-                                referenceList.Add(item);
-                            }
-                        }
-                        else
-                        {
-                            referenceList.Add(reference);
-                        }
-                    }
-                    else
-                    {
-                        referenceList.Add(reference);
-                    }
-                }
-                references = referenceList.ToArray();
-            }
-            // Only the first reference is written as text. Open rows and columns (-1) are widened
-            // to the whole sheet, then clipped to the last non-empty cell but never below the
-            // start, so the text never has zero size.
-            column = references[0].Column;
-            row = references[0].Row;
-            if (column < 0)
-            {
-                column = 0;
-                column2 = worksheet.ColumnCount - 1;
-            }
-            else
-            {
-                column2 = references[0].Column2;
-            }
-            if (row < 0)
-            {
-                row = 0;
-                row2 = worksheet.RowCount - 1;
-            }
-            else
-            {
-                row2 = references[0].Row2;
-            }
-            dataStorage = worksheet._dataStorage;
-            column2 = Math.Min(column2, dataStorage.LastNonEmptyColumn());
-            if (column2 < column)
-            {
-                column2 = column;
-            }
-            row2 = Math.Min(row2, dataStorage.LastNonEmptyRow());
-            if (row2 < row)
-            {
-                row2 = row;
-            }
-            stringBuilder = GrapeCity.StringBuilderCache.Acquire(16);
-            writer = new StringWriter(stringBuilder);
-            csvTransformer = new GrapeCity.Spreadsheet.IO.Csv.CsvTransformer('\t');
-            csvTransformer.Save(worksheet, row, column, row2, column2, writer);
-            stringAndRelease = GrapeCity.StringBuilderCache.GetStringAndRelease(stringBuilder);
-            // The clipboard is always closed in finally, even if emptying or pushing the text
-            // throws. Success and the copied ranges are reported only when the text was pushed.
-            if (Clipboard.OpenClipboard(IntPtr.Zero))
-            {
-                try
-                {
-                    Clipboard.EmptyClipboard();
-                    if (Clipboard.PushUnicodeText(stringAndRelease))
-                    {
-                        commandResult.IsCutting = cutting;
-                        var count2 = (int)references.Length;
-                        var referenceList2 = new List<WorksheetReference>();
-                        for (var i = 0; i < count2; i++)
-                        {
-                            var reference = references[i];
-                            referenceList2.Add(new WorksheetReference(worksheet, reference));
-                        }
-                        // Every reference, including the split visible blocks, is returned so
-                        // callers can mark the copied area, while the text holds the first block
-                        // only.
-                        commandResult.CopyingRanges = referenceList2.ToArray();
-                        commandResult.Success = true;
-                        return;
-                    }
-                }
-                finally
-                {
-                    Clipboard.CloseClipboard();
-                }
-            }
-            commandResult.Success = false;
-        }
-        internal override void ExecuteCoreInternal(ref CommandResult commandResult, bool redo)
-        {
-            ExecuteClipboardCopy(ref commandResult, GetReferences(), targetWorksheet, _cutting, targetWorksheet.Workbook._featuresData.CopySkipInvisibleRange);
-        }
-        protected internal override void SaveUndoStateCore()
-        {
-        }
-        static bool ValidateMultiRange(out int errorCode, Reference[] references)
-        {
-            errorCode = NoError;
-            var num = (int)references.Length;
-            if (num > 1)
-            {
-                // Any overlap between two ranges rejects the selection before the grid-shape check
-                // runs.
-                for (var i = 0; i < num; i++)
-                {
-                    for (var j = i + 1; j < num; j++)
-                    {
-                        var reference = references[j];
-                        if (references[i].IsIntersected(ref reference))
-                        {
-                            errorCode = MultiRangeError;
-                            return false;
-                        }
-                    }
-                }
-                var list = new List<Reference>();
-                var list2 = new List<Reference>();
-                for (var k = 0; k < num; k++)
-                {
-                    var reference = references[k];
-                    // Row bands and column bands are keyed with int.MinValue in the other axis, so
-                    // that two references compare equal exactly when they cover the same band.
-                    var item = new Reference(reference.Row, int.MinValue, reference.Row2, int.MinValue);
-                    var item2 = new Reference(int.MinValue, reference.Column, int.MinValue, reference.Column2);
-                    if (!list.Contains(item2))
-                    {
-                        list.Add(item2);
-                    }
-                    if (!list2.Contains(item))
-                    {
-                        list2.Add(item);
-                    }
-                }
-                // A valid multi-selection forms a full grid: distinct column bands times distinct
-                // row bands must equal the range count. For example, rows 1-2 and 5-6 each crossed
-                // with columns A-B and D-E gives 2 x 2 = 4 ranges; three such ranges that leave
-                // out one cell of the grid give 2 x 2 != 3 and are rejected.
-                if (list.Count * list2.Count != num)
-                {
-                    errorCode = MultiRangeError;
-                    return false;
-                }
-            }
-            return true;
-        }
-    }
-    [EditorBrowsable(EditorBrowsableState.Never)]
-    public sealed class ClipboardCopyShapeCommand : Command
-    {
-        public override UndoSupport UndoSupport
+        /// <summary>Gets the worksheet the command works on.</summary>
+        public IWorksheet Worksheet
         {
             get
             {
-                return UndoSupport.Ignore;
+                return targetWorksheet;
+            }
+            internal set
+            {
+                // Values that are not a Worksheet, including null, are ignored, so the current
+                // sheet and workbook are kept.
+                Worksheet sheet = value as Worksheet;
+                if (sheet != null)
+                {
+                    targetWorksheet = sheet;
+                    _workbook = targetWorksheet._workbook;
+                }
+            }
+        }
+
+        /// <summary>Gets the workbook the command works on.</summary>
+        protected IWorkbook Workbook
+        {
+            get
+            {
+                return _workbook;
+            }
+        }
+
+        /// <summary>Gets whether executing the command stops clipboard copying.</summary>
+        public virtual bool StopClipboardCopying
+        {
+            get
+            {
+                return true;
+            }
+        }
+
+        internal virtual bool DisplayException
+        {
+            get
+            {
+                return this._displayException;
             }
             set
             {
+                this._displayException = value;
             }
         }
-        public ClipboardCopyShapeCommand(Worksheet worksheet) : base(worksheet)
-        {
-        }
-        public ClipboardCopyShapeCommand() : base()
-        {
-        }
-        public override Command Clone()
-        {
-            return new ClipboardCopyShapeCommand();
-        }
-        internal override void ExecuteCoreInternal(ref CommandResult commandResult, bool redo)
-        {
-            Drawing.DrawingObject[] array = targetWorksheet.Drawing.GetProcessingDrawingObjects(true, false);
-            // Nothing is copied when there is no drawing object to process, and the result is left
-            // unchanged.
-            if (array != null)
-            {
-                CopyDrawingObjects2Clipboard(targetWorksheet, array);
-            }
-        }
-        internal static void CopyDrawingObjects2Clipboard(Worksheet worksheet, Drawing.DrawingObject[] drawingObjects)
-        {
-            MemoryStream memoryStream = new MemoryStream(8192);
-            GrapeCity.IO.Packaging.Package package = GrapeCity.IO.Packaging.Package.Open(memoryStream, FileMode.Create, FileAccess.ReadWrite);
-            GrapeCity.IO.Packaging.PackagePart packagePart = package.CreatePart(new Uri("/clipboard/theme/theme1.xml", UriKind.Relative), "application/vnd.openxmlformats-officedocument.theme+xml", GrapeCity.IO.Packaging.CompressionOption.Normal);
-            IO.OpenXml.ExportContext exportContext = new IO.OpenXml.ExportContext(null, null);
-            exportContext._package = package;
-            exportContext._worksheet = worksheet;
-            exportContext.Workbook = worksheet._workbook;
-            IO.OpenXml.Writers.ThemeWriter themeWriter = new IO.OpenXml.Writers.ThemeWriter();
-            themeWriter.Save(worksheet._workbook.Theme, packagePart, exportContext);
-            GrapeCity.IO.Packaging.PackagePart packagePart2 = package.CreatePart(new Uri("/clipboard/drawings/drawing1.xml", UriKind.Relative), "application/vnd.openxmlformats-officedocument.drawing+xml", GrapeCity.IO.Packaging.CompressionOption.Normal);
-            package.CreateRelationship("/clipboard/drawings/drawing1.xml", GrapeCity.IO.Packaging.TargetMode.Internal, "http://schemas.openxmlformats.org/officeDocument/2006/relationships/drawing", "rId1");
-            exportContext.RequestExportedDrawingID();
-            packagePart2.CreateRelationship("../theme/theme1.xml", GrapeCity.IO.Packaging.TargetMode.Internal, "http://schemas.openxmlformats.org/officeDocument/2006/relationships/theme", "rId1");
-            using (System.Xml.XmlWriter writer = IO.OpenXml.Writers.PackagePartWriterBase.GetWriter(packagePart2))
-            {
-                writer.WriteStartDocument(true);
-                writer.WriteStartElement("a", "graphic", "http://schemas.openxmlformats.org/drawingml/2006/main");
-                writer.WriteStartElement("a", "graphicData", null);
-                writer.WriteAttributeString("uri", "http://schemas.openxmlformats.org/drawingml/2006/spreadsheetDrawing");
-                // Set before SaveWsDr so the drawing is written in clipboard form.
-                exportContext._clipboard = true;
 
-                exportContext.ExcelPackageWriter = new IO.ExcelPackageWriter();
-
-                IO.OpenXml.Writers.DrawingWriter.SaveWsDr(writer, packagePart2, exportContext, worksheet, drawingObjects, drawingObjects.Length, 2);
-                writer.WriteEndElement();
-                writer.WriteEndElement();
-            }
-            package.Close();
-            // GetBuffer may be longer than the data, so only Length bytes are passed. The package
-            // is closed first so its contents are fully written to the stream.
-            Clipboard.SetData("Excel 2007 Internal Shape", memoryStream.GetBuffer(), (int)memoryStream.Length);
-        }
-        protected internal override void SaveUndoStateCore()
+        /// <summary>Gets or sets the undo support of the command.</summary>
+        public virtual UndoSupport UndoSupport
         {
+            get
+            {
+                return this._undoSupport;
+            }
+            set
+            {
+                this._undoSupport = value;
+            }
+        }
+
+        /// <summary>
+        /// Creates and returns a copy of the command.
+        /// </summary>
+        /// <returns>The cloned command.</returns>
+        public virtual Command Clone()
+        {
+            return this;
+        }
+
+        /// <summary>Reports an exception raised while executing the command.</summary>
+        protected internal virtual void OnException(Exception exception)
+        {
+            // Errors are shown only when the workbook has a UI manager and DisplayException is
+            // set; otherwise they are dropped.
+            Workbook workbook = _workbook;
+            if (workbook != null)
+            {
+                UIManager uiManager = workbook._workbookSet._uiManager;
+                if (uiManager != null && DisplayException)
+                {
+                    ActionResult<object> result = new ActionResult<object>(this, exception.Message, ActionCategory.General);
+                    uiManager.ReportError(ref result);
+                }
+            }
+        }
+
+        /// <summary>Reports an error message raised while executing the command.</summary>
+        protected internal virtual void OnException(string exception)
+        {
+            Workbook workbook = _workbook;
+            if (workbook != null)
+            {
+                UIManager uiManager = workbook._workbookSet._uiManager;
+                if (uiManager != null && DisplayException)
+                {
+                    ActionResult<object> result = new ActionResult<object>(this, exception, ActionCategory.General);
+                    uiManager.ReportError(ref result);
+                }
+            }
+        }
+
+        /// <summary>Performs the work of the command.</summary>
+        protected internal virtual void ExecuteCore(ref CommandResult commandResult, bool redo)
+        {
+        }
+
+        /// <summary>
+        /// This indirection lets derived commands wrap ExecuteCore while Execute and Redo keep
+        /// calling this method.
+        /// </summary>
+        internal virtual void ExecuteCoreInternal(ref CommandResult commandResult, bool redo)
+        {
+            ExecuteCore(ref commandResult, redo);
+        }
+
+        /// <summary>Gets whether the command result may change the active cell.</summary>
+        [EditorBrowsable(EditorBrowsableState.Never)]
+        public virtual bool CanChangeActiveCell(ref CommandResult commandResult)
+        {
+            // Only a successful result with a non-empty active cell may move the active cell.
+            if (commandResult.Success)
+                return !commandResult.ActiveCell.IsEmpty();
+            return false;
+        }
+
+        /// <summary>Executes the command.</summary>
+        public CommandResult Execute(Workbook workbook = null)
+        {
+            // A command without a worksheet falls back to the workbook's active sheet; a null
+            // workbook leaves it null.
+            if (this.Worksheet == null)
+                this.Worksheet = workbook != null ? workbook.ActiveSheet : null;
+            return ExecuteInternal(false);
+        }
+
+        /// <summary>Executes the command again.</summary>
+        public CommandResult Redo(Workbook workbook)
+        {
+            if (this.Worksheet == null)
+                this.Worksheet = workbook != null ? workbook.ActiveSheet : null;
+            return ExecuteInternal(true);
+        }
+
+        private protected virtual CommandResult CreateExecutionResult()
+        {
+            return new CommandResult(true, CommandActions.None, targetWorksheet, (Reference[])null);
+        }
+
+        /// <summary>Undoes the command.</summary>
+        public virtual CommandResult Undo(bool fireEvent = true)
+        {
+            return CommandResult.Succeed;
+        }
+
+        /// <summary>
+        /// This function will be called at the beginning of Execute to determine whether to continue execution of the command.
+        /// </summary>
+        /// <returns>The result of BeforeExecute.</returns>
+        protected internal virtual CommandResult BeforeExecute(bool redo)
+        {
+            // Input is refined only on the first run, so a redo repeats exactly the data from the
+            // first execution.
+            if (!redo)
+                OnRefineInputData();
+            if (this.UndoSupport == UndoSupport.Supported)
+                SaveUndoState();
+            return CreateExecutionResult();
+        }
+
+        /// <summary>Refines the input data before the first execution.</summary>
+        protected virtual void OnRefineInputData()
+        {
+        }
+
+        /// <summary>Prepares the command for execution.</summary>
+        public CommandResult BeforeExecute()
+        {
+            return BeforeExecute(false);
+        }
+
+        internal virtual void BeforeUndo()
+        {
+        }
+
+        internal bool IsValidUndoState()
+        {
+            return true;
+        }
+
+        /// <summary>
+        /// Any exception is reported through OnException and turned into a failed result instead of
+        /// being thrown to the caller.
+        /// </summary>
+        internal CommandResult ExecuteInternal(bool redo)
+        {
+            try
+            {
+                CommandResult result = BeforeExecute(redo);
+                // ExecuteCore runs only when BeforeExecute returned success.
+                if (result.Success)
+                    ExecuteCoreInternal(ref result, redo);
+                return result;
+            }
+            catch (Exception exception)
+            {
+                OnException(exception);
+                return CommandResult.Failed;
+            }
+        }
+
+        internal CommandResult UndoInternal()
+        {
+            try
+            {
+                BeforeUndo();
+                return Undo(true);
+            }
+            catch (Exception exception)
+            {
+                OnException(exception);
+                return CommandResult.Failed;
+            }
+        }
+
+        /// <summary>Releases the resources of the command.</summary>
+        protected virtual void Dispose(bool disposing)
+        {
+            // Repeated calls do nothing; only the workbook reference is released.
+            if (!IsDisposed)
+            {
+                _workbook = null;
+                IsDisposed = true;
+            }
+        }
+
+        /// <summary>Gets whether the command is disposed.</summary>
+        protected bool IsDisposed
+        {
+            get
+            {
+                return this._isDisposed;
+            }
+            private set
+            {
+                this._isDisposed = value;
+            }
+        }
+
+        ~Command()
+        {
+            Dispose(false);
+        }
+
+        /// <summary>Releases the resources of the command.</summary>
+        public void Dispose()
+        {
+            Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+
+        /// <summary>Saves the state needed to undo the command.</summary>
+        public void SaveUndoState()
+        {
+            SaveUndoStateCore();
+        }
+
+        /// <summary>Saves the state needed to undo the command.</summary>
+        protected internal virtual void SaveUndoStateCore()
+        {
+        }
+
+        /// <summary>
+        /// Copies row layout from source to target; a row of -1 copies every row of the source,
+        /// otherwise rows row through row + count - 1 are copied.
+        /// </summary>
+        private protected void CopyRows(Worksheet source, int row, int count, Worksheet target, bool raiseEvents = false)
+        {
+            // The default row data is shared first so that rows without their own layout look the
+            // same on both sheets after the copy.
+            target._layoutManager._rowAxis._defaultAxisData = source._layoutManager._rowAxis._defaultAxisData;
+            if (row == -1)
+            {
+                source._layoutManager.CopyEntireAxis(0, -1, target._layoutManager, 0, 0, source._rowCount, 0);
+                target.InvalidateLayout(row, -1);
+                target.NotifyRowVisibilityChange(0, source.RowCount - 1, raiseEvents, false, true);
+                return;
+            }
+            // A count of zero copies nothing and raises no visibility change; for example row 4
+            // with count 3 touches rows 4 to 6.
+            if (count != 0)
+            {
+                source._layoutManager.CopyEntireAxis(row, -1, target._layoutManager, row, 0, count, 0);
+                target.InvalidateLayout(row, -1);
+                target.NotifyRowVisibilityChange(row, row + count - 1, raiseEvents, false, true);
+            }
+        }
+
+        /// <summary>
+        /// Re-applies formulas and data validations that depended on cells that were moved or
+        /// changed. Dependents that fall inside a destination range, or inside the matching source
+        /// range, are skipped.
+        /// </summary>
+        private protected static void UpdateDependentFormulas(Worksheet sourceWorksheet, Worksheet destinationWorksheet, List<Reference> sourceRanges, List<Reference[]> destinationRanges, ref DynamicArray<DependentCellRange> dependentRanges, ref DynamicArray<DependentObject> dependentObjects, ref DynamicArray<DependentDefinedName> dependentNames, HashSet<IDefinedName> definedNames)
+        {
+            CalculationEngine calcEngine = destinationWorksheet._workbookSet._calcEngine;
+            // Processing of untouched expression ranges stays suspended while formulas are set
+            // again one by one, and is resumed with the returned flag at the end.
+            bool suspended = calcEngine.SuspendProcessingUntouchedExpressionRanges();
+            // Defined names are reloaded before any formula is parsed, so parsing sees the
+            // restored names.
+            AdjustExpressionData.ReloadDependentDefinedNames(ref dependentNames, definedNames);
+
+            int count = dependentRanges._size;
+            if (count > 0)
+            {
+                int rangeCount = destinationRanges.Count;
+                DependentCellRange[] ranges = dependentRanges._innerArray;
+                for (int i = 0; i < count; i++)
+                {
+                    DependentCellRange dependent = ranges[i];
+                    bool covered = false;
+                    // The j index is used for both destinationRanges and sourceRanges, so when
+                    // sourceRanges is given it must hold at least as many items as
+                    // destinationRanges, one per destination entry.
+                    for (int j = 0; j < rangeCount && !covered; j++)
+                    {
+                        if (ReferenceEquals(dependent.Worksheet, destinationWorksheet))
+                        {
+                            Reference[] references = destinationRanges[j];
+                            for (int k = 0; k < references.Length; k++)
+                            {
+                                // The overlap test passes Column as both the first and the last
+                                // column, so only the first column of the dependent range is
+                                // checked.
+                                if (references[k].Overlaps(dependent.Row, dependent.Column, dependent.Row2, dependent.Column))
+                                {
+                                    covered = true;
+                                    break;
+                                }
+                            }
+                        }
+                        if (!covered && sourceRanges != null && ReferenceEquals(dependent.Worksheet, sourceWorksheet))
+                        {
+                            if (sourceRanges[j].Overlaps(dependent.Row, dependent.Column, dependent.Row2, dependent.Column))
+                                covered = true;
+                        }
+                    }
+                    // Covered dependents are skipped because the destination content now defines
+                    // those cells.
+                    if (covered)
+                        continue;
+
+                    Worksheet sheet = (Worksheet)dependent.Worksheet;
+                    // The stored formula text is parsed first. If that fails, the formula
+                    // currently in the cell is used as a fallback. A dependent that neither can
+                    // parse is left unchanged.
+                    Expression expression = sheet.ParseFormula(dependent.Formula, dependent.Row, dependent.Column, false, true, false);
+                    if (expression == null)
+                    {
+                        string formula = sheet.GetFormula(dependent.Row, dependent.Column, false, false);
+                        if (!string.IsNullOrEmpty(formula))
+                            expression = sheet.ParseFormula(formula, dependent.Row, dependent.Column, false, true);
+                    }
+                    if (expression == null)
+                        continue;
+
+                    // Array and table formulas are wrapped again over their full stored range; any
+                    // other type is set as a plain expression.
+                    switch (dependent.FormulaType)
+                    {
+                        case FormulaType.Array:
+                            expression = new GrapeCity.Spreadsheet.CalcEngine.ArrayFormulaExpression(sheet, new Reference(dependent.Row, dependent.Column, dependent.Row2, dependent.Column2), expression);
+                            break;
+                        case FormulaType.Table:
+                            expression = new GrapeCity.Spreadsheet.CalcEngine.TableFormulaExpression(sheet, new Reference(dependent.Row, dependent.Column, dependent.Row2, dependent.Column2), expression);
+                            break;
+                    }
+                    sheet.SetExpressionInternal(dependent.Row, dependent.Column, dependent.Row2, dependent.Column2, ref expression, false, false, false);
+                }
+            }
+
+            // Only dependents that are BuiltInDataValidation are added back to their sheet's
+            // validations; other dependent objects are ignored here.
+            count = dependentObjects._size;
+            if (count > 0)
+            {
+                DependentObject[] objects = dependentObjects._innerArray;
+                for (int i = 0; i < count; i++)
+                {
+                    Worksheet sheet = (Worksheet)objects[i].Worksheet;
+                    BuiltInDataValidation validation = objects[i].Object as BuiltInDataValidation;
+                    if (validation != null)
+                    {
+                        DataValidations validations = sheet.DataValidations;
+                        validations.AddInternal(validation._refs, validation, true, false, true);
+                    }
+                }
+            }
+
+            calcEngine.ResumeProcessingUntouchedExpressionRanges(suspended, false, true, false);
+        }
+
+        /// <summary>
+        /// Records the table styling that touches range, keyed by table name, so ApplyTableStates
+        /// can restore it later. Existing entries are never overwritten, so the first value
+        /// recorded for a key is the one kept across repeated calls.
+        /// </summary>
+        private protected static void CollectTableStates(Worksheet worksheet, Reference range, ref Dictionary<string, Dictionary<string, object>> tableStates, bool includeTableStyle = false)
+        {
+            Table[] tables = worksheet.Tables.Query(range.Row, range.Column, range.Row2, range.Column2, true);
+            if (tableStates == null)
+                tableStates = new Dictionary<string, Dictionary<string, object>>();
+
+            for (int i = 0; i < tables.Length; i++)
+            {
+                Table table = tables[i];
+                Reference tableRange = table._rangeRef;
+                Reference headerRange = table.ShowHeaders ? new Reference(tableRange.Row, tableRange.Column, tableRange.Row, tableRange.Column2) : Reference.Empty;
+                Reference totalsRange = table.ShowTotals ? new Reference(tableRange.Row2, tableRange.Column, tableRange.Row2, tableRange.Column2) : Reference.Empty;
+                Reference dataRange = new Reference(table.DataRow, tableRange.Column, table.DataRow2, tableRange.Column2);
+                WorkbookStyleStorage styleStorage = table.Worksheet._styleStorage._workbookStyleStorage;
+
+                Dictionary<string, object> state;
+                if (!tableStates.TryGetValue(table.Name, out state))
+                {
+                    state = new Dictionary<string, object>();
+                    tableStates.Add(table.Name, state);
+                }
+
+                // The table style name is recorded only when the caller asks for it and the table
+                // overlaps the range.
+                if (includeTableStyle && tableRange.IsOverlapped(ref range) && !state.ContainsKey("tableStyleInfoName"))
+                    state.Add("tableStyleInfoName", table.TableStyle?.Name);
+
+                if (table.ShowHeaders && headerRange.IsOverlapped(ref range))
+                {
+                    AddStyleName(state, "tableHeaderRowCellStyle", table._headerRowCellStyle);
+                    AddDifferentialFormat(state, "tableHeaderRowDxf", styleStorage, table.HeaderRowDxfId);
+                    AddDifferentialFormat(state, "tableHeaderRowBorderDxf", styleStorage, table.HeaderRowBorderDxfId);
+                }
+                if (table.ShowTotals && totalsRange.IsOverlapped(ref range))
+                {
+                    AddStyleName(state, "tableTotalsRowCellStyle", table._totalsRowCellStyle);
+                    AddDifferentialFormat(state, "tableTotalRowDxf", styleStorage, table.TotalsRowDxfId);
+                    AddDifferentialFormat(state, "tableTotalRowBorderDxf", styleStorage, table.TotalsRowBorderDxfId);
+                }
+                if (dataRange.IsOverlapped(ref range))
+                {
+                    AddStyleName(state, "tableDataCellStyle", table._dataRowCellStyle);
+                    AddDifferentialFormat(state, "tableRowDxf", styleStorage, table.DataRowDxfId);
+                    AddDifferentialFormat(state, "tableBorderDxf", styleStorage, table.TableBorderDxfId);
+                }
+
+                // The column keys are indexes relative to the table's first column. For example, a
+                // table at columns 3 to 8 with a range at columns 5 to 10 gives keys "2" to "5".
+                int firstColumn = Math.Max(range.Column, tableRange.Column) - tableRange.Column;
+                int lastColumn = Math.Min(range.Column2, tableRange.Column2) - tableRange.Column;
+                for (int index = firstColumn; index <= lastColumn; index++)
+                {
+                    string key = index.ToString();
+                    Dictionary<string, object> columnState;
+                    object existing;
+                    if (state.TryGetValue(key, out existing))
+                    {
+                        columnState = (Dictionary<string, object>)existing;
+                    }
+                    else
+                    {
+                        columnState = new Dictionary<string, object>();
+                        state.Add(key, columnState);
+                    }
+
+                    // Column header styling is recorded only when the table shows its headers and
+                    // the range covers the table's first row.
+                    if (table.ShowHeaders && range.Row <= tableRange.Row && range.Row2 >= tableRange.Row)
+                    {
+                        TableColumn tableColumn = table[index];
+                        AddStyleName(columnState, "HeaderRowCellStyle", tableColumn._headerRowCellStyle);
+                        AddDifferentialFormat(columnState, "HeaderRowDxf", styleStorage, tableColumn.HeaderRowDxfId);
+                    }
+                    // Column totals styling is recorded only when the range covers the table's
+                    // last row.
+                    if (table.ShowTotals && range.Row <= tableRange.Row2 && range.Row2 >= tableRange.Row2)
+                    {
+                        TableColumn tableColumn = table[index];
+                        AddStyleName(columnState, "TotalsRowCellStyle", tableColumn._totalsRowCellStyle);
+                        AddDifferentialFormat(columnState, "TotalRowDxf", styleStorage, tableColumn.TotalsRowDxfId);
+                    }
+                    // Column data styling is recorded only when the range covers every data row.
+                    if (range.Row <= table.DataRow && range.Row2 >= table.DataRow2)
+                    {
+                        TableColumn tableColumn = table[index];
+                        AddStyleName(columnState, "DataCellStyle", tableColumn._dataRowCellStyle);
+                        AddDifferentialFormat(columnState, "RowDxf", styleStorage, tableColumn.DataRowDxfId);
+                    }
+                }
+            }
+        }
+
+        private static void AddStyleName(Dictionary<string, object> state, string key, string styleName)
+        {
+            if (!state.ContainsKey(key))
+                state.Add(key, !string.IsNullOrEmpty(styleName) ? styleName : null);
+        }
+
+        private static void AddDifferentialFormat(Dictionary<string, object> state, string key, WorkbookStyleStorage styleStorage, int dxfId)
+        {
+            if (!state.ContainsKey(key))
+                state.Add(key, dxfId != int.MinValue ? (object)GetDifferentialFormat(styleStorage, dxfId) : null);
+        }
+
+        private static StyleFormat GetDifferentialFormat(WorkbookStyleStorage styleStorage, int dxfId)
+        {
+            DifferentialFormatStorage formats = styleStorage._differentialFormats;
+            StyleData data = formats.Get(dxfId);
+            return new StyleFormat(styleStorage, ref data);
+        }
+
+        /// <summary>
+        /// Writes back state collected by CollectTableStates. Tables that no longer exist under the
+        /// recorded name are skipped, and only keys that were recorded are applied.
+        /// </summary>
+        private protected static void ApplyTableStates(Worksheet worksheet, Dictionary<string, Dictionary<string, object>> tableStates)
+        {
+            if (tableStates == null)
+                return;
+
+            foreach (KeyValuePair<string, Dictionary<string, object>> entry in tableStates)
+            {
+                Table table = worksheet.Tables[entry.Key];
+                if (table == null)
+                    continue;
+
+                Dictionary<string, object> state = entry.Value;
+                string styleName;
+                if (TryGetStyleName(state, "tableStyleInfoName", out styleName))
+                    table.ApplyTableStyle(styleName);
+                if (TryGetStyleName(state, "tableTotalsRowCellStyle", out styleName))
+                    table._totalsRowCellStyle = styleName;
+                if (TryGetStyleName(state, "tableHeaderRowCellStyle", out styleName))
+                    table._headerRowCellStyle = styleName;
+                if (TryGetStyleName(state, "tableDataCellStyle", out styleName))
+                    table._dataRowCellStyle = styleName;
+
+                WorkbookStyleStorage styleStorage = worksheet._styleStorage._workbookStyleStorage;
+                object value;
+                if (state.TryGetValue("tableHeaderRowDxf", out value))
+                    RestoreDifferentialFormat(styleStorage, value, id => table.HeaderRowDxfId = id);
+                if (state.TryGetValue("tableTotalRowDxf", out value))
+                    RestoreDifferentialFormat(styleStorage, value, id => table.TotalsRowDxfId = id);
+                if (state.TryGetValue("tableRowDxf", out value))
+                    RestoreDifferentialFormat(styleStorage, value, id => table.DataRowDxfId = id);
+                if (state.TryGetValue("tableHeaderRowBorderDxf", out value))
+                    RestoreDifferentialFormat(styleStorage, value, id => table.HeaderRowBorderDxfId = id);
+                if (state.TryGetValue("tableTotalRowBorderDxf", out value))
+                    RestoreDifferentialFormat(styleStorage, value, id => table.TotalsRowBorderDxfId = id);
+                if (state.TryGetValue("tableBorderDxf", out value))
+                    RestoreDifferentialFormat(styleStorage, value, id => table.TableBorderDxfId = id);
+
+                TableColumn[] columns = table._tableColumns;
+                // The loop runs over the table's current columns, so recorded column keys beyond
+                // ColumnCount are ignored.
+                for (int index = 0, columnCount = table.ColumnCount; index < columnCount; index++)
+                {
+                    object columnValue;
+                    if (!state.TryGetValue(index.ToString(), out columnValue))
+                        continue;
+
+                    Dictionary<string, object> columnState = columnValue as Dictionary<string, object>;
+                    TableColumn tableColumn = columns[index];
+                    if (TryGetStyleName(columnState, "HeaderRowCellStyle", out styleName))
+                        tableColumn._headerRowCellStyle = styleName;
+                    if (TryGetStyleName(columnState, "TotalsRowCellStyle", out styleName))
+                        tableColumn._totalsRowCellStyle = styleName;
+                    if (TryGetStyleName(columnState, "DataCellStyle", out styleName))
+                        tableColumn._dataRowCellStyle = styleName;
+
+                    if (columnState.TryGetValue("HeaderRowDxf", out value))
+                        RestoreDifferentialFormat(styleStorage, value, id => tableColumn.HeaderRowDxfId = id);
+                    if (columnState.TryGetValue("TotalRowDxf", out value))
+                        RestoreDifferentialFormat(styleStorage, value, id => tableColumn.TotalsRowDxfId = id);
+                    if (columnState.TryGetValue("RowDxf", out value))
+                        RestoreDifferentialFormat(styleStorage, value, id => tableColumn.DataRowDxfId = id);
+                }
+            }
+        }
+
+        private static bool TryGetStyleName(Dictionary<string, object> state, string key, out string styleName)
+        {
+            object value;
+            if (state.TryGetValue(key, out value))
+            {
+                styleName = value != null ? value.ToString() : null;
+                return true;
+            }
+            styleName = null;
+            return false;
+        }
+
+        /// <summary>
+        /// A null value clears the id to int.MinValue. A stored format is imported, its id is
+        /// assigned, and its reference count is raised. If the import returns int.MinValue, the id
+        /// is left unchanged.
+        /// </summary>
+        private static void RestoreDifferentialFormat(WorkbookStyleStorage styleStorage, object value, Action<int> setDxfId)
+        {
+            if (value == null)
+            {
+                setDxfId(int.MinValue);
+                return;
+            }
+            StyleFormat format = (StyleFormat)value;
+            int dxfId = styleStorage._differentialFormats.Import(ref format);
+            if (dxfId != int.MinValue)
+            {
+                setDxfId(dxfId);
+                styleStorage._differentialFormats.IncreaseRefCount(dxfId);
+            }
+        }
+
+        /// <summary>Gets or sets whether the command comes from a user interface action.</summary>
+        public virtual bool IsUIAction
+        {
+            get
+            {
+                return this._isUIAction;
+            }
+            set
+            {
+                this._isUIAction = value;
+            }
         }
     }
 }
