@@ -78,7 +78,7 @@ namespace GrapeCity.Spreadsheet.Commands
                     _rangeItems = null //try to release it during command execution
                 };
 
-                // Added as Command.2 puts a saved rule back (replacing, not importing, priority
+                // Added as Command puts a saved rule back (replacing, not importing, priority
                 // changed). The rule is filled in only if the add succeeds.
                 bool added = worksheet.DataValidations.AddInternal(refs, dv, true, false, true);
                 if (added)
