@@ -22,7 +22,7 @@ namespace GrapeCity.Spreadsheet.Drawing
         }
 
         /// <summary>octagon: the corners cut by adj of the short side.</summary>
-        static void PresetGeometry准备Octagon(ShapeProperties properties)
+        static void PrepareOctagonPresetGeometry(ShapeProperties properties)
         {
             ushort adj = Adjust(properties, "adj", 29289d);
             ushort a = Guide(properties, new ShapeGuide("a", ShapeGuide.Formula.pin, 0d, adj, BLOCK_ARC_SIZE_ADJUSTMENT));
@@ -59,7 +59,7 @@ namespace GrapeCity.Spreadsheet.Drawing
         }
 
         /// <summary>chevron: the point and the notch adj of the short side deep.</summary>
-        static void PresetGeometry准备Chevron(ShapeProperties properties)
+        static void PrepareChevronPresetGeometry(ShapeProperties properties)
         {
             ushort adj = Adjust(properties, "adj", BLOCK_ARC_SIZE_ADJUSTMENT);
             ushort maxAdj = Guide(properties, new ShapeGuide("maxAdj", ShapeGuide.Formula.MultiplyDivide, SHAPE_GUIDE_ADJUSTMENT, SHAPE_GUIDE_W, SHAPE_GUIDE_SS));
@@ -91,7 +91,7 @@ namespace GrapeCity.Spreadsheet.Drawing
         }
 
         /// <summary>pentagon: the regular pentagon, hf and vf stretching it to fill the box.</summary>
-        static void PresetGeometry准备Pentagon(ShapeProperties properties)
+        static void PreparePentagonPresetGeometry(ShapeProperties properties)
         {
             ushort hf = Adjust(properties, "hf", 105146d);
             ushort vf = Adjust(properties, "vf", 110557d);
@@ -128,7 +128,7 @@ namespace GrapeCity.Spreadsheet.Drawing
         }
 
         /// <summary>leftArrow: the shaft adj1 of the height thick, the head adj2 of the short side long.</summary>
-        static void PresetGeometry准备LeftArrow(ShapeProperties properties)
+        static void PrepareLeftArrowPresetGeometry(ShapeProperties properties)
         {
             ushort adj1 = Adjust(properties, "adj1", BLOCK_ARC_SIZE_ADJUSTMENT);
             ushort adj2 = Adjust(properties, "adj2", BLOCK_ARC_SIZE_ADJUSTMENT);
@@ -165,7 +165,7 @@ namespace GrapeCity.Spreadsheet.Drawing
         }
 
         /// <summary>leftRightArrow: a head at each end, adj2 of the short side long, the shaft adj1 of the height thick.</summary>
-        static void PresetGeometry准备LeftRightArrow(ShapeProperties properties)
+        static void PrepareLeftRightArrowPresetGeometry(ShapeProperties properties)
         {
             ushort adj1 = Adjust(properties, "adj1", BLOCK_ARC_SIZE_ADJUSTMENT);
             ushort adj2 = Adjust(properties, "adj2", BLOCK_ARC_SIZE_ADJUSTMENT);
@@ -206,7 +206,7 @@ namespace GrapeCity.Spreadsheet.Drawing
         }
 
         /// <summary>mathPlus: arms adj1 of the short side thick, reaching 73490/100000 of the width and height.</summary>
-        static void PresetGeometry准备MathPlus(ShapeProperties properties)
+        static void PrepareMathPlusPresetGeometry(ShapeProperties properties)
         {
             ushort adj1 = Adjust(properties, "adj1", 23520d);
             ushort a1 = Guide(properties, new ShapeGuide("a1", ShapeGuide.Formula.pin, 0d, adj1, 73490d));
@@ -248,7 +248,7 @@ namespace GrapeCity.Spreadsheet.Drawing
         }
 
         /// <summary>leftBracket: the ends rounded adj of the short side; filled unstroked, then the open outline.</summary>
-        static void PresetGeometry准备LeftBracket(ShapeProperties properties)
+        static void PrepareLeftBracketPresetGeometry(ShapeProperties properties)
         {
             ushort adj = Adjust(properties, "adj", 8333d);
             ushort maxAdj = Guide(properties, new ShapeGuide("maxAdj", ShapeGuide.Formula.MultiplyDivide, BLOCK_ARC_SIZE_ADJUSTMENT, SHAPE_GUIDE_H, SHAPE_GUIDE_SS));
@@ -288,7 +288,7 @@ namespace GrapeCity.Spreadsheet.Drawing
         }
 
         /// <summary>leftBrace: the ends rounded adj1 of the short side, the point at adj2 of the height; filled unstroked, then the open outline.</summary>
-        static void PresetGeometry准备LeftBrace(ShapeProperties properties)
+        static void PrepareLeftBracePresetGeometry(ShapeProperties properties)
         {
             ushort adj1 = Adjust(properties, "adj1", 8333d);
             ushort adj2 = Adjust(properties, "adj2", BLOCK_ARC_SIZE_ADJUSTMENT);
@@ -341,7 +341,7 @@ namespace GrapeCity.Spreadsheet.Drawing
         }
 
         /// <summary>cube: the depth adj of the short side; the front face, the darker side, the lighter top, then the outline.</summary>
-        static void PresetGeometry准备Cube(ShapeProperties properties)
+        static void PrepareCubePresetGeometry(ShapeProperties properties)
         {
             ushort adj = Adjust(properties, "adj", 25000d);
             ushort a = Guide(properties, new ShapeGuide("a", ShapeGuide.Formula.pin, 0d, adj, SHAPE_GUIDE_ADJUSTMENT));
@@ -414,7 +414,7 @@ namespace GrapeCity.Spreadsheet.Drawing
         }
 
         /// <summary>nonIsoscelesTrapezoid: the top corners inset adj1 (left) and adj2 (right) of the short side.</summary>
-        static void PresetGeometry准备NonIsoscelesTrapezoid(ShapeProperties properties)
+        static void PrepareNonIsoscelesTrapezoidPresetGeometry(ShapeProperties properties)
         {
             ushort adj1 = Adjust(properties, "adj1", 25000d);
             ushort adj2 = Adjust(properties, "adj2", 25000d);
@@ -451,7 +451,7 @@ namespace GrapeCity.Spreadsheet.Drawing
         }
 
         /// <summary>can: the ends ellipses adj of the short side high; the body, the lighter top, then the outline.</summary>
-        static void PresetGeometry准备Can(ShapeProperties properties)
+        static void PrepareCanPresetGeometry(ShapeProperties properties)
         {
             ushort adj = Adjust(properties, "adj", 25000d);
             ushort maxAdj = Guide(properties, new ShapeGuide("maxAdj", ShapeGuide.Formula.MultiplyDivide, BLOCK_ARC_SIZE_ADJUSTMENT, SHAPE_GUIDE_H, SHAPE_GUIDE_SS));
@@ -498,7 +498,7 @@ namespace GrapeCity.Spreadsheet.Drawing
         }
 
         /// <summary>chord: the ellipse cut by the line between the points at angles adj1 and adj2.</summary>
-        static void PresetGeometry准备Chord(ShapeProperties properties)
+        static void PrepareChordPresetGeometry(ShapeProperties properties)
         {
             ushort adj1 = Adjust(properties, "adj1", 2700000d);
             ushort adj2 = Adjust(properties, "adj2", 16200000d);
@@ -546,7 +546,7 @@ namespace GrapeCity.Spreadsheet.Drawing
         }
 
         /// <summary>parallelogram: the top and bottom edges slanted adj of the short side.</summary>
-        static void PresetGeometry准备Parallelogram(ShapeProperties properties)
+        static void PrepareParallelogramPresetGeometry(ShapeProperties properties)
         {
             ushort adj = Adjust(properties, "adj", 25000d);
             ushort maxAdj = Guide(properties, new ShapeGuide("maxAdj", ShapeGuide.Formula.MultiplyDivide, SHAPE_GUIDE_ADJUSTMENT, SHAPE_GUIDE_W, SHAPE_GUIDE_SS));
@@ -588,7 +588,7 @@ namespace GrapeCity.Spreadsheet.Drawing
         }
 
         /// <summary>pieWedge: the quarter ellipse around the bottom right corner.</summary>
-        static void PresetGeometry准备PieWedge(ShapeProperties properties)
+        static void PreparePieWedgePresetGeometry(ShapeProperties properties)
         {
             ushort g1 = Guide(properties, new ShapeGuide("g1", ShapeGuide.Formula.cos, SHAPE_GUIDE_W, 13500000d));
             ushort g2 = Guide(properties, new ShapeGuide("g2", ShapeGuide.Formula.sin, SHAPE_GUIDE_H, 13500000d));
@@ -608,7 +608,7 @@ namespace GrapeCity.Spreadsheet.Drawing
         }
 
         /// <summary>pie: the ellipse sector from angle adj1 to adj2.</summary>
-        static void PresetGeometry准备Pie(ShapeProperties properties)
+        static void PreparePiePresetGeometry(ShapeProperties properties)
         {
             ushort adj1 = Adjust(properties, "adj1", 0d);
             ushort adj2 = Adjust(properties, "adj2", 16200000d);
@@ -654,7 +654,7 @@ namespace GrapeCity.Spreadsheet.Drawing
         }
 
         /// <summary>noSmoking: the ring adj of the short side thick, crossed by the diagonal bar.</summary>
-        static void PresetGeometry准备NoSmoking(ShapeProperties properties)
+        static void PrepareNoSmokingPresetGeometry(ShapeProperties properties)
         {
             ushort adj = Adjust(properties, "adj", 18750d);
             ushort a = Guide(properties, new ShapeGuide("a", ShapeGuide.Formula.pin, 0d, adj, BLOCK_ARC_SIZE_ADJUSTMENT));
@@ -719,7 +719,7 @@ namespace GrapeCity.Spreadsheet.Drawing
         }
 
         /// <summary>notchedRightArrow: the right arrow with a notch at its tail, as deep as the head slopes.</summary>
-        static void PresetGeometry准备NotchedRightArrow(ShapeProperties properties)
+        static void PrepareNotchedRightArrowPresetGeometry(ShapeProperties properties)
         {
             ushort adj1 = Adjust(properties, "adj1", BLOCK_ARC_SIZE_ADJUSTMENT);
             ushort adj2 = Adjust(properties, "adj2", BLOCK_ARC_SIZE_ADJUSTMENT);
@@ -757,7 +757,7 @@ namespace GrapeCity.Spreadsheet.Drawing
         }
 
         /// <summary>leftUpArrow: heads pointing left and up joined at the bottom right corner.</summary>
-        static void PresetGeometry准备LeftUpArrow(ShapeProperties properties)
+        static void PrepareLeftUpArrowPresetGeometry(ShapeProperties properties)
         {
             ushort adj1 = Adjust(properties, "adj1", 25000d);
             ushort adj2 = Adjust(properties, "adj2", 25000d);
@@ -815,7 +815,7 @@ namespace GrapeCity.Spreadsheet.Drawing
         }
 
         /// <summary>leftRightUpArrow: heads pointing left, right and up.</summary>
-        static void PresetGeometry准备LeftRightUpArrow(ShapeProperties properties)
+        static void PrepareLeftRightUpArrowPresetGeometry(ShapeProperties properties)
         {
             ushort adj1 = Adjust(properties, "adj1", 25000d);
             ushort adj2 = Adjust(properties, "adj2", 25000d);
@@ -875,7 +875,7 @@ namespace GrapeCity.Spreadsheet.Drawing
         }
 
         /// <summary>leftArrowCallout: a box on the right, adj4 of the width, with a left arrow.</summary>
-        static void PresetGeometry准备LeftArrowCallout(ShapeProperties properties)
+        static void PrepareLeftArrowCalloutPresetGeometry(ShapeProperties properties)
         {
             ushort adj1 = Adjust(properties, "adj1", 25000d);
             ushort adj2 = Adjust(properties, "adj2", 25000d);
@@ -929,7 +929,7 @@ namespace GrapeCity.Spreadsheet.Drawing
         }
 
         /// <summary>leftRightArrowCallout: a box in the middle, adj4 of the width, with arrows to both sides.</summary>
-        static void PresetGeometry准备LeftRightArrowCallout(ShapeProperties properties)
+        static void PrepareLeftRightArrowCalloutPresetGeometry(ShapeProperties properties)
         {
             ushort adj1 = Adjust(properties, "adj1", 25000d);
             ushort adj2 = Adjust(properties, "adj2", 25000d);
@@ -991,7 +991,7 @@ namespace GrapeCity.Spreadsheet.Drawing
         }
 
         /// <summary>curvedDownArrow: the arched band turning down into a head; the band, its darker underside, then the outline.</summary>
-        static void PresetGeometry准备CurvedDownArrow(ShapeProperties properties)
+        static void PrepareCurvedDownArrowPresetGeometry(ShapeProperties properties)
         {
             ushort adj1 = Adjust(properties, "adj1", 25000d);
             ushort adj2 = Adjust(properties, "adj2", BLOCK_ARC_SIZE_ADJUSTMENT);
@@ -1091,7 +1091,7 @@ namespace GrapeCity.Spreadsheet.Drawing
         }
 
         /// <summary>lightningBolt: the fixed bolt in a 21600 square path.</summary>
-        static void PresetGeometry准备Lightning(ShapeProperties properties)
+        static void PrepareLightningPresetGeometry(ShapeProperties properties)
         {
             ushort x1 = Guide(properties, new ShapeGuide("x1", ShapeGuide.Formula.MultiplyDivide, SHAPE_GUIDE_W, 5022d, 21600d));
             ushort x3 = Guide(properties, new ShapeGuide("x3", ShapeGuide.Formula.MultiplyDivide, SHAPE_GUIDE_W, 8472d, 21600d));
@@ -1136,7 +1136,7 @@ namespace GrapeCity.Spreadsheet.Drawing
         }
 
         /// <summary>moon: the crescent, its inner arc adj of the short side from the left.</summary>
-        static void PresetGeometry准备Moon(ShapeProperties properties)
+        static void PrepareMoonPresetGeometry(ShapeProperties properties)
         {
             ushort adj = Adjust(properties, "adj", BLOCK_ARC_SIZE_ADJUSTMENT);
             ushort a = Guide(properties, new ShapeGuide("a", ShapeGuide.Formula.pin, 0d, adj, 87500d));
@@ -1191,7 +1191,7 @@ namespace GrapeCity.Spreadsheet.Drawing
         }
 
         /// <summary>irregularSeal2: the fixed second explosion outline in a 21600 square path.</summary>
-        static void PresetGeometry准备IrregularSeal2(ShapeProperties properties)
+        static void PrepareIrregularSeal2PresetGeometry(ShapeProperties properties)
         {
             ushort x2 = Guide(properties, new ShapeGuide("x2", ShapeGuide.Formula.MultiplyDivide, SHAPE_GUIDE_W, 9722d, 21600d));
             ushort x5 = Guide(properties, new ShapeGuide("x5", ShapeGuide.Formula.MultiplyDivide, SHAPE_GUIDE_W, 5372d, 21600d));
@@ -1247,7 +1247,7 @@ namespace GrapeCity.Spreadsheet.Drawing
         }
 
         /// <summary>corner: the L shape, the foot adj1 of the short side high and the upright adj2 wide.</summary>
-        static void PresetGeometry准备Corner(ShapeProperties properties)
+        static void PrepareCornerPresetGeometry(ShapeProperties properties)
         {
             ushort adj1 = Adjust(properties, "adj1", BLOCK_ARC_SIZE_ADJUSTMENT);
             ushort adj2 = Adjust(properties, "adj2", BLOCK_ARC_SIZE_ADJUSTMENT);
@@ -1285,7 +1285,7 @@ namespace GrapeCity.Spreadsheet.Drawing
         }
 
         /// <summary>curvedConnector2: one curve from the top left to the bottom right corner; stroked only.</summary>
-        static void PresetGeometry准备CurvedConnector2(ShapeProperties properties)
+        static void PrepareCurvedConnector2PresetGeometry(ShapeProperties properties)
         {
             properties._textRect = new AdjRect(SHAPE_GUIDE_L, SHAPE_GUIDE_T, SHAPE_GUIDE_R, SHAPE_GUIDE_B);
 
@@ -1297,7 +1297,7 @@ namespace GrapeCity.Spreadsheet.Drawing
         }
 
         /// <summary>curvedConnector3: two curves meeting at adj1 of the width; stroked only.</summary>
-        static void PresetGeometry准备CurvedConnector3(ShapeProperties properties)
+        static void PrepareCurvedConnector3PresetGeometry(ShapeProperties properties)
         {
             ushort adj1 = Adjust(properties, "adj1", BLOCK_ARC_SIZE_ADJUSTMENT);
             ushort x2 = Guide(properties, new ShapeGuide("x2", ShapeGuide.Formula.MultiplyDivide, SHAPE_GUIDE_W, adj1, SHAPE_GUIDE_ADJUSTMENT));
@@ -1318,7 +1318,7 @@ namespace GrapeCity.Spreadsheet.Drawing
         }
 
         /// <summary>curvedConnector4: three curves through adj1 of the width and adj2 of the height; stroked only.</summary>
-        static void PresetGeometry准备CurvedConnector4(ShapeProperties properties)
+        static void PrepareCurvedConnector4PresetGeometry(ShapeProperties properties)
         {
             ushort adj1 = Adjust(properties, "adj1", BLOCK_ARC_SIZE_ADJUSTMENT);
             ushort adj2 = Adjust(properties, "adj2", BLOCK_ARC_SIZE_ADJUSTMENT);
@@ -1348,7 +1348,7 @@ namespace GrapeCity.Spreadsheet.Drawing
         }
 
         /// <summary>curvedConnector5: four curves through adj1, adj2 and adj3; stroked only.</summary>
-        static void PresetGeometry准备CurvedConnector5(ShapeProperties properties)
+        static void PrepareCurvedConnector5PresetGeometry(ShapeProperties properties)
         {
             ushort adj1 = Adjust(properties, "adj1", BLOCK_ARC_SIZE_ADJUSTMENT);
             ushort adj2 = Adjust(properties, "adj2", BLOCK_ARC_SIZE_ADJUSTMENT);
@@ -1385,7 +1385,7 @@ namespace GrapeCity.Spreadsheet.Drawing
         }
 
         /// <summary>callout3: the box without border and the three-segment callout line.</summary>
-        static void PresetGeometry准备Callout3(ShapeProperties properties)
+        static void PrepareCallout3PresetGeometry(ShapeProperties properties)
         {
             ushort adj1 = Adjust(properties, "adj1", 18750d);
             ushort adj2 = Adjust(properties, "adj2", -8333d);
@@ -1430,7 +1430,7 @@ namespace GrapeCity.Spreadsheet.Drawing
         }
 
         /// <summary>wedgeRoundRectCallout: the rounded box with its wedge pointing to (adj1, adj2).</summary>
-        static void PresetGeometry准备WedgeRoundRectCallout(ShapeProperties properties)
+        static void PrepareWedgeRoundRectCalloutPresetGeometry(ShapeProperties properties)
         {
             ushort adj1 = Adjust(properties, "adj1", -20833d);
             ushort adj2 = Adjust(properties, "adj2", 62500d);
@@ -1509,7 +1509,7 @@ namespace GrapeCity.Spreadsheet.Drawing
         }
 
         /// <summary>leftRightRibbon: the ribbon pointing both ways with its fold; the band, the darker fold, then the outline.</summary>
-        static void PresetGeometry准备LeftRightRibbon(ShapeProperties properties)
+        static void PrepareLeftRightRibbonPresetGeometry(ShapeProperties properties)
         {
             ushort adj1 = Adjust(properties, "adj1", BLOCK_ARC_SIZE_ADJUSTMENT);
             ushort adj2 = Adjust(properties, "adj2", BLOCK_ARC_SIZE_ADJUSTMENT);
@@ -1611,7 +1611,7 @@ namespace GrapeCity.Spreadsheet.Drawing
         }
 
         /// <summary>mathNotEqual: the equal sign crossed by the slanted bar at angle adj2.</summary>
-        static void PresetGeometry准备MathNotEqual(ShapeProperties properties)
+        static void PrepareMathNotEqualPresetGeometry(ShapeProperties properties)
         {
             ushort adj1 = Adjust(properties, "adj1", 23520d);
             ushort adj2 = Adjust(properties, "adj2", 6600000d);
@@ -1710,7 +1710,7 @@ namespace GrapeCity.Spreadsheet.Drawing
         }
 
         /// <summary>cornerTabs: the four corner triangles.</summary>
-        static void PresetGeometry准备CornerTabs(ShapeProperties properties)
+        static void PrepareCornerTabsPresetGeometry(ShapeProperties properties)
         {
             ushort md = Guide(properties, new ShapeGuide("md", ShapeGuide.Formula.mod, SHAPE_GUIDE_W, SHAPE_GUIDE_H, 0d));
             ushort dx = Guide(properties, new ShapeGuide("dx", ShapeGuide.Formula.MultiplyDivide, 1d, md, 20d));
@@ -1761,7 +1761,7 @@ namespace GrapeCity.Spreadsheet.Drawing
         }
 
         /// <summary>chartX: in a 10 unit square, the box filled unstroked, then the diagonals stroked only.</summary>
-        static void PresetGeometry准备ChartX(ShapeProperties properties)
+        static void PrepareChartXPresetGeometry(ShapeProperties properties)
         {
             Geometry path = Geometry.DefaultPreset;
             path._width = 10d;
@@ -1787,7 +1787,7 @@ namespace GrapeCity.Spreadsheet.Drawing
         }
 
         /// <summary>chartStar: in a 10 unit square, the box filled unstroked, then the diagonals and the vertical stroked only.</summary>
-        static void PresetGeometry准备ChartStar(ShapeProperties properties)
+        static void PrepareChartStarPresetGeometry(ShapeProperties properties)
         {
             Geometry path = Geometry.DefaultPreset;
             path._width = 10d;
@@ -1815,7 +1815,7 @@ namespace GrapeCity.Spreadsheet.Drawing
         }
 
         /// <summary>chartPlus: in a 10 unit square, the box filled unstroked, then the two middle lines stroked only.</summary>
-        static void PresetGeometry准备ChartPlus(ShapeProperties properties)
+        static void PrepareChartPlusPresetGeometry(ShapeProperties properties)
         {
             Geometry path = Geometry.DefaultPreset;
             path._width = 10d;
