@@ -25,7 +25,7 @@ namespace GrapeCity.Spreadsheet.Drawing
                 {
                     case AutoShapeType.Diamond: ConfigureInnerRectangleGeometry(preset); break;
                     case AutoShapeType.Dodecagon: ConfigureTwelveSiteGeometry(preset); break;
-                    case AutoShapeType.Ellipse: m_ds(preset); break;
+                    case AutoShapeType.Ellipse: BuildEllipseGeometry(preset); break;
                     case AutoShapeType.Line: BuildLinePreset(preset); break;
                     case AutoShapeType.LineInverse: SetupArcRingGeometry(preset); break;
                     case AutoShapeType.Triangle: PopulateSingleAdjustShape(preset); break;
@@ -81,7 +81,7 @@ namespace GrapeCity.Spreadsheet.Drawing
                     case AutoShapeType.LeftArrowCallout: PrepareLeftArrowCalloutPresetGeometry(preset); break;
                     case AutoShapeType.RightArrowCallout: ApplyFourHandleGeometry(preset); break;
                     case AutoShapeType.UpArrowCallout: PopulateFourAdjustArrowShape(preset); break;
-                    case AutoShapeType.DownArrowCallout: m_dr(preset); break;
+                    case AutoShapeType.DownArrowCallout: BuildDownArrowCalloutGeometry(preset); break;
                     case AutoShapeType.LeftRightArrowCallout: PrepareLeftRightArrowCalloutPresetGeometry(preset); break;
                     case AutoShapeType.UpDownArrowCallout: PopulateFourAdjustRoundShape(preset); break;
                     case AutoShapeType.QuadArrowCallout: SetupFourAdjustArrowPreset(preset); break;
@@ -146,7 +146,7 @@ namespace GrapeCity.Spreadsheet.Drawing
                     case AutoShapeType.Cloud: InitializePresetGeometry2(preset); break;
                     case AutoShapeType.Ribbon: ApplyTwoArcGeometry(preset); break;
                     case AutoShapeType.Ribbon2: ApplyTwoArcMirroredGeometry(preset); break;
-                    case AutoShapeType.EllipseRibbon: m_dt(preset); break;
+                    case AutoShapeType.EllipseRibbon: BuildEllipseRibbonGeometry(preset); break;
                     case AutoShapeType.EllipseRibbon2: InitializeTripleAdjustGeometry(preset); break;
                     case AutoShapeType.LeftRightRibbon: PrepareLeftRightRibbonPresetGeometry(preset); break;
                     case AutoShapeType.VerticalScroll: ApplyMultiPathPresetGeometry(preset); break;

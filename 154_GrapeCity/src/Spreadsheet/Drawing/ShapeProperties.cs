@@ -9,7 +9,7 @@ namespace GrapeCity.Spreadsheet.Drawing
         /// before it, so the order of the Add calls is the evaluation order. Moving a guide above
         /// one it reads breaks the shape.
         /// </summary>
-        private static void m_dr(ShapeProperties x)
+        private static void BuildDownArrowCalloutGeometry(ShapeProperties x)
         {
             ref var _shapeGuideStorage = ref x._shapeGuideStorage;
             ref var _adjustValues = ref x._adjustValues;
@@ -107,7 +107,7 @@ namespace GrapeCity.Spreadsheet.Drawing
         /// <summary>
         /// Builds a shape with no adjustment values; every guide comes from fixed operands.
         /// </summary>
-        private static void m_ds(ShapeProperties x)
+        private static void BuildEllipseGeometry(ShapeProperties x)
         {
             ref var _shapeGuideStorage = ref x._shapeGuideStorage;
             ref var _shapeGuides = ref x._shapeGuides;
@@ -151,7 +151,7 @@ namespace GrapeCity.Spreadsheet.Drawing
         /// Builds a three-adjustment shape from three paths: a plain fill, a darker fill for the
         /// folds, and a stroke-only outline.
         /// </summary>
-        private static void m_dt(ShapeProperties x)
+        private static void BuildEllipseRibbonGeometry(ShapeProperties x)
         {
             ref var _shapeGuideStorage = ref x._shapeGuideStorage;
             ref var _adjustValues = ref x._adjustValues;
