@@ -72,7 +72,7 @@ namespace GrapeCity.Native
         ETO_OPAQUE = 0x00000002,
         ETO_PDY = 0x00002000,
         ETO_RTLREADING = 0x00000080,
-        // WindowsGraphics.5 passes it for a vertical run; ExtTextOut has no vertical option (the caller selected the
+        // WindowsGraphics.JustifiedRuns passes it for a vertical run; ExtTextOut has no vertical option (the caller selected the
         // rotated font), so it adds no flag.
         VERTICAL = 0,
     }

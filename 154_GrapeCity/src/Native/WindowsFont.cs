@@ -114,7 +114,7 @@ namespace GrapeCity.Native
 
         /// <summary>
         /// How far above the text's bottom the underline starts: the descent less the underscore's depth below the baseline
-        /// (WindowsGraphics.2 places the double and the default underline at the block's bottom less this). The row height and
+        /// (WindowsGraphics.RichTextAndDevice places the double and the default underline at the block's bottom less this). The row height and
         /// the text layout subtract it from the internal leading as the leading the glyphs use.
         /// </summary>
         internal int m_g()
