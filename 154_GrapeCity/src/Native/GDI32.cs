@@ -354,27 +354,6 @@ namespace GrapeCity.Native
         [DllImport("gdi32")]
         public static extern bool SetWorldTransform(IntPtr hdc, ref XFORM lpxf);
 
-        // The names the WindowsGraphics files call these by.
-        public static IntPtr m_b(IntPtr hdc, IntPtr hgdiObj) => SelectObject(hdc, hgdiObj);
-        public static int m_c(IntPtr hdc, int color) => SetTextColor(hdc, color);
-        public static unsafe bool m_e(IntPtr hdc, int x, int y, DrawTextOptions fuOptions, ref Rect rect, char* str, int len, IntPtr lpDx) => ExtTextOut(hdc, x, y, fuOptions, ref rect, str, len, lpDx);
-        public static bool m_f(IntPtr hdc, int x, int y, DrawTextOptions fuOptions, ref Rect rect, string str, int len, IntPtr lpDx) => ExtTextOut(hdc, x, y, fuOptions, ref rect, str, len, lpDx);
-        public static bool m_g(IntPtr hdc, int nBreakExtra, int nBreakCount) => SetTextJustification(hdc, nBreakExtra, nBreakCount);
-        public static IntPtr m_h(IntPtr hdc, IntPtr hrgn) => SelectClipRgn(hdc, hrgn);
-        public static int m_i(IntPtr hdc, IntPtr hrgn) => GetClipRgn(hdc, hrgn);
-        public static bool m_k(IntPtr hObject) => DeleteObject(hObject);
-        public static unsafe int m_q(IntPtr hdc, char* str, int len, ref SizeInt size) => GetTextExtentPoint32(hdc, str, len, ref size);
-        public static unsafe bool m_s(IntPtr hDc, char* str, int nLength, int nMaxExtent, ref int lpnFit, int[] alpDx, ref SizeInt size) => GetTextExtentExPoint(hDc, str, nLength, nMaxExtent, ref lpnFit, alpDx, ref size);
-        public static int m_u(IntPtr hdc) => GetTextAlign(hdc);
-        public static int m_v(IntPtr hdc, int nMode) => SetTextAlign(hdc, nMode);
-        public static int m_w(IntPtr hdc, int nIndex) => GetDeviceCaps(hdc, nIndex);
-        public static bool m_x(IntPtr hdc, int x, int y, IntPtr lpPoint) => MoveToEx(hdc, x, y, lpPoint);
-        public static bool m_y(IntPtr hdc, int x, int y) => LineTo(hdc, x, y);
-        public static IntPtr m_z(int dwPenStyle, int dwWidth, LogBrush lplb, uint dwStyleCount, int[] lpStyle) => ExtCreatePen(dwPenStyle, dwWidth, lplb, dwStyleCount, lpStyle);
-        public static bool m_aa(IntPtr hdc, int nXExtent, int nYExtent, out SizeInt size) => SetWindowExtEx(hdc, nXExtent, nYExtent, out size);
-        public static bool m_ab(IntPtr hdc, int nXExtent, int nYExtent, out SizeInt size) => SetViewportExtEx(hdc, nXExtent, nYExtent, out size);
-        public static int m_ae(IntPtr hdc, int fnMapMode) => SetMapMode(hdc, fnMapMode);
-        public static int m_af(IntPtr hdc, int left, int top, int right, int bottom) => IntersectClipRect(hdc, left, top, right, bottom);
     }
 
     /// <summary>

@@ -7,8 +7,7 @@ namespace GrapeCity.Native
 {
     /// <summary>
     /// The user32 text and screen-context calls of the WindowsGraphics files: DrawTextEx (draws, or
-    /// with DT_CALCRECT only measures into rect; returns the text height), GetDC and ReleaseDC. The
-    /// m_ members are the names some callers use for the same calls.
+    /// with DT_CALCRECT only measures into rect; returns the text height), GetDC and ReleaseDC.
     /// </summary>
     static class TextDrawer
     {
@@ -25,10 +24,6 @@ namespace GrapeCity.Native
         [DllImport("user32")]
         public static extern int ReleaseDC(IntPtr hWnd, IntPtr hdc);
 
-        public static int m_a(IntPtr hdc, string text, int len, ref Rect rect, uint format, DRAWTEXTPARAMS dtParams) => DrawText(hdc, text, len, ref rect, format, dtParams);
-        public static unsafe int m_b(IntPtr hdc, char* text, int len, ref Rect rect, uint format, DRAWTEXTPARAMS dtParams) => DrawText(hdc, text, len, ref rect, format, dtParams);
-        public static IntPtr m_c(IntPtr hWnd) => GetDC(hWnd);
-        public static int m_d(IntPtr hWnd, IntPtr hdc) => ReleaseDC(hWnd, hdc);
     }
 
     /// <summary>

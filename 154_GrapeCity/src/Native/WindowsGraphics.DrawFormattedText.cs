@@ -338,12 +338,12 @@ namespace GrapeCity.Native
 
             // Any nonzero value read here is reset to zero before the font is selected into the
             // DC.
-            if (GdiNative.m_u(hdc) != 0)
+            if (GdiNative.GetTextAlign(hdc) != 0)
             {
-                GdiNative.m_v(hdc, 0);
+                GdiNative.SetTextAlign(hdc, 0);
             }
             // The DC's previous font is kept so it can be selected back before returning.
-            IntPtr gdiObject = GdiNative.m_b(hdc, gdiFont.handle);
+            IntPtr gdiObject = GdiNative.SelectObject(hdc, gdiFont.handle);
 
             if (bnew)
             {
@@ -472,7 +472,7 @@ namespace GrapeCity.Native
                     {
                         WindowsFont previousFont = gdiFont;
                         gdiFont = GetWindowsFont(zoomFont, rotation, false);
-                        GdiNative.m_b(hdc, gdiFont.handle);
+                        GdiNative.SelectObject(hdc, gdiFont.handle);
                         Delete(previousFont);
                         charWidths = GetCharWidths(unformattedText, out Drawing.SizeInt textSize, out measuredCount);
                         lineHeight = textSize.Height;
@@ -501,7 +501,7 @@ namespace GrapeCity.Native
                     {
                         WindowsFont previousFont = gdiFont;
                         gdiFont = GetWindowsFont(zoomFont, rotation, true);
-                        GdiNative.m_b(hdc, gdiFont.handle);
+                        GdiNative.SelectObject(hdc, gdiFont.handle);
                         Delete(previousFont);
                         if (bRightAlignOverhang)
                         {
@@ -1189,7 +1189,7 @@ namespace GrapeCity.Native
                                                 {
                                                     textBounds = actualTextRect;
                                                 }
-                                                lineHeight = TextDrawer.m_b(hdc, pText, textLength, ref textBounds, dtFlags, null);
+                                                lineHeight = TextDrawer.DrawText(hdc, pText, textLength, ref textBounds, dtFlags, null);
                                                 hasTextBounds = true;
                                             }
                                             // The extra pixel allows for rounding; text that goes
@@ -1244,7 +1244,7 @@ namespace GrapeCity.Native
                                                     if (!hasTextBounds)
                                                     {
                                                         textBounds = new Drawing.Rect(actualTextRect.TopEdge, actualTextRect.LeftEdge, actualTextRect.BottomEdge, actualTextRect.RightEdge);
-                                                        lineHeight = TextDrawer.m_b(hdc, pText, textLength, ref textBounds, dtFlags, null);
+                                                        lineHeight = TextDrawer.DrawText(hdc, pText, textLength, ref textBounds, dtFlags, null);
                                                         hasTextBounds = true;
                                                     }
                                                 }
@@ -1253,7 +1253,7 @@ namespace GrapeCity.Native
                                                     if (!hasTextBounds)
                                                     {
                                                         textBounds = actualTextRect;
-                                                        lineHeight = TextDrawer.m_b(hdc, pText, textLength, ref textBounds, dtFlags, null);
+                                                        lineHeight = TextDrawer.DrawText(hdc, pText, textLength, ref textBounds, dtFlags, null);
                                                     }
                                                     int fillUnitWidth = textBounds.Width;
                                                     // A zero-width measured unit is not repeated.
@@ -1266,7 +1266,7 @@ namespace GrapeCity.Native
                                                         if (fontUnderline == UnderlineStyle.Double)
                                                         {
                                                             textBounds = actualTextRect;
-                                                            lineHeight = TextDrawer.m_a(hdc, fillText, fillText.Length, ref textBounds, dtFlags, null);
+                                                            lineHeight = TextDrawer.DrawText(hdc, fillText, fillText.Length, ref textBounds, dtFlags, null);
                                                             hasTextBounds = true;
                                                         }
                                                     }
@@ -1324,7 +1324,7 @@ namespace GrapeCity.Native
                                                         // Rotated single-line text is written with
                                                         // ExtTextOut at the computed origin, clipped to the
                                                         // cell box unless clipping is off.
-                                                        GdiNative.m_e(hdc, x, y, bClip ? DrawTextOptions.Clipped : DrawTextOptions.None, ref originalTextRect, pText, textLength, IntPtr.Zero);
+                                                        GdiNative.ExtTextOut(hdc, x, y, bClip ? DrawTextOptions.Clipped : DrawTextOptions.None, ref originalTextRect, pText, textLength, IntPtr.Zero);
                                                     }
                                                 }
                                                 else
@@ -1374,11 +1374,11 @@ namespace GrapeCity.Native
                                                     Drawing.Rect measuredRect = new Drawing.Rect(actualTextRect);
                                                     if (pText != null)
                                                     {
-                                                        TextDrawer.m_b(hdc, pText, textLength, ref measuredRect, dtFlags, null);
+                                                        TextDrawer.DrawText(hdc, pText, textLength, ref measuredRect, dtFlags, null);
                                                     }
                                                     else
                                                     {
-                                                        TextDrawer.m_a(hdc, fillText, fillText.Length, ref measuredRect, dtFlags, null);
+                                                        TextDrawer.DrawText(hdc, fillText, fillText.Length, ref measuredRect, dtFlags, null);
                                                     }
 
                                                     // The reported vertical extent follows the
@@ -1437,15 +1437,15 @@ namespace GrapeCity.Native
                                                         {
                                                             // Unclipped drawing and clipped drawing differ only
                                                             // in one extra DrawText flag bit.
-                                                            TextDrawer.m_b(hdc, pText, textLength, ref actualTextRect, (uint)((long)flags | 0x1000800L), null);
+                                                            TextDrawer.DrawText(hdc, pText, textLength, ref actualTextRect, (uint)((long)flags | 0x1000800L), null);
                                                         }
                                                         else if (pText != null)
                                                         {
-                                                            TextDrawer.m_b(hdc, pText, textLength, ref actualTextRect, (uint)((long)flags | 0x1000820L), null);
+                                                            TextDrawer.DrawText(hdc, pText, textLength, ref actualTextRect, (uint)((long)flags | 0x1000820L), null);
                                                         }
                                                         else
                                                         {
-                                                            TextDrawer.m_a(hdc, fillText, fillText.Length, ref actualTextRect, (uint)((long)flags | (bClip ? 0x1000820L : 0x1000800L)), null);
+                                                            TextDrawer.DrawText(hdc, fillText, fillText.Length, ref actualTextRect, (uint)((long)flags | (bClip ? 0x1000820L : 0x1000800L)), null);
                                                         }
                                                     }
 
@@ -1474,7 +1474,7 @@ namespace GrapeCity.Native
                                         left = rect.X;
                                         top = rect.Y;
                                         bottom = rect.Bottom;
-                                        int measuredHeight = TextDrawer.m_b(hdc, pText, textLength, ref actualTextRect, dtFlags, null);
+                                        int measuredHeight = TextDrawer.DrawText(hdc, pText, textLength, ref actualTextRect, dtFlags, null);
                                         measuredHeight = Math.Max(measuredHeight, gdiFont.GetLineHeight());
                                         if (isRotate)
                                         {
@@ -1885,7 +1885,7 @@ namespace GrapeCity.Native
                                                                 }
                                                                 else
                                                                 {
-                                                                    GdiNative.m_e(hdc, x, y, bClip ? DrawTextOptions.Clipped : DrawTextOptions.None, ref originalTextRect, pText + lineStart, segLength, IntPtr.Zero);
+                                                                    GdiNative.ExtTextOut(hdc, x, y, bClip ? DrawTextOptions.Clipped : DrawTextOptions.None, ref originalTextRect, pText + lineStart, segLength, IntPtr.Zero);
                                                                 }
                                                             }
                                                             justified = false;
@@ -2062,7 +2062,7 @@ namespace GrapeCity.Native
                                                                         }
                                                                         else
                                                                         {
-                                                                            GdiNative.m_e(hdc, x, y, bClip ? DrawTextOptions.Clipped : DrawTextOptions.None, ref originalTextRect, pText + partStart, partLength, IntPtr.Zero);
+                                                                            GdiNative.ExtTextOut(hdc, x, y, bClip ? DrawTextOptions.Clipped : DrawTextOptions.None, ref originalTextRect, pText + partStart, partLength, IntPtr.Zero);
                                                                         }
                                                                     }
                                                                     // Double and rotated underlines span the drawn part;
@@ -2199,13 +2199,13 @@ namespace GrapeCity.Native
             // object that is still selected.
             if (hPenLine != IntPtr.Zero)
             {
-                GdiNative.m_b(hdc, hPenOld);
-                GdiNative.m_k(hPenLine);
+                GdiNative.SelectObject(hdc, hPenOld);
+                GdiNative.DeleteObject(hPenLine);
                 hPenLine = IntPtr.Zero;
             }
 
             // Select the HDC's original font.
-            GdiNative.m_b(hdc, gdiObject);
+            GdiNative.SelectObject(hdc, gdiObject);
             // The font is deleted only after the original font is selected back into the DC.
             Delete(gdiFont);
             if (gdiFontVert != null)

@@ -74,20 +74,20 @@ namespace GrapeCity.Native
                             // the ref so that later calls can reuse it.
                             thaiFont = GetWindowsFont(customFont, 0, true);
                         }
-                        GdiNative.m_b(dco, thaiFont.handle);
+                        GdiNative.SelectObject(dco, thaiFont.handle);
                         // Text colour is applied again after every font selection.
                         ApplyTextColor(ref textColor);
                     }
                     else
                     {
-                        GdiNative.m_b(dco, font.handle);
+                        GdiNative.SelectObject(dco, font.handle);
                         ApplyTextColor(ref textColor);
                     }
                 }
 
                 // Each run after the first starts at ay plus the cumulative width up to the run
                 // start, relative to iBegin.
-                GdiNative.m_e(
+                GdiNative.ExtTextOut(
                     dco,
                     thai ? gdiX : ax, start == 0 ? ay : ay + lengthArray[start + iBegin - 1] - trailingPrev, vertical ? DrawTextOptions.VERTICAL : 0,
                     ref buffer, ptr + start, n - start, IntPtr.Zero);
@@ -135,7 +135,7 @@ namespace GrapeCity.Native
                     int requiredLength = offsetNext - offset;
                     if (requiredLength != 0)
                     {
-                        GdiNative.m_e(
+                        GdiNative.ExtTextOut(
                             dco,
                             gdiX, gdiY, 0,
                             ref buffer, ptr, requiredLength, IntPtr.Zero);
@@ -156,7 +156,7 @@ namespace GrapeCity.Native
                     length -= requiredLength;
                 }
             }
-            GdiNative.m_e(
+            GdiNative.ExtTextOut(
                 dco,
                 gdiX, gdiY, 0,
                 ref buffer, ptr, length, IntPtr.Zero);
@@ -181,7 +181,7 @@ namespace GrapeCity.Native
             bool mainLine;
             // Resets text alignment to 0 and keeps the previous value so it can be restored on
             // exit; the restore is skipped when that value was already 0.
-            int prevOldAlign = GdiNative.m_v(dco, 0);
+            int prevOldAlign = GdiNative.SetTextAlign(dco, 0);
             int mainLineLength;
             int italicSpaceLength;
             int hashCount;
@@ -235,7 +235,7 @@ namespace GrapeCity.Native
                         // returns straight to the caller.
                         if (prevOldAlign != 0)
                         {
-                            GdiNative.m_v(dco, prevOldAlign);
+                            GdiNative.SetTextAlign(dco, prevOldAlign);
                         }
                         Rect rect = retBuffer;
                         DrawStackedText(
@@ -332,7 +332,7 @@ namespace GrapeCity.Native
                     {
                         // Note that the arguments pass gdiY as the x coordinate and gdiX as the y
                         // coordinate; the names are used swapped throughout this block.
-                        GdiNative.m_f(
+                        GdiNative.ExtTextOut(
                             dco,
                             gdiY, gdiX, 0,
                             ref retBuffer, hashStr, hashCount, IntPtr.Zero);
@@ -363,7 +363,7 @@ namespace GrapeCity.Native
                         #region text only
                         if ((flags & TextFormatFlags.Layout) == 0)
                         {
-                            GdiNative.m_f(
+                            GdiNative.ExtTextOut(
                                 dco,
                                 gdiY, gdiX, 0,
                                 ref retBuffer, hashStr, hashCount, IntPtr.Zero);
@@ -387,7 +387,7 @@ namespace GrapeCity.Native
                                     int hashCountInner = Math.Min(hashBreak, hashCount) - offset;
                                     if ((flags & TextFormatFlags.Layout) == 0)
                                     {
-                                        GdiNative.m_f(
+                                        GdiNative.ExtTextOut(
                                             dco,
                                             gdiY, gdiX, 0,
                                             ref retBuffer, hashStr, hashCountInner, IntPtr.Zero);
@@ -404,7 +404,7 @@ namespace GrapeCity.Native
                         {
                             if ((flags & TextFormatFlags.Layout) == 0)
                             {
-                                GdiNative.m_f(
+                                GdiNative.ExtTextOut(
                                     dco,
                                     gdiY, gdiX, 0,
                                     ref retBuffer, hashStr, hashCount - offset, IntPtr.Zero);
@@ -423,7 +423,7 @@ namespace GrapeCity.Native
 
             if (prevOldAlign != 0)
             {
-                GdiNative.m_v(dco, prevOldAlign);
+                GdiNative.SetTextAlign(dco, prevOldAlign);
             }
         }
 
@@ -454,7 +454,7 @@ namespace GrapeCity.Native
                 {
                     #region no lengthArray
                     SizeInt size = new SizeInt();
-                    GdiNative.m_s(
+                    GdiNative.GetTextExtentExPoint(
                         dco, ptr, iOffset, int.MaxValue, ref setted, lengthArray, ref size);
                     offsetEnd = size.Height;
                     // After a GDI measure, setted is reset to 0, because the widths no longer
@@ -486,7 +486,7 @@ namespace GrapeCity.Native
                         // align bottom
                         if (!noRendering)
                         {
-                            GdiNative.m_e(
+                            GdiNative.ExtTextOut(
                                 dco, gdiX, gdiY, 0,
                                 ref buffer, ptr, iOffset,
                                 IntPtr.Zero);
@@ -501,14 +501,14 @@ namespace GrapeCity.Native
                                 // align center
                                 if (topToBottom)
                                 {
-                                    GdiNative.m_e(
+                                    GdiNative.ExtTextOut(
                                         dco, gdiX, gdiY - (lineSpacing - offsetEnd) / 2, 0,
                                         ref buffer, ptr, iOffset,
                                         IntPtr.Zero);
                                 }
                                 else
                                 {
-                                    GdiNative.m_e(
+                                    GdiNative.ExtTextOut(
                                         dco, gdiX, gdiY + (lineSpacing - offsetEnd) / 2, 0,
                                         ref buffer, ptr, iOffset,
                                         IntPtr.Zero);
@@ -517,7 +517,7 @@ namespace GrapeCity.Native
                             else
                             {
                                 // align center
-                                GdiNative.m_e(
+                                GdiNative.ExtTextOut(
                                     dco, gdiX + (lineSpacing - offsetEnd) / 2, gdiY, 0,
                                     ref buffer, ptr, iOffset,
                                     IntPtr.Zero);
@@ -536,7 +536,7 @@ namespace GrapeCity.Native
                         {
                             lengthArray = new int[iOffset];
                             SizeInt size = new SizeInt();
-                            GdiNative.m_s(
+                            GdiNative.GetTextExtentExPoint(
                                 dco, ptr, iOffset, int.MaxValue, ref setted, lengthArray, ref size);
                             offsetEnd = size.Height;
                             setted = 0;
@@ -591,7 +591,7 @@ namespace GrapeCity.Native
 
                             currentSpace += spaceCountInString;
 
-                            GdiNative.m_e(
+                            GdiNative.ExtTextOut(
                                 dco, gdiX, gdiY, 0,
                                 ref buffer, ptr + runStart, runEnd - runStart,
                                 IntPtr.Zero);
@@ -630,18 +630,18 @@ namespace GrapeCity.Native
                     {
                         // GDI text justification spreads the shortfall over the space characters
                         // and is reset to 0 right after the draw, so later text is unaffected.
-                        GdiNative.m_g(dco, shortfall, spaceCount);
-                        GdiNative.m_e(
+                        GdiNative.SetTextJustification(dco, shortfall, spaceCount);
+                        GdiNative.ExtTextOut(
                             dco, gdiX, gdiY, 0,
                             ref buffer, ptr, iOffset,
                             IntPtr.Zero);
-                        GdiNative.m_g(dco, 0, 0);
+                        GdiNative.SetTextJustification(dco, 0, 0);
                     }
                 }
             }
             else if (!noRendering)
             {
-                GdiNative.m_e(
+                GdiNative.ExtTextOut(
                     dco, gdiX, gdiY, 0,
                     ref buffer, ptr, iOffset,
                     IntPtr.Zero);
@@ -954,10 +954,10 @@ namespace GrapeCity.Native
             // Swaps the red and blue bytes to turn ARGB into the GDI COLORREF byte order, and
             // drops alpha. Example: 0x00112233 becomes 0x332211.
             int rgb = ((argb & 0xff) << 0x10) | (argb & 0xff00) | ((argb & 0xff0000) >> 0x10);
-            IntPtr handle = GdiNative.m_z(0x10100, width, new LogBrush() { _b = rgb, _c = IntPtr.Zero, _a = 0 }, 0u, null);
+            IntPtr handle = GdiNative.ExtCreatePen(0x10100, width, new LogBrush() { _b = rgb, _c = IntPtr.Zero, _a = 0 }, 0u, null);
             // The brush is selected into the shared device context; the caller must restore
             // previousObject and then free the handle.
-            previousObject = GdiNative.m_b(deviceContext, handle);
+            previousObject = GdiNative.SelectObject(deviceContext, handle);
             return handle;
         }
 
@@ -1127,8 +1127,8 @@ namespace GrapeCity.Native
                 case UnderlineStyle.Double:
                     if (!noRendering)
                     {
-                        GdiNative.m_x(myDC, x0, y0, IntPtr.Zero);
-                        GdiNative.m_y(myDC, x1, y1);
+                        GdiNative.MoveToEx(myDC, x0, y0, IntPtr.Zero);
+                        GdiNative.LineTo(myDC, x1, y1);
                     }
                     // The second line of a double underline is offset by twice the base size along
                     // the computed normal.
@@ -1136,8 +1136,8 @@ namespace GrapeCity.Native
                     x0 += dx; x1 += dx;
                     if (!noRendering)
                     {
-                        GdiNative.m_x(myDC, x0, y0, IntPtr.Zero);
-                        GdiNative.m_y(myDC, x1, y1);
+                        GdiNative.MoveToEx(myDC, x0, y0, IntPtr.Zero);
+                        GdiNative.LineTo(myDC, x1, y1);
                     }
                     break;
 
@@ -1159,8 +1159,8 @@ namespace GrapeCity.Native
                     }
                     if (!noRendering)
                     {
-                        GdiNative.m_x(myDC, x0, y0, IntPtr.Zero);
-                        GdiNative.m_y(myDC, x1, y1);
+                        GdiNative.MoveToEx(myDC, x0, y0, IntPtr.Zero);
+                        GdiNative.LineTo(myDC, x1, y1);
                     }
                     break;
 
@@ -1180,15 +1180,15 @@ namespace GrapeCity.Native
                     }
                     if (!noRendering)
                     {
-                        GdiNative.m_x(myDC, x0, y0, IntPtr.Zero);
-                        GdiNative.m_y(myDC, x1, y1);
+                        GdiNative.MoveToEx(myDC, x0, y0, IntPtr.Zero);
+                        GdiNative.LineTo(myDC, x1, y1);
                     }
                     y0 += dy; y1 += dy;
                     x0 += dx; x1 += dx;
                     if (!noRendering)
                     {
-                        GdiNative.m_x(myDC, x0, y0, IntPtr.Zero);
-                        GdiNative.m_y(myDC, x1, y1);
+                        GdiNative.MoveToEx(myDC, x0, y0, IntPtr.Zero);
+                        GdiNative.LineTo(myDC, x1, y1);
                     }
                     break;
             }
@@ -1420,7 +1420,7 @@ namespace GrapeCity.Native
                 DrawRichText(ref hdc, richText, ref rect, ref textPainting, textFormatFlags, workbook);
             }
             // The selection is cleared through m_h before the device context is released.
-            GdiNative.m_h(hdc, IntPtr.Zero);
+            GdiNative.SelectClipRgn(hdc, IntPtr.Zero);
             this.ReleaseHdc();
         }
 

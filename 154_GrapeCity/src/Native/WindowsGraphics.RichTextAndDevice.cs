@@ -146,7 +146,7 @@ namespace GrapeCity.Native
                         (p_startIndex < k || textBlock.Length > 1))
                     {
                         //改变 SubText
-                        GdiNative.m_b(p_hdcApproximate, textBlock.Font.handle);
+                        GdiNative.SelectObject(p_hdcApproximate, textBlock.Font.handle);
 
                         // Measuring restarts from the run's left edge. iW is the width still free
                         // up to the right edge.
@@ -211,7 +211,7 @@ namespace GrapeCity.Native
                         // The measured width comes back in calcRect. The loop trims until it fits
                         // in iW but never below one character.
                         Rect calcRect = new Rect(0, 0, int.MaxValue, int.MaxValue);
-                        TextDrawer.m_b(p_hdcApproximate, &p_pText[i_3], iWLen, ref calcRect, DrawTextCalcRectNoPrefix, null);
+                        TextDrawer.DrawText(p_hdcApproximate, &p_pText[i_3], iWLen, ref calcRect, DrawTextCalcRectNoPrefix, null);
 
                         // Once no earlier break point is found, trimming drops one character at a
                         // time instead of searching again.
@@ -237,7 +237,7 @@ namespace GrapeCity.Native
                                 j = i_3 + iWLen;
                             }
 
-                            TextDrawer.m_b(p_hdcApproximate, &p_pText[i_3], iWLen, ref calcRect, DrawTextCalcRectNoPrefix, null);
+                            TextDrawer.DrawText(p_hdcApproximate, &p_pText[i_3], iWLen, ref calcRect, DrawTextCalcRectNoPrefix, null);
                         }
 
                         // The run keeps only iWLen characters, and x moves past its measured
@@ -274,7 +274,7 @@ namespace GrapeCity.Native
                             pTB2.Start = j;
                             pTB2.Length = end - j;
                             Rect calcRect_1 = new Rect(0, 0, int.MaxValue, int.MaxValue);
-                            TextDrawer.m_b(p_hdcApproximate, &p_pText[j], pTB2.Length, ref calcRect_1, DrawTextCalcRectNoPrefix, null);
+                            TextDrawer.DrawText(p_hdcApproximate, &p_pText[j], pTB2.Length, ref calcRect_1, DrawTextCalcRectNoPrefix, null);
                             pTB2.Bounds.RightEdge = pTB2.Bounds.X + calcRect_1.Width;
                             p_textBlocks.Insert(i, pTB2);
                             textBlocks = p_textBlocks._innerArray;
@@ -693,7 +693,7 @@ namespace GrapeCity.Native
                 // chosen into.
                 if (hOldFont != IntPtr.Zero)
                 {
-                    GdiNative.m_b(hdc, hOldFont);
+                    GdiNative.SelectObject(hdc, hOldFont);
                 }
 
                 ReleaseHdc();
@@ -816,19 +816,19 @@ namespace GrapeCity.Native
         void DrawLayout(ref IntPtr p_hdcApproximate, RichTextLayout p_textLayout, ref Rect clip)
         {
             //绘制文本至单元格
-            if (GdiNative.m_u(p_hdcApproximate) != 0)
+            if (GdiNative.GetTextAlign(p_hdcApproximate) != 0)
             {
-                GdiNative.m_v(p_hdcApproximate, 0);
+                GdiNative.SetTextAlign(p_hdcApproximate, 0);
             }
 
             var clipRegion = GdiNative.CreateRectRgn(0, 0, 0, 0);
 
-            if (GdiNative.m_i(p_hdcApproximate, clipRegion) <= 0)
+            if (GdiNative.GetClipRgn(p_hdcApproximate, clipRegion) <= 0)
             {
-                GdiNative.m_k(clipRegion);
+                GdiNative.DeleteObject(clipRegion);
                 clipRegion = IntPtr.Zero;
             }
-            GdiNative.m_af(p_hdcApproximate, clip.LeftEdge, clip.TopEdge, clip.RightEdge, clip.BottomEdge);
+            GdiNative.IntersectClipRect(p_hdcApproximate, clip.LeftEdge, clip.TopEdge, clip.RightEdge, clip.BottomEdge);
 
             IntPtr oldClipRegion;
             if (p_textLayout.IsHorizontalText())
@@ -844,13 +844,13 @@ namespace GrapeCity.Native
 
             if (clipRegion != IntPtr.Zero)
             {
-                GdiNative.m_h(p_hdcApproximate, clipRegion);
-                GdiNative.m_k(clipRegion);
+                GdiNative.SelectClipRgn(p_hdcApproximate, clipRegion);
+                GdiNative.DeleteObject(clipRegion);
             }
 
             if (oldClipRegion != IntPtr.Zero)
             {
-                GdiNative.m_b(p_hdcApproximate, oldClipRegion);
+                GdiNative.SelectObject(p_hdcApproximate, oldClipRegion);
             }
 
             p_textLayout.Dispose();
@@ -894,11 +894,11 @@ namespace GrapeCity.Native
                                         tempFont = newTempFont;
                                         if (p_oldClipRegion == IntPtr.Zero)
                                         {
-                                            p_oldClipRegion = GdiNative.m_b(p_hdc, tempFont.handle);
+                                            p_oldClipRegion = GdiNative.SelectObject(p_hdc, tempFont.handle);
                                         }
                                         else
                                         {
-                                            GdiNative.m_b(p_hdc, tempFont.handle);
+                                            GdiNative.SelectObject(p_hdc, tempFont.handle);
                                         }
                                     }
 
@@ -912,7 +912,7 @@ namespace GrapeCity.Native
                                         if (rgbColor != lastRGBColor)
                                         {
                                             lastRGBColor = rgbColor;
-                                            GdiNative.m_c(p_hdc, rgbColor);
+                                            GdiNative.SetTextColor(p_hdc, rgbColor);
                                         }
                                     }
 
@@ -928,14 +928,14 @@ namespace GrapeCity.Native
                                         char breakChar = tempFont.GetOutlineTextMetric().otmTextMetrics.tmBreakChar;
                                         if (breakChar == ' ')
                                         {
-                                            bool justified = GdiNative.m_g(p_hdc, justification, textBlock.BreakCount);
+                                            bool justified = GdiNative.SetTextJustification(p_hdc, justification, textBlock.BreakCount);
                                             b3.LeftEdge = textBlock.Bounds.X;
-                                            GdiNative.m_e(p_hdc, textBlock.Bounds.X, textBlock.Bounds.Y,
+                                            GdiNative.ExtTextOut(p_hdc, textBlock.Bounds.X, textBlock.Bounds.Y,
                                                 DrawTextOptions._a, ref b3, text + textBlock.Start, textBlock.Length, IntPtr.Zero);
 
                                             if (justified)
                                             {
-                                                GdiNative.m_g(p_hdc, 0, 0);
+                                                GdiNative.SetTextJustification(p_hdc, 0, 0);
                                             }
                                         }
                                         else
@@ -960,9 +960,9 @@ namespace GrapeCity.Native
                                                 wordEndNoSpace--;
 
                                                 b3.LeftEdge = x;
-                                                GdiNative.m_e(p_hdc, x, y, DrawTextOptions._a, ref b3, text + wordStart, start - wordStart, IntPtr.Zero);
+                                                GdiNative.ExtTextOut(p_hdc, x, y, DrawTextOptions._a, ref b3, text + wordStart, start - wordStart, IntPtr.Zero);
                                                 Rect b2 = new Rect(0, 0, int.MaxValue, int.MaxValue);
-                                                TextDrawer.m_b(p_hdc, text + wordStart, wordEndNoSpace - wordStart + 1, ref b2, DrawTextCalcRectNoPrefix, null);
+                                                TextDrawer.DrawText(p_hdc, text + wordStart, wordEndNoSpace - wordStart + 1, ref b2, DrawTextCalcRectNoPrefix, null);
 
                                                 // The share is rounded from running totals, so the
                                                 // steps add up exactly. Example: 10 pixels over 3
@@ -979,7 +979,7 @@ namespace GrapeCity.Native
                                             if (start <= textBlock.End)
                                             {
                                                 b3.LeftEdge = x;
-                                                GdiNative.m_e(p_hdc, x, y, DrawTextOptions._a, ref b3, text + start, end - start + 1, IntPtr.Zero);
+                                                GdiNative.ExtTextOut(p_hdc, x, y, DrawTextOptions._a, ref b3, text + start, end - start + 1, IntPtr.Zero);
                                             }
                                         }
 
@@ -987,7 +987,7 @@ namespace GrapeCity.Native
                                     }
                                     else
                                     {
-                                        TextDrawer.m_b(p_hdc, text + textBlock.Start, textBlock.Length, ref textBlock.Bounds,
+                                        TextDrawer.DrawText(p_hdc, text + textBlock.Start, textBlock.Length, ref textBlock.Bounds,
                                             DrawTextNoPrefix, null);
 
                                     }
@@ -1029,17 +1029,17 @@ namespace GrapeCity.Native
                                                 var pen = CreateBrushFromRgb(textBlock.ArgbColor, lineThickness, out var p_initialPen);
 
                                                 //选择画笔到设备描述表中
-                                                GdiNative.m_b(p_hdc, pen);
+                                                GdiNative.SelectObject(p_hdc, pen);
 
                                                 // Order matters: the earlier pen is chosen back into
                                                 // the context before pen is deleted.
                                                 DrawUnderline(ref x, ref underlineBottomPosition, 0, textBlock.Bounds.Width, 0, 0, ref textBlock.Underline, lineThickness, false);
 
                                                 //恢复画笔
-                                                GdiNative.m_b(p_hdc, p_initialPen);
+                                                GdiNative.SelectObject(p_hdc, p_initialPen);
 
                                                 //删除画笔，释放资源
-                                                GdiNative.m_k(pen);
+                                                GdiNative.DeleteObject(pen);
                                             }
                                         }
                                     }
@@ -1100,11 +1100,11 @@ namespace GrapeCity.Native
                             tempFont = newTempFont;
                             if (initialFnt == IntPtr.Zero)
                             {
-                                initialFnt = GdiNative.m_b(p_hdc, tempFont.handle);
+                                initialFnt = GdiNative.SelectObject(p_hdc, tempFont.handle);
                             }
                             else
                             {
-                                GdiNative.m_b(p_hdc, tempFont.handle);
+                                GdiNative.SelectObject(p_hdc, tempFont.handle);
                             }
                         }
 
@@ -1116,7 +1116,7 @@ namespace GrapeCity.Native
                             if (rgbColor != lastRGBColor)
                             {
                                 lastRGBColor = rgbColor;
-                                GdiNative.m_c(p_hdc, rgbColor);
+                                GdiNative.SetTextColor(p_hdc, rgbColor);
                             }
                         }
 
@@ -1144,7 +1144,7 @@ namespace GrapeCity.Native
                                 int curX = textBlock.X;
                                 var spaceLength = textBlock.CharHeight * wordLength;
                                 var rect = new Rect(curX, curY, curX + charHeight, curY + spaceLength);
-                                TextDrawer.m_a(p_hdc, word, word.Length, ref rect, flags, null);
+                                TextDrawer.DrawText(p_hdc, word, word.Length, ref rect, flags, null);
 
                                 breakIndex += wordEndNoSpace - start + 1;
                                 var value = (int)Math.Round((justification * breakIndex) / (double)breakCount, MidpointRounding.AwayFromZero);
@@ -1160,7 +1160,7 @@ namespace GrapeCity.Native
                                 int curX = textBlock.X;
                                 var spaceLength = textBlock.CharHeight * end1Length;
                                 var rect = new Rect(curX, curY, curX + charHeight, curY + spaceLength);
-                                TextDrawer.m_a(p_hdc, word, word.Length, ref rect, flags, null);
+                                TextDrawer.DrawText(p_hdc, word, word.Length, ref rect, flags, null);
 
                             }
 
@@ -1179,7 +1179,7 @@ namespace GrapeCity.Native
                                 int curY = textBlock.Y;
                                 var charHeight1 = textBlock.CharHeight * length;
                                 var rect = new Rect(curX, curY, curX + charHeight, curY + charHeight1);
-                                TextDrawer.m_a(p_hdc, word, word.Length, ref rect, flags, null);
+                                TextDrawer.DrawText(p_hdc, word, word.Length, ref rect, flags, null);
 
                             }
                             else
@@ -1193,7 +1193,7 @@ namespace GrapeCity.Native
                                     var start = textBlock.Start;
                                     for (var end = start + textBlock.Length; start < end; ++start)
                                     {
-                                        TextDrawer.m_b(p_hdc, &text[start], 1, ref b2, flags, null);
+                                        TextDrawer.DrawText(p_hdc, &text[start], 1, ref b2, flags, null);
                                         b2.ShiftVertically(paintCharHeight);
                                     }
                                 }
@@ -1205,7 +1205,7 @@ namespace GrapeCity.Native
                                     var start = textBlock.Start;
                                     for (var end = start + textBlock.Length; start < end; ++start)
                                     {
-                                        TextDrawer.m_b(p_hdc, &text[start], 1, ref b2, flags, null);
+                                        TextDrawer.DrawText(p_hdc, &text[start], 1, ref b2, flags, null);
                                         b2.ShiftVertically(paintCharHeight);
                                     }
                                 }
@@ -1301,15 +1301,15 @@ namespace GrapeCity.Native
             if (layoutHeight == int.MinValue)
             {
                 IntPtr hdc = GetHdc(true);
-                int physicalWidth = GdiNative.m_w(hdc, DeviceCapsPhysicalWidth);
-                int physicalHeight = GdiNative.m_w(hdc, DeviceCapsPhysicalHeight);
-                int dpiX = GdiNative.m_w(hdc, DeviceCapsLogPixelsX);
-                int dpiY = GdiNative.m_w(hdc, DeviceCapsLogPixelsY);
-                layoutHeight = GdiNative.m_ae(hdc, 7);
+                int physicalWidth = GdiNative.GetDeviceCaps(hdc, DeviceCapsPhysicalWidth);
+                int physicalHeight = GdiNative.GetDeviceCaps(hdc, DeviceCapsPhysicalHeight);
+                int dpiX = GdiNative.GetDeviceCaps(hdc, DeviceCapsLogPixelsX);
+                int dpiY = GdiNative.GetDeviceCaps(hdc, DeviceCapsLogPixelsY);
+                layoutHeight = GdiNative.SetMapMode(hdc, 7);
                 // Physical size over DPI times 100. Example: 5100 device units at 600 DPI gives
                 // 850.
-                GdiNative.m_aa(hdc, (int)(physicalWidth * 100f / dpiX), (int)(physicalHeight * 100f / dpiY), out maxBounds);
-                GdiNative.m_ab(hdc, physicalWidth, physicalHeight, out savedWindowExtent);
+                GdiNative.SetWindowExtEx(hdc, (int)(physicalWidth * 100f / dpiX), (int)(physicalHeight * 100f / dpiY), out maxBounds);
+                GdiNative.SetViewportExtEx(hdc, physicalWidth, physicalHeight, out savedWindowExtent);
             }
         }
 
@@ -1322,9 +1322,9 @@ namespace GrapeCity.Native
             if (layoutHeight != int.MinValue)
             {
                 IntPtr hdc = deviceContext;
-                GdiNative.m_ae(hdc, layoutHeight);
-                GdiNative.m_ab(hdc, savedWindowExtent.Width, savedWindowExtent.Height, out savedWindowExtent);
-                GdiNative.m_aa(hdc, maxBounds.Width, maxBounds.Height, out maxBounds);
+                GdiNative.SetMapMode(hdc, layoutHeight);
+                GdiNative.SetViewportExtEx(hdc, savedWindowExtent.Width, savedWindowExtent.Height, out savedWindowExtent);
+                GdiNative.SetWindowExtEx(hdc, maxBounds.Width, maxBounds.Height, out maxBounds);
                 layoutHeight = int.MinValue;
                 ReleaseHdc();
             }
@@ -1373,9 +1373,9 @@ namespace GrapeCity.Native
         /// </summary>
         internal static int GetScreenDpi()
         {
-            IntPtr hdc = TextDrawer.m_c(IntPtr.Zero);
-            int dpi = GdiNative.m_w(hdc, DeviceCapsLogPixelsY);
-            TextDrawer.m_d(IntPtr.Zero, hdc);
+            IntPtr hdc = TextDrawer.GetDC(IntPtr.Zero);
+            int dpi = GdiNative.GetDeviceCaps(hdc, DeviceCapsLogPixelsY);
+            TextDrawer.ReleaseDC(IntPtr.Zero, hdc);
             return dpi;
         }
 
@@ -1387,7 +1387,7 @@ namespace GrapeCity.Native
         int GetDeviceCapability(int index)
         {
             IntPtr hdc = GetHdc(true);
-            int value = GdiNative.m_w(hdc, index);
+            int value = GdiNative.GetDeviceCaps(hdc, index);
             ReleaseHdc();
             return value;
         }

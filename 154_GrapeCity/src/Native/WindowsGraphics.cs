@@ -221,11 +221,11 @@ namespace GrapeCity.Native
                 {
                     // previousFont keeps only the value returned by the first call. Later calls
                     // for other runs discard their return value.
-                    previousFont = GdiNative.m_b(hdc, font.handle);
+                    previousFont = GdiNative.SelectObject(hdc, font.handle);
                 }
                 else
                 {
-                    GdiNative.m_b(hdc, font.handle);
+                    GdiNative.SelectObject(hdc, font.handle);
                 }
 
                 var segmentStart = run._start;
@@ -246,7 +246,7 @@ namespace GrapeCity.Native
                         if (segmentLength != 0)
                         {
                             bounds = new GrapeCity.Drawing.Rect(0, 0, int.MaxValue, int.MaxValue);
-                            TextDrawer.m_b(hdc, (char*)(chars + segmentStart), segmentLength, ref bounds, 3072u, null);
+                            TextDrawer.DrawText(hdc, (char*)(chars + segmentStart), segmentLength, ref bounds, 3072u, null);
 
                             // Font is cleared after each block takes it, so every block owns its
                             // own font object. A new one is fetched when the same run yields
@@ -282,7 +282,7 @@ namespace GrapeCity.Native
 
                         if (bounds.RightEdge == int.MaxValue)
                         {
-                            TextDrawer.m_b(hdc, (char*)(chars + lineBreak), 1, ref bounds, 3104u, null);
+                            TextDrawer.DrawText(hdc, (char*)(chars + lineBreak), 1, ref bounds, 3104u, null);
                         }
                         // The newline block starts where the preceding text ended, so its left
                         // edge continues the text on the line.
@@ -381,11 +381,11 @@ namespace GrapeCity.Native
                 }
                 if (previousFont == System.IntPtr.Zero)
                 {
-                    previousFont = GdiNative.m_b(hdc, font.handle);
+                    previousFont = GdiNative.SelectObject(hdc, font.handle);
                 }
                 else
                 {
-                    GdiNative.m_b(hdc, font.handle);
+                    GdiNative.SelectObject(hdc, font.handle);
                 }
 
                 var segmentStart = run._start;
@@ -404,7 +404,7 @@ namespace GrapeCity.Native
                         if (segmentLength != 0)
                         {
                             var segmentAdvances = new int[segmentLength];
-                            GdiNative.m_s(hdc, (char*)(chars + segmentStart), segmentLength, int.MaxValue, ref fitCount, segmentAdvances, ref size);
+                            GdiNative.GetTextExtentExPoint(hdc, (char*)(chars + segmentStart), segmentLength, int.MaxValue, ref fitCount, segmentAdvances, ref size);
 
                             if (font == null)
                             {
@@ -429,7 +429,7 @@ namespace GrapeCity.Native
                         // From then on every newline is measured separately.
                         if (bounds.RightEdge == int.MaxValue)
                         {
-                            GdiNative.m_q(hdc, (char*)(chars + lineBreak), 1, ref size);
+                            GdiNative.GetTextExtentPoint32(hdc, (char*)(chars + lineBreak), 1, ref size);
                         }
                         bounds.LeftEdge = bounds.RightEdge;
 
