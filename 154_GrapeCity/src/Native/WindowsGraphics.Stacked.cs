@@ -79,12 +79,6 @@ namespace GrapeCity.Native
         /// </summary>
         internal static double GetTextBoxMargin(double fontSize, double dpi) => 91440.0 / 914400.0 * dpi;
 
-        /// <summary>The screen DPI (GetScreenDpi), as WorksheetDrawing and ListControl call it.</summary>
-        internal static int m_o() => GetScreenDpi();
-
-        /// <summary>The screen scale (GetScreenScale), as WorksheetDrawing calls it.</summary>
-        internal static double m_p() => GetScreenScale();
-
         /// <summary>
         /// The drawing surface's text format for GDI text flags: the alignment, ellipsis and
         /// vertical-text bits have the same values in both; word break becomes Wrap.
@@ -102,9 +96,6 @@ namespace GrapeCity.Native
             }
             return format;
         }
-
-        /// <summary>ToDGTextFormat under the name CellNote calls it.</summary>
-        internal static DrawingTextFormat m_r(TextFormatFlags flags) => ToDGTextFormat(flags);
 
         /// <summary>The text flags of a text frame's alignments (left and top are the zero flags).</summary>
         internal static TextFormatFlags m_bj(VerticalAlignment vertical, HorizontalAlignment horizontal)

@@ -357,7 +357,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 						{
 							textFlags = TextFormatFlags.Default;
 						}
-						var flags = WindowsGraphics.m_r(textFlags) | DrawingTextFormat.Wrap;
+						var flags = WindowsGraphics.ToDGTextFormat(textFlags) | DrawingTextFormat.Wrap;
 						// Vertical far-east orientation switches the text to vertical layout; all
 						// other orientations draw horizontally with wrapping.
 						if (textFrame != null && textFrame.Orientation == TextOrientation.HorizontalRotatedFarEast)

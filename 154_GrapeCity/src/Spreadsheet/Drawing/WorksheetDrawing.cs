@@ -227,7 +227,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 				camera._refersTo = refersTo;
 
 				int bitmapWidthForDpi, bitmapHeightForDpi;
-				double dpiScale = WindowsGraphics.m_p();
+				double dpiScale = WindowsGraphics.GetScreenScale();
 				// At a scale other than 1 the range is measured again at that scale, so the
 				// snapshot keeps full sharpness while the shape stays in unscaled units.
 				if (dpiScale == 1)
@@ -634,7 +634,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 				{
 					// The image's pixel size is scaled to 96 dpi units; at a screen dpi of 192, an
 					// 800 pixel width gives 400.
-					var num = 96.0 / WindowsGraphics.m_o();
+					var num = 96.0 / WindowsGraphics.GetScreenDpi();
 					// Never below 1, so an empty image still gets a size that can be placed.
 					width = Math.Max(1.0, Math.Round(width1 * num, MidpointRounding.AwayFromZero));
 					// Height is scaled the same way only when it is also missing; a given height
@@ -643,7 +643,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 						height = Math.Max(1.0, Math.Round(height1 * num, MidpointRounding.AwayFromZero));
 				}
 				else if (CoreRT.IsInfinityOrNaN(height))
-					height = Math.Max(1.0, Math.Round(height1 * 96.0 / WindowsGraphics.m_o(), MidpointRounding.AwayFromZero));
+					height = Math.Max(1.0, Math.Round(height1 * 96.0 / WindowsGraphics.GetScreenDpi(), MidpointRounding.AwayFromZero));
 
 				// Sizes above 3130 are capped on the longer side while keeping the aspect ratio;
 				// 6260 x 3130 becomes 3130 x 1565.
