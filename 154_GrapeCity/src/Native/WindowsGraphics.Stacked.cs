@@ -98,7 +98,7 @@ namespace GrapeCity.Native
         }
 
         /// <summary>The text flags of a text frame's alignments (left and top are the zero flags).</summary>
-        internal static TextFormatFlags m_bj(VerticalAlignment vertical, HorizontalAlignment horizontal)
+        internal static TextFormatFlags ToTextFormatFlags(VerticalAlignment vertical, HorizontalAlignment horizontal)
         {
             TextFormatFlags flags = TextFormatFlags.Default;
             switch (vertical)

@@ -349,7 +349,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 							// Alignment flags come from the text frame's vertical and horizontal
 							// alignment; the shape-level text rectangle is then shrunk again by
 							// the note's own margins.
-							textFlags = WindowsGraphics.m_bj(
+							textFlags = WindowsGraphics.ToTextFormatFlags(
 								textFrame.VerticalAlignment, textFrame.HorizontalAlignment);
 							textRect = GetTextRect(context, textRect, this);
 						}

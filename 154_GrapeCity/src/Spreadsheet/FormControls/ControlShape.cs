@@ -257,7 +257,7 @@ namespace GrapeCity.Spreadsheet.FormControls
         /// <summary>
         /// The control's caption prepared for painting and measuring: fr holds the text with its
         /// runs, paintInfo its common font (a theme font resolved) at the context's zoom, and flags
-        /// the alignments' text flags (as a text frame's, WindowsGraphics.m_bj) with WordBreak when
+        /// the alignments' text flags (as a text frame's, WindowsGraphics.ToTextFormatFlags) with WordBreak when
         /// the control wraps. textFrame is not read: the alignments come in their own arguments.
         /// </summary>
         private static void FormatText(Workbook workbook, IDrawingContext context, RichText rich, bool wordWrap, VerticalAlignment verticalAlignment, HorizontalAlignment horizontalAlignment, ITextFrame textFrame,
@@ -270,7 +270,7 @@ namespace GrapeCity.Spreadsheet.FormControls
             if (font.ThemeFont != ThemeFont.None)
                 workbook.Theme.GetRenderFont(workbook, ref font);
             paintInfo = WindowsGraphics.TextPaintingData.Create(workbook, context, ref font);
-            flags = WindowsGraphics.m_bj(verticalAlignment, horizontalAlignment);
+            flags = WindowsGraphics.ToTextFormatFlags(verticalAlignment, horizontalAlignment);
             if (wordWrap)
                 flags |= TextFormatFlags.WordBreak;
         }
