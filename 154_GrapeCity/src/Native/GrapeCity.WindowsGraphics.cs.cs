@@ -985,7 +985,7 @@ namespace GrapeCity.Native
 			int internalLeading = windowsFont.GetInternalLeading();
 			// The extra space is internal leading minus the leading offset, never negative. Line
 			// height 20, leading 4 and offset 1 give 23; zero leading adds nothing.
-			int extra = System.Math.Max(0, (internalLeading == 0) ? 0 : (internalLeading - windowsFont.m_g()));
+			int extra = System.Math.Max(0, (internalLeading == 0) ? 0 : (internalLeading - windowsFont.GetUnderlineOffset()));
 			return lineHeight + extra;
 		}
 

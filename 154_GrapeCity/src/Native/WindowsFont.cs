@@ -117,7 +117,7 @@ namespace GrapeCity.Native
         /// (WindowsGraphics.RichTextAndDevice places the double and the default underline at the block's bottom less this). The row height and
         /// the text layout subtract it from the internal leading as the leading the glyphs use.
         /// </summary>
-        internal int m_g()
+        internal int GetUnderlineOffset()
         {
             var metric = GetOutlineTextMetric();
             return metric.otmTextMetrics.tmDescent + metric.otmsUnderscorePosition;
@@ -125,15 +125,15 @@ namespace GrapeCity.Native
 
         /// <summary>
         /// Whether the font asks for no external leading (the text layout then needs no per-line placement for it and no
-        /// shift by m_g).
+        /// shift by GetUnderlineOffset).
         /// </summary>
-        internal bool m_e()
+        internal bool HasNoExternalLeading()
         {
             return GetOutlineTextMetric().otmTextMetrics.tmExternalLeading == 0;
         }
 
         /// <summary>The font-wide extra width of a slanted (synthesized italic) font.</summary>
-        internal float m_a()
+        internal float GetItalicOverhang()
         {
             return GetOutlineTextMetric().otmTextMetrics.tmOverhang;
         }

@@ -243,7 +243,7 @@ namespace GrapeCity.Native
                 // right edge.
                 if (!isRotate && (!bnew || textAlign == TextFormatFlags.Right) && italicOverhang == 0)
                 {
-                    italicOverhang = gdiFont.m_a();
+                    italicOverhang = gdiFont.GetItalicOverhang();
                     bRightAlignOverhang = true;
                 }
                 else
@@ -547,11 +547,11 @@ namespace GrapeCity.Native
                     flags &= ~TextFormatFlags.HashIfMissingHorizontal;
 
                     int internalLeading = gdiFont.GetInternalLeading();
-                    int originalInternalLeading = gdiFont.m_g();
+                    int originalInternalLeading = gdiFont.GetUnderlineOffset();
                     // Extra leading is the internal leading beyond the font's original value,
                     // never negative; it pads the measured height.
                     int externalLeading = Math.Max(0, internalLeading == 0 ? 0 : internalLeading - originalInternalLeading);
-                    bool isFreeLeading = gdiFont.m_e();
+                    bool isFreeLeading = gdiFont.HasNoExternalLeading();
                     bool hasTextBounds = false;
                     int distributedOffsetY = 0;
                     int distributedOffsetX = 0;

@@ -558,7 +558,7 @@ namespace GrapeCity.Native
                             switch (textBlock.Underline)
                             {
                                 case UnderlineStyle.Double:
-                                    underlineRoom = num2 - textBlock.Font.m_g() + textBlock.Font.m_d() * 4;
+                                    underlineRoom = num2 - textBlock.Font.GetUnderlineOffset() + textBlock.Font.m_d() * 4;
                                     break;
                                 case UnderlineStyle.SingleAccounting:
                                     underlineRoom = num2 - textBlock.Font.m_d();
@@ -1005,7 +1005,7 @@ namespace GrapeCity.Native
                                             switch (textBlock.Underline)
                                             {
                                                 case UnderlineStyle.Double:
-                                                    underlineTopPosition = textBlock.Bounds.Bottom - tempFont.m_g();
+                                                    underlineTopPosition = textBlock.Bounds.Bottom - tempFont.GetUnderlineOffset();
                                                     underlineBottomPosition = underlineTopPosition + lineThickness * 4;
                                                     break;
                                                 case UnderlineStyle.SingleAccounting:
@@ -1017,7 +1017,7 @@ namespace GrapeCity.Native
                                                     underlineBottomPosition = underlineTopPosition + lineThickness * 3;
                                                     break;
                                                 default:
-                                                    underlineTopPosition = textBlock.Bounds.Bottom - tempFont.m_g();
+                                                    underlineTopPosition = textBlock.Bounds.Bottom - tempFont.GetUnderlineOffset();
                                                     underlineBottomPosition = underlineTopPosition + lineThickness * 2;
                                                     break;
 
