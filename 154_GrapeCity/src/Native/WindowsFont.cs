@@ -92,7 +92,7 @@ namespace GrapeCity.Native
         }
 
         /// <summary>The underline's thickness (the font's underscore size).</summary>
-        internal int m_d()
+        internal int GetUnderlineThickness()
         {
             return GetOutlineTextMetric().otmsUnderscoreSize;
         }
@@ -103,7 +103,7 @@ namespace GrapeCity.Native
         /// what it changes.
         /// </summary>
         [SecuritySafeCritical]
-        internal unsafe float m_f(IntPtr hdc, char c, bool flag)
+        internal unsafe float GetCharOverhang(IntPtr hdc, char c, bool flag)
         {
             IntPtr oldFont = GdiNative.SelectObject(hdc, handle);
             ABCFLOAT abc = default(ABCFLOAT);

@@ -236,7 +236,7 @@ namespace GrapeCity.Native
             {
                 string formattedText = content.UnformattedText;
 
-                float italicOverhang = gdiFont.m_f(hdc, formattedText[formattedText.Length - 1], false);
+                float italicOverhang = gdiFont.GetCharOverhang(hdc, formattedText[formattedText.Length - 1], false);
 
                 // When the glyph reports no overhang but the text is right-aligned (or the call
                 // only measures), a font-wide overhang is used so the slant still fits inside the
@@ -509,7 +509,7 @@ namespace GrapeCity.Native
                             // by the difference; justified boxes split it as they did when first
                             // reserved.
                             int overhangDelta = overhang;
-                            overhang = (int)Math.Ceiling(gdiFont.m_f(hdc, unformattedText[measuredCount - 1], false));
+                            overhang = (int)Math.Ceiling(gdiFont.GetCharOverhang(hdc, unformattedText[measuredCount - 1], false));
                             overhangDelta -= overhang;
                             if (overhangDelta != 0)
                             {
@@ -1014,7 +1014,7 @@ namespace GrapeCity.Native
                                                 }
                                                 else if ((textAlign == TextFormatFlags.HorizontalJustify || textAlign == TextFormatFlags.HorizontalDistributed) && extraSpace != 0)
                                                 {
-                                                    x = isVertical90 ? actualTextRect.LeftEdge : actualTextRect.RightEdge - gdiFont.m_d();
+                                                    x = isVertical90 ? actualTextRect.LeftEdge : actualTextRect.RightEdge - gdiFont.GetUnderlineThickness();
                                                     checkFit = true;
                                                 }
                                                 else if (simpleLayout)

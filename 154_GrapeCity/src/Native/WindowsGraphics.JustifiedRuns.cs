@@ -206,7 +206,7 @@ namespace GrapeCity.Native
                     {
                         mainLineLength = clippingRect.Height;
                         italicSpaceLength = ((textPainting.Font._fontStyle & GrapeCity.Spreadsheet.FontStyle.Italic) != 0)
-                            ? (int)Math.Ceiling((double)font.m_f(dco, '#', false))
+                            ? (int)Math.Ceiling((double)font.GetCharOverhang(dco, '#', false))
                             : 0;
                         // In stacked text each "#" takes one line height, so the count is the
                         // number of whole lines that fit. Example: height 50 with line height 12
@@ -289,7 +289,7 @@ namespace GrapeCity.Native
             #region mainline
             mainLineLength = mainLine ? clippingRect.Height : clippingRect.Width;
             italicSpaceLength = ((textPainting.Font._fontStyle & GrapeCity.Spreadsheet.FontStyle.Italic) != 0)
-                ? (int)Math.Ceiling((double)font.m_f(dco, '#', false))
+                ? (int)Math.Ceiling((double)font.GetCharOverhang(dco, '#', false))
                 : 0;
             fixed (char* ptr = doubleHash)
             {
@@ -968,7 +968,7 @@ namespace GrapeCity.Native
             switch (Underline)
             {
                 case UnderlineStyle.Single:
-                    nSize = font.m_d();
+                    nSize = font.GetUnderlineThickness();
                     // For single and double styles, the gap from the descent down to the line is
                     // returned; both accounting styles use a thickness of three times the base
                     // size.
@@ -977,20 +977,20 @@ namespace GrapeCity.Native
                     break;
 
                 case UnderlineStyle.Double:
-                    nSize = font.m_d();
+                    nSize = font.GetUnderlineThickness();
                     verticalBoldEmphasisOffset = font.GetOutlineTextMetric().otmTextMetrics.tmDescent - nSize * 3;
                     thickness = 0;
                     break;
 
                 case UnderlineStyle.DoubleAccounting:
-                    nSize = font.m_d();
+                    nSize = font.GetUnderlineThickness();
                     verticalBoldEmphasisOffset = 0;
                     thickness = nSize * 3;
                     break;
 
                 case UnderlineStyle.SingleAccounting:
                     verticalBoldEmphasisOffset = 0;
-                    nSize = font.m_d();
+                    nSize = font.GetUnderlineThickness();
                     thickness = nSize * 3;
                     break;
 

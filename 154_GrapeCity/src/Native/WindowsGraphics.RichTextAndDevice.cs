@@ -85,7 +85,7 @@ namespace GrapeCity.Native
                                 // rounded up, so 2.3 becomes 3. The right edge is then never
                                 // measured short of a slanted glyph.
                                 italicOverhang = (int)Math.Ceiling(
-                                        textBlocks[i].Font.m_f(p_hdcApproximate, p_pText[textBlocks[i].End], true));
+                                        textBlocks[i].Font.GetCharOverhang(p_hdcApproximate, p_pText[textBlocks[i].End], true));
                                 //补偿溢出的宽度
                                 desiredSize += italicOverhang;
                             }
@@ -558,13 +558,13 @@ namespace GrapeCity.Native
                             switch (textBlock.Underline)
                             {
                                 case UnderlineStyle.Double:
-                                    underlineRoom = num2 - textBlock.Font.GetUnderlineOffset() + textBlock.Font.m_d() * 4;
+                                    underlineRoom = num2 - textBlock.Font.GetUnderlineOffset() + textBlock.Font.GetUnderlineThickness() * 4;
                                     break;
                                 case UnderlineStyle.SingleAccounting:
-                                    underlineRoom = num2 - textBlock.Font.m_d();
+                                    underlineRoom = num2 - textBlock.Font.GetUnderlineThickness();
                                     break;
                                 case UnderlineStyle.DoubleAccounting:
-                                    underlineRoom = num2 - textBlock.Font.m_d() * 3;
+                                    underlineRoom = num2 - textBlock.Font.GetUnderlineThickness() * 3;
                                     break;
                                 default:
                                     underlineRoom = num2;
@@ -995,7 +995,7 @@ namespace GrapeCity.Native
 
                                     if ((byte)textBlock.Underline > (byte)UnderlineStyle.None)
                                     {
-                                        var lineThickness = tempFont.m_d();
+                                        var lineThickness = tempFont.GetUnderlineThickness();
                                         if (lineThickness > 0)
                                         {
                                             var x = textBlock.Bounds.X;
