@@ -49,7 +49,7 @@ namespace GrapeCity
         internal static bool IsCJKText(string text, int index) => IsCJK(text[index]);
 
         /// <summary>The code point at text (a surrogate pair read as one) and how many chars it takes.</summary>
-        internal static unsafe int m_h(char* text, int length, out int codeUnitsUsed)
+        internal static unsafe int ReadCodePoint(char* text, int length, out int codeUnitsUsed)
         {
             if (length > 1 && char.IsHighSurrogate(text[0]) && char.IsLowSurrogate(text[1]))
             {
@@ -64,7 +64,7 @@ namespace GrapeCity
         /// A code point justified text may widen on both sides (a gap of its own, as a space): a CJK
         /// character (IsCJK) or a supplementary ideograph (planes 2 and 3).
         /// </summary>
-        internal static bool m_g(int codePoint) =>
+        internal static bool IsJustificationGap(int codePoint) =>
             codePoint <= 0xFFFF ? IsCJK((char)codePoint) : codePoint >= 0x20000 && codePoint <= 0x3FFFF;
 
         /// <summary>Vertical text whose columns run right to left: text holding CJK characters.</summary>

@@ -84,14 +84,14 @@ namespace GrapeCity.Documents.Tests
         {
             fixed (char* text = "\U0002000Bx")
             {
-                Assert.Equal(0x2000B, GrapeCity.CoreRT.m_h(text, 3, out int used));
+                Assert.Equal(0x2000B, GrapeCity.CoreRT.ReadCodePoint(text, 3, out int used));
                 Assert.Equal(2, used);
-                Assert.Equal('x', GrapeCity.CoreRT.m_h(text + 2, 1, out used));
+                Assert.Equal('x', GrapeCity.CoreRT.ReadCodePoint(text + 2, 1, out used));
                 Assert.Equal(1, used);
             }
-            Assert.True(GrapeCity.CoreRT.m_g(0x2000B));
-            Assert.True(GrapeCity.CoreRT.m_g('\u6F22'));
-            Assert.False(GrapeCity.CoreRT.m_g('a'));
+            Assert.True(GrapeCity.CoreRT.IsJustificationGap(0x2000B));
+            Assert.True(GrapeCity.CoreRT.IsJustificationGap('\u6F22'));
+            Assert.False(GrapeCity.CoreRT.IsJustificationGap('a'));
         }
 
         [Fact]

@@ -557,15 +557,15 @@ namespace GrapeCity.Native
                             {
                                 while (position < iOffset)
                                 {
-                                    int c = CoreRT.m_h(&ptr[position], iOffset, out int codeUnitsUsed);
+                                    int c = CoreRT.ReadCodePoint(&ptr[position], iOffset, out int codeUnitsUsed);
                                     if (c == ' ')
                                     {
                                         break;
                                     }
-                                    // A character that m_g accepts counts as one gap on its own,
+                                    // A character that IsJustificationGap accepts counts as one gap on its own,
                                     // so a run ends right after it, together with any spaces that
                                     // follow.
-                                    if (CoreRT.m_g(c))
+                                    if (CoreRT.IsJustificationGap(c))
                                     {
                                         if (position == runStart)
                                         {
@@ -656,12 +656,12 @@ namespace GrapeCity.Native
             // find all space char
             if (justify)
             {
-                // In justify mode, m_g characters also add break points: one before the character
+                // In justify mode, IsJustificationGap characters also add break points: one before the character
                 // when text precedes it, and one after it unless it ends the line.
                 int spaceBackup = iOffset;
                 while (iOffset > 0)
                 {
-                    int c1 = CoreRT.m_h(ptr, iOffset, out int codeUnitsUsed);
+                    int c1 = CoreRT.ReadCodePoint(ptr, iOffset, out int codeUnitsUsed);
                     if (c1 == ' ')
                     {
                         ++spaceCount;
@@ -671,7 +671,7 @@ namespace GrapeCity.Native
                         continue;
                     }
                     ptr += codeUnitsUsed;
-                    if (CoreRT.m_g(c1))
+                    if (CoreRT.IsJustificationGap(c1))
                     {
                         if (spaceBackup != iOffset)
                         {
