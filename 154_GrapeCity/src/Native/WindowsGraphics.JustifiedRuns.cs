@@ -1419,7 +1419,7 @@ namespace GrapeCity.Native
             {
                 DrawRichText(ref hdc, richText, ref rect, ref textPainting, textFormatFlags, workbook);
             }
-            // The selection is cleared through m_h before the device context is released.
+            // The selection is cleared through SelectClipRgn before the device context is released.
             GdiNative.SelectClipRgn(hdc, IntPtr.Zero);
             this.ReleaseHdc();
         }
