@@ -889,10 +889,10 @@ namespace GrapeCity.Spreadsheet.Drawing
             // properties instead of asking the hosted object.
             if (drawingContext.IsMeasuring)
             {
-                var shp = m_a(drawingContext, controlSize);
+                var shp = GetKeptVisualShape(drawingContext, controlSize);
                 if (shp == null)
                 {
-                    var vs = m_p(drawingContext, controlSize);
+                    var vs = CreateEmptyVisualShape(drawingContext, controlSize);
                     if (_shapeProperties != null)
                     {
                         Brush fill;
@@ -917,7 +917,7 @@ namespace GrapeCity.Spreadsheet.Drawing
         }
 
         /// <summary>The kept visual while its size and the context still fit it (GetOrDrawShape's test), else null.</summary>
-        private IVisualShape m_a(IDrawingContext drawingContext, Size size)
+        private IVisualShape GetKeptVisualShape(IDrawingContext drawingContext, Size size)
         {
             var visualShape = VisualElement;
             if (visualShape != null && visualShape.Bounds.Width == size.Width && visualShape.Bounds.Height == size.Height && visualShape.IsCompatible(drawingContext))
@@ -926,7 +926,7 @@ namespace GrapeCity.Spreadsheet.Drawing
         }
 
         /// <summary>A new, empty visual of the frame at <paramref name="size"/>.</summary>
-        private IVisualShape m_p(IDrawingContext drawingContext, Size size)
+        private IVisualShape CreateEmptyVisualShape(IDrawingContext drawingContext, Size size)
         {
             return drawingContext.CreateVisualShape(this, size);
         }
