@@ -53,7 +53,7 @@ namespace GrapeCity.Core
         /// (true) or the latin one was given (false), so the caller can try another culture. The
         /// format is not read: no caller shows what it would change.
         /// </summary>
-        internal bool m_b(CultureInfo culture, GrapeCity.Drawing.TextFormat format, out TextFont font)
+        internal bool TryGetScriptFont(CultureInfo culture, GrapeCity.Drawing.TextFormat format, out TextFont font)
         {
             string script = GetScript(culture);
             if (script != null)

@@ -283,11 +283,11 @@ namespace GrapeCity.Spreadsheet.Drawing
 				// and last by the current UI culture.
 				CultureInfo culture = format != null && !string.IsNullOrEmpty(format._locale) ? CultureInfo.GetCultureInfo(format._locale) : null;
 				TextFont tf;
-				if (!(culture != null && font.m_b(culture, format, out tf)))
+				if (!(culture != null && font.TryGetScriptFont(culture, format, out tf)))
 				{
 					culture = format != null && !string.IsNullOrEmpty(format._altLocale) ? CultureInfo.GetCultureInfo(format._altLocale) : null;
-					if (!(culture != null && font.m_b(culture, format, out tf)))
-						font.m_b(CultureInfo.CurrentUICulture, format, out tf);
+					if (!(culture != null && font.TryGetScriptFont(culture, format, out tf)))
+						font.TryGetScriptFont(CultureInfo.CurrentUICulture, format, out tf);
 				}
 
 				// A new format is created when none was passed in.
