@@ -511,9 +511,6 @@ internal class ObjectDefaults
 			GrapeCity.Spreadsheet.Drawing.Shape.UpdatePro(shape, ref this.shapeDefault);
 		}
 	}
-	/// <summary>ApplyToShapeTree under the name WorksheetDrawing calls it (a new shape takes the theme's defaults).</summary>
-	internal void m_e(GrapeCity.Spreadsheet.Drawing.Shape shape, GrapeCity.Spreadsheet.Workbook workbook) => ApplyToShapeTree(shape, workbook);
-
 	internal void ApplyToShapeTree(GrapeCity.Spreadsheet.Drawing.Shape shape, GrapeCity.Spreadsheet.Workbook workbook)
 	{
 		// Group shapes are not styled themselves; their children are visited recursively instead.

@@ -680,7 +680,7 @@ namespace GrapeCity.Spreadsheet.Drawing
             // the workbook theme provides them.
             if (worksheet.Workbook.Theme._f != null)
             {
-                worksheet.Workbook.Theme._f.m_e(shape, worksheet.Workbook);
+                worksheet.Workbook.Theme._f.ApplyToShapeTree(shape, worksheet.Workbook);
             }
         }
 
