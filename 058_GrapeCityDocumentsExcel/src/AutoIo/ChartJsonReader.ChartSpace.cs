@@ -5,7 +5,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
     /// <summary>
     /// The chart space's own settings as ChartJsonWriter writes them (WriteLanguageSetting,
     /// WriteStyleSetting, WriteColorScheme, WriteProtectionSettings, WriteChartContent) and one plot
-    /// area entry (ChartJsonWriter.10 WritePlotArea): each key into the member its writer reads.
+    /// area entry (ChartJsonWriter.PlotAreaAndLists WritePlotArea): each key into the member its writer reads.
     /// Unknown keys are skipped.
     /// </summary>
     internal partial class ChartJsonReader
@@ -100,7 +100,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
         }
 
         /// <summary>
-        /// One plot area entry of a plot area array (ChartJsonWriter.10 WritePlotArea): layout, one
+        /// One plot area entry of a plot area array (ChartJsonWriter.PlotAreaAndLists WritePlotArea): layout, one
         /// object per chart group kind, the four axis kinds, spPr and extLst.
         /// </summary>
         private static Chart.ChartPartSet2 ReadPlotAreaContent(JsonReader reader, UnknownValueHandler handler)
