@@ -3,7 +3,7 @@ using Newtonsoft.Json;
 namespace GrapeCity.Documents.Excel.AutoIo
 {
     /// <summary>
-    /// The VML element objects that the list readers of VmlJsonReader.6 read one element with, and
+    /// The VML element objects that the list readers of VmlJsonReader.Lists read one element with, and
     /// the shape type element's members, as VmlDrawingJsonWriter writes them (WriteXml for
     /// ShapeEntry, ShapeDefinition and ShapeOptions).
     /// </summary>
