@@ -11,23 +11,22 @@ namespace GrapeCity.Documents.Excel.AutoIo
     /// </summary>
     internal class StringPropertyRewriter : ActionRule
     {
-        readonly HashSet<Type> _typesToInclude = new HashSet<Type>();
+        readonly HashSet<Type> _excludedTypes = new HashSet<Type>();
 
         /// <summary>
         /// 该类型的string属性不使用转义转换器
         /// </summary>
         public void ExcludeType<T>()
         {
-            _typesToInclude.Add(typeof(T));
+            _excludedTypes.Add(typeof(T));
         }
 
         public override void Apply(ModelBuilder n1kb)
         {
             foreach (var nxc1 in n1kb.Registry.Entities)
             {
-                // The set holds the types to skip despite its name; a type added through
-                // ExcludeType keeps its string members unmapped.
-                if (_typesToInclude.Contains(nxc1.ValueType)) continue;
+                // A type added through ExcludeType keeps its string members unmapped.
+                if (_excludedTypes.Contains(nxc1.ValueType)) continue;
 
                 foreach (CacheableType nxc2 in b(nxc1, p => p.IsScalar &&
                     p.ValueType == typeof(string) && p.Mapping == null && p.Options == null))
