@@ -21,19 +21,19 @@ namespace GrapeCity.Documents.Excel.AutoIo
             _excludedTypes.Add(typeof(T));
         }
 
-        public override void Apply(ModelBuilder n1kb)
+        public override void Apply(ModelBuilder modelBuilder)
         {
-            foreach (var nxc1 in n1kb.Registry.Entities)
+            foreach (var entity in modelBuilder.Registry.Entities)
             {
                 // A type added through ExcludeType keeps its string members unmapped.
-                if (_excludedTypes.Contains(nxc1.ValueType)) continue;
+                if (_excludedTypes.Contains(entity.ValueType)) continue;
 
-                foreach (CacheableType nxc2 in b(nxc1, p => p.IsScalar &&
+                foreach (CacheableType member in GetMatchingMembers(entity, p => p.IsScalar &&
                     p.ValueType == typeof(string) && p.Mapping == null && p.Options == null))
                 {
                     // Setting Mapping also stops later passes from matching the member again,
                     // since the filter requires Mapping to be null.
-                    nxc2.Mapping = new TypeMapping(typeof(XmlEntityEscaper), typeof(string));
+                    member.Mapping = new TypeMapping(typeof(XmlEntityEscaper), typeof(string));
                 }
             }
         }
@@ -41,12 +41,12 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// <summary>
         /// 类型各属性中符合条件的类型
         /// </summary>
-        private static IEnumerable<CacheableType> b(CacheableType nxc, Predicate<CacheableType> predicate)
+        private static IEnumerable<CacheableType> GetMatchingMembers(CacheableType type, Predicate<CacheableType> predicate)
         {
-            foreach (var rr in nxc.Properties)
+            foreach (var property in type.Properties)
             {
-                var pro = rr.Target;
-                foreach (var a in c(pro))
+                var target = property.Target;
+                foreach (var a in GetMembers(target))
                 {
                     if (predicate(a))
                     {
@@ -58,40 +58,40 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// <summary>
         /// 取到类型中所有可用的属性
         /// </summary>
-        private static IEnumerable<CacheableType> c(CacheableType nxc)
+        private static IEnumerable<CacheableType> GetMembers(CacheableType type)
         {
             //遍历元素类型
-            if (nxc.IsReadOnlyList)
+            if (type.IsReadOnlyList)
             {
                 // Recurses into list element types so strings nested inside read-only lists also
                 // get the escaper.
-                foreach (var a in c(nxc.Element))
+                foreach (var a in GetMembers(type.Element))
                 {
                     yield return a;
                 }
             }
             //遍历转换器的元素类型
-            if (nxc.IsConverted)
+            if (type.IsConverted)
             {
-                foreach (var item in nxc.Converter.Entries)
+                foreach (var item in type.Converter.Entries)
                 {
-                    foreach (var prop in c(item.ElementConverter))
+                    foreach (var prop in GetMembers(item.ElementConverter))
                         yield return prop;
                 }
             }
             //本身
-            yield return nxc;
+            yield return type;
         }
     }
 
     internal static class TypeExclusionExtensions
     {
-        public static void ExcludeTypeOf<T>(this MemberListBuilder<T> resb)
+        public static void ExcludeTypeOf<T>(this MemberListBuilder<T> builder)
         {
             // Single throws unless exactly one StringPropertyRewriter is registered in the
             // context.
-            var plu = resb.Context.Metadata.Definitions.OfType<StringPropertyRewriter>().Single();
-            plu.ExcludeType<T>();
+            var rewriter = builder.Context.Metadata.Definitions.OfType<StringPropertyRewriter>().Single();
+            rewriter.ExcludeType<T>();
         }
     }
 }
