@@ -1145,12 +1145,12 @@ namespace GrapeCity.Documents.Excel.AutoIo
             var retVal = new LabelPair();
             var startDepth = r.Depth;
             if (!r.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
-            ReadEmbeddedAudioDradeVoperties(r, retVal, handler);
+            ReadEmbeddedAudioFileProperties(r, retVal, handler);
             if (r.Depth != startDepth) throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
             return retVal;
         }
 
-        private static void ReadEmbeddedAudioDradeVoperties(JsonReader r, LabelPair o, UnknownValueHandler handler)
+        private static void ReadEmbeddedAudioFileProperties(JsonReader r, LabelPair o, UnknownValueHandler handler)
         {
             while (true)
             {
