@@ -26,14 +26,14 @@ namespace GrapeCity.Documents.Excel.AutoIo
             "&amp;"
         };
 
-        public override string ConvertTo(string characterDataTextDerivedTextRun)
+        public override string ConvertTo(string value)
         {
-            return Unescape(characterDataTextDerivedTextRun);
+            return Unescape(value);
         }
 
-        public override string ConvertBack(string mathAndTextLogicalStringTo)
+        public override string ConvertBack(string value)
         {
-            return SecurityElement.Escape(mathAndTextLogicalStringTo);
+            return SecurityElement.Escape(value);
         }
 
         /// <summary>
@@ -91,9 +91,9 @@ namespace GrapeCity.Documents.Excel.AutoIo
             return stringBuilder.ToString();
         }
 
-        public override bool SupportsLanguage(ScriptLanguage characterDataTextDerivedTextRun)
+        public override bool SupportsLanguage(ScriptLanguage language)
         {
-            return characterDataTextDerivedTextRun == ScriptLanguage.CSharp || characterDataTextDerivedTextRun == ScriptLanguage.Java;
+            return language == ScriptLanguage.CSharp || language == ScriptLanguage.Java;
         }
     }
 
