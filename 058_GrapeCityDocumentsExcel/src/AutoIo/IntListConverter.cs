@@ -10,15 +10,15 @@ namespace GrapeCity.Documents.Excel.AutoIo
     /// </summary>
     internal class IntListConverter : ValueConverter<string, List<int>, IntListConverter>
     {
-        public override List<int> ConvertTo(string createColRowWithCommaSsStrByPageResult)
+        public override List<int> ConvertTo(string text)
         {
-            if (createColRowWithCommaSsStrByPageResult == null)
+            if (text == null)
             {
                 return null;
             }
             // Empty entries are dropped by the split and non-numeric or out-of-range entries by
             // TryParse, so "1,,x,3" yields [1, 3] and the round trip gives "1,3".
-            return (from a in createColRowWithCommaSsStrByPageResult.Split(new char[]
+            return (from a in text.Split(new char[]
             {
                 ','
             }, StringSplitOptions.RemoveEmptyEntries)
@@ -28,19 +28,19 @@ namespace GrapeCity.Documents.Excel.AutoIo
                     select c.Value).ToList();
         }
 
-        public override string ConvertBack(List<int> createColRowWithCommaSsStrByPageResult)
+        public override string ConvertBack(List<int> values)
         {
-            if (createColRowWithCommaSsStrByPageResult == null)
+            if (values == null)
             {
                 return null;
             }
             // An empty list gives an empty string, which converts back to an empty list, not null.
-            return string.Join(",", createColRowWithCommaSsStrByPageResult);
+            return string.Join(",", values);
         }
 
-        public override bool SupportsLanguage(ScriptLanguage a)
+        public override bool SupportsLanguage(ScriptLanguage language)
         {
-            return a == ScriptLanguage.CSharp || a == ScriptLanguage.Java;
+            return language == ScriptLanguage.CSharp || language == ScriptLanguage.Java;
         }
     }
 }
