@@ -39,11 +39,11 @@ namespace GrapeCity.Documents.Excel.AutoIo
 			}
 		}
 
-		protected override void ConfigureSteps(MetadataBuilder directiveHandlerRegistry)
+		protected override void ConfigureSteps(MetadataBuilder builder)
 		{
-			directiveHandlerRegistry.Definitions.Add(new StringPropertyRewriter());
+			builder.Definitions.Add(new StringPropertyRewriter());
 			// The rewriter is added before the base configuration runs.
-			base.ConfigureSteps(directiveHandlerRegistry);
+			base.ConfigureSteps(builder);
 		}
 
 		protected override void ApplyConfiguration(ModelBuilder builder)
