@@ -164,8 +164,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
             var rocType = typeof(IReadOnlyList<object>).GetGenericTypeDefinition().MakeGenericType(new Type[] { ValueType });
             // The list type keeps the element type in Element and prefixes its name, so an element
             // named "Int32" gives "IReadOnlyListOfInt32".
-            var roc = new CacheableType { IsReadOnlyList = true, TypeName = "IReadOnlyListOf" + TypeName, ValueType = rocType, Element = this };
-            return roc;
+            return new CacheableType { IsReadOnlyList = true, TypeName = "IReadOnlyListOf" + TypeName, ValueType = rocType, Element = this };
         }
 
         public static CacheableType ForScalar<T>()
