@@ -61,8 +61,8 @@ namespace GrapeCity.Documents.Excel.AutoIo
           case JsonToken.PropertyName:
             // On a PropertyName token, Value holds the name as a string, so this cast does not
             // fail.
-            var n0 = (string)r.Value;
-            switch (n0)
+            var propertyName = (string)r.Value;
+            switch (propertyName)
             {
              case "numFmts":
               // Advances from the name to its value. A name with nothing after it means the input
@@ -350,7 +350,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
             // to consume the value. If it did not, the loop's next Read would land on that value
             // and hit the unexpected-token throw.
             default:
-            ser.SkipUnknownProperty("SjsStyles", n0, r);
+            ser.SkipUnknownProperty("SjsStyles", propertyName, r);
             break;
           }
           break;
@@ -397,8 +397,8 @@ namespace GrapeCity.Documents.Excel.AutoIo
         switch (r.TokenType)
         {
           case JsonToken.PropertyName:
-            var n0 = (string)r.Value;
-            switch (n0)
+            var propertyName = (string)r.Value;
+            switch (propertyName)
             {
              case "n":
               if(!r.Read())
@@ -414,7 +414,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
               // continues with the next property.
               if(r.TokenType == JsonToken.StartObject || r.TokenType == JsonToken.StartArray)
               {
-                ser.SkipUnknownValue("SjsFormatString", n0, r);
+                ser.SkipUnknownValue("SjsFormatString", propertyName, r);
                 break;
               }
               // Convert.ToInt32 accepts the long, double, string or bool that Json.NET stores in
@@ -447,14 +447,14 @@ namespace GrapeCity.Documents.Excel.AutoIo
               {
               if(r.TokenType == JsonToken.StartObject || r.TokenType == JsonToken.StartArray)
               {
-                ser.SkipUnknownValue("SjsFormatString", n0, r);
+                ser.SkipUnknownValue("SjsFormatString", propertyName, r);
                 break;
               }
               v.Color = System.Convert.ToInt32(r.Value);
               }
               break;
             default:
-            ser.SkipUnknownProperty("SjsFormatString", n0, r);
+            ser.SkipUnknownProperty("SjsFormatString", propertyName, r);
             break;
           }
           break;
@@ -501,8 +501,8 @@ namespace GrapeCity.Documents.Excel.AutoIo
         switch (r.TokenType)
         {
           case JsonToken.PropertyName:
-            var n0 = (string)r.Value;
-            switch (n0)
+            var propertyName = (string)r.Value;
+            switch (propertyName)
             {
              case "n_":
               if(!r.Read())
@@ -515,7 +515,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
               {
               if(r.TokenType == JsonToken.StartObject || r.TokenType == JsonToken.StartArray)
               {
-                ser.SkipUnknownValue("SjsTableStyleElement", n0, r);
+                ser.SkipUnknownValue("SjsTableStyleElement", propertyName, r);
                 break;
               }
               // Convert.ToString also turns numbers and booleans into text. For example, 5 becomes
@@ -535,7 +535,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
               {
               if(r.TokenType == JsonToken.StartObject || r.TokenType == JsonToken.StartArray)
               {
-                ser.SkipUnknownValue("SjsTableStyleElement", n0, r);
+                ser.SkipUnknownValue("SjsTableStyleElement", propertyName, r);
                 break;
               }
               v.Formula = System.Convert.ToString(r.Value);
@@ -552,7 +552,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
               {
               if(r.TokenType == JsonToken.StartObject || r.TokenType == JsonToken.StartArray)
               {
-                ser.SkipUnknownValue("SjsTableStyleElement", n0, r);
+                ser.SkipUnknownValue("SjsTableStyleElement", propertyName, r);
                 break;
               }
               // Same Int32 conversion rules as the other integer fields: doubles round to even,
@@ -571,14 +571,14 @@ namespace GrapeCity.Documents.Excel.AutoIo
               {
               if(r.TokenType == JsonToken.StartObject || r.TokenType == JsonToken.StartArray)
               {
-                ser.SkipUnknownValue("SjsTableStyleElement", n0, r);
+                ser.SkipUnknownValue("SjsTableStyleElement", propertyName, r);
                 break;
               }
               v.Column = System.Convert.ToInt32(r.Value);
               }
               break;
             default:
-            ser.SkipUnknownProperty("SjsTableStyleElement", n0, r);
+            ser.SkipUnknownProperty("SjsTableStyleElement", propertyName, r);
             break;
           }
           break;
@@ -625,8 +625,8 @@ namespace GrapeCity.Documents.Excel.AutoIo
         switch (r.TokenType)
         {
           case JsonToken.PropertyName:
-            var n0 = (string)r.Value;
-            switch (n0)
+            var propertyName = (string)r.Value;
+            switch (propertyName)
             {
              case "n_":
               if(!r.Read())
@@ -639,7 +639,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
               {
               if(r.TokenType == JsonToken.StartObject || r.TokenType == JsonToken.StartArray)
               {
-                ser.SkipUnknownValue("SjsTableStyle", n0, r);
+                ser.SkipUnknownValue("SjsTableStyle", propertyName, r);
                 break;
               }
               v.Name = System.Convert.ToString(r.Value);
@@ -668,7 +668,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
               {
               if(r.TokenType == JsonToken.StartObject || r.TokenType == JsonToken.StartArray)
               {
-                ser.SkipUnknownValue("SjsTableStyle", n0, r);
+                ser.SkipUnknownValue("SjsTableStyle", propertyName, r);
                 break;
               }
               v.Title = System.Convert.ToString(r.Value);
@@ -685,7 +685,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
               {
               if(r.TokenType == JsonToken.StartObject || r.TokenType == JsonToken.StartArray)
               {
-                ser.SkipUnknownValue("SjsTableStyle", n0, r);
+                ser.SkipUnknownValue("SjsTableStyle", propertyName, r);
                 break;
               }
               v.Position = System.Convert.ToInt32(r.Value);
@@ -702,7 +702,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
               {
               if(r.TokenType == JsonToken.StartObject || r.TokenType == JsonToken.StartArray)
               {
-                ser.SkipUnknownValue("SjsTableStyle", n0, r);
+                ser.SkipUnknownValue("SjsTableStyle", propertyName, r);
                 break;
               }
               // The value is first turned into text, so StringBoolConverter receives "True" or
@@ -721,7 +721,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
               {
               if(r.TokenType == JsonToken.StartObject || r.TokenType == JsonToken.StartArray)
               {
-                ser.SkipUnknownValue("SjsTableStyle", n0, r);
+                ser.SkipUnknownValue("SjsTableStyle", propertyName, r);
                 break;
               }
               // Follows the same text-then-converter route as "pivot".
@@ -729,7 +729,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
               }
               break;
             default:
-            ser.SkipUnknownProperty("SjsTableStyle", n0, r);
+            ser.SkipUnknownProperty("SjsTableStyle", propertyName, r);
             break;
           }
           break;
@@ -777,8 +777,8 @@ namespace GrapeCity.Documents.Excel.AutoIo
         switch (r.TokenType)
         {
           case JsonToken.PropertyName:
-            var n0 = (string)r.Value;
-            switch (n0)
+            var propertyName = (string)r.Value;
+            switch (propertyName)
             {
              case "n_":
               if(!r.Read())
@@ -791,7 +791,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
               {
               if(r.TokenType == JsonToken.StartObject || r.TokenType == JsonToken.StartArray)
               {
-                ser.SkipUnknownValue("SjsTableStyles", n0, r);
+                ser.SkipUnknownValue("SjsTableStyles", propertyName, r);
                 break;
               }
               v.Name = System.Convert.ToString(r.Value);
@@ -820,7 +820,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
               {
               if(r.TokenType == JsonToken.StartObject || r.TokenType == JsonToken.StartArray)
               {
-                ser.SkipUnknownValue("SjsTableStyles", n0, r);
+                ser.SkipUnknownValue("SjsTableStyles", propertyName, r);
                 break;
               }
               v.Title = System.Convert.ToString(r.Value);
@@ -837,7 +837,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
               {
               if(r.TokenType == JsonToken.StartObject || r.TokenType == JsonToken.StartArray)
               {
-                ser.SkipUnknownValue("SjsTableStyles", n0, r);
+                ser.SkipUnknownValue("SjsTableStyles", propertyName, r);
                 break;
               }
               v.Subtitle = System.Convert.ToString(r.Value);
@@ -854,7 +854,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
               {
               if(r.TokenType == JsonToken.StartObject || r.TokenType == JsonToken.StartArray)
               {
-                ser.SkipUnknownValue("SjsTableStyles", n0, r);
+                ser.SkipUnknownValue("SjsTableStyles", propertyName, r);
                 break;
               }
               // Out-of-range or fractional counts follow the Int32 conversion rules: rounding to
@@ -863,7 +863,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
               }
               break;
             default:
-            ser.SkipUnknownProperty("SjsTableStyles", n0, r);
+            ser.SkipUnknownProperty("SjsTableStyles", propertyName, r);
             break;
           }
           break;
