@@ -467,7 +467,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
             if (a.TokenType == JsonToken.None) a.Read();
             // Captured before the switch. None of the branches here should change depth, so a
             // difference means the unknown-value handler moved the reader.
-            var d1 = a.Depth;
+            var startDepth = a.Depth;
             var result = new GrapeCity.Documents.Excel.AutoIo.IntegerValue();
 
             switch (a.TokenType)
@@ -488,7 +488,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 break;
             }
 
-            if (a.Depth != d1) throw b.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
+            if (a.Depth != startDepth) throw b.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
             return result;
         }
 
@@ -501,7 +501,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
             if (a.TokenType == JsonToken.None) a.Read();
             // For objects and arrays this is the depth of the opening token. Deserialize stops on
             // the matching closing token, which has the same depth, so the check below holds.
-            var d1 = a.Depth;
+            var startDepth = a.Depth;
             var result = new GrapeCity.Documents.Excel.AutoIo.VmlDrawing.JsonShapeItem();
 
             switch (a.TokenType)
@@ -533,7 +533,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 
             // Guards the loop contract. A reader left anywhere other than the element's last token
             // would desynchronise the enclosing list.
-            if (a.Depth != d1) throw b.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
+            if (a.Depth != startDepth) throw b.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
             return result;
         }
     }
