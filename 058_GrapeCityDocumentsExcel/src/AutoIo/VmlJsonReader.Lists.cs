@@ -131,7 +131,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
         }
 
         /// <summary>
-        /// Same loop contract as FillDrawingList, with objects read by ReadVmlRecordM.
+        /// Same loop contract as FillDrawingList, with objects read by ReadVmlDrawingPart2.
         /// </summary>
         private static void FillAnchorList(JsonReader a, List<GrapeCity.Documents.Excel.AutoIo.VmlDrawing.VmlDrawingPart2> b, GrapeCity.Documents.Excel.AutoIo.UnknownValueHandler c)
         {
@@ -141,7 +141,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 switch (a.TokenType)
                 {
                     case JsonToken.StartObject:
-                        d = ReadVmlRecordM(a, c);
+                        d = ReadVmlDrawingPart2(a, c);
                         break;
                     case JsonToken.Null:
                         d = null;

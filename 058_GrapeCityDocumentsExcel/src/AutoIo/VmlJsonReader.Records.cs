@@ -6,7 +6,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 {
 	internal partial class VmlJsonReader
 	{
-		private static VmlDrawing.VmlDirectionSteps ReadVmlRecordA(JsonReader reader, UnknownValueHandler handler)
+		private static VmlDrawing.VmlDirectionSteps ReadVmlDirectionSteps(JsonReader reader, UnknownValueHandler handler)
 		{
 			if (reader.TokenType == JsonToken.None)
 			{
@@ -23,7 +23,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 			{
 				throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 			}
-			VmlJsonReader.PopulateVmlRecordA(reader, result, handler);
+			VmlJsonReader.PopulateVmlDirectionSteps(reader, result, handler);
 			if (reader.Depth != depth)
 			{
 				throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
@@ -31,7 +31,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 			return result;
 		}
 
-		private static void PopulateVmlRecordA(JsonReader reader, VmlDrawing.VmlDirectionSteps target, UnknownValueHandler handler)
+		private static void PopulateVmlDirectionSteps(JsonReader reader, VmlDrawing.VmlDirectionSteps target, UnknownValueHandler handler)
 		{
 			do
 			{
@@ -89,7 +89,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 			while (reader.Read());
 		}
 
-		private static VmlDrawing.VmlWeightFactors ReadVmlRecordB(JsonReader reader, UnknownValueHandler handler)
+		private static VmlDrawing.VmlWeightFactors ReadVmlWeightFactors(JsonReader reader, UnknownValueHandler handler)
 		{
 			if (reader.TokenType == JsonToken.None)
 			{
@@ -106,7 +106,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 			{
 				throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 			}
-			VmlJsonReader.PopulateVmlRecordB(reader, result, handler);
+			VmlJsonReader.PopulateVmlWeightFactors(reader, result, handler);
 			if (reader.Depth != depth)
 			{
 				throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
@@ -114,7 +114,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 			return result;
 		}
 
-		private static void PopulateVmlRecordB(JsonReader reader, VmlDrawing.VmlWeightFactors target, UnknownValueHandler handler)
+		private static void PopulateVmlWeightFactors(JsonReader reader, VmlDrawing.VmlWeightFactors target, UnknownValueHandler handler)
 		{
 			do
 			{
@@ -172,7 +172,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 			while (reader.Read());
 		}
 
-		private static VmlDrawing.VmlEncodingPayload ReadVmlRecordC(JsonReader reader, UnknownValueHandler handler)
+		private static VmlDrawing.VmlEncodingPayload ReadVmlEncodingPayload(JsonReader reader, UnknownValueHandler handler)
 		{
 			if (reader.TokenType == JsonToken.None)
 			{
@@ -189,7 +189,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 			{
 				throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 			}
-			VmlJsonReader.PopulateVmlRecordC(reader, result, handler);
+			VmlJsonReader.PopulateVmlEncodingPayload(reader, result, handler);
 			if (reader.Depth != depth)
 			{
 				throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
@@ -197,7 +197,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 			return result;
 		}
 
-		private static void PopulateVmlRecordC(JsonReader reader, VmlDrawing.VmlEncodingPayload target, UnknownValueHandler handler)
+		private static void PopulateVmlEncodingPayload(JsonReader reader, VmlDrawing.VmlEncodingPayload target, UnknownValueHandler handler)
 		{
 			do
 			{
@@ -255,7 +255,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 			while (reader.Read());
 		}
 
-		private static VmlDrawing.VmlModeFlags ReadVmlRecordD(JsonReader reader, UnknownValueHandler handler)
+		private static VmlDrawing.VmlModeFlags ReadVmlModeFlags(JsonReader reader, UnknownValueHandler handler)
 		{
 			if (reader.TokenType == JsonToken.None)
 			{
@@ -272,7 +272,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 			{
 				throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 			}
-			VmlJsonReader.PopulateVmlRecordD(reader, result, handler);
+			VmlJsonReader.PopulateVmlModeFlags(reader, result, handler);
 			if (reader.Depth != depth)
 			{
 				throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
@@ -280,7 +280,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 			return result;
 		}
 
-		private static void PopulateVmlRecordD(JsonReader reader, VmlDrawing.VmlModeFlags target, UnknownValueHandler handler)
+		private static void PopulateVmlModeFlags(JsonReader reader, VmlDrawing.VmlModeFlags target, UnknownValueHandler handler)
 		{
 			do
 			{
@@ -338,7 +338,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 			while (reader.Read());
 		}
 
-		private static VmlDrawing.VmlRangeCells ReadVmlRecordE(JsonReader reader, UnknownValueHandler handler)
+		private static VmlDrawing.VmlRangeCells ReadVmlRangeCells(JsonReader reader, UnknownValueHandler handler)
 		{
 			if (reader.TokenType == JsonToken.None)
 			{
@@ -355,7 +355,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 			{
 				throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 			}
-			VmlJsonReader.PopulateVmlRecordE(reader, result, handler);
+			VmlJsonReader.PopulateVmlRangeCells(reader, result, handler);
 			if (reader.Depth != depth)
 			{
 				throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
@@ -363,7 +363,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 			return result;
 		}
 
-		private static void PopulateVmlRecordE(JsonReader reader, VmlDrawing.VmlRangeCells target, UnknownValueHandler handler)
+		private static void PopulateVmlRangeCells(JsonReader reader, VmlDrawing.VmlRangeCells target, UnknownValueHandler handler)
 		{
 			do
 			{
@@ -421,7 +421,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 			while (reader.Read());
 		}
 
-		private static VmlDrawing.VmlSequenceFrames ReadVmlRecordF(JsonReader reader, UnknownValueHandler handler)
+		private static VmlDrawing.VmlSequenceFrames ReadVmlSequenceFrames(JsonReader reader, UnknownValueHandler handler)
 		{
 			if (reader.TokenType == JsonToken.None)
 			{
@@ -438,7 +438,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 			{
 				throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 			}
-			VmlJsonReader.PopulateVmlRecordF(reader, result, handler);
+			VmlJsonReader.PopulateVmlSequenceFrames(reader, result, handler);
 			if (reader.Depth != depth)
 			{
 				throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
@@ -446,7 +446,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 			return result;
 		}
 
-		private static void PopulateVmlRecordF(JsonReader reader, VmlDrawing.VmlSequenceFrames target, UnknownValueHandler handler)
+		private static void PopulateVmlSequenceFrames(JsonReader reader, VmlDrawing.VmlSequenceFrames target, UnknownValueHandler handler)
 		{
 			do
 			{
@@ -504,7 +504,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 			while (reader.Read());
 		}
 
-		private static VmlDrawing.VmlOptionChoices ReadVmlRecordG(JsonReader reader, UnknownValueHandler handler)
+		private static VmlDrawing.VmlOptionChoices ReadVmlOptionChoices(JsonReader reader, UnknownValueHandler handler)
 		{
 			if (reader.TokenType == JsonToken.None)
 			{
@@ -521,7 +521,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 			{
 				throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 			}
-			VmlJsonReader.PopulateVmlRecordG(reader, result, handler);
+			VmlJsonReader.PopulateVmlOptionChoices(reader, result, handler);
 			if (reader.Depth != depth)
 			{
 				throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
@@ -529,7 +529,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 			return result;
 		}
 
-		private static void PopulateVmlRecordG(JsonReader reader, VmlDrawing.VmlOptionChoices target, UnknownValueHandler handler)
+		private static void PopulateVmlOptionChoices(JsonReader reader, VmlDrawing.VmlOptionChoices target, UnknownValueHandler handler)
 		{
 			do
 			{
@@ -587,7 +587,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 			while (reader.Read());
 		}
 
-		private static VmlDrawing.VmlKindGroups ReadVmlRecordH(JsonReader reader, UnknownValueHandler handler)
+		private static VmlDrawing.VmlKindGroups ReadVmlKindGroups(JsonReader reader, UnknownValueHandler handler)
 		{
 			if (reader.TokenType == JsonToken.None)
 			{
@@ -604,7 +604,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 			{
 				throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 			}
-			VmlJsonReader.PopulateVmlRecordH(reader, result, handler);
+			VmlJsonReader.PopulateVmlKindGroups(reader, result, handler);
 			if (reader.Depth != depth)
 			{
 				throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
@@ -612,7 +612,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 			return result;
 		}
 
-		private static void PopulateVmlRecordH(JsonReader reader, VmlDrawing.VmlKindGroups target, UnknownValueHandler handler)
+		private static void PopulateVmlKindGroups(JsonReader reader, VmlDrawing.VmlKindGroups target, UnknownValueHandler handler)
 		{
 			do
 			{
@@ -670,7 +670,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 			while (reader.Read());
 		}
 
-		private static VmlDrawing.ShapeGroup ReadVmlRecordI(JsonReader reader, UnknownValueHandler handler)
+		private static VmlDrawing.ShapeGroup ReadShapeGroup(JsonReader reader, UnknownValueHandler handler)
 		{
 			if (reader.TokenType == JsonToken.None)
 			{
@@ -687,7 +687,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 			{
 				throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 			}
-			VmlJsonReader.PopulateVmlRecordI(reader, result, handler);
+			VmlJsonReader.PopulateShapeGroup(reader, result, handler);
 			if (reader.Depth != depth)
 			{
 				throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
@@ -695,7 +695,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 			return result;
 		}
 
-		private static void PopulateVmlRecordI(JsonReader reader, VmlDrawing.ShapeGroup target, UnknownValueHandler handler)
+		private static void PopulateShapeGroup(JsonReader reader, VmlDrawing.ShapeGroup target, UnknownValueHandler handler)
 		{
 			do
 			{
@@ -753,7 +753,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 			while (reader.Read());
 		}
 
-		private static VmlDrawing.StringGroup ReadVmlRecordJ(JsonReader reader, UnknownValueHandler handler)
+		private static VmlDrawing.StringGroup ReadStringGroup(JsonReader reader, UnknownValueHandler handler)
 		{
 			if (reader.TokenType == JsonToken.None)
 			{
@@ -770,7 +770,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 			{
 				throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 			}
-			VmlJsonReader.PopulateVmlRecordJ(reader, result, handler);
+			VmlJsonReader.PopulateStringGroup(reader, result, handler);
 			if (reader.Depth != depth)
 			{
 				throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
@@ -778,7 +778,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 			return result;
 		}
 
-		private static void PopulateVmlRecordJ(JsonReader reader, VmlDrawing.StringGroup target, UnknownValueHandler handler)
+		private static void PopulateStringGroup(JsonReader reader, VmlDrawing.StringGroup target, UnknownValueHandler handler)
 		{
 			do
 			{
@@ -836,7 +836,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 			while (reader.Read());
 		}
 
-		private static VmlDrawing.ShapeCollection ReadVmlRecordK(JsonReader reader, UnknownValueHandler handler)
+		private static VmlDrawing.ShapeCollection ReadShapeCollection(JsonReader reader, UnknownValueHandler handler)
 		{
 			if (reader.TokenType == JsonToken.None)
 			{
@@ -853,7 +853,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 			{
 				throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 			}
-			VmlJsonReader.PopulateVmlRecordK(reader, result, handler);
+			VmlJsonReader.PopulateShapeCollection(reader, result, handler);
 			if (reader.Depth != depth)
 			{
 				throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
@@ -861,7 +861,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 			return result;
 		}
 
-		private static void PopulateVmlRecordK(JsonReader reader, VmlDrawing.ShapeCollection target, UnknownValueHandler handler)
+		private static void PopulateShapeCollection(JsonReader reader, VmlDrawing.ShapeCollection target, UnknownValueHandler handler)
 		{
 			do
 			{
@@ -919,7 +919,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 			while (reader.Read());
 		}
 
-		private static VmlDrawing.StringCollection ReadVmlRecordL(JsonReader reader, UnknownValueHandler handler)
+		private static VmlDrawing.StringCollection ReadStringCollection(JsonReader reader, UnknownValueHandler handler)
 		{
 			if (reader.TokenType == JsonToken.None)
 			{
@@ -936,7 +936,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 			{
 				throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 			}
-			VmlJsonReader.PopulateVmlRecordL(reader, result, handler);
+			VmlJsonReader.PopulateStringCollection(reader, result, handler);
 			if (reader.Depth != depth)
 			{
 				throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
@@ -944,7 +944,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 			return result;
 		}
 
-		private static void PopulateVmlRecordL(JsonReader reader, VmlDrawing.StringCollection target, UnknownValueHandler handler)
+		private static void PopulateStringCollection(JsonReader reader, VmlDrawing.StringCollection target, UnknownValueHandler handler)
 		{
 			do
 			{
@@ -1002,7 +1002,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 			while (reader.Read());
 		}
 
-		private static VmlDrawing.VmlDrawingPart2 ReadVmlRecordM(JsonReader reader, UnknownValueHandler handler)
+		private static VmlDrawing.VmlDrawingPart2 ReadVmlDrawingPart2(JsonReader reader, UnknownValueHandler handler)
 		{
 			if (reader.TokenType == JsonToken.None)
 			{
