@@ -58,22 +58,22 @@ namespace GrapeCity.Documents.Excel.AutoIo
         del.Required((e) => e.Enabled).Name("forStartDate");
       }
 
-      internal void MapTypeNameSettingsB(MemberListBuilder<Styles.CodeItem> del)
+      internal void MapCodeItemSettings(MemberListBuilder<Styles.CodeItem> del)
       {
         del.Required((e) => e.Code).Name("typeName");
       }
 
-      internal void MapTypeNameSettingsC(MemberListBuilder<Styles.TitleItem> del)
+      internal void MapTitleItemSettings(MemberListBuilder<Styles.TitleItem> del)
       {
         del.Required((e) => e.Title).Name("typeName");
       }
 
-      internal void MapTypeNameSettingsD(MemberListBuilder<Styles.DescriptionItem> del)
+      internal void MapDescriptionItemSettings(MemberListBuilder<Styles.DescriptionItem> del)
       {
         del.Required((e) => e.Description).Name("typeName");
       }
 
-      internal void MapTypeNameSettingsE(MemberListBuilder<Styles.IdentifierItem> del)
+      internal void MapIdentifierItemSettings(MemberListBuilder<Styles.IdentifierItem> del)
       {
         del.Required((e) => e.Identifier).Name("typeName");
       }

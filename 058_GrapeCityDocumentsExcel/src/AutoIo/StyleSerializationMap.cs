@@ -172,10 +172,10 @@ namespace GrapeCity.Documents.Excel.AutoIo
             builder.AddEntity<StyleRule2>(DelegateCache.ChartColorStylesCallback ?? (DelegateCache.ChartColorStylesCallback = DelegateCache.Instance.MapColumnDefinitionSettings));
             builder.AddEntity<LabelItem>(DelegateCache.SlicersCallback ?? (DelegateCache.SlicersCallback = DelegateCache.Instance.MapDefaultTypeSettings));
             builder.AddEntity<KeyFlag>(DelegateCache.SlicerCacheTablesCallback ?? (DelegateCache.SlicerCacheTablesCallback = DelegateCache.Instance.MapDateTypeSettings));
-            builder.AddEntity<CodeItem>(DelegateCache.TableColumnsCallback ?? (DelegateCache.TableColumnsCallback = DelegateCache.Instance.MapTypeNameSettingsB));
-            builder.AddEntity<TitleItem>(DelegateCache.TableColumnFormulasCallback ?? (DelegateCache.TableColumnFormulasCallback = DelegateCache.Instance.MapTypeNameSettingsC));
-            builder.AddEntity<DescriptionItem>(DelegateCache.TableStyleInfosCallback ?? (DelegateCache.TableStyleInfosCallback = DelegateCache.Instance.MapTypeNameSettingsD));
-            builder.AddEntity<IdentifierItem>(DelegateCache.TableAutoFiltersCallback ?? (DelegateCache.TableAutoFiltersCallback = DelegateCache.Instance.MapTypeNameSettingsE));
+            builder.AddEntity<CodeItem>(DelegateCache.TableColumnsCallback ?? (DelegateCache.TableColumnsCallback = DelegateCache.Instance.MapCodeItemSettings));
+            builder.AddEntity<TitleItem>(DelegateCache.TableColumnFormulasCallback ?? (DelegateCache.TableColumnFormulasCallback = DelegateCache.Instance.MapTitleItemSettings));
+            builder.AddEntity<DescriptionItem>(DelegateCache.TableStyleInfosCallback ?? (DelegateCache.TableStyleInfosCallback = DelegateCache.Instance.MapDescriptionItemSettings));
+            builder.AddEntity<IdentifierItem>(DelegateCache.TableAutoFiltersCallback ?? (DelegateCache.TableAutoFiltersCallback = DelegateCache.Instance.MapIdentifierItemSettings));
             builder.AddEntity<StyleDefinition3>(DelegateCache.FilterColumnsCallback ?? (DelegateCache.FilterColumnsCallback = DelegateCache.Instance.MapGanttChartSettings));
             builder.AddEntity<ChartStyle>(DelegateCache.SortStatesCallback ?? (DelegateCache.SortStatesCallback = DelegateCache.Instance.MapTierHeaderSettings));
             builder.AddEntity<ShapeFormat>(DelegateCache.ThemeFontSchemeItemsCallback ?? (DelegateCache.ThemeFontSchemeItemsCallback = DelegateCache.Instance.MapUploadSettings));
