@@ -24,9 +24,9 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 builder.Optional<WeekStartDay?>(e => e.VerticalAlignment).Name("startDay").WithConverter<int?, NullableEnumConverter<WeekStartDay>>();
                 // Each delegate is created once and kept in its field, so later registrations
                 // reuse it instead of binding a new one.
-                builder.Optional<StyleSize>(e => e.LeftBorder).Name("max").Configure(IndexedColorsAltCallback ?? (IndexedColorsAltCallback = Instance.MapMaxValue));
-                builder.Optional<StyleSize>(e => e.RightBorder).Name("min").Configure(MinSetter ?? (MinSetter = Instance.MapMinValue));
-                builder.Optional<StyleSize>(e => e.TopBorder).Name("step").Configure(StepSetter ?? (StepSetter = Instance.MapStepValue));
+                builder.Optional<StyleSize>(e => e.LeftBorder).Name("max").Configure(MapMaxValueCallback ?? (MapMaxValueCallback = Instance.MapMaxValue));
+                builder.Optional<StyleSize>(e => e.RightBorder).Name("min").Configure(MapMinValueSetter ?? (MapMinValueSetter = Instance.MapMinValue));
+                builder.Optional<StyleSize>(e => e.TopBorder).Name("step").Configure(MapStepValueSetter ?? (MapStepValueSetter = Instance.MapStepValue));
                 builder.Required<string>(e => e.NumberFormat).Name("formatString");
                 builder.Required<double?>(e => e.Rotation).Name("height");
                 builder.Required<double?>(e => e.MarginLeft).Name("startYear");
@@ -41,7 +41,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 builder.Optional<CellTypeDirection?>(e => e.Direction).Name("direction").WithConverter<int?, NullableEnumConverter<CellTypeDirection>>();
                 // Each mark may arrive as a string or a number, and MapMarks picks the member by
                 // token type.
-                builder.RequiredMany<DoubleOrTextValue>(e => e.Conditions).Name("marks").Configure(ExtensionsCallback ?? (ExtensionsCallback = Instance.MapMarks));
+                builder.RequiredMany<DoubleOrTextValue>(e => e.Conditions).Name("marks").Configure(MapMarksCallback ?? (MapMarksCallback = Instance.MapMarks));
                 builder.Many<NestedStyleItem>(e => e.Fragments).Name("items");
                 builder.Optional<StyleValueSet>(e => e.Drawing).Name("dataSource").Configure(DataSourceSetter ?? (DataSourceSetter = Instance.MapDataSource));
                 builder.Many<Styles.StyleDefinition>(e => e.Images).Name("bindingInfos");

@@ -114,9 +114,9 @@ namespace GrapeCity.Documents.Excel.AutoIo
             internal void MapChartMembers(MemberListBuilder<ChartSettings> s)
             {
                 s.Many(e => e.Items).Name("s");
-                // The delegate is created once and kept in ConverterAction, so later calls reuse
+                // The delegate is created once and kept in MapJsonTokensAction, so later calls reuse
                 // the same token map instead of allocating a new Action each time.
-                s.Optional(e => e.Header).Name("t").Configure(ConverterAction ?? (ConverterAction = new Action<TokenMapBuilder<FontSettings>>(Instance.MapJsonTokens)));
+                s.Optional(e => e.Header).Name("t").Configure(MapJsonTokensAction ?? (MapJsonTokensAction = new Action<TokenMapBuilder<FontSettings>>(Instance.MapJsonTokens)));
                 s.Required(e => e.Minimum).Name("l");
                 s.Required(e => e.Maximum).Name("r");
                 s.Required(e => e.MajorUnit).Name("a");

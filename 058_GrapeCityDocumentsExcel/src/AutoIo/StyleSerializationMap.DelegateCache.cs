@@ -31,7 +31,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
             {
                 // The ?? assignment creates the token-map delegate on first use and reuses the
                 // same instance for every later configuration.
-                a.Many<DoubleOrTextValue>(PropertyOf<NestedStyleItem, IReadOnlyList<DoubleOrTextValue>>(typeof(NestedStyleItem), nameof(NestedStyleItem.Name))).Name("transitions").Configure(ColorsExtraCallback ?? (ColorsExtraCallback = new Action<TokenMapBuilder<DoubleOrTextValue>>(Instance.ConfigureTransitionValue)));
+                a.Many<DoubleOrTextValue>(PropertyOf<NestedStyleItem, IReadOnlyList<DoubleOrTextValue>>(typeof(NestedStyleItem), nameof(NestedStyleItem.Name))).Name("transitions").Configure(ConfigureTransitionValueCallback ?? (ConfigureTransitionValueCallback = new Action<TokenMapBuilder<DoubleOrTextValue>>(Instance.ConfigureTransitionValue)));
                 a.Required<string>(PropertyOf<NestedStyleItem, string>(typeof(StyleItem), nameof(StyleItem.Level))).Name("value");
                 a.Required<string>(PropertyOf<NestedStyleItem, string>(typeof(StyleItem), nameof(StyleItem.Key))).Name("icon");
                 a.Required<string>(PropertyOf<NestedStyleItem, string>(typeof(ValueFormat), nameof(ValueFormat.Name))).Name("text");
@@ -77,7 +77,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 a.Required<string>((Expression<Func<StyleDefinition, string>>) (e => e.Footer)).Name("formatter");
                 // Lazily cached like the other token-map callbacks. Size accepts the same
                 // number-or-text forms as ConfigureSizeValue registers.
-                a.Optional<DoubleOrTextValue>((Expression<Func<StyleDefinition, DoubleOrTextValue>>) (e => e.Format)).Name("size").Configure(ExtensionListCallback ?? (ExtensionListCallback = new Action<TokenMapBuilder<DoubleOrTextValue>>(Instance.ConfigureSizeValue)));
+                a.Optional<DoubleOrTextValue>((Expression<Func<StyleDefinition, DoubleOrTextValue>>) (e => e.Format)).Name("size").Configure(ConfigureSizeValueCallback ?? (ConfigureSizeValueCallback = new Action<TokenMapBuilder<DoubleOrTextValue>>(Instance.ConfigureSizeValue)));
                 a.Required<bool?>((Expression<Func<StyleDefinition, bool?>>) (e => e.Visible)).Name("visible");
             }
 
@@ -92,7 +92,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 a.Required<string>(PropertyOf<StyleSection, string>(typeof(StyleSection), nameof(StyleSection.Name))).Name("name");
                 // Each entry of "colors" is itself a JSON array whose strings fill
                 // StringCollectionData.Items, so the value is a list of string lists.
-                a.Many<StringCollectionData>(PropertyOf<StyleSection, IReadOnlyList<StringCollectionData>>(typeof(StyleSection), nameof(StyleSection.Items))).Name("colors").Configure(ColorsAction ?? (ColorsAction = new Action<TokenMapBuilder<StringCollectionData>>(Instance.ConfigureColorList)));
+                a.Many<StringCollectionData>(PropertyOf<StyleSection, IReadOnlyList<StringCollectionData>>(typeof(StyleSection), nameof(StyleSection.Items))).Name("colors").Configure(ConfigureColorListAction ?? (ConfigureColorListAction = new Action<TokenMapBuilder<StringCollectionData>>(Instance.ConfigureColorList)));
                 a.Required<bool?>(PropertyOf<StyleSection, bool?>(typeof(StyleSection), nameof(StyleSection.Visible))).Name("needScaleColor");
             }
 
@@ -125,7 +125,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
             internal void ConfigureOptionProperties(MemberListBuilder<CellDetail> a)
             {
                 a.Required<string>((Expression<Func<CellDetail, string>>) (e => e.Text)).Name("text");
-                a.Optional<DoubleOrTextValue>((Expression<Func<CellDetail, DoubleOrTextValue>>) (e => e.Value)).Name("value").Configure(ExtensionItemsCallback ?? (ExtensionItemsCallback = new Action<TokenMapBuilder<DoubleOrTextValue>>(Instance.ConfigureItemValue)));
+                a.Optional<DoubleOrTextValue>((Expression<Func<CellDetail, DoubleOrTextValue>>) (e => e.Value)).Name("value").Configure(ConfigureItemValueCallback ?? (ConfigureItemValueCallback = new Action<TokenMapBuilder<DoubleOrTextValue>>(Instance.ConfigureItemValue)));
             }
 
             internal void ConfigureItemValue(TokenMapBuilder<DoubleOrTextValue> a)

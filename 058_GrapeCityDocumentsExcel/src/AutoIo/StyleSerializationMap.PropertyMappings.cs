@@ -25,7 +25,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 a.Required<int?>(e => e.Level).Name("selectionMode").Default(1);
                 // The mapping delegate is created on first use and kept in the cache field, so
                 // later registrations reuse the same instance.
-                a.Optional<JsonTableData>(e => e.Font).Name("caption").Configure(DifferentialFormatAltCallback ?? (DifferentialFormatAltCallback = Instance.MapDetMembers));
+                a.Optional<JsonTableData>(e => e.Font).Name("caption").Configure(MapDetMembersCallback ?? (MapDetMembersCallback = Instance.MapDetMembers));
                 // The three check box texts default to empty strings rather than null.
                 a.Required<string>(e => e.Color).Name("textTrue").Default("");
                 a.Required<string>(e => e.Pattern).Name("textIndeterminate").Default("");
@@ -53,7 +53,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 a.Required<string>(e => e.Description).Name("format");
                 // This uses the same lazy caching as the caption mapping, but with a different
                 // cache field and member mapper.
-                a.Optional<DoubleOrTextValue>(e => e.Value).Name("boxSize").Configure(ThemeColorsExtraCallback ?? (ThemeColorsExtraCallback = Instance.MapStyleMetricsMembers));
+                a.Optional<DoubleOrTextValue>(e => e.Value).Name("boxSize").Configure(MapStyleMetricsMembersCallback ?? (MapStyleMetricsMembersCallback = Instance.MapStyleMetricsMembers));
                 a.Required<int?>(e => e.Ordinal).Name("direction");
                 a.Required<bool?>(e => e.Selected).Name("isFlowLayout");
                 // Items is a collection, so the key holds an array of entries. Each entry is

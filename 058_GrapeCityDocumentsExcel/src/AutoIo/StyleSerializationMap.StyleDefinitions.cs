@@ -32,7 +32,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 				schemaBuilder.Named("CT_SlicerStyleElement");
 				schemaBuilder.Required<string>(e => e.Key).Name("n_").EnumType("unselectedItemWithData", "selectedItemWithData", "unselectedItemWithNoData", "selectedItemWithNoData", "hoveredUnselectedItemWithData", "hoveredSelectedItemWithData", "hoveredUnselectedItemWithNoData", "hoveredSelectedItemWithNoData");
 				schemaBuilder.Required<string>(e => e.Value).Name("type");
-				schemaBuilder.Optional<IntegerValue>(e => e.Extension).Name("").Configure(IndexedColorsCallback ?? (IndexedColorsCallback = Instance.DefineSlicerElementStyle));
+				schemaBuilder.Optional<IntegerValue>(e => e.Extension).Name("").Configure(DefineSlicerElementStyleCallback ?? (DefineSlicerElementStyleCallback = Instance.DefineSlicerElementStyle));
 			}
 
 			internal void DefineSlicerElementStyle(TokenMapBuilder<IntegerValue> tokenMap)
@@ -53,7 +53,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 				schemaBuilder.Named("CT_TimelineStyleElement");
 				schemaBuilder.Required<string>(e => e.Key).Name("n_");
 				schemaBuilder.Required<string>(e => e.Value).Name("type").EnumType("selectionLabel", "timeLevel", "periodLabel1", "periodLabel2", "selectedTimeBlock", "unselectedTimeBlock", "selectedTimeBlockSpace");
-				schemaBuilder.Optional<IntegerValue>(e => e.Extension).Name("").Configure(MruColorsCallback ?? (MruColorsCallback = Instance.DefineTimelineElementStyle));
+				schemaBuilder.Optional<IntegerValue>(e => e.Extension).Name("").Configure(DefineTimelineElementStyleCallback ?? (DefineTimelineElementStyleCallback = Instance.DefineTimelineElementStyle));
 			}
 
 			internal void DefineTimelineElementStyle(TokenMapBuilder<IntegerValue> tokenMap)
@@ -118,7 +118,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 			internal void DefineCheckBoxControl(MemberListBuilder<ConditionalRule> schemaBuilder)
 			{
 				schemaBuilder.Required<string>(e => e.TypeName).Name("typeName");
-				schemaBuilder.Optional<JsonTableData>(e => e.Caption).Name("caption").Configure(CaptionAction ?? (CaptionAction = Instance.DefineCaptionContent));
+				schemaBuilder.Optional<JsonTableData>(e => e.Caption).Name("caption").Configure(DefineCaptionContentAction ?? (DefineCaptionContentAction = Instance.DefineCaptionContent));
 				schemaBuilder.Required<string>(e => e.TextTrue).Name("textTrue").Default("");
 				schemaBuilder.Required<string>(e => e.TextIndeterminate).Name("textIndeterminate").Default("");
 				schemaBuilder.Required<string>(e => e.TextFalse).Name("textFalse").Default("");

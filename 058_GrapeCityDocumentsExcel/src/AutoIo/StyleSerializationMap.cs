@@ -90,29 +90,29 @@ namespace GrapeCity.Documents.Excel.AutoIo
             // Each callback is created on the first registration and stored in its DelegateCache
             // field, so later builds reuse the same delegate. The `??` leaves an already stored
             // delegate as it is. The same pattern runs through every AddEntity call below.
-            builder.AddEntity<StyleSheetData>(DelegateCache.StyleSheetCallback ?? (DelegateCache.StyleSheetCallback = DelegateCache.Instance.BuildExpressions));
-            builder.AddEntity<BorderSettings>(DelegateCache.FormatStringsCallback ?? (DelegateCache.FormatStringsCallback = DelegateCache.Instance.MapStyleFlags));
+            builder.AddEntity<StyleSheetData>(DelegateCache.BuildExpressionsCallback ?? (DelegateCache.BuildExpressionsCallback = DelegateCache.Instance.BuildExpressions));
+            builder.AddEntity<BorderSettings>(DelegateCache.MapStyleFlagsCallback ?? (DelegateCache.MapStyleFlagsCallback = DelegateCache.Instance.MapStyleFlags));
             // This adds an entry taken from the registry itself, so it depends on the
             // registrations made above it. Keep it after the first two AddEntity calls.
             builder.Registry.EntitySet.Add(builder.Registry.Entities[1].Properties[1].Target.Converter.Composite);
-            builder.AddEntity<SeriesItem>(DelegateCache.FontsCallback ?? (DelegateCache.FontsCallback = DelegateCache.Instance.MapFontInfo));
-            builder.AddEntity<SeriesDefinition>(DelegateCache.NumberFormatsCallback ?? (DelegateCache.NumberFormatsCallback = DelegateCache.Instance.MapPivotTableStyle));
-            builder.AddEntity<ChartDefinition>(DelegateCache.TableStylesCallback ?? (DelegateCache.TableStylesCallback = DelegateCache.Instance.MapTableStyleSet));
-            builder.AddEntity<StyleLists>(DelegateCache.DxfsCallback ?? (DelegateCache.DxfsCallback = DelegateCache.Instance.MapStyleSheet));
-            builder.AddEntity<Dimension>(DelegateCache.GradientFillsCallback ?? (DelegateCache.GradientFillsCallback = DelegateCache.Instance.MapProtectionStyle));
-            builder.AddEntity<ChartAxisOptions>(DelegateCache.PivotStylesCallback ?? (DelegateCache.PivotStylesCallback = DelegateCache.Instance.MapCellAlignment));
+            builder.AddEntity<SeriesItem>(DelegateCache.MapFontInfoCallback ?? (DelegateCache.MapFontInfoCallback = DelegateCache.Instance.MapFontInfo));
+            builder.AddEntity<SeriesDefinition>(DelegateCache.MapPivotTableStyleCallback ?? (DelegateCache.MapPivotTableStyleCallback = DelegateCache.Instance.MapPivotTableStyle));
+            builder.AddEntity<ChartDefinition>(DelegateCache.MapTableStyleSetCallback ?? (DelegateCache.MapTableStyleSetCallback = DelegateCache.Instance.MapTableStyleSet));
+            builder.AddEntity<StyleLists>(DelegateCache.MapStyleSheetCallback ?? (DelegateCache.MapStyleSheetCallback = DelegateCache.Instance.MapStyleSheet));
+            builder.AddEntity<Dimension>(DelegateCache.MapProtectionStyleCallback ?? (DelegateCache.MapProtectionStyleCallback = DelegateCache.Instance.MapProtectionStyle));
+            builder.AddEntity<ChartAxisOptions>(DelegateCache.MapCellAlignmentCallback ?? (DelegateCache.MapCellAlignmentCallback = DelegateCache.Instance.MapCellAlignment));
             builder.AddEntity<StyleOptions3>(DelegateCache.CellXfsCallback ?? (DelegateCache.CellXfsCallback = DelegateCache.Instance.MapCellStyleMembers));
-            builder.AddEntity<GridMetrics>(DelegateCache.BordersCallback ?? (DelegateCache.BordersCallback = DelegateCache.Instance.MapBorderSpacingMembers));
-            builder.AddEntity<ValueKey>(DelegateCache.CellStyleXfsCallback ?? (DelegateCache.CellStyleXfsCallback = DelegateCache.Instance.MapShadingMembers));
-            builder.AddEntity<GridSettings>(DelegateCache.FontSchemesCallback ?? (DelegateCache.FontSchemesCallback = DelegateCache.Instance.MapMarginMembers));
-            builder.AddEntity<ParagraphSettings>(DelegateCache.FontFamiliesCallback ?? (DelegateCache.FontFamiliesCallback = DelegateCache.Instance.MapFontMembers));
-            builder.AddEntity<ChartSettings>(DelegateCache.ColorGroupsCallback ?? (DelegateCache.ColorGroupsCallback = DelegateCache.Instance.MapChartMembers));
-            builder.AddEntity<DataPoint>(DelegateCache.ColorItemsCallback ?? (DelegateCache.ColorItemsCallback = DelegateCache.Instance.MapDataLabelMembers));
-            builder.AddEntity<StyleSheet>(DelegateCache.ExtListsCallback ?? (DelegateCache.ExtListsCallback = DelegateCache.Instance.DefineStyleExtensions));
-            builder.AddEntity<StyleGroup>(DelegateCache.NumberFormatItemsCallback ?? (DelegateCache.NumberFormatItemsCallback = DelegateCache.Instance.DefineSlicerStyleNode));
-            builder.AddEntity<StyleEntry>(DelegateCache.SlicerStylesCallback ?? (DelegateCache.SlicerStylesCallback = DelegateCache.Instance.DefineSlicerStyleElement));
-            builder.AddEntity<StyleAttributeGroup>(DelegateCache.TableStyleCallback ?? (DelegateCache.TableStyleCallback = DelegateCache.Instance.DefineTimelineStyleNode));
-            builder.AddEntity<StyleAttribute>(DelegateCache.TableStyleElementsCallback ?? (DelegateCache.TableStyleElementsCallback = DelegateCache.Instance.DefineTimelineStyleElement));
+            builder.AddEntity<GridMetrics>(DelegateCache.MapBorderSpacingMembersCallback ?? (DelegateCache.MapBorderSpacingMembersCallback = DelegateCache.Instance.MapBorderSpacingMembers));
+            builder.AddEntity<ValueKey>(DelegateCache.MapShadingMembersCallback ?? (DelegateCache.MapShadingMembersCallback = DelegateCache.Instance.MapShadingMembers));
+            builder.AddEntity<GridSettings>(DelegateCache.MapMarginMembersCallback ?? (DelegateCache.MapMarginMembersCallback = DelegateCache.Instance.MapMarginMembers));
+            builder.AddEntity<ParagraphSettings>(DelegateCache.MapFontMembersCallback ?? (DelegateCache.MapFontMembersCallback = DelegateCache.Instance.MapFontMembers));
+            builder.AddEntity<ChartSettings>(DelegateCache.MapChartMembersCallback ?? (DelegateCache.MapChartMembersCallback = DelegateCache.Instance.MapChartMembers));
+            builder.AddEntity<DataPoint>(DelegateCache.MapDataLabelMembersCallback ?? (DelegateCache.MapDataLabelMembersCallback = DelegateCache.Instance.MapDataLabelMembers));
+            builder.AddEntity<StyleSheet>(DelegateCache.DefineStyleExtensionsCallback ?? (DelegateCache.DefineStyleExtensionsCallback = DelegateCache.Instance.DefineStyleExtensions));
+            builder.AddEntity<StyleGroup>(DelegateCache.DefineSlicerStyleNodeCallback ?? (DelegateCache.DefineSlicerStyleNodeCallback = DelegateCache.Instance.DefineSlicerStyleNode));
+            builder.AddEntity<StyleEntry>(DelegateCache.DefineSlicerStyleElementCallback ?? (DelegateCache.DefineSlicerStyleElementCallback = DelegateCache.Instance.DefineSlicerStyleElement));
+            builder.AddEntity<StyleAttributeGroup>(DelegateCache.DefineTimelineStyleNodeCallback ?? (DelegateCache.DefineTimelineStyleNodeCallback = DelegateCache.Instance.DefineTimelineStyleNode));
+            builder.AddEntity<StyleAttribute>(DelegateCache.DefineTimelineStyleElementCallback ?? (DelegateCache.DefineTimelineStyleElementCallback = DelegateCache.Instance.DefineTimelineStyleElement));
             // The shared style types are registered after the map's own entities.
             // WorksheetStylesPart then adds its mappings last, so it can rely on every type above
             // already being present.
@@ -127,59 +127,59 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// </summary>
         public static void RegisterStyleTypes(ModelBuilder builder)
         {
-            builder.AddEntity<EmptyOptions>(DelegateCache.PivotStyleCallback ?? (DelegateCache.PivotStyleCallback = DelegateCache.Instance.DefineEmptyStyleSchema));
-            builder.AddEntity<ValueEntry>(DelegateCache.ProtectionCallback ?? (DelegateCache.ProtectionCallback = DelegateCache.Instance.DefineItemTextValue));
-            builder.AddEntity<NameHolder>(DelegateCache.AlignmentCallback ?? (DelegateCache.AlignmentCallback = DelegateCache.Instance.DefineExternalTypeReference));
-            builder.AddEntity<Styles.ChartOptions>(DelegateCache.ColorDefinitionsCallback ?? (DelegateCache.ColorDefinitionsCallback = DelegateCache.Instance.DefineButtonControl));
-            builder.AddEntity<CellFormat>(DelegateCache.RunPropertiesCallback ?? (DelegateCache.RunPropertiesCallback = DelegateCache.Instance.DefineListBoxControl));
-            builder.AddEntity<ConditionalRule>(DelegateCache.ThemeCallback ?? (DelegateCache.ThemeCallback = DelegateCache.Instance.DefineCheckBoxControl));
-            builder.AddEntity<StyleSettings>(DelegateCache.CellStyleFormatsCallback ?? (DelegateCache.CellStyleFormatsCallback = DelegateCache.Instance.ConfigureListStyle));
-            builder.AddEntity<LabelInfo>(DelegateCache.ThemeColorItemsCallback ?? (DelegateCache.ThemeColorItemsCallback = DelegateCache.Instance.ConfigureTypeName));
-            builder.AddEntity<AxisOptions>(DelegateCache.ThemeFontsCallback ?? (DelegateCache.ThemeFontsCallback = DelegateCache.Instance.ConfigureDropDownStyle));
-            builder.AddEntity<NameHolder2>(DelegateCache.ThemeFontSchemesCallback ?? (DelegateCache.ThemeFontSchemesCallback = DelegateCache.Instance.ConfigureNamedStyle));
-            builder.AddEntity<DocumentProperties2>(DelegateCache.ThemeFormatsCallback ?? (DelegateCache.ThemeFormatsCallback = DelegateCache.Instance.ConfigureHyperlinkStyle));
-            builder.AddEntity<StyleOverrides>(DelegateCache.ThemeFontItemsCallback ?? (DelegateCache.ThemeFontItemsCallback = DelegateCache.Instance.ConfigureFlowLayoutStyle));
-            builder.AddEntity<LegendEntry>(DelegateCache.DefinedNamesCallback ?? (DelegateCache.DefinedNamesCallback = DelegateCache.Instance.ConfigureElementStyle));
-            builder.AddEntity<CaptionHolder>(DelegateCache.HyperlinksCallback ?? (DelegateCache.HyperlinksCallback = DelegateCache.Instance.ConfigureBaseNamedStyle));
-            builder.AddEntity<LevelledText>(DelegateCache.CommentsCallback ?? (DelegateCache.CommentsCallback = DelegateCache.Instance.MapDefaultStyle));
-            builder.AddEntity<KeyPair>(DelegateCache.PrintSettingsCallback ?? (DelegateCache.PrintSettingsCallback = DelegateCache.Instance.MapNamedStyle));
-            builder.AddEntity<ColumnSpec>(DelegateCache.ColorSchemeCallback ?? (DelegateCache.ColorSchemeCallback = DelegateCache.Instance.RegisterPropertyMappings));
-            builder.AddEntity<PointPair>(DelegateCache.ThemeEffectsCallback ?? (DelegateCache.ThemeEffectsCallback = DelegateCache.Instance.MapImageSizeMembers));
-            builder.AddEntity<CellStyleData>(DelegateCache.CalcChainCallback ?? (DelegateCache.CalcChainCallback = DelegateCache.Instance.MapButtonStyleMembers));
-            builder.AddEntity<ExtendedStyle>(DelegateCache.SheetsCallback ?? (DelegateCache.SheetsCallback = DelegateCache.Instance.MapInputValidationMembers));
-            builder.AddEntity<StyleFlags>(DelegateCache.RelationshipsCallback ?? (DelegateCache.RelationshipsCallback = DelegateCache.Instance.MapPatternRuleMembers));
-            builder.AddEntity<StyleRule>(DelegateCache.CustomPropertiesCallback ?? (DelegateCache.CustomPropertiesCallback = DelegateCache.Instance.MapDecorationStyleMembers));
-            builder.AddEntity<RangeEntry>(DelegateCache.ContentTypesCallback ?? (DelegateCache.ContentTypesCallback = DelegateCache.Instance.MapIconStyleMembers));
-            builder.AddEntity<StyleKey>(DelegateCache.DocumentPropertiesCallback ?? (DelegateCache.DocumentPropertiesCallback = DelegateCache.Instance.MapLineStyleMembers));
-            builder.AddEntity<StyleEntry2>(DelegateCache.WorkbookViewsCallback ?? (DelegateCache.WorkbookViewsCallback = DelegateCache.Instance.MapFormControlMembers));
-            builder.AddEntity<CellStyleData2>(DelegateCache.ColorItemCallback ?? (DelegateCache.ColorItemCallback = DelegateCache.Instance.RegisterProperties));
-            builder.AddEntity<NestedStyleItem>(DelegateCache.DxfFontsCallback ?? (DelegateCache.DxfFontsCallback = DelegateCache.Instance.ConfigureStyleProperties));
-            builder.AddEntity<StyleItem>(DelegateCache.DxfFillsCallback ?? (DelegateCache.DxfFillsCallback = DelegateCache.Instance.ConfigureListItem));
-            builder.AddEntity<StyleDefinition>(DelegateCache.CustomSheetViewsCallback ?? (DelegateCache.CustomSheetViewsCallback = DelegateCache.Instance.ConfigureColumnProperties));
-            builder.AddEntity<StyleSection>(DelegateCache.CellAlignmentsCallback ?? (DelegateCache.CellAlignmentsCallback = DelegateCache.Instance.ConfigureColorSchemeProperties));
-            builder.AddEntity<StyleOptions>(DelegateCache.CellProtectionsCallback ?? (DelegateCache.CellProtectionsCallback = DelegateCache.Instance.ConfigureLayoutProperties));
-            builder.AddEntity<Triplet>(DelegateCache.FontFormatsCallback ?? (DelegateCache.FontFormatsCallback = DelegateCache.Instance.ConfigureTimeProperties));
-            builder.AddEntity<CellDetail>(DelegateCache.SlicerCachesCallback ?? (DelegateCache.SlicerCachesCallback = DelegateCache.Instance.ConfigureOptionProperties));
-            builder.AddEntity<MarginSize>(DelegateCache.ExtensionListItemsCallback ?? (DelegateCache.ExtensionListItemsCallback = DelegateCache.Instance.ConfigureOffsetProperties));
-            builder.AddEntity<CombinedStyle>(DelegateCache.ConnectionsCallback ?? (DelegateCache.ConnectionsCallback = DelegateCache.Instance.MapButtonProperties));
-            builder.AddEntity<ShapeData>(DelegateCache.TimelineStylesCallback ?? (DelegateCache.TimelineStylesCallback = DelegateCache.Instance.MapSheetProperties));
-            builder.AddEntity<CellPadding>(DelegateCache.ExternalLinksCallback ?? (DelegateCache.ExternalLinksCallback = DelegateCache.Instance.MapRowColumnSizeProperties));
-            builder.AddEntity<CellAppearance>(DelegateCache.ExternalBooksCallback ?? (DelegateCache.ExternalBooksCallback = DelegateCache.Instance.MapCellSpanProperties));
-            builder.AddEntity<Insets>(DelegateCache.WebExtensionsCallback ?? (DelegateCache.WebExtensionsCallback = DelegateCache.Instance.MapSpanOffsetProperties));
-            builder.AddEntity<ListGroup>(DelegateCache.PivotCachesCallback ?? (DelegateCache.PivotCachesCallback = DelegateCache.Instance.MapSheetSettings));
-            builder.AddEntity<Thickness>(DelegateCache.PivotTableStylesCallback ?? (DelegateCache.PivotTableStylesCallback = DelegateCache.Instance.MapCellRangeSettings));
-            builder.AddEntity<StyleRuleSet>(DelegateCache.ChartStylesCallback ?? (DelegateCache.ChartStylesCallback = DelegateCache.Instance.MapDataManagerSettings));
-            builder.AddEntity<StyleRule2>(DelegateCache.ChartColorStylesCallback ?? (DelegateCache.ChartColorStylesCallback = DelegateCache.Instance.MapColumnDefinitionSettings));
-            builder.AddEntity<LabelItem>(DelegateCache.SlicersCallback ?? (DelegateCache.SlicersCallback = DelegateCache.Instance.MapDefaultTypeSettings));
-            builder.AddEntity<KeyFlag>(DelegateCache.SlicerCacheTablesCallback ?? (DelegateCache.SlicerCacheTablesCallback = DelegateCache.Instance.MapDateTypeSettings));
-            builder.AddEntity<CodeItem>(DelegateCache.TableColumnsCallback ?? (DelegateCache.TableColumnsCallback = DelegateCache.Instance.MapCodeItemSettings));
-            builder.AddEntity<TitleItem>(DelegateCache.TableColumnFormulasCallback ?? (DelegateCache.TableColumnFormulasCallback = DelegateCache.Instance.MapTitleItemSettings));
-            builder.AddEntity<DescriptionItem>(DelegateCache.TableStyleInfosCallback ?? (DelegateCache.TableStyleInfosCallback = DelegateCache.Instance.MapDescriptionItemSettings));
-            builder.AddEntity<IdentifierItem>(DelegateCache.TableAutoFiltersCallback ?? (DelegateCache.TableAutoFiltersCallback = DelegateCache.Instance.MapIdentifierItemSettings));
-            builder.AddEntity<StyleDefinition3>(DelegateCache.FilterColumnsCallback ?? (DelegateCache.FilterColumnsCallback = DelegateCache.Instance.MapGanttChartSettings));
-            builder.AddEntity<ChartStyle>(DelegateCache.SortStatesCallback ?? (DelegateCache.SortStatesCallback = DelegateCache.Instance.MapTierHeaderSettings));
-            builder.AddEntity<ShapeFormat>(DelegateCache.ThemeFontSchemeItemsCallback ?? (DelegateCache.ThemeFontSchemeItemsCallback = DelegateCache.Instance.MapUploadSettings));
-            builder.AddEntity<IndexedRef>(DelegateCache.ThemeFontItemCallback ?? (DelegateCache.ThemeFontItemCallback = DelegateCache.Instance.MapTextStyleSettings));
+            builder.AddEntity<EmptyOptions>(DelegateCache.DefineEmptyStyleSchemaCallback ?? (DelegateCache.DefineEmptyStyleSchemaCallback = DelegateCache.Instance.DefineEmptyStyleSchema));
+            builder.AddEntity<ValueEntry>(DelegateCache.DefineItemTextValueCallback ?? (DelegateCache.DefineItemTextValueCallback = DelegateCache.Instance.DefineItemTextValue));
+            builder.AddEntity<NameHolder>(DelegateCache.DefineExternalTypeReferenceCallback ?? (DelegateCache.DefineExternalTypeReferenceCallback = DelegateCache.Instance.DefineExternalTypeReference));
+            builder.AddEntity<Styles.ChartOptions>(DelegateCache.DefineButtonControlCallback ?? (DelegateCache.DefineButtonControlCallback = DelegateCache.Instance.DefineButtonControl));
+            builder.AddEntity<CellFormat>(DelegateCache.DefineListBoxControlCallback ?? (DelegateCache.DefineListBoxControlCallback = DelegateCache.Instance.DefineListBoxControl));
+            builder.AddEntity<ConditionalRule>(DelegateCache.DefineCheckBoxControlCallback ?? (DelegateCache.DefineCheckBoxControlCallback = DelegateCache.Instance.DefineCheckBoxControl));
+            builder.AddEntity<StyleSettings>(DelegateCache.ConfigureListStyleCallback ?? (DelegateCache.ConfigureListStyleCallback = DelegateCache.Instance.ConfigureListStyle));
+            builder.AddEntity<LabelInfo>(DelegateCache.ConfigureTypeNameCallback ?? (DelegateCache.ConfigureTypeNameCallback = DelegateCache.Instance.ConfigureTypeName));
+            builder.AddEntity<AxisOptions>(DelegateCache.ConfigureDropDownStyleCallback ?? (DelegateCache.ConfigureDropDownStyleCallback = DelegateCache.Instance.ConfigureDropDownStyle));
+            builder.AddEntity<NameHolder2>(DelegateCache.ConfigureNamedStyleCallback ?? (DelegateCache.ConfigureNamedStyleCallback = DelegateCache.Instance.ConfigureNamedStyle));
+            builder.AddEntity<DocumentProperties2>(DelegateCache.ConfigureHyperlinkStyleCallback ?? (DelegateCache.ConfigureHyperlinkStyleCallback = DelegateCache.Instance.ConfigureHyperlinkStyle));
+            builder.AddEntity<StyleOverrides>(DelegateCache.ConfigureFlowLayoutStyleCallback ?? (DelegateCache.ConfigureFlowLayoutStyleCallback = DelegateCache.Instance.ConfigureFlowLayoutStyle));
+            builder.AddEntity<LegendEntry>(DelegateCache.ConfigureElementStyleCallback ?? (DelegateCache.ConfigureElementStyleCallback = DelegateCache.Instance.ConfigureElementStyle));
+            builder.AddEntity<CaptionHolder>(DelegateCache.ConfigureBaseNamedStyleCallback ?? (DelegateCache.ConfigureBaseNamedStyleCallback = DelegateCache.Instance.ConfigureBaseNamedStyle));
+            builder.AddEntity<LevelledText>(DelegateCache.MapDefaultStyleCallback ?? (DelegateCache.MapDefaultStyleCallback = DelegateCache.Instance.MapDefaultStyle));
+            builder.AddEntity<KeyPair>(DelegateCache.MapNamedStyleCallback ?? (DelegateCache.MapNamedStyleCallback = DelegateCache.Instance.MapNamedStyle));
+            builder.AddEntity<ColumnSpec>(DelegateCache.RegisterPropertyMappingsCallback ?? (DelegateCache.RegisterPropertyMappingsCallback = DelegateCache.Instance.RegisterPropertyMappings));
+            builder.AddEntity<PointPair>(DelegateCache.MapImageSizeMembersCallback ?? (DelegateCache.MapImageSizeMembersCallback = DelegateCache.Instance.MapImageSizeMembers));
+            builder.AddEntity<CellStyleData>(DelegateCache.MapButtonStyleMembersCallback ?? (DelegateCache.MapButtonStyleMembersCallback = DelegateCache.Instance.MapButtonStyleMembers));
+            builder.AddEntity<ExtendedStyle>(DelegateCache.MapInputValidationMembersCallback ?? (DelegateCache.MapInputValidationMembersCallback = DelegateCache.Instance.MapInputValidationMembers));
+            builder.AddEntity<StyleFlags>(DelegateCache.MapPatternRuleMembersCallback ?? (DelegateCache.MapPatternRuleMembersCallback = DelegateCache.Instance.MapPatternRuleMembers));
+            builder.AddEntity<StyleRule>(DelegateCache.MapDecorationStyleMembersCallback ?? (DelegateCache.MapDecorationStyleMembersCallback = DelegateCache.Instance.MapDecorationStyleMembers));
+            builder.AddEntity<RangeEntry>(DelegateCache.MapIconStyleMembersCallback ?? (DelegateCache.MapIconStyleMembersCallback = DelegateCache.Instance.MapIconStyleMembers));
+            builder.AddEntity<StyleKey>(DelegateCache.MapLineStyleMembersCallback ?? (DelegateCache.MapLineStyleMembersCallback = DelegateCache.Instance.MapLineStyleMembers));
+            builder.AddEntity<StyleEntry2>(DelegateCache.MapFormControlMembersCallback ?? (DelegateCache.MapFormControlMembersCallback = DelegateCache.Instance.MapFormControlMembers));
+            builder.AddEntity<CellStyleData2>(DelegateCache.RegisterPropertiesCallback ?? (DelegateCache.RegisterPropertiesCallback = DelegateCache.Instance.RegisterProperties));
+            builder.AddEntity<NestedStyleItem>(DelegateCache.ConfigureStylePropertiesCallback ?? (DelegateCache.ConfigureStylePropertiesCallback = DelegateCache.Instance.ConfigureStyleProperties));
+            builder.AddEntity<StyleItem>(DelegateCache.ConfigureListItemCallback ?? (DelegateCache.ConfigureListItemCallback = DelegateCache.Instance.ConfigureListItem));
+            builder.AddEntity<StyleDefinition>(DelegateCache.ConfigureColumnPropertiesCallback ?? (DelegateCache.ConfigureColumnPropertiesCallback = DelegateCache.Instance.ConfigureColumnProperties));
+            builder.AddEntity<StyleSection>(DelegateCache.ConfigureColorSchemePropertiesCallback ?? (DelegateCache.ConfigureColorSchemePropertiesCallback = DelegateCache.Instance.ConfigureColorSchemeProperties));
+            builder.AddEntity<StyleOptions>(DelegateCache.ConfigureLayoutPropertiesCallback ?? (DelegateCache.ConfigureLayoutPropertiesCallback = DelegateCache.Instance.ConfigureLayoutProperties));
+            builder.AddEntity<Triplet>(DelegateCache.ConfigureTimePropertiesCallback ?? (DelegateCache.ConfigureTimePropertiesCallback = DelegateCache.Instance.ConfigureTimeProperties));
+            builder.AddEntity<CellDetail>(DelegateCache.ConfigureOptionPropertiesCallback ?? (DelegateCache.ConfigureOptionPropertiesCallback = DelegateCache.Instance.ConfigureOptionProperties));
+            builder.AddEntity<MarginSize>(DelegateCache.ConfigureOffsetPropertiesCallback ?? (DelegateCache.ConfigureOffsetPropertiesCallback = DelegateCache.Instance.ConfigureOffsetProperties));
+            builder.AddEntity<CombinedStyle>(DelegateCache.MapButtonPropertiesCallback ?? (DelegateCache.MapButtonPropertiesCallback = DelegateCache.Instance.MapButtonProperties));
+            builder.AddEntity<ShapeData>(DelegateCache.MapSheetPropertiesCallback ?? (DelegateCache.MapSheetPropertiesCallback = DelegateCache.Instance.MapSheetProperties));
+            builder.AddEntity<CellPadding>(DelegateCache.MapRowColumnSizePropertiesCallback ?? (DelegateCache.MapRowColumnSizePropertiesCallback = DelegateCache.Instance.MapRowColumnSizeProperties));
+            builder.AddEntity<CellAppearance>(DelegateCache.MapCellSpanPropertiesCallback ?? (DelegateCache.MapCellSpanPropertiesCallback = DelegateCache.Instance.MapCellSpanProperties));
+            builder.AddEntity<Insets>(DelegateCache.MapSpanOffsetPropertiesCallback ?? (DelegateCache.MapSpanOffsetPropertiesCallback = DelegateCache.Instance.MapSpanOffsetProperties));
+            builder.AddEntity<ListGroup>(DelegateCache.MapSheetSettingsCallback ?? (DelegateCache.MapSheetSettingsCallback = DelegateCache.Instance.MapSheetSettings));
+            builder.AddEntity<Thickness>(DelegateCache.MapCellRangeSettingsCallback ?? (DelegateCache.MapCellRangeSettingsCallback = DelegateCache.Instance.MapCellRangeSettings));
+            builder.AddEntity<StyleRuleSet>(DelegateCache.MapDataManagerSettingsCallback ?? (DelegateCache.MapDataManagerSettingsCallback = DelegateCache.Instance.MapDataManagerSettings));
+            builder.AddEntity<StyleRule2>(DelegateCache.MapColumnDefinitionSettingsCallback ?? (DelegateCache.MapColumnDefinitionSettingsCallback = DelegateCache.Instance.MapColumnDefinitionSettings));
+            builder.AddEntity<LabelItem>(DelegateCache.MapDefaultTypeSettingsCallback ?? (DelegateCache.MapDefaultTypeSettingsCallback = DelegateCache.Instance.MapDefaultTypeSettings));
+            builder.AddEntity<KeyFlag>(DelegateCache.MapDateTypeSettingsCallback ?? (DelegateCache.MapDateTypeSettingsCallback = DelegateCache.Instance.MapDateTypeSettings));
+            builder.AddEntity<CodeItem>(DelegateCache.MapCodeItemSettingsCallback ?? (DelegateCache.MapCodeItemSettingsCallback = DelegateCache.Instance.MapCodeItemSettings));
+            builder.AddEntity<TitleItem>(DelegateCache.MapTitleItemSettingsCallback ?? (DelegateCache.MapTitleItemSettingsCallback = DelegateCache.Instance.MapTitleItemSettings));
+            builder.AddEntity<DescriptionItem>(DelegateCache.MapDescriptionItemSettingsCallback ?? (DelegateCache.MapDescriptionItemSettingsCallback = DelegateCache.Instance.MapDescriptionItemSettings));
+            builder.AddEntity<IdentifierItem>(DelegateCache.MapIdentifierItemSettingsCallback ?? (DelegateCache.MapIdentifierItemSettingsCallback = DelegateCache.Instance.MapIdentifierItemSettings));
+            builder.AddEntity<StyleDefinition3>(DelegateCache.MapGanttChartSettingsCallback ?? (DelegateCache.MapGanttChartSettingsCallback = DelegateCache.Instance.MapGanttChartSettings));
+            builder.AddEntity<ChartStyle>(DelegateCache.MapTierHeaderSettingsCallback ?? (DelegateCache.MapTierHeaderSettingsCallback = DelegateCache.Instance.MapTierHeaderSettings));
+            builder.AddEntity<ShapeFormat>(DelegateCache.MapUploadSettingsCallback ?? (DelegateCache.MapUploadSettingsCallback = DelegateCache.Instance.MapUploadSettings));
+            builder.AddEntity<IndexedRef>(DelegateCache.MapTextStyleSettingsCallback ?? (DelegateCache.MapTextStyleSettingsCallback = DelegateCache.Instance.MapTextStyleSettings));
         }
     }
 }
