@@ -23,7 +23,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 			public static Action<MemberListBuilder<StyleLists>> MapStyleSheetCallback;
 			public static Action<MemberListBuilder<Dimension>> MapProtectionStyleCallback;
 			public static Action<MemberListBuilder<ChartAxisOptions>> MapCellAlignmentCallback;
-			public static Action<MemberListBuilder<StyleOptions3>> CellXfsCallback;
+			public static Action<MemberListBuilder<StyleOptions3>> MapCellStyleMembersCallback;
 			public static Action<MemberListBuilder<GridMetrics>> MapBorderSpacingMembersCallback;
 			public static Action<MemberListBuilder<ValueKey>> MapShadingMembersCallback;
 			public static Action<MemberListBuilder<GridSettings>> MapMarginMembersCallback;
@@ -65,7 +65,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 			public static Action<MemberListBuilder<KeyPair>> MapNamedStyleCallback;
 			public static Action<TokenMapBuilder<JsonTableData>> MapDetMembersCallback;
 			public static Action<TokenMapBuilder<DoubleOrTextValue>> MapStyleMetricsMembersCallback;
-			public static Action<TokenMapBuilder<ConditionalSpec>> NumberFormatListAltCallback;
+			public static Action<TokenMapBuilder<ConditionalSpec>> MapConditionalCellStyleMembersCallback;
 			public static Action<MemberListBuilder<ColumnSpec>> RegisterPropertyMappingsCallback;
 			public static Action<MemberListBuilder<PointPair>> MapImageSizeMembersCallback;
 			public static Action<MemberListBuilder<CellStyleData>> MapButtonStyleMembersCallback;

@@ -58,7 +58,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 a.Required<bool?>(e => e.Selected).Name("isFlowLayout");
                 // Items is a collection, so the key holds an array of entries. Each entry is
                 // mapped through the cached cell-style member mapper.
-                a.Many<ConditionalSpec>(e => e.Cells).Name("items").Configure(NumberFormatListAltCallback ?? (NumberFormatListAltCallback = Instance.MapCellStyleMembers));
+                a.Many<ConditionalSpec>(e => e.Cells).Name("items").Configure(MapConditionalCellStyleMembersCallback ?? (MapConditionalCellStyleMembersCallback = Instance.MapCellStyleMembers));
                 a.Optional<MarginSize>(e => e.Background).Name("itemSpacing");
                 a.Required<double?>(e => e.X).Name("maxColumnCount");
                 // The property names here do not match the JSON keys (Y, Tooltip, Index,

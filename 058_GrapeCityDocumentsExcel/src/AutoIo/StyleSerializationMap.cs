@@ -101,7 +101,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
             builder.AddEntity<StyleLists>(DelegateCache.MapStyleSheetCallback ?? (DelegateCache.MapStyleSheetCallback = DelegateCache.Instance.MapStyleSheet));
             builder.AddEntity<Dimension>(DelegateCache.MapProtectionStyleCallback ?? (DelegateCache.MapProtectionStyleCallback = DelegateCache.Instance.MapProtectionStyle));
             builder.AddEntity<ChartAxisOptions>(DelegateCache.MapCellAlignmentCallback ?? (DelegateCache.MapCellAlignmentCallback = DelegateCache.Instance.MapCellAlignment));
-            builder.AddEntity<StyleOptions3>(DelegateCache.CellXfsCallback ?? (DelegateCache.CellXfsCallback = DelegateCache.Instance.MapCellStyleMembers));
+            builder.AddEntity<StyleOptions3>(DelegateCache.MapCellStyleMembersCallback ?? (DelegateCache.MapCellStyleMembersCallback = DelegateCache.Instance.MapCellStyleMembers));
             builder.AddEntity<GridMetrics>(DelegateCache.MapBorderSpacingMembersCallback ?? (DelegateCache.MapBorderSpacingMembersCallback = DelegateCache.Instance.MapBorderSpacingMembers));
             builder.AddEntity<ValueKey>(DelegateCache.MapShadingMembersCallback ?? (DelegateCache.MapShadingMembersCallback = DelegateCache.Instance.MapShadingMembers));
             builder.AddEntity<GridSettings>(DelegateCache.MapMarginMembersCallback ?? (DelegateCache.MapMarginMembersCallback = DelegateCache.Instance.MapMarginMembers));
