@@ -38,7 +38,7 @@ namespace GrapeCity.Documents.Excel
   {
    // The stream is parsed into the intermediate drawing tree first. Conversion below works only on
    // that tree, not on the stream.
-   var reader = new AutoIo.cuq();
+   var reader = new AutoIo.DrawingPartDocument();
    reader.ave(stream);
    DrawingObjectInfo drawing = reader.a;
    var relations = new Dictionary<string, List<object>>();

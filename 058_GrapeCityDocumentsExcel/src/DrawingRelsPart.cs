@@ -101,7 +101,7 @@ namespace GrapeCity.Documents.Excel
 				},
 				Children = BuildAnchors(entry)
 			};
-			new cuq
+			new DrawingPartDocument
 			{
 				a = drawingInfo
 			}.avf(stream);

@@ -25,7 +25,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
     }
 
     /// <summary>A chart part (c:chartSpace as JSON).</summary>
-    internal class cuk
+    internal class ChartPartDocument
     {
         public Chart.ChartSpace a { get; set; }
 
@@ -43,7 +43,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
     }
 
     /// <summary>A worksheet drawing part (xdr:wsDr as JSON).</summary>
-    internal class cuq
+    internal class DrawingPartDocument
     {
         public Drawing.DrawingObjectInfo a { get; set; }
 

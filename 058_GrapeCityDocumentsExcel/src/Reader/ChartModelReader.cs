@@ -40,7 +40,7 @@ namespace GrapeCity.Documents.Excel.Reader
 
     public override void ReadChart(System.IO.Stream stream)
     {
-      cuk reader = new cuk();
+      ChartPartDocument reader = new ChartPartDocument();
       reader.ave(stream);
       // The converted chart is stored before the source is set. A null chart space leaves Value
       // null but still assigns Source.
