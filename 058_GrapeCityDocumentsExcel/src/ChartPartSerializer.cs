@@ -55,7 +55,7 @@ namespace GrapeCity.Documents.Excel
     {
       // The whole chart tree is built first and then handed over in one piece before anything
       // reaches the stream.
-      new ChartPartDocument() { a = this.BuildChartSpace(this._chartSpace) }.avf(stream);
+      new ChartPartDocument() { Root = this.BuildChartSpace(this._chartSpace) }.Write(stream);
     }
 
     /// <summary>

@@ -39,8 +39,8 @@ namespace GrapeCity.Documents.Excel
    // The stream is parsed into the intermediate drawing tree first. Conversion below works only on
    // that tree, not on the stream.
    var reader = new AutoIo.DrawingPartDocument();
-   reader.ave(stream);
-   DrawingObjectInfo drawing = reader.a;
+   reader.Read(stream);
+   DrawingObjectInfo drawing = reader.Root;
    var relations = new Dictionary<string, List<object>>();
    if (drawing.Children != null)
    {

@@ -103,8 +103,8 @@ namespace GrapeCity.Documents.Excel
 			};
 			new DrawingPartDocument
 			{
-				a = drawingInfo
-			}.avf(stream);
+				Root = drawingInfo
+			}.Write(stream);
 		}
 
 		/// <summary>

@@ -5,7 +5,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 {
     /// <summary>
     /// The JSON parts of a drawing's charts and shapes, as the package reader and writer hand
-    /// them a stream: ave reads the part into its root, avf writes the root out. Written from
+    /// them a stream: Read reads the part into its Root, Write writes the Root out. Written from
     /// their callers (ChartPartSerializer, ChartModelReader, DrawingPartLoader, DrawingRelsPart,
     /// ChartExWriter, ChartExReader) over the root readers and writers of ChartJsonReader,
     /// ChartJsonWriter, DrawingJsonReader2, DrawingJsonWriter, DrawingJsonReader and
@@ -27,54 +27,54 @@ namespace GrapeCity.Documents.Excel.AutoIo
     /// <summary>A chart part (c:chartSpace as JSON).</summary>
     internal class ChartPartDocument
     {
-        public Chart.ChartSpace a { get; set; }
+        public Chart.ChartSpace Root { get; set; }
 
-        public void ave(Stream stream)
+        public void Read(Stream stream)
         {
             using (JsonTextReader reader = JsonPartStream.OpenReader(stream))
-                a = ChartJsonReader.ReadChartDocument(reader, new UnknownValueHandler());
+                Root = ChartJsonReader.ReadChartDocument(reader, new UnknownValueHandler());
         }
 
-        public void avf(Stream stream)
+        public void Write(Stream stream)
         {
             using (JsonTextWriter writer = JsonPartStream.OpenWriter(stream))
-                ChartJsonWriter.WriteChartRoot(writer, a);
+                ChartJsonWriter.WriteChartRoot(writer, Root);
         }
     }
 
     /// <summary>A worksheet drawing part (xdr:wsDr as JSON).</summary>
     internal class DrawingPartDocument
     {
-        public Drawing.DrawingObjectInfo a { get; set; }
+        public Drawing.DrawingObjectInfo Root { get; set; }
 
-        public void ave(Stream stream)
+        public void Read(Stream stream)
         {
             using (JsonTextReader reader = JsonPartStream.OpenReader(stream))
-                a = DrawingJsonReader2.ReadWorksheetDrawing(reader, new UnknownValueHandler());
+                Root = DrawingJsonReader2.ReadWorksheetDrawing(reader, new UnknownValueHandler());
         }
 
-        public void avf(Stream stream)
+        public void Write(Stream stream)
         {
             using (JsonTextWriter writer = JsonPartStream.OpenWriter(stream))
-                DrawingJsonWriter.WriteDrawingRoot(writer, a);
+                DrawingJsonWriter.WriteDrawingRoot(writer, Root);
         }
     }
 
     /// <summary>An extended (cx:chartSpace) chart part.</summary>
     internal class ChartExDocument
     {
-        public ChartEx.ChartExDataHolder b { get; set; }
+        public ChartEx.ChartExDataHolder Root { get; set; }
 
-        public void ave(Stream stream)
+        public void Read(Stream stream)
         {
             using (JsonTextReader reader = JsonPartStream.OpenReader(stream))
-                b = DrawingJsonReader.ReadChartExDocument(reader, new UnknownValueHandler());
+                Root = DrawingJsonReader.ReadChartExDocument(reader, new UnknownValueHandler());
         }
 
-        public void avf(Stream stream)
+        public void Write(Stream stream)
         {
             using (JsonTextWriter writer = JsonPartStream.OpenWriter(stream))
-                ChartExJsonWriter.WriteChartExDocument(writer, b);
+                ChartExJsonWriter.WriteChartExDocument(writer, Root);
         }
     }
 }

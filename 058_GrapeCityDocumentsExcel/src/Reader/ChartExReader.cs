@@ -27,9 +27,9 @@ namespace GrapeCity.Documents.Excel.Reader
         public override void ReadChart(Stream a)
         {
             var d = new GrapeCity.Documents.Excel.AutoIo.ChartExDocument();
-            d.ave(a);
+            d.Read(a);
             
-            chartModel = this.ConvertDataHolder(d.b);
+            chartModel = this.ConvertDataHolder(d.Root);
             if (chartModel.Background != null && GrapeCity.Documents.Excel.Drawing.ChartTypeHelper.HasExtendedChartKind(chartModel.Background.Container))
             {
                 ChartXmlReaders.ApplySeriesColors(chartModel.Background.Container.Palette.Shapes, chartModel.DataLabels.DataSets);

@@ -41,11 +41,11 @@ namespace GrapeCity.Documents.Excel.Reader
     public override void ReadChart(System.IO.Stream stream)
     {
       ChartPartDocument reader = new ChartPartDocument();
-      reader.ave(stream);
+      reader.Read(stream);
       // The converted chart is stored before the source is set. A null chart space leaves Value
       // null but still assigns Source.
-      binding.Value = this.ReadChartSpace(reader.a);
-      binding.Source = reader.a?.Title;
+      binding.Value = this.ReadChartSpace(reader.Root);
+      binding.Source = reader.Root?.Title;
     }
 
     private ChartPartModel ReadChartSpace(ChartSpace node) {

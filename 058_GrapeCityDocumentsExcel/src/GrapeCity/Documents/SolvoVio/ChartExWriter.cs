@@ -26,11 +26,11 @@ namespace GrapeCity.Documents.SolvoVio {
     /// empty data holder.
     /// </summary>
     public override void WriteTo(System.IO.Stream stream) {
-      new GrapeCity.Documents.Excel.AutoIo.ChartExDocument() { b = this.CreateDataHolder(chartModel) }.avf(stream);
+      new GrapeCity.Documents.Excel.AutoIo.ChartExDocument() { Root = this.CreateDataHolder(chartModel) }.Write(stream);
     }
 
     /// <summary>
-    /// Wraps the converted document in the holder that ChartExDocument expects in its b field.
+    /// Wraps the converted document in the holder that ChartExDocument expects in its Root property.
     /// </summary>
     private GrapeCity.Documents.Excel.AutoIo.ChartEx.ChartExDataHolder CreateDataHolder(GrapeCity.Documents.Excel.Drawing.OOModels.ChartPartModel model) {
       if (model == null) {
