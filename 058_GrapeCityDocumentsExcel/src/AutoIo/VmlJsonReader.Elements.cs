@@ -10,15 +10,15 @@ namespace GrapeCity.Documents.Excel.AutoIo
     internal partial class VmlJsonReader
     {
         /// <summary>One list element: { "eqn", "style", "c_" (child items), "n_" }.</summary>
-        private static GrapeCity.Documents.Excel.AutoIo.VmlDrawing.ShapeEntry ReadShapeExtension(JsonReader a, UnknownValueHandler b)
+        private static GrapeCity.Documents.Excel.AutoIo.VmlDrawing.ShapeEntry ReadShapeExtension(JsonReader reader, UnknownValueHandler handler)
         {
-            return JsonObjectReader.ReadObject<GrapeCity.Documents.Excel.AutoIo.VmlDrawing.ShapeEntry>(a, b, "SjsJsonAnonymousType204", (r, o, name) =>
+            return JsonObjectReader.ReadObject<GrapeCity.Documents.Excel.AutoIo.VmlDrawing.ShapeEntry>(reader, handler, "SjsJsonAnonymousType204", (r, o, name) =>
             {
                 switch (name)
                 {
                     case "eqn": o.Hue = JsonObjectReader.ReadString(r); return true;
                     case "style": o.Saturation = JsonObjectReader.ReadString(r); return true;
-                    case "c_": o.Shapes = ReadFormulaList(r, b); return true;
+                    case "c_": o.Shapes = ReadFormulaList(r, handler); return true;
                     case "n_": o.Label = JsonObjectReader.ReadString(r); return true;
                 }
                 return false;
@@ -29,27 +29,27 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// One list element whose members ReadShapeProperties fills ("data", "gradientshapeok", ...).
         /// Null, after the handler skips it, when the value is not an object.
         /// </summary>
-        private static GrapeCity.Documents.Excel.AutoIo.VmlDrawing.ShapeDefinition ReadGroup(JsonReader a, UnknownValueHandler b)
+        private static GrapeCity.Documents.Excel.AutoIo.VmlDrawing.ShapeDefinition ReadGroup(JsonReader reader, UnknownValueHandler handler)
         {
-            if (a.TokenType == JsonToken.None)
+            if (reader.TokenType == JsonToken.None)
             {
-                a.Read();
+                reader.Read();
             }
-            if (a.TokenType != JsonToken.StartObject)
+            if (reader.TokenType != JsonToken.StartObject)
             {
-                b.SkipUnknownValue("SjsJsonAnonymousType207", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, a);
+                handler.SkipUnknownValue("SjsJsonAnonymousType207", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, reader);
                 return null;
             }
             var o = new GrapeCity.Documents.Excel.AutoIo.VmlDrawing.ShapeDefinition();
-            int depth = a.Depth;
-            if (!a.Read())
+            int depth = reader.Depth;
+            if (!reader.Read())
             {
-                throw b.CreateException("Error reading from JsonReader. File was truncated.");
+                throw handler.CreateException("Error reading from JsonReader. File was truncated.");
             }
-            ReadShapeProperties(a, o, b);
-            if (a.Depth != depth)
+            ReadShapeProperties(reader, o, handler);
+            if (reader.Depth != depth)
             {
-                throw b.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
+                throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
             }
             return o;
         }
@@ -60,13 +60,13 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// "strokeweight", "stroked", "o:insetmode", "o:spid", "id", "n_" as text and "c_" (the child
         /// elements). Starts on the first property name, ends on the EndObject.
         /// </summary>
-        private static void PopulateShape(JsonReader a, GrapeCity.Documents.Excel.AutoIo.VmlDrawing.ShapeOptions o, UnknownValueHandler b)
+        private static void PopulateShape(JsonReader reader, GrapeCity.Documents.Excel.AutoIo.VmlDrawing.ShapeOptions o, UnknownValueHandler handler)
         {
-            JsonObjectReader.PopulateObject(a, b, "SjsJsonAnonymousType6", o, (r, target, name) =>
+            JsonObjectReader.PopulateObject(reader, handler, "SjsJsonAnonymousType6", o, (r, target, name) =>
             {
                 if (name == "c_")
                 {
-                    target.ShapeDefinitions = ReadOptionList(r, b);
+                    target.ShapeDefinitions = ReadOptionList(r, handler);
                     return true;
                 }
                 if (r.TokenType == JsonToken.StartObject || r.TokenType == JsonToken.StartArray)
