@@ -6,1206 +6,1206 @@ namespace GrapeCity.Documents.Excel.AutoIo
 {
 	internal partial class DrawingJsonReader
 	{
-		private static ParagraphData ReadShapePath(JsonReader a, UnknownValueHandler b)
+		private static ParagraphData ReadShapePath(JsonReader reader, UnknownValueHandler handler)
 		{
-			if (a.TokenType == JsonToken.None)
+			if (reader.TokenType == JsonToken.None)
 			{
-				a.Read();
+				reader.Read();
 			}
-			if (a.TokenType != JsonToken.StartObject)
+			if (reader.TokenType != JsonToken.StartObject)
 			{
-				b.SkipUnknownValue("SjsJsonAnonymousType633", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, a);
+				handler.SkipUnknownValue("SjsJsonAnonymousType633", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, reader);
 				return null;
 			}
 			var @do = new ParagraphData();
-			int @if = a.Depth;
-			if (!a.Read())
+			int @if = reader.Depth;
+			if (!reader.Read())
 			{
-				throw b.CreateException("Error reading from JsonReader. File was truncated.");
+				throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 			}
-			FillShapePath(a, @do, b);
-			if (a.Depth != @if)
+			FillShapePath(reader, @do, handler);
+			if (reader.Depth != @if)
 			{
-				throw b.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
+				throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
 			}
 			return @do;
 		}
 
-		private static void FillShapePath(JsonReader a, ParagraphData b, UnknownValueHandler c)
+		private static void FillShapePath(JsonReader reader, ParagraphData b, UnknownValueHandler handler)
 		{
 			do
 			{
-				switch (a.TokenType)
+				switch (reader.TokenType)
 				{
 				case JsonToken.PropertyName:
-					string @do = ((string)a.Value);
+					string @do = ((string)reader.Value);
 					switch (@do)
 					{
 					case "w":
-						if (a.Read())
+						if (reader.Read())
 						{
-							if (a.TokenType == JsonToken.Null)
+							if (reader.TokenType == JsonToken.Null)
 							{
 								b.Color = null;
 							}
 							else
 							{
-								b.Color = ReadIntegerValue(a, c);
+								b.Color = ReadIntegerValue(reader, handler);
 							}
 						}
 						else
 						{
-							throw c.CreateException("Error reading from JsonReader. File was truncated.");
+							throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 						}
 						continue;
 					case "h":
-						if (a.Read())
+						if (reader.Read())
 						{
-							if (a.TokenType == JsonToken.Null)
+							if (reader.TokenType == JsonToken.Null)
 							{
 								b.Background = null;
 							}
 							else
 							{
-								b.Background = ReadIntegerValue(a, c);
+								b.Background = ReadIntegerValue(reader, handler);
 							}
 						}
 						else
 						{
-							throw c.CreateException("Error reading from JsonReader. File was truncated.");
+							throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 						}
 						continue;
 					case "fill":
-						if (a.Read())
+						if (reader.Read())
 						{
-							if (a.TokenType == JsonToken.Null)
+							if (reader.TokenType == JsonToken.Null)
 							{
 								b.Font = null;
 							}
-							else if (a.TokenType == JsonToken.StartObject || a.TokenType == JsonToken.StartArray)
+							else if (reader.TokenType == JsonToken.StartObject || reader.TokenType == JsonToken.StartArray)
 							{
-								c.SkipUnknownValue("", @do, a);
+								handler.SkipUnknownValue("", @do, reader);
 							}
 							else
 							{
-								b.Font = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(a.Value));
+								b.Font = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(reader.Value));
 							}
 						}
 						else
 						{
-							throw c.CreateException("Error reading from JsonReader. File was truncated.");
+							throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 						}
 						continue;
 					case "stroke":
-						if (a.Read())
+						if (reader.Read())
 						{
-							if (a.TokenType == JsonToken.Null)
+							if (reader.TokenType == JsonToken.Null)
 							{
 								b.Language = null;
 							}
-							else if (a.TokenType == JsonToken.StartObject || a.TokenType == JsonToken.StartArray)
+							else if (reader.TokenType == JsonToken.StartObject || reader.TokenType == JsonToken.StartArray)
 							{
-								c.SkipUnknownValue("", @do, a);
+								handler.SkipUnknownValue("", @do, reader);
 							}
 							else
 							{
-								b.Language = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(a.Value));
+								b.Language = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(reader.Value));
 							}
 						}
 						else
 						{
-							throw c.CreateException("Error reading from JsonReader. File was truncated.");
+							throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 						}
 						continue;
 					case "extrusionOk":
-						if (a.Read())
+						if (reader.Read())
 						{
-							if (a.TokenType == JsonToken.Null)
+							if (reader.TokenType == JsonToken.Null)
 							{
 								b.Alignment = null;
 							}
-							else if (a.TokenType == JsonToken.StartObject || a.TokenType == JsonToken.StartArray)
+							else if (reader.TokenType == JsonToken.StartObject || reader.TokenType == JsonToken.StartArray)
 							{
-								c.SkipUnknownValue("", @do, a);
+								handler.SkipUnknownValue("", @do, reader);
 							}
 							else
 							{
-								b.Alignment = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(a.Value));
+								b.Alignment = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(reader.Value));
 							}
 						}
 						else
 						{
-							throw c.CreateException("Error reading from JsonReader. File was truncated.");
+							throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 						}
 						continue;
 					}
-					c.SkipUnknownProperty("SjsJsonAnonymousType633", @do, a);
+					handler.SkipUnknownProperty("SjsJsonAnonymousType633", @do, reader);
 					continue;
 				case JsonToken.EndObject:
 					break;
 				default:
-					throw c.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
+					throw handler.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
 				}
 				break;
 			}
-			while (a.Read());
+			while (reader.Read());
 		}
 
-		private static AxisHolder ReadCloseWrapper(JsonReader a, UnknownValueHandler b)
+		private static AxisHolder ReadCloseWrapper(JsonReader reader, UnknownValueHandler handler)
 		{
-			if (a.TokenType == JsonToken.None)
+			if (reader.TokenType == JsonToken.None)
 			{
-				a.Read();
+				reader.Read();
 			}
-			if (a.TokenType != JsonToken.StartObject)
+			if (reader.TokenType != JsonToken.StartObject)
 			{
-				b.SkipUnknownValue("SjsJsonAnonymousType635", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, a);
+				handler.SkipUnknownValue("SjsJsonAnonymousType635", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, reader);
 				return null;
 			}
 			var @do = new AxisHolder();
-			int @if = a.Depth;
-			if (!a.Read())
+			int @if = reader.Depth;
+			if (!reader.Read())
 			{
-				throw b.CreateException("Error reading from JsonReader. File was truncated.");
+				throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 			}
-			FillCloseWrapper(a, @do, b);
-			if (a.Depth != @if)
+			FillCloseWrapper(reader, @do, handler);
+			if (reader.Depth != @if)
 			{
-				throw b.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
+				throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
 			}
 			return @do;
 		}
 
-		private static void FillCloseWrapper(JsonReader a, AxisHolder b, UnknownValueHandler c)
+		private static void FillCloseWrapper(JsonReader reader, AxisHolder b, UnknownValueHandler handler)
 		{
 			do
 			{
-				switch (a.TokenType)
+				switch (reader.TokenType)
 				{
 				case JsonToken.PropertyName:
-					string @do = ((string)a.Value);
+					string @do = ((string)reader.Value);
 					if (@do == "close")
 					{
-						if (a.Read())
+						if (reader.Read())
 						{
-							if (a.TokenType == JsonToken.Null)
+							if (reader.TokenType == JsonToken.Null)
 							{
 								b.Axis = null;
 							}
 							else
 							{
-								b.Axis = ReadClosePath(a, c);
+								b.Axis = ReadClosePath(reader, handler);
 							}
 						}
 						else
 						{
-							throw c.CreateException("Error reading from JsonReader. File was truncated.");
+							throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 						}
 					}
 					else
 					{
-						c.SkipUnknownProperty("SjsJsonAnonymousType635", @do, a);
+						handler.SkipUnknownProperty("SjsJsonAnonymousType635", @do, reader);
 					}
 					continue;
 				case JsonToken.EndObject:
 					break;
 				default:
-					throw c.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
+					throw handler.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
 				}
 				break;
 			}
-			while (a.Read());
+			while (reader.Read());
 		}
 
-		private static LegendHolder ReadMoveToWrapper(JsonReader a, UnknownValueHandler b)
+		private static LegendHolder ReadMoveToWrapper(JsonReader reader, UnknownValueHandler handler)
 		{
-			if (a.TokenType == JsonToken.None)
+			if (reader.TokenType == JsonToken.None)
 			{
-				a.Read();
+				reader.Read();
 			}
-			if (a.TokenType != JsonToken.StartObject)
+			if (reader.TokenType != JsonToken.StartObject)
 			{
-				b.SkipUnknownValue("SjsJsonAnonymousType637", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, a);
+				handler.SkipUnknownValue("SjsJsonAnonymousType637", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, reader);
 				return null;
 			}
 			var @do = new LegendHolder();
-			int @if = a.Depth;
-			if (!a.Read())
+			int @if = reader.Depth;
+			if (!reader.Read())
 			{
-				throw b.CreateException("Error reading from JsonReader. File was truncated.");
+				throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 			}
-			FillMoveToWrapper(a, @do, b);
-			if (a.Depth != @if)
+			FillMoveToWrapper(reader, @do, handler);
+			if (reader.Depth != @if)
 			{
-				throw b.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
+				throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
 			}
 			return @do;
 		}
 
-		private static void FillMoveToWrapper(JsonReader a, LegendHolder b, UnknownValueHandler c)
+		private static void FillMoveToWrapper(JsonReader reader, LegendHolder b, UnknownValueHandler handler)
 		{
 			do
 			{
-				switch (a.TokenType)
+				switch (reader.TokenType)
 				{
 				case JsonToken.PropertyName:
-					string @do = ((string)a.Value);
+					string @do = ((string)reader.Value);
 					if (@do == "moveTo")
 					{
-						if (a.Read())
+						if (reader.Read())
 						{
-							if (a.TokenType == JsonToken.Null)
+							if (reader.TokenType == JsonToken.Null)
 							{
 								b.Legend = null;
 							}
 							else
 							{
-								b.Legend = ReadMoveToSegment(a, c);
+								b.Legend = ReadMoveToSegment(reader, handler);
 							}
 						}
 						else
 						{
-							throw c.CreateException("Error reading from JsonReader. File was truncated.");
+							throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 						}
 					}
 					else
 					{
-						c.SkipUnknownProperty("SjsJsonAnonymousType637", @do, a);
+						handler.SkipUnknownProperty("SjsJsonAnonymousType637", @do, reader);
 					}
 					continue;
 				case JsonToken.EndObject:
 					break;
 				default:
-					throw c.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
+					throw handler.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
 				}
 				break;
 			}
-			while (a.Read());
+			while (reader.Read());
 		}
 
-		private static TitleHolder ReadLineToWrapper(JsonReader a, UnknownValueHandler b)
+		private static TitleHolder ReadLineToWrapper(JsonReader reader, UnknownValueHandler handler)
 		{
-			if (a.TokenType == JsonToken.None)
+			if (reader.TokenType == JsonToken.None)
 			{
-				a.Read();
+				reader.Read();
 			}
-			if (a.TokenType != JsonToken.StartObject)
+			if (reader.TokenType != JsonToken.StartObject)
 			{
-				b.SkipUnknownValue("SjsJsonAnonymousType639", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, a);
+				handler.SkipUnknownValue("SjsJsonAnonymousType639", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, reader);
 				return null;
 			}
 			var @do = new TitleHolder();
-			int @if = a.Depth;
-			if (!a.Read())
+			int @if = reader.Depth;
+			if (!reader.Read())
 			{
-				throw b.CreateException("Error reading from JsonReader. File was truncated.");
+				throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 			}
-			FillLineToWrapper(a, @do, b);
-			if (a.Depth != @if)
+			FillLineToWrapper(reader, @do, handler);
+			if (reader.Depth != @if)
 			{
-				throw b.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
+				throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
 			}
 			return @do;
 		}
 
-		private static void FillLineToWrapper(JsonReader a, TitleHolder b, UnknownValueHandler c)
+		private static void FillLineToWrapper(JsonReader reader, TitleHolder b, UnknownValueHandler handler)
 		{
 			do
 			{
-				switch (a.TokenType)
+				switch (reader.TokenType)
 				{
 				case JsonToken.PropertyName:
-					string @do = ((string)a.Value);
+					string @do = ((string)reader.Value);
 					if (@do == "lnTo")
 					{
-						if (a.Read())
+						if (reader.Read())
 						{
-							if (a.TokenType == JsonToken.Null)
+							if (reader.TokenType == JsonToken.Null)
 							{
 								b.Title = null;
 							}
 							else
 							{
-								b.Title = ReadLineToSegment(a, c);
+								b.Title = ReadLineToSegment(reader, handler);
 							}
 						}
 						else
 						{
-							throw c.CreateException("Error reading from JsonReader. File was truncated.");
+							throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 						}
 					}
 					else
 					{
-						c.SkipUnknownProperty("SjsJsonAnonymousType639", @do, a);
+						handler.SkipUnknownProperty("SjsJsonAnonymousType639", @do, reader);
 					}
 					continue;
 				case JsonToken.EndObject:
 					break;
 				default:
-					throw c.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
+					throw handler.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
 				}
 				break;
 			}
-			while (a.Read());
+			while (reader.Read());
 		}
 
-		private static MarkerHolder ReadArcToWrapper(JsonReader a, UnknownValueHandler b)
+		private static MarkerHolder ReadArcToWrapper(JsonReader reader, UnknownValueHandler handler)
 		{
-			if (a.TokenType == JsonToken.None)
+			if (reader.TokenType == JsonToken.None)
 			{
-				a.Read();
+				reader.Read();
 			}
-			if (a.TokenType != JsonToken.StartObject)
+			if (reader.TokenType != JsonToken.StartObject)
 			{
-				b.SkipUnknownValue("SjsJsonAnonymousType641", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, a);
+				handler.SkipUnknownValue("SjsJsonAnonymousType641", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, reader);
 				return null;
 			}
 			var @do = new MarkerHolder();
-			int @if = a.Depth;
-			if (!a.Read())
+			int @if = reader.Depth;
+			if (!reader.Read())
 			{
-				throw b.CreateException("Error reading from JsonReader. File was truncated.");
+				throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 			}
-			FillArcToWrapper(a, @do, b);
-			if (a.Depth != @if)
+			FillArcToWrapper(reader, @do, handler);
+			if (reader.Depth != @if)
 			{
-				throw b.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
+				throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
 			}
 			return @do;
 		}
 
-		private static void FillArcToWrapper(JsonReader a, MarkerHolder b, UnknownValueHandler c)
+		private static void FillArcToWrapper(JsonReader reader, MarkerHolder b, UnknownValueHandler handler)
 		{
 			do
 			{
-				switch (a.TokenType)
+				switch (reader.TokenType)
 				{
 				case JsonToken.PropertyName:
-					string @do = ((string)a.Value);
+					string @do = ((string)reader.Value);
 					if (@do == "arcTo")
 					{
-						if (a.Read())
+						if (reader.Read())
 						{
-							if (a.TokenType == JsonToken.Null)
+							if (reader.TokenType == JsonToken.Null)
 							{
 								b.Marker = null;
 							}
 							else
 							{
-								b.Marker = ReadArcToSegment(a, c);
+								b.Marker = ReadArcToSegment(reader, handler);
 							}
 						}
 						else
 						{
-							throw c.CreateException("Error reading from JsonReader. File was truncated.");
+							throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 						}
 					}
 					else
 					{
-						c.SkipUnknownProperty("SjsJsonAnonymousType641", @do, a);
+						handler.SkipUnknownProperty("SjsJsonAnonymousType641", @do, reader);
 					}
 					continue;
 				case JsonToken.EndObject:
 					break;
 				default:
-					throw c.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
+					throw handler.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
 				}
 				break;
 			}
-			while (a.Read());
+			while (reader.Read());
 		}
 
-		private static ErrorBarHolder ReadQuadBezierWrapper(JsonReader a, UnknownValueHandler b)
+		private static ErrorBarHolder ReadQuadBezierWrapper(JsonReader reader, UnknownValueHandler handler)
 		{
-			if (a.TokenType == JsonToken.None)
+			if (reader.TokenType == JsonToken.None)
 			{
-				a.Read();
+				reader.Read();
 			}
-			if (a.TokenType != JsonToken.StartObject)
+			if (reader.TokenType != JsonToken.StartObject)
 			{
-				b.SkipUnknownValue("SjsJsonAnonymousType643", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, a);
+				handler.SkipUnknownValue("SjsJsonAnonymousType643", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, reader);
 				return null;
 			}
 			var @do = new ErrorBarHolder();
-			int @if = a.Depth;
-			if (!a.Read())
+			int @if = reader.Depth;
+			if (!reader.Read())
 			{
-				throw b.CreateException("Error reading from JsonReader. File was truncated.");
+				throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 			}
-			FillQuadBezierWrapper(a, @do, b);
-			if (a.Depth != @if)
+			FillQuadBezierWrapper(reader, @do, handler);
+			if (reader.Depth != @if)
 			{
-				throw b.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
+				throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
 			}
 			return @do;
 		}
 
-		private static void FillQuadBezierWrapper(JsonReader a, ErrorBarHolder b, UnknownValueHandler c)
+		private static void FillQuadBezierWrapper(JsonReader reader, ErrorBarHolder b, UnknownValueHandler handler)
 		{
 			do
 			{
-				switch (a.TokenType)
+				switch (reader.TokenType)
 				{
 				case JsonToken.PropertyName:
-					string @do = ((string)a.Value);
+					string @do = ((string)reader.Value);
 					if (@do == "quadBezTo")
 					{
-						if (a.Read())
+						if (reader.Read())
 						{
-							if (a.TokenType == JsonToken.Null)
+							if (reader.TokenType == JsonToken.Null)
 							{
 								b.ErrorBar = null;
 							}
 							else
 							{
-								b.ErrorBar = ReadQuadBezierToSegment(a, c);
+								b.ErrorBar = ReadQuadBezierToSegment(reader, handler);
 							}
 						}
 						else
 						{
-							throw c.CreateException("Error reading from JsonReader. File was truncated.");
+							throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 						}
 					}
 					else
 					{
-						c.SkipUnknownProperty("SjsJsonAnonymousType643", @do, a);
+						handler.SkipUnknownProperty("SjsJsonAnonymousType643", @do, reader);
 					}
 					continue;
 				case JsonToken.EndObject:
 					break;
 				default:
-					throw c.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
+					throw handler.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
 				}
 				break;
 			}
-			while (a.Read());
+			while (reader.Read());
 		}
 
-		private static TrendlineHolder ReadCubicBezierWrapper(JsonReader a, UnknownValueHandler b)
+		private static TrendlineHolder ReadCubicBezierWrapper(JsonReader reader, UnknownValueHandler handler)
 		{
-			if (a.TokenType == JsonToken.None)
+			if (reader.TokenType == JsonToken.None)
 			{
-				a.Read();
+				reader.Read();
 			}
-			if (a.TokenType != JsonToken.StartObject)
+			if (reader.TokenType != JsonToken.StartObject)
 			{
-				b.SkipUnknownValue("SjsJsonAnonymousType645", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, a);
+				handler.SkipUnknownValue("SjsJsonAnonymousType645", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, reader);
 				return null;
 			}
 			var @do = new TrendlineHolder();
-			int @if = a.Depth;
-			if (!a.Read())
+			int @if = reader.Depth;
+			if (!reader.Read())
 			{
-				throw b.CreateException("Error reading from JsonReader. File was truncated.");
+				throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 			}
-			FillCubicBezierWrapper(a, @do, b);
-			if (a.Depth != @if)
+			FillCubicBezierWrapper(reader, @do, handler);
+			if (reader.Depth != @if)
 			{
-				throw b.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
+				throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
 			}
 			return @do;
 		}
 
-		private static void FillCubicBezierWrapper(JsonReader a, TrendlineHolder b, UnknownValueHandler c)
+		private static void FillCubicBezierWrapper(JsonReader reader, TrendlineHolder b, UnknownValueHandler handler)
 		{
 			do
 			{
-				switch (a.TokenType)
+				switch (reader.TokenType)
 				{
 				case JsonToken.PropertyName:
-					string @do = ((string)a.Value);
+					string @do = ((string)reader.Value);
 					if (@do == "cubicBezTo")
 					{
-						if (a.Read())
+						if (reader.Read())
 						{
-							if (a.TokenType == JsonToken.Null)
+							if (reader.TokenType == JsonToken.Null)
 							{
 								b.Trendline = null;
 							}
 							else
 							{
-								b.Trendline = ReadCubicBezierToSegment(a, c);
+								b.Trendline = ReadCubicBezierToSegment(reader, handler);
 							}
 						}
 						else
 						{
-							throw c.CreateException("Error reading from JsonReader. File was truncated.");
+							throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 						}
 					}
 					else
 					{
-						c.SkipUnknownProperty("SjsJsonAnonymousType645", @do, a);
+						handler.SkipUnknownProperty("SjsJsonAnonymousType645", @do, reader);
 					}
 					continue;
 				case JsonToken.EndObject:
 					break;
 				default:
-					throw c.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
+					throw handler.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
 				}
 				break;
 			}
-			while (a.Read());
+			while (reader.Read());
 		}
 
-		private static ChartSeriesEntry ReadPathGeometry(JsonReader a, UnknownValueHandler b)
+		private static ChartSeriesEntry ReadPathGeometry(JsonReader reader, UnknownValueHandler handler)
 		{
-			if (a.TokenType == JsonToken.None)
+			if (reader.TokenType == JsonToken.None)
 			{
-				a.Read();
+				reader.Read();
 			}
-			if (a.TokenType != JsonToken.StartObject)
+			if (reader.TokenType != JsonToken.StartObject)
 			{
-				b.SkipUnknownValue("SjsCtPath2d", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, a);
+				handler.SkipUnknownValue("SjsCtPath2d", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, reader);
 				return null;
 			}
 			var @do = new ChartSeriesEntry();
-			int @if = a.Depth;
-			if (!a.Read())
+			int @if = reader.Depth;
+			if (!reader.Read())
 			{
-				throw b.CreateException("Error reading from JsonReader. File was truncated.");
+				throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 			}
-			FillPathGeometry(a, @do, b);
-			if (a.Depth != @if)
+			FillPathGeometry(reader, @do, handler);
+			if (reader.Depth != @if)
 			{
-				throw b.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
+				throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
 			}
 			return @do;
 		}
 
-		private static void FillPathGeometry(JsonReader a, ChartSeriesEntry b, UnknownValueHandler c)
+		private static void FillPathGeometry(JsonReader reader, ChartSeriesEntry b, UnknownValueHandler handler)
 		{
 			do
 			{
-				switch (a.TokenType)
+				switch (reader.TokenType)
 				{
 				case JsonToken.PropertyName:
-					string @do = ((string)a.Value);
+					string @do = ((string)reader.Value);
 					switch (@do)
 					{
 					case "w":
-						if (a.Read())
+						if (reader.Read())
 						{
-							if (a.TokenType == JsonToken.Null)
+							if (reader.TokenType == JsonToken.Null)
 							{
 								b.Color = null;
 							}
 							else
 							{
-								b.Color = ReadIntegerValue(a, c);
+								b.Color = ReadIntegerValue(reader, handler);
 							}
 						}
 						else
 						{
-							throw c.CreateException("Error reading from JsonReader. File was truncated.");
+							throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 						}
 						continue;
 					case "h":
-						if (a.Read())
+						if (reader.Read())
 						{
-							if (a.TokenType == JsonToken.Null)
+							if (reader.TokenType == JsonToken.Null)
 							{
 								b.Background = null;
 							}
 							else
 							{
-								b.Background = ReadIntegerValue(a, c);
+								b.Background = ReadIntegerValue(reader, handler);
 							}
 						}
 						else
 						{
-							throw c.CreateException("Error reading from JsonReader. File was truncated.");
+							throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 						}
 						continue;
 					case "fill":
-						if (a.Read())
+						if (reader.Read())
 						{
-							if (a.TokenType == JsonToken.Null)
+							if (reader.TokenType == JsonToken.Null)
 							{
 								b.Font = null;
 							}
-							else if (a.TokenType == JsonToken.StartObject || a.TokenType == JsonToken.StartArray)
+							else if (reader.TokenType == JsonToken.StartObject || reader.TokenType == JsonToken.StartArray)
 							{
-								c.SkipUnknownValue("", @do, a);
+								handler.SkipUnknownValue("", @do, reader);
 							}
 							else
 							{
-								b.Font = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(a.Value));
+								b.Font = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(reader.Value));
 							}
 						}
 						else
 						{
-							throw c.CreateException("Error reading from JsonReader. File was truncated.");
+							throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 						}
 						continue;
 					case "stroke":
-						if (a.Read())
+						if (reader.Read())
 						{
-							if (a.TokenType == JsonToken.Null)
+							if (reader.TokenType == JsonToken.Null)
 							{
 								b.Language = null;
 							}
-							else if (a.TokenType == JsonToken.StartObject || a.TokenType == JsonToken.StartArray)
+							else if (reader.TokenType == JsonToken.StartObject || reader.TokenType == JsonToken.StartArray)
 							{
-								c.SkipUnknownValue("", @do, a);
+								handler.SkipUnknownValue("", @do, reader);
 							}
 							else
 							{
-								b.Language = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(a.Value));
+								b.Language = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(reader.Value));
 							}
 						}
 						else
 						{
-							throw c.CreateException("Error reading from JsonReader. File was truncated.");
+							throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 						}
 						continue;
 					case "extrusionOk":
-						if (a.Read())
+						if (reader.Read())
 						{
-							if (a.TokenType == JsonToken.Null)
+							if (reader.TokenType == JsonToken.Null)
 							{
 								b.Alignment = null;
 							}
-							else if (a.TokenType == JsonToken.StartObject || a.TokenType == JsonToken.StartArray)
+							else if (reader.TokenType == JsonToken.StartObject || reader.TokenType == JsonToken.StartArray)
 							{
-								c.SkipUnknownValue("", @do, a);
+								handler.SkipUnknownValue("", @do, reader);
 							}
 							else
 							{
-								b.Alignment = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(a.Value));
+								b.Alignment = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(reader.Value));
 							}
 						}
 						else
 						{
-							throw c.CreateException("Error reading from JsonReader. File was truncated.");
+							throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 						}
 						continue;
 					case "close":
-						if (a.Read())
+						if (reader.Read())
 						{
-							if (a.TokenType == JsonToken.Null)
+							if (reader.TokenType == JsonToken.Null)
 							{
 								b.Axis = null;
 							}
 							else
 							{
-								b.Axis = ReadClosePath(a, c);
+								b.Axis = ReadClosePath(reader, handler);
 							}
 						}
 						else
 						{
-							throw c.CreateException("Error reading from JsonReader. File was truncated.");
+							throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 						}
 						continue;
 					case "moveTo":
-						if (a.Read())
+						if (reader.Read())
 						{
-							if (a.TokenType == JsonToken.Null)
+							if (reader.TokenType == JsonToken.Null)
 							{
 								b.Legend = null;
 							}
 							else
 							{
-								b.Legend = ReadMoveToSegment(a, c);
+								b.Legend = ReadMoveToSegment(reader, handler);
 							}
 						}
 						else
 						{
-							throw c.CreateException("Error reading from JsonReader. File was truncated.");
+							throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 						}
 						continue;
 					case "lnTo":
-						if (a.Read())
+						if (reader.Read())
 						{
-							if (a.TokenType == JsonToken.Null)
+							if (reader.TokenType == JsonToken.Null)
 							{
 								b.Title = null;
 							}
 							else
 							{
-								b.Title = ReadLineToSegment(a, c);
+								b.Title = ReadLineToSegment(reader, handler);
 							}
 						}
 						else
 						{
-							throw c.CreateException("Error reading from JsonReader. File was truncated.");
+							throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 						}
 						continue;
 					case "arcTo":
-						if (a.Read())
+						if (reader.Read())
 						{
-							if (a.TokenType == JsonToken.Null)
+							if (reader.TokenType == JsonToken.Null)
 							{
 								b.Marker = null;
 							}
 							else
 							{
-								b.Marker = ReadArcToSegment(a, c);
+								b.Marker = ReadArcToSegment(reader, handler);
 							}
 						}
 						else
 						{
-							throw c.CreateException("Error reading from JsonReader. File was truncated.");
+							throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 						}
 						continue;
 					case "quadBezTo":
-						if (a.Read())
+						if (reader.Read())
 						{
-							if (a.TokenType == JsonToken.Null)
+							if (reader.TokenType == JsonToken.Null)
 							{
 								b.ErrorBar = null;
 							}
 							else
 							{
-								b.ErrorBar = ReadQuadBezierToSegment(a, c);
+								b.ErrorBar = ReadQuadBezierToSegment(reader, handler);
 							}
 						}
 						else
 						{
-							throw c.CreateException("Error reading from JsonReader. File was truncated.");
+							throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 						}
 						continue;
 					case "cubicBezTo":
-						if (a.Read())
+						if (reader.Read())
 						{
-							if (a.TokenType == JsonToken.Null)
+							if (reader.TokenType == JsonToken.Null)
 							{
 								b.Trendline = null;
 							}
 							else
 							{
-								b.Trendline = ReadCubicBezierToSegment(a, c);
+								b.Trendline = ReadCubicBezierToSegment(reader, handler);
 							}
 						}
 						else
 						{
-							throw c.CreateException("Error reading from JsonReader. File was truncated.");
+							throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 						}
 						continue;
 					}
-					c.SkipUnknownProperty("SjsCtPath2d", @do, a);
+					handler.SkipUnknownProperty("SjsCtPath2d", @do, reader);
 					continue;
 				case JsonToken.EndObject:
 					break;
 				default:
-					throw c.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
+					throw handler.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
 				}
 				break;
 			}
-			while (a.Read());
+			while (reader.Read());
 		}
 
-		private static AxisData ReadClosePath(JsonReader a, UnknownValueHandler b)
+		private static AxisData ReadClosePath(JsonReader reader, UnknownValueHandler handler)
 		{
-			if (a.TokenType == JsonToken.None)
+			if (reader.TokenType == JsonToken.None)
 			{
-				a.Read();
+				reader.Read();
 			}
-			if (a.TokenType != JsonToken.StartObject)
+			if (reader.TokenType != JsonToken.StartObject)
 			{
-				b.SkipUnknownValue("SjsCtPath2dclose", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, a);
+				handler.SkipUnknownValue("SjsCtPath2dclose", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, reader);
 				return null;
 			}
 			var @do = new AxisData();
-			int @if = a.Depth;
-			if (!a.Read())
+			int @if = reader.Depth;
+			if (!reader.Read())
 			{
-				throw b.CreateException("Error reading from JsonReader. File was truncated.");
+				throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 			}
-			FillClosePath(a, @do, b);
-			if (a.Depth != @if)
+			FillClosePath(reader, @do, handler);
+			if (reader.Depth != @if)
 			{
-				throw b.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
+				throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
 			}
 			return @do;
 		}
 
-		private static void FillClosePath(JsonReader a, AxisData b, UnknownValueHandler c)
+		private static void FillClosePath(JsonReader reader, AxisData b, UnknownValueHandler handler)
 		{
 			do
 			{
-				switch (a.TokenType)
+				switch (reader.TokenType)
 				{
 				case JsonToken.PropertyName:
-					string @do = ((string)a.Value);
-					c.SkipUnknownProperty("SjsCtPath2dclose", @do, a);
+					string @do = ((string)reader.Value);
+					handler.SkipUnknownProperty("SjsCtPath2dclose", @do, reader);
 					continue;
 				case JsonToken.EndObject:
 					break;
 				default:
-					throw c.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
+					throw handler.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
 				}
 				break;
 			}
-			while (a.Read());
+			while (reader.Read());
 		}
 
-		private static ErrorBarData ReadQuadBezierToSegment(JsonReader a, UnknownValueHandler b)
+		private static ErrorBarData ReadQuadBezierToSegment(JsonReader reader, UnknownValueHandler handler)
 		{
-			if (a.TokenType == JsonToken.None)
+			if (reader.TokenType == JsonToken.None)
 			{
-				a.Read();
+				reader.Read();
 			}
-			if (a.TokenType != JsonToken.StartObject)
+			if (reader.TokenType != JsonToken.StartObject)
 			{
-				b.SkipUnknownValue("SjsCtPath2dquadBezierTo", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, a);
+				handler.SkipUnknownValue("SjsCtPath2dquadBezierTo", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, reader);
 				return null;
 			}
 			var @do = new ErrorBarData();
-			int @if = a.Depth;
-			if (!a.Read())
+			int @if = reader.Depth;
+			if (!reader.Read())
 			{
-				throw b.CreateException("Error reading from JsonReader. File was truncated.");
+				throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 			}
-			FillQuadBezierToSegment(a, @do, b);
-			if (a.Depth != @if)
+			FillQuadBezierToSegment(reader, @do, handler);
+			if (reader.Depth != @if)
 			{
-				throw b.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
+				throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
 			}
 			return @do;
 		}
 
-		private static void FillQuadBezierToSegment(JsonReader a, ErrorBarData b, UnknownValueHandler c)
+		private static void FillQuadBezierToSegment(JsonReader reader, ErrorBarData b, UnknownValueHandler handler)
 		{
 			do
 			{
-				switch (a.TokenType)
+				switch (reader.TokenType)
 				{
 				case JsonToken.PropertyName:
-					string @do = ((string)a.Value);
+					string @do = ((string)reader.Value);
 					if (@do == "pt")
 					{
-						if (a.Read())
+						if (reader.Read())
 						{
-							if (a.TokenType == JsonToken.Null)
+							if (reader.TokenType == JsonToken.Null)
 							{
 								b.Points = null;
 							}
 							else
 							{
-								b.Points = ReadAdjustPointList(a, c);
+								b.Points = ReadAdjustPointList(reader, handler);
 							}
 						}
 						else
 						{
-							throw c.CreateException("Error reading from JsonReader. File was truncated.");
+							throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 						}
 					}
 					else
 					{
-						c.SkipUnknownProperty("SjsCtPath2dquadBezierTo", @do, a);
+						handler.SkipUnknownProperty("SjsCtPath2dquadBezierTo", @do, reader);
 					}
 					continue;
 				case JsonToken.EndObject:
 					break;
 				default:
-					throw c.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
+					throw handler.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
 				}
 				break;
 			}
-			while (a.Read());
+			while (reader.Read());
 		}
 
-		private static DataPoint2 ReadAdjustPoint2d(JsonReader a, UnknownValueHandler b)
+		private static DataPoint2 ReadAdjustPoint2d(JsonReader reader, UnknownValueHandler handler)
 		{
-			if (a.TokenType == JsonToken.None)
+			if (reader.TokenType == JsonToken.None)
 			{
-				a.Read();
+				reader.Read();
 			}
-			if (a.TokenType != JsonToken.StartObject)
+			if (reader.TokenType != JsonToken.StartObject)
 			{
-				b.SkipUnknownValue("SjsCtAdjPoint2d", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, a);
+				handler.SkipUnknownValue("SjsCtAdjPoint2d", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, reader);
 				return null;
 			}
 			var @do = new DataPoint2();
-			int @if = a.Depth;
-			if (!a.Read())
+			int @if = reader.Depth;
+			if (!reader.Read())
 			{
-				throw b.CreateException("Error reading from JsonReader. File was truncated.");
+				throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 			}
-			FillAdjustPoint2d(a, @do, b);
-			if (a.Depth != @if)
+			FillAdjustPoint2d(reader, @do, handler);
+			if (reader.Depth != @if)
 			{
-				throw b.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
+				throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
 			}
 			return @do;
 		}
 
-		private static void FillAdjustPoint2d(JsonReader a, DataPoint2 b, UnknownValueHandler c)
+		private static void FillAdjustPoint2d(JsonReader reader, DataPoint2 b, UnknownValueHandler handler)
 		{
 			do
 			{
-				switch (a.TokenType)
+				switch (reader.TokenType)
 				{
 				case JsonToken.PropertyName:
-					string @do = ((string)a.Value);
+					string @do = ((string)reader.Value);
 					switch (@do)
 					{
 					case "x":
-						if (a.Read())
+						if (reader.Read())
 						{
-							if (a.TokenType == JsonToken.Null)
+							if (reader.TokenType == JsonToken.Null)
 							{
 								b.XValue = null;
 							}
 							else
 							{
-								b.XValue = ReadIntegerValue(a, c);
+								b.XValue = ReadIntegerValue(reader, handler);
 							}
 						}
 						else
 						{
-							throw c.CreateException("Error reading from JsonReader. File was truncated.");
+							throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 						}
 						continue;
 					case "y":
-						if (a.Read())
+						if (reader.Read())
 						{
-							if (a.TokenType == JsonToken.Null)
+							if (reader.TokenType == JsonToken.Null)
 							{
 								b.YValue = null;
 							}
 							else
 							{
-								b.YValue = ReadIntegerValue(a, c);
+								b.YValue = ReadIntegerValue(reader, handler);
 							}
 						}
 						else
 						{
-							throw c.CreateException("Error reading from JsonReader. File was truncated.");
+							throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 						}
 						continue;
 					}
-					c.SkipUnknownProperty("SjsCtAdjPoint2d", @do, a);
+					handler.SkipUnknownProperty("SjsCtAdjPoint2d", @do, reader);
 					continue;
 				case JsonToken.EndObject:
 					break;
 				default:
-					throw c.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
+					throw handler.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
 				}
 				break;
 			}
-			while (a.Read());
+			while (reader.Read());
 		}
 
-		private static TrendlineData ReadCubicBezierToSegment(JsonReader a, UnknownValueHandler b)
+		private static TrendlineData ReadCubicBezierToSegment(JsonReader reader, UnknownValueHandler handler)
 		{
-			if (a.TokenType == JsonToken.None)
+			if (reader.TokenType == JsonToken.None)
 			{
-				a.Read();
+				reader.Read();
 			}
-			if (a.TokenType != JsonToken.StartObject)
+			if (reader.TokenType != JsonToken.StartObject)
 			{
-				b.SkipUnknownValue("SjsCtPath2dcubicBezierTo", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, a);
+				handler.SkipUnknownValue("SjsCtPath2dcubicBezierTo", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, reader);
 				return null;
 			}
 			var @do = new TrendlineData();
-			int @if = a.Depth;
-			if (!a.Read())
+			int @if = reader.Depth;
+			if (!reader.Read())
 			{
-				throw b.CreateException("Error reading from JsonReader. File was truncated.");
+				throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 			}
-			FillCubicBezierToSegment(a, @do, b);
-			if (a.Depth != @if)
+			FillCubicBezierToSegment(reader, @do, handler);
+			if (reader.Depth != @if)
 			{
-				throw b.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
+				throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
 			}
 			return @do;
 		}
 
-		private static void FillCubicBezierToSegment(JsonReader a, TrendlineData b, UnknownValueHandler c)
+		private static void FillCubicBezierToSegment(JsonReader reader, TrendlineData b, UnknownValueHandler handler)
 		{
 			do
 			{
-				switch (a.TokenType)
+				switch (reader.TokenType)
 				{
 				case JsonToken.PropertyName:
-					string @do = ((string)a.Value);
+					string @do = ((string)reader.Value);
 					if (@do == "pt")
 					{
-						if (a.Read())
+						if (reader.Read())
 						{
-							if (a.TokenType == JsonToken.Null)
+							if (reader.TokenType == JsonToken.Null)
 							{
 								b.Points = null;
 							}
 							else
 							{
-								b.Points = ReadAdjustPointList(a, c);
+								b.Points = ReadAdjustPointList(reader, handler);
 							}
 						}
 						else
 						{
-							throw c.CreateException("Error reading from JsonReader. File was truncated.");
+							throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 						}
 					}
 					else
 					{
-						c.SkipUnknownProperty("SjsCtPath2dcubicBezierTo", @do, a);
+						handler.SkipUnknownProperty("SjsCtPath2dcubicBezierTo", @do, reader);
 					}
 					continue;
 				case JsonToken.EndObject:
 					break;
 				default:
-					throw c.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
+					throw handler.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
 				}
 				break;
 			}
-			while (a.Read());
+			while (reader.Read());
 		}
 
-		private static LegendData ReadMoveToSegment(JsonReader a, UnknownValueHandler b)
+		private static LegendData ReadMoveToSegment(JsonReader reader, UnknownValueHandler handler)
 		{
-			if (a.TokenType == JsonToken.None)
+			if (reader.TokenType == JsonToken.None)
 			{
-				a.Read();
+				reader.Read();
 			}
-			if (a.TokenType != JsonToken.StartObject)
+			if (reader.TokenType != JsonToken.StartObject)
 			{
-				b.SkipUnknownValue("SjsCtPath2dmoveTo", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, a);
+				handler.SkipUnknownValue("SjsCtPath2dmoveTo", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, reader);
 				return null;
 			}
 			var @do = new LegendData();
-			int @if = a.Depth;
-			if (!a.Read())
+			int @if = reader.Depth;
+			if (!reader.Read())
 			{
-				throw b.CreateException("Error reading from JsonReader. File was truncated.");
+				throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 			}
-			FillMoveToSegment(a, @do, b);
-			if (a.Depth != @if)
+			FillMoveToSegment(reader, @do, handler);
+			if (reader.Depth != @if)
 			{
-				throw b.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
+				throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
 			}
 			return @do;
 		}
 
-		private static void FillMoveToSegment(JsonReader a, LegendData b, UnknownValueHandler c)
+		private static void FillMoveToSegment(JsonReader reader, LegendData b, UnknownValueHandler handler)
 		{
 			do
 			{
-				switch (a.TokenType)
+				switch (reader.TokenType)
 				{
 				case JsonToken.PropertyName:
-					string @do = ((string)a.Value);
+					string @do = ((string)reader.Value);
 					if (@do == "pt")
 					{
-						if (a.Read())
+						if (reader.Read())
 						{
-							if (a.TokenType == JsonToken.Null)
+							if (reader.TokenType == JsonToken.Null)
 							{
 								b.Anchor = null;
 							}
 							else
 							{
-								b.Anchor = ReadAdjustPoint2d(a, c);
+								b.Anchor = ReadAdjustPoint2d(reader, handler);
 							}
 						}
 						else
 						{
-							throw c.CreateException("Error reading from JsonReader. File was truncated.");
+							throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 						}
 					}
 					else
 					{
-						c.SkipUnknownProperty("SjsCtPath2dmoveTo", @do, a);
+						handler.SkipUnknownProperty("SjsCtPath2dmoveTo", @do, reader);
 					}
 					continue;
 				case JsonToken.EndObject:
 					break;
 				default:
-					throw c.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
+					throw handler.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
 				}
 				break;
 			}
-			while (a.Read());
+			while (reader.Read());
 		}
 
-		private static TitleData ReadLineToSegment(JsonReader a, UnknownValueHandler b)
+		private static TitleData ReadLineToSegment(JsonReader reader, UnknownValueHandler handler)
 		{
-			if (a.TokenType == JsonToken.None)
+			if (reader.TokenType == JsonToken.None)
 			{
-				a.Read();
+				reader.Read();
 			}
-			if (a.TokenType != JsonToken.StartObject)
+			if (reader.TokenType != JsonToken.StartObject)
 			{
-				b.SkipUnknownValue("SjsCtPath2dlineTo", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, a);
+				handler.SkipUnknownValue("SjsCtPath2dlineTo", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, reader);
 				return null;
 			}
 			var @do = new TitleData();
-			int @if = a.Depth;
-			if (!a.Read())
+			int @if = reader.Depth;
+			if (!reader.Read())
 			{
-				throw b.CreateException("Error reading from JsonReader. File was truncated.");
+				throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 			}
-			FillLineToSegment(a, @do, b);
-			if (a.Depth != @if)
+			FillLineToSegment(reader, @do, handler);
+			if (reader.Depth != @if)
 			{
-				throw b.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
+				throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
 			}
 			return @do;
 		}
 
-		private static void FillLineToSegment(JsonReader a, TitleData b, UnknownValueHandler c)
+		private static void FillLineToSegment(JsonReader reader, TitleData b, UnknownValueHandler handler)
 		{
 			do
 			{
-				switch (a.TokenType)
+				switch (reader.TokenType)
 				{
 				case JsonToken.PropertyName:
-					string @do = ((string)a.Value);
+					string @do = ((string)reader.Value);
 					if (@do == "pt")
 					{
-						if (a.Read())
+						if (reader.Read())
 						{
-							if (a.TokenType == JsonToken.Null)
+							if (reader.TokenType == JsonToken.Null)
 							{
 								b.Anchor = null;
 							}
 							else
 							{
-								b.Anchor = ReadAdjustPoint2d(a, c);
+								b.Anchor = ReadAdjustPoint2d(reader, handler);
 							}
 						}
 						else
 						{
-							throw c.CreateException("Error reading from JsonReader. File was truncated.");
+							throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 						}
 					}
 					else
 					{
-						c.SkipUnknownProperty("SjsCtPath2dlineTo", @do, a);
+						handler.SkipUnknownProperty("SjsCtPath2dlineTo", @do, reader);
 					}
 					continue;
 				case JsonToken.EndObject:
 					break;
 				default:
-					throw c.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
+					throw handler.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
 				}
 				break;
 			}
-			while (a.Read());
+			while (reader.Read());
 		}
 
-		private static MarkerData ReadArcToSegment(JsonReader a, UnknownValueHandler b)
+		private static MarkerData ReadArcToSegment(JsonReader reader, UnknownValueHandler handler)
 		{
-			if (a.TokenType == JsonToken.None)
+			if (reader.TokenType == JsonToken.None)
 			{
-				a.Read();
+				reader.Read();
 			}
-			if (a.TokenType != JsonToken.StartObject)
+			if (reader.TokenType != JsonToken.StartObject)
 			{
-				b.SkipUnknownValue("SjsCtPath2darcTo", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, a);
+				handler.SkipUnknownValue("SjsCtPath2darcTo", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, reader);
 				return null;
 			}
 			var @do = new MarkerData();
-			int @if = a.Depth;
-			if (!a.Read())
+			int @if = reader.Depth;
+			if (!reader.Read())
 			{
-				throw b.CreateException("Error reading from JsonReader. File was truncated.");
+				throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 			}
-			PopulateArcTo(a, @do, b);
-			if (a.Depth != @if)
+			PopulateArcTo(reader, @do, handler);
+			if (reader.Depth != @if)
 			{
-				throw b.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
+				throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
 			}
 			return @do;
 		}
