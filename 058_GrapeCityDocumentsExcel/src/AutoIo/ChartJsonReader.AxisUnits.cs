@@ -10,7 +10,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 		/// Fills the axis position holder from an object of the form {"val": ...}. On return the
 		/// reader sits on the closing EndObject.
 		/// </summary>
-		private static void PopulateAxisPosition(JsonReader a, ChartSeriesNameHolder b, UnknownValueHandler c)
+		private static void PopulateAxisPosition(JsonReader reader, ChartSeriesNameHolder b, UnknownValueHandler handler)
 		{
 			// This is a do-while, so the current token is examined before any Read. The caller
 			// must already have moved the reader past StartObject.
@@ -18,42 +18,42 @@ namespace GrapeCity.Documents.Excel.AutoIo
 			{
 				// Only property names and the closing EndObject are valid here. Any other token
 				// means the reader has lost its place in the object.
-				switch (a.TokenType)
+				switch (reader.TokenType)
 				{
 					case JsonToken.PropertyName:
-						var str = (string)a.Value;
+						var str = (string)reader.Value;
 						// If "val" appears twice, the later value overwrites the earlier one.
 						if (str == "val")
 						{
 							// The property name must be followed by a value token. End of input at
 							// this point means the document was cut off.
-							if (!a.Read())
+							if (!reader.Read())
 							{
-								throw c.CreateException("Error reading from JsonReader. File was truncated.");
+								throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 							}
 							// An explicit JSON null clears the field rather than leaving an
 							// earlier value in place.
-							if (a.TokenType == JsonToken.Null)
+							if (reader.TokenType == JsonToken.Null)
 							{
 								b.Name = null;
 							}
-							else if (a.TokenType == JsonToken.StartObject || a.TokenType == JsonToken.StartArray)
+							else if (reader.TokenType == JsonToken.StartObject || reader.TokenType == JsonToken.StartArray)
 							{
-								c.SkipUnknownValue("SjsCtAxPos", str, a);
+								handler.SkipUnknownValue("SjsCtAxPos", str, reader);
 							}
 							else
 							{
 								// Numbers and booleans are accepted too and stored as their string
 								// form, then passed through the XML entity escaper. For example, 5
 								// becomes "5".
-								b.Name = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(a.Value));
+								b.Name = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(reader.Value));
 							}
 						}
 						else
 						{
 							// Properties other than "val" are skipped with their values, so the
 							// loop continues on the token after them.
-							c.SkipUnknownProperty("SjsCtAxPos", str, a);
+							handler.SkipUnknownProperty("SjsCtAxPos", str, reader);
 						}
 						break;
 
@@ -63,45 +63,45 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						return;
 
 					default:
-						throw c.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
+						throw handler.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
 				}
-			} while (a.Read());
+			} while (reader.Read());
 		}
 
-		private static ChartAxisLabel ReadTickMark(JsonReader a, UnknownValueHandler b)
+		private static ChartAxisLabel ReadTickMark(JsonReader reader, UnknownValueHandler handler)
 		{
 			// A reader that has not been advanced yet reports None, so it is moved once onto the
 			// first token before the object check. The same step opens every Read method in this
 			// file.
-			if (a.TokenType == JsonToken.None)
+			if (reader.TokenType == JsonToken.None)
 			{
-				a.Read();
+				reader.Read();
 			}
 			// Anything other than an object is handed to the handler to skip, and null is
 			// returned. The caller cannot tell a skipped value from an explicit JSON null.
-			if (a.TokenType != JsonToken.StartObject)
+			if (reader.TokenType != JsonToken.StartObject)
 			{
-				b.SkipUnknownValue("SjsCtTickMark", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, a);
+				handler.SkipUnknownValue("SjsCtTickMark", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, reader);
 				return null;
 			}
 			var result = new ChartAxisLabel();
 			// This is the depth of the StartObject token. After the Populate call the reader must
 			// rest on the matching EndObject, which reports the same depth.
-			int depth = a.Depth;
+			int depth = reader.Depth;
 			// This steps past StartObject so the Populate loop begins on the first property name.
 			// For an empty object it begins on EndObject and returns at once, leaving every field
 			// at its default.
-			if (!a.Read())
+			if (!reader.Read())
 			{
-				throw b.CreateException("Error reading from JsonReader. File was truncated.");
+				throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 			}
-			PopulateTickMark(a, result, b);
+			PopulateTickMark(reader, result, handler);
 			// A nested value that was not fully consumed would leave the reader deeper than the
 			// opening object. That is reported as an error rather than letting later properties be
 			// read into the wrong parent.
-			if (a.Depth != depth)
+			if (reader.Depth != depth)
 			{
-				throw b.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
+				throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
 			}
 			return result;
 		}
@@ -110,36 +110,36 @@ namespace GrapeCity.Documents.Excel.AutoIo
 		/// Fills the tick mark setting from a single "val" property, using the same rules as the
 		/// axis position reader above.
 		/// </summary>
-		private static void PopulateTickMark(JsonReader a, ChartAxisLabel b, UnknownValueHandler c)
+		private static void PopulateTickMark(JsonReader reader, ChartAxisLabel b, UnknownValueHandler handler)
 		{
 			do
 			{
-				switch (a.TokenType)
+				switch (reader.TokenType)
 				{
 					case JsonToken.PropertyName:
-						var str = (string)a.Value;
+						var str = (string)reader.Value;
 						if (str == "val")
 						{
-							if (!a.Read())
+							if (!reader.Read())
 							{
-								throw c.CreateException("Error reading from JsonReader. File was truncated.");
+								throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 							}
-							if (a.TokenType == JsonToken.Null)
+							if (reader.TokenType == JsonToken.Null)
 							{
 								b.Text = null;
 							}
-							else if (a.TokenType == JsonToken.StartObject || a.TokenType == JsonToken.StartArray)
+							else if (reader.TokenType == JsonToken.StartObject || reader.TokenType == JsonToken.StartArray)
 							{
-								c.SkipUnknownValue("SjsCtTickMark", str, a);
+								handler.SkipUnknownValue("SjsCtTickMark", str, reader);
 							}
 							else
 							{
-								b.Text = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(a.Value));
+								b.Text = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(reader.Value));
 							}
 						}
 						else
 						{
-							c.SkipUnknownProperty("SjsCtTickMark", str, a);
+							handler.SkipUnknownProperty("SjsCtTickMark", str, reader);
 						}
 						break;
 
@@ -147,32 +147,32 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						return;
 
 					default:
-						throw c.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
+						throw handler.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
 				}
-			} while (a.Read());
+			} while (reader.Read());
 		}
 
-		private static ChartFormatCodeHolder ReadTickLabelPosition(JsonReader a, UnknownValueHandler b)
+		private static ChartFormatCodeHolder ReadTickLabelPosition(JsonReader reader, UnknownValueHandler handler)
 		{
-			if (a.TokenType == JsonToken.None)
+			if (reader.TokenType == JsonToken.None)
 			{
-				a.Read();
+				reader.Read();
 			}
-			if (a.TokenType != JsonToken.StartObject)
+			if (reader.TokenType != JsonToken.StartObject)
 			{
-				b.SkipUnknownValue("SjsCtTickLblPos", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, a);
+				handler.SkipUnknownValue("SjsCtTickLblPos", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, reader);
 				return null;
 			}
 			var result = new ChartFormatCodeHolder();
-			int depth = a.Depth;
-			if (!a.Read())
+			int depth = reader.Depth;
+			if (!reader.Read())
 			{
-				throw b.CreateException("Error reading from JsonReader. File was truncated.");
+				throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 			}
-			PopulateTickLabelPosition(a, result, b);
-			if (a.Depth != depth)
+			PopulateTickLabelPosition(reader, result, handler);
+			if (reader.Depth != depth)
 			{
-				throw b.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
+				throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
 			}
 			return result;
 		}
@@ -181,36 +181,36 @@ namespace GrapeCity.Documents.Excel.AutoIo
 		/// Fills the tick label position from "val". A non-null scalar is stored as an escaped
 		/// string.
 		/// </summary>
-		private static void PopulateTickLabelPosition(JsonReader a, ChartFormatCodeHolder b, UnknownValueHandler c)
+		private static void PopulateTickLabelPosition(JsonReader reader, ChartFormatCodeHolder b, UnknownValueHandler handler)
 		{
 			do
 			{
-				switch (a.TokenType)
+				switch (reader.TokenType)
 				{
 					case JsonToken.PropertyName:
-						var str = (string)a.Value;
+						var str = (string)reader.Value;
 						if (str == "val")
 						{
-							if (!a.Read())
+							if (!reader.Read())
 							{
-								throw c.CreateException("Error reading from JsonReader. File was truncated.");
+								throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 							}
-							if (a.TokenType == JsonToken.Null)
+							if (reader.TokenType == JsonToken.Null)
 							{
 								b.Code = null;
 							}
-							else if (a.TokenType == JsonToken.StartObject || a.TokenType == JsonToken.StartArray)
+							else if (reader.TokenType == JsonToken.StartObject || reader.TokenType == JsonToken.StartArray)
 							{
-								c.SkipUnknownValue("SjsCtTickLblPos", str, a);
+								handler.SkipUnknownValue("SjsCtTickLblPos", str, reader);
 							}
 							else
 							{
-								b.Code = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(a.Value));
+								b.Code = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(reader.Value));
 							}
 						}
 						else
 						{
-							c.SkipUnknownProperty("SjsCtTickLblPos", str, a);
+							handler.SkipUnknownProperty("SjsCtTickLblPos", str, reader);
 						}
 						break;
 
@@ -218,32 +218,32 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						return;
 
 					default:
-						throw c.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
+						throw handler.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
 				}
-			} while (a.Read());
+			} while (reader.Read());
 		}
 
-		private static ChartPlotAreaName ReadCrosses(JsonReader a, UnknownValueHandler b)
+		private static ChartPlotAreaName ReadCrosses(JsonReader reader, UnknownValueHandler handler)
 		{
-			if (a.TokenType == JsonToken.None)
+			if (reader.TokenType == JsonToken.None)
 			{
-				a.Read();
+				reader.Read();
 			}
-			if (a.TokenType != JsonToken.StartObject)
+			if (reader.TokenType != JsonToken.StartObject)
 			{
-				b.SkipUnknownValue("SjsCtCrosses", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, a);
+				handler.SkipUnknownValue("SjsCtCrosses", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, reader);
 				return null;
 			}
 			var result = new ChartPlotAreaName();
-			int depth = a.Depth;
-			if (!a.Read())
+			int depth = reader.Depth;
+			if (!reader.Read())
 			{
-				throw b.CreateException("Error reading from JsonReader. File was truncated.");
+				throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 			}
-			PopulateCrosses(a, result, b);
-			if (a.Depth != depth)
+			PopulateCrosses(reader, result, handler);
+			if (reader.Depth != depth)
 			{
-				throw b.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
+				throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
 			}
 			return result;
 		}
@@ -252,36 +252,36 @@ namespace GrapeCity.Documents.Excel.AutoIo
 		/// Fills the crossing setting from "val". Object or array values are skipped and leave Name
 		/// unchanged.
 		/// </summary>
-		private static void PopulateCrosses(JsonReader a, ChartPlotAreaName b, UnknownValueHandler c)
+		private static void PopulateCrosses(JsonReader reader, ChartPlotAreaName b, UnknownValueHandler handler)
 		{
 			do
 			{
-				switch (a.TokenType)
+				switch (reader.TokenType)
 				{
 					case JsonToken.PropertyName:
-						var str = (string)a.Value;
+						var str = (string)reader.Value;
 						if (str == "val")
 						{
-							if (!a.Read())
+							if (!reader.Read())
 							{
-								throw c.CreateException("Error reading from JsonReader. File was truncated.");
+								throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 							}
-							if (a.TokenType == JsonToken.Null)
+							if (reader.TokenType == JsonToken.Null)
 							{
 								b.Name = null;
 							}
-							else if (a.TokenType == JsonToken.StartObject || a.TokenType == JsonToken.StartArray)
+							else if (reader.TokenType == JsonToken.StartObject || reader.TokenType == JsonToken.StartArray)
 							{
-								c.SkipUnknownValue("SjsCtCrosses", str, a);
+								handler.SkipUnknownValue("SjsCtCrosses", str, reader);
 							}
 							else
 							{
-								b.Name = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(a.Value));
+								b.Name = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(reader.Value));
 							}
 						}
 						else
 						{
-							c.SkipUnknownProperty("SjsCtCrosses", str, a);
+							handler.SkipUnknownProperty("SjsCtCrosses", str, reader);
 						}
 						break;
 
@@ -289,32 +289,32 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						return;
 
 					default:
-						throw c.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
+						throw handler.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
 				}
-			} while (a.Read());
+			} while (reader.Read());
 		}
 
-		private static ChartDisplayText ReadCrossBetween(JsonReader a, UnknownValueHandler b)
+		private static ChartDisplayText ReadCrossBetween(JsonReader reader, UnknownValueHandler handler)
 		{
-			if (a.TokenType == JsonToken.None)
+			if (reader.TokenType == JsonToken.None)
 			{
-				a.Read();
+				reader.Read();
 			}
-			if (a.TokenType != JsonToken.StartObject)
+			if (reader.TokenType != JsonToken.StartObject)
 			{
-				b.SkipUnknownValue("SjsCtCrossBetween", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, a);
+				handler.SkipUnknownValue("SjsCtCrossBetween", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, reader);
 				return null;
 			}
 			var result = new ChartDisplayText();
-			int depth = a.Depth;
-			if (!a.Read())
+			int depth = reader.Depth;
+			if (!reader.Read())
 			{
-				throw b.CreateException("Error reading from JsonReader. File was truncated.");
+				throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 			}
-			PopulateCrossBetween(a, result, b);
-			if (a.Depth != depth)
+			PopulateCrossBetween(reader, result, handler);
+			if (reader.Depth != depth)
 			{
-				throw b.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
+				throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
 			}
 			return result;
 		}
@@ -322,36 +322,36 @@ namespace GrapeCity.Documents.Excel.AutoIo
 		/// <summary>
 		/// Fills the cross-between setting from "val" with the same string rules.
 		/// </summary>
-		private static void PopulateCrossBetween(JsonReader a, ChartDisplayText b, UnknownValueHandler c)
+		private static void PopulateCrossBetween(JsonReader reader, ChartDisplayText b, UnknownValueHandler handler)
 		{
 			do
 			{
-				switch (a.TokenType)
+				switch (reader.TokenType)
 				{
 					case JsonToken.PropertyName:
-						var str = (string)a.Value;
+						var str = (string)reader.Value;
 						if (str == "val")
 						{
-							if (!a.Read())
+							if (!reader.Read())
 							{
-								throw c.CreateException("Error reading from JsonReader. File was truncated.");
+								throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 							}
-							if (a.TokenType == JsonToken.Null)
+							if (reader.TokenType == JsonToken.Null)
 							{
 								b.Text = null;
 							}
-							else if (a.TokenType == JsonToken.StartObject || a.TokenType == JsonToken.StartArray)
+							else if (reader.TokenType == JsonToken.StartObject || reader.TokenType == JsonToken.StartArray)
 							{
-								c.SkipUnknownValue("SjsCtCrossBetween", str, a);
+								handler.SkipUnknownValue("SjsCtCrossBetween", str, reader);
 							}
 							else
 							{
-								b.Text = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(a.Value));
+								b.Text = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(reader.Value));
 							}
 						}
 						else
 						{
-							c.SkipUnknownProperty("SjsCtCrossBetween", str, a);
+							handler.SkipUnknownProperty("SjsCtCrossBetween", str, reader);
 						}
 						break;
 
@@ -359,32 +359,32 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						return;
 
 					default:
-						throw c.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
+						throw handler.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
 				}
-			} while (a.Read());
+			} while (reader.Read());
 		}
 
-		private static ChartGradientHolder ReadAxisUnit(JsonReader a, UnknownValueHandler b)
+		private static ChartGradientHolder ReadAxisUnit(JsonReader reader, UnknownValueHandler handler)
 		{
-			if (a.TokenType == JsonToken.None)
+			if (reader.TokenType == JsonToken.None)
 			{
-				a.Read();
+				reader.Read();
 			}
-			if (a.TokenType != JsonToken.StartObject)
+			if (reader.TokenType != JsonToken.StartObject)
 			{
-				b.SkipUnknownValue("SjsCtAxisUnit", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, a);
+				handler.SkipUnknownValue("SjsCtAxisUnit", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, reader);
 				return null;
 			}
 			var result = new ChartGradientHolder();
-			int depth = a.Depth;
-			if (!a.Read())
+			int depth = reader.Depth;
+			if (!reader.Read())
 			{
-				throw b.CreateException("Error reading from JsonReader. File was truncated.");
+				throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 			}
-			PopulateAxisUnit(a, result, b);
-			if (a.Depth != depth)
+			PopulateAxisUnit(reader, result, handler);
+			if (reader.Depth != depth)
 			{
-				throw b.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
+				throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
 			}
 			return result;
 		}
@@ -393,21 +393,21 @@ namespace GrapeCity.Documents.Excel.AutoIo
 		/// Unlike the string readers, a non-null "val" here is never checked for object or array.
 		/// All non-null tokens go to ReadNumberValue, which decides how they are handled.
 		/// </summary>
-		private static void PopulateAxisUnit(JsonReader a, ChartGradientHolder b, UnknownValueHandler c)
+		private static void PopulateAxisUnit(JsonReader reader, ChartGradientHolder b, UnknownValueHandler handler)
 		{
 			do
 			{
-				switch (a.TokenType)
+				switch (reader.TokenType)
 				{
 					case JsonToken.PropertyName:
-						var str = (string)a.Value;
+						var str = (string)reader.Value;
 						if (str == "val")
 						{
-							if (!a.Read())
+							if (!reader.Read())
 							{
-								throw c.CreateException("Error reading from JsonReader. File was truncated.");
+								throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 							}
-							if (a.TokenType == JsonToken.Null)
+							if (reader.TokenType == JsonToken.Null)
 							{
 								b.Gradient = null;
 							}
@@ -415,12 +415,12 @@ namespace GrapeCity.Documents.Excel.AutoIo
 							{
 								// The reader is on the value token, not past it, when
 								// ReadNumberValue is called.
-								b.Gradient = ReadNumberValue(a, c);
+								b.Gradient = ReadNumberValue(reader, handler);
 							}
 						}
 						else
 						{
-							c.SkipUnknownProperty("SjsCtAxisUnit", str, a);
+							handler.SkipUnknownProperty("SjsCtAxisUnit", str, reader);
 						}
 						break;
 
@@ -428,32 +428,32 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						return;
 
 					default:
-						throw c.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
+						throw handler.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
 				}
-			} while (a.Read());
+			} while (reader.Read());
 		}
 
-		private static ChartMarkerGroup ReadDispUnitsPart1(JsonReader a, UnknownValueHandler b)
+		private static ChartMarkerGroup ReadDispUnitsPart1(JsonReader reader, UnknownValueHandler handler)
 		{
-			if (a.TokenType == JsonToken.None)
+			if (reader.TokenType == JsonToken.None)
 			{
-				a.Read();
+				reader.Read();
 			}
-			if (a.TokenType != JsonToken.StartObject)
+			if (reader.TokenType != JsonToken.StartObject)
 			{
-				b.SkipUnknownValue("SjsCtDispUnitsPart1", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, a);
+				handler.SkipUnknownValue("SjsCtDispUnitsPart1", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, reader);
 				return null;
 			}
 			var result = new ChartMarkerGroup();
-			int depth = a.Depth;
-			if (!a.Read())
+			int depth = reader.Depth;
+			if (!reader.Read())
 			{
-				throw b.CreateException("Error reading from JsonReader. File was truncated.");
+				throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 			}
-			PopulateDispUnitsPart1(a, result, b);
-			if (a.Depth != depth)
+			PopulateDispUnitsPart1(reader, result, handler);
+			if (reader.Depth != depth)
 			{
-				throw b.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
+				throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
 			}
 			return result;
 		}
@@ -462,50 +462,50 @@ namespace GrapeCity.Documents.Excel.AutoIo
 		/// Holds only the label and extension parts of a display-units object. Unit keys such as
 		/// "custUnit" are skipped here as unknown.
 		/// </summary>
-		private static void PopulateDispUnitsPart1(JsonReader a, ChartMarkerGroup b, UnknownValueHandler c)
+		private static void PopulateDispUnitsPart1(JsonReader reader, ChartMarkerGroup b, UnknownValueHandler handler)
 		{
 			do
 			{
-				switch (a.TokenType)
+				switch (reader.TokenType)
 				{
 					case JsonToken.PropertyName:
-						var str = (string)a.Value;
+						var str = (string)reader.Value;
 						// Each known key advances to its value and reads it. A null value clears
 						// the matching field.
 						switch (str)
 						{
 							case "dispUnitsLbl":
-								if (!a.Read())
+								if (!reader.Read())
 								{
-									throw c.CreateException("Error reading from JsonReader. File was truncated.");
+									throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 								}
-								if (a.TokenType == JsonToken.Null)
+								if (reader.TokenType == JsonToken.Null)
 								{
 									b.Marker = null;
 								}
 								else
 								{
-									b.Marker = ReadDispUnitsLabel(a, c);
+									b.Marker = ReadDispUnitsLabel(reader, handler);
 								}
 								break;
 
 							case "extLst":
-								if (!a.Read())
+								if (!reader.Read())
 								{
-									throw c.CreateException("Error reading from JsonReader. File was truncated.");
+									throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 								}
-								if (a.TokenType == JsonToken.Null)
+								if (reader.TokenType == JsonToken.Null)
 								{
 									b.Legend = null;
 								}
 								else
 								{
-									b.Legend = ReadExtensionEntryList(a, c);
+									b.Legend = ReadExtensionEntryList(reader, handler);
 								}
 								break;
 
 							default:
-								c.SkipUnknownProperty("SjsCtDispUnitsPart1", str, a);
+								handler.SkipUnknownProperty("SjsCtDispUnitsPart1", str, reader);
 								// In a do-while, continue jumps to the loop condition, so the
 								// reader advances exactly as it would after break.
 								continue;
@@ -516,32 +516,32 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						return;
 
 					default:
-						throw c.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
+						throw handler.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
 				}
-			} while (a.Read());
+			} while (reader.Read());
 		}
 
-		private static ChartColorHolder ReadDispUnitsPart2(JsonReader a, UnknownValueHandler b)
+		private static ChartColorHolder ReadDispUnitsPart2(JsonReader reader, UnknownValueHandler handler)
 		{
-			if (a.TokenType == JsonToken.None)
+			if (reader.TokenType == JsonToken.None)
 			{
-				a.Read();
+				reader.Read();
 			}
-			if (a.TokenType != JsonToken.StartObject)
+			if (reader.TokenType != JsonToken.StartObject)
 			{
-				b.SkipUnknownValue("SjsCtDispUnitsPart2", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, a);
+				handler.SkipUnknownValue("SjsCtDispUnitsPart2", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, reader);
 				return null;
 			}
 			var result = new ChartColorHolder();
-			int depth = a.Depth;
-			if (!a.Read())
+			int depth = reader.Depth;
+			if (!reader.Read())
 			{
-				throw b.CreateException("Error reading from JsonReader. File was truncated.");
+				throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 			}
-			PopulateDispUnitsPart2(a, result, b);
-			if (a.Depth != depth)
+			PopulateDispUnitsPart2(reader, result, handler);
+			if (reader.Depth != depth)
 			{
-				throw b.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
+				throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
 			}
 			return result;
 		}
@@ -550,21 +550,21 @@ namespace GrapeCity.Documents.Excel.AutoIo
 		/// Holds only the custom unit part of a display-units object. Any other key, including
 		/// "builtInUnit", is skipped.
 		/// </summary>
-		private static void PopulateDispUnitsPart2(JsonReader a, ChartColorHolder b, UnknownValueHandler c)
+		private static void PopulateDispUnitsPart2(JsonReader reader, ChartColorHolder b, UnknownValueHandler handler)
 		{
 			do
 			{
-				switch (a.TokenType)
+				switch (reader.TokenType)
 				{
 					case JsonToken.PropertyName:
-						var str = (string)a.Value;
+						var str = (string)reader.Value;
 						if (str == "custUnit")
 						{
-							if (!a.Read())
+							if (!reader.Read())
 							{
-								throw c.CreateException("Error reading from JsonReader. File was truncated.");
+								throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 							}
-							if (a.TokenType == JsonToken.Null)
+							if (reader.TokenType == JsonToken.Null)
 							{
 								b.Color = null;
 							}
@@ -572,12 +572,12 @@ namespace GrapeCity.Documents.Excel.AutoIo
 							{
 								// The value token is passed to ReadDoubleValue as it stands, so a
 								// non-numeric scalar is handled there.
-								b.Color = ReadDoubleValue(a, c);
+								b.Color = ReadDoubleValue(reader, handler);
 							}
 						}
 						else
 						{
-							c.SkipUnknownProperty("SjsCtDispUnitsPart2", str, a);
+							handler.SkipUnknownProperty("SjsCtDispUnitsPart2", str, reader);
 						}
 						break;
 
@@ -585,32 +585,32 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						return;
 
 					default:
-						throw c.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
+						throw handler.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
 				}
-			} while (a.Read());
+			} while (reader.Read());
 		}
 
-		private static ChartFontHolder ReadBuiltInUnit(JsonReader a, UnknownValueHandler b)
+		private static ChartFontHolder ReadBuiltInUnit(JsonReader reader, UnknownValueHandler handler)
 		{
-			if (a.TokenType == JsonToken.None)
+			if (reader.TokenType == JsonToken.None)
 			{
-				a.Read();
+				reader.Read();
 			}
-			if (a.TokenType != JsonToken.StartObject)
+			if (reader.TokenType != JsonToken.StartObject)
 			{
-				b.SkipUnknownValue("SjsBuiltInUnit", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, a);
+				handler.SkipUnknownValue("SjsBuiltInUnit", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, reader);
 				return null;
 			}
 			var result = new ChartFontHolder();
-			int depth = a.Depth;
-			if (!a.Read())
+			int depth = reader.Depth;
+			if (!reader.Read())
 			{
-				throw b.CreateException("Error reading from JsonReader. File was truncated.");
+				throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 			}
-			PopulateBuiltInUnit(a, result, b);
-			if (a.Depth != depth)
+			PopulateBuiltInUnit(reader, result, handler);
+			if (reader.Depth != depth)
 			{
-				throw b.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
+				throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
 			}
 			return result;
 		}
@@ -619,32 +619,32 @@ namespace GrapeCity.Documents.Excel.AutoIo
 		/// Wraps a single "builtInUnit" property whose value is itself an object read by
 		/// ReadBuiltInUnitValue.
 		/// </summary>
-		private static void PopulateBuiltInUnit(JsonReader a, ChartFontHolder b, UnknownValueHandler c)
+		private static void PopulateBuiltInUnit(JsonReader reader, ChartFontHolder b, UnknownValueHandler handler)
 		{
 			do
 			{
-				switch (a.TokenType)
+				switch (reader.TokenType)
 				{
 					case JsonToken.PropertyName:
-						var str = (string)a.Value;
+						var str = (string)reader.Value;
 						if (str == "builtInUnit")
 						{
-							if (!a.Read())
+							if (!reader.Read())
 							{
-								throw c.CreateException("Error reading from JsonReader. File was truncated.");
+								throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 							}
-							if (a.TokenType == JsonToken.Null)
+							if (reader.TokenType == JsonToken.Null)
 							{
 								b.FontName = null;
 							}
 							else
 							{
-								b.FontName = ReadBuiltInUnitValue(a, c);
+								b.FontName = ReadBuiltInUnitValue(reader, handler);
 							}
 						}
 						else
 						{
-							c.SkipUnknownProperty("SjsBuiltInUnit", str, a);
+							handler.SkipUnknownProperty("SjsBuiltInUnit", str, reader);
 						}
 						break;
 
@@ -652,32 +652,32 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						return;
 
 					default:
-						throw c.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
+						throw handler.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
 				}
-			} while (a.Read());
+			} while (reader.Read());
 		}
 
-		private static ChartMarkerOptions ReadDispUnits(JsonReader a, UnknownValueHandler b)
+		private static ChartMarkerOptions ReadDispUnits(JsonReader reader, UnknownValueHandler handler)
 		{
-			if (a.TokenType == JsonToken.None)
+			if (reader.TokenType == JsonToken.None)
 			{
-				a.Read();
+				reader.Read();
 			}
-			if (a.TokenType != JsonToken.StartObject)
+			if (reader.TokenType != JsonToken.StartObject)
 			{
-				b.SkipUnknownValue("SjsCtDispUnits", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, a);
+				handler.SkipUnknownValue("SjsCtDispUnits", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, reader);
 				return null;
 			}
 			var result = new ChartMarkerOptions();
-			int depth = a.Depth;
-			if (!a.Read())
+			int depth = reader.Depth;
+			if (!reader.Read())
 			{
-				throw b.CreateException("Error reading from JsonReader. File was truncated.");
+				throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 			}
-			PopulateDispUnits(a, result, b);
-			if (a.Depth != depth)
+			PopulateDispUnits(reader, result, handler);
+			if (reader.Depth != depth)
 			{
-				throw b.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
+				throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
 			}
 			return result;
 		}
@@ -686,80 +686,80 @@ namespace GrapeCity.Documents.Excel.AutoIo
 		/// Reads the full display-units object. It accepts the keys of both partial readers plus
 		/// "builtInUnit" and fills the same field names those readers use.
 		/// </summary>
-		private static void PopulateDispUnits(JsonReader a, ChartMarkerOptions b, UnknownValueHandler c)
+		private static void PopulateDispUnits(JsonReader reader, ChartMarkerOptions b, UnknownValueHandler handler)
 		{
 			do
 			{
-				switch (a.TokenType)
+				switch (reader.TokenType)
 				{
 					case JsonToken.PropertyName:
-						var str = (string)a.Value;
+						var str = (string)reader.Value;
 						switch (str)
 						{
 							case "dispUnitsLbl":
-								if (!a.Read())
+								if (!reader.Read())
 								{
-									throw c.CreateException("Error reading from JsonReader. File was truncated.");
+									throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 								}
-								if (a.TokenType == JsonToken.Null)
+								if (reader.TokenType == JsonToken.Null)
 								{
 									b.Marker = null;
 								}
 								else
 								{
-									b.Marker = ReadDispUnitsLabel(a, c);
+									b.Marker = ReadDispUnitsLabel(reader, handler);
 								}
 								break;
 
 							case "extLst":
-								if (!a.Read())
+								if (!reader.Read())
 								{
-									throw c.CreateException("Error reading from JsonReader. File was truncated.");
+									throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 								}
-								if (a.TokenType == JsonToken.Null)
+								if (reader.TokenType == JsonToken.Null)
 								{
 									b.Legend = null;
 								}
 								else
 								{
-									b.Legend = ReadExtensionEntryList(a, c);
+									b.Legend = ReadExtensionEntryList(reader, handler);
 								}
 								break;
 
 							// "custUnit" and "builtInUnit" are stored in separate fields. If both
 							// are present, both are kept and no choice is made between them here.
 							case "custUnit":
-								if (!a.Read())
+								if (!reader.Read())
 								{
-									throw c.CreateException("Error reading from JsonReader. File was truncated.");
+									throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 								}
-								if (a.TokenType == JsonToken.Null)
+								if (reader.TokenType == JsonToken.Null)
 								{
 									b.Color = null;
 								}
 								else
 								{
-									b.Color = ReadDoubleValue(a, c);
+									b.Color = ReadDoubleValue(reader, handler);
 								}
 								break;
 
 							case "builtInUnit":
-								if (!a.Read())
+								if (!reader.Read())
 								{
-									throw c.CreateException("Error reading from JsonReader. File was truncated.");
+									throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 								}
-								if (a.TokenType == JsonToken.Null)
+								if (reader.TokenType == JsonToken.Null)
 								{
 									b.FontName = null;
 								}
 								else
 								{
-									b.FontName = ReadBuiltInUnitValue(a, c);
+									b.FontName = ReadBuiltInUnitValue(reader, handler);
 								}
 								break;
 
 							default:
-								c.SkipUnknownProperty("SjsCtDispUnits", str, a);
+								handler.SkipUnknownProperty("SjsCtDispUnits", str, reader);
 								// Advances through the loop condition the same way break does.
 								continue;
 						}
@@ -769,36 +769,36 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						return;
 
 					default:
-						throw c.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
+						throw handler.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
 				}
-			} while (a.Read());
+			} while (reader.Read());
 		}
 
 		/// <summary>
 		/// The built-in unit arrives as a nested object carrying its own "val", not as a bare
 		/// string.
 		/// </summary>
-		private static ChartFontNameHolder ReadBuiltInUnitValue(JsonReader a, UnknownValueHandler b)
+		private static ChartFontNameHolder ReadBuiltInUnitValue(JsonReader reader, UnknownValueHandler handler)
 		{
-			if (a.TokenType == JsonToken.None)
+			if (reader.TokenType == JsonToken.None)
 			{
-				a.Read();
+				reader.Read();
 			}
-			if (a.TokenType != JsonToken.StartObject)
+			if (reader.TokenType != JsonToken.StartObject)
 			{
-				b.SkipUnknownValue("SjsCtBuiltInUnit", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, a);
+				handler.SkipUnknownValue("SjsCtBuiltInUnit", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, reader);
 				return null;
 			}
 			var result = new ChartFontNameHolder();
-			int depth = a.Depth;
-			if (!a.Read())
+			int depth = reader.Depth;
+			if (!reader.Read())
 			{
-				throw b.CreateException("Error reading from JsonReader. File was truncated.");
+				throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 			}
-			PopulateBuiltInUnitValue(a, result, b);
-			if (a.Depth != depth)
+			PopulateBuiltInUnitValue(reader, result, handler);
+			if (reader.Depth != depth)
 			{
-				throw b.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
+				throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
 			}
 			return result;
 		}
@@ -806,36 +806,36 @@ namespace GrapeCity.Documents.Excel.AutoIo
 		/// <summary>
 		/// Only "val" is read. A scalar value is stored as an escaped string.
 		/// </summary>
-		private static void PopulateBuiltInUnitValue(JsonReader a, ChartFontNameHolder b, UnknownValueHandler c)
+		private static void PopulateBuiltInUnitValue(JsonReader reader, ChartFontNameHolder b, UnknownValueHandler handler)
 		{
 			do
 			{
-				switch (a.TokenType)
+				switch (reader.TokenType)
 				{
 					case JsonToken.PropertyName:
-						var str = (string)a.Value;
+						var str = (string)reader.Value;
 						if (str == "val")
 						{
-							if (!a.Read())
+							if (!reader.Read())
 							{
-								throw c.CreateException("Error reading from JsonReader. File was truncated.");
+								throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 							}
-							if (a.TokenType == JsonToken.Null)
+							if (reader.TokenType == JsonToken.Null)
 							{
 								b.Name = null;
 							}
-							else if (a.TokenType == JsonToken.StartObject || a.TokenType == JsonToken.StartArray)
+							else if (reader.TokenType == JsonToken.StartObject || reader.TokenType == JsonToken.StartArray)
 							{
-								c.SkipUnknownValue("SjsCtBuiltInUnit", str, a);
+								handler.SkipUnknownValue("SjsCtBuiltInUnit", str, reader);
 							}
 							else
 							{
-								b.Name = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(a.Value));
+								b.Name = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(reader.Value));
 							}
 						}
 						else
 						{
-							c.SkipUnknownProperty("SjsCtBuiltInUnit", str, a);
+							handler.SkipUnknownProperty("SjsCtBuiltInUnit", str, reader);
 						}
 						break;
 
@@ -843,32 +843,32 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						return;
 
 					default:
-						throw c.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
+						throw handler.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
 				}
-			} while (a.Read());
+			} while (reader.Read());
 		}
 
-		private static ChartMarkerDetails ReadDispUnitsLabel(JsonReader a, UnknownValueHandler b)
+		private static ChartMarkerDetails ReadDispUnitsLabel(JsonReader reader, UnknownValueHandler handler)
 		{
-			if (a.TokenType == JsonToken.None)
+			if (reader.TokenType == JsonToken.None)
 			{
-				a.Read();
+				reader.Read();
 			}
-			if (a.TokenType != JsonToken.StartObject)
+			if (reader.TokenType != JsonToken.StartObject)
 			{
-				b.SkipUnknownValue("SjsCtDispUnitsLbl", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, a);
+				handler.SkipUnknownValue("SjsCtDispUnitsLbl", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, reader);
 				return null;
 			}
 			var result = new ChartMarkerDetails();
-			int depth = a.Depth;
-			if (!a.Read())
+			int depth = reader.Depth;
+			if (!reader.Read())
 			{
-				throw b.CreateException("Error reading from JsonReader. File was truncated.");
+				throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 			}
-			PopulateDispUnitsLabel(a, result, b);
-			if (a.Depth != depth)
+			PopulateDispUnitsLabel(reader, result, handler);
+			if (reader.Depth != depth)
 			{
-				throw b.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
+				throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
 			}
 			return result;
 		}
@@ -877,22 +877,22 @@ namespace GrapeCity.Documents.Excel.AutoIo
 		/// Reads the display-units label. Each known key is delegated to its own reader, and
 		/// unknown keys are skipped.
 		/// </summary>
-		private static void PopulateDispUnitsLabel(JsonReader a, ChartMarkerDetails b, UnknownValueHandler c)
+		private static void PopulateDispUnitsLabel(JsonReader reader, ChartMarkerDetails b, UnknownValueHandler handler)
 		{
 			do
 			{
-				switch (a.TokenType)
+				switch (reader.TokenType)
 				{
 					case JsonToken.PropertyName:
-						var str = (string)a.Value;
+						var str = (string)reader.Value;
 						switch (str)
 						{
 							case "layout":
-								if (!a.Read())
+								if (!reader.Read())
 								{
-									throw c.CreateException("Error reading from JsonReader. File was truncated.");
+									throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 								}
-								if (a.TokenType == JsonToken.Null)
+								if (reader.TokenType == JsonToken.Null)
 								{
 									b.DataTable = null;
 								}
@@ -901,16 +901,16 @@ namespace GrapeCity.Documents.Excel.AutoIo
 									// The value token, which should be an object, is passed on. A
 									// non-object value is skipped by that reader, and the field
 									// becomes null.
-									b.DataTable = ReadPlotLayout(a, c);
+									b.DataTable = ReadPlotLayout(reader, handler);
 								}
 								break;
 
 							case "tx":
-								if (!a.Read())
+								if (!reader.Read())
 								{
-									throw c.CreateException("Error reading from JsonReader. File was truncated.");
+									throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 								}
-								if (a.TokenType == JsonToken.Null)
+								if (reader.TokenType == JsonToken.Null)
 								{
 									b.TextFormat = null;
 								}
@@ -918,42 +918,42 @@ namespace GrapeCity.Documents.Excel.AutoIo
 								{
 									// "tx" and "txPr" are read by different text-body readers and
 									// stored in separate fields.
-									b.TextFormat = ReadTextBody(a, c);
+									b.TextFormat = ReadTextBody(reader, handler);
 								}
 								break;
 
 							case "spPr":
-								if (!a.Read())
+								if (!reader.Read())
 								{
-									throw c.CreateException("Error reading from JsonReader. File was truncated.");
+									throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 								}
-								if (a.TokenType == JsonToken.Null)
+								if (reader.TokenType == JsonToken.Null)
 								{
 									b.TextStyle = null;
 								}
 								else
 								{
-									b.TextStyle = ReadShapeProperties(a, c);
+									b.TextStyle = ReadShapeProperties(reader, handler);
 								}
 								break;
 
 							case "txPr":
-								if (!a.Read())
+								if (!reader.Read())
 								{
-									throw c.CreateException("Error reading from JsonReader. File was truncated.");
+									throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 								}
-								if (a.TokenType == JsonToken.Null)
+								if (reader.TokenType == JsonToken.Null)
 								{
 									b.Hyperlink = null;
 								}
 								else
 								{
-									b.Hyperlink = ReadTextBody2(a, c);
+									b.Hyperlink = ReadTextBody2(reader, handler);
 								}
 								break;
 
 							default:
-								c.SkipUnknownProperty("SjsCtDispUnitsLbl", str, a);
+								handler.SkipUnknownProperty("SjsCtDispUnitsLbl", str, reader);
 								// Continue reaches the loop condition, so the reader advances past
 								// the skipped value.
 								continue;
@@ -964,32 +964,32 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						return;
 
 					default:
-						throw c.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
+						throw handler.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
 				}
-			} while (a.Read());
+			} while (reader.Read());
 		}
 
-		private static ChartTitleTextHolder ReadLabelAlignment(JsonReader a, UnknownValueHandler b)
+		private static ChartTitleTextHolder ReadLabelAlignment(JsonReader reader, UnknownValueHandler handler)
 		{
-			if (a.TokenType == JsonToken.None)
+			if (reader.TokenType == JsonToken.None)
 			{
-				a.Read();
+				reader.Read();
 			}
-			if (a.TokenType != JsonToken.StartObject)
+			if (reader.TokenType != JsonToken.StartObject)
 			{
-				b.SkipUnknownValue("SjsCtLblAlgn", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, a);
+				handler.SkipUnknownValue("SjsCtLblAlgn", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, reader);
 				return null;
 			}
 			var result = new ChartTitleTextHolder();
-			int depth = a.Depth;
-			if (!a.Read())
+			int depth = reader.Depth;
+			if (!reader.Read())
 			{
-				throw b.CreateException("Error reading from JsonReader. File was truncated.");
+				throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 			}
-			PopulateLabelAlignment(a, result, b);
-			if (a.Depth != depth)
+			PopulateLabelAlignment(reader, result, handler);
+			if (reader.Depth != depth)
 			{
-				throw b.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
+				throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
 			}
 			return result;
 		}
@@ -997,36 +997,36 @@ namespace GrapeCity.Documents.Excel.AutoIo
 		/// <summary>
 		/// Fills label alignment from "val" using the shared string rules.
 		/// </summary>
-		private static void PopulateLabelAlignment(JsonReader a, ChartTitleTextHolder b, UnknownValueHandler c)
+		private static void PopulateLabelAlignment(JsonReader reader, ChartTitleTextHolder b, UnknownValueHandler handler)
 		{
 			do
 			{
-				switch (a.TokenType)
+				switch (reader.TokenType)
 				{
 					case JsonToken.PropertyName:
-						var str = (string)a.Value;
+						var str = (string)reader.Value;
 						if (str == "val")
 						{
-							if (!a.Read())
+							if (!reader.Read())
 							{
-								throw c.CreateException("Error reading from JsonReader. File was truncated.");
+								throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 							}
-							if (a.TokenType == JsonToken.Null)
+							if (reader.TokenType == JsonToken.Null)
 							{
 								b.Text = null;
 							}
-							else if (a.TokenType == JsonToken.StartObject || a.TokenType == JsonToken.StartArray)
+							else if (reader.TokenType == JsonToken.StartObject || reader.TokenType == JsonToken.StartArray)
 							{
-								c.SkipUnknownValue("SjsCtLblAlgn", str, a);
+								handler.SkipUnknownValue("SjsCtLblAlgn", str, reader);
 							}
 							else
 							{
-								b.Text = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(a.Value));
+								b.Text = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(reader.Value));
 							}
 						}
 						else
 						{
-							c.SkipUnknownProperty("SjsCtLblAlgn", str, a);
+							handler.SkipUnknownProperty("SjsCtLblAlgn", str, reader);
 						}
 						break;
 
@@ -1034,32 +1034,32 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						return;
 
 					default:
-						throw c.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
+						throw handler.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
 				}
-			} while (a.Read());
+			} while (reader.Read());
 		}
 
-		private static ChartOutlineHolder ReadLabelOffset(JsonReader a, UnknownValueHandler b)
+		private static ChartOutlineHolder ReadLabelOffset(JsonReader reader, UnknownValueHandler handler)
 		{
-			if (a.TokenType == JsonToken.None)
+			if (reader.TokenType == JsonToken.None)
 			{
-				a.Read();
+				reader.Read();
 			}
-			if (a.TokenType != JsonToken.StartObject)
+			if (reader.TokenType != JsonToken.StartObject)
 			{
-				b.SkipUnknownValue("SjsCtLblOffset", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, a);
+				handler.SkipUnknownValue("SjsCtLblOffset", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, reader);
 				return null;
 			}
 			var result = new ChartOutlineHolder();
-			int depth = a.Depth;
-			if (!a.Read())
+			int depth = reader.Depth;
+			if (!reader.Read())
 			{
-				throw b.CreateException("Error reading from JsonReader. File was truncated.");
+				throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 			}
-			PopulateLabelOffset(a, result, b);
-			if (a.Depth != depth)
+			PopulateLabelOffset(reader, result, handler);
+			if (reader.Depth != depth)
 			{
-				throw b.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
+				throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
 			}
 			return result;
 		}
@@ -1068,32 +1068,32 @@ namespace GrapeCity.Documents.Excel.AutoIo
 		/// Label offset "val" is passed to ReadIntegerValue without an object or array check. That
 		/// reader handles any type mismatch.
 		/// </summary>
-		private static void PopulateLabelOffset(JsonReader a, ChartOutlineHolder b, UnknownValueHandler c)
+		private static void PopulateLabelOffset(JsonReader reader, ChartOutlineHolder b, UnknownValueHandler handler)
 		{
 			do
 			{
-				switch (a.TokenType)
+				switch (reader.TokenType)
 				{
 					case JsonToken.PropertyName:
-						var str = (string)a.Value;
+						var str = (string)reader.Value;
 						if (str == "val")
 						{
-							if (!a.Read())
+							if (!reader.Read())
 							{
-								throw c.CreateException("Error reading from JsonReader. File was truncated.");
+								throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 							}
-							if (a.TokenType == JsonToken.Null)
+							if (reader.TokenType == JsonToken.Null)
 							{
 								b.Outline = null;
 							}
 							else
 							{
-								b.Outline = ReadIntegerValue(a, c);
+								b.Outline = ReadIntegerValue(reader, handler);
 							}
 						}
 						else
 						{
-							c.SkipUnknownProperty("SjsCtLblOffset", str, a);
+							handler.SkipUnknownProperty("SjsCtLblOffset", str, reader);
 						}
 						break;
 
@@ -1101,32 +1101,32 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						return;
 
 					default:
-						throw c.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
+						throw handler.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
 				}
-			} while (a.Read());
+			} while (reader.Read());
 		}
 
-		private static ChartShadowHolder ReadSkip(JsonReader a, UnknownValueHandler b)
+		private static ChartShadowHolder ReadSkip(JsonReader reader, UnknownValueHandler handler)
 		{
-			if (a.TokenType == JsonToken.None)
+			if (reader.TokenType == JsonToken.None)
 			{
-				a.Read();
+				reader.Read();
 			}
-			if (a.TokenType != JsonToken.StartObject)
+			if (reader.TokenType != JsonToken.StartObject)
 			{
-				b.SkipUnknownValue("SjsCtSkip", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, a);
+				handler.SkipUnknownValue("SjsCtSkip", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, reader);
 				return null;
 			}
 			var result = new ChartShadowHolder();
-			int depth = a.Depth;
-			if (!a.Read())
+			int depth = reader.Depth;
+			if (!reader.Read())
 			{
-				throw b.CreateException("Error reading from JsonReader. File was truncated.");
+				throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 			}
-			PopulateSkip(a, result, b);
-			if (a.Depth != depth)
+			PopulateSkip(reader, result, handler);
+			if (reader.Depth != depth)
 			{
-				throw b.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
+				throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
 			}
 			return result;
 		}
@@ -1134,32 +1134,32 @@ namespace GrapeCity.Documents.Excel.AutoIo
 		/// <summary>
 		/// The skip interval "val" is read as an integer, the same way as the label offset.
 		/// </summary>
-		private static void PopulateSkip(JsonReader a, ChartShadowHolder b, UnknownValueHandler c)
+		private static void PopulateSkip(JsonReader reader, ChartShadowHolder b, UnknownValueHandler handler)
 		{
 			do
 			{
-				switch (a.TokenType)
+				switch (reader.TokenType)
 				{
 					case JsonToken.PropertyName:
-						var str = (string)a.Value;
+						var str = (string)reader.Value;
 						if (str == "val")
 						{
-							if (!a.Read())
+							if (!reader.Read())
 							{
-								throw c.CreateException("Error reading from JsonReader. File was truncated.");
+								throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 							}
-							if (a.TokenType == JsonToken.Null)
+							if (reader.TokenType == JsonToken.Null)
 							{
 								b.Shadow = null;
 							}
 							else
 							{
-								b.Shadow = ReadIntegerValue(a, c);
+								b.Shadow = ReadIntegerValue(reader, handler);
 							}
 						}
 						else
 						{
-							c.SkipUnknownProperty("SjsCtSkip", str, a);
+							handler.SkipUnknownProperty("SjsCtSkip", str, reader);
 						}
 						break;
 
@@ -1167,32 +1167,32 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						return;
 
 					default:
-						throw c.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
+						throw handler.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
 				}
-			} while (a.Read());
+			} while (reader.Read());
 		}
 
-		private static ChartSubtitleHolder ReadTimeUnit(JsonReader a, UnknownValueHandler b)
+		private static ChartSubtitleHolder ReadTimeUnit(JsonReader reader, UnknownValueHandler handler)
 		{
-			if (a.TokenType == JsonToken.None)
+			if (reader.TokenType == JsonToken.None)
 			{
-				a.Read();
+				reader.Read();
 			}
-			if (a.TokenType != JsonToken.StartObject)
+			if (reader.TokenType != JsonToken.StartObject)
 			{
-				b.SkipUnknownValue("SjsCtTimeUnit", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, a);
+				handler.SkipUnknownValue("SjsCtTimeUnit", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, reader);
 				return null;
 			}
 			var result = new ChartSubtitleHolder();
-			int depth = a.Depth;
-			if (!a.Read())
+			int depth = reader.Depth;
+			if (!reader.Read())
 			{
-				throw b.CreateException("Error reading from JsonReader. File was truncated.");
+				throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 			}
-			PopulateTimeUnit(a, result, b);
-			if (a.Depth != depth)
+			PopulateTimeUnit(reader, result, handler);
+			if (reader.Depth != depth)
 			{
-				throw b.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
+				throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
 			}
 			return result;
 		}
@@ -1201,36 +1201,36 @@ namespace GrapeCity.Documents.Excel.AutoIo
 		/// Fills the time unit from "val". A non-null scalar is stored as an escaped string, and an
 		/// object or array leaves Text unchanged.
 		/// </summary>
-		private static void PopulateTimeUnit(JsonReader a, ChartSubtitleHolder b, UnknownValueHandler c)
+		private static void PopulateTimeUnit(JsonReader reader, ChartSubtitleHolder b, UnknownValueHandler handler)
 		{
 			do
 			{
-				switch (a.TokenType)
+				switch (reader.TokenType)
 				{
 					case JsonToken.PropertyName:
-						var str = (string)a.Value;
+						var str = (string)reader.Value;
 						if (str == "val")
 						{
-							if (!a.Read())
+							if (!reader.Read())
 							{
-								throw c.CreateException("Error reading from JsonReader. File was truncated.");
+								throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 							}
-							if (a.TokenType == JsonToken.Null)
+							if (reader.TokenType == JsonToken.Null)
 							{
 								b.Text = null;
 							}
-							else if (a.TokenType == JsonToken.StartObject || a.TokenType == JsonToken.StartArray)
+							else if (reader.TokenType == JsonToken.StartObject || reader.TokenType == JsonToken.StartArray)
 							{
-								c.SkipUnknownValue("SjsCtTimeUnit", str, a);
+								handler.SkipUnknownValue("SjsCtTimeUnit", str, reader);
 							}
 							else
 							{
-								b.Text = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(a.Value));
+								b.Text = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(reader.Value));
 							}
 						}
 						else
 						{
-							c.SkipUnknownProperty("SjsCtTimeUnit", str, a);
+							handler.SkipUnknownProperty("SjsCtTimeUnit", str, reader);
 						}
 						break;
 
@@ -1238,9 +1238,9 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						return;
 
 					default:
-						throw c.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
+						throw handler.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
 				}
-			} while (a.Read());
+			} while (reader.Read());
 		}
 	}
 }

@@ -8,1127 +8,1127 @@ namespace GrapeCity.Documents.Excel.AutoIo
 {
   internal partial class ChartJsonReader
   {
-    private static void ReadColorTransforms(JsonReader a, ShapeStyle b, UnknownValueHandler c)
+    private static void ReadColorTransforms(JsonReader reader, ShapeStyle b, UnknownValueHandler handler)
     {
       do
       {
-        switch (a.TokenType)
+        switch (reader.TokenType)
         {
           case JsonToken.PropertyName:
-              string @do = (string)a.Value;
+              string @do = (string)reader.Value;
               switch (@do)
               {
                 case "r":
-                  if (!a.Read())
+                  if (!reader.Read())
                   {
-                    throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                   }
-                  if ((a.TokenType == JsonToken.Null))
+                  if ((reader.TokenType == JsonToken.Null))
                   {
                     b.Fill = null;
                   }
                   else
                   {
-                    b.Fill = ReadPercentageValue(a, c);
+                    b.Fill = ReadPercentageValue(reader, handler);
                   }
                   break;
                 case "g":
-                  if (!a.Read())
+                  if (!reader.Read())
                   {
-                    throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                   }
-                  if ((a.TokenType == JsonToken.Null))
+                  if ((reader.TokenType == JsonToken.Null))
                   {
                     b.Line = null;
                   }
                   else
                   {
-                    b.Line = ReadPercentageValue(a, c);
+                    b.Line = ReadPercentageValue(reader, handler);
                   }
                   break;
                 case "b":
-                  if (!a.Read())
+                  if (!reader.Read())
                   {
-                    throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                   }
-                  if ((a.TokenType == JsonToken.Null))
+                  if ((reader.TokenType == JsonToken.Null))
                   {
                     b.Effect = null;
                   }
                   else
                   {
-                    b.Effect = ReadPercentageValue(a, c);
+                    b.Effect = ReadPercentageValue(reader, handler);
                   }
                   break;
                 case "tint":
-                  if (!a.Read())
+                  if (!reader.Read())
                   {
-                    throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                   }
-                  if ((a.TokenType == JsonToken.Null))
+                  if ((reader.TokenType == JsonToken.Null))
                   {
                     b.Outline = null;
                   }
                   else
                   {
-                    b.Outline = DrawingJsonReader.ReadPositiveFixedPercentage(a, c);
+                    b.Outline = DrawingJsonReader.ReadPositiveFixedPercentage(reader, handler);
                   }
                   break;
                 case "shade":
-                  if (!a.Read())
+                  if (!reader.Read())
                   {
-                    throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                   }
-                  if ((a.TokenType == JsonToken.Null))
+                  if ((reader.TokenType == JsonToken.Null))
                   {
                     b.OutlineAlt = null;
                   }
                   else
                   {
-                    b.OutlineAlt = DrawingJsonReader.ReadPositiveFixedPercentage(a, c);
+                    b.OutlineAlt = DrawingJsonReader.ReadPositiveFixedPercentage(reader, handler);
                   }
                   break;
                 case "inv":
-                  if (!a.Read())
+                  if (!reader.Read())
                   {
-                    throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                   }
-                  if ((a.TokenType == JsonToken.Null))
+                  if ((reader.TokenType == JsonToken.Null))
                   {
                     b.Shadow = null;
                   }
                   else
                   {
-                    b.Shadow = DrawingJsonReader.ReadInverseTransform(a, c);
+                    b.Shadow = DrawingJsonReader.ReadInverseTransform(reader, handler);
                   }
                   break;
                 case "gray":
-                  if (!a.Read())
+                  if (!reader.Read())
                   {
-                    throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                   }
-                  if ((a.TokenType == JsonToken.Null))
+                  if ((reader.TokenType == JsonToken.Null))
                   {
                     b.Glow = null;
                   }
                   else
                   {
-                    b.Glow = DrawingJsonReader.ReadGrayscaleTransform(a, c);
+                    b.Glow = DrawingJsonReader.ReadGrayscaleTransform(reader, handler);
                   }
                   break;
                 case "alpha":
-                  if (!a.Read())
+                  if (!reader.Read())
                   {
-                    throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                   }
-                  if ((a.TokenType == JsonToken.Null))
+                  if ((reader.TokenType == JsonToken.Null))
                   {
                     b.OutlineCopy = null;
                   }
                   else
                   {
-                    b.OutlineCopy = DrawingJsonReader.ReadPositiveFixedPercentage(a, c);
+                    b.OutlineCopy = DrawingJsonReader.ReadPositiveFixedPercentage(reader, handler);
                   }
                   break;
                 case "alphaOff":
-                  if (!a.Read())
+                  if (!reader.Read())
                   {
-                    throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                   }
-                  if ((a.TokenType == JsonToken.Null))
+                  if ((reader.TokenType == JsonToken.Null))
                   {
                     b.SoftEdge = null;
                   }
                   else
                   {
-                    b.SoftEdge = DrawingJsonReader.ReadFixedPercentage(a, c);
+                    b.SoftEdge = DrawingJsonReader.ReadFixedPercentage(reader, handler);
                   }
                   break;
                 case "alphaMod":
-                  if (!a.Read())
+                  if (!reader.Read())
                   {
-                    throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                   }
-                  if ((a.TokenType == JsonToken.Null))
+                  if ((reader.TokenType == JsonToken.Null))
                   {
                     b.Reflection = null;
                   }
                   else
                   {
-                    b.Reflection = ReadPositivePercentage(a, c);
+                    b.Reflection = ReadPositivePercentage(reader, handler);
                   }
                   break;
                 case "hue":
-                  if (!a.Read())
+                  if (!reader.Read())
                   {
-                    throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                   }
-                  if ((a.TokenType == JsonToken.Null))
+                  if ((reader.TokenType == JsonToken.Null))
                   {
                     b.Theme = null;
                   }
                   else
                   {
-                    b.Theme = ReadPositiveFixedAngle(a, c);
+                    b.Theme = ReadPositiveFixedAngle(reader, handler);
                   }
                   break;
                 case "hueOff":
-                  if (!a.Read())
+                  if (!reader.Read())
                   {
-                    throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                   }
-                  if ((a.TokenType == JsonToken.Null))
+                  if ((reader.TokenType == JsonToken.Null))
                   {
                     b.Scene = null;
                   }
                   else
                   {
-                    b.Scene = ReadAngle(a, c);
+                    b.Scene = ReadAngle(reader, handler);
                   }
                   break;
                 case "hueMod":
-                  if (!a.Read())
+                  if (!reader.Read())
                   {
-                    throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                   }
-                  if ((a.TokenType == JsonToken.Null))
+                  if ((reader.TokenType == JsonToken.Null))
                   {
                     b.ReflectionCopy = null;
                   }
                   else
                   {
-                    b.ReflectionCopy = ReadPositivePercentage(a, c);
+                    b.ReflectionCopy = ReadPositivePercentage(reader, handler);
                   }
                   break;
                 case "sat":
-                  if (!a.Read())
+                  if (!reader.Read())
                   {
-                    throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                   }
-                  if ((a.TokenType == JsonToken.Null))
+                  if ((reader.TokenType == JsonToken.Null))
                   {
                     b.Shape3D = null;
                   }
                   else
                   {
-                    b.Shape3D = ReadPercentage(a, c);
+                    b.Shape3D = ReadPercentage(reader, handler);
                   }
                   break;
                 case "satOff":
-                  if (!a.Read())
+                  if (!reader.Read())
                   {
-                    throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                   }
-                  if ((a.TokenType == JsonToken.Null))
+                  if ((reader.TokenType == JsonToken.Null))
                   {
                     b.Shape3DAlt = null;
                   }
                   else
                   {
-                    b.Shape3DAlt = ReadPercentage(a, c);
+                    b.Shape3DAlt = ReadPercentage(reader, handler);
                   }
                   break;
                 case "satMod":
-                  if (!a.Read())
+                  if (!reader.Read())
                   {
-                    throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                   }
-                  if ((a.TokenType == JsonToken.Null))
+                  if ((reader.TokenType == JsonToken.Null))
                   {
                     b.Shape3DTop = null;
                   }
                   else
                   {
-                    b.Shape3DTop = ReadPercentage(a, c);
+                    b.Shape3DTop = ReadPercentage(reader, handler);
                   }
                   break;
                 case "lum":
-                  if (!a.Read())
+                  if (!reader.Read())
                   {
-                    throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                   }
-                  if ((a.TokenType == JsonToken.Null))
+                  if ((reader.TokenType == JsonToken.Null))
                   {
                     b.Shape3DBottom = null;
                   }
                   else
                   {
-                    b.Shape3DBottom = ReadPercentage(a, c);
+                    b.Shape3DBottom = ReadPercentage(reader, handler);
                   }
                   break;
                 case "lumOff":
-                  if (!a.Read())
+                  if (!reader.Read())
                   {
-                    throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                   }
-                  if ((a.TokenType == JsonToken.Null))
+                  if ((reader.TokenType == JsonToken.Null))
                   {
                     b.Shape3DSide = null;
                   }
                   else
                   {
-                    b.Shape3DSide = ReadPercentage(a, c);
+                    b.Shape3DSide = ReadPercentage(reader, handler);
                   }
                   break;
                 case "lumMod":
-                  if (!a.Read())
+                  if (!reader.Read())
                   {
-                    throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                   }
-                  if ((a.TokenType == JsonToken.Null))
+                  if ((reader.TokenType == JsonToken.Null))
                   {
                     b.Shape3DDepth = null;
                   }
                   else
                   {
-                    b.Shape3DDepth = ReadPercentage(a, c);
+                    b.Shape3DDepth = ReadPercentage(reader, handler);
                   }
                   break;
                 default:
-                  c.SkipUnknownProperty("", @do, a);
+                  handler.SkipUnknownProperty("", @do, reader);
                   break;
               }
               break;
           case JsonToken.EndObject:
               return;
           default:
-              throw c.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
+              throw handler.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
         }
       }
-      while (a.Read());
+      while (reader.Read());
     }
 
-    private static LabelText ReadChartStringValue(JsonReader a, UnknownValueHandler b)
+    private static LabelText ReadChartStringValue(JsonReader reader, UnknownValueHandler handler)
     {
-      if ((a.TokenType == JsonToken.None))
+      if ((reader.TokenType == JsonToken.None))
       {
-        a.Read();
+        reader.Read();
       }
-      if ((a.TokenType != JsonToken.StartObject))
+      if ((reader.TokenType != JsonToken.StartObject))
       {
-        b.SkipUnknownValue("SjsJsonAnonymousType304", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, a);
+        handler.SkipUnknownValue("SjsJsonAnonymousType304", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, reader);
         return null;
       }
       LabelText @do = new LabelText();
-      int @if = a.Depth;
-      if (!a.Read())
+      int @if = reader.Depth;
+      if (!reader.Read())
       {
-        throw b.CreateException("Error reading from JsonReader. File was truncated.");
+        throw handler.CreateException("Error reading from JsonReader. File was truncated.");
       }
-      PopulateChartStringValue(a, @do, b);
-      if ((a.Depth != @if))
+      PopulateChartStringValue(reader, @do, handler);
+      if ((reader.Depth != @if))
       {
-        throw b.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
+        throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
       }
       return @do;
     }
 
-    private static void PopulateChartStringValue(JsonReader a, LabelText b, UnknownValueHandler c)
+    private static void PopulateChartStringValue(JsonReader reader, LabelText b, UnknownValueHandler handler)
     {
       do
       {
-        switch (a.TokenType)
+        switch (reader.TokenType)
         {
           case JsonToken.PropertyName:
-              string @do = (string)a.Value;
+              string @do = (string)reader.Value;
               if ((@do == "val"))
               {
-                if (!a.Read())
+                if (!reader.Read())
                 {
-                  throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                  throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                 }
-                if ((a.TokenType == JsonToken.Null))
+                if ((reader.TokenType == JsonToken.Null))
                 {
                   b.Text = null;
                 }
-                else if (((a.TokenType == JsonToken.StartObject)
-                  || (a.TokenType == JsonToken.StartArray)))
+                else if (((reader.TokenType == JsonToken.StartObject)
+                  || (reader.TokenType == JsonToken.StartArray)))
                 {
-                  c.SkipUnknownValue("SjsJsonAnonymousType304", @do, a);
+                  handler.SkipUnknownValue("SjsJsonAnonymousType304", @do, reader);
                 }
                 else
                 {
-                  b.Text = ValueConverter<String, String, XmlEntityEscaper>.Instance.ConvertTo(System.Convert.ToString(a.Value));
+                  b.Text = ValueConverter<String, String, XmlEntityEscaper>.Instance.ConvertTo(System.Convert.ToString(reader.Value));
                 }
               }
               else
               {
-                c.SkipUnknownProperty("", @do, a);
+                handler.SkipUnknownProperty("", @do, reader);
               }
               break;
           case JsonToken.EndObject:
               return;
           default:
-              throw c.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
+              throw handler.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
         }
       }
-      while (a.Read());
+      while (reader.Read());
     }
 
-    private static TextStyleSet ReadSrgbColor(JsonReader a, UnknownValueHandler b)
+    private static TextStyleSet ReadSrgbColor(JsonReader reader, UnknownValueHandler handler)
     {
-      if ((a.TokenType == JsonToken.None))
+      if ((reader.TokenType == JsonToken.None))
       {
-        a.Read();
+        reader.Read();
       }
-      if ((a.TokenType != JsonToken.StartObject))
+      if ((reader.TokenType != JsonToken.StartObject))
       {
-        b.SkipUnknownValue("SjsCtSrgbColor", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, a);
+        handler.SkipUnknownValue("SjsCtSrgbColor", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, reader);
         return null;
       }
       TextStyleSet @do = new TextStyleSet();
-      int @if = a.Depth;
-      if (!a.Read())
+      int @if = reader.Depth;
+      if (!reader.Read())
       {
-        throw b.CreateException("Error reading from JsonReader. File was truncated.");
+        throw handler.CreateException("Error reading from JsonReader. File was truncated.");
       }
-      PopulateSrgbColor(a, @do, b);
-      if ((a.Depth != @if))
+      PopulateSrgbColor(reader, @do, handler);
+      if ((reader.Depth != @if))
       {
-        throw b.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
+        throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
       }
       return @do;
     }
 
-    private static void PopulateSrgbColor(JsonReader a, TextStyleSet b, UnknownValueHandler c)
+    private static void PopulateSrgbColor(JsonReader reader, TextStyleSet b, UnknownValueHandler handler)
     {
       do
       {
-        switch (a.TokenType)
+        switch (reader.TokenType)
         {
           case JsonToken.PropertyName:
-              string @do = (string)a.Value;
+              string @do = (string)reader.Value;
               switch (@do)
               {
                 case "val":
-                  if (!a.Read())
+                  if (!reader.Read())
                   {
-                    throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                   }
-                  if ((a.TokenType == JsonToken.Null))
+                  if ((reader.TokenType == JsonToken.Null))
                   {
                     b.Caption = null;
                   }
-                  else if (((a.TokenType == JsonToken.StartObject)
-                    || (a.TokenType == JsonToken.StartArray)))
+                  else if (((reader.TokenType == JsonToken.StartObject)
+                    || (reader.TokenType == JsonToken.StartArray)))
                   {
-                    c.SkipUnknownValue("SjsCtSrgbColor", @do, a);
+                    handler.SkipUnknownValue("SjsCtSrgbColor", @do, reader);
                   }
                   else
                   {
-                    b.Caption = ValueConverter<String, String, XmlEntityEscaper>.Instance.ConvertTo(System.Convert.ToString(a.Value));
+                    b.Caption = ValueConverter<String, String, XmlEntityEscaper>.Instance.ConvertTo(System.Convert.ToString(reader.Value));
                   }
                   break;
                 case "tint":
-                  if (!a.Read())
+                  if (!reader.Read())
                   {
-                    throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                   }
-                  if ((a.TokenType == JsonToken.Null))
+                  if ((reader.TokenType == JsonToken.Null))
                   {
                     b.Outline = null;
                   }
                   else
                   {
-                    b.Outline = DrawingJsonReader.ReadPositiveFixedPercentage(a, c);
+                    b.Outline = DrawingJsonReader.ReadPositiveFixedPercentage(reader, handler);
                   }
                   break;
                 case "shade":
-                  if (!a.Read())
+                  if (!reader.Read())
                   {
-                    throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                   }
-                  if ((a.TokenType == JsonToken.Null))
+                  if ((reader.TokenType == JsonToken.Null))
                   {
                     b.OutlineAlt = null;
                   }
                   else
                   {
-                    b.OutlineAlt = DrawingJsonReader.ReadPositiveFixedPercentage(a, c);
+                    b.OutlineAlt = DrawingJsonReader.ReadPositiveFixedPercentage(reader, handler);
                   }
                   break;
                 case "inv":
-                  if (!a.Read())
+                  if (!reader.Read())
                   {
-                    throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                   }
-                  if ((a.TokenType == JsonToken.Null))
+                  if ((reader.TokenType == JsonToken.Null))
                   {
                     b.Shadow = null;
                   }
                   else
                   {
-                    b.Shadow = DrawingJsonReader.ReadInverseTransform(a, c);
+                    b.Shadow = DrawingJsonReader.ReadInverseTransform(reader, handler);
                   }
                   break;
                 case "gray":
-                  if (!a.Read())
+                  if (!reader.Read())
                   {
-                    throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                   }
-                  if ((a.TokenType == JsonToken.Null))
+                  if ((reader.TokenType == JsonToken.Null))
                   {
                     b.Glow = null;
                   }
                   else
                   {
-                    b.Glow = DrawingJsonReader.ReadGrayscaleTransform(a, c);
+                    b.Glow = DrawingJsonReader.ReadGrayscaleTransform(reader, handler);
                   }
                   break;
                 case "alpha":
-                  if (!a.Read())
+                  if (!reader.Read())
                   {
-                    throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                   }
-                  if ((a.TokenType == JsonToken.Null))
+                  if ((reader.TokenType == JsonToken.Null))
                   {
                     b.OutlineCopy = null;
                   }
                   else
                   {
-                    b.OutlineCopy = DrawingJsonReader.ReadPositiveFixedPercentage(a, c);
+                    b.OutlineCopy = DrawingJsonReader.ReadPositiveFixedPercentage(reader, handler);
                   }
                   break;
                 case "alphaOff":
-                  if (!a.Read())
+                  if (!reader.Read())
                   {
-                    throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                   }
-                  if ((a.TokenType == JsonToken.Null))
+                  if ((reader.TokenType == JsonToken.Null))
                   {
                     b.SoftEdge = null;
                   }
                   else
                   {
-                    b.SoftEdge = DrawingJsonReader.ReadFixedPercentage(a, c);
+                    b.SoftEdge = DrawingJsonReader.ReadFixedPercentage(reader, handler);
                   }
                   break;
                 case "alphaMod":
-                  if (!a.Read())
+                  if (!reader.Read())
                   {
-                    throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                   }
-                  if ((a.TokenType == JsonToken.Null))
+                  if ((reader.TokenType == JsonToken.Null))
                   {
                     b.Reflection = null;
                   }
                   else
                   {
-                    b.Reflection = ReadPositivePercentage(a, c);
+                    b.Reflection = ReadPositivePercentage(reader, handler);
                   }
                   break;
                 case "hue":
-                  if (!a.Read())
+                  if (!reader.Read())
                   {
-                    throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                   }
-                  if ((a.TokenType == JsonToken.Null))
+                  if ((reader.TokenType == JsonToken.Null))
                   {
                     b.Theme = null;
                   }
                   else
                   {
-                    b.Theme = ReadPositiveFixedAngle(a, c);
+                    b.Theme = ReadPositiveFixedAngle(reader, handler);
                   }
                   break;
                 case "hueOff":
-                  if (!a.Read())
+                  if (!reader.Read())
                   {
-                    throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                   }
-                  if ((a.TokenType == JsonToken.Null))
+                  if ((reader.TokenType == JsonToken.Null))
                   {
                     b.Scene = null;
                   }
                   else
                   {
-                    b.Scene = ReadAngle(a, c);
+                    b.Scene = ReadAngle(reader, handler);
                   }
                   break;
                 case "hueMod":
-                  if (!a.Read())
+                  if (!reader.Read())
                   {
-                    throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                   }
-                  if ((a.TokenType == JsonToken.Null))
+                  if ((reader.TokenType == JsonToken.Null))
                   {
                     b.ReflectionCopy = null;
                   }
                   else
                   {
-                    b.ReflectionCopy = ReadPositivePercentage(a, c);
+                    b.ReflectionCopy = ReadPositivePercentage(reader, handler);
                   }
                   break;
                 case "sat":
-                  if (!a.Read())
+                  if (!reader.Read())
                   {
-                    throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                   }
-                  if ((a.TokenType == JsonToken.Null))
+                  if ((reader.TokenType == JsonToken.Null))
                   {
                     b.Shape3D = null;
                   }
                   else
                   {
-                    b.Shape3D = ReadPercentage(a, c);
+                    b.Shape3D = ReadPercentage(reader, handler);
                   }
                   break;
                 case "satOff":
-                  if (!a.Read())
+                  if (!reader.Read())
                   {
-                    throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                   }
-                  if ((a.TokenType == JsonToken.Null))
+                  if ((reader.TokenType == JsonToken.Null))
                   {
                     b.Shape3DAlt = null;
                   }
                   else
                   {
-                    b.Shape3DAlt = ReadPercentage(a, c);
+                    b.Shape3DAlt = ReadPercentage(reader, handler);
                   }
                   break;
                 case "satMod":
-                  if (!a.Read())
+                  if (!reader.Read())
                   {
-                    throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                   }
-                  if ((a.TokenType == JsonToken.Null))
+                  if ((reader.TokenType == JsonToken.Null))
                   {
                     b.Shape3DTop = null;
                   }
                   else
                   {
-                    b.Shape3DTop = ReadPercentage(a, c);
+                    b.Shape3DTop = ReadPercentage(reader, handler);
                   }
                   break;
                 case "lum":
-                  if (!a.Read())
+                  if (!reader.Read())
                   {
-                    throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                   }
-                  if ((a.TokenType == JsonToken.Null))
+                  if ((reader.TokenType == JsonToken.Null))
                   {
                     b.Shape3DBottom = null;
                   }
                   else
                   {
-                    b.Shape3DBottom = ReadPercentage(a, c);
+                    b.Shape3DBottom = ReadPercentage(reader, handler);
                   }
                   break;
                 case "lumOff":
-                  if (!a.Read())
+                  if (!reader.Read())
                   {
-                    throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                   }
-                  if ((a.TokenType == JsonToken.Null))
+                  if ((reader.TokenType == JsonToken.Null))
                   {
                     b.Shape3DSide = null;
                   }
                   else
                   {
-                    b.Shape3DSide = ReadPercentage(a, c);
+                    b.Shape3DSide = ReadPercentage(reader, handler);
                   }
                   break;
                 case "lumMod":
-                  if (!a.Read())
+                  if (!reader.Read())
                   {
-                    throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                   }
-                  if ((a.TokenType == JsonToken.Null))
+                  if ((reader.TokenType == JsonToken.Null))
                   {
                     b.Shape3DDepth = null;
                   }
                   else
                   {
-                    b.Shape3DDepth = ReadPercentage(a, c);
+                    b.Shape3DDepth = ReadPercentage(reader, handler);
                   }
                   break;
                 default:
-                  c.SkipUnknownProperty("", @do, a);
+                  handler.SkipUnknownProperty("", @do, reader);
                   break;
               }
               break;
           case JsonToken.EndObject:
               return;
           default:
-              throw c.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
+              throw handler.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
         }
       }
-      while (a.Read());
+      while (reader.Read());
     }
 
-    private static ChartAxisInfo ReadChartHueSatLum(JsonReader a, UnknownValueHandler b)
+    private static ChartAxisInfo ReadChartHueSatLum(JsonReader reader, UnknownValueHandler handler)
     {
-      if ((a.TokenType == JsonToken.None))
+      if ((reader.TokenType == JsonToken.None))
       {
-        a.Read();
+        reader.Read();
       }
-      if ((a.TokenType != JsonToken.StartObject))
+      if ((reader.TokenType != JsonToken.StartObject))
       {
-        b.SkipUnknownValue("SjsJsonAnonymousType311", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, a);
+        handler.SkipUnknownValue("SjsJsonAnonymousType311", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, reader);
         return null;
       }
       ChartAxisInfo @do = new ChartAxisInfo();
-      int @if = a.Depth;
-      if (!a.Read())
+      int @if = reader.Depth;
+      if (!reader.Read())
       {
-        throw b.CreateException("Error reading from JsonReader. File was truncated.");
+        throw handler.CreateException("Error reading from JsonReader. File was truncated.");
       }
-      PopulateChartHueSatLum(a, @do, b);
-      if ((a.Depth != @if))
+      PopulateChartHueSatLum(reader, @do, handler);
+      if ((reader.Depth != @if))
       {
-        throw b.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
+        throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
       }
       return @do;
     }
 
-    private static void PopulateChartHueSatLum(JsonReader a, ChartAxisInfo b, UnknownValueHandler c)
+    private static void PopulateChartHueSatLum(JsonReader reader, ChartAxisInfo b, UnknownValueHandler handler)
     {
       do
       {
-        switch (a.TokenType)
+        switch (reader.TokenType)
         {
           case JsonToken.PropertyName:
-              string @do = (string)a.Value;
+              string @do = (string)reader.Value;
               switch (@do)
               {
                 case "hue":
-                  if (!a.Read())
+                  if (!reader.Read())
                   {
-                    throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                   }
-                  if ((a.TokenType == JsonToken.Null))
+                  if ((reader.TokenType == JsonToken.Null))
                   {
                     b.Reference = null;
                   }
                   else
                   {
-                    b.Reference = ReadIntegerValue(a, c);
+                    b.Reference = ReadIntegerValue(reader, handler);
                   }
                   break;
                 case "sat":
-                  if (!a.Read())
+                  if (!reader.Read())
                   {
-                    throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                   }
-                  if ((a.TokenType == JsonToken.Null))
+                  if ((reader.TokenType == JsonToken.Null))
                   {
                     b.MinValue = null;
                   }
                   else
                   {
-                    b.MinValue = ReadPercentageValue(a, c);
+                    b.MinValue = ReadPercentageValue(reader, handler);
                   }
                   break;
                 case "lum":
-                  if (!a.Read())
+                  if (!reader.Read())
                   {
-                    throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                   }
-                  if ((a.TokenType == JsonToken.Null))
+                  if ((reader.TokenType == JsonToken.Null))
                   {
                     b.MaxValue = null;
                   }
                   else
                   {
-                    b.MaxValue = ReadPercentageValue(a, c);
+                    b.MaxValue = ReadPercentageValue(reader, handler);
                   }
                   break;
                 default:
-                  c.SkipUnknownProperty("", @do, a);
+                  handler.SkipUnknownProperty("", @do, reader);
                   break;
               }
               break;
           case JsonToken.EndObject:
               return;
           default:
-              throw c.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
+              throw handler.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
         }
       }
-      while (a.Read());
+      while (reader.Read());
     }
 
-    private static ChartFormat ReadHslColor2(JsonReader a, UnknownValueHandler b)
+    private static ChartFormat ReadHslColor2(JsonReader reader, UnknownValueHandler handler)
     {
-      if ((a.TokenType == JsonToken.None))
+      if ((reader.TokenType == JsonToken.None))
       {
-        a.Read();
+        reader.Read();
       }
-      if ((a.TokenType != JsonToken.StartObject))
+      if ((reader.TokenType != JsonToken.StartObject))
       {
-        b.SkipUnknownValue("SjsCtHslColor", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, a);
+        handler.SkipUnknownValue("SjsCtHslColor", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, reader);
         return null;
       }
       ChartFormat @do = new ChartFormat();
-      int @if = a.Depth;
-      if (!a.Read())
+      int @if = reader.Depth;
+      if (!reader.Read())
       {
-        throw b.CreateException("Error reading from JsonReader. File was truncated.");
+        throw handler.CreateException("Error reading from JsonReader. File was truncated.");
       }
-      PopulateHslColor(a, @do, b);
-      if ((a.Depth != @if))
+      PopulateHslColor(reader, @do, handler);
+      if ((reader.Depth != @if))
       {
-        throw b.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
+        throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
       }
       return @do;
     }
 
-    private static void PopulateHslColor(JsonReader a, ChartFormat b, UnknownValueHandler c)
+    private static void PopulateHslColor(JsonReader reader, ChartFormat b, UnknownValueHandler handler)
     {
       do
       {
-        switch (a.TokenType)
+        switch (reader.TokenType)
         {
           case JsonToken.PropertyName:
-              string @do = (string)a.Value;
+              string @do = (string)reader.Value;
               switch (@do)
               {
                 case "tint":
-                  if (!a.Read())
+                  if (!reader.Read())
                   {
-                    throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                   }
-                  if ((a.TokenType == JsonToken.Null))
+                  if ((reader.TokenType == JsonToken.Null))
                   {
                     b.Outline = null;
                   }
                   else
                   {
-                    b.Outline = DrawingJsonReader.ReadPositiveFixedPercentage(a, c);
+                    b.Outline = DrawingJsonReader.ReadPositiveFixedPercentage(reader, handler);
                   }
                   break;
                 case "shade":
-                  if (!a.Read())
+                  if (!reader.Read())
                   {
-                    throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                   }
-                  if ((a.TokenType == JsonToken.Null))
+                  if ((reader.TokenType == JsonToken.Null))
                   {
                     b.OutlineAlt = null;
                   }
                   else
                   {
-                    b.OutlineAlt = DrawingJsonReader.ReadPositiveFixedPercentage(a, c);
+                    b.OutlineAlt = DrawingJsonReader.ReadPositiveFixedPercentage(reader, handler);
                   }
                   break;
                 case "inv":
-                  if (!a.Read())
+                  if (!reader.Read())
                   {
-                    throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                   }
-                  if ((a.TokenType == JsonToken.Null))
+                  if ((reader.TokenType == JsonToken.Null))
                   {
                     b.Shadow = null;
                   }
                   else
                   {
-                    b.Shadow = DrawingJsonReader.ReadInverseTransform(a, c);
+                    b.Shadow = DrawingJsonReader.ReadInverseTransform(reader, handler);
                   }
                   break;
                 case "gray":
-                  if (!a.Read())
+                  if (!reader.Read())
                   {
-                    throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                   }
-                  if ((a.TokenType == JsonToken.Null))
+                  if ((reader.TokenType == JsonToken.Null))
                   {
                     b.Glow = null;
                   }
                   else
                   {
-                    b.Glow = DrawingJsonReader.ReadGrayscaleTransform(a, c);
+                    b.Glow = DrawingJsonReader.ReadGrayscaleTransform(reader, handler);
                   }
                   break;
                 case "alpha":
-                  if (!a.Read())
+                  if (!reader.Read())
                   {
-                    throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                   }
-                  if ((a.TokenType == JsonToken.Null))
+                  if ((reader.TokenType == JsonToken.Null))
                   {
                     b.OutlineCopy = null;
                   }
                   else
                   {
-                    b.OutlineCopy = DrawingJsonReader.ReadPositiveFixedPercentage(a, c);
+                    b.OutlineCopy = DrawingJsonReader.ReadPositiveFixedPercentage(reader, handler);
                   }
                   break;
                 case "alphaOff":
-                  if (!a.Read())
+                  if (!reader.Read())
                   {
-                    throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                   }
-                  if ((a.TokenType == JsonToken.Null))
+                  if ((reader.TokenType == JsonToken.Null))
                   {
                     b.SoftEdge = null;
                   }
                   else
                   {
-                    b.SoftEdge = DrawingJsonReader.ReadFixedPercentage(a, c);
+                    b.SoftEdge = DrawingJsonReader.ReadFixedPercentage(reader, handler);
                   }
                   break;
                 case "alphaMod":
-                  if (!a.Read())
+                  if (!reader.Read())
                   {
-                    throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                   }
-                  if ((a.TokenType == JsonToken.Null))
+                  if ((reader.TokenType == JsonToken.Null))
                   {
                     b.Reflection = null;
                   }
                   else
                   {
-                    b.Reflection = ReadPositivePercentage(a, c);
+                    b.Reflection = ReadPositivePercentage(reader, handler);
                   }
                   break;
                 case "hueOff":
-                  if (!a.Read())
+                  if (!reader.Read())
                   {
-                    throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                   }
-                  if ((a.TokenType == JsonToken.Null))
+                  if ((reader.TokenType == JsonToken.Null))
                   {
                     b.Scene = null;
                   }
                   else
                   {
-                    b.Scene = ReadAngle(a, c);
+                    b.Scene = ReadAngle(reader, handler);
                   }
                   break;
                 case "hueMod":
-                  if (!a.Read())
+                  if (!reader.Read())
                   {
-                    throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                   }
-                  if ((a.TokenType == JsonToken.Null))
+                  if ((reader.TokenType == JsonToken.Null))
                   {
                     b.ReflectionCopy = null;
                   }
                   else
                   {
-                    b.ReflectionCopy = ReadPositivePercentage(a, c);
+                    b.ReflectionCopy = ReadPositivePercentage(reader, handler);
                   }
                   break;
                 case "satOff":
-                  if (!a.Read())
+                  if (!reader.Read())
                   {
-                    throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                   }
-                  if ((a.TokenType == JsonToken.Null))
+                  if ((reader.TokenType == JsonToken.Null))
                   {
                     b.Shape3D = null;
                   }
                   else
                   {
-                    b.Shape3D = ReadPercentage(a, c);
+                    b.Shape3D = ReadPercentage(reader, handler);
                   }
                   break;
                 case "satMod":
-                  if (!a.Read())
+                  if (!reader.Read())
                   {
-                    throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                   }
-                  if ((a.TokenType == JsonToken.Null))
+                  if ((reader.TokenType == JsonToken.Null))
                   {
                     b.Shape3DAlt = null;
                   }
                   else
                   {
-                    b.Shape3DAlt = ReadPercentage(a, c);
+                    b.Shape3DAlt = ReadPercentage(reader, handler);
                   }
                   break;
                 case "lumOff":
-                  if (!a.Read())
+                  if (!reader.Read())
                   {
-                    throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                   }
-                  if ((a.TokenType == JsonToken.Null))
+                  if ((reader.TokenType == JsonToken.Null))
                   {
                     b.Shape3DTop = null;
                   }
                   else
                   {
-                    b.Shape3DTop = ReadPercentage(a, c);
+                    b.Shape3DTop = ReadPercentage(reader, handler);
                   }
                   break;
                 case "lumMod":
-                  if (!a.Read())
+                  if (!reader.Read())
                   {
-                    throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                   }
-                  if ((a.TokenType == JsonToken.Null))
+                  if ((reader.TokenType == JsonToken.Null))
                   {
                     b.Shape3DBottom = null;
                   }
                   else
                   {
-                    b.Shape3DBottom = ReadPercentage(a, c);
+                    b.Shape3DBottom = ReadPercentage(reader, handler);
                   }
                   break;
                 case "hue":
-                  if (!a.Read())
+                  if (!reader.Read())
                   {
-                    throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                   }
-                  if ((a.TokenType == JsonToken.Null))
+                  if ((reader.TokenType == JsonToken.Null))
                   {
                     b.TextBody = null;
                   }
                   else
                   {
-                    b.TextBody = ReadFixedAngleValue(a, c);
+                    b.TextBody = ReadFixedAngleValue(reader, handler);
                   }
                   break;
                 case "sat":
-                  if (!a.Read())
+                  if (!reader.Read())
                   {
-                    throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                   }
-                  if ((a.TokenType == JsonToken.Null))
+                  if ((reader.TokenType == JsonToken.Null))
                   {
                     b.Nodes = null;
                   }
                   else
                   {
-                    b.Nodes = ReadPercentageOrNumber(a, c);
+                    b.Nodes = ReadPercentageOrNumber(reader, handler);
                   }
                   break;
                 case "lum":
-                  if (!a.Read())
+                  if (!reader.Read())
                   {
-                    throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                   }
-                  if ((a.TokenType == JsonToken.Null))
+                  if ((reader.TokenType == JsonToken.Null))
                   {
                     b.EffectNodes = null;
                   }
                   else
                   {
-                    b.EffectNodes = ReadPercentageOrNumber(a, c);
+                    b.EffectNodes = ReadPercentageOrNumber(reader, handler);
                   }
                   break;
                 default:
-                  c.SkipUnknownProperty("", @do, a);
+                  handler.SkipUnknownProperty("", @do, reader);
                   break;
               }
               break;
           case JsonToken.EndObject:
               return;
           default:
-              throw c.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
+              throw handler.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
         }
       }
-      while (a.Read());
+      while (reader.Read());
     }
 
-    private static ChartTitlePair ReadChartSystemColor(JsonReader a, UnknownValueHandler b)
+    private static ChartTitlePair ReadChartSystemColor(JsonReader reader, UnknownValueHandler handler)
     {
-      if ((a.TokenType == JsonToken.None))
+      if ((reader.TokenType == JsonToken.None))
       {
-        a.Read();
+        reader.Read();
       }
-      if ((a.TokenType != JsonToken.StartObject))
+      if ((reader.TokenType != JsonToken.StartObject))
       {
-        b.SkipUnknownValue("SjsJsonAnonymousType316", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, a);
+        handler.SkipUnknownValue("SjsJsonAnonymousType316", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, reader);
         return null;
       }
       ChartTitlePair @do = new ChartTitlePair();
-      int @if = a.Depth;
-      if (!a.Read())
+      int @if = reader.Depth;
+      if (!reader.Read())
       {
-        throw b.CreateException("Error reading from JsonReader. File was truncated.");
+        throw handler.CreateException("Error reading from JsonReader. File was truncated.");
       }
-      PopulateChartSystemColor(a, @do, b);
-      if ((a.Depth != @if))
+      PopulateChartSystemColor(reader, @do, handler);
+      if ((reader.Depth != @if))
       {
-        throw b.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
+        throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
       }
       return @do;
     }
 
-    private static void PopulateChartSystemColor(JsonReader a, ChartTitlePair b, UnknownValueHandler c)
+    private static void PopulateChartSystemColor(JsonReader reader, ChartTitlePair b, UnknownValueHandler handler)
     {
       do
       {
-        switch (a.TokenType)
+        switch (reader.TokenType)
         {
           case JsonToken.PropertyName:
-              string @do = (string)a.Value;
+              string @do = (string)reader.Value;
               switch (@do)
               {
                 case "val":
-                  if (!a.Read())
+                  if (!reader.Read())
                   {
-                    throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                   }
-                  if ((a.TokenType == JsonToken.Null))
+                  if ((reader.TokenType == JsonToken.Null))
                   {
                     b.Header = null;
                   }
-                  else if (((a.TokenType == JsonToken.StartObject)
-                    || (a.TokenType == JsonToken.StartArray)))
+                  else if (((reader.TokenType == JsonToken.StartObject)
+                    || (reader.TokenType == JsonToken.StartArray)))
                   {
-                    c.SkipUnknownValue("SjsJsonAnonymousType316", @do, a);
+                    handler.SkipUnknownValue("SjsJsonAnonymousType316", @do, reader);
                   }
                   else
                   {
-                    b.Header = ValueConverter<String, String, XmlEntityEscaper>.Instance.ConvertTo(System.Convert.ToString(a.Value));
+                    b.Header = ValueConverter<String, String, XmlEntityEscaper>.Instance.ConvertTo(System.Convert.ToString(reader.Value));
                   }
                   break;
                 case "lastClr":
-                  if (!a.Read())
+                  if (!reader.Read())
                   {
-                    throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                   }
-                  if ((a.TokenType == JsonToken.Null))
+                  if ((reader.TokenType == JsonToken.Null))
                   {
                     b.Footer = null;
                   }
-                  else if (((a.TokenType == JsonToken.StartObject)
-                    || (a.TokenType == JsonToken.StartArray)))
+                  else if (((reader.TokenType == JsonToken.StartObject)
+                    || (reader.TokenType == JsonToken.StartArray)))
                   {
-                    c.SkipUnknownValue("SjsJsonAnonymousType316", @do, a);
+                    handler.SkipUnknownValue("SjsJsonAnonymousType316", @do, reader);
                   }
                   else
                   {
-                    b.Footer = ValueConverter<String, String, XmlEntityEscaper>.Instance.ConvertTo(System.Convert.ToString(a.Value));
+                    b.Footer = ValueConverter<String, String, XmlEntityEscaper>.Instance.ConvertTo(System.Convert.ToString(reader.Value));
                   }
                   break;
                 default:
-                  c.SkipUnknownProperty("", @do, a);
+                  handler.SkipUnknownProperty("", @do, reader);
                   break;
               }
               break;
           case JsonToken.EndObject:
               return;
           default:
-              throw c.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
+              throw handler.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
         }
       }
-      while (a.Read());
+      while (reader.Read());
     }
 
-    private static ChartStyle ReadSystemColor2(JsonReader a, UnknownValueHandler b)
+    private static ChartStyle ReadSystemColor2(JsonReader reader, UnknownValueHandler handler)
     {
-      if ((a.TokenType == JsonToken.None))
+      if ((reader.TokenType == JsonToken.None))
       {
-        a.Read();
+        reader.Read();
       }
-      if ((a.TokenType != JsonToken.StartObject))
+      if ((reader.TokenType != JsonToken.StartObject))
       {
-        b.SkipUnknownValue("SjsCtSystemColor", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, a);
+        handler.SkipUnknownValue("SjsCtSystemColor", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, reader);
         return null;
       }
       ChartStyle @do = new ChartStyle();
-      int @if = a.Depth;
-      if (!a.Read())
+      int @if = reader.Depth;
+      if (!reader.Read())
       {
-        throw b.CreateException("Error reading from JsonReader. File was truncated.");
+        throw handler.CreateException("Error reading from JsonReader. File was truncated.");
       }
-      DrawingJsonReader.PopulateSystemColor(a, @do, b);
-      if ((a.Depth != @if))
+      DrawingJsonReader.PopulateSystemColor(reader, @do, handler);
+      if ((reader.Depth != @if))
       {
-        throw b.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
+        throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
       }
       return @do;
     }
