@@ -8,7 +8,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 {
     internal partial class DrawingJsonReader2
     {
-        private static void FillLinearShade(JsonReader a, ContentBlock b, UnknownValueHandler c)
+        private static void FillLinearShade(JsonReader reader, ContentBlock b, UnknownValueHandler handler)
         {
             // This is a do/while loop, so every "continue" below jumps to the a.Read() in the loop
             // condition. That is how the reader moves past each consumed value. Using "return" or
@@ -18,20 +18,20 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 // On entry the reader must already sit on the first token inside the object,
                 // because the caller has read past StartObject. Only property names and the
                 // closing EndObject are valid here.
-                switch (a.TokenType)
+                switch (reader.TokenType)
                 {
                     case JsonToken.PropertyName:
-                        string str = (string)a.Value;
+                        string str = (string)reader.Value;
                         switch (str)
                         {
                             // "ang" is read as an integer and stored in Color. An explicit null
                             // clears Color rather than leaving an earlier value in place.
                             case "ang":
-                                if (!a.Read())
+                                if (!reader.Read())
                                 {
-                                    throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                                 }
-                                if (a.TokenType == JsonToken.Null)
+                                if (reader.TokenType == JsonToken.Null)
                                 {
                                     b.Color = null;
                                     // Here "continue" still runs the a.Read() in the loop
@@ -41,15 +41,15 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 }
                                 else
                                 {
-                                    b.Color = ReadIntegerValue(a, c);
+                                    b.Color = ReadIntegerValue(reader, handler);
                                 }
                                 continue;
                             case "scaled":
-                                if (!a.Read())
+                                if (!reader.Read())
                                 {
-                                    throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                                 }
-                                if (a.TokenType == JsonToken.Null)
+                                if (reader.TokenType == JsonToken.Null)
                                 {
                                     b.Text = null;
                                     continue;
@@ -57,21 +57,21 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 // An array or object is not a valid value for "scaled".
                                 // SkipUnknownValue hands it to the handler, and Text keeps
                                 // whatever it held before.
-                                if ((a.TokenType == JsonToken.StartArray || a.TokenType == JsonToken.StartObject))
+                                if ((reader.TokenType == JsonToken.StartArray || reader.TokenType == JsonToken.StartObject))
                                 {
-                                    c.SkipUnknownValue("SjsCtLinearShadeProperties", str, a);
+                                    handler.SkipUnknownValue("SjsCtLinearShadeProperties", str, reader);
                                     continue;
                                 }
                                 // Any scalar token, such as a string, number or boolean, is turned
                                 // into text with Convert.ToString and then passed through the
                                 // XmlEntityEscaper converter. For example, a JSON true becomes
                                 // "True" before the conversion.
-                                b.Text = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(System.Convert.ToString(a.Value));
+                                b.Text = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(System.Convert.ToString(reader.Value));
                                 continue;
                             // Property names are matched case-sensitively. Any name not listed
                             // here goes to the handler, so new keys do not stop the read.
                             default:
-                                c.SkipUnknownProperty("SjsCtLinearShadeProperties", str, a);
+                                handler.SkipUnknownProperty("SjsCtLinearShadeProperties", str, reader);
                                 continue;
                         }
                     case JsonToken.EndObject:
@@ -82,26 +82,26 @@ namespace GrapeCity.Documents.Excel.AutoIo
                     default:
                         // Any other token at property level means the input is not an object of
                         // name/value pairs, and the read is aborted.
-                        throw c.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
+                        throw handler.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
                 }
             }
-            while (a.Read());
+            while (reader.Read());
         }
 
-        private static GrapeCity.Documents.Excel.AutoIo.Drawing.ImageData ReadPathShade(JsonReader a, UnknownValueHandler b)
+        private static GrapeCity.Documents.Excel.AutoIo.Drawing.ImageData ReadPathShade(JsonReader reader, UnknownValueHandler handler)
         {
             // A reader that has just been created reports None. One Read here lets this method be
             // called at the top level of a document as well as for a nested value.
-            if (a.TokenType == JsonToken.None)
+            if (reader.TokenType == JsonToken.None)
             {
-                a.Read();
+                reader.Read();
             }
 
             // A non-object value is skipped through the handler instead of failing. The result is
             // null, so the caller cannot tell a skipped value apart from an explicit JSON null.
-            if (a.TokenType != JsonToken.StartObject)
+            if (reader.TokenType != JsonToken.StartObject)
             {
-                b.SkipUnknownValue("SjsCtPathShadeProperties", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, a);
+                handler.SkipUnknownValue("SjsCtPathShadeProperties", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, reader);
                 return null;
             }
 
@@ -109,75 +109,75 @@ namespace GrapeCity.Documents.Excel.AutoIo
             // The depth is recorded while the reader is still on StartObject. For example, if
             // StartObject is at depth 2, the properties inside are at depth 3 and the matching
             // EndObject is back at 2.
-            var initialDepth = a.Depth;
+            var initialDepth = reader.Depth;
             // The reader moves onto the first property, or straight onto EndObject for an empty
             // object. That is the position FillPathShade expects.
-            if (!a.Read()) throw b.CreateException("Error reading from JsonReader. File was truncated.");
-            FillPathShade(a, r, b);
+            if (!reader.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
+            FillPathShade(reader, r, handler);
             // If the fill stopped anywhere other than the matching EndObject, the depths differ
             // and the whole read is rejected. This covers a stream that ends in the middle of the
             // object.
-            if (a.Depth != initialDepth) throw b.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
+            if (reader.Depth != initialDepth) throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
             return r;
         }
 
-        private static void FillPathShade(JsonReader a, GrapeCity.Documents.Excel.AutoIo.Drawing.ImageData b, UnknownValueHandler c)
+        private static void FillPathShade(JsonReader reader, GrapeCity.Documents.Excel.AutoIo.Drawing.ImageData b, UnknownValueHandler handler)
         {
             // The loop has the same shape as in FillLinearShade: "continue" advances through the
             // a.Read() in the loop condition.
             do
             {
-                switch (a.TokenType)
+                switch (reader.TokenType)
                 {
                     case JsonToken.PropertyName:
-                        string str = (string)a.Value;
+                        string str = (string)reader.Value;
                         switch (str)
                         {
                             // "path" is kept as escaped text in Source. An array or object value
                             // is skipped, and Source keeps whatever it held before.
                             case "path":
-                                if (!a.Read())
+                                if (!reader.Read())
                                 {
-                                    throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                                 }
-                                if (a.TokenType == JsonToken.Null)
+                                if (reader.TokenType == JsonToken.Null)
                                 {
                                     b.Source = null;
                                     continue;
                                 }
-                                if ((a.TokenType == JsonToken.StartArray || a.TokenType == JsonToken.StartObject))
+                                if ((reader.TokenType == JsonToken.StartArray || reader.TokenType == JsonToken.StartObject))
                                 {
-                                    c.SkipUnknownValue("SjsCtPathShadeProperties", str, a);
+                                    handler.SkipUnknownValue("SjsCtPathShadeProperties", str, reader);
                                     continue;
                                 }
-                                b.Source = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(System.Convert.ToString(a.Value));
+                                b.Source = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(System.Convert.ToString(reader.Value));
                                 continue;
                             // "fillToRect" is a nested object, read recursively into Options. A
                             // non-object value there ends up as null because ReadRelativeRect
                             // skips it.
                             case "fillToRect":
-                                if (!a.Read())
+                                if (!reader.Read())
                                 {
-                                    throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                                 }
-                                if (a.TokenType == JsonToken.Null)
+                                if (reader.TokenType == JsonToken.Null)
                                 {
                                     b.Options = null;
                                     continue;
                                 }
-                                b.Options = ReadRelativeRect(a, c);
+                                b.Options = ReadRelativeRect(reader, handler);
                                 continue;
                             default:
-                                c.SkipUnknownProperty("SjsCtPathShadeProperties", str, a);
+                                handler.SkipUnknownProperty("SjsCtPathShadeProperties", str, reader);
                                 continue;
                         }
                     case JsonToken.EndObject:
                         return;
                     default:
-                        throw c.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
+                        throw handler.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
                 }
             }
-            while (a.Read());
+            while (reader.Read());
         }
 
         /// <summary>
@@ -185,24 +185,24 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// None, skip any non-object, read the body, then verify the reader is back at the starting
         /// depth.
         /// </summary>
-        private static FormatOptions ReadRelativeRect(JsonReader a, UnknownValueHandler b)
+        private static FormatOptions ReadRelativeRect(JsonReader reader, UnknownValueHandler handler)
         {
-            if (a.TokenType == JsonToken.None)
+            if (reader.TokenType == JsonToken.None)
             {
-                a.Read();
+                reader.Read();
             }
 
-            if (a.TokenType != JsonToken.StartObject)
+            if (reader.TokenType != JsonToken.StartObject)
             {
-                b.SkipUnknownValue("SjsCtRelativeRect", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, a);
+                handler.SkipUnknownValue("SjsCtRelativeRect", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, reader);
                 return null;
             }
 
             FormatOptions r = new FormatOptions();
-            var initialDepth = a.Depth;
-            if (!a.Read()) throw b.CreateException("Error reading from JsonReader. File was truncated.");
-            FillRelativeRect(a, r, b);
-            if (a.Depth != initialDepth) throw b.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
+            var initialDepth = reader.Depth;
+            if (!reader.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
+            FillRelativeRect(reader, r, handler);
+            if (reader.Depth != initialDepth) throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
             return r;
         }
 
@@ -211,74 +211,74 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// a.Read() at the bottom of the loop then advances. "break" in the else branch leaves the
         /// loop on EndObject.
         /// </summary>
-        private static void FillRelativeRect(JsonReader a, FormatOptions b, UnknownValueHandler c)
+        private static void FillRelativeRect(JsonReader reader, FormatOptions b, UnknownValueHandler handler)
         {
             while (true)
             {
-                JsonToken tokenType = a.TokenType;
+                JsonToken tokenType = reader.TokenType;
                 if (tokenType == JsonToken.PropertyName)
                 {
-                    string text = (string)a.Value;
+                    string text = (string)reader.Value;
                     switch (text)
                     {
                         case "l":
-                            if (!a.Read())
+                            if (!reader.Read())
                             {
-                                throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                                throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                             }
-                            if (a.TokenType == JsonToken.Null)
+                            if (reader.TokenType == JsonToken.Null)
                             {
                                 b.Body = null;
                             }
                             else
                             {
-                                b.Body = ReadPercentageValue(a, c);
+                                b.Body = ReadPercentageValue(reader, handler);
                             }
                             break;
                         case "t":
-                            if (!a.Read())
+                            if (!reader.Read())
                             {
-                                throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                                throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                             }
-                            if (a.TokenType == JsonToken.Null)
+                            if (reader.TokenType == JsonToken.Null)
                             {
                                 b.Outline = null;
                             }
                             else
                             {
-                                b.Outline = ReadPercentageValue(a, c);
+                                b.Outline = ReadPercentageValue(reader, handler);
                             }
                             break;
                         case "r":
-                            if (!a.Read())
+                            if (!reader.Read())
                             {
-                                throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                                throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                             }
-                            if (a.TokenType == JsonToken.Null)
+                            if (reader.TokenType == JsonToken.Null)
                             {
                                 b.Effects = null;
                             }
                             else
                             {
-                                b.Effects = ReadPercentageValue(a, c);
+                                b.Effects = ReadPercentageValue(reader, handler);
                             }
                             break;
                         case "b":
-                            if (!a.Read())
+                            if (!reader.Read())
                             {
-                                throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                                throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                             }
-                            if (a.TokenType == JsonToken.Null)
+                            if (reader.TokenType == JsonToken.Null)
                             {
                                 b.Background = null;
                             }
                             else
                             {
-                                b.Background = ReadPercentageValue(a, c);
+                                b.Background = ReadPercentageValue(reader, handler);
                             }
                             break;
                         default:
-                            c.SkipUnknownProperty("SjsCtRelativeRect", text, a);
+                            handler.SkipUnknownProperty("SjsCtRelativeRect", text, reader);
                             break;
                     }
                 }
@@ -290,11 +290,11 @@ namespace GrapeCity.Documents.Excel.AutoIo
                     {
                         break;
                     }
-                    throw c.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
+                    throw handler.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
                 }
                 // If the input ends before EndObject, the method returns quietly. It does not
                 // throw here; detection is left to the caller's depth check.
-                if (!a.Read())
+                if (!reader.Read())
                 {
                     return;
                 }
@@ -305,24 +305,24 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// This reads either a tile description or a stretch description. Both may be present; each
         /// is stored in its own field and neither clears the other.
         /// </summary>
-        private static ShapeLayout ReadFillMode(JsonReader a, UnknownValueHandler b)
+        private static ShapeLayout ReadFillMode(JsonReader reader, UnknownValueHandler handler)
         {
-            if (a.TokenType == JsonToken.None)
+            if (reader.TokenType == JsonToken.None)
             {
-                a.Read();
+                reader.Read();
             }
 
-            if (a.TokenType != JsonToken.StartObject)
+            if (reader.TokenType != JsonToken.StartObject)
             {
-                b.SkipUnknownValue("SjsEgFillModeProperties", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, a);
+                handler.SkipUnknownValue("SjsEgFillModeProperties", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, reader);
                 return null;
             }
 
             ShapeLayout r = new ShapeLayout();
-            var initialDepth = a.Depth;
-            if (!a.Read()) throw b.CreateException("Error reading from JsonReader. File was truncated.");
-            FillFillMode(a, r, b);
-            if (a.Depth != initialDepth) throw b.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
+            var initialDepth = reader.Depth;
+            if (!reader.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
+            FillFillMode(reader, r, handler);
+            if (reader.Depth != initialDepth) throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
             return r;
         }
 
@@ -330,48 +330,48 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Same loop contract as FillRelativeRect: the reader enters on the first token inside the
         /// object and leaves on EndObject.
         /// </summary>
-        private static void FillFillMode(JsonReader a, ShapeLayout b, UnknownValueHandler c)
+        private static void FillFillMode(JsonReader reader, ShapeLayout b, UnknownValueHandler handler)
         {
             while (true)
             {
-                JsonToken tokenType = a.TokenType;
+                JsonToken tokenType = reader.TokenType;
                 if (tokenType == JsonToken.PropertyName)
                 {
-                    string text = (string)a.Value;
+                    string text = (string)reader.Value;
                     switch (text)
                     {
                         // "tile" and "stretch" are nested objects read by their own methods. A
                         // null value clears only the matching field.
                         case "tile":
-                            if (!a.Read())
+                            if (!reader.Read())
                             {
-                                throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                                throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                             }
-                            if (a.TokenType == JsonToken.Null)
+                            if (reader.TokenType == JsonToken.Null)
                             {
                                 b.Shape = null;
                             }
                             else
                             {
-                                b.Shape = ReadTileInfo(a, c);
+                                b.Shape = ReadTileInfo(reader, handler);
                             }
                             break;
                         case "stretch":
-                            if (!a.Read())
+                            if (!reader.Read())
                             {
-                                throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                                throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                             }
-                            if (a.TokenType == JsonToken.Null)
+                            if (reader.TokenType == JsonToken.Null)
                             {
                                 b.Layout = null;
                             }
                             else
                             {
-                                b.Layout = ReadStretchInfo(a, c);
+                                b.Layout = ReadStretchInfo(reader, handler);
                             }
                             break;
                         default:
-                            c.SkipUnknownProperty("SjsEgFillModeProperties", text, a);
+                            handler.SkipUnknownProperty("SjsEgFillModeProperties", text, reader);
                             break;
                     }
                 }
@@ -381,9 +381,9 @@ namespace GrapeCity.Documents.Excel.AutoIo
                     {
                         break;
                     }
-                    throw c.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
+                    throw handler.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
                 }
-                if (!a.Read())
+                if (!reader.Read())
                 {
                     return;
                 }
@@ -394,24 +394,24 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// This reads a picture fill. The embedded picture, the source crop rectangle and the tile
         /// or stretch mode are each read into a separate field of the result.
         /// </summary>
-        private static ShapeRun ReadBlipFill(JsonReader a, UnknownValueHandler b)
+        private static ShapeRun ReadBlipFill(JsonReader reader, UnknownValueHandler handler)
         {
-            if (a.TokenType == JsonToken.None)
+            if (reader.TokenType == JsonToken.None)
             {
-                a.Read();
+                reader.Read();
             }
 
-            if (a.TokenType != JsonToken.StartObject)
+            if (reader.TokenType != JsonToken.StartObject)
             {
-                b.SkipUnknownValue("SjsCtBlipFillProperties", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, a);
+                handler.SkipUnknownValue("SjsCtBlipFillProperties", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, reader);
                 return null;
             }
 
             ShapeRun r = new ShapeRun();
-            var initialDepth = a.Depth;
-            if (!a.Read()) throw b.CreateException("Error reading from JsonReader. File was truncated.");
-            FillBlipFill(a, r, b);
-            if (a.Depth != initialDepth) throw b.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
+            var initialDepth = reader.Depth;
+            if (!reader.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
+            FillBlipFill(reader, r, handler);
+            if (reader.Depth != initialDepth) throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
             return r;
         }
 
@@ -419,122 +419,122 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Every case ends with "break", which leaves only the switch. The a.Read() at the bottom
         /// of the loop then moves to the next property.
         /// </summary>
-        private static void FillBlipFill(JsonReader a, ShapeRun b, UnknownValueHandler c)
+        private static void FillBlipFill(JsonReader reader, ShapeRun b, UnknownValueHandler handler)
         {
             while (true)
             {
-                JsonToken tokenType = a.TokenType;
+                JsonToken tokenType = reader.TokenType;
                 if (tokenType == JsonToken.PropertyName)
                 {
-                    string text = (string)a.Value;
+                    string text = (string)reader.Value;
                     switch (text)
                     {
                         // "dpi" is stored in Color as an integer. An explicit null clears it.
                         case "dpi":
-                            if (!a.Read())
+                            if (!reader.Read())
                             {
-                                throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                                throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                             }
-                            if (a.TokenType == JsonToken.Null)
+                            if (reader.TokenType == JsonToken.Null)
                             {
                                 b.Color = null;
                                 break;
                             }
                             else
                             {
-                                b.Color = ReadIntegerValue(a, c);
+                                b.Color = ReadIntegerValue(reader, handler);
                                 break;
                             }
                         // "rotWithShape" is kept as escaped text, not as a boolean. For example, a
                         // JSON false is stored as "False".
                         case "rotWithShape":
-                            if (!a.Read())
+                            if (!reader.Read())
                             {
-                                throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                                throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                             }
-                            if (a.TokenType == JsonToken.Null)
+                            if (reader.TokenType == JsonToken.Null)
                             {
                                 b.Text = null;
                                 break;
                             }
-                            if ((a.TokenType == JsonToken.StartArray || a.TokenType == JsonToken.StartObject))
+                            if ((reader.TokenType == JsonToken.StartArray || reader.TokenType == JsonToken.StartObject))
                             {
-                                c.SkipUnknownValue("SjsCtBlipFillProperties", text, a);
+                                handler.SkipUnknownValue("SjsCtBlipFillProperties", text, reader);
                                 break;
                             }
                             else
                             {
-                                b.Text = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(System.Convert.ToString(a.Value));
+                                b.Text = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(System.Convert.ToString(reader.Value));
                                 break;
                             }
                         // The "blip" value is read recursively by ReadBlip, which in turn reads
                         // the picture effects below it.
                         case "blip":
-                            if (!a.Read())
+                            if (!reader.Read())
                             {
-                                throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                                throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                             }
-                            if (a.TokenType == JsonToken.Null)
+                            if (reader.TokenType == JsonToken.Null)
                             {
                                 b.Style = null;
                                 break;
                             }
                             else
                             {
-                                b.Style = ReadBlip(a, c);
+                                b.Style = ReadBlip(reader, handler);
                                 break;
                             }
                         // "srcRect" is read with the same relative-rectangle reader as
                         // "fillToRect", so both accept the same keys: l, t, r and b.
                         case "srcRect":
-                            if (!a.Read())
+                            if (!reader.Read())
                             {
-                                throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                                throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                             }
-                            if (a.TokenType == JsonToken.Null)
+                            if (reader.TokenType == JsonToken.Null)
                             {
                                 b.Options = null;
                                 break;
                             }
                             else
                             {
-                                b.Options = ReadRelativeRect(a, c);
+                                b.Options = ReadRelativeRect(reader, handler);
                                 break;
                             }
                         // The "tile" and "stretch" keys here are read by the same readers that
                         // FillFillMode uses.
                         case "tile":
-                            if (!a.Read())
+                            if (!reader.Read())
                             {
-                                throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                                throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                             }
-                            if (a.TokenType == JsonToken.Null)
+                            if (reader.TokenType == JsonToken.Null)
                             {
                                 b.Shape = null;
                                 break;
                             }
                             else
                             {
-                                b.Shape = ReadTileInfo(a, c);
+                                b.Shape = ReadTileInfo(reader, handler);
                                 break;
                             }
                         case "stretch":
-                            if (!a.Read())
+                            if (!reader.Read())
                             {
-                                throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                                throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                             }
-                            if (a.TokenType == JsonToken.Null)
+                            if (reader.TokenType == JsonToken.Null)
                             {
                                 b.Layout = null;
                                 break;
                             }
                             else
                             {
-                                b.Layout = ReadStretchInfo(a, c);
+                                b.Layout = ReadStretchInfo(reader, handler);
                                 break;
                             }
                         default:
-                            c.SkipUnknownProperty("SjsCtBlipFillProperties", text, a);
+                            handler.SkipUnknownProperty("SjsCtBlipFillProperties", text, reader);
                             break;
                     }
 
@@ -545,9 +545,9 @@ namespace GrapeCity.Documents.Excel.AutoIo
                     {
                         break;
                     }
-                    throw c.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
+                    throw handler.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
                 }
-                if (!a.Read())
+                if (!reader.Read())
                 {
                     return;
                 }
@@ -558,167 +558,167 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// This reads the picture reference together with any effects applied to it. Each effect
         /// lands in its own field, so effects can coexist.
         /// </summary>
-        private static FontSettings ReadBlip(JsonReader a, UnknownValueHandler b)
+        private static FontSettings ReadBlip(JsonReader reader, UnknownValueHandler handler)
         {
-            if (a.TokenType == JsonToken.None)
+            if (reader.TokenType == JsonToken.None)
             {
-                a.Read();
+                reader.Read();
             }
 
-            if (a.TokenType != JsonToken.StartObject)
+            if (reader.TokenType != JsonToken.StartObject)
             {
-                b.SkipUnknownValue("SjsCtBlip", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, a);
+                handler.SkipUnknownValue("SjsCtBlip", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, reader);
                 return null;
             }
 
             FontSettings r = new FontSettings();
-            var initialDepth = a.Depth;
-            if (!a.Read()) throw b.CreateException("Error reading from JsonReader. File was truncated.");
-            FillBlip(a, r, b);
-            if (a.Depth != initialDepth) throw b.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
+            var initialDepth = reader.Depth;
+            if (!reader.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
+            FillBlip(reader, r, handler);
+            if (reader.Depth != initialDepth) throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
             return r;
         }
 
-        private static void FillBlip(JsonReader a, FontSettings b, UnknownValueHandler c)
+        private static void FillBlip(JsonReader reader, FontSettings b, UnknownValueHandler handler)
         {
             while (true)
             {
-                JsonToken tokenType = a.TokenType;
+                JsonToken tokenType = reader.TokenType;
                 if (tokenType == JsonToken.PropertyName)
                 {
-                    string text = (string)a.Value;
+                    string text = (string)reader.Value;
                     switch (text)
                     {
                         // "r_" must be a list that ReadNullableIntList accepts. An explicit null
                         // clears Sizes.
                         case "r_":
-                            if (!a.Read())
+                            if (!reader.Read())
                             {
-                                throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                                throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                             }
-                            if (a.TokenType == JsonToken.Null)
+                            if (reader.TokenType == JsonToken.Null)
                             {
                                 b.Sizes = null;
                                 break;
                             }
-                            b.Sizes = ReadNullableIntList(a, c);
+                            b.Sizes = ReadNullableIntList(reader, handler);
                             break;
                         // The key is matched literally, colon included. Only a scalar value is
                         // kept, and an array or object is skipped.
                         case "r:embed":
-                            if (!a.Read())
+                            if (!reader.Read())
                             {
-                                throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                                throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                             }
-                            if (a.TokenType == JsonToken.Null)
+                            if (reader.TokenType == JsonToken.Null)
                             {
                                 b.FamilyName = null;
                                 break;
                             }
-                            if ((a.TokenType == JsonToken.StartArray || a.TokenType == JsonToken.StartObject))
+                            if ((reader.TokenType == JsonToken.StartArray || reader.TokenType == JsonToken.StartObject))
                             {
-                                c.SkipUnknownValue("SjsCtBlip", text, a);
+                                handler.SkipUnknownValue("SjsCtBlip", text, reader);
                                 break;
                             }
-                            b.FamilyName = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(System.Convert.ToString(a.Value));
+                            b.FamilyName = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(System.Convert.ToString(reader.Value));
                             break;
                         // "cstate" is kept as escaped text. A nested value is skipped, and
                         // StyleName keeps whatever it held before.
                         case "cstate":
-                            if (!a.Read())
+                            if (!reader.Read())
                             {
-                                throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                                throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                             }
-                            if (a.TokenType == JsonToken.Null)
+                            if (reader.TokenType == JsonToken.Null)
                             {
                                 b.StyleName = null;
                                 break;
                             }
-                            if ((a.TokenType == JsonToken.StartArray || a.TokenType == JsonToken.StartObject))
+                            if ((reader.TokenType == JsonToken.StartArray || reader.TokenType == JsonToken.StartObject))
                             {
-                                c.SkipUnknownValue("SjsCtBlip", text, a);
+                                handler.SkipUnknownValue("SjsCtBlip", text, reader);
                                 break;
                             }
-                            b.StyleName = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(System.Convert.ToString(a.Value));
+                            b.StyleName = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(System.Convert.ToString(reader.Value));
                             break;
                         // Each effect key below is read by its own reader, and an explicit null
                         // clears only that field.
                         case "biLevel":
-                            if (!a.Read())
+                            if (!reader.Read())
                             {
-                                throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                                throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                             }
-                            if (a.TokenType == JsonToken.Null)
+                            if (reader.TokenType == JsonToken.Null)
                             {
                                 b.Size = null;
                                 break;
                             }
-                            b.Size = ReadBiLevel(a, c);
+                            b.Size = ReadBiLevel(reader, handler);
                             break;
                         case "duotone":
-                            if (!a.Read())
+                            if (!reader.Read())
                             {
-                                throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                                throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                             }
-                            if (a.TokenType == JsonToken.Null)
+                            if (reader.TokenType == JsonToken.Null)
                             {
                                 b.Spacing = null;
                                 break;
                             }
-                            b.Spacing = ReadDuotone2(a, c);
+                            b.Spacing = ReadDuotone2(reader, handler);
                             break;
                         case "grayscl":
-                            if (!a.Read())
+                            if (!reader.Read())
                             {
-                                throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                                throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                             }
-                            if (a.TokenType == JsonToken.Null)
+                            if (reader.TokenType == JsonToken.Null)
                             {
                                 b.Decoration = null;
                                 break;
                             }
-                            b.Decoration = ReadGrayscale(a, c);
+                            b.Decoration = ReadGrayscale(reader, handler);
                             break;
                         case "lum":
-                            if (!a.Read())
+                            if (!reader.Read())
                             {
-                                throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                                throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                             }
-                            if (a.TokenType == JsonToken.Null)
+                            if (reader.TokenType == JsonToken.Null)
                             {
                                 b.Emphasis = null;
                                 break;
                             }
-                            b.Emphasis = ReadLuminance(a, c);
+                            b.Emphasis = ReadLuminance(reader, handler);
                             break;
                         // The extension list is handed to ReadOfficeArtExtensionList as a whole.
                         case "extLst":
-                            if (!a.Read())
+                            if (!reader.Read())
                             {
-                                throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                                throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                             }
-                            if (a.TokenType == JsonToken.Null)
+                            if (reader.TokenType == JsonToken.Null)
                             {
                                 b.Theme = null;
                                 break;
                             }
-                            b.Theme = ReadOfficeArtExtensionList(a, c);
+                            b.Theme = ReadOfficeArtExtensionList(reader, handler);
                             break;
                         // "alphaModFix" is a nested object whose only recognised key is "amt".
                         case "alphaModFix":
-                            if (!a.Read())
+                            if (!reader.Read())
                             {
-                                throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                                throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                             }
-                            if (a.TokenType == JsonToken.Null)
+                            if (reader.TokenType == JsonToken.Null)
                             {
                                 b.Kerning = null;
                                 break;
                             }
-                            b.Kerning = ReadAlphaModFix(a, c);
+                            b.Kerning = ReadAlphaModFix(reader, handler);
                             break;
                         default:
-                            c.SkipUnknownProperty("SjsCtBlip", text, a);
+                            handler.SkipUnknownProperty("SjsCtBlip", text, reader);
                             break;
                     }
                 }
@@ -728,9 +728,9 @@ namespace GrapeCity.Documents.Excel.AutoIo
                     {
                         break;
                     }
-                    throw c.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
+                    throw handler.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
                 }
-                if (!a.Read())
+                if (!reader.Read())
                 {
                     return;
                 }
@@ -740,24 +740,24 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// <summary>
         /// This reads an object with a single percentage field, "amt". Any other key is skipped.
         /// </summary>
-        private static KerningInfo ReadAlphaModFix(JsonReader a, UnknownValueHandler b)
+        private static KerningInfo ReadAlphaModFix(JsonReader reader, UnknownValueHandler handler)
         {
-            if (a.TokenType == JsonToken.None)
+            if (reader.TokenType == JsonToken.None)
             {
-                a.Read();
+                reader.Read();
             }
 
-            if (a.TokenType != JsonToken.StartObject)
+            if (reader.TokenType != JsonToken.StartObject)
             {
-                b.SkipUnknownValue("SjsAlphaModFix", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, a);
+                handler.SkipUnknownValue("SjsAlphaModFix", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, reader);
                 return null;
             }
 
             KerningInfo r = new KerningInfo();
-            var initialDepth = a.Depth;
-            if (!a.Read()) throw b.CreateException("Error reading from JsonReader. File was truncated.");
-            FillAlphaModFix(a, r, b);
-            if (a.Depth != initialDepth) throw b.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
+            var initialDepth = reader.Depth;
+            if (!reader.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
+            FillAlphaModFix(reader, r, handler);
+            if (reader.Depth != initialDepth) throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
             return r;
         }
 
@@ -765,34 +765,34 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// An if/else replaces the switch because only one key is recognised. The advance still
         /// happens at the bottom of the loop.
         /// </summary>
-        private static void FillAlphaModFix(JsonReader a, KerningInfo b, UnknownValueHandler c)
+        private static void FillAlphaModFix(JsonReader reader, KerningInfo b, UnknownValueHandler handler)
         {
             while (true)
             {
-                JsonToken tokenType = a.TokenType;
+                JsonToken tokenType = reader.TokenType;
                 if (tokenType == JsonToken.PropertyName)
                 {
-                    string text = (string)a.Value;
+                    string text = (string)reader.Value;
                     // The comparison is exact and case-sensitive. "Amt" would be skipped as an
                     // unknown property.
                     if (text == "amt")
                     {
-                        if (!a.Read())
+                        if (!reader.Read())
                         {
-                            throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                            throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                         }
-                        if (a.TokenType == JsonToken.Null)
+                        if (reader.TokenType == JsonToken.Null)
                         {
                             b.Value = null;
                         }
                         else
                         {
-                            b.Value = ReadPercentageValue(a, c);
+                            b.Value = ReadPercentageValue(reader, handler);
                         }
                     }
                     else
                     {
-                        c.SkipUnknownProperty("SjsAlphaModFix", text, a);
+                        handler.SkipUnknownProperty("SjsAlphaModFix", text, reader);
                     }
                 }
                 else
@@ -801,9 +801,9 @@ namespace GrapeCity.Documents.Excel.AutoIo
                     {
                         break;
                     }
-                    throw c.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
+                    throw handler.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
                 }
-                if (!a.Read())
+                if (!reader.Read())
                 {
                     return;
                 }
@@ -813,54 +813,54 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// <summary>
         /// This reads the two-tone effect. Its colours are under the single key "c_".
         /// </summary>
-        internal static TabStopList ReadDuotone(JsonReader a, UnknownValueHandler b)
+        internal static TabStopList ReadDuotone(JsonReader reader, UnknownValueHandler handler)
         {
-            if (a.TokenType == JsonToken.None)
+            if (reader.TokenType == JsonToken.None)
             {
-                a.Read();
+                reader.Read();
             }
 
-            if (a.TokenType != JsonToken.StartObject)
+            if (reader.TokenType != JsonToken.StartObject)
             {
-                b.SkipUnknownValue("SjsDuotoneObject", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, a);
+                handler.SkipUnknownValue("SjsDuotoneObject", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, reader);
                 return null;
             }
 
             TabStopList r = new TabStopList();
-            var initialDepth = a.Depth;
-            if (!a.Read()) throw b.CreateException("Error reading from JsonReader. File was truncated.");
-            FillDuotone(a, r, b);
-            if (a.Depth != initialDepth) throw b.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
+            var initialDepth = reader.Depth;
+            if (!reader.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
+            FillDuotone(reader, r, handler);
+            if (reader.Depth != initialDepth) throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
             return r;
         }
 
-        private static void FillDuotone(JsonReader a, TabStopList b, UnknownValueHandler c)
+        private static void FillDuotone(JsonReader reader, TabStopList b, UnknownValueHandler handler)
         {
             while (true)
             {
-                JsonToken tokenType = a.TokenType;
+                JsonToken tokenType = reader.TokenType;
                 if (tokenType == JsonToken.PropertyName)
                 {
-                    string text = (string)a.Value;
+                    string text = (string)reader.Value;
                     // "c_" is read by ReadColorChoices. An explicit null clears Stops.
                     if (text == "c_")
                     {
-                        if (!a.Read())
+                        if (!reader.Read())
                         {
-                            throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                            throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                         }
-                        if (a.TokenType == JsonToken.Null)
+                        if (reader.TokenType == JsonToken.Null)
                         {
                             b.Stops = null;
                         }
                         else
                         {
-                            b.Stops = ReadColorChoices(a, c);
+                            b.Stops = ReadColorChoices(reader, handler);
                         }
                     }
                     else
                     {
-                        c.SkipUnknownProperty("SjsDuotoneObject", text, a);
+                        handler.SkipUnknownProperty("SjsDuotoneObject", text, reader);
                     }
                 }
                 else
@@ -869,9 +869,9 @@ namespace GrapeCity.Documents.Excel.AutoIo
                     {
                         break;
                     }
-                    throw c.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
+                    throw handler.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
                 }
-                if (!a.Read())
+                if (!reader.Read())
                 {
                     return;
                 }
@@ -882,53 +882,53 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// This reads the black-and-white effect. Its one recognised key, "thresh", is a
         /// percentage.
         /// </summary>
-        private static FontSize ReadBiLevel(JsonReader a, UnknownValueHandler b)
+        private static FontSize ReadBiLevel(JsonReader reader, UnknownValueHandler handler)
         {
-            if (a.TokenType == JsonToken.None)
+            if (reader.TokenType == JsonToken.None)
             {
-                a.Read();
+                reader.Read();
             }
 
-            if (a.TokenType != JsonToken.StartObject)
+            if (reader.TokenType != JsonToken.StartObject)
             {
-                b.SkipUnknownValue("SjsCtBiLevelEffect", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, a);
+                handler.SkipUnknownValue("SjsCtBiLevelEffect", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, reader);
                 return null;
             }
 
             FontSize r = new FontSize();
-            var initialDepth = a.Depth;
-            if (!a.Read()) throw b.CreateException("Error reading from JsonReader. File was truncated.");
-            FillBiLevel(a, r, b);
-            if (a.Depth != initialDepth) throw b.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
+            var initialDepth = reader.Depth;
+            if (!reader.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
+            FillBiLevel(reader, r, handler);
+            if (reader.Depth != initialDepth) throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
             return r;
         }
 
-        private static void FillBiLevel(JsonReader a, FontSize b, UnknownValueHandler c)
+        private static void FillBiLevel(JsonReader reader, FontSize b, UnknownValueHandler handler)
         {
             while (true)
             {
-                JsonToken tokenType = a.TokenType;
+                JsonToken tokenType = reader.TokenType;
                 if (tokenType == JsonToken.PropertyName)
                 {
-                    string text = (string)a.Value;
+                    string text = (string)reader.Value;
                     if (text == "thresh")
                     {
-                        if (!a.Read())
+                        if (!reader.Read())
                         {
-                            throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                            throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                         }
-                        if (a.TokenType == JsonToken.Null)
+                        if (reader.TokenType == JsonToken.Null)
                         {
                             b.Value = null;
                         }
                         else
                         {
-                            b.Value = ReadPercentageValue(a, c);
+                            b.Value = ReadPercentageValue(reader, handler);
                         }
                     }
                     else
                     {
-                        c.SkipUnknownProperty("SjsCtBiLevelEffect", text, a);
+                        handler.SkipUnknownProperty("SjsCtBiLevelEffect", text, reader);
                     }
                 }
                 else
@@ -937,9 +937,9 @@ namespace GrapeCity.Documents.Excel.AutoIo
                     {
                         break;
                     }
-                    throw c.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
+                    throw handler.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
                 }
-                if (!a.Read())
+                if (!reader.Read())
                 {
                     return;
                 }
@@ -950,38 +950,38 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// No key of this effect is recognised, so the result is always an empty object. Its
         /// presence alone records that the effect was given.
         /// </summary>
-        private static DecorationMarker ReadGrayscale(JsonReader a, UnknownValueHandler b)
+        private static DecorationMarker ReadGrayscale(JsonReader reader, UnknownValueHandler handler)
         {
-            if (a.TokenType == JsonToken.None)
+            if (reader.TokenType == JsonToken.None)
             {
-                a.Read();
+                reader.Read();
             }
 
-            if (a.TokenType != JsonToken.StartObject)
+            if (reader.TokenType != JsonToken.StartObject)
             {
-                b.SkipUnknownValue("SjsCtGrayscaleEffect", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, a);
+                handler.SkipUnknownValue("SjsCtGrayscaleEffect", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, reader);
                 return null;
             }
 
             DecorationMarker r = new DecorationMarker();
-            var initialDepth = a.Depth;
-            if (!a.Read()) throw b.CreateException("Error reading from JsonReader. File was truncated.");
-            FillGrayscale(a, r, b);
-            if (a.Depth != initialDepth) throw b.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
+            var initialDepth = reader.Depth;
+            if (!reader.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
+            FillGrayscale(reader, r, handler);
+            if (reader.Depth != initialDepth) throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
             return r;
         }
 
-        private static void FillGrayscale(JsonReader a, DecorationMarker b, UnknownValueHandler c)
+        private static void FillGrayscale(JsonReader reader, DecorationMarker b, UnknownValueHandler handler)
         {
             while (true)
             {
-                JsonToken tokenType = a.TokenType;
+                JsonToken tokenType = reader.TokenType;
                 if (tokenType == JsonToken.PropertyName)
                 {
-                    string text = (string)a.Value;
+                    string text = (string)reader.Value;
                     // Every property is handed to the handler, which is expected to consume the
                     // value so that the next Read lands on the following name or on EndObject.
-                    c.SkipUnknownProperty("SjsCtGrayscaleEffect", text, a);
+                    handler.SkipUnknownProperty("SjsCtGrayscaleEffect", text, reader);
                 }
                 else
                 {
@@ -989,9 +989,9 @@ namespace GrapeCity.Documents.Excel.AutoIo
                     {
                         break;
                     }
-                    throw c.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
+                    throw handler.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
                 }
-                if (!a.Read())
+                if (!reader.Read())
                 {
                     return;
                 }
@@ -1002,67 +1002,67 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// This reads the brightness effect. "bright" and "contrast" are both percentages and are
         /// independent of each other.
         /// </summary>
-        private static EmphasisInfo ReadLuminance(JsonReader a, UnknownValueHandler b)
+        private static EmphasisInfo ReadLuminance(JsonReader reader, UnknownValueHandler handler)
         {
-            if (a.TokenType == JsonToken.None)
+            if (reader.TokenType == JsonToken.None)
             {
-                a.Read();
+                reader.Read();
             }
 
-            if (a.TokenType != JsonToken.StartObject)
+            if (reader.TokenType != JsonToken.StartObject)
             {
-                b.SkipUnknownValue("SjsCtLuminanceEffect", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, a);
+                handler.SkipUnknownValue("SjsCtLuminanceEffect", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, reader);
                 return null;
             }
 
             EmphasisInfo r = new EmphasisInfo();
-            var initialDepth = a.Depth;
-            if (!a.Read()) throw b.CreateException("Error reading from JsonReader. File was truncated.");
-            FillLuminance(a, r, b);
-            if (a.Depth != initialDepth) throw b.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
+            var initialDepth = reader.Depth;
+            if (!reader.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
+            FillLuminance(reader, r, handler);
+            if (reader.Depth != initialDepth) throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
             return r;
         }
 
-        private static void FillLuminance(JsonReader a, EmphasisInfo b, UnknownValueHandler c)
+        private static void FillLuminance(JsonReader reader, EmphasisInfo b, UnknownValueHandler handler)
         {
             while (true)
             {
-                JsonToken tokenType = a.TokenType;
+                JsonToken tokenType = reader.TokenType;
                 if (tokenType == JsonToken.PropertyName)
                 {
-                    string text = (string)a.Value;
+                    string text = (string)reader.Value;
                     switch (text)
                     {
                         case "bright":
-                            if (!a.Read())
+                            if (!reader.Read())
                             {
-                                throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                                throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                             }
-                            if (a.TokenType == JsonToken.Null)
+                            if (reader.TokenType == JsonToken.Null)
                             {
                                 b.Bold = null;
                             }
                             else
                             {
-                                b.Bold = ReadPercentageValue(a, c);
+                                b.Bold = ReadPercentageValue(reader, handler);
                             }
                             break;
                         case "contrast":
-                            if (!a.Read())
+                            if (!reader.Read())
                             {
-                                throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                                throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                             }
-                            if (a.TokenType == JsonToken.Null)
+                            if (reader.TokenType == JsonToken.Null)
                             {
                                 b.Italic = null;
                             }
                             else
                             {
-                                b.Italic = ReadPercentageValue(a, c);
+                                b.Italic = ReadPercentageValue(reader, handler);
                             }
                             break;
                         default:
-                            c.SkipUnknownProperty("SjsCtLuminanceEffect", text, a);
+                            handler.SkipUnknownProperty("SjsCtLuminanceEffect", text, reader);
                             break;
                     }
                 }
@@ -1072,9 +1072,9 @@ namespace GrapeCity.Documents.Excel.AutoIo
                     {
                         break;
                     }
-                    throw c.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
+                    throw handler.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
                 }
-                if (!a.Read())
+                if (!reader.Read())
                 {
                     return;
                 }
@@ -1085,137 +1085,137 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// This reads the tiling settings. The offsets "tx" and "ty" are integers, the scales "sx"
         /// and "sy" are percentages, and "flip" and "algn" are kept as escaped text.
         /// </summary>
-        private static ShapeProperties2 ReadTileInfo(JsonReader a, UnknownValueHandler b)
+        private static ShapeProperties2 ReadTileInfo(JsonReader reader, UnknownValueHandler handler)
         {
-            if (a.TokenType == JsonToken.None)
+            if (reader.TokenType == JsonToken.None)
             {
-                a.Read();
+                reader.Read();
             }
 
-            if (a.TokenType != JsonToken.StartObject)
+            if (reader.TokenType != JsonToken.StartObject)
             {
-                b.SkipUnknownValue("SjsCtTileInfoProperties", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, a);
+                handler.SkipUnknownValue("SjsCtTileInfoProperties", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, reader);
                 return null;
             }
 
             ShapeProperties2 r = new ShapeProperties2();
-            var initialDepth = a.Depth;
-            if (!a.Read()) throw b.CreateException("Error reading from JsonReader. File was truncated.");
-            FillTileInfo(a, r, b);
-            if (a.Depth != initialDepth) throw b.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
+            var initialDepth = reader.Depth;
+            if (!reader.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
+            FillTileInfo(reader, r, handler);
+            if (reader.Depth != initialDepth) throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
             return r;
         }
 
-        private static void FillTileInfo(JsonReader a, ShapeProperties2 b, UnknownValueHandler c)
+        private static void FillTileInfo(JsonReader reader, ShapeProperties2 b, UnknownValueHandler handler)
         {
             while (true)
             {
-                JsonToken tokenType = a.TokenType;
+                JsonToken tokenType = reader.TokenType;
                 if (tokenType == JsonToken.PropertyName)
                 {
-                    string text = (string)a.Value;
+                    string text = (string)reader.Value;
                     switch (text)
                     {
                         case "tx":
-                            if (!a.Read())
+                            if (!reader.Read())
                             {
-                                throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                                throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                             }
-                            if (a.TokenType == JsonToken.Null)
+                            if (reader.TokenType == JsonToken.Null)
                             {
                                 b.Primary = null;
                             }
                             else
                             {
-                                b.Primary = ReadIntegerValue(a, c);
+                                b.Primary = ReadIntegerValue(reader, handler);
                             }
                             break;
                         case "ty":
-                            if (!a.Read())
+                            if (!reader.Read())
                             {
-                                throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                                throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                             }
-                            if (a.TokenType == JsonToken.Null)
+                            if (reader.TokenType == JsonToken.Null)
                             {
                                 b.Secondary = null;
                             }
                             else
                             {
-                                b.Secondary = ReadIntegerValue(a, c);
+                                b.Secondary = ReadIntegerValue(reader, handler);
                             }
                             break;
                         case "sx":
-                            if (!a.Read())
+                            if (!reader.Read())
                             {
-                                throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                                throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                             }
-                            if (a.TokenType == JsonToken.Null)
+                            if (reader.TokenType == JsonToken.Null)
                             {
                                 b.Fill = null;
                             }
                             else
                             {
-                                b.Fill = ReadPercentageValue(a, c);
+                                b.Fill = ReadPercentageValue(reader, handler);
                             }
                             break;
                         case "sy":
-                            if (!a.Read())
+                            if (!reader.Read())
                             {
-                                throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                                throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                             }
-                            if (a.TokenType == JsonToken.Null)
+                            if (reader.TokenType == JsonToken.Null)
                             {
                                 b.Stroke = null;
                             }
                             else
                             {
-                                b.Stroke = ReadPercentageValue(a, c);
+                                b.Stroke = ReadPercentageValue(reader, handler);
                             }
                             break;
                         // The braces only scope this case. "break" still leaves the switch, and
                         // the a.Read() at the bottom of the loop then advances.
                         case "flip":
                             {
-                                if (!a.Read())
+                                if (!reader.Read())
                                 {
-                                    throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                                 }
-                                if (a.TokenType == JsonToken.Null)
+                                if (reader.TokenType == JsonToken.Null)
                                 {
                                     b.Name = null;
                                     break;
                                 }
-                                if ((a.TokenType == JsonToken.StartArray || a.TokenType == JsonToken.StartObject))
+                                if ((reader.TokenType == JsonToken.StartArray || reader.TokenType == JsonToken.StartObject))
                                 {
-                                    c.SkipUnknownValue("SjsCtTileInfoProperties", text, a);
+                                    handler.SkipUnknownValue("SjsCtTileInfoProperties", text, reader);
                                     break;
                                 }
-                                b.Name = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(System.Convert.ToString(a.Value));
+                                b.Name = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(System.Convert.ToString(reader.Value));
                                 break;
                             }
                         // "algn" follows the same pattern: null clears the field, a nested value
                         // is skipped, and a scalar is stored as escaped text.
                         case "algn":
                             {
-                                if (!a.Read())
+                                if (!reader.Read())
                                 {
-                                    throw c.CreateException("Error reading from JsonReader. File was truncated.");
+                                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                                 }
-                                if (a.TokenType == JsonToken.Null)
+                                if (reader.TokenType == JsonToken.Null)
                                 {
                                     b.Description = null;
                                     break;
                                 }
-                                if ((a.TokenType == JsonToken.StartArray || a.TokenType == JsonToken.StartObject))
+                                if ((reader.TokenType == JsonToken.StartArray || reader.TokenType == JsonToken.StartObject))
                                 {
-                                    c.SkipUnknownValue("SjsCtTileInfoProperties", text, a);
+                                    handler.SkipUnknownValue("SjsCtTileInfoProperties", text, reader);
                                     break;
                                 }
-                                b.Description = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(System.Convert.ToString(a.Value));
+                                b.Description = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(System.Convert.ToString(reader.Value));
                                 break;
                             }
                         default:
-                            c.SkipUnknownProperty("SjsCtTileInfoProperties", text, a);
+                            handler.SkipUnknownProperty("SjsCtTileInfoProperties", text, reader);
                             break;
                     }
                 }
@@ -1225,9 +1225,9 @@ namespace GrapeCity.Documents.Excel.AutoIo
                     {
                         break;
                     }
-                    throw c.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
+                    throw handler.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
                 }
-                if (!a.Read())
+                if (!reader.Read())
                 {
                     return;
                 }
@@ -1238,26 +1238,26 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// This reads the stretch settings. The body is filled by PopulateStretchInfo, which has to
         /// leave the reader on the matching EndObject, or the depth check below throws.
         /// </summary>
-        private static GrapeCity.Documents.Excel.AutoIo.Drawing.LayoutOptions ReadStretchInfo(JsonReader a, UnknownValueHandler b)
+        private static GrapeCity.Documents.Excel.AutoIo.Drawing.LayoutOptions ReadStretchInfo(JsonReader reader, UnknownValueHandler handler)
         {
-            if (a.TokenType == JsonToken.None)
+            if (reader.TokenType == JsonToken.None)
             {
-                a.Read();
+                reader.Read();
             }
 
-            if (a.TokenType != JsonToken.StartObject)
+            if (reader.TokenType != JsonToken.StartObject)
             {
-                b.SkipUnknownValue("SjsCtStretchInfoProperties", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, a);
+                handler.SkipUnknownValue("SjsCtStretchInfoProperties", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, reader);
                 return null;
             }
 
             GrapeCity.Documents.Excel.AutoIo.Drawing.LayoutOptions r = new GrapeCity.Documents.Excel.AutoIo.Drawing.LayoutOptions();
             // As in the other readers, the depth is captured on StartObject, before the first Read
             // into the body.
-            var initialDepth = a.Depth;
-            if (!a.Read()) throw b.CreateException("Error reading from JsonReader. File was truncated.");
-            PopulateStretchInfo(a, r, b);
-            if (a.Depth != initialDepth) throw b.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
+            var initialDepth = reader.Depth;
+            if (!reader.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
+            PopulateStretchInfo(reader, r, handler);
+            if (reader.Depth != initialDepth) throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
             return r;
         }
     }
