@@ -12,25 +12,25 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Entry point for a whole style set. The result is an object holding at most one member,
         /// "lossless". When Styles is null it is an empty object, not null.
         /// </summary>
-        public static void WriteWorksheetStyleSet(Newtonsoft.Json.JsonWriter a,
-            GrapeCity.Documents.Excel.AutoIo.WorksheetStyles.StyleSheetHolder b)
+        public static void WriteWorksheetStyleSet(Newtonsoft.Json.JsonWriter writer,
+            GrapeCity.Documents.Excel.AutoIo.WorksheetStyles.StyleSheetHolder value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
             // The object is opened only after the null check, so a null holder never leaves an
             // unclosed object on the writer.
-            a.WriteStartObject();
-            if (b.Styles != null)
+            writer.WriteStartObject();
+            if (value.Styles != null)
             {
-                a.WritePropertyName("lossless");
-                StyleJsonWriter.WriteStyleSet(a, b.Styles);
+                writer.WritePropertyName("lossless");
+                StyleJsonWriter.WriteStyleSet(writer, value.Styles);
             }
 
-            a.WriteEndObject();
+            writer.WriteEndObject();
         }
 
 
@@ -38,25 +38,25 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Writes the inner style set as an object with an optional "defaultStyle" member. The
         /// member is omitted when Format is null.
         /// </summary>
-        private static void WriteStyleSet(Newtonsoft.Json.JsonWriter a,
-            GrapeCity.Documents.Excel.AutoIo.WorksheetStyles.StyleSet b)
+        private static void WriteStyleSet(Newtonsoft.Json.JsonWriter writer,
+            GrapeCity.Documents.Excel.AutoIo.WorksheetStyles.StyleSet value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            a.WriteStartObject();
-            if (b.Format != null)
+            writer.WriteStartObject();
+            if (value.Format != null)
             {
-                a.WritePropertyName("defaultStyle");
+                writer.WritePropertyName("defaultStyle");
                 // WriteFormatSettings may write a bare boolean or null instead of an object, so
                 // "defaultStyle" is not always an object.
-                WriteFormatSettings(a, b.Format);
+                WriteFormatSettings(writer, value.Format);
             }
 
-            a.WriteEndObject();
+            writer.WriteEndObject();
         }
 
 
@@ -66,295 +66,295 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// format matches on. Renaming a member must not change the key written beside it, and
         /// changing a key changes the format.
         /// </summary>
-        public static void WriteCellStyle(Newtonsoft.Json.JsonWriter a,
-            GrapeCity.Documents.Excel.AutoIo.WorksheetStyles.CellFormat b)
+        public static void WriteCellStyle(Newtonsoft.Json.JsonWriter writer,
+            GrapeCity.Documents.Excel.AutoIo.WorksheetStyles.CellFormat value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            a.WriteStartObject();
-            if (b.Font != null)
+            writer.WriteStartObject();
+            if (value.Font != null)
             {
-                a.WritePropertyName("backColor");
+                writer.WritePropertyName("backColor");
                 // WriteStyleDefinitionEntry writes either a plain string or a fill object, so this
                 // member's JSON type varies per style.
-                WriteStyleDefinitionEntry(a, b.Font);
+                WriteStyleDefinitionEntry(writer, value.Font);
             }
 
-            if (b.NumberFormat != null)
+            if (value.NumberFormat != null)
             {
-                a.WritePropertyName("foreColor");
-                a.WriteValue(b.NumberFormat);
+                writer.WritePropertyName("foreColor");
+                writer.WriteValue(value.NumberFormat);
             }
 
-            if (b.HorizontalAlignment.HasValue)
+            if (value.HorizontalAlignment.HasValue)
             {
-                a.WritePropertyName("hAlign");
+                writer.WritePropertyName("hAlign");
                 // The nullable int is converted back to the HorizontalAlignment2 enum before
                 // writing. The JSON value is therefore whatever that converter produces for the
                 // enum, not necessarily the raw integer.
-                a.WriteValue(ValueConverter<int?, GrapeCity.Documents.Excel.AutoIo.Styles.HorizontalAlignment2?, NullableEnumConverter<
-                    GrapeCity.Documents.Excel.AutoIo.Styles.HorizontalAlignment2>>.Instance.ConvertBack(b.HorizontalAlignment));
+                writer.WriteValue(ValueConverter<int?, GrapeCity.Documents.Excel.AutoIo.Styles.HorizontalAlignment2?, NullableEnumConverter<
+                    GrapeCity.Documents.Excel.AutoIo.Styles.HorizontalAlignment2>>.Instance.ConvertBack(value.HorizontalAlignment));
             }
 
-            if (b.VerticalAlignment.HasValue)
+            if (value.VerticalAlignment.HasValue)
             {
-                a.WritePropertyName("vAlign");
+                writer.WritePropertyName("vAlign");
                 // Same enum round trip as hAlign, using VerticalAlignment2.
-                a.WriteValue(ValueConverter<int?, GrapeCity.Documents.Excel.AutoIo.Styles.VerticalAlignment2?, NullableEnumConverter<
-                    GrapeCity.Documents.Excel.AutoIo.Styles.VerticalAlignment2>>.Instance.ConvertBack(b.VerticalAlignment));
+                writer.WriteValue(ValueConverter<int?, GrapeCity.Documents.Excel.AutoIo.Styles.VerticalAlignment2?, NullableEnumConverter<
+                    GrapeCity.Documents.Excel.AutoIo.Styles.VerticalAlignment2>>.Instance.ConvertBack(value.VerticalAlignment));
             }
 
-            if (b.Fill != null)
+            if (value.Fill != null)
             {
-                a.WritePropertyName("font");
+                writer.WritePropertyName("font");
                 // FontConverter.ConvertBack turns the FontKey into the string form stored in the
                 // JSON.
-                a.WriteValue(ValueConverter<string, GrapeCity.Documents.Excel.AutoIo.Styles.FontKey, FontConverter>.Instance.ConvertBack(b.Fill));
+                writer.WriteValue(ValueConverter<string, GrapeCity.Documents.Excel.AutoIo.Styles.FontKey, FontConverter>.Instance.ConvertBack(value.Fill));
             }
 
-            if (b.Hyperlink != null)
+            if (value.Hyperlink != null)
             {
-                a.WritePropertyName("themeFont");
-                a.WriteValue(b.Hyperlink);
+                writer.WritePropertyName("themeFont");
+                writer.WriteValue(value.Hyperlink);
             }
 
-            if (b.Borders != null)
+            if (value.Borders != null)
             {
-                a.WritePropertyName("formatter");
+                writer.WritePropertyName("formatter");
                 // WriteStyleEntry writes either a plain key string or a full record object under
                 // this one name.
-                WriteStyleEntry(a, b.Borders);
+                WriteStyleEntry(writer, value.Borders);
             }
 
             // The six border members each map to a fixed key. The key order here is left, top,
             // right, bottom, then the two diagonals. The mapping from member to key is fixed by
             // this method, not by the member names.
-            if (b.LeftBorder != null)
+            if (value.LeftBorder != null)
             {
-                a.WritePropertyName("borderLeft");
-                WriteBorderLine(a, b.LeftBorder);
+                writer.WritePropertyName("borderLeft");
+                WriteBorderLine(writer, value.LeftBorder);
             }
 
-            if (b.RightBorder != null)
+            if (value.RightBorder != null)
             {
-                a.WritePropertyName("borderTop");
-                WriteBorderLine(a, b.RightBorder);
+                writer.WritePropertyName("borderTop");
+                WriteBorderLine(writer, value.RightBorder);
             }
 
-            if (b.TopBorder != null)
+            if (value.TopBorder != null)
             {
-                a.WritePropertyName("borderRight");
-                WriteBorderLine(a, b.TopBorder);
+                writer.WritePropertyName("borderRight");
+                WriteBorderLine(writer, value.TopBorder);
             }
 
-            if (b.BottomBorder != null)
+            if (value.BottomBorder != null)
             {
-                a.WritePropertyName("borderBottom");
-                WriteBorderLine(a, b.BottomBorder);
+                writer.WritePropertyName("borderBottom");
+                WriteBorderLine(writer, value.BottomBorder);
             }
 
-            if (b.DiagonalBorder != null)
+            if (value.DiagonalBorder != null)
             {
-                a.WritePropertyName("diagonalUp");
-                WriteBorderLine(a, b.DiagonalBorder);
+                writer.WritePropertyName("diagonalUp");
+                WriteBorderLine(writer, value.DiagonalBorder);
             }
 
-            if (b.DiagonalUpBorder != null)
+            if (value.DiagonalUpBorder != null)
             {
-                a.WritePropertyName("diagonalDown");
-                WriteBorderLine(a, b.DiagonalUpBorder);
+                writer.WritePropertyName("diagonalDown");
+                WriteBorderLine(writer, value.DiagonalUpBorder);
             }
 
-            if (b.Wrap.HasValue)
+            if (value.Wrap.HasValue)
             {
-                a.WritePropertyName("locked");
-                a.WriteValue(b.Wrap);
+                writer.WritePropertyName("locked");
+                writer.WriteValue(value.Wrap);
             }
 
-            if (b.Rotation.HasValue)
+            if (value.Rotation.HasValue)
             {
-                a.WritePropertyName("textIndent");
-                a.WriteValue(b.Rotation);
+                writer.WritePropertyName("textIndent");
+                writer.WriteValue(value.Rotation);
             }
 
-            if (b.ShrinkToFit.HasValue)
+            if (value.ShrinkToFit.HasValue)
             {
-                a.WritePropertyName("hidden");
-                a.WriteValue(b.ShrinkToFit);
+                writer.WritePropertyName("hidden");
+                writer.WriteValue(value.ShrinkToFit);
             }
 
-            if (b.Locked.HasValue)
+            if (value.Locked.HasValue)
             {
-                a.WritePropertyName("wordWrap");
-                a.WriteValue(b.Locked);
+                writer.WritePropertyName("wordWrap");
+                writer.WriteValue(value.Locked);
             }
 
-            if (b.Italic.HasValue)
+            if (value.Italic.HasValue)
             {
-                a.WritePropertyName("showEllipsis");
-                a.WriteValue(b.Italic);
+                writer.WritePropertyName("showEllipsis");
+                writer.WriteValue(value.Italic);
             }
 
-            if (b.Strikethrough.HasValue)
+            if (value.Strikethrough.HasValue)
             {
-                a.WritePropertyName("shrinkToFit");
-                a.WriteValue(b.Strikethrough);
+                writer.WritePropertyName("shrinkToFit");
+                writer.WriteValue(value.Strikethrough);
             }
 
-            if (b.Superscript.HasValue)
+            if (value.Superscript.HasValue)
             {
-                a.WritePropertyName("isVerticalText");
-                a.WriteValue(b.Superscript);
+                writer.WritePropertyName("isVerticalText");
+                writer.WriteValue(value.Superscript);
             }
 
-            if (b.Comment != null)
+            if (value.Comment != null)
             {
-                a.WritePropertyName("backgroundImage");
-                a.WriteValue(b.Comment);
+                writer.WritePropertyName("backgroundImage");
+                writer.WriteValue(value.Comment);
             }
 
-            if (b.Indent.HasValue)
+            if (value.Indent.HasValue)
             {
-                a.WritePropertyName("backgroundImageLayout");
-                a.WriteValue(b.Indent);
+                writer.WritePropertyName("backgroundImageLayout");
+                writer.WriteValue(value.Indent);
             }
 
-            if (b.Color != null)
+            if (value.Color != null)
             {
-                a.WritePropertyName("cellType");
+                writer.WritePropertyName("cellType");
                 // The nested cell type goes through WriteCellTypeOptions, which can emit keys for
                 // any cell type plus arbitrary extra members.
-                WriteCellTypeOptions(a, b.Color);
+                WriteCellTypeOptions(writer, value.Color);
             }
 
-            if (b.Visible.HasValue)
+            if (value.Visible.HasValue)
             {
-                a.WritePropertyName("tabStop");
-                a.WriteValue(b.Visible);
+                writer.WritePropertyName("tabStop");
+                writer.WriteValue(value.Visible);
             }
 
-            if (b.Formula != null)
+            if (value.Formula != null)
             {
-                a.WritePropertyName("name");
-                a.WriteValue(b.Formula);
+                writer.WritePropertyName("name");
+                writer.WriteValue(value.Formula);
             }
 
-            if (b.Hint != null)
+            if (value.Hint != null)
             {
-                a.WritePropertyName("parentName");
-                a.WriteValue(b.Hint);
+                writer.WritePropertyName("parentName");
+                writer.WriteValue(value.Hint);
             }
 
-            if (b.Underline.HasValue)
+            if (value.Underline.HasValue)
             {
-                a.WritePropertyName("textDecoration");
+                writer.WritePropertyName("textDecoration");
                 // Underline is converted back to the TextDecoration enum before writing.
-                a.WriteValue(ValueConverter<int?, GrapeCity.Documents.Excel.AutoIo.Styles.TextDecoration?, NullableEnumConverter<
-                    GrapeCity.Documents.Excel.AutoIo.Styles.TextDecoration>>.Instance.ConvertBack(b.Underline));
+                writer.WriteValue(ValueConverter<int?, GrapeCity.Documents.Excel.AutoIo.Styles.TextDecoration?, NullableEnumConverter<
+                    GrapeCity.Documents.Excel.AutoIo.Styles.TextDecoration>>.Instance.ConvertBack(value.Underline));
             }
 
-            if (b.Gradient != null)
+            if (value.Gradient != null)
             {
-                a.WritePropertyName("decoration");
+                writer.WritePropertyName("decoration");
                 // Despite the key, this writes the icon options object (cornerFold and icons).
-                WriteIconOptions(a, b.Gradient);
+                WriteIconOptions(writer, value.Gradient);
             }
 
-            if (b.Runs != null)
+            if (value.Runs != null)
             {
-                a.WritePropertyName("cellButtons");
+                writer.WritePropertyName("cellButtons");
                 // An empty list writes [], and a null element inside it writes null. Element order
                 // is preserved.
-                WriteButtonOptionsList(a, b.Runs);
+                WriteButtonOptionsList(writer, value.Runs);
             }
 
-            if (b.Conditions != null)
+            if (value.Conditions != null)
             {
-                a.WritePropertyName("dropDowns");
-                WriteCommandOptionsList(a, b.Conditions);
+                writer.WritePropertyName("dropDowns");
+                WriteCommandOptionsList(writer, value.Conditions);
             }
 
-            if (b.ColumnWidth.HasValue)
+            if (value.ColumnWidth.HasValue)
             {
-                a.WritePropertyName("imeMode");
-                a.WriteValue(b.ColumnWidth);
+                writer.WritePropertyName("imeMode");
+                writer.WriteValue(value.ColumnWidth);
             }
 
-            if (b.Tag != null)
+            if (value.Tag != null)
             {
-                a.WritePropertyName("watermark");
-                a.WriteValue(b.Tag);
+                writer.WritePropertyName("watermark");
+                writer.WriteValue(value.Tag);
             }
 
-            if (b.Label != null)
+            if (value.Label != null)
             {
-                a.WritePropertyName("cellPadding");
-                a.WriteValue(b.Label);
+                writer.WritePropertyName("cellPadding");
+                writer.WriteValue(value.Label);
             }
 
-            if (b.TextEffect != null)
+            if (value.TextEffect != null)
             {
-                a.WritePropertyName("labelOptions");
+                writer.WritePropertyName("labelOptions");
                 // WriteLabelOptions is also public, so callers may write label options on their
                 // own outside a cell style.
-                WriteLabelOptions(a, b.TextEffect);
+                WriteLabelOptions(writer, value.TextEffect);
             }
 
-            if (b.Merged.HasValue)
+            if (value.Merged.HasValue)
             {
-                a.WritePropertyName("quotePrefix");
-                a.WriteValue(b.Merged);
+                writer.WritePropertyName("quotePrefix");
+                writer.WriteValue(value.Merged);
             }
 
-            if (b.Height.HasValue)
+            if (value.Height.HasValue)
             {
-                a.WritePropertyName("textOrientation");
-                a.WriteValue(b.Height);
+                writer.WritePropertyName("textOrientation");
+                writer.WriteValue(value.Height);
             }
 
-            if (b.AllowBlank.HasValue)
+            if (value.AllowBlank.HasValue)
             {
-                a.WritePropertyName("applyFont");
-                a.WriteValue(b.AllowBlank);
+                writer.WritePropertyName("applyFont");
+                writer.WriteValue(value.AllowBlank);
             }
 
-            if (b.Printable.HasValue)
+            if (value.Printable.HasValue)
             {
-                a.WritePropertyName("applyFill");
-                a.WriteValue(b.Printable);
+                writer.WritePropertyName("applyFill");
+                writer.WriteValue(value.Printable);
             }
 
-            if (b.Embossed.HasValue)
+            if (value.Embossed.HasValue)
             {
-                a.WritePropertyName("applyAlignment");
-                a.WriteValue(b.Embossed);
+                writer.WritePropertyName("applyAlignment");
+                writer.WriteValue(value.Embossed);
             }
 
-            if (b.Outlined.HasValue)
+            if (value.Outlined.HasValue)
             {
-                a.WritePropertyName("applyBorder");
-                a.WriteValue(b.Outlined);
+                writer.WritePropertyName("applyBorder");
+                writer.WriteValue(value.Outlined);
             }
 
-            if (b.Shadowed.HasValue)
+            if (value.Shadowed.HasValue)
             {
-                a.WritePropertyName("applyProtection");
-                a.WriteValue(b.Shadowed);
+                writer.WritePropertyName("applyProtection");
+                writer.WriteValue(value.Shadowed);
             }
 
-            if (b.Kerning.HasValue)
+            if (value.Kerning.HasValue)
             {
-                a.WritePropertyName("applyNumberFormat");
-                a.WriteValue(b.Kerning);
+                writer.WritePropertyName("applyNumberFormat");
+                writer.WriteValue(value.Kerning);
             }
 
             // Every property written above is a name followed by exactly one value, so the object
             // closes in a valid writer state even when all members are absent.
-            a.WriteEndObject();
+            writer.WriteEndObject();
         }
 
 
@@ -362,29 +362,29 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Writes a name/value pair. Name goes to "formatCached" and Value to
         /// "customerCultureName".
         /// </summary>
-        private static void WriteNameValuePair(Newtonsoft.Json.JsonWriter a,
-            GrapeCity.Documents.Excel.AutoIo.WorksheetStyles.NameValuePair b)
+        private static void WriteNameValuePair(Newtonsoft.Json.JsonWriter writer,
+            GrapeCity.Documents.Excel.AutoIo.WorksheetStyles.NameValuePair value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            a.WriteStartObject();
-            if (b.Name != null)
+            writer.WriteStartObject();
+            if (value.Name != null)
             {
-                a.WritePropertyName("formatCached");
-                a.WriteValue(b.Name);
+                writer.WritePropertyName("formatCached");
+                writer.WriteValue(value.Name);
             }
 
-            if (b.Value != null)
+            if (value.Value != null)
             {
-                a.WritePropertyName("customerCultureName");
-                a.WriteValue(b.Value);
+                writer.WritePropertyName("customerCultureName");
+                writer.WriteValue(value.Value);
             }
 
-            a.WriteEndObject();
+            writer.WriteEndObject();
         }
 
 
@@ -394,46 +394,46 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// whether a name was already written in this object, so an Extra key matching a fixed key
         /// produces a repeated name.
         /// </summary>
-        private static void WriteExtendedStyleData(Newtonsoft.Json.JsonWriter a,
-            GrapeCity.Documents.Excel.AutoIo.WorksheetStyles.ExtendedStyleData b)
+        private static void WriteExtendedStyleData(Newtonsoft.Json.JsonWriter writer,
+            GrapeCity.Documents.Excel.AutoIo.WorksheetStyles.ExtendedStyleData value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            a.WriteStartObject();
-            if (b.Name != null)
+            writer.WriteStartObject();
+            if (value.Name != null)
             {
-                a.WritePropertyName("formatCached");
-                a.WriteValue(b.Name);
+                writer.WritePropertyName("formatCached");
+                writer.WriteValue(value.Name);
             }
 
-            if (b.Type != null)
+            if (value.Type != null)
             {
-                a.WritePropertyName("cultureName");
-                a.WriteValue(b.Type);
+                writer.WritePropertyName("cultureName");
+                writer.WriteValue(value.Type);
             }
 
-            if (b.Version != null)
+            if (value.Version != null)
             {
-                a.WritePropertyName("typeName");
-                a.WriteValue(b.Version);
+                writer.WritePropertyName("typeName");
+                writer.WriteValue(value.Version);
             }
 
-            if (b.Extra != null)
+            if (value.Extra != null)
             {
-                foreach (Newtonsoft.Json.Linq.JProperty property in b.Extra.Properties())
+                foreach (Newtonsoft.Json.Linq.JProperty property in value.Extra.Properties())
                 {
-                    a.WritePropertyName(property.Name);
+                    writer.WritePropertyName(property.Name);
                     // WriteTo copies the value token as is, including nested objects and arrays,
                     // without any converters.
-                    property.Value.WriteTo(a);
+                    property.Value.WriteTo(writer);
                 }
             }
 
-            a.WriteEndObject();
+            writer.WriteEndObject();
         }
 
 
@@ -442,50 +442,50 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// "customerCultureName" comes first and "formatCached" last. The Extra properties still
         /// follow the fixed ones.
         /// </summary>
-        private static void WriteStyleRecord(Newtonsoft.Json.JsonWriter a,
-            GrapeCity.Documents.Excel.AutoIo.WorksheetStyles.StyleRecord b)
+        private static void WriteStyleRecord(Newtonsoft.Json.JsonWriter writer,
+            GrapeCity.Documents.Excel.AutoIo.WorksheetStyles.StyleRecord value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            a.WriteStartObject();
-            if (b.Value != null)
+            writer.WriteStartObject();
+            if (value.Value != null)
             {
-                a.WritePropertyName("customerCultureName");
-                a.WriteValue(b.Value);
+                writer.WritePropertyName("customerCultureName");
+                writer.WriteValue(value.Value);
             }
 
-            if (b.Type != null)
+            if (value.Type != null)
             {
-                a.WritePropertyName("cultureName");
-                a.WriteValue(b.Type);
+                writer.WritePropertyName("cultureName");
+                writer.WriteValue(value.Type);
             }
 
-            if (b.Version != null)
+            if (value.Version != null)
             {
-                a.WritePropertyName("typeName");
-                a.WriteValue(b.Version);
+                writer.WritePropertyName("typeName");
+                writer.WriteValue(value.Version);
             }
 
-            if (b.Name != null)
+            if (value.Name != null)
             {
-                a.WritePropertyName("formatCached");
-                a.WriteValue(b.Name);
+                writer.WritePropertyName("formatCached");
+                writer.WriteValue(value.Name);
             }
 
-            if (b.Extra != null)
+            if (value.Extra != null)
             {
-                foreach (Newtonsoft.Json.Linq.JProperty property in b.Extra.Properties())
+                foreach (Newtonsoft.Json.Linq.JProperty property in value.Extra.Properties())
                 {
-                    a.WritePropertyName(property.Name);
-                    property.Value.WriteTo(a);
+                    writer.WritePropertyName(property.Name);
+                    property.Value.WriteTo(writer);
                 }
             }
 
-            a.WriteEndObject();
+            writer.WriteEndObject();
         }
 
 
@@ -493,29 +493,29 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Writes one border line as {color, style}. Text becomes "color" and the nullable Index
         /// becomes "style".
         /// </summary>
-        private static void WriteBorderLine(Newtonsoft.Json.JsonWriter a,
-            GrapeCity.Documents.Excel.AutoIo.WorksheetStyles.IndexedValue b)
+        private static void WriteBorderLine(Newtonsoft.Json.JsonWriter writer,
+            GrapeCity.Documents.Excel.AutoIo.WorksheetStyles.IndexedValue value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            a.WriteStartObject();
-            if (b.Text != null)
+            writer.WriteStartObject();
+            if (value.Text != null)
             {
-                a.WritePropertyName("color");
-                a.WriteValue(b.Text);
+                writer.WritePropertyName("color");
+                writer.WriteValue(value.Text);
             }
 
-            if (b.Index.HasValue)
+            if (value.Index.HasValue)
             {
-                a.WritePropertyName("style");
-                a.WriteValue(b.Index);
+                writer.WritePropertyName("style");
+                writer.WriteValue(value.Index);
             }
 
-            a.WriteEndObject();
+            writer.WriteEndObject();
         }
 
 
@@ -523,47 +523,47 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Label options object. Decoration goes through WriteIntegerValue, so "visibility" holds
         /// either a number or a string.
         /// </summary>
-        public static void WriteLabelOptions(Newtonsoft.Json.JsonWriter a,
-            GrapeCity.Documents.Excel.AutoIo.WorksheetStyles.NamedEffect b)
+        public static void WriteLabelOptions(Newtonsoft.Json.JsonWriter writer,
+            GrapeCity.Documents.Excel.AutoIo.WorksheetStyles.NamedEffect value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            a.WriteStartObject();
-            if (b.Level.HasValue)
+            writer.WriteStartObject();
+            if (value.Level.HasValue)
             {
-                a.WritePropertyName("alignment");
-                a.WriteValue(b.Level);
+                writer.WritePropertyName("alignment");
+                writer.WriteValue(value.Level);
             }
 
-            if (b.Decoration != null)
+            if (value.Decoration != null)
             {
-                a.WritePropertyName("visibility");
-                WriteIntegerValue(a, b.Decoration);
+                writer.WritePropertyName("visibility");
+                WriteIntegerValue(writer, value.Decoration);
             }
 
-            if (b.Fill != null)
+            if (value.Fill != null)
             {
-                a.WritePropertyName("font");
-                a.WriteValue(ValueConverter<string, GrapeCity.Documents.Excel.AutoIo.Styles.FontKey, FontConverter>.Instance.ConvertBack(b.Fill));
+                writer.WritePropertyName("font");
+                writer.WriteValue(ValueConverter<string, GrapeCity.Documents.Excel.AutoIo.Styles.FontKey, FontConverter>.Instance.ConvertBack(value.Fill));
             }
 
-            if (b.Name != null)
+            if (value.Name != null)
             {
-                a.WritePropertyName("foreColor");
-                a.WriteValue(b.Name);
+                writer.WritePropertyName("foreColor");
+                writer.WriteValue(value.Name);
             }
 
-            if (b.Description != null)
+            if (value.Description != null)
             {
-                a.WritePropertyName("margin");
-                a.WriteValue(b.Description);
+                writer.WritePropertyName("margin");
+                writer.WriteValue(value.Description);
             }
 
-            a.WriteEndObject();
+            writer.WriteEndObject();
         }
 
 
@@ -571,74 +571,74 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Writes a fill description. Members map to gradient-style keys: degree, the four edges,
         /// stops and type. "type" is written last and may be an enum value, a string or null.
         /// </summary>
-        private static void WriteFill(Newtonsoft.Json.JsonWriter a,
-            GrapeCity.Documents.Excel.AutoIo.WorksheetStyles.DrawingStyle b)
+        private static void WriteFill(Newtonsoft.Json.JsonWriter writer,
+            GrapeCity.Documents.Excel.AutoIo.WorksheetStyles.DrawingStyle value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            a.WriteStartObject();
-            if (b.Title != null)
+            writer.WriteStartObject();
+            if (value.Title != null)
             {
-                a.WritePropertyName("patternColor");
-                a.WriteValue(b.Title);
+                writer.WritePropertyName("patternColor");
+                writer.WriteValue(value.Title);
             }
 
-            if (b.Source != null)
+            if (value.Source != null)
             {
-                a.WritePropertyName("backgroundColor");
-                a.WriteValue(b.Source);
+                writer.WritePropertyName("backgroundColor");
+                writer.WriteValue(value.Source);
             }
 
-            if (b.Scale.HasValue)
+            if (value.Scale.HasValue)
             {
-                a.WritePropertyName("degree");
-                a.WriteValue(b.Scale);
+                writer.WritePropertyName("degree");
+                writer.WriteValue(value.Scale);
             }
 
-            if (b.OffsetX.HasValue)
+            if (value.OffsetX.HasValue)
             {
-                a.WritePropertyName("left");
-                a.WriteValue(b.OffsetX);
+                writer.WritePropertyName("left");
+                writer.WriteValue(value.OffsetX);
             }
 
-            if (b.OffsetY.HasValue)
+            if (value.OffsetY.HasValue)
             {
-                a.WritePropertyName("right");
-                a.WriteValue(b.OffsetY);
+                writer.WritePropertyName("right");
+                writer.WriteValue(value.OffsetY);
             }
 
-            if (b.Opacity.HasValue)
+            if (value.Opacity.HasValue)
             {
-                a.WritePropertyName("top");
-                a.WriteValue(b.Opacity);
+                writer.WritePropertyName("top");
+                writer.WriteValue(value.Opacity);
             }
 
-            if (b.Rotation.HasValue)
+            if (value.Rotation.HasValue)
             {
-                a.WritePropertyName("bottom");
-                a.WriteValue(b.Rotation);
+                writer.WritePropertyName("bottom");
+                writer.WriteValue(value.Rotation);
             }
 
-            if (b.Items != null)
+            if (value.Items != null)
             {
-                a.WritePropertyName("stops");
+                writer.WritePropertyName("stops");
                 // Gradient stops are written as an array of {color, position} objects in list
                 // order.
-                WriteGradientStops(a, b.Items);
+                WriteGradientStops(writer, value.Items);
             }
 
-            if (b.Alignment != null)
+            if (value.Alignment != null)
             {
-                a.WritePropertyName("type");
+                writer.WritePropertyName("type");
                 // WriteTextAlignmentSettings writes a bare scalar, not an object.
-                WriteTextAlignmentSettings(a, b.Alignment);
+                WriteTextAlignmentSettings(writer, value.Alignment);
             }
 
-            a.WriteEndObject();
+            writer.WriteEndObject();
         }
 
 
@@ -646,64 +646,64 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Pattern fill as {type, patternColor, backgroundColor}. Here "type" is the nullable Size
         /// number.
         /// </summary>
-        private static void WritePatternFill(Newtonsoft.Json.JsonWriter a,
-            GrapeCity.Documents.Excel.AutoIo.WorksheetStyles.ShapeGeometry b)
+        private static void WritePatternFill(Newtonsoft.Json.JsonWriter writer,
+            GrapeCity.Documents.Excel.AutoIo.WorksheetStyles.ShapeGeometry value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            a.WriteStartObject();
-            if (b.Size.HasValue)
+            writer.WriteStartObject();
+            if (value.Size.HasValue)
             {
-                a.WritePropertyName("type");
-                a.WriteValue(b.Size);
+                writer.WritePropertyName("type");
+                writer.WriteValue(value.Size);
             }
 
-            if (b.Caption != null)
+            if (value.Caption != null)
             {
-                a.WritePropertyName("patternColor");
-                a.WriteValue(b.Caption);
+                writer.WritePropertyName("patternColor");
+                writer.WriteValue(value.Caption);
             }
 
-            if (b.Note != null)
+            if (value.Note != null)
             {
-                a.WritePropertyName("backgroundColor");
-                a.WriteValue(b.Note);
+                writer.WritePropertyName("backgroundColor");
+                writer.WriteValue(value.Note);
             }
 
-            a.WriteEndObject();
+            writer.WriteEndObject();
         }
 
 
         /// <summary>
         /// Linear gradient as {degree, stops}.
         /// </summary>
-        private static void WriteLinearGradient(Newtonsoft.Json.JsonWriter a,
-            GrapeCity.Documents.Excel.AutoIo.WorksheetStyles.GroupedItems b)
+        private static void WriteLinearGradient(Newtonsoft.Json.JsonWriter writer,
+            GrapeCity.Documents.Excel.AutoIo.WorksheetStyles.GroupedItems value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            a.WriteStartObject();
-            if (b.Weight.HasValue)
+            writer.WriteStartObject();
+            if (value.Weight.HasValue)
             {
-                a.WritePropertyName("degree");
-                a.WriteValue(b.Weight);
+                writer.WritePropertyName("degree");
+                writer.WriteValue(value.Weight);
             }
 
-            if (b.Entries != null)
+            if (value.Entries != null)
             {
-                a.WritePropertyName("stops");
-                WriteGradientStops(a, b.Entries);
+                writer.WritePropertyName("stops");
+                WriteGradientStops(writer, value.Entries);
             }
 
-            a.WriteEndObject();
+            writer.WriteEndObject();
         }
 
 
@@ -711,96 +711,96 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Path gradient. Text becomes "type", and Left, Top, Width and Height are written as left,
         /// right, top and bottom in that order.
         /// </summary>
-        private static void WritePathGradient(Newtonsoft.Json.JsonWriter a,
-            GrapeCity.Documents.Excel.AutoIo.WorksheetStyles.LayoutSettings b)
+        private static void WritePathGradient(Newtonsoft.Json.JsonWriter writer,
+            GrapeCity.Documents.Excel.AutoIo.WorksheetStyles.LayoutSettings value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            a.WriteStartObject();
-            if (b.Text != null)
+            writer.WriteStartObject();
+            if (value.Text != null)
             {
-                a.WritePropertyName("type");
-                a.WriteValue(b.Text);
+                writer.WritePropertyName("type");
+                writer.WriteValue(value.Text);
             }
 
-            if (b.Left.HasValue)
+            if (value.Left.HasValue)
             {
-                a.WritePropertyName("left");
-                a.WriteValue(b.Left);
+                writer.WritePropertyName("left");
+                writer.WriteValue(value.Left);
             }
 
-            if (b.Top.HasValue)
+            if (value.Top.HasValue)
             {
-                a.WritePropertyName("right");
-                a.WriteValue(b.Top);
+                writer.WritePropertyName("right");
+                writer.WriteValue(value.Top);
             }
 
-            if (b.Width.HasValue)
+            if (value.Width.HasValue)
             {
-                a.WritePropertyName("top");
-                a.WriteValue(b.Width);
+                writer.WritePropertyName("top");
+                writer.WriteValue(value.Width);
             }
 
-            if (b.Height.HasValue)
+            if (value.Height.HasValue)
             {
-                a.WritePropertyName("bottom");
-                a.WriteValue(b.Height);
+                writer.WritePropertyName("bottom");
+                writer.WriteValue(value.Height);
             }
 
-            if (b.Segments != null)
+            if (value.Segments != null)
             {
-                a.WritePropertyName("stops");
-                WriteGradientStops(a, b.Segments);
+                writer.WritePropertyName("stops");
+                WriteGradientStops(writer, value.Segments);
             }
 
-            a.WriteEndObject();
+            writer.WriteEndObject();
         }
 
 
-        private static void WriteGradientStop(Newtonsoft.Json.JsonWriter a,
-            GrapeCity.Documents.Excel.AutoIo.WorksheetStyles.DataPoint b)
+        private static void WriteGradientStop(Newtonsoft.Json.JsonWriter writer,
+            GrapeCity.Documents.Excel.AutoIo.WorksheetStyles.DataPoint value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            a.WriteStartObject();
-            if (b.Label != null)
+            writer.WriteStartObject();
+            if (value.Label != null)
             {
-                a.WritePropertyName("color");
-                a.WriteValue(b.Label);
+                writer.WritePropertyName("color");
+                writer.WriteValue(value.Label);
             }
 
-            if (b.Value.HasValue)
+            if (value.Value.HasValue)
             {
-                a.WritePropertyName("position");
-                a.WriteValue(b.Value);
+                writer.WritePropertyName("position");
+                writer.WriteValue(value.Value);
             }
 
-            a.WriteEndObject();
+            writer.WriteEndObject();
         }
 
 
         /// <summary>
         /// Always writes {} for a non-null input. No members of EmptyOptions are serialized.
         /// </summary>
-        private static void WriteEmptyOptions(Newtonsoft.Json.JsonWriter a,
-            GrapeCity.Documents.Excel.AutoIo.Styles.EmptyOptions b)
+        private static void WriteEmptyOptions(Newtonsoft.Json.JsonWriter writer,
+            GrapeCity.Documents.Excel.AutoIo.Styles.EmptyOptions value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            a.WriteStartObject();
-            a.WriteEndObject();
+            writer.WriteStartObject();
+            writer.WriteEndObject();
         }
 
 
@@ -808,49 +808,49 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Writes {text, value}. "value" may be a number or a string, depending on which part of
         /// the DoubleOrTextValue is set.
         /// </summary>
-        private static void WriteValueEntry(Newtonsoft.Json.JsonWriter a,
-            GrapeCity.Documents.Excel.AutoIo.Styles.ValueEntry b)
+        private static void WriteValueEntry(Newtonsoft.Json.JsonWriter writer,
+            GrapeCity.Documents.Excel.AutoIo.Styles.ValueEntry value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            a.WriteStartObject();
-            if (b.Text != null)
+            writer.WriteStartObject();
+            if (value.Text != null)
             {
-                a.WritePropertyName("text");
-                a.WriteValue(b.Text);
+                writer.WritePropertyName("text");
+                writer.WriteValue(value.Text);
             }
 
-            if (b.Value != null)
+            if (value.Value != null)
             {
-                a.WritePropertyName("value");
-                WriteDoubleOrText(a, b.Value);
+                writer.WritePropertyName("value");
+                WriteDoubleOrText(writer, value.Value);
             }
 
-            a.WriteEndObject();
+            writer.WriteEndObject();
         }
 
 
-        private static void WriteNameHolder(Newtonsoft.Json.JsonWriter a,
-            GrapeCity.Documents.Excel.AutoIo.Styles.NameHolder b)
+        private static void WriteNameHolder(Newtonsoft.Json.JsonWriter writer,
+            GrapeCity.Documents.Excel.AutoIo.Styles.NameHolder value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            a.WriteStartObject();
-            if (b.Name != null)
+            writer.WriteStartObject();
+            if (value.Name != null)
             {
-                a.WritePropertyName("typeName");
-                a.WriteValue(b.Name);
+                writer.WritePropertyName("typeName");
+                writer.WriteValue(value.Name);
             }
 
-            a.WriteEndObject();
+            writer.WriteEndObject();
         }
 
 
@@ -858,59 +858,59 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Button cell type. The four margins are written in the order top, right, bottom, left,
         /// taken from Left, Top, Width and Height.
         /// </summary>
-        private static void WriteButtonCellType(Newtonsoft.Json.JsonWriter a,
-            GrapeCity.Documents.Excel.AutoIo.Styles.ChartOptions b)
+        private static void WriteButtonCellType(Newtonsoft.Json.JsonWriter writer,
+            GrapeCity.Documents.Excel.AutoIo.Styles.ChartOptions value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            a.WriteStartObject();
-            if (b.Title != null)
+            writer.WriteStartObject();
+            if (value.Title != null)
             {
-                a.WritePropertyName("typeName");
-                a.WriteValue(b.Title);
+                writer.WritePropertyName("typeName");
+                writer.WriteValue(value.Title);
             }
 
-            if (b.Left.HasValue)
+            if (value.Left.HasValue)
             {
-                a.WritePropertyName("marginTop");
-                a.WriteValue(b.Left);
+                writer.WritePropertyName("marginTop");
+                writer.WriteValue(value.Left);
             }
 
-            if (b.Top.HasValue)
+            if (value.Top.HasValue)
             {
-                a.WritePropertyName("marginRight");
-                a.WriteValue(b.Top);
+                writer.WritePropertyName("marginRight");
+                writer.WriteValue(value.Top);
             }
 
-            if (b.Width.HasValue)
+            if (value.Width.HasValue)
             {
-                a.WritePropertyName("marginBottom");
-                a.WriteValue(b.Width);
+                writer.WritePropertyName("marginBottom");
+                writer.WriteValue(value.Width);
             }
 
-            if (b.Height.HasValue)
+            if (value.Height.HasValue)
             {
-                a.WritePropertyName("marginLeft");
-                a.WriteValue(b.Height);
+                writer.WritePropertyName("marginLeft");
+                writer.WriteValue(value.Height);
             }
 
-            if (b.Caption != null)
+            if (value.Caption != null)
             {
-                a.WritePropertyName("text");
-                a.WriteValue(b.Caption);
+                writer.WritePropertyName("text");
+                writer.WriteValue(value.Caption);
             }
 
-            if (b.Footer != null)
+            if (value.Footer != null)
             {
-                a.WritePropertyName("buttonBackColor");
-                a.WriteValue(b.Footer);
+                writer.WritePropertyName("buttonBackColor");
+                writer.WriteValue(value.Footer);
             }
 
-            a.WriteEndObject();
+            writer.WriteEndObject();
         }
 
 
@@ -918,83 +918,83 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// List cell type. "items" holds entries that are each either a bare string or a {text,
         /// value} object.
         /// </summary>
-        private static void WriteListCellType(Newtonsoft.Json.JsonWriter a,
-            GrapeCity.Documents.Excel.AutoIo.Styles.CellFormat b)
+        private static void WriteListCellType(Newtonsoft.Json.JsonWriter writer,
+            GrapeCity.Documents.Excel.AutoIo.Styles.CellFormat value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            a.WriteStartObject();
-            if (b.Key != null)
+            writer.WriteStartObject();
+            if (value.Key != null)
             {
-                a.WritePropertyName("typeName");
-                a.WriteValue(b.Key);
+                writer.WritePropertyName("typeName");
+                writer.WriteValue(value.Key);
             }
 
-            if (b.Rank.HasValue)
+            if (value.Rank.HasValue)
             {
-                a.WritePropertyName("direction");
-                a.WriteValue(b.Rank);
+                writer.WritePropertyName("direction");
+                writer.WriteValue(value.Rank);
             }
 
-            if (b.Flag.HasValue)
+            if (value.Flag.HasValue)
             {
-                a.WritePropertyName("isFlowLayout");
-                a.WriteValue(b.Flag);
+                writer.WritePropertyName("isFlowLayout");
+                writer.WriteValue(value.Flag);
             }
 
-            if (b.Items != null)
+            if (value.Items != null)
             {
-                a.WritePropertyName("items");
-                WriteStyleKeyList(a, b.Items);
+                writer.WritePropertyName("items");
+                WriteStyleKeyList(writer, value.Items);
             }
 
-            if (b.Fill != null)
+            if (value.Fill != null)
             {
-                a.WritePropertyName("itemSpacing");
-                WriteItemSpacing(a, b.Fill);
+                writer.WritePropertyName("itemSpacing");
+                WriteItemSpacing(writer, value.Fill);
             }
 
-            if (b.Weight.HasValue)
+            if (value.Weight.HasValue)
             {
-                a.WritePropertyName("maxColumnCount");
-                a.WriteValue(b.Weight);
+                writer.WritePropertyName("maxColumnCount");
+                writer.WriteValue(value.Weight);
             }
 
-            if (b.Scale.HasValue)
+            if (value.Scale.HasValue)
             {
-                a.WritePropertyName("maxRowCount");
-                a.WriteValue(b.Scale);
+                writer.WritePropertyName("maxRowCount");
+                writer.WriteValue(value.Scale);
             }
 
-            if (b.Prefix != null)
+            if (value.Prefix != null)
             {
-                a.WritePropertyName("padding");
-                a.WriteValue(b.Prefix);
+                writer.WritePropertyName("padding");
+                writer.WriteValue(value.Prefix);
             }
 
-            if (b.Suffix != null)
+            if (value.Suffix != null)
             {
-                a.WritePropertyName("selectedBackColor");
-                a.WriteValue(b.Suffix);
+                writer.WritePropertyName("selectedBackColor");
+                writer.WriteValue(value.Suffix);
             }
 
-            if (b.Format != null)
+            if (value.Format != null)
             {
-                a.WritePropertyName("selectedForeColor");
-                a.WriteValue(b.Format);
+                writer.WritePropertyName("selectedForeColor");
+                writer.WriteValue(value.Format);
             }
 
-            if (b.Level.HasValue)
+            if (value.Level.HasValue)
             {
-                a.WritePropertyName("selectionMode");
-                a.WriteValue(b.Level);
+                writer.WritePropertyName("selectionMode");
+                writer.WriteValue(value.Level);
             }
 
-            a.WriteEndObject();
+            writer.WriteEndObject();
         }
 
 
@@ -1002,65 +1002,65 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Check box cell type. "caption" may be a serialized row table or a string; "boxSize" may
         /// be a number or a string.
         /// </summary>
-        private static void WriteCheckBoxCellType(Newtonsoft.Json.JsonWriter a,
-            GrapeCity.Documents.Excel.AutoIo.Styles.ConditionalRule b)
+        private static void WriteCheckBoxCellType(Newtonsoft.Json.JsonWriter writer,
+            GrapeCity.Documents.Excel.AutoIo.Styles.ConditionalRule value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            a.WriteStartObject();
-            if (b.TypeName != null)
+            writer.WriteStartObject();
+            if (value.TypeName != null)
             {
-                a.WritePropertyName("typeName");
-                a.WriteValue(b.TypeName);
+                writer.WritePropertyName("typeName");
+                writer.WriteValue(value.TypeName);
             }
 
-            if (b.Caption != null)
+            if (value.Caption != null)
             {
-                a.WritePropertyName("caption");
-                WriteJsonTableData(a, b.Caption);
+                writer.WritePropertyName("caption");
+                WriteJsonTableData(writer, value.Caption);
             }
 
-            if (b.TextTrue != null)
+            if (value.TextTrue != null)
             {
-                a.WritePropertyName("textTrue");
-                a.WriteValue(b.TextTrue);
+                writer.WritePropertyName("textTrue");
+                writer.WriteValue(value.TextTrue);
             }
 
-            if (b.TextIndeterminate != null)
+            if (value.TextIndeterminate != null)
             {
-                a.WritePropertyName("textIndeterminate");
-                a.WriteValue(b.TextIndeterminate);
+                writer.WritePropertyName("textIndeterminate");
+                writer.WriteValue(value.TextIndeterminate);
             }
 
-            if (b.TextFalse != null)
+            if (value.TextFalse != null)
             {
-                a.WritePropertyName("textFalse");
-                a.WriteValue(b.TextFalse);
+                writer.WritePropertyName("textFalse");
+                writer.WriteValue(value.TextFalse);
             }
 
-            if (b.TextAlign.HasValue)
+            if (value.TextAlign.HasValue)
             {
-                a.WritePropertyName("textAlign");
-                a.WriteValue(b.TextAlign);
+                writer.WritePropertyName("textAlign");
+                writer.WriteValue(value.TextAlign);
             }
 
-            if (b.IsThreeState.HasValue)
+            if (value.IsThreeState.HasValue)
             {
-                a.WritePropertyName("isThreeState");
-                a.WriteValue(b.IsThreeState);
+                writer.WritePropertyName("isThreeState");
+                writer.WriteValue(value.IsThreeState);
             }
 
-            if (b.BoxSize != null)
+            if (value.BoxSize != null)
             {
-                a.WritePropertyName("boxSize");
-                WriteDoubleOrText(a, b.BoxSize);
+                writer.WritePropertyName("boxSize");
+                WriteDoubleOrText(writer, value.BoxSize);
             }
 
-            a.WriteEndObject();
+            writer.WriteEndObject();
         }
 
 
@@ -1068,91 +1068,91 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Check box list cell type. The items are written through WriteStyleItemList, where an
         /// object form takes precedence over a name.
         /// </summary>
-        private static void WriteCheckBoxListCellType(Newtonsoft.Json.JsonWriter a,
-            GrapeCity.Documents.Excel.AutoIo.Styles.StyleSettings b)
+        private static void WriteCheckBoxListCellType(Newtonsoft.Json.JsonWriter writer,
+            GrapeCity.Documents.Excel.AutoIo.Styles.StyleSettings value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            a.WriteStartObject();
-            if (b.Title != null)
+            writer.WriteStartObject();
+            if (value.Title != null)
             {
-                a.WritePropertyName("typeName");
-                a.WriteValue(b.Title);
+                writer.WritePropertyName("typeName");
+                writer.WriteValue(value.Title);
             }
 
-            if (b.Fill != null)
+            if (value.Fill != null)
             {
-                a.WritePropertyName("boxSize");
-                WriteDoubleOrText(a, b.Fill);
+                writer.WritePropertyName("boxSize");
+                WriteDoubleOrText(writer, value.Fill);
             }
 
-            if (b.Count.HasValue)
+            if (value.Count.HasValue)
             {
-                a.WritePropertyName("direction");
-                a.WriteValue(b.Count);
+                writer.WritePropertyName("direction");
+                writer.WriteValue(value.Count);
             }
 
-            if (b.Enabled.HasValue)
+            if (value.Enabled.HasValue)
             {
-                a.WritePropertyName("isFlowLayout");
-                a.WriteValue(b.Enabled);
+                writer.WritePropertyName("isFlowLayout");
+                writer.WriteValue(value.Enabled);
             }
 
-            if (b.Items != null)
+            if (value.Items != null)
             {
-                a.WritePropertyName("items");
-                WriteStyleItemList(a, b.Items);
+                writer.WritePropertyName("items");
+                WriteStyleItemList(writer, value.Items);
             }
 
-            if (b.Margin != null)
+            if (value.Margin != null)
             {
-                a.WritePropertyName("itemSpacing");
-                WriteItemSpacing(a, b.Margin);
+                writer.WritePropertyName("itemSpacing");
+                WriteItemSpacing(writer, value.Margin);
             }
 
-            if (b.Width.HasValue)
+            if (value.Width.HasValue)
             {
-                a.WritePropertyName("maxColumnCount");
-                a.WriteValue(b.Width);
+                writer.WritePropertyName("maxColumnCount");
+                writer.WriteValue(value.Width);
             }
 
-            if (b.Height.HasValue)
+            if (value.Height.HasValue)
             {
-                a.WritePropertyName("maxRowCount");
-                a.WriteValue(b.Height);
+                writer.WritePropertyName("maxRowCount");
+                writer.WriteValue(value.Height);
             }
 
-            if (b.Index.HasValue)
+            if (value.Index.HasValue)
             {
-                a.WritePropertyName("textAlign");
-                a.WriteValue(b.Index);
+                writer.WritePropertyName("textAlign");
+                writer.WriteValue(value.Index);
             }
 
-            a.WriteEndObject();
+            writer.WriteEndObject();
         }
 
 
-        private static void WriteLabelInfo(Newtonsoft.Json.JsonWriter a,
-            GrapeCity.Documents.Excel.AutoIo.Styles.LabelInfo b)
+        private static void WriteLabelInfo(Newtonsoft.Json.JsonWriter writer,
+            GrapeCity.Documents.Excel.AutoIo.Styles.LabelInfo value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            a.WriteStartObject();
-            if (b.Label != null)
+            writer.WriteStartObject();
+            if (value.Label != null)
             {
-                a.WritePropertyName("typeName");
-                a.WriteValue(b.Label);
+                writer.WritePropertyName("typeName");
+                writer.WriteValue(value.Label);
             }
 
-            a.WriteEndObject();
+            writer.WriteEndObject();
         }
 
 
@@ -1160,144 +1160,144 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Combo box cell type. Each entry in "items" is a scalar or object, whichever member of
         /// the spec is set first.
         /// </summary>
-        private static void WriteComboBoxCellType(Newtonsoft.Json.JsonWriter a,
-            GrapeCity.Documents.Excel.AutoIo.Styles.AxisOptions b)
+        private static void WriteComboBoxCellType(Newtonsoft.Json.JsonWriter writer,
+            GrapeCity.Documents.Excel.AutoIo.Styles.AxisOptions value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            a.WriteStartObject();
-            if (b.Code != null)
+            writer.WriteStartObject();
+            if (value.Code != null)
             {
-                a.WritePropertyName("typeName");
-                a.WriteValue(b.Code);
+                writer.WritePropertyName("typeName");
+                writer.WriteValue(value.Code);
             }
 
-            if (b.Size.HasValue)
+            if (value.Size.HasValue)
             {
-                a.WritePropertyName("editorValueType");
-                a.WriteValue(b.Size);
+                writer.WritePropertyName("editorValueType");
+                writer.WriteValue(value.Size);
             }
 
-            if (b.Rules != null)
+            if (value.Rules != null)
             {
-                a.WritePropertyName("items");
-                WriteConditionalSpecList(a, b.Rules);
+                writer.WritePropertyName("items");
+                WriteConditionalSpecList(writer, value.Rules);
             }
 
-            if (b.Weight.HasValue)
+            if (value.Weight.HasValue)
             {
-                a.WritePropertyName("itemHeight");
-                a.WriteValue(b.Weight);
+                writer.WritePropertyName("itemHeight");
+                writer.WriteValue(value.Weight);
             }
 
-            if (b.Bold.HasValue)
+            if (value.Bold.HasValue)
             {
-                a.WritePropertyName("editable");
-                a.WriteValue(b.Bold);
+                writer.WritePropertyName("editable");
+                writer.WriteValue(value.Bold);
             }
 
-            if (b.Spacing.HasValue)
+            if (value.Spacing.HasValue)
             {
-                a.WritePropertyName("maxDropDownItems");
-                a.WriteValue(b.Spacing);
+                writer.WritePropertyName("maxDropDownItems");
+                writer.WriteValue(value.Spacing);
             }
 
-            if (b.Italic.HasValue)
+            if (value.Italic.HasValue)
             {
-                a.WritePropertyName("allowFloat");
-                a.WriteValue(b.Italic);
+                writer.WritePropertyName("allowFloat");
+                writer.WriteValue(value.Italic);
             }
 
-            a.WriteEndObject();
+            writer.WriteEndObject();
         }
 
 
-        private static void WriteDescriptionHolder(Newtonsoft.Json.JsonWriter a,
-            GrapeCity.Documents.Excel.AutoIo.Styles.NameHolder2 b)
+        private static void WriteDescriptionHolder(Newtonsoft.Json.JsonWriter writer,
+            GrapeCity.Documents.Excel.AutoIo.Styles.NameHolder2 value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            a.WriteStartObject();
-            if (b.Description != null)
+            writer.WriteStartObject();
+            if (value.Description != null)
             {
-                a.WritePropertyName("typeName");
-                a.WriteValue(b.Description);
+                writer.WritePropertyName("typeName");
+                writer.WriteValue(value.Description);
             }
 
-            a.WriteEndObject();
+            writer.WriteEndObject();
         }
 
 
         /// <summary>
         /// Hyperlink cell type. "target" holds the nullable Points value, and "link" holds Anchor.
         /// </summary>
-        private static void WriteHyperLinkCellType(Newtonsoft.Json.JsonWriter a,
-            GrapeCity.Documents.Excel.AutoIo.Styles.DocumentProperties2 b)
+        private static void WriteHyperLinkCellType(Newtonsoft.Json.JsonWriter writer,
+            GrapeCity.Documents.Excel.AutoIo.Styles.DocumentProperties2 value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            a.WriteStartObject();
-            if (b.Family != null)
+            writer.WriteStartObject();
+            if (value.Family != null)
             {
-                a.WritePropertyName("typeName");
-                a.WriteValue(b.Family);
+                writer.WritePropertyName("typeName");
+                writer.WriteValue(value.Family);
             }
 
-            if (b.Face != null)
+            if (value.Face != null)
             {
-                a.WritePropertyName("linkColor");
-                a.WriteValue(b.Face);
+                writer.WritePropertyName("linkColor");
+                writer.WriteValue(value.Face);
             }
 
-            if (b.Script != null)
+            if (value.Script != null)
             {
-                a.WritePropertyName("visitedLinkColor");
-                a.WriteValue(b.Script);
+                writer.WritePropertyName("visitedLinkColor");
+                writer.WriteValue(value.Script);
             }
 
-            if (b.Locale != null)
+            if (value.Locale != null)
             {
-                a.WritePropertyName("text");
-                a.WriteValue(b.Locale);
+                writer.WritePropertyName("text");
+                writer.WriteValue(value.Locale);
             }
 
-            if (b.Language != null)
+            if (value.Language != null)
             {
-                a.WritePropertyName("linkToolTip");
-                a.WriteValue(b.Language);
+                writer.WritePropertyName("linkToolTip");
+                writer.WriteValue(value.Language);
             }
 
-            if (b.Points.HasValue)
+            if (value.Points.HasValue)
             {
-                a.WritePropertyName("target");
-                a.WriteValue(b.Points);
+                writer.WritePropertyName("target");
+                writer.WriteValue(value.Points);
             }
 
-            if (b.Anchor != null)
+            if (value.Anchor != null)
             {
-                a.WritePropertyName("link");
-                a.WriteValue(b.Anchor);
+                writer.WritePropertyName("link");
+                writer.WriteValue(value.Anchor);
             }
 
-            if (b.Wrap.HasValue)
+            if (value.Wrap.HasValue)
             {
-                a.WritePropertyName("activeOnClick");
-                a.WriteValue(b.Wrap);
+                writer.WritePropertyName("activeOnClick");
+                writer.WriteValue(value.Wrap);
             }
 
-            a.WriteEndObject();
+            writer.WriteEndObject();
         }
 
 
@@ -1305,71 +1305,71 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Radio button list cell type. It uses the same item and spacing writers as the check box
         /// list.
         /// </summary>
-        private static void WriteRadioButtonListCellType(Newtonsoft.Json.JsonWriter a,
-            GrapeCity.Documents.Excel.AutoIo.Styles.StyleOverrides b)
+        private static void WriteRadioButtonListCellType(Newtonsoft.Json.JsonWriter writer,
+            GrapeCity.Documents.Excel.AutoIo.Styles.StyleOverrides value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            a.WriteStartObject();
-            if (b.Text != null)
+            writer.WriteStartObject();
+            if (value.Text != null)
             {
-                a.WritePropertyName("typeName");
-                a.WriteValue(b.Text);
+                writer.WritePropertyName("typeName");
+                writer.WriteValue(value.Text);
             }
 
-            if (b.Font != null)
+            if (value.Font != null)
             {
-                a.WritePropertyName("boxSize");
-                WriteDoubleOrText(a, b.Font);
+                writer.WritePropertyName("boxSize");
+                WriteDoubleOrText(writer, value.Font);
             }
 
-            if (b.Size.HasValue)
+            if (value.Size.HasValue)
             {
-                a.WritePropertyName("direction");
-                a.WriteValue(b.Size);
+                writer.WritePropertyName("direction");
+                writer.WriteValue(value.Size);
             }
 
-            if (b.Bold.HasValue)
+            if (value.Bold.HasValue)
             {
-                a.WritePropertyName("isFlowLayout");
-                a.WriteValue(b.Bold);
+                writer.WritePropertyName("isFlowLayout");
+                writer.WriteValue(value.Bold);
             }
 
-            if (b.Runs != null)
+            if (value.Runs != null)
             {
-                a.WritePropertyName("items");
-                WriteStyleItemList(a, b.Runs);
+                writer.WritePropertyName("items");
+                WriteStyleItemList(writer, value.Runs);
             }
 
-            if (b.Padding != null)
+            if (value.Padding != null)
             {
-                a.WritePropertyName("itemSpacing");
-                WriteItemSpacing(a, b.Padding);
+                writer.WritePropertyName("itemSpacing");
+                WriteItemSpacing(writer, value.Padding);
             }
 
-            if (b.Scale.HasValue)
+            if (value.Scale.HasValue)
             {
-                a.WritePropertyName("maxColumnCount");
-                a.WriteValue(b.Scale);
+                writer.WritePropertyName("maxColumnCount");
+                writer.WriteValue(value.Scale);
             }
 
-            if (b.Offset.HasValue)
+            if (value.Offset.HasValue)
             {
-                a.WritePropertyName("maxRowCount");
-                a.WriteValue(b.Offset);
+                writer.WritePropertyName("maxRowCount");
+                writer.WriteValue(value.Offset);
             }
 
-            if (b.Limit.HasValue)
+            if (value.Limit.HasValue)
             {
-                a.WritePropertyName("textAlign");
-                a.WriteValue(b.Limit);
+                writer.WritePropertyName("textAlign");
+                writer.WriteValue(value.Limit);
             }
 
-            a.WriteEndObject();
+            writer.WriteEndObject();
         }
 
 
@@ -1378,119 +1378,119 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// "resolver" and "resolvor". Both keys are part of the format and are written
         /// independently.
         /// </summary>
-        private static void WriteTemplateCellType(Newtonsoft.Json.JsonWriter a,
-            GrapeCity.Documents.Excel.AutoIo.Styles.LegendEntry b)
+        private static void WriteTemplateCellType(Newtonsoft.Json.JsonWriter writer,
+            GrapeCity.Documents.Excel.AutoIo.Styles.LegendEntry value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            a.WriteStartObject();
-            if (b.Code != null)
+            writer.WriteStartObject();
+            if (value.Code != null)
             {
-                a.WritePropertyName("typeName");
-                a.WriteValue(b.Code);
+                writer.WritePropertyName("typeName");
+                writer.WriteValue(value.Code);
             }
 
-            if (b.Mode != null)
+            if (value.Mode != null)
             {
-                a.WritePropertyName("layout");
-                WriteTemplateLayout(a, b.Mode);
+                writer.WritePropertyName("layout");
+                WriteTemplateLayout(writer, value.Mode);
             }
 
-            if (b.Primary != null)
+            if (value.Primary != null)
             {
-                a.WritePropertyName("resolver");
-                WriteResolver(a, b.Primary);
+                writer.WritePropertyName("resolver");
+                WriteResolver(writer, value.Primary);
             }
 
-            if (b.Secondary != null)
+            if (value.Secondary != null)
             {
-                a.WritePropertyName("resolvor");
-                WriteResolver(a, b.Secondary);
+                writer.WritePropertyName("resolvor");
+                WriteResolver(writer, value.Secondary);
             }
 
-            a.WriteEndObject();
+            writer.WriteEndObject();
         }
 
 
-        private static void WriteCaptionHolder(Newtonsoft.Json.JsonWriter a,
-            GrapeCity.Documents.Excel.AutoIo.Styles.CaptionHolder b)
+        private static void WriteCaptionHolder(Newtonsoft.Json.JsonWriter writer,
+            GrapeCity.Documents.Excel.AutoIo.Styles.CaptionHolder value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            a.WriteStartObject();
-            if (b.Text != null)
+            writer.WriteStartObject();
+            if (value.Text != null)
             {
-                a.WritePropertyName("typeName");
-                a.WriteValue(b.Text);
+                writer.WritePropertyName("typeName");
+                writer.WriteValue(value.Text);
             }
 
-            a.WriteEndObject();
+            writer.WriteEndObject();
         }
 
 
         /// <summary>
         /// Editor cell type as {typeName, editorType}.
         /// </summary>
-        private static void WriteEditorCellType(Newtonsoft.Json.JsonWriter a,
-            GrapeCity.Documents.Excel.AutoIo.Styles.LevelledText b)
+        private static void WriteEditorCellType(Newtonsoft.Json.JsonWriter writer,
+            GrapeCity.Documents.Excel.AutoIo.Styles.LevelledText value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            a.WriteStartObject();
-            if (b.Text != null)
+            writer.WriteStartObject();
+            if (value.Text != null)
             {
-                a.WritePropertyName("typeName");
-                a.WriteValue(b.Text);
+                writer.WritePropertyName("typeName");
+                writer.WriteValue(value.Text);
             }
 
-            if (b.Level.HasValue)
+            if (value.Level.HasValue)
             {
-                a.WritePropertyName("editorType");
-                a.WriteValue(b.Level);
+                writer.WritePropertyName("editorType");
+                writer.WriteValue(value.Level);
             }
 
-            a.WriteEndObject();
+            writer.WriteEndObject();
         }
 
 
         /// <summary>
         /// Formatted cell type as {typeName, format}.
         /// </summary>
-        private static void WriteFormattedCellType(Newtonsoft.Json.JsonWriter a,
-            GrapeCity.Documents.Excel.AutoIo.Styles.KeyPair b)
+        private static void WriteFormattedCellType(Newtonsoft.Json.JsonWriter writer,
+            GrapeCity.Documents.Excel.AutoIo.Styles.KeyPair value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            a.WriteStartObject();
-            if (b.Key != null)
+            writer.WriteStartObject();
+            if (value.Key != null)
             {
-                a.WritePropertyName("typeName");
-                a.WriteValue(b.Key);
+                writer.WritePropertyName("typeName");
+                writer.WriteValue(value.Key);
             }
 
-            if (b.Value != null)
+            if (value.Value != null)
             {
-                a.WritePropertyName("format");
-                a.WriteValue(b.Value);
+                writer.WritePropertyName("format");
+                writer.WriteValue(value.Value);
             }
 
-            a.WriteEndObject();
+            writer.WriteEndObject();
         }
 
 
@@ -1501,435 +1501,435 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// a single cell type. "typeName" is written near the end here, not first. A reader must
         /// not rely on key order.
         /// </summary>
-        public static void WriteCellTypeOptions(Newtonsoft.Json.JsonWriter a,
-            GrapeCity.Documents.Excel.AutoIo.Styles.ColumnSpec b)
+        public static void WriteCellTypeOptions(Newtonsoft.Json.JsonWriter writer,
+            GrapeCity.Documents.Excel.AutoIo.Styles.ColumnSpec value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            a.WriteStartObject();
-            if (b.Left.HasValue)
+            writer.WriteStartObject();
+            if (value.Left.HasValue)
             {
-                a.WritePropertyName("marginTop");
-                a.WriteValue(b.Left);
+                writer.WritePropertyName("marginTop");
+                writer.WriteValue(value.Left);
             }
 
-            if (b.Top.HasValue)
+            if (value.Top.HasValue)
             {
-                a.WritePropertyName("marginRight");
-                a.WriteValue(b.Top);
+                writer.WritePropertyName("marginRight");
+                writer.WriteValue(value.Top);
             }
 
-            if (b.Width.HasValue)
+            if (value.Width.HasValue)
             {
-                a.WritePropertyName("marginBottom");
-                a.WriteValue(b.Width);
+                writer.WritePropertyName("marginBottom");
+                writer.WriteValue(value.Width);
             }
 
-            if (b.Height.HasValue)
+            if (value.Height.HasValue)
             {
-                a.WritePropertyName("marginLeft");
-                a.WriteValue(b.Height);
+                writer.WritePropertyName("marginLeft");
+                writer.WriteValue(value.Height);
             }
 
-            if (b.Caption != null)
+            if (value.Caption != null)
             {
-                a.WritePropertyName("buttonBackColor");
-                a.WriteValue(b.Caption);
+                writer.WritePropertyName("buttonBackColor");
+                writer.WriteValue(value.Caption);
             }
 
-            if (b.Prefix != null)
+            if (value.Prefix != null)
             {
-                a.WritePropertyName("padding");
-                a.WriteValue(b.Prefix);
+                writer.WritePropertyName("padding");
+                writer.WriteValue(value.Prefix);
             }
 
-            if (b.Suffix != null)
+            if (value.Suffix != null)
             {
-                a.WritePropertyName("selectedBackColor");
-                a.WriteValue(b.Suffix);
+                writer.WritePropertyName("selectedBackColor");
+                writer.WriteValue(value.Suffix);
             }
 
-            if (b.Format != null)
+            if (value.Format != null)
             {
-                a.WritePropertyName("selectedForeColor");
-                a.WriteValue(b.Format);
+                writer.WritePropertyName("selectedForeColor");
+                writer.WriteValue(value.Format);
             }
 
-            if (b.Level.HasValue)
+            if (value.Level.HasValue)
             {
-                a.WritePropertyName("selectionMode");
-                a.WriteValue(b.Level);
+                writer.WritePropertyName("selectionMode");
+                writer.WriteValue(value.Level);
             }
 
             // Written through WriteJsonTableData, so "caption" is either a serialized table or a
             // plain string.
-            if (b.Font != null)
+            if (value.Font != null)
             {
-                a.WritePropertyName("caption");
-                WriteJsonTableData(a, b.Font);
+                writer.WritePropertyName("caption");
+                WriteJsonTableData(writer, value.Font);
             }
 
-            if (b.Color != null)
+            if (value.Color != null)
             {
-                a.WritePropertyName("textTrue");
-                a.WriteValue(b.Color);
+                writer.WritePropertyName("textTrue");
+                writer.WriteValue(value.Color);
             }
 
-            if (b.Pattern != null)
+            if (value.Pattern != null)
             {
-                a.WritePropertyName("textIndeterminate");
-                a.WriteValue(b.Pattern);
+                writer.WritePropertyName("textIndeterminate");
+                writer.WriteValue(value.Pattern);
             }
 
-            if (b.Alignment != null)
+            if (value.Alignment != null)
             {
-                a.WritePropertyName("textFalse");
-                a.WriteValue(b.Alignment);
+                writer.WritePropertyName("textFalse");
+                writer.WriteValue(value.Alignment);
             }
 
-            if (b.Wrap.HasValue)
+            if (value.Wrap.HasValue)
             {
-                a.WritePropertyName("isThreeState");
-                a.WriteValue(b.Wrap);
+                writer.WritePropertyName("isThreeState");
+                writer.WriteValue(value.Wrap);
             }
 
-            if (b.MinValue.HasValue)
+            if (value.MinValue.HasValue)
             {
-                a.WritePropertyName("editorValueType");
-                a.WriteValue(b.MinValue);
+                writer.WritePropertyName("editorValueType");
+                writer.WriteValue(value.MinValue);
             }
 
-            if (b.MaxValue.HasValue)
+            if (value.MaxValue.HasValue)
             {
-                a.WritePropertyName("itemHeight");
-                a.WriteValue(b.MaxValue);
+                writer.WritePropertyName("itemHeight");
+                writer.WriteValue(value.MaxValue);
             }
 
-            if (b.Required.HasValue)
+            if (value.Required.HasValue)
             {
-                a.WritePropertyName("editable");
-                a.WriteValue(b.Required);
+                writer.WritePropertyName("editable");
+                writer.WriteValue(value.Required);
             }
 
-            if (b.Order.HasValue)
+            if (value.Order.HasValue)
             {
-                a.WritePropertyName("maxDropDownItems");
-                a.WriteValue(b.Order);
+                writer.WritePropertyName("maxDropDownItems");
+                writer.WriteValue(value.Order);
             }
 
-            if (b.Title != null)
+            if (value.Title != null)
             {
-                a.WritePropertyName("linkColor");
-                a.WriteValue(b.Title);
+                writer.WritePropertyName("linkColor");
+                writer.WriteValue(value.Title);
             }
 
-            if (b.Subtitle != null)
+            if (value.Subtitle != null)
             {
-                a.WritePropertyName("visitedLinkColor");
-                a.WriteValue(b.Subtitle);
+                writer.WritePropertyName("visitedLinkColor");
+                writer.WriteValue(value.Subtitle);
             }
 
-            if (b.Note != null)
+            if (value.Note != null)
             {
-                a.WritePropertyName("linkToolTip");
-                a.WriteValue(b.Note);
+                writer.WritePropertyName("linkToolTip");
+                writer.WriteValue(value.Note);
             }
 
-            if (b.Count.HasValue)
+            if (value.Count.HasValue)
             {
-                a.WritePropertyName("target");
-                a.WriteValue(b.Count);
+                writer.WritePropertyName("target");
+                writer.WriteValue(value.Count);
             }
 
-            if (b.Placeholder != null)
+            if (value.Placeholder != null)
             {
-                a.WritePropertyName("link");
-                a.WriteValue(b.Placeholder);
+                writer.WritePropertyName("link");
+                writer.WriteValue(value.Placeholder);
             }
 
-            if (b.Visible.HasValue)
+            if (value.Visible.HasValue)
             {
-                a.WritePropertyName("activeOnClick");
-                a.WriteValue(b.Visible);
+                writer.WritePropertyName("activeOnClick");
+                writer.WriteValue(value.Visible);
             }
 
-            if (b.Fill != null)
+            if (value.Fill != null)
             {
-                a.WritePropertyName("layout");
-                WriteTemplateLayout(a, b.Fill);
+                writer.WritePropertyName("layout");
+                WriteTemplateLayout(writer, value.Fill);
             }
 
-            if (b.NumberFormat != null)
+            if (value.NumberFormat != null)
             {
-                a.WritePropertyName("resolver");
-                WriteResolver(a, b.NumberFormat);
+                writer.WritePropertyName("resolver");
+                WriteResolver(writer, value.NumberFormat);
             }
 
             // This is the second resolver key. It is spelled differently from "resolver", and both
             // are written when both members are set.
-            if (b.DisplayFormat != null)
+            if (value.DisplayFormat != null)
             {
-                a.WritePropertyName("resolvor");
-                WriteResolver(a, b.DisplayFormat);
+                writer.WritePropertyName("resolvor");
+                WriteResolver(writer, value.DisplayFormat);
             }
 
-            if (b.IndentLevel.HasValue)
+            if (value.IndentLevel.HasValue)
             {
-                a.WritePropertyName("editorType");
-                a.WriteValue(b.IndentLevel);
+                writer.WritePropertyName("editorType");
+                writer.WriteValue(value.IndentLevel);
             }
 
-            if (b.Description != null)
+            if (value.Description != null)
             {
-                a.WritePropertyName("format");
-                a.WriteValue(b.Description);
+                writer.WritePropertyName("format");
+                writer.WriteValue(value.Description);
             }
 
-            if (b.Value != null)
+            if (value.Value != null)
             {
-                a.WritePropertyName("boxSize");
-                WriteDoubleOrText(a, b.Value);
+                writer.WritePropertyName("boxSize");
+                WriteDoubleOrText(writer, value.Value);
             }
 
-            if (b.Ordinal.HasValue)
+            if (value.Ordinal.HasValue)
             {
-                a.WritePropertyName("direction");
-                a.WriteValue(b.Ordinal);
+                writer.WritePropertyName("direction");
+                writer.WriteValue(value.Ordinal);
             }
 
-            if (b.Selected.HasValue)
+            if (value.Selected.HasValue)
             {
-                a.WritePropertyName("isFlowLayout");
-                a.WriteValue(b.Selected);
+                writer.WritePropertyName("isFlowLayout");
+                writer.WriteValue(value.Selected);
             }
 
-            if (b.Cells != null)
+            if (value.Cells != null)
             {
-                a.WritePropertyName("items");
-                WriteConditionalSpecList(a, b.Cells);
+                writer.WritePropertyName("items");
+                WriteConditionalSpecList(writer, value.Cells);
             }
 
-            if (b.Background != null)
+            if (value.Background != null)
             {
-                a.WritePropertyName("itemSpacing");
-                WriteItemSpacing(a, b.Background);
+                writer.WritePropertyName("itemSpacing");
+                WriteItemSpacing(writer, value.Background);
             }
 
-            if (b.X.HasValue)
+            if (value.X.HasValue)
             {
-                a.WritePropertyName("maxColumnCount");
-                a.WriteValue(b.X);
+                writer.WritePropertyName("maxColumnCount");
+                writer.WriteValue(value.X);
             }
 
-            if (b.Y.HasValue)
+            if (value.Y.HasValue)
             {
-                a.WritePropertyName("maxRowCount");
-                a.WriteValue(b.Y);
+                writer.WritePropertyName("maxRowCount");
+                writer.WriteValue(value.Y);
             }
 
-            if (b.Tooltip != null)
+            if (value.Tooltip != null)
             {
-                a.WritePropertyName("text");
-                a.WriteValue(b.Tooltip);
+                writer.WritePropertyName("text");
+                writer.WriteValue(value.Tooltip);
             }
 
-            if (b.Index.HasValue)
+            if (value.Index.HasValue)
             {
-                a.WritePropertyName("textAlign");
-                a.WriteValue(b.Index);
+                writer.WritePropertyName("textAlign");
+                writer.WriteValue(value.Index);
             }
 
-            if (b.Identifier != null)
+            if (value.Identifier != null)
             {
-                a.WritePropertyName("typeName");
-                a.WriteValue(b.Identifier);
+                writer.WritePropertyName("typeName");
+                writer.WriteValue(value.Identifier);
             }
 
-            if (b.Hidden.HasValue)
+            if (value.Hidden.HasValue)
             {
-                a.WritePropertyName("allowFloat");
-                a.WriteValue(b.Hidden);
+                writer.WritePropertyName("allowFloat");
+                writer.WriteValue(value.Hidden);
             }
 
-            if (b.Protected.HasValue)
+            if (value.Protected.HasValue)
             {
-                a.WritePropertyName("forStartDate");
-                a.WriteValue(b.Protected);
+                writer.WritePropertyName("forStartDate");
+                writer.WriteValue(value.Protected);
             }
 
             // The five text style members map to left, top, right, bottom and inside keys. The
             // order of the border members does not follow the order of the keys.
-            if (b.BorderLeft != null)
+            if (value.BorderLeft != null)
             {
-                a.WritePropertyName("leftTextStyle");
-                WriteTextStyle(a, b.BorderLeft);
+                writer.WritePropertyName("leftTextStyle");
+                WriteTextStyle(writer, value.BorderLeft);
             }
 
-            if (b.BorderRight != null)
+            if (value.BorderRight != null)
             {
-                a.WritePropertyName("topTextStyle");
-                WriteTextStyle(a, b.BorderRight);
+                writer.WritePropertyName("topTextStyle");
+                WriteTextStyle(writer, value.BorderRight);
             }
 
-            if (b.BorderTop != null)
+            if (value.BorderTop != null)
             {
-                a.WritePropertyName("rightTextStyle");
-                WriteTextStyle(a, b.BorderTop);
+                writer.WritePropertyName("rightTextStyle");
+                WriteTextStyle(writer, value.BorderTop);
             }
 
-            if (b.BorderBottom != null)
+            if (value.BorderBottom != null)
             {
-                a.WritePropertyName("bottomTextStyle");
-                WriteTextStyle(a, b.BorderBottom);
+                writer.WritePropertyName("bottomTextStyle");
+                WriteTextStyle(writer, value.BorderBottom);
             }
 
-            if (b.BorderDiagonal != null)
+            if (value.BorderDiagonal != null)
             {
-                a.WritePropertyName("insideTextStyle");
-                WriteTextStyle(a, b.BorderDiagonal);
+                writer.WritePropertyName("insideTextStyle");
+                WriteTextStyle(writer, value.BorderDiagonal);
             }
 
-            if (b.DiagonalUp.HasValue)
+            if (value.DiagonalUp.HasValue)
             {
-                a.WritePropertyName("showDefaultTips");
-                a.WriteValue(b.DiagonalUp);
+                writer.WritePropertyName("showDefaultTips");
+                writer.WriteValue(value.DiagonalUp);
             }
 
-            if (b.DiagonalDown.HasValue)
+            if (value.DiagonalDown.HasValue)
             {
-                a.WritePropertyName("allowMoveOrResizeTask");
-                a.WriteValue(b.DiagonalDown);
+                writer.WritePropertyName("allowMoveOrResizeTask");
+                writer.WriteValue(value.DiagonalDown);
             }
 
-            if (b.Outline.HasValue)
+            if (value.Outline.HasValue)
             {
-                a.WritePropertyName("allowLinkTask");
-                a.WriteValue(b.Outline);
+                writer.WritePropertyName("allowLinkTask");
+                writer.WriteValue(value.Outline);
             }
 
-            if (b.Shadow.HasValue)
+            if (value.Shadow.HasValue)
             {
-                a.WritePropertyName("allowChangeProgress");
-                a.WriteValue(b.Shadow);
+                writer.WritePropertyName("allowChangeProgress");
+                writer.WriteValue(value.Shadow);
             }
 
-            if (b.Hyperlink.HasValue)
+            if (value.Hyperlink.HasValue)
             {
-                a.WritePropertyName("allowDragNewTask");
-                a.WriteValue(b.Hyperlink);
+                writer.WritePropertyName("allowDragNewTask");
+                writer.WriteValue(value.Hyperlink);
             }
 
-            if (b.BorderColor != null)
+            if (value.BorderColor != null)
             {
-                a.WritePropertyName("backColor");
-                a.WriteValue(b.BorderColor);
+                writer.WritePropertyName("backColor");
+                writer.WriteValue(value.BorderColor);
             }
 
-            if (b.OuterLeft != null)
+            if (value.OuterLeft != null)
             {
-                a.WritePropertyName("topTierTextStyle");
-                WriteTextStyle(a, b.OuterLeft);
+                writer.WritePropertyName("topTierTextStyle");
+                WriteTextStyle(writer, value.OuterLeft);
             }
 
-            if (b.OuterRight != null)
+            if (value.OuterRight != null)
             {
-                a.WritePropertyName("middleTierTextStyle");
-                WriteTextStyle(a, b.OuterRight);
+                writer.WritePropertyName("middleTierTextStyle");
+                WriteTextStyle(writer, value.OuterRight);
             }
 
-            if (b.OuterTop != null)
+            if (value.OuterTop != null)
             {
-                a.WritePropertyName("bottomTierTextStyle");
-                WriteTextStyle(a, b.OuterTop);
+                writer.WritePropertyName("bottomTierTextStyle");
+                WriteTextStyle(writer, value.OuterTop);
             }
 
-            if (b.ShowBorders.HasValue)
+            if (value.ShowBorders.HasValue)
             {
-                a.WritePropertyName("allowDragScroll");
-                a.WriteValue(b.ShowBorders);
+                writer.WritePropertyName("allowDragScroll");
+                writer.WriteValue(value.ShowBorders);
             }
 
-            if (b.Rotation.HasValue)
+            if (value.Rotation.HasValue)
             {
-                a.WritePropertyName("maxSize");
-                a.WriteValue(b.Rotation);
+                writer.WritePropertyName("maxSize");
+                writer.WriteValue(value.Rotation);
             }
 
-            if (b.TextAlignment != null)
+            if (value.TextAlignment != null)
             {
-                a.WritePropertyName("accept");
-                a.WriteValue(b.TextAlignment);
+                writer.WritePropertyName("accept");
+                writer.WriteValue(value.TextAlignment);
             }
 
-            if (b.Justify.HasValue)
+            if (value.Justify.HasValue)
             {
-                a.WritePropertyName("isPreviewEnabled");
-                a.WriteValue(b.Justify);
+                writer.WritePropertyName("isPreviewEnabled");
+                writer.WriteValue(value.Justify);
             }
 
-            if (b.WrapText.HasValue)
+            if (value.WrapText.HasValue)
             {
-                a.WritePropertyName("isDownloadEnabled");
-                a.WriteValue(b.WrapText);
+                writer.WritePropertyName("isDownloadEnabled");
+                writer.WriteValue(value.WrapText);
             }
 
-            if (b.ShrinkToFit.HasValue)
+            if (value.ShrinkToFit.HasValue)
             {
-                a.WritePropertyName("isClearEnabled");
-                a.WriteValue(b.ShrinkToFit);
+                writer.WritePropertyName("isClearEnabled");
+                writer.WriteValue(value.ShrinkToFit);
             }
 
-            if (b.Orientation != null)
+            if (value.Orientation != null)
             {
-                a.WritePropertyName("valuePath");
-                a.WriteValue(b.Orientation);
+                writer.WritePropertyName("valuePath");
+                writer.WriteValue(value.Orientation);
             }
 
             // Extra properties are appended after all fixed keys. A name that repeats a fixed key
             // is written a second time in the same object.
-            if (b.Extras != null)
+            if (value.Extras != null)
             {
-                foreach (Newtonsoft.Json.Linq.JProperty property in b.Extras.Properties())
+                foreach (Newtonsoft.Json.Linq.JProperty property in value.Extras.Properties())
                 {
-                    a.WritePropertyName(property.Name);
-                    property.Value.WriteTo(a);
+                    writer.WritePropertyName(property.Name);
+                    property.Value.WriteTo(writer);
                 }
             }
 
-            a.WriteEndObject();
+            writer.WriteEndObject();
         }
 
 
         /// <summary>
         /// Image size as {width, height}.
         /// </summary>
-        private static void WriteImageSize(Newtonsoft.Json.JsonWriter a,
-            GrapeCity.Documents.Excel.AutoIo.Styles.PointPair b)
+        private static void WriteImageSize(Newtonsoft.Json.JsonWriter writer,
+            GrapeCity.Documents.Excel.AutoIo.Styles.PointPair value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            a.WriteStartObject();
-            if (b.Horizontal.HasValue)
+            writer.WriteStartObject();
+            if (value.Horizontal.HasValue)
             {
-                a.WritePropertyName("width");
-                a.WriteValue(b.Horizontal);
+                writer.WritePropertyName("width");
+                writer.WriteValue(value.Horizontal);
             }
 
-            if (b.Vertical.HasValue)
+            if (value.Vertical.HasValue)
             {
-                a.WritePropertyName("height");
-                a.WriteValue(b.Vertical);
+                writer.WritePropertyName("height");
+                writer.WriteValue(value.Vertical);
             }
 
-            a.WriteEndObject();
+            writer.WriteEndObject();
         }
 
 
@@ -1937,101 +1937,101 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Options for one cell button. It shares its key set and order with the first part of
         /// WriteCombinedStyle.
         /// </summary>
-        public static void WriteButtonOptions(Newtonsoft.Json.JsonWriter a,
-            GrapeCity.Documents.Excel.AutoIo.Styles.CellStyleData b)
+        public static void WriteButtonOptions(Newtonsoft.Json.JsonWriter writer,
+            GrapeCity.Documents.Excel.AutoIo.Styles.CellStyleData value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            a.WriteStartObject();
-            if (b.FontName != null)
+            writer.WriteStartObject();
+            if (value.FontName != null)
             {
-                a.WritePropertyName("buttonBackColor");
-                a.WriteValue(b.FontName);
+                writer.WritePropertyName("buttonBackColor");
+                writer.WriteValue(value.FontName);
             }
 
-            if (b.FontColor != null)
+            if (value.FontColor != null)
             {
-                a.WritePropertyName("caption");
-                a.WriteValue(b.FontColor);
+                writer.WritePropertyName("caption");
+                writer.WriteValue(value.FontColor);
             }
 
-            if (b.FontFamily != null)
+            if (value.FontFamily != null)
             {
-                a.WritePropertyName("command");
-                a.WriteValue(b.FontFamily);
+                writer.WritePropertyName("command");
+                writer.WriteValue(value.FontFamily);
             }
 
-            if (b.FontSize.HasValue)
+            if (value.FontSize.HasValue)
             {
-                a.WritePropertyName("captionAlign");
-                a.WriteValue(b.FontSize);
+                writer.WritePropertyName("captionAlign");
+                writer.WriteValue(value.FontSize);
             }
 
-            if (b.IsBold.HasValue)
+            if (value.IsBold.HasValue)
             {
-                a.WritePropertyName("enabled");
-                a.WriteValue(b.IsBold);
+                writer.WritePropertyName("enabled");
+                writer.WriteValue(value.IsBold);
             }
 
-            if (b.Pattern != null)
+            if (value.Pattern != null)
             {
-                a.WritePropertyName("hoverBackColor");
-                a.WriteValue(b.Pattern);
+                writer.WritePropertyName("hoverBackColor");
+                writer.WriteValue(value.Pattern);
             }
 
-            if (b.Fill != null)
+            if (value.Fill != null)
             {
-                a.WritePropertyName("imageSize");
-                WriteImageSize(a, b.Fill);
+                writer.WritePropertyName("imageSize");
+                WriteImageSize(writer, value.Fill);
             }
 
-            if (b.IndentLevel.HasValue)
+            if (value.IndentLevel.HasValue)
             {
-                a.WritePropertyName("imageType");
-                a.WriteValue(b.IndentLevel);
+                writer.WritePropertyName("imageType");
+                writer.WriteValue(value.IndentLevel);
             }
 
-            if (b.NumberFormat != null)
+            if (value.NumberFormat != null)
             {
-                a.WritePropertyName("imageSrc");
-                a.WriteValue(b.NumberFormat);
+                writer.WritePropertyName("imageSrc");
+                writer.WriteValue(value.NumberFormat);
             }
 
-            if (b.Rotation.HasValue)
+            if (value.Rotation.HasValue)
             {
-                a.WritePropertyName("position");
-                a.WriteValue(b.Rotation);
+                writer.WritePropertyName("position");
+                writer.WriteValue(value.Rotation);
             }
 
-            if (b.WrapText.HasValue)
+            if (value.WrapText.HasValue)
             {
-                a.WritePropertyName("useButtonStyle");
-                a.WriteValue(b.WrapText);
+                writer.WritePropertyName("useButtonStyle");
+                writer.WriteValue(value.WrapText);
             }
 
-            if (b.BorderWeight.HasValue)
+            if (value.BorderWeight.HasValue)
             {
-                a.WritePropertyName("visibility");
-                a.WriteValue(b.BorderWeight);
+                writer.WritePropertyName("visibility");
+                writer.WriteValue(value.BorderWeight);
             }
 
-            if (b.Opacity.HasValue)
+            if (value.Opacity.HasValue)
             {
-                a.WritePropertyName("width");
-                a.WriteValue(b.Opacity);
+                writer.WritePropertyName("width");
+                writer.WriteValue(value.Opacity);
             }
 
-            if (b.IsItalic.HasValue)
+            if (value.IsItalic.HasValue)
             {
-                a.WritePropertyName("hasOverLay");
-                a.WriteValue(b.IsItalic);
+                writer.WritePropertyName("hasOverLay");
+                writer.WriteValue(value.IsItalic);
             }
 
-            a.WriteEndObject();
+            writer.WriteEndObject();
         }
 
 
@@ -2039,150 +2039,150 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Extended style that combines mask keys, icon keys and the
         /// formatCached/cultureName/typeName trio, followed by the Extra properties.
         /// </summary>
-        private static void WriteExtendedStyle(Newtonsoft.Json.JsonWriter a,
-            GrapeCity.Documents.Excel.AutoIo.Styles.ExtendedStyle b)
+        private static void WriteExtendedStyle(Newtonsoft.Json.JsonWriter writer,
+            GrapeCity.Documents.Excel.AutoIo.Styles.ExtendedStyle value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            a.WriteStartObject();
-            if (b.Caption != null)
+            writer.WriteStartObject();
+            if (value.Caption != null)
             {
-                a.WritePropertyName("pattern");
-                a.WriteValue(b.Caption);
+                writer.WritePropertyName("pattern");
+                writer.WriteValue(value.Caption);
             }
 
-            if (b.Tooltip != null)
+            if (value.Tooltip != null)
             {
-                a.WritePropertyName("placeholder");
-                a.WriteValue(b.Tooltip);
+                writer.WritePropertyName("placeholder");
+                writer.WriteValue(value.Tooltip);
             }
 
-            if (b.Visible.HasValue)
+            if (value.Visible.HasValue)
             {
-                a.WritePropertyName("excludeLiteral");
-                a.WriteValue(b.Visible);
+                writer.WritePropertyName("excludeLiteral");
+                writer.WriteValue(value.Visible);
             }
 
-            if (b.Enabled.HasValue)
+            if (value.Enabled.HasValue)
             {
-                a.WritePropertyName("excludePlaceholder");
-                a.WriteValue(b.Enabled);
+                writer.WritePropertyName("excludePlaceholder");
+                writer.WriteValue(value.Enabled);
             }
 
-            if (b.FontSetting != null)
+            if (value.FontSetting != null)
             {
-                a.WritePropertyName("cornerFold");
-                WriteCornerFold(a, b.FontSetting);
+                writer.WritePropertyName("cornerFold");
+                WriteCornerFold(writer, value.FontSetting);
             }
 
-            if (b.Items != null)
+            if (value.Items != null)
             {
-                a.WritePropertyName("icons");
-                WriteIconList(a, b.Items);
+                writer.WritePropertyName("icons");
+                WriteIconList(writer, value.Items);
             }
 
-            if (b.Name != null)
+            if (value.Name != null)
             {
-                a.WritePropertyName("formatCached");
-                a.WriteValue(b.Name);
+                writer.WritePropertyName("formatCached");
+                writer.WriteValue(value.Name);
             }
 
-            if (b.Type != null)
+            if (value.Type != null)
             {
-                a.WritePropertyName("cultureName");
-                a.WriteValue(b.Type);
+                writer.WritePropertyName("cultureName");
+                writer.WriteValue(value.Type);
             }
 
-            if (b.Version != null)
+            if (value.Version != null)
             {
-                a.WritePropertyName("typeName");
-                a.WriteValue(b.Version);
+                writer.WritePropertyName("typeName");
+                writer.WriteValue(value.Version);
             }
 
-            if (b.Extra != null)
+            if (value.Extra != null)
             {
-                foreach (Newtonsoft.Json.Linq.JProperty property in b.Extra.Properties())
+                foreach (Newtonsoft.Json.Linq.JProperty property in value.Extra.Properties())
                 {
-                    a.WritePropertyName(property.Name);
-                    property.Value.WriteTo(a);
+                    writer.WritePropertyName(property.Name);
+                    property.Value.WriteTo(writer);
                 }
             }
 
-            a.WriteEndObject();
+            writer.WriteEndObject();
         }
 
 
         /// <summary>
         /// Mask options as {pattern, placeholder, excludeLiteral, excludePlaceholder}.
         /// </summary>
-        public static void WriteMaskOptions(Newtonsoft.Json.JsonWriter a,
-            GrapeCity.Documents.Excel.AutoIo.Styles.StyleFlags b)
+        public static void WriteMaskOptions(Newtonsoft.Json.JsonWriter writer,
+            GrapeCity.Documents.Excel.AutoIo.Styles.StyleFlags value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            a.WriteStartObject();
-            if (b.FillColor != null)
+            writer.WriteStartObject();
+            if (value.FillColor != null)
             {
-                a.WritePropertyName("pattern");
-                a.WriteValue(b.FillColor);
+                writer.WritePropertyName("pattern");
+                writer.WriteValue(value.FillColor);
             }
 
-            if (b.PatternColor != null)
+            if (value.PatternColor != null)
             {
-                a.WritePropertyName("placeholder");
-                a.WriteValue(b.PatternColor);
+                writer.WritePropertyName("placeholder");
+                writer.WriteValue(value.PatternColor);
             }
 
-            if (b.IsEnabled.HasValue)
+            if (value.IsEnabled.HasValue)
             {
-                a.WritePropertyName("excludeLiteral");
-                a.WriteValue(b.IsEnabled);
+                writer.WritePropertyName("excludeLiteral");
+                writer.WriteValue(value.IsEnabled);
             }
 
-            if (b.IsHidden.HasValue)
+            if (value.IsHidden.HasValue)
             {
-                a.WritePropertyName("excludePlaceholder");
-                a.WriteValue(b.IsHidden);
+                writer.WritePropertyName("excludePlaceholder");
+                writer.WriteValue(value.IsHidden);
             }
 
-            a.WriteEndObject();
+            writer.WriteEndObject();
         }
 
 
         /// <summary>
         /// Icon decoration as {cornerFold, icons}.
         /// </summary>
-        public static void WriteIconOptions(Newtonsoft.Json.JsonWriter a,
-            GrapeCity.Documents.Excel.AutoIo.Styles.StyleRule b)
+        public static void WriteIconOptions(Newtonsoft.Json.JsonWriter writer,
+            GrapeCity.Documents.Excel.AutoIo.Styles.StyleRule value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            a.WriteStartObject();
-            if (b.Border != null)
+            writer.WriteStartObject();
+            if (value.Border != null)
             {
-                a.WritePropertyName("cornerFold");
-                WriteCornerFold(a, b.Border);
+                writer.WritePropertyName("cornerFold");
+                WriteCornerFold(writer, value.Border);
             }
 
-            if (b.Borders != null)
+            if (value.Borders != null)
             {
-                a.WritePropertyName("icons");
-                WriteIconList(a, b.Borders);
+                writer.WritePropertyName("icons");
+                WriteIconList(writer, value.Borders);
             }
 
-            a.WriteEndObject();
+            writer.WriteEndObject();
         }
 
 
@@ -2190,111 +2190,111 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// One icon: src, width, height, position. Minimum becomes width and Maximum becomes
         /// height.
         /// </summary>
-        private static void WriteIcon(Newtonsoft.Json.JsonWriter a,
-            GrapeCity.Documents.Excel.AutoIo.Styles.RangeEntry b)
+        private static void WriteIcon(Newtonsoft.Json.JsonWriter writer,
+            GrapeCity.Documents.Excel.AutoIo.Styles.RangeEntry value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            a.WriteStartObject();
-            if (b.Label != null)
+            writer.WriteStartObject();
+            if (value.Label != null)
             {
-                a.WritePropertyName("src");
-                a.WriteValue(b.Label);
+                writer.WritePropertyName("src");
+                writer.WriteValue(value.Label);
             }
 
-            if (b.Minimum.HasValue)
+            if (value.Minimum.HasValue)
             {
-                a.WritePropertyName("width");
-                a.WriteValue(b.Minimum);
+                writer.WritePropertyName("width");
+                writer.WriteValue(value.Minimum);
             }
 
-            if (b.Maximum.HasValue)
+            if (value.Maximum.HasValue)
             {
-                a.WritePropertyName("height");
-                a.WriteValue(b.Maximum);
+                writer.WritePropertyName("height");
+                writer.WriteValue(value.Maximum);
             }
 
-            if (b.Order.HasValue)
+            if (value.Order.HasValue)
             {
-                a.WritePropertyName("position");
-                a.WriteValue(b.Order);
+                writer.WritePropertyName("position");
+                writer.WriteValue(value.Order);
             }
 
-            a.WriteEndObject();
+            writer.WriteEndObject();
         }
 
 
         /// <summary>
         /// Corner fold as {size, color, position}.
         /// </summary>
-        private static void WriteCornerFold(Newtonsoft.Json.JsonWriter a,
-            GrapeCity.Documents.Excel.AutoIo.Styles.StyleKey b)
+        private static void WriteCornerFold(Newtonsoft.Json.JsonWriter writer,
+            GrapeCity.Documents.Excel.AutoIo.Styles.StyleKey value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            a.WriteStartObject();
-            if (b.Size.HasValue)
+            writer.WriteStartObject();
+            if (value.Size.HasValue)
             {
-                a.WritePropertyName("size");
-                a.WriteValue(b.Size);
+                writer.WritePropertyName("size");
+                writer.WriteValue(value.Size);
             }
 
-            if (b.Name != null)
+            if (value.Name != null)
             {
-                a.WritePropertyName("color");
-                a.WriteValue(b.Name);
+                writer.WritePropertyName("color");
+                writer.WriteValue(value.Name);
             }
 
-            if (b.Weight.HasValue)
+            if (value.Weight.HasValue)
             {
-                a.WritePropertyName("position");
-                a.WriteValue(b.Weight);
+                writer.WritePropertyName("position");
+                writer.WriteValue(value.Weight);
             }
 
-            a.WriteEndObject();
+            writer.WriteEndObject();
         }
 
 
         /// <summary>
         /// One drop-down command: type, submitCommand, and a nested "option" object.
         /// </summary>
-        public static void WriteCommandOptions(Newtonsoft.Json.JsonWriter a,
-            GrapeCity.Documents.Excel.AutoIo.Styles.StyleEntry2 b)
+        public static void WriteCommandOptions(Newtonsoft.Json.JsonWriter writer,
+            GrapeCity.Documents.Excel.AutoIo.Styles.StyleEntry2 value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            a.WriteStartObject();
-            if (b.Indent.HasValue)
+            writer.WriteStartObject();
+            if (value.Indent.HasValue)
             {
-                a.WritePropertyName("type");
-                a.WriteValue(b.Indent);
+                writer.WritePropertyName("type");
+                writer.WriteValue(value.Indent);
             }
 
-            if (b.Text != null)
+            if (value.Text != null)
             {
-                a.WritePropertyName("submitCommand");
-                a.WriteValue(b.Text);
+                writer.WritePropertyName("submitCommand");
+                writer.WriteValue(value.Text);
             }
 
-            if (b.Alignment != null)
+            if (value.Alignment != null)
             {
-                a.WritePropertyName("option");
-                WriteDropDownOption(a, b.Alignment);
+                writer.WritePropertyName("option");
+                WriteDropDownOption(writer, value.Alignment);
             }
 
-            a.WriteEndObject();
+            writer.WriteEndObject();
         }
 
 
@@ -2302,375 +2302,375 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Drop-down option. It covers colour pickers, date and time pickers, sliders, lists, data
         /// binding and masks in one object. Only the members that are set are written.
         /// </summary>
-        private static void WriteDropDownOption(Newtonsoft.Json.JsonWriter a,
-            GrapeCity.Documents.Excel.AutoIo.Styles.CellStyleData2 b)
+        private static void WriteDropDownOption(Newtonsoft.Json.JsonWriter writer,
+            GrapeCity.Documents.Excel.AutoIo.Styles.CellStyleData2 value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            a.WriteStartObject();
-            if (b.FontSize.HasValue)
+            writer.WriteStartObject();
+            if (value.FontSize.HasValue)
             {
-                a.WritePropertyName("colorBlockSize");
-                a.WriteValue(b.FontSize);
+                writer.WritePropertyName("colorBlockSize");
+                writer.WriteValue(value.FontSize);
             }
 
-            if (b.TabStops != null)
+            if (value.TabStops != null)
             {
-                a.WritePropertyName("groups");
-                WriteColorGroups(a, b.TabStops);
+                writer.WritePropertyName("groups");
+                WriteColorGroups(writer, value.TabStops);
             }
 
-            if (b.Italic.HasValue)
+            if (value.Italic.HasValue)
             {
-                a.WritePropertyName("showTime");
-                a.WriteValue(b.Italic);
+                writer.WritePropertyName("showTime");
+                writer.WriteValue(value.Italic);
             }
 
-            if (b.HorizontalAlignment.HasValue)
+            if (value.HorizontalAlignment.HasValue)
             {
-                a.WritePropertyName("calendarPage");
+                writer.WritePropertyName("calendarPage");
                 // Converted back to the DatePart enum before writing.
-                a.WriteValue(ValueConverter<int?, DatePart?, NullableEnumConverter<
-                    DatePart>>.Instance.ConvertBack(b.HorizontalAlignment));
+                writer.WriteValue(ValueConverter<int?, DatePart?, NullableEnumConverter<
+                    DatePart>>.Instance.ConvertBack(value.HorizontalAlignment));
             }
 
-            if (b.VerticalAlignment.HasValue)
+            if (value.VerticalAlignment.HasValue)
             {
-                a.WritePropertyName("startDay");
+                writer.WritePropertyName("startDay");
                 // Converted back to the WeekStartDay enum before writing.
-                a.WriteValue(ValueConverter<int?, WeekStartDay?, NullableEnumConverter<
-                    WeekStartDay>>.Instance.ConvertBack(b.VerticalAlignment));
+                writer.WriteValue(ValueConverter<int?, WeekStartDay?, NullableEnumConverter<
+                    WeekStartDay>>.Instance.ConvertBack(value.VerticalAlignment));
             }
 
-            if (b.LeftBorder != null)
+            if (value.LeftBorder != null)
             {
-                a.WritePropertyName("max");
+                writer.WritePropertyName("max");
                 // "max", "min" and "step" each go through WriteStyleSize, so each is either a
                 // number or a time object.
-                WriteStyleSize(a, b.LeftBorder);
+                WriteStyleSize(writer, value.LeftBorder);
             }
 
-            if (b.RightBorder != null)
+            if (value.RightBorder != null)
             {
-                a.WritePropertyName("min");
-                WriteStyleSize(a, b.RightBorder);
+                writer.WritePropertyName("min");
+                WriteStyleSize(writer, value.RightBorder);
             }
 
-            if (b.TopBorder != null)
+            if (value.TopBorder != null)
             {
-                a.WritePropertyName("step");
-                WriteStyleSize(a, b.TopBorder);
+                writer.WritePropertyName("step");
+                WriteStyleSize(writer, value.TopBorder);
             }
 
-            if (b.NumberFormat != null)
+            if (value.NumberFormat != null)
             {
-                a.WritePropertyName("formatString");
-                a.WriteValue(b.NumberFormat);
+                writer.WritePropertyName("formatString");
+                writer.WriteValue(value.NumberFormat);
             }
 
-            if (b.Rotation.HasValue)
+            if (value.Rotation.HasValue)
             {
-                a.WritePropertyName("height");
-                a.WriteValue(b.Rotation);
+                writer.WritePropertyName("height");
+                writer.WriteValue(value.Rotation);
             }
 
-            if (b.MarginLeft.HasValue)
+            if (value.MarginLeft.HasValue)
             {
-                a.WritePropertyName("startYear");
-                a.WriteValue(b.MarginLeft);
+                writer.WritePropertyName("startYear");
+                writer.WriteValue(value.MarginLeft);
             }
 
-            if (b.MarginRight.HasValue)
+            if (value.MarginRight.HasValue)
             {
-                a.WritePropertyName("stopYear");
-                a.WriteValue(b.MarginRight);
+                writer.WritePropertyName("stopYear");
+                writer.WriteValue(value.MarginRight);
             }
 
-            if (b.Prefix != null)
+            if (value.Prefix != null)
             {
-                a.WritePropertyName("text");
-                a.WriteValue(b.Prefix);
+                writer.WritePropertyName("text");
+                writer.WriteValue(value.Prefix);
             }
 
-            if (b.Color != null)
+            if (value.Color != null)
             {
-                a.WritePropertyName("layout");
-                WriteItemLayout(a, b.Color);
+                writer.WritePropertyName("layout");
+                WriteItemLayout(writer, value.Color);
             }
 
-            if (b.Locked.HasValue)
+            if (value.Locked.HasValue)
             {
-                a.WritePropertyName("multiSelect");
-                a.WriteValue(b.Locked);
+                writer.WritePropertyName("multiSelect");
+                writer.WriteValue(value.Locked);
             }
 
-            if (b.Wrap.HasValue)
+            if (value.Wrap.HasValue)
             {
-                a.WritePropertyName("valueType");
+                writer.WritePropertyName("valueType");
                 // Converted back to JsonValueKind before writing.
-                a.WriteValue(ValueConverter<int?, GrapeCity.Documents.Excel.AutoIo.Styles.JsonValueKind?, NullableEnumConverter<
-                    GrapeCity.Documents.Excel.AutoIo.Styles.JsonValueKind>>.Instance.ConvertBack(b.Wrap));
+                writer.WriteValue(ValueConverter<int?, GrapeCity.Documents.Excel.AutoIo.Styles.JsonValueKind?, NullableEnumConverter<
+                    GrapeCity.Documents.Excel.AutoIo.Styles.JsonValueKind>>.Instance.ConvertBack(value.Wrap));
             }
 
-            if (b.Merged.HasValue)
+            if (value.Merged.HasValue)
             {
-                a.WritePropertyName("scaleVisible");
-                a.WriteValue(b.Merged);
+                writer.WritePropertyName("scaleVisible");
+                writer.WriteValue(value.Merged);
             }
 
-            if (b.Shrink.HasValue)
+            if (value.Shrink.HasValue)
             {
-                a.WritePropertyName("tooltipVisible");
-                a.WriteValue(b.Shrink);
+                writer.WritePropertyName("tooltipVisible");
+                writer.WriteValue(value.Shrink);
             }
 
-            if (b.Indentation.HasValue)
+            if (value.Indentation.HasValue)
             {
-                a.WritePropertyName("width");
-                a.WriteValue(b.Indentation);
+                writer.WritePropertyName("width");
+                writer.WriteValue(value.Indentation);
             }
 
-            if (b.Direction.HasValue)
+            if (value.Direction.HasValue)
             {
-                a.WritePropertyName("direction");
+                writer.WritePropertyName("direction");
                 // Converted back to CellTypeDirection. The other "direction" keys in this file
                 // write raw numbers instead.
-                a.WriteValue(ValueConverter<int?, CellTypeDirection?, NullableEnumConverter<CellTypeDirection>>.Instance.ConvertBack(b.Direction));
+                writer.WriteValue(ValueConverter<int?, CellTypeDirection?, NullableEnumConverter<CellTypeDirection>>.Instance.ConvertBack(value.Direction));
             }
 
-            if (b.Conditions != null)
+            if (value.Conditions != null)
             {
-                a.WritePropertyName("marks");
-                WriteDoubleOrTextList(a, b.Conditions);
+                writer.WritePropertyName("marks");
+                WriteDoubleOrTextList(writer, value.Conditions);
             }
 
-            if (b.Fragments != null)
+            if (value.Fragments != null)
             {
-                a.WritePropertyName("items");
-                WriteNestedListItems(a, b.Fragments);
+                writer.WritePropertyName("items");
+                WriteNestedListItems(writer, value.Fragments);
             }
 
-            if (b.Drawing != null)
+            if (value.Drawing != null)
             {
-                a.WritePropertyName("dataSource");
+                writer.WritePropertyName("dataSource");
                 // WriteStyleValueSet writes a string, an arbitrary serialized value or a table
                 // object, whichever is set first.
-                WriteStyleValueSet(a, b.Drawing);
+                WriteStyleValueSet(writer, value.Drawing);
             }
 
-            if (b.Images != null)
+            if (value.Images != null)
             {
-                a.WritePropertyName("bindingInfos");
-                WriteBindingInfos(a, b.Images);
+                writer.WritePropertyName("bindingInfos");
+                WriteBindingInfos(writer, value.Images);
             }
 
-            if (b.Hyperlink != null)
+            if (value.Hyperlink != null)
             {
-                a.WritePropertyName("key");
-                a.WriteValue(b.Hyperlink);
+                writer.WritePropertyName("key");
+                writer.WriteValue(value.Hyperlink);
             }
 
-            if (b.OutlineLevel.HasValue)
+            if (value.OutlineLevel.HasValue)
             {
-                a.WritePropertyName("dropDownDirection");
-                a.WriteValue(b.OutlineLevel);
+                writer.WritePropertyName("dropDownDirection");
+                writer.WriteValue(value.OutlineLevel);
             }
 
-            if (b.RowSpan.HasValue)
+            if (value.RowSpan.HasValue)
             {
-                a.WritePropertyName("dropDownAlignment");
-                a.WriteValue(b.RowSpan);
+                writer.WritePropertyName("dropDownAlignment");
+                writer.WriteValue(value.RowSpan);
             }
 
-            if (b.IsHidden.HasValue)
+            if (value.IsHidden.HasValue)
             {
-                a.WritePropertyName("textEllipsis");
-                a.WriteValue(b.IsHidden);
+                writer.WritePropertyName("textEllipsis");
+                writer.WriteValue(value.IsHidden);
             }
 
-            if (b.Bold.HasValue)
+            if (value.Bold.HasValue)
             {
-                a.WritePropertyName("showDateRange");
-                a.WriteValue(b.Bold);
+                writer.WritePropertyName("showDateRange");
+                writer.WriteValue(value.Bold);
             }
 
-            if (b.Underline.HasValue)
+            if (value.Underline.HasValue)
             {
-                a.WritePropertyName("showBuiltInDateRange");
-                a.WriteValue(b.Underline);
+                writer.WritePropertyName("showBuiltInDateRange");
+                writer.WriteValue(value.Underline);
             }
 
-            if (b.Extras != null)
+            if (value.Extras != null)
             {
-                a.WritePropertyName("masks");
+                writer.WritePropertyName("masks");
                 // Each mask entry is written through WriteEmptyOptions, so every non-null element
                 // appears as {}.
-                WriteEmptyOptionsList(a, b.Extras);
+                WriteEmptyOptionsList(writer, value.Extras);
             }
 
-            if (b.Wrapped.HasValue)
+            if (value.Wrapped.HasValue)
             {
-                a.WritePropertyName("showNumberRange");
-                a.WriteValue(b.Wrapped);
+                writer.WritePropertyName("showNumberRange");
+                writer.WriteValue(value.Wrapped);
             }
 
-            if (b.Comment != null)
+            if (value.Comment != null)
             {
-                a.WritePropertyName("valuePath");
-                a.WriteValue(b.Comment);
+                writer.WritePropertyName("valuePath");
+                writer.WriteValue(value.Comment);
             }
 
-            a.WriteEndObject();
+            writer.WriteEndObject();
         }
 
 
         /// <summary>
         /// Nested list item. It writes "transitions" first, then the same keys as WriteListItem.
         /// </summary>
-        private static void WriteNestedListItem(Newtonsoft.Json.JsonWriter a,
-            GrapeCity.Documents.Excel.AutoIo.Styles.NestedStyleItem b)
+        private static void WriteNestedListItem(Newtonsoft.Json.JsonWriter writer,
+            GrapeCity.Documents.Excel.AutoIo.Styles.NestedStyleItem value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            a.WriteStartObject();
-            if (b.Name != null)
+            writer.WriteStartObject();
+            if (value.Name != null)
             {
-                a.WritePropertyName("transitions");
-                WriteDoubleOrTextList(a, b.Name);
+                writer.WritePropertyName("transitions");
+                WriteDoubleOrTextList(writer, value.Name);
             }
 
-            if (b.Level != null)
+            if (value.Level != null)
             {
-                a.WritePropertyName("value");
-                a.WriteValue(b.Level);
+                writer.WritePropertyName("value");
+                writer.WriteValue(value.Level);
             }
 
-            if (b.Key != null)
+            if (value.Key != null)
             {
-                a.WritePropertyName("icon");
-                a.WriteValue(b.Key);
+                writer.WritePropertyName("icon");
+                writer.WriteValue(value.Key);
             }
 
             // The cast reads the Name declared on ValueFormat, which is a different member from
             // b.Name used for "transitions" above. Removing the cast would write the wrong value
             // under "text".
-            if (((GrapeCity.Documents.Excel.AutoIo.Styles.ValueFormat) b).Name != null)
+            if (((GrapeCity.Documents.Excel.AutoIo.Styles.ValueFormat) value).Name != null)
             {
-                a.WritePropertyName("text");
-                a.WriteValue(((GrapeCity.Documents.Excel.AutoIo.Styles.ValueFormat) b).Name);
+                writer.WritePropertyName("text");
+                writer.WriteValue(((GrapeCity.Documents.Excel.AutoIo.Styles.ValueFormat) value).Name);
             }
 
-            if (b.Value != null)
+            if (value.Value != null)
             {
-                a.WritePropertyName("id");
-                a.WriteValue(b.Value);
+                writer.WritePropertyName("id");
+                writer.WriteValue(value.Value);
             }
 
-            if (b.Border != null)
+            if (value.Border != null)
             {
-                a.WritePropertyName("layout");
-                WriteItemLayout(a, b.Border);
+                writer.WritePropertyName("layout");
+                WriteItemLayout(writer, value.Border);
             }
 
-            if (b.Flag.HasValue)
+            if (value.Flag.HasValue)
             {
-                a.WritePropertyName("multiSelect");
-                a.WriteValue(b.Flag);
+                writer.WritePropertyName("multiSelect");
+                writer.WriteValue(value.Flag);
             }
 
             // The cast selects ValueFormat.Level for "valueType", while b.Level is written as
             // "value". The two must stay distinct.
-            if (((GrapeCity.Documents.Excel.AutoIo.Styles.ValueFormat) b).Level.HasValue)
+            if (((GrapeCity.Documents.Excel.AutoIo.Styles.ValueFormat) value).Level.HasValue)
             {
-                a.WritePropertyName("valueType");
-                a.WriteValue(ValueConverter<int?, GrapeCity.Documents.Excel.AutoIo.Styles.JsonValueKind?, NullableEnumConverter<
+                writer.WritePropertyName("valueType");
+                writer.WriteValue(ValueConverter<int?, GrapeCity.Documents.Excel.AutoIo.Styles.JsonValueKind?, NullableEnumConverter<
                     GrapeCity.Documents.Excel.AutoIo.Styles.JsonValueKind>>.Instance.ConvertBack(((
-                    GrapeCity.Documents.Excel.AutoIo.Styles.ValueFormat) b).Level));
+                    GrapeCity.Documents.Excel.AutoIo.Styles.ValueFormat) value).Level));
             }
 
-            if (b.Children != null)
+            if (value.Children != null)
             {
-                a.WritePropertyName("items");
+                writer.WritePropertyName("items");
                 // Children are written as plain list items. The recursion ends only when a
                 // Children list is null.
-                WriteListItems(a, b.Children);
+                WriteListItems(writer, value.Children);
             }
 
-            a.WriteEndObject();
+            writer.WriteEndObject();
         }
 
 
-        private static void WriteListItem(Newtonsoft.Json.JsonWriter a,
-            GrapeCity.Documents.Excel.AutoIo.Styles.StyleItem b)
+        private static void WriteListItem(Newtonsoft.Json.JsonWriter writer,
+            GrapeCity.Documents.Excel.AutoIo.Styles.StyleItem value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            a.WriteStartObject();
-            if (b.Level != null)
+            writer.WriteStartObject();
+            if (value.Level != null)
             {
-                a.WritePropertyName("value");
-                a.WriteValue(b.Level);
+                writer.WritePropertyName("value");
+                writer.WriteValue(value.Level);
             }
 
-            if (b.Key != null)
+            if (value.Key != null)
             {
-                a.WritePropertyName("icon");
-                a.WriteValue(b.Key);
+                writer.WritePropertyName("icon");
+                writer.WriteValue(value.Key);
             }
 
-            if (b.Name != null)
+            if (value.Name != null)
             {
-                a.WritePropertyName("text");
-                a.WriteValue(b.Name);
+                writer.WritePropertyName("text");
+                writer.WriteValue(value.Name);
             }
 
-            if (b.Value != null)
+            if (value.Value != null)
             {
-                a.WritePropertyName("id");
-                a.WriteValue(b.Value);
+                writer.WritePropertyName("id");
+                writer.WriteValue(value.Value);
             }
 
-            if (b.Border != null)
+            if (value.Border != null)
             {
-                a.WritePropertyName("layout");
-                WriteItemLayout(a, b.Border);
+                writer.WritePropertyName("layout");
+                WriteItemLayout(writer, value.Border);
             }
 
-            if (b.Flag.HasValue)
+            if (value.Flag.HasValue)
             {
-                a.WritePropertyName("multiSelect");
-                a.WriteValue(b.Flag);
+                writer.WritePropertyName("multiSelect");
+                writer.WriteValue(value.Flag);
             }
 
             // The cast reaches the Level declared on ValueFormat, as in WriteNestedListItem.
-            if (((GrapeCity.Documents.Excel.AutoIo.Styles.ValueFormat) b).Level.HasValue)
+            if (((GrapeCity.Documents.Excel.AutoIo.Styles.ValueFormat) value).Level.HasValue)
             {
-                a.WritePropertyName("valueType");
-                a.WriteValue(ValueConverter<int?, GrapeCity.Documents.Excel.AutoIo.Styles.JsonValueKind?, NullableEnumConverter<
+                writer.WritePropertyName("valueType");
+                writer.WriteValue(ValueConverter<int?, GrapeCity.Documents.Excel.AutoIo.Styles.JsonValueKind?, NullableEnumConverter<
                     GrapeCity.Documents.Excel.AutoIo.Styles.JsonValueKind>>.Instance.ConvertBack(((
-                    GrapeCity.Documents.Excel.AutoIo.Styles.ValueFormat) b).Level));
+                    GrapeCity.Documents.Excel.AutoIo.Styles.ValueFormat) value).Level));
             }
 
-            if (b.Children != null)
+            if (value.Children != null)
             {
-                a.WritePropertyName("items");
+                writer.WritePropertyName("items");
                 // Recursion into child items. A cyclic child graph would recurse without end.
-                WriteListItems(a, b.Children);
+                WriteListItems(writer, value.Children);
             }
 
-            a.WriteEndObject();
+            writer.WriteEndObject();
         }
 
 
@@ -2678,82 +2678,82 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// One binding info entry: name, displayName, formatter, size and visible. "size" may be a
         /// number or a string.
         /// </summary>
-        private static void WriteBindingInfo(Newtonsoft.Json.JsonWriter a,
-            GrapeCity.Documents.Excel.AutoIo.Styles.StyleDefinition b)
+        private static void WriteBindingInfo(Newtonsoft.Json.JsonWriter writer,
+            GrapeCity.Documents.Excel.AutoIo.Styles.StyleDefinition value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            a.WriteStartObject();
-            if (b.Title != null)
+            writer.WriteStartObject();
+            if (value.Title != null)
             {
-                a.WritePropertyName("name");
-                a.WriteValue(b.Title);
+                writer.WritePropertyName("name");
+                writer.WriteValue(value.Title);
             }
 
-            if (b.Subtitle != null)
+            if (value.Subtitle != null)
             {
-                a.WritePropertyName("displayName");
-                a.WriteValue(b.Subtitle);
+                writer.WritePropertyName("displayName");
+                writer.WriteValue(value.Subtitle);
             }
 
-            if (b.Footer != null)
+            if (value.Footer != null)
             {
-                a.WritePropertyName("formatter");
-                a.WriteValue(b.Footer);
+                writer.WritePropertyName("formatter");
+                writer.WriteValue(value.Footer);
             }
 
-            if (b.Format != null)
+            if (value.Format != null)
             {
-                a.WritePropertyName("size");
-                WriteDoubleOrText(a, b.Format);
+                writer.WritePropertyName("size");
+                WriteDoubleOrText(writer, value.Format);
             }
 
-            if (b.Visible.HasValue)
+            if (value.Visible.HasValue)
             {
-                a.WritePropertyName("visible");
-                a.WriteValue(b.Visible);
+                writer.WritePropertyName("visible");
+                writer.WriteValue(value.Visible);
             }
 
-            a.WriteEndObject();
+            writer.WriteEndObject();
         }
 
 
         /// <summary>
         /// One colour group. "colors" is an array of string arrays, one inner array per collection.
         /// </summary>
-        private static void WriteColorGroup(Newtonsoft.Json.JsonWriter a,
-            GrapeCity.Documents.Excel.AutoIo.Styles.StyleSection b)
+        private static void WriteColorGroup(Newtonsoft.Json.JsonWriter writer,
+            GrapeCity.Documents.Excel.AutoIo.Styles.StyleSection value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            a.WriteStartObject();
-            if (b.Name != null)
+            writer.WriteStartObject();
+            if (value.Name != null)
             {
-                a.WritePropertyName("name");
-                a.WriteValue(b.Name);
+                writer.WritePropertyName("name");
+                writer.WriteValue(value.Name);
             }
 
-            if (b.Items != null)
+            if (value.Items != null)
             {
-                a.WritePropertyName("colors");
-                WriteStringCollections(a, b.Items);
+                writer.WritePropertyName("colors");
+                WriteStringCollections(writer, value.Items);
             }
 
-            if (b.Visible.HasValue)
+            if (value.Visible.HasValue)
             {
-                a.WritePropertyName("needScaleColor");
-                a.WriteValue(b.Visible);
+                writer.WritePropertyName("needScaleColor");
+                writer.WriteValue(value.Visible);
             }
 
-            a.WriteEndObject();
+            writer.WriteEndObject();
         }
 
 
@@ -2761,37 +2761,37 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Item layout. direction and displayAs are converted back to TextOrientation and
         /// ContainerDisplayMode before writing.
         /// </summary>
-        private static void WriteItemLayout(Newtonsoft.Json.JsonWriter a,
-            GrapeCity.Documents.Excel.AutoIo.Styles.StyleOptions b)
+        private static void WriteItemLayout(Newtonsoft.Json.JsonWriter writer,
+            GrapeCity.Documents.Excel.AutoIo.Styles.StyleOptions value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            a.WriteStartObject();
-            if (b.Horizontal.HasValue)
+            writer.WriteStartObject();
+            if (value.Horizontal.HasValue)
             {
-                a.WritePropertyName("direction");
-                a.WriteValue(ValueConverter<int?, GrapeCity.Documents.Excel.AutoIo.Styles.TextOrientation?, NullableEnumConverter<
-                    GrapeCity.Documents.Excel.AutoIo.Styles.TextOrientation>>.Instance.ConvertBack(b.Horizontal));
+                writer.WritePropertyName("direction");
+                writer.WriteValue(ValueConverter<int?, GrapeCity.Documents.Excel.AutoIo.Styles.TextOrientation?, NullableEnumConverter<
+                    GrapeCity.Documents.Excel.AutoIo.Styles.TextOrientation>>.Instance.ConvertBack(value.Horizontal));
             }
 
-            if (b.Vertical.HasValue)
+            if (value.Vertical.HasValue)
             {
-                a.WritePropertyName("displayAs");
-                a.WriteValue(ValueConverter<int?, GrapeCity.Documents.Excel.AutoIo.Styles.ContainerDisplayMode?, NullableEnumConverter<
-                    GrapeCity.Documents.Excel.AutoIo.Styles.ContainerDisplayMode>>.Instance.ConvertBack(b.Vertical));
+                writer.WritePropertyName("displayAs");
+                writer.WriteValue(ValueConverter<int?, GrapeCity.Documents.Excel.AutoIo.Styles.ContainerDisplayMode?, NullableEnumConverter<
+                    GrapeCity.Documents.Excel.AutoIo.Styles.ContainerDisplayMode>>.Instance.ConvertBack(value.Vertical));
             }
 
-            if (b.Wrapped.HasValue)
+            if (value.Wrapped.HasValue)
             {
-                a.WritePropertyName("collapsible");
-                a.WriteValue(b.Wrapped);
+                writer.WritePropertyName("collapsible");
+                writer.WriteValue(value.Wrapped);
             }
 
-            a.WriteEndObject();
+            writer.WriteEndObject();
         }
 
 
@@ -2799,90 +2799,90 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Time as {hour, minute, second}. No range check is done, so any stored integers are
         /// written as they are.
         /// </summary>
-        private static void WriteTime(Newtonsoft.Json.JsonWriter a,
-            GrapeCity.Documents.Excel.AutoIo.Styles.Triplet b)
+        private static void WriteTime(Newtonsoft.Json.JsonWriter writer,
+            GrapeCity.Documents.Excel.AutoIo.Styles.Triplet value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            a.WriteStartObject();
-            if (b.First.HasValue)
+            writer.WriteStartObject();
+            if (value.First.HasValue)
             {
-                a.WritePropertyName("hour");
-                a.WriteValue(b.First);
+                writer.WritePropertyName("hour");
+                writer.WriteValue(value.First);
             }
 
-            if (b.Second.HasValue)
+            if (value.Second.HasValue)
             {
-                a.WritePropertyName("minute");
-                a.WriteValue(b.Second);
+                writer.WritePropertyName("minute");
+                writer.WriteValue(value.Second);
             }
 
-            if (b.Third.HasValue)
+            if (value.Third.HasValue)
             {
-                a.WritePropertyName("second");
-                a.WriteValue(b.Third);
+                writer.WritePropertyName("second");
+                writer.WriteValue(value.Third);
             }
 
-            a.WriteEndObject();
+            writer.WriteEndObject();
         }
 
 
-        private static void WriteCellDetail(Newtonsoft.Json.JsonWriter a,
-            GrapeCity.Documents.Excel.AutoIo.Styles.CellDetail b)
+        private static void WriteCellDetail(Newtonsoft.Json.JsonWriter writer,
+            GrapeCity.Documents.Excel.AutoIo.Styles.CellDetail value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            a.WriteStartObject();
-            if (b.Text != null)
+            writer.WriteStartObject();
+            if (value.Text != null)
             {
-                a.WritePropertyName("text");
-                a.WriteValue(b.Text);
+                writer.WritePropertyName("text");
+                writer.WriteValue(value.Text);
             }
 
-            if (b.Value != null)
+            if (value.Value != null)
             {
-                a.WritePropertyName("value");
-                WriteDoubleOrText(a, b.Value);
+                writer.WritePropertyName("value");
+                WriteDoubleOrText(writer, value.Value);
             }
 
-            a.WriteEndObject();
+            writer.WriteEndObject();
         }
 
 
         /// <summary>
         /// Item spacing as {horizontal, vertical}, taken from Width and Height.
         /// </summary>
-        private static void WriteItemSpacing(Newtonsoft.Json.JsonWriter a,
-            GrapeCity.Documents.Excel.AutoIo.Styles.MarginSize b)
+        private static void WriteItemSpacing(Newtonsoft.Json.JsonWriter writer,
+            GrapeCity.Documents.Excel.AutoIo.Styles.MarginSize value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            a.WriteStartObject();
-            if (b.Width.HasValue)
+            writer.WriteStartObject();
+            if (value.Width.HasValue)
             {
-                a.WritePropertyName("horizontal");
-                a.WriteValue(b.Width);
+                writer.WritePropertyName("horizontal");
+                writer.WriteValue(value.Width);
             }
 
-            if (b.Height.HasValue)
+            if (value.Height.HasValue)
             {
-                a.WritePropertyName("vertical");
-                a.WriteValue(b.Height);
+                writer.WritePropertyName("vertical");
+                writer.WriteValue(value.Height);
             }
 
-            a.WriteEndObject();
+            writer.WriteEndObject();
         }
 
 
@@ -2891,155 +2891,155 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// WriteButtonOptions, WriteCommandOptions, WriteIconOptions and WriteMaskOptions written
         /// one after another.
         /// </summary>
-        private static void WriteCombinedStyle(Newtonsoft.Json.JsonWriter a,
-            GrapeCity.Documents.Excel.AutoIo.Styles.CombinedStyle b)
+        private static void WriteCombinedStyle(Newtonsoft.Json.JsonWriter writer,
+            GrapeCity.Documents.Excel.AutoIo.Styles.CombinedStyle value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            a.WriteStartObject();
-            if (b.FontName != null)
+            writer.WriteStartObject();
+            if (value.FontName != null)
             {
-                a.WritePropertyName("buttonBackColor");
-                a.WriteValue(b.FontName);
+                writer.WritePropertyName("buttonBackColor");
+                writer.WriteValue(value.FontName);
             }
 
-            if (b.FontColor != null)
+            if (value.FontColor != null)
             {
-                a.WritePropertyName("caption");
-                a.WriteValue(b.FontColor);
+                writer.WritePropertyName("caption");
+                writer.WriteValue(value.FontColor);
             }
 
-            if (b.FontFamily != null)
+            if (value.FontFamily != null)
             {
-                a.WritePropertyName("command");
-                a.WriteValue(b.FontFamily);
+                writer.WritePropertyName("command");
+                writer.WriteValue(value.FontFamily);
             }
 
-            if (b.FontSize.HasValue)
+            if (value.FontSize.HasValue)
             {
-                a.WritePropertyName("captionAlign");
-                a.WriteValue(b.FontSize);
+                writer.WritePropertyName("captionAlign");
+                writer.WriteValue(value.FontSize);
             }
 
-            if (b.IsBold.HasValue)
+            if (value.IsBold.HasValue)
             {
-                a.WritePropertyName("enabled");
-                a.WriteValue(b.IsBold);
+                writer.WritePropertyName("enabled");
+                writer.WriteValue(value.IsBold);
             }
 
-            if (b.Pattern != null)
+            if (value.Pattern != null)
             {
-                a.WritePropertyName("hoverBackColor");
-                a.WriteValue(b.Pattern);
+                writer.WritePropertyName("hoverBackColor");
+                writer.WriteValue(value.Pattern);
             }
 
-            if (b.Fill != null)
+            if (value.Fill != null)
             {
-                a.WritePropertyName("imageSize");
-                WriteImageSize(a, b.Fill);
+                writer.WritePropertyName("imageSize");
+                WriteImageSize(writer, value.Fill);
             }
 
-            if (b.IndentLevel.HasValue)
+            if (value.IndentLevel.HasValue)
             {
-                a.WritePropertyName("imageType");
-                a.WriteValue(b.IndentLevel);
+                writer.WritePropertyName("imageType");
+                writer.WriteValue(value.IndentLevel);
             }
 
-            if (b.NumberFormat != null)
+            if (value.NumberFormat != null)
             {
-                a.WritePropertyName("imageSrc");
-                a.WriteValue(b.NumberFormat);
+                writer.WritePropertyName("imageSrc");
+                writer.WriteValue(value.NumberFormat);
             }
 
-            if (b.Rotation.HasValue)
+            if (value.Rotation.HasValue)
             {
-                a.WritePropertyName("position");
-                a.WriteValue(b.Rotation);
+                writer.WritePropertyName("position");
+                writer.WriteValue(value.Rotation);
             }
 
-            if (b.WrapText.HasValue)
+            if (value.WrapText.HasValue)
             {
-                a.WritePropertyName("useButtonStyle");
-                a.WriteValue(b.WrapText);
+                writer.WritePropertyName("useButtonStyle");
+                writer.WriteValue(value.WrapText);
             }
 
-            if (b.BorderWeight.HasValue)
+            if (value.BorderWeight.HasValue)
             {
-                a.WritePropertyName("visibility");
-                a.WriteValue(b.BorderWeight);
+                writer.WritePropertyName("visibility");
+                writer.WriteValue(value.BorderWeight);
             }
 
-            if (b.Opacity.HasValue)
+            if (value.Opacity.HasValue)
             {
-                a.WritePropertyName("width");
-                a.WriteValue(b.Opacity);
+                writer.WritePropertyName("width");
+                writer.WriteValue(value.Opacity);
             }
 
-            if (b.IsItalic.HasValue)
+            if (value.IsItalic.HasValue)
             {
-                a.WritePropertyName("hasOverLay");
-                a.WriteValue(b.IsItalic);
+                writer.WritePropertyName("hasOverLay");
+                writer.WriteValue(value.IsItalic);
             }
 
-            if (b.Indent.HasValue)
+            if (value.Indent.HasValue)
             {
-                a.WritePropertyName("type");
-                a.WriteValue(b.Indent);
+                writer.WritePropertyName("type");
+                writer.WriteValue(value.Indent);
             }
 
-            if (b.Text != null)
+            if (value.Text != null)
             {
-                a.WritePropertyName("submitCommand");
-                a.WriteValue(b.Text);
+                writer.WritePropertyName("submitCommand");
+                writer.WriteValue(value.Text);
             }
 
-            if (b.Alignment != null)
+            if (value.Alignment != null)
             {
-                a.WritePropertyName("option");
-                WriteDropDownOption(a, b.Alignment);
+                writer.WritePropertyName("option");
+                WriteDropDownOption(writer, value.Alignment);
             }
 
-            if (b.Border != null)
+            if (value.Border != null)
             {
-                a.WritePropertyName("cornerFold");
-                WriteCornerFold(a, b.Border);
+                writer.WritePropertyName("cornerFold");
+                WriteCornerFold(writer, value.Border);
             }
 
-            if (b.Borders != null)
+            if (value.Borders != null)
             {
-                a.WritePropertyName("icons");
-                WriteIconList(a, b.Borders);
+                writer.WritePropertyName("icons");
+                WriteIconList(writer, value.Borders);
             }
 
-            if (b.FillColor != null)
+            if (value.FillColor != null)
             {
-                a.WritePropertyName("pattern");
-                a.WriteValue(b.FillColor);
+                writer.WritePropertyName("pattern");
+                writer.WriteValue(value.FillColor);
             }
 
-            if (b.PatternColor != null)
+            if (value.PatternColor != null)
             {
-                a.WritePropertyName("placeholder");
-                a.WriteValue(b.PatternColor);
+                writer.WritePropertyName("placeholder");
+                writer.WriteValue(value.PatternColor);
             }
 
-            if (b.IsEnabled.HasValue)
+            if (value.IsEnabled.HasValue)
             {
-                a.WritePropertyName("excludeLiteral");
-                a.WriteValue(b.IsEnabled);
+                writer.WritePropertyName("excludeLiteral");
+                writer.WriteValue(value.IsEnabled);
             }
 
-            if (b.IsHidden.HasValue)
+            if (value.IsHidden.HasValue)
             {
-                a.WritePropertyName("excludePlaceholder");
-                a.WriteValue(b.IsHidden);
+                writer.WritePropertyName("excludePlaceholder");
+                writer.WriteValue(value.IsHidden);
             }
 
-            a.WriteEndObject();
+            writer.WriteEndObject();
         }
 
 
@@ -3047,96 +3047,96 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Template layout: row and column counts, size lists, cell styles, sparklines and total
         /// size.
         /// </summary>
-        private static void WriteTemplateLayout(Newtonsoft.Json.JsonWriter a,
-            GrapeCity.Documents.Excel.AutoIo.Styles.ShapeData b)
+        private static void WriteTemplateLayout(Newtonsoft.Json.JsonWriter writer,
+            GrapeCity.Documents.Excel.AutoIo.Styles.ShapeData value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            a.WriteStartObject();
-            if (b.Rows.HasValue)
+            writer.WriteStartObject();
+            if (value.Rows.HasValue)
             {
-                a.WritePropertyName("rowCount");
-                a.WriteValue(b.Rows);
+                writer.WritePropertyName("rowCount");
+                writer.WriteValue(value.Rows);
             }
 
-            if (b.Columns.HasValue)
+            if (value.Columns.HasValue)
             {
-                a.WritePropertyName("colCount");
-                a.WriteValue(b.Columns);
+                writer.WritePropertyName("colCount");
+                writer.WriteValue(value.Columns);
             }
 
-            if (b.Headers != null)
+            if (value.Headers != null)
             {
-                a.WritePropertyName("rowSize");
-                WriteSizeInfos(a, b.Headers);
+                writer.WritePropertyName("rowSize");
+                WriteSizeInfos(writer, value.Headers);
             }
 
-            if (b.Footers != null)
+            if (value.Footers != null)
             {
-                a.WritePropertyName("colSize");
-                WriteSizeInfos(a, b.Footers);
+                writer.WritePropertyName("colSize");
+                WriteSizeInfos(writer, value.Footers);
             }
 
-            if (b.Cells != null)
+            if (value.Cells != null)
             {
-                a.WritePropertyName("cellStyleList");
-                WriteItemCollections(a, b.Cells);
+                writer.WritePropertyName("cellStyleList");
+                WriteItemCollections(writer, value.Cells);
             }
 
-            if (b.Data != null)
+            if (value.Data != null)
             {
-                a.WritePropertyName("sparklines");
+                writer.WritePropertyName("sparklines");
                 // CreateDefault picks up JsonConvert.DefaultSettings, so the "sparklines" output
                 // can change with process-wide serializer settings.
-                Newtonsoft.Json.JsonSerializer.CreateDefault().Serialize(a, b.Data);
+                Newtonsoft.Json.JsonSerializer.CreateDefault().Serialize(writer, value.Data);
             }
 
-            if (b.MinValue.HasValue)
+            if (value.MinValue.HasValue)
             {
-                a.WritePropertyName("totalWidth");
-                a.WriteValue(b.MinValue);
+                writer.WritePropertyName("totalWidth");
+                writer.WriteValue(value.MinValue);
             }
 
-            if (b.MaxValue.HasValue)
+            if (value.MaxValue.HasValue)
             {
-                a.WritePropertyName("totalHeight");
-                a.WriteValue(b.MaxValue);
+                writer.WritePropertyName("totalHeight");
+                writer.WriteValue(value.MaxValue);
             }
 
-            a.WriteEndObject();
+            writer.WriteEndObject();
         }
 
 
         /// <summary>
         /// Size entry as {start, size}.
         /// </summary>
-        private static void WriteSizeInfo(Newtonsoft.Json.JsonWriter a,
-            GrapeCity.Documents.Excel.AutoIo.Styles.CellPadding b)
+        private static void WriteSizeInfo(Newtonsoft.Json.JsonWriter writer,
+            GrapeCity.Documents.Excel.AutoIo.Styles.CellPadding value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            a.WriteStartObject();
-            if (b.Horizontal.HasValue)
+            writer.WriteStartObject();
+            if (value.Horizontal.HasValue)
             {
-                a.WritePropertyName("start");
-                a.WriteValue(b.Horizontal);
+                writer.WritePropertyName("start");
+                writer.WriteValue(value.Horizontal);
             }
 
-            if (b.Vertical.HasValue)
+            if (value.Vertical.HasValue)
             {
-                a.WritePropertyName("size");
-                a.WriteValue(b.Vertical);
+                writer.WritePropertyName("size");
+                writer.WriteValue(value.Vertical);
             }
 
-            a.WriteEndObject();
+            writer.WriteEndObject();
         }
 
 
@@ -3144,47 +3144,47 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// One template cell: a nested cell style plus span data. The "style" object is written by
         /// the same method used for top-level cell styles.
         /// </summary>
-        private static void WriteCellStyleInfo(Newtonsoft.Json.JsonWriter a,
-            GrapeCity.Documents.Excel.AutoIo.Styles.CellAppearance b)
+        private static void WriteCellStyleInfo(Newtonsoft.Json.JsonWriter writer,
+            GrapeCity.Documents.Excel.AutoIo.Styles.CellAppearance value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            a.WriteStartObject();
-            if (b.Font != null)
+            writer.WriteStartObject();
+            if (value.Font != null)
             {
-                a.WritePropertyName("style");
-                WriteCellStyle(a, b.Font);
+                writer.WritePropertyName("style");
+                WriteCellStyle(writer, value.Font);
             }
 
-            if (b.Size.HasValue)
+            if (value.Size.HasValue)
             {
-                a.WritePropertyName("spanWidth");
-                a.WriteValue(b.Size);
+                writer.WritePropertyName("spanWidth");
+                writer.WriteValue(value.Size);
             }
 
-            if (b.Spacing.HasValue)
+            if (value.Spacing.HasValue)
             {
-                a.WritePropertyName("spanHeight");
-                a.WriteValue(b.Spacing);
+                writer.WritePropertyName("spanHeight");
+                writer.WriteValue(value.Spacing);
             }
 
-            if (b.Bold.HasValue)
+            if (value.Bold.HasValue)
             {
-                a.WritePropertyName("isSpan");
-                a.WriteValue(b.Bold);
+                writer.WritePropertyName("isSpan");
+                writer.WriteValue(value.Bold);
             }
 
-            if (b.Border != null)
+            if (value.Border != null)
             {
-                a.WritePropertyName("span");
-                WriteSpanInfo(a, b.Border);
+                writer.WritePropertyName("span");
+                WriteSpanInfo(writer, value.Border);
             }
 
-            a.WriteEndObject();
+            writer.WriteEndObject();
         }
 
 
@@ -3192,41 +3192,41 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Span as {rowOffset, colOffset, rowCount, colCount}, taken in that order from Leading,
         /// Trailing, Upper and Lower.
         /// </summary>
-        private static void WriteSpanInfo(Newtonsoft.Json.JsonWriter a,
-            GrapeCity.Documents.Excel.AutoIo.Styles.Insets b)
+        private static void WriteSpanInfo(Newtonsoft.Json.JsonWriter writer,
+            GrapeCity.Documents.Excel.AutoIo.Styles.Insets value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            a.WriteStartObject();
-            if (b.Leading.HasValue)
+            writer.WriteStartObject();
+            if (value.Leading.HasValue)
             {
-                a.WritePropertyName("rowOffset");
-                a.WriteValue(b.Leading);
+                writer.WritePropertyName("rowOffset");
+                writer.WriteValue(value.Leading);
             }
 
-            if (b.Trailing.HasValue)
+            if (value.Trailing.HasValue)
             {
-                a.WritePropertyName("colOffset");
-                a.WriteValue(b.Trailing);
+                writer.WritePropertyName("colOffset");
+                writer.WriteValue(value.Trailing);
             }
 
-            if (b.Upper.HasValue)
+            if (value.Upper.HasValue)
             {
-                a.WritePropertyName("rowCount");
-                a.WriteValue(b.Upper);
+                writer.WritePropertyName("rowCount");
+                writer.WriteValue(value.Upper);
             }
 
-            if (b.Lower.HasValue)
+            if (value.Lower.HasValue)
             {
-                a.WritePropertyName("colCount");
-                a.WriteValue(b.Lower);
+                writer.WritePropertyName("colCount");
+                writer.WriteValue(value.Lower);
             }
 
-            a.WriteEndObject();
+            writer.WriteEndObject();
         }
 
 
@@ -3235,284 +3235,284 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// different keys. "templatejson" holds the raw Text string; it is written as a string, not
         /// parsed.
         /// </summary>
-        private static void WriteResolver(Newtonsoft.Json.JsonWriter a,
-            GrapeCity.Documents.Excel.AutoIo.Styles.ListGroup b)
+        private static void WriteResolver(Newtonsoft.Json.JsonWriter writer,
+            GrapeCity.Documents.Excel.AutoIo.Styles.ListGroup value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            a.WriteStartObject();
-            if (b.Items != null)
+            writer.WriteStartObject();
+            if (value.Items != null)
             {
-                a.WritePropertyName("spillRanges");
-                WriteRanges(a, b.Items);
+                writer.WritePropertyName("spillRanges");
+                WriteRanges(writer, value.Items);
             }
 
-            if (b.Elements != null)
+            if (value.Elements != null)
             {
-                a.WritePropertyName("spillRangs");
-                WriteRanges(a, b.Elements);
+                writer.WritePropertyName("spillRangs");
+                WriteRanges(writer, value.Elements);
             }
 
-            if (b.Required.HasValue)
+            if (value.Required.HasValue)
             {
-                a.WritePropertyName("allowDynamicArray");
-                a.WriteValue(b.Required);
+                writer.WritePropertyName("allowDynamicArray");
+                writer.WriteValue(value.Required);
             }
 
-            if (b.Primary != null)
+            if (value.Primary != null)
             {
-                a.WritePropertyName("range");
-                WriteRange(a, b.Primary);
+                writer.WritePropertyName("range");
+                WriteRange(writer, value.Primary);
             }
 
-            if (b.Text != null)
+            if (value.Text != null)
             {
-                a.WritePropertyName("templatejson");
-                a.WriteValue(b.Text);
+                writer.WritePropertyName("templatejson");
+                writer.WriteValue(value.Text);
             }
 
-            a.WriteEndObject();
+            writer.WriteEndObject();
         }
 
 
         /// <summary>
         /// Range as {row, col, rowCount, colCount}, taken from Left, Top, Right and Bottom.
         /// </summary>
-        private static void WriteRange(Newtonsoft.Json.JsonWriter a,
-            GrapeCity.Documents.Excel.AutoIo.Styles.Thickness b)
+        private static void WriteRange(Newtonsoft.Json.JsonWriter writer,
+            GrapeCity.Documents.Excel.AutoIo.Styles.Thickness value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            a.WriteStartObject();
-            if (b.Left.HasValue)
+            writer.WriteStartObject();
+            if (value.Left.HasValue)
             {
-                a.WritePropertyName("row");
-                a.WriteValue(b.Left);
+                writer.WritePropertyName("row");
+                writer.WriteValue(value.Left);
             }
 
-            if (b.Top.HasValue)
+            if (value.Top.HasValue)
             {
-                a.WritePropertyName("col");
-                a.WriteValue(b.Top);
+                writer.WritePropertyName("col");
+                writer.WriteValue(value.Top);
             }
 
-            if (b.Right.HasValue)
+            if (value.Right.HasValue)
             {
-                a.WritePropertyName("rowCount");
-                a.WriteValue(b.Right);
+                writer.WritePropertyName("rowCount");
+                writer.WriteValue(value.Right);
             }
 
-            if (b.Bottom.HasValue)
+            if (value.Bottom.HasValue)
             {
-                a.WritePropertyName("colCount");
-                a.WriteValue(b.Bottom);
+                writer.WritePropertyName("colCount");
+                writer.WriteValue(value.Bottom);
             }
 
-            a.WriteEndObject();
+            writer.WriteEndObject();
         }
 
 
         /// <summary>
         /// Data source table: datamanagerTable, columns and viewName.
         /// </summary>
-        private static void WriteDataSourceTable(Newtonsoft.Json.JsonWriter a,
-            GrapeCity.Documents.Excel.AutoIo.Styles.StyleRuleSet b)
+        private static void WriteDataSourceTable(Newtonsoft.Json.JsonWriter writer,
+            GrapeCity.Documents.Excel.AutoIo.Styles.StyleRuleSet value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            a.WriteStartObject();
-            if (b.Title != null)
+            writer.WriteStartObject();
+            if (value.Title != null)
             {
-                a.WritePropertyName("datamanagerTable");
-                a.WriteValue(b.Title);
+                writer.WritePropertyName("datamanagerTable");
+                writer.WriteValue(value.Title);
             }
 
-            if (b.Rules != null)
+            if (value.Rules != null)
             {
-                a.WritePropertyName("columns");
-                WriteColumnInfos(a, b.Rules);
+                writer.WritePropertyName("columns");
+                WriteColumnInfos(writer, value.Rules);
             }
 
-            if (b.Note != null)
+            if (value.Note != null)
             {
-                a.WritePropertyName("viewName");
-                a.WriteValue(b.Note);
+                writer.WritePropertyName("viewName");
+                writer.WriteValue(value.Note);
             }
 
-            a.WriteEndObject();
+            writer.WriteEndObject();
         }
 
 
         /// <summary>
         /// Column info. Key is written under "value" and Value under "name".
         /// </summary>
-        private static void WriteColumnInfo(Newtonsoft.Json.JsonWriter a,
-            GrapeCity.Documents.Excel.AutoIo.Styles.StyleRule2 b)
+        private static void WriteColumnInfo(Newtonsoft.Json.JsonWriter writer,
+            GrapeCity.Documents.Excel.AutoIo.Styles.StyleRule2 value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            a.WriteStartObject();
-            if (b.Key != null)
+            writer.WriteStartObject();
+            if (value.Key != null)
             {
-                a.WritePropertyName("value");
-                a.WriteValue(b.Key);
+                writer.WritePropertyName("value");
+                writer.WriteValue(value.Key);
             }
 
-            if (b.Value != null)
+            if (value.Value != null)
             {
-                a.WritePropertyName("name");
-                a.WriteValue(b.Value);
+                writer.WritePropertyName("name");
+                writer.WriteValue(value.Value);
             }
 
-            if (b.Weight.HasValue)
+            if (value.Weight.HasValue)
             {
-                a.WritePropertyName("width");
-                a.WriteValue(b.Weight);
+                writer.WritePropertyName("width");
+                writer.WriteValue(value.Weight);
             }
 
-            a.WriteEndObject();
+            writer.WriteEndObject();
         }
 
 
-        private static void WriteLabelItem(Newtonsoft.Json.JsonWriter a,
-            GrapeCity.Documents.Excel.AutoIo.Styles.LabelItem b)
+        private static void WriteLabelItem(Newtonsoft.Json.JsonWriter writer,
+            GrapeCity.Documents.Excel.AutoIo.Styles.LabelItem value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            a.WriteStartObject();
-            if (b.Label != null)
+            writer.WriteStartObject();
+            if (value.Label != null)
             {
-                a.WritePropertyName("typeName");
-                a.WriteValue(b.Label);
+                writer.WritePropertyName("typeName");
+                writer.WriteValue(value.Label);
             }
 
-            a.WriteEndObject();
+            writer.WriteEndObject();
         }
 
 
-        private static void WriteKeyFlag(Newtonsoft.Json.JsonWriter a,
-            GrapeCity.Documents.Excel.AutoIo.Styles.KeyFlag b)
+        private static void WriteKeyFlag(Newtonsoft.Json.JsonWriter writer,
+            GrapeCity.Documents.Excel.AutoIo.Styles.KeyFlag value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            a.WriteStartObject();
-            if (b.Key != null)
+            writer.WriteStartObject();
+            if (value.Key != null)
             {
-                a.WritePropertyName("typeName");
-                a.WriteValue(b.Key);
+                writer.WritePropertyName("typeName");
+                writer.WriteValue(value.Key);
             }
 
-            if (b.Enabled.HasValue)
+            if (value.Enabled.HasValue)
             {
-                a.WritePropertyName("forStartDate");
-                a.WriteValue(b.Enabled);
+                writer.WritePropertyName("forStartDate");
+                writer.WriteValue(value.Enabled);
             }
 
-            a.WriteEndObject();
+            writer.WriteEndObject();
         }
 
 
-        private static void WriteCodeItem(Newtonsoft.Json.JsonWriter a,
-            GrapeCity.Documents.Excel.AutoIo.Styles.CodeItem b)
+        private static void WriteCodeItem(Newtonsoft.Json.JsonWriter writer,
+            GrapeCity.Documents.Excel.AutoIo.Styles.CodeItem value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            a.WriteStartObject();
-            if (b.Code != null)
+            writer.WriteStartObject();
+            if (value.Code != null)
             {
-                a.WritePropertyName("typeName");
-                a.WriteValue(b.Code);
+                writer.WritePropertyName("typeName");
+                writer.WriteValue(value.Code);
             }
 
-            a.WriteEndObject();
+            writer.WriteEndObject();
         }
 
 
-        private static void WriteTitleItem(Newtonsoft.Json.JsonWriter a,
-            GrapeCity.Documents.Excel.AutoIo.Styles.TitleItem b)
+        private static void WriteTitleItem(Newtonsoft.Json.JsonWriter writer,
+            GrapeCity.Documents.Excel.AutoIo.Styles.TitleItem value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            a.WriteStartObject();
-            if (b.Title != null)
+            writer.WriteStartObject();
+            if (value.Title != null)
             {
-                a.WritePropertyName("typeName");
-                a.WriteValue(b.Title);
+                writer.WritePropertyName("typeName");
+                writer.WriteValue(value.Title);
             }
 
-            a.WriteEndObject();
+            writer.WriteEndObject();
         }
 
 
-        private static void WriteDescriptionItem(Newtonsoft.Json.JsonWriter a,
-            GrapeCity.Documents.Excel.AutoIo.Styles.DescriptionItem b)
+        private static void WriteDescriptionItem(Newtonsoft.Json.JsonWriter writer,
+            GrapeCity.Documents.Excel.AutoIo.Styles.DescriptionItem value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            a.WriteStartObject();
-            if (b.Description != null)
+            writer.WriteStartObject();
+            if (value.Description != null)
             {
-                a.WritePropertyName("typeName");
-                a.WriteValue(b.Description);
+                writer.WritePropertyName("typeName");
+                writer.WriteValue(value.Description);
             }
 
-            a.WriteEndObject();
+            writer.WriteEndObject();
         }
 
 
-        private static void WriteIdentifierItem(Newtonsoft.Json.JsonWriter a,
-            GrapeCity.Documents.Excel.AutoIo.Styles.IdentifierItem b)
+        private static void WriteIdentifierItem(Newtonsoft.Json.JsonWriter writer,
+            GrapeCity.Documents.Excel.AutoIo.Styles.IdentifierItem value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            a.WriteStartObject();
-            if (b.Identifier != null)
+            writer.WriteStartObject();
+            if (value.Identifier != null)
             {
-                a.WritePropertyName("typeName");
-                a.WriteValue(b.Identifier);
+                writer.WritePropertyName("typeName");
+                writer.WriteValue(value.Identifier);
             }
 
-            a.WriteEndObject();
+            writer.WriteEndObject();
         }
 
 
@@ -3520,83 +3520,83 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Schedule (Gantt) cell type. Top, Bottom, Left and Right are written as the left, top,
         /// right and bottom text styles, in that order.
         /// </summary>
-        private static void WriteGanttCellType(Newtonsoft.Json.JsonWriter a,
-            GrapeCity.Documents.Excel.AutoIo.Styles.StyleDefinition3 b)
+        private static void WriteGanttCellType(Newtonsoft.Json.JsonWriter writer,
+            GrapeCity.Documents.Excel.AutoIo.Styles.StyleDefinition3 value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            a.WriteStartObject();
-            if (b.Name != null)
+            writer.WriteStartObject();
+            if (value.Name != null)
             {
-                a.WritePropertyName("typeName");
-                a.WriteValue(b.Name);
+                writer.WritePropertyName("typeName");
+                writer.WriteValue(value.Name);
             }
 
-            if (b.Top != null)
+            if (value.Top != null)
             {
-                a.WritePropertyName("leftTextStyle");
-                WriteTextStyle(a, b.Top);
+                writer.WritePropertyName("leftTextStyle");
+                WriteTextStyle(writer, value.Top);
             }
 
-            if (b.Bottom != null)
+            if (value.Bottom != null)
             {
-                a.WritePropertyName("topTextStyle");
-                WriteTextStyle(a, b.Bottom);
+                writer.WritePropertyName("topTextStyle");
+                WriteTextStyle(writer, value.Bottom);
             }
 
-            if (b.Left != null)
+            if (value.Left != null)
             {
-                a.WritePropertyName("rightTextStyle");
-                WriteTextStyle(a, b.Left);
+                writer.WritePropertyName("rightTextStyle");
+                WriteTextStyle(writer, value.Left);
             }
 
-            if (b.Right != null)
+            if (value.Right != null)
             {
-                a.WritePropertyName("bottomTextStyle");
-                WriteTextStyle(a, b.Right);
+                writer.WritePropertyName("bottomTextStyle");
+                WriteTextStyle(writer, value.Right);
             }
 
-            if (b.Diagonal != null)
+            if (value.Diagonal != null)
             {
-                a.WritePropertyName("insideTextStyle");
-                WriteTextStyle(a, b.Diagonal);
+                writer.WritePropertyName("insideTextStyle");
+                WriteTextStyle(writer, value.Diagonal);
             }
 
-            if (b.Bold.HasValue)
+            if (value.Bold.HasValue)
             {
-                a.WritePropertyName("showDefaultTips");
-                a.WriteValue(b.Bold);
+                writer.WritePropertyName("showDefaultTips");
+                writer.WriteValue(value.Bold);
             }
 
-            if (b.Italic.HasValue)
+            if (value.Italic.HasValue)
             {
-                a.WritePropertyName("allowMoveOrResizeTask");
-                a.WriteValue(b.Italic);
+                writer.WritePropertyName("allowMoveOrResizeTask");
+                writer.WriteValue(value.Italic);
             }
 
-            if (b.Underline.HasValue)
+            if (value.Underline.HasValue)
             {
-                a.WritePropertyName("allowLinkTask");
-                a.WriteValue(b.Underline);
+                writer.WritePropertyName("allowLinkTask");
+                writer.WriteValue(value.Underline);
             }
 
-            if (b.Strike.HasValue)
+            if (value.Strike.HasValue)
             {
-                a.WritePropertyName("allowChangeProgress");
-                a.WriteValue(b.Strike);
+                writer.WritePropertyName("allowChangeProgress");
+                writer.WriteValue(value.Strike);
             }
 
-            if (b.Shadow.HasValue)
+            if (value.Shadow.HasValue)
             {
-                a.WritePropertyName("allowDragNewTask");
-                a.WriteValue(b.Shadow);
+                writer.WritePropertyName("allowDragNewTask");
+                writer.WriteValue(value.Shadow);
             }
 
-            a.WriteEndObject();
+            writer.WriteEndObject();
         }
 
 
@@ -3604,65 +3604,65 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Timescale cell type. Width and Height become marginTop and marginBottom. The three tier
         /// text styles follow.
         /// </summary>
-        private static void WriteTimescaleCellType(Newtonsoft.Json.JsonWriter a,
-            GrapeCity.Documents.Excel.AutoIo.Styles.ChartStyle b)
+        private static void WriteTimescaleCellType(Newtonsoft.Json.JsonWriter writer,
+            GrapeCity.Documents.Excel.AutoIo.Styles.ChartStyle value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            a.WriteStartObject();
-            if (b.Label != null)
+            writer.WriteStartObject();
+            if (value.Label != null)
             {
-                a.WritePropertyName("typeName");
-                a.WriteValue(b.Label);
+                writer.WritePropertyName("typeName");
+                writer.WriteValue(value.Label);
             }
 
-            if (b.Width.HasValue)
+            if (value.Width.HasValue)
             {
-                a.WritePropertyName("marginTop");
-                a.WriteValue(b.Width);
+                writer.WritePropertyName("marginTop");
+                writer.WriteValue(value.Width);
             }
 
-            if (b.Height.HasValue)
+            if (value.Height.HasValue)
             {
-                a.WritePropertyName("marginBottom");
-                a.WriteValue(b.Height);
+                writer.WritePropertyName("marginBottom");
+                writer.WriteValue(value.Height);
             }
 
-            if (b.Kind != null)
+            if (value.Kind != null)
             {
-                a.WritePropertyName("backColor");
-                a.WriteValue(b.Kind);
+                writer.WritePropertyName("backColor");
+                writer.WriteValue(value.Kind);
             }
 
-            if (b.Start != null)
+            if (value.Start != null)
             {
-                a.WritePropertyName("topTierTextStyle");
-                WriteTextStyle(a, b.Start);
+                writer.WritePropertyName("topTierTextStyle");
+                WriteTextStyle(writer, value.Start);
             }
 
-            if (b.Middle != null)
+            if (value.Middle != null)
             {
-                a.WritePropertyName("middleTierTextStyle");
-                WriteTextStyle(a, b.Middle);
+                writer.WritePropertyName("middleTierTextStyle");
+                WriteTextStyle(writer, value.Middle);
             }
 
-            if (b.End != null)
+            if (value.End != null)
             {
-                a.WritePropertyName("bottomTierTextStyle");
-                WriteTextStyle(a, b.End);
+                writer.WritePropertyName("bottomTierTextStyle");
+                WriteTextStyle(writer, value.End);
             }
 
-            if (b.Visible.HasValue)
+            if (value.Visible.HasValue)
             {
-                a.WritePropertyName("allowDragScroll");
-                a.WriteValue(b.Visible);
+                writer.WritePropertyName("allowDragScroll");
+                writer.WriteValue(value.Visible);
             }
 
-            a.WriteEndObject();
+            writer.WriteEndObject();
         }
 
 
@@ -3670,83 +3670,83 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// File upload cell type. The margins come from Left, Top, Right and Bottom in top, right,
         /// bottom, left key order.
         /// </summary>
-        private static void WriteFileUploadCellType(Newtonsoft.Json.JsonWriter a,
-            GrapeCity.Documents.Excel.AutoIo.Styles.ShapeFormat b)
+        private static void WriteFileUploadCellType(Newtonsoft.Json.JsonWriter writer,
+            GrapeCity.Documents.Excel.AutoIo.Styles.ShapeFormat value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            a.WriteStartObject();
-            if (b.Name != null)
+            writer.WriteStartObject();
+            if (value.Name != null)
             {
-                a.WritePropertyName("typeName");
-                a.WriteValue(b.Name);
+                writer.WritePropertyName("typeName");
+                writer.WriteValue(value.Name);
             }
 
-            if (b.Left.HasValue)
+            if (value.Left.HasValue)
             {
-                a.WritePropertyName("marginTop");
-                a.WriteValue(b.Left);
+                writer.WritePropertyName("marginTop");
+                writer.WriteValue(value.Left);
             }
 
-            if (b.Top.HasValue)
+            if (value.Top.HasValue)
             {
-                a.WritePropertyName("marginRight");
-                a.WriteValue(b.Top);
+                writer.WritePropertyName("marginRight");
+                writer.WriteValue(value.Top);
             }
 
-            if (b.Right.HasValue)
+            if (value.Right.HasValue)
             {
-                a.WritePropertyName("marginBottom");
-                a.WriteValue(b.Right);
+                writer.WritePropertyName("marginBottom");
+                writer.WriteValue(value.Right);
             }
 
-            if (b.Bottom.HasValue)
+            if (value.Bottom.HasValue)
             {
-                a.WritePropertyName("marginLeft");
-                a.WriteValue(b.Bottom);
+                writer.WritePropertyName("marginLeft");
+                writer.WriteValue(value.Bottom);
             }
 
-            if (b.Opacity.HasValue)
+            if (value.Opacity.HasValue)
             {
-                a.WritePropertyName("maxSize");
-                a.WriteValue(b.Opacity);
+                writer.WritePropertyName("maxSize");
+                writer.WriteValue(value.Opacity);
             }
 
-            if (b.Color != null)
+            if (value.Color != null)
             {
-                a.WritePropertyName("accept");
-                a.WriteValue(b.Color);
+                writer.WritePropertyName("accept");
+                writer.WriteValue(value.Color);
             }
 
-            if (b.Underline.HasValue)
+            if (value.Underline.HasValue)
             {
-                a.WritePropertyName("isPreviewEnabled");
-                a.WriteValue(b.Underline);
+                writer.WritePropertyName("isPreviewEnabled");
+                writer.WriteValue(value.Underline);
             }
 
-            if (b.Strike.HasValue)
+            if (value.Strike.HasValue)
             {
-                a.WritePropertyName("isDownloadEnabled");
-                a.WriteValue(b.Strike);
+                writer.WritePropertyName("isDownloadEnabled");
+                writer.WriteValue(value.Strike);
             }
 
-            if (b.Hidden.HasValue)
+            if (value.Hidden.HasValue)
             {
-                a.WritePropertyName("isClearEnabled");
-                a.WriteValue(b.Hidden);
+                writer.WritePropertyName("isClearEnabled");
+                writer.WriteValue(value.Hidden);
             }
 
-            if (b.Tag != null)
+            if (value.Tag != null)
             {
-                a.WritePropertyName("valuePath");
-                a.WriteValue(b.Tag);
+                writer.WritePropertyName("valuePath");
+                writer.WriteValue(value.Tag);
             }
 
-            a.WriteEndObject();
+            writer.WriteEndObject();
         }
 
 
@@ -3754,35 +3754,35 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Text style as {font, color, textDecoration}. "textDecoration" is written here as a raw
         /// number, with no enum conversion.
         /// </summary>
-        private static void WriteTextStyle(Newtonsoft.Json.JsonWriter a,
-            GrapeCity.Documents.Excel.AutoIo.Styles.IndexedRef b)
+        private static void WriteTextStyle(Newtonsoft.Json.JsonWriter writer,
+            GrapeCity.Documents.Excel.AutoIo.Styles.IndexedRef value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            a.WriteStartObject();
-            if (b.Source != null)
+            writer.WriteStartObject();
+            if (value.Source != null)
             {
-                a.WritePropertyName("font");
-                a.WriteValue(b.Source);
+                writer.WritePropertyName("font");
+                writer.WriteValue(value.Source);
             }
 
-            if (b.Target != null)
+            if (value.Target != null)
             {
-                a.WritePropertyName("color");
-                a.WriteValue(b.Target);
+                writer.WritePropertyName("color");
+                writer.WriteValue(value.Target);
             }
 
-            if (b.Index.HasValue)
+            if (value.Index.HasValue)
             {
-                a.WritePropertyName("textDecoration");
-                a.WriteValue(b.Index);
+                writer.WritePropertyName("textDecoration");
+                writer.WriteValue(value.Index);
             }
 
-            a.WriteEndObject();
+            writer.WriteEndObject();
         }
 
 
@@ -3791,385 +3791,385 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// list writes [], and each element goes through the matching item writer in list order. A
         /// null element becomes a JSON null entry in the array.
         /// </summary>
-        private static void WriteButtonOptionsList(Newtonsoft.Json.JsonWriter a,
-            System.Collections.Generic.IReadOnlyList<GrapeCity.Documents.Excel.AutoIo.Styles.CellStyleData> b)
+        private static void WriteButtonOptionsList(Newtonsoft.Json.JsonWriter writer,
+            System.Collections.Generic.IReadOnlyList<GrapeCity.Documents.Excel.AutoIo.Styles.CellStyleData> value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            a.WriteStartArray();
-            foreach (GrapeCity.Documents.Excel.AutoIo.Styles.CellStyleData item in b)
+            writer.WriteStartArray();
+            foreach (GrapeCity.Documents.Excel.AutoIo.Styles.CellStyleData item in value)
             {
-                WriteButtonOptions(a, item);
+                WriteButtonOptions(writer, item);
             }
 
-            a.WriteEndArray();
+            writer.WriteEndArray();
         }
 
 
-        private static void WriteCommandOptionsList(Newtonsoft.Json.JsonWriter a,
-            System.Collections.Generic.IReadOnlyList<GrapeCity.Documents.Excel.AutoIo.Styles.StyleEntry2> b)
+        private static void WriteCommandOptionsList(Newtonsoft.Json.JsonWriter writer,
+            System.Collections.Generic.IReadOnlyList<GrapeCity.Documents.Excel.AutoIo.Styles.StyleEntry2> value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            a.WriteStartArray();
-            foreach (GrapeCity.Documents.Excel.AutoIo.Styles.StyleEntry2 item in b)
+            writer.WriteStartArray();
+            foreach (GrapeCity.Documents.Excel.AutoIo.Styles.StyleEntry2 item in value)
             {
-                WriteCommandOptions(a, item);
+                WriteCommandOptions(writer, item);
             }
 
-            a.WriteEndArray();
+            writer.WriteEndArray();
         }
 
 
-        private static void WriteGradientStops(Newtonsoft.Json.JsonWriter a,
-            System.Collections.Generic.IReadOnlyList<GrapeCity.Documents.Excel.AutoIo.WorksheetStyles.DataPoint> b)
+        private static void WriteGradientStops(Newtonsoft.Json.JsonWriter writer,
+            System.Collections.Generic.IReadOnlyList<GrapeCity.Documents.Excel.AutoIo.WorksheetStyles.DataPoint> value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            a.WriteStartArray();
-            foreach (GrapeCity.Documents.Excel.AutoIo.WorksheetStyles.DataPoint item in b)
+            writer.WriteStartArray();
+            foreach (GrapeCity.Documents.Excel.AutoIo.WorksheetStyles.DataPoint item in value)
             {
-                WriteGradientStop(a, item);
+                WriteGradientStop(writer, item);
             }
 
-            a.WriteEndArray();
+            writer.WriteEndArray();
         }
 
 
-        private static void WriteStyleKeyList(Newtonsoft.Json.JsonWriter a,
-            System.Collections.Generic.IReadOnlyList<GrapeCity.Documents.Excel.AutoIo.Styles.StyleKey2> b)
+        private static void WriteStyleKeyList(Newtonsoft.Json.JsonWriter writer,
+            System.Collections.Generic.IReadOnlyList<GrapeCity.Documents.Excel.AutoIo.Styles.StyleKey2> value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            a.WriteStartArray();
-            foreach (GrapeCity.Documents.Excel.AutoIo.Styles.StyleKey2 item in b)
+            writer.WriteStartArray();
+            foreach (GrapeCity.Documents.Excel.AutoIo.Styles.StyleKey2 item in value)
             {
-                WriteStyleKey2(a, item);
+                WriteStyleKey2(writer, item);
             }
 
-            a.WriteEndArray();
+            writer.WriteEndArray();
         }
 
 
-        private static void WriteStyleItemList(Newtonsoft.Json.JsonWriter a,
-            System.Collections.Generic.IReadOnlyList<GrapeCity.Documents.Excel.AutoIo.Styles.StyleItem2> b)
+        private static void WriteStyleItemList(Newtonsoft.Json.JsonWriter writer,
+            System.Collections.Generic.IReadOnlyList<GrapeCity.Documents.Excel.AutoIo.Styles.StyleItem2> value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            a.WriteStartArray();
-            foreach (GrapeCity.Documents.Excel.AutoIo.Styles.StyleItem2 item in b)
+            writer.WriteStartArray();
+            foreach (GrapeCity.Documents.Excel.AutoIo.Styles.StyleItem2 item in value)
             {
-                WriteStyleItem2(a, item);
+                WriteStyleItem2(writer, item);
             }
 
-            a.WriteEndArray();
+            writer.WriteEndArray();
         }
 
 
-        private static void WriteConditionalSpecList(Newtonsoft.Json.JsonWriter a,
-            System.Collections.Generic.IReadOnlyList<GrapeCity.Documents.Excel.AutoIo.Styles.ConditionalSpec> b)
+        private static void WriteConditionalSpecList(Newtonsoft.Json.JsonWriter writer,
+            System.Collections.Generic.IReadOnlyList<GrapeCity.Documents.Excel.AutoIo.Styles.ConditionalSpec> value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            a.WriteStartArray();
-            foreach (GrapeCity.Documents.Excel.AutoIo.Styles.ConditionalSpec item in b)
+            writer.WriteStartArray();
+            foreach (GrapeCity.Documents.Excel.AutoIo.Styles.ConditionalSpec item in value)
             {
-                WriteConditionalSpec(a, item);
+                WriteConditionalSpec(writer, item);
             }
 
-            a.WriteEndArray();
+            writer.WriteEndArray();
         }
 
 
-        private static void WriteEmptyOptionsList(Newtonsoft.Json.JsonWriter a,
-            System.Collections.Generic.IReadOnlyList<GrapeCity.Documents.Excel.AutoIo.Styles.EmptyOptions> b)
+        private static void WriteEmptyOptionsList(Newtonsoft.Json.JsonWriter writer,
+            System.Collections.Generic.IReadOnlyList<GrapeCity.Documents.Excel.AutoIo.Styles.EmptyOptions> value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            a.WriteStartArray();
-            foreach (GrapeCity.Documents.Excel.AutoIo.Styles.EmptyOptions item in b)
+            writer.WriteStartArray();
+            foreach (GrapeCity.Documents.Excel.AutoIo.Styles.EmptyOptions item in value)
             {
-                WriteEmptyOptions(a, item);
+                WriteEmptyOptions(writer, item);
             }
 
-            a.WriteEndArray();
+            writer.WriteEndArray();
         }
 
 
-        private static void WriteIconList(Newtonsoft.Json.JsonWriter a,
-            System.Collections.Generic.IReadOnlyList<GrapeCity.Documents.Excel.AutoIo.Styles.RangeEntry> b)
+        private static void WriteIconList(Newtonsoft.Json.JsonWriter writer,
+            System.Collections.Generic.IReadOnlyList<GrapeCity.Documents.Excel.AutoIo.Styles.RangeEntry> value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            a.WriteStartArray();
-            foreach (GrapeCity.Documents.Excel.AutoIo.Styles.RangeEntry item in b)
+            writer.WriteStartArray();
+            foreach (GrapeCity.Documents.Excel.AutoIo.Styles.RangeEntry item in value)
             {
-                WriteIcon(a, item);
+                WriteIcon(writer, item);
             }
 
-            a.WriteEndArray();
+            writer.WriteEndArray();
         }
 
 
-        private static void WriteColorGroups(Newtonsoft.Json.JsonWriter a,
-            System.Collections.Generic.IReadOnlyList<GrapeCity.Documents.Excel.AutoIo.Styles.StyleSection> b)
+        private static void WriteColorGroups(Newtonsoft.Json.JsonWriter writer,
+            System.Collections.Generic.IReadOnlyList<GrapeCity.Documents.Excel.AutoIo.Styles.StyleSection> value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            a.WriteStartArray();
-            foreach (GrapeCity.Documents.Excel.AutoIo.Styles.StyleSection item in b)
+            writer.WriteStartArray();
+            foreach (GrapeCity.Documents.Excel.AutoIo.Styles.StyleSection item in value)
             {
-                WriteColorGroup(a, item);
+                WriteColorGroup(writer, item);
             }
 
-            a.WriteEndArray();
+            writer.WriteEndArray();
         }
 
 
-        private static void WriteDoubleOrTextList(Newtonsoft.Json.JsonWriter a,
-            System.Collections.Generic.IReadOnlyList<DoubleOrTextValue> b)
+        private static void WriteDoubleOrTextList(Newtonsoft.Json.JsonWriter writer,
+            System.Collections.Generic.IReadOnlyList<DoubleOrTextValue> value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            a.WriteStartArray();
-            foreach (DoubleOrTextValue item in b)
+            writer.WriteStartArray();
+            foreach (DoubleOrTextValue item in value)
             {
-                WriteDoubleOrText(a, item);
+                WriteDoubleOrText(writer, item);
             }
 
-            a.WriteEndArray();
+            writer.WriteEndArray();
         }
 
 
-        private static void WriteNestedListItems(Newtonsoft.Json.JsonWriter a,
-            System.Collections.Generic.IReadOnlyList<GrapeCity.Documents.Excel.AutoIo.Styles.NestedStyleItem> b)
+        private static void WriteNestedListItems(Newtonsoft.Json.JsonWriter writer,
+            System.Collections.Generic.IReadOnlyList<GrapeCity.Documents.Excel.AutoIo.Styles.NestedStyleItem> value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            a.WriteStartArray();
-            foreach (GrapeCity.Documents.Excel.AutoIo.Styles.NestedStyleItem item in b)
+            writer.WriteStartArray();
+            foreach (GrapeCity.Documents.Excel.AutoIo.Styles.NestedStyleItem item in value)
             {
-                WriteNestedListItem(a, item);
+                WriteNestedListItem(writer, item);
             }
 
-            a.WriteEndArray();
+            writer.WriteEndArray();
         }
 
 
-        private static void WriteBindingInfos(Newtonsoft.Json.JsonWriter a,
-            System.Collections.Generic.IReadOnlyList<GrapeCity.Documents.Excel.AutoIo.Styles.StyleDefinition> b)
+        private static void WriteBindingInfos(Newtonsoft.Json.JsonWriter writer,
+            System.Collections.Generic.IReadOnlyList<GrapeCity.Documents.Excel.AutoIo.Styles.StyleDefinition> value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            a.WriteStartArray();
-            foreach (GrapeCity.Documents.Excel.AutoIo.Styles.StyleDefinition item in b)
+            writer.WriteStartArray();
+            foreach (GrapeCity.Documents.Excel.AutoIo.Styles.StyleDefinition item in value)
             {
-                WriteBindingInfo(a, item);
+                WriteBindingInfo(writer, item);
             }
 
-            a.WriteEndArray();
+            writer.WriteEndArray();
         }
 
 
-        private static void WriteListItems(Newtonsoft.Json.JsonWriter a,
-            System.Collections.Generic.IReadOnlyList<GrapeCity.Documents.Excel.AutoIo.Styles.StyleItem> b)
+        private static void WriteListItems(Newtonsoft.Json.JsonWriter writer,
+            System.Collections.Generic.IReadOnlyList<GrapeCity.Documents.Excel.AutoIo.Styles.StyleItem> value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            a.WriteStartArray();
-            foreach (GrapeCity.Documents.Excel.AutoIo.Styles.StyleItem item in b)
+            writer.WriteStartArray();
+            foreach (GrapeCity.Documents.Excel.AutoIo.Styles.StyleItem item in value)
             {
-                WriteListItem(a, item);
+                WriteListItem(writer, item);
             }
 
-            a.WriteEndArray();
+            writer.WriteEndArray();
         }
 
 
-        private static void WriteStringCollections(Newtonsoft.Json.JsonWriter a,
-            System.Collections.Generic.IReadOnlyList<GrapeCity.Documents.Excel.AutoIo.Styles.StringCollectionData> b)
+        private static void WriteStringCollections(Newtonsoft.Json.JsonWriter writer,
+            System.Collections.Generic.IReadOnlyList<GrapeCity.Documents.Excel.AutoIo.Styles.StringCollectionData> value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            a.WriteStartArray();
-            foreach (GrapeCity.Documents.Excel.AutoIo.Styles.StringCollectionData item in b)
+            writer.WriteStartArray();
+            foreach (GrapeCity.Documents.Excel.AutoIo.Styles.StringCollectionData item in value)
             {
-                WriteStringCollection(a, item);
+                WriteStringCollection(writer, item);
             }
 
-            a.WriteEndArray();
+            writer.WriteEndArray();
         }
 
 
         /// <summary>
         /// Each string is written as it is. A null string becomes a null array entry.
         /// </summary>
-        private static void WriteStrings(Newtonsoft.Json.JsonWriter a, System.Collections.Generic.IReadOnlyList<string> b)
+        private static void WriteStrings(Newtonsoft.Json.JsonWriter writer, System.Collections.Generic.IReadOnlyList<string> value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            a.WriteStartArray();
-            foreach (string item in b)
+            writer.WriteStartArray();
+            foreach (string item in value)
             {
-                a.WriteValue(item);
+                writer.WriteValue(item);
             }
 
-            a.WriteEndArray();
+            writer.WriteEndArray();
         }
 
 
-        private static void WriteSizeInfos(Newtonsoft.Json.JsonWriter a,
-            System.Collections.Generic.IReadOnlyList<GrapeCity.Documents.Excel.AutoIo.Styles.CellPadding> b)
+        private static void WriteSizeInfos(Newtonsoft.Json.JsonWriter writer,
+            System.Collections.Generic.IReadOnlyList<GrapeCity.Documents.Excel.AutoIo.Styles.CellPadding> value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            a.WriteStartArray();
-            foreach (GrapeCity.Documents.Excel.AutoIo.Styles.CellPadding item in b)
+            writer.WriteStartArray();
+            foreach (GrapeCity.Documents.Excel.AutoIo.Styles.CellPadding item in value)
             {
-                WriteSizeInfo(a, item);
+                WriteSizeInfo(writer, item);
             }
 
-            a.WriteEndArray();
+            writer.WriteEndArray();
         }
 
 
-        private static void WriteItemCollections(Newtonsoft.Json.JsonWriter a,
-            System.Collections.Generic.IReadOnlyList<GrapeCity.Documents.Excel.AutoIo.Styles.ItemCollection> b)
+        private static void WriteItemCollections(Newtonsoft.Json.JsonWriter writer,
+            System.Collections.Generic.IReadOnlyList<GrapeCity.Documents.Excel.AutoIo.Styles.ItemCollection> value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            a.WriteStartArray();
-            foreach (GrapeCity.Documents.Excel.AutoIo.Styles.ItemCollection item in b)
+            writer.WriteStartArray();
+            foreach (GrapeCity.Documents.Excel.AutoIo.Styles.ItemCollection item in value)
             {
-                WriteItemCollection(a, item);
+                WriteItemCollection(writer, item);
             }
 
-            a.WriteEndArray();
+            writer.WriteEndArray();
         }
 
 
-        private static void WriteCellStyleInfos(Newtonsoft.Json.JsonWriter a,
-            System.Collections.Generic.IReadOnlyList<GrapeCity.Documents.Excel.AutoIo.Styles.CellAppearance> b)
+        private static void WriteCellStyleInfos(Newtonsoft.Json.JsonWriter writer,
+            System.Collections.Generic.IReadOnlyList<GrapeCity.Documents.Excel.AutoIo.Styles.CellAppearance> value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            a.WriteStartArray();
-            foreach (GrapeCity.Documents.Excel.AutoIo.Styles.CellAppearance item in b)
+            writer.WriteStartArray();
+            foreach (GrapeCity.Documents.Excel.AutoIo.Styles.CellAppearance item in value)
             {
-                WriteCellStyleInfo(a, item);
+                WriteCellStyleInfo(writer, item);
             }
 
-            a.WriteEndArray();
+            writer.WriteEndArray();
         }
 
 
-        private static void WriteRanges(Newtonsoft.Json.JsonWriter a,
-            System.Collections.Generic.IReadOnlyList<GrapeCity.Documents.Excel.AutoIo.Styles.Thickness> b)
+        private static void WriteRanges(Newtonsoft.Json.JsonWriter writer,
+            System.Collections.Generic.IReadOnlyList<GrapeCity.Documents.Excel.AutoIo.Styles.Thickness> value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            a.WriteStartArray();
-            foreach (GrapeCity.Documents.Excel.AutoIo.Styles.Thickness item in b)
+            writer.WriteStartArray();
+            foreach (GrapeCity.Documents.Excel.AutoIo.Styles.Thickness item in value)
             {
-                WriteRange(a, item);
+                WriteRange(writer, item);
             }
 
-            a.WriteEndArray();
+            writer.WriteEndArray();
         }
 
 
-        private static void WriteColumnInfos(Newtonsoft.Json.JsonWriter a,
-            System.Collections.Generic.IReadOnlyList<GrapeCity.Documents.Excel.AutoIo.Styles.StyleRule2> b)
+        private static void WriteColumnInfos(Newtonsoft.Json.JsonWriter writer,
+            System.Collections.Generic.IReadOnlyList<GrapeCity.Documents.Excel.AutoIo.Styles.StyleRule2> value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            a.WriteStartArray();
-            foreach (GrapeCity.Documents.Excel.AutoIo.Styles.StyleRule2 item in b)
+            writer.WriteStartArray();
+            foreach (GrapeCity.Documents.Excel.AutoIo.Styles.StyleRule2 item in value)
             {
-                WriteColumnInfo(a, item);
+                WriteColumnInfo(writer, item);
             }
 
-            a.WriteEndArray();
+            writer.WriteEndArray();
         }
 
 
@@ -4177,28 +4177,28 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Union writer. Appearance wins over IsEnabled. When neither is set it writes null, so the
         /// property name already written by the caller still gets a value.
         /// </summary>
-        private static void WriteFormatSettings(Newtonsoft.Json.JsonWriter a,
-            GrapeCity.Documents.Excel.AutoIo.WorksheetStyles.FormatSettings b)
+        private static void WriteFormatSettings(Newtonsoft.Json.JsonWriter writer,
+            GrapeCity.Documents.Excel.AutoIo.WorksheetStyles.FormatSettings value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            if (b.Appearance != null)
+            if (value.Appearance != null)
             {
-                WriteCellStyle(a, b.Appearance);
+                WriteCellStyle(writer, value.Appearance);
                 return;
             }
 
-            if (b.IsEnabled.HasValue)
+            if (value.IsEnabled.HasValue)
             {
-                a.WriteValue(b.IsEnabled);
+                writer.WriteValue(value.IsEnabled);
                 return;
             }
 
-            a.WriteNull();
+            writer.WriteNull();
         }
 
 
@@ -4206,56 +4206,56 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Union writer that writes the Key string if set, otherwise the fill object. The check
         /// order decides which form wins when both are set.
         /// </summary>
-        private static void WriteStyleDefinitionEntry(Newtonsoft.Json.JsonWriter a,
-            GrapeCity.Documents.Excel.AutoIo.WorksheetStyles.StyleDefinitionEntry b)
+        private static void WriteStyleDefinitionEntry(Newtonsoft.Json.JsonWriter writer,
+            GrapeCity.Documents.Excel.AutoIo.WorksheetStyles.StyleDefinitionEntry value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            if (b.Key != null)
+            if (value.Key != null)
             {
-                a.WriteValue(b.Key);
+                writer.WriteValue(value.Key);
                 return;
             }
 
-            if (b.Definition != null)
+            if (value.Definition != null)
             {
-                WriteFill(a, b.Definition);
+                WriteFill(writer, value.Definition);
                 return;
             }
 
-            a.WriteNull();
+            writer.WriteNull();
         }
 
 
         /// <summary>
         /// Same union rule. A non-null Key string takes priority over the full record.
         /// </summary>
-        private static void WriteStyleEntry(Newtonsoft.Json.JsonWriter a,
-            GrapeCity.Documents.Excel.AutoIo.WorksheetStyles.StyleEntry b)
+        private static void WriteStyleEntry(Newtonsoft.Json.JsonWriter writer,
+            GrapeCity.Documents.Excel.AutoIo.WorksheetStyles.StyleEntry value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            if (b.Key != null)
+            if (value.Key != null)
             {
-                a.WriteValue(b.Key);
+                writer.WriteValue(value.Key);
                 return;
             }
 
-            if (b.Record != null)
+            if (value.Record != null)
             {
-                WriteStyleRecord(a, b.Record);
+                WriteStyleRecord(writer, value.Record);
                 return;
             }
 
-            a.WriteNull();
+            writer.WriteNull();
         }
 
 
@@ -4263,27 +4263,27 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Integer-or-text union. The long value is checked first, so a value with both parts set
         /// is written as a number.
         /// </summary>
-        private static void WriteIntegerValue(Newtonsoft.Json.JsonWriter a, IntegerValue b)
+        private static void WriteIntegerValue(Newtonsoft.Json.JsonWriter writer, IntegerValue value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            if (b.LongValue.HasValue)
+            if (value.LongValue.HasValue)
             {
-                a.WriteValue(b.LongValue);
+                writer.WriteValue(value.LongValue);
                 return;
             }
 
-            if (b.TextValue != null)
+            if (value.TextValue != null)
             {
-                a.WriteValue(b.TextValue);
+                writer.WriteValue(value.TextValue);
                 return;
             }
 
-            a.WriteNull();
+            writer.WriteNull();
         }
 
 
@@ -4291,29 +4291,29 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// The enum mode, converted back to BrushPattern, wins over the free Text. With neither set
         /// the result is null.
         /// </summary>
-        private static void WriteTextAlignmentSettings(Newtonsoft.Json.JsonWriter a,
-            GrapeCity.Documents.Excel.AutoIo.WorksheetStyles.TextAlignmentSettings b)
+        private static void WriteTextAlignmentSettings(Newtonsoft.Json.JsonWriter writer,
+            GrapeCity.Documents.Excel.AutoIo.WorksheetStyles.TextAlignmentSettings value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            if (b.Mode.HasValue)
+            if (value.Mode.HasValue)
             {
-                a.WriteValue(ValueConverter<int?, GrapeCity.Documents.Excel.AutoIo.Styles.BrushPattern?, NullableEnumConverter<
-                    GrapeCity.Documents.Excel.AutoIo.Styles.BrushPattern>>.Instance.ConvertBack(b.Mode));
+                writer.WriteValue(ValueConverter<int?, GrapeCity.Documents.Excel.AutoIo.Styles.BrushPattern?, NullableEnumConverter<
+                    GrapeCity.Documents.Excel.AutoIo.Styles.BrushPattern>>.Instance.ConvertBack(value.Mode));
                 return;
             }
 
-            if (b.Text != null)
+            if (value.Text != null)
             {
-                a.WriteValue(b.Text);
+                writer.WriteValue(value.Text);
                 return;
             }
 
-            a.WriteNull();
+            writer.WriteNull();
         }
 
 
@@ -4321,27 +4321,27 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Number-or-text union. DoubleValue wins. For example, a value holding 12.5 and "auto" is
         /// written as 12.5.
         /// </summary>
-        private static void WriteDoubleOrText(Newtonsoft.Json.JsonWriter a, DoubleOrTextValue b)
+        private static void WriteDoubleOrText(Newtonsoft.Json.JsonWriter writer, DoubleOrTextValue value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            if (b.DoubleValue.HasValue)
+            if (value.DoubleValue.HasValue)
             {
-                a.WriteValue(b.DoubleValue);
+                writer.WriteValue(value.DoubleValue);
                 return;
             }
 
-            if (b.TextValue != null)
+            if (value.TextValue != null)
             {
-                a.WriteValue(b.TextValue);
+                writer.WriteValue(value.TextValue);
                 return;
             }
 
-            a.WriteNull();
+            writer.WriteNull();
         }
 
 
@@ -4349,28 +4349,28 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Name wins over the {text, value} object. This is the reverse of the order used in
         /// WriteStyleItem2.
         /// </summary>
-        private static void WriteStyleKey2(Newtonsoft.Json.JsonWriter a,
-            GrapeCity.Documents.Excel.AutoIo.Styles.StyleKey2 b)
+        private static void WriteStyleKey2(Newtonsoft.Json.JsonWriter writer,
+            GrapeCity.Documents.Excel.AutoIo.Styles.StyleKey2 value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            if (b.Name != null)
+            if (value.Name != null)
             {
-                a.WriteValue(b.Name);
+                writer.WriteValue(value.Name);
                 return;
             }
 
-            if (b.Style != null)
+            if (value.Style != null)
             {
-                WriteValueEntry(a, b.Style);
+                WriteValueEntry(writer, value.Style);
                 return;
             }
 
-            a.WriteNull();
+            writer.WriteNull();
         }
 
 
@@ -4378,28 +4378,28 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Rows are serialized with default settings and take priority over the Caption string.
         /// Global default settings therefore also affect this path.
         /// </summary>
-        private static void WriteJsonTableData(Newtonsoft.Json.JsonWriter a,
-            GrapeCity.Documents.Excel.AutoIo.Styles.JsonTableData b)
+        private static void WriteJsonTableData(Newtonsoft.Json.JsonWriter writer,
+            GrapeCity.Documents.Excel.AutoIo.Styles.JsonTableData value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            if (b.Rows != null)
+            if (value.Rows != null)
             {
-                Newtonsoft.Json.JsonSerializer.CreateDefault().Serialize(a, b.Rows);
+                Newtonsoft.Json.JsonSerializer.CreateDefault().Serialize(writer, value.Rows);
                 return;
             }
 
-            if (b.Caption != null)
+            if (value.Caption != null)
             {
-                a.WriteValue(b.Caption);
+                writer.WriteValue(value.Caption);
                 return;
             }
 
-            a.WriteNull();
+            writer.WriteNull();
         }
 
 
@@ -4407,28 +4407,28 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// The object form is checked before the name here. The order is opposite to WriteStyleKey2
         /// and must be kept per type.
         /// </summary>
-        private static void WriteStyleItem2(Newtonsoft.Json.JsonWriter a,
-            GrapeCity.Documents.Excel.AutoIo.Styles.StyleItem2 b)
+        private static void WriteStyleItem2(Newtonsoft.Json.JsonWriter writer,
+            GrapeCity.Documents.Excel.AutoIo.Styles.StyleItem2 value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            if (b.Style != null)
+            if (value.Style != null)
             {
-                WriteValueEntry(a, b.Style);
+                WriteValueEntry(writer, value.Style);
                 return;
             }
 
-            if (b.Name != null)
+            if (value.Name != null)
             {
-                a.WriteValue(b.Name);
+                writer.WriteValue(value.Name);
                 return;
             }
 
-            a.WriteNull();
+            writer.WriteNull();
         }
 
 
@@ -4436,74 +4436,74 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Multi-way union. Name, Rule, Ranges, Flag and Threshold are tried in that order, and
         /// only the first one set is written. Everything else is dropped.
         /// </summary>
-        private static void WriteConditionalSpec(Newtonsoft.Json.JsonWriter a,
-            GrapeCity.Documents.Excel.AutoIo.Styles.ConditionalSpec b)
+        private static void WriteConditionalSpec(Newtonsoft.Json.JsonWriter writer,
+            GrapeCity.Documents.Excel.AutoIo.Styles.ConditionalSpec value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            if (b.Name != null)
+            if (value.Name != null)
             {
-                a.WriteValue(b.Name);
+                writer.WriteValue(value.Name);
                 return;
             }
 
-            if (b.Rule != null)
+            if (value.Rule != null)
             {
-                WriteCellDetail(a, b.Rule);
+                WriteCellDetail(writer, value.Rule);
                 return;
             }
 
-            if (b.Ranges != null)
+            if (value.Ranges != null)
             {
-                WriteEmptyOptionsList(a, b.Ranges);
+                WriteEmptyOptionsList(writer, value.Ranges);
                 return;
             }
 
-            if (b.Flag.HasValue)
+            if (value.Flag.HasValue)
             {
-                a.WriteValue(b.Flag);
+                writer.WriteValue(value.Flag);
                 return;
             }
 
-            if (b.Threshold.HasValue)
+            if (value.Threshold.HasValue)
             {
-                a.WriteValue(b.Threshold);
+                writer.WriteValue(value.Threshold);
                 return;
             }
 
-            a.WriteNull();
+            writer.WriteNull();
         }
 
 
         /// <summary>
         /// Number-or-time union. Width wins over the time object.
         /// </summary>
-        private static void WriteStyleSize(Newtonsoft.Json.JsonWriter a,
-            GrapeCity.Documents.Excel.AutoIo.Styles.StyleSize b)
+        private static void WriteStyleSize(Newtonsoft.Json.JsonWriter writer,
+            GrapeCity.Documents.Excel.AutoIo.Styles.StyleSize value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            if (b.Width.HasValue)
+            if (value.Width.HasValue)
             {
-                a.WriteValue(b.Width);
+                writer.WriteValue(value.Width);
                 return;
             }
 
-            if (b.Margin != null)
+            if (value.Margin != null)
             {
-                WriteTime(a, b.Margin);
+                WriteTime(writer, value.Margin);
                 return;
             }
 
-            a.WriteNull();
+            writer.WriteNull();
         }
 
 
@@ -4511,34 +4511,34 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Tried in order: a string, any serializable value, then a table object. Only the first
         /// one set is written.
         /// </summary>
-        private static void WriteStyleValueSet(Newtonsoft.Json.JsonWriter a,
-            GrapeCity.Documents.Excel.AutoIo.Styles.StyleValueSet b)
+        private static void WriteStyleValueSet(Newtonsoft.Json.JsonWriter writer,
+            GrapeCity.Documents.Excel.AutoIo.Styles.StyleValueSet value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            if (b.Name != null)
+            if (value.Name != null)
             {
-                a.WriteValue(b.Name);
+                writer.WriteValue(value.Name);
                 return;
             }
 
-            if (b.Values != null)
+            if (value.Values != null)
             {
-                Newtonsoft.Json.JsonSerializer.CreateDefault().Serialize(a, b.Values);
+                Newtonsoft.Json.JsonSerializer.CreateDefault().Serialize(writer, value.Values);
                 return;
             }
 
-            if (b.RuleSet != null)
+            if (value.RuleSet != null)
             {
-                WriteDataSourceTable(a, b.RuleSet);
+                WriteDataSourceTable(writer, value.RuleSet);
                 return;
             }
 
-            a.WriteNull();
+            writer.WriteNull();
         }
 
 
@@ -4546,44 +4546,44 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Writes the inner string array, or null when Items is null. A wrapper is never written as
         /// an empty array.
         /// </summary>
-        private static void WriteStringCollection(Newtonsoft.Json.JsonWriter a,
-            GrapeCity.Documents.Excel.AutoIo.Styles.StringCollectionData b)
+        private static void WriteStringCollection(Newtonsoft.Json.JsonWriter writer,
+            GrapeCity.Documents.Excel.AutoIo.Styles.StringCollectionData value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            if (b.Items != null)
+            if (value.Items != null)
             {
-                WriteStrings(a, b.Items);
+                WriteStrings(writer, value.Items);
                 return;
             }
 
-            a.WriteNull();
+            writer.WriteNull();
         }
 
 
         /// <summary>
         /// Writes the inner cell style info array, or null when Entries is null.
         /// </summary>
-        private static void WriteItemCollection(Newtonsoft.Json.JsonWriter a,
-            GrapeCity.Documents.Excel.AutoIo.Styles.ItemCollection b)
+        private static void WriteItemCollection(Newtonsoft.Json.JsonWriter writer,
+            GrapeCity.Documents.Excel.AutoIo.Styles.ItemCollection value)
         {
-            if (b == null)
+            if (value == null)
             {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            if (b.Entries != null)
+            if (value.Entries != null)
             {
-                WriteCellStyleInfos(a, b.Entries);
+                WriteCellStyleInfos(writer, value.Entries);
                 return;
             }
 
-            a.WriteNull();
+            writer.WriteNull();
         }
     }
 }
