@@ -13,386 +13,386 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// own label under "n_" and its children under "c_", in that fixed order. A reader can rely
         /// on these two keys at every depth.
         /// </summary>
-        public static void WriteControlGroup(JsonWriter a, OptionGroup b) {
-            bool flag = b == null;
+        public static void WriteControlGroup(JsonWriter writer, OptionGroup value) {
+            bool flag = value == null;
             if (flag) {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
             // A member that is null is left out of the object entirely. This differs from a null
             // list, which is written as an explicit null.
-            a.WriteStartObject();
-            bool flag2 = b.Name != null;
+            writer.WriteStartObject();
+            bool flag2 = value.Name != null;
             if (flag2) {
-                a.WritePropertyName("n_");
+                writer.WritePropertyName("n_");
                 // Every text value goes through the XmlEntityEscaper's ConvertBack before it is
                 // written. The same conversion is applied at every level, so output stays
                 // consistent across the tree.
-                a.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(b.Name));
+                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Name));
             }
-            bool flag3 = b.Options != null;
+            bool flag3 = value.Options != null;
             if (flag3) {
-                a.WritePropertyName("c_");
+                writer.WritePropertyName("c_");
                 // The Options list has element type ControlGroup, so each option is written as a
                 // group.
-                WriteGroups(a, b.Options);
+                WriteGroups(writer, value.Options);
             }
-            a.WriteEndObject();
+            writer.WriteEndObject();
         }
-        private static void WriteGroup(JsonWriter a, ControlGroup b) {
-            bool flag = b == null;
+        private static void WriteGroup(JsonWriter writer, ControlGroup value) {
+            bool flag = value == null;
             if (flag) {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
-            a.WriteStartObject();
-            bool flag2 = b.Name != null;
+            writer.WriteStartObject();
+            bool flag2 = value.Name != null;
             if (flag2) {
-                a.WritePropertyName("n_");
-                a.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(b.Name));
+                writer.WritePropertyName("n_");
+                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Name));
             }
-            bool flag3 = b.Controls != null;
+            bool flag3 = value.Controls != null;
             if (flag3) {
-                a.WritePropertyName("c_");
-                WritePanels(a, b.Controls);
+                writer.WritePropertyName("c_");
+                WritePanels(writer, value.Controls);
             }
-            a.WriteEndObject();
+            writer.WriteEndObject();
         }
-        private static void WritePanel(JsonWriter a, Panel b) {
-            bool flag = b == null;
+        private static void WritePanel(JsonWriter writer, Panel value) {
+            bool flag = value == null;
             if (flag) {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
-            a.WriteStartObject();
-            bool flag2 = b.Description != null;
+            writer.WriteStartObject();
+            bool flag2 = value.Description != null;
             if (flag2) {
-                a.WritePropertyName("n_");
-                a.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(b.Description));
+                writer.WritePropertyName("n_");
+                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Description));
             }
             // The "shapeId" name is written before WriteIntegerValue is called. That method must
             // therefore always write exactly one value, even null, or the JSON is left with a
             // dangling property name.
-            bool flag3 = b.Anchor != null;
+            bool flag3 = value.Anchor != null;
             if (flag3) {
-                a.WritePropertyName("shapeId");
-                WriteIntegerValue(a, b.Anchor);
+                writer.WritePropertyName("shapeId");
+                WriteIntegerValue(writer, value.Anchor);
             }
-            bool flag4 = b.Caption != null;
+            bool flag4 = value.Caption != null;
             if (flag4) {
-                a.WritePropertyName("name");
-                a.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(b.Caption));
+                writer.WritePropertyName("name");
+                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Caption));
             }
-            bool flag5 = b.Shapes != null;
+            bool flag5 = value.Shapes != null;
             if (flag5) {
-                a.WritePropertyName("c_");
-                WriteShapes(a, b.Shapes);
+                writer.WritePropertyName("c_");
+                WriteShapes(writer, value.Shapes);
             }
-            a.WriteEndObject();
+            writer.WriteEndObject();
         }
-        private static void WriteShape(JsonWriter a, Shape2 b) {
-            bool flag = b == null;
+        private static void WriteShape(JsonWriter writer, Shape2 value) {
+            bool flag = value == null;
             if (flag) {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
-            a.WriteStartObject();
-            bool flag2 = b.Caption != null;
+            writer.WriteStartObject();
+            bool flag2 = value.Caption != null;
             if (flag2) {
-                a.WritePropertyName("n_");
-                a.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(b.Caption));
+                writer.WritePropertyName("n_");
+                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Caption));
             }
             // Shape2 and Choice write the same six keys in the same order. Changing the key
             // mapping in one without the other makes the two node kinds read differently.
-            bool flag3 = b.Value != null;
+            bool flag3 = value.Value != null;
             if (flag3) {
-                a.WritePropertyName("defaultSize");
-                a.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(b.Value));
+                writer.WritePropertyName("defaultSize");
+                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Value));
             }
-            bool flag4 = b.Format != null;
+            bool flag4 = value.Format != null;
             if (flag4) {
-                a.WritePropertyName("autoPict");
-                a.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(b.Format));
+                writer.WritePropertyName("autoPict");
+                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Format));
             }
-            bool flag5 = b.Style != null;
+            bool flag5 = value.Style != null;
             if (flag5) {
-                a.WritePropertyName("print");
-                a.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(b.Style));
+                writer.WritePropertyName("print");
+                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Style));
             }
-            bool flag6 = b.Font != null;
+            bool flag6 = value.Font != null;
             if (flag6) {
-                a.WritePropertyName("locked");
-                a.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(b.Font));
+                writer.WritePropertyName("locked");
+                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Font));
             }
-            bool flag7 = b.Color != null;
+            bool flag7 = value.Color != null;
             if (flag7) {
-                a.WritePropertyName("disabled");
-                a.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(b.Color));
+                writer.WritePropertyName("disabled");
+                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Color));
             }
-            bool flag8 = b.Items != null;
+            bool flag8 = value.Items != null;
             if (flag8) {
-                a.WritePropertyName("c_");
+                writer.WritePropertyName("c_");
                 // Cells reached here are written by WriteCell, the same method that writes cells
                 // reached through anchors. This lets the tree recurse: cell, frame, choice,
                 // anchor, cell. A cycle in the object graph would not terminate.
-                WriteCells(a, b.Items);
+                WriteCells(writer, value.Items);
             }
-            a.WriteEndObject();
+            writer.WriteEndObject();
         }
-        private static void WriteCell(JsonWriter a, Cell2 b) {
-            bool flag = b == null;
+        private static void WriteCell(JsonWriter writer, Cell2 value) {
+            bool flag = value == null;
             if (flag) {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
-            a.WriteStartObject();
-            bool flag2 = b.Label != null;
+            writer.WriteStartObject();
+            bool flag2 = value.Label != null;
             if (flag2) {
-                a.WritePropertyName("n_");
-                a.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(b.Label));
+                writer.WritePropertyName("n_");
+                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Label));
             }
-            bool flag3 = b.Column != null;
+            bool flag3 = value.Column != null;
             if (flag3) {
-                a.WritePropertyName("moveWithCells");
-                a.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(b.Column));
+                writer.WritePropertyName("moveWithCells");
+                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Column));
             }
-            bool flag4 = b.Size != null;
+            bool flag4 = value.Size != null;
             if (flag4) {
-                a.WritePropertyName("sizeWithCells");
-                a.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(b.Size));
+                writer.WritePropertyName("sizeWithCells");
+                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Size));
             }
-            bool flag5 = b.Entries != null;
+            bool flag5 = value.Entries != null;
             if (flag5) {
-                a.WritePropertyName("c_");
-                WriteFrames(a, b.Entries);
+                writer.WritePropertyName("c_");
+                WriteFrames(writer, value.Entries);
             }
-            a.WriteEndObject();
+            writer.WriteEndObject();
         }
-        private static void WriteFrame(JsonWriter a, Frame2 b) {
-            bool flag = b == null;
+        private static void WriteFrame(JsonWriter writer, Frame2 value) {
+            bool flag = value == null;
             if (flag) {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
-            a.WriteStartObject();
-            bool flag2 = b.Tag != null;
+            writer.WriteStartObject();
+            bool flag2 = value.Tag != null;
             if (flag2) {
-                a.WritePropertyName("n_");
-                a.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(b.Tag));
+                writer.WritePropertyName("n_");
+                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Tag));
             }
-            bool flag3 = b.Anchor != null;
+            bool flag3 = value.Anchor != null;
             if (flag3) {
-                a.WritePropertyName("shapeId");
-                WriteIntegerValue(a, b.Anchor);
+                writer.WritePropertyName("shapeId");
+                WriteIntegerValue(writer, value.Anchor);
             }
-            bool flag4 = b.Caption != null;
+            bool flag4 = value.Caption != null;
             if (flag4) {
-                a.WritePropertyName("name");
-                a.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(b.Caption));
+                writer.WritePropertyName("name");
+                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Caption));
             }
-            bool flag5 = b.Text != null;
+            bool flag5 = value.Text != null;
             if (flag5) {
                 // The key "r:id" contains a colon. It is written as a plain JSON property name.
-                a.WritePropertyName("r:id");
-                a.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(b.Text));
+                writer.WritePropertyName("r:id");
+                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Text));
             }
-            bool flag6 = b.Choices != null;
+            bool flag6 = value.Choices != null;
             if (flag6) {
-                a.WritePropertyName("c_");
-                WriteChoices(a, b.Choices);
+                writer.WritePropertyName("c_");
+                WriteChoices(writer, value.Choices);
             }
-            a.WriteEndObject();
+            writer.WriteEndObject();
         }
-        private static void WriteChoice(JsonWriter a, Choice b) {
-            bool flag = b == null;
+        private static void WriteChoice(JsonWriter writer, Choice value) {
+            bool flag = value == null;
             if (flag) {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
-            a.WriteStartObject();
-            bool flag2 = b.Name != null;
+            writer.WriteStartObject();
+            bool flag2 = value.Name != null;
             if (flag2) {
-                a.WritePropertyName("n_");
-                a.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(b.Name));
+                writer.WritePropertyName("n_");
+                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Name));
             }
-            bool flag3 = b.Value != null;
+            bool flag3 = value.Value != null;
             if (flag3) {
-                a.WritePropertyName("defaultSize");
-                a.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(b.Value));
+                writer.WritePropertyName("defaultSize");
+                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Value));
             }
-            bool flag4 = b.Format != null;
+            bool flag4 = value.Format != null;
             if (flag4) {
-                a.WritePropertyName("autoPict");
-                a.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(b.Format));
+                writer.WritePropertyName("autoPict");
+                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Format));
             }
-            bool flag5 = b.Style != null;
+            bool flag5 = value.Style != null;
             if (flag5) {
-                a.WritePropertyName("print");
-                a.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(b.Style));
+                writer.WritePropertyName("print");
+                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Style));
             }
-            bool flag6 = b.Font != null;
+            bool flag6 = value.Font != null;
             if (flag6) {
-                a.WritePropertyName("locked");
-                a.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(b.Font));
+                writer.WritePropertyName("locked");
+                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Font));
             }
-            bool flag7 = b.Color != null;
+            bool flag7 = value.Color != null;
             if (flag7) {
-                a.WritePropertyName("disabled");
-                a.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(b.Color));
+                writer.WritePropertyName("disabled");
+                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Color));
             }
-            bool flag8 = b.Anchors != null;
+            bool flag8 = value.Anchors != null;
             if (flag8) {
-                a.WritePropertyName("c_");
-                WriteAnchors(a, b.Anchors);
+                writer.WritePropertyName("c_");
+                WriteAnchors(writer, value.Anchors);
             }
-            a.WriteEndObject();
+            writer.WriteEndObject();
         }
         /// <summary>
         /// Callers check for null before calling, so the null branch only matters for other
         /// callers. Null elements are written as null rather than skipped, which keeps the array
         /// length and positions equal to the source list.
         /// </summary>
-        private static void WriteGroups(JsonWriter a, IReadOnlyList<ControlGroup> b) {
-            bool flag = b == null;
+        private static void WriteGroups(JsonWriter writer, IReadOnlyList<ControlGroup> value) {
+            bool flag = value == null;
             if (flag) {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
-            a.WriteStartArray();
-            foreach (ControlGroup group in b) {
-                WriteGroup(a, group);
+            writer.WriteStartArray();
+            foreach (ControlGroup group in value) {
+                WriteGroup(writer, group);
             }
-            a.WriteEndArray();
+            writer.WriteEndArray();
         }
-        private static void WritePanels(JsonWriter a, IReadOnlyList<Panel> b) {
-            bool flag = b == null;
+        private static void WritePanels(JsonWriter writer, IReadOnlyList<Panel> value) {
+            bool flag = value == null;
             if (flag) {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
-            a.WriteStartArray();
-            foreach (Panel panel in b) {
-                WritePanel(a, panel);
+            writer.WriteStartArray();
+            foreach (Panel panel in value) {
+                WritePanel(writer, panel);
             }
-            a.WriteEndArray();
+            writer.WriteEndArray();
         }
-        private static void WriteShapes(JsonWriter a, IReadOnlyList<Shape2> b) {
-            bool flag = b == null;
+        private static void WriteShapes(JsonWriter writer, IReadOnlyList<Shape2> value) {
+            bool flag = value == null;
             if (flag) {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
-            a.WriteStartArray();
-            foreach (Shape2 shape in b) {
-                WriteShape(a, shape);
+            writer.WriteStartArray();
+            foreach (Shape2 shape in value) {
+                WriteShape(writer, shape);
             }
-            a.WriteEndArray();
+            writer.WriteEndArray();
         }
-        private static void WriteCells(JsonWriter a, IReadOnlyList<Cell2> b) {
-            bool flag = b == null;
+        private static void WriteCells(JsonWriter writer, IReadOnlyList<Cell2> value) {
+            bool flag = value == null;
             if (flag) {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
-            a.WriteStartArray();
-            foreach (Cell2 cell in b) {
-                WriteCell(a, cell);
+            writer.WriteStartArray();
+            foreach (Cell2 cell in value) {
+                WriteCell(writer, cell);
             }
-            a.WriteEndArray();
+            writer.WriteEndArray();
         }
-        private static void WriteFrames(JsonWriter a, IReadOnlyList<Frame2> b) {
-            bool flag = b == null;
+        private static void WriteFrames(JsonWriter writer, IReadOnlyList<Frame2> value) {
+            bool flag = value == null;
             if (flag) {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
-            a.WriteStartArray();
-            foreach (Frame2 frame in b) {
-                WriteFrame(a, frame);
+            writer.WriteStartArray();
+            foreach (Frame2 frame in value) {
+                WriteFrame(writer, frame);
             }
-            a.WriteEndArray();
+            writer.WriteEndArray();
         }
-        private static void WriteChoices(JsonWriter a, IReadOnlyList<Choice> b) {
-            bool flag = b == null;
+        private static void WriteChoices(JsonWriter writer, IReadOnlyList<Choice> value) {
+            bool flag = value == null;
             if (flag) {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
-            a.WriteStartArray();
-            foreach (Choice choice in b) {
-                WriteChoice(a, choice);
+            writer.WriteStartArray();
+            foreach (Choice choice in value) {
+                WriteChoice(writer, choice);
             }
-            a.WriteEndArray();
+            writer.WriteEndArray();
         }
-        private static void WriteAnchors(JsonWriter a, IReadOnlyList<ClientAnchor> b) {
-            bool flag = b == null;
+        private static void WriteAnchors(JsonWriter writer, IReadOnlyList<ClientAnchor> value) {
+            bool flag = value == null;
             if (flag) {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
-            a.WriteStartArray();
-            foreach (ClientAnchor anchor in b) {
-                WriteAnchor(a, anchor);
+            writer.WriteStartArray();
+            foreach (ClientAnchor anchor in value) {
+                WriteAnchor(writer, anchor);
             }
-            a.WriteEndArray();
+            writer.WriteEndArray();
         }
         /// <summary>
         /// A number takes precedence over text. If both are set, only LongValue is written. If
         /// neither is set, null is written so that the property already named still gets a value.
         /// </summary>
-        private static void WriteIntegerValue(JsonWriter a, IntegerValue b) {
-            bool flag = b == null;
+        private static void WriteIntegerValue(JsonWriter writer, IntegerValue value) {
+            bool flag = value == null;
             if (flag) {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
-            var num = b.LongValue;
+            var num = value.LongValue;
             bool flag2 = num.HasValue;
             if (flag2) {
                 // The nullable long is known to have a value here, so it is written as a JSON
                 // number, not null.
-                a.WriteValue(num);
+                writer.WriteValue(num);
                 return;
             }
-            bool flag3 = b.TextValue != null;
+            bool flag3 = value.TextValue != null;
             if (flag3) {
-                a.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(b.TextValue));
+                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.TextValue));
                 return;
             }
-            a.WriteNull();
+            writer.WriteNull();
         }
         /// <summary>
         /// An anchor becomes exactly one JSON value, chosen in this order: a cell object, a number,
         /// a string, then null. Elements of an anchors array can therefore mix objects, numbers and
         /// strings. Readers must check each element's type.
         /// </summary>
-        private static void WriteAnchor(JsonWriter a, ClientAnchor b) {
-            bool flag = b == null;
+        private static void WriteAnchor(JsonWriter writer, ClientAnchor value) {
+            bool flag = value == null;
             if (flag) {
-                a.WriteNull();
+                writer.WriteNull();
                 return;
             }
-            bool flag2 = b.Cell != null;
+            bool flag2 = value.Cell != null;
             if (flag2) {
                 // A cell wins over any number or text on the same anchor. Those other values are
                 // not written when Cell is set.
-                WriteCell(a, b.Cell);
+                WriteCell(writer, value.Cell);
                 return;
             }
-            var num = b.LongValue;
+            var num = value.LongValue;
             bool flag3 = num.HasValue;
             if (flag3) {
-                a.WriteValue(num);
+                writer.WriteValue(num);
                 return;
             }
-            bool flag4 = b.TextValue != null;
+            bool flag4 = value.TextValue != null;
             if (flag4) {
-                a.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(b.TextValue));
+                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.TextValue));
                 return;
             }
             // Reached only when the anchor has no cell, no number and no text. Writing null keeps
             // the enclosing array's element count unchanged.
-            a.WriteNull();
+            writer.WriteNull();
         }
     }
 }
