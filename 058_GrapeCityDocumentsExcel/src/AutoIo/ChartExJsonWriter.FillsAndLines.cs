@@ -13,193 +13,193 @@ partial class ChartExJsonWriter
 /// becomes "b"). The key strings are the output contract, so renaming a member must not change a
 /// key.
 /// </summary>
-private static void WriteTextCharacterProperties(Newtonsoft.Json.JsonWriter a, GrapeCity.Documents.Excel.AutoIo.Drawing.ShapeDetails b)
+private static void WriteTextCharacterProperties(Newtonsoft.Json.JsonWriter writer, GrapeCity.Documents.Excel.AutoIo.Drawing.ShapeDetails value)
 {
 // A null argument still writes a JSON null. The caller has already written a property name, and a
 // Newtonsoft JsonWriter rejects a second property name while the first still waits for a value.
 // Every writer in this class follows this rule: exactly one token, either null or an object.
-if(b == null)
+if(value == null)
 {
-a.WriteNull();
+writer.WriteNull();
 }
 else
 {
 // Only members that are not null are written, so a key is left out rather than written as null.
 // Keys come out in the order of the checks below.
-a.WriteStartObject();
-if(b.Title != null)
+writer.WriteStartObject();
+if(value.Title != null)
 {
-a.WritePropertyName("lang");
+writer.WritePropertyName("lang");
 // The stored text is XML-escaped. ConvertBack undoes that before writing, so "&amp;" goes out as
 // "&". Newtonsoft then applies its own JSON escaping to the result.
-a.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(b.Title));
+writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Title));
 }
-if(b.Code != null)
+if(value.Code != null)
 {
-a.WritePropertyName("altLang");
-a.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(b.Code));
+writer.WritePropertyName("altLang");
+writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Code));
 }
-if(b.Anchor != null)
+if(value.Anchor != null)
 {
-a.WritePropertyName("sz");
+writer.WritePropertyName("sz");
 // Size and baseline go through different number-or-text helpers (sz here, baseline through the B
 // variant). Each numeric key in this class keeps the helper it already uses.
-WriteOptionalNumberOrText(a, b.Anchor);
+WriteOptionalNumberOrText(writer, value.Anchor);
 }
-if(b.Caption != null)
+if(value.Caption != null)
 {
-a.WritePropertyName("b");
-a.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(b.Caption));
+writer.WritePropertyName("b");
+writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Caption));
 }
-if(b.Alias != null)
+if(value.Alias != null)
 {
-a.WritePropertyName("i");
-a.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(b.Alias));
+writer.WritePropertyName("i");
+writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Alias));
 }
-if(b.Tag != null)
+if(value.Tag != null)
 {
-a.WritePropertyName("u");
-a.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(b.Tag));
+writer.WritePropertyName("u");
+writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Tag));
 }
-if(b.Source != null)
+if(value.Source != null)
 {
-a.WritePropertyName("strike");
-a.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(b.Source));
+writer.WritePropertyName("strike");
+writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Source));
 }
-if(b.Format != null)
+if(value.Format != null)
 {
-a.WritePropertyName("baseline");
-WriteOptionalNumberOrTextB(a, b.Format);
+writer.WritePropertyName("baseline");
+WriteOptionalNumberOrTextB(writer, value.Format);
 }
-if(b.Layout != null)
+if(value.Layout != null)
 {
-a.WritePropertyName("ln");
-WriteLineProperties(a, b.Layout);
+writer.WritePropertyName("ln");
+WriteLineProperties(writer, value.Layout);
 }
 // The four font slots (latin, ea, cs, sym) share WriteTextFont, which writes only "typeface".
-if(b.Label != null)
+if(value.Label != null)
 {
-a.WritePropertyName("latin");
-WriteTextFont(a, b.Label);
+writer.WritePropertyName("latin");
+WriteTextFont(writer, value.Label);
 }
-if(b.Subtitle != null)
+if(value.Subtitle != null)
 {
-a.WritePropertyName("ea");
-WriteTextFont(a, b.Subtitle);
+writer.WritePropertyName("ea");
+WriteTextFont(writer, value.Subtitle);
 }
-if(b.Footer != null)
+if(value.Footer != null)
 {
-a.WritePropertyName("cs");
-WriteTextFont(a, b.Footer);
+writer.WritePropertyName("cs");
+WriteTextFont(writer, value.Footer);
 }
-if(b.Remark != null)
+if(value.Remark != null)
 {
-a.WritePropertyName("sym");
-WriteTextFont(a, b.Remark);
+writer.WritePropertyName("sym");
+WriteTextFont(writer, value.Remark);
 }
-if(b.Reference != null)
+if(value.Reference != null)
 {
-a.WritePropertyName("rtl");
-WriteValElement(a, b.Reference);
+writer.WritePropertyName("rtl");
+WriteValElement(writer, value.Reference);
 }
-if(b.OptionSet != null)
+if(value.OptionSet != null)
 {
-a.WritePropertyName("extLst");
-WriteExtensionList(a, b.OptionSet);
+writer.WritePropertyName("extLst");
+WriteExtensionList(writer, value.OptionSet);
 }
 // The fill kinds are not treated as alternatives here. Every fill member that is not null is
 // written, in the fixed order noFill, solidFill, gradFill, blipFill, pattFill, grpFill.
-if(b.Paragraph != null)
+if(value.Paragraph != null)
 {
-a.WritePropertyName("noFill");
-WriteNoFill(a, b.Paragraph);
+writer.WritePropertyName("noFill");
+WriteNoFill(writer, value.Paragraph);
 }
-if(b.TextFormat != null)
+if(value.TextFormat != null)
 {
-a.WritePropertyName("solidFill");
-WriteColorChoice(a, b.TextFormat);
+writer.WritePropertyName("solidFill");
+WriteColorChoice(writer, value.TextFormat);
 }
-if(b.Bullet != null)
+if(value.Bullet != null)
 {
-a.WritePropertyName("gradFill");
-WriteGradientFill(a, b.Bullet);
+writer.WritePropertyName("gradFill");
+WriteGradientFill(writer, value.Bullet);
 }
-if(b.Hyperlink != null)
+if(value.Hyperlink != null)
 {
-a.WritePropertyName("blipFill");
-WriteBlipFill(a, b.Hyperlink);
+writer.WritePropertyName("blipFill");
+WriteBlipFill(writer, value.Hyperlink);
 }
-if(b.Comment != null)
+if(value.Comment != null)
 {
-a.WritePropertyName("pattFill");
-WritePatternFill(a, b.Comment);
+writer.WritePropertyName("pattFill");
+WritePatternFill(writer, value.Comment);
 }
-if(b.Revision != null)
+if(value.Revision != null)
 {
-a.WritePropertyName("grpFill");
-WriteGroupFill(a, b.Revision);
+writer.WritePropertyName("grpFill");
+WriteGroupFill(writer, value.Revision);
 }
-a.WriteEndObject();
+writer.WriteEndObject();
 }
 }
 
-private static void WriteTextFont(Newtonsoft.Json.JsonWriter a, GrapeCity.Documents.Excel.AutoIo.Drawing.LabelText2 b)
+private static void WriteTextFont(Newtonsoft.Json.JsonWriter writer, GrapeCity.Documents.Excel.AutoIo.Drawing.LabelText2 value)
 {
-if(b == null)
+if(value == null)
 {
-a.WriteNull();
+writer.WriteNull();
 }
 else
 {
-a.WriteStartObject();
-if(b.Text != null)
+writer.WriteStartObject();
+if(value.Text != null)
 {
-a.WritePropertyName("typeface");
-a.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(b.Text));
+writer.WritePropertyName("typeface");
+writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Text));
 }
-a.WriteEndObject();
+writer.WriteEndObject();
 }
 }
 
 /// <summary>
 /// Writes only "txData". A holder with no data becomes {}.
 /// </summary>
-private static void WriteTextDataHolder(Newtonsoft.Json.JsonWriter a, GrapeCity.Documents.Excel.AutoIo.ChartEx.ChartDataHolder b)
+private static void WriteTextDataHolder(Newtonsoft.Json.JsonWriter writer, GrapeCity.Documents.Excel.AutoIo.ChartEx.ChartDataHolder value)
 {
-if(b == null)
+if(value == null)
 {
-a.WriteNull();
+writer.WriteNull();
 }
 else
 {
-a.WriteStartObject();
-if(b.Data != null)
+writer.WriteStartObject();
+if(value.Data != null)
 {
-a.WritePropertyName("txData");
-WriteFormulaValueRef(a, b.Data);
+writer.WritePropertyName("txData");
+WriteFormulaValueRef(writer, value.Data);
 }
-a.WriteEndObject();
+writer.WriteEndObject();
 }
 }
 
 /// <summary>
 /// Writes only "rich". A holder with no body becomes {}.
 /// </summary>
-private static void WriteRichTextHolder(Newtonsoft.Json.JsonWriter a, GrapeCity.Documents.Excel.AutoIo.ChartEx.FormatHolder b)
+private static void WriteRichTextHolder(Newtonsoft.Json.JsonWriter writer, GrapeCity.Documents.Excel.AutoIo.ChartEx.FormatHolder value)
 {
-if(b == null)
+if(value == null)
 {
-a.WriteNull();
+writer.WriteNull();
 }
 else
 {
-a.WriteStartObject();
-if(b.Format != null)
+writer.WriteStartObject();
+if(value.Format != null)
 {
-a.WritePropertyName("rich");
-WriteTextBody(a, b.Format);
+writer.WritePropertyName("rich");
+WriteTextBody(writer, value.Format);
 }
-a.WriteEndObject();
+writer.WriteEndObject();
 }
 }
 
@@ -207,26 +207,26 @@ a.WriteEndObject();
 /// Combines the keys of WriteTextDataHolder and WriteRichTextHolder. When both members are set,
 /// both keys are written.
 /// </summary>
-private static void WriteChartExTextContent(Newtonsoft.Json.JsonWriter a, GrapeCity.Documents.Excel.AutoIo.ChartEx.DataFormatPair b)
+private static void WriteChartExTextContent(Newtonsoft.Json.JsonWriter writer, GrapeCity.Documents.Excel.AutoIo.ChartEx.DataFormatPair value)
 {
-if(b == null)
+if(value == null)
 {
-a.WriteNull();
+writer.WriteNull();
 }
 else
 {
-a.WriteStartObject();
-if(b.Data != null)
+writer.WriteStartObject();
+if(value.Data != null)
 {
-a.WritePropertyName("txData");
-WriteFormulaValueRef(a, b.Data);
+writer.WritePropertyName("txData");
+WriteFormulaValueRef(writer, value.Data);
 }
-if(b.Format != null)
+if(value.Format != null)
 {
-a.WritePropertyName("rich");
-WriteTextBody(a, b.Format);
+writer.WritePropertyName("rich");
+WriteTextBody(writer, value.Format);
 }
-a.WriteEndObject();
+writer.WriteEndObject();
 }
 }
 
@@ -234,31 +234,31 @@ a.WriteEndObject();
 /// The chart form writes only transform, preset geometry and outline. It has none of the fill, 3D
 /// or effect keys that WriteShapeProperties writes.
 /// </summary>
-private static void WriteChartShapeProperties(Newtonsoft.Json.JsonWriter a, GrapeCity.Documents.Excel.AutoIo.ChartEx.ChartPartSet b)
+private static void WriteChartShapeProperties(Newtonsoft.Json.JsonWriter writer, GrapeCity.Documents.Excel.AutoIo.ChartEx.ChartPartSet value)
 {
-if(b == null)
+if(value == null)
 {
-a.WriteNull();
+writer.WriteNull();
 }
 else
 {
-a.WriteStartObject();
-if(b.Layout != null)
+writer.WriteStartObject();
+if(value.Layout != null)
 {
-a.WritePropertyName("xfrm");
-WriteTransform2D(a, b.Layout);
+writer.WritePropertyName("xfrm");
+WriteTransform2D(writer, value.Layout);
 }
-if(b.Palette != null)
+if(value.Palette != null)
 {
-a.WritePropertyName("prstGeom");
-WritePresetGeometry(a, b.Palette);
+writer.WritePropertyName("prstGeom");
+WritePresetGeometry(writer, value.Palette);
 }
-if(b.Theme != null)
+if(value.Theme != null)
 {
-a.WritePropertyName("ln");
-WriteLineProperties(a, b.Theme);
+writer.WritePropertyName("ln");
+WriteLineProperties(writer, value.Theme);
 }
-a.WriteEndObject();
+writer.WriteEndObject();
 }
 }
 
@@ -266,97 +266,97 @@ a.WriteEndObject();
 /// Writes full shape properties: transform and geometry, outline, every fill present, then bwMode,
 /// 3D, effects and custom geometry, in that order.
 /// </summary>
-private static void WriteShapeProperties(Newtonsoft.Json.JsonWriter a, GrapeCity.Documents.Excel.AutoIo.Drawing.ShapeStyleSet b)
+private static void WriteShapeProperties(Newtonsoft.Json.JsonWriter writer, GrapeCity.Documents.Excel.AutoIo.Drawing.ShapeStyleSet value)
 {
-if(b == null)
+if(value == null)
 {
-a.WriteNull();
+writer.WriteNull();
 }
 else
 {
-a.WriteStartObject();
-if(b.Fill != null)
+writer.WriteStartObject();
+if(value.Fill != null)
 {
-a.WritePropertyName("xfrm");
-WriteTransform2D(a, b.Fill);
+writer.WritePropertyName("xfrm");
+WriteTransform2D(writer, value.Fill);
 }
-if(b.Font != null)
+if(value.Font != null)
 {
-a.WritePropertyName("prstGeom");
-WritePresetGeometry(a, b.Font);
+writer.WritePropertyName("prstGeom");
+WritePresetGeometry(writer, value.Font);
 }
-if(b.Border != null)
+if(value.Border != null)
 {
-a.WritePropertyName("ln");
-WriteLineProperties(a, b.Border);
+writer.WritePropertyName("ln");
+WriteLineProperties(writer, value.Border);
 }
-if(b.Gradient != null)
+if(value.Gradient != null)
 {
-a.WritePropertyName("extLst");
-WriteExtensionList(a, b.Gradient);
+writer.WritePropertyName("extLst");
+WriteExtensionList(writer, value.Gradient);
 }
-if(b.LineStyle != null)
+if(value.LineStyle != null)
 {
-a.WritePropertyName("noFill");
-WriteNoFill(a, b.LineStyle);
+writer.WritePropertyName("noFill");
+WriteNoFill(writer, value.LineStyle);
 }
-if(b.LineDash != null)
+if(value.LineDash != null)
 {
-a.WritePropertyName("solidFill");
-WriteColorChoice(a, b.LineDash);
+writer.WritePropertyName("solidFill");
+WriteColorChoice(writer, value.LineDash);
 }
-if(b.TextSpacing != null)
+if(value.TextSpacing != null)
 {
-a.WritePropertyName("gradFill");
-WriteGradientFill(a, b.TextSpacing);
+writer.WritePropertyName("gradFill");
+WriteGradientFill(writer, value.TextSpacing);
 }
-if(b.TextBody != null)
+if(value.TextBody != null)
 {
-a.WritePropertyName("blipFill");
-WriteBlipFill(a, b.TextBody);
+writer.WritePropertyName("blipFill");
+WriteBlipFill(writer, value.TextBody);
 }
-if(b.TextBorder != null)
+if(value.TextBorder != null)
 {
-a.WritePropertyName("pattFill");
-WritePatternFill(a, b.TextBorder);
+writer.WritePropertyName("pattFill");
+WritePatternFill(writer, value.TextBorder);
 }
-if(b.TextShadow != null)
+if(value.TextShadow != null)
 {
-a.WritePropertyName("grpFill");
-WriteGroupFill(a, b.TextShadow);
+writer.WritePropertyName("grpFill");
+WriteGroupFill(writer, value.TextShadow);
 }
 // bwMode is written as unescaped text, not as a number.
-if(b.Name != null)
+if(value.Name != null)
 {
-a.WritePropertyName("bwMode");
-a.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(b.Name));
+writer.WritePropertyName("bwMode");
+writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Name));
 }
-if(b.CellFormat != null)
+if(value.CellFormat != null)
 {
-a.WritePropertyName("scene3d");
-WriteScene3D(a, b.CellFormat);
+writer.WritePropertyName("scene3d");
+WriteScene3D(writer, value.CellFormat);
 }
-if(b.CellBorder != null)
+if(value.CellBorder != null)
 {
-a.WritePropertyName("sp3d");
-Write3DProperties(a, b.CellBorder);
+writer.WritePropertyName("sp3d");
+Write3DProperties(writer, value.CellBorder);
 }
-if(b.Alignment != null)
+if(value.Alignment != null)
 {
-a.WritePropertyName("effectLst");
-WriteEffectList(a, b.Alignment);
+writer.WritePropertyName("effectLst");
+WriteEffectList(writer, value.Alignment);
 }
-if(b.Lock != null)
+if(value.Lock != null)
 {
-a.WritePropertyName("effectDag");
-WriteDrawingFillChoice(a, b.Lock);
+writer.WritePropertyName("effectDag");
+WriteDrawingFillChoice(writer, value.Lock);
 }
-if(b.Hyperlink != null)
+if(value.Hyperlink != null)
 {
-a.WritePropertyName("custGeom");
-WriteCustomGeometry(a, b.Hyperlink);
+writer.WritePropertyName("custGeom");
+WriteCustomGeometry(writer, value.Hyperlink);
 }
-a.WriteEndObject();
+writer.WriteEndObject();
 }
 }
 
@@ -364,139 +364,139 @@ a.WriteEndObject();
 /// Writes only the width, cap, compound, alignment and end keys. These keys and their helpers match
 /// the first group in WriteLineProperties.
 /// </summary>
-private static void WriteLineBaseProperties(Newtonsoft.Json.JsonWriter a, GrapeCity.Documents.Excel.AutoIo.ChartEx.SeriesInfo b)
+private static void WriteLineBaseProperties(Newtonsoft.Json.JsonWriter writer, GrapeCity.Documents.Excel.AutoIo.ChartEx.SeriesInfo value)
 {
-if(b == null)
+if(value == null)
 {
-a.WriteNull();
+writer.WriteNull();
 }
 else
 {
-a.WriteStartObject();
-if(b.Source != null)
+writer.WriteStartObject();
+if(value.Source != null)
 {
-a.WritePropertyName("w");
-WriteOptionalNumberOrText(a, b.Source);
+writer.WritePropertyName("w");
+WriteOptionalNumberOrText(writer, value.Source);
 }
-if(b.Name != null)
+if(value.Name != null)
 {
-a.WritePropertyName("cap");
-a.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(b.Name));
+writer.WritePropertyName("cap");
+writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Name));
 }
-if(b.Label != null)
+if(value.Label != null)
 {
-a.WritePropertyName("cmpd");
-a.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(b.Label));
+writer.WritePropertyName("cmpd");
+writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Label));
 }
-if(b.Caption != null)
+if(value.Caption != null)
 {
-a.WritePropertyName("algn");
-a.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(b.Caption));
+writer.WritePropertyName("algn");
+writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Caption));
 }
-if(b.Fill != null)
+if(value.Fill != null)
 {
-a.WritePropertyName("headEnd");
-WriteLineEnd(a, b.Fill);
+writer.WritePropertyName("headEnd");
+WriteLineEnd(writer, value.Fill);
 }
-if(b.Outline != null)
+if(value.Outline != null)
 {
-a.WritePropertyName("tailEnd");
-WriteLineEnd(a, b.Outline);
+writer.WritePropertyName("tailEnd");
+WriteLineEnd(writer, value.Outline);
 }
-a.WriteEndObject();
+writer.WriteEndObject();
 }
 }
 
 /// <summary>
 /// Fills for a line. There is no blip or group fill in this set.
 /// </summary>
-private static void WriteLineFillProperties(Newtonsoft.Json.JsonWriter a, GrapeCity.Documents.Excel.AutoIo.Drawing.LayoutContent b)
+private static void WriteLineFillProperties(Newtonsoft.Json.JsonWriter writer, GrapeCity.Documents.Excel.AutoIo.Drawing.LayoutContent value)
 {
-if(b == null)
+if(value == null)
 {
-a.WriteNull();
+writer.WriteNull();
 }
 else
 {
-a.WriteStartObject();
-if(b.Marker != null)
+writer.WriteStartObject();
+if(value.Marker != null)
 {
-a.WritePropertyName("noFill");
-WriteNoFill(a, b.Marker);
+writer.WritePropertyName("noFill");
+WriteNoFill(writer, value.Marker);
 }
-if(b.Parts != null)
+if(value.Parts != null)
 {
-a.WritePropertyName("solidFill");
-WriteColorChoice(a, b.Parts);
+writer.WritePropertyName("solidFill");
+WriteColorChoice(writer, value.Parts);
 }
-if(b.Series != null)
+if(value.Series != null)
 {
-a.WritePropertyName("gradFill");
-WriteGradientFill(a, b.Series);
+writer.WritePropertyName("gradFill");
+WriteGradientFill(writer, value.Series);
 }
-if(b.Sides != null)
+if(value.Sides != null)
 {
-a.WritePropertyName("pattFill");
-WritePatternFill(a, b.Sides);
+writer.WritePropertyName("pattFill");
+WritePatternFill(writer, value.Sides);
 }
-a.WriteEndObject();
+writer.WriteEndObject();
 }
 }
 
 /// <summary>
 /// Preset and custom dash are both written when both are set.
 /// </summary>
-private static void WriteLineDashProperties(Newtonsoft.Json.JsonWriter a, GrapeCity.Documents.Excel.AutoIo.Drawing.DualLayout b)
+private static void WriteLineDashProperties(Newtonsoft.Json.JsonWriter writer, GrapeCity.Documents.Excel.AutoIo.Drawing.DualLayout value)
 {
-if(b == null)
+if(value == null)
 {
-a.WriteNull();
+writer.WriteNull();
 }
 else
 {
-a.WriteStartObject();
-if(b.Primary != null)
+writer.WriteStartObject();
+if(value.Primary != null)
 {
-a.WritePropertyName("prstDash");
-WritePresetDash(a, b.Primary);
+writer.WritePropertyName("prstDash");
+WritePresetDash(writer, value.Primary);
 }
-if(b.Secondary != null)
+if(value.Secondary != null)
 {
-a.WritePropertyName("custDash");
-WriteCustomDash(a, b.Secondary);
+writer.WritePropertyName("custDash");
+WriteCustomDash(writer, value.Secondary);
 }
-a.WriteEndObject();
+writer.WriteEndObject();
 }
 }
 
 /// <summary>
 /// Each join kind that is present is written. Only the miter join holds a value.
 /// </summary>
-private static void WriteLineJoinProperties(Newtonsoft.Json.JsonWriter a, GrapeCity.Documents.Excel.AutoIo.Drawing.ShapeFormat3 b)
+private static void WriteLineJoinProperties(Newtonsoft.Json.JsonWriter writer, GrapeCity.Documents.Excel.AutoIo.Drawing.ShapeFormat3 value)
 {
-if(b == null)
+if(value == null)
 {
-a.WriteNull();
+writer.WriteNull();
 }
 else
 {
-a.WriteStartObject();
-if(b.Fill != null)
+writer.WriteStartObject();
+if(value.Fill != null)
 {
-a.WritePropertyName("round");
-WriteRoundJoin(a, b.Fill);
+writer.WritePropertyName("round");
+WriteRoundJoin(writer, value.Fill);
 }
-if(b.Line != null)
+if(value.Line != null)
 {
-a.WritePropertyName("bevel");
-WriteBevelJoin(a, b.Line);
+writer.WritePropertyName("bevel");
+WriteBevelJoin(writer, value.Line);
 }
-if(b.Effect != null)
+if(value.Effect != null)
 {
-a.WritePropertyName("miter");
-WriteMiterJoin(a, b.Effect);
+writer.WritePropertyName("miter");
+WriteMiterJoin(writer, value.Effect);
 }
-a.WriteEndObject();
+writer.WriteEndObject();
 }
 }
 
@@ -505,96 +505,96 @@ a.WriteEndObject();
 /// WriteLineFillProperties, WriteLineDashProperties and WriteLineJoinProperties, in that group
 /// order. A key added to one of those groups must be added here as well.
 /// </summary>
-private static void WriteLineProperties(Newtonsoft.Json.JsonWriter a, GrapeCity.Documents.Excel.AutoIo.Drawing.ShapeProperties3 b)
+private static void WriteLineProperties(Newtonsoft.Json.JsonWriter writer, GrapeCity.Documents.Excel.AutoIo.Drawing.ShapeProperties3 value)
 {
-if(b == null)
+if(value == null)
 {
-a.WriteNull();
+writer.WriteNull();
 }
 else
 {
-a.WriteStartObject();
-if(b.Color != null)
+writer.WriteStartObject();
+if(value.Color != null)
 {
-a.WritePropertyName("w");
-WriteOptionalNumberOrText(a, b.Color);
+writer.WritePropertyName("w");
+WriteOptionalNumberOrText(writer, value.Color);
 }
-if(b.Title != null)
+if(value.Title != null)
 {
-a.WritePropertyName("cap");
-a.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(b.Title));
+writer.WritePropertyName("cap");
+writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Title));
 }
-if(b.Description != null)
+if(value.Description != null)
 {
-a.WritePropertyName("cmpd");
-a.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(b.Description));
+writer.WritePropertyName("cmpd");
+writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Description));
 }
-if(b.Alias != null)
+if(value.Alias != null)
 {
-a.WritePropertyName("algn");
-a.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(b.Alias));
+writer.WritePropertyName("algn");
+writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Alias));
 }
-if(b.PrimaryText != null)
+if(value.PrimaryText != null)
 {
-a.WritePropertyName("headEnd");
-WriteLineEnd(a, b.PrimaryText);
+writer.WritePropertyName("headEnd");
+WriteLineEnd(writer, value.PrimaryText);
 }
-if(b.SecondaryText != null)
+if(value.SecondaryText != null)
 {
-a.WritePropertyName("tailEnd");
-WriteLineEnd(a, b.SecondaryText);
+writer.WritePropertyName("tailEnd");
+WriteLineEnd(writer, value.SecondaryText);
 }
-if(b.Nodes != null)
+if(value.Nodes != null)
 {
-a.WritePropertyName("extLst");
-WriteExtensionList(a, b.Nodes);
+writer.WritePropertyName("extLst");
+WriteExtensionList(writer, value.Nodes);
 }
-if(b.PathStyle != null)
+if(value.PathStyle != null)
 {
-a.WritePropertyName("noFill");
-WriteNoFill(a, b.PathStyle);
+writer.WritePropertyName("noFill");
+WriteNoFill(writer, value.PathStyle);
 }
-if(b.FontStyle != null)
+if(value.FontStyle != null)
 {
-a.WritePropertyName("solidFill");
-WriteColorChoice(a, b.FontStyle);
+writer.WritePropertyName("solidFill");
+WriteColorChoice(writer, value.FontStyle);
 }
-if(b.MarkerStyle != null)
+if(value.MarkerStyle != null)
 {
-a.WritePropertyName("gradFill");
-WriteGradientFill(a, b.MarkerStyle);
+writer.WritePropertyName("gradFill");
+WriteGradientFill(writer, value.MarkerStyle);
 }
-if(b.TextBody != null)
+if(value.TextBody != null)
 {
-a.WritePropertyName("pattFill");
-WritePatternFill(a, b.TextBody);
+writer.WritePropertyName("pattFill");
+WritePatternFill(writer, value.TextBody);
 }
-if(b.ShapeName != null)
+if(value.ShapeName != null)
 {
-a.WritePropertyName("prstDash");
-WritePresetDash(a, b.ShapeName);
+writer.WritePropertyName("prstDash");
+WritePresetDash(writer, value.ShapeName);
 }
-if(b.SeriesList != null)
+if(value.SeriesList != null)
 {
-a.WritePropertyName("custDash");
-WriteCustomDash(a, b.SeriesList);
+writer.WritePropertyName("custDash");
+WriteCustomDash(writer, value.SeriesList);
 }
-if(b.Fill != null)
+if(value.Fill != null)
 {
-a.WritePropertyName("round");
-WriteRoundJoin(a, b.Fill);
+writer.WritePropertyName("round");
+WriteRoundJoin(writer, value.Fill);
 }
-if(b.Line != null)
+if(value.Line != null)
 {
-a.WritePropertyName("bevel");
-WriteBevelJoin(a, b.Line);
+writer.WritePropertyName("bevel");
+WriteBevelJoin(writer, value.Line);
 }
-if(b.Effect != null)
+if(value.Effect != null)
 {
-a.WritePropertyName("miter");
-WriteMiterJoin(a, b.Effect);
+writer.WritePropertyName("miter");
+WriteMiterJoin(writer, value.Effect);
 }
-a.WriteEndObject();
+writer.WriteEndObject();
 }
 }
 
@@ -602,46 +602,46 @@ a.WriteEndObject();
 /// Offsets use the plain helper and scales use the B helper. Flip and alignment are written as
 /// text.
 /// </summary>
-private static void WriteTileInfo(Newtonsoft.Json.JsonWriter a, GrapeCity.Documents.Excel.AutoIo.Drawing.ShapeProperties2 b)
+private static void WriteTileInfo(Newtonsoft.Json.JsonWriter writer, GrapeCity.Documents.Excel.AutoIo.Drawing.ShapeProperties2 value)
 {
-if(b == null)
+if(value == null)
 {
-a.WriteNull();
+writer.WriteNull();
 }
 else
 {
-a.WriteStartObject();
-if(b.Primary != null)
+writer.WriteStartObject();
+if(value.Primary != null)
 {
-a.WritePropertyName("tx");
-WriteOptionalNumberOrText(a, b.Primary);
+writer.WritePropertyName("tx");
+WriteOptionalNumberOrText(writer, value.Primary);
 }
-if(b.Secondary != null)
+if(value.Secondary != null)
 {
-a.WritePropertyName("ty");
-WriteOptionalNumberOrText(a, b.Secondary);
+writer.WritePropertyName("ty");
+WriteOptionalNumberOrText(writer, value.Secondary);
 }
-if(b.Fill != null)
+if(value.Fill != null)
 {
-a.WritePropertyName("sx");
-WriteOptionalNumberOrTextB(a, b.Fill);
+writer.WritePropertyName("sx");
+WriteOptionalNumberOrTextB(writer, value.Fill);
 }
-if(b.Stroke != null)
+if(value.Stroke != null)
 {
-a.WritePropertyName("sy");
-WriteOptionalNumberOrTextB(a, b.Stroke);
+writer.WritePropertyName("sy");
+WriteOptionalNumberOrTextB(writer, value.Stroke);
 }
-if(b.Name != null)
+if(value.Name != null)
 {
-a.WritePropertyName("flip");
-a.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(b.Name));
+writer.WritePropertyName("flip");
+writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Name));
 }
-if(b.Description != null)
+if(value.Description != null)
 {
-a.WritePropertyName("algn");
-a.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(b.Description));
+writer.WritePropertyName("algn");
+writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Description));
 }
-a.WriteEndObject();
+writer.WriteEndObject();
 }
 }
 
@@ -649,220 +649,220 @@ a.WriteEndObject();
 /// A gradient stop is a position plus colour keys. The colour keys, their helpers and their order
 /// are the same as in WriteColorChoice, so the two methods must change together.
 /// </summary>
-private static void WriteGradientStop(Newtonsoft.Json.JsonWriter a, GrapeCity.Documents.Excel.AutoIo.Drawing.DataPoint b)
+private static void WriteGradientStop(Newtonsoft.Json.JsonWriter writer, GrapeCity.Documents.Excel.AutoIo.Drawing.DataPoint value)
 {
-if(b == null)
+if(value == null)
 {
-a.WriteNull();
+writer.WriteNull();
 }
 else
 {
-a.WriteStartObject();
-if(b.Fill != null)
+writer.WriteStartObject();
+if(value.Fill != null)
 {
-a.WritePropertyName("pos");
-WriteOptionalNumberOrTextB(a, b.Fill);
+writer.WritePropertyName("pos");
+WriteOptionalNumberOrTextB(writer, value.Fill);
 }
-if(b.Border != null)
+if(value.Border != null)
 {
-a.WritePropertyName("scrgbClr");
-WriteScRgbColor(a, b.Border);
+writer.WritePropertyName("scrgbClr");
+WriteScRgbColor(writer, value.Border);
 }
-if(b.Shadow != null)
+if(value.Shadow != null)
 {
-a.WritePropertyName("srgbClr");
-WriteSrgbColor(a, b.Shadow);
+writer.WritePropertyName("srgbClr");
+WriteSrgbColor(writer, value.Shadow);
 }
-if(b.Glow != null)
+if(value.Glow != null)
 {
-a.WritePropertyName("hslClr");
-WriteHslColorModifiers(a, b.Glow);
+writer.WritePropertyName("hslClr");
+WriteHslColorModifiers(writer, value.Glow);
 }
-if(b.Reflection != null)
+if(value.Reflection != null)
 {
-a.WritePropertyName("sysClr");
-WriteSysColor(a, b.Reflection);
+writer.WritePropertyName("sysClr");
+WriteSysColor(writer, value.Reflection);
 }
-if(b.Bevel != null)
+if(value.Bevel != null)
 {
-a.WritePropertyName("schemeClr");
-WriteSchemeColor(a, b.Bevel);
+writer.WritePropertyName("schemeClr");
+WriteSchemeColor(writer, value.Bevel);
 }
-if(b.ThreeD != null)
+if(value.ThreeD != null)
 {
-a.WritePropertyName("prstClr");
-WritePresetColor(a, b.ThreeD);
+writer.WritePropertyName("prstClr");
+WritePresetColor(writer, value.ThreeD);
 }
-a.WriteEndObject();
+writer.WriteEndObject();
 }
 }
 
-private static void WriteCameraTool(Newtonsoft.Json.JsonWriter a, GrapeCity.Documents.Excel.AutoIo.Drawing.OptionValue b)
+private static void WriteCameraTool(Newtonsoft.Json.JsonWriter writer, GrapeCity.Documents.Excel.AutoIo.Drawing.OptionValue value)
 {
-if(b == null)
+if(value == null)
 {
-a.WriteNull();
+writer.WriteNull();
 }
 else
 {
-a.WriteStartObject();
-if(b.Text != null)
+writer.WriteStartObject();
+if(value.Text != null)
 {
-a.WritePropertyName("cellRange");
-a.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(b.Text));
+writer.WritePropertyName("cellRange");
+writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Text));
 }
-a.WriteEndObject();
+writer.WriteEndObject();
 }
 }
 
-private static void WriteCompatExtension(Newtonsoft.Json.JsonWriter a, GrapeCity.Documents.Excel.AutoIo.Drawing.OptionDetail b)
+private static void WriteCompatExtension(Newtonsoft.Json.JsonWriter writer, GrapeCity.Documents.Excel.AutoIo.Drawing.OptionDetail value)
 {
-if(b == null)
+if(value == null)
 {
-a.WriteNull();
+writer.WriteNull();
 }
 else
 {
-a.WriteStartObject();
-if(b.Text != null)
+writer.WriteStartObject();
+if(value.Text != null)
 {
-a.WritePropertyName("spid");
-a.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(b.Text));
+writer.WritePropertyName("spid");
+writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Text));
 }
-a.WriteEndObject();
+writer.WriteEndObject();
 }
 }
 
 /// <summary>
 /// The angle uses the number helper. The scaled flag is written as text.
 /// </summary>
-private static void WriteLinearShade(Newtonsoft.Json.JsonWriter a, GrapeCity.Documents.Excel.AutoIo.Drawing.ContentBlock b)
+private static void WriteLinearShade(Newtonsoft.Json.JsonWriter writer, GrapeCity.Documents.Excel.AutoIo.Drawing.ContentBlock value)
 {
-if(b == null)
+if(value == null)
 {
-a.WriteNull();
+writer.WriteNull();
 }
 else
 {
-a.WriteStartObject();
-if(b.Color != null)
+writer.WriteStartObject();
+if(value.Color != null)
 {
-a.WritePropertyName("ang");
-WriteOptionalNumberOrText(a, b.Color);
+writer.WritePropertyName("ang");
+WriteOptionalNumberOrText(writer, value.Color);
 }
-if(b.Text != null)
+if(value.Text != null)
 {
-a.WritePropertyName("scaled");
-a.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(b.Text));
+writer.WritePropertyName("scaled");
+writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Text));
 }
-a.WriteEndObject();
+writer.WriteEndObject();
 }
 }
 
 /// <summary>
 /// The path kind is text. fillToRect reuses WriteRelativeRect.
 /// </summary>
-private static void WritePathShade(Newtonsoft.Json.JsonWriter a, GrapeCity.Documents.Excel.AutoIo.Drawing.ImageData b)
+private static void WritePathShade(Newtonsoft.Json.JsonWriter writer, GrapeCity.Documents.Excel.AutoIo.Drawing.ImageData value)
 {
-if(b == null)
+if(value == null)
 {
-a.WriteNull();
+writer.WriteNull();
 }
 else
 {
-a.WriteStartObject();
-if(b.Source != null)
+writer.WriteStartObject();
+if(value.Source != null)
 {
-a.WritePropertyName("path");
-a.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(b.Source));
+writer.WritePropertyName("path");
+writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Source));
 }
-if(b.Options != null)
+if(value.Options != null)
 {
-a.WritePropertyName("fillToRect");
-WriteRelativeRect(a, b.Options);
+writer.WritePropertyName("fillToRect");
+WriteRelativeRect(writer, value.Options);
 }
-a.WriteEndObject();
+writer.WriteEndObject();
 }
 }
 
 /// <summary>
 /// All stops are written under one "gs" key.
 /// </summary>
-private static void WriteGradientStopList(Newtonsoft.Json.JsonWriter a, GrapeCity.Documents.Excel.AutoIo.Drawing.ValueCollection2 b)
+private static void WriteGradientStopList(Newtonsoft.Json.JsonWriter writer, GrapeCity.Documents.Excel.AutoIo.Drawing.ValueCollection2 value)
 {
-if(b == null)
+if(value == null)
 {
-a.WriteNull();
+writer.WriteNull();
 }
 else
 {
-a.WriteStartObject();
-if(b.Items != null)
+writer.WriteStartObject();
+if(value.Items != null)
 {
-a.WritePropertyName("gs");
-WriteDrawingGroupList(a, b.Items);
+writer.WritePropertyName("gs");
+WriteDrawingGroupList(writer, value.Items);
 }
-a.WriteEndObject();
+writer.WriteEndObject();
 }
 }
 
 /// <summary>
 /// Has no settings of its own; presence is written as {}.
 /// </summary>
-private static void WriteGrayscaleEffect(Newtonsoft.Json.JsonWriter a, GrapeCity.Documents.Excel.AutoIo.Drawing.DecorationMarker b)
+private static void WriteGrayscaleEffect(Newtonsoft.Json.JsonWriter writer, GrapeCity.Documents.Excel.AutoIo.Drawing.DecorationMarker value)
 {
-if(b == null)
+if(value == null)
 {
-a.WriteNull();
+writer.WriteNull();
 }
 else
 {
-a.WriteStartObject();
-a.WriteEndObject();
+writer.WriteStartObject();
+writer.WriteEndObject();
 }
 }
 
 /// <summary>
 /// Brightness and contrast both use the B helper.
 /// </summary>
-private static void WriteLuminanceEffect(Newtonsoft.Json.JsonWriter a, GrapeCity.Documents.Excel.AutoIo.Drawing.EmphasisInfo b)
+private static void WriteLuminanceEffect(Newtonsoft.Json.JsonWriter writer, GrapeCity.Documents.Excel.AutoIo.Drawing.EmphasisInfo value)
 {
-if(b == null)
+if(value == null)
 {
-a.WriteNull();
+writer.WriteNull();
 }
 else
 {
-a.WriteStartObject();
-if(b.Bold != null)
+writer.WriteStartObject();
+if(value.Bold != null)
 {
-a.WritePropertyName("bright");
-WriteOptionalNumberOrTextB(a, b.Bold);
+writer.WritePropertyName("bright");
+WriteOptionalNumberOrTextB(writer, value.Bold);
 }
-if(b.Italic != null)
+if(value.Italic != null)
 {
-a.WritePropertyName("contrast");
-WriteOptionalNumberOrTextB(a, b.Italic);
+writer.WritePropertyName("contrast");
+WriteOptionalNumberOrTextB(writer, value.Italic);
 }
-a.WriteEndObject();
+writer.WriteEndObject();
 }
 }
 
-private static void WriteStretchInfo(Newtonsoft.Json.JsonWriter a, GrapeCity.Documents.Excel.AutoIo.Drawing.LayoutOptions b)
+private static void WriteStretchInfo(Newtonsoft.Json.JsonWriter writer, GrapeCity.Documents.Excel.AutoIo.Drawing.LayoutOptions value)
 {
-if(b == null)
+if(value == null)
 {
-a.WriteNull();
+writer.WriteNull();
 }
 else
 {
-a.WriteStartObject();
-if(b.Options != null)
+writer.WriteStartObject();
+if(value.Options != null)
 {
-a.WritePropertyName("fillRect");
-WriteRelativeRect(a, b.Options);
+writer.WritePropertyName("fillRect");
+WriteRelativeRect(writer, value.Options);
 }
-a.WriteEndObject();
+writer.WriteEndObject();
 }
 }
 
@@ -870,38 +870,38 @@ a.WriteEndObject();
 /// One rectangle writer serves srcRect, fillRect, fillToRect and tileRect, so a change here affects
 /// all four. Each edge goes through the B number helper.
 /// </summary>
-private static void WriteRelativeRect(Newtonsoft.Json.JsonWriter a, GrapeCity.Documents.Excel.AutoIo.Drawing.FormatOptions b)
+private static void WriteRelativeRect(Newtonsoft.Json.JsonWriter writer, GrapeCity.Documents.Excel.AutoIo.Drawing.FormatOptions value)
 {
-if(b == null)
+if(value == null)
 {
-a.WriteNull();
+writer.WriteNull();
 }
 else
 {
-a.WriteStartObject();
-if(b.Body != null)
+writer.WriteStartObject();
+if(value.Body != null)
 {
-a.WritePropertyName("l");
-WriteOptionalNumberOrTextB(a, b.Body);
+writer.WritePropertyName("l");
+WriteOptionalNumberOrTextB(writer, value.Body);
 }
-if(b.Outline != null)
+if(value.Outline != null)
 {
-a.WritePropertyName("t");
-WriteOptionalNumberOrTextB(a, b.Outline);
+writer.WritePropertyName("t");
+WriteOptionalNumberOrTextB(writer, value.Outline);
 }
-if(b.Effects != null)
+if(value.Effects != null)
 {
-a.WritePropertyName("r");
-WriteOptionalNumberOrTextB(a, b.Effects);
+writer.WritePropertyName("r");
+WriteOptionalNumberOrTextB(writer, value.Effects);
 }
-if(b.Background != null)
+if(value.Background != null)
 {
 // "b" means bottom here. The same key means bold in run settings and blue in WriteRgbComponents.
 // Keys are unique only within one object.
-a.WritePropertyName("b");
-WriteOptionalNumberOrTextB(a, b.Background);
+writer.WritePropertyName("b");
+WriteOptionalNumberOrTextB(writer, value.Background);
 }
-a.WriteEndObject();
+writer.WriteEndObject();
 }
 }
 
@@ -909,59 +909,59 @@ a.WriteEndObject();
 /// Like the other marker writers, this writes {} when the object exists. Because callers check for
 /// null first, the key is absent, not {}, when the marker is missing.
 /// </summary>
-private static void WriteGroupFill(Newtonsoft.Json.JsonWriter a, GrapeCity.Documents.Excel.AutoIo.Drawing.PlaceholderMarker b)
+private static void WriteGroupFill(Newtonsoft.Json.JsonWriter writer, GrapeCity.Documents.Excel.AutoIo.Drawing.PlaceholderMarker value)
 {
-if(b == null)
+if(value == null)
 {
-a.WriteNull();
+writer.WriteNull();
 }
 else
 {
-a.WriteStartObject();
-a.WriteEndObject();
+writer.WriteStartObject();
+writer.WriteEndObject();
 }
 }
 
-private static void WriteBlipFill(Newtonsoft.Json.JsonWriter a, GrapeCity.Documents.Excel.AutoIo.Drawing.ShapeRun b)
+private static void WriteBlipFill(Newtonsoft.Json.JsonWriter writer, GrapeCity.Documents.Excel.AutoIo.Drawing.ShapeRun value)
 {
-if(b == null)
+if(value == null)
 {
-a.WriteNull();
+writer.WriteNull();
 }
 else
 {
-a.WriteStartObject();
-if(b.Color != null)
+writer.WriteStartObject();
+if(value.Color != null)
 {
-a.WritePropertyName("dpi");
-WriteOptionalNumberOrText(a, b.Color);
+writer.WritePropertyName("dpi");
+WriteOptionalNumberOrText(writer, value.Color);
 }
-if(b.Text != null)
+if(value.Text != null)
 {
-a.WritePropertyName("rotWithShape");
-a.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(b.Text));
+writer.WritePropertyName("rotWithShape");
+writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Text));
 }
-if(b.Style != null)
+if(value.Style != null)
 {
-a.WritePropertyName("blip");
-WriteBlip(a, b.Style);
+writer.WritePropertyName("blip");
+WriteBlip(writer, value.Style);
 }
-if(b.Options != null)
+if(value.Options != null)
 {
-a.WritePropertyName("srcRect");
-WriteRelativeRect(a, b.Options);
+writer.WritePropertyName("srcRect");
+WriteRelativeRect(writer, value.Options);
 }
-if(b.Shape != null)
+if(value.Shape != null)
 {
-a.WritePropertyName("tile");
-WriteTileInfo(a, b.Shape);
+writer.WritePropertyName("tile");
+WriteTileInfo(writer, value.Shape);
 }
-if(b.Layout != null)
+if(value.Layout != null)
 {
-a.WritePropertyName("stretch");
-WriteStretchInfo(a, b.Layout);
+writer.WritePropertyName("stretch");
+WriteStretchInfo(writer, value.Layout);
 }
-a.WriteEndObject();
+writer.WriteEndObject();
 }
 }
 
@@ -969,92 +969,92 @@ a.WriteEndObject();
 /// Writes picture data. The keys "r_" and "r:embed" are written exactly as they stand, colon
 /// included, which a JSON property name allows.
 /// </summary>
-private static void WriteBlip(Newtonsoft.Json.JsonWriter a, GrapeCity.Documents.Excel.AutoIo.Drawing.FontSettings b)
+private static void WriteBlip(Newtonsoft.Json.JsonWriter writer, GrapeCity.Documents.Excel.AutoIo.Drawing.FontSettings value)
 {
-if(b == null)
+if(value == null)
 {
-a.WriteNull();
+writer.WriteNull();
 }
 else
 {
-a.WriteStartObject();
-if(b.Sizes != null)
+writer.WriteStartObject();
+if(value.Sizes != null)
 {
-a.WritePropertyName("r_");
-WriteNullableIntList(a, b.Sizes);
+writer.WritePropertyName("r_");
+WriteNullableIntList(writer, value.Sizes);
 }
-if(b.FamilyName != null)
+if(value.FamilyName != null)
 {
-a.WritePropertyName("r:embed");
-a.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(b.FamilyName));
+writer.WritePropertyName("r:embed");
+writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.FamilyName));
 }
-if(b.StyleName != null)
+if(value.StyleName != null)
 {
-a.WritePropertyName("cstate");
-a.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(b.StyleName));
+writer.WritePropertyName("cstate");
+writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.StyleName));
 }
-if(b.Size != null)
+if(value.Size != null)
 {
-a.WritePropertyName("biLevel");
-WriteBiLevelEffect(a, b.Size);
+writer.WritePropertyName("biLevel");
+WriteBiLevelEffect(writer, value.Size);
 }
-if(b.Spacing != null)
+if(value.Spacing != null)
 {
-a.WritePropertyName("duotone");
-WriteDrawingLineChoice(a, b.Spacing);
+writer.WritePropertyName("duotone");
+WriteDrawingLineChoice(writer, value.Spacing);
 }
-if(b.Decoration != null)
+if(value.Decoration != null)
 {
-a.WritePropertyName("grayscl");
-WriteGrayscaleEffect(a, b.Decoration);
+writer.WritePropertyName("grayscl");
+WriteGrayscaleEffect(writer, value.Decoration);
 }
-if(b.Emphasis != null)
+if(value.Emphasis != null)
 {
-a.WritePropertyName("lum");
-WriteLuminanceEffect(a, b.Emphasis);
+writer.WritePropertyName("lum");
+WriteLuminanceEffect(writer, value.Emphasis);
 }
-if(b.Theme != null)
+if(value.Theme != null)
 {
-a.WritePropertyName("extLst");
-WriteExtensionList(a, b.Theme);
+writer.WritePropertyName("extLst");
+WriteExtensionList(writer, value.Theme);
 }
-a.WriteEndObject();
+writer.WriteEndObject();
 }
 }
 
-private static void WriteAnchorListHolder(Newtonsoft.Json.JsonWriter a, GrapeCity.Documents.Excel.AutoIo.Drawing.TabStopList b)
+private static void WriteAnchorListHolder(Newtonsoft.Json.JsonWriter writer, GrapeCity.Documents.Excel.AutoIo.Drawing.TabStopList value)
 {
-if(b == null)
+if(value == null)
 {
-a.WriteNull();
+writer.WriteNull();
 }
 else
 {
-a.WriteStartObject();
-if(b.Stops != null)
+writer.WriteStartObject();
+if(value.Stops != null)
 {
-a.WritePropertyName("c_");
-WriteDrawingAnchorList(a, b.Stops);
+writer.WritePropertyName("c_");
+WriteDrawingAnchorList(writer, value.Stops);
 }
-a.WriteEndObject();
+writer.WriteEndObject();
 }
 }
 
-private static void WriteBiLevelEffect(Newtonsoft.Json.JsonWriter a, GrapeCity.Documents.Excel.AutoIo.Drawing.FontSize b)
+private static void WriteBiLevelEffect(Newtonsoft.Json.JsonWriter writer, GrapeCity.Documents.Excel.AutoIo.Drawing.FontSize value)
 {
-if(b == null)
+if(value == null)
 {
-a.WriteNull();
+writer.WriteNull();
 }
 else
 {
-a.WriteStartObject();
-if(b.Value != null)
+writer.WriteStartObject();
+if(value.Value != null)
 {
-a.WritePropertyName("thresh");
-WriteOptionalNumberOrTextB(a, b.Value);
+writer.WritePropertyName("thresh");
+WriteOptionalNumberOrTextB(writer, value.Value);
 }
-a.WriteEndObject();
+writer.WriteEndObject();
 }
 }
 
@@ -1062,210 +1062,210 @@ a.WriteEndObject();
 /// Flip and rotWithShape are written as text. The stop list, tile rectangle and both shade forms
 /// are each written if present.
 /// </summary>
-private static void WriteGradientFill(Newtonsoft.Json.JsonWriter a, GrapeCity.Documents.Excel.AutoIo.Drawing.SeriesHolder2 b)
+private static void WriteGradientFill(Newtonsoft.Json.JsonWriter writer, GrapeCity.Documents.Excel.AutoIo.Drawing.SeriesHolder2 value)
 {
-if(b == null)
+if(value == null)
 {
-a.WriteNull();
+writer.WriteNull();
 }
 else
 {
-a.WriteStartObject();
-if(b.Title != null)
+writer.WriteStartObject();
+if(value.Title != null)
 {
-a.WritePropertyName("flip");
-a.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(b.Title));
+writer.WritePropertyName("flip");
+writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Title));
 }
-if(b.Formula != null)
+if(value.Formula != null)
 {
-a.WritePropertyName("rotWithShape");
-a.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(b.Formula));
+writer.WritePropertyName("rotWithShape");
+writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Formula));
 }
-if(b.Values != null)
+if(value.Values != null)
 {
-a.WritePropertyName("gsLst");
-WriteGradientStopList(a, b.Values);
+writer.WritePropertyName("gsLst");
+WriteGradientStopList(writer, value.Values);
 }
-if(b.Format != null)
+if(value.Format != null)
 {
-a.WritePropertyName("tileRect");
-WriteRelativeRect(a, b.Format);
+writer.WritePropertyName("tileRect");
+WriteRelativeRect(writer, value.Format);
 }
-if(b.Content != null)
+if(value.Content != null)
 {
-a.WritePropertyName("lin");
-WriteLinearShade(a, b.Content);
+writer.WritePropertyName("lin");
+WriteLinearShade(writer, value.Content);
 }
-if(b.Image != null)
+if(value.Image != null)
 {
-a.WritePropertyName("path");
-WritePathShade(a, b.Image);
+writer.WritePropertyName("path");
+WritePathShade(writer, value.Image);
 }
-a.WriteEndObject();
+writer.WriteEndObject();
 }
 }
 
 /// <summary>
 /// Writes uri, cameraTool and compatExt, each only if present.
 /// </summary>
-private static void WriteOfficeArtExtension(Newtonsoft.Json.JsonWriter a, GrapeCity.Documents.Excel.AutoIo.Drawing.OptionItem b)
+private static void WriteOfficeArtExtension(Newtonsoft.Json.JsonWriter writer, GrapeCity.Documents.Excel.AutoIo.Drawing.OptionItem value)
 {
-if(b == null)
+if(value == null)
 {
-a.WriteNull();
+writer.WriteNull();
 }
 else
 {
-a.WriteStartObject();
-if(b.Name != null)
+writer.WriteStartObject();
+if(value.Name != null)
 {
-a.WritePropertyName("uri");
-a.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(b.Name));
+writer.WritePropertyName("uri");
+writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Name));
 }
-if(b.Value != null)
+if(value.Value != null)
 {
-a.WritePropertyName("cameraTool");
-WriteCameraTool(a, b.Value);
+writer.WritePropertyName("cameraTool");
+WriteCameraTool(writer, value.Value);
 }
-if(b.Detail != null)
+if(value.Detail != null)
 {
-a.WritePropertyName("compatExt");
-WriteCompatExtension(a, b.Detail);
+writer.WritePropertyName("compatExt");
+WriteCompatExtension(writer, value.Detail);
 }
-a.WriteEndObject();
+writer.WriteEndObject();
 }
 }
 
 /// <summary>
 /// Extensions are written under a single "ext" key.
 /// </summary>
-private static void WriteExtensionList(Newtonsoft.Json.JsonWriter a, GrapeCity.Documents.Excel.AutoIo.Drawing.OptionGroup b)
+private static void WriteExtensionList(Newtonsoft.Json.JsonWriter writer, GrapeCity.Documents.Excel.AutoIo.Drawing.OptionGroup value)
 {
-if(b == null)
+if(value == null)
 {
-a.WriteNull();
+writer.WriteNull();
 }
 else
 {
-a.WriteStartObject();
-if(b.List != null)
+writer.WriteStartObject();
+if(value.List != null)
 {
-a.WritePropertyName("ext");
-WriteDrawingFrameChoice(a, b.List);
+writer.WritePropertyName("ext");
+WriteDrawingFrameChoice(writer, value.List);
 }
-a.WriteEndObject();
+writer.WriteEndObject();
 }
 }
 
-private static void WritePresetDash(Newtonsoft.Json.JsonWriter a, GrapeCity.Documents.Excel.AutoIo.Drawing.ShapeName b)
+private static void WritePresetDash(Newtonsoft.Json.JsonWriter writer, GrapeCity.Documents.Excel.AutoIo.Drawing.ShapeName value)
 {
-if(b == null)
+if(value == null)
 {
-a.WriteNull();
+writer.WriteNull();
 }
 else
 {
-a.WriteStartObject();
-if(b.Value != null)
+writer.WriteStartObject();
+if(value.Value != null)
 {
-a.WritePropertyName("val");
-a.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(b.Value));
+writer.WritePropertyName("val");
+writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Value));
 }
-a.WriteEndObject();
+writer.WriteEndObject();
 }
 }
 
 /// <summary>
 /// Dash and space lengths both use the B helper.
 /// </summary>
-private static void WriteDashStop(Newtonsoft.Json.JsonWriter a, GrapeCity.Documents.Excel.AutoIo.Drawing.DataRange b)
+private static void WriteDashStop(Newtonsoft.Json.JsonWriter writer, GrapeCity.Documents.Excel.AutoIo.Drawing.DataRange value)
 {
-if(b == null)
+if(value == null)
 {
-a.WriteNull();
+writer.WriteNull();
 }
 else
 {
-a.WriteStartObject();
-if(b.Minimum != null)
+writer.WriteStartObject();
+if(value.Minimum != null)
 {
-a.WritePropertyName("d");
-WriteOptionalNumberOrTextB(a, b.Minimum);
+writer.WritePropertyName("d");
+WriteOptionalNumberOrTextB(writer, value.Minimum);
 }
-if(b.Maximum != null)
+if(value.Maximum != null)
 {
-a.WritePropertyName("sp");
-WriteOptionalNumberOrTextB(a, b.Maximum);
+writer.WritePropertyName("sp");
+WriteOptionalNumberOrTextB(writer, value.Maximum);
 }
-a.WriteEndObject();
+writer.WriteEndObject();
 }
 }
 
 /// <summary>
 /// All dash stops are written under one "ds" key.
 /// </summary>
-private static void WriteCustomDash(Newtonsoft.Json.JsonWriter a, GrapeCity.Documents.Excel.AutoIo.Drawing.SeriesList b)
+private static void WriteCustomDash(Newtonsoft.Json.JsonWriter writer, GrapeCity.Documents.Excel.AutoIo.Drawing.SeriesList value)
 {
-if(b == null)
+if(value == null)
 {
-a.WriteNull();
+writer.WriteNull();
 }
 else
 {
-a.WriteStartObject();
-if(b.Items != null)
+writer.WriteStartObject();
+if(value.Items != null)
 {
-a.WritePropertyName("ds");
-WriteDrawingLayerList(a, b.Items);
+writer.WritePropertyName("ds");
+WriteDrawingLayerList(writer, value.Items);
 }
-a.WriteEndObject();
+writer.WriteEndObject();
 }
 }
 
 /// <summary>
 /// The join kind is shown by the key alone. Only the miter join has a setting ("lim").
 /// </summary>
-private static void WriteRoundJoin(Newtonsoft.Json.JsonWriter a, GrapeCity.Documents.Excel.AutoIo.Drawing.FillData2 b)
+private static void WriteRoundJoin(Newtonsoft.Json.JsonWriter writer, GrapeCity.Documents.Excel.AutoIo.Drawing.FillData2 value)
 {
-if(b == null)
+if(value == null)
 {
-a.WriteNull();
+writer.WriteNull();
 }
 else
 {
-a.WriteStartObject();
-a.WriteEndObject();
+writer.WriteStartObject();
+writer.WriteEndObject();
 }
 }
 
-private static void WriteBevelJoin(Newtonsoft.Json.JsonWriter a, GrapeCity.Documents.Excel.AutoIo.Drawing.LineData2 b)
+private static void WriteBevelJoin(Newtonsoft.Json.JsonWriter writer, GrapeCity.Documents.Excel.AutoIo.Drawing.LineData2 value)
 {
-if(b == null)
+if(value == null)
 {
-a.WriteNull();
+writer.WriteNull();
 }
 else
 {
-a.WriteStartObject();
-a.WriteEndObject();
+writer.WriteStartObject();
+writer.WriteEndObject();
 }
 }
 
-private static void WriteMiterJoin(Newtonsoft.Json.JsonWriter a, GrapeCity.Documents.Excel.AutoIo.Drawing.EffectData b)
+private static void WriteMiterJoin(Newtonsoft.Json.JsonWriter writer, GrapeCity.Documents.Excel.AutoIo.Drawing.EffectData value)
 {
-if(b == null)
+if(value == null)
 {
-a.WriteNull();
+writer.WriteNull();
 }
 else
 {
-a.WriteStartObject();
-if(b.Color != null)
+writer.WriteStartObject();
+if(value.Color != null)
 {
-a.WritePropertyName("lim");
-WriteOptionalNumberOrTextB(a, b.Color);
+writer.WritePropertyName("lim");
+WriteOptionalNumberOrTextB(writer, value.Color);
 }
-a.WriteEndObject();
+writer.WriteEndObject();
 }
 }
 
@@ -1273,104 +1273,104 @@ a.WriteEndObject();
 /// Here "w" and "len" are written as unescaped text. The line width "w" in WriteLineProperties goes
 /// through the number-or-text helper instead, so the two "w" keys are not formatted the same way.
 /// </summary>
-private static void WriteLineEnd(Newtonsoft.Json.JsonWriter a, GrapeCity.Documents.Excel.AutoIo.Drawing.TextStyle3 b)
+private static void WriteLineEnd(Newtonsoft.Json.JsonWriter writer, GrapeCity.Documents.Excel.AutoIo.Drawing.TextStyle3 value)
 {
-if(b == null)
+if(value == null)
 {
-a.WriteNull();
+writer.WriteNull();
 }
 else
 {
-a.WriteStartObject();
-if(b.FontName != null)
+writer.WriteStartObject();
+if(value.FontName != null)
 {
-a.WritePropertyName("type");
-a.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(b.FontName));
+writer.WritePropertyName("type");
+writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.FontName));
 }
-if(b.FontSize != null)
+if(value.FontSize != null)
 {
-a.WritePropertyName("w");
-a.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(b.FontSize));
+writer.WritePropertyName("w");
+writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.FontSize));
 }
-if(b.FontColor != null)
+if(value.FontColor != null)
 {
-a.WritePropertyName("len");
-a.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(b.FontColor));
+writer.WritePropertyName("len");
+writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.FontColor));
 }
-a.WriteEndObject();
+writer.WriteEndObject();
 }
 }
 
 /// <summary>
 /// The preset name is text. Adjustments are written through the guide list.
 /// </summary>
-private static void WritePresetGeometry(Newtonsoft.Json.JsonWriter a, GrapeCity.Documents.Excel.AutoIo.Drawing.LegendEntry b)
+private static void WritePresetGeometry(Newtonsoft.Json.JsonWriter writer, GrapeCity.Documents.Excel.AutoIo.Drawing.LegendEntry value)
 {
-if(b == null)
+if(value == null)
 {
-a.WriteNull();
+writer.WriteNull();
 }
 else
 {
-a.WriteStartObject();
-if(b.Caption != null)
+writer.WriteStartObject();
+if(value.Caption != null)
 {
-a.WritePropertyName("prst");
-a.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(b.Caption));
+writer.WritePropertyName("prst");
+writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Caption));
 }
-if(b.Items != null)
+if(value.Items != null)
 {
-a.WritePropertyName("avLst");
-WriteGeometryGuideList(a, b.Items);
+writer.WritePropertyName("avLst");
+WriteGeometryGuideList(writer, value.Items);
 }
-a.WriteEndObject();
+writer.WriteEndObject();
 }
 }
 
 /// <summary>
 /// A guide's name and formula are both written as unescaped text.
 /// </summary>
-private static void WriteGeometryGuide(Newtonsoft.Json.JsonWriter a, GrapeCity.Documents.Excel.AutoIo.Drawing.ValueTag b)
+private static void WriteGeometryGuide(Newtonsoft.Json.JsonWriter writer, GrapeCity.Documents.Excel.AutoIo.Drawing.ValueTag value)
 {
-if(b == null)
+if(value == null)
 {
-a.WriteNull();
+writer.WriteNull();
 }
 else
 {
-a.WriteStartObject();
-if(b.TagName != null)
+writer.WriteStartObject();
+if(value.TagName != null)
 {
-a.WritePropertyName("name");
-a.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(b.TagName));
+writer.WritePropertyName("name");
+writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.TagName));
 }
-if(b.TagValue != null)
+if(value.TagValue != null)
 {
-a.WritePropertyName("fmla");
-a.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(b.TagValue));
+writer.WritePropertyName("fmla");
+writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.TagValue));
 }
-a.WriteEndObject();
+writer.WriteEndObject();
 }
 }
 
 /// <summary>
 /// The guides are written under a single "gd" key by the list writer.
 /// </summary>
-private static void WriteGeometryGuideList(Newtonsoft.Json.JsonWriter a, GrapeCity.Documents.Excel.AutoIo.Drawing.EntryList b)
+private static void WriteGeometryGuideList(Newtonsoft.Json.JsonWriter writer, GrapeCity.Documents.Excel.AutoIo.Drawing.EntryList value)
 {
-if(b == null)
+if(value == null)
 {
-a.WriteNull();
+writer.WriteNull();
 }
 else
 {
-a.WriteStartObject();
-if(b.Entries != null)
+writer.WriteStartObject();
+if(value.Entries != null)
 {
-a.WritePropertyName("gd");
-WriteDrawingPartList(a, b.Entries);
+writer.WritePropertyName("gd");
+WriteDrawingPartList(writer, value.Entries);
 }
-a.WriteEndObject();
+writer.WriteEndObject();
 }
 }
 
@@ -1378,41 +1378,41 @@ a.WriteEndObject();
 /// Rotation uses the number-or-text helper, while the two flips are written as text. Offset and
 /// size are nested objects.
 /// </summary>
-private static void WriteTransform2D(Newtonsoft.Json.JsonWriter a, GrapeCity.Documents.Excel.AutoIo.Drawing.ShapeAnchor2 b)
+private static void WriteTransform2D(Newtonsoft.Json.JsonWriter writer, GrapeCity.Documents.Excel.AutoIo.Drawing.ShapeAnchor2 value)
 {
-if(b == null)
+if(value == null)
 {
-a.WriteNull();
+writer.WriteNull();
 }
 else
 {
-a.WriteStartObject();
-if(b.Color != null)
+writer.WriteStartObject();
+if(value.Color != null)
 {
-a.WritePropertyName("rot");
-WriteOptionalNumberOrText(a, b.Color);
+writer.WritePropertyName("rot");
+WriteOptionalNumberOrText(writer, value.Color);
 }
-if(b.Id != null)
+if(value.Id != null)
 {
-a.WritePropertyName("flipH");
-a.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(b.Id));
+writer.WritePropertyName("flipH");
+writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Id));
 }
-if(b.Label != null)
+if(value.Label != null)
 {
-a.WritePropertyName("flipV");
-a.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(b.Label));
+writer.WritePropertyName("flipV");
+writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Label));
 }
-if(b.Fill != null)
+if(value.Fill != null)
 {
-a.WritePropertyName("off");
-WritePoint2D(a, b.Fill);
+writer.WritePropertyName("off");
+WritePoint2D(writer, value.Fill);
 }
-if(b.Outline != null)
+if(value.Outline != null)
 {
-a.WritePropertyName("ext");
-WriteSize2D(a, b.Outline);
+writer.WritePropertyName("ext");
+WriteSize2D(writer, value.Outline);
 }
-a.WriteEndObject();
+writer.WriteEndObject();
 }
 }
 
@@ -1420,52 +1420,52 @@ a.WriteEndObject();
 /// x and y each use the number-or-text helper. A missing coordinate is left out, not written as
 /// zero.
 /// </summary>
-private static void WritePoint2D(Newtonsoft.Json.JsonWriter a, GrapeCity.Documents.Excel.AutoIo.Drawing.GradientStops b)
+private static void WritePoint2D(Newtonsoft.Json.JsonWriter writer, GrapeCity.Documents.Excel.AutoIo.Drawing.GradientStops value)
 {
-if(b == null)
+if(value == null)
 {
-a.WriteNull();
+writer.WriteNull();
 }
 else
 {
-a.WriteStartObject();
-if(b.Start != null)
+writer.WriteStartObject();
+if(value.Start != null)
 {
-a.WritePropertyName("x");
-WriteOptionalNumberOrText(a, b.Start);
+writer.WritePropertyName("x");
+WriteOptionalNumberOrText(writer, value.Start);
 }
-if(b.End != null)
+if(value.End != null)
 {
-a.WritePropertyName("y");
-WriteOptionalNumberOrText(a, b.End);
+writer.WritePropertyName("y");
+WriteOptionalNumberOrText(writer, value.End);
 }
-a.WriteEndObject();
+writer.WriteEndObject();
 }
 }
 
 /// <summary>
 /// Width and height use the same helper as the point coordinates. A missing one is left out.
 /// </summary>
-private static void WriteSize2D(Newtonsoft.Json.JsonWriter a, GrapeCity.Documents.Excel.AutoIo.Drawing.ColorRange b)
+private static void WriteSize2D(Newtonsoft.Json.JsonWriter writer, GrapeCity.Documents.Excel.AutoIo.Drawing.ColorRange value)
 {
-if(b == null)
+if(value == null)
 {
-a.WriteNull();
+writer.WriteNull();
 }
 else
 {
-a.WriteStartObject();
-if(b.Low != null)
+writer.WriteStartObject();
+if(value.Low != null)
 {
-a.WritePropertyName("cx");
-WriteOptionalNumberOrText(a, b.Low);
+writer.WritePropertyName("cx");
+WriteOptionalNumberOrText(writer, value.Low);
 }
-if(b.High != null)
+if(value.High != null)
 {
-a.WritePropertyName("cy");
-WriteOptionalNumberOrText(a, b.High);
+writer.WritePropertyName("cy");
+WriteOptionalNumberOrText(writer, value.High);
 }
-a.WriteEndObject();
+writer.WriteEndObject();
 }
 }
 
@@ -1473,16 +1473,16 @@ a.WriteEndObject();
 /// The object has no settings. Its presence alone carries the meaning, so it is written as {} and
 /// never left out.
 /// </summary>
-private static void WriteNoFill(Newtonsoft.Json.JsonWriter a, GrapeCity.Documents.Excel.AutoIo.Drawing.EmptyMarker b)
+private static void WriteNoFill(Newtonsoft.Json.JsonWriter writer, GrapeCity.Documents.Excel.AutoIo.Drawing.EmptyMarker value)
 {
-if(b == null)
+if(value == null)
 {
-a.WriteNull();
+writer.WriteNull();
 }
 else
 {
-a.WriteStartObject();
-a.WriteEndObject();
+writer.WriteStartObject();
+writer.WriteEndObject();
 }
 }
 
@@ -1490,31 +1490,31 @@ a.WriteEndObject();
 /// Foreground and background colours both reuse WriteColorChoice, so each may hold more than one
 /// colour form.
 /// </summary>
-private static void WritePatternFill(Newtonsoft.Json.JsonWriter a, GrapeCity.Documents.Excel.AutoIo.Drawing.SidePair b)
+private static void WritePatternFill(Newtonsoft.Json.JsonWriter writer, GrapeCity.Documents.Excel.AutoIo.Drawing.SidePair value)
 {
-if(b == null)
+if(value == null)
 {
-a.WriteNull();
+writer.WriteNull();
 }
 else
 {
-a.WriteStartObject();
-if(b.Name != null)
+writer.WriteStartObject();
+if(value.Name != null)
 {
-a.WritePropertyName("prst");
-a.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(b.Name));
+writer.WritePropertyName("prst");
+writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Name));
 }
-if(b.Left != null)
+if(value.Left != null)
 {
-a.WritePropertyName("fgClr");
-WriteColorChoice(a, b.Left);
+writer.WritePropertyName("fgClr");
+WriteColorChoice(writer, value.Left);
 }
-if(b.Right != null)
+if(value.Right != null)
 {
-a.WritePropertyName("bgClr");
-WriteColorChoice(a, b.Right);
+writer.WritePropertyName("bgClr");
+WriteColorChoice(writer, value.Right);
 }
-a.WriteEndObject();
+writer.WriteEndObject();
 }
 }
 
@@ -1522,75 +1522,75 @@ a.WriteEndObject();
 /// Every colour form that is not null is written; none of them excludes the others.
 /// WriteGradientStop repeats this exact list.
 /// </summary>
-private static void WriteColorChoice(Newtonsoft.Json.JsonWriter a, GrapeCity.Documents.Excel.AutoIo.Drawing.PartFormats b)
+private static void WriteColorChoice(Newtonsoft.Json.JsonWriter writer, GrapeCity.Documents.Excel.AutoIo.Drawing.PartFormats value)
 {
-if(b == null)
+if(value == null)
 {
-a.WriteNull();
+writer.WriteNull();
 }
 else
 {
-a.WriteStartObject();
-if(b.Border != null)
+writer.WriteStartObject();
+if(value.Border != null)
 {
-a.WritePropertyName("scrgbClr");
-WriteScRgbColor(a, b.Border);
+writer.WritePropertyName("scrgbClr");
+WriteScRgbColor(writer, value.Border);
 }
-if(b.Shadow != null)
+if(value.Shadow != null)
 {
-a.WritePropertyName("srgbClr");
-WriteSrgbColor(a, b.Shadow);
+writer.WritePropertyName("srgbClr");
+WriteSrgbColor(writer, value.Shadow);
 }
-if(b.Glow != null)
+if(value.Glow != null)
 {
-a.WritePropertyName("hslClr");
-WriteHslColorModifiers(a, b.Glow);
+writer.WritePropertyName("hslClr");
+WriteHslColorModifiers(writer, value.Glow);
 }
-if(b.Reflection != null)
+if(value.Reflection != null)
 {
-a.WritePropertyName("sysClr");
-WriteSysColor(a, b.Reflection);
+writer.WritePropertyName("sysClr");
+WriteSysColor(writer, value.Reflection);
 }
-if(b.Bevel != null)
+if(value.Bevel != null)
 {
-a.WritePropertyName("schemeClr");
-WriteSchemeColor(a, b.Bevel);
+writer.WritePropertyName("schemeClr");
+WriteSchemeColor(writer, value.Bevel);
 }
-if(b.ThreeD != null)
+if(value.ThreeD != null)
 {
-a.WritePropertyName("prstClr");
-WritePresetColor(a, b.ThreeD);
+writer.WritePropertyName("prstClr");
+WritePresetColor(writer, value.ThreeD);
 }
-a.WriteEndObject();
+writer.WriteEndObject();
 }
 }
 
-private static void WriteRgbComponents(Newtonsoft.Json.JsonWriter a, GrapeCity.Documents.Excel.AutoIo.ChartEx.AxisSet b)
+private static void WriteRgbComponents(Newtonsoft.Json.JsonWriter writer, GrapeCity.Documents.Excel.AutoIo.ChartEx.AxisSet value)
 {
-if(b == null)
+if(value == null)
 {
-a.WriteNull();
+writer.WriteNull();
 }
 else
 {
-a.WriteStartObject();
-if(b.XAxis != null)
+writer.WriteStartObject();
+if(value.XAxis != null)
 {
-a.WritePropertyName("r");
-WriteOptionalNumberOrTextB(a, b.XAxis);
+writer.WritePropertyName("r");
+WriteOptionalNumberOrTextB(writer, value.XAxis);
 }
-if(b.YAxis != null)
+if(value.YAxis != null)
 {
-a.WritePropertyName("g");
-WriteOptionalNumberOrTextB(a, b.YAxis);
+writer.WritePropertyName("g");
+WriteOptionalNumberOrTextB(writer, value.YAxis);
 }
-if(b.ZAxis != null)
+if(value.ZAxis != null)
 {
 // "b" is the blue component. The key is shared with unrelated objects elsewhere in this class.
-a.WritePropertyName("b");
-WriteOptionalNumberOrTextB(a, b.ZAxis);
+writer.WritePropertyName("b");
+WriteOptionalNumberOrTextB(writer, value.ZAxis);
 }
-a.WriteEndObject();
+writer.WriteEndObject();
 }
 }
 }
