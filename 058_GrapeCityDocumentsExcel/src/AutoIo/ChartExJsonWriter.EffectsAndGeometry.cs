@@ -11,1415 +11,1415 @@ namespace GrapeCity.Documents.Excel.AutoIo
 		/// Writes one fill choice as a JSON object, with each present member under its own key;
 		/// members that are null are left out, not written as null.
 		/// </summary>
-		static void WriteFillEffects(JsonWriter w, ValueAxisFormat value)
+		static void WriteFillEffects(JsonWriter writer, ValueAxisFormat value)
 		{
 			// A null value becomes a JSON null, not an empty object, so a reader can tell an
 			// absent part from a present part with no members. Every writer in this class follows
 			// the same rule.
 			if (value == null)
 			{
-				w.WriteNull();
+				writer.WriteNull();
 				return;
 			}
-			w.WriteStartObject();
+			writer.WriteStartObject();
 			if (value.Name != null)
 			{
-				w.WritePropertyName("blend");
+				writer.WritePropertyName("blend");
 				// Text values go through ConvertBack of the XmlEntityEscaper converter before they
 				// are written, so the JSON holds the converted form rather than the stored string.
 				// Every text property in this class follows the same rule.
-				w.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Name));
+				writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Name));
 			}
 			if (value.Data != null)
 			{
-				w.WritePropertyName("noFill");
+				writer.WritePropertyName("noFill");
 				// Each fill kind gets its own key, and nothing here stops more than one of them
 				// from being written, so a reader has to handle several fill keys in one object.
-				WriteNoFill(w, value.Data);
+				WriteNoFill(writer, value.Data);
 			}
 			if (value.Categories != null)
 			{
-				w.WritePropertyName("solidFill");
-				WriteColorChoice(w, value.Categories);
+				writer.WritePropertyName("solidFill");
+				WriteColorChoice(writer, value.Categories);
 			}
 			if (value.Markers != null)
 			{
-				w.WritePropertyName("pattFill");
-				WritePatternFill(w, value.Markers);
+				writer.WritePropertyName("pattFill");
+				WritePatternFill(writer, value.Markers);
 			}
 			if (value.Interval != null)
 			{
-				w.WritePropertyName("gradFill");
-				WriteGradientFill(w, value.Interval);
+				writer.WritePropertyName("gradFill");
+				WriteGradientFill(writer, value.Interval);
 			}
 			if (value.Offset != null)
 			{
-				w.WritePropertyName("blipFill");
-				DrawingJsonWriter.WriteBlipFill(w, value.Offset);
+				writer.WritePropertyName("blipFill");
+				DrawingJsonWriter.WriteBlipFill(writer, value.Offset);
 			}
 			if (value.Orientation != null)
 			{
-				w.WritePropertyName("grpFill");
-				WriteGroupFill(w, value.Orientation);
+				writer.WritePropertyName("grpFill");
+				WriteGroupFill(writer, value.Orientation);
 			}
-			w.WriteEndObject();
+			writer.WriteEndObject();
 		}
 		/// <summary>
 		/// Writes the soft-edge effect, which has only the radius; an object with a null Source
 		/// comes out as an empty JSON object.
 		/// </summary>
-		static void WriteSoftEdge(JsonWriter w, ImageFormat value)
+		static void WriteSoftEdge(JsonWriter writer, ImageFormat value)
 		{
 			if (value == null)
 			{
-				w.WriteNull();
+				writer.WriteNull();
 				return;
 			}
-			w.WriteStartObject();
+			writer.WriteStartObject();
 			if (value.Source != null)
 			{
-				w.WritePropertyName("rad");
-				WriteOptionalNumberOrText(w, value.Source);
+				writer.WritePropertyName("rad");
+				WriteOptionalNumberOrText(writer, value.Source);
 			}
-			w.WriteEndObject();
+			writer.WriteEndObject();
 		}
 		/// <summary>
 		/// Property names do not follow the member names (Fill goes to "blurRad", Outline to
 		/// "stA"), so the key chosen at each step, not the member name, sets the JSON shape.
 		/// </summary>
-		static void WriteReflectionEffect(JsonWriter w, ShapeAppearance value)
+		static void WriteReflectionEffect(JsonWriter writer, ShapeAppearance value)
 		{
 			if (value == null)
 			{
-				w.WriteNull();
+				writer.WriteNull();
 				return;
 			}
-			w.WriteStartObject();
+			writer.WriteStartObject();
 			if (value.Fill != null)
 			{
-				w.WritePropertyName("blurRad");
-				WriteOptionalNumberOrText(w, value.Fill);
+				writer.WritePropertyName("blurRad");
+				WriteOptionalNumberOrText(writer, value.Fill);
 			}
 			if (value.Outline != null)
 			{
-				w.WritePropertyName("stA");
+				writer.WritePropertyName("stA");
 				// The alpha, position and scale keys go through WriteOptionalNumberOrTextB, while
 				// distances, angles and skews go through WriteOptionalNumberOrText. Changing which
 				// helper a key uses changes how that value is written.
-				WriteOptionalNumberOrTextB(w, value.Outline);
+				WriteOptionalNumberOrTextB(writer, value.Outline);
 			}
 			if (value.Shadow != null)
 			{
-				w.WritePropertyName("stPos");
-				WriteOptionalNumberOrTextB(w, value.Shadow);
+				writer.WritePropertyName("stPos");
+				WriteOptionalNumberOrTextB(writer, value.Shadow);
 			}
 			if (value.Glow != null)
 			{
-				w.WritePropertyName("endA");
-				WriteOptionalNumberOrTextB(w, value.Glow);
+				writer.WritePropertyName("endA");
+				WriteOptionalNumberOrTextB(writer, value.Glow);
 			}
 			if (value.SoftEdge != null)
 			{
-				w.WritePropertyName("endPos");
-				WriteOptionalNumberOrTextB(w, value.SoftEdge);
+				writer.WritePropertyName("endPos");
+				WriteOptionalNumberOrTextB(writer, value.SoftEdge);
 			}
 			if (value.Reflection != null)
 			{
-				w.WritePropertyName("dist");
-				WriteOptionalNumberOrText(w, value.Reflection);
+				writer.WritePropertyName("dist");
+				WriteOptionalNumberOrText(writer, value.Reflection);
 			}
 			if (value.Bevel != null)
 			{
-				w.WritePropertyName("dir");
-				WriteOptionalNumberOrText(w, value.Bevel);
+				writer.WritePropertyName("dir");
+				WriteOptionalNumberOrText(writer, value.Bevel);
 			}
 			if (value.Scene != null)
 			{
-				w.WritePropertyName("fadeDir");
-				WriteOptionalNumberOrText(w, value.Scene);
+				writer.WritePropertyName("fadeDir");
+				WriteOptionalNumberOrText(writer, value.Scene);
 			}
 			if (value.Texture != null)
 			{
-				w.WritePropertyName("sx");
-				WriteOptionalNumberOrTextB(w, value.Texture);
+				writer.WritePropertyName("sx");
+				WriteOptionalNumberOrTextB(writer, value.Texture);
 			}
 			if (value.Pattern != null)
 			{
-				w.WritePropertyName("sy");
-				WriteOptionalNumberOrTextB(w, value.Pattern);
+				writer.WritePropertyName("sy");
+				WriteOptionalNumberOrTextB(writer, value.Pattern);
 			}
 			if (value.Effect != null)
 			{
-				w.WritePropertyName("kx");
-				WriteOptionalNumberOrText(w, value.Effect);
+				writer.WritePropertyName("kx");
+				WriteOptionalNumberOrText(writer, value.Effect);
 			}
 			if (value.Highlight != null)
 			{
-				w.WritePropertyName("ky");
-				WriteOptionalNumberOrText(w, value.Highlight);
+				writer.WritePropertyName("ky");
+				WriteOptionalNumberOrText(writer, value.Highlight);
 			}
 			if (value.Title != null)
 			{
-				w.WritePropertyName("algn");
-				w.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Title));
+				writer.WritePropertyName("algn");
+				writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Title));
 			}
 			if (value.Description != null)
 			{
-				w.WritePropertyName("rotWithShape");
-				w.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Description));
+				writer.WritePropertyName("rotWithShape");
+				writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Description));
 			}
-			w.WriteEndObject();
+			writer.WriteEndObject();
 		}
 		/// <summary>
 		/// Writes the same keys in the same order as the reflection writer's shared part, from
 		/// blurRad onward, so objects from both writers share one layout for those keys.
 		/// </summary>
-		static void WriteOuterShadow(JsonWriter w, ShapeAppearanceData value)
+		static void WriteOuterShadow(JsonWriter writer, ShapeAppearanceData value)
 		{
 			if (value == null)
 			{
-				w.WriteNull();
+				writer.WriteNull();
 				return;
 			}
-			w.WriteStartObject();
+			writer.WriteStartObject();
 			if (value.PrimaryFill != null)
 			{
-				w.WritePropertyName("blurRad");
-				WriteOptionalNumberOrText(w, value.PrimaryFill);
+				writer.WritePropertyName("blurRad");
+				WriteOptionalNumberOrText(writer, value.PrimaryFill);
 			}
 			if (value.SecondaryFill != null)
 			{
-				w.WritePropertyName("dist");
-				WriteOptionalNumberOrText(w, value.SecondaryFill);
+				writer.WritePropertyName("dist");
+				WriteOptionalNumberOrText(writer, value.SecondaryFill);
 			}
 			if (value.TertiaryFill != null)
 			{
-				w.WritePropertyName("dir");
-				WriteOptionalNumberOrText(w, value.TertiaryFill);
+				writer.WritePropertyName("dir");
+				WriteOptionalNumberOrText(writer, value.TertiaryFill);
 			}
 			if (value.LineStyle != null)
 			{
-				w.WritePropertyName("sx");
-				WriteOptionalNumberOrTextB(w, value.LineStyle);
+				writer.WritePropertyName("sx");
+				WriteOptionalNumberOrTextB(writer, value.LineStyle);
 			}
 			if (value.DashStyle != null)
 			{
-				w.WritePropertyName("sy");
-				WriteOptionalNumberOrTextB(w, value.DashStyle);
+				writer.WritePropertyName("sy");
+				WriteOptionalNumberOrTextB(writer, value.DashStyle);
 			}
 			if (value.ShadowColor != null)
 			{
-				w.WritePropertyName("kx");
-				WriteOptionalNumberOrText(w, value.ShadowColor);
+				writer.WritePropertyName("kx");
+				WriteOptionalNumberOrText(writer, value.ShadowColor);
 			}
 			if (value.GlowColor != null)
 			{
-				w.WritePropertyName("ky");
-				WriteOptionalNumberOrText(w, value.GlowColor);
+				writer.WritePropertyName("ky");
+				WriteOptionalNumberOrText(writer, value.GlowColor);
 			}
 			if (value.AltTitle != null)
 			{
-				w.WritePropertyName("algn");
-				w.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.AltTitle));
+				writer.WritePropertyName("algn");
+				writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.AltTitle));
 			}
 			if (value.AltDescription != null)
 			{
-				w.WritePropertyName("rotWithShape");
-				w.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.AltDescription));
+				writer.WritePropertyName("rotWithShape");
+				writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.AltDescription));
 			}
-			w.WriteEndObject();
+			writer.WriteEndObject();
 		}
 		/// <summary>
 		/// Writes the outer-shadow keys and then one key per colour kind. The colour keys come
 		/// after the geometry keys, so the geometry keys always lead the object.
 		/// </summary>
-		static void WriteInnerShadow(JsonWriter w, ShapeAppearanceWrapper value)
+		static void WriteInnerShadow(JsonWriter writer, ShapeAppearanceWrapper value)
 		{
 			if (value == null)
 			{
-				w.WriteNull();
+				writer.WriteNull();
 				return;
 			}
-			w.WriteStartObject();
+			writer.WriteStartObject();
 			if (value.PrimaryFill != null)
 			{
-				w.WritePropertyName("blurRad");
-				WriteOptionalNumberOrText(w, value.PrimaryFill);
+				writer.WritePropertyName("blurRad");
+				WriteOptionalNumberOrText(writer, value.PrimaryFill);
 			}
 			if (value.SecondaryFill != null)
 			{
-				w.WritePropertyName("dist");
-				WriteOptionalNumberOrText(w, value.SecondaryFill);
+				writer.WritePropertyName("dist");
+				WriteOptionalNumberOrText(writer, value.SecondaryFill);
 			}
 			if (value.TertiaryFill != null)
 			{
-				w.WritePropertyName("dir");
-				WriteOptionalNumberOrText(w, value.TertiaryFill);
+				writer.WritePropertyName("dir");
+				WriteOptionalNumberOrText(writer, value.TertiaryFill);
 			}
 			if (value.LineStyle != null)
 			{
-				w.WritePropertyName("sx");
-				WriteOptionalNumberOrTextB(w, value.LineStyle);
+				writer.WritePropertyName("sx");
+				WriteOptionalNumberOrTextB(writer, value.LineStyle);
 			}
 			if (value.DashStyle != null)
 			{
-				w.WritePropertyName("sy");
-				WriteOptionalNumberOrTextB(w, value.DashStyle);
+				writer.WritePropertyName("sy");
+				WriteOptionalNumberOrTextB(writer, value.DashStyle);
 			}
 			if (value.ShadowColor != null)
 			{
-				w.WritePropertyName("kx");
-				WriteOptionalNumberOrText(w, value.ShadowColor);
+				writer.WritePropertyName("kx");
+				WriteOptionalNumberOrText(writer, value.ShadowColor);
 			}
 			if (value.GlowColor != null)
 			{
-				w.WritePropertyName("ky");
-				WriteOptionalNumberOrText(w, value.GlowColor);
+				writer.WritePropertyName("ky");
+				WriteOptionalNumberOrText(writer, value.GlowColor);
 			}
 			if (value.AltTitle != null)
 			{
-				w.WritePropertyName("algn");
-				w.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.AltTitle));
+				writer.WritePropertyName("algn");
+				writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.AltTitle));
 			}
 			if (value.AltDescription != null)
 			{
-				w.WritePropertyName("rotWithShape");
-				w.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.AltDescription));
+				writer.WritePropertyName("rotWithShape");
+				writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.AltDescription));
 			}
 			// Each colour kind has its own key and helper, and several may be written at once when
 			// more than one member is set.
 			if (value.Layout != null)
 			{
-				w.WritePropertyName("scrgbClr");
-				WriteScRgbColor(w, value.Layout);
+				writer.WritePropertyName("scrgbClr");
+				WriteScRgbColor(writer, value.Layout);
 			}
 			if (value.Transform != null)
 			{
-				w.WritePropertyName("srgbClr");
-				WriteSrgbColor(w, value.Transform);
+				writer.WritePropertyName("srgbClr");
+				WriteSrgbColor(writer, value.Transform);
 			}
 			if (value.Connector != null)
 			{
-				w.WritePropertyName("hslClr");
-				WriteHslColorModifiers(w, value.Connector);
+				writer.WritePropertyName("hslClr");
+				WriteHslColorModifiers(writer, value.Connector);
 			}
 			if (value.Anchor != null)
 			{
-				w.WritePropertyName("sysClr");
-				WriteSysColor(w, value.Anchor);
+				writer.WritePropertyName("sysClr");
+				WriteSysColor(writer, value.Anchor);
 			}
 			if (value.Guide != null)
 			{
-				w.WritePropertyName("schemeClr");
-				WriteSchemeColor(w, value.Guide);
+				writer.WritePropertyName("schemeClr");
+				WriteSchemeColor(writer, value.Guide);
 			}
 			if (value.Hyperlink != null)
 			{
-				w.WritePropertyName("prstClr");
-				WritePresetColor(w, value.Hyperlink);
+				writer.WritePropertyName("prstClr");
+				WritePresetColor(writer, value.Hyperlink);
 			}
-			w.WriteEndObject();
+			writer.WriteEndObject();
 		}
 		/// <summary>
 		/// Writes a preset shadow as the preset name plus distance and direction.
 		/// </summary>
-		static void WritePresetShadow(JsonWriter w, TextBodyData value)
+		static void WritePresetShadow(JsonWriter writer, TextBodyData value)
 		{
 			if (value == null)
 			{
-				w.WriteNull();
+				writer.WriteNull();
 				return;
 			}
-			w.WriteStartObject();
+			writer.WriteStartObject();
 			if (value.Caption != null)
 			{
-				w.WritePropertyName("prst");
-				w.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Caption));
+				writer.WritePropertyName("prst");
+				writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Caption));
 			}
 			if (value.Padding != null)
 			{
-				w.WritePropertyName("dist");
-				WriteOptionalNumberOrText(w, value.Padding);
+				writer.WritePropertyName("dist");
+				WriteOptionalNumberOrText(writer, value.Padding);
 			}
 			if (value.Spacing != null)
 			{
-				w.WritePropertyName("dir");
-				WriteOptionalNumberOrText(w, value.Spacing);
+				writer.WritePropertyName("dir");
+				WriteOptionalNumberOrText(writer, value.Spacing);
 			}
-			w.WriteEndObject();
+			writer.WriteEndObject();
 		}
 		/// <summary>
 		/// Writes the same three keys as WritePresetShadow, followed by the same six colour keys
 		/// that WriteInnerShadow uses.
 		/// </summary>
-		static void WritePresetColoredShadow(JsonWriter w, TextBodyWrapper2 value)
+		static void WritePresetColoredShadow(JsonWriter writer, TextBodyWrapper2 value)
 		{
 			if (value == null)
 			{
-				w.WriteNull();
+				writer.WriteNull();
 				return;
 			}
-			w.WriteStartObject();
+			writer.WriteStartObject();
 			if (value.Caption != null)
 			{
-				w.WritePropertyName("prst");
-				w.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Caption));
+				writer.WritePropertyName("prst");
+				writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Caption));
 			}
 			if (value.Padding != null)
 			{
-				w.WritePropertyName("dist");
-				WriteOptionalNumberOrText(w, value.Padding);
+				writer.WritePropertyName("dist");
+				WriteOptionalNumberOrText(writer, value.Padding);
 			}
 			if (value.Spacing != null)
 			{
-				w.WritePropertyName("dir");
-				WriteOptionalNumberOrText(w, value.Spacing);
+				writer.WritePropertyName("dir");
+				WriteOptionalNumberOrText(writer, value.Spacing);
 			}
 			if (value.Layout != null)
 			{
-				w.WritePropertyName("scrgbClr");
-				WriteScRgbColor(w, value.Layout);
+				writer.WritePropertyName("scrgbClr");
+				WriteScRgbColor(writer, value.Layout);
 			}
 			if (value.Transform != null)
 			{
-				w.WritePropertyName("srgbClr");
-				WriteSrgbColor(w, value.Transform);
+				writer.WritePropertyName("srgbClr");
+				WriteSrgbColor(writer, value.Transform);
 			}
 			if (value.Connector != null)
 			{
-				w.WritePropertyName("hslClr");
-				WriteHslColorModifiers(w, value.Connector);
+				writer.WritePropertyName("hslClr");
+				WriteHslColorModifiers(writer, value.Connector);
 			}
 			if (value.Anchor != null)
 			{
-				w.WritePropertyName("sysClr");
-				WriteSysColor(w, value.Anchor);
+				writer.WritePropertyName("sysClr");
+				WriteSysColor(writer, value.Anchor);
 			}
 			if (value.Guide != null)
 			{
-				w.WritePropertyName("schemeClr");
-				WriteSchemeColor(w, value.Guide);
+				writer.WritePropertyName("schemeClr");
+				WriteSchemeColor(writer, value.Guide);
 			}
 			if (value.Hyperlink != null)
 			{
-				w.WritePropertyName("prstClr");
-				WritePresetColor(w, value.Hyperlink);
+				writer.WritePropertyName("prstClr");
+				WritePresetColor(writer, value.Hyperlink);
 			}
-			w.WriteEndObject();
+			writer.WriteEndObject();
 		}
 		/// <summary>
 		/// custGeom and prstGeom are written independently, so an object that carries both is
 		/// written with both keys.
 		/// </summary>
-		static void WriteShapeGeometry(JsonWriter w, ChartElementWrapper value)
+		static void WriteShapeGeometry(JsonWriter writer, ChartElementWrapper value)
 		{
 			if (value == null)
 			{
-				w.WriteNull();
+				writer.WriteNull();
 				return;
 			}
-			w.WriteStartObject();
+			writer.WriteStartObject();
 			if (value.Element != null)
 			{
-				w.WritePropertyName("custGeom");
-				WriteCustomGeometry(w, value.Element);
+				writer.WritePropertyName("custGeom");
+				WriteCustomGeometry(writer, value.Element);
 			}
 			if (value.ElementExtension != null)
 			{
-				w.WritePropertyName("prstGeom");
-				WritePresetGeometry(w, value.ElementExtension);
+				writer.WritePropertyName("prstGeom");
+				WritePresetGeometry(writer, value.ElementExtension);
 			}
-			w.WriteEndObject();
+			writer.WriteEndObject();
 		}
 		/// <summary>
 		/// Both avLst and gdLst are written by WriteAdjustValueList, so the two keys share one
 		/// element format.
 		/// </summary>
-		static void WriteCustomGeometry(JsonWriter w, ChartElementData value)
+		static void WriteCustomGeometry(JsonWriter writer, ChartElementData value)
 		{
 			if (value == null)
 			{
-				w.WriteNull();
+				writer.WriteNull();
 				return;
 			}
-			w.WriteStartObject();
+			writer.WriteStartObject();
 			if (value.PrimaryAxis != null)
 			{
-				w.WritePropertyName("avLst");
-				DrawingJsonWriter.WriteGuideList(w, value.PrimaryAxis);
+				writer.WritePropertyName("avLst");
+				DrawingJsonWriter.WriteGuideList(writer, value.PrimaryAxis);
 			}
 			if (value.SecondaryAxis != null)
 			{
-				w.WritePropertyName("gdLst");
-				DrawingJsonWriter.WriteGuideList(w, value.SecondaryAxis);
+				writer.WritePropertyName("gdLst");
+				DrawingJsonWriter.WriteGuideList(writer, value.SecondaryAxis);
 			}
 			if (value.Effects != null)
 			{
-				w.WritePropertyName("ahLst");
-				WriteAdjustHandleList(w, value.Effects);
+				writer.WritePropertyName("ahLst");
+				WriteAdjustHandleList(writer, value.Effects);
 			}
 			if (value.DataLabels != null)
 			{
-				w.WritePropertyName("cxnLst");
-				WriteConnectionList(w, value.DataLabels);
+				writer.WritePropertyName("cxnLst");
+				WriteConnectionList(writer, value.DataLabels);
 			}
 			if (value.LabelStyle != null)
 			{
-				w.WritePropertyName("rect");
-				WriteGeometryRect(w, value.LabelStyle);
+				writer.WritePropertyName("rect");
+				WriteGeometryRect(writer, value.LabelStyle);
 			}
 			if (value.SeriesList != null)
 			{
-				w.WritePropertyName("pathLst");
-				WritePathList(w, value.SeriesList);
+				writer.WritePropertyName("pathLst");
+				WritePathList(writer, value.SeriesList);
 			}
-			w.WriteEndObject();
+			writer.WriteEndObject();
 		}
 		/// <summary>
 		/// Writes the path list as an object whose "path" key holds the array from
 		/// WriteDrawingBoxList, not as a bare array.
 		/// </summary>
-		static void WritePathList(JsonWriter w, ChartSeriesList value)
+		static void WritePathList(JsonWriter writer, ChartSeriesList value)
 		{
 			if (value == null)
 			{
-				w.WriteNull();
+				writer.WriteNull();
 				return;
 			}
-			w.WriteStartObject();
+			writer.WriteStartObject();
 			if (value.Series != null)
 			{
-				w.WritePropertyName("path");
-				WriteDrawingBoxList(w, value.Series);
+				writer.WritePropertyName("path");
+				WriteDrawingBoxList(writer, value.Series);
 			}
-			w.WriteEndObject();
+			writer.WriteEndObject();
 		}
 		/// <summary>
 		/// Writes the path attributes width, height, fill, stroke and extrusionOk. WriteCustomPath
 		/// writes these same five keys and then adds the drawing commands.
 		/// </summary>
-		static void WritePathElement(JsonWriter w, ParagraphData value)
+		static void WritePathElement(JsonWriter writer, ParagraphData value)
 		{
 			if (value == null)
 			{
-				w.WriteNull();
+				writer.WriteNull();
 				return;
 			}
-			w.WriteStartObject();
+			writer.WriteStartObject();
 			if (value.Color != null)
 			{
-				w.WritePropertyName("w");
-				WriteOptionalNumberOrText(w, value.Color);
+				writer.WritePropertyName("w");
+				WriteOptionalNumberOrText(writer, value.Color);
 			}
 			if (value.Background != null)
 			{
-				w.WritePropertyName("h");
-				WriteOptionalNumberOrText(w, value.Background);
+				writer.WritePropertyName("h");
+				WriteOptionalNumberOrText(writer, value.Background);
 			}
 			if (value.Font != null)
 			{
-				w.WritePropertyName("fill");
-				w.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Font));
+				writer.WritePropertyName("fill");
+				writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Font));
 			}
 			if (value.Language != null)
 			{
-				w.WritePropertyName("stroke");
-				w.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Language));
+				writer.WritePropertyName("stroke");
+				writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Language));
 			}
 			if (value.Alignment != null)
 			{
-				w.WritePropertyName("extrusionOk");
-				w.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Alignment));
+				writer.WritePropertyName("extrusionOk");
+				writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Alignment));
 			}
-			w.WriteEndObject();
+			writer.WriteEndObject();
 		}
 		/// <summary>
 		/// The single-command wrappers below each write one command key, matching the keys that
 		/// WriteCustomPath writes for a whole path.
 		/// </summary>
-		static void WriteClosePathElement(JsonWriter w, AxisHolder value)
+		static void WriteClosePathElement(JsonWriter writer, AxisHolder value)
 		{
 			if (value == null)
 			{
-				w.WriteNull();
+				writer.WriteNull();
 				return;
 			}
-			w.WriteStartObject();
+			writer.WriteStartObject();
 			if (value.Axis != null)
 			{
-				w.WritePropertyName("close");
-				WriteCloseMarker(w, value.Axis);
+				writer.WritePropertyName("close");
+				WriteCloseMarker(writer, value.Axis);
 			}
-			w.WriteEndObject();
+			writer.WriteEndObject();
 		}
-		static void WriteMoveToElement(JsonWriter w, LegendHolder value)
+		static void WriteMoveToElement(JsonWriter writer, LegendHolder value)
 		{
 			if (value == null)
 			{
-				w.WriteNull();
+				writer.WriteNull();
 				return;
 			}
-			w.WriteStartObject();
+			writer.WriteStartObject();
 			if (value.Legend != null)
 			{
-				w.WritePropertyName("moveTo");
-				WriteMoveToPoint(w, value.Legend);
+				writer.WritePropertyName("moveTo");
+				WriteMoveToPoint(writer, value.Legend);
 			}
-			w.WriteEndObject();
+			writer.WriteEndObject();
 		}
-		static void WriteLineToElement(JsonWriter w, TitleHolder value)
+		static void WriteLineToElement(JsonWriter writer, TitleHolder value)
 		{
 			if (value == null)
 			{
-				w.WriteNull();
+				writer.WriteNull();
 				return;
 			}
-			w.WriteStartObject();
+			writer.WriteStartObject();
 			if (value.Title != null)
 			{
-				w.WritePropertyName("lnTo");
-				WriteLineToPoint(w, value.Title);
+				writer.WritePropertyName("lnTo");
+				WriteLineToPoint(writer, value.Title);
 			}
-			w.WriteEndObject();
+			writer.WriteEndObject();
 		}
-		static void WriteArcToElement(JsonWriter w, MarkerHolder value)
+		static void WriteArcToElement(JsonWriter writer, MarkerHolder value)
 		{
 			if (value == null)
 			{
-				w.WriteNull();
+				writer.WriteNull();
 				return;
 			}
-			w.WriteStartObject();
+			writer.WriteStartObject();
 			if (value.Marker != null)
 			{
-				w.WritePropertyName("arcTo");
-				WriteArcGeometry(w, value.Marker);
+				writer.WritePropertyName("arcTo");
+				WriteArcGeometry(writer, value.Marker);
 			}
-			w.WriteEndObject();
+			writer.WriteEndObject();
 		}
-		static void WriteQuadBezierElement(JsonWriter w, ErrorBarHolder value)
+		static void WriteQuadBezierElement(JsonWriter writer, ErrorBarHolder value)
 		{
 			if (value == null)
 			{
-				w.WriteNull();
+				writer.WriteNull();
 				return;
 			}
-			w.WriteStartObject();
+			writer.WriteStartObject();
 			if (value.ErrorBar != null)
 			{
-				w.WritePropertyName("quadBezTo");
-				WriteQuadBezierPoint(w, value.ErrorBar);
+				writer.WritePropertyName("quadBezTo");
+				WriteQuadBezierPoint(writer, value.ErrorBar);
 			}
-			w.WriteEndObject();
+			writer.WriteEndObject();
 		}
-		static void WriteCubicBezierElement(JsonWriter w, TrendlineHolder value)
+		static void WriteCubicBezierElement(JsonWriter writer, TrendlineHolder value)
 		{
 			if (value == null)
 			{
-				w.WriteNull();
+				writer.WriteNull();
 				return;
 			}
-			w.WriteStartObject();
+			writer.WriteStartObject();
 			if (value.Trendline != null)
 			{
-				w.WritePropertyName("cubicBezTo");
-				WriteCubicBezierPoint(w, value.Trendline);
+				writer.WritePropertyName("cubicBezTo");
+				WriteCubicBezierPoint(writer, value.Trendline);
 			}
-			w.WriteEndObject();
+			writer.WriteEndObject();
 		}
 		/// <summary>
 		/// Writes path attributes first and then one key per command type. JSON object keys cannot
 		/// repeat, so each command type appears at most once here.
 		/// </summary>
-		static void WriteCustomPath(JsonWriter w, ChartSeriesEntry value)
+		static void WriteCustomPath(JsonWriter writer, ChartSeriesEntry value)
 		{
 			if (value == null)
 			{
-				w.WriteNull();
+				writer.WriteNull();
 				return;
 			}
-			w.WriteStartObject();
+			writer.WriteStartObject();
 			if (value.Color != null)
 			{
-				w.WritePropertyName("w");
-				WriteOptionalNumberOrText(w, value.Color);
+				writer.WritePropertyName("w");
+				WriteOptionalNumberOrText(writer, value.Color);
 			}
 			if (value.Background != null)
 			{
-				w.WritePropertyName("h");
-				WriteOptionalNumberOrText(w, value.Background);
+				writer.WritePropertyName("h");
+				WriteOptionalNumberOrText(writer, value.Background);
 			}
 			if (value.Font != null)
 			{
-				w.WritePropertyName("fill");
-				w.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Font));
+				writer.WritePropertyName("fill");
+				writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Font));
 			}
 			if (value.Language != null)
 			{
-				w.WritePropertyName("stroke");
-				w.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Language));
+				writer.WritePropertyName("stroke");
+				writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Language));
 			}
 			if (value.Alignment != null)
 			{
-				w.WritePropertyName("extrusionOk");
-				w.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Alignment));
+				writer.WritePropertyName("extrusionOk");
+				writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Alignment));
 			}
 			if (value.Axis != null)
 			{
-				w.WritePropertyName("close");
-				WriteCloseMarker(w, value.Axis);
+				writer.WritePropertyName("close");
+				WriteCloseMarker(writer, value.Axis);
 			}
 			if (value.Legend != null)
 			{
-				w.WritePropertyName("moveTo");
-				WriteMoveToPoint(w, value.Legend);
+				writer.WritePropertyName("moveTo");
+				WriteMoveToPoint(writer, value.Legend);
 			}
 			if (value.Title != null)
 			{
-				w.WritePropertyName("lnTo");
-				WriteLineToPoint(w, value.Title);
+				writer.WritePropertyName("lnTo");
+				WriteLineToPoint(writer, value.Title);
 			}
 			if (value.Marker != null)
 			{
-				w.WritePropertyName("arcTo");
-				WriteArcGeometry(w, value.Marker);
+				writer.WritePropertyName("arcTo");
+				WriteArcGeometry(writer, value.Marker);
 			}
 			if (value.ErrorBar != null)
 			{
-				w.WritePropertyName("quadBezTo");
-				WriteQuadBezierPoint(w, value.ErrorBar);
+				writer.WritePropertyName("quadBezTo");
+				WriteQuadBezierPoint(writer, value.ErrorBar);
 			}
 			if (value.Trendline != null)
 			{
-				w.WritePropertyName("cubicBezTo");
-				WriteCubicBezierPoint(w, value.Trendline);
+				writer.WritePropertyName("cubicBezTo");
+				WriteCubicBezierPoint(writer, value.Trendline);
 			}
-			w.WriteEndObject();
+			writer.WriteEndObject();
 		}
 		/// <summary>
 		/// A close command has no members, so a present value is always written as {} and only a
 		/// null value gives a JSON null.
 		/// </summary>
-		static void WriteCloseMarker(JsonWriter w, AxisData value)
+		static void WriteCloseMarker(JsonWriter writer, AxisData value)
 		{
 			if (value == null)
 			{
-				w.WriteNull();
+				writer.WriteNull();
 				return;
 			}
-			w.WriteStartObject();
-			w.WriteEndObject();
+			writer.WriteStartObject();
+			writer.WriteEndObject();
 		}
 		/// <summary>
 		/// Quadratic and cubic Bézier segments share one form: a "pt" array written by
 		/// WriteDrawingCellList.
 		/// </summary>
-		static void WriteQuadBezierPoint(JsonWriter w, ErrorBarData value)
+		static void WriteQuadBezierPoint(JsonWriter writer, ErrorBarData value)
 		{
 			if (value == null)
 			{
-				w.WriteNull();
+				writer.WriteNull();
 				return;
 			}
-			w.WriteStartObject();
+			writer.WriteStartObject();
 			if (value.Points != null)
 			{
-				w.WritePropertyName("pt");
-				WriteDrawingCellList(w, value.Points);
+				writer.WritePropertyName("pt");
+				WriteDrawingCellList(writer, value.Points);
 			}
-			w.WriteEndObject();
+			writer.WriteEndObject();
 		}
 		/// <summary>
 		/// Writes one point as x and y. Either one can be left out if its member is null, so a
 		/// reader should not assume both are there.
 		/// </summary>
-		static void WriteGeometryPoint(JsonWriter w, DataPoint2 value)
+		static void WriteGeometryPoint(JsonWriter writer, DataPoint2 value)
 		{
 			if (value == null)
 			{
-				w.WriteNull();
+				writer.WriteNull();
 				return;
 			}
-			w.WriteStartObject();
+			writer.WriteStartObject();
 			if (value.XValue != null)
 			{
-				w.WritePropertyName("x");
-				WriteOptionalNumberOrText(w, value.XValue);
+				writer.WritePropertyName("x");
+				WriteOptionalNumberOrText(writer, value.XValue);
 			}
 			if (value.YValue != null)
 			{
-				w.WritePropertyName("y");
-				WriteOptionalNumberOrText(w, value.YValue);
+				writer.WritePropertyName("y");
+				WriteOptionalNumberOrText(writer, value.YValue);
 			}
-			w.WriteEndObject();
+			writer.WriteEndObject();
 		}
-		static void WriteCubicBezierPoint(JsonWriter w, TrendlineData value)
+		static void WriteCubicBezierPoint(JsonWriter writer, TrendlineData value)
 		{
 			if (value == null)
 			{
-				w.WriteNull();
+				writer.WriteNull();
 				return;
 			}
-			w.WriteStartObject();
+			writer.WriteStartObject();
 			if (value.Points != null)
 			{
-				w.WritePropertyName("pt");
-				WriteDrawingCellList(w, value.Points);
+				writer.WritePropertyName("pt");
+				WriteDrawingCellList(writer, value.Points);
 			}
-			w.WriteEndObject();
+			writer.WriteEndObject();
 		}
-		static void WriteMoveToPoint(JsonWriter w, LegendData value)
+		static void WriteMoveToPoint(JsonWriter writer, LegendData value)
 		{
 			if (value == null)
 			{
-				w.WriteNull();
+				writer.WriteNull();
 				return;
 			}
-			w.WriteStartObject();
+			writer.WriteStartObject();
 			if (value.Anchor != null)
 			{
-				w.WritePropertyName("pt");
-				WriteGeometryPoint(w, value.Anchor);
+				writer.WritePropertyName("pt");
+				WriteGeometryPoint(writer, value.Anchor);
 			}
-			w.WriteEndObject();
+			writer.WriteEndObject();
 		}
-		static void WriteLineToPoint(JsonWriter w, TitleData value)
+		static void WriteLineToPoint(JsonWriter writer, TitleData value)
 		{
 			if (value == null)
 			{
-				w.WriteNull();
+				writer.WriteNull();
 				return;
 			}
-			w.WriteStartObject();
+			writer.WriteStartObject();
 			if (value.Anchor != null)
 			{
-				w.WritePropertyName("pt");
-				WriteGeometryPoint(w, value.Anchor);
+				writer.WritePropertyName("pt");
+				WriteGeometryPoint(writer, value.Anchor);
 			}
-			w.WriteEndObject();
+			writer.WriteEndObject();
 		}
 		/// <summary>
 		/// Writes the arc as width radius, height radius, start angle and sweep angle, under the
 		/// keys wR, hR, stAng and swAng.
 		/// </summary>
-		static void WriteArcGeometry(JsonWriter w, MarkerData value)
+		static void WriteArcGeometry(JsonWriter writer, MarkerData value)
 		{
 			if (value == null)
 			{
-				w.WriteNull();
+				writer.WriteNull();
 				return;
 			}
-			w.WriteStartObject();
+			writer.WriteStartObject();
 			if (value.Symbol != null)
 			{
-				w.WritePropertyName("wR");
-				WriteOptionalNumberOrText(w, value.Symbol);
+				writer.WritePropertyName("wR");
+				WriteOptionalNumberOrText(writer, value.Symbol);
 			}
 			if (value.Size != null)
 			{
-				w.WritePropertyName("hR");
-				WriteOptionalNumberOrText(w, value.Size);
+				writer.WritePropertyName("hR");
+				WriteOptionalNumberOrText(writer, value.Size);
 			}
 			if (value.FillColor != null)
 			{
-				w.WritePropertyName("stAng");
-				WriteOptionalNumberOrText(w, value.FillColor);
+				writer.WritePropertyName("stAng");
+				WriteOptionalNumberOrText(writer, value.FillColor);
 			}
 			if (value.BorderColor != null)
 			{
-				w.WritePropertyName("swAng");
-				WriteOptionalNumberOrText(w, value.BorderColor);
+				writer.WritePropertyName("swAng");
+				WriteOptionalNumberOrText(writer, value.BorderColor);
 			}
-			w.WriteEndObject();
+			writer.WriteEndObject();
 		}
 		/// <summary>
 		/// Writes the rectangle edges under l, t, r and b in that order.
 		/// </summary>
-		static void WriteGeometryRect(JsonWriter w, LabelData value)
+		static void WriteGeometryRect(JsonWriter writer, LabelData value)
 		{
 			if (value == null)
 			{
-				w.WriteNull();
+				writer.WriteNull();
 				return;
 			}
-			w.WriteStartObject();
+			writer.WriteStartObject();
 			if (value.Font != null)
 			{
-				w.WritePropertyName("l");
-				WriteOptionalNumberOrText(w, value.Font);
+				writer.WritePropertyName("l");
+				WriteOptionalNumberOrText(writer, value.Font);
 			}
 			if (value.Background != null)
 			{
-				w.WritePropertyName("t");
-				WriteOptionalNumberOrText(w, value.Background);
+				writer.WritePropertyName("t");
+				WriteOptionalNumberOrText(writer, value.Background);
 			}
 			if (value.Border != null)
 			{
-				w.WritePropertyName("r");
-				WriteOptionalNumberOrText(w, value.Border);
+				writer.WritePropertyName("r");
+				WriteOptionalNumberOrText(writer, value.Border);
 			}
 			if (value.Padding != null)
 			{
-				w.WritePropertyName("b");
-				WriteOptionalNumberOrText(w, value.Padding);
+				writer.WritePropertyName("b");
+				WriteOptionalNumberOrText(writer, value.Padding);
 			}
-			w.WriteEndObject();
+			writer.WriteEndObject();
 		}
-		static void WriteConnectionList(JsonWriter w, DataLabelList value)
+		static void WriteConnectionList(JsonWriter writer, DataLabelList value)
 		{
 			if (value == null)
 			{
-				w.WriteNull();
+				writer.WriteNull();
 				return;
 			}
-			w.WriteStartObject();
+			writer.WriteStartObject();
 			if (value.Labels != null)
 			{
-				w.WritePropertyName("cxn");
-				WriteDrawingShapeRefList(w, value.Labels);
+				writer.WritePropertyName("cxn");
+				WriteDrawingShapeRefList(writer, value.Labels);
 			}
-			w.WriteEndObject();
+			writer.WriteEndObject();
 		}
 		/// <summary>
 		/// Writes a connection site as an angle plus a position point, which goes through
 		/// WriteGeometryPoint.
 		/// </summary>
-		static void WriteConnectionSite(JsonWriter w, DataLabel value)
+		static void WriteConnectionSite(JsonWriter writer, DataLabel value)
 		{
 			if (value == null)
 			{
-				w.WriteNull();
+				writer.WriteNull();
 				return;
 			}
-			w.WriteStartObject();
+			writer.WriteStartObject();
 			if (value.Text != null)
 			{
-				w.WritePropertyName("ang");
-				WriteOptionalNumberOrText(w, value.Text);
+				writer.WritePropertyName("ang");
+				WriteOptionalNumberOrText(writer, value.Text);
 			}
 			if (value.Point != null)
 			{
-				w.WritePropertyName("pos");
-				WriteGeometryPoint(w, value.Point);
+				writer.WritePropertyName("pos");
+				WriteGeometryPoint(writer, value.Point);
 			}
-			w.WriteEndObject();
+			writer.WriteEndObject();
 		}
-		static void WriteAdjustHandle(JsonWriter w, ShadowHolder2 value)
+		static void WriteAdjustHandle(JsonWriter writer, ShadowHolder2 value)
 		{
 			if (value == null)
 			{
-				w.WriteNull();
+				writer.WriteNull();
 				return;
 			}
-			w.WriteStartObject();
+			writer.WriteStartObject();
 			if (value.Shadow != null)
 			{
-				w.WritePropertyName("ahXY");
-				WriteXYAdjustHandleValues(w, value.Shadow);
+				writer.WritePropertyName("ahXY");
+				WriteXYAdjustHandleValues(writer, value.Shadow);
 			}
-			w.WriteEndObject();
+			writer.WriteEndObject();
 		}
-		static void WriteAdjustPolarHandle(JsonWriter w, GlowHolder value)
+		static void WriteAdjustPolarHandle(JsonWriter writer, GlowHolder value)
 		{
 			if (value == null)
 			{
-				w.WriteNull();
+				writer.WriteNull();
 				return;
 			}
-			w.WriteStartObject();
+			writer.WriteStartObject();
 			if (value.Glow != null)
 			{
-				w.WritePropertyName("ahPolar");
-				WritePolarAdjustHandleValues(w, value.Glow);
+				writer.WritePropertyName("ahPolar");
+				WritePolarAdjustHandleValues(writer, value.Glow);
 			}
-			w.WriteEndObject();
+			writer.WriteEndObject();
 		}
 		/// <summary>
 		/// Combines the XY and polar handle keys in one object, with each written only when its
 		/// member is set.
 		/// </summary>
-		static void WriteAdjustHandleList(JsonWriter w, EffectWrapper value)
+		static void WriteAdjustHandleList(JsonWriter writer, EffectWrapper value)
 		{
 			if (value == null)
 			{
-				w.WriteNull();
+				writer.WriteNull();
 				return;
 			}
-			w.WriteStartObject();
+			writer.WriteStartObject();
 			if (value.Shadow != null)
 			{
-				w.WritePropertyName("ahXY");
-				WriteXYAdjustHandleValues(w, value.Shadow);
+				writer.WritePropertyName("ahXY");
+				WriteXYAdjustHandleValues(writer, value.Shadow);
 			}
 			if (value.Glow != null)
 			{
-				w.WritePropertyName("ahPolar");
-				WritePolarAdjustHandleValues(w, value.Glow);
+				writer.WritePropertyName("ahPolar");
+				WritePolarAdjustHandleValues(writer, value.Glow);
 			}
-			w.WriteEndObject();
+			writer.WriteEndObject();
 		}
 		/// <summary>
 		/// Gives the polar handle's guide references as text, and gives the min and max limits and
 		/// the position as values or a point.
 		/// </summary>
-		static void WritePolarAdjustHandleValues(JsonWriter w, GlowData value)
+		static void WritePolarAdjustHandleValues(JsonWriter writer, GlowData value)
 		{
 			if (value == null)
 			{
-				w.WriteNull();
+				writer.WriteNull();
 				return;
 			}
-			w.WriteStartObject();
+			writer.WriteStartObject();
 			if (value.Name != null)
 			{
-				w.WritePropertyName("gdRefR");
-				w.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Name));
+				writer.WritePropertyName("gdRefR");
+				writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Name));
 			}
 			if (value.Color != null)
 			{
-				w.WritePropertyName("minR");
-				WriteOptionalNumberOrText(w, value.Color);
+				writer.WritePropertyName("minR");
+				WriteOptionalNumberOrText(writer, value.Color);
 			}
 			if (value.Size != null)
 			{
-				w.WritePropertyName("maxR");
-				WriteOptionalNumberOrText(w, value.Size);
+				writer.WritePropertyName("maxR");
+				WriteOptionalNumberOrText(writer, value.Size);
 			}
 			if (value.Style != null)
 			{
-				w.WritePropertyName("gdRefAng");
-				w.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Style));
+				writer.WritePropertyName("gdRefAng");
+				writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Style));
 			}
 			if (value.Fill != null)
 			{
-				w.WritePropertyName("minAng");
-				WriteOptionalNumberOrText(w, value.Fill);
+				writer.WritePropertyName("minAng");
+				WriteOptionalNumberOrText(writer, value.Fill);
 			}
 			if (value.Opacity != null)
 			{
-				w.WritePropertyName("maxAng");
-				WriteOptionalNumberOrText(w, value.Opacity);
+				writer.WritePropertyName("maxAng");
+				WriteOptionalNumberOrText(writer, value.Opacity);
 			}
 			if (value.Anchor != null)
 			{
-				w.WritePropertyName("pos");
-				WriteGeometryPoint(w, value.Anchor);
+				writer.WritePropertyName("pos");
+				WriteGeometryPoint(writer, value.Anchor);
 			}
-			w.WriteEndObject();
+			writer.WriteEndObject();
 		}
 		/// <summary>
 		/// Writes the same layout as the polar writer, with X and Y in place of radius and angle.
 		/// </summary>
-		static void WriteXYAdjustHandleValues(JsonWriter w, ShadowData value)
+		static void WriteXYAdjustHandleValues(JsonWriter writer, ShadowData value)
 		{
 			if (value == null)
 			{
-				w.WriteNull();
+				writer.WriteNull();
 				return;
 			}
-			w.WriteStartObject();
+			writer.WriteStartObject();
 			if (value.Name != null)
 			{
-				w.WritePropertyName("gdRefX");
-				w.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Name));
+				writer.WritePropertyName("gdRefX");
+				writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Name));
 			}
 			if (value.Color != null)
 			{
-				w.WritePropertyName("minX");
-				WriteOptionalNumberOrText(w, value.Color);
+				writer.WritePropertyName("minX");
+				WriteOptionalNumberOrText(writer, value.Color);
 			}
 			if (value.Size != null)
 			{
-				w.WritePropertyName("maxX");
-				WriteOptionalNumberOrText(w, value.Size);
+				writer.WritePropertyName("maxX");
+				WriteOptionalNumberOrText(writer, value.Size);
 			}
 			if (value.Style != null)
 			{
-				w.WritePropertyName("gdRefY");
-				w.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Style));
+				writer.WritePropertyName("gdRefY");
+				writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Style));
 			}
 			if (value.Fill != null)
 			{
-				w.WritePropertyName("minY");
-				WriteOptionalNumberOrText(w, value.Fill);
+				writer.WritePropertyName("minY");
+				WriteOptionalNumberOrText(writer, value.Fill);
 			}
 			if (value.Opacity != null)
 			{
-				w.WritePropertyName("maxY");
-				WriteOptionalNumberOrText(w, value.Opacity);
+				writer.WritePropertyName("maxY");
+				WriteOptionalNumberOrText(writer, value.Opacity);
 			}
 			if (value.Anchor != null)
 			{
-				w.WritePropertyName("pos");
-				WriteGeometryPoint(w, value.Anchor);
+				writer.WritePropertyName("pos");
+				WriteGeometryPoint(writer, value.Anchor);
 			}
-			w.WriteEndObject();
+			writer.WriteEndObject();
 		}
-		static void WriteBlendEffect(JsonWriter w, AltText value)
+		static void WriteBlendEffect(JsonWriter writer, AltText value)
 		{
 			if (value == null)
 			{
-				w.WriteNull();
+				writer.WriteNull();
 				return;
 			}
-			w.WriteStartObject();
+			writer.WriteStartObject();
 			if (value.Value != null)
 			{
-				w.WritePropertyName("blend");
-				w.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Value));
+				writer.WritePropertyName("blend");
+				writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Value));
 			}
-			w.WriteEndObject();
+			writer.WriteEndObject();
 		}
 		/// <summary>
 		/// Every channel is written through the B helper, in the same way as the alpha and scale
 		/// values above.
 		/// </summary>
-		static void WriteRgbColor(JsonWriter w, ShapeAnchorSet value)
+		static void WriteRgbColor(JsonWriter writer, ShapeAnchorSet value)
 		{
 			if (value == null)
 			{
-				w.WriteNull();
+				writer.WriteNull();
 				return;
 			}
-			w.WriteStartObject();
+			writer.WriteStartObject();
 			if (value.TopLeft != null)
 			{
-				w.WritePropertyName("r");
-				WriteOptionalNumberOrTextB(w, value.TopLeft);
+				writer.WritePropertyName("r");
+				WriteOptionalNumberOrTextB(writer, value.TopLeft);
 			}
 			if (value.BottomRight != null)
 			{
-				w.WritePropertyName("g");
-				WriteOptionalNumberOrTextB(w, value.BottomRight);
+				writer.WritePropertyName("g");
+				WriteOptionalNumberOrTextB(writer, value.BottomRight);
 			}
 			if (value.Offset != null)
 			{
-				w.WritePropertyName("b");
-				WriteOptionalNumberOrTextB(w, value.Offset);
+				writer.WritePropertyName("b");
+				WriteOptionalNumberOrTextB(writer, value.Offset);
 			}
-			w.WriteEndObject();
+			writer.WriteEndObject();
 		}
-		static void WriteValueElement(JsonWriter w, ShapeName2 value)
+		static void WriteValueElement(JsonWriter writer, ShapeName2 value)
 		{
 			if (value == null)
 			{
-				w.WriteNull();
+				writer.WriteNull();
 				return;
 			}
-			w.WriteStartObject();
+			writer.WriteStartObject();
 			if (value.Name != null)
 			{
-				w.WritePropertyName("val");
-				w.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Name));
+				writer.WritePropertyName("val");
+				writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Name));
 			}
-			w.WriteEndObject();
+			writer.WriteEndObject();
 		}
 		/// <summary>
 		/// Hue goes through the plain helper, while saturation and luminance use the B helper.
 		/// </summary>
-		static void WriteHslColor(JsonWriter w, ShapeFormatting value)
+		static void WriteHslColor(JsonWriter writer, ShapeFormatting value)
 		{
 			if (value == null)
 			{
-				w.WriteNull();
+				writer.WriteNull();
 				return;
 			}
-			w.WriteStartObject();
+			writer.WriteStartObject();
 			if (value.Fill != null)
 			{
-				w.WritePropertyName("hue");
-				WriteOptionalNumberOrText(w, value.Fill);
+				writer.WritePropertyName("hue");
+				WriteOptionalNumberOrText(writer, value.Fill);
 			}
 			if (value.Outline != null)
 			{
-				w.WritePropertyName("sat");
-				WriteOptionalNumberOrTextB(w, value.Outline);
+				writer.WritePropertyName("sat");
+				WriteOptionalNumberOrTextB(writer, value.Outline);
 			}
 			if (value.Geometry != null)
 			{
-				w.WritePropertyName("lum");
-				WriteOptionalNumberOrTextB(w, value.Geometry);
+				writer.WritePropertyName("lum");
+				WriteOptionalNumberOrTextB(writer, value.Geometry);
 			}
-			w.WriteEndObject();
+			writer.WriteEndObject();
 		}
 		/// <summary>
 		/// Writes the system colour name under "val" and the last computed colour under "lastClr",
 		/// both as converted text.
 		/// </summary>
-		static void WriteSystemColor(JsonWriter w, ShapeHyperlink2 value)
+		static void WriteSystemColor(JsonWriter writer, ShapeHyperlink2 value)
 		{
 			if (value == null)
 			{
-				w.WriteNull();
+				writer.WriteNull();
 				return;
 			}
-			w.WriteStartObject();
+			writer.WriteStartObject();
 			if (value.Address != null)
 			{
-				w.WritePropertyName("val");
-				w.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Address));
+				writer.WritePropertyName("val");
+				writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Address));
 			}
 			if (value.Location != null)
 			{
-				w.WritePropertyName("lastClr");
-				w.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Location));
+				writer.WritePropertyName("lastClr");
+				writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Location));
 			}
-			w.WriteEndObject();
+			writer.WriteEndObject();
 		}
-		static void WriteSchemeColorValue(JsonWriter w, ShapeText value)
+		static void WriteSchemeColorValue(JsonWriter writer, ShapeText value)
 		{
 			if (value == null)
 			{
-				w.WriteNull();
+				writer.WriteNull();
 				return;
 			}
-			w.WriteStartObject();
+			writer.WriteStartObject();
 			if (value.Text != null)
 			{
-				w.WritePropertyName("val");
-				w.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Text));
+				writer.WritePropertyName("val");
+				writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Text));
 			}
-			w.WriteEndObject();
+			writer.WriteEndObject();
 		}
-		static void WritePresetColorValue(JsonWriter w, ShapeDescription value)
+		static void WritePresetColorValue(JsonWriter writer, ShapeDescription value)
 		{
 			if (value == null)
 			{
-				w.WriteNull();
+				writer.WriteNull();
 				return;
 			}
-			w.WriteStartObject();
+			writer.WriteStartObject();
 			if (value.Description != null)
 			{
-				w.WritePropertyName("val");
-				w.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Description));
+				writer.WritePropertyName("val");
+				writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Description));
 			}
-			w.WriteEndObject();
+			writer.WriteEndObject();
 		}
 		/// <summary>
 		/// The following plot-area, axis and shape-property writers each wrap one key.
 		/// WriteChartExSeries writes all three of those keys together and adds extLst.
 		/// </summary>
-		static void WriteChartExPlotArea(JsonWriter w, ChartExAxisHolder value)
+		static void WriteChartExPlotArea(JsonWriter writer, ChartExAxisHolder value)
 		{
 			if (value == null)
 			{
-				w.WriteNull();
+				writer.WriteNull();
 				return;
 			}
-			w.WriteStartObject();
+			writer.WriteStartObject();
 			if (value.Axis != null)
 			{
-				w.WritePropertyName("plotAreaRegion");
-				WritePlotAreaRegion(w, value.Axis);
+				writer.WritePropertyName("plotAreaRegion");
+				WritePlotAreaRegion(writer, value.Axis);
 			}
-			w.WriteEndObject();
+			writer.WriteEndObject();
 		}
-		static void WriteChartExAxis(JsonWriter w, ChartExTextHolder value)
+		static void WriteChartExAxis(JsonWriter writer, ChartExTextHolder value)
 		{
 			if (value == null)
 			{
-				w.WriteNull();
+				writer.WriteNull();
 				return;
 			}
-			w.WriteStartObject();
+			writer.WriteStartObject();
 			if (value.Text != null)
 			{
-				w.WritePropertyName("axis");
-				WriteAxisWithScaling(w, value.Text);
+				writer.WritePropertyName("axis");
+				WriteAxisWithScaling(writer, value.Text);
 			}
-			w.WriteEndObject();
+			writer.WriteEndObject();
 		}
-		static void WriteChartExShapeProperties(JsonWriter w, ChartExLayoutHolder value)
+		static void WriteChartExShapeProperties(JsonWriter writer, ChartExLayoutHolder value)
 		{
 			if (value == null)
 			{
-				w.WriteNull();
+				writer.WriteNull();
 				return;
 			}
-			w.WriteStartObject();
+			writer.WriteStartObject();
 			if (value.Layout != null)
 			{
-				w.WritePropertyName("spPr");
-				WriteShapeProperties(w, value.Layout);
+				writer.WritePropertyName("spPr");
+				WriteShapeProperties(writer, value.Layout);
 			}
-			w.WriteEndObject();
+			writer.WriteEndObject();
 		}
-		static void WriteChartExSeries(JsonWriter w, ChartExPropertyBag value)
+		static void WriteChartExSeries(JsonWriter writer, ChartExPropertyBag value)
 		{
 			if (value == null)
 			{
-				w.WriteNull();
+				writer.WriteNull();
 				return;
 			}
-			w.WriteStartObject();
+			writer.WriteStartObject();
 			if (value.Axis != null)
 			{
-				w.WritePropertyName("plotAreaRegion");
-				WritePlotAreaRegion(w, value.Axis);
+				writer.WritePropertyName("plotAreaRegion");
+				WritePlotAreaRegion(writer, value.Axis);
 			}
 			if (value.Text != null)
 			{
-				w.WritePropertyName("axis");
-				WriteAxisWithScaling(w, value.Text);
+				writer.WritePropertyName("axis");
+				WriteAxisWithScaling(writer, value.Text);
 			}
 			if (value.Layout != null)
 			{
-				w.WritePropertyName("spPr");
-				WriteShapeProperties(w, value.Layout);
+				writer.WritePropertyName("spPr");
+				WriteShapeProperties(writer, value.Layout);
 			}
 			if (value.Meta != null)
 			{
-				w.WritePropertyName("extLst");
-				WriteExtensionItem(w, value.Meta);
+				writer.WritePropertyName("extLst");
+				WriteExtensionItem(writer, value.Meta);
 			}
-			w.WriteEndObject();
+			writer.WriteEndObject();
 		}
 		/// <summary>
 		/// The list writers emit a JSON array with one element per item, in list order. An empty
 		/// list gives [] and a null list gives a JSON null.
 		/// </summary>
-		static void WriteChartExDataRefList(JsonWriter w, IReadOnlyList<TextItem> value)
+		static void WriteChartExDataRefList(JsonWriter writer, IReadOnlyList<TextItem> value)
 		{
 			if (value == null)
 			{
-				w.WriteNull();
+				writer.WriteNull();
 				return;
 			}
-			w.WriteStartArray();
+			writer.WriteStartArray();
 			foreach (var item in value)
 			{
 				// A null item is passed to the element writer, which writes null in its place, so
 				// the array length stays equal to the list count.
-				WriteUriElement(w, item);
+				WriteUriElement(writer, item);
 			}
-			w.WriteEndArray();
+			writer.WriteEndArray();
 		}
-		static void WriteChartExLabelList(JsonWriter w, IReadOnlyList<DataPoint> value)
+		static void WriteChartExLabelList(JsonWriter writer, IReadOnlyList<DataPoint> value)
 		{
 			if (value == null)
 			{
-				w.WriteNull();
+				writer.WriteNull();
 				return;
 			}
-			w.WriteStartArray();
+			writer.WriteStartArray();
 			foreach (var item in value)
 			{
-				WriteIndexedValue(w, item);
+				WriteIndexedValue(writer, item);
 			}
-			w.WriteEndArray();
+			writer.WriteEndArray();
 		}
-		static void WriteChartExAxisItemList(JsonWriter w, IReadOnlyList<DataLevel> value)
+		static void WriteChartExAxisItemList(JsonWriter writer, IReadOnlyList<DataLevel> value)
 		{
 			if (value == null)
 			{
-				w.WriteNull();
+				writer.WriteNull();
 				return;
 			}
-			w.WriteStartArray();
+			writer.WriteStartArray();
 			foreach (var item in value)
 			{
-				WritePointCache(w, item);
+				WritePointCache(writer, item);
 			}
-			w.WriteEndArray();
+			writer.WriteEndArray();
 		}
-		static void WriteChartExSubtotalList(JsonWriter w, IReadOnlyList<DataItem> value)
+		static void WriteChartExSubtotalList(JsonWriter writer, IReadOnlyList<DataItem> value)
 		{
 			if (value == null)
 			{
-				w.WriteNull();
+				writer.WriteNull();
 				return;
 			}
-			w.WriteStartArray();
+			writer.WriteStartArray();
 			foreach (var item in value)
 			{
-				WriteIndexedLevelValue(w, item);
+				WriteIndexedLevelValue(writer, item);
 			}
-			w.WriteEndArray();
+			writer.WriteEndArray();
 		}
-		static void WriteChartExDataPointSeqList(JsonWriter w, IReadOnlyList<ValueData> value)
+		static void WriteChartExDataPointSeqList(JsonWriter writer, IReadOnlyList<ValueData> value)
 		{
 			if (value == null)
 			{
-				w.WriteNull();
+				writer.WriteNull();
 				return;
 			}
-			w.WriteStartArray();
+			writer.WriteStartArray();
 			foreach (var item in value)
 			{
-				WriteNumericCache(w, item);
+				WriteNumericCache(writer, item);
 			}
-			w.WriteEndArray();
+			writer.WriteEndArray();
 		}
-		static void WriteChartExDataDimensionList(JsonWriter w, IReadOnlyList<ValueSeriesSet> value)
+		static void WriteChartExDataDimensionList(JsonWriter writer, IReadOnlyList<ValueSeriesSet> value)
 		{
 			if (value == null)
 			{
-				w.WriteNull();
+				writer.WriteNull();
 				return;
 			}
-			w.WriteStartArray();
+			writer.WriteStartArray();
 			foreach (var item in value)
 			{
-				WriteStringDimension(w, item);
+				WriteStringDimension(writer, item);
 			}
-			w.WriteEndArray();
+			writer.WriteEndArray();
 		}
-		static void WriteChartExSeriesRefList(JsonWriter w, IReadOnlyList<CategoryDataSet> value)
+		static void WriteChartExSeriesRefList(JsonWriter writer, IReadOnlyList<CategoryDataSet> value)
 		{
 			if (value == null)
 			{
-				w.WriteNull();
+				writer.WriteNull();
 				return;
 			}
-			w.WriteStartArray();
+			writer.WriteStartArray();
 			foreach (var item in value)
 			{
-				WriteDimensionReference(w, item);
+				WriteDimensionReference(writer, item);
 			}
-			w.WriteEndArray();
+			writer.WriteEndArray();
 		}
-		static void WriteChartExFormatList(JsonWriter w, IReadOnlyList<ChartDataSet> value)
+		static void WriteChartExFormatList(JsonWriter writer, IReadOnlyList<ChartDataSet> value)
 		{
 			if (value == null)
 			{
-				w.WriteNull();
+				writer.WriteNull();
 				return;
 			}
-			w.WriteStartArray();
+			writer.WriteStartArray();
 			foreach (var item in value)
 			{
-				WriteDimensionDataSet(w, item);
+				WriteDimensionDataSet(writer, item);
 			}
-			w.WriteEndArray();
+			writer.WriteEndArray();
 		}
-		static void WriteDrawingItemList(JsonWriter w, IReadOnlyList<FillSettings> value)
+		static void WriteDrawingItemList(JsonWriter writer, IReadOnlyList<FillSettings> value)
 		{
 			if (value == null)
 			{
-				w.WriteNull();
+				writer.WriteNull();
 				return;
 			}
-			w.WriteStartArray();
+			writer.WriteStartArray();
 			foreach (var item in value)
 			{
-				WriteParagraph(w, item);
+				WriteParagraph(writer, item);
 			}
-			w.WriteEndArray();
+			writer.WriteEndArray();
 		}
-		static void WriteDrawingBlockList(JsonWriter w, IReadOnlyList<StyleGroup> value)
+		static void WriteDrawingBlockList(JsonWriter writer, IReadOnlyList<StyleGroup> value)
 		{
 			if (value == null)
 			{
-				w.WriteNull();
+				writer.WriteNull();
 				return;
 			}
-			w.WriteStartArray();
+			writer.WriteStartArray();
 			foreach (var item in value)
 			{
-				WriteNamedComponent(w, item);
+				WriteNamedComponent(writer, item);
 			}
-			w.WriteEndArray();
+			writer.WriteEndArray();
 		}
 	}
 }
