@@ -14,7 +14,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// It returns with the reader on the matching EndObject, and the caller then checks the
         /// depth. If the input ends before EndObject, the loop simply stops and does not throw.
         /// </summary>
-        static void FillPageSetup(Newtonsoft.Json.JsonReader r, Chart.LegendStyle v, UnknownValueHandler sr)
+        static void FillPageSetup(Newtonsoft.Json.JsonReader reader, Chart.LegendStyle v, UnknownValueHandler handler)
         {
             // A do/while is used because the caller has already advanced onto the first property.
             // Calling Read before the first check would skip that property. An empty object
@@ -25,13 +25,13 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 // Each pass sees only a PropertyName or the closing EndObject. The value handlers
                 // leave the reader on the last token of the value, so the next Read lands on the
                 // following key.
-                switch (r.TokenType)
+                switch (reader.TokenType)
                 {
                     case Newtonsoft.Json.JsonToken.PropertyName:
                         // The JSON key decides which member of v is written. The member names here
                         // do not match the key names, so the pairing in this switch is the only
                         // record of which key fills which member.
-                        string k = (string)r.Value;
+                        string k = (string)reader.Value;
                         switch (k)
                         {
                             // Integer property: JSON null clears the member, and anything else
@@ -41,17 +41,17 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 // This moves from the key to its value. A false result means the
                                 // stream ended between a key and its value, and this is reported
                                 // as truncation rather than left for a later check to catch.
-                                if (!r.Read())
+                                if (!reader.Read())
                                 {
-                                    throw sr.CreateException("Error reading from JsonReader. File was truncated.");
+                                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                                 }
-                                if (r.TokenType == Newtonsoft.Json.JsonToken.Null)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.Null)
                                 {
                                     v.Frame = null;
                                 }
                                 else
                                 { 
-                                    v.Frame = ReadIntegerValue(r, sr);
+                                    v.Frame = ReadIntegerValue(reader, handler);
                                 }
                             break;
                     
@@ -60,12 +60,12 @@ namespace GrapeCity.Documents.Excel.AutoIo
                             // whether number, bool or string, is turned into text and then passed
                             // through the text converter.
                             case "paperHeight":
-                                if (!r.Read())
+                                if (!reader.Read())
                                 {
-                                    throw sr.CreateException("Error reading from JsonReader. File was truncated.");
+                                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                                 }
                         
-                                if (r.TokenType == Newtonsoft.Json.JsonToken.Null)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.Null)
                                 {
                                     v.Title = null;
                                 }
@@ -75,38 +75,38 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                     // Convert.ToString on a start token's Value would not give the
                                     // container's content. The member keeps whatever value it had
                                     // before.
-                                    if (r.TokenType == Newtonsoft.Json.JsonToken.StartObject ||
-                                        r.TokenType == Newtonsoft.Json.JsonToken.StartArray)
-                                        sr.SkipUnknownValue("SjsCtPageSetup", k, r);
+                                    if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject ||
+                                        reader.TokenType == Newtonsoft.Json.JsonToken.StartArray)
+                                        handler.SkipUnknownValue("SjsCtPageSetup", k, reader);
                                     else
                                     {
                                         // Convert.ToString on a JSON number or bool gives its .NET
                                         // text form under the current culture, for example true
                                         // becomes "True". So a bool-typed key such as a flag still
                                         // lands here as text.
-                                        v.Title = TextConverter.Instance.ConvertTo(Convert.ToString(r.Value));
+                                        v.Title = TextConverter.Instance.ConvertTo(Convert.ToString(reader.Value));
                                     }
                                 }
                             break;
                     
                             case "paperWidth":
-                                if (!r.Read())
+                                if (!reader.Read())
                                 {
-                                    throw sr.CreateException("Error reading from JsonReader. File was truncated.");
+                                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                                 }
                         
-                                if (r.TokenType == Newtonsoft.Json.JsonToken.Null)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.Null)
                                 {
                                     v.Subtitle = null;
                                 }
                                 else
                                 { 
-                                    if (r.TokenType == Newtonsoft.Json.JsonToken.StartObject ||
-                                        r.TokenType == Newtonsoft.Json.JsonToken.StartArray)
-                                        sr.SkipUnknownValue("SjsCtPageSetup", k, r);
+                                    if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject ||
+                                        reader.TokenType == Newtonsoft.Json.JsonToken.StartArray)
+                                        handler.SkipUnknownValue("SjsCtPageSetup", k, reader);
                                     else
                                     {
-                                        v.Subtitle = TextConverter.Instance.ConvertTo(Convert.ToString(r.Value));
+                                        v.Subtitle = TextConverter.Instance.ConvertTo(Convert.ToString(reader.Value));
                                     }
                                 }
                             break;
@@ -114,38 +114,38 @@ namespace GrapeCity.Documents.Excel.AutoIo
                             // This follows the same integer pattern as paperSize. A repeated key
                             // is not an error: the last occurrence in the object wins.
                             case "firstPageNumber":
-                                if (!r.Read())
+                                if (!reader.Read())
                                 {
-                                    throw sr.CreateException("Error reading from JsonReader. File was truncated.");
+                                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                                 }
-                                if (r.TokenType == Newtonsoft.Json.JsonToken.Null)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.Null)
                                 {
                                     v.Background = null;
                                 }
                                 else
                                 { 
-                                    v.Background = ReadIntegerValue(r, sr);
+                                    v.Background = ReadIntegerValue(reader, handler);
                                 }
                             break;
                     
                             case "orientation":
-                                if (!r.Read())
+                                if (!reader.Read())
                                 {
-                                    throw sr.CreateException("Error reading from JsonReader. File was truncated.");
+                                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                                 }
                         
-                                if (r.TokenType == Newtonsoft.Json.JsonToken.Null)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.Null)
                                 {
                                     v.Font = null;
                                 }
                                 else
                                 { 
-                                    if (r.TokenType == Newtonsoft.Json.JsonToken.StartObject ||
-                                        r.TokenType == Newtonsoft.Json.JsonToken.StartArray)
-                                        sr.SkipUnknownValue("SjsCtPageSetup", k, r);
+                                    if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject ||
+                                        reader.TokenType == Newtonsoft.Json.JsonToken.StartArray)
+                                        handler.SkipUnknownValue("SjsCtPageSetup", k, reader);
                                     else
                                     {
-                                        v.Font = TextConverter.Instance.ConvertTo(Convert.ToString(r.Value));
+                                        v.Font = TextConverter.Instance.ConvertTo(Convert.ToString(reader.Value));
                                     }
                                 }
                             break;
@@ -153,45 +153,45 @@ namespace GrapeCity.Documents.Excel.AutoIo
                             // This key is read as text even though it holds a flag. A JSON true is
                             // stored as the string "True" and not as a bool.
                             case "blackAndWhite":
-                                if (!r.Read())
+                                if (!reader.Read())
                                 {
-                                    throw sr.CreateException("Error reading from JsonReader. File was truncated.");
+                                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                                 }
                         
-                                if (r.TokenType == Newtonsoft.Json.JsonToken.Null)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.Null)
                                 {
                                     v.FontName = null;
                                 }
                                 else
                                 { 
-                                    if (r.TokenType == Newtonsoft.Json.JsonToken.StartObject ||
-                                        r.TokenType == Newtonsoft.Json.JsonToken.StartArray)
-                                        sr.SkipUnknownValue("SjsCtPageSetup", k, r);
+                                    if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject ||
+                                        reader.TokenType == Newtonsoft.Json.JsonToken.StartArray)
+                                        handler.SkipUnknownValue("SjsCtPageSetup", k, reader);
                                     else
                                     {
-                                        v.FontName = TextConverter.Instance.ConvertTo(Convert.ToString(r.Value));
+                                        v.FontName = TextConverter.Instance.ConvertTo(Convert.ToString(reader.Value));
                                     }
                                 }
                             break;
                     
                             case "draft":
-                                if (!r.Read())
+                                if (!reader.Read())
                                 {
-                                    throw sr.CreateException("Error reading from JsonReader. File was truncated.");
+                                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                                 }
                         
-                                if (r.TokenType == Newtonsoft.Json.JsonToken.Null)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.Null)
                                 {
                                     v.FontSize = null;
                                 }
                                 else
                                 { 
-                                    if (r.TokenType == Newtonsoft.Json.JsonToken.StartObject ||
-                                        r.TokenType == Newtonsoft.Json.JsonToken.StartArray)
-                                        sr.SkipUnknownValue("SjsCtPageSetup", k, r);
+                                    if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject ||
+                                        reader.TokenType == Newtonsoft.Json.JsonToken.StartArray)
+                                        handler.SkipUnknownValue("SjsCtPageSetup", k, reader);
                                     else
                                     {
-                                        v.FontSize = TextConverter.Instance.ConvertTo(Convert.ToString(r.Value));
+                                        v.FontSize = TextConverter.Instance.ConvertTo(Convert.ToString(reader.Value));
                                     }
                                 }
                             break;
@@ -199,23 +199,23 @@ namespace GrapeCity.Documents.Excel.AutoIo
                             // This is also a flag read as text, with the same "True" and "False"
                             // result for bool tokens.
                             case "useFirstPageNumber":
-                                if (!r.Read())
+                                if (!reader.Read())
                                 {
-                                    throw sr.CreateException("Error reading from JsonReader. File was truncated.");
+                                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                                 }
                         
-                                if (r.TokenType == Newtonsoft.Json.JsonToken.Null)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.Null)
                                 {
                                     v.Color = null;
                                 }
                                 else
                                 { 
-                                    if (r.TokenType == Newtonsoft.Json.JsonToken.StartObject ||
-                                        r.TokenType == Newtonsoft.Json.JsonToken.StartArray)
-                                        sr.SkipUnknownValue("SjsCtPageSetup", k, r);
+                                    if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject ||
+                                        reader.TokenType == Newtonsoft.Json.JsonToken.StartArray)
+                                        handler.SkipUnknownValue("SjsCtPageSetup", k, reader);
                                     else
                                     {
-                                        v.Color = TextConverter.Instance.ConvertTo(Convert.ToString(r.Value));
+                                        v.Color = TextConverter.Instance.ConvertTo(Convert.ToString(reader.Value));
                                     }
                                 }
                             break;
@@ -223,47 +223,47 @@ namespace GrapeCity.Documents.Excel.AutoIo
                             // horizontalDpi, verticalDpi and copies all use the integer path. A
                             // null value for one does not affect the others.
                             case "horizontalDpi":
-                                if (!r.Read())
+                                if (!reader.Read())
                                 {
-                                    throw sr.CreateException("Error reading from JsonReader. File was truncated.");
+                                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                                 }
-                                if (r.TokenType == Newtonsoft.Json.JsonToken.Null)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.Null)
                                 {
                                     v.TextFrame = null;
                                 }
                                 else
                                 { 
-                                    v.TextFrame = ReadIntegerValue(r, sr);
+                                    v.TextFrame = ReadIntegerValue(reader, handler);
                                 }
                             break;
                     
                             case "verticalDpi":
-                                if (!r.Read())
+                                if (!reader.Read())
                                 {
-                                    throw sr.CreateException("Error reading from JsonReader. File was truncated.");
+                                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                                 }
-                                if (r.TokenType == Newtonsoft.Json.JsonToken.Null)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.Null)
                                 {
                                     v.TextBackground = null;
                                 }
                                 else
                                 { 
-                                    v.TextBackground = ReadIntegerValue(r, sr);
+                                    v.TextBackground = ReadIntegerValue(reader, handler);
                                 }
                             break;
                     
                             case "copies":
-                                if (!r.Read())
+                                if (!reader.Read())
                                 {
-                                    throw sr.CreateException("Error reading from JsonReader. File was truncated.");
+                                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                                 }
-                                if (r.TokenType == Newtonsoft.Json.JsonToken.Null)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.Null)
                                 {
                                     v.TextOutline = null;
                                 }
                                 else
                                 { 
-                                    v.TextOutline = ReadIntegerValue(r, sr);
+                                    v.TextOutline = ReadIntegerValue(reader, handler);
                                 }
                             break;
                     
@@ -271,7 +271,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                             // whole value, so that the next Read lands on the next key and not
                             // inside a nested value.
                             default:
-                                sr.SkipUnknownProperty("SjsCtPageSetup", k, r);
+                                handler.SkipUnknownProperty("SjsCtPageSetup", k, reader);
                             break;
                         }
                         // This ends the outer token switch. It does not read ahead, because the
@@ -285,9 +285,9 @@ namespace GrapeCity.Documents.Excel.AutoIo
                     // object structure, and this is treated as a hard error instead of being
                     // skipped.
                     default:
-                        throw sr.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
+                        throw handler.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
                 }
-            } while (r.Read());
+            } while (reader.Read());
         }
         
         
@@ -296,34 +296,34 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// object. A fresh reader (None) is advanced once so that a top-level call works. The
         /// result of that Read is not checked, so an empty stream falls through to the skip path.
         /// </summary>
-        private static Chart.NoteModel ReadRelationId(Newtonsoft.Json.JsonReader r, UnknownValueHandler sr){
-            if (r.TokenType == Newtonsoft.Json.JsonToken.None)
+        private static Chart.NoteModel ReadRelationId(Newtonsoft.Json.JsonReader reader, UnknownValueHandler handler){
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.None)
             {
-                r.Read();
+                reader.Read();
             }
             // A non-object value, such as a bare string or an array, is not an error here. It is
             // skipped and the caller gets null.
-            if (r.TokenType != Newtonsoft.Json.JsonToken.StartObject)
+            if (reader.TokenType != Newtonsoft.Json.JsonToken.StartObject)
             {
-                sr.SkipUnknownValue("SjsCtRelId", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, r);
+                handler.SkipUnknownValue("SjsCtRelId", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, reader);
                 return null;
             }
             Chart.NoteModel obj = new Chart.NoteModel();
             // This records the depth of the StartObject. After Fill returns, the reader must sit
             // on the matching EndObject at this same depth. Any other depth means a nested value
             // was not fully consumed.
-            int slot = r.Depth;
+            int slot = reader.Depth;
             // This steps past StartObject so that Fill starts on the first key, or on EndObject
             // for {}.
-            if (!r.Read())
+            if (!reader.Read())
             {
-                throw sr.CreateException("Error reading from JsonReader. File was truncated.");
+                throw handler.CreateException("Error reading from JsonReader. File was truncated.");
             }
-            FillRelationId(r, obj, sr);
+            FillRelationId(reader, obj, handler);
             // This catches a Fill that stopped early, for example when the input ran out
             // mid-object and the do/while ended with Read returning false.
-            if (r.Depth != slot) {
-                throw sr.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
+            if (reader.Depth != slot) {
+                throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
             }
             return obj;
         }
@@ -332,48 +332,48 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Holds a single known key, "r:id", with the colon being part of the JSON key text. Every
         /// other key is skipped.
         /// </summary>
-        static void FillRelationId(Newtonsoft.Json.JsonReader r, Chart.NoteModel v, UnknownValueHandler sr)
+        static void FillRelationId(Newtonsoft.Json.JsonReader reader, Chart.NoteModel v, UnknownValueHandler handler)
         {
             do
             {
-                switch (r.TokenType)
+                switch (reader.TokenType)
                 {
                     case Newtonsoft.Json.JsonToken.PropertyName:
-                        string k = (string)r.Value;
+                        string k = (string)reader.Value;
                         // An if is used instead of a switch because there is only one known key.
                         // The handling is otherwise the same as the multi-key readers.
                         if(k == "r:id"){
-                            if (!r.Read())
+                            if (!reader.Read())
                             {
-                                throw sr.CreateException("Error reading from JsonReader. File was truncated.");
+                                throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                             }
                             // null clears Text. An object or array is skipped and Text keeps its
                             // prior value.
-                            if (r.TokenType == Newtonsoft.Json.JsonToken.Null)
+                            if (reader.TokenType == Newtonsoft.Json.JsonToken.Null)
                             {
                                 v.Text = null;
                             }
                             else
                             { 
-                                if (r.TokenType == Newtonsoft.Json.JsonToken.StartObject ||
-                                        r.TokenType == Newtonsoft.Json.JsonToken.StartArray)
-                                    sr.SkipUnknownValue("SjsCtRelId", k, r);
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject ||
+                                        reader.TokenType == Newtonsoft.Json.JsonToken.StartArray)
+                                    handler.SkipUnknownValue("SjsCtRelId", k, reader);
                                 else
                                 {
-                                    v.Text = TextConverter.Instance.ConvertTo(Convert.ToString(r.Value));
+                                    v.Text = TextConverter.Instance.ConvertTo(Convert.ToString(reader.Value));
                                 }
                             }
                         }
                         else {
-                            sr.SkipUnknownProperty("SjsCtRelId", k, r);
+                            handler.SkipUnknownProperty("SjsCtRelId", k, reader);
                         }
                         break;
                     case Newtonsoft.Json.JsonToken.EndObject:
                         return;
                     default:
-                        throw sr.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
+                        throw handler.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
                 }
-            } while (r.Read());
+            } while (reader.Read());
         }
 
 
@@ -382,25 +382,25 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Border style reader, with the same contract as ReadRelationId: it returns null and skips
         /// any value that is not an object, and it throws on truncation or a depth mismatch.
         /// </summary>
-        private static Drawing.NumericSettings ReadLosslessBorderStyle(Newtonsoft.Json.JsonReader r, UnknownValueHandler sr){
-            if (r.TokenType == Newtonsoft.Json.JsonToken.None)
+        private static Drawing.NumericSettings ReadLosslessBorderStyle(Newtonsoft.Json.JsonReader reader, UnknownValueHandler handler){
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.None)
             {
-                r.Read();
+                reader.Read();
             }
-            if (r.TokenType != Newtonsoft.Json.JsonToken.StartObject)
+            if (reader.TokenType != Newtonsoft.Json.JsonToken.StartObject)
             {
-                sr.SkipUnknownValue("SjsLosslessBorderStyle", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, r);
+                handler.SkipUnknownValue("SjsLosslessBorderStyle", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, reader);
                 return null;
             }
             Drawing.NumericSettings obj = new Drawing.NumericSettings();
-            int slot = r.Depth;
-            if (!r.Read())
+            int slot = reader.Depth;
+            if (!reader.Read())
             {
-                throw sr.CreateException("Error reading from JsonReader. File was truncated.");
+                throw handler.CreateException("Error reading from JsonReader. File was truncated.");
             }
-            FillLosslessBorderStyle(r, obj, sr);
-            if (r.Depth != slot) {
-                throw sr.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
+            FillLosslessBorderStyle(reader, obj, handler);
+            if (reader.Depth != slot) {
+                throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
             }
             return obj;
         }
@@ -409,77 +409,77 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Fills width, color, transparency and dashStyle. Unlike the page-setup reader, the
         /// numeric fields here are converted inline with Convert and not through ReadIntegerValue.
         /// </summary>
-        static void FillLosslessBorderStyle(Newtonsoft.Json.JsonReader r, Drawing.NumericSettings v, UnknownValueHandler sr)
+        static void FillLosslessBorderStyle(Newtonsoft.Json.JsonReader reader, Drawing.NumericSettings v, UnknownValueHandler handler)
         {
             do
             {
-                switch (r.TokenType)
+                switch (reader.TokenType)
                 {
                     case Newtonsoft.Json.JsonToken.PropertyName:
-                        string k = (string)r.Value;
+                        string k = (string)reader.Value;
                         switch (k)
                         {
                             case "width":
-                                if (!r.Read())
+                                if (!reader.Read())
                                 {
-                                    throw sr.CreateException("Error reading from JsonReader. File was truncated.");
+                                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                                 }
-                                if (r.TokenType == Newtonsoft.Json.JsonToken.Null)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.Null)
                                 {
                                     v.Scale = null;
                                 }
                                 else
                                 { 
-                                    if (r.TokenType == Newtonsoft.Json.JsonToken.StartObject ||
-                                        r.TokenType == Newtonsoft.Json.JsonToken.StartArray)
-                                        sr.SkipUnknownValue("SjsLosslessBorderStyle", k, r);
+                                    if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject ||
+                                        reader.TokenType == Newtonsoft.Json.JsonToken.StartArray)
+                                        handler.SkipUnknownValue("SjsLosslessBorderStyle", k, reader);
                                     else
                                     {
                                         // A bool token converts to 1.0 or 0.0 here instead of
                                         // failing.
-                                        v.Scale = Convert.ToDouble(r.Value);
+                                        v.Scale = Convert.ToDouble(reader.Value);
                                     }
                                 }
                                 break;
                             case "color":
-                                if (!r.Read())
+                                if (!reader.Read())
                                 {
-                                    throw sr.CreateException("Error reading from JsonReader. File was truncated.");
+                                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                                 }
-                                if (r.TokenType == Newtonsoft.Json.JsonToken.Null)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.Null)
                                 {
                                     v.Format = null;
                                 }
                                 else
                                 { 
-                                    if (r.TokenType == Newtonsoft.Json.JsonToken.StartObject ||
-                                        r.TokenType == Newtonsoft.Json.JsonToken.StartArray)
-                                        sr.SkipUnknownValue("SjsLosslessBorderStyle", k, r);
+                                    if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject ||
+                                        reader.TokenType == Newtonsoft.Json.JsonToken.StartArray)
+                                        handler.SkipUnknownValue("SjsLosslessBorderStyle", k, reader);
                                     else
                                     {
-                                        v.Format = TextConverter.Instance.ConvertTo(Convert.ToString(r.Value));
+                                        v.Format = TextConverter.Instance.ConvertTo(Convert.ToString(reader.Value));
                                     }
                                 }
                                 break;
                             // transparency uses the same double conversion as width, so the same
                             // culture and bool rules apply.
                             case "transparency":
-                                if (!r.Read())
+                                if (!reader.Read())
                                 {
-                                    throw sr.CreateException("Error reading from JsonReader. File was truncated.");
+                                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                                 }
-                                if (r.TokenType == Newtonsoft.Json.JsonToken.Null)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.Null)
                                 {
                                     v.Offset = null;
                                 }
                                 else
                                 { 
-                                    if (r.TokenType == Newtonsoft.Json.JsonToken.StartObject ||
-                                        r.TokenType == Newtonsoft.Json.JsonToken.StartArray)
-                                        sr.SkipUnknownValue("SjsLosslessBorderStyle", k, r);
+                                    if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject ||
+                                        reader.TokenType == Newtonsoft.Json.JsonToken.StartArray)
+                                        handler.SkipUnknownValue("SjsLosslessBorderStyle", k, reader);
                                     else
                                     {
-                                        v.Offset = Convert.ToDouble(r.Value);
+                                        v.Offset = Convert.ToDouble(reader.Value);
                                     }
                                 }
                                 break;
@@ -487,36 +487,36 @@ namespace GrapeCity.Documents.Excel.AutoIo
                             // halves going to even, so 2.5 becomes 2 and 3.5 becomes 4. A value
                             // outside the Int32 range throws OverflowException.
                             case "dashStyle":
-                                if (!r.Read())
+                                if (!reader.Read())
                                 {
-                                    throw sr.CreateException("Error reading from JsonReader. File was truncated.");
+                                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                                 }
-                                if (r.TokenType == Newtonsoft.Json.JsonToken.Null)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.Null)
                                 {
                                     v.Precision = null;
                                 }
                                 else
                                 { 
-                                    if (r.TokenType == Newtonsoft.Json.JsonToken.StartObject ||
-                                        r.TokenType == Newtonsoft.Json.JsonToken.StartArray)
-                                        sr.SkipUnknownValue("SjsLosslessBorderStyle", k, r);
+                                    if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject ||
+                                        reader.TokenType == Newtonsoft.Json.JsonToken.StartArray)
+                                        handler.SkipUnknownValue("SjsLosslessBorderStyle", k, reader);
                                     else
                                     {
-                                        v.Precision = Convert.ToInt32(r.Value);
+                                        v.Precision = Convert.ToInt32(reader.Value);
                                     }
                                 }
                                 break;
                             default:
-                                sr.SkipUnknownProperty("SjsLosslessBorderStyle", k, r);
+                                handler.SkipUnknownProperty("SjsLosslessBorderStyle", k, reader);
                                 break;
                         }
                         break;
                     case Newtonsoft.Json.JsonToken.EndObject:
                         return;
                     default:
-                        throw sr.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
+                        throw handler.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
                 }
-            } while (r.Read());
+            } while (reader.Read());
         }
 
 
@@ -525,25 +525,25 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Reads one paragraph-content object. Each known key holds a nested object, and that
         /// object is read by its own Read* method.
         /// </summary>
-        private static Chart.SeriesFormatSet2 ReadParagraphContent(Newtonsoft.Json.JsonReader r, UnknownValueHandler sr){
-            if (r.TokenType == Newtonsoft.Json.JsonToken.None)
+        private static Chart.SeriesFormatSet2 ReadParagraphContent(Newtonsoft.Json.JsonReader reader, UnknownValueHandler handler){
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.None)
             {
-                r.Read();
+                reader.Read();
             }
-            if (r.TokenType != Newtonsoft.Json.JsonToken.StartObject)
+            if (reader.TokenType != Newtonsoft.Json.JsonToken.StartObject)
             {
-                sr.SkipUnknownValue("SjsJsonAnonymousType1584", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, r);
+                handler.SkipUnknownValue("SjsJsonAnonymousType1584", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, reader);
                 return null;
             }
             Chart.SeriesFormatSet2 obj = new Chart.SeriesFormatSet2();
-            int slot = r.Depth;
-            if (!r.Read())
+            int slot = reader.Depth;
+            if (!reader.Read())
             {
-                throw sr.CreateException("Error reading from JsonReader. File was truncated.");
+                throw handler.CreateException("Error reading from JsonReader. File was truncated.");
             }
-            FillParagraphContent(r, obj, sr);
-            if (r.Depth != slot) {
-                throw sr.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
+            FillParagraphContent(reader, obj, handler);
+            if (reader.Depth != slot) {
+                throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
             }
             return obj;
         }
@@ -553,104 +553,104 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// skipping a non-object value, so a member can end up null even when the key was present
         /// with a non-null value.
         /// </summary>
-        static void FillParagraphContent(Newtonsoft.Json.JsonReader r, Chart.SeriesFormatSet2 v, UnknownValueHandler sr)
+        static void FillParagraphContent(Newtonsoft.Json.JsonReader reader, Chart.SeriesFormatSet2 v, UnknownValueHandler handler)
         {
             do
             {
-                switch (r.TokenType)
+                switch (reader.TokenType)
                 {
                     case Newtonsoft.Json.JsonToken.PropertyName:
-                        string k = (string)r.Value;
+                        string k = (string)reader.Value;
                         switch (k)
                         {
                             // After the null check, the nested reader is entered with the reader
                             // on the value's first token, usually StartObject. It is expected to
                             // leave the reader on that value's last token.
                             case "pPr":
-                                if (!r.Read())
+                                if (!reader.Read())
                                 {
-                                    throw sr.CreateException("Error reading from JsonReader. File was truncated.");
+                                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                                 }
-                                if (r.TokenType == Newtonsoft.Json.JsonToken.Null)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.Null)
                                 {
                                     v.DataFormat = null;
                                 }
                                 else
                                 { 
-                                    v.DataFormat = ReadTextParagraphProperties(r, sr);
+                                    v.DataFormat = ReadTextParagraphProperties(reader, handler);
                                 }
                                 break;
                             // Only one run is kept. If "r" appears more than once, the later one
                             // replaces the earlier.
                             case "r":
-                                if (!r.Read())
+                                if (!reader.Read())
                                 {
-                                    throw sr.CreateException("Error reading from JsonReader. File was truncated.");
+                                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                                 }
-                                if (r.TokenType == Newtonsoft.Json.JsonToken.Null)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.Null)
                                 {
                                     v.PointFormat = null;
                                 }
                                 else
                                 { 
-                                    v.PointFormat = ReadTextRun(r, sr);
+                                    v.PointFormat = ReadTextRun(reader, handler);
                                 }
                                 break;
                             case "br":
-                                if (!r.Read())
+                                if (!reader.Read())
                                 {
-                                    throw sr.CreateException("Error reading from JsonReader. File was truncated.");
+                                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                                 }
-                                if (r.TokenType == Newtonsoft.Json.JsonToken.Null)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.Null)
                                 {
                                     v.LineFormat = null;
                                 }
                                 else
                                 { 
-                                    v.LineFormat = ReadTextLineBreak(r, sr);
+                                    v.LineFormat = ReadTextLineBreak(reader, handler);
                                 }
                                 break;
                             case "fld":
-                                if (!r.Read())
+                                if (!reader.Read())
                                 {
-                                    throw sr.CreateException("Error reading from JsonReader. File was truncated.");
+                                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                                 }
-                                if (r.TokenType == Newtonsoft.Json.JsonToken.Null)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.Null)
                                 {
                                     v.AreaFormat = null;
                                 }
                                 else
                                 { 
-                                    v.AreaFormat = ReadTextField(r, sr);
+                                    v.AreaFormat = ReadTextField(reader, handler);
                                 }
                                 break;
                             // endParaRPr reuses the character-properties reader and not the run
                             // reader.
                             case "endParaRPr":
-                                if (!r.Read())
+                                if (!reader.Read())
                                 {
-                                    throw sr.CreateException("Error reading from JsonReader. File was truncated.");
+                                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                                 }
-                                if (r.TokenType == Newtonsoft.Json.JsonToken.Null)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.Null)
                                 {
                                     v.MarkerFormat = null;
                                 }
                                 else
                                 { 
-                                    v.MarkerFormat = ReadTextCharacterProperties(r, sr);
+                                    v.MarkerFormat = ReadTextCharacterProperties(reader, handler);
                                 }
                                 break;
                             default:
-                                sr.SkipUnknownProperty("SjsJsonAnonymousType1584", k, r);
+                                handler.SkipUnknownProperty("SjsJsonAnonymousType1584", k, reader);
                                 break;
                         }
                         break;
                     case Newtonsoft.Json.JsonToken.EndObject:
                         return;
                     default:
-                        throw sr.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
+                        throw handler.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
                 }
-            } while (r.Read());
+            } while (reader.Read());
         }
 
 
@@ -659,25 +659,25 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Text run properties reader. It returns null and skips the value when the value is not an
         /// object.
         /// </summary>
-        private static Drawing.ShapeProperties5 ReadTextRunProperties(Newtonsoft.Json.JsonReader r, UnknownValueHandler sr){
-            if (r.TokenType == Newtonsoft.Json.JsonToken.None)
+        private static Drawing.ShapeProperties5 ReadTextRunProperties(Newtonsoft.Json.JsonReader reader, UnknownValueHandler handler){
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.None)
             {
-                r.Read();
+                reader.Read();
             }
-            if (r.TokenType != Newtonsoft.Json.JsonToken.StartObject)
+            if (reader.TokenType != Newtonsoft.Json.JsonToken.StartObject)
             {
-                sr.SkipUnknownValue("SjsJsonAnonymousType174", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, r);
+                handler.SkipUnknownValue("SjsJsonAnonymousType174", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, reader);
                 return null;
             }
             Drawing.ShapeProperties5 obj = new Drawing.ShapeProperties5();
-            int slot = r.Depth;
-            if (!r.Read())
+            int slot = reader.Depth;
+            if (!reader.Read())
             {
-                throw sr.CreateException("Error reading from JsonReader. File was truncated.");
+                throw handler.CreateException("Error reading from JsonReader. File was truncated.");
             }
-            FillTextRunProperties(r, obj, sr);
-            if (r.Depth != slot) {
-                throw sr.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
+            FillTextRunProperties(reader, obj, handler);
+            if (reader.Depth != slot) {
+                throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
             }
             return obj;
         }
@@ -686,267 +686,267 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Mixes scalar keys with nested font and line objects. The four font keys (latin, ea, cs,
         /// sym) all use ReadTextFont but go to separate members.
         /// </summary>
-        static void FillTextRunProperties(Newtonsoft.Json.JsonReader r, Drawing.ShapeProperties5 v, UnknownValueHandler sr)
+        static void FillTextRunProperties(Newtonsoft.Json.JsonReader reader, Drawing.ShapeProperties5 v, UnknownValueHandler handler)
         {
             do
             {
-                switch (r.TokenType)
+                switch (reader.TokenType)
                 {
                     case Newtonsoft.Json.JsonToken.PropertyName:
-                        string k = (string)r.Value;
+                        string k = (string)reader.Value;
                         switch (k)
                         {
                             case "lang":
-                                if (!r.Read())
+                                if (!reader.Read())
                                 {
-                                    throw sr.CreateException("Error reading from JsonReader. File was truncated.");
+                                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                                 }
-                                if (r.TokenType == Newtonsoft.Json.JsonToken.Null)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.Null)
                                 {
                                     v.Name = null;
                                 }
                                 else
                                 { 
-                                    if (r.TokenType == Newtonsoft.Json.JsonToken.StartObject ||
-                                        r.TokenType == Newtonsoft.Json.JsonToken.StartArray)
-                                        sr.SkipUnknownValue("SjsJsonAnonymousType174", k, r);
+                                    if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject ||
+                                        reader.TokenType == Newtonsoft.Json.JsonToken.StartArray)
+                                        handler.SkipUnknownValue("SjsJsonAnonymousType174", k, reader);
                                     else
                                     {
-                                        v.Name = TextConverter.Instance.ConvertTo(Convert.ToString(r.Value));
+                                        v.Name = TextConverter.Instance.ConvertTo(Convert.ToString(reader.Value));
                                     }
                                 }
                                 break;
                             case "altLang":
-                                if (!r.Read())
+                                if (!reader.Read())
                                 {
-                                    throw sr.CreateException("Error reading from JsonReader. File was truncated.");
+                                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                                 }
-                                if (r.TokenType == Newtonsoft.Json.JsonToken.Null)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.Null)
                                 {
                                     v.Label = null;
                                 }
                                 else
                                 { 
-                                    if (r.TokenType == Newtonsoft.Json.JsonToken.StartObject ||
-                                        r.TokenType == Newtonsoft.Json.JsonToken.StartArray)
-                                        sr.SkipUnknownValue("SjsJsonAnonymousType174", k, r);
+                                    if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject ||
+                                        reader.TokenType == Newtonsoft.Json.JsonToken.StartArray)
+                                        handler.SkipUnknownValue("SjsJsonAnonymousType174", k, reader);
                                     else
                                     {
-                                        v.Label = TextConverter.Instance.ConvertTo(Convert.ToString(r.Value));
+                                        v.Label = TextConverter.Instance.ConvertTo(Convert.ToString(reader.Value));
                                     }
                                 }
                                 break;
                             // sz goes through ReadIntegerValue. Which numeric forms it accepts is
                             // decided there.
                             case "sz":
-                                if (!r.Read())
+                                if (!reader.Read())
                                 {
-                                    throw sr.CreateException("Error reading from JsonReader. File was truncated.");
+                                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                                 }
-                                if (r.TokenType == Newtonsoft.Json.JsonToken.Null)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.Null)
                                 {
                                     v.Geometry = null;
                                 }
                                 else
                                 { 
-                                    v.Geometry = ReadIntegerValue(r, sr);
+                                    v.Geometry = ReadIntegerValue(reader, handler);
                                 }
                                 break;
                             // b, i, u and strike are stored as text like the other scalar strings,
                             // so a JSON true becomes "True".
                             case "b":
-                                if (!r.Read())
+                                if (!reader.Read())
                                 {
-                                    throw sr.CreateException("Error reading from JsonReader. File was truncated.");
+                                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                                 }
-                                if (r.TokenType == Newtonsoft.Json.JsonToken.Null)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.Null)
                                 {
                                     v.Description = null;
                                 }
                                 else
                                 { 
-                                    if (r.TokenType == Newtonsoft.Json.JsonToken.StartObject ||
-                                        r.TokenType == Newtonsoft.Json.JsonToken.StartArray)
-                                        sr.SkipUnknownValue("SjsJsonAnonymousType174", k, r);
+                                    if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject ||
+                                        reader.TokenType == Newtonsoft.Json.JsonToken.StartArray)
+                                        handler.SkipUnknownValue("SjsJsonAnonymousType174", k, reader);
                                     else
                                     {
-                                        v.Description = TextConverter.Instance.ConvertTo(Convert.ToString(r.Value));
+                                        v.Description = TextConverter.Instance.ConvertTo(Convert.ToString(reader.Value));
                                     }
                                 }
                                 break;
                             case "i":
-                                if (!r.Read())
+                                if (!reader.Read())
                                 {
-                                    throw sr.CreateException("Error reading from JsonReader. File was truncated.");
+                                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                                 }
-                                if (r.TokenType == Newtonsoft.Json.JsonToken.Null)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.Null)
                                 {
                                     v.Title = null;
                                 }
                                 else
                                 { 
-                                    if (r.TokenType == Newtonsoft.Json.JsonToken.StartObject ||
-                                        r.TokenType == Newtonsoft.Json.JsonToken.StartArray)
-                                        sr.SkipUnknownValue("SjsJsonAnonymousType174", k, r);
+                                    if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject ||
+                                        reader.TokenType == Newtonsoft.Json.JsonToken.StartArray)
+                                        handler.SkipUnknownValue("SjsJsonAnonymousType174", k, reader);
                                     else
                                     {
-                                        v.Title = TextConverter.Instance.ConvertTo(Convert.ToString(r.Value));
+                                        v.Title = TextConverter.Instance.ConvertTo(Convert.ToString(reader.Value));
                                     }
                                 }
                                 break;
                             case "u":
-                                if (!r.Read())
+                                if (!reader.Read())
                                 {
-                                    throw sr.CreateException("Error reading from JsonReader. File was truncated.");
+                                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                                 }
-                                if (r.TokenType == Newtonsoft.Json.JsonToken.Null)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.Null)
                                 {
                                     v.Subtitle = null;
                                 }
                                 else
                                 { 
-                                    if (r.TokenType == Newtonsoft.Json.JsonToken.StartObject ||
-                                        r.TokenType == Newtonsoft.Json.JsonToken.StartArray)
-                                        sr.SkipUnknownValue("SjsJsonAnonymousType174", k, r);
+                                    if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject ||
+                                        reader.TokenType == Newtonsoft.Json.JsonToken.StartArray)
+                                        handler.SkipUnknownValue("SjsJsonAnonymousType174", k, reader);
                                     else
                                     {
-                                        v.Subtitle = TextConverter.Instance.ConvertTo(Convert.ToString(r.Value));
+                                        v.Subtitle = TextConverter.Instance.ConvertTo(Convert.ToString(reader.Value));
                                     }
                                 }
                                 break;
                             case "strike":
-                                if (!r.Read())
+                                if (!reader.Read())
                                 {
-                                    throw sr.CreateException("Error reading from JsonReader. File was truncated.");
+                                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                                 }
-                                if (r.TokenType == Newtonsoft.Json.JsonToken.Null)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.Null)
                                 {
                                     v.Caption = null;
                                 }
                                 else
                                 { 
-                                    if (r.TokenType == Newtonsoft.Json.JsonToken.StartObject ||
-                                        r.TokenType == Newtonsoft.Json.JsonToken.StartArray)
-                                        sr.SkipUnknownValue("SjsJsonAnonymousType174", k, r);
+                                    if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject ||
+                                        reader.TokenType == Newtonsoft.Json.JsonToken.StartArray)
+                                        handler.SkipUnknownValue("SjsJsonAnonymousType174", k, reader);
                                     else
                                     {
-                                        v.Caption = TextConverter.Instance.ConvertTo(Convert.ToString(r.Value));
+                                        v.Caption = TextConverter.Instance.ConvertTo(Convert.ToString(reader.Value));
                                     }
                                 }
                                 break;
                             // baseline is read by ReadPercentageValue and not as a plain integer
                             // or text, so its accepted forms follow that helper.
                             case "baseline":
-                                if (!r.Read())
+                                if (!reader.Read())
                                 {
-                                    throw sr.CreateException("Error reading from JsonReader. File was truncated.");
+                                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                                 }
-                                if (r.TokenType == Newtonsoft.Json.JsonToken.Null)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.Null)
                                 {
                                     v.Border = null;
                                 }
                                 else
                                 { 
-                                    v.Border = ReadPercentageValue(r, sr);
+                                    v.Border = ReadPercentageValue(reader, handler);
                                 }
                                 break;
                             case "ln":
-                                if (!r.Read())
+                                if (!reader.Read())
                                 {
-                                    throw sr.CreateException("Error reading from JsonReader. File was truncated.");
+                                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                                 }
-                                if (r.TokenType == Newtonsoft.Json.JsonToken.Null)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.Null)
                                 {
                                     v.Font = null;
                                 }
                                 else
                                 { 
-                                    v.Font = ReadCtLineProperties(r, sr);
+                                    v.Font = ReadCtLineProperties(reader, handler);
                                 }
                                 break;
                             case "latin":
-                                if (!r.Read())
+                                if (!reader.Read())
                                 {
-                                    throw sr.CreateException("Error reading from JsonReader. File was truncated.");
+                                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                                 }
-                                if (r.TokenType == Newtonsoft.Json.JsonToken.Null)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.Null)
                                 {
                                     v.Top = null;
                                 }
                                 else
                                 { 
-                                    v.Top = ReadTextFont(r, sr);
+                                    v.Top = ReadTextFont(reader, handler);
                                 }
                                 break;
                             case "ea":
-                                if (!r.Read())
+                                if (!reader.Read())
                                 {
-                                    throw sr.CreateException("Error reading from JsonReader. File was truncated.");
+                                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                                 }
-                                if (r.TokenType == Newtonsoft.Json.JsonToken.Null)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.Null)
                                 {
                                     v.Left = null;
                                 }
                                 else
                                 { 
-                                    v.Left = ReadTextFont(r, sr);
+                                    v.Left = ReadTextFont(reader, handler);
                                 }
                                 break;
                             case "cs":
-                                if (!r.Read())
+                                if (!reader.Read())
                                 {
-                                    throw sr.CreateException("Error reading from JsonReader. File was truncated.");
+                                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                                 }
-                                if (r.TokenType == Newtonsoft.Json.JsonToken.Null)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.Null)
                                 {
                                     v.Width = null;
                                 }
                                 else
                                 { 
-                                    v.Width = ReadTextFont(r, sr);
+                                    v.Width = ReadTextFont(reader, handler);
                                 }
                                 break;
                             case "sym":
-                                if (!r.Read())
+                                if (!reader.Read())
                                 {
-                                    throw sr.CreateException("Error reading from JsonReader. File was truncated.");
+                                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                                 }
-                                if (r.TokenType == Newtonsoft.Json.JsonToken.Null)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.Null)
                                 {
                                     v.Height = null;
                                 }
                                 else
                                 { 
-                                    v.Height = ReadTextFont(r, sr);
+                                    v.Height = ReadTextFont(reader, handler);
                                 }
                                 break;
                             // rtl goes through DrawingJsonReader2.ReadBooleanElement and not the text path used by the
                             // other flags.
                             case "rtl":
-                                if (!r.Read())
+                                if (!reader.Read())
                                 {
-                                    throw sr.CreateException("Error reading from JsonReader. File was truncated.");
+                                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                                 }
-                                if (r.TokenType == Newtonsoft.Json.JsonToken.Null)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.Null)
                                 {
                                     v.Margin = null;
                                 }
                                 else
                                 { 
-                                    v.Margin = DrawingJsonReader2.ReadBooleanElement(r, sr);
+                                    v.Margin = DrawingJsonReader2.ReadBooleanElement(reader, handler);
                                 }
                                 break;
                             default:
-                                sr.SkipUnknownProperty("SjsJsonAnonymousType174", k, r);
+                                handler.SkipUnknownProperty("SjsJsonAnonymousType174", k, reader);
                                 break;
                         }
                         break;
                     case Newtonsoft.Json.JsonToken.EndObject:
                         return;
                     default:
-                        throw sr.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
+                        throw handler.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
                 }
-            } while (r.Read());
+            } while (reader.Read());
         }
 
 
@@ -955,25 +955,25 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Shape properties reader. It fills the model through FillShapeProperties. The Read method
         /// carries a "2" suffix but the Fill method does not.
         /// </summary>
-        private static Drawing.SheetElement ReadShapeProperties2(Newtonsoft.Json.JsonReader r, UnknownValueHandler sr){
-            if (r.TokenType == Newtonsoft.Json.JsonToken.None)
+        private static Drawing.SheetElement ReadShapeProperties2(Newtonsoft.Json.JsonReader reader, UnknownValueHandler handler){
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.None)
             {
-                r.Read();
+                reader.Read();
             }
-            if (r.TokenType != Newtonsoft.Json.JsonToken.StartObject)
+            if (reader.TokenType != Newtonsoft.Json.JsonToken.StartObject)
             {
-                sr.SkipUnknownValue("SjsJsonAnonymousType224", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, r);
+                handler.SkipUnknownValue("SjsJsonAnonymousType224", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, reader);
                 return null;
             }
             Drawing.SheetElement obj = new Drawing.SheetElement();
-            int slot = r.Depth;
-            if (!r.Read())
+            int slot = reader.Depth;
+            if (!reader.Read())
             {
-                throw sr.CreateException("Error reading from JsonReader. File was truncated.");
+                throw handler.CreateException("Error reading from JsonReader. File was truncated.");
             }
-            FillShapeProperties(r, obj, sr);
-            if (r.Depth != slot) {
-                throw sr.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
+            FillShapeProperties(reader, obj, handler);
+            if (reader.Depth != slot) {
+                throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
             }
             return obj;
         }
@@ -982,121 +982,121 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Only bwMode is a scalar. Every other known key holds an object, which is read by its own
         /// reader.
         /// </summary>
-        static void FillShapeProperties(Newtonsoft.Json.JsonReader r, Drawing.SheetElement v, UnknownValueHandler sr)
+        static void FillShapeProperties(Newtonsoft.Json.JsonReader reader, Drawing.SheetElement v, UnknownValueHandler handler)
         {
             do
             {
-                switch (r.TokenType)
+                switch (reader.TokenType)
                 {
                     case Newtonsoft.Json.JsonToken.PropertyName:
-                        string k = (string)r.Value;
+                        string k = (string)reader.Value;
                         switch (k)
                         {
                             case "bwMode":
-                                if (!r.Read())
+                                if (!reader.Read())
                                 {
-                                    throw sr.CreateException("Error reading from JsonReader. File was truncated.");
+                                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                                 }
-                                if (r.TokenType == Newtonsoft.Json.JsonToken.Null)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.Null)
                                 {
                                     v.Name = null;
                                 }
                                 else
                                 { 
-                                    if (r.TokenType == Newtonsoft.Json.JsonToken.StartObject ||
-                                        r.TokenType == Newtonsoft.Json.JsonToken.StartArray)
-                                        sr.SkipUnknownValue("SjsJsonAnonymousType224", k, r);
+                                    if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject ||
+                                        reader.TokenType == Newtonsoft.Json.JsonToken.StartArray)
+                                        handler.SkipUnknownValue("SjsJsonAnonymousType224", k, reader);
                                     else
                                     {
-                                        v.Name = TextConverter.Instance.ConvertTo(Convert.ToString(r.Value));
+                                        v.Name = TextConverter.Instance.ConvertTo(Convert.ToString(reader.Value));
                                     }
                                 }
                                 break;
                             case "xfrm":
-                                if (!r.Read())
+                                if (!reader.Read())
                                 {
-                                    throw sr.CreateException("Error reading from JsonReader. File was truncated.");
+                                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                                 }
-                                if (r.TokenType == Newtonsoft.Json.JsonToken.Null)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.Null)
                                 {
                                     v.Layout = null;
                                 }
                                 else
                                 { 
-                                    v.Layout = DrawingJsonReader.ReadTransform2d(r, sr);
+                                    v.Layout = DrawingJsonReader.ReadTransform2d(reader, handler);
                                 }
                                 break;
                             // ln uses the same line reader as a text run's ln, stored here in
                             // Fill.
                             case "ln":
-                                if (!r.Read())
+                                if (!reader.Read())
                                 {
-                                    throw sr.CreateException("Error reading from JsonReader. File was truncated.");
+                                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                                 }
-                                if (r.TokenType == Newtonsoft.Json.JsonToken.Null)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.Null)
                                 {
                                     v.Fill = null;
                                 }
                                 else
                                 { 
-                                    v.Fill = ReadCtLineProperties(r, sr);
+                                    v.Fill = ReadCtLineProperties(reader, handler);
                                 }
                                 break;
                             case "scene3d":
-                                if (!r.Read())
+                                if (!reader.Read())
                                 {
-                                    throw sr.CreateException("Error reading from JsonReader. File was truncated.");
+                                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                                 }
-                                if (r.TokenType == Newtonsoft.Json.JsonToken.Null)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.Null)
                                 {
                                     v.Legend = null;
                                 }
                                 else
                                 { 
-                                    v.Legend = ReadScene3d(r, sr);
+                                    v.Legend = ReadScene3d(reader, handler);
                                 }
                                 break;
                             case "sp3d":
-                                if (!r.Read())
+                                if (!reader.Read())
                                 {
-                                    throw sr.CreateException("Error reading from JsonReader. File was truncated.");
+                                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                                 }
-                                if (r.TokenType == Newtonsoft.Json.JsonToken.Null)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.Null)
                                 {
                                     v.Axis = null;
                                 }
                                 else
                                 { 
-                                    v.Axis = ReadShape3dObject(r, sr);
+                                    v.Axis = ReadShape3dObject(reader, handler);
                                 }
                                 break;
                             // The extension list is read in full through its own reader instead of
                             // being skipped as unknown.
                             case "extLst":
-                                if (!r.Read())
+                                if (!reader.Read())
                                 {
-                                    throw sr.CreateException("Error reading from JsonReader. File was truncated.");
+                                    throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                                 }
-                                if (r.TokenType == Newtonsoft.Json.JsonToken.Null)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.Null)
                                 {
                                     v.Plot = null;
                                 }
                                 else
                                 { 
-                                    v.Plot = ReadOfficeArtExtensionList(r, sr);
+                                    v.Plot = ReadOfficeArtExtensionList(reader, handler);
                                 }
                                 break;
                             default:
-                                sr.SkipUnknownProperty("SjsJsonAnonymousType224", k, r);
+                                handler.SkipUnknownProperty("SjsJsonAnonymousType224", k, reader);
                                 break;
                         }
                         break;
                     case Newtonsoft.Json.JsonToken.EndObject:
                         return;
                     default:
-                        throw sr.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
+                        throw handler.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
                 }
-            } while (r.Read());
+            } while (reader.Read());
         }
 
 
@@ -1105,64 +1105,64 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Wrapper object whose only known key is custGeom. An object with no such key leaves
         /// Settings at its default.
         /// </summary>
-        private static Drawing.SettingsHolder ReadCustomGeometry(Newtonsoft.Json.JsonReader r, UnknownValueHandler sr){
-            if (r.TokenType == Newtonsoft.Json.JsonToken.None)
+        private static Drawing.SettingsHolder ReadCustomGeometry(Newtonsoft.Json.JsonReader reader, UnknownValueHandler handler){
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.None)
             {
-                r.Read();
+                reader.Read();
             }
-            if (r.TokenType != Newtonsoft.Json.JsonToken.StartObject)
+            if (reader.TokenType != Newtonsoft.Json.JsonToken.StartObject)
             {
-                sr.SkipUnknownValue("SjsJsonAnonymousType614", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, r);
+                handler.SkipUnknownValue("SjsJsonAnonymousType614", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, reader);
                 return null;
             }
             Drawing.SettingsHolder obj = new Drawing.SettingsHolder();
-            int slot = r.Depth;
-            if (!r.Read())
+            int slot = reader.Depth;
+            if (!reader.Read())
             {
-                throw sr.CreateException("Error reading from JsonReader. File was truncated.");
+                throw handler.CreateException("Error reading from JsonReader. File was truncated.");
             }
-            FillCustomGeometry(r, obj, sr);
-            if (r.Depth != slot) {
-                throw sr.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
+            FillCustomGeometry(reader, obj, handler);
+            if (reader.Depth != slot) {
+                throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
             }
             return obj;
         }
         
-        static void FillCustomGeometry(Newtonsoft.Json.JsonReader r, Drawing.SettingsHolder v, UnknownValueHandler sr)
+        static void FillCustomGeometry(Newtonsoft.Json.JsonReader reader, Drawing.SettingsHolder v, UnknownValueHandler handler)
         {
             do
             {
-                switch (r.TokenType)
+                switch (reader.TokenType)
                 {
                     case Newtonsoft.Json.JsonToken.PropertyName:
-                        string k = (string)r.Value;
+                        string k = (string)reader.Value;
                         // The inner geometry reader is entered on the value token and must consume
                         // the value through its end, or the depth check in ReadCustomGeometry
                         // throws.
                         if(k == "custGeom"){
-                            if (!r.Read())
+                            if (!reader.Read())
                             {
-                                throw sr.CreateException("Error reading from JsonReader. File was truncated.");
+                                throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                             }
-                            if (r.TokenType == Newtonsoft.Json.JsonToken.Null)
+                            if (reader.TokenType == Newtonsoft.Json.JsonToken.Null)
                             {
                                 v.Settings = null;
                             }
                             else
                             { 
-                                v.Settings = DrawingJsonReader.ReadCustomGeometry(r, sr);
+                                v.Settings = DrawingJsonReader.ReadCustomGeometry(reader, handler);
                             }
                         }
                         else {
-                            sr.SkipUnknownProperty("SjsJsonAnonymousType614", k, r);
+                            handler.SkipUnknownProperty("SjsJsonAnonymousType614", k, reader);
                         }
                         break;
                     case Newtonsoft.Json.JsonToken.EndObject:
                         return;
                     default:
-                        throw sr.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
+                        throw handler.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
                 }
-            } while (r.Read());
+            } while (reader.Read());
         }
 
 
@@ -1171,61 +1171,61 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Wrapper object whose only known key is prstGeom. It follows the same single-key pattern
         /// as ReadCustomGeometry.
         /// </summary>
-        private static Drawing.OptionsHolder ReadPresetGeometry(Newtonsoft.Json.JsonReader r, UnknownValueHandler sr){
-            if (r.TokenType == Newtonsoft.Json.JsonToken.None)
+        private static Drawing.OptionsHolder ReadPresetGeometry(Newtonsoft.Json.JsonReader reader, UnknownValueHandler handler){
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.None)
             {
-                r.Read();
+                reader.Read();
             }
-            if (r.TokenType != Newtonsoft.Json.JsonToken.StartObject)
+            if (reader.TokenType != Newtonsoft.Json.JsonToken.StartObject)
             {
-                sr.SkipUnknownValue("SjsJsonAnonymousType616", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, r);
+                handler.SkipUnknownValue("SjsJsonAnonymousType616", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, reader);
                 return null;
             }
             Drawing.OptionsHolder obj = new Drawing.OptionsHolder();
-            int slot = r.Depth;
-            if (!r.Read())
+            int slot = reader.Depth;
+            if (!reader.Read())
             {
-                throw sr.CreateException("Error reading from JsonReader. File was truncated.");
+                throw handler.CreateException("Error reading from JsonReader. File was truncated.");
             }
-            FillPresetGeometry(r, obj, sr);
-            if (r.Depth != slot) {
-                throw sr.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
+            FillPresetGeometry(reader, obj, handler);
+            if (reader.Depth != slot) {
+                throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
             }
             return obj;
         }
         
-        static void FillPresetGeometry(Newtonsoft.Json.JsonReader r, Drawing.OptionsHolder v, UnknownValueHandler sr)
+        static void FillPresetGeometry(Newtonsoft.Json.JsonReader reader, Drawing.OptionsHolder v, UnknownValueHandler handler)
         {
             do
             {
-                switch (r.TokenType)
+                switch (reader.TokenType)
                 {
                     case Newtonsoft.Json.JsonToken.PropertyName:
-                        string k = (string)r.Value;
+                        string k = (string)reader.Value;
                         if(k == "prstGeom"){
-                            if (!r.Read())
+                            if (!reader.Read())
                             {
-                                throw sr.CreateException("Error reading from JsonReader. File was truncated.");
+                                throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                             }
-                            if (r.TokenType == Newtonsoft.Json.JsonToken.Null)
+                            if (reader.TokenType == Newtonsoft.Json.JsonToken.Null)
                             {
                                 v.Options = null;
                             }
                             else
                             { 
-                                v.Options = ReadPresetGeometry2d(r, sr);
+                                v.Options = ReadPresetGeometry2d(reader, handler);
                             }
                         }
                         else {
-                            sr.SkipUnknownProperty("SjsJsonAnonymousType616", k, r);
+                            handler.SkipUnknownProperty("SjsJsonAnonymousType616", k, reader);
                         }
                         break;
                     case Newtonsoft.Json.JsonToken.EndObject:
                         return;
                     default:
-                        throw sr.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
+                        throw handler.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
                 }
-            } while (r.Read());
+            } while (reader.Read());
         }
 
 
@@ -1234,63 +1234,63 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Wrapper object whose only known key is effectLst. The list itself is read by
         /// ReadEffectListObject.
         /// </summary>
-        private static Drawing.FormattingHolder ReadEffectList(Newtonsoft.Json.JsonReader r, UnknownValueHandler sr){
-            if (r.TokenType == Newtonsoft.Json.JsonToken.None)
+        private static Drawing.FormattingHolder ReadEffectList(Newtonsoft.Json.JsonReader reader, UnknownValueHandler handler){
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.None)
             {
-                r.Read();
+                reader.Read();
             }
-            if (r.TokenType != Newtonsoft.Json.JsonToken.StartObject)
+            if (reader.TokenType != Newtonsoft.Json.JsonToken.StartObject)
             {
-                sr.SkipUnknownValue("SjsJsonAnonymousType453", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, r);
+                handler.SkipUnknownValue("SjsJsonAnonymousType453", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, reader);
                 return null;
             }
             Drawing.FormattingHolder obj = new Drawing.FormattingHolder();
-            int slot = r.Depth;
-            if (!r.Read())
+            int slot = reader.Depth;
+            if (!reader.Read())
             {
-                throw sr.CreateException("Error reading from JsonReader. File was truncated.");
+                throw handler.CreateException("Error reading from JsonReader. File was truncated.");
             }
-            FillEffectList(r, obj, sr);
-            if (r.Depth != slot) {
-                throw sr.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
+            FillEffectList(reader, obj, handler);
+            if (reader.Depth != slot) {
+                throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
             }
             return obj;
         }
         
-        static void FillEffectList(Newtonsoft.Json.JsonReader r, Drawing.FormattingHolder v, UnknownValueHandler sr)
+        static void FillEffectList(Newtonsoft.Json.JsonReader reader, Drawing.FormattingHolder v, UnknownValueHandler handler)
         {
             do
             {
-                switch (r.TokenType)
+                switch (reader.TokenType)
                 {
                     case Newtonsoft.Json.JsonToken.PropertyName:
-                        string k = (string)r.Value;
+                        string k = (string)reader.Value;
                         if(k == "effectLst"){
-                            if (!r.Read())
+                            if (!reader.Read())
                             {
-                                throw sr.CreateException("Error reading from JsonReader. File was truncated.");
+                                throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                             }
                             // An explicit null clears Formatting. A missing key leaves it
                             // unchanged.
-                            if (r.TokenType == Newtonsoft.Json.JsonToken.Null)
+                            if (reader.TokenType == Newtonsoft.Json.JsonToken.Null)
                             {
                                 v.Formatting = null;
                             }
                             else
                             { 
-                                v.Formatting = ReadEffectListObject(r, sr);
+                                v.Formatting = ReadEffectListObject(reader, handler);
                             }
                         }
                         else {
-                            sr.SkipUnknownProperty("SjsJsonAnonymousType453", k, r);
+                            handler.SkipUnknownProperty("SjsJsonAnonymousType453", k, reader);
                         }
                         break;
                     case Newtonsoft.Json.JsonToken.EndObject:
                         return;
                     default:
-                        throw sr.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
+                        throw handler.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
                 }
-            } while (r.Read());
+            } while (reader.Read());
         }
     }
 }
