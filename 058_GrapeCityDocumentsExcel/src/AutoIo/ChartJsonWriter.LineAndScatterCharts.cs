@@ -11,1729 +11,1729 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// property is written only when its source member is non-null, so an unset member is left
         /// out rather than written as null.
         /// </summary>
-        private static void WriteLineChart(JsonWriter wr, Chart.ChartPlotView e)
+        private static void WriteLineChart(JsonWriter writer, Chart.ChartPlotView value)
         {
             // A null input still has to produce exactly one JSON value, because the caller may
             // already have written the property name for it.
-            if (e == null)
+            if (value == null)
             {
-                wr.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
             // Properties come out in the order of these checks. Moving a block changes the key
             // order in the output JSON, though not its content.
-            wr.WriteStartObject();
-            if (e.RenderAxisSettings != null)
+            writer.WriteStartObject();
+            if (value.RenderAxisSettings != null)
             {
                 // Each property name must be followed by exactly one value. The helper supplies
                 // it, writing either an object or a null.
-                wr.WritePropertyName("hiLowLines");
-                WriteLeaderLines(wr, e.RenderAxisSettings);
+                writer.WritePropertyName("hiLowLines");
+                WriteLeaderLines(writer, value.RenderAxisSettings);
             }
-            if (e.LabelSettings != null)
+            if (value.LabelSettings != null)
             {
-                wr.WritePropertyName("upDownBars");
-                WriteUpDownBars(wr, e.LabelSettings);
+                writer.WritePropertyName("upDownBars");
+                WriteUpDownBars(writer, value.LabelSettings);
             }
-            if (e.RenderBrush != null)
+            if (value.RenderBrush != null)
             {
-                wr.WritePropertyName("marker");
-                WriteValAttribute(wr, e.RenderBrush);
+                writer.WritePropertyName("marker");
+                WriteValAttribute(writer, value.RenderBrush);
             }
-            if (e.RenderSecondaryBrush != null)
+            if (value.RenderSecondaryBrush != null)
             {
-                wr.WritePropertyName("smooth");
-                WriteValAttribute(wr, e.RenderSecondaryBrush);
+                writer.WritePropertyName("smooth");
+                WriteValAttribute(writer, value.RenderSecondaryBrush);
             }
-            if (e.Markers != null)
+            if (value.Markers != null)
             {
                 // The axId list is written by the legend item list helper. Its array shape comes
                 // from that helper.
-                wr.WritePropertyName("axId");
-                WriteChartLegendItemList(wr, e.Markers);
+                writer.WritePropertyName("axId");
+                WriteChartLegendItemList(writer, value.Markers);
             }
-            if (e.FrameShape != null)
+            if (value.FrameShape != null)
             {
                 // Extension lists nest. The helper recurses into the inner list until it reaches a
                 // null one.
-                wr.WritePropertyName("extLst");
-                WriteExtensionList(wr, e.FrameShape);
+                writer.WritePropertyName("extLst");
+                WriteExtensionList(writer, value.FrameShape);
             }
-            if (e.SeriesRef != null)
+            if (value.SeriesRef != null)
             {
-                wr.WritePropertyName("grouping");
-                WriteGrouping(wr, e.SeriesRef);
+                writer.WritePropertyName("grouping");
+                WriteGrouping(writer, value.SeriesRef);
             }
-            if (e.PlotBrush != null)
+            if (value.PlotBrush != null)
             {
-                wr.WritePropertyName("varyColors");
-                WriteValAttribute(wr, e.PlotBrush);
+                writer.WritePropertyName("varyColors");
+                WriteValAttribute(writer, value.PlotBrush);
             }
-            if (e.Plots != null)
+            if (value.Plots != null)
             {
-                wr.WritePropertyName("ser");
-                WriteChartLabelList(wr, e.Plots);
+                writer.WritePropertyName("ser");
+                WriteChartLabelList(writer, value.Plots);
             }
-            if (e.Legend != null)
+            if (value.Legend != null)
             {
-                wr.WritePropertyName("dLbls");
-                WriteDataLabels(wr, e.Legend);
+                writer.WritePropertyName("dLbls");
+                WriteDataLabels(writer, value.Legend);
             }
-            if (e.PlotAxisSettings != null)
+            if (value.PlotAxisSettings != null)
             {
-                wr.WritePropertyName("dropLines");
-                WriteLeaderLines(wr, e.PlotAxisSettings);
+                writer.WritePropertyName("dropLines");
+                WriteLeaderLines(writer, value.PlotAxisSettings);
             }
 
-            wr.WriteEndObject();
+            writer.WriteEndObject();
         }
 
         /// <summary>
         /// Writes the up/down bar settings of a chart group: the gap width, the two bar formats and
         /// the extension list.
         /// </summary>
-        private static void WriteUpDownBars(JsonWriter wr, Chart.ChartLabelData e)
+        private static void WriteUpDownBars(JsonWriter writer, Chart.ChartLabelData value)
         {
-            if (e == null)
+            if (value == null)
             {
-                wr.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            wr.WriteStartObject();
-            if (e.RangeSpan != null)
+            writer.WriteStartObject();
+            if (value.RangeSpan != null)
             {
-                wr.WritePropertyName("gapWidth");
-                WriteGapDepth(wr, e.RangeSpan);
+                writer.WritePropertyName("gapWidth");
+                WriteGapDepth(writer, value.RangeSpan);
             }
-            if (e.TextSettings != null)
+            if (value.TextSettings != null)
             {
                 // The up and down formats share one writer. Only the property name tells them
                 // apart in the output.
-                wr.WritePropertyName("upBars");
-                WriteUpDownBarFormat(wr, e.TextSettings);
+                writer.WritePropertyName("upBars");
+                WriteUpDownBarFormat(writer, value.TextSettings);
             }
-            if (e.SecondaryTextSettings != null)
+            if (value.SecondaryTextSettings != null)
             {
-                wr.WritePropertyName("downBars");
-                WriteUpDownBarFormat(wr, e.SecondaryTextSettings);
+                writer.WritePropertyName("downBars");
+                WriteUpDownBarFormat(writer, value.SecondaryTextSettings);
             }
-            if (e.FrameShape != null)
+            if (value.FrameShape != null)
             {
-                wr.WritePropertyName("extLst");
-                WriteExtensionList(wr, e.FrameShape);
+                writer.WritePropertyName("extLst");
+                WriteExtensionList(writer, value.FrameShape);
             }
 
-            wr.WriteEndObject();
+            writer.WriteEndObject();
         }
 
         /// <summary>
         /// Wraps a single shape-properties value in an object. When Font is null, the output is an
         /// empty object, not a null.
         /// </summary>
-        private static void WriteUpDownBarFormat(JsonWriter wr, Chart.ChartTextData e)
+        private static void WriteUpDownBarFormat(JsonWriter writer, Chart.ChartTextData value)
         {
-            if (e == null)
+            if (value == null)
             {
-                wr.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            wr.WriteStartObject();
-            if (e.Font != null)
+            writer.WriteStartObject();
+            if (value.Font != null)
             {
-                wr.WritePropertyName("spPr");
-                WriteShapeProperties(wr, e.Font);
+                writer.WritePropertyName("spPr");
+                WriteShapeProperties(writer, value.Font);
             }
 
-            wr.WriteEndObject();
+            writer.WriteEndObject();
         }
 
         /// <summary>
         /// Writes a series-axis style object with the gap depth, the axis ids and the extension
         /// list.
         /// </summary>
-        private static void WriteSerAxis(JsonWriter wr, Chart.ChartSeriesData2 e)
+        private static void WriteSerAxis(JsonWriter writer, Chart.ChartSeriesData2 value)
         {
-            if (e == null)
+            if (value == null)
             {
-                wr.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            wr.WriteStartObject();
-            if (e.RangeSpan != null)
+            writer.WriteStartObject();
+            if (value.RangeSpan != null)
             {
-                wr.WritePropertyName("gapDepth");
-                WriteGapDepth(wr, e.RangeSpan);
+                writer.WritePropertyName("gapDepth");
+                WriteGapDepth(writer, value.RangeSpan);
             }
-            if (e.Markers != null)
+            if (value.Markers != null)
             {
-                wr.WritePropertyName("axId");
-                WriteChartLegendItemList(wr, e.Markers);
+                writer.WritePropertyName("axId");
+                WriteChartLegendItemList(writer, value.Markers);
             }
-            if (e.FrameShape != null)
+            if (value.FrameShape != null)
             {
-                wr.WritePropertyName("extLst");
-                WriteExtensionList(wr, e.FrameShape);
+                writer.WritePropertyName("extLst");
+                WriteExtensionList(writer, value.FrameShape);
             }
 
-            wr.WriteEndObject();
+            writer.WriteEndObject();
         }
 
         /// <summary>
         /// Writes a 3-D area chart group. Its keys match those of the other group writers, so a
         /// reader can handle them the same way.
         /// </summary>
-        private static void WriteArea3DChart(JsonWriter wr, Chart.ChartSeriesView e)
+        private static void WriteArea3DChart(JsonWriter writer, Chart.ChartSeriesView value)
         {
-            if (e == null)
+            if (value == null)
             {
-                wr.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            wr.WriteStartObject();
-            if (e.RangeSpan != null)
+            writer.WriteStartObject();
+            if (value.RangeSpan != null)
             {
-                wr.WritePropertyName("gapDepth");
-                WriteGapDepth(wr, e.RangeSpan);
+                writer.WritePropertyName("gapDepth");
+                WriteGapDepth(writer, value.RangeSpan);
             }
-            if (e.Markers != null)
+            if (value.Markers != null)
             {
-                wr.WritePropertyName("axId");
-                WriteChartLegendItemList(wr, e.Markers);
+                writer.WritePropertyName("axId");
+                WriteChartLegendItemList(writer, value.Markers);
             }
-            if (e.FrameShape != null)
+            if (value.FrameShape != null)
             {
-                wr.WritePropertyName("extLst");
-                WriteExtensionList(wr, e.FrameShape);
+                writer.WritePropertyName("extLst");
+                WriteExtensionList(writer, value.FrameShape);
             }
-            if (e.SeriesRef != null)
+            if (value.SeriesRef != null)
             {
-                wr.WritePropertyName("grouping");
-                WriteGrouping(wr, e.SeriesRef);
+                writer.WritePropertyName("grouping");
+                WriteGrouping(writer, value.SeriesRef);
             }
-            if (e.Brush != null)
+            if (value.Brush != null)
             {
-                wr.WritePropertyName("varyColors");
-                WriteValAttribute(wr, e.Brush);
+                writer.WritePropertyName("varyColors");
+                WriteValAttribute(writer, value.Brush);
             }
-            if (e.Plots != null)
+            if (value.Plots != null)
             {
-                wr.WritePropertyName("ser");
-                WriteChartLabelList(wr, e.Plots);
+                writer.WritePropertyName("ser");
+                WriteChartLabelList(writer, value.Plots);
             }
-            if (e.Legend != null)
+            if (value.Legend != null)
             {
-                wr.WritePropertyName("dLbls");
-                WriteDataLabels(wr, e.Legend);
+                writer.WritePropertyName("dLbls");
+                WriteDataLabels(writer, value.Legend);
             }
-            if (e.AxisSettings != null)
+            if (value.AxisSettings != null)
             {
-                wr.WritePropertyName("dropLines");
-                WriteLeaderLines(wr, e.AxisSettings);
+                writer.WritePropertyName("dropLines");
+                WriteLeaderLines(writer, value.AxisSettings);
             }
 
-            wr.WriteEndObject();
+            writer.WriteEndObject();
         }
 
         /// <summary>
         /// Writes a stock chart group. Two leader-line members map to the two keys dropLines and
         /// hiLowLines. Swapping them changes which lines a reader sees.
         /// </summary>
-        private static void WriteStockChart(JsonWriter wr, Chart.ChartAreaData e)
+        private static void WriteStockChart(JsonWriter writer, Chart.ChartAreaData value)
         {
-            if (e == null)
+            if (value == null)
             {
-                wr.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            wr.WriteStartObject();
-            if (e.Plots != null)
+            writer.WriteStartObject();
+            if (value.Plots != null)
             {
-                wr.WritePropertyName("ser");
-                WriteChartLabelList(wr, e.Plots);
+                writer.WritePropertyName("ser");
+                WriteChartLabelList(writer, value.Plots);
             }
-            if (e.Legend != null)
+            if (value.Legend != null)
             {
-                wr.WritePropertyName("dLbls");
-                WriteDataLabels(wr, e.Legend);
+                writer.WritePropertyName("dLbls");
+                WriteDataLabels(writer, value.Legend);
             }
-            if (e.AxisSettings != null)
+            if (value.AxisSettings != null)
             {
-                wr.WritePropertyName("dropLines");
-                WriteLeaderLines(wr, e.AxisSettings);
+                writer.WritePropertyName("dropLines");
+                WriteLeaderLines(writer, value.AxisSettings);
             }
-            if (e.SecondaryAxisSettings != null)
+            if (value.SecondaryAxisSettings != null)
             {
-                wr.WritePropertyName("hiLowLines");
-                WriteLeaderLines(wr, e.SecondaryAxisSettings);
+                writer.WritePropertyName("hiLowLines");
+                WriteLeaderLines(writer, value.SecondaryAxisSettings);
             }
-            if (e.LabelSettings != null)
+            if (value.LabelSettings != null)
             {
-                wr.WritePropertyName("upDownBars");
-                WriteUpDownBars(wr, e.LabelSettings);
+                writer.WritePropertyName("upDownBars");
+                WriteUpDownBars(writer, value.LabelSettings);
             }
-            if (e.Markers != null)
+            if (value.Markers != null)
             {
-                wr.WritePropertyName("axId");
-                WriteChartLegendItemList(wr, e.Markers);
+                writer.WritePropertyName("axId");
+                WriteChartLegendItemList(writer, value.Markers);
             }
-            if (e.FrameShape != null)
+            if (value.FrameShape != null)
             {
-                wr.WritePropertyName("extLst");
-                WriteExtensionList(wr, e.FrameShape);
+                writer.WritePropertyName("extLst");
+                WriteExtensionList(writer, value.FrameShape);
             }
 
-            wr.WriteEndObject();
+            writer.WriteEndObject();
         }
 
         /// <summary>
         /// Writes the shared body of a radar series: marker, data points, labels, categories,
         /// values and extensions. It has no idx, order, tx or spPr keys.
         /// </summary>
-        private static void WriteRadarSeriesBody(JsonWriter wr, Chart.ChartFrameData e)
+        private static void WriteRadarSeriesBody(JsonWriter writer, Chart.ChartFrameData value)
         {
-            if (e == null)
+            if (value == null)
             {
-                wr.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            wr.WriteStartObject();
-            if (e.TitleStyle != null)
+            writer.WriteStartObject();
+            if (value.TitleStyle != null)
             {
-                wr.WritePropertyName("marker");
-                WriteMarker(wr, e.TitleStyle);
+                writer.WritePropertyName("marker");
+                WriteMarker(writer, value.TitleStyle);
             }
-            if (e.SeriesItems != null)
+            if (value.SeriesItems != null)
             {
-                wr.WritePropertyName("dPt");
-                WriteSurfaceSeriesItemList(wr, e.SeriesItems);
+                writer.WritePropertyName("dPt");
+                WriteSurfaceSeriesItemList(writer, value.SeriesItems);
             }
-            if (e.Legend != null)
+            if (value.Legend != null)
             {
-                wr.WritePropertyName("dLbls");
-                WriteDataLabels(wr, e.Legend);
+                writer.WritePropertyName("dLbls");
+                WriteDataLabels(writer, value.Legend);
             }
-            if (e.FormatStyle != null)
+            if (value.FormatStyle != null)
             {
-                wr.WritePropertyName("cat");
-                WriteCategorySource(wr, e.FormatStyle);
+                writer.WritePropertyName("cat");
+                WriteCategorySource(writer, value.FormatStyle);
             }
-            if (e.DataLabel != null)
+            if (value.DataLabel != null)
             {
-                wr.WritePropertyName("val");
-                WriteNumericSource(wr, e.DataLabel);
+                writer.WritePropertyName("val");
+                WriteNumericSource(writer, value.DataLabel);
             }
-            if (e.FrameShape != null)
+            if (value.FrameShape != null)
             {
-                wr.WritePropertyName("extLst");
-                WriteExtensionList(wr, e.FrameShape);
+                writer.WritePropertyName("extLst");
+                WriteExtensionList(writer, value.FrameShape);
             }
 
-            wr.WriteEndObject();
+            writer.WriteEndObject();
         }
 
         /// <summary>
         /// Writes a full line series. It has the same keys as the radar body plus idx, order, tx
         /// and spPr, which are written last.
         /// </summary>
-        private static void WriteLineSeries(JsonWriter wr, Chart.ChartFrameView e)
+        private static void WriteLineSeries(JsonWriter writer, Chart.ChartFrameView value)
         {
-            if (e == null)
+            if (value == null)
             {
-                wr.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            wr.WriteStartObject();
-            if (e.TitleStyle != null)
+            writer.WriteStartObject();
+            if (value.TitleStyle != null)
             {
-                wr.WritePropertyName("marker");
-                WriteMarker(wr, e.TitleStyle);
+                writer.WritePropertyName("marker");
+                WriteMarker(writer, value.TitleStyle);
             }
-            if (e.SeriesItems != null)
+            if (value.SeriesItems != null)
             {
-                wr.WritePropertyName("dPt");
-                WriteSurfaceSeriesItemList(wr, e.SeriesItems);
+                writer.WritePropertyName("dPt");
+                WriteSurfaceSeriesItemList(writer, value.SeriesItems);
             }
-            if (e.Legend != null)
+            if (value.Legend != null)
             {
-                wr.WritePropertyName("dLbls");
-                WriteDataLabels(wr, e.Legend);
+                writer.WritePropertyName("dLbls");
+                WriteDataLabels(writer, value.Legend);
             }
-            if (e.FormatStyle != null)
+            if (value.FormatStyle != null)
             {
-                wr.WritePropertyName("cat");
-                WriteCategorySource(wr, e.FormatStyle);
+                writer.WritePropertyName("cat");
+                WriteCategorySource(writer, value.FormatStyle);
             }
-            if (e.DataLabel != null)
+            if (value.DataLabel != null)
             {
-                wr.WritePropertyName("val");
-                WriteNumericSource(wr, e.DataLabel);
+                writer.WritePropertyName("val");
+                WriteNumericSource(writer, value.DataLabel);
             }
-            if (e.FrameShape != null)
+            if (value.FrameShape != null)
             {
-                wr.WritePropertyName("extLst");
-                WriteExtensionList(wr, e.FrameShape);
+                writer.WritePropertyName("extLst");
+                WriteExtensionList(writer, value.FrameShape);
             }
             // Both idx and order go through the point-count writer. They differ only by the
             // property name.
-            if (e.PrimaryMarker != null)
+            if (value.PrimaryMarker != null)
             {
-                wr.WritePropertyName("idx");
-                WritePointCount(wr, e.PrimaryMarker);
+                writer.WritePropertyName("idx");
+                WritePointCount(writer, value.PrimaryMarker);
             }
-            if (e.SecondaryMarker != null)
+            if (value.SecondaryMarker != null)
             {
-                wr.WritePropertyName("order");
-                WritePointCount(wr, e.SecondaryMarker);
+                writer.WritePropertyName("order");
+                WritePointCount(writer, value.SecondaryMarker);
             }
-            if (e.NumberStyle != null)
+            if (value.NumberStyle != null)
             {
-                wr.WritePropertyName("tx");
-                WriteSeriesText(wr, e.NumberStyle);
+                writer.WritePropertyName("tx");
+                WriteSeriesText(writer, value.NumberStyle);
             }
-            if (e.Font != null)
+            if (value.Font != null)
             {
-                wr.WritePropertyName("spPr");
-                WriteShapeProperties(wr, e.Font);
+                writer.WritePropertyName("spPr");
+                WriteShapeProperties(writer, value.Font);
             }
 
-            wr.WriteEndObject();
+            writer.WriteEndObject();
         }
 
         /// <summary>
         /// Writes a radar chart group. Its series come from Frames through the chart axis list
         /// writer.
         /// </summary>
-        private static void WriteRadarChart(JsonWriter wr, Chart.ChartGroupData2 e)
+        private static void WriteRadarChart(JsonWriter writer, Chart.ChartGroupData2 value)
         {
-            if (e == null)
+            if (value == null)
             {
-                wr.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            wr.WriteStartObject();
-            if (e.ChartTitle != null)
+            writer.WriteStartObject();
+            if (value.ChartTitle != null)
             {
-                wr.WritePropertyName("radarStyle");
-                WriteRadarStyle(wr, e.ChartTitle);
+                writer.WritePropertyName("radarStyle");
+                WriteRadarStyle(writer, value.ChartTitle);
             }
-            if (e.Brush != null)
+            if (value.Brush != null)
             {
-                wr.WritePropertyName("varyColors");
-                WriteValAttribute(wr, e.Brush);
+                writer.WritePropertyName("varyColors");
+                WriteValAttribute(writer, value.Brush);
             }
-            if (e.Frames != null)
+            if (value.Frames != null)
             {
-                wr.WritePropertyName("ser");
-                WriteChartAxisList(wr, e.Frames);
+                writer.WritePropertyName("ser");
+                WriteChartAxisList(writer, value.Frames);
             }
-            if (e.Legend != null)
+            if (value.Legend != null)
             {
-                wr.WritePropertyName("dLbls");
-                WriteDataLabels(wr, e.Legend);
+                writer.WritePropertyName("dLbls");
+                WriteDataLabels(writer, value.Legend);
             }
-            if (e.Markers != null)
+            if (value.Markers != null)
             {
-                wr.WritePropertyName("axId");
-                WriteChartLegendItemList(wr, e.Markers);
+                writer.WritePropertyName("axId");
+                WriteChartLegendItemList(writer, value.Markers);
             }
-            if (e.FrameShape != null)
+            if (value.FrameShape != null)
             {
-                wr.WritePropertyName("extLst");
-                WriteExtensionList(wr, e.FrameShape);
+                writer.WritePropertyName("extLst");
+                WriteExtensionList(writer, value.FrameShape);
             }
 
-            wr.WriteEndObject();
+            writer.WriteEndObject();
         }
 
         /// <summary>
         /// Wraps a single string value under "val". An unset Text gives an empty object.
         /// </summary>
-        private static void WriteRadarStyle(JsonWriter wr, Chart.ChartCaption e)
+        private static void WriteRadarStyle(JsonWriter writer, Chart.ChartCaption value)
         {
-            if (e == null)
+            if (value == null)
             {
-                wr.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            wr.WriteStartObject();
-            if (e.Text != null)
+            writer.WriteStartObject();
+            if (value.Text != null)
             {
-                wr.WritePropertyName("val");
+                writer.WritePropertyName("val");
                 // The text is run back through the XML entity escaper's reverse conversion before
                 // it is written as a JSON string.
-                wr.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(e.Text));
+                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Text));
             }
 
-            wr.WriteEndObject();
+            writer.WriteEndObject();
         }
 
         /// <summary>
         /// Writes the body of an XY series. The x values come from FormatStyle through the category
         /// source writer, and the y values come from DataLabel through the numeric source writer.
         /// </summary>
-        private static void WriteXYSeriesBody(JsonWriter wr, Chart.ChartOptions2 e)
+        private static void WriteXYSeriesBody(JsonWriter writer, Chart.ChartOptions2 value)
         {
-            if (e == null)
+            if (value == null)
             {
-                wr.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            wr.WriteStartObject();
-            if (e.TitleStyle != null)
+            writer.WriteStartObject();
+            if (value.TitleStyle != null)
             {
-                wr.WritePropertyName("marker");
-                WriteMarker(wr, e.TitleStyle);
+                writer.WritePropertyName("marker");
+                WriteMarker(writer, value.TitleStyle);
             }
-            if (e.SeriesItems != null)
+            if (value.SeriesItems != null)
             {
-                wr.WritePropertyName("dPt");
-                WriteSurfaceSeriesItemList(wr, e.SeriesItems);
+                writer.WritePropertyName("dPt");
+                WriteSurfaceSeriesItemList(writer, value.SeriesItems);
             }
-            if (e.Legend != null)
+            if (value.Legend != null)
             {
-                wr.WritePropertyName("dLbls");
-                WriteDataLabels(wr, e.Legend);
+                writer.WritePropertyName("dLbls");
+                WriteDataLabels(writer, value.Legend);
             }
-            if (e.AxisItems != null)
+            if (value.AxisItems != null)
             {
-                wr.WritePropertyName("trendline");
-                WriteRadarSeriesItemList(wr, e.AxisItems);
+                writer.WritePropertyName("trendline");
+                WriteRadarSeriesItemList(writer, value.AxisItems);
             }
-            if (e.PlotRegion != null)
+            if (value.PlotRegion != null)
             {
-                wr.WritePropertyName("errBars");
-                WriteChartLayout(wr, e.PlotRegion);
+                writer.WritePropertyName("errBars");
+                WriteChartLayout(writer, value.PlotRegion);
             }
-            if (e.FormatStyle != null)
+            if (value.FormatStyle != null)
             {
-                wr.WritePropertyName("xVal");
-                WriteCategorySource(wr, e.FormatStyle);
+                writer.WritePropertyName("xVal");
+                WriteCategorySource(writer, value.FormatStyle);
             }
-            if (e.DataLabel != null)
+            if (value.DataLabel != null)
             {
-                wr.WritePropertyName("yVal");
-                WriteNumericSource(wr, e.DataLabel);
+                writer.WritePropertyName("yVal");
+                WriteNumericSource(writer, value.DataLabel);
             }
-            if (e.Brush != null)
+            if (value.Brush != null)
             {
-                wr.WritePropertyName("smooth");
-                WriteValAttribute(wr, e.Brush);
+                writer.WritePropertyName("smooth");
+                WriteValAttribute(writer, value.Brush);
             }
-            if (e.FrameShape != null)
+            if (value.FrameShape != null)
             {
-                wr.WritePropertyName("extLst");
-                WriteExtensionList(wr, e.FrameShape);
+                writer.WritePropertyName("extLst");
+                WriteExtensionList(writer, value.FrameShape);
             }
 
-            wr.WriteEndObject();
+            writer.WriteEndObject();
         }
 
         /// <summary>
         /// Writes a full XY series: the XY body keys followed by idx, order, tx and spPr.
         /// </summary>
-        private static void WriteXYSeriesData(JsonWriter wr, Chart.ChartOptionsView e)
+        private static void WriteXYSeriesData(JsonWriter writer, Chart.ChartOptionsView value)
         {
-            if (e == null)
+            if (value == null)
             {
-                wr.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            wr.WriteStartObject();
-            if (e.TitleStyle != null)
+            writer.WriteStartObject();
+            if (value.TitleStyle != null)
             {
-                wr.WritePropertyName("marker");
-                WriteMarker(wr, e.TitleStyle);
+                writer.WritePropertyName("marker");
+                WriteMarker(writer, value.TitleStyle);
             }
-            if (e.SeriesItems != null)
+            if (value.SeriesItems != null)
             {
-                wr.WritePropertyName("dPt");
-                WriteSurfaceSeriesItemList(wr, e.SeriesItems);
+                writer.WritePropertyName("dPt");
+                WriteSurfaceSeriesItemList(writer, value.SeriesItems);
             }
-            if (e.Legend != null)
+            if (value.Legend != null)
             {
-                wr.WritePropertyName("dLbls");
-                WriteDataLabels(wr, e.Legend);
+                writer.WritePropertyName("dLbls");
+                WriteDataLabels(writer, value.Legend);
             }
-            if (e.AxisItems != null)
+            if (value.AxisItems != null)
             {
-                wr.WritePropertyName("trendline");
-                WriteRadarSeriesItemList(wr, e.AxisItems);
+                writer.WritePropertyName("trendline");
+                WriteRadarSeriesItemList(writer, value.AxisItems);
             }
-            if (e.PlotRegion != null)
+            if (value.PlotRegion != null)
             {
-                wr.WritePropertyName("errBars");
-                WriteChartLayout(wr, e.PlotRegion);
+                writer.WritePropertyName("errBars");
+                WriteChartLayout(writer, value.PlotRegion);
             }
-            if (e.FormatStyle != null)
+            if (value.FormatStyle != null)
             {
-                wr.WritePropertyName("xVal");
-                WriteCategorySource(wr, e.FormatStyle);
+                writer.WritePropertyName("xVal");
+                WriteCategorySource(writer, value.FormatStyle);
             }
-            if (e.DataLabel != null)
+            if (value.DataLabel != null)
             {
-                wr.WritePropertyName("yVal");
-                WriteNumericSource(wr, e.DataLabel);
+                writer.WritePropertyName("yVal");
+                WriteNumericSource(writer, value.DataLabel);
             }
-            if (e.Brush != null)
+            if (value.Brush != null)
             {
-                wr.WritePropertyName("smooth");
-                WriteValAttribute(wr, e.Brush);
+                writer.WritePropertyName("smooth");
+                WriteValAttribute(writer, value.Brush);
             }
-            if (e.FrameShape != null)
+            if (value.FrameShape != null)
             {
-                wr.WritePropertyName("extLst");
-                WriteExtensionList(wr, e.FrameShape);
+                writer.WritePropertyName("extLst");
+                WriteExtensionList(writer, value.FrameShape);
             }
-            if (e.PrimaryMarker != null)
+            if (value.PrimaryMarker != null)
             {
-                wr.WritePropertyName("idx");
-                WritePointCount(wr, e.PrimaryMarker);
+                writer.WritePropertyName("idx");
+                WritePointCount(writer, value.PrimaryMarker);
             }
-            if (e.SecondaryMarker != null)
+            if (value.SecondaryMarker != null)
             {
-                wr.WritePropertyName("order");
-                WritePointCount(wr, e.SecondaryMarker);
+                writer.WritePropertyName("order");
+                WritePointCount(writer, value.SecondaryMarker);
             }
-            if (e.NumberStyle != null)
+            if (value.NumberStyle != null)
             {
-                wr.WritePropertyName("tx");
-                WriteSeriesText(wr, e.NumberStyle);
+                writer.WritePropertyName("tx");
+                WriteSeriesText(writer, value.NumberStyle);
             }
-            if (e.Font != null)
+            if (value.Font != null)
             {
-                wr.WritePropertyName("spPr");
-                WriteShapeProperties(wr, e.Font);
+                writer.WritePropertyName("spPr");
+                WriteShapeProperties(writer, value.Font);
             }
 
-            wr.WriteEndObject();
+            writer.WriteEndObject();
         }
 
         /// <summary>
         /// Writes a scatter chart group. Its series list comes from OptionsViews.
         /// </summary>
-        private static void WriteScatterChart(JsonWriter wr, Chart.ChartLayoutData e)
+        private static void WriteScatterChart(JsonWriter writer, Chart.ChartLayoutData value)
         {
-            if (e == null)
+            if (value == null)
             {
-                wr.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            wr.WriteStartObject();
-            if (e.LayoutTitle != null)
+            writer.WriteStartObject();
+            if (value.LayoutTitle != null)
             {
-                wr.WritePropertyName("scatterStyle");
-                WriteScatterStyle(wr, e.LayoutTitle);
+                writer.WritePropertyName("scatterStyle");
+                WriteScatterStyle(writer, value.LayoutTitle);
             }
-            if (e.Brush != null)
+            if (value.Brush != null)
             {
-                wr.WritePropertyName("varyColors");
-                WriteValAttribute(wr, e.Brush);
+                writer.WritePropertyName("varyColors");
+                WriteValAttribute(writer, value.Brush);
             }
-            if (e.OptionsViews != null)
+            if (value.OptionsViews != null)
             {
-                wr.WritePropertyName("ser");
-                WriteChartSeriesList(wr, e.OptionsViews);
+                writer.WritePropertyName("ser");
+                WriteChartSeriesList(writer, value.OptionsViews);
             }
-            if (e.Legend != null)
+            if (value.Legend != null)
             {
-                wr.WritePropertyName("dLbls");
-                WriteDataLabels(wr, e.Legend);
+                writer.WritePropertyName("dLbls");
+                WriteDataLabels(writer, value.Legend);
             }
-            if (e.Markers != null)
+            if (value.Markers != null)
             {
-                wr.WritePropertyName("axId");
-                WriteChartLegendItemList(wr, e.Markers);
+                writer.WritePropertyName("axId");
+                WriteChartLegendItemList(writer, value.Markers);
             }
-            if (e.FrameShape != null)
+            if (value.FrameShape != null)
             {
-                wr.WritePropertyName("extLst");
-                WriteExtensionList(wr, e.FrameShape);
+                writer.WritePropertyName("extLst");
+                WriteExtensionList(writer, value.FrameShape);
             }
 
-            wr.WriteEndObject();
+            writer.WriteEndObject();
         }
 
         /// <summary>
         /// Scatter style is written the same way as radar style: a single reverse-converted string
         /// under "val".
         /// </summary>
-        private static void WriteScatterStyle(JsonWriter wr, Chart.ChartLayoutName e)
+        private static void WriteScatterStyle(JsonWriter writer, Chart.ChartLayoutName value)
         {
-            if (e == null)
+            if (value == null)
             {
-                wr.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            wr.WriteStartObject();
-            if (e.Text != null)
+            writer.WriteStartObject();
+            if (value.Text != null)
             {
-                wr.WritePropertyName("val");
-                wr.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(e.Text));
+                writer.WritePropertyName("val");
+                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Text));
             }
 
-            wr.WriteEndObject();
+            writer.WriteEndObject();
         }
 
         /// <summary>
         /// Writes the pie-only settings of a chart group: the first slice angle and the extension
         /// list.
         /// </summary>
-        private static void WritePieChartSettings(JsonWriter wr, Chart.ChartRef e)
+        private static void WritePieChartSettings(JsonWriter writer, Chart.ChartRef value)
         {
-            if (e == null)
+            if (value == null)
             {
-                wr.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            wr.WriteStartObject();
-            if (e.AnchorPoint != null)
+            writer.WriteStartObject();
+            if (value.AnchorPoint != null)
             {
-                wr.WritePropertyName("firstSliceAng");
-                WriteFirstSliceAngle(wr, e.AnchorPoint);
+                writer.WritePropertyName("firstSliceAng");
+                WriteFirstSliceAngle(writer, value.AnchorPoint);
             }
-            if (e.FrameShape != null)
+            if (value.FrameShape != null)
             {
-                wr.WritePropertyName("extLst");
-                WriteExtensionList(wr, e.FrameShape);
+                writer.WritePropertyName("extLst");
+                WriteExtensionList(writer, value.FrameShape);
             }
 
-            wr.WriteEndObject();
+            writer.WriteEndObject();
         }
 
         /// <summary>
         /// Writes the body of a pie series. The explosion key reuses the point-count writer.
         /// </summary>
-        private static void WritePieSeriesBody(JsonWriter wr, Chart.ChartModel4 e)
+        private static void WritePieSeriesBody(JsonWriter writer, Chart.ChartModel4 value)
         {
-            if (e == null)
+            if (value == null)
             {
-                wr.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            wr.WriteStartObject();
-            if (e.Source != null)
+            writer.WriteStartObject();
+            if (value.Source != null)
             {
-                wr.WritePropertyName("explosion");
-                WritePointCount(wr, e.Source);
+                writer.WritePropertyName("explosion");
+                WritePointCount(writer, value.Source);
             }
-            if (e.Series != null)
+            if (value.Series != null)
             {
-                wr.WritePropertyName("dPt");
-                WriteSurfaceSeriesItemList(wr, e.Series);
+                writer.WritePropertyName("dPt");
+                WriteSurfaceSeriesItemList(writer, value.Series);
             }
-            if (e.Layout != null)
+            if (value.Layout != null)
             {
-                wr.WritePropertyName("dLbls");
-                WriteDataLabels(wr, e.Layout);
+                writer.WritePropertyName("dLbls");
+                WriteDataLabels(writer, value.Layout);
             }
-            if (e.Style != null)
+            if (value.Style != null)
             {
-                wr.WritePropertyName("cat");
-                WriteCategorySource(wr, e.Style);
+                writer.WritePropertyName("cat");
+                WriteCategorySource(writer, value.Style);
             }
-            if (e.Options != null)
+            if (value.Options != null)
             {
-                wr.WritePropertyName("val");
-                WriteNumericSource(wr, e.Options);
+                writer.WritePropertyName("val");
+                WriteNumericSource(writer, value.Options);
             }
-            if (e.Frame != null)
+            if (value.Frame != null)
             {
-                wr.WritePropertyName("extLst");
-                WriteExtensionList(wr, e.Frame);
+                writer.WritePropertyName("extLst");
+                WriteExtensionList(writer, value.Frame);
             }
 
-            wr.WriteEndObject();
+            writer.WriteEndObject();
         }
 
         /// <summary>
         /// Writes a full pie series: the pie body keys followed by idx, order, tx and spPr.
         /// </summary>
-        private static void WritePieSeriesData(JsonWriter wr, Chart.ChartModelAccessor e)
+        private static void WritePieSeriesData(JsonWriter writer, Chart.ChartModelAccessor value)
         {
-            if (e == null)
+            if (value == null)
             {
-                wr.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            wr.WriteStartObject();
-            if (e.Source != null)
+            writer.WriteStartObject();
+            if (value.Source != null)
             {
-                wr.WritePropertyName("explosion");
-                WritePointCount(wr, e.Source);
+                writer.WritePropertyName("explosion");
+                WritePointCount(writer, value.Source);
             }
-            if (e.Series != null)
+            if (value.Series != null)
             {
-                wr.WritePropertyName("dPt");
-                WriteSurfaceSeriesItemList(wr, e.Series);
+                writer.WritePropertyName("dPt");
+                WriteSurfaceSeriesItemList(writer, value.Series);
             }
-            if (e.Layout != null)
+            if (value.Layout != null)
             {
-                wr.WritePropertyName("dLbls");
-                WriteDataLabels(wr, e.Layout);
+                writer.WritePropertyName("dLbls");
+                WriteDataLabels(writer, value.Layout);
             }
-            if (e.Style != null)
+            if (value.Style != null)
             {
-                wr.WritePropertyName("cat");
-                WriteCategorySource(wr, e.Style);
+                writer.WritePropertyName("cat");
+                WriteCategorySource(writer, value.Style);
             }
-            if (e.Options != null)
+            if (value.Options != null)
             {
-                wr.WritePropertyName("val");
-                WriteNumericSource(wr, e.Options);
+                writer.WritePropertyName("val");
+                WriteNumericSource(writer, value.Options);
             }
-            if (e.Frame != null)
+            if (value.Frame != null)
             {
-                wr.WritePropertyName("extLst");
-                WriteExtensionList(wr, e.Frame);
+                writer.WritePropertyName("extLst");
+                WriteExtensionList(writer, value.Frame);
             }
-            if (e.Tag != null)
+            if (value.Tag != null)
             {
-                wr.WritePropertyName("idx");
-                WritePointCount(wr, e.Tag);
+                writer.WritePropertyName("idx");
+                WritePointCount(writer, value.Tag);
             }
-            if (e.Label != null)
+            if (value.Label != null)
             {
-                wr.WritePropertyName("order");
-                WritePointCount(wr, e.Label);
+                writer.WritePropertyName("order");
+                WritePointCount(writer, value.Label);
             }
-            if (e.Comment != null)
+            if (value.Comment != null)
             {
-                wr.WritePropertyName("tx");
-                WriteSeriesText(wr, e.Comment);
+                writer.WritePropertyName("tx");
+                WriteSeriesText(writer, value.Comment);
             }
-            if (e.Annotation != null)
+            if (value.Annotation != null)
             {
-                wr.WritePropertyName("spPr");
-                WriteShapeProperties(wr, e.Annotation);
+                writer.WritePropertyName("spPr");
+                WriteShapeProperties(writer, value.Annotation);
             }
 
-            wr.WriteEndObject();
+            writer.WriteEndObject();
         }
 
         /// <summary>
         /// Writes a 3-D pie chart group. It has no first slice angle and no extension list of its
         /// own.
         /// </summary>
-        private static void WritePie3DChart(JsonWriter wr, Chart.SeriesModel2 e)
+        private static void WritePie3DChart(JsonWriter writer, Chart.SeriesModel2 value)
         {
-            if (e == null)
+            if (value == null)
             {
-                wr.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            wr.WriteStartObject();
-            if (e.Anchor != null)
+            writer.WriteStartObject();
+            if (value.Anchor != null)
             {
-                wr.WritePropertyName("varyColors");
-                WriteValAttribute(wr, e.Anchor);
+                writer.WritePropertyName("varyColors");
+                WriteValAttribute(writer, value.Anchor);
             }
-            if (e.Items != null)
+            if (value.Items != null)
             {
-                wr.WritePropertyName("ser");
-                WriteChartLegendList(wr, e.Items);
+                writer.WritePropertyName("ser");
+                WriteChartLegendList(writer, value.Items);
             }
-            if (e.Layout != null)
+            if (value.Layout != null)
             {
-                wr.WritePropertyName("dLbls");
-                WriteDataLabels(wr, e.Layout);
+                writer.WritePropertyName("dLbls");
+                WriteDataLabels(writer, value.Layout);
             }
 
-            wr.WriteEndObject();
+            writer.WriteEndObject();
         }
 
         /// <summary>
         /// Writes a pie chart group. The first slice angle and the extension list are written
         /// before the shared group keys.
         /// </summary>
-        private static void WritePieChart(JsonWriter wr, Chart.AxisModelAccessor e)
+        private static void WritePieChart(JsonWriter writer, Chart.AxisModelAccessor value)
         {
-            if (e == null)
+            if (value == null)
             {
-                wr.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            wr.WriteStartObject();
-            if (e.Title != null)
+            writer.WriteStartObject();
+            if (value.Title != null)
             {
-                wr.WritePropertyName("firstSliceAng");
-                WriteFirstSliceAngle(wr, e.Title);
+                writer.WritePropertyName("firstSliceAng");
+                WriteFirstSliceAngle(writer, value.Title);
             }
-            if (e.Frame != null)
+            if (value.Frame != null)
             {
-                wr.WritePropertyName("extLst");
-                WriteExtensionList(wr, e.Frame);
+                writer.WritePropertyName("extLst");
+                WriteExtensionList(writer, value.Frame);
             }
-            if (e.Anchor != null)
+            if (value.Anchor != null)
             {
-                wr.WritePropertyName("varyColors");
-                WriteValAttribute(wr, e.Anchor);
+                writer.WritePropertyName("varyColors");
+                WriteValAttribute(writer, value.Anchor);
             }
-            if (e.Items != null)
+            if (value.Items != null)
             {
-                wr.WritePropertyName("ser");
-                WriteChartLegendList(wr, e.Items);
+                writer.WritePropertyName("ser");
+                WriteChartLegendList(writer, value.Items);
             }
-            if (e.Layout != null)
+            if (value.Layout != null)
             {
-                wr.WritePropertyName("dLbls");
-                WriteDataLabels(wr, e.Layout);
+                writer.WritePropertyName("dLbls");
+                WriteDataLabels(writer, value.Layout);
             }
 
-            wr.WriteEndObject();
+            writer.WriteEndObject();
         }
 
         /// <summary>
         /// Wraps a nullable chart value under "val". An unset Text gives an empty object.
         /// </summary>
-        private static void WriteFirstSliceAngle(JsonWriter wr, Chart.TitleModel e)
+        private static void WriteFirstSliceAngle(JsonWriter writer, Chart.TitleModel value)
         {
-            if (e == null)
+            if (value == null)
             {
-                wr.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            wr.WriteStartObject();
-            if (e.Text != null)
+            writer.WriteStartObject();
+            if (value.Text != null)
             {
-                wr.WritePropertyName("val");
-                WriteNullableChartValue(wr, e.Text);
+                writer.WritePropertyName("val");
+                WriteNullableChartValue(writer, value.Text);
             }
 
-            wr.WriteEndObject();
+            writer.WriteEndObject();
         }
 
         /// <summary>
         /// Writes an extension list whose only content is another nested extension list. The
         /// recursion ends at the first null Frame, which is then written as null under its key.
         /// </summary>
-        private static void WriteExtensionList(JsonWriter wr, Chart.LabelModel e)
+        private static void WriteExtensionList(JsonWriter writer, Chart.LabelModel value)
         {
-            if (e == null)
+            if (value == null)
             {
-                wr.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            wr.WriteStartObject();
-            if (e.Frame != null)
+            writer.WriteStartObject();
+            if (value.Frame != null)
             {
-                wr.WritePropertyName("extLst");
-                WriteExtensionList(wr, e.Frame);
+                writer.WritePropertyName("extLst");
+                WriteExtensionList(writer, value.Frame);
             }
 
-            wr.WriteEndObject();
+            writer.WriteEndObject();
         }
 
         /// <summary>
         /// Writes a pie chart group with an extension list first, followed by varyColors, ser and
         /// dLbls.
         /// </summary>
-        private static void WriteExtensionPieChart(JsonWriter wr, Chart.LegendAccessor e)
+        private static void WriteExtensionPieChart(JsonWriter writer, Chart.LegendAccessor value)
         {
-            if (e == null)
+            if (value == null)
             {
-                wr.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            wr.WriteStartObject();
-            if (e.Frame != null)
+            writer.WriteStartObject();
+            if (value.Frame != null)
             {
-                wr.WritePropertyName("extLst");
-                WriteExtensionList(wr, e.Frame);
+                writer.WritePropertyName("extLst");
+                WriteExtensionList(writer, value.Frame);
             }
-            if (e.Anchor != null)
+            if (value.Anchor != null)
             {
-                wr.WritePropertyName("varyColors");
-                WriteValAttribute(wr, e.Anchor);
+                writer.WritePropertyName("varyColors");
+                WriteValAttribute(writer, value.Anchor);
             }
-            if (e.Items != null)
+            if (value.Items != null)
             {
-                wr.WritePropertyName("ser");
-                WriteChartLegendList(wr, e.Items);
+                writer.WritePropertyName("ser");
+                WriteChartLegendList(writer, value.Items);
             }
-            if (e.Layout != null)
+            if (value.Layout != null)
             {
-                wr.WritePropertyName("dLbls");
-                WriteDataLabels(wr, e.Layout);
+                writer.WritePropertyName("dLbls");
+                WriteDataLabels(writer, value.Layout);
             }
 
-            wr.WriteEndObject();
+            writer.WriteEndObject();
         }
 
         /// <summary>
         /// Writes the doughnut-only settings: the first slice angle, the hole size and the
         /// extension list.
         /// </summary>
-        private static void WriteDoughnutSettings(JsonWriter wr, Chart.PlotAreaModel3 e)
+        private static void WriteDoughnutSettings(JsonWriter writer, Chart.PlotAreaModel3 value)
         {
-            if (e == null)
+            if (value == null)
             {
-                wr.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            wr.WriteStartObject();
-            if (e.Title != null)
+            writer.WriteStartObject();
+            if (value.Title != null)
             {
-                wr.WritePropertyName("firstSliceAng");
-                WriteFirstSliceAngle(wr, e.Title);
+                writer.WritePropertyName("firstSliceAng");
+                WriteFirstSliceAngle(writer, value.Title);
             }
-            if (e.Frame != null)
+            if (value.Frame != null)
             {
-                wr.WritePropertyName("holeSize");
-                WriteHoleSize(wr, e.Frame);
+                writer.WritePropertyName("holeSize");
+                WriteHoleSize(writer, value.Frame);
             }
-            if (e.Extent != null)
+            if (value.Extent != null)
             {
-                wr.WritePropertyName("extLst");
-                WriteExtensionList(wr, e.Extent);
+                writer.WritePropertyName("extLst");
+                WriteExtensionList(writer, value.Extent);
             }
 
-            wr.WriteEndObject();
+            writer.WriteEndObject();
         }
 
         /// <summary>
         /// Writes a doughnut chart group: the doughnut settings followed by the shared pie group
         /// keys.
         /// </summary>
-        private static void WriteDoughnutChart(JsonWriter wr, Chart.PlotAreaAccessor e)
+        private static void WriteDoughnutChart(JsonWriter writer, Chart.PlotAreaAccessor value)
         {
-            if (e == null)
+            if (value == null)
             {
-                wr.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            wr.WriteStartObject();
-            if (e.Title != null)
+            writer.WriteStartObject();
+            if (value.Title != null)
             {
-                wr.WritePropertyName("firstSliceAng");
-                WriteFirstSliceAngle(wr, e.Title);
+                writer.WritePropertyName("firstSliceAng");
+                WriteFirstSliceAngle(writer, value.Title);
             }
-            if (e.Frame != null)
+            if (value.Frame != null)
             {
-                wr.WritePropertyName("holeSize");
-                WriteHoleSize(wr, e.Frame);
+                writer.WritePropertyName("holeSize");
+                WriteHoleSize(writer, value.Frame);
             }
-            if (e.Extent != null)
+            if (value.Extent != null)
             {
-                wr.WritePropertyName("extLst");
-                WriteExtensionList(wr, e.Extent);
+                writer.WritePropertyName("extLst");
+                WriteExtensionList(writer, value.Extent);
             }
-            if (e.Anchor != null)
+            if (value.Anchor != null)
             {
-                wr.WritePropertyName("varyColors");
-                WriteValAttribute(wr, e.Anchor);
+                writer.WritePropertyName("varyColors");
+                WriteValAttribute(writer, value.Anchor);
             }
-            if (e.Items != null)
+            if (value.Items != null)
             {
-                wr.WritePropertyName("ser");
-                WriteChartLegendList(wr, e.Items);
+                writer.WritePropertyName("ser");
+                WriteChartLegendList(writer, value.Items);
             }
-            if (e.Layout != null)
+            if (value.Layout != null)
             {
-                wr.WritePropertyName("dLbls");
-                WriteDataLabels(wr, e.Layout);
+                writer.WritePropertyName("dLbls");
+                WriteDataLabels(writer, value.Layout);
             }
 
-            wr.WriteEndObject();
+            writer.WriteEndObject();
         }
 
         /// <summary>
         /// Wraps a nullable chart value under "val". An unset Color gives an empty object.
         /// </summary>
-        private static void WriteHoleSize(JsonWriter wr, Chart.FrameModel e)
+        private static void WriteHoleSize(JsonWriter writer, Chart.FrameModel value)
         {
-            if (e == null)
+            if (value == null)
             {
-                wr.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            wr.WriteStartObject();
-            if (e.Color != null)
+            writer.WriteStartObject();
+            if (value.Color != null)
             {
-                wr.WritePropertyName("val");
-                WriteNullableChartValue(wr, e.Color);
+                writer.WritePropertyName("val");
+                WriteNullableChartValue(writer, value.Color);
             }
 
-            wr.WriteEndObject();
+            writer.WriteEndObject();
         }
 
         /// <summary>
         /// Writes the bar-only settings: the gap width, the overlap, the series lines, the axis ids
         /// and the extension list.
         /// </summary>
-        private static void WriteBarChartSettings(JsonWriter wr, Chart.SheetModel e)
+        private static void WriteBarChartSettings(JsonWriter writer, Chart.SheetModel value)
         {
-            if (e == null)
+            if (value == null)
             {
-                wr.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            wr.WriteStartObject();
-            if (e.Font != null)
+            writer.WriteStartObject();
+            if (value.Font != null)
             {
-                wr.WritePropertyName("gapWidth");
-                WriteGapDepth(wr, e.Font);
+                writer.WritePropertyName("gapWidth");
+                WriteGapDepth(writer, value.Font);
             }
-            if (e.Fill != null)
+            if (value.Fill != null)
             {
-                wr.WritePropertyName("overlap");
-                WriteOverlap(wr, e.Fill);
+                writer.WritePropertyName("overlap");
+                WriteOverlap(writer, value.Fill);
             }
-            if (e.Points != null)
+            if (value.Points != null)
             {
-                wr.WritePropertyName("serLines");
-                WriteChartTitleList(wr, e.Points);
+                writer.WritePropertyName("serLines");
+                WriteChartTitleList(writer, value.Points);
             }
-            if (e.Ranges != null)
+            if (value.Ranges != null)
             {
-                wr.WritePropertyName("axId");
-                WriteChartLegendItemList(wr, e.Ranges);
+                writer.WritePropertyName("axId");
+                WriteChartLegendItemList(writer, value.Ranges);
             }
-            if (e.Frame != null)
+            if (value.Frame != null)
             {
-                wr.WritePropertyName("extLst");
-                WriteExtensionList(wr, e.Frame);
+                writer.WritePropertyName("extLst");
+                WriteExtensionList(writer, value.Frame);
             }
 
-            wr.WriteEndObject();
+            writer.WriteEndObject();
         }
 
         /// <summary>
         /// Writes the body of a bar series. The shape key is emitted between val and extLst.
         /// </summary>
-        private static void WriteBarSeriesBody(JsonWriter wr, Chart.ChartAreaModel e)
+        private static void WriteBarSeriesBody(JsonWriter writer, Chart.ChartAreaModel value)
         {
-            if (e == null)
+            if (value == null)
             {
-                wr.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            wr.WriteStartObject();
-            if (e.Anchor != null)
+            writer.WriteStartObject();
+            if (value.Anchor != null)
             {
-                wr.WritePropertyName("invertIfNegative");
-                WriteValAttribute(wr, e.Anchor);
+                writer.WritePropertyName("invertIfNegative");
+                WriteValAttribute(writer, value.Anchor);
             }
-            if (e.Series != null)
+            if (value.Series != null)
             {
-                wr.WritePropertyName("dPt");
-                WriteSurfaceSeriesItemList(wr, e.Series);
+                writer.WritePropertyName("dPt");
+                WriteSurfaceSeriesItemList(writer, value.Series);
             }
-            if (e.Layout != null)
+            if (value.Layout != null)
             {
-                wr.WritePropertyName("dLbls");
-                WriteDataLabels(wr, e.Layout);
+                writer.WritePropertyName("dLbls");
+                WriteDataLabels(writer, value.Layout);
             }
-            if (e.Points != null)
+            if (value.Points != null)
             {
-                wr.WritePropertyName("trendline");
-                WriteRadarSeriesItemList(wr, e.Points);
+                writer.WritePropertyName("trendline");
+                WriteRadarSeriesItemList(writer, value.Points);
             }
-            if (e.Point != null)
+            if (value.Point != null)
             {
-                wr.WritePropertyName("errBars");
-                WriteChartLayout(wr, e.Point);
+                writer.WritePropertyName("errBars");
+                WriteChartLayout(writer, value.Point);
             }
-            if (e.Style != null)
+            if (value.Style != null)
             {
-                wr.WritePropertyName("cat");
-                WriteCategorySource(wr, e.Style);
+                writer.WritePropertyName("cat");
+                WriteCategorySource(writer, value.Style);
             }
-            if (e.Options != null)
+            if (value.Options != null)
             {
-                wr.WritePropertyName("val");
-                WriteNumericSource(wr, e.Options);
+                writer.WritePropertyName("val");
+                WriteNumericSource(writer, value.Options);
             }
-            if (e.Caption != null)
+            if (value.Caption != null)
             {
-                wr.WritePropertyName("shape");
-                WriteShape(wr, e.Caption);
+                writer.WritePropertyName("shape");
+                WriteShape(writer, value.Caption);
             }
-            if (e.Frame != null)
+            if (value.Frame != null)
             {
-                wr.WritePropertyName("extLst");
-                WriteExtensionList(wr, e.Frame);
+                writer.WritePropertyName("extLst");
+                WriteExtensionList(writer, value.Frame);
             }
 
-            wr.WriteEndObject();
+            writer.WriteEndObject();
         }
 
         /// <summary>
         /// Writes a full bar series: the bar body keys followed by idx, order, tx and spPr.
         /// </summary>
-        private static void WriteBarSeriesData(JsonWriter wr, Chart.ChartAreaAccessor e)
+        private static void WriteBarSeriesData(JsonWriter writer, Chart.ChartAreaAccessor value)
         {
-            if (e == null)
+            if (value == null)
             {
-                wr.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            wr.WriteStartObject();
-            if (e.Anchor != null)
+            writer.WriteStartObject();
+            if (value.Anchor != null)
             {
-                wr.WritePropertyName("invertIfNegative");
-                WriteValAttribute(wr, e.Anchor);
+                writer.WritePropertyName("invertIfNegative");
+                WriteValAttribute(writer, value.Anchor);
             }
-            if (e.Series != null)
+            if (value.Series != null)
             {
-                wr.WritePropertyName("dPt");
-                WriteSurfaceSeriesItemList(wr, e.Series);
+                writer.WritePropertyName("dPt");
+                WriteSurfaceSeriesItemList(writer, value.Series);
             }
-            if (e.Layout != null)
+            if (value.Layout != null)
             {
-                wr.WritePropertyName("dLbls");
-                WriteDataLabels(wr, e.Layout);
+                writer.WritePropertyName("dLbls");
+                WriteDataLabels(writer, value.Layout);
             }
-            if (e.Points != null)
+            if (value.Points != null)
             {
-                wr.WritePropertyName("trendline");
-                WriteRadarSeriesItemList(wr, e.Points);
+                writer.WritePropertyName("trendline");
+                WriteRadarSeriesItemList(writer, value.Points);
             }
-            if (e.Point != null)
+            if (value.Point != null)
             {
-                wr.WritePropertyName("errBars");
-                WriteChartLayout(wr, e.Point);
+                writer.WritePropertyName("errBars");
+                WriteChartLayout(writer, value.Point);
             }
-            if (e.Style != null)
+            if (value.Style != null)
             {
-                wr.WritePropertyName("cat");
-                WriteCategorySource(wr, e.Style);
+                writer.WritePropertyName("cat");
+                WriteCategorySource(writer, value.Style);
             }
-            if (e.Options != null)
+            if (value.Options != null)
             {
-                wr.WritePropertyName("val");
-                WriteNumericSource(wr, e.Options);
+                writer.WritePropertyName("val");
+                WriteNumericSource(writer, value.Options);
             }
-            if (e.Caption != null)
+            if (value.Caption != null)
             {
-                wr.WritePropertyName("shape");
-                WriteShape(wr, e.Caption);
+                writer.WritePropertyName("shape");
+                WriteShape(writer, value.Caption);
             }
-            if (e.Frame != null)
+            if (value.Frame != null)
             {
-                wr.WritePropertyName("extLst");
-                WriteExtensionList(wr, e.Frame);
+                writer.WritePropertyName("extLst");
+                WriteExtensionList(writer, value.Frame);
             }
-            if (e.Tag != null)
+            if (value.Tag != null)
             {
-                wr.WritePropertyName("idx");
-                WritePointCount(wr, e.Tag);
+                writer.WritePropertyName("idx");
+                WritePointCount(writer, value.Tag);
             }
-            if (e.Label != null)
+            if (value.Label != null)
             {
-                wr.WritePropertyName("order");
-                WritePointCount(wr, e.Label);
+                writer.WritePropertyName("order");
+                WritePointCount(writer, value.Label);
             }
-            if (e.Comment != null)
+            if (value.Comment != null)
             {
-                wr.WritePropertyName("tx");
-                WriteSeriesText(wr, e.Comment);
+                writer.WritePropertyName("tx");
+                WriteSeriesText(writer, value.Comment);
             }
-            if (e.Annotation != null)
+            if (value.Annotation != null)
             {
-                wr.WritePropertyName("spPr");
-                WriteShapeProperties(wr, e.Annotation);
+                writer.WritePropertyName("spPr");
+                WriteShapeProperties(writer, value.Annotation);
             }
 
-            wr.WriteEndObject();
+            writer.WriteEndObject();
         }
 
         /// <summary>
         /// Writes the keys shared by bar chart groups: the direction, grouping, varyColors, the
         /// series list and the data labels.
         /// </summary>
-        private static void WriteBarChartCore(JsonWriter wr, Chart.SeriesGroupModel e)
+        private static void WriteBarChartCore(JsonWriter writer, Chart.SeriesGroupModel value)
         {
-            if (e == null)
+            if (value == null)
             {
-                wr.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            wr.WriteStartObject();
-            if (e.Name != null)
+            writer.WriteStartObject();
+            if (value.Name != null)
             {
-                wr.WritePropertyName("barDir");
-                WriteBarDirection(wr, e.Name);
+                writer.WritePropertyName("barDir");
+                WriteBarDirection(writer, value.Name);
             }
-            if (e.Format != null)
+            if (value.Format != null)
             {
-                wr.WritePropertyName("grouping");
-                WriteGrouping(wr, e.Format);
+                writer.WritePropertyName("grouping");
+                WriteGrouping(writer, value.Format);
             }
-            if (e.Anchor != null)
+            if (value.Anchor != null)
             {
-                wr.WritePropertyName("varyColors");
-                WriteValAttribute(wr, e.Anchor);
+                writer.WritePropertyName("varyColors");
+                WriteValAttribute(writer, value.Anchor);
             }
-            if (e.Areas != null)
+            if (value.Areas != null)
             {
-                wr.WritePropertyName("ser");
+                writer.WritePropertyName("ser");
                 // The bar series array is produced by the chart trendline list writer.
-                WriteChartTrendlineList(wr, e.Areas);
+                WriteChartTrendlineList(writer, value.Areas);
             }
-            if (e.Layout != null)
+            if (value.Layout != null)
             {
-                wr.WritePropertyName("dLbls");
-                WriteDataLabels(wr, e.Layout);
+                writer.WritePropertyName("dLbls");
+                WriteDataLabels(writer, value.Layout);
             }
 
-            wr.WriteEndObject();
+            writer.WriteEndObject();
         }
 
         /// <summary>
         /// Writes a 2-D bar chart group. The bar settings keys come first and the shared bar group
         /// keys follow, so each key appears at most once.
         /// </summary>
-        private static void WriteBarChart(JsonWriter wr, Chart.SeriesGroupAccessor e)
+        private static void WriteBarChart(JsonWriter writer, Chart.SeriesGroupAccessor value)
         {
-            if (e == null)
+            if (value == null)
             {
-                wr.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            wr.WriteStartObject();
-            if (e.Font != null)
+            writer.WriteStartObject();
+            if (value.Font != null)
             {
-                wr.WritePropertyName("gapWidth");
-                WriteGapDepth(wr, e.Font);
+                writer.WritePropertyName("gapWidth");
+                WriteGapDepth(writer, value.Font);
             }
-            if (e.Fill != null)
+            if (value.Fill != null)
             {
-                wr.WritePropertyName("overlap");
-                WriteOverlap(wr, e.Fill);
+                writer.WritePropertyName("overlap");
+                WriteOverlap(writer, value.Fill);
             }
-            if (e.Points != null)
+            if (value.Points != null)
             {
-                wr.WritePropertyName("serLines");
-                WriteChartTitleList(wr, e.Points);
+                writer.WritePropertyName("serLines");
+                WriteChartTitleList(writer, value.Points);
             }
-            if (e.Ranges != null)
+            if (value.Ranges != null)
             {
-                wr.WritePropertyName("axId");
-                WriteChartLegendItemList(wr, e.Ranges);
+                writer.WritePropertyName("axId");
+                WriteChartLegendItemList(writer, value.Ranges);
             }
-            if (e.Frame != null)
+            if (value.Frame != null)
             {
-                wr.WritePropertyName("extLst");
-                WriteExtensionList(wr, e.Frame);
+                writer.WritePropertyName("extLst");
+                WriteExtensionList(writer, value.Frame);
             }
-            if (e.Name != null)
+            if (value.Name != null)
             {
-                wr.WritePropertyName("barDir");
-                WriteBarDirection(wr, e.Name);
+                writer.WritePropertyName("barDir");
+                WriteBarDirection(writer, value.Name);
             }
-            if (e.Format != null)
+            if (value.Format != null)
             {
-                wr.WritePropertyName("grouping");
-                WriteGrouping(wr, e.Format);
+                writer.WritePropertyName("grouping");
+                WriteGrouping(writer, value.Format);
             }
-            if (e.Anchor != null)
+            if (value.Anchor != null)
             {
-                wr.WritePropertyName("varyColors");
-                WriteValAttribute(wr, e.Anchor);
+                writer.WritePropertyName("varyColors");
+                WriteValAttribute(writer, value.Anchor);
             }
-            if (e.Areas != null)
+            if (value.Areas != null)
             {
-                wr.WritePropertyName("ser");
-                WriteChartTrendlineList(wr, e.Areas);
+                writer.WritePropertyName("ser");
+                WriteChartTrendlineList(writer, value.Areas);
             }
-            if (e.Layout != null)
+            if (value.Layout != null)
             {
-                wr.WritePropertyName("dLbls");
-                WriteDataLabels(wr, e.Layout);
+                writer.WritePropertyName("dLbls");
+                WriteDataLabels(writer, value.Layout);
             }
 
-            wr.WriteEndObject();
+            writer.WriteEndObject();
         }
 
         /// <summary>
         /// Wraps a single reverse-converted string under "val". Grouping, shape, pie-of-pie type
         /// and split type all use this same pattern.
         /// </summary>
-        private static void WriteBarDirection(JsonWriter wr, Chart.ItemName e)
+        private static void WriteBarDirection(JsonWriter writer, Chart.ItemName value)
         {
-            if (e == null)
+            if (value == null)
             {
-                wr.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            wr.WriteStartObject();
-            if (e.Value != null)
+            writer.WriteStartObject();
+            if (value.Value != null)
             {
-                wr.WritePropertyName("val");
-                wr.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(e.Value));
+                writer.WritePropertyName("val");
+                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Value));
             }
 
-            wr.WriteEndObject();
+            writer.WriteEndObject();
         }
 
-        private static void WriteGrouping(JsonWriter wr, Chart.ItemFormat e)
+        private static void WriteGrouping(JsonWriter writer, Chart.ItemFormat value)
         {
-            if (e == null)
+            if (value == null)
             {
-                wr.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            wr.WriteStartObject();
-            if (e.Value != null)
+            writer.WriteStartObject();
+            if (value.Value != null)
             {
-                wr.WritePropertyName("val");
-                wr.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(e.Value));
+                writer.WritePropertyName("val");
+                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Value));
             }
 
-            wr.WriteEndObject();
+            writer.WriteEndObject();
         }
 
-        private static void WriteShape(JsonWriter wr, Chart.ItemTitle e)
+        private static void WriteShape(JsonWriter writer, Chart.ItemTitle value)
         {
-            if (e == null)
+            if (value == null)
             {
-                wr.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            wr.WriteStartObject();
-            if (e.Value != null)
+            writer.WriteStartObject();
+            if (value.Value != null)
             {
-                wr.WritePropertyName("val");
-                wr.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(e.Value));
+                writer.WritePropertyName("val");
+                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Value));
             }
 
-            wr.WriteEndObject();
+            writer.WriteEndObject();
         }
 
         /// <summary>
         /// Wraps a nullable chart value under "val". An unset Color gives an empty object.
         /// </summary>
-        private static void WriteOverlap(JsonWriter wr, Chart.FillModel e)
+        private static void WriteOverlap(JsonWriter writer, Chart.FillModel value)
         {
-            if (e == null)
+            if (value == null)
             {
-                wr.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            wr.WriteStartObject();
-            if (e.Color != null)
+            writer.WriteStartObject();
+            if (value.Color != null)
             {
-                wr.WritePropertyName("val");
-                WriteNullableChartValue(wr, e.Color);
+                writer.WritePropertyName("val");
+                WriteNullableChartValue(writer, value.Color);
             }
 
-            wr.WriteEndObject();
+            writer.WriteEndObject();
         }
 
         /// <summary>
         /// Writes the 3-D bar settings. Gap width and gap depth share one writer and differ only by
         /// key.
         /// </summary>
-        private static void WriteBar3DSettings(JsonWriter wr, Chart.MarkerModel e)
+        private static void WriteBar3DSettings(JsonWriter writer, Chart.MarkerModel value)
         {
-            if (e == null)
+            if (value == null)
             {
-                wr.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            wr.WriteStartObject();
-            if (e.PrimaryFont != null)
+            writer.WriteStartObject();
+            if (value.PrimaryFont != null)
             {
-                wr.WritePropertyName("gapWidth");
-                WriteGapDepth(wr, e.PrimaryFont);
+                writer.WritePropertyName("gapWidth");
+                WriteGapDepth(writer, value.PrimaryFont);
             }
-            if (e.SecondaryFont != null)
+            if (value.SecondaryFont != null)
             {
-                wr.WritePropertyName("gapDepth");
-                WriteGapDepth(wr, e.SecondaryFont);
+                writer.WritePropertyName("gapDepth");
+                WriteGapDepth(writer, value.SecondaryFont);
             }
-            if (e.Caption != null)
+            if (value.Caption != null)
             {
-                wr.WritePropertyName("shape");
-                WriteShape(wr, e.Caption);
+                writer.WritePropertyName("shape");
+                WriteShape(writer, value.Caption);
             }
-            if (e.Ranges != null)
+            if (value.Ranges != null)
             {
-                wr.WritePropertyName("axId");
-                WriteChartLegendItemList(wr, e.Ranges);
+                writer.WritePropertyName("axId");
+                WriteChartLegendItemList(writer, value.Ranges);
             }
-            if (e.Frame != null)
+            if (value.Frame != null)
             {
-                wr.WritePropertyName("extLst");
-                WriteExtensionList(wr, e.Frame);
+                writer.WritePropertyName("extLst");
+                WriteExtensionList(writer, value.Frame);
             }
 
-            wr.WriteEndObject();
+            writer.WriteEndObject();
         }
 
         /// <summary>
         /// Writes a 3-D bar chart group: the 3-D bar settings followed by the shared bar group
         /// keys.
         /// </summary>
-        private static void WriteBar3DChart(JsonWriter wr, Chart.MarkerAccessor e)
+        private static void WriteBar3DChart(JsonWriter writer, Chart.MarkerAccessor value)
         {
-            if (e == null)
+            if (value == null)
             {
-                wr.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            wr.WriteStartObject();
-            if (e.PrimaryFont != null)
+            writer.WriteStartObject();
+            if (value.PrimaryFont != null)
             {
-                wr.WritePropertyName("gapWidth");
-                WriteGapDepth(wr, e.PrimaryFont);
+                writer.WritePropertyName("gapWidth");
+                WriteGapDepth(writer, value.PrimaryFont);
             }
-            if (e.SecondaryFont != null)
+            if (value.SecondaryFont != null)
             {
-                wr.WritePropertyName("gapDepth");
-                WriteGapDepth(wr, e.SecondaryFont);
+                writer.WritePropertyName("gapDepth");
+                WriteGapDepth(writer, value.SecondaryFont);
             }
-            if (e.Caption != null)
+            if (value.Caption != null)
             {
-                wr.WritePropertyName("shape");
-                WriteShape(wr, e.Caption);
+                writer.WritePropertyName("shape");
+                WriteShape(writer, value.Caption);
             }
-            if (e.Ranges != null)
+            if (value.Ranges != null)
             {
-                wr.WritePropertyName("axId");
-                WriteChartLegendItemList(wr, e.Ranges);
+                writer.WritePropertyName("axId");
+                WriteChartLegendItemList(writer, value.Ranges);
             }
-            if (e.Frame != null)
+            if (value.Frame != null)
             {
-                wr.WritePropertyName("extLst");
-                WriteExtensionList(wr, e.Frame);
+                writer.WritePropertyName("extLst");
+                WriteExtensionList(writer, value.Frame);
             }
-            if (e.Name != null)
+            if (value.Name != null)
             {
-                wr.WritePropertyName("barDir");
-                WriteBarDirection(wr, e.Name);
+                writer.WritePropertyName("barDir");
+                WriteBarDirection(writer, value.Name);
             }
-            if (e.Format != null)
+            if (value.Format != null)
             {
-                wr.WritePropertyName("grouping");
-                WriteGrouping(wr, e.Format);
+                writer.WritePropertyName("grouping");
+                WriteGrouping(writer, value.Format);
             }
-            if (e.Anchor != null)
+            if (value.Anchor != null)
             {
-                wr.WritePropertyName("varyColors");
-                WriteValAttribute(wr, e.Anchor);
+                writer.WritePropertyName("varyColors");
+                WriteValAttribute(writer, value.Anchor);
             }
-            if (e.Areas != null)
+            if (value.Areas != null)
             {
-                wr.WritePropertyName("ser");
-                WriteChartTrendlineList(wr, e.Areas);
+                writer.WritePropertyName("ser");
+                WriteChartTrendlineList(writer, value.Areas);
             }
-            if (e.Layout != null)
+            if (value.Layout != null)
             {
-                wr.WritePropertyName("dLbls");
-                WriteDataLabels(wr, e.Layout);
+                writer.WritePropertyName("dLbls");
+                WriteDataLabels(writer, value.Layout);
             }
 
-            wr.WriteEndObject();
+            writer.WriteEndObject();
         }
 
         /// <summary>
         /// Writes the pie-of-pie settings: the type, gap, split rule and position, custom split,
         /// second pie size, series lines and the extension list.
         /// </summary>
-        private static void WriteOfPieSettings(JsonWriter wr, Chart.DataModel e)
+        private static void WriteOfPieSettings(JsonWriter writer, Chart.DataModel value)
         {
-            if (e == null)
+            if (value == null)
             {
-                wr.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            wr.WriteStartObject();
-            if (e.Source != null)
+            writer.WriteStartObject();
+            if (value.Source != null)
             {
-                wr.WritePropertyName("ofPieType");
-                WriteOfPieType(wr, e.Source);
+                writer.WritePropertyName("ofPieType");
+                WriteOfPieType(writer, value.Source);
             }
-            if (e.Font != null)
+            if (value.Font != null)
             {
-                wr.WritePropertyName("gapWidth");
-                WriteGapDepth(wr, e.Font);
+                writer.WritePropertyName("gapWidth");
+                WriteGapDepth(writer, value.Font);
             }
-            if (e.SourceFormat != null)
+            if (value.SourceFormat != null)
             {
-                wr.WritePropertyName("splitType");
-                WriteSplitType(wr, e.SourceFormat);
+                writer.WritePropertyName("splitType");
+                WriteSplitType(writer, value.SourceFormat);
             }
-            if (e.Spec != null)
+            if (value.Spec != null)
             {
-                wr.WritePropertyName("splitPos");
-                WriteLayoutCoordinate(wr, e.Spec);
+                writer.WritePropertyName("splitPos");
+                WriteLayoutCoordinate(writer, value.Spec);
             }
-            if (e.Values != null)
+            if (value.Values != null)
             {
-                wr.WritePropertyName("custSplit");
-                WriteSecondPieData(wr, e.Values);
+                writer.WritePropertyName("custSplit");
+                WriteSecondPieData(writer, value.Values);
             }
-            if (e.Labels != null)
+            if (value.Labels != null)
             {
-                wr.WritePropertyName("secondPieSize");
-                WriteValueHolder(wr, e.Labels);
+                writer.WritePropertyName("secondPieSize");
+                WriteValueHolder(writer, value.Labels);
             }
-            if (e.Points != null)
+            if (value.Points != null)
             {
-                wr.WritePropertyName("serLines");
-                WriteChartTitleList(wr, e.Points);
+                writer.WritePropertyName("serLines");
+                WriteChartTitleList(writer, value.Points);
             }
-            if (e.Frame != null)
+            if (value.Frame != null)
             {
-                wr.WritePropertyName("extLst");
-                WriteExtensionList(wr, e.Frame);
+                writer.WritePropertyName("extLst");
+                WriteExtensionList(writer, value.Frame);
             }
 
-            wr.WriteEndObject();
+            writer.WriteEndObject();
         }
 
         /// <summary>
         /// Writes a pie-of-pie chart group: the pie-of-pie settings followed by varyColors, ser and
         /// dLbls.
         /// </summary>
-        private static void WriteOfPieChart(JsonWriter wr, Chart.DataAccessor e)
+        private static void WriteOfPieChart(JsonWriter writer, Chart.DataAccessor value)
         {
-            if (e == null)
+            if (value == null)
             {
-                wr.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            wr.WriteStartObject();
-            if (e.Source != null)
+            writer.WriteStartObject();
+            if (value.Source != null)
             {
-                wr.WritePropertyName("ofPieType");
-                WriteOfPieType(wr, e.Source);
+                writer.WritePropertyName("ofPieType");
+                WriteOfPieType(writer, value.Source);
             }
-            if (e.Font != null)
+            if (value.Font != null)
             {
-                wr.WritePropertyName("gapWidth");
-                WriteGapDepth(wr, e.Font);
+                writer.WritePropertyName("gapWidth");
+                WriteGapDepth(writer, value.Font);
             }
-            if (e.SourceFormat != null)
+            if (value.SourceFormat != null)
             {
-                wr.WritePropertyName("splitType");
-                WriteSplitType(wr, e.SourceFormat);
+                writer.WritePropertyName("splitType");
+                WriteSplitType(writer, value.SourceFormat);
             }
-            if (e.Spec != null)
+            if (value.Spec != null)
             {
-                wr.WritePropertyName("splitPos");
-                WriteLayoutCoordinate(wr, e.Spec);
+                writer.WritePropertyName("splitPos");
+                WriteLayoutCoordinate(writer, value.Spec);
             }
-            if (e.Values != null)
+            if (value.Values != null)
             {
-                wr.WritePropertyName("custSplit");
-                WriteSecondPieData(wr, e.Values);
+                writer.WritePropertyName("custSplit");
+                WriteSecondPieData(writer, value.Values);
             }
-            if (e.Labels != null)
+            if (value.Labels != null)
             {
-                wr.WritePropertyName("secondPieSize");
-                WriteValueHolder(wr, e.Labels);
+                writer.WritePropertyName("secondPieSize");
+                WriteValueHolder(writer, value.Labels);
             }
-            if (e.Points != null)
+            if (value.Points != null)
             {
-                wr.WritePropertyName("serLines");
-                WriteChartTitleList(wr, e.Points);
+                writer.WritePropertyName("serLines");
+                WriteChartTitleList(writer, value.Points);
             }
-            if (e.Frame != null)
+            if (value.Frame != null)
             {
-                wr.WritePropertyName("extLst");
-                WriteExtensionList(wr, e.Frame);
+                writer.WritePropertyName("extLst");
+                WriteExtensionList(writer, value.Frame);
             }
-            if (e.Anchor != null)
+            if (value.Anchor != null)
             {
-                wr.WritePropertyName("varyColors");
-                WriteValAttribute(wr, e.Anchor);
+                writer.WritePropertyName("varyColors");
+                WriteValAttribute(writer, value.Anchor);
             }
-            if (e.Items != null)
+            if (value.Items != null)
             {
-                wr.WritePropertyName("ser");
-                WriteChartLegendList(wr, e.Items);
+                writer.WritePropertyName("ser");
+                WriteChartLegendList(writer, value.Items);
             }
-            if (e.Layout != null)
+            if (value.Layout != null)
             {
-                wr.WritePropertyName("dLbls");
-                WriteDataLabels(wr, e.Layout);
+                writer.WritePropertyName("dLbls");
+                WriteDataLabels(writer, value.Layout);
             }
 
-            wr.WriteEndObject();
+            writer.WriteEndObject();
         }
 
         /// <summary>
         /// Writes the pie-of-pie type as a reverse-converted string under "val". An unset Value
         /// gives an empty object.
         /// </summary>
-        private static void WriteOfPieType(JsonWriter wr, Chart.SourceName e)
+        private static void WriteOfPieType(JsonWriter writer, Chart.SourceName value)
         {
-            if (e == null)
+            if (value == null)
             {
-                wr.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            wr.WriteStartObject();
-            if (e.Value != null)
+            writer.WriteStartObject();
+            if (value.Value != null)
             {
-                wr.WritePropertyName("val");
-                wr.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(e.Value));
+                writer.WritePropertyName("val");
+                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Value));
             }
 
-            wr.WriteEndObject();
+            writer.WriteEndObject();
         }
 
         /// <summary>
         /// Writes the split type as a reverse-converted string under "val". An unset Value gives an
         /// empty object.
         /// </summary>
-        private static void WriteSplitType(JsonWriter wr, Chart.SourceFormat e)
+        private static void WriteSplitType(JsonWriter writer, Chart.SourceFormat value)
         {
-            if (e == null)
+            if (value == null)
             {
-                wr.WriteNull();
+                writer.WriteNull();
                 return;
             }
 
-            wr.WriteStartObject();
-            if (e.Value != null)
+            writer.WriteStartObject();
+            if (value.Value != null)
             {
-                wr.WritePropertyName("val");
-                wr.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(e.Value));
+                writer.WritePropertyName("val");
+                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Value));
             }
 
-            wr.WriteEndObject();
+            writer.WriteEndObject();
         }
 
         #endregion
