@@ -11,16 +11,16 @@ namespace GrapeCity.Documents.Excel.AutoIo
 		/// first property or on EndObject. It returns on the EndObject of that object, or throws if
 		/// the stream ends first.
 		/// </summary>
-		private static void PopulateArcTo(JsonReader jo, MarkerData target, UnknownValueHandler handler)
+		private static void PopulateArcTo(JsonReader reader, MarkerData target, UnknownValueHandler handler)
 		{
 			// A do-while is used so the token already under the reader is handled before the first
 			// Read. The calling method has already advanced past StartObject.
 			do
 			{
-				switch (jo.TokenType)
+				switch (reader.TokenType)
 				{
 					case JsonToken.PropertyName:
-						string text = (string)jo.Value;
+						string text = (string)reader.Value;
 						// Property names are matched by exact, case-sensitive comparison, so "WR"
 						// is treated as an unknown property. If a name appears twice, the later
 						// value overwrites the earlier one.
@@ -29,15 +29,15 @@ namespace GrapeCity.Documents.Excel.AutoIo
 							// Every known property needs its value token. If the stream ends right
 							// after the name, the error reports truncation rather than returning a
 							// partly filled object.
-							if (!jo.Read())
+							if (!reader.Read())
 							{
 								throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 							}
 							// An explicit JSON null clears the field, so a null here can erase a
 							// value set earlier in the same object.
-							if (jo.TokenType != JsonToken.Null)
+							if (reader.TokenType != JsonToken.Null)
 							{
-								target.Symbol = DrawingJsonReader.ReadIntegerValue(jo, handler);
+								target.Symbol = DrawingJsonReader.ReadIntegerValue(reader, handler);
 							}
 							else
 							{
@@ -46,13 +46,13 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						}
 						else if (text == "hR")
 						{
-							if (!jo.Read())
+							if (!reader.Read())
 							{
 								throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 							}
-							if (jo.TokenType != JsonToken.Null)
+							if (reader.TokenType != JsonToken.Null)
 							{
-								target.Size = DrawingJsonReader.ReadIntegerValue(jo, handler);
+								target.Size = DrawingJsonReader.ReadIntegerValue(reader, handler);
 							}
 							else
 							{
@@ -61,13 +61,13 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						}
 						else if (text == "stAng")
 						{
-							if (!jo.Read())
+							if (!reader.Read())
 							{
 								throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 							}
-							if (jo.TokenType != JsonToken.Null)
+							if (reader.TokenType != JsonToken.Null)
 							{
-								target.FillColor = DrawingJsonReader.ReadIntegerValue(jo, handler);
+								target.FillColor = DrawingJsonReader.ReadIntegerValue(reader, handler);
 							}
 							else
 							{
@@ -76,13 +76,13 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						}
 						else if (text == "swAng")
 						{
-							if (!jo.Read())
+							if (!reader.Read())
 							{
 								throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 							}
-							if (jo.TokenType != JsonToken.Null)
+							if (reader.TokenType != JsonToken.Null)
 							{
-								target.BorderColor = DrawingJsonReader.ReadIntegerValue(jo, handler);
+								target.BorderColor = DrawingJsonReader.ReadIntegerValue(reader, handler);
 							}
 							else
 							{
@@ -94,7 +94,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 							// The skip call is expected to consume the whole unknown value,
 							// including any nested object or array. This keeps the next Read on a
 							// property name or on EndObject.
-							handler.SkipUnknownProperty("SjsCtPath2darcTo", text, jo);
+							handler.SkipUnknownProperty("SjsCtPath2darcTo", text, reader);
 						}
 						break;
 					case JsonToken.EndObject:
@@ -105,7 +105,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						throw handler.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
 				}
 			}
-			while (jo.Read());
+			while (reader.Read());
 		}
 
 		/// <summary>
@@ -113,20 +113,20 @@ namespace GrapeCity.Documents.Excel.AutoIo
 		/// value is handed to the handler and null is returned, so callers get null both for a
 		/// skipped value and for a missing object.
 		/// </summary>
-		private static LabelData ReadGeomRect(JsonReader jo, UnknownValueHandler handler)
+		private static LabelData ReadGeomRect(JsonReader reader, UnknownValueHandler handler)
 		{
 			// A reader that has not yet produced a token reports None. Advancing once lets this
 			// method be called either on a fresh reader or on one already positioned at the value.
-			bool atStart = jo.TokenType == JsonToken.None;
+			bool atStart = reader.TokenType == JsonToken.None;
 			if (atStart)
 			{
-				jo.Read();
+				reader.Read();
 			}
-			bool notObject = jo.TokenType != JsonToken.StartObject;
+			bool notObject = reader.TokenType != JsonToken.StartObject;
 			LabelData result;
 			if (notObject)
 			{
-				handler.SkipUnknownValue("SjsCtGeomRect", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, jo);
+				handler.SkipUnknownValue("SjsCtGeomRect", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, reader);
 				result = null;
 			}
 			else
@@ -134,22 +134,22 @@ namespace GrapeCity.Documents.Excel.AutoIo
 				LabelData instance = new LabelData();
 				// Records the depth of the StartObject token. After the matching EndObject the
 				// depth is the same again, and that is what the check after population relies on.
-				int depth = jo.Depth;
+				int depth = reader.Depth;
 				// Steps past StartObject onto the first property or EndObject. For an empty object
 				// "{}" this lands directly on EndObject, and the populate loop returns at once,
 				// leaving every field at its default.
-				bool truncated = !jo.Read();
+				bool truncated = !reader.Read();
 				if (truncated)
 				{
 					throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 				}
 				// Returns with the reader on this object's EndObject, not past it. The caller's
 				// own loop then advances beyond it.
-				DrawingJsonReader.PopulateGeomRect(jo, instance, handler);
+				DrawingJsonReader.PopulateGeomRect(reader, instance, handler);
 				// A different depth means the populate step stopped inside a nested value instead
 				// of on the closing brace. Continuing from there would misread every property that
 				// follows, so it fails instead.
-				bool depthChanged = jo.Depth != depth;
+				bool depthChanged = reader.Depth != depth;
 				if (depthChanged)
 				{
 					throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
@@ -163,23 +163,23 @@ namespace GrapeCity.Documents.Excel.AutoIo
 		/// Fills the four edges "l", "t", "r" and "b" as integers. The null and truncation rules
 		/// are the same as for the arc segment.
 		/// </summary>
-		private static void PopulateGeomRect(JsonReader jo, LabelData target, UnknownValueHandler handler)
+		private static void PopulateGeomRect(JsonReader reader, LabelData target, UnknownValueHandler handler)
 		{
 			do
 			{
-				switch (jo.TokenType)
+				switch (reader.TokenType)
 				{
 					case JsonToken.PropertyName:
-						string text = (string)jo.Value;
+						string text = (string)reader.Value;
 						if (text == "l")
 						{
-							if (!jo.Read())
+							if (!reader.Read())
 							{
 								throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 							}
-							if (jo.TokenType != JsonToken.Null)
+							if (reader.TokenType != JsonToken.Null)
 							{
-								target.Font = DrawingJsonReader.ReadIntegerValue(jo, handler);
+								target.Font = DrawingJsonReader.ReadIntegerValue(reader, handler);
 							}
 							else
 							{
@@ -188,13 +188,13 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						}
 						else if (text == "t")
 						{
-							if (!jo.Read())
+							if (!reader.Read())
 							{
 								throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 							}
-							if (jo.TokenType != JsonToken.Null)
+							if (reader.TokenType != JsonToken.Null)
 							{
-								target.Background = DrawingJsonReader.ReadIntegerValue(jo, handler);
+								target.Background = DrawingJsonReader.ReadIntegerValue(reader, handler);
 							}
 							else
 							{
@@ -203,13 +203,13 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						}
 						else if (text == "r")
 						{
-							if (!jo.Read())
+							if (!reader.Read())
 							{
 								throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 							}
-							if (jo.TokenType != JsonToken.Null)
+							if (reader.TokenType != JsonToken.Null)
 							{
-								target.Border = DrawingJsonReader.ReadIntegerValue(jo, handler);
+								target.Border = DrawingJsonReader.ReadIntegerValue(reader, handler);
 							}
 							else
 							{
@@ -218,13 +218,13 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						}
 						else if (text == "b")
 						{
-							if (!jo.Read())
+							if (!reader.Read())
 							{
 								throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 							}
-							if (jo.TokenType != JsonToken.Null)
+							if (reader.TokenType != JsonToken.Null)
 							{
-								target.Padding = DrawingJsonReader.ReadIntegerValue(jo, handler);
+								target.Padding = DrawingJsonReader.ReadIntegerValue(reader, handler);
 							}
 							else
 							{
@@ -233,7 +233,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						}
 						else
 						{
-							handler.SkipUnknownProperty("SjsCtGeomRect", text, jo);
+							handler.SkipUnknownProperty("SjsCtGeomRect", text, reader);
 						}
 						break;
 					case JsonToken.EndObject:
@@ -242,38 +242,38 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						throw handler.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
 				}
 			}
-			while (jo.Read());
+			while (reader.Read());
 		}
 
 		/// <summary>
 		/// Reads an object whose only known property, "cxn", holds the nested connection-site data.
 		/// The wrapper and empty-input rules are the same as for ReadGeomRect.
 		/// </summary>
-		private static DataLabelList ReadConnectionSiteList(JsonReader jo, UnknownValueHandler handler)
+		private static DataLabelList ReadConnectionSiteList(JsonReader reader, UnknownValueHandler handler)
 		{
-			bool atStart = jo.TokenType == JsonToken.None;
+			bool atStart = reader.TokenType == JsonToken.None;
 			if (atStart)
 			{
-				jo.Read();
+				reader.Read();
 			}
-			bool notObject = jo.TokenType != JsonToken.StartObject;
+			bool notObject = reader.TokenType != JsonToken.StartObject;
 			DataLabelList result;
 			if (notObject)
 			{
-				handler.SkipUnknownValue("SjsCtConnectionSiteList", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, jo);
+				handler.SkipUnknownValue("SjsCtConnectionSiteList", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, reader);
 				result = null;
 			}
 			else
 			{
 				DataLabelList instance = new DataLabelList();
-				int depth = jo.Depth;
-				bool truncated = !jo.Read();
+				int depth = reader.Depth;
+				bool truncated = !reader.Read();
 				if (truncated)
 				{
 					throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 				}
-				DrawingJsonReader.PopulateConnectionSiteList(jo, instance, handler);
-				bool depthChanged = jo.Depth != depth;
+				DrawingJsonReader.PopulateConnectionSiteList(reader, instance, handler);
+				bool depthChanged = reader.Depth != depth;
 				if (depthChanged)
 				{
 					throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
@@ -287,23 +287,23 @@ namespace GrapeCity.Documents.Excel.AutoIo
 		/// Reads only "cxn". A null value clears Labels, and the non-null value is delegated to a
 		/// nested reader that must leave the reader on that value's final token.
 		/// </summary>
-		private static void PopulateConnectionSiteList(JsonReader jo, DataLabelList target, UnknownValueHandler handler)
+		private static void PopulateConnectionSiteList(JsonReader reader, DataLabelList target, UnknownValueHandler handler)
 		{
 			do
 			{
-				switch (jo.TokenType)
+				switch (reader.TokenType)
 				{
 					case JsonToken.PropertyName:
-						string text = (string)jo.Value;
+						string text = (string)reader.Value;
 						if (text == "cxn")
 						{
-							if (!jo.Read())
+							if (!reader.Read())
 							{
 								throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 							}
-							if (jo.TokenType != JsonToken.Null)
+							if (reader.TokenType != JsonToken.Null)
 							{
-								target.Labels = DrawingJsonReader.ReadConnectionSiteList2(jo, handler);
+								target.Labels = DrawingJsonReader.ReadConnectionSiteList2(reader, handler);
 							}
 							else
 							{
@@ -312,7 +312,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						}
 						else
 						{
-							handler.SkipUnknownProperty("SjsCtConnectionSiteList", text, jo);
+							handler.SkipUnknownProperty("SjsCtConnectionSiteList", text, reader);
 						}
 						break;
 					case JsonToken.EndObject:
@@ -321,37 +321,37 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						throw handler.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
 				}
 			}
-			while (jo.Read());
+			while (reader.Read());
 		}
 
 		/// <summary>
 		/// Reads one connection site object: an integer "ang" and a nested "pos" point.
 		/// </summary>
-		private static DataLabel ReadConnectionSite(JsonReader jo, UnknownValueHandler handler)
+		private static DataLabel ReadConnectionSite(JsonReader reader, UnknownValueHandler handler)
 		{
-			bool atStart = jo.TokenType == JsonToken.None;
+			bool atStart = reader.TokenType == JsonToken.None;
 			if (atStart)
 			{
-				jo.Read();
+				reader.Read();
 			}
-			bool notObject = jo.TokenType != JsonToken.StartObject;
+			bool notObject = reader.TokenType != JsonToken.StartObject;
 			DataLabel result;
 			if (notObject)
 			{
-				handler.SkipUnknownValue("SjsCtConnectionSite", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, jo);
+				handler.SkipUnknownValue("SjsCtConnectionSite", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, reader);
 				result = null;
 			}
 			else
 			{
 				DataLabel instance = new DataLabel();
-				int depth = jo.Depth;
-				bool truncated = !jo.Read();
+				int depth = reader.Depth;
+				bool truncated = !reader.Read();
 				if (truncated)
 				{
 					throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 				}
-				DrawingJsonReader.PopulateConnectionSite(jo, instance, handler);
-				bool depthChanged = jo.Depth != depth;
+				DrawingJsonReader.PopulateConnectionSite(reader, instance, handler);
+				bool depthChanged = reader.Depth != depth;
 				if (depthChanged)
 				{
 					throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
@@ -361,23 +361,23 @@ namespace GrapeCity.Documents.Excel.AutoIo
 			return result;
 		}
 
-		private static void PopulateConnectionSite(JsonReader jo, DataLabel target, UnknownValueHandler handler)
+		private static void PopulateConnectionSite(JsonReader reader, DataLabel target, UnknownValueHandler handler)
 		{
 			do
 			{
-				switch (jo.TokenType)
+				switch (reader.TokenType)
 				{
 					case JsonToken.PropertyName:
-						string text = (string)jo.Value;
+						string text = (string)reader.Value;
 						if (text == "ang")
 						{
-							if (!jo.Read())
+							if (!reader.Read())
 							{
 								throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 							}
-							if (jo.TokenType != JsonToken.Null)
+							if (reader.TokenType != JsonToken.Null)
 							{
-								target.Text = DrawingJsonReader.ReadIntegerValue(jo, handler);
+								target.Text = DrawingJsonReader.ReadIntegerValue(reader, handler);
 							}
 							else
 							{
@@ -386,15 +386,15 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						}
 						else if (text == "pos")
 						{
-							if (!jo.Read())
+							if (!reader.Read())
 							{
 								throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 							}
-							if (jo.TokenType != JsonToken.Null)
+							if (reader.TokenType != JsonToken.Null)
 							{
 								// The nested point reader consumes the whole "pos" object, so the
 								// next Read in this loop moves to the following property.
-								target.Point = DrawingJsonReader.ReadAdjustPoint2d(jo, handler);
+								target.Point = DrawingJsonReader.ReadAdjustPoint2d(reader, handler);
 							}
 							else
 							{
@@ -403,7 +403,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						}
 						else
 						{
-							handler.SkipUnknownProperty("SjsCtConnectionSite", text, jo);
+							handler.SkipUnknownProperty("SjsCtConnectionSite", text, reader);
 						}
 						break;
 					case JsonToken.EndObject:
@@ -412,38 +412,38 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						throw handler.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
 				}
 			}
-			while (jo.Read());
+			while (reader.Read());
 		}
 
 		/// <summary>
 		/// Reads a wrapper object whose single known property is "ahXY". It uses the same shape as
 		/// the list reader's XY branch.
 		/// </summary>
-		private static ShadowHolder2 ReadAhXyHolder(JsonReader jo, UnknownValueHandler handler)
+		private static ShadowHolder2 ReadAhXyHolder(JsonReader reader, UnknownValueHandler handler)
 		{
-			bool atStart = jo.TokenType == JsonToken.None;
+			bool atStart = reader.TokenType == JsonToken.None;
 			if (atStart)
 			{
-				jo.Read();
+				reader.Read();
 			}
-			bool notObject = jo.TokenType != JsonToken.StartObject;
+			bool notObject = reader.TokenType != JsonToken.StartObject;
 			ShadowHolder2 result;
 			if (notObject)
 			{
-				handler.SkipUnknownValue("SjsJsonAnonymousType677", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, jo);
+				handler.SkipUnknownValue("SjsJsonAnonymousType677", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, reader);
 				result = null;
 			}
 			else
 			{
 				ShadowHolder2 instance = new ShadowHolder2();
-				int depth = jo.Depth;
-				bool truncated = !jo.Read();
+				int depth = reader.Depth;
+				bool truncated = !reader.Read();
 				if (truncated)
 				{
 					throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 				}
-				DrawingJsonReader.PopulateAhXyHolder(jo, instance, handler);
-				bool depthChanged = jo.Depth != depth;
+				DrawingJsonReader.PopulateAhXyHolder(reader, instance, handler);
+				bool depthChanged = reader.Depth != depth;
 				if (depthChanged)
 				{
 					throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
@@ -453,24 +453,24 @@ namespace GrapeCity.Documents.Excel.AutoIo
 			return result;
 		}
 
-		private static void PopulateAhXyHolder(JsonReader jo, ShadowHolder2 target, UnknownValueHandler handler)
+		private static void PopulateAhXyHolder(JsonReader reader, ShadowHolder2 target, UnknownValueHandler handler)
 		{
 			do
 			{
-				switch (jo.TokenType)
+				switch (reader.TokenType)
 				{
 					case JsonToken.PropertyName:
-						string text = (string)jo.Value;
+						string text = (string)reader.Value;
 						bool isAhXy = text == "ahXY";
 						if (isAhXy)
 						{
-							if (!jo.Read())
+							if (!reader.Read())
 							{
 								throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 							}
-							if (jo.TokenType != JsonToken.Null)
+							if (reader.TokenType != JsonToken.Null)
 							{
-								target.Shadow = DrawingJsonReader.ReadXyAdjustHandle(jo, handler);
+								target.Shadow = DrawingJsonReader.ReadXyAdjustHandle(reader, handler);
 							}
 							else
 							{
@@ -479,7 +479,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						}
 						else
 						{
-							handler.SkipUnknownProperty("SjsJsonAnonymousType677", text, jo);
+							handler.SkipUnknownProperty("SjsJsonAnonymousType677", text, reader);
 						}
 						break;
 					case JsonToken.EndObject:
@@ -488,37 +488,37 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						throw handler.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
 				}
 			}
-			while (jo.Read());
+			while (reader.Read());
 		}
 
 		/// <summary>
 		/// Reads a wrapper object whose single known property is "ahPolar".
 		/// </summary>
-		private static GlowHolder ReadAhPolarHolder(JsonReader jo, UnknownValueHandler handler)
+		private static GlowHolder ReadAhPolarHolder(JsonReader reader, UnknownValueHandler handler)
 		{
-			bool atStart = jo.TokenType == JsonToken.None;
+			bool atStart = reader.TokenType == JsonToken.None;
 			if (atStart)
 			{
-				jo.Read();
+				reader.Read();
 			}
-			bool notObject = jo.TokenType != JsonToken.StartObject;
+			bool notObject = reader.TokenType != JsonToken.StartObject;
 			GlowHolder result;
 			if (notObject)
 			{
-				handler.SkipUnknownValue("SjsJsonAnonymousType679", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, jo);
+				handler.SkipUnknownValue("SjsJsonAnonymousType679", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, reader);
 				result = null;
 			}
 			else
 			{
 				GlowHolder instance = new GlowHolder();
-				int depth = jo.Depth;
-				bool truncated = !jo.Read();
+				int depth = reader.Depth;
+				bool truncated = !reader.Read();
 				if (truncated)
 				{
 					throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 				}
-				DrawingJsonReader.PopulateAhPolarHolder(jo, instance, handler);
-				bool depthChanged = jo.Depth != depth;
+				DrawingJsonReader.PopulateAhPolarHolder(reader, instance, handler);
+				bool depthChanged = reader.Depth != depth;
 				if (depthChanged)
 				{
 					throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
@@ -528,24 +528,24 @@ namespace GrapeCity.Documents.Excel.AutoIo
 			return result;
 		}
 
-		private static void PopulateAhPolarHolder(JsonReader jo, GlowHolder target, UnknownValueHandler handler)
+		private static void PopulateAhPolarHolder(JsonReader reader, GlowHolder target, UnknownValueHandler handler)
 		{
 			do
 			{
-				switch (jo.TokenType)
+				switch (reader.TokenType)
 				{
 					case JsonToken.PropertyName:
-						string text = (string)jo.Value;
+						string text = (string)reader.Value;
 						bool isAhPolar = text == "ahPolar";
 						if (isAhPolar)
 						{
-							if (!jo.Read())
+							if (!reader.Read())
 							{
 								throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 							}
-							if (jo.TokenType != JsonToken.Null)
+							if (reader.TokenType != JsonToken.Null)
 							{
-								target.Glow = DrawingJsonReader.ReadPolarAdjustHandle(jo, handler);
+								target.Glow = DrawingJsonReader.ReadPolarAdjustHandle(reader, handler);
 							}
 							else
 							{
@@ -554,7 +554,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						}
 						else
 						{
-							handler.SkipUnknownProperty("SjsJsonAnonymousType679", text, jo);
+							handler.SkipUnknownProperty("SjsJsonAnonymousType679", text, reader);
 						}
 						break;
 					case JsonToken.EndObject:
@@ -563,34 +563,34 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						throw handler.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
 				}
 			}
-			while (jo.Read());
+			while (reader.Read());
 		}
 
-		private static EffectWrapper ReadAdjustHandleList(JsonReader jo, UnknownValueHandler handler)
+		private static EffectWrapper ReadAdjustHandleList(JsonReader reader, UnknownValueHandler handler)
 		{
-			bool atStart = jo.TokenType == JsonToken.None;
+			bool atStart = reader.TokenType == JsonToken.None;
 			if (atStart)
 			{
-				jo.Read();
+				reader.Read();
 			}
-			bool notObject = jo.TokenType != JsonToken.StartObject;
+			bool notObject = reader.TokenType != JsonToken.StartObject;
 			EffectWrapper result;
 			if (notObject)
 			{
-				handler.SkipUnknownValue("SjsCtAdjustHandleList", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, jo);
+				handler.SkipUnknownValue("SjsCtAdjustHandleList", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, reader);
 				result = null;
 			}
 			else
 			{
 				EffectWrapper instance = new EffectWrapper();
-				int depth = jo.Depth;
-				bool truncated = !jo.Read();
+				int depth = reader.Depth;
+				bool truncated = !reader.Read();
 				if (truncated)
 				{
 					throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 				}
-				DrawingJsonReader.PopulateAdjustHandleList(jo, instance, handler);
-				bool depthChanged = jo.Depth != depth;
+				DrawingJsonReader.PopulateAdjustHandleList(reader, instance, handler);
+				bool depthChanged = reader.Depth != depth;
 				if (depthChanged)
 				{
 					throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
@@ -604,23 +604,23 @@ namespace GrapeCity.Documents.Excel.AutoIo
 		/// Both handle kinds write to a single field each. If several "ahXY" entries appear in one
 		/// object, only the last one is kept.
 		/// </summary>
-		private static void PopulateAdjustHandleList(JsonReader jo, EffectWrapper target, UnknownValueHandler handler)
+		private static void PopulateAdjustHandleList(JsonReader reader, EffectWrapper target, UnknownValueHandler handler)
 		{
 			do
 			{
-				switch (jo.TokenType)
+				switch (reader.TokenType)
 				{
 					case JsonToken.PropertyName:
-						string text = (string)jo.Value;
+						string text = (string)reader.Value;
 						if (text == "ahXY")
 						{
-							if (!jo.Read())
+							if (!reader.Read())
 							{
 								throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 							}
-							if (jo.TokenType != JsonToken.Null)
+							if (reader.TokenType != JsonToken.Null)
 							{
-								target.Shadow = DrawingJsonReader.ReadXyAdjustHandle(jo, handler);
+								target.Shadow = DrawingJsonReader.ReadXyAdjustHandle(reader, handler);
 							}
 							else
 							{
@@ -629,13 +629,13 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						}
 						else if (text == "ahPolar")
 						{
-							if (!jo.Read())
+							if (!reader.Read())
 							{
 								throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 							}
-							if (jo.TokenType != JsonToken.Null)
+							if (reader.TokenType != JsonToken.Null)
 							{
-								target.Glow = DrawingJsonReader.ReadPolarAdjustHandle(jo, handler);
+								target.Glow = DrawingJsonReader.ReadPolarAdjustHandle(reader, handler);
 							}
 							else
 							{
@@ -644,7 +644,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						}
 						else
 						{
-							handler.SkipUnknownProperty("SjsCtAdjustHandleList", text, jo);
+							handler.SkipUnknownProperty("SjsCtAdjustHandleList", text, reader);
 						}
 						break;
 					case JsonToken.EndObject:
@@ -653,38 +653,38 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						throw handler.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
 				}
 			}
-			while (jo.Read());
+			while (reader.Read());
 		}
 
 		/// <summary>
 		/// Reads a polar handle. It holds two guide references as strings, four integer limits and
 		/// a position.
 		/// </summary>
-		private static GlowData ReadPolarAdjustHandle(JsonReader jo, UnknownValueHandler handler)
+		private static GlowData ReadPolarAdjustHandle(JsonReader reader, UnknownValueHandler handler)
 		{
-			bool atStart = jo.TokenType == JsonToken.None;
+			bool atStart = reader.TokenType == JsonToken.None;
 			if (atStart)
 			{
-				jo.Read();
+				reader.Read();
 			}
-			bool notObject = jo.TokenType != JsonToken.StartObject;
+			bool notObject = reader.TokenType != JsonToken.StartObject;
 			GlowData result;
 			if (notObject)
 			{
-				handler.SkipUnknownValue("SjsCtPolarAdjustHandle", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, jo);
+				handler.SkipUnknownValue("SjsCtPolarAdjustHandle", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, reader);
 				result = null;
 			}
 			else
 			{
 				GlowData instance = new GlowData();
-				int depth = jo.Depth;
-				bool truncated = !jo.Read();
+				int depth = reader.Depth;
+				bool truncated = !reader.Read();
 				if (truncated)
 				{
 					throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 				}
-				DrawingJsonReader.PopulatePolarAdjustHandle(jo, instance, handler);
-				bool depthChanged = jo.Depth != depth;
+				DrawingJsonReader.PopulatePolarAdjustHandle(reader, instance, handler);
+				bool depthChanged = reader.Depth != depth;
 				if (depthChanged)
 				{
 					throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
@@ -694,48 +694,48 @@ namespace GrapeCity.Documents.Excel.AutoIo
 			return result;
 		}
 
-		private static void PopulatePolarAdjustHandle(JsonReader jo, GlowData target, UnknownValueHandler handler)
+		private static void PopulatePolarAdjustHandle(JsonReader reader, GlowData target, UnknownValueHandler handler)
 		{
 			do
 			{
-				switch (jo.TokenType)
+				switch (reader.TokenType)
 				{
 					case JsonToken.PropertyName:
-						string text = (string)jo.Value;
+						string text = (string)reader.Value;
 						if (text == "gdRefR")
 						{
-							if (!jo.Read())
+							if (!reader.Read())
 							{
 								throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 							}
 							// String properties check for null first and then for a container. An
 							// object or array cannot be turned into a string, so it is skipped
 							// through the handler and the field is left unchanged.
-							if (jo.TokenType == JsonToken.Null)
+							if (reader.TokenType == JsonToken.Null)
 							{
 								target.Name = null;
 							}
-							else if (jo.TokenType == JsonToken.StartObject || jo.TokenType == JsonToken.StartArray)
+							else if (reader.TokenType == JsonToken.StartObject || reader.TokenType == JsonToken.StartArray)
 							{
-								handler.SkipUnknownValue("SjsCtPolarAdjustHandle", text, jo);
+								handler.SkipUnknownValue("SjsCtPolarAdjustHandle", text, reader);
 							}
 							else
 							{
 								// Scalar tokens of any kind, such as numbers or booleans, are
 								// turned into text with the invariant Convert.ToString and then
 								// passed through the XML entity converter before they are stored.
-								target.Name = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(jo.Value));
+								target.Name = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(reader.Value));
 							}
 						}
 						else if (text == "minR")
 						{
-							if (!jo.Read())
+							if (!reader.Read())
 							{
 								throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 							}
-							if (jo.TokenType != JsonToken.Null)
+							if (reader.TokenType != JsonToken.Null)
 							{
-								target.Color = DrawingJsonReader.ReadIntegerValue(jo, handler);
+								target.Color = DrawingJsonReader.ReadIntegerValue(reader, handler);
 							}
 							else
 							{
@@ -744,13 +744,13 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						}
 						else if (text == "maxR")
 						{
-							if (!jo.Read())
+							if (!reader.Read())
 							{
 								throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 							}
-							if (jo.TokenType != JsonToken.Null)
+							if (reader.TokenType != JsonToken.Null)
 							{
-								target.Size = DrawingJsonReader.ReadIntegerValue(jo, handler);
+								target.Size = DrawingJsonReader.ReadIntegerValue(reader, handler);
 							}
 							else
 							{
@@ -759,32 +759,32 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						}
 						else if (text == "gdRefAng")
 						{
-							if (!jo.Read())
+							if (!reader.Read())
 							{
 								throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 							}
-							if (jo.TokenType == JsonToken.Null)
+							if (reader.TokenType == JsonToken.Null)
 							{
 								target.Style = null;
 							}
-							else if (jo.TokenType == JsonToken.StartObject || jo.TokenType == JsonToken.StartArray)
+							else if (reader.TokenType == JsonToken.StartObject || reader.TokenType == JsonToken.StartArray)
 							{
-								handler.SkipUnknownValue("SjsCtPolarAdjustHandle", text, jo);
+								handler.SkipUnknownValue("SjsCtPolarAdjustHandle", text, reader);
 							}
 							else
 							{
-								target.Style = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(jo.Value));
+								target.Style = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(reader.Value));
 							}
 						}
 						else if (text == "minAng")
 						{
-							if (!jo.Read())
+							if (!reader.Read())
 							{
 								throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 							}
-							if (jo.TokenType != JsonToken.Null)
+							if (reader.TokenType != JsonToken.Null)
 							{
-								target.Fill = DrawingJsonReader.ReadIntegerValue(jo, handler);
+								target.Fill = DrawingJsonReader.ReadIntegerValue(reader, handler);
 							}
 							else
 							{
@@ -793,13 +793,13 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						}
 						else if (text == "maxAng")
 						{
-							if (!jo.Read())
+							if (!reader.Read())
 							{
 								throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 							}
-							if (jo.TokenType != JsonToken.Null)
+							if (reader.TokenType != JsonToken.Null)
 							{
-								target.Opacity = DrawingJsonReader.ReadIntegerValue(jo, handler);
+								target.Opacity = DrawingJsonReader.ReadIntegerValue(reader, handler);
 							}
 							else
 							{
@@ -808,13 +808,13 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						}
 						else if (text == "pos")
 						{
-							if (!jo.Read())
+							if (!reader.Read())
 							{
 								throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 							}
-							if (jo.TokenType != JsonToken.Null)
+							if (reader.TokenType != JsonToken.Null)
 							{
-								target.Anchor = DrawingJsonReader.ReadAdjustPoint2d(jo, handler);
+								target.Anchor = DrawingJsonReader.ReadAdjustPoint2d(reader, handler);
 							}
 							else
 							{
@@ -823,7 +823,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						}
 						else
 						{
-							handler.SkipUnknownProperty("SjsCtPolarAdjustHandle", text, jo);
+							handler.SkipUnknownProperty("SjsCtPolarAdjustHandle", text, reader);
 						}
 						break;
 					case JsonToken.EndObject:
@@ -832,38 +832,38 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						throw handler.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
 				}
 			}
-			while (jo.Read());
+			while (reader.Read());
 		}
 
 		/// <summary>
 		/// Reads an XY handle. This is the same layout as the polar handle, with X and Y in place
 		/// of radius and angle, and it fills the same kinds of fields.
 		/// </summary>
-		private static ShadowData ReadXyAdjustHandle(JsonReader jo, UnknownValueHandler handler)
+		private static ShadowData ReadXyAdjustHandle(JsonReader reader, UnknownValueHandler handler)
 		{
-			bool atStart = jo.TokenType == JsonToken.None;
+			bool atStart = reader.TokenType == JsonToken.None;
 			if (atStart)
 			{
-				jo.Read();
+				reader.Read();
 			}
-			bool notObject = jo.TokenType != JsonToken.StartObject;
+			bool notObject = reader.TokenType != JsonToken.StartObject;
 			ShadowData result;
 			if (notObject)
 			{
-				handler.SkipUnknownValue("SjsCtXyadjustHandle", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, jo);
+				handler.SkipUnknownValue("SjsCtXyadjustHandle", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, reader);
 				result = null;
 			}
 			else
 			{
 				ShadowData instance = new ShadowData();
-				int depth = jo.Depth;
-				bool truncated = !jo.Read();
+				int depth = reader.Depth;
+				bool truncated = !reader.Read();
 				if (truncated)
 				{
 					throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 				}
-				DrawingJsonReader.PopulateXyAdjustHandle(jo, instance, handler);
-				bool depthChanged = jo.Depth != depth;
+				DrawingJsonReader.PopulateXyAdjustHandle(reader, instance, handler);
+				bool depthChanged = reader.Depth != depth;
 				if (depthChanged)
 				{
 					throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
@@ -873,42 +873,42 @@ namespace GrapeCity.Documents.Excel.AutoIo
 			return result;
 		}
 
-		private static void PopulateXyAdjustHandle(JsonReader jo, ShadowData target, UnknownValueHandler handler)
+		private static void PopulateXyAdjustHandle(JsonReader reader, ShadowData target, UnknownValueHandler handler)
 		{
 			do
 			{
-				switch (jo.TokenType)
+				switch (reader.TokenType)
 				{
 					case JsonToken.PropertyName:
-						string text = (string)jo.Value;
+						string text = (string)reader.Value;
 						if (text == "gdRefX")
 						{
-							if (!jo.Read())
+							if (!reader.Read())
 							{
 								throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 							}
-							if (jo.TokenType == JsonToken.Null)
+							if (reader.TokenType == JsonToken.Null)
 							{
 								target.Name = null;
 							}
-							else if (jo.TokenType == JsonToken.StartObject || jo.TokenType == JsonToken.StartArray)
+							else if (reader.TokenType == JsonToken.StartObject || reader.TokenType == JsonToken.StartArray)
 							{
-								handler.SkipUnknownValue("SjsCtXyadjustHandle", text, jo);
+								handler.SkipUnknownValue("SjsCtXyadjustHandle", text, reader);
 							}
 							else
 							{
-								target.Name = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(jo.Value));
+								target.Name = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(reader.Value));
 							}
 						}
 						else if (text == "minX")
 						{
-							if (!jo.Read())
+							if (!reader.Read())
 							{
 								throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 							}
-							if (jo.TokenType != JsonToken.Null)
+							if (reader.TokenType != JsonToken.Null)
 							{
-								target.Color = DrawingJsonReader.ReadIntegerValue(jo, handler);
+								target.Color = DrawingJsonReader.ReadIntegerValue(reader, handler);
 							}
 							else
 							{
@@ -917,13 +917,13 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						}
 						else if (text == "maxX")
 						{
-							if (!jo.Read())
+							if (!reader.Read())
 							{
 								throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 							}
-							if (jo.TokenType != JsonToken.Null)
+							if (reader.TokenType != JsonToken.Null)
 							{
-								target.Size = DrawingJsonReader.ReadIntegerValue(jo, handler);
+								target.Size = DrawingJsonReader.ReadIntegerValue(reader, handler);
 							}
 							else
 							{
@@ -932,32 +932,32 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						}
 						else if (text == "gdRefY")
 						{
-							if (!jo.Read())
+							if (!reader.Read())
 							{
 								throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 							}
-							if (jo.TokenType == JsonToken.Null)
+							if (reader.TokenType == JsonToken.Null)
 							{
 								target.Style = null;
 							}
-							else if (jo.TokenType == JsonToken.StartObject || jo.TokenType == JsonToken.StartArray)
+							else if (reader.TokenType == JsonToken.StartObject || reader.TokenType == JsonToken.StartArray)
 							{
-								handler.SkipUnknownValue("SjsCtXyadjustHandle", text, jo);
+								handler.SkipUnknownValue("SjsCtXyadjustHandle", text, reader);
 							}
 							else
 							{
-								target.Style = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(jo.Value));
+								target.Style = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(reader.Value));
 							}
 						}
 						else if (text == "minY")
 						{
-							if (!jo.Read())
+							if (!reader.Read())
 							{
 								throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 							}
-							if (jo.TokenType != JsonToken.Null)
+							if (reader.TokenType != JsonToken.Null)
 							{
-								target.Fill = DrawingJsonReader.ReadIntegerValue(jo, handler);
+								target.Fill = DrawingJsonReader.ReadIntegerValue(reader, handler);
 							}
 							else
 							{
@@ -966,13 +966,13 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						}
 						else if (text == "maxY")
 						{
-							if (!jo.Read())
+							if (!reader.Read())
 							{
 								throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 							}
-							if (jo.TokenType != JsonToken.Null)
+							if (reader.TokenType != JsonToken.Null)
 							{
-								target.Opacity = DrawingJsonReader.ReadIntegerValue(jo, handler);
+								target.Opacity = DrawingJsonReader.ReadIntegerValue(reader, handler);
 							}
 							else
 							{
@@ -981,13 +981,13 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						}
 						else if (text == "pos")
 						{
-							if (!jo.Read())
+							if (!reader.Read())
 							{
 								throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 							}
-							if (jo.TokenType != JsonToken.Null)
+							if (reader.TokenType != JsonToken.Null)
 							{
-								target.Anchor = DrawingJsonReader.ReadAdjustPoint2d(jo, handler);
+								target.Anchor = DrawingJsonReader.ReadAdjustPoint2d(reader, handler);
 							}
 							else
 							{
@@ -996,7 +996,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						}
 						else
 						{
-							handler.SkipUnknownProperty("SjsCtXyadjustHandle", text, jo);
+							handler.SkipUnknownProperty("SjsCtXyadjustHandle", text, reader);
 						}
 						break;
 					case JsonToken.EndObject:
@@ -1005,37 +1005,37 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						throw handler.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
 				}
 			}
-			while (jo.Read());
+			while (reader.Read());
 		}
 
 		/// <summary>
 		/// Reads a wrapper whose single "blend" string is stored in Value.
 		/// </summary>
-		private static AltText ReadBlendHolder(JsonReader jo, UnknownValueHandler handler)
+		private static AltText ReadBlendHolder(JsonReader reader, UnknownValueHandler handler)
 		{
-			bool atStart = jo.TokenType == JsonToken.None;
+			bool atStart = reader.TokenType == JsonToken.None;
 			if (atStart)
 			{
-				jo.Read();
+				reader.Read();
 			}
-			bool notObject = jo.TokenType != JsonToken.StartObject;
+			bool notObject = reader.TokenType != JsonToken.StartObject;
 			AltText result;
 			if (notObject)
 			{
-				handler.SkipUnknownValue("SjsJsonAnonymousType573", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, jo);
+				handler.SkipUnknownValue("SjsJsonAnonymousType573", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, reader);
 				result = null;
 			}
 			else
 			{
 				AltText instance = new AltText();
-				int depth = jo.Depth;
-				bool truncated = !jo.Read();
+				int depth = reader.Depth;
+				bool truncated = !reader.Read();
 				if (truncated)
 				{
 					throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 				}
-				DrawingJsonReader.PopulateBlendHolder(jo, instance, handler);
-				bool depthChanged = jo.Depth != depth;
+				DrawingJsonReader.PopulateBlendHolder(reader, instance, handler);
+				bool depthChanged = reader.Depth != depth;
 				if (depthChanged)
 				{
 					throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
@@ -1045,37 +1045,37 @@ namespace GrapeCity.Documents.Excel.AutoIo
 			return result;
 		}
 
-		private static void PopulateBlendHolder(JsonReader jo, AltText target, UnknownValueHandler handler)
+		private static void PopulateBlendHolder(JsonReader reader, AltText target, UnknownValueHandler handler)
 		{
 			do
 			{
-				switch (jo.TokenType)
+				switch (reader.TokenType)
 				{
 					case JsonToken.PropertyName:
-						string text = (string)jo.Value;
+						string text = (string)reader.Value;
 						bool isBlend = text == "blend";
 						if (isBlend)
 						{
-							if (!jo.Read())
+							if (!reader.Read())
 							{
 								throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 							}
-							if (jo.TokenType == JsonToken.Null)
+							if (reader.TokenType == JsonToken.Null)
 							{
 								target.Value = null;
 							}
-							else if (jo.TokenType == JsonToken.StartObject || jo.TokenType == JsonToken.StartArray)
+							else if (reader.TokenType == JsonToken.StartObject || reader.TokenType == JsonToken.StartArray)
 							{
-								handler.SkipUnknownValue("SjsJsonAnonymousType573", text, jo);
+								handler.SkipUnknownValue("SjsJsonAnonymousType573", text, reader);
 							}
 							else
 							{
-								target.Value = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(jo.Value));
+								target.Value = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(reader.Value));
 							}
 						}
 						else
 						{
-							handler.SkipUnknownProperty("SjsJsonAnonymousType573", text, jo);
+							handler.SkipUnknownProperty("SjsJsonAnonymousType573", text, reader);
 						}
 						break;
 					case JsonToken.EndObject:
@@ -1084,38 +1084,38 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						throw handler.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
 				}
 			}
-			while (jo.Read());
+			while (reader.Read());
 		}
 
 		/// <summary>
 		/// Reads an RGB colour. The "r", "g" and "b" properties are percentage values, not
 		/// integers.
 		/// </summary>
-		private static ShapeAnchorSet ReadRgbColor(JsonReader jo, UnknownValueHandler handler)
+		private static ShapeAnchorSet ReadRgbColor(JsonReader reader, UnknownValueHandler handler)
 		{
-			bool atStart = jo.TokenType == JsonToken.None;
+			bool atStart = reader.TokenType == JsonToken.None;
 			if (atStart)
 			{
-				jo.Read();
+				reader.Read();
 			}
-			bool notObject = jo.TokenType != JsonToken.StartObject;
+			bool notObject = reader.TokenType != JsonToken.StartObject;
 			ShapeAnchorSet result;
 			if (notObject)
 			{
-				handler.SkipUnknownValue("SjsJsonAnonymousType719", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, jo);
+				handler.SkipUnknownValue("SjsJsonAnonymousType719", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, reader);
 				result = null;
 			}
 			else
 			{
 				ShapeAnchorSet instance = new ShapeAnchorSet();
-				int depth = jo.Depth;
-				bool truncated = !jo.Read();
+				int depth = reader.Depth;
+				bool truncated = !reader.Read();
 				if (truncated)
 				{
 					throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 				}
-				DrawingJsonReader.PopulateRgbColor(jo, instance, handler);
-				bool depthChanged = jo.Depth != depth;
+				DrawingJsonReader.PopulateRgbColor(reader, instance, handler);
+				bool depthChanged = reader.Depth != depth;
 				if (depthChanged)
 				{
 					throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
@@ -1125,23 +1125,23 @@ namespace GrapeCity.Documents.Excel.AutoIo
 			return result;
 		}
 
-		private static void PopulateRgbColor(JsonReader jo, ShapeAnchorSet target, UnknownValueHandler handler)
+		private static void PopulateRgbColor(JsonReader reader, ShapeAnchorSet target, UnknownValueHandler handler)
 		{
 			do
 			{
-				switch (jo.TokenType)
+				switch (reader.TokenType)
 				{
 					case JsonToken.PropertyName:
-						string text = (string)jo.Value;
+						string text = (string)reader.Value;
 						if (text == "r")
 						{
-							if (!jo.Read())
+							if (!reader.Read())
 							{
 								throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 							}
-							if (jo.TokenType != JsonToken.Null)
+							if (reader.TokenType != JsonToken.Null)
 							{
-								target.TopLeft = DrawingJsonReader.ReadPercentageValue(jo, handler);
+								target.TopLeft = DrawingJsonReader.ReadPercentageValue(reader, handler);
 							}
 							else
 							{
@@ -1150,13 +1150,13 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						}
 						else if (text == "g")
 						{
-							if (!jo.Read())
+							if (!reader.Read())
 							{
 								throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 							}
-							if (jo.TokenType != JsonToken.Null)
+							if (reader.TokenType != JsonToken.Null)
 							{
-								target.BottomRight = DrawingJsonReader.ReadPercentageValue(jo, handler);
+								target.BottomRight = DrawingJsonReader.ReadPercentageValue(reader, handler);
 							}
 							else
 							{
@@ -1165,13 +1165,13 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						}
 						else if (text == "b")
 						{
-							if (!jo.Read())
+							if (!reader.Read())
 							{
 								throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 							}
-							if (jo.TokenType != JsonToken.Null)
+							if (reader.TokenType != JsonToken.Null)
 							{
-								target.Offset = DrawingJsonReader.ReadPercentageValue(jo, handler);
+								target.Offset = DrawingJsonReader.ReadPercentageValue(reader, handler);
 							}
 							else
 							{
@@ -1180,7 +1180,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						}
 						else
 						{
-							handler.SkipUnknownProperty("SjsJsonAnonymousType719", text, jo);
+							handler.SkipUnknownProperty("SjsJsonAnonymousType719", text, reader);
 						}
 						break;
 					case JsonToken.EndObject:
@@ -1189,37 +1189,37 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						throw handler.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
 				}
 			}
-			while (jo.Read());
+			while (reader.Read());
 		}
 
 		/// <summary>
 		/// Reads a wrapper whose single "val" string is stored in Name.
 		/// </summary>
-		private static ShapeName2 ReadValHolder(JsonReader jo, UnknownValueHandler handler)
+		private static ShapeName2 ReadValHolder(JsonReader reader, UnknownValueHandler handler)
 		{
-			bool atStart = jo.TokenType == JsonToken.None;
+			bool atStart = reader.TokenType == JsonToken.None;
 			if (atStart)
 			{
-				jo.Read();
+				reader.Read();
 			}
-			bool notObject = jo.TokenType != JsonToken.StartObject;
+			bool notObject = reader.TokenType != JsonToken.StartObject;
 			ShapeName2 result;
 			if (notObject)
 			{
-				handler.SkipUnknownValue("SjsJsonAnonymousType723", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, jo);
+				handler.SkipUnknownValue("SjsJsonAnonymousType723", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, reader);
 				result = null;
 			}
 			else
 			{
 				ShapeName2 instance = new ShapeName2();
-				int depth = jo.Depth;
-				bool truncated = !jo.Read();
+				int depth = reader.Depth;
+				bool truncated = !reader.Read();
 				if (truncated)
 				{
 					throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 				}
-				DrawingJsonReader.PopulateValHolder(jo, instance, handler);
-				bool depthChanged = jo.Depth != depth;
+				DrawingJsonReader.PopulateValHolder(reader, instance, handler);
+				bool depthChanged = reader.Depth != depth;
 				if (depthChanged)
 				{
 					throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
@@ -1229,37 +1229,37 @@ namespace GrapeCity.Documents.Excel.AutoIo
 			return result;
 		}
 
-		private static void PopulateValHolder(JsonReader jo, ShapeName2 target, UnknownValueHandler handler)
+		private static void PopulateValHolder(JsonReader reader, ShapeName2 target, UnknownValueHandler handler)
 		{
 			do
 			{
-				switch (jo.TokenType)
+				switch (reader.TokenType)
 				{
 					case JsonToken.PropertyName:
-						string text = (string)jo.Value;
+						string text = (string)reader.Value;
 						bool isVal = text == "val";
 						if (isVal)
 						{
-							if (!jo.Read())
+							if (!reader.Read())
 							{
 								throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 							}
-							if (jo.TokenType == JsonToken.Null)
+							if (reader.TokenType == JsonToken.Null)
 							{
 								target.Name = null;
 							}
-							else if (jo.TokenType == JsonToken.StartObject || jo.TokenType == JsonToken.StartArray)
+							else if (reader.TokenType == JsonToken.StartObject || reader.TokenType == JsonToken.StartArray)
 							{
-								handler.SkipUnknownValue("SjsJsonAnonymousType723", text, jo);
+								handler.SkipUnknownValue("SjsJsonAnonymousType723", text, reader);
 							}
 							else
 							{
-								target.Name = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(jo.Value));
+								target.Name = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(reader.Value));
 							}
 						}
 						else
 						{
-							handler.SkipUnknownProperty("SjsJsonAnonymousType723", text, jo);
+							handler.SkipUnknownProperty("SjsJsonAnonymousType723", text, reader);
 						}
 						break;
 					case JsonToken.EndObject:
@@ -1268,37 +1268,37 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						throw handler.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
 				}
 			}
-			while (jo.Read());
+			while (reader.Read());
 		}
 
 		/// <summary>
 		/// Reads an HSL colour. "hue" is an integer, while "sat" and "lum" are percentage values.
 		/// </summary>
-		private static ShapeFormatting ReadHslColor2(JsonReader jo, UnknownValueHandler handler)
+		private static ShapeFormatting ReadHslColor2(JsonReader reader, UnknownValueHandler handler)
 		{
-			bool atStart = jo.TokenType == JsonToken.None;
+			bool atStart = reader.TokenType == JsonToken.None;
 			if (atStart)
 			{
-				jo.Read();
+				reader.Read();
 			}
-			bool notObject = jo.TokenType != JsonToken.StartObject;
+			bool notObject = reader.TokenType != JsonToken.StartObject;
 			ShapeFormatting result;
 			if (notObject)
 			{
-				handler.SkipUnknownValue("SjsJsonAnonymousType730", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, jo);
+				handler.SkipUnknownValue("SjsJsonAnonymousType730", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, reader);
 				result = null;
 			}
 			else
 			{
 				ShapeFormatting instance = new ShapeFormatting();
-				int depth = jo.Depth;
-				bool truncated = !jo.Read();
+				int depth = reader.Depth;
+				bool truncated = !reader.Read();
 				if (truncated)
 				{
 					throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 				}
-				DrawingJsonReader.PopulateHslColor(jo, instance, handler);
-				bool depthChanged = jo.Depth != depth;
+				DrawingJsonReader.PopulateHslColor(reader, instance, handler);
+				bool depthChanged = reader.Depth != depth;
 				if (depthChanged)
 				{
 					throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
@@ -1308,23 +1308,23 @@ namespace GrapeCity.Documents.Excel.AutoIo
 			return result;
 		}
 
-		private static void PopulateHslColor(JsonReader jo, ShapeFormatting target, UnknownValueHandler handler)
+		private static void PopulateHslColor(JsonReader reader, ShapeFormatting target, UnknownValueHandler handler)
 		{
 			do
 			{
-				switch (jo.TokenType)
+				switch (reader.TokenType)
 				{
 					case JsonToken.PropertyName:
-						string text = (string)jo.Value;
+						string text = (string)reader.Value;
 						if (text == "hue")
 						{
-							if (!jo.Read())
+							if (!reader.Read())
 							{
 								throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 							}
-							if (jo.TokenType != JsonToken.Null)
+							if (reader.TokenType != JsonToken.Null)
 							{
-								target.Fill = DrawingJsonReader.ReadIntegerValue(jo, handler);
+								target.Fill = DrawingJsonReader.ReadIntegerValue(reader, handler);
 							}
 							else
 							{
@@ -1333,13 +1333,13 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						}
 						else if (text == "sat")
 						{
-							if (!jo.Read())
+							if (!reader.Read())
 							{
 								throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 							}
-							if (jo.TokenType != JsonToken.Null)
+							if (reader.TokenType != JsonToken.Null)
 							{
-								target.Outline = DrawingJsonReader.ReadPercentageValue(jo, handler);
+								target.Outline = DrawingJsonReader.ReadPercentageValue(reader, handler);
 							}
 							else
 							{
@@ -1348,13 +1348,13 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						}
 						else if (text == "lum")
 						{
-							if (!jo.Read())
+							if (!reader.Read())
 							{
 								throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 							}
-							if (jo.TokenType != JsonToken.Null)
+							if (reader.TokenType != JsonToken.Null)
 							{
-								target.Geometry = DrawingJsonReader.ReadPercentageValue(jo, handler);
+								target.Geometry = DrawingJsonReader.ReadPercentageValue(reader, handler);
 							}
 							else
 							{
@@ -1363,7 +1363,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						}
 						else
 						{
-							handler.SkipUnknownProperty("SjsJsonAnonymousType730", text, jo);
+							handler.SkipUnknownProperty("SjsJsonAnonymousType730", text, reader);
 						}
 						break;
 					case JsonToken.EndObject:
@@ -1372,7 +1372,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						throw handler.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
 				}
 			}
-			while (jo.Read());
+			while (reader.Read());
 		}
 	}
 }
