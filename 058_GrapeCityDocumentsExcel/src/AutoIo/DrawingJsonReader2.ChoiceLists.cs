@@ -5,675 +5,675 @@ using Newtonsoft.Json;
 namespace GrapeCity.Documents.Excel.AutoIo{
 internal partial class DrawingJsonReader2{
 private static void ReadColorTransforms(
- JsonReader a,
+ JsonReader reader,
  GrapeCity.Documents.Excel.AutoIo.Drawing.ShapeFormatWithText b,
- UnknownValueHandler c
+ UnknownValueHandler handler
 ) {
  do{
-  switch(a.TokenType){
+  switch(reader.TokenType){
    case JsonToken.PropertyName:
-    string @do = (string)a.Value;
+    string @do = (string)reader.Value;
     switch(@do){
      case "val":
-      if(!a.Read()){
-       throw c.CreateException("Error reading from JsonReader. File was truncated.");
+      if(!reader.Read()){
+       throw handler.CreateException("Error reading from JsonReader. File was truncated.");
       }
-      if(a.TokenType==JsonToken.Null){
+      if(reader.TokenType==JsonToken.Null){
        b.Text = null;
-      }else if(a.TokenType==JsonToken.StartObject||a.TokenType==JsonToken.StartArray){
-       c.SkipUnknownValue("", @do, a);
+      }else if(reader.TokenType==JsonToken.StartObject||reader.TokenType==JsonToken.StartArray){
+       handler.SkipUnknownValue("", @do, reader);
       }else{
        b.Text = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(
-        Convert.ToString(a.Value)
+        Convert.ToString(reader.Value)
        );
       }
       break;
      case "tint":
-      if(!a.Read()){
-       throw c.CreateException("Error reading from JsonReader. File was truncated.");
+      if(!reader.Read()){
+       throw handler.CreateException("Error reading from JsonReader. File was truncated.");
       }
-      if(a.TokenType==JsonToken.Null){
+      if(reader.TokenType==JsonToken.Null){
        b.BackgroundColor = null;
       }else{
-       b.BackgroundColor = ReadPositiveFixedPercentage(a, c);
+       b.BackgroundColor = ReadPositiveFixedPercentage(reader, handler);
       }
       break;
      case "shade":
-      if(!a.Read()){
-       throw c.CreateException("Error reading from JsonReader. File was truncated.");
+      if(!reader.Read()){
+       throw handler.CreateException("Error reading from JsonReader. File was truncated.");
       }
-      if(a.TokenType==JsonToken.Null){
+      if(reader.TokenType==JsonToken.Null){
        b.ForegroundColor = null;
       }else{
-       b.ForegroundColor = ReadPositiveFixedPercentage(a, c);
+       b.ForegroundColor = ReadPositiveFixedPercentage(reader, handler);
       }
       break;
      case "inv":
-      if(!a.Read()){
-       throw c.CreateException("Error reading from JsonReader. File was truncated.");
+      if(!reader.Read()){
+       throw handler.CreateException("Error reading from JsonReader. File was truncated.");
       }
-      if(a.TokenType==JsonToken.Null){
+      if(reader.TokenType==JsonToken.Null){
        b.FillStyle = null;
       }else{
-       b.FillStyle = ReadInverseTransform(a, c);
+       b.FillStyle = ReadInverseTransform(reader, handler);
       }
       break;
      case "gray":
-      if(!a.Read()){
-       throw c.CreateException("Error reading from JsonReader. File was truncated.");
+      if(!reader.Read()){
+       throw handler.CreateException("Error reading from JsonReader. File was truncated.");
       }
-      if(a.TokenType==JsonToken.Null){
+      if(reader.TokenType==JsonToken.Null){
        b.EffectStyle = null;
       }else{
-       b.EffectStyle = ReadGrayscaleTransform(a, c);
+       b.EffectStyle = ReadGrayscaleTransform(reader, handler);
       }
       break;
      case "alpha":
-      if(!a.Read()){
-       throw c.CreateException("Error reading from JsonReader. File was truncated.");
+      if(!reader.Read()){
+       throw handler.CreateException("Error reading from JsonReader. File was truncated.");
       }
-      if(a.TokenType==JsonToken.Null){
+      if(reader.TokenType==JsonToken.Null){
        b.TextColor = null;
       }else{
-       b.TextColor = ReadPositiveFixedPercentage(a, c);
+       b.TextColor = ReadPositiveFixedPercentage(reader, handler);
       }
       break;
      case "alphaOff":
-      if(!a.Read()){
-       throw c.CreateException("Error reading from JsonReader. File was truncated.");
+      if(!reader.Read()){
+       throw handler.CreateException("Error reading from JsonReader. File was truncated.");
       }
-      if(a.TokenType==JsonToken.Null){
+      if(reader.TokenType==JsonToken.Null){
        b.FillColor = null;
       }else{
-       b.FillColor = ReadFixedPercentage(a, c);
+       b.FillColor = ReadFixedPercentage(reader, handler);
       }
       break;
      case "alphaMod":
-      if(!a.Read()){
-       throw c.CreateException("Error reading from JsonReader. File was truncated.");
+      if(!reader.Read()){
+       throw handler.CreateException("Error reading from JsonReader. File was truncated.");
       }
-      if(a.TokenType==JsonToken.Null){
+      if(reader.TokenType==JsonToken.Null){
        b.OutlineColor = null;
       }else{
-       b.OutlineColor = ReadPositivePercentage(a, c);
+       b.OutlineColor = ReadPositivePercentage(reader, handler);
       }
       break;
      case "hue":
-      if(!a.Read()){
-       throw c.CreateException("Error reading from JsonReader. File was truncated.");
+      if(!reader.Read()){
+       throw handler.CreateException("Error reading from JsonReader. File was truncated.");
       }
-      if(a.TokenType==JsonToken.Null){
+      if(reader.TokenType==JsonToken.Null){
        b.ScaleValue = null;
       }else{
-       b.ScaleValue = ReadPositiveFixedAngle(a, c);
+       b.ScaleValue = ReadPositiveFixedAngle(reader, handler);
       }
       break;
      case "hueOff":
-      if(!a.Read()){
-       throw c.CreateException("Error reading from JsonReader. File was truncated.");
+      if(!reader.Read()){
+       throw handler.CreateException("Error reading from JsonReader. File was truncated.");
       }
-      if(a.TokenType==JsonToken.Null){
+      if(reader.TokenType==JsonToken.Null){
        b.MarginValue = null;
       }else{
-       b.MarginValue = ReadAngle(a, c);
+       b.MarginValue = ReadAngle(reader, handler);
       }
       break;
      case "hueMod":
-      if(!a.Read()){
-       throw c.CreateException("Error reading from JsonReader. File was truncated.");
+      if(!reader.Read()){
+       throw handler.CreateException("Error reading from JsonReader. File was truncated.");
       }
-      if(a.TokenType==JsonToken.Null){
+      if(reader.TokenType==JsonToken.Null){
        b.ShadowColor = null;
       }else{
-       b.ShadowColor = ReadPositivePercentage(a, c);
+       b.ShadowColor = ReadPositivePercentage(reader, handler);
       }
       break;
      case "sat":
-      if(!a.Read()){
-       throw c.CreateException("Error reading from JsonReader. File was truncated.");
+      if(!reader.Read()){
+       throw handler.CreateException("Error reading from JsonReader. File was truncated.");
       }
-      if(a.TokenType==JsonToken.Null){
+      if(reader.TokenType==JsonToken.Null){
        b.Width = null;
       }else{
-       b.Width = ReadPercentage(a, c);
+       b.Width = ReadPercentage(reader, handler);
       }
       break;
      case "satOff":
-      if(!a.Read()){
-       throw c.CreateException("Error reading from JsonReader. File was truncated.");
+      if(!reader.Read()){
+       throw handler.CreateException("Error reading from JsonReader. File was truncated.");
       }
-      if(a.TokenType==JsonToken.Null){
+      if(reader.TokenType==JsonToken.Null){
        b.Height = null;
       }else{
-       b.Height = ReadPercentage(a, c);
+       b.Height = ReadPercentage(reader, handler);
       }
       break;
      case "satMod":
-      if(!a.Read()){
-       throw c.CreateException("Error reading from JsonReader. File was truncated.");
+      if(!reader.Read()){
+       throw handler.CreateException("Error reading from JsonReader. File was truncated.");
       }
-      if(a.TokenType==JsonToken.Null){
+      if(reader.TokenType==JsonToken.Null){
        b.OffsetX = null;
       }else{
-       b.OffsetX = ReadPercentage(a, c);
+       b.OffsetX = ReadPercentage(reader, handler);
       }
       break;
      case "lum":
-      if(!a.Read()){
-       throw c.CreateException("Error reading from JsonReader. File was truncated.");
+      if(!reader.Read()){
+       throw handler.CreateException("Error reading from JsonReader. File was truncated.");
       }
-      if(a.TokenType==JsonToken.Null){
+      if(reader.TokenType==JsonToken.Null){
        b.OffsetY = null;
       }else{
-       b.OffsetY = ReadPercentage(a, c);
+       b.OffsetY = ReadPercentage(reader, handler);
       }
       break;
      case "lumOff":
-      if(!a.Read()){
-       throw c.CreateException("Error reading from JsonReader. File was truncated.");
+      if(!reader.Read()){
+       throw handler.CreateException("Error reading from JsonReader. File was truncated.");
       }
-      if(a.TokenType==JsonToken.Null){
+      if(reader.TokenType==JsonToken.Null){
        b.ScaleX = null;
       }else{
-       b.ScaleX = ReadPercentage(a, c);
+       b.ScaleX = ReadPercentage(reader, handler);
       }
       break;
      case "lumMod":
-      if(!a.Read()){
-       throw c.CreateException("Error reading from JsonReader. File was truncated.");
+      if(!reader.Read()){
+       throw handler.CreateException("Error reading from JsonReader. File was truncated.");
       }
-      if(a.TokenType==JsonToken.Null){
+      if(reader.TokenType==JsonToken.Null){
        b.ScaleY = null;
       }else{
-       b.ScaleY = ReadPercentage(a, c);
+       b.ScaleY = ReadPercentage(reader, handler);
       }
       break;
      default:
-      c.SkipUnknownProperty("", @do, a);
+      handler.SkipUnknownProperty("", @do, reader);
       break;
     }
     break;
    case JsonToken.EndObject:
     return;
    default:
-    throw c.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
+    throw handler.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
   }
- }while(a.Read());
+ }while(reader.Read());
 }
 
 private static GrapeCity.Documents.Excel.AutoIo.Drawing.ShapeFormat4 ReadSchemeColor2(
- JsonReader a,
- UnknownValueHandler b
+ JsonReader reader,
+ UnknownValueHandler handler
 ){
- if(a.TokenType==JsonToken.None){
-  a.Read();
+ if(reader.TokenType==JsonToken.None){
+  reader.Read();
  }
- if(a.TokenType!=JsonToken.StartObject){
-  b.SkipUnknownValue("SjsCtSchemeColor", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, a);
+ if(reader.TokenType!=JsonToken.StartObject){
+  handler.SkipUnknownValue("SjsCtSchemeColor", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, reader);
   return null;
  }
  GrapeCity.Documents.Excel.AutoIo.Drawing.ShapeFormat4 @do = new GrapeCity.Documents.Excel.AutoIo.Drawing.ShapeFormat4();
- int @if = a.Depth;
- if(!a.Read()){
-  throw b.CreateException("Error reading from JsonReader. File was truncated.");
+ int @if = reader.Depth;
+ if(!reader.Read()){
+  throw handler.CreateException("Error reading from JsonReader. File was truncated.");
  }
- ReadSchemeColorTransforms(a, @do, b);
- if(a.Depth!=@if){
-  throw b.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
+ ReadSchemeColorTransforms(reader, @do, handler);
+ if(reader.Depth!=@if){
+  throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
  }
  return @do;
 }
 
 private static void ReadSchemeColorTransforms(
- JsonReader a,
+ JsonReader reader,
  GrapeCity.Documents.Excel.AutoIo.Drawing.ShapeFormat4 b,
- UnknownValueHandler c
+ UnknownValueHandler handler
 ) {
  do{
-  switch(a.TokenType){
+  switch(reader.TokenType){
    case JsonToken.PropertyName:
-    string @do = (string)a.Value;
+    string @do = (string)reader.Value;
     switch(@do){
      case "val":
-      if(!a.Read()){
-       throw c.CreateException("Error reading from JsonReader. File was truncated.");
+      if(!reader.Read()){
+       throw handler.CreateException("Error reading from JsonReader. File was truncated.");
       }
-      if(a.TokenType==JsonToken.Null){
+      if(reader.TokenType==JsonToken.Null){
        b.Text = null;
-      }else if(a.TokenType==JsonToken.StartObject||a.TokenType==JsonToken.StartArray){
-       c.SkipUnknownValue("", @do, a);
+      }else if(reader.TokenType==JsonToken.StartObject||reader.TokenType==JsonToken.StartArray){
+       handler.SkipUnknownValue("", @do, reader);
       }else{
        b.Text = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(
-        Convert.ToString(a.Value)
+        Convert.ToString(reader.Value)
        );
       }
       break;
      case "tint":
-      if(!a.Read()){
-       throw c.CreateException("Error reading from JsonReader. File was truncated.");
+      if(!reader.Read()){
+       throw handler.CreateException("Error reading from JsonReader. File was truncated.");
       }
-      if(a.TokenType==JsonToken.Null){
+      if(reader.TokenType==JsonToken.Null){
        b.BackgroundColor = null;
       }else{
-       b.BackgroundColor = ReadPositiveFixedPercentage(a, c);
+       b.BackgroundColor = ReadPositiveFixedPercentage(reader, handler);
       }
       break;
      case "shade":
-      if(!a.Read()){
-       throw c.CreateException("Error reading from JsonReader. File was truncated.");
+      if(!reader.Read()){
+       throw handler.CreateException("Error reading from JsonReader. File was truncated.");
       }
-      if(a.TokenType==JsonToken.Null){
+      if(reader.TokenType==JsonToken.Null){
        b.ForegroundColor = null;
       }else{
-       b.ForegroundColor = ReadPositiveFixedPercentage(a, c);
+       b.ForegroundColor = ReadPositiveFixedPercentage(reader, handler);
       }
       break;
      case "inv":
-      if(!a.Read()){
-       throw c.CreateException("Error reading from JsonReader. File was truncated.");
+      if(!reader.Read()){
+       throw handler.CreateException("Error reading from JsonReader. File was truncated.");
       }
-      if(a.TokenType==JsonToken.Null){
+      if(reader.TokenType==JsonToken.Null){
        b.FillStyle = null;
       }else{
-       b.FillStyle = ReadInverseTransform(a, c);
+       b.FillStyle = ReadInverseTransform(reader, handler);
       }
       break;
      case "gray":
-      if(!a.Read()){
-       throw c.CreateException("Error reading from JsonReader. File was truncated.");
+      if(!reader.Read()){
+       throw handler.CreateException("Error reading from JsonReader. File was truncated.");
       }
-      if(a.TokenType==JsonToken.Null){
+      if(reader.TokenType==JsonToken.Null){
        b.EffectStyle = null;
       }else{
-       b.EffectStyle = ReadGrayscaleTransform(a, c);
+       b.EffectStyle = ReadGrayscaleTransform(reader, handler);
       }
       break;
      case "alpha":
-      if(!a.Read()){
-       throw c.CreateException("Error reading from JsonReader. File was truncated.");
+      if(!reader.Read()){
+       throw handler.CreateException("Error reading from JsonReader. File was truncated.");
       }
-      if(a.TokenType==JsonToken.Null){
+      if(reader.TokenType==JsonToken.Null){
        b.TextColor = null;
       }else{
-       b.TextColor = ReadPositiveFixedPercentage(a, c);
+       b.TextColor = ReadPositiveFixedPercentage(reader, handler);
       }
       break;
      case "alphaOff":
-      if(!a.Read()){
-       throw c.CreateException("Error reading from JsonReader. File was truncated.");
+      if(!reader.Read()){
+       throw handler.CreateException("Error reading from JsonReader. File was truncated.");
       }
-      if(a.TokenType==JsonToken.Null){
+      if(reader.TokenType==JsonToken.Null){
        b.FillColor = null;
       }else{
-       b.FillColor = ReadFixedPercentage(a, c);
+       b.FillColor = ReadFixedPercentage(reader, handler);
       }
       break;
      case "alphaMod":
-      if(!a.Read()){
-       throw c.CreateException("Error reading from JsonReader. File was truncated.");
+      if(!reader.Read()){
+       throw handler.CreateException("Error reading from JsonReader. File was truncated.");
       }
-      if(a.TokenType==JsonToken.Null){
+      if(reader.TokenType==JsonToken.Null){
        b.OutlineColor = null;
       }else{
-       b.OutlineColor = ReadPositivePercentage(a, c);
+       b.OutlineColor = ReadPositivePercentage(reader, handler);
       }
       break;
      case "hue":
-      if(!a.Read()){
-       throw c.CreateException("Error reading from JsonReader. File was truncated.");
+      if(!reader.Read()){
+       throw handler.CreateException("Error reading from JsonReader. File was truncated.");
       }
-      if(a.TokenType==JsonToken.Null){
+      if(reader.TokenType==JsonToken.Null){
        b.ScaleValue = null;
       }else{
-       b.ScaleValue = ReadPositiveFixedAngle(a, c);
+       b.ScaleValue = ReadPositiveFixedAngle(reader, handler);
       }
       break;
      case "hueOff":
-      if(!a.Read()){
-       throw c.CreateException("Error reading from JsonReader. File was truncated.");
+      if(!reader.Read()){
+       throw handler.CreateException("Error reading from JsonReader. File was truncated.");
       }
-      if(a.TokenType==JsonToken.Null){
+      if(reader.TokenType==JsonToken.Null){
        b.MarginValue = null;
       }else{
-       b.MarginValue = ReadAngle(a, c);
+       b.MarginValue = ReadAngle(reader, handler);
       }
       break;
      case "hueMod":
-      if(!a.Read()){
-       throw c.CreateException("Error reading from JsonReader. File was truncated.");
+      if(!reader.Read()){
+       throw handler.CreateException("Error reading from JsonReader. File was truncated.");
       }
-      if(a.TokenType==JsonToken.Null){
+      if(reader.TokenType==JsonToken.Null){
        b.ShadowColor = null;
       }else{
-       b.ShadowColor = ReadPositivePercentage(a, c);
+       b.ShadowColor = ReadPositivePercentage(reader, handler);
       }
       break;
      case "sat":
-      if(!a.Read()){
-       throw c.CreateException("Error reading from JsonReader. File was truncated.");
+      if(!reader.Read()){
+       throw handler.CreateException("Error reading from JsonReader. File was truncated.");
       }
-      if(a.TokenType==JsonToken.Null){
+      if(reader.TokenType==JsonToken.Null){
        b.Width = null;
       }else{
-       b.Width = ReadPercentage(a, c);
+       b.Width = ReadPercentage(reader, handler);
       }
       break;
      case "satOff":
-      if(!a.Read()){
-       throw c.CreateException("Error reading from JsonReader. File was truncated.");
+      if(!reader.Read()){
+       throw handler.CreateException("Error reading from JsonReader. File was truncated.");
       }
-      if(a.TokenType==JsonToken.Null){
+      if(reader.TokenType==JsonToken.Null){
        b.Height = null;
       }else{
-       b.Height = ReadPercentage(a, c);
+       b.Height = ReadPercentage(reader, handler);
       }
       break;
      case "satMod":
-      if(!a.Read()){
-       throw c.CreateException("Error reading from JsonReader. File was truncated.");
+      if(!reader.Read()){
+       throw handler.CreateException("Error reading from JsonReader. File was truncated.");
       }
-      if(a.TokenType==JsonToken.Null){
+      if(reader.TokenType==JsonToken.Null){
        b.OffsetX = null;
       }else{
-       b.OffsetX = ReadPercentage(a, c);
+       b.OffsetX = ReadPercentage(reader, handler);
       }
       break;
      case "lum":
-      if(!a.Read()){
-       throw c.CreateException("Error reading from JsonReader. File was truncated.");
+      if(!reader.Read()){
+       throw handler.CreateException("Error reading from JsonReader. File was truncated.");
       }
-      if(a.TokenType==JsonToken.Null){
+      if(reader.TokenType==JsonToken.Null){
        b.OffsetY = null;
       }else{
-       b.OffsetY = ReadPercentage(a, c);
+       b.OffsetY = ReadPercentage(reader, handler);
       }
       break;
      case "lumOff":
-      if(!a.Read()){
-       throw c.CreateException("Error reading from JsonReader. File was truncated.");
+      if(!reader.Read()){
+       throw handler.CreateException("Error reading from JsonReader. File was truncated.");
       }
-      if(a.TokenType==JsonToken.Null){
+      if(reader.TokenType==JsonToken.Null){
        b.ScaleX = null;
       }else{
-       b.ScaleX = ReadPercentage(a, c);
+       b.ScaleX = ReadPercentage(reader, handler);
       }
       break;
      case "lumMod":
-      if(!a.Read()){
-       throw c.CreateException("Error reading from JsonReader. File was truncated.");
+      if(!reader.Read()){
+       throw handler.CreateException("Error reading from JsonReader. File was truncated.");
       }
-      if(a.TokenType==JsonToken.Null){
+      if(reader.TokenType==JsonToken.Null){
        b.ScaleY = null;
       }else{
-       b.ScaleY = ReadPercentage(a, c);
+       b.ScaleY = ReadPercentage(reader, handler);
       }
       break;
      default:
-      c.SkipUnknownProperty("", @do, a);
+      handler.SkipUnknownProperty("", @do, reader);
       break;
     }
     break;
    case JsonToken.EndObject:
     return;
    default:
-    throw c.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
+    throw handler.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
   }
- }while(a.Read());
+ }while(reader.Read());
 }
 
 private static GrapeCity.Documents.Excel.AutoIo.Drawing.TextStyleSet ReadSrgbColor(
- JsonReader a,
- UnknownValueHandler b
+ JsonReader reader,
+ UnknownValueHandler handler
 ){
- if(a.TokenType==JsonToken.None){
-  a.Read();
+ if(reader.TokenType==JsonToken.None){
+  reader.Read();
  }
- if(a.TokenType!=JsonToken.StartObject){
-  b.SkipUnknownValue("SjsCtSrgbColor", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, a);
+ if(reader.TokenType!=JsonToken.StartObject){
+  handler.SkipUnknownValue("SjsCtSrgbColor", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, reader);
   return null;
  }
  GrapeCity.Documents.Excel.AutoIo.Drawing.TextStyleSet @do = new GrapeCity.Documents.Excel.AutoIo.Drawing.TextStyleSet();
- int @if = a.Depth;
- if(!a.Read()){
-  throw b.CreateException("Error reading from JsonReader. File was truncated.");
+ int @if = reader.Depth;
+ if(!reader.Read()){
+  throw handler.CreateException("Error reading from JsonReader. File was truncated.");
  }
- ReadSrgbColorTransforms(a, @do, b);
- if(a.Depth!=@if){
-  throw b.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
+ ReadSrgbColorTransforms(reader, @do, handler);
+ if(reader.Depth!=@if){
+  throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
  }
  return @do;
 }
 
 private static void ReadSrgbColorTransforms(
- JsonReader a,
+ JsonReader reader,
  GrapeCity.Documents.Excel.AutoIo.Drawing.TextStyleSet b,
- UnknownValueHandler c
+ UnknownValueHandler handler
 ) {
  do{
-  switch(a.TokenType){
+  switch(reader.TokenType){
    case JsonToken.PropertyName:
-    string @do = (string)a.Value;
+    string @do = (string)reader.Value;
     switch(@do){
      case "val":
-      if(!a.Read()){
-       throw c.CreateException("Error reading from JsonReader. File was truncated.");
+      if(!reader.Read()){
+       throw handler.CreateException("Error reading from JsonReader. File was truncated.");
       }
-      if(a.TokenType==JsonToken.Null){
+      if(reader.TokenType==JsonToken.Null){
        b.Caption = null;
-      }else if(a.TokenType==JsonToken.StartObject||a.TokenType==JsonToken.StartArray){
-       c.SkipUnknownValue("", @do, a);
+      }else if(reader.TokenType==JsonToken.StartObject||reader.TokenType==JsonToken.StartArray){
+       handler.SkipUnknownValue("", @do, reader);
       }else{
        b.Caption = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(
-        Convert.ToString(a.Value)
+        Convert.ToString(reader.Value)
        );
       }
       break;
      case "tint":
-      if(!a.Read()){
-       throw c.CreateException("Error reading from JsonReader. File was truncated.");
+      if(!reader.Read()){
+       throw handler.CreateException("Error reading from JsonReader. File was truncated.");
       }
-      if(a.TokenType==JsonToken.Null){
+      if(reader.TokenType==JsonToken.Null){
        b.Outline = null;
       }else{
-       b.Outline = ReadPositiveFixedPercentage(a, c);
+       b.Outline = ReadPositiveFixedPercentage(reader, handler);
       }
       break;
      case "shade":
-      if(!a.Read()){
-       throw c.CreateException("Error reading from JsonReader. File was truncated.");
+      if(!reader.Read()){
+       throw handler.CreateException("Error reading from JsonReader. File was truncated.");
       }
-      if(a.TokenType==JsonToken.Null){
+      if(reader.TokenType==JsonToken.Null){
        b.OutlineAlt = null;
       }else{
-       b.OutlineAlt = ReadPositiveFixedPercentage(a, c);
+       b.OutlineAlt = ReadPositiveFixedPercentage(reader, handler);
       }
       break;
      case "inv":
-      if(!a.Read()){
-       throw c.CreateException("Error reading from JsonReader. File was truncated.");
+      if(!reader.Read()){
+       throw handler.CreateException("Error reading from JsonReader. File was truncated.");
       }
-      if(a.TokenType==JsonToken.Null){
+      if(reader.TokenType==JsonToken.Null){
        b.Shadow = null;
       }else{
-       b.Shadow = ReadInverseTransform(a, c);
+       b.Shadow = ReadInverseTransform(reader, handler);
       }
       break;
      case "gray":
-      if(!a.Read()){
-       throw c.CreateException("Error reading from JsonReader. File was truncated.");
+      if(!reader.Read()){
+       throw handler.CreateException("Error reading from JsonReader. File was truncated.");
       }
-      if(a.TokenType==JsonToken.Null){
+      if(reader.TokenType==JsonToken.Null){
        b.Glow = null;
       }else{
-       b.Glow = ReadGrayscaleTransform(a, c);
+       b.Glow = ReadGrayscaleTransform(reader, handler);
       }
       break;
      case "alpha":
-      if(!a.Read()){
-       throw c.CreateException("Error reading from JsonReader. File was truncated.");
+      if(!reader.Read()){
+       throw handler.CreateException("Error reading from JsonReader. File was truncated.");
       }
-      if(a.TokenType==JsonToken.Null){
+      if(reader.TokenType==JsonToken.Null){
        b.OutlineCopy = null;
       }else{
-       b.OutlineCopy = ReadPositiveFixedPercentage(a, c);
+       b.OutlineCopy = ReadPositiveFixedPercentage(reader, handler);
       }
       break;
      case "alphaOff":
-      if(!a.Read()){
-       throw c.CreateException("Error reading from JsonReader. File was truncated.");
+      if(!reader.Read()){
+       throw handler.CreateException("Error reading from JsonReader. File was truncated.");
       }
-      if(a.TokenType==JsonToken.Null){
+      if(reader.TokenType==JsonToken.Null){
        b.SoftEdge = null;
       }else{
-       b.SoftEdge = ReadFixedPercentage(a, c);
+       b.SoftEdge = ReadFixedPercentage(reader, handler);
       }
       break;
      case "alphaMod":
-      if(!a.Read()){
-       throw c.CreateException("Error reading from JsonReader. File was truncated.");
+      if(!reader.Read()){
+       throw handler.CreateException("Error reading from JsonReader. File was truncated.");
       }
-      if(a.TokenType==JsonToken.Null){
+      if(reader.TokenType==JsonToken.Null){
        b.Reflection = null;
       }else{
-       b.Reflection = ReadPositivePercentage(a, c);
+       b.Reflection = ReadPositivePercentage(reader, handler);
       }
       break;
      case "hue":
-      if(!a.Read()){
-       throw c.CreateException("Error reading from JsonReader. File was truncated.");
+      if(!reader.Read()){
+       throw handler.CreateException("Error reading from JsonReader. File was truncated.");
       }
-      if(a.TokenType==JsonToken.Null){
+      if(reader.TokenType==JsonToken.Null){
        b.Theme = null;
       }else{
-       b.Theme = ReadPositiveFixedAngle(a, c);
+       b.Theme = ReadPositiveFixedAngle(reader, handler);
       }
       break;
      case "hueOff":
-      if(!a.Read()){
-       throw c.CreateException("Error reading from JsonReader. File was truncated.");
+      if(!reader.Read()){
+       throw handler.CreateException("Error reading from JsonReader. File was truncated.");
       }
-      if(a.TokenType==JsonToken.Null){
+      if(reader.TokenType==JsonToken.Null){
        b.Scene = null;
       }else{
-       b.Scene = ReadAngle(a, c);
+       b.Scene = ReadAngle(reader, handler);
       }
       break;
      case "hueMod":
-      if(!a.Read()){
-       throw c.CreateException("Error reading from JsonReader. File was truncated.");
+      if(!reader.Read()){
+       throw handler.CreateException("Error reading from JsonReader. File was truncated.");
       }
-      if(a.TokenType==JsonToken.Null){
+      if(reader.TokenType==JsonToken.Null){
        b.ReflectionCopy = null;
       }else{
-       b.ReflectionCopy = ReadPositivePercentage(a, c);
+       b.ReflectionCopy = ReadPositivePercentage(reader, handler);
       }
       break;
      case "sat":
-      if(!a.Read()){
-       throw c.CreateException("Error reading from JsonReader. File was truncated.");
+      if(!reader.Read()){
+       throw handler.CreateException("Error reading from JsonReader. File was truncated.");
       }
-      if(a.TokenType==JsonToken.Null){
+      if(reader.TokenType==JsonToken.Null){
        b.Shape3D = null;
       }else{
-       b.Shape3D = ReadPercentage(a, c);
+       b.Shape3D = ReadPercentage(reader, handler);
       }
       break;
      case "satOff":
-      if(!a.Read()){
-       throw c.CreateException("Error reading from JsonReader. File was truncated.");
+      if(!reader.Read()){
+       throw handler.CreateException("Error reading from JsonReader. File was truncated.");
       }
-      if(a.TokenType==JsonToken.Null){
+      if(reader.TokenType==JsonToken.Null){
        b.Shape3DAlt = null;
       }else{
-       b.Shape3DAlt = ReadPercentage(a, c);
+       b.Shape3DAlt = ReadPercentage(reader, handler);
       }
       break;
      case "satMod":
-      if(!a.Read()){
-       throw c.CreateException("Error reading from JsonReader. File was truncated.");
+      if(!reader.Read()){
+       throw handler.CreateException("Error reading from JsonReader. File was truncated.");
       }
-      if(a.TokenType==JsonToken.Null){
+      if(reader.TokenType==JsonToken.Null){
        b.Shape3DTop = null;
       }else{
-       b.Shape3DTop = ReadPercentage(a, c);
+       b.Shape3DTop = ReadPercentage(reader, handler);
       }
       break;
      case "lum":
-      if(!a.Read()){
-       throw c.CreateException("Error reading from JsonReader. File was truncated.");
+      if(!reader.Read()){
+       throw handler.CreateException("Error reading from JsonReader. File was truncated.");
       }
-      if(a.TokenType==JsonToken.Null){
+      if(reader.TokenType==JsonToken.Null){
        b.Shape3DBottom = null;
       }else{
-       b.Shape3DBottom = ReadPercentage(a, c);
+       b.Shape3DBottom = ReadPercentage(reader, handler);
       }
       break;
      case "lumOff":
-      if(!a.Read()){
-       throw c.CreateException("Error reading from JsonReader. File was truncated.");
+      if(!reader.Read()){
+       throw handler.CreateException("Error reading from JsonReader. File was truncated.");
       }
-      if(a.TokenType==JsonToken.Null){
+      if(reader.TokenType==JsonToken.Null){
        b.Shape3DSide = null;
       }else{
-       b.Shape3DSide = ReadPercentage(a, c);
+       b.Shape3DSide = ReadPercentage(reader, handler);
       }
       break;
      case "lumMod":
-      if(!a.Read()){
-       throw c.CreateException("Error reading from JsonReader. File was truncated.");
+      if(!reader.Read()){
+       throw handler.CreateException("Error reading from JsonReader. File was truncated.");
       }
-      if(a.TokenType==JsonToken.Null){
+      if(reader.TokenType==JsonToken.Null){
        b.Shape3DDepth = null;
       }else{
-       b.Shape3DDepth = ReadPercentage(a, c);
+       b.Shape3DDepth = ReadPercentage(reader, handler);
       }
       break;
      default:
-      c.SkipUnknownProperty("", @do, a);
+      handler.SkipUnknownProperty("", @do, reader);
       break;
     }
     break;
    case JsonToken.EndObject:
     return;
    default:
-    throw c.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
+    throw handler.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
   }
- }while(a.Read());
+ }while(reader.Read());
 }
 
 private static IReadOnlyList<GrapeCity.Documents.Excel.AutoIo.Drawing.ShapeFormat> ReadAnchorChoices(
- JsonReader a,
- UnknownValueHandler b
+ JsonReader reader,
+ UnknownValueHandler handler
 ){
- if(a.TokenType==JsonToken.None&&!a.Read()){
-  throw b.CreateException("Error reading JArray from JsonReader. File was truncated.");
+ if(reader.TokenType==JsonToken.None&&!reader.Read()){
+  throw handler.CreateException("Error reading JArray from JsonReader. File was truncated.");
  }
- if(a.TokenType!=JsonToken.StartArray){
-  b.SkipUnknownValue("IReadOnlyListOfSjsEgAnchor", UnknownValueHandler.ReferenceMarkers.StartArrayMarker, a);
+ if(reader.TokenType!=JsonToken.StartArray){
+  handler.SkipUnknownValue("IReadOnlyListOfSjsEgAnchor", UnknownValueHandler.ReferenceMarkers.StartArrayMarker, reader);
   return null;
  }
  List<GrapeCity.Documents.Excel.AutoIo.Drawing.ShapeFormat> @do = new List<GrapeCity.Documents.Excel.AutoIo.Drawing.ShapeFormat>();
- int @if = a.Depth;
- if(!a.Read()){
-  throw b.CreateException("Error reading from JsonReader. File was truncated.");
+ int @if = reader.Depth;
+ if(!reader.Read()){
+  throw handler.CreateException("Error reading from JsonReader. File was truncated.");
  }
- ReadAnchorChoiceItems(a, @do, b);
- if(a.Depth!=@if){
-  throw b.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
+ ReadAnchorChoiceItems(reader, @do, handler);
+ if(reader.Depth!=@if){
+  throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
  }
  return @do;
 }
 
 private static void ReadAnchorChoiceItems(
- JsonReader a,
+ JsonReader reader,
  List<GrapeCity.Documents.Excel.AutoIo.Drawing.ShapeFormat> b,
- UnknownValueHandler c
+ UnknownValueHandler handler
 ) {
  do{
   GrapeCity.Documents.Excel.AutoIo.Drawing.ShapeFormat @do;
-  switch(a.TokenType){
+  switch(reader.TokenType){
    case JsonToken.StartObject:
-    @do = DrawingJsonReader2.ReadDrawingAnchorChoice(a, c);
+    @do = DrawingJsonReader2.ReadDrawingAnchorChoice(reader, handler);
     break;
    case JsonToken.Null:
     @do = null;
@@ -681,47 +681,47 @@ private static void ReadAnchorChoiceItems(
    case JsonToken.EndArray:
     return;
    default:
-    c.SkipUnknownValue("IReadOnlyListOfSjsEgAnchor", UnknownValueHandler.ReferenceMarkers.ArrayElementMarker, a);
+    handler.SkipUnknownValue("IReadOnlyListOfSjsEgAnchor", UnknownValueHandler.ReferenceMarkers.ArrayElementMarker, reader);
     @do = null;
     break;
   }
   b.Add(@do);
- }while(a.Read());
+ }while(reader.Read());
 }
 
 private static IReadOnlyList<int?> ReadNullableIntList(
- JsonReader a,
- UnknownValueHandler b
+ JsonReader reader,
+ UnknownValueHandler handler
 ){
- if(a.TokenType==JsonToken.None&&!a.Read()){
-  throw b.CreateException("Error reading JArray from JsonReader. File was truncated.");
+ if(reader.TokenType==JsonToken.None&&!reader.Read()){
+  throw handler.CreateException("Error reading JArray from JsonReader. File was truncated.");
  }
- if(a.TokenType!=JsonToken.StartArray){
-  b.SkipUnknownValue("IReadOnlyListOfInt32", UnknownValueHandler.ReferenceMarkers.StartArrayMarker, a);
+ if(reader.TokenType!=JsonToken.StartArray){
+  handler.SkipUnknownValue("IReadOnlyListOfInt32", UnknownValueHandler.ReferenceMarkers.StartArrayMarker, reader);
   return null;
  }
  List<int?> @do = new List<int?>();
- int @if = a.Depth;
- if(!a.Read()){
-  throw b.CreateException("Error reading from JsonReader. File was truncated.");
+ int @if = reader.Depth;
+ if(!reader.Read()){
+  throw handler.CreateException("Error reading from JsonReader. File was truncated.");
  }
- ReadNullableIntItems(a, @do, b);
- if(a.Depth!=@if){
-  throw b.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
+ ReadNullableIntItems(reader, @do, handler);
+ if(reader.Depth!=@if){
+  throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
  }
  return @do;
 }
 
 private static void ReadNullableIntItems(
- JsonReader a,
+ JsonReader reader,
  List<int?> b,
- UnknownValueHandler c
+ UnknownValueHandler handler
 ) {
  do{
   int? @do;
-  switch(a.TokenType){
+  switch(reader.TokenType){
    case JsonToken.Integer:
-    @do = Convert.ToInt32(a.Value);
+    @do = Convert.ToInt32(reader.Value);
     break;
    case JsonToken.Null:
     @do = null;
@@ -729,47 +729,47 @@ private static void ReadNullableIntItems(
    case JsonToken.EndArray:
     return;
    default:
-    c.SkipUnknownValue("IReadOnlyListOfInt32", UnknownValueHandler.ReferenceMarkers.ArrayElementMarker, a);
+    handler.SkipUnknownValue("IReadOnlyListOfInt32", UnknownValueHandler.ReferenceMarkers.ArrayElementMarker, reader);
     @do = null;
     break;
   }
   b.Add(@do);
- }while(a.Read());
+ }while(reader.Read());
 }
 
 private static IReadOnlyList<GrapeCity.Documents.Excel.AutoIo.Drawing.ShapeContainer> ReadEffectChoices(
- JsonReader a,
- UnknownValueHandler b
+ JsonReader reader,
+ UnknownValueHandler handler
 ){
- if(a.TokenType==JsonToken.None&&!a.Read()){
-  throw b.CreateException("Error reading JArray from JsonReader. File was truncated.");
+ if(reader.TokenType==JsonToken.None&&!reader.Read()){
+  throw handler.CreateException("Error reading JArray from JsonReader. File was truncated.");
  }
- if(a.TokenType!=JsonToken.StartArray){
-  b.SkipUnknownValue("IReadOnlyListOfSjsEgEffect", UnknownValueHandler.ReferenceMarkers.StartArrayMarker, a);
+ if(reader.TokenType!=JsonToken.StartArray){
+  handler.SkipUnknownValue("IReadOnlyListOfSjsEgEffect", UnknownValueHandler.ReferenceMarkers.StartArrayMarker, reader);
   return null;
  }
  List<GrapeCity.Documents.Excel.AutoIo.Drawing.ShapeContainer> @do = new List<GrapeCity.Documents.Excel.AutoIo.Drawing.ShapeContainer>();
- int @if = a.Depth;
- if(!a.Read()){
-  throw b.CreateException("Error reading from JsonReader. File was truncated.");
+ int @if = reader.Depth;
+ if(!reader.Read()){
+  throw handler.CreateException("Error reading from JsonReader. File was truncated.");
  }
- ReadEffectChoiceItems(a, @do, b);
- if(a.Depth!=@if){
-  throw b.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
+ ReadEffectChoiceItems(reader, @do, handler);
+ if(reader.Depth!=@if){
+  throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
  }
  return @do;
 }
 
 private static void ReadEffectChoiceItems(
- JsonReader a,
+ JsonReader reader,
  List<GrapeCity.Documents.Excel.AutoIo.Drawing.ShapeContainer> b,
- UnknownValueHandler c
+ UnknownValueHandler handler
 ) {
  do{
   GrapeCity.Documents.Excel.AutoIo.Drawing.ShapeContainer @do;
-  switch(a.TokenType){
+  switch(reader.TokenType){
    case JsonToken.StartObject:
-    @do = ReadEffectContainer2(a, c);
+    @do = ReadEffectContainer2(reader, handler);
     break;
    case JsonToken.Null:
     @do = null;
@@ -777,47 +777,47 @@ private static void ReadEffectChoiceItems(
    case JsonToken.EndArray:
     return;
    default:
-    c.SkipUnknownValue("IReadOnlyListOfSjsEgEffect", UnknownValueHandler.ReferenceMarkers.ArrayElementMarker, a);
+    handler.SkipUnknownValue("IReadOnlyListOfSjsEgEffect", UnknownValueHandler.ReferenceMarkers.ArrayElementMarker, reader);
     @do = null;
     break;
   }
   b.Add(@do);
- }while(a.Read());
+ }while(reader.Read());
 }
 
 private static IReadOnlyList<GrapeCity.Documents.Excel.AutoIo.Drawing.ChartSeries> ReadGroupShapeChoices(
- JsonReader a,
- UnknownValueHandler b
+ JsonReader reader,
+ UnknownValueHandler handler
 ){
- if(a.TokenType==JsonToken.None&&!a.Read()){
-  throw b.CreateException("Error reading JArray from JsonReader. File was truncated.");
+ if(reader.TokenType==JsonToken.None&&!reader.Read()){
+  throw handler.CreateException("Error reading JArray from JsonReader. File was truncated.");
  }
- if(a.TokenType!=JsonToken.StartArray){
-  b.SkipUnknownValue("IReadOnlyListOfSjsGroupShapeItem", UnknownValueHandler.ReferenceMarkers.StartArrayMarker, a);
+ if(reader.TokenType!=JsonToken.StartArray){
+  handler.SkipUnknownValue("IReadOnlyListOfSjsGroupShapeItem", UnknownValueHandler.ReferenceMarkers.StartArrayMarker, reader);
   return null;
  }
  List<GrapeCity.Documents.Excel.AutoIo.Drawing.ChartSeries> @do = new List<GrapeCity.Documents.Excel.AutoIo.Drawing.ChartSeries>();
- int @if = a.Depth;
- if(!a.Read()){
-  throw b.CreateException("Error reading from JsonReader. File was truncated.");
+ int @if = reader.Depth;
+ if(!reader.Read()){
+  throw handler.CreateException("Error reading from JsonReader. File was truncated.");
  }
- ReadGroupShapeChoiceItems(a, @do, b);
- if(a.Depth!=@if){
-  throw b.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
+ ReadGroupShapeChoiceItems(reader, @do, handler);
+ if(reader.Depth!=@if){
+  throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
  }
  return @do;
 }
 
 private static void ReadGroupShapeChoiceItems(
- JsonReader a,
+ JsonReader reader,
  List<GrapeCity.Documents.Excel.AutoIo.Drawing.ChartSeries> b,
- UnknownValueHandler c
+ UnknownValueHandler handler
 ) {
  do{
   GrapeCity.Documents.Excel.AutoIo.Drawing.ChartSeries @do;
-  switch(a.TokenType){
+  switch(reader.TokenType){
    case JsonToken.StartObject:
-    @do = ReadGroupShapeItem(a, c);
+    @do = ReadGroupShapeItem(reader, handler);
     break;
    case JsonToken.Null:
     @do = null;
@@ -825,47 +825,47 @@ private static void ReadGroupShapeChoiceItems(
    case JsonToken.EndArray:
     return;
    default:
-    c.SkipUnknownValue("IReadOnlyListOfSjsGroupShapeItem", UnknownValueHandler.ReferenceMarkers.ArrayElementMarker, a);
+    handler.SkipUnknownValue("IReadOnlyListOfSjsGroupShapeItem", UnknownValueHandler.ReferenceMarkers.ArrayElementMarker, reader);
     @do = null;
     break;
   }
   b.Add(@do);
- }while(a.Read());
+ }while(reader.Read());
 }
 
 private static IReadOnlyList<GrapeCity.Documents.Excel.AutoIo.Drawing.ValueTag> ReadGeomGuides(
- JsonReader a,
- UnknownValueHandler b
+ JsonReader reader,
+ UnknownValueHandler handler
 ){
- if(a.TokenType==JsonToken.None&&!a.Read()){
-  throw b.CreateException("Error reading JArray from JsonReader. File was truncated.");
+ if(reader.TokenType==JsonToken.None&&!reader.Read()){
+  throw handler.CreateException("Error reading JArray from JsonReader. File was truncated.");
  }
- if(a.TokenType!=JsonToken.StartArray){
-  b.SkipUnknownValue("IReadOnlyListOfSjsCtGeomGuide", UnknownValueHandler.ReferenceMarkers.StartArrayMarker, a);
+ if(reader.TokenType!=JsonToken.StartArray){
+  handler.SkipUnknownValue("IReadOnlyListOfSjsCtGeomGuide", UnknownValueHandler.ReferenceMarkers.StartArrayMarker, reader);
   return null;
  }
  List<GrapeCity.Documents.Excel.AutoIo.Drawing.ValueTag> @do = new List<GrapeCity.Documents.Excel.AutoIo.Drawing.ValueTag>();
- int @if = a.Depth;
- if(!a.Read()){
-  throw b.CreateException("Error reading from JsonReader. File was truncated.");
+ int @if = reader.Depth;
+ if(!reader.Read()){
+  throw handler.CreateException("Error reading from JsonReader. File was truncated.");
  }
- ReadGeomGuideItems(a, @do, b);
- if(a.Depth!=@if){
-  throw b.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
+ ReadGeomGuideItems(reader, @do, handler);
+ if(reader.Depth!=@if){
+  throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
  }
  return @do;
 }
 
 private static void ReadGeomGuideItems(
- JsonReader a,
+ JsonReader reader,
  List<GrapeCity.Documents.Excel.AutoIo.Drawing.ValueTag> b,
- UnknownValueHandler c
+ UnknownValueHandler handler
 ) {
  do{
   GrapeCity.Documents.Excel.AutoIo.Drawing.ValueTag @do;
-  switch(a.TokenType){
+  switch(reader.TokenType){
    case JsonToken.StartObject:
-    @do = DrawingJsonReader.ReadGeomGuide(a, c);
+    @do = DrawingJsonReader.ReadGeomGuide(reader, handler);
     break;
    case JsonToken.Null:
     @do = null;
@@ -873,47 +873,47 @@ private static void ReadGeomGuideItems(
    case JsonToken.EndArray:
     return;
    default:
-    c.SkipUnknownValue("IReadOnlyListOfSjsCtGeomGuide", UnknownValueHandler.ReferenceMarkers.ArrayElementMarker, a);
+    handler.SkipUnknownValue("IReadOnlyListOfSjsCtGeomGuide", UnknownValueHandler.ReferenceMarkers.ArrayElementMarker, reader);
     @do = null;
     break;
   }
   b.Add(@do);
- }while(a.Read());
+ }while(reader.Read());
 }
 
 private static IReadOnlyList<GrapeCity.Documents.Excel.AutoIo.Drawing.DataPoint> ReadGradientStops(
- JsonReader a,
- UnknownValueHandler b
+ JsonReader reader,
+ UnknownValueHandler handler
 ){
- if(a.TokenType==JsonToken.None&&!a.Read()){
-  throw b.CreateException("Error reading JArray from JsonReader. File was truncated.");
+ if(reader.TokenType==JsonToken.None&&!reader.Read()){
+  throw handler.CreateException("Error reading JArray from JsonReader. File was truncated.");
  }
- if(a.TokenType!=JsonToken.StartArray){
-  b.SkipUnknownValue("IReadOnlyListOfSjsCtGradientStop", UnknownValueHandler.ReferenceMarkers.StartArrayMarker, a);
+ if(reader.TokenType!=JsonToken.StartArray){
+  handler.SkipUnknownValue("IReadOnlyListOfSjsCtGradientStop", UnknownValueHandler.ReferenceMarkers.StartArrayMarker, reader);
   return null;
  }
  List<GrapeCity.Documents.Excel.AutoIo.Drawing.DataPoint> @do = new List<GrapeCity.Documents.Excel.AutoIo.Drawing.DataPoint>();
- int @if = a.Depth;
- if(!a.Read()){
-  throw b.CreateException("Error reading from JsonReader. File was truncated.");
+ int @if = reader.Depth;
+ if(!reader.Read()){
+  throw handler.CreateException("Error reading from JsonReader. File was truncated.");
  }
- ReadGradientStopItems(a, @do, b);
- if(a.Depth!=@if){
-  throw b.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
+ ReadGradientStopItems(reader, @do, handler);
+ if(reader.Depth!=@if){
+  throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
  }
  return @do;
 }
 
 private static void ReadGradientStopItems(
- JsonReader a,
+ JsonReader reader,
  List<GrapeCity.Documents.Excel.AutoIo.Drawing.DataPoint> b,
- UnknownValueHandler c
+ UnknownValueHandler handler
 ) {
  do{
   GrapeCity.Documents.Excel.AutoIo.Drawing.DataPoint @do;
-  switch(a.TokenType){
+  switch(reader.TokenType){
    case JsonToken.StartObject:
-    @do = DrawingJsonReader.ReadGradientStop(a, c);
+    @do = DrawingJsonReader.ReadGradientStop(reader, handler);
     break;
    case JsonToken.Null:
     @do = null;
@@ -921,33 +921,33 @@ private static void ReadGradientStopItems(
    case JsonToken.EndArray:
     return;
    default:
-    c.SkipUnknownValue("IReadOnlyListOfSjsCtGradientStop", UnknownValueHandler.ReferenceMarkers.ArrayElementMarker, a);
+    handler.SkipUnknownValue("IReadOnlyListOfSjsCtGradientStop", UnknownValueHandler.ReferenceMarkers.ArrayElementMarker, reader);
     @do = null;
     break;
   }
   b.Add(@do);
- }while(a.Read());
+ }while(reader.Read());
 }
 
 private static IReadOnlyList<GrapeCity.Documents.Excel.AutoIo.Drawing.PartFormats> ReadColorChoices(
- JsonReader a,
- UnknownValueHandler b
+ JsonReader reader,
+ UnknownValueHandler handler
 ){
- if(a.TokenType==JsonToken.None&&!a.Read()){
-  throw b.CreateException("Error reading JArray from JsonReader. File was truncated.");
+ if(reader.TokenType==JsonToken.None&&!reader.Read()){
+  throw handler.CreateException("Error reading JArray from JsonReader. File was truncated.");
  }
- if(a.TokenType!=JsonToken.StartArray){
-  b.SkipUnknownValue("IReadOnlyListOfSjsEgColorChoice", UnknownValueHandler.ReferenceMarkers.StartArrayMarker, a);
+ if(reader.TokenType!=JsonToken.StartArray){
+  handler.SkipUnknownValue("IReadOnlyListOfSjsEgColorChoice", UnknownValueHandler.ReferenceMarkers.StartArrayMarker, reader);
   return null;
  }
  List<GrapeCity.Documents.Excel.AutoIo.Drawing.PartFormats> @do = new List<GrapeCity.Documents.Excel.AutoIo.Drawing.PartFormats>();
- int @if = a.Depth;
- if(!a.Read()){
-  throw b.CreateException("Error reading from JsonReader. File was truncated.");
+ int @if = reader.Depth;
+ if(!reader.Read()){
+  throw handler.CreateException("Error reading from JsonReader. File was truncated.");
  }
- AppendColorChoices(a, @do, b);
- if(a.Depth!=@if){
-  throw b.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
+ AppendColorChoices(reader, @do, handler);
+ if(reader.Depth!=@if){
+  throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
  }
  return @do;
 }

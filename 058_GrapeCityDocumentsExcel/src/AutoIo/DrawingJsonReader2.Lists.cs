@@ -6,16 +6,16 @@ namespace GrapeCity.Documents.Excel.AutoIo
     using System.Collections.Generic;
 	internal partial class DrawingJsonReader2
 	{
-		private static void AppendColorChoices(JsonReader jr, List<PartFormats> list, UnknownValueHandler serializer)
+		private static void AppendColorChoices(JsonReader reader, List<PartFormats> list, UnknownValueHandler serializer)
 		{
 			do
 			{
 				PartFormats item;
-				switch (jr.TokenType)
+				switch (reader.TokenType)
 				{
 				case JsonToken.StartObject:
 					{
-						item = DrawingJsonReader.ReadColorChoice(jr, serializer);
+						item = DrawingJsonReader.ReadColorChoice(reader, serializer);
 						break;
 					}
 
@@ -32,51 +32,51 @@ namespace GrapeCity.Documents.Excel.AutoIo
 
 				default:
 					{
-						serializer.SkipUnknownValue("IReadOnlyListOfSjsEgColorChoice", UnknownValueHandler.ReferenceMarkers.ArrayElementMarker, jr);
+						serializer.SkipUnknownValue("IReadOnlyListOfSjsEgColorChoice", UnknownValueHandler.ReferenceMarkers.ArrayElementMarker, reader);
 						item = null;
 						break;
 					}
 				}
 				list.Add(item);
 			}
-			while (jr.Read());
+			while (reader.Read());
 		}
 
-		private static IReadOnlyList<DataRange> ReadDashStops(JsonReader jr, UnknownValueHandler serializer)
+		private static IReadOnlyList<DataRange> ReadDashStops(JsonReader reader, UnknownValueHandler serializer)
 		{
-			if (jr.TokenType == JsonToken.None && !jr.Read())
+			if (reader.TokenType == JsonToken.None && !reader.Read())
 			{
 				throw serializer.CreateException("Error reading JArray from JsonReader. File was truncated.");
 			}
-			if (jr.TokenType != JsonToken.StartArray)
+			if (reader.TokenType != JsonToken.StartArray)
 			{
-				serializer.SkipUnknownValue("IReadOnlyListOfSjsCtDashStop", UnknownValueHandler.ReferenceMarkers.StartArrayMarker, jr);
+				serializer.SkipUnknownValue("IReadOnlyListOfSjsCtDashStop", UnknownValueHandler.ReferenceMarkers.StartArrayMarker, reader);
 				return null;
 			}
 			List<DataRange> list = new List<DataRange>();
-			int depth = jr.Depth;
-			if (!jr.Read())
+			int depth = reader.Depth;
+			if (!reader.Read())
 			{
 				throw serializer.CreateException("Error reading from JsonReader. File was truncated.");
 			}
-			AppendDashStops(jr, (list), serializer);
-			if (jr.Depth != depth)
+			AppendDashStops(reader, (list), serializer);
+			if (reader.Depth != depth)
 			{
 				throw serializer.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
 			}
 			return list;
 		}
 
-		private static void AppendDashStops(JsonReader jr, List<DataRange> list, UnknownValueHandler serializer)
+		private static void AppendDashStops(JsonReader reader, List<DataRange> list, UnknownValueHandler serializer)
 		{
 			do
 			{
 				DataRange item;
-				switch (jr.TokenType)
+				switch (reader.TokenType)
 				{
 				case JsonToken.StartObject:
 					{
-						item = ReadDashStop(jr, serializer);
+						item = ReadDashStop(reader, serializer);
 						break;
 					}
 
@@ -93,51 +93,51 @@ namespace GrapeCity.Documents.Excel.AutoIo
 
 				default:
 					{
-						serializer.SkipUnknownValue("IReadOnlyListOfSjsCtDashStop", UnknownValueHandler.ReferenceMarkers.ArrayElementMarker, jr);
+						serializer.SkipUnknownValue("IReadOnlyListOfSjsCtDashStop", UnknownValueHandler.ReferenceMarkers.ArrayElementMarker, reader);
 						item = null;
 						break;
 					}
 				}
 				list.Add(item);
 			}
-			while (jr.Read());
+			while (reader.Read());
 		}
 
-		private static IReadOnlyList<FillSettings> ReadParagraphContents(JsonReader jr, UnknownValueHandler serializer)
+		private static IReadOnlyList<FillSettings> ReadParagraphContents(JsonReader reader, UnknownValueHandler serializer)
 		{
-			if (jr.TokenType == JsonToken.None && !jr.Read())
+			if (reader.TokenType == JsonToken.None && !reader.Read())
 			{
 				throw serializer.CreateException("Error reading JArray from JsonReader. File was truncated.");
 			}
-			if (jr.TokenType != JsonToken.StartArray)
+			if (reader.TokenType != JsonToken.StartArray)
 			{
-				serializer.SkipUnknownValue("IReadOnlyListOfSjsTextParagraphContent", UnknownValueHandler.ReferenceMarkers.StartArrayMarker, jr);
+				serializer.SkipUnknownValue("IReadOnlyListOfSjsTextParagraphContent", UnknownValueHandler.ReferenceMarkers.StartArrayMarker, reader);
 				return null;
 			}
 			List<FillSettings> list = new List<FillSettings>();
-			int depth = jr.Depth;
-			if (!jr.Read())
+			int depth = reader.Depth;
+			if (!reader.Read())
 			{
 				throw serializer.CreateException("Error reading from JsonReader. File was truncated.");
 			}
-			AppendParagraphContents(jr, (list), serializer);
-			if (jr.Depth != depth)
+			AppendParagraphContents(reader, (list), serializer);
+			if (reader.Depth != depth)
 			{
 				throw serializer.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
 			}
 			return list;
 		}
 
-		private static void AppendParagraphContents(JsonReader jr, List<FillSettings> list, UnknownValueHandler serializer)
+		private static void AppendParagraphContents(JsonReader reader, List<FillSettings> list, UnknownValueHandler serializer)
 		{
 			do
 			{
 				FillSettings item;
-				switch (jr.TokenType)
+				switch (reader.TokenType)
 				{
 				case JsonToken.StartObject:
 					{
-						item = ChartJsonReader.ReadTextParagraphContent(jr, serializer);
+						item = ChartJsonReader.ReadTextParagraphContent(reader, serializer);
 						break;
 					}
 
@@ -154,51 +154,51 @@ namespace GrapeCity.Documents.Excel.AutoIo
 
 				default:
 					{
-						serializer.SkipUnknownValue("IReadOnlyListOfSjsTextParagraphContent", UnknownValueHandler.ReferenceMarkers.ArrayElementMarker, jr);
+						serializer.SkipUnknownValue("IReadOnlyListOfSjsTextParagraphContent", UnknownValueHandler.ReferenceMarkers.ArrayElementMarker, reader);
 						item = null;
 						break;
 					}
 				}
 				list.Add(item);
 			}
-			while (jr.Read());
+			while (reader.Read());
 		}
 
-		private static IReadOnlyList<StyleGroup> ReadTextParagraphs(JsonReader jr, UnknownValueHandler serializer)
+		private static IReadOnlyList<StyleGroup> ReadTextParagraphs(JsonReader reader, UnknownValueHandler serializer)
 		{
-			if (jr.TokenType == JsonToken.None && !jr.Read())
+			if (reader.TokenType == JsonToken.None && !reader.Read())
 			{
 				throw serializer.CreateException("Error reading JArray from JsonReader. File was truncated.");
 			}
-			if (jr.TokenType != JsonToken.StartArray)
+			if (reader.TokenType != JsonToken.StartArray)
 			{
-				serializer.SkipUnknownValue("IReadOnlyListOfSjsCtTextParagraph", UnknownValueHandler.ReferenceMarkers.StartArrayMarker, jr);
+				serializer.SkipUnknownValue("IReadOnlyListOfSjsCtTextParagraph", UnknownValueHandler.ReferenceMarkers.StartArrayMarker, reader);
 				return null;
 			}
 			List<StyleGroup> list = new List<StyleGroup>();
-			int depth = jr.Depth;
-			if (!jr.Read())
+			int depth = reader.Depth;
+			if (!reader.Read())
 			{
 				throw serializer.CreateException("Error reading from JsonReader. File was truncated.");
 			}
-			AppendTextParagraphs(jr, (list), serializer);
-			if (jr.Depth != depth)
+			AppendTextParagraphs(reader, (list), serializer);
+			if (reader.Depth != depth)
 			{
 				throw serializer.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
 			}
 			return list;
 		}
 
-		private static void AppendTextParagraphs(JsonReader jr, List<StyleGroup> list, UnknownValueHandler serializer)
+		private static void AppendTextParagraphs(JsonReader reader, List<StyleGroup> list, UnknownValueHandler serializer)
 		{
 			do
 			{
 				StyleGroup item;
-				switch (jr.TokenType)
+				switch (reader.TokenType)
 				{
 				case JsonToken.StartObject:
 					{
-						item = ChartJsonReader.ReadTextParagraph(jr, serializer);
+						item = ChartJsonReader.ReadTextParagraph(reader, serializer);
 						break;
 					}
 
@@ -215,51 +215,51 @@ namespace GrapeCity.Documents.Excel.AutoIo
 
 				default:
 					{
-						serializer.SkipUnknownValue("IReadOnlyListOfSjsCtTextParagraph", UnknownValueHandler.ReferenceMarkers.ArrayElementMarker, jr);
+						serializer.SkipUnknownValue("IReadOnlyListOfSjsCtTextParagraph", UnknownValueHandler.ReferenceMarkers.ArrayElementMarker, reader);
 						item = null;
 						break;
 					}
 				}
 				list.Add(item);
 			}
-			while (jr.Read());
+			while (reader.Read());
 		}
 
-		internal static IReadOnlyList<OptionItem> ReadOfficeArtExtensions(JsonReader jr, UnknownValueHandler serializer)
+		internal static IReadOnlyList<OptionItem> ReadOfficeArtExtensions(JsonReader reader, UnknownValueHandler serializer)
 		{
-			if (jr.TokenType == JsonToken.None && !jr.Read())
+			if (reader.TokenType == JsonToken.None && !reader.Read())
 			{
 				throw serializer.CreateException("Error reading JArray from JsonReader. File was truncated.");
 			}
-			if (jr.TokenType != JsonToken.StartArray)
+			if (reader.TokenType != JsonToken.StartArray)
 			{
-				serializer.SkipUnknownValue("IReadOnlyListOfSjsCtOfficeArtExtension", UnknownValueHandler.ReferenceMarkers.StartArrayMarker, jr);
+				serializer.SkipUnknownValue("IReadOnlyListOfSjsCtOfficeArtExtension", UnknownValueHandler.ReferenceMarkers.StartArrayMarker, reader);
 				return null;
 			}
 			List<OptionItem> list = new List<OptionItem>();
-			int depth = jr.Depth;
-			if (!jr.Read())
+			int depth = reader.Depth;
+			if (!reader.Read())
 			{
 				throw serializer.CreateException("Error reading from JsonReader. File was truncated.");
 			}
-			AppendOfficeArtExtensions(jr, (list), serializer);
-			if (jr.Depth != depth)
+			AppendOfficeArtExtensions(reader, (list), serializer);
+			if (reader.Depth != depth)
 			{
 				throw serializer.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
 			}
 			return list;
 		}
 
-		private static void AppendOfficeArtExtensions(JsonReader jr, List<OptionItem> list, UnknownValueHandler serializer)
+		private static void AppendOfficeArtExtensions(JsonReader reader, List<OptionItem> list, UnknownValueHandler serializer)
 		{
 			do
 			{
 				OptionItem item;
-				switch (jr.TokenType)
+				switch (reader.TokenType)
 				{
 				case JsonToken.StartObject:
 					{
-						item = ReadArtExtension(jr, serializer);
+						item = ReadArtExtension(reader, serializer);
 						break;
 					}
 
@@ -276,51 +276,51 @@ namespace GrapeCity.Documents.Excel.AutoIo
 
 				default:
 					{
-						serializer.SkipUnknownValue("IReadOnlyListOfSjsCtOfficeArtExtension", UnknownValueHandler.ReferenceMarkers.ArrayElementMarker, jr);
+						serializer.SkipUnknownValue("IReadOnlyListOfSjsCtOfficeArtExtension", UnknownValueHandler.ReferenceMarkers.ArrayElementMarker, reader);
 						item = null;
 						break;
 					}
 				}
 				list.Add(item);
 			}
-			while (jr.Read());
+			while (reader.Read());
 		}
 
-		private static IReadOnlyList<MetadataItem> ReadRelationships2(JsonReader jr, UnknownValueHandler serializer)
+		private static IReadOnlyList<MetadataItem> ReadRelationships2(JsonReader reader, UnknownValueHandler serializer)
 		{
-			if (jr.TokenType == JsonToken.None && !jr.Read())
+			if (reader.TokenType == JsonToken.None && !reader.Read())
 			{
 				throw serializer.CreateException("Error reading JArray from JsonReader. File was truncated.");
 			}
-			if (jr.TokenType != JsonToken.StartArray)
+			if (reader.TokenType != JsonToken.StartArray)
 			{
-				serializer.SkipUnknownValue("IReadOnlyListOfSjsCtRelationship", UnknownValueHandler.ReferenceMarkers.StartArrayMarker, jr);
+				serializer.SkipUnknownValue("IReadOnlyListOfSjsCtRelationship", UnknownValueHandler.ReferenceMarkers.StartArrayMarker, reader);
 				return null;
 			}
 			List<MetadataItem> list = new List<MetadataItem>();
-			int depth = jr.Depth;
-			if (!jr.Read())
+			int depth = reader.Depth;
+			if (!reader.Read())
 			{
 				throw serializer.CreateException("Error reading from JsonReader. File was truncated.");
 			}
-			AppendRelationships(jr, (list), serializer);
-			if (jr.Depth != depth)
+			AppendRelationships(reader, (list), serializer);
+			if (reader.Depth != depth)
 			{
 				throw serializer.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
 			}
 			return list;
 		}
 
-		private static void AppendRelationships(JsonReader jr, List<MetadataItem> list, UnknownValueHandler serializer)
+		private static void AppendRelationships(JsonReader reader, List<MetadataItem> list, UnknownValueHandler serializer)
 		{
 			do
 			{
 				MetadataItem item;
-				switch (jr.TokenType)
+				switch (reader.TokenType)
 				{
 				case JsonToken.StartObject:
 					{
-						item = ReadRelationship(jr, serializer);
+						item = ReadRelationship(reader, serializer);
 						break;
 					}
 
@@ -337,51 +337,51 @@ namespace GrapeCity.Documents.Excel.AutoIo
 
 				default:
 					{
-						serializer.SkipUnknownValue("IReadOnlyListOfSjsCtRelationship", UnknownValueHandler.ReferenceMarkers.ArrayElementMarker, jr);
+						serializer.SkipUnknownValue("IReadOnlyListOfSjsCtRelationship", UnknownValueHandler.ReferenceMarkers.ArrayElementMarker, reader);
 						item = null;
 						break;
 					}
 				}
 				list.Add(item);
 			}
-			while (jr.Read());
+			while (reader.Read());
 		}
 
-		private static IReadOnlyList<ChartSeriesEntry> ReadPath2ds(JsonReader jr, UnknownValueHandler serializer)
+		private static IReadOnlyList<ChartSeriesEntry> ReadPath2ds(JsonReader reader, UnknownValueHandler serializer)
 		{
-			if (jr.TokenType == JsonToken.None && !jr.Read())
+			if (reader.TokenType == JsonToken.None && !reader.Read())
 			{
 				throw serializer.CreateException("Error reading JArray from JsonReader. File was truncated.");
 			}
-			if (jr.TokenType != JsonToken.StartArray)
+			if (reader.TokenType != JsonToken.StartArray)
 			{
-				serializer.SkipUnknownValue("IReadOnlyListOfSjsCtPath2d", UnknownValueHandler.ReferenceMarkers.StartArrayMarker, jr);
+				serializer.SkipUnknownValue("IReadOnlyListOfSjsCtPath2d", UnknownValueHandler.ReferenceMarkers.StartArrayMarker, reader);
 				return null;
 			}
 			List<ChartSeriesEntry> list = new List<ChartSeriesEntry>();
-			int depth = jr.Depth;
-			if (!jr.Read())
+			int depth = reader.Depth;
+			if (!reader.Read())
 			{
 				throw serializer.CreateException("Error reading from JsonReader. File was truncated.");
 			}
-			AppendPath2ds(jr, (list), serializer);
-			if (jr.Depth != depth)
+			AppendPath2ds(reader, (list), serializer);
+			if (reader.Depth != depth)
 			{
 				throw serializer.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
 			}
 			return list;
 		}
 
-		private static void AppendPath2ds(JsonReader jr, List<ChartSeriesEntry> list, UnknownValueHandler serializer)
+		private static void AppendPath2ds(JsonReader reader, List<ChartSeriesEntry> list, UnknownValueHandler serializer)
 		{
 			do
 			{
 				ChartSeriesEntry item;
-				switch (jr.TokenType)
+				switch (reader.TokenType)
 				{
 				case JsonToken.StartObject:
 					{
-						item = ReadPath2d(jr, serializer);
+						item = ReadPath2d(reader, serializer);
 						break;
 					}
 
@@ -398,51 +398,51 @@ namespace GrapeCity.Documents.Excel.AutoIo
 
 				default:
 					{
-						serializer.SkipUnknownValue("IReadOnlyListOfSjsCtPath2d", UnknownValueHandler.ReferenceMarkers.ArrayElementMarker, jr);
+						serializer.SkipUnknownValue("IReadOnlyListOfSjsCtPath2d", UnknownValueHandler.ReferenceMarkers.ArrayElementMarker, reader);
 						item = null;
 						break;
 					}
 				}
 				list.Add(item);
 			}
-			while (jr.Read());
+			while (reader.Read());
 		}
 
-		private static IReadOnlyList<DataPoint2> ReadAdjustPoints(JsonReader jr, UnknownValueHandler serializer)
+		private static IReadOnlyList<DataPoint2> ReadAdjustPoints(JsonReader reader, UnknownValueHandler serializer)
 		{
-			if (jr.TokenType == JsonToken.None && !jr.Read())
+			if (reader.TokenType == JsonToken.None && !reader.Read())
 			{
 				throw serializer.CreateException("Error reading JArray from JsonReader. File was truncated.");
 			}
-			if (jr.TokenType != JsonToken.StartArray)
+			if (reader.TokenType != JsonToken.StartArray)
 			{
-				serializer.SkipUnknownValue("IReadOnlyListOfSjsCtAdjPoint2d", UnknownValueHandler.ReferenceMarkers.StartArrayMarker, jr);
+				serializer.SkipUnknownValue("IReadOnlyListOfSjsCtAdjPoint2d", UnknownValueHandler.ReferenceMarkers.StartArrayMarker, reader);
 				return null;
 			}
 			List<DataPoint2> list = new List<DataPoint2>();
-			int depth = jr.Depth;
-			if (!jr.Read())
+			int depth = reader.Depth;
+			if (!reader.Read())
 			{
 				throw serializer.CreateException("Error reading from JsonReader. File was truncated.");
 			}
-			AppendAdjustPoints(jr, (list), serializer);
-			if (jr.Depth != depth)
+			AppendAdjustPoints(reader, (list), serializer);
+			if (reader.Depth != depth)
 			{
 				throw serializer.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
 			}
 			return list;
 		}
 
-		private static void AppendAdjustPoints(JsonReader jr, List<DataPoint2> list, UnknownValueHandler serializer)
+		private static void AppendAdjustPoints(JsonReader reader, List<DataPoint2> list, UnknownValueHandler serializer)
 		{
 			do
 			{
 				DataPoint2 item;
-				switch (jr.TokenType)
+				switch (reader.TokenType)
 				{
 				case JsonToken.StartObject:
 					{
-						item = ReadAdjPoint2d(jr, serializer);
+						item = ReadAdjPoint2d(reader, serializer);
 						break;
 					}
 
@@ -459,51 +459,51 @@ namespace GrapeCity.Documents.Excel.AutoIo
 
 				default:
 					{
-						serializer.SkipUnknownValue("IReadOnlyListOfSjsCtAdjPoint2d", UnknownValueHandler.ReferenceMarkers.ArrayElementMarker, jr);
+						serializer.SkipUnknownValue("IReadOnlyListOfSjsCtAdjPoint2d", UnknownValueHandler.ReferenceMarkers.ArrayElementMarker, reader);
 						item = null;
 						break;
 					}
 				}
 				list.Add(item);
 			}
-			while (jr.Read());
+			while (reader.Read());
 		}
 
-		private static IReadOnlyList<DataLabel> ReadConnectionSites(JsonReader jr, UnknownValueHandler serializer)
+		private static IReadOnlyList<DataLabel> ReadConnectionSites(JsonReader reader, UnknownValueHandler serializer)
 		{
-			if (jr.TokenType == JsonToken.None && !jr.Read())
+			if (reader.TokenType == JsonToken.None && !reader.Read())
 			{
 				throw serializer.CreateException("Error reading JArray from JsonReader. File was truncated.");
 			}
-			if (jr.TokenType != JsonToken.StartArray)
+			if (reader.TokenType != JsonToken.StartArray)
 			{
-				serializer.SkipUnknownValue("IReadOnlyListOfSjsCtConnectionSite", UnknownValueHandler.ReferenceMarkers.StartArrayMarker, jr);
+				serializer.SkipUnknownValue("IReadOnlyListOfSjsCtConnectionSite", UnknownValueHandler.ReferenceMarkers.StartArrayMarker, reader);
 				return null;
 			}
 			List<DataLabel> list = new List<DataLabel>();
-			int depth = jr.Depth;
-			if (!jr.Read())
+			int depth = reader.Depth;
+			if (!reader.Read())
 			{
 				throw serializer.CreateException("Error reading from JsonReader. File was truncated.");
 			}
-			AppendConnectionSites(jr, (list), serializer);
-			if (jr.Depth != depth)
+			AppendConnectionSites(reader, (list), serializer);
+			if (reader.Depth != depth)
 			{
 				throw serializer.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
 			}
 			return list;
 		}
 
-		private static void AppendConnectionSites(JsonReader jr, List<DataLabel> list, UnknownValueHandler serializer)
+		private static void AppendConnectionSites(JsonReader reader, List<DataLabel> list, UnknownValueHandler serializer)
 		{
 			do
 			{
 				DataLabel item;
-				switch (jr.TokenType)
+				switch (reader.TokenType)
 				{
 				case JsonToken.StartObject:
 					{
-						item = ReadPointAdjust(jr, serializer);
+						item = ReadPointAdjust(reader, serializer);
 						break;
 					}
 
@@ -520,35 +520,35 @@ namespace GrapeCity.Documents.Excel.AutoIo
 
 				default:
 					{
-						serializer.SkipUnknownValue("IReadOnlyListOfSjsCtConnectionSite", UnknownValueHandler.ReferenceMarkers.ArrayElementMarker, jr);
+						serializer.SkipUnknownValue("IReadOnlyListOfSjsCtConnectionSite", UnknownValueHandler.ReferenceMarkers.ArrayElementMarker, reader);
 						item = null;
 						break;
 					}
 				}
 				list.Add(item);
 			}
-			while (jr.Read());
+			while (reader.Read());
 		}
 
-		private static IntegerValue ReadIntegerValue(JsonReader jr, UnknownValueHandler serializer)
+		private static IntegerValue ReadIntegerValue(JsonReader reader, UnknownValueHandler serializer)
 		{
-			if (jr.TokenType == JsonToken.None)
+			if (reader.TokenType == JsonToken.None)
 			{
-				jr.Read();
+				reader.Read();
 			}
-			int depth = jr.Depth;
+			int depth = reader.Depth;
 			IntegerValue result = new IntegerValue();
-			switch (jr.TokenType)
+			switch (reader.TokenType)
 			{
 			case JsonToken.Integer:
 				{
-					result.LongValue = System.Convert.ToInt64(jr.Value);
+					result.LongValue = System.Convert.ToInt64(reader.Value);
 					break;
 				}
 
 			case JsonToken.String:
 				{
-					result.TextValue = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(System.Convert.ToString(jr.Value));
+					result.TextValue = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(System.Convert.ToString(reader.Value));
 					break;
 				}
 
@@ -559,36 +559,36 @@ namespace GrapeCity.Documents.Excel.AutoIo
 
 			default:
 				{
-					serializer.SkipUnknownValue("SjsInteger", UnknownValueHandler.ReferenceMarkers.JTokenDiscriminatorMarker, jr);
+					serializer.SkipUnknownValue("SjsInteger", UnknownValueHandler.ReferenceMarkers.JTokenDiscriminatorMarker, reader);
 					break;
 				}
 			}
-			if (jr.Depth != depth)
+			if (reader.Depth != depth)
 			{
 				throw serializer.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
 			}
 			return result;
 		}
 
-		private static ShapeGroup ReadEffectContainer4(JsonReader jr, UnknownValueHandler serializer)
+		private static ShapeGroup ReadEffectContainer4(JsonReader reader, UnknownValueHandler serializer)
 		{
-			if (jr.TokenType == JsonToken.None)
+			if (reader.TokenType == JsonToken.None)
 			{
-				jr.Read();
+				reader.Read();
 			}
-			int depth = jr.Depth;
+			int depth = reader.Depth;
 			ShapeGroup result = new ShapeGroup();
-			switch (jr.TokenType)
+			switch (reader.TokenType)
 			{
 			case JsonToken.StartObject:
 				{
-					result.Root = ReadExtensionEntry(jr, serializer);
+					result.Root = ReadExtensionEntry(reader, serializer);
 					break;
 				}
 
 			case JsonToken.StartArray:
 				{
-					result.Children = ReadEffectChoices(jr, serializer);
+					result.Children = ReadEffectChoices(reader, serializer);
 					break;
 				}
 
@@ -599,37 +599,37 @@ namespace GrapeCity.Documents.Excel.AutoIo
 
 			default:
 				{
-					serializer.SkipUnknownValue("SjsCtEffectContainer", UnknownValueHandler.ReferenceMarkers.JTokenDiscriminatorMarker, jr);
+					serializer.SkipUnknownValue("SjsCtEffectContainer", UnknownValueHandler.ReferenceMarkers.JTokenDiscriminatorMarker, reader);
 					break;
 				}
 			}
-			if (jr.Depth != depth)
+			if (reader.Depth != depth)
 			{
 				throw serializer.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
 			}
 			return result;
 		}
 
-		private static PercentValue ReadPercentageValue(JsonReader jr, UnknownValueHandler serializer)
+		private static PercentValue ReadPercentageValue(JsonReader reader, UnknownValueHandler serializer)
 		{
-			if (jr.TokenType == JsonToken.None)
+			if (reader.TokenType == JsonToken.None)
 			{
-				jr.Read();
+				reader.Read();
 			}
-			int depth = jr.Depth;
+			int depth = reader.Depth;
 			PercentValue result = new PercentValue();
-			switch (jr.TokenType)
+			switch (reader.TokenType)
 			{
 			case JsonToken.Float:
 			case JsonToken.Integer:
 				{
-					result.DoubleValue = System.Convert.ToDouble(jr.Value);
+					result.DoubleValue = System.Convert.ToDouble(reader.Value);
 					break;
 				}
 
 			case JsonToken.String:
 				{
-					result.TextValue = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(System.Convert.ToString(jr.Value));
+					result.TextValue = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(System.Convert.ToString(reader.Value));
 					break;
 				}
 
@@ -640,36 +640,36 @@ namespace GrapeCity.Documents.Excel.AutoIo
 
 			default:
 				{
-					serializer.SkipUnknownValue("SjsStPercentage", UnknownValueHandler.ReferenceMarkers.JTokenDiscriminatorMarker, jr);
+					serializer.SkipUnknownValue("SjsStPercentage", UnknownValueHandler.ReferenceMarkers.JTokenDiscriminatorMarker, reader);
 					break;
 				}
 			}
-			if (jr.Depth != depth)
+			if (reader.Depth != depth)
 			{
 				throw serializer.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
 			}
 			return result;
 		}
 
-		private static SpacingInfo ReadDuotone2(JsonReader jr, UnknownValueHandler serializer)
+		private static SpacingInfo ReadDuotone2(JsonReader reader, UnknownValueHandler serializer)
 		{
-			if (jr.TokenType == JsonToken.None)
+			if (reader.TokenType == JsonToken.None)
 			{
-				jr.Read();
+				reader.Read();
 			}
-			int depth = jr.Depth;
+			int depth = reader.Depth;
 			SpacingInfo result = new SpacingInfo();
-			switch (jr.TokenType)
+			switch (reader.TokenType)
 			{
 			case JsonToken.StartObject:
 				{
-					result.TabStops = ReadDuotone(jr, serializer);
+					result.TabStops = ReadDuotone(reader, serializer);
 					break;
 				}
 
 			case JsonToken.StartArray:
 				{
-					result.Paragraphs = ReadColorChoices(jr, serializer);
+					result.Paragraphs = ReadColorChoices(reader, serializer);
 					break;
 				}
 
@@ -680,36 +680,36 @@ namespace GrapeCity.Documents.Excel.AutoIo
 
 			default:
 				{
-					serializer.SkipUnknownValue("SjsDuotone", UnknownValueHandler.ReferenceMarkers.JTokenDiscriminatorMarker, jr);
+					serializer.SkipUnknownValue("SjsDuotone", UnknownValueHandler.ReferenceMarkers.JTokenDiscriminatorMarker, reader);
 					break;
 				}
 			}
-			if (jr.Depth != depth)
+			if (reader.Depth != depth)
 			{
 				throw serializer.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
 			}
 			return result;
 		}
 
-		private static StyleCollection ReadTextParagraphsValue(JsonReader jr, UnknownValueHandler serializer)
+		private static StyleCollection ReadTextParagraphsValue(JsonReader reader, UnknownValueHandler serializer)
 		{
-			if (jr.TokenType == JsonToken.None)
+			if (reader.TokenType == JsonToken.None)
 			{
-				jr.Read();
+				reader.Read();
 			}
-			int depth = jr.Depth;
+			int depth = reader.Depth;
 			StyleCollection result = new StyleCollection();
-			switch (jr.TokenType)
+			switch (reader.TokenType)
 			{
 			case JsonToken.StartArray:
 				{
-					result.ItemList = ReadTextParagraphs(jr, serializer);
+					result.ItemList = ReadTextParagraphs(reader, serializer);
 					break;
 				}
 
 			case JsonToken.StartObject:
 				{
-					result.SingleItem = ChartJsonReader.ReadTextParagraph(jr, serializer);
+					result.SingleItem = ChartJsonReader.ReadTextParagraph(reader, serializer);
 					break;
 				}
 
@@ -720,36 +720,36 @@ namespace GrapeCity.Documents.Excel.AutoIo
 
 			default:
 				{
-					serializer.SkipUnknownValue("SjsCtTextParagraphs", UnknownValueHandler.ReferenceMarkers.JTokenDiscriminatorMarker, jr);
+					serializer.SkipUnknownValue("SjsCtTextParagraphs", UnknownValueHandler.ReferenceMarkers.JTokenDiscriminatorMarker, reader);
 					break;
 				}
 			}
-			if (jr.Depth != depth)
+			if (reader.Depth != depth)
 			{
 				throw serializer.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
 			}
 			return result;
 		}
 
-		private static OptionList ReadOfficeArtExtensionsValue(JsonReader jr, UnknownValueHandler serializer)
+		private static OptionList ReadOfficeArtExtensionsValue(JsonReader reader, UnknownValueHandler serializer)
 		{
-			if (jr.TokenType == JsonToken.None)
+			if (reader.TokenType == JsonToken.None)
 			{
-				jr.Read();
+				reader.Read();
 			}
-			int depth = jr.Depth;
+			int depth = reader.Depth;
 			OptionList result = new OptionList();
-			switch (jr.TokenType)
+			switch (reader.TokenType)
 			{
 			case JsonToken.StartObject:
 				{
-					result.Current = ReadArtExtension(jr, serializer);
+					result.Current = ReadArtExtension(reader, serializer);
 					break;
 				}
 
 			case JsonToken.StartArray:
 				{
-					result.Items = ReadOfficeArtExtensions(jr, serializer);
+					result.Items = ReadOfficeArtExtensions(reader, serializer);
 					break;
 				}
 
@@ -760,36 +760,36 @@ namespace GrapeCity.Documents.Excel.AutoIo
 
 			default:
 				{
-					serializer.SkipUnknownValue("SjsEgOfficeArtExtension", UnknownValueHandler.ReferenceMarkers.JTokenDiscriminatorMarker, jr);
+					serializer.SkipUnknownValue("SjsEgOfficeArtExtension", UnknownValueHandler.ReferenceMarkers.JTokenDiscriminatorMarker, reader);
 					break;
 				}
 			}
-			if (jr.Depth != depth)
+			if (reader.Depth != depth)
 			{
 				throw serializer.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
 			}
 			return result;
 		}
 
-		private static FlagSet ReadInt32OrBoolean(JsonReader jr, UnknownValueHandler serializer)
+		private static FlagSet ReadInt32OrBoolean(JsonReader reader, UnknownValueHandler serializer)
 		{
-			if (jr.TokenType == JsonToken.None)
+			if (reader.TokenType == JsonToken.None)
 			{
-				jr.Read();
+				reader.Read();
 			}
-			int depth = jr.Depth;
+			int depth = reader.Depth;
 			FlagSet result = new FlagSet();
-			switch (jr.TokenType)
+			switch (reader.TokenType)
 			{
 			case JsonToken.Boolean:
 				{
-					result.Flag = System.Convert.ToBoolean(jr.Value);
+					result.Flag = System.Convert.ToBoolean(reader.Value);
 					break;
 				}
 
 			case JsonToken.Integer:
 				{
-					result.Count = System.Convert.ToInt32(jr.Value);
+					result.Count = System.Convert.ToInt32(reader.Value);
 					break;
 				}
 
@@ -800,36 +800,36 @@ namespace GrapeCity.Documents.Excel.AutoIo
 
 			default:
 				{
-					serializer.SkipUnknownValue("SjsInt32OrBoolean", UnknownValueHandler.ReferenceMarkers.JTokenDiscriminatorMarker, jr);
+					serializer.SkipUnknownValue("SjsInt32OrBoolean", UnknownValueHandler.ReferenceMarkers.JTokenDiscriminatorMarker, reader);
 					break;
 				}
 			}
-			if (jr.Depth != depth)
+			if (reader.Depth != depth)
 			{
 				throw serializer.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
 			}
 			return result;
 		}
 
-		private static GradientStop2 ReadTextRunString(JsonReader jr, UnknownValueHandler serializer)
+		private static GradientStop2 ReadTextRunString(JsonReader reader, UnknownValueHandler serializer)
 		{
-			if (jr.TokenType == JsonToken.None)
+			if (reader.TokenType == JsonToken.None)
 			{
-				jr.Read();
+				reader.Read();
 			}
-			int depth = jr.Depth;
+			int depth = reader.Depth;
 			GradientStop2 result = new GradientStop2();
-			switch (jr.TokenType)
+			switch (reader.TokenType)
 			{
 			case JsonToken.StartObject:
 				{
-					result.Run = ReadStringReference(jr, serializer);
+					result.Run = ReadStringReference(reader, serializer);
 					break;
 				}
 
 			case JsonToken.String:
 				{
-					result.Position = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(System.Convert.ToString(jr.Value));
+					result.Position = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(System.Convert.ToString(reader.Value));
 					break;
 				}
 
@@ -840,42 +840,42 @@ namespace GrapeCity.Documents.Excel.AutoIo
 
 			default:
 				{
-					serializer.SkipUnknownValue("SjsTextRunString", UnknownValueHandler.ReferenceMarkers.JTokenDiscriminatorMarker, jr);
+					serializer.SkipUnknownValue("SjsTextRunString", UnknownValueHandler.ReferenceMarkers.JTokenDiscriminatorMarker, reader);
 					break;
 				}
 			}
-			if (jr.Depth != depth)
+			if (reader.Depth != depth)
 			{
 				throw serializer.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
 			}
 			return result;
 		}
 
-		private static IntValueSource ReadAngle2(JsonReader jr, UnknownValueHandler serializer)
+		private static IntValueSource ReadAngle2(JsonReader reader, UnknownValueHandler serializer)
 		{
-			if (jr.TokenType == JsonToken.None)
+			if (reader.TokenType == JsonToken.None)
 			{
-				jr.Read();
+				reader.Read();
 			}
-			int depth = jr.Depth;
+			int depth = reader.Depth;
 			IntValueSource result = new IntValueSource();
-			switch (jr.TokenType)
+			switch (reader.TokenType)
 			{
 			case JsonToken.Integer:
 				{
-					result.Value = System.Convert.ToInt32(jr.Value);
+					result.Value = System.Convert.ToInt32(reader.Value);
 					break;
 				}
 
 			case JsonToken.String:
 				{
-					result.Text = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(System.Convert.ToString(jr.Value));
+					result.Text = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(System.Convert.ToString(reader.Value));
 					break;
 				}
 
 			case JsonToken.StartObject:
 				{
-					result.Reference = ReadPositiveFixedAngle(jr, serializer);
+					result.Reference = ReadPositiveFixedAngle(reader, serializer);
 					break;
 				}
 
@@ -886,43 +886,43 @@ namespace GrapeCity.Documents.Excel.AutoIo
 
 			default:
 				{
-					serializer.SkipUnknownValue("SjsInt32StringCtPositiveFixedAngle", UnknownValueHandler.ReferenceMarkers.JTokenDiscriminatorMarker, jr);
+					serializer.SkipUnknownValue("SjsInt32StringCtPositiveFixedAngle", UnknownValueHandler.ReferenceMarkers.JTokenDiscriminatorMarker, reader);
 					break;
 				}
 			}
-			if (jr.Depth != depth)
+			if (reader.Depth != depth)
 			{
 				throw serializer.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
 			}
 			return result;
 		}
 
-		private static DoubleValueSource ReadPercentageString(JsonReader jr, UnknownValueHandler serializer)
+		private static DoubleValueSource ReadPercentageString(JsonReader reader, UnknownValueHandler serializer)
 		{
-			if (jr.TokenType == JsonToken.None)
+			if (reader.TokenType == JsonToken.None)
 			{
-				jr.Read();
+				reader.Read();
 			}
-			int depth = jr.Depth;
+			int depth = reader.Depth;
 			DoubleValueSource result = new DoubleValueSource();
-			switch (jr.TokenType)
+			switch (reader.TokenType)
 			{
 			case JsonToken.Float:
 			case JsonToken.Integer:
 				{
-					result.Value = System.Convert.ToDouble(jr.Value);
+					result.Value = System.Convert.ToDouble(reader.Value);
 					break;
 				}
 
 			case JsonToken.String:
 				{
-					result.Text = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(System.Convert.ToString(jr.Value));
+					result.Text = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(System.Convert.ToString(reader.Value));
 					break;
 				}
 
 			case JsonToken.StartObject:
 				{
-					result.Reference = ReadPercentage(jr, serializer);
+					result.Reference = ReadPercentage(reader, serializer);
 					break;
 				}
 
@@ -933,11 +933,11 @@ namespace GrapeCity.Documents.Excel.AutoIo
 
 			default:
 				{
-					serializer.SkipUnknownValue("SjsDoubleStringCtPercentage", UnknownValueHandler.ReferenceMarkers.JTokenDiscriminatorMarker, jr);
+					serializer.SkipUnknownValue("SjsDoubleStringCtPercentage", UnknownValueHandler.ReferenceMarkers.JTokenDiscriminatorMarker, reader);
 					break;
 				}
 			}
-			if (jr.Depth != depth)
+			if (reader.Depth != depth)
 			{
 				throw serializer.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
 			}

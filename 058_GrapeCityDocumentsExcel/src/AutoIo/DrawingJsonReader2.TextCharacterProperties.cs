@@ -17,18 +17,18 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// and "solidFill" fills TextFormat. Changing a case label or an assignment target
         /// therefore moves data between members.
         /// </summary>
-        private static void ReadTextCharacterProperties(JsonReader r, ShapeDetails o, UnknownValueHandler handler)
+        private static void ReadTextCharacterProperties(JsonReader reader, ShapeDetails o, UnknownValueHandler handler)
         {
             while (true)
             {
-                switch (r.TokenType)
+                switch (reader.TokenType)
                 {
                     case JsonToken.PropertyName:
                         {
                             // Keys are matched by an exact, case-sensitive ordinal comparison.
                             // "Lang" or "SZ" therefore fall to the default case and are passed to
                             // SkipUnknownProperty.
-                            var propertyName = Convert.ToString(r.Value);
+                            var propertyName = Convert.ToString(reader.Value);
                             switch (propertyName)
                             {
                                 case ("lang"):
@@ -37,8 +37,8 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                         // nothing after it means the input ended in the middle of
                                         // the object. That is reported here as truncation instead
                                         // of being left to the loop's quiet end.
-                                        if (!r.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
-                                        switch (r.TokenType)
+                                        if (!reader.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
+                                        switch (reader.TokenType)
                                         {
                                             // An explicit JSON null sets Title to null. This
                                             // overwrites a value taken from an earlier "lang" key
@@ -55,7 +55,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                             case (JsonToken.StartObject):
                                             case (JsonToken.StartArray):
                                                 {
-                                                    handler.SkipUnknownValue("SjsCtTextCharacterProperties", propertyName, r);
+                                                    handler.SkipUnknownValue("SjsCtTextCharacterProperties", propertyName, reader);
                                                     break;
                                                 }
                                             default:
@@ -66,7 +66,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                                     // "12" and true becomes "True". A floating value is
                                                     // formatted with the current culture, so 1.5 may
                                                     // come out as "1,5".
-                                                    o.Title = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(r.Value));
+                                                    o.Title = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(reader.Value));
                                                     break;
                                                 }
                                         }
@@ -74,8 +74,8 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                     }
                                 case ("altLang"):
                                     {
-                                        if (!r.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
-                                        switch (r.TokenType)
+                                        if (!reader.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
+                                        switch (reader.TokenType)
                                         {
                                             case (JsonToken.Null):
                                                 {
@@ -85,12 +85,12 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                             case (JsonToken.StartObject):
                                             case (JsonToken.StartArray):
                                                 {
-                                                    handler.SkipUnknownValue("SjsCtTextCharacterProperties", propertyName, r);
+                                                    handler.SkipUnknownValue("SjsCtTextCharacterProperties", propertyName, reader);
                                                     break;
                                                 }
                                             default:
                                                 {
-                                                    o.Code = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(r.Value));
+                                                    o.Code = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(reader.Value));
                                                     break;
                                                 }
                                         }
@@ -101,8 +101,8 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 // ReadIntegerValue, which decides how to treat it.
                                 case ("sz"):
                                     {
-                                        if (!r.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
-                                        switch (r.TokenType)
+                                        if (!reader.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
+                                        switch (reader.TokenType)
                                         {
                                             case (JsonToken.Null):
                                                 {
@@ -111,7 +111,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                                 }
                                             default:
                                                 {
-                                                    o.Anchor = ReadIntegerValue(r, handler);
+                                                    o.Anchor = ReadIntegerValue(reader, handler);
                                                     break;
                                                 }
                                         }
@@ -122,8 +122,8 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 // as "True" by way of Convert.ToString.
                                 case ("b"):
                                     {
-                                        if (!r.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
-                                        switch (r.TokenType)
+                                        if (!reader.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
+                                        switch (reader.TokenType)
                                         {
                                             case (JsonToken.Null):
                                                 {
@@ -133,12 +133,12 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                             case (JsonToken.StartObject):
                                             case (JsonToken.StartArray):
                                                 {
-                                                    handler.SkipUnknownValue("SjsCtTextCharacterProperties", propertyName, r);
+                                                    handler.SkipUnknownValue("SjsCtTextCharacterProperties", propertyName, reader);
                                                     break;
                                                 }
                                             default:
                                                 {
-                                                    o.Caption = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(r.Value));
+                                                    o.Caption = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(reader.Value));
                                                     break;
                                                 }
                                         }
@@ -146,8 +146,8 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                     }
                                 case ("i"):
                                     {
-                                        if (!r.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
-                                        switch (r.TokenType)
+                                        if (!reader.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
+                                        switch (reader.TokenType)
                                         {
                                             case (JsonToken.Null):
                                                 {
@@ -157,12 +157,12 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                             case (JsonToken.StartObject):
                                             case (JsonToken.StartArray):
                                                 {
-                                                    handler.SkipUnknownValue("SjsCtTextCharacterProperties", propertyName, r);
+                                                    handler.SkipUnknownValue("SjsCtTextCharacterProperties", propertyName, reader);
                                                     break;
                                                 }
                                             default:
                                                 {
-                                                    o.Alias = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(r.Value));
+                                                    o.Alias = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(reader.Value));
                                                     break;
                                                 }
                                         }
@@ -170,8 +170,8 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                     }
                                 case ("u"):
                                     {
-                                        if (!r.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
-                                        switch (r.TokenType)
+                                        if (!reader.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
+                                        switch (reader.TokenType)
                                         {
                                             case (JsonToken.Null):
                                                 {
@@ -181,12 +181,12 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                             case (JsonToken.StartObject):
                                             case (JsonToken.StartArray):
                                                 {
-                                                    handler.SkipUnknownValue("SjsCtTextCharacterProperties", propertyName, r);
+                                                    handler.SkipUnknownValue("SjsCtTextCharacterProperties", propertyName, reader);
                                                     break;
                                                 }
                                             default:
                                                 {
-                                                    o.Tag = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(r.Value));
+                                                    o.Tag = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(reader.Value));
                                                     break;
                                                 }
                                         }
@@ -194,8 +194,8 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                     }
                                 case ("strike"):
                                     {
-                                        if (!r.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
-                                        switch (r.TokenType)
+                                        if (!reader.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
+                                        switch (reader.TokenType)
                                         {
                                             case (JsonToken.Null):
                                                 {
@@ -205,12 +205,12 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                             case (JsonToken.StartObject):
                                             case (JsonToken.StartArray):
                                                 {
-                                                    handler.SkipUnknownValue("SjsCtTextCharacterProperties", propertyName, r);
+                                                    handler.SkipUnknownValue("SjsCtTextCharacterProperties", propertyName, reader);
                                                     break;
                                                 }
                                             default:
                                                 {
-                                                    o.Source = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(r.Value));
+                                                    o.Source = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(reader.Value));
                                                     break;
                                                 }
                                         }
@@ -220,8 +220,8 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 // non-null token reaches that reader, as with "sz".
                                 case ("baseline"):
                                     {
-                                        if (!r.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
-                                        switch (r.TokenType)
+                                        if (!reader.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
+                                        switch (reader.TokenType)
                                         {
                                             case (JsonToken.Null):
                                                 {
@@ -230,7 +230,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                                 }
                                             default:
                                                 {
-                                                    o.Format = ReadPercentageValue(r, handler);
+                                                    o.Format = ReadPercentageValue(reader, handler);
                                                     break;
                                                 }
                                         }
@@ -240,8 +240,8 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 // value yields here depends on that reader.
                                 case ("ln"):
                                     {
-                                        if (!r.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
-                                        switch (r.TokenType)
+                                        if (!reader.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
+                                        switch (reader.TokenType)
                                         {
                                             case (JsonToken.Null):
                                                 {
@@ -250,7 +250,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                                 }
                                             default:
                                                 {
-                                                    o.Layout = ReadLineProperties(r, handler);
+                                                    o.Layout = ReadLineProperties(reader, handler);
                                                     break;
                                                 }
                                         }
@@ -262,8 +262,8 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 // ReadTextFont's own object check.
                                 case ("latin"):
                                     {
-                                        if (!r.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
-                                        switch (r.TokenType)
+                                        if (!reader.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
+                                        switch (reader.TokenType)
                                         {
                                             case (JsonToken.Null):
                                                 {
@@ -272,7 +272,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                                 }
                                             default:
                                                 {
-                                                    o.Label = ReadTextFont(r, handler);
+                                                    o.Label = ReadTextFont(reader, handler);
                                                     break;
                                                 }
                                         }
@@ -280,8 +280,8 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                     }
                                 case ("ea"):
                                     {
-                                        if (!r.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
-                                        switch (r.TokenType)
+                                        if (!reader.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
+                                        switch (reader.TokenType)
                                         {
                                             case (JsonToken.Null):
                                                 {
@@ -290,7 +290,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                                 }
                                             default:
                                                 {
-                                                    o.Subtitle = ReadTextFont(r, handler);
+                                                    o.Subtitle = ReadTextFont(reader, handler);
                                                     break;
                                                 }
                                         }
@@ -298,8 +298,8 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                     }
                                 case ("cs"):
                                     {
-                                        if (!r.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
-                                        switch (r.TokenType)
+                                        if (!reader.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
+                                        switch (reader.TokenType)
                                         {
                                             case (JsonToken.Null):
                                                 {
@@ -308,7 +308,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                                 }
                                             default:
                                                 {
-                                                    o.Footer = ReadTextFont(r, handler);
+                                                    o.Footer = ReadTextFont(reader, handler);
                                                     break;
                                                 }
                                         }
@@ -316,8 +316,8 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                     }
                                 case ("sym"):
                                     {
-                                        if (!r.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
-                                        switch (r.TokenType)
+                                        if (!reader.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
+                                        switch (reader.TokenType)
                                         {
                                             case (JsonToken.Null):
                                                 {
@@ -326,7 +326,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                                 }
                                             default:
                                                 {
-                                                    o.Remark = ReadTextFont(r, handler);
+                                                    o.Remark = ReadTextFont(reader, handler);
                                                     break;
                                                 }
                                         }
@@ -336,8 +336,8 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 // any non-null token.
                                 case ("rtl"):
                                     {
-                                        if (!r.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
-                                        switch (r.TokenType)
+                                        if (!reader.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
+                                        switch (reader.TokenType)
                                         {
                                             case (JsonToken.Null):
                                                 {
@@ -346,7 +346,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                                 }
                                             default:
                                                 {
-                                                    o.Reference = ReadBooleanElement(r, handler);
+                                                    o.Reference = ReadBooleanElement(reader, handler);
                                                     break;
                                                 }
                                         }
@@ -356,8 +356,8 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 // fills Group instead.
                                 case ("extLst"):
                                     {
-                                        if (!r.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
-                                        switch (r.TokenType)
+                                        if (!reader.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
+                                        switch (reader.TokenType)
                                         {
                                             case (JsonToken.Null):
                                                 {
@@ -366,7 +366,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                                 }
                                             default:
                                                 {
-                                                    o.OptionSet = ReadOfficeArtExtensionList(r, handler);
+                                                    o.OptionSet = ReadOfficeArtExtensionList(reader, handler);
                                                     break;
                                                 }
                                         }
@@ -378,8 +378,8 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 // both "noFill" and "solidFill" therefore keeps both.
                                 case ("noFill"):
                                     {
-                                        if (!r.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
-                                        switch (r.TokenType)
+                                        if (!reader.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
+                                        switch (reader.TokenType)
                                         {
                                             case (JsonToken.Null):
                                                 {
@@ -388,7 +388,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                                 }
                                             default:
                                                 {
-                                                    o.Paragraph = DrawingJsonReader.ReadNoFillProperties(r, handler);
+                                                    o.Paragraph = DrawingJsonReader.ReadNoFillProperties(reader, handler);
                                                     break;
                                                 }
                                         }
@@ -398,8 +398,8 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 // of its own.
                                 case ("solidFill"):
                                     {
-                                        if (!r.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
-                                        switch (r.TokenType)
+                                        if (!reader.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
+                                        switch (reader.TokenType)
                                         {
                                             case (JsonToken.Null):
                                                 {
@@ -408,7 +408,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                                 }
                                             default:
                                                 {
-                                                    o.TextFormat = DrawingJsonReader.ReadColorChoice(r, handler);
+                                                    o.TextFormat = DrawingJsonReader.ReadColorChoice(reader, handler);
                                                     break;
                                                 }
                                         }
@@ -416,8 +416,8 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                     }
                                 case ("gradFill"):
                                     {
-                                        if (!r.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
-                                        switch (r.TokenType)
+                                        if (!reader.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
+                                        switch (reader.TokenType)
                                         {
                                             case (JsonToken.Null):
                                                 {
@@ -426,7 +426,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                                 }
                                             default:
                                                 {
-                                                    o.Bullet = DrawingJsonReader.ReadGradientFillProperties(r, handler);
+                                                    o.Bullet = DrawingJsonReader.ReadGradientFillProperties(reader, handler);
                                                     break;
                                                 }
                                         }
@@ -434,8 +434,8 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                     }
                                 case ("blipFill"):
                                     {
-                                        if (!r.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
-                                        switch (r.TokenType)
+                                        if (!reader.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
+                                        switch (reader.TokenType)
                                         {
                                             case (JsonToken.Null):
                                                 {
@@ -444,7 +444,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                                 }
                                             default:
                                                 {
-                                                    o.Hyperlink = ReadBlipFill(r, handler);
+                                                    o.Hyperlink = ReadBlipFill(reader, handler);
                                                     break;
                                                 }
                                         }
@@ -452,8 +452,8 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                     }
                                 case ("pattFill"):
                                     {
-                                        if (!r.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
-                                        switch (r.TokenType)
+                                        if (!reader.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
+                                        switch (reader.TokenType)
                                         {
                                             case (JsonToken.Null):
                                                 {
@@ -462,7 +462,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                                 }
                                             default:
                                                 {
-                                                    o.Comment = ReadPatternFill(r, handler);
+                                                    o.Comment = ReadPatternFill(reader, handler);
                                                     break;
                                                 }
                                         }
@@ -470,8 +470,8 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                     }
                                 case ("grpFill"):
                                     {
-                                        if (!r.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
-                                        switch (r.TokenType)
+                                        if (!reader.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
+                                        switch (reader.TokenType)
                                         {
                                             case (JsonToken.Null):
                                                 {
@@ -480,7 +480,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                                 }
                                             default:
                                                 {
-                                                    o.Revision = ReadGroupFill(r, handler);
+                                                    o.Revision = ReadGroupFill(reader, handler);
                                                     break;
                                                 }
                                         }
@@ -492,7 +492,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                         // still on it. It must consume the whole value and stop on
                                         // the value's last token, as the Read at the bottom of the
                                         // loop assumes.
-                                        handler.SkipUnknownProperty("SjsCtTextCharacterProperties", propertyName, r);
+                                        handler.SkipUnknownProperty("SjsCtTextCharacterProperties", propertyName, reader);
                                         break;
                                     }
                             }
@@ -523,7 +523,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 // expected to stop on the skipped value's final token. A branch that consumed one
                 // token more would make the loop step over the next property name or past this
                 // object's end. A false Read ends the loop here without raising an error.
-                if (!r.Read()) return;
+                if (!reader.Read()) return;
             }
         }
 
@@ -532,37 +532,37 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// object. It leaves the reader on the object's EndObject, or wherever the handler's skip
         /// stops, so the caller's own loop can Read past it.
         /// </summary>
-        private static LabelText2 ReadTextFont(JsonReader r, UnknownValueHandler handler)
+        private static LabelText2 ReadTextFont(JsonReader reader, UnknownValueHandler handler)
         {
             // A reader that has not read anything yet reports None, and one Read brings it to its
             // first token. This lets the method start at the very beginning of a document as well
             // as in the middle of one. The result of the Read is ignored. On empty input the type
             // stays None, the object test below fails, and the value goes to the handler.
-            if (r.TokenType == JsonToken.None) r.Read();
+            if (reader.TokenType == JsonToken.None) reader.Read();
             // Any value that is not an object, such as a string, a number or an array, goes to the
             // handler under the object marker, and null comes back. The caller cannot tell that
             // null apart from an explicit JSON null. The handler has to leave the reader on the
             // skipped value's last token, or the caller's loop falls out of step.
-            if (r.TokenType != JsonToken.StartObject)
+            if (reader.TokenType != JsonToken.StartObject)
             {
-                handler.SkipUnknownValue("SjsCtTextFont", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, r);
+                handler.SkipUnknownValue("SjsCtTextFont", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, reader);
                 return null;
             }
             var retVal = new LabelText2();
             // Read while the reader is still on StartObject, before the Read below moves inside.
             // That is what lets it be compared with the EndObject's depth afterwards.
-            var startDepth = r.Depth;
+            var startDepth = reader.Depth;
             // Moves onto the first property name, or for {} straight onto EndObject. In the {}
             // case the property loop returns at once, and an empty LabelText2 is returned rather
             // than null.
-            if (!r.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
-            ReadTextFontProperties(r, retVal, handler);
+            if (!reader.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
+            ReadTextFontProperties(reader, retVal, handler);
             // In Json.NET a StartObject and its matching EndObject report the same Depth, and the
             // tokens inside report one more. For {"latin":{"typeface":"x"}}, the inner StartObject
             // and EndObject are both at depth 1 and "typeface" is at depth 2. A different depth
             // here means the property loop stopped inside a nested value or outside this object,
             // not on the matching end.
-            if (r.Depth != startDepth) throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
+            if (reader.Depth != startDepth) throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
             return retVal;
         }
 
@@ -571,21 +571,21 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Otherwise this follows the same entry and exit rules as the text-character properties
         /// loop.
         /// </summary>
-        private static void ReadTextFontProperties(JsonReader r, LabelText2 o, UnknownValueHandler handler)
+        private static void ReadTextFontProperties(JsonReader reader, LabelText2 o, UnknownValueHandler handler)
         {
             while (true)
             {
-                switch (r.TokenType)
+                switch (reader.TokenType)
                 {
                     case JsonToken.PropertyName:
                         {
-                            var propertyName = Convert.ToString(r.Value);
+                            var propertyName = Convert.ToString(reader.Value);
                             switch (propertyName)
                             {
                                 case ("typeface"):
                                     {
-                                        if (!r.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
-                                        switch (r.TokenType)
+                                        if (!reader.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
+                                        switch (reader.TokenType)
                                         {
                                             case (JsonToken.Null):
                                                 {
@@ -595,14 +595,14 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                             case (JsonToken.StartObject):
                                             case (JsonToken.StartArray):
                                                 {
-                                                    handler.SkipUnknownValue("SjsCtTextFont", propertyName, r);
+                                                    handler.SkipUnknownValue("SjsCtTextFont", propertyName, reader);
                                                     break;
                                                 }
                                             default:
                                                 {
                                                     // Same conversion as the other text values, so a
                                                     // numeric typeface such as 12 is stored as "12".
-                                                    o.Text = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(r.Value));
+                                                    o.Text = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(reader.Value));
                                                     break;
                                                 }
                                         }
@@ -610,7 +610,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                     }
                                 default:
                                     {
-                                        handler.SkipUnknownProperty("SjsCtTextFont", propertyName, r);
+                                        handler.SkipUnknownProperty("SjsCtTextFont", propertyName, reader);
                                         break;
                                     }
                             }
@@ -625,7 +625,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                             throw handler.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
                         }
                 }
-                if (!r.Read()) return;
+                if (!reader.Read()) return;
             }
         }
 
@@ -633,21 +633,21 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Reads a hyperlink object into a new NamedItem, or returns null when the value is not an
         /// object. The entry, depth and exit rules are the same as in ReadTextFont.
         /// </summary>
-        private static NamedItem ReadHyperlink(JsonReader r, UnknownValueHandler handler)
+        private static NamedItem ReadHyperlink(JsonReader reader, UnknownValueHandler handler)
         {
-            if (r.TokenType == JsonToken.None) r.Read();
-            if (r.TokenType != JsonToken.StartObject)
+            if (reader.TokenType == JsonToken.None) reader.Read();
+            if (reader.TokenType != JsonToken.StartObject)
             {
-                handler.SkipUnknownValue("SjsCtHyperlink", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, r);
+                handler.SkipUnknownValue("SjsCtHyperlink", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, reader);
                 return null;
             }
             var retVal = new NamedItem();
-            var startDepth = r.Depth;
-            if (!r.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
-            ReadHyperlinkProperties(r, retVal, handler);
+            var startDepth = reader.Depth;
+            if (!reader.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
+            ReadHyperlinkProperties(reader, retVal, handler);
             // Same depth rule as in ReadTextFont: the properties loop must have stopped on this
             // object's own EndObject.
-            if (r.Depth != startDepth) throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
+            if (reader.Depth != startDepth) throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
             return retVal;
         }
 
@@ -657,21 +657,21 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Description, "endSnd" to Note, "snd" to Pair and "extLst" to Group. The colon in "r:id"
         /// is part of the JSON key and must match exactly.
         /// </summary>
-        private static void ReadHyperlinkProperties(JsonReader r, NamedItem o, UnknownValueHandler handler)
+        private static void ReadHyperlinkProperties(JsonReader reader, NamedItem o, UnknownValueHandler handler)
         {
             while (true)
             {
-                switch (r.TokenType)
+                switch (reader.TokenType)
                 {
                     case JsonToken.PropertyName:
                         {
-                            var propertyName = Convert.ToString(r.Value);
+                            var propertyName = Convert.ToString(reader.Value);
                             switch (propertyName)
                             {
                                 case ("r:id"):
                                     {
-                                        if (!r.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
-                                        switch (r.TokenType)
+                                        if (!reader.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
+                                        switch (reader.TokenType)
                                         {
                                             case (JsonToken.Null):
                                                 {
@@ -681,12 +681,12 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                             case (JsonToken.StartObject):
                                             case (JsonToken.StartArray):
                                                 {
-                                                    handler.SkipUnknownValue("SjsCtHyperlink", propertyName, r);
+                                                    handler.SkipUnknownValue("SjsCtHyperlink", propertyName, reader);
                                                     break;
                                                 }
                                             default:
                                                 {
-                                                    o.Name = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(r.Value));
+                                                    o.Name = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(reader.Value));
                                                     break;
                                                 }
                                         }
@@ -697,8 +697,8 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 // "False".
                                 case ("invalidUrl"):
                                     {
-                                        if (!r.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
-                                        switch (r.TokenType)
+                                        if (!reader.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
+                                        switch (reader.TokenType)
                                         {
                                             case (JsonToken.Null):
                                                 {
@@ -708,12 +708,12 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                             case (JsonToken.StartObject):
                                             case (JsonToken.StartArray):
                                                 {
-                                                    handler.SkipUnknownValue("SjsCtHyperlink", propertyName, r);
+                                                    handler.SkipUnknownValue("SjsCtHyperlink", propertyName, reader);
                                                     break;
                                                 }
                                             default:
                                                 {
-                                                    o.Id = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(r.Value));
+                                                    o.Id = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(reader.Value));
                                                     break;
                                                 }
                                         }
@@ -721,8 +721,8 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                     }
                                 case ("action"):
                                     {
-                                        if (!r.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
-                                        switch (r.TokenType)
+                                        if (!reader.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
+                                        switch (reader.TokenType)
                                         {
                                             case (JsonToken.Null):
                                                 {
@@ -732,12 +732,12 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                             case (JsonToken.StartObject):
                                             case (JsonToken.StartArray):
                                                 {
-                                                    handler.SkipUnknownValue("SjsCtHyperlink", propertyName, r);
+                                                    handler.SkipUnknownValue("SjsCtHyperlink", propertyName, reader);
                                                     break;
                                                 }
                                             default:
                                                 {
-                                                    o.Kind = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(r.Value));
+                                                    o.Kind = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(reader.Value));
                                                     break;
                                                 }
                                         }
@@ -745,8 +745,8 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                     }
                                 case ("tgtFrame"):
                                     {
-                                        if (!r.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
-                                        switch (r.TokenType)
+                                        if (!reader.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
+                                        switch (reader.TokenType)
                                         {
                                             case (JsonToken.Null):
                                                 {
@@ -756,12 +756,12 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                             case (JsonToken.StartObject):
                                             case (JsonToken.StartArray):
                                                 {
-                                                    handler.SkipUnknownValue("SjsCtHyperlink", propertyName, r);
+                                                    handler.SkipUnknownValue("SjsCtHyperlink", propertyName, reader);
                                                     break;
                                                 }
                                             default:
                                                 {
-                                                    o.Key = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(r.Value));
+                                                    o.Key = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(reader.Value));
                                                     break;
                                                 }
                                         }
@@ -769,8 +769,8 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                     }
                                 case ("tooltip"):
                                     {
-                                        if (!r.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
-                                        switch (r.TokenType)
+                                        if (!reader.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
+                                        switch (reader.TokenType)
                                         {
                                             case (JsonToken.Null):
                                                 {
@@ -780,12 +780,12 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                             case (JsonToken.StartObject):
                                             case (JsonToken.StartArray):
                                                 {
-                                                    handler.SkipUnknownValue("SjsCtHyperlink", propertyName, r);
+                                                    handler.SkipUnknownValue("SjsCtHyperlink", propertyName, reader);
                                                     break;
                                                 }
                                             default:
                                                 {
-                                                    o.Value = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(r.Value));
+                                                    o.Value = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(reader.Value));
                                                     break;
                                                 }
                                         }
@@ -793,8 +793,8 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                     }
                                 case ("history"):
                                     {
-                                        if (!r.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
-                                        switch (r.TokenType)
+                                        if (!reader.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
+                                        switch (reader.TokenType)
                                         {
                                             case (JsonToken.Null):
                                                 {
@@ -804,12 +804,12 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                             case (JsonToken.StartObject):
                                             case (JsonToken.StartArray):
                                                 {
-                                                    handler.SkipUnknownValue("SjsCtHyperlink", propertyName, r);
+                                                    handler.SkipUnknownValue("SjsCtHyperlink", propertyName, reader);
                                                     break;
                                                 }
                                             default:
                                                 {
-                                                    o.Label = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(r.Value));
+                                                    o.Label = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(reader.Value));
                                                     break;
                                                 }
                                         }
@@ -817,8 +817,8 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                     }
                                 case ("highlightClick"):
                                     {
-                                        if (!r.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
-                                        switch (r.TokenType)
+                                        if (!reader.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
+                                        switch (reader.TokenType)
                                         {
                                             case (JsonToken.Null):
                                                 {
@@ -828,12 +828,12 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                             case (JsonToken.StartObject):
                                             case (JsonToken.StartArray):
                                                 {
-                                                    handler.SkipUnknownValue("SjsCtHyperlink", propertyName, r);
+                                                    handler.SkipUnknownValue("SjsCtHyperlink", propertyName, reader);
                                                     break;
                                                 }
                                             default:
                                                 {
-                                                    o.Description = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(r.Value));
+                                                    o.Description = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(reader.Value));
                                                     break;
                                                 }
                                         }
@@ -841,8 +841,8 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                     }
                                 case ("endSnd"):
                                     {
-                                        if (!r.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
-                                        switch (r.TokenType)
+                                        if (!reader.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
+                                        switch (reader.TokenType)
                                         {
                                             case (JsonToken.Null):
                                                 {
@@ -852,12 +852,12 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                             case (JsonToken.StartObject):
                                             case (JsonToken.StartArray):
                                                 {
-                                                    handler.SkipUnknownValue("SjsCtHyperlink", propertyName, r);
+                                                    handler.SkipUnknownValue("SjsCtHyperlink", propertyName, reader);
                                                     break;
                                                 }
                                             default:
                                                 {
-                                                    o.Note = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(r.Value));
+                                                    o.Note = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(reader.Value));
                                                     break;
                                                 }
                                         }
@@ -868,8 +868,8 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 // an object.
                                 case ("snd"):
                                     {
-                                        if (!r.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
-                                        switch (r.TokenType)
+                                        if (!reader.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
+                                        switch (reader.TokenType)
                                         {
                                             case (JsonToken.Null):
                                                 {
@@ -878,7 +878,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                                 }
                                             default:
                                                 {
-                                                    o.Pair = ReadEmbeddedAudioFile(r, handler);
+                                                    o.Pair = ReadEmbeddedAudioFile(reader, handler);
                                                     break;
                                                 }
                                         }
@@ -886,8 +886,8 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                     }
                                 case ("extLst"):
                                     {
-                                        if (!r.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
-                                        switch (r.TokenType)
+                                        if (!reader.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
+                                        switch (reader.TokenType)
                                         {
                                             case (JsonToken.Null):
                                                 {
@@ -896,7 +896,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                                 }
                                             default:
                                                 {
-                                                    o.Group = ReadOfficeArtExtensionList(r, handler);
+                                                    o.Group = ReadOfficeArtExtensionList(reader, handler);
                                                     break;
                                                 }
                                         }
@@ -904,7 +904,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                     }
                                 default:
                                     {
-                                        handler.SkipUnknownProperty("SjsCtHyperlink", propertyName, r);
+                                        handler.SkipUnknownProperty("SjsCtHyperlink", propertyName, reader);
                                         break;
                                     }
                             }
@@ -919,7 +919,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                             throw handler.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
                         }
                 }
-                if (!r.Read()) return;
+                if (!reader.Read()) return;
             }
         }
 
@@ -928,31 +928,31 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// not accepted here: it goes to the handler and null comes back. An empty {} still yields
         /// an AnchorHolder, with Anchor never assigned.
         /// </summary>
-        private static AnchorHolder ReadByRefInteger(JsonReader r, UnknownValueHandler handler)
+        private static AnchorHolder ReadByRefInteger(JsonReader reader, UnknownValueHandler handler)
         {
-            if (r.TokenType == JsonToken.None) r.Read();
-            if (r.TokenType != JsonToken.StartObject)
+            if (reader.TokenType == JsonToken.None) reader.Read();
+            if (reader.TokenType != JsonToken.StartObject)
             {
-                handler.SkipUnknownValue("SjsByRefSjsInteger", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, r);
+                handler.SkipUnknownValue("SjsByRefSjsInteger", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, reader);
                 return null;
             }
             var retVal = new AnchorHolder();
-            var startDepth = r.Depth;
-            if (!r.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
-            ReadByRefIntegerProperties(r, retVal, handler);
-            if (r.Depth != startDepth) throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
+            var startDepth = reader.Depth;
+            if (!reader.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
+            ReadByRefIntegerProperties(reader, retVal, handler);
+            if (reader.Depth != startDepth) throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
             return retVal;
         }
 
-        private static void ReadByRefIntegerProperties(JsonReader r, AnchorHolder o, UnknownValueHandler handler)
+        private static void ReadByRefIntegerProperties(JsonReader reader, AnchorHolder o, UnknownValueHandler handler)
         {
             while (true)
             {
-                switch (r.TokenType)
+                switch (reader.TokenType)
                 {
                     case JsonToken.PropertyName:
                         {
-                            var propertyName = Convert.ToString(r.Value);
+                            var propertyName = Convert.ToString(reader.Value);
                             switch (propertyName)
                             {
                                 // "v_" is the only key read. ReadIntegerValue receives any
@@ -960,8 +960,8 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 // Anchor to null.
                                 case ("v_"):
                                     {
-                                        if (!r.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
-                                        switch (r.TokenType)
+                                        if (!reader.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
+                                        switch (reader.TokenType)
                                         {
                                             case (JsonToken.Null):
                                                 {
@@ -970,7 +970,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                                 }
                                             default:
                                                 {
-                                                    o.Anchor = ReadIntegerValue(r, handler);
+                                                    o.Anchor = ReadIntegerValue(reader, handler);
                                                     break;
                                                 }
                                         }
@@ -978,7 +978,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                     }
                                 default:
                                     {
-                                        handler.SkipUnknownProperty("SjsByRefSjsInteger", propertyName, r);
+                                        handler.SkipUnknownProperty("SjsByRefSjsInteger", propertyName, reader);
                                         break;
                                     }
                             }
@@ -993,7 +993,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                             throw handler.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
                         }
                 }
-                if (!r.Read()) return;
+                if (!reader.Read()) return;
             }
         }
 
@@ -1003,31 +1003,31 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// {"col":{"v_":2},"colOff":{"v_":0},"row":{"v_":5},"rowOff":{"v_":0}} gives four
         /// AnchorHolder instances, one in each of CornerA to CornerD.
         /// </summary>
-        private static AnchorQuad ReadMarker(JsonReader r, UnknownValueHandler handler)
+        private static AnchorQuad ReadMarker(JsonReader reader, UnknownValueHandler handler)
         {
-            if (r.TokenType == JsonToken.None) r.Read();
-            if (r.TokenType != JsonToken.StartObject)
+            if (reader.TokenType == JsonToken.None) reader.Read();
+            if (reader.TokenType != JsonToken.StartObject)
             {
-                handler.SkipUnknownValue("SjsCtMarker", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, r);
+                handler.SkipUnknownValue("SjsCtMarker", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, reader);
                 return null;
             }
             var retVal = new AnchorQuad();
-            var startDepth = r.Depth;
-            if (!r.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
-            ReadMarkerProperties(r, retVal, handler);
-            if (r.Depth != startDepth) throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
+            var startDepth = reader.Depth;
+            if (!reader.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
+            ReadMarkerProperties(reader, retVal, handler);
+            if (reader.Depth != startDepth) throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
             return retVal;
         }
 
-        private static void ReadMarkerProperties(JsonReader r, AnchorQuad o, UnknownValueHandler handler)
+        private static void ReadMarkerProperties(JsonReader reader, AnchorQuad o, UnknownValueHandler handler)
         {
             while (true)
             {
-                switch (r.TokenType)
+                switch (reader.TokenType)
                 {
                     case JsonToken.PropertyName:
                         {
-                            var propertyName = Convert.ToString(r.Value);
+                            var propertyName = Convert.ToString(reader.Value);
                             switch (propertyName)
                             {
                                 // "col" fills CornerA, "colOff" fills CornerB, "row" fills CornerC
@@ -1036,8 +1036,8 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 // it to null.
                                 case ("col"):
                                     {
-                                        if (!r.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
-                                        switch (r.TokenType)
+                                        if (!reader.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
+                                        switch (reader.TokenType)
                                         {
                                             case (JsonToken.Null):
                                                 {
@@ -1048,7 +1048,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                                 {
                                                     // Each call returns a separate AnchorHolder, so two
                                                     // corners never share one instance.
-                                                    o.CornerA = ReadByRefInteger(r, handler);
+                                                    o.CornerA = ReadByRefInteger(reader, handler);
                                                     break;
                                                 }
                                         }
@@ -1056,8 +1056,8 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                     }
                                 case ("colOff"):
                                     {
-                                        if (!r.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
-                                        switch (r.TokenType)
+                                        if (!reader.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
+                                        switch (reader.TokenType)
                                         {
                                             case (JsonToken.Null):
                                                 {
@@ -1066,7 +1066,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                                 }
                                             default:
                                                 {
-                                                    o.CornerB = ReadByRefInteger(r, handler);
+                                                    o.CornerB = ReadByRefInteger(reader, handler);
                                                     break;
                                                 }
                                         }
@@ -1074,8 +1074,8 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                     }
                                 case ("row"):
                                     {
-                                        if (!r.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
-                                        switch (r.TokenType)
+                                        if (!reader.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
+                                        switch (reader.TokenType)
                                         {
                                             case (JsonToken.Null):
                                                 {
@@ -1084,7 +1084,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                                 }
                                             default:
                                                 {
-                                                    o.CornerC = ReadByRefInteger(r, handler);
+                                                    o.CornerC = ReadByRefInteger(reader, handler);
                                                     break;
                                                 }
                                         }
@@ -1092,8 +1092,8 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                     }
                                 case ("rowOff"):
                                     {
-                                        if (!r.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
-                                        switch (r.TokenType)
+                                        if (!reader.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
+                                        switch (reader.TokenType)
                                         {
                                             case (JsonToken.Null):
                                                 {
@@ -1102,7 +1102,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                                 }
                                             default:
                                                 {
-                                                    o.CornerD = ReadByRefInteger(r, handler);
+                                                    o.CornerD = ReadByRefInteger(reader, handler);
                                                     break;
                                                 }
                                         }
@@ -1110,7 +1110,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                     }
                                 default:
                                     {
-                                        handler.SkipUnknownProperty("SjsCtMarker", propertyName, r);
+                                        handler.SkipUnknownProperty("SjsCtMarker", propertyName, reader);
                                         break;
                                     }
                             }
@@ -1125,7 +1125,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                             throw handler.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
                         }
                 }
-                if (!r.Read()) return;
+                if (!reader.Read()) return;
             }
         }
 
@@ -1134,37 +1134,37 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// not an object. "r:embed" fills First and "name" fills Second. Both are kept as text, and
         /// a container value for either is skipped, leaving the earlier value.
         /// </summary>
-        private static LabelPair ReadEmbeddedAudioFile(JsonReader r, UnknownValueHandler handler)
+        private static LabelPair ReadEmbeddedAudioFile(JsonReader reader, UnknownValueHandler handler)
         {
-            if (r.TokenType == JsonToken.None) r.Read();
-            if (r.TokenType != JsonToken.StartObject)
+            if (reader.TokenType == JsonToken.None) reader.Read();
+            if (reader.TokenType != JsonToken.StartObject)
             {
-                handler.SkipUnknownValue("SjsCtEmbeddedWavaudioFile", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, r);
+                handler.SkipUnknownValue("SjsCtEmbeddedWavaudioFile", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, reader);
                 return null;
             }
             var retVal = new LabelPair();
-            var startDepth = r.Depth;
-            if (!r.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
-            ReadEmbeddedAudioFileProperties(r, retVal, handler);
-            if (r.Depth != startDepth) throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
+            var startDepth = reader.Depth;
+            if (!reader.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
+            ReadEmbeddedAudioFileProperties(reader, retVal, handler);
+            if (reader.Depth != startDepth) throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
             return retVal;
         }
 
-        private static void ReadEmbeddedAudioFileProperties(JsonReader r, LabelPair o, UnknownValueHandler handler)
+        private static void ReadEmbeddedAudioFileProperties(JsonReader reader, LabelPair o, UnknownValueHandler handler)
         {
             while (true)
             {
-                switch (r.TokenType)
+                switch (reader.TokenType)
                 {
                     case JsonToken.PropertyName:
                         {
-                            var propertyName = Convert.ToString(r.Value);
+                            var propertyName = Convert.ToString(reader.Value);
                             switch (propertyName)
                             {
                                 case ("r:embed"):
                                     {
-                                        if (!r.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
-                                        switch (r.TokenType)
+                                        if (!reader.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
+                                        switch (reader.TokenType)
                                         {
                                             case (JsonToken.Null):
                                                 {
@@ -1174,12 +1174,12 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                             case (JsonToken.StartObject):
                                             case (JsonToken.StartArray):
                                                 {
-                                                    handler.SkipUnknownValue("SjsCtEmbeddedWavaudioFile", propertyName, r);
+                                                    handler.SkipUnknownValue("SjsCtEmbeddedWavaudioFile", propertyName, reader);
                                                     break;
                                                 }
                                             default:
                                                 {
-                                                    o.First = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(r.Value));
+                                                    o.First = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(reader.Value));
                                                     break;
                                                 }
                                         }
@@ -1187,8 +1187,8 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                     }
                                 case ("name"):
                                     {
-                                        if (!r.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
-                                        switch (r.TokenType)
+                                        if (!reader.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
+                                        switch (reader.TokenType)
                                         {
                                             case (JsonToken.Null):
                                                 {
@@ -1198,12 +1198,12 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                             case (JsonToken.StartObject):
                                             case (JsonToken.StartArray):
                                                 {
-                                                    handler.SkipUnknownValue("SjsCtEmbeddedWavaudioFile", propertyName, r);
+                                                    handler.SkipUnknownValue("SjsCtEmbeddedWavaudioFile", propertyName, reader);
                                                     break;
                                                 }
                                             default:
                                                 {
-                                                    o.Second = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(r.Value));
+                                                    o.Second = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(reader.Value));
                                                     break;
                                                 }
                                         }
@@ -1211,7 +1211,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                     }
                                 default:
                                     {
-                                        handler.SkipUnknownProperty("SjsCtEmbeddedWavaudioFile", propertyName, r);
+                                        handler.SkipUnknownProperty("SjsCtEmbeddedWavaudioFile", propertyName, reader);
                                         break;
                                     }
                             }
@@ -1226,7 +1226,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                             throw handler.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
                         }
                 }
-                if (!r.Read()) return;
+                if (!reader.Read()) return;
             }
         }
 
@@ -1235,37 +1235,37 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// in Text. A non-object value yields null, and {} yields an OptionValue with Text
         /// unassigned.
         /// </summary>
-        private static OptionValue ReadCameraTool(JsonReader r, UnknownValueHandler handler)
+        private static OptionValue ReadCameraTool(JsonReader reader, UnknownValueHandler handler)
         {
-            if (r.TokenType == JsonToken.None) r.Read();
-            if (r.TokenType != JsonToken.StartObject)
+            if (reader.TokenType == JsonToken.None) reader.Read();
+            if (reader.TokenType != JsonToken.StartObject)
             {
-                handler.SkipUnknownValue("SjsCtExtCameraTool", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, r);
+                handler.SkipUnknownValue("SjsCtExtCameraTool", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, reader);
                 return null;
             }
             var retVal = new OptionValue();
-            var startDepth = r.Depth;
-            if (!r.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
-            ReadCameraToolProperties(r, retVal, handler);
-            if (r.Depth != startDepth) throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
+            var startDepth = reader.Depth;
+            if (!reader.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
+            ReadCameraToolProperties(reader, retVal, handler);
+            if (reader.Depth != startDepth) throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
             return retVal;
         }
 
-        private static void ReadCameraToolProperties(JsonReader r, OptionValue o, UnknownValueHandler handler)
+        private static void ReadCameraToolProperties(JsonReader reader, OptionValue o, UnknownValueHandler handler)
         {
             while (true)
             {
-                switch (r.TokenType)
+                switch (reader.TokenType)
                 {
                     case JsonToken.PropertyName:
                         {
-                            var propertyName = Convert.ToString(r.Value);
+                            var propertyName = Convert.ToString(reader.Value);
                             switch (propertyName)
                             {
                                 case ("cellRange"):
                                     {
-                                        if (!r.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
-                                        switch (r.TokenType)
+                                        if (!reader.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
+                                        switch (reader.TokenType)
                                         {
                                             case (JsonToken.Null):
                                                 {
@@ -1275,12 +1275,12 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                             case (JsonToken.StartObject):
                                             case (JsonToken.StartArray):
                                                 {
-                                                    handler.SkipUnknownValue("SjsCtExtCameraTool", propertyName, r);
+                                                    handler.SkipUnknownValue("SjsCtExtCameraTool", propertyName, reader);
                                                     break;
                                                 }
                                             default:
                                                 {
-                                                    o.Text = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(r.Value));
+                                                    o.Text = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(reader.Value));
                                                     break;
                                                 }
                                         }
@@ -1288,7 +1288,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                     }
                                 default:
                                     {
-                                        handler.SkipUnknownProperty("SjsCtExtCameraTool", propertyName, r);
+                                        handler.SkipUnknownProperty("SjsCtExtCameraTool", propertyName, reader);
                                         break;
                                     }
                             }
@@ -1303,7 +1303,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                             throw handler.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
                         }
                 }
-                if (!r.Read()) return;
+                if (!reader.Read()) return;
             }
         }
 
@@ -1311,37 +1311,37 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Reads a compatibility extension into a new OptionDetail. Only "spid" is kept, as text in
         /// Text. A number given for it is stored as its text, so 1025 becomes "1025".
         /// </summary>
-        private static OptionDetail ReadCompatExtension(JsonReader r, UnknownValueHandler handler)
+        private static OptionDetail ReadCompatExtension(JsonReader reader, UnknownValueHandler handler)
         {
-            if (r.TokenType == JsonToken.None) r.Read();
-            if (r.TokenType != JsonToken.StartObject)
+            if (reader.TokenType == JsonToken.None) reader.Read();
+            if (reader.TokenType != JsonToken.StartObject)
             {
-                handler.SkipUnknownValue("SjsCtExtCompatExt", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, r);
+                handler.SkipUnknownValue("SjsCtExtCompatExt", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, reader);
                 return null;
             }
             var retVal = new OptionDetail();
-            var startDepth = r.Depth;
-            if (!r.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
-            ReadCompatExtensionProperties(r, retVal, handler);
-            if (r.Depth != startDepth) throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
+            var startDepth = reader.Depth;
+            if (!reader.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
+            ReadCompatExtensionProperties(reader, retVal, handler);
+            if (reader.Depth != startDepth) throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
             return retVal;
         }
 
-        private static void ReadCompatExtensionProperties(JsonReader r, OptionDetail o, UnknownValueHandler handler)
+        private static void ReadCompatExtensionProperties(JsonReader reader, OptionDetail o, UnknownValueHandler handler)
         {
             while (true)
             {
-                switch (r.TokenType)
+                switch (reader.TokenType)
                 {
                     case JsonToken.PropertyName:
                         {
-                            var propertyName = Convert.ToString(r.Value);
+                            var propertyName = Convert.ToString(reader.Value);
                             switch (propertyName)
                             {
                                 case ("spid"):
                                     {
-                                        if (!r.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
-                                        switch (r.TokenType)
+                                        if (!reader.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
+                                        switch (reader.TokenType)
                                         {
                                             case (JsonToken.Null):
                                                 {
@@ -1351,12 +1351,12 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                             case (JsonToken.StartObject):
                                             case (JsonToken.StartArray):
                                                 {
-                                                    handler.SkipUnknownValue("SjsCtExtCompatExt", propertyName, r);
+                                                    handler.SkipUnknownValue("SjsCtExtCompatExt", propertyName, reader);
                                                     break;
                                                 }
                                             default:
                                                 {
-                                                    o.Text = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(r.Value));
+                                                    o.Text = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(reader.Value));
                                                     break;
                                                 }
                                         }
@@ -1364,7 +1364,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                     }
                                 default:
                                     {
-                                        handler.SkipUnknownProperty("SjsCtExtCompatExt", propertyName, r);
+                                        handler.SkipUnknownProperty("SjsCtExtCompatExt", propertyName, reader);
                                         break;
                                     }
                             }
@@ -1379,7 +1379,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                             throw handler.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
                         }
                 }
-                if (!r.Read()) return;
+                if (!reader.Read()) return;
             }
         }
 
@@ -1388,37 +1388,37 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Value and "compatExt" fills Detail. Nothing here ties the payload to the uri. An entry
         /// with both payload keys fills both, and one with neither still yields an OptionItem.
         /// </summary>
-        private static OptionItem ReadArtExtension(JsonReader r, UnknownValueHandler handler)
+        private static OptionItem ReadArtExtension(JsonReader reader, UnknownValueHandler handler)
         {
-            if (r.TokenType == JsonToken.None) r.Read();
-            if (r.TokenType != JsonToken.StartObject)
+            if (reader.TokenType == JsonToken.None) reader.Read();
+            if (reader.TokenType != JsonToken.StartObject)
             {
-                handler.SkipUnknownValue("SjsCtOfficeArtExtension", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, r);
+                handler.SkipUnknownValue("SjsCtOfficeArtExtension", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, reader);
                 return null;
             }
             var retVal = new OptionItem();
-            var startDepth = r.Depth;
-            if (!r.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
-            ReadArtExtensionProperties(r, retVal, handler);
-            if (r.Depth != startDepth) throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
+            var startDepth = reader.Depth;
+            if (!reader.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
+            ReadArtExtensionProperties(reader, retVal, handler);
+            if (reader.Depth != startDepth) throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
             return retVal;
         }
 
-        private static void ReadArtExtensionProperties(JsonReader r, OptionItem o, UnknownValueHandler handler)
+        private static void ReadArtExtensionProperties(JsonReader reader, OptionItem o, UnknownValueHandler handler)
         {
             while (true)
             {
-                switch (r.TokenType)
+                switch (reader.TokenType)
                 {
                     case JsonToken.PropertyName:
                         {
-                            var propertyName = Convert.ToString(r.Value);
+                            var propertyName = Convert.ToString(reader.Value);
                             switch (propertyName)
                             {
                                 case ("uri"):
                                     {
-                                        if (!r.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
-                                        switch (r.TokenType)
+                                        if (!reader.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
+                                        switch (reader.TokenType)
                                         {
                                             case (JsonToken.Null):
                                                 {
@@ -1428,12 +1428,12 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                             case (JsonToken.StartObject):
                                             case (JsonToken.StartArray):
                                                 {
-                                                    handler.SkipUnknownValue("SjsCtOfficeArtExtension", propertyName, r);
+                                                    handler.SkipUnknownValue("SjsCtOfficeArtExtension", propertyName, reader);
                                                     break;
                                                 }
                                             default:
                                                 {
-                                                    o.Name = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(r.Value));
+                                                    o.Name = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(reader.Value));
                                                     break;
                                                 }
                                         }
@@ -1443,8 +1443,8 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 // before or after "uri" in the object.
                                 case ("cameraTool"):
                                     {
-                                        if (!r.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
-                                        switch (r.TokenType)
+                                        if (!reader.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
+                                        switch (reader.TokenType)
                                         {
                                             case (JsonToken.Null):
                                                 {
@@ -1456,7 +1456,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                                     // ReadCameraTool returns null for a non-object
                                                     // value, so a scalar here leaves Value null rather
                                                     // than raising an error.
-                                                    o.Value = ReadCameraTool(r, handler);
+                                                    o.Value = ReadCameraTool(reader, handler);
                                                     break;
                                                 }
                                         }
@@ -1464,8 +1464,8 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                     }
                                 case ("compatExt"):
                                     {
-                                        if (!r.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
-                                        switch (r.TokenType)
+                                        if (!reader.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
+                                        switch (reader.TokenType)
                                         {
                                             case (JsonToken.Null):
                                                 {
@@ -1476,7 +1476,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                                 {
                                                     // ReadCompatExtension behaves the same way: a scalar
                                                     // or array here ends up as a null Detail.
-                                                    o.Detail = ReadCompatExtension(r, handler);
+                                                    o.Detail = ReadCompatExtension(reader, handler);
                                                     break;
                                                 }
                                         }
@@ -1484,7 +1484,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                     }
                                 default:
                                     {
-                                        handler.SkipUnknownProperty("SjsCtOfficeArtExtension", propertyName, r);
+                                        handler.SkipUnknownProperty("SjsCtOfficeArtExtension", propertyName, reader);
                                         break;
                                     }
                             }
@@ -1499,7 +1499,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                             throw handler.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
                         }
                 }
-                if (!r.Read()) return;
+                if (!reader.Read()) return;
             }
         }
     }
