@@ -7,541 +7,541 @@ namespace GrapeCity.Documents.Excel.AutoIo
 {
     internal partial class StyleJsonReader
     {
-        private static void ReadCellStyleProperties(Newtonsoft.Json.JsonReader r, WorksheetStyles.CellFormat i, UnknownValueHandler rctx)
+        private static void ReadCellStyleProperties(Newtonsoft.Json.JsonReader reader, WorksheetStyles.CellFormat i, UnknownValueHandler rctx)
         {
             do
             {
-                switch (r.TokenType)
+                switch (reader.TokenType)
                 {
                     case COM.PropertyName:
-                        var propertyName = (string)r.Value;
+                        var propertyName = (string)reader.Value;
                         switch(propertyName)
                         {
                             case "backColor":
-                                if (!r.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
-                                if (r.TokenType == COM.Null)
+                                if (!reader.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
+                                if (reader.TokenType == COM.Null)
                                 {
                                     i.Font = null;
                                     continue;
                                 }
-                                i.Font = ReadBackgroundBrush(r, rctx);
+                                i.Font = ReadBackgroundBrush(reader, rctx);
                                 break;
                             case "foreColor":
-                                if (!r.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
-                                if (r.TokenType == COM.Null)
+                                if (!reader.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
+                                if (reader.TokenType == COM.Null)
                                 {
                                     i.NumberFormat = null;
                                     continue;
                                 }
-                                else if (r.TokenType == COM.StartObject || r.TokenType == COM.StartArray)
+                                else if (reader.TokenType == COM.StartObject || reader.TokenType == COM.StartArray)
                                 {
-                                    rctx.SkipUnknownValue("SjsCtLosslessStyle", propertyName, r);
+                                    rctx.SkipUnknownValue("SjsCtLosslessStyle", propertyName, reader);
                                     continue;
                                 }
-                                i.NumberFormat = Convert.ToString(r.Value);
+                                i.NumberFormat = Convert.ToString(reader.Value);
                                 break;
                             case "hAlign":
-                                if (!r.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
-                                if (r.TokenType == COM.Null)
+                                if (!reader.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
+                                if (reader.TokenType == COM.Null)
                                 {
                                     i.HorizontalAlignment = null;
                                     continue;
                                 }
-                                else if (r.TokenType == COM.StartObject || r.TokenType == COM.StartArray)
+                                else if (reader.TokenType == COM.StartObject || reader.TokenType == COM.StartArray)
                                 {
-                                    rctx.SkipUnknownValue("SjsCtLosslessStyle", propertyName, r);
+                                    rctx.SkipUnknownValue("SjsCtLosslessStyle", propertyName, reader);
                                     continue;
                                 }
-                                i.HorizontalAlignment = ValueConverter<int?, Styles.HorizontalAlignment2?, NullableEnumConverter<Styles.HorizontalAlignment2>>.Instance.ConvertTo(Convert.ToInt32(r.Value));
+                                i.HorizontalAlignment = ValueConverter<int?, Styles.HorizontalAlignment2?, NullableEnumConverter<Styles.HorizontalAlignment2>>.Instance.ConvertTo(Convert.ToInt32(reader.Value));
                                 break;
                             case "vAlign":
-                                if (!r.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
-                                if (r.TokenType == COM.Null)
+                                if (!reader.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
+                                if (reader.TokenType == COM.Null)
                                 {
                                     i.VerticalAlignment = null;
                                     continue;
                                 }
-                                else if (r.TokenType == COM.StartObject || r.TokenType == COM.StartArray)
+                                else if (reader.TokenType == COM.StartObject || reader.TokenType == COM.StartArray)
                                 {
-                                    rctx.SkipUnknownValue("SjsCtLosslessStyle", propertyName, r);
+                                    rctx.SkipUnknownValue("SjsCtLosslessStyle", propertyName, reader);
                                     continue;
                                 }
-                                i.VerticalAlignment = ValueConverter<int?, Styles.VerticalAlignment2?, NullableEnumConverter<Styles.VerticalAlignment2>>.Instance.ConvertTo(Convert.ToInt32(r.Value));
+                                i.VerticalAlignment = ValueConverter<int?, Styles.VerticalAlignment2?, NullableEnumConverter<Styles.VerticalAlignment2>>.Instance.ConvertTo(Convert.ToInt32(reader.Value));
                                 break;
                             case "font":
-                                if (!r.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
-                                if (r.TokenType == COM.Null)
+                                if (!reader.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
+                                if (reader.TokenType == COM.Null)
                                 {
                                     i.Fill = null;
                                     continue;
                                 }
-                                else if (r.TokenType == COM.StartObject || r.TokenType == COM.StartArray)
+                                else if (reader.TokenType == COM.StartObject || reader.TokenType == COM.StartArray)
                                 {
-                                    rctx.SkipUnknownValue("SjsCtLosslessStyle", propertyName, r);
+                                    rctx.SkipUnknownValue("SjsCtLosslessStyle", propertyName, reader);
                                     continue;
                                 }
-                                i.Fill = ValueConverter<string, Styles.FontKey, FontConverter>.Instance.ConvertTo(Convert.ToString(r.Value));
+                                i.Fill = ValueConverter<string, Styles.FontKey, FontConverter>.Instance.ConvertTo(Convert.ToString(reader.Value));
                                 break;
                             case "themeFont":
-                                if (!r.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
-                                if (r.TokenType == COM.Null)
+                                if (!reader.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
+                                if (reader.TokenType == COM.Null)
                                 {
                                     i.Hyperlink = null;
                                     continue;
                                 }
-                                else if (r.TokenType == COM.StartObject || r.TokenType == COM.StartArray)
+                                else if (reader.TokenType == COM.StartObject || reader.TokenType == COM.StartArray)
                                 {
-                                    rctx.SkipUnknownValue("SjsCtLosslessStyle", propertyName, r);
+                                    rctx.SkipUnknownValue("SjsCtLosslessStyle", propertyName, reader);
                                     continue;
                                 }
-                                i.Hyperlink = Convert.ToString(r.Value);
+                                i.Hyperlink = Convert.ToString(reader.Value);
                                 break;
                             case "formatter":
-                                if (!r.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
-                                if (r.TokenType == COM.Null)
+                                if (!reader.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
+                                if (reader.TokenType == COM.Null)
                                 {
                                     i.Borders = null;
                                     continue;
                                 }
-                                i.Borders = ReadFormatterOrString(r, rctx);
+                                i.Borders = ReadFormatterOrString(reader, rctx);
                                 break;
                             case "borderLeft":
-                                if (!r.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
-                                if (r.TokenType == COM.Null)
+                                if (!reader.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
+                                if (reader.TokenType == COM.Null)
                                 {
                                     i.LeftBorder = null;
                                     continue;
                                 }
-                                i.LeftBorder = ReadLineBorder(r, rctx);
+                                i.LeftBorder = ReadLineBorder(reader, rctx);
                                 break;
                             case "borderTop":
-                                if (!r.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
-                                if (r.TokenType == COM.Null)
+                                if (!reader.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
+                                if (reader.TokenType == COM.Null)
                                 {
                                     i.RightBorder = null;
                                     continue;
                                 }
-                                i.RightBorder = ReadLineBorder(r, rctx);
+                                i.RightBorder = ReadLineBorder(reader, rctx);
                                 break;
                             case "borderRight":
-                                if (!r.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
-                                if (r.TokenType == COM.Null)
+                                if (!reader.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
+                                if (reader.TokenType == COM.Null)
                                 {
                                     i.TopBorder = null;
                                     continue;
                                 }
-                                i.TopBorder = ReadLineBorder(r, rctx);
+                                i.TopBorder = ReadLineBorder(reader, rctx);
                                 break;
                             case "borderBottom":
-                                if (!r.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
-                                if (r.TokenType == COM.Null)
+                                if (!reader.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
+                                if (reader.TokenType == COM.Null)
                                 {
                                     i.BottomBorder = null;
                                     continue;
                                 }
-                                i.BottomBorder = ReadLineBorder(r, rctx);
+                                i.BottomBorder = ReadLineBorder(reader, rctx);
                                 break;
                             case "diagonalUp":
-                                if (!r.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
-                                if (r.TokenType == COM.Null)
+                                if (!reader.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
+                                if (reader.TokenType == COM.Null)
                                 {
                                     i.DiagonalBorder = null;
                                     continue;
                                 }
-                                i.DiagonalBorder = ReadLineBorder(r, rctx);
+                                i.DiagonalBorder = ReadLineBorder(reader, rctx);
                                 break;
                             case "diagonalDown":
-                                if (!r.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
-                                if (r.TokenType == COM.Null)
+                                if (!reader.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
+                                if (reader.TokenType == COM.Null)
                                 {
                                     i.DiagonalUpBorder = null;
                                     continue;
                                 }
-                                i.DiagonalUpBorder = ReadLineBorder(r, rctx);
+                                i.DiagonalUpBorder = ReadLineBorder(reader, rctx);
                                 break;
                             case "locked":
-                                if (!r.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
-                                if (r.TokenType == COM.Null)
+                                if (!reader.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
+                                if (reader.TokenType == COM.Null)
                                 {
                                     i.Wrap = null;
                                     continue;
                                 }
-                                else if (r.TokenType == COM.StartObject || r.TokenType == COM.StartArray)
+                                else if (reader.TokenType == COM.StartObject || reader.TokenType == COM.StartArray)
                                 {
-                                    rctx.SkipUnknownValue("SjsCtLosslessStyle", propertyName, r);
+                                    rctx.SkipUnknownValue("SjsCtLosslessStyle", propertyName, reader);
                                     continue;
                                 }
-                                i.Wrap = Convert.ToBoolean(r.Value);
+                                i.Wrap = Convert.ToBoolean(reader.Value);
                                 break;
                             case "textIndent":
-                                if (!r.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
-                                if (r.TokenType == COM.Null)
+                                if (!reader.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
+                                if (reader.TokenType == COM.Null)
                                 {
                                     i.Rotation = null;
                                     continue;
                                 }
-                                else if (r.TokenType == COM.StartObject || r.TokenType == COM.StartArray)
+                                else if (reader.TokenType == COM.StartObject || reader.TokenType == COM.StartArray)
                                 {
-                                    rctx.SkipUnknownValue("SjsCtLosslessStyle", propertyName, r);
+                                    rctx.SkipUnknownValue("SjsCtLosslessStyle", propertyName, reader);
                                     continue;
                                 }
-                                i.Rotation = Convert.ToDouble(r.Value);
+                                i.Rotation = Convert.ToDouble(reader.Value);
                                 break;
                             case "hidden":
-                                if (!r.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
-                                if (r.TokenType == COM.Null)
+                                if (!reader.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
+                                if (reader.TokenType == COM.Null)
                                 {
                                     i.ShrinkToFit = null;
                                     continue;
                                 }
-                                else if (r.TokenType == COM.StartObject || r.TokenType == COM.StartArray)
+                                else if (reader.TokenType == COM.StartObject || reader.TokenType == COM.StartArray)
                                 {
-                                    rctx.SkipUnknownValue("SjsCtLosslessStyle", propertyName, r);
+                                    rctx.SkipUnknownValue("SjsCtLosslessStyle", propertyName, reader);
                                     continue;
                                 }
-                                i.ShrinkToFit = Convert.ToBoolean(r.Value);
+                                i.ShrinkToFit = Convert.ToBoolean(reader.Value);
                                 break;
                             case "wordWrap":
-                                if (!r.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
-                                if (r.TokenType == COM.Null)
+                                if (!reader.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
+                                if (reader.TokenType == COM.Null)
                                 {
                                     i.Locked = null;
                                     continue;
                                 }
-                                else if (r.TokenType == COM.StartObject || r.TokenType == COM.StartArray)
+                                else if (reader.TokenType == COM.StartObject || reader.TokenType == COM.StartArray)
                                 {
-                                    rctx.SkipUnknownValue("SjsCtLosslessStyle", propertyName, r);
+                                    rctx.SkipUnknownValue("SjsCtLosslessStyle", propertyName, reader);
                                     continue;
                                 }
-                                i.Locked = Convert.ToBoolean(r.Value);
+                                i.Locked = Convert.ToBoolean(reader.Value);
                                 break;
                             case "showEllipsis":
-                                if (!r.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
-                                if (r.TokenType == COM.Null)
+                                if (!reader.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
+                                if (reader.TokenType == COM.Null)
                                 {
                                     i.Italic = null;
                                     continue;
                                 }
-                                else if (r.TokenType == COM.StartObject || r.TokenType == COM.StartArray)
+                                else if (reader.TokenType == COM.StartObject || reader.TokenType == COM.StartArray)
                                 {
-                                    rctx.SkipUnknownValue("SjsCtLosslessStyle", propertyName, r);
+                                    rctx.SkipUnknownValue("SjsCtLosslessStyle", propertyName, reader);
                                     continue;
                                 }
-                                i.Italic = Convert.ToBoolean(r.Value);
+                                i.Italic = Convert.ToBoolean(reader.Value);
                                 break;
                             case "shrinkToFit":
-                                if (!r.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
-                                if (r.TokenType == COM.Null)
+                                if (!reader.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
+                                if (reader.TokenType == COM.Null)
                                 {
                                     i.Strikethrough = null;
                                     continue;
                                 }
-                                else if (r.TokenType == COM.StartObject || r.TokenType == COM.StartArray)
+                                else if (reader.TokenType == COM.StartObject || reader.TokenType == COM.StartArray)
                                 {
-                                    rctx.SkipUnknownValue("SjsCtLosslessStyle", propertyName, r);
+                                    rctx.SkipUnknownValue("SjsCtLosslessStyle", propertyName, reader);
                                     continue;
                                 }
-                                i.Strikethrough = Convert.ToBoolean(r.Value);
+                                i.Strikethrough = Convert.ToBoolean(reader.Value);
                                 break;
                             case "isVerticalText":
-                                if (!r.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
-                                if (r.TokenType == COM.Null)
+                                if (!reader.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
+                                if (reader.TokenType == COM.Null)
                                 {
                                     i.Superscript = null;
                                     continue;
                                 }
-                                else if (r.TokenType == COM.StartObject || r.TokenType == COM.StartArray)
+                                else if (reader.TokenType == COM.StartObject || reader.TokenType == COM.StartArray)
                                 {
-                                    rctx.SkipUnknownValue("SjsCtLosslessStyle", propertyName, r);
+                                    rctx.SkipUnknownValue("SjsCtLosslessStyle", propertyName, reader);
                                     continue;
                                 }
-                                i.Superscript = Convert.ToBoolean(r.Value);
+                                i.Superscript = Convert.ToBoolean(reader.Value);
                                 break;
                             case "backgroundImage":
-                                if (!r.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
-                                if (r.TokenType == COM.Null)
+                                if (!reader.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
+                                if (reader.TokenType == COM.Null)
                                 {
                                     i.Comment = null;
                                     continue;
                                 }
-                                else if (r.TokenType == COM.StartObject || r.TokenType == COM.StartArray)
+                                else if (reader.TokenType == COM.StartObject || reader.TokenType == COM.StartArray)
                                 {
-                                    rctx.SkipUnknownValue("SjsCtLosslessStyle", propertyName, r);
+                                    rctx.SkipUnknownValue("SjsCtLosslessStyle", propertyName, reader);
                                     continue;
                                 }
-                                i.Comment = Convert.ToString(r.Value);
+                                i.Comment = Convert.ToString(reader.Value);
                                 break;
                             case "backgroundImageLayout":
-                                if (!r.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
-                                if (r.TokenType == COM.Null)
+                                if (!reader.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
+                                if (reader.TokenType == COM.Null)
                                 {
                                     i.Indent = null;
                                     continue;
                                 }
-                                else if (r.TokenType == COM.StartObject || r.TokenType == COM.StartArray)
+                                else if (reader.TokenType == COM.StartObject || reader.TokenType == COM.StartArray)
                                 {
-                                    rctx.SkipUnknownValue("SjsCtLosslessStyle", propertyName, r);
+                                    rctx.SkipUnknownValue("SjsCtLosslessStyle", propertyName, reader);
                                     continue;
                                 }
-                                i.Indent = Convert.ToInt32(r.Value);
+                                i.Indent = Convert.ToInt32(reader.Value);
                                 break;
                             case "cellType":
-                                if (!r.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
-                                if (r.TokenType == COM.Null)
+                                if (!reader.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
+                                if (reader.TokenType == COM.Null)
                                 {
                                     i.Color = null;
                                     continue;
                                 }
-                                i.Color = ReadCellTypeChoice(r, rctx);
+                                i.Color = ReadCellTypeChoice(reader, rctx);
                                 break;
                             case "tabStop":
-                                if (!r.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
-                                if (r.TokenType == COM.Null)
+                                if (!reader.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
+                                if (reader.TokenType == COM.Null)
                                 {
                                     i.Visible = null;
                                     continue;
                                 }
-                                else if (r.TokenType == COM.StartObject || r.TokenType == COM.StartArray)
+                                else if (reader.TokenType == COM.StartObject || reader.TokenType == COM.StartArray)
                                 {
-                                    rctx.SkipUnknownValue("SjsCtLosslessStyle", propertyName, r);
+                                    rctx.SkipUnknownValue("SjsCtLosslessStyle", propertyName, reader);
                                     continue;
                                 }
-                                i.Visible = Convert.ToBoolean(r.Value);
+                                i.Visible = Convert.ToBoolean(reader.Value);
                                 break;
                             case "name":
-                                if (!r.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
-                                if (r.TokenType == COM.Null)
+                                if (!reader.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
+                                if (reader.TokenType == COM.Null)
                                 {
                                     i.Formula = null;
                                     continue;
                                 }
-                                else if (r.TokenType == COM.StartObject || r.TokenType == COM.StartArray)
+                                else if (reader.TokenType == COM.StartObject || reader.TokenType == COM.StartArray)
                                 {
-                                    rctx.SkipUnknownValue("SjsCtLosslessStyle", propertyName, r);
+                                    rctx.SkipUnknownValue("SjsCtLosslessStyle", propertyName, reader);
                                     continue;
                                 }
-                                i.Formula = Convert.ToString(r.Value);
+                                i.Formula = Convert.ToString(reader.Value);
                                 break;
                             case "parentName":
-                                if (!r.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
-                                if (r.TokenType == COM.Null)
+                                if (!reader.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
+                                if (reader.TokenType == COM.Null)
                                 {
                                     i.Hint = null;
                                     continue;
                                 }
-                                else if (r.TokenType == COM.StartObject || r.TokenType == COM.StartArray)
+                                else if (reader.TokenType == COM.StartObject || reader.TokenType == COM.StartArray)
                                 {
-                                    rctx.SkipUnknownValue("SjsCtLosslessStyle", propertyName, r);
+                                    rctx.SkipUnknownValue("SjsCtLosslessStyle", propertyName, reader);
                                     continue;
                                 }
-                                i.Hint = Convert.ToString(r.Value);
+                                i.Hint = Convert.ToString(reader.Value);
                                 break;
                             case "textDecoration":
-                                if (!r.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
-                                if (r.TokenType == COM.Null)
+                                if (!reader.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
+                                if (reader.TokenType == COM.Null)
                                 {
                                     i.Underline = null;
                                     continue;
                                 }
-                                else if (r.TokenType == COM.StartObject || r.TokenType == COM.StartArray)
+                                else if (reader.TokenType == COM.StartObject || reader.TokenType == COM.StartArray)
                                 {
-                                    rctx.SkipUnknownValue("SjsCtLosslessStyle", propertyName, r);
+                                    rctx.SkipUnknownValue("SjsCtLosslessStyle", propertyName, reader);
                                     continue;
                                 }
-                                i.Underline = ValueConverter<int?, Styles.TextDecoration?, NullableEnumConverter<Styles.TextDecoration>>.Instance.ConvertTo(Convert.ToInt32(r.Value));
+                                i.Underline = ValueConverter<int?, Styles.TextDecoration?, NullableEnumConverter<Styles.TextDecoration>>.Instance.ConvertTo(Convert.ToInt32(reader.Value));
                                 break;
                             case "decoration":
-                                if (!r.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
-                                if (r.TokenType == COM.Null)
+                                if (!reader.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
+                                if (reader.TokenType == COM.Null)
                                 {
                                     i.Gradient = null;
                                     continue;
                                 }
-                                i.Gradient = ReadDecoration(r, rctx);
+                                i.Gradient = ReadDecoration(reader, rctx);
                                 break;
                             case "cellButtons":
-                                if (!r.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
-                                if (r.TokenType == COM.Null)
+                                if (!reader.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
+                                if (reader.TokenType == COM.Null)
                                 {
                                     i.Runs = null;
                                     continue;
                                 }
-                                i.Runs = ReadCellButtons(r, rctx);
+                                i.Runs = ReadCellButtons(reader, rctx);
                                 break;
                             case "dropDowns":
-                                if (!r.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
-                                if (r.TokenType == COM.Null)
+                                if (!reader.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
+                                if (reader.TokenType == COM.Null)
                                 {
                                     i.Conditions = null;
                                     continue;
                                 }
-                                i.Conditions = ReadDropDowns(r, rctx);
+                                i.Conditions = ReadDropDowns(reader, rctx);
                                 break;
                             case "imeMode":
-                                if (!r.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
-                                if (r.TokenType == COM.Null)
+                                if (!reader.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
+                                if (reader.TokenType == COM.Null)
                                 {
                                     i.ColumnWidth = null;
                                     continue;
                                 }
-                                else if (r.TokenType == COM.StartObject || r.TokenType == COM.StartArray)
+                                else if (reader.TokenType == COM.StartObject || reader.TokenType == COM.StartArray)
                                 {
-                                    rctx.SkipUnknownValue("SjsCtLosslessStyle", propertyName, r);
+                                    rctx.SkipUnknownValue("SjsCtLosslessStyle", propertyName, reader);
                                     continue;
                                 }
-                                i.ColumnWidth = Convert.ToInt32(r.Value);
+                                i.ColumnWidth = Convert.ToInt32(reader.Value);
                                 break;
                             case "watermark":
-                                if (!r.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
-                                if (r.TokenType == COM.Null)
+                                if (!reader.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
+                                if (reader.TokenType == COM.Null)
                                 {
                                     i.Tag = null;
                                     continue;
                                 }
-                                else if (r.TokenType == COM.StartObject || r.TokenType == COM.StartArray)
+                                else if (reader.TokenType == COM.StartObject || reader.TokenType == COM.StartArray)
                                 {
-                                    rctx.SkipUnknownValue("SjsCtLosslessStyle", propertyName, r);
+                                    rctx.SkipUnknownValue("SjsCtLosslessStyle", propertyName, reader);
                                     continue;
                                 }
-                                i.Tag = Convert.ToString(r.Value);
+                                i.Tag = Convert.ToString(reader.Value);
                                 break;
                             case "cellPadding":
-                                if (!r.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
-                                if (r.TokenType == COM.Null)
+                                if (!reader.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
+                                if (reader.TokenType == COM.Null)
                                 {
                                     i.Label = null;
                                     continue;
                                 }
-                                else if (r.TokenType == COM.StartObject || r.TokenType == COM.StartArray)
+                                else if (reader.TokenType == COM.StartObject || reader.TokenType == COM.StartArray)
                                 {
-                                    rctx.SkipUnknownValue("SjsCtLosslessStyle", propertyName, r);
+                                    rctx.SkipUnknownValue("SjsCtLosslessStyle", propertyName, reader);
                                     continue;
                                 }
-                                i.Label = Convert.ToString(r.Value);
+                                i.Label = Convert.ToString(reader.Value);
                                 break;
                             case "labelOptions":
-                                if (!r.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
-                                if (r.TokenType == COM.Null)
+                                if (!reader.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
+                                if (reader.TokenType == COM.Null)
                                 {
                                     i.TextEffect = null;
                                     continue;
                                 }
-                                i.TextEffect = ReadLabelOptions(r, rctx);
+                                i.TextEffect = ReadLabelOptions(reader, rctx);
                                 break;
                             case "quotePrefix":
-                                if (!r.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
-                                if (r.TokenType == COM.Null)
+                                if (!reader.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
+                                if (reader.TokenType == COM.Null)
                                 {
                                     i.Merged = null;
                                     continue;
                                 }
-                                else if (r.TokenType == COM.StartObject || r.TokenType == COM.StartArray)
+                                else if (reader.TokenType == COM.StartObject || reader.TokenType == COM.StartArray)
                                 {
-                                    rctx.SkipUnknownValue("SjsCtLosslessStyle", propertyName, r);
+                                    rctx.SkipUnknownValue("SjsCtLosslessStyle", propertyName, reader);
                                     continue;
                                 }
-                                i.Merged = Convert.ToBoolean(r.Value);
+                                i.Merged = Convert.ToBoolean(reader.Value);
                                 break;
                             case "textOrientation":
-                                if (!r.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
-                                if (r.TokenType == COM.Null)
+                                if (!reader.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
+                                if (reader.TokenType == COM.Null)
                                 {
                                     i.Height = null;
                                     continue;
                                 }
-                                else if (r.TokenType == COM.StartObject || r.TokenType == COM.StartArray)
+                                else if (reader.TokenType == COM.StartObject || reader.TokenType == COM.StartArray)
                                 {
-                                    rctx.SkipUnknownValue("SjsCtLosslessStyle", propertyName, r);
+                                    rctx.SkipUnknownValue("SjsCtLosslessStyle", propertyName, reader);
                                     continue;
                                 }
-                                i.Height = Convert.ToDouble(r.Value);
+                                i.Height = Convert.ToDouble(reader.Value);
                                 break;
                             case "applyFont":
-                                if (!r.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
-                                if (r.TokenType == COM.Null)
+                                if (!reader.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
+                                if (reader.TokenType == COM.Null)
                                 {
                                     i.AllowBlank = null;
                                     continue;
                                 }
-                                else if (r.TokenType == COM.StartObject || r.TokenType == COM.StartArray)
+                                else if (reader.TokenType == COM.StartObject || reader.TokenType == COM.StartArray)
                                 {
-                                    rctx.SkipUnknownValue("SjsCtLosslessStyle", propertyName, r);
+                                    rctx.SkipUnknownValue("SjsCtLosslessStyle", propertyName, reader);
                                     continue;
                                 }
-                                i.AllowBlank = Convert.ToBoolean(r.Value);
+                                i.AllowBlank = Convert.ToBoolean(reader.Value);
                                 break;
                             case "applyFill":
-                                if (!r.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
-                                if (r.TokenType == COM.Null)
+                                if (!reader.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
+                                if (reader.TokenType == COM.Null)
                                 {
                                     i.Printable = null;
                                     continue;
                                 }
-                                else if (r.TokenType == COM.StartObject || r.TokenType == COM.StartArray)
+                                else if (reader.TokenType == COM.StartObject || reader.TokenType == COM.StartArray)
                                 {
-                                    rctx.SkipUnknownValue("SjsCtLosslessStyle", propertyName, r);
+                                    rctx.SkipUnknownValue("SjsCtLosslessStyle", propertyName, reader);
                                     continue;
                                 }
-                                i.Printable = Convert.ToBoolean(r.Value);
+                                i.Printable = Convert.ToBoolean(reader.Value);
                                 break;
                             case "applyAlignment":
-                                if (!r.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
-                                if (r.TokenType == COM.Null)
+                                if (!reader.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
+                                if (reader.TokenType == COM.Null)
                                 {
                                     i.Embossed = null;
                                     continue;
                                 }
-                                else if (r.TokenType == COM.StartObject || r.TokenType == COM.StartArray)
+                                else if (reader.TokenType == COM.StartObject || reader.TokenType == COM.StartArray)
                                 {
-                                    rctx.SkipUnknownValue("SjsCtLosslessStyle", propertyName, r);
+                                    rctx.SkipUnknownValue("SjsCtLosslessStyle", propertyName, reader);
                                     continue;
                                 }
-                                i.Embossed = Convert.ToBoolean(r.Value);
+                                i.Embossed = Convert.ToBoolean(reader.Value);
                                 break;
                             case "applyBorder":
-                                if (!r.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
-                                if (r.TokenType == COM.Null)
+                                if (!reader.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
+                                if (reader.TokenType == COM.Null)
                                 {
                                     i.Outlined = null;
                                     continue;
                                 }
-                                else if (r.TokenType == COM.StartObject || r.TokenType == COM.StartArray)
+                                else if (reader.TokenType == COM.StartObject || reader.TokenType == COM.StartArray)
                                 {
-                                    rctx.SkipUnknownValue("SjsCtLosslessStyle", propertyName, r);
+                                    rctx.SkipUnknownValue("SjsCtLosslessStyle", propertyName, reader);
                                     continue;
                                 }
-                                i.Outlined = Convert.ToBoolean(r.Value);
+                                i.Outlined = Convert.ToBoolean(reader.Value);
                                 break;
                             case "applyProtection":
-                                if (!r.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
-                                if (r.TokenType == COM.Null)
+                                if (!reader.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
+                                if (reader.TokenType == COM.Null)
                                 {
                                     i.Shadowed = null;
                                     continue;
                                 }
-                                else if (r.TokenType == COM.StartObject || r.TokenType == COM.StartArray)
+                                else if (reader.TokenType == COM.StartObject || reader.TokenType == COM.StartArray)
                                 {
-                                    rctx.SkipUnknownValue("SjsCtLosslessStyle", propertyName, r);
+                                    rctx.SkipUnknownValue("SjsCtLosslessStyle", propertyName, reader);
                                     continue;
                                 }
-                                i.Shadowed = Convert.ToBoolean(r.Value);
+                                i.Shadowed = Convert.ToBoolean(reader.Value);
                                 break;
                             case "applyNumberFormat":
-                                if (!r.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
-                                if (r.TokenType == COM.Null)
+                                if (!reader.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
+                                if (reader.TokenType == COM.Null)
                                 {
                                     i.Kerning = null;
                                     continue;
                                 }
-                                else if (r.TokenType == COM.StartObject || r.TokenType == COM.StartArray)
+                                else if (reader.TokenType == COM.StartObject || reader.TokenType == COM.StartArray)
                                 {
-                                    rctx.SkipUnknownValue("SjsCtLosslessStyle", propertyName, r);
+                                    rctx.SkipUnknownValue("SjsCtLosslessStyle", propertyName, reader);
                                     continue;
                                 }
-                                i.Kerning = Convert.ToBoolean(r.Value);
+                                i.Kerning = Convert.ToBoolean(reader.Value);
                                 break;
                             default:
-                                rctx.SkipUnknownProperty("SjsCtLosslessStyle", propertyName, r);
+                                rctx.SkipUnknownProperty("SjsCtLosslessStyle", propertyName, reader);
                                 break;
                         }
                         break;
@@ -550,64 +550,64 @@ namespace GrapeCity.Documents.Excel.AutoIo
                     default:
                         throw rctx.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
                 }
-            } while (r.Read());
+            } while (reader.Read());
         }
 
-        private static WorksheetStyles.NameValuePair ReadGeneralFormatter(Newtonsoft.Json.JsonReader r, UnknownValueHandler rctx)
+        private static WorksheetStyles.NameValuePair ReadGeneralFormatter(Newtonsoft.Json.JsonReader reader, UnknownValueHandler rctx)
         {
-            if (r.TokenType == COM.None) r.Read();
-            if (r.TokenType != COM.StartObject)
+            if (reader.TokenType == COM.None) reader.Read();
+            if (reader.TokenType != COM.StartObject)
             {
-                rctx.SkipUnknownValue("SjsCtLosslessGeneralFormatter", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, r);
+                rctx.SkipUnknownValue("SjsCtLosslessGeneralFormatter", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, reader);
                 return null;
             }
             var i = new WorksheetStyles.NameValuePair();
-            var depth = r.Depth;
-            if (!r.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
-            ReadGeneralFormatterProperties(r, i, rctx);
-            if (r.Depth != depth) throw rctx.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
+            var depth = reader.Depth;
+            if (!reader.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
+            ReadGeneralFormatterProperties(reader, i, rctx);
+            if (reader.Depth != depth) throw rctx.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
             return i;
         }
-        private static void ReadGeneralFormatterProperties(Newtonsoft.Json.JsonReader r, WorksheetStyles.NameValuePair i, UnknownValueHandler rctx)
+        private static void ReadGeneralFormatterProperties(Newtonsoft.Json.JsonReader reader, WorksheetStyles.NameValuePair i, UnknownValueHandler rctx)
         {
             do
             {
-                switch (r.TokenType)
+                switch (reader.TokenType)
                 {
                     case COM.PropertyName:
-                        var propertyName = (string)r.Value;
+                        var propertyName = (string)reader.Value;
                         switch(propertyName)
                         {
                             case "formatCached":
-                                if (!r.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
-                                if (r.TokenType == COM.Null)
+                                if (!reader.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
+                                if (reader.TokenType == COM.Null)
                                 {
                                     i.Name = null;
                                     break;
                                 }
-                                else if (r.TokenType == COM.StartObject || r.TokenType == COM.StartArray)
+                                else if (reader.TokenType == COM.StartObject || reader.TokenType == COM.StartArray)
                                 {
-                                    rctx.SkipUnknownValue("SjsCtLosslessGeneralFormatter", propertyName, r);
+                                    rctx.SkipUnknownValue("SjsCtLosslessGeneralFormatter", propertyName, reader);
                                     break;
                                 }
-                                i.Name = Convert.ToString(r.Value);
+                                i.Name = Convert.ToString(reader.Value);
                                 break;
                             case "customerCultureName":
-                                if (!r.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
-                                if (r.TokenType == COM.Null)
+                                if (!reader.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
+                                if (reader.TokenType == COM.Null)
                                 {
                                     i.Value = null;
                                     break;
                                 }
-                                else if (r.TokenType == COM.StartObject || r.TokenType == COM.StartArray)
+                                else if (reader.TokenType == COM.StartObject || reader.TokenType == COM.StartArray)
                                 {
-                                    rctx.SkipUnknownValue("SjsCtLosslessGeneralFormatter", propertyName, r);
+                                    rctx.SkipUnknownValue("SjsCtLosslessGeneralFormatter", propertyName, reader);
                                     break;
                                 }
-                                i.Value = Convert.ToString(r.Value);
+                                i.Value = Convert.ToString(reader.Value);
                                 break;
                             default:
-                                rctx.SkipUnknownProperty("SjsCtLosslessGeneralFormatter", propertyName, r);
+                                rctx.SkipUnknownProperty("SjsCtLosslessGeneralFormatter", propertyName, reader);
                                 break;
                         }
                         break;
@@ -616,78 +616,78 @@ namespace GrapeCity.Documents.Excel.AutoIo
                     default:
                         throw rctx.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
                 }
-            } while (r.Read());
+            } while (reader.Read());
         }
-        private static WorksheetStyles.ExtendedStyleData ReadCustomFormatter(Newtonsoft.Json.JsonReader r, UnknownValueHandler rctx)
+        private static WorksheetStyles.ExtendedStyleData ReadCustomFormatter(Newtonsoft.Json.JsonReader reader, UnknownValueHandler rctx)
         {
-            if (r.TokenType == COM.None) r.Read();
-            if (r.TokenType != COM.StartObject)
+            if (reader.TokenType == COM.None) reader.Read();
+            if (reader.TokenType != COM.StartObject)
             {
-                rctx.SkipUnknownValue("SjsCtLosslessCustomFormatter", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, r);
+                rctx.SkipUnknownValue("SjsCtLosslessCustomFormatter", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, reader);
                 return null;
             }
             var i = new WorksheetStyles.ExtendedStyleData();
-            var depth = r.Depth;
-            if (!r.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
-            ReadCustomFormatterProperties(r, i, rctx);
-            if (r.Depth != depth) throw rctx.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
+            var depth = reader.Depth;
+            if (!reader.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
+            ReadCustomFormatterProperties(reader, i, rctx);
+            if (reader.Depth != depth) throw rctx.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
             return i;
         }
-        private static void ReadCustomFormatterProperties(Newtonsoft.Json.JsonReader r, WorksheetStyles.ExtendedStyleData i, UnknownValueHandler rctx)
+        private static void ReadCustomFormatterProperties(Newtonsoft.Json.JsonReader reader, WorksheetStyles.ExtendedStyleData i, UnknownValueHandler rctx)
         {
             do
             {
-                switch (r.TokenType)
+                switch (reader.TokenType)
                 {
                     case COM.PropertyName:
-                        var propertyName = (string)r.Value;
+                        var propertyName = (string)reader.Value;
                         switch(propertyName)
                         {
                             case "formatCached":
-                                if (!r.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
-                                if (r.TokenType == COM.Null)
+                                if (!reader.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
+                                if (reader.TokenType == COM.Null)
                                 {
                                     i.Name = null;
                                     break;
                                 }
-                                else if (r.TokenType == COM.StartObject || r.TokenType == COM.StartArray)
+                                else if (reader.TokenType == COM.StartObject || reader.TokenType == COM.StartArray)
                                 {
-                                    rctx.SkipUnknownValue("SjsCtLosslessCustomFormatter", propertyName, r);
+                                    rctx.SkipUnknownValue("SjsCtLosslessCustomFormatter", propertyName, reader);
                                     break;
                                 }
-                                i.Name = Convert.ToString(r.Value);
+                                i.Name = Convert.ToString(reader.Value);
                                 break;
                             case "cultureName":
-                                if (!r.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
-                                if (r.TokenType == COM.Null)
+                                if (!reader.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
+                                if (reader.TokenType == COM.Null)
                                 {
                                     i.Type = null;
                                     break;
                                 }
-                                else if (r.TokenType == COM.StartObject || r.TokenType == COM.StartArray)
+                                else if (reader.TokenType == COM.StartObject || reader.TokenType == COM.StartArray)
                                 {
-                                    rctx.SkipUnknownValue("SjsCtLosslessCustomFormatter", propertyName, r);
+                                    rctx.SkipUnknownValue("SjsCtLosslessCustomFormatter", propertyName, reader);
                                     break;
                                 }
-                                i.Type = Convert.ToString(r.Value);
+                                i.Type = Convert.ToString(reader.Value);
                                 break;
                             case "typeName":
-                                if (!r.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
-                                if (r.TokenType == COM.Null)
+                                if (!reader.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
+                                if (reader.TokenType == COM.Null)
                                 {
                                     i.Version = null;
                                     break;
                                 }
-                                else if (r.TokenType == COM.StartObject || r.TokenType == COM.StartArray)
+                                else if (reader.TokenType == COM.StartObject || reader.TokenType == COM.StartArray)
                                 {
-                                    rctx.SkipUnknownValue("SjsCtLosslessCustomFormatter", propertyName, r);
+                                    rctx.SkipUnknownValue("SjsCtLosslessCustomFormatter", propertyName, reader);
                                     break;
                                 }
-                                i.Version = Convert.ToString(r.Value);
+                                i.Version = Convert.ToString(reader.Value);
                                 break;
                             default:
-                                if (!r.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
-                                i.Extra = i.Extra ?? new JObject();i.Extra.Add(propertyName, JToken.ReadFrom(r));
+                                if (!reader.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
+                                i.Extra = i.Extra ?? new JObject();i.Extra.Add(propertyName, JToken.ReadFrom(reader));
                                 break;
                         }
                         break;
@@ -696,22 +696,22 @@ namespace GrapeCity.Documents.Excel.AutoIo
                     default:
                         throw rctx.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
                 }
-            } while (r.Read());
+            } while (reader.Read());
         }
 
-        internal static WorksheetStyles.StyleRecord ReadFormatterChoice(Newtonsoft.Json.JsonReader r, UnknownValueHandler rctx)
+        internal static WorksheetStyles.StyleRecord ReadFormatterChoice(Newtonsoft.Json.JsonReader reader, UnknownValueHandler rctx)
         {
-            if (r.TokenType == COM.None) r.Read();
-            if (r.TokenType != COM.StartObject)
+            if (reader.TokenType == COM.None) reader.Read();
+            if (reader.TokenType != COM.StartObject)
             {
-                rctx.SkipUnknownValue("SjsFormatterChoice", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, r);
+                rctx.SkipUnknownValue("SjsFormatterChoice", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, reader);
                 return null;
             }
             var i = new WorksheetStyles.StyleRecord();
-            var depth = r.Depth;
-            if (!r.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
-            ReadFormatterChoice(r, i, rctx);
-            if (r.Depth != depth) throw rctx.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
+            var depth = reader.Depth;
+            if (!reader.Read()) throw rctx.CreateException("Error reading from JsonReader. File was truncated.");
+            ReadFormatterChoice(reader, i, rctx);
+            if (reader.Depth != depth) throw rctx.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
             return i;
         }
     }
