@@ -13,19 +13,19 @@ namespace GrapeCity.Documents.Excel.AutoIo
     /// property name or on EndObject for an empty object. It returns while sitting on the matching
     /// EndObject, which the caller's depth check relies on.
     /// </summary>
-    private static void ReadShapeProperties(JsonReader r, global::GrapeCity.Documents.Excel.AutoIo.VmlDrawing.ShapeDefinition o, UnknownValueHandler serializer)
+    private static void ReadShapeProperties(JsonReader reader, global::GrapeCity.Documents.Excel.AutoIo.VmlDrawing.ShapeDefinition o, UnknownValueHandler serializer)
     {
       do
       {
         // Each pass starts on a property name. Every case must leave the reader on the last token
         // of its value, so that the Read in the loop condition lands on the next name or on
         // EndObject.
-        switch (r.TokenType)
+        switch (reader.TokenType)
         {
         // If a key appears twice, the later value overwrites the earlier one, because each case
         // assigns without checking.
         case JsonToken.PropertyName:
-          string propName = (string)r.Value;
+          string propName = (string)reader.Value;
           switch (propName)
           {
           // The JSON keys and the model members are paired by this table, not by name: "data"
@@ -33,485 +33,485 @@ namespace GrapeCity.Documents.Excel.AutoIo
           // assignment when reordering cases.
           case "data":
             {
-              if (!r.Read())
+              if (!reader.Read())
               {
                 throw serializer.CreateException("Error reading from JsonReader. File was truncated.");
               }
               // A JSON null clears the member rather than leaving the previous value.
-              if (r.TokenType == JsonToken.Null)
+              if (reader.TokenType == JsonToken.Null)
               {
                 o.Offset = null;
               }
-              else if (r.TokenType == JsonToken.StartObject || r.TokenType == JsonToken.StartArray)
+              else if (reader.TokenType == JsonToken.StartObject || reader.TokenType == JsonToken.StartArray)
               {
-                serializer.SkipUnknownValue("SjsJsonAnonymousType207", propName, r);
+                serializer.SkipUnknownValue("SjsJsonAnonymousType207", propName, reader);
               }
               else
               {
                 // Any scalar token is accepted. Numbers and booleans become their Convert.ToString
                 // text, so true gives "True" and 12 gives "12". Floating values follow the current
                 // culture, so 1.5 can come out as "1,5".
-                o.Offset = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(r.Value));
+                o.Offset = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(reader.Value));
               }
             }
             break;
           case "gradientshapeok":
             {
-              if (!r.Read())
+              if (!reader.Read())
               {
                 throw serializer.CreateException("Error reading from JsonReader. File was truncated.");
               }
-              if (r.TokenType == JsonToken.Null)
+              if (reader.TokenType == JsonToken.Null)
               {
                 o.Horizontal = null;
               }
-              else if (r.TokenType == JsonToken.StartObject || r.TokenType == JsonToken.StartArray)
+              else if (reader.TokenType == JsonToken.StartObject || reader.TokenType == JsonToken.StartArray)
               {
-                serializer.SkipUnknownValue("SjsJsonAnonymousType207", propName, r);
+                serializer.SkipUnknownValue("SjsJsonAnonymousType207", propName, reader);
               }
               else
               {
-                o.Horizontal = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(r.Value));
+                o.Horizontal = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(reader.Value));
               }
             }
             break;
           case "o:connecttype":
             {
-              if (!r.Read())
+              if (!reader.Read())
               {
                 throw serializer.CreateException("Error reading from JsonReader. File was truncated.");
               }
-              if (r.TokenType == JsonToken.Null)
+              if (reader.TokenType == JsonToken.Null)
               {
                 o.Vertical = null;
               }
-              else if (r.TokenType == JsonToken.StartObject || r.TokenType == JsonToken.StartArray)
+              else if (reader.TokenType == JsonToken.StartObject || reader.TokenType == JsonToken.StartArray)
               {
-                serializer.SkipUnknownValue("SjsJsonAnonymousType207", propName, r);
+                serializer.SkipUnknownValue("SjsJsonAnonymousType207", propName, reader);
               }
               else
               {
-                o.Vertical = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(r.Value));
+                o.Vertical = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(reader.Value));
               }
             }
             break;
           case "color2":
             {
-              if (!r.Read())
+              if (!reader.Read())
               {
                 throw serializer.CreateException("Error reading from JsonReader. File was truncated.");
               }
-              if (r.TokenType == JsonToken.Null)
+              if (reader.TokenType == JsonToken.Null)
               {
                 o.Opacity = null;
               }
-              else if (r.TokenType == JsonToken.StartObject || r.TokenType == JsonToken.StartArray)
+              else if (reader.TokenType == JsonToken.StartObject || reader.TokenType == JsonToken.StartArray)
               {
-                serializer.SkipUnknownValue("SjsJsonAnonymousType207", propName, r);
+                serializer.SkipUnknownValue("SjsJsonAnonymousType207", propName, reader);
               }
               else
               {
-                o.Opacity = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(r.Value));
+                o.Opacity = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(reader.Value));
               }
             }
             break;
           case "o:opacity2":
             {
-              if (!r.Read())
+              if (!reader.Read())
               {
                 throw serializer.CreateException("Error reading from JsonReader. File was truncated.");
               }
-              if (r.TokenType == JsonToken.Null)
+              if (reader.TokenType == JsonToken.Null)
               {
                 o.Spread = null;
               }
-              else if (r.TokenType == JsonToken.StartObject || r.TokenType == JsonToken.StartArray)
+              else if (reader.TokenType == JsonToken.StartObject || reader.TokenType == JsonToken.StartArray)
               {
-                serializer.SkipUnknownValue("SjsJsonAnonymousType207", propName, r);
+                serializer.SkipUnknownValue("SjsJsonAnonymousType207", propName, reader);
               }
               else
               {
-                o.Spread = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(r.Value));
+                o.Spread = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(reader.Value));
               }
             }
             break;
           case "recolor":
             {
-              if (!r.Read())
+              if (!reader.Read())
               {
                 throw serializer.CreateException("Error reading from JsonReader. File was truncated.");
               }
-              if (r.TokenType == JsonToken.Null)
+              if (reader.TokenType == JsonToken.Null)
               {
                 o.Radius = null;
               }
-              else if (r.TokenType == JsonToken.StartObject || r.TokenType == JsonToken.StartArray)
+              else if (reader.TokenType == JsonToken.StartObject || reader.TokenType == JsonToken.StartArray)
               {
-                serializer.SkipUnknownValue("SjsJsonAnonymousType207", propName, r);
+                serializer.SkipUnknownValue("SjsJsonAnonymousType207", propName, reader);
               }
               else
               {
-                o.Radius = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(r.Value));
+                o.Radius = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(reader.Value));
               }
             }
             break;
           case "rotate":
             {
-              if (!r.Read())
+              if (!reader.Read())
               {
                 throw serializer.CreateException("Error reading from JsonReader. File was truncated.");
               }
-              if (r.TokenType == JsonToken.Null)
+              if (reader.TokenType == JsonToken.Null)
               {
                 o.Distance = null;
               }
-              else if (r.TokenType == JsonToken.StartObject || r.TokenType == JsonToken.StartArray)
+              else if (reader.TokenType == JsonToken.StartObject || reader.TokenType == JsonToken.StartArray)
               {
-                serializer.SkipUnknownValue("SjsJsonAnonymousType207", propName, r);
+                serializer.SkipUnknownValue("SjsJsonAnonymousType207", propName, reader);
               }
               else
               {
-                o.Distance = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(r.Value));
+                o.Distance = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(reader.Value));
               }
             }
             break;
           case "angle":
             {
-              if (!r.Read())
+              if (!reader.Read())
               {
                 throw serializer.CreateException("Error reading from JsonReader. File was truncated.");
               }
-              if (r.TokenType == JsonToken.Null)
+              if (reader.TokenType == JsonToken.Null)
               {
                 o.Angle = null;
               }
-              else if (r.TokenType == JsonToken.StartObject || r.TokenType == JsonToken.StartArray)
+              else if (reader.TokenType == JsonToken.StartObject || reader.TokenType == JsonToken.StartArray)
               {
-                serializer.SkipUnknownValue("SjsJsonAnonymousType207", propName, r);
+                serializer.SkipUnknownValue("SjsJsonAnonymousType207", propName, reader);
               }
               else
               {
-                o.Angle = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(r.Value));
+                o.Angle = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(reader.Value));
               }
             }
             break;
           case "colors":
             {
-              if (!r.Read())
+              if (!reader.Read())
               {
                 throw serializer.CreateException("Error reading from JsonReader. File was truncated.");
               }
-              if (r.TokenType == JsonToken.Null)
+              if (reader.TokenType == JsonToken.Null)
               {
                 o.Size = null;
               }
-              else if (r.TokenType == JsonToken.StartObject || r.TokenType == JsonToken.StartArray)
+              else if (reader.TokenType == JsonToken.StartObject || reader.TokenType == JsonToken.StartArray)
               {
-                serializer.SkipUnknownValue("SjsJsonAnonymousType207", propName, r);
+                serializer.SkipUnknownValue("SjsJsonAnonymousType207", propName, reader);
               }
               else
               {
-                o.Size = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(r.Value));
+                o.Size = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(reader.Value));
               }
             }
             break;
           case "method":
             {
-              if (!r.Read())
+              if (!reader.Read())
               {
                 throw serializer.CreateException("Error reading from JsonReader. File was truncated.");
               }
-              if (r.TokenType == JsonToken.Null)
+              if (reader.TokenType == JsonToken.Null)
               {
                 o.Scale = null;
               }
-              else if (r.TokenType == JsonToken.StartObject || r.TokenType == JsonToken.StartArray)
+              else if (reader.TokenType == JsonToken.StartObject || reader.TokenType == JsonToken.StartArray)
               {
-                serializer.SkipUnknownValue("SjsJsonAnonymousType207", propName, r);
+                serializer.SkipUnknownValue("SjsJsonAnonymousType207", propName, reader);
               }
               else
               {
-                o.Scale = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(r.Value));
+                o.Scale = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(reader.Value));
               }
             }
             break;
           case "focusposition":
             {
-              if (!r.Read())
+              if (!reader.Read())
               {
                 throw serializer.CreateException("Error reading from JsonReader. File was truncated.");
               }
-              if (r.TokenType == JsonToken.Null)
+              if (reader.TokenType == JsonToken.Null)
               {
                 o.Skew = null;
               }
-              else if (r.TokenType == JsonToken.StartObject || r.TokenType == JsonToken.StartArray)
+              else if (reader.TokenType == JsonToken.StartObject || reader.TokenType == JsonToken.StartArray)
               {
-                serializer.SkipUnknownValue("SjsJsonAnonymousType207", propName, r);
+                serializer.SkipUnknownValue("SjsJsonAnonymousType207", propName, reader);
               }
               else
               {
-                o.Skew = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(r.Value));
+                o.Skew = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(reader.Value));
               }
             }
             break;
           case "focus":
             {
-              if (!r.Read())
+              if (!reader.Read())
               {
                 throw serializer.CreateException("Error reading from JsonReader. File was truncated.");
               }
-              if (r.TokenType == JsonToken.Null)
+              if (reader.TokenType == JsonToken.Null)
               {
                 o.Tint = null;
               }
-              else if (r.TokenType == JsonToken.StartObject || r.TokenType == JsonToken.StartArray)
+              else if (reader.TokenType == JsonToken.StartObject || reader.TokenType == JsonToken.StartArray)
               {
-                serializer.SkipUnknownValue("SjsJsonAnonymousType207", propName, r);
+                serializer.SkipUnknownValue("SjsJsonAnonymousType207", propName, reader);
               }
               else
               {
-                o.Tint = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(r.Value));
+                o.Tint = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(reader.Value));
               }
             }
             break;
           case "type":
             {
-              if (!r.Read())
+              if (!reader.Read())
               {
                 throw serializer.CreateException("Error reading from JsonReader. File was truncated.");
               }
-              if (r.TokenType == JsonToken.Null)
+              if (reader.TokenType == JsonToken.Null)
               {
                 o.Shade = null;
               }
-              else if (r.TokenType == JsonToken.StartObject || r.TokenType == JsonToken.StartArray)
+              else if (reader.TokenType == JsonToken.StartObject || reader.TokenType == JsonToken.StartArray)
               {
-                serializer.SkipUnknownValue("SjsJsonAnonymousType207", propName, r);
+                serializer.SkipUnknownValue("SjsJsonAnonymousType207", propName, reader);
               }
               else
               {
-                o.Shade = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(r.Value));
+                o.Shade = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(reader.Value));
               }
             }
             break;
           case "weight":
             {
-              if (!r.Read())
+              if (!reader.Read())
               {
                 throw serializer.CreateException("Error reading from JsonReader. File was truncated.");
               }
-              if (r.TokenType == JsonToken.Null)
+              if (reader.TokenType == JsonToken.Null)
               {
                 o.Rotation = null;
               }
-              else if (r.TokenType == JsonToken.StartObject || r.TokenType == JsonToken.StartArray)
+              else if (reader.TokenType == JsonToken.StartObject || reader.TokenType == JsonToken.StartArray)
               {
-                serializer.SkipUnknownValue("SjsJsonAnonymousType207", propName, r);
+                serializer.SkipUnknownValue("SjsJsonAnonymousType207", propName, reader);
               }
               else
               {
-                o.Rotation = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(r.Value));
+                o.Rotation = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(reader.Value));
               }
             }
             break;
           case "linestyle":
             {
-              if (!r.Read())
+              if (!reader.Read())
               {
                 throw serializer.CreateException("Error reading from JsonReader. File was truncated.");
               }
-              if (r.TokenType == JsonToken.Null)
+              if (reader.TokenType == JsonToken.Null)
               {
                 o.Alignment = null;
               }
-              else if (r.TokenType == JsonToken.StartObject || r.TokenType == JsonToken.StartArray)
+              else if (reader.TokenType == JsonToken.StartObject || reader.TokenType == JsonToken.StartArray)
               {
-                serializer.SkipUnknownValue("SjsJsonAnonymousType207", propName, r);
+                serializer.SkipUnknownValue("SjsJsonAnonymousType207", propName, reader);
               }
               else
               {
-                o.Alignment = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(r.Value));
+                o.Alignment = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(reader.Value));
               }
             }
             break;
           case "joinstyle":
             {
-              if (!r.Read())
+              if (!reader.Read())
               {
                 throw serializer.CreateException("Error reading from JsonReader. File was truncated.");
               }
-              if (r.TokenType == JsonToken.Null)
+              if (reader.TokenType == JsonToken.Null)
               {
                 o.Inset = null;
               }
-              else if (r.TokenType == JsonToken.StartObject || r.TokenType == JsonToken.StartArray)
+              else if (reader.TokenType == JsonToken.StartObject || reader.TokenType == JsonToken.StartArray)
               {
-                serializer.SkipUnknownValue("SjsJsonAnonymousType207", propName, r);
+                serializer.SkipUnknownValue("SjsJsonAnonymousType207", propName, reader);
               }
               else
               {
-                o.Inset = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(r.Value));
+                o.Inset = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(reader.Value));
               }
             }
             break;
           case "dashStyle":
             {
-              if (!r.Read())
+              if (!reader.Read())
               {
                 throw serializer.CreateException("Error reading from JsonReader. File was truncated.");
               }
-              if (r.TokenType == JsonToken.Null)
+              if (reader.TokenType == JsonToken.Null)
               {
                 o.Margin = null;
               }
-              else if (r.TokenType == JsonToken.StartObject || r.TokenType == JsonToken.StartArray)
+              else if (reader.TokenType == JsonToken.StartObject || reader.TokenType == JsonToken.StartArray)
               {
-                serializer.SkipUnknownValue("SjsJsonAnonymousType207", propName, r);
+                serializer.SkipUnknownValue("SjsJsonAnonymousType207", propName, reader);
               }
               else
               {
-                o.Margin = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(r.Value));
+                o.Margin = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(reader.Value));
               }
             }
             break;
           case "obscured":
             {
-              if (!r.Read())
+              if (!reader.Read())
               {
                 throw serializer.CreateException("Error reading from JsonReader. File was truncated.");
               }
-              if (r.TokenType == JsonToken.Null)
+              if (reader.TokenType == JsonToken.Null)
               {
                 o.Padding = null;
               }
-              else if (r.TokenType == JsonToken.StartObject || r.TokenType == JsonToken.StartArray)
+              else if (reader.TokenType == JsonToken.StartObject || reader.TokenType == JsonToken.StartArray)
               {
-                serializer.SkipUnknownValue("SjsJsonAnonymousType207", propName, r);
+                serializer.SkipUnknownValue("SjsJsonAnonymousType207", propName, reader);
               }
               else
               {
-                o.Padding = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(r.Value));
+                o.Padding = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(reader.Value));
               }
             }
             break;
           case "rotation":
             {
-              if (!r.Read())
+              if (!reader.Read())
               {
                 throw serializer.CreateException("Error reading from JsonReader. File was truncated.");
               }
-              if (r.TokenType == JsonToken.Null)
+              if (reader.TokenType == JsonToken.Null)
               {
                 o.Border = null;
               }
-              else if (r.TokenType == JsonToken.StartObject || r.TokenType == JsonToken.StartArray)
+              else if (reader.TokenType == JsonToken.StartObject || reader.TokenType == JsonToken.StartArray)
               {
-                serializer.SkipUnknownValue("SjsJsonAnonymousType207", propName, r);
+                serializer.SkipUnknownValue("SjsJsonAnonymousType207", propName, reader);
               }
               else
               {
-                o.Border = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(r.Value));
+                o.Border = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(reader.Value));
               }
             }
             break;
           case "text":
             {
-              if (!r.Read())
+              if (!reader.Read())
               {
                 throw serializer.CreateException("Error reading from JsonReader. File was truncated.");
               }
-              if (r.TokenType == JsonToken.Null)
+              if (reader.TokenType == JsonToken.Null)
               {
                 o.BorderRadius = null;
               }
-              else if (r.TokenType == JsonToken.StartObject || r.TokenType == JsonToken.StartArray)
+              else if (reader.TokenType == JsonToken.StartObject || reader.TokenType == JsonToken.StartArray)
               {
-                serializer.SkipUnknownValue("SjsJsonAnonymousType207", propName, r);
+                serializer.SkipUnknownValue("SjsJsonAnonymousType207", propName, reader);
               }
               else
               {
-                o.BorderRadius = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(r.Value));
+                o.BorderRadius = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(reader.Value));
               }
             }
             break;
           case "style":
             {
-              if (!r.Read())
+              if (!reader.Read())
               {
                 throw serializer.CreateException("Error reading from JsonReader. File was truncated.");
               }
-              if (r.TokenType == JsonToken.Null)
+              if (reader.TokenType == JsonToken.Null)
               {
                 o.Weight = null;
               }
-              else if (r.TokenType == JsonToken.StartObject || r.TokenType == JsonToken.StartArray)
+              else if (reader.TokenType == JsonToken.StartObject || reader.TokenType == JsonToken.StartArray)
               {
-                serializer.SkipUnknownValue("SjsJsonAnonymousType207", propName, r);
+                serializer.SkipUnknownValue("SjsJsonAnonymousType207", propName, reader);
               }
               else
               {
-                o.Weight = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(r.Value));
+                o.Weight = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(reader.Value));
               }
             }
             break;
           case "inset":
             {
-              if (!r.Read())
+              if (!reader.Read())
               {
                 throw serializer.CreateException("Error reading from JsonReader. File was truncated.");
               }
-              if (r.TokenType == JsonToken.Null)
+              if (reader.TokenType == JsonToken.Null)
               {
                 o.Dash = null;
               }
-              else if (r.TokenType == JsonToken.StartObject || r.TokenType == JsonToken.StartArray)
+              else if (reader.TokenType == JsonToken.StartObject || reader.TokenType == JsonToken.StartArray)
               {
-                serializer.SkipUnknownValue("SjsJsonAnonymousType207", propName, r);
+                serializer.SkipUnknownValue("SjsJsonAnonymousType207", propName, reader);
               }
               else
               {
-                o.Dash = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(r.Value));
+                o.Dash = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(reader.Value));
               }
             }
             break;
           case "ObjectType":
             {
-              if (!r.Read())
+              if (!reader.Read())
               {
                 throw serializer.CreateException("Error reading from JsonReader. File was truncated.");
               }
-              if (r.TokenType == JsonToken.Null)
+              if (reader.TokenType == JsonToken.Null)
               {
                 o.Caps = null;
               }
-              else if (r.TokenType == JsonToken.StartObject || r.TokenType == JsonToken.StartArray)
+              else if (reader.TokenType == JsonToken.StartObject || reader.TokenType == JsonToken.StartArray)
               {
-                serializer.SkipUnknownValue("SjsJsonAnonymousType207", propName, r);
+                serializer.SkipUnknownValue("SjsJsonAnonymousType207", propName, reader);
               }
               else
               {
-                o.Caps = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(r.Value));
+                o.Caps = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(reader.Value));
               }
             }
             break;
           case "color":
             {
-              if (!r.Read())
+              if (!reader.Read())
               {
                 throw serializer.CreateException("Error reading from JsonReader. File was truncated.");
               }
-              if (r.TokenType == JsonToken.Null)
+              if (reader.TokenType == JsonToken.Null)
               {
                 o.Text = null;
               }
-              else if (r.TokenType == JsonToken.StartObject || r.TokenType == JsonToken.StartArray)
+              else if (reader.TokenType == JsonToken.StartObject || reader.TokenType == JsonToken.StartArray)
               {
-                serializer.SkipUnknownValue("SjsJsonAnonymousType207", propName, r);
+                serializer.SkipUnknownValue("SjsJsonAnonymousType207", propName, reader);
               }
               else
               {
-                o.Text = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(r.Value));
+                o.Text = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(reader.Value));
               }
             }
             break;
@@ -519,11 +519,11 @@ namespace GrapeCity.Documents.Excel.AutoIo
           // straight to the list reader. Object and array tokens are not filtered first.
           case "c_":
             {
-              if (!r.Read())
+              if (!reader.Read())
               {
                 throw serializer.CreateException("Error reading from JsonReader. File was truncated.");
               }
-              if (r.TokenType == JsonToken.Null)
+              if (reader.TokenType == JsonToken.Null)
               {
                 // Null leaves the list itself null, which is distinct from the empty list that an
                 // empty array produces.
@@ -531,107 +531,107 @@ namespace GrapeCity.Documents.Excel.AutoIo
               }
               else
               {
-                o.ShapeEntries = ReadValueList(r, serializer);
+                o.ShapeEntries = ReadValueList(reader, serializer);
               }
             }
             break;
           case "opacity":
             {
-              if (!r.Read())
+              if (!reader.Read())
               {
                 throw serializer.CreateException("Error reading from JsonReader. File was truncated.");
               }
-              if (r.TokenType == JsonToken.Null)
+              if (reader.TokenType == JsonToken.Null)
               {
                 o.Caption = null;
               }
-              else if (r.TokenType == JsonToken.StartObject || r.TokenType == JsonToken.StartArray)
+              else if (reader.TokenType == JsonToken.StartObject || reader.TokenType == JsonToken.StartArray)
               {
-                serializer.SkipUnknownValue("SjsJsonAnonymousType207", propName, r);
+                serializer.SkipUnknownValue("SjsJsonAnonymousType207", propName, reader);
               }
               else
               {
-                o.Caption = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(r.Value));
+                o.Caption = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(reader.Value));
               }
             }
             break;
           case "o:relid":
             {
-              if (!r.Read())
+              if (!reader.Read())
               {
                 throw serializer.CreateException("Error reading from JsonReader. File was truncated.");
               }
-              if (r.TokenType == JsonToken.Null)
+              if (reader.TokenType == JsonToken.Null)
               {
                 o.Tooltip = null;
               }
-              else if (r.TokenType == JsonToken.StartObject || r.TokenType == JsonToken.StartArray)
+              else if (reader.TokenType == JsonToken.StartObject || reader.TokenType == JsonToken.StartArray)
               {
-                serializer.SkipUnknownValue("SjsJsonAnonymousType207", propName, r);
+                serializer.SkipUnknownValue("SjsJsonAnonymousType207", propName, reader);
               }
               else
               {
-                o.Tooltip = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(r.Value));
+                o.Tooltip = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(reader.Value));
               }
             }
             break;
           case "o:title":
             {
-              if (!r.Read())
+              if (!reader.Read())
               {
                 throw serializer.CreateException("Error reading from JsonReader. File was truncated.");
               }
-              if (r.TokenType == JsonToken.Null)
+              if (reader.TokenType == JsonToken.Null)
               {
                 o.Help = null;
               }
-              else if (r.TokenType == JsonToken.StartObject || r.TokenType == JsonToken.StartArray)
+              else if (reader.TokenType == JsonToken.StartObject || reader.TokenType == JsonToken.StartArray)
               {
-                serializer.SkipUnknownValue("SjsJsonAnonymousType207", propName, r);
+                serializer.SkipUnknownValue("SjsJsonAnonymousType207", propName, reader);
               }
               else
               {
-                o.Help = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(r.Value));
+                o.Help = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(reader.Value));
               }
             }
             break;
           case "n_":
             {
-              if (!r.Read())
+              if (!reader.Read())
               {
                 throw serializer.CreateException("Error reading from JsonReader. File was truncated.");
               }
-              if (r.TokenType == JsonToken.Null)
+              if (reader.TokenType == JsonToken.Null)
               {
                 o.Note = null;
               }
-              else if (r.TokenType == JsonToken.StartObject || r.TokenType == JsonToken.StartArray)
+              else if (reader.TokenType == JsonToken.StartObject || reader.TokenType == JsonToken.StartArray)
               {
-                serializer.SkipUnknownValue("SjsJsonAnonymousType207", propName, r);
+                serializer.SkipUnknownValue("SjsJsonAnonymousType207", propName, reader);
               }
               else
               {
-                o.Note = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(r.Value));
+                o.Note = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(reader.Value));
               }
             }
             break;
           case "v:ext":
             {
-              if (!r.Read())
+              if (!reader.Read())
               {
                 throw serializer.CreateException("Error reading from JsonReader. File was truncated.");
               }
-              if (r.TokenType == JsonToken.Null)
+              if (reader.TokenType == JsonToken.Null)
               {
                 o.Info = null;
               }
-              else if (r.TokenType == JsonToken.StartObject || r.TokenType == JsonToken.StartArray)
+              else if (reader.TokenType == JsonToken.StartObject || reader.TokenType == JsonToken.StartArray)
               {
-                serializer.SkipUnknownValue("SjsJsonAnonymousType207", propName, r);
+                serializer.SkipUnknownValue("SjsJsonAnonymousType207", propName, reader);
               }
               else
               {
-                o.Info = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(r.Value));
+                o.Info = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(reader.Value));
               }
             }
             break;
@@ -639,7 +639,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
           // key's value. Otherwise the next loop step would treat that value as a property name
           // and raise the unexpected-token error.
           default:
-            serializer.SkipUnknownProperty("SjsJsonAnonymousType207", propName, r);
+            serializer.SkipUnknownProperty("SjsJsonAnonymousType207", propName, reader);
             break;
           }
           // Leaves the outer switch only, so the loop's Read moves on to the next token after the
@@ -655,41 +655,41 @@ namespace GrapeCity.Documents.Excel.AutoIo
           throw serializer.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
         }
       }
-      while (r.Read());
+      while (reader.Read());
     }
 
     /// <summary>
     /// Reads one relationship object into a VmlBounds. It returns null, after letting the handler
     /// skip the value, when the current token is not StartObject.
     /// </summary>
-    private static GrapeCity.Documents.Excel.AutoIo.VmlDrawing.VmlBounds ReadRelationship(JsonReader r, UnknownValueHandler serializer)
+    private static GrapeCity.Documents.Excel.AutoIo.VmlDrawing.VmlBounds ReadRelationship(JsonReader reader, UnknownValueHandler serializer)
     {
       // At the very start of a stream no token has been read yet, so one Read is done first. Its
       // result is not checked here; an empty stream then falls through to the non-object branch
       // and returns null.
-      if (r.TokenType == JsonToken.None)
+      if (reader.TokenType == JsonToken.None)
       {
-        r.Read();
+        reader.Read();
       }
-      if (r.TokenType != JsonToken.StartObject)
+      if (reader.TokenType != JsonToken.StartObject)
       {
-        serializer.SkipUnknownValue("SjsCtRelationship", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, r);
+        serializer.SkipUnknownValue("SjsCtRelationship", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, reader);
         return null;
       }
       var o = new GrapeCity.Documents.Excel.AutoIo.VmlDrawing.VmlBounds();
       // The depth of StartObject is recorded. After a well-formed object the reader is back on the
       // matching EndObject at this same depth.
-      int depth = r.Depth;
+      int depth = reader.Depth;
       // This moves onto the first property name, or onto EndObject for {}. Hitting the end of
       // input here means the object was cut off.
-      if (!r.Read())
+      if (!reader.Read())
       {
         throw serializer.CreateException("Error reading from JsonReader. File was truncated.");
       }
-      ReadRelationshipProperties(r, o, serializer);
+      ReadRelationshipProperties(reader, o, serializer);
       // This catches a property reader that stopped early or overran, for example when input ends
       // inside the object and the loop exits without reaching EndObject.
-      if (r.Depth != depth)
+      if (reader.Depth != depth)
       {
         throw serializer.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
       }
@@ -700,98 +700,98 @@ namespace GrapeCity.Documents.Excel.AutoIo
     /// As with shape properties, keys map to members by this table: "n_" to Left, "Id" to Top,
     /// "Type" to Right, "Target" to Bottom.
     /// </summary>
-    private static void ReadRelationshipProperties(JsonReader r, global::GrapeCity.Documents.Excel.AutoIo.VmlDrawing.VmlBounds o, UnknownValueHandler serializer)
+    private static void ReadRelationshipProperties(JsonReader reader, global::GrapeCity.Documents.Excel.AutoIo.VmlDrawing.VmlBounds o, UnknownValueHandler serializer)
     {
       do
       {
-        switch (r.TokenType)
+        switch (reader.TokenType)
         {
         case JsonToken.PropertyName:
-          string propName = (string)r.Value;
+          string propName = (string)reader.Value;
           switch (propName)
           {
           case "n_":
             {
-              if (!r.Read())
+              if (!reader.Read())
               {
                 throw serializer.CreateException("Error reading from JsonReader. File was truncated.");
               }
-              if (r.TokenType == JsonToken.Null)
+              if (reader.TokenType == JsonToken.Null)
               {
                 o.Left = null;
               }
-              else if (r.TokenType == JsonToken.StartObject || r.TokenType == JsonToken.StartArray)
+              else if (reader.TokenType == JsonToken.StartObject || reader.TokenType == JsonToken.StartArray)
               {
-                serializer.SkipUnknownValue("SjsCtRelationship", propName, r);
+                serializer.SkipUnknownValue("SjsCtRelationship", propName, reader);
               }
               else
               {
-                o.Left = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(r.Value));
+                o.Left = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(reader.Value));
               }
             }
             break;
           case "Id":
             {
-              if (!r.Read())
+              if (!reader.Read())
               {
                 throw serializer.CreateException("Error reading from JsonReader. File was truncated.");
               }
-              if (r.TokenType == JsonToken.Null)
+              if (reader.TokenType == JsonToken.Null)
               {
                 o.Top = null;
               }
-              else if (r.TokenType == JsonToken.StartObject || r.TokenType == JsonToken.StartArray)
+              else if (reader.TokenType == JsonToken.StartObject || reader.TokenType == JsonToken.StartArray)
               {
-                serializer.SkipUnknownValue("SjsCtRelationship", propName, r);
+                serializer.SkipUnknownValue("SjsCtRelationship", propName, reader);
               }
               else
               {
-                o.Top = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(r.Value));
+                o.Top = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(reader.Value));
               }
             }
             break;
           case "Type":
             {
-              if (!r.Read())
+              if (!reader.Read())
               {
                 throw serializer.CreateException("Error reading from JsonReader. File was truncated.");
               }
-              if (r.TokenType == JsonToken.Null)
+              if (reader.TokenType == JsonToken.Null)
               {
                 o.Right = null;
               }
-              else if (r.TokenType == JsonToken.StartObject || r.TokenType == JsonToken.StartArray)
+              else if (reader.TokenType == JsonToken.StartObject || reader.TokenType == JsonToken.StartArray)
               {
-                serializer.SkipUnknownValue("SjsCtRelationship", propName, r);
+                serializer.SkipUnknownValue("SjsCtRelationship", propName, reader);
               }
               else
               {
-                o.Right = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(r.Value));
+                o.Right = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(reader.Value));
               }
             }
             break;
           case "Target":
             {
-              if (!r.Read())
+              if (!reader.Read())
               {
                 throw serializer.CreateException("Error reading from JsonReader. File was truncated.");
               }
-              if (r.TokenType == JsonToken.Null)
+              if (reader.TokenType == JsonToken.Null)
               {
                 o.Bottom = null;
               }
-              else if (r.TokenType == JsonToken.StartObject || r.TokenType == JsonToken.StartArray)
+              else if (reader.TokenType == JsonToken.StartObject || reader.TokenType == JsonToken.StartArray)
               {
-                serializer.SkipUnknownValue("SjsCtRelationship", propName, r);
+                serializer.SkipUnknownValue("SjsCtRelationship", propName, reader);
               }
               else
               {
-                o.Bottom = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(r.Value));
+                o.Bottom = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(reader.Value));
               }
             }
             break;
           default:
-            serializer.SkipUnknownProperty("SjsCtRelationship", propName, r);
+            serializer.SkipUnknownProperty("SjsCtRelationship", propName, reader);
             break;
           }
           break;
@@ -802,7 +802,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
           throw serializer.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
         }
       }
-      while (r.Read());
+      while (reader.Read());
     }
 
     /// <summary>
@@ -810,25 +810,25 @@ namespace GrapeCity.Documents.Excel.AutoIo
     /// ReadRelationship: one initial Read at stream start, null for a non-object, and a depth check
     /// after the members.
     /// </summary>
-    private static GrapeCity.Documents.Excel.AutoIo.VmlDrawing.VmlHeader ReadRelationshipsDocument(JsonReader r, UnknownValueHandler serializer)
+    private static GrapeCity.Documents.Excel.AutoIo.VmlDrawing.VmlHeader ReadRelationshipsDocument(JsonReader reader, UnknownValueHandler serializer)
     {
-      if (r.TokenType == JsonToken.None)
+      if (reader.TokenType == JsonToken.None)
       {
-        r.Read();
+        reader.Read();
       }
-      if (r.TokenType != JsonToken.StartObject)
+      if (reader.TokenType != JsonToken.StartObject)
       {
-        serializer.SkipUnknownValue("SjsCtRelationships", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, r);
+        serializer.SkipUnknownValue("SjsCtRelationships", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, reader);
         return null;
       }
       var o = new GrapeCity.Documents.Excel.AutoIo.VmlDrawing.VmlHeader();
-      int depth = r.Depth;
-      if (!r.Read())
+      int depth = reader.Depth;
+      if (!reader.Read())
       {
         throw serializer.CreateException("Error reading from JsonReader. File was truncated.");
       }
-      ReadRelationshipsDocumentProperties(r, o, serializer);
-      if (r.Depth != depth)
+      ReadRelationshipsDocumentProperties(reader, o, serializer);
+      if (reader.Depth != depth)
       {
         throw serializer.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
       }
@@ -839,53 +839,53 @@ namespace GrapeCity.Documents.Excel.AutoIo
     /// "n_" fills Title, "xmlns" fills Description and "c_" fills Rectangles through the
     /// relationship list reader. Other keys go to the handler.
     /// </summary>
-    private static void ReadRelationshipsDocumentProperties(JsonReader r, global::GrapeCity.Documents.Excel.AutoIo.VmlDrawing.VmlHeader o, UnknownValueHandler serializer)
+    private static void ReadRelationshipsDocumentProperties(JsonReader reader, global::GrapeCity.Documents.Excel.AutoIo.VmlDrawing.VmlHeader o, UnknownValueHandler serializer)
     {
       do
       {
-        switch (r.TokenType)
+        switch (reader.TokenType)
         {
         case JsonToken.PropertyName:
-          string propName = (string)r.Value;
+          string propName = (string)reader.Value;
           switch (propName)
           {
           case "n_":
             {
-              if (!r.Read())
+              if (!reader.Read())
               {
                 throw serializer.CreateException("Error reading from JsonReader. File was truncated.");
               }
-              if (r.TokenType == JsonToken.Null)
+              if (reader.TokenType == JsonToken.Null)
               {
                 o.Title = null;
               }
-              else if (r.TokenType == JsonToken.StartObject || r.TokenType == JsonToken.StartArray)
+              else if (reader.TokenType == JsonToken.StartObject || reader.TokenType == JsonToken.StartArray)
               {
-                serializer.SkipUnknownValue("SjsCtRelationships", propName, r);
+                serializer.SkipUnknownValue("SjsCtRelationships", propName, reader);
               }
               else
               {
-                o.Title = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(r.Value));
+                o.Title = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(reader.Value));
               }
             }
             break;
           case "xmlns":
             {
-              if (!r.Read())
+              if (!reader.Read())
               {
                 throw serializer.CreateException("Error reading from JsonReader. File was truncated.");
               }
-              if (r.TokenType == JsonToken.Null)
+              if (reader.TokenType == JsonToken.Null)
               {
                 o.Description = null;
               }
-              else if (r.TokenType == JsonToken.StartObject || r.TokenType == JsonToken.StartArray)
+              else if (reader.TokenType == JsonToken.StartObject || reader.TokenType == JsonToken.StartArray)
               {
-                serializer.SkipUnknownValue("SjsCtRelationships", propName, r);
+                serializer.SkipUnknownValue("SjsCtRelationships", propName, reader);
               }
               else
               {
-                o.Description = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(r.Value));
+                o.Description = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(reader.Value));
               }
             }
             break;
@@ -893,22 +893,22 @@ namespace GrapeCity.Documents.Excel.AutoIo
           // decides whether the value is skipped.
           case "c_":
             {
-              if (!r.Read())
+              if (!reader.Read())
               {
                 throw serializer.CreateException("Error reading from JsonReader. File was truncated.");
               }
-              if (r.TokenType == JsonToken.Null)
+              if (reader.TokenType == JsonToken.Null)
               {
                 o.Rectangles = null;
               }
               else
               {
-                o.Rectangles = ReadRelationshipList(r, serializer);
+                o.Rectangles = ReadRelationshipList(reader, serializer);
               }
             }
             break;
           default:
-            serializer.SkipUnknownProperty("SjsCtRelationships", propName, r);
+            serializer.SkipUnknownProperty("SjsCtRelationships", propName, reader);
             break;
           }
           break;
@@ -918,24 +918,24 @@ namespace GrapeCity.Documents.Excel.AutoIo
           throw serializer.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
         }
       }
-      while (r.Read());
+      while (reader.Read());
     }
 
     /// <summary>
     /// Reads an array of shape options. Non-array input is skipped through the handler and yields
     /// null.
     /// </summary>
-    private static IReadOnlyList<GrapeCity.Documents.Excel.AutoIo.VmlDrawing.ShapeOptions> ReadShapeElementList(JsonReader r, UnknownValueHandler serializer)
+    private static IReadOnlyList<GrapeCity.Documents.Excel.AutoIo.VmlDrawing.ShapeOptions> ReadShapeElementList(JsonReader reader, UnknownValueHandler serializer)
     {
       // Unlike the object readers, an empty stream at this point raises the truncation error
       // instead of returning null.
-      if (r.TokenType == JsonToken.None && !r.Read())
+      if (reader.TokenType == JsonToken.None && !reader.Read())
       {
         throw serializer.CreateException("Error reading JArray from JsonReader. File was truncated.");
       }
-      if (r.TokenType != JsonToken.StartArray)
+      if (reader.TokenType != JsonToken.StartArray)
       {
-        serializer.SkipUnknownValue("IReadOnlyListOfSjsJsonAnonymousType6", UnknownValueHandler.ReferenceMarkers.StartArrayMarker, r);
+        serializer.SkipUnknownValue("IReadOnlyListOfSjsJsonAnonymousType6", UnknownValueHandler.ReferenceMarkers.StartArrayMarker, reader);
         return null;
       }
       // An empty array still yields an empty list, not null, because the populate step returns at
@@ -943,13 +943,13 @@ namespace GrapeCity.Documents.Excel.AutoIo
       var o = new List<GrapeCity.Documents.Excel.AutoIo.VmlDrawing.ShapeOptions>();
       // The depth of StartArray is recorded. A well-formed array ends on the matching EndArray at
       // the same depth.
-      int depth = r.Depth;
-      if (!r.Read())
+      int depth = reader.Depth;
+      if (!reader.Read())
       {
         throw serializer.CreateException("Error reading from JsonReader. File was truncated.");
       }
-      PopulateShapeElementList(r, o, serializer);
-      if (r.Depth != depth)
+      PopulateShapeElementList(reader, o, serializer);
+      if (reader.Depth != depth)
       {
         throw serializer.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
       }
@@ -959,19 +959,19 @@ namespace GrapeCity.Documents.Excel.AutoIo
     /// <summary>
     /// Adds one entry per array element, in order, and stops on EndArray.
     /// </summary>
-    private static void PopulateShapeElementList(JsonReader r, List<GrapeCity.Documents.Excel.AutoIo.VmlDrawing.ShapeOptions> o, UnknownValueHandler serializer)
+    private static void PopulateShapeElementList(JsonReader reader, List<GrapeCity.Documents.Excel.AutoIo.VmlDrawing.ShapeOptions> o, UnknownValueHandler serializer)
     {
       // Every element adds exactly one entry, so positions match the JSON array. For example, [
       // {...}, null, 5 ] gives three entries, the last two null.
       do
       {
         GrapeCity.Documents.Excel.AutoIo.VmlDrawing.ShapeOptions item;
-        switch (r.TokenType)
+        switch (reader.TokenType)
         {
         case JsonToken.StartObject:
           // The element reader is expected to leave the reader on the element's EndObject, so the
           // loop's Read reaches the next element.
-          item = ReadShapeTypeElement(r, serializer);
+          item = ReadShapeTypeElement(reader, serializer);
           break;
         case JsonToken.Null:
           item = null;
@@ -981,39 +981,39 @@ namespace GrapeCity.Documents.Excel.AutoIo
         // Scalars and nested arrays are not valid elements. The handler skips them and a null
         // placeholder keeps the index alignment.
         default:
-          serializer.SkipUnknownValue("IReadOnlyListOfSjsJsonAnonymousType6", UnknownValueHandler.ReferenceMarkers.ArrayElementMarker, r);
+          serializer.SkipUnknownValue("IReadOnlyListOfSjsJsonAnonymousType6", UnknownValueHandler.ReferenceMarkers.ArrayElementMarker, reader);
           item = null;
           break;
         }
         // Null entries are added as well, so consumers of the list must allow null items.
         o.Add(item);
       }
-      while (r.Read());
+      while (reader.Read());
     }
 
     /// <summary>
     /// Reads an array of ID maps into VmlProperty items. It has the same structure and null rules
     /// as ReadShapeElementList.
     /// </summary>
-    private static IReadOnlyList<GrapeCity.Documents.Excel.AutoIo.VmlDrawing.VmlProperty> ReadIdMapList(JsonReader r, UnknownValueHandler serializer)
+    private static IReadOnlyList<GrapeCity.Documents.Excel.AutoIo.VmlDrawing.VmlProperty> ReadIdMapList(JsonReader reader, UnknownValueHandler serializer)
     {
-      if (r.TokenType == JsonToken.None && !r.Read())
+      if (reader.TokenType == JsonToken.None && !reader.Read())
       {
         throw serializer.CreateException("Error reading JArray from JsonReader. File was truncated.");
       }
-      if (r.TokenType != JsonToken.StartArray)
+      if (reader.TokenType != JsonToken.StartArray)
       {
-        serializer.SkipUnknownValue("IReadOnlyListOfSjsCtIdMap", UnknownValueHandler.ReferenceMarkers.StartArrayMarker, r);
+        serializer.SkipUnknownValue("IReadOnlyListOfSjsCtIdMap", UnknownValueHandler.ReferenceMarkers.StartArrayMarker, reader);
         return null;
       }
       var o = new List<GrapeCity.Documents.Excel.AutoIo.VmlDrawing.VmlProperty>();
-      int depth = r.Depth;
-      if (!r.Read())
+      int depth = reader.Depth;
+      if (!reader.Read())
       {
         throw serializer.CreateException("Error reading from JsonReader. File was truncated.");
       }
-      PopulateIdMapList(r, o, serializer);
-      if (r.Depth != depth)
+      PopulateIdMapList(reader, o, serializer);
+      if (reader.Depth != depth)
       {
         throw serializer.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
       }
@@ -1024,15 +1024,15 @@ namespace GrapeCity.Documents.Excel.AutoIo
     /// One entry per element. Null and unrecognised elements become null entries, so indices match
     /// the source array.
     /// </summary>
-    private static void PopulateIdMapList(JsonReader r, List<GrapeCity.Documents.Excel.AutoIo.VmlDrawing.VmlProperty> o, UnknownValueHandler serializer)
+    private static void PopulateIdMapList(JsonReader reader, List<GrapeCity.Documents.Excel.AutoIo.VmlDrawing.VmlProperty> o, UnknownValueHandler serializer)
     {
       do
       {
         GrapeCity.Documents.Excel.AutoIo.VmlDrawing.VmlProperty item;
-        switch (r.TokenType)
+        switch (reader.TokenType)
         {
         case JsonToken.StartObject:
-          item = ReadIdMap(r, serializer);
+          item = ReadIdMap(reader, serializer);
           break;
         case JsonToken.Null:
           item = null;
@@ -1040,38 +1040,38 @@ namespace GrapeCity.Documents.Excel.AutoIo
         case JsonToken.EndArray:
           return;
         default:
-          serializer.SkipUnknownValue("IReadOnlyListOfSjsCtIdMap", UnknownValueHandler.ReferenceMarkers.ArrayElementMarker, r);
+          serializer.SkipUnknownValue("IReadOnlyListOfSjsCtIdMap", UnknownValueHandler.ReferenceMarkers.ArrayElementMarker, reader);
           item = null;
           break;
         }
         o.Add(item);
       }
-      while (r.Read());
+      while (reader.Read());
     }
 
     /// <summary>
     /// Reads an array of shape elements. Each object element is read as a fill element into
     /// ShapeProperties.
     /// </summary>
-    private static IReadOnlyList<GrapeCity.Documents.Excel.AutoIo.VmlDrawing.ShapeProperties> ReadEgShapeElementList(JsonReader r, UnknownValueHandler serializer)
+    private static IReadOnlyList<GrapeCity.Documents.Excel.AutoIo.VmlDrawing.ShapeProperties> ReadEgShapeElementList(JsonReader reader, UnknownValueHandler serializer)
     {
-      if (r.TokenType == JsonToken.None && !r.Read())
+      if (reader.TokenType == JsonToken.None && !reader.Read())
       {
         throw serializer.CreateException("Error reading JArray from JsonReader. File was truncated.");
       }
-      if (r.TokenType != JsonToken.StartArray)
+      if (reader.TokenType != JsonToken.StartArray)
       {
-        serializer.SkipUnknownValue("IReadOnlyListOfSjsEgShapeElements", UnknownValueHandler.ReferenceMarkers.StartArrayMarker, r);
+        serializer.SkipUnknownValue("IReadOnlyListOfSjsEgShapeElements", UnknownValueHandler.ReferenceMarkers.StartArrayMarker, reader);
         return null;
       }
       var o = new List<GrapeCity.Documents.Excel.AutoIo.VmlDrawing.ShapeProperties>();
-      int depth = r.Depth;
-      if (!r.Read())
+      int depth = reader.Depth;
+      if (!reader.Read())
       {
         throw serializer.CreateException("Error reading from JsonReader. File was truncated.");
       }
-      PopulateEgShapeElementList(r, o, serializer);
-      if (r.Depth != depth)
+      PopulateEgShapeElementList(reader, o, serializer);
+      if (reader.Depth != depth)
       {
         throw serializer.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
       }
@@ -1081,15 +1081,15 @@ namespace GrapeCity.Documents.Excel.AutoIo
     /// <summary>
     /// One entry per element, in array order. Null and unrecognised elements become null entries.
     /// </summary>
-    private static void PopulateEgShapeElementList(JsonReader r, List<GrapeCity.Documents.Excel.AutoIo.VmlDrawing.ShapeProperties> o, UnknownValueHandler serializer)
+    private static void PopulateEgShapeElementList(JsonReader reader, List<GrapeCity.Documents.Excel.AutoIo.VmlDrawing.ShapeProperties> o, UnknownValueHandler serializer)
     {
       do
       {
         GrapeCity.Documents.Excel.AutoIo.VmlDrawing.ShapeProperties item;
-        switch (r.TokenType)
+        switch (reader.TokenType)
         {
         case JsonToken.StartObject:
-          item = ReadFillElement(r, serializer);
+          item = ReadFillElement(reader, serializer);
           break;
         case JsonToken.Null:
           item = null;
@@ -1097,42 +1097,42 @@ namespace GrapeCity.Documents.Excel.AutoIo
         case JsonToken.EndArray:
           return;
         default:
-          serializer.SkipUnknownValue("IReadOnlyListOfSjsEgShapeElements", UnknownValueHandler.ReferenceMarkers.ArrayElementMarker, r);
+          serializer.SkipUnknownValue("IReadOnlyListOfSjsEgShapeElements", UnknownValueHandler.ReferenceMarkers.ArrayElementMarker, reader);
           item = null;
           break;
         }
         o.Add(item);
       }
-      while (r.Read());
+      while (reader.Read());
     }
 
     /// <summary>
     /// Reads an array of path segments. The elements are filled by FillDrawingList, which must stop
     /// on the closing EndArray for the depth check below to pass.
     /// </summary>
-    private static IReadOnlyList<GrapeCity.Documents.Excel.AutoIo.VmlDrawing.VmlPathSegment> ReadShapeFormulaList(JsonReader r, UnknownValueHandler serializer)
+    private static IReadOnlyList<GrapeCity.Documents.Excel.AutoIo.VmlDrawing.VmlPathSegment> ReadShapeFormulaList(JsonReader reader, UnknownValueHandler serializer)
     {
-      if (r.TokenType == JsonToken.None && !r.Read())
+      if (reader.TokenType == JsonToken.None && !reader.Read())
       {
         throw serializer.CreateException("Error reading JArray from JsonReader. File was truncated.");
       }
-      if (r.TokenType != JsonToken.StartArray)
+      if (reader.TokenType != JsonToken.StartArray)
       {
-        serializer.SkipUnknownValue("IReadOnlyListOfSjsCtF", UnknownValueHandler.ReferenceMarkers.StartArrayMarker, r);
+        serializer.SkipUnknownValue("IReadOnlyListOfSjsCtF", UnknownValueHandler.ReferenceMarkers.StartArrayMarker, reader);
         return null;
       }
       // An empty array gives an empty list. A non-array value gives null after the handler has
       // skipped it.
       var o = new List<GrapeCity.Documents.Excel.AutoIo.VmlDrawing.VmlPathSegment>();
-      int depth = r.Depth;
-      if (!r.Read())
+      int depth = reader.Depth;
+      if (!reader.Read())
       {
         throw serializer.CreateException("Error reading from JsonReader. File was truncated.");
       }
-      FillDrawingList(r, o, serializer);
+      FillDrawingList(reader, o, serializer);
       // A mismatch means FillDrawingList did not stop on the EndArray that matches this
       // StartArray.
-      if (r.Depth != depth)
+      if (reader.Depth != depth)
       {
         throw serializer.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
       }
