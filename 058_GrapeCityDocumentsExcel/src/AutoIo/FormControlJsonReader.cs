@@ -7,26 +7,26 @@ namespace GrapeCity.Documents.Excel.AutoIo
 {
 	class FormControlJsonReader
 	{
-		public static ControlPropertyBag ReadFormControl(JsonReader sjsReader, UnknownValueHandler sjp)
+		public static ControlPropertyBag ReadFormControl(JsonReader sjsReader, UnknownValueHandler handler)
 		{
 			if (sjsReader.TokenType == JsonToken.None)
 				sjsReader.Read();
 			if (sjsReader.TokenType != JsonToken.StartObject)
 			{
-				sjp.SkipUnknownValue("SjsCtFormControl", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, sjsReader);
+				handler.SkipUnknownValue("SjsCtFormControl", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, sjsReader);
 				return null;
 			}
 			var res = new ControlPropertyBag();
 			int outerLevel = sjsReader.Depth;
 			if (!sjsReader.Read())
-				throw sjp.CreateException("Error reading from JsonReader. File was truncated.");
-			ReadFormControl(sjsReader, res, sjp);
+				throw handler.CreateException("Error reading from JsonReader. File was truncated.");
+			ReadFormControl(sjsReader, res, handler);
 			if (sjsReader.Depth != outerLevel)
-				throw sjp.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
+				throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
 			return res;
 		}
 
-		static void ReadFormControl(JsonReader sjsReader, ControlPropertyBag res, UnknownValueHandler sjp)
+		static void ReadFormControl(JsonReader sjsReader, ControlPropertyBag res, UnknownValueHandler handler)
 		{
 			do
 			{
@@ -41,19 +41,19 @@ namespace GrapeCity.Documents.Excel.AutoIo
 									case "formControlPr":
 										{
 											if (!sjsReader.Read())
-												throw sjp.CreateException("Error reading from JsonReader. File was truncated.");
+												throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 											if (sjsReader.TokenType == JsonToken.Null)
 											{
 												res.Properties = null;
 												continue;
 											}
 
-											res.Properties = ReadPropertySet(sjsReader, sjp);
+											res.Properties = ReadPropertySet(sjsReader, handler);
 											continue;
 										}
 									default:
 										{
-											sjp.SkipUnknownProperty("", propName, sjsReader);
+											handler.SkipUnknownProperty("", propName, sjsReader);
 											continue;
 										}
 								}
@@ -62,31 +62,31 @@ namespace GrapeCity.Documents.Excel.AutoIo
 					case JsonToken.EndObject:
 						return;
 					default:
-						throw sjp.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
+						throw handler.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
 				}
 			} while (sjsReader.Read());
 		}
 
-		static ControlPropertySet ReadPropertySet(JsonReader sjsReader, UnknownValueHandler sjp)
+		static ControlPropertySet ReadPropertySet(JsonReader sjsReader, UnknownValueHandler handler)
 		{
 			if (sjsReader.TokenType == JsonToken.None)
 				sjsReader.Read();
 			if (sjsReader.TokenType != JsonToken.StartObject)
 			{
-				sjp.SkipUnknownValue("SjsCtFormControlPr", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, sjsReader);
+				handler.SkipUnknownValue("SjsCtFormControlPr", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, sjsReader);
 				return null;
 			}
 			var res = new ControlPropertySet();
 			int outerLevel = sjsReader.Depth;
 			if (!sjsReader.Read())
-				throw sjp.CreateException("Error reading from JsonReader. File was truncated.");
-			ReadPropertySet(sjsReader, res, sjp);
+				throw handler.CreateException("Error reading from JsonReader. File was truncated.");
+			ReadPropertySet(sjsReader, res, handler);
 			if (sjsReader.Depth != outerLevel)
-				throw sjp.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
+				throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
 			return res;
 		}
 
-		static void ReadPropertySet(JsonReader sjsReader, ControlPropertySet res, UnknownValueHandler sjp)
+		static void ReadPropertySet(JsonReader sjsReader, ControlPropertySet res, UnknownValueHandler handler)
 		{
 			do
 			{
@@ -101,7 +101,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 									case "objectType":
 										{
 											if (!sjsReader.Read())
-												throw sjp.CreateException("Error reading from JsonReader. File was truncated.");
+												throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 											if (sjsReader.TokenType == JsonToken.Null)
 											{
 												res.Name = null;
@@ -111,7 +111,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 											if (sjsReader.TokenType == JsonToken.StartObject ||
 											    sjsReader.TokenType == JsonToken.StartArray)
 											{
-												sjp.SkipUnknownValue("", propName, sjsReader);
+												handler.SkipUnknownValue("", propName, sjsReader);
 												continue;
 											}
 
@@ -122,7 +122,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 									case "checked":
 										{
 											if (!sjsReader.Read())
-												throw sjp.CreateException("Error reading from JsonReader. File was truncated.");
+												throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 											if (sjsReader.TokenType == JsonToken.Null)
 											{
 												res.Title = null;
@@ -132,7 +132,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 											if (sjsReader.TokenType == JsonToken.StartObject ||
 											    sjsReader.TokenType == JsonToken.StartArray)
 											{
-												sjp.SkipUnknownValue("", propName, sjsReader);
+												handler.SkipUnknownValue("", propName, sjsReader);
 												continue;
 											}
 
@@ -143,20 +143,20 @@ namespace GrapeCity.Documents.Excel.AutoIo
 									case "dropLines":
 										{
 											if (!sjsReader.Read())
-												throw sjp.CreateException("Error reading from JsonReader. File was truncated.");
+												throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 											if (sjsReader.TokenType == JsonToken.Null)
 											{
 												res.Font = null;
 												continue;
 											}
 
-											res.Font = ReadUnsignedInteger(sjsReader, sjp);
+											res.Font = ReadUnsignedInteger(sjsReader, handler);
 											continue;
 										}
 									case "dropStyle":
 										{
 											if (!sjsReader.Read())
-												throw sjp.CreateException("Error reading from JsonReader. File was truncated.");
+												throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 											if (sjsReader.TokenType == JsonToken.Null)
 											{
 												res.Text = null;
@@ -166,7 +166,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 											if (sjsReader.TokenType == JsonToken.StartObject ||
 											    sjsReader.TokenType == JsonToken.StartArray)
 											{
-												sjp.SkipUnknownValue("", propName, sjsReader);
+												handler.SkipUnknownValue("", propName, sjsReader);
 												continue;
 											}
 
@@ -177,20 +177,20 @@ namespace GrapeCity.Documents.Excel.AutoIo
 									case "dx":
 										{
 											if (!sjsReader.Read())
-												throw sjp.CreateException("Error reading from JsonReader. File was truncated.");
+												throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 											if (sjsReader.TokenType == JsonToken.Null)
 											{
 												res.Border = null;
 												continue;
 											}
 
-											res.Border = ReadUnsignedInteger(sjsReader, sjp);
+											res.Border = ReadUnsignedInteger(sjsReader, handler);
 											continue;
 										}
 									case "firstButton":
 										{
 											if (!sjsReader.Read())
-												throw sjp.CreateException("Error reading from JsonReader. File was truncated.");
+												throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 											if (sjsReader.TokenType == JsonToken.Null)
 											{
 												res.Tag = null;
@@ -200,7 +200,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 											if (sjsReader.TokenType == JsonToken.StartObject ||
 											    sjsReader.TokenType == JsonToken.StartArray)
 											{
-												sjp.SkipUnknownValue("", propName, sjsReader);
+												handler.SkipUnknownValue("", propName, sjsReader);
 												continue;
 											}
 
@@ -211,7 +211,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 									case "fmlaLink":
 										{
 											if (!sjsReader.Read())
-												throw sjp.CreateException("Error reading from JsonReader. File was truncated.");
+												throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 											if (sjsReader.TokenType == JsonToken.Null)
 											{
 												res.Label = null;
@@ -221,7 +221,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 											if (sjsReader.TokenType == JsonToken.StartObject ||
 											    sjsReader.TokenType == JsonToken.StartArray)
 											{
-												sjp.SkipUnknownValue("", propName, sjsReader);
+												handler.SkipUnknownValue("", propName, sjsReader);
 												continue;
 											}
 
@@ -231,7 +231,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 									case "fmlaRange":
 										{
 											if (!sjsReader.Read())
-												throw sjp.CreateException("Error reading from JsonReader. File was truncated.");
+												throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 											if (sjsReader.TokenType == JsonToken.Null)
 											{
 												res.Formula = null;
@@ -241,7 +241,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 											if (sjsReader.TokenType == JsonToken.StartObject ||
 											    sjsReader.TokenType == JsonToken.StartArray)
 											{
-												sjp.SkipUnknownValue("", propName, sjsReader);
+												handler.SkipUnknownValue("", propName, sjsReader);
 												continue;
 											}
 
@@ -251,7 +251,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 									case "horiz":
 										{
 											if (!sjsReader.Read())
-												throw sjp.CreateException("Error reading from JsonReader. File was truncated.");
+												throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 											if (sjsReader.TokenType == JsonToken.Null)
 											{
 												res.Format = null;
@@ -261,7 +261,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 											if (sjsReader.TokenType == JsonToken.StartObject ||
 											    sjsReader.TokenType == JsonToken.StartArray)
 											{
-												sjp.SkipUnknownValue("", propName, sjsReader);
+												handler.SkipUnknownValue("", propName, sjsReader);
 												continue;
 											}
 
@@ -271,20 +271,20 @@ namespace GrapeCity.Documents.Excel.AutoIo
 									case "inc":
 										{
 											if (!sjsReader.Read())
-												throw sjp.CreateException("Error reading from JsonReader. File was truncated.");
+												throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 											if (sjsReader.TokenType == JsonToken.Null)
 											{
 												res.Fill = null;
 												continue;
 											}
 
-											res.Fill = ReadUnsignedInteger(sjsReader, sjp);
+											res.Fill = ReadUnsignedInteger(sjsReader, handler);
 											continue;
 										}
 									case "lockText":
 										{
 											if (!sjsReader.Read())
-												throw sjp.CreateException("Error reading from JsonReader. File was truncated.");
+												throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 											if (sjsReader.TokenType == JsonToken.Null)
 											{
 												res.Value = null;
@@ -294,7 +294,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 											if (sjsReader.TokenType == JsonToken.StartObject ||
 											    sjsReader.TokenType == JsonToken.StartArray)
 											{
-												sjp.SkipUnknownValue("", propName, sjsReader);
+												handler.SkipUnknownValue("", propName, sjsReader);
 												continue;
 											}
 
@@ -304,33 +304,33 @@ namespace GrapeCity.Documents.Excel.AutoIo
 									case "max":
 										{
 											if (!sjsReader.Read())
-												throw sjp.CreateException("Error reading from JsonReader. File was truncated.");
+												throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 											if (sjsReader.TokenType == JsonToken.Null)
 											{
 												res.Line = null;
 												continue;
 											}
 
-											res.Line = ReadUnsignedInteger(sjsReader, sjp);
+											res.Line = ReadUnsignedInteger(sjsReader, handler);
 											continue;
 										}
 									case "min":
 										{
 											if (!sjsReader.Read())
-												throw sjp.CreateException("Error reading from JsonReader. File was truncated.");
+												throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 											if (sjsReader.TokenType == JsonToken.Null)
 											{
 												res.Shadow = null;
 												continue;
 											}
 
-											res.Shadow = ReadUnsignedInteger(sjsReader, sjp);
+											res.Shadow = ReadUnsignedInteger(sjsReader, handler);
 											continue;
 										}
 									case "multiSel":
 										{
 											if (!sjsReader.Read())
-												throw sjp.CreateException("Error reading from JsonReader. File was truncated.");
+												throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 											if (sjsReader.TokenType == JsonToken.Null)
 											{
 												res.SelectedIndices = null;
@@ -340,7 +340,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 											if (sjsReader.TokenType == JsonToken.StartObject ||
 											    sjsReader.TokenType == JsonToken.StartArray)
 											{
-												sjp.SkipUnknownValue("", propName, sjsReader);
+												handler.SkipUnknownValue("", propName, sjsReader);
 												continue;
 											}
 
@@ -351,7 +351,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 									case "noThreeD":
 										{
 											if (!sjsReader.Read())
-												throw sjp.CreateException("Error reading from JsonReader. File was truncated.");
+												throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 											if (sjsReader.TokenType == JsonToken.Null)
 											{
 												res.Linked = null;
@@ -361,7 +361,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 											if (sjsReader.TokenType == JsonToken.StartObject ||
 											    sjsReader.TokenType == JsonToken.StartArray)
 											{
-												sjp.SkipUnknownValue("", propName, sjsReader);
+												handler.SkipUnknownValue("", propName, sjsReader);
 												continue;
 											}
 
@@ -371,7 +371,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 									case "noThreeD2":
 										{
 											if (!sjsReader.Read())
-												throw sjp.CreateException("Error reading from JsonReader. File was truncated.");
+												throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 											if (sjsReader.TokenType == JsonToken.Null)
 											{
 												res.Source = null;
@@ -381,7 +381,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 											if (sjsReader.TokenType == JsonToken.StartObject ||
 											    sjsReader.TokenType == JsonToken.StartArray)
 											{
-												sjp.SkipUnknownValue("", propName, sjsReader);
+												handler.SkipUnknownValue("", propName, sjsReader);
 												continue;
 											}
 
@@ -391,33 +391,33 @@ namespace GrapeCity.Documents.Excel.AutoIo
 									case "page":
 										{
 											if (!sjsReader.Read())
-												throw sjp.CreateException("Error reading from JsonReader. File was truncated.");
+												throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 											if (sjsReader.TokenType == JsonToken.Null)
 											{
 												res.Alignment = null;
 												continue;
 											}
 
-											res.Alignment = ReadUnsignedInteger(sjsReader, sjp);
+											res.Alignment = ReadUnsignedInteger(sjsReader, handler);
 											continue;
 										}
 									case "sel":
 										{
 											if (!sjsReader.Read())
-												throw sjp.CreateException("Error reading from JsonReader. File was truncated.");
+												throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 											if (sjsReader.TokenType == JsonToken.Null)
 											{
 												res.Margin = null;
 												continue;
 											}
 
-											res.Margin = ReadUnsignedInteger(sjsReader, sjp);
+											res.Margin = ReadUnsignedInteger(sjsReader, handler);
 											continue;
 										}
 									case "seltype":
 										{
 											if (!sjsReader.Read())
-												throw sjp.CreateException("Error reading from JsonReader. File was truncated.");
+												throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 											if (sjsReader.TokenType == JsonToken.Null)
 											{
 												res.Placeholder = null;
@@ -427,7 +427,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 											if (sjsReader.TokenType == JsonToken.StartObject ||
 											    sjsReader.TokenType == JsonToken.StartArray)
 											{
-												sjp.SkipUnknownValue("", propName, sjsReader);
+												handler.SkipUnknownValue("", propName, sjsReader);
 												continue;
 											}
 
@@ -438,19 +438,19 @@ namespace GrapeCity.Documents.Excel.AutoIo
 									case "val":
 										{
 											if (!sjsReader.Read())
-												throw sjp.CreateException("Error reading from JsonReader. File was truncated.");
+												throw handler.CreateException("Error reading from JsonReader. File was truncated.");
 											if (sjsReader.TokenType == JsonToken.Null)
 											{
 												res.Effects = null;
 												continue;
 											}
 
-											res.Effects = ReadUnsignedInteger(sjsReader, sjp);
+											res.Effects = ReadUnsignedInteger(sjsReader, handler);
 											continue;
 										}
 									default:
 										{
-											sjp.SkipUnknownProperty("", propName, sjsReader);
+											handler.SkipUnknownProperty("", propName, sjsReader);
 											continue;
 										}
 								}
@@ -459,12 +459,12 @@ namespace GrapeCity.Documents.Excel.AutoIo
 					case JsonToken.EndObject:
 						return;
 					default:
-						throw sjp.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
+						throw handler.CreateException("Unexpected token while loading JObject. The reader is at unexpected position.");
 				}
 			} while (sjsReader.Read());
 		}
 
-		static IntegerValue ReadUnsignedInteger(JsonReader sjsReader, UnknownValueHandler sjp)
+		static IntegerValue ReadUnsignedInteger(JsonReader sjsReader, UnknownValueHandler handler)
 		{
 			if (sjsReader.TokenType == JsonToken.None)
 				sjsReader.Read();
@@ -481,12 +481,12 @@ namespace GrapeCity.Documents.Excel.AutoIo
 				case JsonToken.Null:
 					break;
 				default:
-					sjp.SkipUnknownValue("SjsInteger", UnknownValueHandler.ReferenceMarkers.JTokenDiscriminatorMarker,
+					handler.SkipUnknownValue("SjsInteger", UnknownValueHandler.ReferenceMarkers.JTokenDiscriminatorMarker,
 						sjsReader);
 					break;
 			}
 			if (sjsReader.Depth != outerLevel)
-				throw sjp.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
+				throw handler.CreateException("Error reading from JsonReader. The reader is at unexpected position.");
 			return res;
 		}
 	}
