@@ -960,7 +960,7 @@ namespace GrapeCity.Documents.Excel
             FormulaUtil.RoundToPixels(worksheet.ColumnAxis2.SizeValue, defaultHeight, false);
             // Visibility is checked per column, unlike the hidden flag, which is taken only from
             // the segment start.
-            // VisibleRuns.ToRangeSet chosen as GroupLevels.ToSpanList: the JSON column writer (SheetSerializer2.3) tests a hidden column against that set at this point.
+            // VisibleRuns.ToRangeSet chosen as GroupLevels.ToSpanList: the JSON column writer (SheetSerializer2.WriteSheetData) tests a hidden column against that set at this point.
             RangeSet visible = worksheet.ColumnAxis2.GroupLevels.ToSpanList();
             for (int x = 0; x < sorted.Count - 1; x++)
             {
