@@ -7,7 +7,7 @@ namespace GrapeCity.Documents.Excel
     /// <summary>
     /// The IJsonSerializer implementations SheetSerializer2.GetSerializer hands out for cell values
     /// that are objects, and JsonSerializer2, which picks the one that reads such a value back.
-    /// Written from those callers (SheetSerializer2.WriteCellValues, SheetSerializer2.7, JsonModelHelper).
+    /// Written from those callers (SheetSerializer2.WriteCellValues, SheetSerializer2.ReadRangesAndStyles, JsonModelHelper).
     /// </summary>
     internal static class PrimitiveSerializers
     {
