@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 namespace GrapeCity.Documents.Excel
 {
-    // The pivot report "views" model read and written by PivotViewSerializer (Json_PivotReport.cs).
+    // The pivot report "views" model read and written by PivotViewSerializer (PivotViewSerializer.cs).
     // Written from those callers: ints use -1 for "unset" (the serializer omits negative values),
     // strings and child objects use null.
 
