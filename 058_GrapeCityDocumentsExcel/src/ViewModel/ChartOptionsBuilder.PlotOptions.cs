@@ -152,7 +152,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
         private List<ChartSeries> GetChartSeries(ChartShape shape)
         {
             List<ChartSeries> e1 = chartModel.SeriesCollection.SeriesItems;
-            // Remove multiple series from pies and funnels, as we show only first series. Issue #742814
+            // Remove multiple series from pies and funnels, as we show only first series.
             if (ChartTypeHelper.IsPieType(chartModel.ChartKind) || ChartTypeHelper.IsFunnel(chartModel.ChartKind))
             {
                 if (e1.Count > 0)
