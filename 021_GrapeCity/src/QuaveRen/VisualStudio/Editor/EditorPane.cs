@@ -1123,11 +1123,11 @@ namespace GrapeCity.QuaveRen.VisualStudio.Editor
 		{
 			if (VSConstants.LOGVIEWID_Designer == rguidLogicalView)
 			{
-				pIsActive = IsScriptTabActive ? 1 : 0;
+				pIsActive = IsScriptTabActive ? 0 : 1;
 			}
 			else if (rguidLogicalView == VSConstants.LOGVIEWID_Code)
 			{
-				pIsActive = IsScriptTabActive ? 0 : 1;
+				pIsActive = IsScriptTabActive ? 1 : 0;
 			}
 			else
 			{
