@@ -29,8 +29,8 @@ namespace GrapeCity.Win.Spread.RemoteClient.Editor
                 var response = aspect.Client.SendRequest<ShowDefaultGroupEditorResponse>(new ShowDefaultGroupEditorRequest(context.Instance));
                 if (response.IsCancelled)
                 { 
-                     // On cancel this returns null rather than the incoming value.
-                     return null;
+                     // On cancel the incoming value is returned, so the property keeps it.
+                     return value;
                 }
             }
 
