@@ -39,6 +39,43 @@ namespace SpreadDesign.Tests
             Assert.False(sheet.RowHeader.Visible);
         }
 
+        [Fact]
+        public void SpreadSkinDialogCancelKeepsTheValue()
+        {
+            var session = new DesignerSession();
+            var form = new Container();
+            var spread = new RalraNo(LegacyBehaviors.None);
+            form.Add(spread, "fpSpread1");
+            var value = session.Client.GetProxy(spread.ActiveSkin);
+            var context = new Context(session.Client.GetProxy(spread));
+
+            // the user presses Cancel in the skin dialog the server shows
+            var timer = new Timer { Interval = 50 };
+            timer.Tick += delegate
+            {
+                var dialog = Application.OpenForms.OfType<SpreadSkinsForm>().FirstOrDefault();
+                if (dialog == null || !dialog.Visible) return;
+                timer.Stop();
+                ((Button)dialog.CancelButton).PerformClick();
+            };
+            timer.Start();
+            var edited = new GrapeCity.Win.Spread.RemoteClient.Editor.SpreadSkinEditor().EditValue(context, context, value);
+            timer.Dispose();
+
+            Assert.Same(value, edited);
+        }
+
+        private sealed class Context : ITypeDescriptorContext
+        {
+            public Context(object instance) => Instance = instance;
+            public IContainer Container => null;
+            public object Instance { get; }
+            public PropertyDescriptor PropertyDescriptor => null;
+            public bool OnComponentChanging() => true;
+            public void OnComponentChanged() { }
+            public object GetService(System.Type serviceType) => null;
+        }
+
         private static System.Collections.Generic.IEnumerable<T> Find<T>(Control parent) where T : Control
         {
             foreach (Control c in parent.Controls)

@@ -21,8 +21,8 @@ namespace GrapeCity.Win.Spread.RemoteClient.Editor
                 bool cancelled = remoteResponse.IsCancelled;
                 if (cancelled)
                 {
-                    // Cancelling returns null rather than the previous value.
-                    return null;
+                    // Cancelling returns the previous value, so the property keeps it.
+                    return value;
                 }
             }
 
