@@ -23,7 +23,7 @@ namespace C1.WPF.SpreadSheet.DorviRo
         {
             if (value is System.Collections.IEnumerable)
                 return true;
-            throw new ArgumentException();
+            return false;
         }
 
         /// <summary>
