@@ -328,6 +328,20 @@ public class CustomActionJobTests
     }
 
     [Fact]
+    public void VirtualDirectoryIsRecreatedOnRollbackFromCustomActionData()
+    {
+        var m = Machine();
+        var www = Iis(m);
+        // A rollback action reads only CustomActionData: "site;vdir;siteRoot;account;password".
+        var output = Run(m, "CreateVirtualDirectory", "CustomActionData=Default Web Site;Reports;" + www + "/reports\\\\;web;secret", "/mode", "Rollback");
+        Assert.Contains("returned Success.", output);
+        var sites = XDocument.Load(Path.Combine(m, "sites.xml"));
+        Assert.NotNull(sites.XPathSelectElement("//APP[@APP.NAME='Default Web Site/Reports']"));
+        Assert.NotNull(sites.XPathSelectElement("//application[@path='/Reports' and @applicationPool='AR_AppPool']/virtualDirectory[@physicalPath='" + www + "/reports']"));
+        Assert.NotNull(sites.XPathSelectElement("//APPPOOL[@APPPOOL.NAME='AR_AppPool']/add[@processModel.userName='web']"));
+    }
+
+    [Fact]
     public void SiteIsClearedForItsCabAndItsContentAndSamplesRemoved()
     {
         var m = Machine();

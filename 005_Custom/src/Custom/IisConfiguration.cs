@@ -10,13 +10,14 @@ namespace Custom
         [CustomAction]
         public static ActionResult CreateVirtualDirectory(Session session)
         {
-            var windowsAccountName = session["AR_WEBSITE_ACCOUNT"];
-            var windowsAccountPassword = session["AR_WEBSITE_PASSWORD"];
+            // During rollback, every value comes from CustomActionData as
+            // "site;vdir;siteRoot;account;password", because only that data is available to the
+            // rollback action; the password is last, so it may hold ';'.
+            var data = session["CustomActionData"].Split(new[] { ';' }, 5);
+            var windowsAccountName = session.GetMode(InstallRunMode.Rollback) ? data[3] : session["AR_WEBSITE_ACCOUNT"];
+            var windowsAccountPassword = session.GetMode(InstallRunMode.Rollback) ? data[4] : session["AR_WEBSITE_PASSWORD"];
             // Trailing backslashes are trimmed so the path passes cleanly to the IIS provider.
-            var siteRoot = session["SiteRoot"].TrimEnd('\\');
-            var data = session["CustomActionData"].Split(';');
-            // During rollback, site and directory names come from CustomActionData as "site;vdir",
-            // because only that data is available to the rollback action.
+            var siteRoot = (session.GetMode(InstallRunMode.Rollback) ? data[2] : session["SiteRoot"]).TrimEnd('\\');
             var siteName = session.GetMode(InstallRunMode.Rollback) ? data[0] : session["SITE_NAME"];
             var virtualDirName = session.GetMode(InstallRunMode.Rollback) ? data[1] : session["VIRTUAL_DIRECTORY"];
             session.Log("Creating VDir '{0}' at '{1}' with pool '{2}' ('{3}', '***', {4})", virtualDirName, siteName, AppPoolName, windowsAccountName, ".NET4");
