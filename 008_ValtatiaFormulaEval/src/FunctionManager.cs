@@ -87,9 +87,9 @@ namespace Valtatia.FormulaEval
             // so aobjArgs[i] is always in range here.
             for (int i = 0; i <= funcDef.Params.Length - 1; i++)
             {
-                // A null argument throws here, because GetType is called on it before any type
-                // comparison.
-                if (funcDef.ParamTypes[i] != aobjArgs[i].GetType())
+                // A null argument is passed as it is; FindFunc only lets it reach a reference-type
+                // parameter.
+                if (aobjArgs[i] != null && funcDef.ParamTypes[i] != aobjArgs[i].GetType())
                 {
                     objParams[i] = DataConverter.ConvertParamDataType(aobjArgs[i], funcDef.ParamTypes[i]);
                 }
@@ -154,14 +154,13 @@ namespace Valtatia.FormulaEval
                 blnParamMismatch = false;
                 for (int i = 0; i <= aobjArgs.Length - 1; i++)
                 {
-                    // Non-short-circuit &; when the argument is null and the type is a reference
-                    // type, the else branch still calls GetType on null.
+                    // A null argument matches any reference-type parameter.
                     if (aobjArgs[i] == null & def.ParamTypes[i].IsValueType)
                     {
                         blnParamMismatch = true;
                         break;
                     }
-                    else if (aobjArgs[i].GetType() != def.ParamTypes[i])
+                    else if (aobjArgs[i] != null && aobjArgs[i].GetType() != def.ParamTypes[i])
                     {
                         blnParamMismatch = true;
                         break;
@@ -191,7 +190,7 @@ namespace Valtatia.FormulaEval
                         blnParamMismatch = true;
                         break;
                     }
-                    else if (DataConverter.CanConvertParam(aobjArgs[i].GetType(), def.ParamTypes[i]) == false)
+                    else if (aobjArgs[i] != null && DataConverter.CanConvertParam(aobjArgs[i].GetType(), def.ParamTypes[i]) == false)
                     {
                         blnParamMismatch = true;
                         break;

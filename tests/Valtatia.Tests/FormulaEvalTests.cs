@@ -51,6 +51,16 @@ namespace Valtatia.Tests
             Assert.Equal(-12, evaluator.Evaluate());
         }
 
+        [Fact]
+        public void NullArgumentReachesReferenceTypeParameter()
+        {
+            var evaluator = new EquationEvaluator();
+            evaluator.Variables.Add("s", null);
+            evaluator.Functions.Add("Len", new Func<string, int>(v => v == null ? 0 : v.Length));
+            evaluator.Formula = "Len(s) + 1";
+            Assert.Equal(1, evaluator.Evaluate());
+        }
+
         [Theory]
         [InlineData("2*(y+3)", "Variable \"y\" is not defined")]
         [InlineData("2*(4+3", "Unexpected \"(\"")]
