@@ -334,6 +334,7 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
             loBulkData.Columns.Add("ExternalOrderID", typeof(string));
             loBulkData.Columns.Add("OrderExportedBC", typeof(bool));
             loBulkData.Columns.Add("OrderExportedBCDate", typeof(DateTime));
+            loBulkData.Columns.Add("__MODIFIED__", typeof(bool));
             return loBulkData;
         }
 
