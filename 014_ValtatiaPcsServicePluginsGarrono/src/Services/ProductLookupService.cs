@@ -38,7 +38,14 @@ namespace Valtatia.PcsServicePlugins.Garronor.Services
         public ProductSearchMethod ProductSearchMethod { get; private set; } = ProductSearchMethod.All;
 
         /// <summary>
-        /// Private so instances come only from LoadAsync with every lookup filled.
+        /// An empty instance, only for calling LoadAsync, which returns a new loaded instance.
+        /// </summary>
+        public ProductLookupService()
+        {
+        }
+
+        /// <summary>
+        /// Private so loaded instances come only from LoadAsync with every lookup filled.
         /// </summary>
         private ProductLookupService(Lookup<string, DbPcsProduct> productByCode, Lookup<string, DbPcsProductAdditional> productAdditionalByCode,
              Lookup<string, DbPcsProduct> productByCustCode, Lookup<long, DbPcsProduct> productByBarcode, Lookup<long, DbPcsProduct> productByAdditionalBarcode,

@@ -31,6 +31,13 @@ namespace Valtatia.PcsServicePlugins.Syrelix.Services
 
 		public ProductSearchMethod ProductSearchMethod { get; private set; } = ProductSearchMethod.All;
 
+		/// <summary>
+		/// An empty instance, only for calling LoadAsync, which returns a new loaded instance.
+		/// </summary>
+		public ProductLookupService()
+		{
+		}
+
 		private ProductLookupService(Lookup<string, DbPcsProduct> productByCode,
 			Lookup<string, DbPcsProductAdditional> productAdditionalByCode,
 			Lookup<string, DbPcsProduct> productByCustCode,
