@@ -76,6 +76,24 @@ namespace PcsPlugins.Tests
         }
 
         [Fact]
+        public void UpdatedSmsProductKeepsItsStockCostAndSyncTimes()
+        {
+            using (LoopbackHostApi api = new LoopbackHostApi(r => (200, "{}")))
+            {
+                DateTime dtSynced = new DateTime(2024, 3, 15, 10, 30, 0);
+                DbSmsProduct smsProduct = new DbSmsProduct { ProductPLUCode = "P100", ProductCost = 7.25m, ProductCurrentWeight = 120.5m, ProductCurrentQTY = 14m,
+                    ProductLastSyncBL = dtSynced, ProductLastSyncBN = dtSynced, ProductLastSyncFS = dtSynced };
+                ProductMatch pmMatch = new ProductMatch(new ProductResponse { ItemCode = "P100", ItemName = "Beef mince", Status = "Active", BinLocation = "a-01" }, null, null, null, smsProduct);
+
+                new SmsProductService().UpdateSmsProduct(pmMatch, new LowerCaseKeyDictionary<DbSmsProductLocation>(), new ProductConfig(Parameters(api)), new SmsProductTemplate(), smsProduct);
+
+                Assert.Equal("Beef mince", smsProduct.ProductDescription);
+                Assert.Equal(((decimal?)7.25m, (decimal?)120.5m, (decimal?)14m), (smsProduct.ProductCost, smsProduct.ProductCurrentWeight, smsProduct.ProductCurrentQTY));
+                Assert.Equal(new DateTime?[] { dtSynced, dtSynced, dtSynced }, new[] { smsProduct.ProductLastSyncBL, smsProduct.ProductLastSyncBN, smsProduct.ProductLastSyncFS });
+            }
+        }
+
+        [Fact]
         public async Task FailingProductDownloadIsLoggedAndMailed()
         {
             using (LoopbackHostApi api = new LoopbackHostApi(r => (500, "{}")))

@@ -126,7 +126,8 @@ namespace Valtatia.PcsServicePlugins.Syrelix.Services
         /// Overwrites an existing row in place and does not save it, so the caller must persist the
         /// change. It sets a narrower set of fields than creation does: weight, species, group,
         /// custom texts, pack size, GL code, minimum and maximum prices, average weight, on-cost,
-        /// on-hold, carton flag, replacement codes and area are left as they are.
+        /// on-hold, carton flag, replacement codes and area are left as they are, and so are the
+        /// cost, current weight and quantity and the last-sync stamps the plant records.
         /// </summary>
         public void UpdateSmsProduct(
             ProductMatch match,
@@ -151,9 +152,6 @@ namespace Valtatia.PcsServicePlugins.Syrelix.Services
             smsProduct.CyhperType = template.SmsProductCipherType;
             smsProduct.ProductAccountingCode = template.SmsProductAccountingCode;
             smsProduct.ProductTax = template.SmsProductTaxable;
-            // These fields are reset on every update, which clears any cost, stock figures,
-            // customer code or sync stamps written to the row by other means.
-            smsProduct.ProductCost = 0;
             smsProduct.ProductTypeOrder = match.SyrelixProduct.UnitOfMeasure;
             smsProduct.ProductOrderWarn = template.SmsProductOrderWarn;
             smsProduct.UnitOfMeasureID = template.SmsProductUnitOfMeasureID;
@@ -163,16 +161,12 @@ namespace Valtatia.PcsServicePlugins.Syrelix.Services
             smsProduct.ProductFeightCost = template.SmsProductFreightCost;
             smsProduct.ProductExcludeOrderSearch = template.SmsProductExcludeOrderSearch;
             smsProduct.ProductMarkProduction = template.SmsProductMarkProduction;
-            smsProduct.ProductCurrentWeight = decimal.Zero;
-            smsProduct.ProductCurrentQTY = decimal.Zero;
             smsProduct.IntegrationSystemProductID = null;
             smsProduct.ProductWebDescription = match.SyrelixProduct.ItemName;
             smsProduct.CUACategory = template.SmsProductCUACategory;
             smsProduct.CUASubCategory = template.SmsProductCUASubCategory;
+            // The customer code is cleared on every update, as the PCS product's is.
             smsProduct.ProductCustomerCode = string.Empty;
-            smsProduct.ProductLastSyncBL = null;
-            smsProduct.ProductLastSyncBN = null;
-            smsProduct.ProductLastSyncFS = null;
             smsProduct.ProductPrice = match.SyrelixProduct.PurchaseUnitPrice;
             smsProduct.PriceLvl1 = template.SmsProductPriceLvl1;
             smsProduct.PriceLvl2 = template.SmsProductPriceLvl2;
