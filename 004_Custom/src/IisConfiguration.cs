@@ -16,14 +16,15 @@ namespace Custom
         [CustomAction]
         public static ActionResult CreateVirtualDirectory(Session session)
         {
-            var user = session["AR_WEBSITE_ACCOUNT"];
-            var password = session["AR_WEBSITE_PASSWORD"];
+            // Rollback actions cannot read ordinary properties, so there every value comes from
+            // CustomActionData as "site;vdir;siteRoot;account;password" (the password last, so it
+            // may hold ';'). Only the rollback path needs these fields.
+            var vars = session["CustomActionData"].Split(new[] { ';' }, 5);
+            var user = session.GetMode(InstallRunMode.Rollback) ? vars[3] : session["AR_WEBSITE_ACCOUNT"];
+            var password = session.GetMode(InstallRunMode.Rollback) ? vars[4] : session["AR_WEBSITE_PASSWORD"];
             // Trailing backslashes are trimmed because the path ends up inside quotes, where a
             // final backslash would escape the closing quote.
-            var siteRoot = session["SiteRoot"].TrimEnd('\\');
-            // Rollback actions cannot read ordinary properties, so there the names come from
-            // CustomActionData as "site;vdir". Only the rollback path needs two fields.
-            var vars = session["CustomActionData"].Split(';');
+            var siteRoot = (session.GetMode(InstallRunMode.Rollback) ? vars[2] : session["SiteRoot"]).TrimEnd('\\');
             var siteName = session.GetMode(InstallRunMode.Rollback) ? vars[0] : session["SITE_NAME"];
             var vDirName = session.GetMode(InstallRunMode.Rollback) ? vars[1] : session["VIRTUAL_DIRECTORY"];
             // The password is never logged, only masked.
