@@ -102,6 +102,24 @@ namespace Server.Tests
         }
 
         [Fact]
+        public void WithEveryoneDisabledReplacingPermissionsOfAReportWithoutEveryoneAddsNoEmptyEntry()
+        {
+            var id = (string)Json(Send(HttpMethod.Post, "/api/reports/content?name=Sales", Admin, new ByteArrayContent(Encoding.UTF8.GetBytes(Report))))["Id"];
+            const string acl = "[{\"Role\":\"Anonymous\",\"Operations\":\"All\"}]";
+            Assert.Equal(HttpStatusCode.NoContent, Send(HttpMethod.Put, "/api/reports/" + id + "/permissions", Admin,
+                new StringContent(acl, Encoding.UTF8, "application/json")).StatusCode);
+            Assert.Equal(HttpStatusCode.NoContent, Send(HttpMethod.Put, "/api/settings/site", Admin,
+                new StringContent("{\"disableEveryoneRole\":true}", Encoding.UTF8, "application/json")).StatusCode);
+
+            // The anonymous user is no administrator; the report's stored ACL has no Everyone entry.
+            Assert.Equal(HttpStatusCode.NoContent, Send(HttpMethod.Put, "/api/reports/" + id + "/permissions", null,
+                new StringContent(acl, Encoding.UTF8, "application/json")).StatusCode);
+
+            var stored = Json(Send(HttpMethod.Get, "/api/reports/" + id + "/permissions", Admin))["acl"];
+            Assert.Equal("Anonymous", (string)stored.Single()["Role"]);
+        }
+
+        [Fact]
         public void TwoReportsThatAreEachOthersSubreportsAreDeletedTogether()
         {
             var reports = _store.OpenSession(Users.LocalAdmin).GetCollection<QuaveRen.Server.Documents.Report>();

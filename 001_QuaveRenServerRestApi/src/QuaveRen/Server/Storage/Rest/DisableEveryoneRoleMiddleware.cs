@@ -85,9 +85,12 @@ namespace QuaveRen.Server.Storage.Rest
                 AccessControlEntry everyOneRoleEntry = ctx.OpenDocumentSession(session => session.RetrieveAcl("reports", (DocumentId)id))
                     .FirstOrDefault(entry => String.Equals(entry.Role, "Everyone", StringComparison.OrdinalIgnoreCase));
 
-                // If the stored ACL has no Everyone entry, FirstOrDefault yields null and a null
-                // element is appended and serialized into the body.
-                aclEntries = aclEntries.Concat(new[] {everyOneRoleEntry}).ToArray();
+                // If the stored ACL has no Everyone entry, FirstOrDefault yields an empty entry
+                // (no role), which is not appended.
+                if (everyOneRoleEntry.Role != null)
+                {
+                    aclEntries = aclEntries.Concat(new[] {everyOneRoleEntry}).ToArray();
+                }
             }
             
             // The rewritten body replaces the original stream, so later handlers see only the
