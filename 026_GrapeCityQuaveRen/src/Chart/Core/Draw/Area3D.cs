@@ -119,7 +119,7 @@ namespace GrapeCity.QuaveRen.Chart.Core.Draw
 					-device.LastPlaneOz,
 					device.LastPlaneOy);
 
-				RectangleF planeBounds = new RectangleF(0, 0, (ShrinkRatio)*seriesStyle.Width, this.maxY - this.minY);
+				RectangleF planeBounds = new RectangleF(0, 0, (ShrinkRatio)*seriesStyle.Width, endingPoint.Y - zeroPoint.Y);
 				Backdrop backdrop = seriesStyle.Backdrop != null ? seriesStyle.Backdrop.GraphicsBackdrop : null;
                 // A centre gradient is replaced by a solid backdrop in its second colour; other
                 // backdrops are stretched to the plane's bounds.

@@ -30,8 +30,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Draw
 				// for proper backdops fit
 				PointF[] pts=new PointF[fillPath.Count];
 
-				// minY and maxY are fields, reset here for each fill; the 3D side faces reuse them
-				// for their gradient height.
+				// minY and maxY are fields, reset here for each fill.
 				minY = float.MaxValue;
 				maxY = float.MinValue;
 				int i = fillPath.Count;

@@ -159,7 +159,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Draw
 				device.SetPlane(device.LastPlaneOrigin + new Vector3d(endingPoint.X, zeroPoint.Y, 0), 
 					-Vector3d.OrtZ, Vector3d.OrtY);
 
-				RectangleF gradRegion = new RectangleF(0, 0, ShrinkRatio * seriesStyle.Width, maxY - minY);
+				RectangleF gradRegion = new RectangleF(0, 0, ShrinkRatio * seriesStyle.Width, endingPoint.Y - zeroPoint.Y);
 				Backdrop bd = (seriesStyle.Backdrop != null ? seriesStyle.Backdrop.GraphicsBackdrop : seriesStyle.LineBackdrop != null ? seriesStyle.LineBackdrop.GraphicsBackdrop : null)?.Clone() as Backdrop;
 				// A left-right gradient would have no extent across a side face, so its second
 				// color is used as a plain fill.
