@@ -1047,7 +1047,7 @@ namespace GrapeCity.QuaveRen.Chart
 		/// <param name="index">The zero-based index in array at which copying begins.</param>
 		/// <exception cref="System.ArgumentOutOfRangeException"><paramref name="index" /> is less than zero.</exception>
 		/// <exception cref="System.Array.Length">-or- Array is not large enough to copy all the elements of collection starting at index and ending at the end of array.</exception>
-		public void CopyTo(CustomAxis[] array, int index)
+		public void CopyTo(string[] array, int index)
 		{
 			List.CopyTo(array, index);
 		}

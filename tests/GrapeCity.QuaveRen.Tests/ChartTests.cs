@@ -384,6 +384,17 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.Equal(1, ((AxesCollection)range.AdjacentAxes.Clone()).Count);
 		}
 
+		[Fact]
+		public void AxisLabelsAreCopiedIntoAnArray()
+		{
+			var labels = new ChartArea(true).Axes[0].Labels;
+			labels.Add("North");
+			labels.Add("South");
+			var copy = new string[3];
+			labels.CopyTo(copy, 1);
+			Assert.Equal(new[] { null, "North", "South" }, copy);
+		}
+
 	}
 
 	/// <summary>

@@ -764,7 +764,7 @@ namespace GrapeCity.QuaveRen.Chart
             return List.Contains(value);
         }
 
-        public void CopyTo(CustomAxis[] array, int index)
+        public void CopyTo(string[] array, int index)
         {
             List.CopyTo(array, index);
         }

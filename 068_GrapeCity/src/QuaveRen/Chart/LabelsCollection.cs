@@ -201,7 +201,7 @@ namespace GrapeCity.QuaveRen.Chart
 		/// compatible one-dimensional <see cref="T:System.Array" />,
 		/// starting at the specified index of the target array.
 		/// </summary>
-		public void CopyTo(CustomAxis[] array, int index)
+		public void CopyTo(string[] array, int index)
 		{
 			List.CopyTo(array, index);
 		}
