@@ -106,5 +106,39 @@ namespace GrapeCity.QuaveRen.Tests
 				Assert.NotEqual("timer1", pasted.Site.Name);
 			}
 		}
+
+		/// <summary>
+		/// The tray's paste reads the clipboard stream only as the types its copy writes there: the stream copy puts
+		/// on the clipboard reads back and pastes, and a stream holding another type is refused.
+		/// </summary>
+		[Fact]
+		public void TrayPasteReadsWhatCopyWritesAndNoOtherType()
+		{
+			var report = new SectionReport();
+			var host = NewHost();
+			using ((IDisposable)host)
+			{
+				host.Container.Add(report, report.Name);
+				var timer = new System.Windows.Forms.Timer { Interval = 250 };
+				host.Container.Add(timer, "timer1");
+				var service = (IDesignerSerializationService)Activator.CreateInstance(typeof(SectionReport).Assembly.GetType(
+					"GrapeCity.QuaveRen.Design.DesignerHost.DesignerSerializationService", true), host);
+				var binder = (System.Runtime.Serialization.SerializationBinder)Activator.CreateInstance(typeof(SectionReport).Assembly.GetType(
+					"GrapeCity.QuaveRen.Design.ArDesigner.ReportDesigner.ReportComponentTray+ClipboardComponentsBinder", true), true);
+				var copied = new MemoryStream();
+				new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Serialize(copied, service.Serialize(new object[] { timer }));
+				copied.Seek(0, SeekOrigin.Begin);
+
+				var read = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter { Binder = binder }.Deserialize(copied);
+				var pasted = service.Deserialize(read).OfType<System.Windows.Forms.Timer>().Single();
+				Assert.Equal(250, pasted.Interval);
+
+				var other = new MemoryStream();
+				new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Serialize(other, new ArrayList { "timer1" });
+				other.Seek(0, SeekOrigin.Begin);
+				Assert.Throws<System.Runtime.Serialization.SerializationException>(
+					() => new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter { Binder = binder }.Deserialize(other));
+			}
+		}
 	}
 }

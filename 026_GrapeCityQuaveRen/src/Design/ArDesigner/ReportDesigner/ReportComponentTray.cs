@@ -550,7 +550,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.ReportDesigner
 						if (ds != null)
 						{
 							// Deserialization needs this stream to be at 0
-							System.Runtime.Serialization.Formatters.Binary.BinaryFormatter formatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+							System.Runtime.Serialization.Formatters.Binary.BinaryFormatter formatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter { Binder = new ClipboardComponentsBinder() };
 							ms.Seek(0, System.IO.SeekOrigin.Begin);
 							object deserData = formatter.Deserialize(ms);
 							if (deserData is GrapeCity.QuaveRen.Design.DesignerHost.DesignerSerializationObject)
@@ -798,6 +798,36 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.ReportDesigner
 				return;
 			List<object> selection = SelectedItems.Cast<ListViewItem>().Select(item => item.Tag).ToList();
 			_selectionService.SetSelectedComponents(selection, SelectionTypes.Replace);
+		}
+
+		/// <summary>
+		/// Binds only the types that Copy puts on the clipboard (the serialization service's data, its entries, and
+		/// the list and string dictionary they are kept in) and arrays of them; any other type is refused.
+		/// </summary>
+		private sealed class ClipboardComponentsBinder : System.Runtime.Serialization.SerializationBinder
+		{
+			private static readonly Type[] _types =
+			{
+				typeof(GrapeCity.QuaveRen.Design.DesignerHost.DesignerSerializationObject),
+				typeof(GrapeCity.QuaveRen.Design.DesignerHost.DesignerSerializationObject.Entry),
+				typeof(List<GrapeCity.QuaveRen.Design.DesignerHost.DesignerSerializationObject.Entry>),
+				typeof(Dictionary<string, string>), typeof(KeyValuePair<string, string>), EqualityComparer<string>.Default.GetType(), typeof(string)
+			};
+
+			public override Type BindToType(string assemblyName, string typeName)
+			{
+				string assembly = new System.Reflection.AssemblyName(assemblyName).Name;
+				foreach (Type type in _types)
+				{
+					if (assembly != type.Assembly.GetName().Name)
+						continue;
+					if (typeName == type.FullName)
+						return type;
+					if (typeName == type.FullName + "[]")
+						return type.MakeArrayType();
+				}
+				throw new System.Runtime.Serialization.SerializationException("Unexpected type in clipboard data: " + typeName);
+			}
 		}
 	}
 }
