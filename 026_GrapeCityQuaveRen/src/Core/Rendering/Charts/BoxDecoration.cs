@@ -315,9 +315,8 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                   rightborder = black;
                 }
             }
-          // Unlike the other arrays, colours are stored as top, left, bottom, right, so index 1 is
-          // left and index 3 is right here.
-          BorderColors = new[] { topborder, leftborder, bottomborder, rightborder };
+          // Colours are stored as top, right, bottom, left, like the other arrays.
+          BorderColors = new[] { topborder, rightborder, bottomborder, leftborder };
         }
 
       /// <summary>
@@ -354,8 +353,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
         }
 
       /// <summary>
-      /// Gives an empty string unless the widths, paddings and colours are all set. Colours are
-      /// printed at the indices used for the other arrays, which follow a different side order.
+      /// Gives an empty string unless the widths, paddings and colours are all set.
       /// </summary>
       public override string ToString()
         {
