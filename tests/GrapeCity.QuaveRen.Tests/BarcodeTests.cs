@@ -137,6 +137,37 @@ namespace GrapeCity.QuaveRen.Tests
 				Assert.Equal(value, Decode(bitmap, BarcodeFormat.RSS_EXPANDED, 700)?.Text);
 		}
 
+		private sealed class BarRecorder : Extensibility.Rendering.Components.Barcode.IDrawingDevice
+		{
+			public readonly List<RectangleF> Bars = new List<RectangleF>();
+			public void FillRectangle(RectangleF bounds) => Bars.Add(bounds);
+			public void DrawString(string text, RectangleF bounds) { }
+			public SizeF MeasureString(string text) => SizeF.Empty;
+			public void FillPolygon(PointF[] bounds) { }
+			public void DrawEllipse(PointF center, float rx, float ry, float width) { }
+		}
+
+		// GS1 DataBar Expanded Stacked with a composite component, in two rows: every bar of a row,
+		// its guards too, starts at the row's top and takes the row's height.
+		[Fact]
+		public void StackedCompositeRowsKeepTheirGuardsInLine()
+		{
+			var type = typeof(SectionReport).Assembly.GetType("GrapeCity.QuaveRen.Core.Rendering.Charts.CompositeBarcodeRenderer", true);
+			var engine = System.Activator.CreateInstance(type, true);
+			type.GetField("GS1CompositeType").SetValue(engine, BarCodes.GS1CompositeType.CCA);
+			type.GetField("MinHeight").SetValue(engine, 1d);
+			type.GetProperty("Encoding").SetValue(engine, System.Text.Encoding.ASCII);
+			type.GetProperty("Value").SetValue(engine, "(01)09501101530003(10)AB1234");
+			type.GetField("ClipSize").SetValue(engine, new SizeF(4 * 1440, 2 * 1440));
+			type.GetMethod("CalculateSize").Invoke(engine, null);
+			var device = new BarRecorder();
+			type.GetMethod("Render").Invoke(engine, new object[] { device, PointF.Empty });
+
+			Assert.Equal(2, (int)type.GetField("RowCount").GetValue(engine));
+			var rowBars = device.Bars.Where(b => b.Height > 500).Select(b => (System.Math.Round(b.Top), System.Math.Round(b.Height))).Distinct();
+			Assert.Equal(2, rowBars.Count());
+		}
+
 		// Job: a Micro QR code (the engine's own encoder; five digits with error detection only take M1):
 		// an 11 x 11 symbol with its timing pattern and the format information of M1, BCH-checked.
 		[Fact]

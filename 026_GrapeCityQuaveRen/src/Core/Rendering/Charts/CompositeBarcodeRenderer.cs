@@ -150,7 +150,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 
 				if (flag)
 				{
-					DrawBar(dc, startX + x + extraH, startY,
+					DrawBar(dc, startX + x, startY + extraH,
 						startX + x + ApplyBarRatio(mv), startY + MinHeight + extraH);
 				}
 				flag = !flag;
