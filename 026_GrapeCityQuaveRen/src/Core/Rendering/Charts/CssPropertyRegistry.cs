@@ -219,12 +219,12 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                     {
                         if (instance == null)
                         {
-                            // Assign the field before filling the table, because
-                            // InitializeProperties reaches the table through the static instance
-                            // field rather than through a parameter.
-                            instance = new CssPropertyRegistry();
+                            // Fill the table before assigning the field, so a thread past the
+                            // unlocked test never reads a half-filled table.
+                            var registry = new CssPropertyRegistry();
 
-                            InitializeProperties();
+                            InitializeProperties(registry);
+                            instance = registry;
                         }
                     }
                 }
@@ -238,9 +238,9 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
         #region Private Static Methods
 
         /// <summary>
-        /// Add properties to the table.
+        /// Add properties to the table of the given registry, which is not yet published.
         /// </summary>
-        private static void InitializeProperties()
+        private static void InitializeProperties(CssPropertyRegistry instance)
         {
             // Shorthand properties.            
             instance.AddProperty("background", false, string.Empty, "");
