@@ -96,11 +96,16 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 						yield return item;
 					}
 					// Resetting after draining means an item queued after the drain is yielded on
-					// the next wake.
+					// the next wake, or by the last drain below once the worker has stopped.
 					readyEvent.Reset();
 				}
 				if (waitResult == WaitHandle.WaitTimeout)
 					throw new TimeoutException();
+				T rest;
+				while (buffer.Count > 0 && buffer.TryDequeue(out rest))
+				{
+					yield return rest;
+				}
 				if (iteratorException != null)
 				{
 					throw iteratorException;
