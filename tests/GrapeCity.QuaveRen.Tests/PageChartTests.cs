@@ -275,6 +275,19 @@ namespace GrapeCity.QuaveRen.Tests
 		}
 
 		[Fact]
+		public void ThickWallsKeepTheThreeDPlotInsideItsArea()
+		{
+			// Walls at their full thickness: the plot still keeps its 240-twip (16 px) margin at the top, its columns not cut.
+			var rdlx = Rdlx.Replace("</ChartData>", "</ChartData><Legend><Visible>false</Visible></Legend><ThreeDProperties><Enabled>true</Enabled>"
+				+ "<ProjectionMode>Orthographic</ProjectionMode><Rotation>20</Rotation><Inclination>20</Inclination><WallThickness>100</WallThickness></ThreeDProperties>");
+			using (var bitmap = DrawChart(rdlx, out _))
+			{
+				var top = Enumerable.Range(0, bitmap.Height).First(y => Enumerable.Range(0, bitmap.Width).Any(x => bitmap.GetPixel(x, y).ToArgb() != Color.White.ToArgb()));
+				Assert.True(top >= 15, "first drawn row: " + top);
+			}
+		}
+
+		[Fact]
 		public void SmallPieChartDrawsItsSlices()
 		{
 			// A pie a quarter inch square, no legend: its radius is under 200 twips, and its slices are still drawn.

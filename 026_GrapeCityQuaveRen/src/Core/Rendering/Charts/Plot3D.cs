@@ -869,7 +869,8 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 
                     if (axis.AxisWorldVector.X != 0 && device.IsVectorOrientedToObserver(Vector3d.Zero, axis.AxisWorldVector))
                         origin.X -= weight;
-                    origin.Y -= weight;
+                    if (axis.AxisWorldVector.Y != 0)
+                        origin.Y -= weight;
                 }
             }
             // Positive wall thickness extends the box toward -Z.

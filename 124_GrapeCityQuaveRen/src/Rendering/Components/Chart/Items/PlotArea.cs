@@ -765,7 +765,8 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Items
                     if (axis.AxisWorldVector.Y != 0) bounds.Height += width;
                     if (axis.AxisWorldVector.X != 0 && device.IsVectorOrientedToObserver(Vector3d.Zero, axis.AxisWorldVector))
                         extent.X -= width;
-                    extent.Y -= width;
+                    if (axis.AxisWorldVector.Y != 0)
+                        extent.Y -= width;
                 }
             }
             // The back wall's thickness is added behind the data in Z.
