@@ -267,11 +267,14 @@ namespace GrapeCity.QuaveRen.Tests
 		[Fact]
 		public void ThreeDMatrixThatSwapsYAndZIsItsOwnInverse()
 		{
-			// The second pivot of this matrix is zero: the inverse needs a row swap there.
-			var type = typeof(PageReport).Assembly.GetType("GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Matrix3d", true);
-			var swap = Activator.CreateInstance(type, new object[] { new float[] { 1, 0, 0, 0, 0, 0, 1, 0, 0, 1, 0, 0, 0, 0, 0, 1 } });
-			var inverse = type.GetMethod("Inverse").Invoke(swap, null);
-			Assert.Equal(new[] { 0f, 1f, 1f, 0f }, new[] { "M22", "M23", "M32", "M33" }.Select(n => (float)type.GetProperty(n).GetValue(inverse)));
+			// The second pivot of this matrix is zero: the inverse needs a row swap there. The chart engine's matrix as well.
+			foreach (var name in new[] { "GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Matrix3d", "GrapeCity.QuaveRen.Chart.Rendering.Matrix4" })
+			{
+				var type = typeof(PageReport).Assembly.GetType(name, true);
+				var swap = Activator.CreateInstance(type, new object[] { new float[] { 1, 0, 0, 0, 0, 0, 1, 0, 0, 1, 0, 0, 0, 0, 0, 1 } });
+				var inverse = type.GetMethod("Inverse").Invoke(swap, null);
+				Assert.Equal(new[] { 0f, 1f, 1f, 0f }, new[] { "M22", "M23", "M32", "M33" }.Select(n => (float)type.GetProperty(n).GetValue(inverse)));
+			}
 		}
 
 		[Fact]

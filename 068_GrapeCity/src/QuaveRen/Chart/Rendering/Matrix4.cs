@@ -521,6 +521,22 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 					privEx(B, column, gridrow, A[column, gridrow]);
 					privEx(A, column, gridrow, A[column, gridrow]);
 				}
+				// A zero pivot is replaced by a later row, reduced the same way, that has a nonzero
+				// entry in this column.
+				for (int row = column + 1; row < 4 && A[column, column] == 0; row++)
+				{
+					for (int gridrow = 0; gridrow < column; gridrow++)
+					{
+						privEx(B, row, gridrow, A[row, gridrow]);
+						privEx(A, row, gridrow, A[row, gridrow]);
+					}
+					if (A[row, column] != 0)
+					{
+						privGaussJordanGetRowExchange(A, column, row);
+						privGaussJordanGetRowExchange(B, column, row);
+						numerator *= -1;
+					}
+				}
 				if (A[column, column] != 0)
 				{
 					numerator *= A[column, column];
