@@ -278,6 +278,16 @@ namespace GrapeCity.QuaveRen.Tests
 		}
 
 		[Fact]
+		public void MapSizeRuleOfThreeElementsEndsAtItsEndSize()
+		{
+			// No data value: one size per element, spread from the default 5pt to the default 30pt, as two elements get.
+			var type = typeof(PageReport).Assembly.GetType("GrapeCity.QuaveRen.Core.Rendering.Charts.MapSizeSequence", true);
+			var elements = new object[] { "a", "b", "c" };
+			var rule = Activator.CreateInstance(type, new PageReportModel.MapSizeRule(), elements, new ConstantEvaluator());
+			Assert.Equal(new[] { 5.0, 17.5, 30.0 }, elements.Select(e => Math.Round(((PageReportModel.Length)type.GetMethod("GetValue").Invoke(rule, new[] { e })).ToPoints(), 2)));
+		}
+
+		[Fact]
 		public void ThickWallsKeepTheThreeDPlotInsideItsArea()
 		{
 			// Walls at their full thickness: the plot still keeps its 240-twip (16 px) margin at the top, its columns not cut.

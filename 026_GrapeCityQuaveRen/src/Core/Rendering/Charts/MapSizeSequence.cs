@@ -36,9 +36,9 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			}
 
 			var startSize = StartSize.ToTwips();
-			// The step divides by count, not count - 1, so the last size stops one step short of
-			// EndSize; e.g. 5pt to 30pt with count 5 gives 5, 10, 15, 20, 25pt.
-			var size = (EndSize.ToTwips() - startSize) / count;
+			// The step divides by count - 1, so the last size is EndSize; e.g. 5pt to 30pt with
+			// count 6 gives 5, 10, 15, 20, 25, 30pt.
+			var size = (EndSize.ToTwips() - startSize) / (count - 1);
 			var dvs = new List<Length>();
 			for (var ind = 0; ind < count; ind++)
 			{

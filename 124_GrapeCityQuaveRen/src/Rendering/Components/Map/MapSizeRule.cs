@@ -42,9 +42,9 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Map
             }
 
             var start = StartSize.ToTwips();
-            // The step divides by count, not count − 1, so EndSize itself is never reached. For
-            // example, 5pt to 30pt with 5 values gives 5, 10, 15, 20 and 25pt.
-            var delta = (EndSize.ToTwips() - start) / count;
+            // The step divides by count − 1, so the last value is EndSize itself. For example,
+            // 5pt to 30pt with 6 values gives 5, 10, 15, 20, 25 and 30pt.
+            var delta = (EndSize.ToTwips() - start) / (count - 1);
 
             var sizes = new List<PM.Length>();
             for (var i = 0; i < count; i++)
