@@ -79,6 +79,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Behaviors
 				// cleanup
 				Group.Release(this);
 				_captured = false;
+				HostControl.ContainerSurface.EndMove();
 				e.Handled = true;
 			}
 		}
@@ -115,6 +116,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Behaviors
 				// cleanup
 				Group.Release(this);
 				_captured = false;
+				HostControl.ContainerSurface.EndMove();
 				drgevent.Handled = true;
 			}
 		}
