@@ -675,5 +675,21 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.True((bool)Call(elements, "SetColor", args));
 			Assert.Equal("#123456", Get(args[2], "Color"));
 		}
+
+		/// <summary>A subscriber to the designer action service's list changes is told of an action list added for an item and of its removal.</summary>
+		[Fact]
+		public void DesignerActionServiceTellsOfAddedAndRemovedLists()
+		{
+			var service = (GrapeCity.QuaveRen.Design.DdrDesigner.Actions.DesignerActionService)Activator.CreateInstance(
+				typeof(GrapeCity.QuaveRen.Design.DdrDesigner.Actions.DesignerActionService), true);
+			var component = new Component();
+			var list = new GrapeCity.QuaveRen.Design.DdrDesigner.Actions.DesignerActionList(component);
+			var changes = new System.Collections.Generic.List<GrapeCity.QuaveRen.Design.DdrDesigner.Actions.DesignerActionListsChangedType>();
+			service.DesignerActionListsChanged += (sender, e) => changes.Add(e.ChangeType);
+			service.Add(component, list);
+			service.Remove(component, list);
+			Assert.Equal(new[] { GrapeCity.QuaveRen.Design.DdrDesigner.Actions.DesignerActionListsChangedType.ActionListsAdded,
+				GrapeCity.QuaveRen.Design.DdrDesigner.Actions.DesignerActionListsChangedType.ActionListsRemoved }, changes.ToArray());
+		}
 	}
 }

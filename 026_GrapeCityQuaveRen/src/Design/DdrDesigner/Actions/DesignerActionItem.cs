@@ -991,6 +991,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Actions
             // Appends to the component's existing collection or starts a new one; adding the same
             // list twice stores it twice.
             actionsListMap.Add( component, actionList );
+            OnListChanged( component, DesignerActionListsChangedType.ActionListsAdded, GetComponentActions( component ) );
         }
 
         /// <summary>
@@ -1017,6 +1018,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Actions
             // The given collection's lists are copied into the stored one; the argument itself is
             // not stored, so later changes to it are not reflected.
             actionsListMap.Add( component, designerActionListCollection );
+            OnListChanged( component, DesignerActionListsChangedType.ActionListsAdded, GetComponentActions( component ) );
         }
 
         /// <summary>
@@ -1025,6 +1027,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Actions
         public void Clear()
         {
             actionsListMap.Clear();
+            OnListChanged( null, DesignerActionListsChangedType.ActionListsRemoved, null );
         }
 
         /// <summary>
@@ -1105,8 +1108,10 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Actions
             {
                 throw new System.ArgumentNullException( "component" );
             }
-            // Removing a component with no entry is a no-op.
+            // Removing a component with no entry leaves the map as it is.
+            DesignerActionListCollection actionLists = actionsListMap[component];
             actionsListMap.Remove( component );
+            OnListChanged( component, DesignerActionListsChangedType.ActionListsRemoved, actionLists );
         }
 
         /// <summary>
@@ -1124,6 +1129,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Actions
             // comp is not checked here; a null key makes the Hashtable lookup throw
             // ArgumentNullException.
             actionsListMap.Remove( comp, actionList );
+            OnListChanged( comp, DesignerActionListsChangedType.ActionListsRemoved, GetComponentActions( comp ) );
         }
 
         /// <summary>
