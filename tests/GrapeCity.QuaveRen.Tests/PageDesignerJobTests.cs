@@ -691,5 +691,16 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.Equal(new[] { GrapeCity.QuaveRen.Design.DdrDesigner.Actions.DesignerActionListsChangedType.ActionListsAdded,
 				GrapeCity.QuaveRen.Design.DdrDesigner.Actions.DesignerActionListsChangedType.ActionListsRemoved }, changes.ToArray());
 		}
+
+		/// <summary>A banded list's group page that is not its list page (so has no group list): it reports no group selected.</summary>
+		[Fact]
+		public void BandedListGroupPageWithoutAListHasNoGroupSelected()
+		{
+			var host = NewReport(out _);
+			var listTool = Asm.GetType("GrapeCity.QuaveRen.Design.DdrDesigner.Designers.BandedList.BandedListDesigner", true);
+			var list = Call(Get(Designer(host, ((PageReport)host.RootComponent).Report.Body), "Designers"), "Add", listTool);
+			var page = Activator.CreateInstance(Asm.GetType("GrapeCity.QuaveRen.Design.DdrDesigner.Designers.BandedList.SmartPanel.BandedListGroupsPageBase", true), Designer(host, list));
+			Assert.Equal(-1, Get(page, "SelectedBandedListGroupIndex"));
+		}
 	}
 }

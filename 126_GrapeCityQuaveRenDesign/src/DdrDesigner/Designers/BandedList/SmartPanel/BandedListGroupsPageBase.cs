@@ -57,8 +57,8 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.BandedList.SmartPanel
 			{
 				if (GetBandedListGroupListControl() != null)
 					return GetBandedListGroupListControl().GroupIndex;
-				// Falls back to 0 rather than -1, which is indistinguishable from the first group.
-				return 0;
+				// With no list control no group is selected.
+				return -1;
 			}
 		}
 		#endregion

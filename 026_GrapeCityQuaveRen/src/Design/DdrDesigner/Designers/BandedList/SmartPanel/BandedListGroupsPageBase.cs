@@ -76,8 +76,8 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.BandedList.SmartPanel
                     return GetBandedListGroupListControl().GroupIndex;
                 }
 
-                // Pages that are not the list page report index 0 instead of -1.
-                return 0;
+                // Pages that are not the list page have no group selected.
+                return -1;
             }
         }
 
