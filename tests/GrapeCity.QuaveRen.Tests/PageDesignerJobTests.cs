@@ -702,5 +702,25 @@ namespace GrapeCity.QuaveRen.Tests
 			var page = Activator.CreateInstance(Asm.GetType("GrapeCity.QuaveRen.Design.DdrDesigner.Designers.BandedList.SmartPanel.BandedListGroupsPageBase", true), Designer(host, list));
 			Assert.Equal(-1, Get(page, "SelectedBandedListGroupIndex"));
 		}
+
+		/// <summary>A chart's plot area page made active: the series line editor shows for a stacked chart and not for a plain one.</summary>
+		[Fact]
+		public void PlotAreaPageShowsTheSeriesLineForAStackedChartOnly()
+		{
+			var host = NewReport(out _);
+			var chart = AddToBody<GrapeCity.QuaveRen.PageReportModel.Chart>(host);
+			var pageType = Asm.GetType("GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Chart.SmartPanel.ChartAppearancePlotAreaPage", true);
+			bool SeriesLineShown(ChartSubtype subtype)
+			{
+				chart.Subtype = subtype;
+				using (var page = (System.Windows.Forms.Control)Activator.CreateInstance(pageType, Designer(host, chart)))
+				{
+					pageType.GetProperty("IsActive").SetValue(page, true);
+					return ((System.Windows.Forms.Control)Get(page, "_styleSeriesLineEditor")).Visible;
+				}
+			}
+			Assert.True(SeriesLineShown(ChartSubtype.Stacked));
+			Assert.False(SeriesLineShown(ChartSubtype.Plain));
+		}
 	}
 }

@@ -54,7 +54,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Chart.SmartPanel
 		}
 
 		/// <summary>
-		/// The series line editor appears only for Normal and PercentStacked subtypes; the subtype
+		/// The series line editor appears only for Stacked and PercentStacked subtypes; the subtype
 		/// is checked each time the page becomes active, since it may change while the page is
 		/// hidden.
 		/// </summary>
@@ -62,7 +62,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Chart.SmartPanel
 		{
 			if (this.IsActive)
 			{
-				this._styleSeriesLineEditor.Visible = Chart.Subtype == ChartSubtype.Plain ||
+				this._styleSeriesLineEditor.Visible = Chart.Subtype == ChartSubtype.Stacked ||
 													 Chart.Subtype == ChartSubtype.PercentStacked;
 			}
 		}
