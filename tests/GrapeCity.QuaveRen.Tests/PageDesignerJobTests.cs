@@ -722,5 +722,30 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.True(SeriesLineShown(ChartSubtype.Stacked));
 			Assert.False(SeriesLineShown(ChartSubtype.Plain));
 		}
+
+		/// <summary>An assembly name edited in the references grid, and a row added and named there: the report's assemblies hold the
+		/// names; an edit cancelled gives the report back the name it had.</summary>
+		[Fact]
+		public void AssemblyNamesEditedInTheGridReachTheReport()
+		{
+			var report = new Report();
+			new System.ComponentModel.Container().Add(report);
+			report.CodeModules.Add("System.Xml");
+			var assemblies = (IBindingList)Activator.CreateInstance(Asm.GetType("GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DesignAssembliesCollection", true),
+				report, TypeDescriptor.GetProperties(report)["CodeModules"], report.CodeModules);
+			var row = (IEditableObject)assemblies[0];
+			row.BeginEdit();
+			SetProperty(row, "AssemblyName", "System.Data");
+			row.EndEdit();
+			var added = (IEditableObject)assemblies.AddNew();
+			added.BeginEdit();
+			SetProperty(added, "AssemblyName", "System.Drawing");
+			added.EndEdit();
+			Assert.Equal(new[] { "System.Data", "System.Drawing" }, report.CodeModules.Cast<string>());
+			row.BeginEdit();
+			SetProperty(row, "AssemblyName", "System.Web");
+			row.CancelEdit();
+			Assert.Equal("System.Data", report.CodeModules[0]);
+		}
 	}
 }

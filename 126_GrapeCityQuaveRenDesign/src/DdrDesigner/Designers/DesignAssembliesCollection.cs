@@ -91,6 +91,17 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
         }
 
         /// <summary>
+        /// Puts the name of an assembly at its index in the report's list; one that is not in this
+        /// collection has no entry there.
+        /// </summary>
+        internal void SetRealName(DesignAssembly assembly)
+        {
+            int index = List.IndexOf(assembly);
+            if (index >= 0)
+                _realCollection[index] = assembly.AssemblyName;
+        }
+
+        /// <summary>
         /// Gets assembly item from the collection with specified index.
         /// </summary>
         public DesignAssembly this[int index]

@@ -94,9 +94,10 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
             set
             {
                 // The change is made inside ComponentUpdate on the owner's report and descriptor,
-                // so it is recorded as a designer change.
+                // so it is recorded as a designer change; the report's entry for this row takes the name.
                 using (new ComponentUpdate(owner.Report, owner.PropertyDescriptor)) {
                     _realAssembly = value;
+                    owner.SetRealName(this);
                 }
             }
         }
@@ -119,7 +120,11 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
             // raises ItemDeleted.
             if (isNew)
                 owner.Remove(this);
-            else _realAssembly = oldName;
+            else {
+                // The rollback writes directly, outside ComponentUpdate.
+                _realAssembly = oldName;
+                owner.SetRealName(this);
+            }
         }
 
         public void BeginEdit()

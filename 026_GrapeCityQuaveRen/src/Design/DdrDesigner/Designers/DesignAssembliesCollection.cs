@@ -98,6 +98,17 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
         }
 
         /// <summary>
+        /// Puts the name of a DesignAssembly at its index in the report's collection; one that is
+        /// not in this collection has no entry there.
+        /// </summary>
+        internal void SetRealName(DesignAssembly assembly)
+        {
+            int index = List.IndexOf(assembly);
+            if (index >= 0)
+                _realCollection[index] = assembly.AssemblyName;
+        }
+
+        /// <summary>
         /// Gets the DesignAssembly instance at the specified index.
         /// </summary>
         public DesignAssembly this[int index]

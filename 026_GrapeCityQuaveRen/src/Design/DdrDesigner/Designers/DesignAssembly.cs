@@ -83,9 +83,12 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
             set
             {
                 // Every change goes through ComponentUpdate so it becomes an undoable change of
-                // the report's assemblies property.
+                // the report's assemblies property, whose entry for this row takes the name.
                 using (new ComponentUpdate(owner.Report, owner.PropertyDescriptor))
+                {
                     _realAssembly = value;
+                    owner.SetRealName(this);
+                }
             }
         }
 
@@ -111,7 +114,11 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
             if (isNew)
                 owner.Remove(this);
             else
+            {
+                // The rollback writes directly, outside ComponentUpdate.
                 _realAssembly = oldName;
+                owner.SetRealName(this);
+            }
         }
 
         /// <summary>
