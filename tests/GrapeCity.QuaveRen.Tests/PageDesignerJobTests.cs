@@ -747,5 +747,25 @@ namespace GrapeCity.QuaveRen.Tests
 			row.CancelEdit();
 			Assert.Equal("System.Data", report.CodeModules[0]);
 		}
+
+		/// <summary>A matrix's row groupings (one of static rows last) as its row groups list binds them: a grouping moved up, one removed
+		/// and one added there are moved, removed and added in the matrix, which keeps its static rows' grouping.</summary>
+		[Fact]
+		public void RowGroupingsChangedInTheListChangeTheMatrix()
+		{
+			var matrix = new Matrix();
+			RowGrouping first = new RowGrouping(), second = new RowGrouping(), withStaticRows = new RowGrouping();
+			withStaticRows.StaticRows.Add(new StaticRowColumn());
+			matrix.RowGroupings.AddRange(new[] { first, second, withStaticRows });
+			var groupings = (IBindingList)Activator.CreateInstance(Asm.GetType("GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Matrix.SmartPanel.DesignRowGroupingCollection", true),
+				matrix.RowGroupings, matrix);
+			Call(groupings, "MoveUp", 1);
+			Assert.Equal(new[] { second, first, withStaticRows }, matrix.RowGroupings);
+			groupings.RemoveAt(1);
+			Assert.Equal(new[] { second, withStaticRows }, matrix.RowGroupings);
+			groupings.AddNew();
+			Assert.Equal(3, matrix.RowGroupings.Count);
+			Assert.Same(withStaticRows, matrix.RowGroupings[1]);
+		}
 	}
 }

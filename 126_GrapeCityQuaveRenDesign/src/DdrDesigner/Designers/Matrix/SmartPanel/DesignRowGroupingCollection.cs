@@ -16,6 +16,11 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Matrix.SmartPanel
 		/// list. OnRemove and UpdateRealCollection rely on the indexes matching.
 		/// </summary>
 		private RowGroupingCollection _realCollection;
+		/// <summary>
+		/// The collection the list was built from; each change reaches it too, where its groupings
+		/// with static rows keep their places.
+		/// </summary>
+		private RowGroupingCollection _modelCollection;
 		private ReportItem _reportItem;
 
 		/// <summary>
@@ -47,6 +52,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Matrix.SmartPanel
 
 		private void CreateRealCollection(RowGroupingCollection rowGroupingCollection)
 		{
+			_modelCollection = rowGroupingCollection;
 			_realCollection = RowGroupingCollection.Create();
 			// This adds the original model objects, while the inner list holds design wrappers for
 			// them.
@@ -68,6 +74,12 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Matrix.SmartPanel
 				// The cast hands each design item to the model collection as a RowGrouping.
 				_realCollection.Add((RowGrouping)this[i]);
 			}
+			// The model's groupings without static rows take the new order in the places they hold.
+			for (int i = 0, next = 0; i < _modelCollection.Count; i++)
+			{
+				if (_realCollection.Contains(_modelCollection[i]))
+					_modelCollection[i] = _realCollection[next++];
+			}
 		}
 
 		private DesignRowGrouping CreateDesignWrapper(RowGrouping realObject)
@@ -84,6 +96,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Matrix.SmartPanel
 			// The model is updated before the list, and List.Add raises ItemAdded through
 			// OnInsertComplete.
 			_realCollection.Add(rowGrouping);
+			_modelCollection.Add((RowGrouping)rowGrouping);
 			return base.List.Add(rowGrouping);
 		}
 
@@ -159,6 +172,8 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Matrix.SmartPanel
 		// Make sure the real collection's in sync
 		protected override void OnClear()
 		{
+			foreach (RowGrouping item in _realCollection)
+				_modelCollection.Remove(item);
 			_realCollection.Clear();
 			base.OnClear();
 		}
@@ -167,6 +182,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Matrix.SmartPanel
 		protected override void OnRemove(int index, object value)
 		{
 			// The same index is valid here only while the model order matches the inner list.
+			_modelCollection.Remove(_realCollection[index]);
 			_realCollection.RemoveAt(index);
 			base.OnRemove(index, value);
 		}
@@ -258,6 +274,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Matrix.SmartPanel
 			DesignRowGrouping item = CreateDesignWrapper(new RowGrouping());
 			// The model is updated first, and List.Add then raises ItemAdded.
 			_realCollection.Add(item);
+			_modelCollection.Add((RowGrouping)item);
 			List.Add(item);
 			return item;
 		}

@@ -9,11 +9,13 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Matrix.SmartPanel
 {
 	/// <summary>
 	/// Bindable list of row groupings without static rows; it mirrors changes into its own filtered
-	/// model collection, not into the collection it was built from.
+	/// model collection and into the collection it was built from, where the groupings with static
+	/// rows keep their places.
 	/// </summary>
 	internal sealed class DesignRowGroupingCollection : CollectionBase, IBindingList
 	{
 		private RowGroupingCollection _realCollection;
+		private RowGroupingCollection _modelCollection;
 		private ReportItem _reportItem;
 
 		public DesignRowGroupingCollection(RowGroupingCollection rowGroupingCollection, ReportItem reportItem)
@@ -35,7 +37,8 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Matrix.SmartPanel
 		private void CreateRealCollection(RowGroupingCollection rowGroupingCollection)
 		{
 			// A new collection holds only the groupings without static rows, so index-based
-			// removes here stay aligned with this list.
+			// removes here stay aligned with this list; each change also reaches the model's.
+			_modelCollection = rowGroupingCollection;
 			_realCollection = RowGroupingCollection.Create();
 			foreach (RowGrouping item in rowGroupingCollection.Cast<RowGrouping>().Where(rowGrouping => rowGrouping.StaticRows == null || rowGrouping.StaticRows.Count <= 0))
 			{
@@ -51,6 +54,12 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Matrix.SmartPanel
 			{
 				_realCollection.Add((RowGrouping)this[i]);
 			}
+			// The model's groupings without static rows take the new order in the places they hold.
+			for (int i = 0, next = 0; i < _modelCollection.Count; i++)
+			{
+				if (_realCollection.Contains(_modelCollection[i]))
+					_modelCollection[i] = _realCollection[next++];
+			}
 		}
 
 		private DesignRowGrouping CreateDesignWrapper(RowGrouping realObject)
@@ -61,6 +70,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Matrix.SmartPanel
 		public int Add(DesignRowGrouping rowGrouping)
 		{
 			_realCollection.Add((RowGrouping)rowGrouping);
+			_modelCollection.Add((RowGrouping)rowGrouping);
 			return List.Add(rowGrouping);
 		}
 
@@ -127,6 +137,8 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Matrix.SmartPanel
 
 		protected override void OnClear()
 		{
+			foreach (RowGrouping item in _realCollection)
+				_modelCollection.Remove(item);
 			_realCollection.Clear();
 			base.OnClear();
 		}
@@ -135,6 +147,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Matrix.SmartPanel
 		{
 			// Runs before the item leaves the list, so the filtered collection index still matches
 			// this index.
+			_modelCollection.Remove(_realCollection[index]);
 			_realCollection.RemoveAt(index);
 			base.OnRemove(index, value);
 		}
@@ -222,6 +235,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Matrix.SmartPanel
 			// keeping them the same length.
 			DesignRowGrouping res = CreateDesignWrapper(new RowGrouping());
 			_realCollection.Add((RowGrouping)res);
+			_modelCollection.Add((RowGrouping)res);
 			List.Add(res);
 			return res;
 		}
