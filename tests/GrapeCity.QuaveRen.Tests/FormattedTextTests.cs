@@ -113,5 +113,24 @@ namespace GrapeCity.QuaveRen.Tests
 				Assert.Equal(Color.Blue.ToArgb(), row.Last().ToArgb());
 			}
 		}
+
+		// A block's left border takes its left colour and its right border its right colour.
+		[Fact]
+		public void BlockBordersKeepTheirSideColours()
+		{
+			using (var metrics = new TextMetricsProvider())
+			using (var bitmap = new Bitmap(400, 200))
+			using (var graphics = Graphics.FromImage(bitmap))
+			{
+				var block = ContainingBlockFactory.Create("<html><body><div style=\"border-style:solid;border-width:4px;border-top-color:#00ff00;border-bottom-color:#00ff00;border-left-color:#ff0000;border-right-color:#0000ff\">Quarterly sales</div></body></html>",
+					null, metrics, null, () => new SizeF(Width, 100000));
+				block.Measure(new SizeF(Width, 100000));
+				graphics.Clear(Color.White);
+				block.Draw(new GraphicsRenderContext(null, GraphicsCanvasFactory.Create(graphics, GraphicsUnit.Inch), metrics, Rendering.Tools.RenderersFactory.Instance, null));
+				var row = Enumerable.Range(0, bitmap.Width).Select(x => bitmap.GetPixel(x, 15)).Where(c => c.ToArgb() != Color.White.ToArgb()).ToList();
+				Assert.Equal(Color.Red.ToArgb(), row.First().ToArgb());
+				Assert.Equal(Color.Blue.ToArgb(), row.Last().ToArgb());
+			}
+		}
 	}
 }
