@@ -71,13 +71,13 @@ namespace GrapeCity.QuaveRen
                 {
                     return;
                 }
-                // A page past the output position keeps its last count, because removing it here
-                // could let it be output ahead of the pages before it.
+                _pageFixUpCounts.Remove(page.Identifier);
+                // A page past the output position is not output here, ahead of the pages before
+                // it; the loop below outputs it when the page before it is released.
                 if (_pageList.IndexOf(page.Identifier) > _outputIndex)
                 {
                     return;
                 }
-                _pageFixUpCounts.Remove(page.Identifier);
                 var pageIndex = _pageList.IndexOf(page.Identifier);
                 if (pageIndex >= _outputIndex)
                 {

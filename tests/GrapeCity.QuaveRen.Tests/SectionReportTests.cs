@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Data;
 using System.Drawing;
@@ -455,6 +456,50 @@ namespace GrapeCity.QuaveRen.Tests
 			var loaded = new SectionReport();
 			loaded.LoadLayout(XmlReader.Create(new StringReader(rpx)));
 			Assert.NotNull(Section(loaded, SectionType.PageHeader).Controls["Title"]);
+		}
+
+		// A report whose group headers, outermost first, show their group's total, so each
+		// header's page is held back until its group ends; the number of pages in the document at
+		// the start of each page is listed.
+		private static SectionReport HeaderTotalsReport(Func<int, string>[] groups, List<int> pagesAtPageStart)
+		{
+			var table = new DataTable("Orders");
+			for (int g = 0; g < groups.Length; g++)
+				table.Columns.Add("Group" + g, typeof(string));
+			table.Columns.Add("Amount", typeof(decimal));
+			for (int i = 0; i < 200; i++)
+				table.Rows.Add(groups.Select(group => (object)group(i)).Concat(new object[] { 10m + i }).ToArray());
+			var report = new SectionReport();
+			report.Sections.Add(SectionType.Detail, "Detail");
+			for (int g = 0; g < groups.Length; g++)
+				report.Sections.InsertGroupHF();
+			var headers = report.Sections.OfType<GroupHeader>().ToArray();
+			for (int g = 0; g < groups.Length; g++)
+			{
+				headers[g].DataField = "Group" + g;
+				headers[g].Controls.Add(new TextBox { Name = "Total" + g, DataField = "Amount", SummaryType = SummaryType.SubTotal, SummaryFunc = SummaryFunc.Sum, SummaryGroup = headers[g].Name, Location = new PointF(0, 0), Size = new SizeF(2, 0.2f) });
+			}
+			var detail = Section(report, SectionType.Detail);
+			detail.Height = 0.3f;
+			detail.Controls.Add(new TextBox { Name = "AmountBox", DataField = "Amount", Location = new PointF(0, 0), Size = new SizeF(1, 0.2f) });
+			report.DataSource = table;
+			report.PageStart += (sender, e) => pagesAtPageStart.Add(report.Document.Pages.Count);
+			return report;
+		}
+
+		// An inner group that starts on the second page and ends on the third, while the first
+		// page still waits for its region to end: once the region ends, the pages up to the next
+		// region's header page join the document before the report ends.
+		[Fact]
+		public void PageWhoseGroupEndedBehindAHeldPageFollowsItIntoTheDocument()
+		{
+			var pagesAtPageStart = new List<int>();
+			var report = HeaderTotalsReport(new Func<int, string>[] { i => i < 100 ? "East" : "West", i => "Band " + i / 40 }, pagesAtPageStart);
+			RunBehindLicenceCheck(report);
+			var pages = report.Document.Pages.Cast<Page>().ToList();
+			int westPage = pages.FindIndex(page => Texts(page).Contains("110"));
+			Assert.True(westPage > 1, westPage.ToString());
+			Assert.Equal(westPage, pagesAtPageStart.Last());
 		}
 	}
 }

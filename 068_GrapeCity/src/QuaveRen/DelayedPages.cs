@@ -87,12 +87,12 @@ namespace GrapeCity.QuaveRen
 					return;
 				}
 
-				// A page queued behind the next page to emit keeps its last fixup, so it is not
-				// released ahead of earlier pages.
+				_pageFixUpCounts.Remove(page.Identifier);
+				// A page queued behind the next page to emit is not released ahead of earlier
+				// pages; the loop below releases it with them.
 				if (_pageList.IndexOf(page.Identifier) > _outputIndex)
 					return;
 
-				_pageFixUpCounts.Remove(page.Identifier);
 				int pageIndex = _pageList.IndexOf(page.Identifier);
 				if (pageIndex >= _outputIndex)
 				{

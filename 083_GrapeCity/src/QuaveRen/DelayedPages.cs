@@ -53,13 +53,13 @@ namespace GrapeCity.QuaveRen
 			// default.
 			if (_pageFixUpCounts[page.Identifier] == 1)
 			{
-				// A page not yet queued, or queued behind the next page due, keeps its last count
-				// so it stays held back.
+				// A page not yet queued keeps its last count so it stays held back.
 				if (!_pageList.Contains(page.Identifier))
 					return;
+				_pageFixUpCounts.Remove(page.Identifier);
+				// A page queued behind the next page due is output only with the pages before it.
 				if (_pageList.IndexOf(page.Identifier) > _outputIndex)
 					return;
-				_pageFixUpCounts.Remove(page.Identifier);
 				var i = _pageList.IndexOf(page.Identifier);
 				// A page already passed on only loses its count; nothing more is output.
 				if (i < _outputIndex)
