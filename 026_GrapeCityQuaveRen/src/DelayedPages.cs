@@ -67,11 +67,12 @@ namespace GrapeCity.QuaveRen
             // AddFixUp.
             if (_pageFixUpCounts[page.Identifier] == 1)
             {
+                _pageFixUpCounts.Remove(page.Identifier);
+                // A page not yet queued is left to OutputPage, which finds it ready.
                 if (!_pageList.Contains(page.Identifier))
                 {
                     return;
                 }
-                _pageFixUpCounts.Remove(page.Identifier);
                 // A page past the output position is not output here, ahead of the pages before
                 // it; the loop below outputs it when the page before it is released.
                 if (_pageList.IndexOf(page.Identifier) > _outputIndex)

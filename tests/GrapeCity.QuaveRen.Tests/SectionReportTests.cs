@@ -501,5 +501,15 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.True(westPage > 1, westPage.ToString());
 			Assert.Equal(westPage, pagesAtPageStart.Last());
 		}
+
+		// Groups that start and end on one page hold no page back once they end.
+		[Fact]
+		public void PageWhoseGroupsEndOnItJoinsTheDocumentWhileTheReportRuns()
+		{
+			var pagesAtPageStart = new List<int>();
+			var report = HeaderTotalsReport(new Func<int, string>[] { i => "Band " + i / 10 }, pagesAtPageStart);
+			RunBehindLicenceCheck(report);
+			Assert.True(pagesAtPageStart.Last() >= report.Document.Pages.Count - 2, string.Join(" ", pagesAtPageStart) + " of " + report.Document.Pages.Count);
+		}
 	}
 }

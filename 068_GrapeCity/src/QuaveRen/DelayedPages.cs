@@ -80,14 +80,13 @@ namespace GrapeCity.QuaveRen
 			//If last fixup removes
 			if (_pageFixUpCounts[page.Identifier] == 1)
 			{
-				// The last fixup is kept when the page has not been queued yet, so OutputPage will
-				// still hold it back.
+				_pageFixUpCounts.Remove(page.Identifier);
+				// A page not queued yet is left to OutputPage, which finds it ready.
 				if (!_pageList.Contains(page.Identifier))
 				{
 					return;
 				}
 
-				_pageFixUpCounts.Remove(page.Identifier);
 				// A page queued behind the next page to emit is not released ahead of earlier
 				// pages; the loop below releases it with them.
 				if (_pageList.IndexOf(page.Identifier) > _outputIndex)

@@ -53,10 +53,10 @@ namespace GrapeCity.QuaveRen
 			// default.
 			if (_pageFixUpCounts[page.Identifier] == 1)
 			{
-				// A page not yet queued keeps its last count so it stays held back.
+				_pageFixUpCounts.Remove(page.Identifier);
+				// A page not yet queued is left to OutputPage, which finds it ready.
 				if (!_pageList.Contains(page.Identifier))
 					return;
-				_pageFixUpCounts.Remove(page.Identifier);
 				// A page queued behind the next page due is output only with the pages before it.
 				if (_pageList.IndexOf(page.Identifier) > _outputIndex)
 					return;
