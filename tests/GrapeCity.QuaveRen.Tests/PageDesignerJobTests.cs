@@ -262,6 +262,17 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.Equal("=Fields!Name.Value", ((TextBox)t.TablixBody.TablixRows[0].TablixCells[0].CellContents.ReportItem).Value.ToString());
 		}
 
+		/// <summary>A tablix's sort expressions in the collection editor: the first removed, one added; the new entry's
+		/// name is not the one the remaining entry shows.</summary>
+		[Fact]
+		public void SortExpressionAddedAfterRemoveGetsItsOwnName()
+		{
+			var sorts = (IList)Activator.CreateInstance(Asm.GetType("GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Tablix.SortingCollection", true),
+				new System.Collections.Generic.List<SortBy> { new SortBy(), new SortBy() });
+			Call(sorts, "DestroyInstance", sorts[0]);
+			Assert.NotEqual(Get(sorts[0], "Name"), Get(Call(sorts, "CreateInstance", typeof(SortBy)), "Name"));
+		}
+
 		/// <summary>Sets a property as the property grid does (through the item's designer-filtered properties).</summary>
 		private static void SetProperty(object component, string name, object value)
 		{

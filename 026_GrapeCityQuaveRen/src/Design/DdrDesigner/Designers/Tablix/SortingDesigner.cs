@@ -45,10 +45,12 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Tablix
 
 		public override void Dispose()
 		{
-			// The guard makes repeated Dispose calls lower the shared counter only once.
+			// The guard makes repeated Dispose calls lower the shared counter only once. Only the
+			// designer holding the latest number lowers it, so no live designer's name is given again.
 			if (_disposed)
 				return;
-			Interlocked.Decrement(ref _id);
+			if (Name == $"SortExpression{_id}")
+				Interlocked.Decrement(ref _id);
 			base.Dispose();
 			_disposed = true;
 		}
