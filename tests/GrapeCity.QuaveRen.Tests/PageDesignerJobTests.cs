@@ -778,5 +778,21 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.Equal(3, matrix.RowGroupings.Count);
 			Assert.Same(withStaticRows, matrix.RowGroupings[1]);
 		}
+
+		/// <summary>A smart panel label's border repainted for only its lower right quarter (as after an overlap) is drawn at
+		/// the label's edges: its bottom right pixel is painted.</summary>
+		[Fact]
+		public void BorderRepaintedInPartLiesAtTheControlEdges()
+		{
+			using (var label = new System.Windows.Forms.Label { Width = 20, Height = 20 })
+			using (var bitmap = new System.Drawing.Bitmap(20, 20))
+			using (var graphics = System.Drawing.Graphics.FromImage(bitmap))
+			{
+				var paint = new System.Windows.Forms.PaintEventArgs(graphics, new System.Drawing.Rectangle(10, 10, 10, 10));
+				new Design.DdrDesigner.ReportViewerWinForms.UI.ControlRendering(new ServiceContainer()).DrawBorder(label, paint,
+					Design.DdrDesigner.ReportViewerWinForms.UI.EdgeStyle.Default, Design.DdrDesigner.ReportViewerWinForms.UI.Edges.All);
+				Assert.NotEqual(0, bitmap.GetPixel(19, 19).A);
+			}
+		}
 	}
 }

@@ -159,9 +159,6 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI
 			Rectangle rectangle = new Rectangle(0, 0, forControl.Width, forControl.Height);
 			if (style != EdgeStyle.None)
 			{
-				// Shifts the control rectangle by the clip origin so the border lines up when only
-				// part of the control is being repainted.
-				rectangle.Offset(-pe.ClipRectangle.Left, -pe.ClipRectangle.Y);
 				ControlPaint.DrawBorder3D(pe.Graphics, rectangle, Border3DStyle.Flat, ToBorder3DSides(edges));
 			}
 		}
