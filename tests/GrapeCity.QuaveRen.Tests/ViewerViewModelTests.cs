@@ -8,6 +8,7 @@ using GrapeCity.QuaveRen.Document;
 using GrapeCity.QuaveRen.Document.Section;
 using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.Model;
+using GrapeCity.Viewer.Common.Model.Annotations;
 using GrapeCity.Viewer.Common.ViewModel;
 using Xunit;
 
@@ -165,6 +166,22 @@ namespace GrapeCity.QuaveRen.Tests
 				Assert.Contains("HighlightPage", raised);
 				Assert.Contains("AnnotationLayer", raised);
 			}
+		}
+
+		private sealed class RaisingAnnotationsPage : AnnotationsPage
+		{
+			public override ObservableCollection<AnnotationItem> Items => null;
+			public void Raise(string name) => RaisePropertyChanged(name);
+		}
+
+		[Fact]
+		public void AnAnnotationsPageTellsItsListenersOfItsChanges()
+		{
+			var page = new RaisingAnnotationsPage();
+			var raised = new List<string>();
+			page.PropertyChanged += (s, e) => raised.Add(e.PropertyName);
+			page.Raise("Items");
+			Assert.Equal("Items", Assert.Single(raised));
 		}
 
 		[Fact]

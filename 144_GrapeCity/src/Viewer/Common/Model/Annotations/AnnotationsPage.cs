@@ -1,8 +1,7 @@
 namespace GrapeCity.Viewer.Common.Model.Annotations
 {
 	/// <summary>
-	/// One page of annotations; this base class drops PropertyChanged subscriptions, so subclasses
-	/// that raise events must override these methods.
+	/// One page of annotations; only the shared null page drops PropertyChanged subscriptions.
 	/// </summary>
 	public abstract class AnnotationsPage : ActiveModel
 	{
@@ -16,16 +15,16 @@ namespace GrapeCity.Viewer.Common.Model.Annotations
 			/// A single empty collection shared by every use of the null page.
 			/// </summary>
 			private static readonly ObservableCollection<AnnotationItem> __items = new ObservableCollection<AnnotationItem>(new AnnotationItem[0]);
+
+			protected override void AddPropertyChanged(System.ComponentModel.PropertyChangedEventHandler value)
+			{
+			}
+
+			protected override void RemovePropertyChanged(System.ComponentModel.PropertyChangedEventHandler value)
+			{
+			}
 		}
 
 		public abstract ObservableCollection<AnnotationItem> Items { get; }
-
-		protected override void AddPropertyChanged(System.ComponentModel.PropertyChangedEventHandler value)
-		{
-		}
-
-		protected override void RemovePropertyChanged(System.ComponentModel.PropertyChangedEventHandler value)
-		{
-		}
 	}
 }

@@ -18,17 +18,17 @@ namespace GrapeCity.Viewer.Common.Model.Annotations
             {
                 get { return __items; }
             }
-        }
 
-        /// <summary>
-        /// Subscriptions are ignored for every page unless a subclass overrides these.
-        /// </summary>
-        protected override void AddPropertyChanged(System.ComponentModel.PropertyChangedEventHandler value)
-        {
-        }
+            /// <summary>
+            /// Subscriptions to the shared null page are ignored.
+            /// </summary>
+            protected override void AddPropertyChanged(System.ComponentModel.PropertyChangedEventHandler value)
+            {
+            }
 
-        protected override void RemovePropertyChanged(System.ComponentModel.PropertyChangedEventHandler value)
-        {
+            protected override void RemovePropertyChanged(System.ComponentModel.PropertyChangedEventHandler value)
+            {
+            }
         }
     }
 }
