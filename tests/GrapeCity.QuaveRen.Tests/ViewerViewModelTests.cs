@@ -168,6 +168,25 @@ namespace GrapeCity.QuaveRen.Tests
 			}
 		}
 
+		[Fact]
+		public void DeselectingTheSelectedThumbnailClearsItsSelection()
+		{
+			using (var rdf = SavedDocument("Alpha page", "Beta page"))
+			{
+				var model = new ViewerModel();
+				var viewModel = new ViewerViewModel(new ApplicationContext(model), model);
+				viewModel.Load.Execute(new StreamDocumentLoader(rdf, DocumentFormat.Rdf));
+				model.Report.Run.Execute(null);
+				for (var i = 0; i < 200 && model.Document.PageCount != 2; i++)
+					Thread.Sleep(25);
+
+				var thumbnail = viewModel.Sidebar.ThumbnailsPane.Pages[1];
+				thumbnail.IsSelected = true;
+				thumbnail.IsSelected = false;
+				Assert.False(thumbnail.IsSelected);
+			}
+		}
+
 		private sealed class RaisingAnnotationsPage : AnnotationsPage
 		{
 			public override ObservableCollection<AnnotationItem> Items => null;

@@ -47,9 +47,9 @@ namespace GrapeCity.Viewer.Common.ViewModel
                 }
                 else if (IsSelected)
                 {
-                    // False is honoured only by the selected item. It resets the strip's tracked
-                    // selection, while the pane's current page stays as it is.
-                    _tvm.UpdateSelectedPageIndex(-1);
+                    // False is honoured only by the selected item. It clears the pane's current
+                    // page, which also resets the strip's tracked selection.
+                    _tvm.CurrentPageIndex = -1;
                 }
             }
         }

@@ -42,7 +42,7 @@ namespace GrapeCity.Viewer.Common.ViewModel
 
                 else if (IsSelected)
                 {
-                    _tvm.UpdateSelectedPageIndex(-1);
+                    _tvm.CurrentPageIndex = -1;
                 }
             }
         }

@@ -50,7 +50,7 @@ namespace GrapeCity.Viewer.Common.ViewModel
                 if (value)
                     _tvm.CurrentPageIndex = _pageIndex;
                 else if (IsSelected)
-                    _tvm.UpdateSelectedPageIndex(-1);
+                    _tvm.CurrentPageIndex = -1;
             }
         }
 
