@@ -399,8 +399,17 @@ namespace GrapeCity.QuaveRen.SpreadBuilder.Compression
 
             internal void ReadRawBytes(byte[] buffer, int offset, int count)
             {
-                int read = stream.Read(buffer, offset, count);
-                BitPosition += read << 3;
+                while (count > 0)
+                {
+                    int read = stream.Read(buffer, offset, count);
+                    if (read <= 0)
+                    {
+                        throw new EndOfStreamException();
+                    }
+                    BitPosition += read << 3;
+                    offset += read;
+                    count -= read;
+                }
             }
         }
 
