@@ -279,6 +279,30 @@ namespace GrapeCity.QuaveRen.Tests
 			}
 		}
 
+		// A border style given by an expression gets the old names mapped as a constant one does: "dot" reads "Dotted".
+		[Fact]
+		public void BorderStyleExpressionMapsOldStyleNames()
+		{
+			const string rdlx = @"<?xml version=""1.0"" encoding=""utf-8""?>
+<Report xmlns=""http://schemas.microsoft.com/sqlserver/reporting/2005/01/reportdefinition"">
+  <Body><ReportItems><Textbox Name=""Boxed""><Value>Boxed</Value><Height>0.25in</Height><Width>2in</Width>
+    <Style><BorderStyle><Default>=LCase(""DOT"")</Default></BorderStyle></Style></Textbox></ReportItems><Height>1in</Height></Body>
+  <Width>4in</Width>
+</Report>";
+			using (var report = new PageReport(new StringReader(rdlx)))
+			using (var metrics = new TextMetricsProvider())
+			{
+				report.ConfigurationProvider = new HostConfiguration();
+				var run = (IReport)typeof(Document.PageDocument).GetMethod("GetRenderableReport", BindingFlags.NonPublic | BindingFlags.Instance,
+					null, new[] { typeof(bool), typeof(bool) }, null).Invoke(report.Document, new object[] { false, false });
+				using (var layout = LayoutEngineFactory.GetLayoutEngine().Layout(run, metrics, PageReportModel.TargetDeviceKind.Paper, InteractivityType.None))
+				{
+					var box = (ITextBox)layout.Pages.Single().BodyArea.Children.Cast<ILayoutArea>().Single().ContentRange.Owner;
+					Assert.Equal("Dotted", box.Style.DefaultBorderStyle);
+				}
+			}
+		}
+
 		// A PNG whose pHYs chunk gives the pixels' aspect ratio only (unit 0) is measured at the default 96 dpi.
 		[Fact]
 		public void PngWithAnAspectRatioOnlyResolutionIsMeasuredAtTheDefaultResolution()

@@ -121,6 +121,12 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 			// value.
 			if (expression.IsConstant)
 				return CompileConst(Services.ConstEvaluator, expression, defval, convert);
+			// Other expressions get the convert function applied to each evaluated value.
+			if (convert != null)
+			{
+				var func = CompileExpression(expression, defval, disableCache);
+				return EvalFuncFactory.New<T>(new EvalLambda<T>(scope => convert(func.Invoke(scope))));
+			}
 
 			IsStatic = false;
 			var hasDataTimeRefs = expression.HasDataTimeRefs();

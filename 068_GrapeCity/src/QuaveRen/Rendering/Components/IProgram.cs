@@ -55,7 +55,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 		/// <param name="expression">The expression.</param>
 		/// <param name="defval">The defval.</param>
 		/// <param name="disableCache">if set to <c>true</c> [disable cache].</param>
-		/// <param name="convert">If set, applied to the value of a constant expression</param>
+		/// <param name="convert">If set, applied to the value of the expression</param>
 		/// <returns>
 		/// delegate for executing expression
 		/// </returns>
@@ -69,6 +69,12 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 					expression = ExpressionInfo.EmptyString;
 			// compile const expressions
 			if(expression.IsConstant) return CompileConst<T>(Services.ConstEvaluator, expression, defval, convert);
+			// other expressions get convert applied to each evaluated value
+			if (convert != null)
+			{
+				var func = CompileExpression<T>(expression, defval, disableCache);
+				return EvalFuncFactory.New<T>(scope => convert(func.Invoke(scope)));
+			}
 			// let caller know we depend upon non-static file
 			IsConst = false;
 			// check

@@ -57,6 +57,13 @@ namespace GrapeCity.QuaveRen.Rendering.RenderingTree.Tools
                 return ExpressionsCompiler.CompileConst<T>(_constEvaluator, expression, defval, convert);
             }
 
+            // Other expressions get convert applied to each evaluated value.
+            if (convert != null)
+            {
+                var func = CompileExpression(expression, defval);
+                return EvalFunc.New<T>(scope => convert(func.Invoke(scope)));
+            }
+
             // Any non-constant expression clears IsConst for the whole compiler, and it is never
             // set back.
             IsConst = false;

@@ -59,6 +59,12 @@ namespace GrapeCity.QuaveRen.ReportsCore.Rendering.Components
         expression = ExpressionInfo.EmptyString;
       if (expression.IsConstant)
         return ProgramBase.CompileConst<T>(Services.ConstEvaluator, expression, defval, convert);
+      // Other expressions get the convert callback applied to each evaluated value.
+      if (convert != null)
+      {
+        EvalFunc<T> func = CompileExpression<T>(expression, defval, disableCache);
+        return EvalFunc.New<T>(new EvalLambda<T>(scope => convert(func.Invoke(scope))));
+      }
       IsStatic = false;
       bool hasDataTimeRefs = expression.HasDataTimeRefs();
       // Theme expressions need services only when more than one theme exists or data-time
@@ -138,8 +144,7 @@ namespace GrapeCity.QuaveRen.ReportsCore.Rendering.Components
     {
       object obj = evaluator.Evaluate(expression);
       T obj1 = Convert2.ChangeType<T>(obj, defval);
-      // The convert callback runs once at compile time, so it only applies to constants;
-      // non-constant paths ignore it.
+      // For a constant the convert callback runs once, here at compile time.
       return EvalFunc.New<T>(convert != null ? convert(obj1) : obj1);
     }
 
