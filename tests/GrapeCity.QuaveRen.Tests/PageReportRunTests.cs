@@ -172,6 +172,16 @@ namespace GrapeCity.QuaveRen.Tests
 			}
 		}
 
+		// The device an area is drawn on alone gives the area's size as its page, with no margins.
+		[Fact]
+		public void ItemRendererDeviceGivesTheAreaSizeAsItsPage()
+		{
+			var type = typeof(ItemRenderer).GetNestedType("TargetDevice", BindingFlags.NonPublic);
+			var device = (ITargetDevice)System.Activator.CreateInstance(type, new System.Drawing.SizeF(300, 200), PageReportModel.TargetDeviceKind.Paper);
+			var page = (SupportedPageInfo)device[Features.RightToLeftLayout].Descriptor;
+			Assert.Equal(new[] { 300, 200, 0, 0 }, new[] { page.Width, page.Height, page.RightMargin, page.BottomMargin });
+		}
+
 		// A combined report asks each report's own locator for a resource that is none of its reports: a report
 		// without a locator is passed over, and a resource no locator has comes back empty.
 		[Fact]

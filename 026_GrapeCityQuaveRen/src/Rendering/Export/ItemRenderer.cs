@@ -62,7 +62,7 @@ namespace GrapeCity.QuaveRen.Rendering.Export
                     return feature switch
                     {
                         Features.RightToLeftLayout => new DeviceCapabilities(true,
-                            new SupportedPageInfo(0, 0, 0, 0, (int) _size.Width, (int) _size.Height)),
+                            new SupportedPageInfo((int) _size.Width, (int) _size.Height, 0, 0, 0, 0)),
                         Features.TargetDevice => new DeviceCapabilities(true, _target),
                         _ => new DeviceCapabilities(false, null)
                     };
