@@ -49,6 +49,10 @@ namespace GrapeCity.Win.Spread.Design.Surface.Core
             }
             set
             {
+                var changeService = (System.ComponentModel.Design.IComponentChangeService)GetService(typeof(System.ComponentModel.Design.IComponentChangeService));
+                // Raising changing before the change and changed after it makes the designer save
+                // the old attachment for undo and regenerate code for the new one.
+                changeService.OnComponentChanging(Component, null);
                 // Null detaches; a new spread replaces any current attachment, which is detached
                 // first.
                 if (value == null)
@@ -62,10 +66,6 @@ namespace GrapeCity.Win.Spread.Design.Surface.Core
                     Owner.Attach(value);
                 }
 
-                var changeService = (System.ComponentModel.Design.IComponentChangeService)GetService(typeof(System.ComponentModel.Design.IComponentChangeService));
-                // Raising changing and changed makes the designer save and regenerate code for the
-                // new attachment.
-                changeService.OnComponentChanging(Component, null);
                 changeService.OnComponentChanged(Component, null, null, null);
             }
         }

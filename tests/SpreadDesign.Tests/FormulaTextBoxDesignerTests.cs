@@ -35,5 +35,23 @@ namespace SpreadDesign.Tests
             actions.GetType().GetProperty("Spread").SetValue(actions, null);
             Assert.Null(box.Spread);
         }
+
+        [Theory]
+        [InlineData(typeof(FormulaTextBox), "FormulaTextBoxDesigner")]
+        public void SmartTagNoticesTheChangeBeforeAttaching(Type boxType, string designerName)
+        {
+            var host = (IDesignerHost)new DesignSurface(typeof(Form)).GetService(typeof(IDesignerHost));
+            var spread = (RalraNo)host.CreateComponent(typeof(RalraNo), "fpSpread1");
+            var designer = (IDesigner)Activator.CreateInstance(DesignerSession.ServerAssembly.GetType("GrapeCity.Win.Spread.Design.Surface.Core." + designerName));
+            designer.Initialize(host.CreateComponent(boxType, "box1"));
+            var actions = ((ComponentDesigner)designer).ActionLists[0];
+            var property = actions.GetType().GetProperty("Spread");
+            object before = spread;
+            // undo keeps what the changing notice sees
+            ((IComponentChangeService)host).ComponentChanging += (s, e) => before = property.GetValue(actions);
+
+            property.SetValue(actions, spread);
+            Assert.Null(before);
+        }
     }
 }
