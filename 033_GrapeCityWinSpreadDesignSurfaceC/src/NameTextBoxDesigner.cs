@@ -70,6 +70,10 @@ namespace GrapeCity.Win.Spread.Design.Surface.Core
             }
             set
             {
+                var changeService = (System.ComponentModel.Design.IComponentChangeService)GetService(typeof(System.ComponentModel.Design.IComponentChangeService));
+                // Raising changing before the change and changed after it marks the component
+                // dirty with the old attachment kept for undo, so the designer records the new one.
+                changeService.OnComponentChanging(Component, null);
                 // Null detaches. Any other spread first detaches from the current one so the box
                 // is never attached to two.
                 if (value == null)
@@ -83,10 +87,6 @@ namespace GrapeCity.Win.Spread.Design.Surface.Core
                     Owner.Attach(value);
                 }
 
-                var changeService = (System.ComponentModel.Design.IComponentChangeService)GetService(typeof(System.ComponentModel.Design.IComponentChangeService));
-                // Raising changing and changed marks the component dirty, so the designer records
-                // the new attachment.
-                changeService.OnComponentChanging(Component, null);
                 changeService.OnComponentChanged(Component, null, null, null);
             }
         }

@@ -38,6 +38,7 @@ namespace SpreadDesign.Tests
 
         [Theory]
         [InlineData(typeof(FormulaTextBox), "FormulaTextBoxDesigner")]
+        [InlineData(typeof(NameBox), "NameTextBoxDesigner")]
         public void SmartTagNoticesTheChangeBeforeAttaching(Type boxType, string designerName)
         {
             var host = (IDesignerHost)new DesignSurface(typeof(Form)).GetService(typeof(IDesignerHost));
