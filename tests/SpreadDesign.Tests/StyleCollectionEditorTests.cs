@@ -4,6 +4,7 @@ using GrapeCity.Win.Spread.Protocol.Endpoints.AlternatingRowCollection;
 using GrapeCity.Win.Spread.Protocol.Endpoints.NamedStyleCollection;
 using Microsoft.DotNet.DesignTools.Client.Editors;
 using Microsoft.DotNet.DesignTools.Client.Proxies;
+using Microsoft.DotNet.DesignTools.Protocol.Values;
 using Xunit;
 
 namespace SpreadDesign.Tests
@@ -41,13 +42,15 @@ namespace SpreadDesign.Tests
             var viewModel = (ObjectProxy)session.Client.SendRequest<OpenCollectionEditorResponse>(new OpenCollectionEditorRequest(
                 "FarPoint.Win.Spread.Design.NamedStyleCollectionEditor", session.Client.GetProxy(sheet.NamedStyles))).ViewModel;
 
-            session.Client.SendRequest<AddNamedStyleResponse>(new AddNamedStyleRequest(viewModel));
+            var added = session.Client.SendRequest<AddNamedStyleResponse>(new AddNamedStyleRequest(viewModel)).Item;
             // the property grid names the new style and sets its colour on the server
-            sheet.NamedStyles[0].Name = "Title";
-            sheet.NamedStyles[0].BackColor = Color.Yellow;
+            var style = (NamedStyle)session.Server.GetObject(((IObjectHandleResolver)session.Client).GetHandle(added.NamedStyle));
+            style.Name = "Title";
+            style.BackColor = Color.Yellow;
             Assert.Equal("Title", session.Client.SendRequest<GetUpdatedNamedStyleResponse>(new GetUpdatedNamedStyleRequest(viewModel, 0)).Item.Text);
             session.Client.SendRequest<AddNamedStyleResponse>(new AddNamedStyleRequest(viewModel));
-            Assert.Equal(2, sheet.NamedStyles.Count);
+            // Cancel sends nothing more, so the sheet keeps its styles until OK
+            Assert.Empty(sheet.NamedStyles);
             session.Client.SendRequest<RemoveNamedStyleResponse>(new RemoveNamedStyleRequest(viewModel, 1));
             session.Client.SendRequest<NamedStyleCollectionOKClickResponse>(new NamedStyleCollectionOKClickRequest(viewModel));
 

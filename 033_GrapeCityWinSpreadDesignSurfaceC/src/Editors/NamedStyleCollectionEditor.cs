@@ -73,17 +73,12 @@ public class NamedStyleCollectionEditor : CollectionEditor
         }
 
         /// <summary>
-        /// Unlike the group editor, the new style is added to the edited NamedStyleCollection at
-        /// once, and also appended to the working list. The collection therefore holds it before OK
-        /// is clicked.
+        /// Like the group editor, the new style is appended to the working list only. The edited
+        /// NamedStyleCollection gets it when OKClick assigns Items, so Cancel leaves it out.
         /// </summary>
         public GrapeCity.Win.Spread.Protocol.Endpoints.NamedStyleItemData AddItem()
         {
             NamedStyle newItem = new NamedStyle();
-            // This depends on EditValue being a NamedStyleCollection; otherwise styles is null and
-            // Add throws.
-            NamedStyleCollection styles = EditValue as NamedStyleCollection;
-            styles.Add(newItem);
 
             var item = new NamedStyleItem(newItem);
             _items.Add(item);
