@@ -206,9 +206,9 @@ namespace GrapeCity.Win.Spread.InputMan.CellType.Design
 		/// <param name="e">イベント引数</param>
 		protected void sampleGroupBoxUserControl1_FormatModified(object sender, EventArgs e)
         {
-			// The items are re-checked before the format is copied, so this reads the custom
-			// field's value from before the copy.
-			this.sampleGroupBoxUserControl1.SelectCustomFormat(this.Format);
+			// The items are re-checked against the sample list's new format, which is copied into
+			// the custom field below.
+			this.sampleGroupBoxUserControl1.SelectCustomFormat(this.sampleGroupBoxUserControl1.Format);
 			// Blocks the FormatTextChanged handler, so copying the format into the custom field is
 			// not written back to the sample control.
 			this._lockEvent = true;
