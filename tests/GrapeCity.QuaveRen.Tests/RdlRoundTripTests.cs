@@ -230,6 +230,17 @@ namespace GrapeCity.QuaveRen.Tests
 		}
 
 		[Fact]
+		public void CopyOfMapPolygonOrMarkerTemplateKeepsItsStyle()
+		{
+			var red = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo.FromString("Red");
+			foreach (MapSpatialElementTemplate template in new MapSpatialElementTemplate[] { new MapPolygonTemplate(), new MapMarkerTemplate() })
+			{
+				template.Style.BackgroundColor = red;
+				Assert.Same(red, ((MapSpatialElementTemplate)template.Clone()).Style.BackgroundColor);
+			}
+		}
+
+		[Fact]
 		public void CodeModulesAfterAnEmptyOneAreSaved()
 		{
 			var report = Load(string.Format(BodyOnly, "<Textbox Name=\"Total\"><Value>Sum</Value></Textbox>"));

@@ -253,16 +253,15 @@ namespace GrapeCity.QuaveRen.PageReportModel
         /// </returns>
         public override object Clone()
         {
-            var clone = this;
-            // MapMarker is cloned because it is a mutable object, while Size and LabelPlacement
-            // are copied by reference, so both templates share the same ExpressionInfo instances.
-            // A null MapMarker stays null instead of being cloned.
-            return new MapMarkerTemplate
-            {
-                Size = clone.Size,
-                LabelPlacement = clone.LabelPlacement,
-                MapMarker = clone.MapMarker == null ? null : (MapMarker)clone.MapMarker.Clone()
-            };
+            var clone = (MapMarkerTemplate)MemberwiseClone();
+            // Every setting, base template ones included, is carried over. Style and MapMarker are
+            // cloned because they are mutable objects, while Size, LabelPlacement and the other
+            // expressions are copied by reference, so both templates share the same ExpressionInfo
+            // instances. A null MapMarker stays null instead of being cloned.
+            if (Style != null)
+                clone.Style = (Style)((ICloneable)Style).Clone();
+            clone.MapMarker = MapMarker == null ? null : (MapMarker)MapMarker.Clone();
+            return clone;
         }
 
         internal override IEnumerable<ExpressionInfo> GetExpressions()
@@ -575,15 +574,12 @@ namespace GrapeCity.QuaveRen.PageReportModel
         /// </returns>
         public override object Clone()
         {
-            var clone = this;
-            // Only Size and LabelPlacement are carried over. Style comes from the constructor, so
-            // the copy's BackgroundColor is always the default "#e0ffffff" whatever the source
-            // held.
-            return new MapPointTemplate
-            {
-                Size = clone.Size,
-                LabelPlacement = clone.LabelPlacement
-            };
+            var clone = (MapPointTemplate)MemberwiseClone();
+            // Every setting, base template ones included, is carried over; the Style is cloned so
+            // that editing the copy leaves the source unchanged.
+            if (Style != null)
+                clone.Style = (Style)((ICloneable)Style).Clone();
+            return clone;
         }
 
         /// <summary>
@@ -952,17 +948,12 @@ namespace GrapeCity.QuaveRen.PageReportModel
         /// </returns>
         public override object Clone()
         {
-            var clone = this;
-            // Style and any other base-class state are not copied; the clone gets them from the
-            // constructor defaults, so a custom background color on the source template is lost.
-            return new MapPolygonTemplate
-            {
-                ScaleFactor = clone.ScaleFactor,
-                CenterPointOffsetX = clone.CenterPointOffsetX,
-                CenterPointOffsetY = clone.CenterPointOffsetY,
-                ShowLabel = clone.ShowLabel,
-                LabelPlacement = clone.LabelPlacement
-            };
+            var clone = (MapPolygonTemplate)MemberwiseClone();
+            // Style and the other base-class state are carried over with the five template
+            // expressions; the Style is cloned so that editing the copy leaves the source unchanged.
+            if (Style != null)
+                clone.Style = (Style)((ICloneable)Style).Clone();
+            return clone;
         }
 
         /// <summary>

@@ -16,18 +16,15 @@ namespace GrapeCity.QuaveRen.PageReportModel
         public MapMarker MapMarker { get; set; }
 
         /// <summary>
-        /// Size and LabelPlacement are shared with the copy, while the marker is deep cloned; other
-        /// base settings are not copied.
+        /// Size, LabelPlacement and the base settings are shared with the copy, while the Style and
+        /// the marker are deep cloned.
         /// </summary>
         public override object Clone()
         {
-            var t = this;
-            return new MapMarkerTemplate
-            {
-                Size = t.Size,
-                LabelPlacement = t.LabelPlacement,
-                MapMarker = t.MapMarker == null ? null : (MapMarker)t.MapMarker.Clone(),
-            };
+            var t = (MapMarkerTemplate)MemberwiseClone();
+            t.Style = Style?.Clone();
+            t.MapMarker = MapMarker == null ? null : (MapMarker)MapMarker.Clone();
+            return t;
         }
 
         /// <summary>

@@ -50,18 +50,13 @@ namespace GrapeCity.QuaveRen.PageReportModel
 		public ExpressionInfo LabelPlacement { get; set; }
 
 		/// <summary>
-		/// Only Size and LabelPlacement are copied onto a fresh instance; every other member of the
-		/// copy keeps the values the constructor gives it, including the default background color.
+		/// Every member, base template ones included, is copied; the Style is cloned.
 		/// The ExpressionInfo references are shared between the original and the copy.
 		/// </summary>
 		public override object Clone()
 		{
-			var other = this;
-			var result = new MapPointTemplate
-			{
-				Size = other.Size,
-				LabelPlacement = other.LabelPlacement
-			};
+			var result = (MapPointTemplate)MemberwiseClone();
+			result.Style = Style?.Clone();
 
 			return result;
 		}

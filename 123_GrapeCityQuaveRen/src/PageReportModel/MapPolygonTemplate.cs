@@ -89,17 +89,10 @@ namespace GrapeCity.QuaveRen.PageReportModel
 		/// <inheritdoc/>
 		public override object Clone()
 		{
-			// Only the five template properties are copied onto a new instance; base-class members
-			// keep their constructor defaults. The expressions are shared, not copied.
-			var other = this;
-			var result = new MapPolygonTemplate
-			{
-				ScaleFactor = other.ScaleFactor,
-				CenterPointOffsetX = other.CenterPointOffsetX,
-				CenterPointOffsetY = other.CenterPointOffsetY,
-				ShowLabel = other.ShowLabel,
-				LabelPlacement = other.LabelPlacement
-			};
+			// The five template properties and the base-class members are copied; the Style is
+			// cloned. The expressions are shared, not copied.
+			var result = (MapPolygonTemplate)MemberwiseClone();
+			result.Style = Style?.Clone();
 			return result;
 		}
 

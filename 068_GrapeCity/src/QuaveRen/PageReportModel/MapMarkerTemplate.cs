@@ -20,15 +20,14 @@ namespace GrapeCity.QuaveRen.PageReportModel
 		/// <returns>A new object that is a copy of this instance.</returns>
 		public override object Clone()
 		{
-			var properties = this;
-			// Unlike Size and LabelPlacement, which share their expression instances, the marker
-			// is cloned so the copy can be edited on its own; a null marker stays null.
-			return new MapMarkerTemplate
-			{
-				Size = properties.Size,
-				LabelPlacement = properties.LabelPlacement,
-                MapMarker = properties.MapMarker == null ? null : (MapMarker)properties.MapMarker.Clone()
-            };
+			var properties = (MapMarkerTemplate)MemberwiseClone();
+			// Unlike Size, LabelPlacement and the base template's expressions, which share their
+			// expression instances, the Style and the marker are cloned so the copy can be edited on
+			// its own; a null marker stays null.
+			if (Style != null)
+				properties.Style = (Style)((System.ICloneable)Style).Clone();
+            properties.MapMarker = MapMarker == null ? null : (MapMarker)MapMarker.Clone();
+            return properties;
         }
 
 		/// <summary>

@@ -43,15 +43,12 @@ namespace GrapeCity.QuaveRen.PageReportModel
 		/// <returns>A new object that is a copy of this instance.</returns>
 		public override object Clone()
 		{
-			// The clone copies only Size and LabelPlacement and shares their expression instances.
-			// The copy's style background comes from this constructor and is not taken from this
-			// instance.
-			var properties = this;
-			return new MapPointTemplate()
-			{
-				Size = properties.Size,
-				LabelPlacement = properties.LabelPlacement,
-			};
+			// The clone copies every setting, base template ones included, and shares their
+			// expression instances. The Style is cloned.
+			var properties = (MapPointTemplate)MemberwiseClone();
+			if (Style != null)
+				properties.Style = (Style)((System.ICloneable)Style).Clone();
+			return properties;
 		}
 
         /// <summary>

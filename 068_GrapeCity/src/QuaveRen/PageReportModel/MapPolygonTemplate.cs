@@ -68,17 +68,12 @@ namespace GrapeCity.QuaveRen.PageReportModel
         /// <returns>A new object that is a copy of this instance.</returns>
         public override object Clone()
         {
-            // The clone shares the five expression instances with this template. Anything the base
-            // constructor sets up comes fresh from the new instance and is not copied.
-            var properties = this;
-            return new MapPolygonTemplate
-            {
-                ScaleFactor = properties.ScaleFactor,
-                CenterPointOffsetX = properties.CenterPointOffsetX,
-                CenterPointOffsetY = properties.CenterPointOffsetY,
-                ShowLabel = properties.ShowLabel,
-                LabelPlacement = properties.LabelPlacement
-            };
+            // The clone shares the five expression instances with this template. The base template's
+            // settings are carried over too; the Style is cloned.
+            var properties = (MapPolygonTemplate)MemberwiseClone();
+            if (Style != null)
+                properties.Style = (Style)((System.ICloneable)Style).Clone();
+            return properties;
         }
 
         /// <summary>

@@ -26,13 +26,15 @@ namespace GrapeCity.QuaveRen.PageReportModel
     public ExpressionInfo LabelPlacement { get; set; }
 
     /// <summary>
-    /// Only Size and LabelPlacement are copied; the copy gets a fresh Style and other base settings
-    /// from its constructor.
+    /// All settings, base template ones included, are copied; Size and LabelPlacement share their
+    /// expression objects with the source, and the Style is cloned.
     /// </summary>
     public override object Clone ()
     {
       var other = this;
-      var mapPointTemplate = new MapPointTemplate ();
+      var mapPointTemplate = (MapPointTemplate)MemberwiseClone ();
+      if (Style != null)
+        mapPointTemplate.Style = (Style)((System.ICloneable)Style).Clone ();
       mapPointTemplate.Size = other.Size;
       mapPointTemplate.LabelPlacement = other.LabelPlacement;
       return mapPointTemplate;
@@ -76,13 +78,15 @@ namespace GrapeCity.QuaveRen.PageReportModel
     public MapMarker MapMarker { get; set; }
 
     /// <summary>
-    /// The marker is cloned deeply, but Size and LabelPlacement share their expression objects with
-    /// the source.
+    /// The Style and the marker are cloned deeply, but Size, LabelPlacement and the base template's
+    /// expressions share their expression objects with the source.
     /// </summary>
     public override object Clone ()
     {
       var other = this;
-      var mapMarkerTemplate = new MapMarkerTemplate ();
+      var mapMarkerTemplate = (MapMarkerTemplate)MemberwiseClone ();
+      if (Style != null)
+        mapMarkerTemplate.Style = (Style)((System.ICloneable)Style).Clone ();
       mapMarkerTemplate.Size = other.Size;
       mapMarkerTemplate.LabelPlacement = other.LabelPlacement;
       mapMarkerTemplate.MapMarker = other.MapMarker == null ? null : (MapMarker)other.MapMarker.Clone ();

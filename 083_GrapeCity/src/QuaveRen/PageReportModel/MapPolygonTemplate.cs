@@ -91,13 +91,15 @@ namespace GrapeCity.QuaveRen.PageReportModel
 		/// </returns>
 		public override object Clone()
 		{
-			// Clone copies only this class's five properties and does not copy anything held by
-			// the base template. The new instance shares the same ExpressionInfo references as the
-			// source.
+			// Clone copies this class's five properties and the settings held by the base
+			// template; the Style is cloned. The new instance shares the same ExpressionInfo
+			// references as the source.
 			var src = this;
-			// The constructor sets defaults first, and every one of them is then overwritten from
-			// the source, so a null in the source is also null in the clone.
-			var template = new MapPolygonTemplate();
+			// The member-wise copy already holds the source's values, so a null in the source is
+			// also null in the clone.
+			var template = (MapPolygonTemplate)MemberwiseClone();
+			if (Style != null)
+				template.Style = (Style)((System.ICloneable)Style).Clone();
 			template.ScaleFactor = src.ScaleFactor;
 			template.CenterPointOffsetX = src.CenterPointOffsetX;
 			template.CenterPointOffsetY = src.CenterPointOffsetY;
