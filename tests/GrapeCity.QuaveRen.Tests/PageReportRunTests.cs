@@ -313,6 +313,17 @@ namespace GrapeCity.QuaveRen.Tests
 			}
 		}
 
+		// A toggle clicked on a copy of the toggle states, as one render takes it, leaves the original's toggle as it was.
+		[Fact]
+		public void ToggleOnACopiedToggleStateLeavesTheOriginalAlone()
+		{
+			var key = new Rendering.Components.ReportItemKey(1, "Details", "Report");
+			var states = new Rendering.Components.InteractiveToggleState();
+			states.SetInitialState(key);
+			states.Clone().Toggle(key);
+			Assert.False(states.IsToggleStateChanged(key));
+		}
+
 		// A PNG whose pHYs chunk gives the pixels' aspect ratio only (unit 0) is measured at the default 96 dpi.
 		[Fact]
 		public void PngWithAnAspectRatioOnlyResolutionIsMeasuredAtTheDefaultResolution()

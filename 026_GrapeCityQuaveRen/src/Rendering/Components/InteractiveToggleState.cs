@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using GrapeCity.QuaveRen.Document;
 
 namespace GrapeCity.QuaveRen.Rendering.Components
@@ -39,9 +40,8 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 		{
 			_emptyToggles = new HashSet<ReportItemKey>(original._emptyToggles);
 			_mapToggles = new Dictionary<ReportItemKey, IList<ReportItemKey>>(original._mapToggles);
-			// The dictionaries are copied but the ToggleState objects are shared, so toggling in a
-			// clone also flips the flag seen by the original.
-			_toggleStates = new Dictionary<ReportItemKey, ToggleState>(original._toggleStates);
+			// Each ToggleState is copied too, so toggling in a clone leaves the original's flag alone.
+			_toggleStates = original._toggleStates.ToDictionary(p => p.Key, p => new ToggleState { IsChanged = p.Value.IsChanged });
 			_recursiveHierarchyMaps = new Dictionary<ReportItemKey, IDictionary<int, int>>(original._recursiveHierarchyMaps);
 		}
 
