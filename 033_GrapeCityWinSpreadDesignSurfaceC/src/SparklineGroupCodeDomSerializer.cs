@@ -31,17 +31,17 @@ namespace GrapeCity.Win.Spread.Design.Surface.Core
             // collection.
             object result = new CodeStatementCollection();
             serializer = (Microsoft.DotNet.DesignTools.Serialization.CodeDomSerializer)manager.GetSerializer(typeof(ISparklineSetting), typeof(Microsoft.DotNet.DesignTools.Serialization.CodeDomSerializer));
-            // The setting's own statements are written after the Setting assignment. This works
-            // because the assignment only stores the variable.
+            // The setting's own statements, which may declare its variable, are written before the
+            // Setting assignment that reads that variable.
             if (serializer != null)
                 result = serializer.Serialize(manager, sparklineGroup.Setting);
+            statementCollection.AddRange((CodeStatementCollection)result);
 
             string name = manager.GetName(sparklineGroup.Setting);
             left = new CodePropertyReferenceExpression(expression, nameof(ISparklineGroup.Setting));
             right = new CodeVariableReferenceExpression(name);
             CodeAssignStatement s2 = new CodeAssignStatement(left, right);
             statementCollection.Add(s2);
-            statementCollection.AddRange((CodeStatementCollection)result);
             for (int index = 0; index < ((ICollection<ISparkline>)sparklineGroup).Count; ++index)
             {
                 serializer = (Microsoft.DotNet.DesignTools.Serialization.CodeDomSerializer)manager.GetSerializer(typeof(ISparkline), typeof(Microsoft.DotNet.DesignTools.Serialization.CodeDomSerializer));
