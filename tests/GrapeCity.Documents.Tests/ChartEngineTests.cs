@@ -70,6 +70,15 @@ namespace GrapeCity.Documents.Tests
         }
 
         [Fact]
+        public void MaxAndMinAggregatesPickTheLargestAndSmallestNumber()
+        {
+            var items = new List<object> { 3.0, 7.0, 5.0 };
+
+            Assert.Equal(7.0, (double)_CompareAggregate._maxAggregate._aggregate(items, null));
+            Assert.Equal(3.0, (double)_CompareAggregate._minAggregate._aggregate(items, null));
+        }
+
+        [Fact]
         public void StringSearchesStartAtTheGivenIndexAndAnEmptySeparatorSplitsIntoCharacters()
         {
             Assert.Equal(3, StringExtension.indexOf("abcabc", "a", 1));

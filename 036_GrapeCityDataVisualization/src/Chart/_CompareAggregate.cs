@@ -104,7 +104,10 @@ namespace GrapeCity.DataVisualization.Chart
 
             if (typeB == "boolean" || typeB == "bigint" || typeB == "number" || typeB == "datetime")
             {
-                return 2;
+                if (Functions.isNaN((double)a) || _compareCallback(a, tempB))
+                {
+                    return tempB;
+                }
             }
 
             return a;
