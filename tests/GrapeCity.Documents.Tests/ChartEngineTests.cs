@@ -78,6 +78,35 @@ namespace GrapeCity.Documents.Tests
             Assert.Equal(3.0, (double)_CompareAggregate._minAggregate._aggregate(items, null));
         }
 
+        private class AggregateTransform : IAggregateTransformOption
+        {
+            public TransformType? type { get; set; } = TransformType.Aggregate;
+            public List<string> names { get; set; }
+            public List<IAggregateOption> aggregate { get; set; }
+            public List<string> groupby { get; set; }
+            public IConcatOption concat { get; set; }
+            public JsonElement? option() => null;
+        }
+
+        [Fact]
+        public void AggregateWithoutGroupbyAddsItsRowAtTheEnd()
+        {
+            var data = Assert.Single(new _DvOption(JsonDocument.Parse(LineChart).RootElement).data);
+            var dataSources = new _DataSourceDictionary();
+            dataSources._add(new _ItemsDataSource(data.values, null, new _DataSchemaBuilder()._buildDataSchema(data.values, data)));
+            var transform = new AggregateTransform
+            {
+                aggregate = new List<IAggregateOption> { new _AggregateOption { op = Aggregate.Sum, field = "amount", outputAs = "total" } },
+                concat = new _ConcatOption { type = ConcatType.End },
+            };
+
+            _AggregateDataSourceTransformPlugin._defaultPlugin.transform(dataSources, transform);
+
+            var items = dataSources._dataSources[0]._items;
+            Assert.Equal(4, items.Count);
+            Assert.Equal(10.0, (double)((Dictionary<string, DataValueType>)items[3])["total"]);
+        }
+
         [Fact]
         public void StringSearchesStartAtTheGivenIndexAndAnEmptySeparatorSplitsIntoCharacters()
         {

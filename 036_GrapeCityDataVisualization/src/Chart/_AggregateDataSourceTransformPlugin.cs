@@ -47,7 +47,7 @@ namespace GrapeCity.DataVisualization.Chart
                                 else
                                     throw new RuntimeError(ErrorCode.OutputKeyRedefined, outputKey);
                         }
-                        setConcatIndexAndItem(itemArray, new _DataItemsGroup(fieldMap), fieldMap, concatOption.type, concatArray.get(0));
+                        setConcatIndexAndItem(itemArray, new _DataItemsGroup(fieldMap), fieldMap, concatOption.type, concatArray.Count > 0 ? concatArray.get(0) : null);
                     }
                     else
                     {
