@@ -3,6 +3,7 @@ using System.Linq;
 using System.Text.Json;
 using GrapeCity.DataVisualization.Chart;
 using GrapeCity.DataVisualization.Options;
+using NumberExtension = GrapeCity.DataVisualization.TypeScript.NumberExtension;
 using StringExtension = GrapeCity.DataVisualization.TypeScript.StringExtension;
 using Xunit;
 
@@ -114,6 +115,13 @@ namespace GrapeCity.Documents.Tests
             Assert.Equal(0, StringExtension.lastIndexOf("abcabc", "a", 2));
             Assert.Equal("Xabc", StringExtension.replace("abc", "", "X"));
             Assert.Equal(new List<string> { "a", "b", "c" }, StringExtension.split("abc", ""));
+        }
+
+        [Fact]
+        public void NumbersAreFixedToTheGivenNumberOfDecimals()
+        {
+            Assert.Equal("3.14", NumberExtension.toFixed(3.14159, 2));
+            Assert.Equal("3", NumberExtension.toFixed(2.5, 0));
         }
     }
 }

@@ -13,7 +13,7 @@ namespace GrapeCity.DataVisualization.TypeScript
 
             int c = Convert.ToInt32(digits);
 
-            var digits_format = ((c == 0) ? "0" : "0.") + c.ToString();
+            var digits_format = ((c == 0) ? "0" : "0.") + new string('0', c);
             double rounded = System.Math.Round(num, c, MidpointRounding.AwayFromZero);
             return (rounded.ToString(digits_format, System.Globalization.CultureInfo.InvariantCulture));
         }
