@@ -1,5 +1,9 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
 using System.Text.Json;
 using GrapeCity.DataVisualization.Chart;
 using GrapeCity.DataVisualization.Options;
@@ -11,6 +15,22 @@ namespace GrapeCity.Documents.Tests
 {
     public class ChartEngineTests
     {
+        // Stands in for an interface: the members named in the map return their value, the others their type's default.
+        private sealed class Stand<T> : RealProxy
+        {
+            private readonly IDictionary<string, object> _members;
+            private Stand(IDictionary<string, object> members) : base(typeof(T)) { _members = members; }
+            public static T With(IDictionary<string, object> members) => (T)new Stand<T>(members).GetTransparentProxy();
+            public override IMessage Invoke(IMessage msg)
+            {
+                var call = (IMethodCallMessage)msg;
+                var name = call.MethodName.StartsWith("get_") ? call.MethodName.Substring(4) : call.MethodName;
+                var type = ((MethodInfo)call.MethodBase).ReturnType;
+                if (!_members.TryGetValue(name, out var value) && type.IsValueType && type != typeof(void)) value = Activator.CreateInstance(type);
+                return new ReturnMessage(value, null, 0, call.LogicalCallContext, call);
+            }
+        }
+
         private const string LineChart = @"{
             ""config"": { ""header"": { ""title"": ""Monthly sales"" } },
             ""data"": [ { ""name"": ""sales"", ""values"": [
@@ -122,6 +142,17 @@ namespace GrapeCity.Documents.Tests
         {
             Assert.Equal("3.14", NumberExtension.toFixed(3.14159, 2));
             Assert.Equal("3", NumberExtension.toFixed(2.5, 0));
+        }
+
+        [Fact]
+        public void ClusterLabelsAreBuiltForBarPlotsOnly()
+        {
+            IPlotDefinition Plot(string type) => Stand<IPlotDefinition>.With(new Dictionary<string, object> { ["_getType"] = type });
+            var text = new _PlotConfigTextOption { scope = "belrovan" };
+            var plugin = new _ConfigPluginOption { arguments = new _BELROVANDataLabelOption { scope = "belrovan" } };
+
+            Assert.IsType<_BelrovanBarCartesianClusterDataLabelDefinition>(BELROVANClusterLabelPlugin.defaultPlugin._buildDataLabelDefinition(Plot("stackedbar"), text, plugin));
+            Assert.Null(BELROVANClusterLabelPlugin.defaultPlugin._buildDataLabelDefinition(Plot("line"), text, plugin));
         }
     }
 }

@@ -21,9 +21,9 @@ namespace GrapeCity.DataVisualization.Chart
             {
                 if (pluginOption != null)
                 {
-                    if (plotDefinition._getType() == "bar" ||
+                    if (!(plotDefinition._getType() == "bar" ||
                         plotDefinition._getType() == "clusteredbar" ||
-                        plotDefinition._getType() == "stackedbar")
+                        plotDefinition._getType() == "stackedbar"))
                     {
                         return null;
                     }
