@@ -154,5 +154,21 @@ namespace GrapeCity.Documents.Tests
             Assert.IsType<_BelrovanBarCartesianClusterDataLabelDefinition>(BELROVANClusterLabelPlugin.defaultPlugin._buildDataLabelDefinition(Plot("stackedbar"), text, plugin));
             Assert.Null(BELROVANClusterLabelPlugin.defaultPlugin._buildDataLabelDefinition(Plot("line"), text, plugin));
         }
+
+        [Fact]
+        public void SwappedBarFloatingLabelsAreBuiltForCartesianPlots()
+        {
+            IPlotDefinition Plot(AxisMode mode) => Stand<IPlotDefinition>.With(new Dictionary<string, object>
+                { ["_getType"] = "", ["_plotConfigOption"] = new _PlotConfigOption { swapAxes = true, axisMode = mode } });
+            // the scope setter turns "" into "None", so the plugin's empty scope is set directly
+            var text = new _PlotConfigTextOption();
+            text._setScope("");
+            var floating = new _BELROVANSwappedBarFloatingDataLabelOption();
+            floating._setScope("");
+            var plugin = new _ConfigPluginOption { arguments = floating };
+
+            Assert.IsType<_BelrovanSwappedBarFloatingDataLabelDefinition>(BELROVANSwappedBarFloatingDataLabelPlugin.defaultPlugin._buildDataLabelDefinition(Plot(AxisMode.Cartesian), text, plugin));
+            Assert.Null(BELROVANSwappedBarFloatingDataLabelPlugin.defaultPlugin._buildDataLabelDefinition(Plot(AxisMode.Radial), text, plugin));
+        }
     }
 }

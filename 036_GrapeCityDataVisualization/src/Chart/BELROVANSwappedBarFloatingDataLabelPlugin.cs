@@ -36,7 +36,7 @@ namespace GrapeCity.DataVisualization.Chart
             if( plotDefinition._plotConfigOption.swapAxes == false )
                 return null;
 
-            if( _isCartesianAxisMode( plotDefinition ) )
+            if( !_isCartesianAxisMode( plotDefinition ) )
                 return null;
 
             var argument = pluginOption.arguments;
