@@ -170,5 +170,19 @@ namespace GrapeCity.Documents.Tests
             Assert.IsType<_BelrovanSwappedBarFloatingDataLabelDefinition>(BELROVANSwappedBarFloatingDataLabelPlugin.defaultPlugin._buildDataLabelDefinition(Plot(AxisMode.Cartesian), text, plugin));
             Assert.Null(BELROVANSwappedBarFloatingDataLabelPlugin.defaultPlugin._buildDataLabelDefinition(Plot(AxisMode.Radial), text, plugin));
         }
+
+        [Fact]
+        public void TrendlineExpressionTextNamesEachFontOfItsList()
+        {
+            var trendlineStyle = _StyleUtility._buildStyle();
+            trendlineStyle.stroke = new _CssColor("red");
+            var definition = Stand<ITrendlineDefinition>.With(new Dictionary<string, object> { ["_option"] = Stand<ITrendlineOverlayOption>.With(new Dictionary<string, object>()) });
+            var overlay = Stand<ITrendlineCartesianOverlayView>.With(new Dictionary<string, object> { ["_getDefaultStyle"] = trendlineStyle, ["_trendlineOverlayDefinition"] = definition });
+            var trendline = new _CartesianFunctionalTrendlineOverlayItemView(overlay, null, new _CartesianOverlayDataSlice(null, null), null, null);
+
+            var style = BelrovanTrendlineExpressionTextStylePolicyPlugin.defaultPlugin._getTextStyle(null, trendline);
+
+            Assert.Equal(new[] { "Segoe UI", "Arial", "sans-serif" }, style.fontFamily.Split(',').Select(f => f.Trim()));
+        }
     }
 }

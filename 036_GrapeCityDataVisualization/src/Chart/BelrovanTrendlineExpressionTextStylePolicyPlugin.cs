@@ -23,7 +23,7 @@ namespace GrapeCity.DataVisualization.Chart
             textStyle = _StyleUtility._buildStyle();
             textStyle.fontSize = "360";
             textStyle.textFill = "#212121";
-            textStyle.fontFamily = "0" + "Segoe UI" + "Arial" + "sans-serif";
+            textStyle.fontFamily = "Segoe UI, Arial, sans-serif";
             stroke = trendlineItem._getStyle().stroke;
             textStyle.fontStyle = FontStyle.Italic;
             if (stroke is _CssColor)
