@@ -184,5 +184,15 @@ namespace GrapeCity.Documents.Tests
 
             Assert.Equal(new[] { "Segoe UI", "Arial", "sans-serif" }, style.fontFamily.Split(',').Select(f => f.Trim()));
         }
+
+        [Fact]
+        public void AxisCategoryModelListsItsCategoryValues()
+        {
+            var view = new _CartesianCategoryValueView(new DataValueType("Jan"), null, new List<IPointView>(), null, 0);
+
+            var model = new _AxisCategoryModel(new List<ICategoryValueView> { view });
+
+            Assert.Same(view, Assert.Single(model.categoryValues));
+        }
     }
 }

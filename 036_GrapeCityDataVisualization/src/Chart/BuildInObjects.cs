@@ -186,7 +186,7 @@ namespace GrapeCity.DataVisualization.Chart
 			get
 			{
 				List<ICategoryValueView> list = this._categoryValueViews;
-				return GrapeCity.DataVisualization.TypeScript.ArrayExtension.map<ICategoryValueModel, ICategoryValueView>(list, categoryValueView => categoryValueView is IAxisCategoryModel ? categoryValueView as ICategoryValueModel : null);
+				return GrapeCity.DataVisualization.TypeScript.ArrayExtension.map<ICategoryValueModel, ICategoryValueView>(list, categoryValueView => categoryValueView is ICategoryValueModel ? categoryValueView as ICategoryValueModel : null);
 			}
 		}
 

@@ -5,7 +5,7 @@ using GrapeCity.DataVisualization.TypeScript;
 
 namespace GrapeCity.DataVisualization.Chart
 {
-    public abstract class _CategoryValueView : ICategoryValueView, IQueryInterface
+    public abstract class _CategoryValueView : ICategoryValueView, ICategoryValueModel, IQueryInterface
     {
         private readonly IAxisView _axisView;
         private double _tick;
