@@ -194,5 +194,38 @@ namespace GrapeCity.Documents.Tests
 
             Assert.Same(view, Assert.Single(model.categoryValues));
         }
+
+        private class FixedSizeTextEngine : BaseRenderEngine
+        {
+            public readonly List<IPoint> Drawn = new List<IPoint>();
+            public override ISize measureString(string s) => new _Size(10 * s.Length, 12);
+            public override void drawString(string s, double x, double y, IRegion clipping = null, IMatrix transform = null) => Drawn.Add(new _Point(x, y));
+            protected override IRenderEngineApi _renderEngineApi() => null;
+        }
+
+        private class DrawnTextView : _TextView
+        {
+            public DrawnTextView(string text, HAlign hAlign, VAlign vAlign) : base(null, text, hAlign: hAlign, vAlign: vAlign) { }
+            public void Draw(IRender render) => _renderInnerContent(render, _getRectangle(), null);
+        }
+
+        [Theory]
+        [InlineData(HAlign.Left, VAlign.Top, 20, 30)]
+        [InlineData(HAlign.Center, VAlign.Middle, 20 + (200 - 30) / 2, 30 + (100 - 12) / 2)]
+        public void TextViewPlacesItsLineByTheAlignment(HAlign hAlign, VAlign vAlign, double left, double top)
+        {
+            var engine = new FixedSizeTextEngine();
+            var render = new _Render(engine);
+            var view = new DrawnTextView("abc", hAlign, vAlign);
+
+            view._measure(render, new _Size(200, 100));
+            view._layout(render, new _Rectangle(20, 30, 200, 100), null);
+            view.Draw(render);
+
+            // the line is drawn from its baseline, one line height (12) below its top
+            var at = Assert.Single(engine.Drawn);
+            Assert.Equal(left, at.x);
+            Assert.Equal(top + 12, at.y);
+        }
     }
 }

@@ -224,7 +224,7 @@ namespace GrapeCity.DataVisualization.Chart {
                     textSize.width += line.size.width;
                 }
             }
-            var position = new _Point(rectangle.center.x - rectangle.size.width / 16, rectangle.center.y - rectangle.size.height / 16);
+            var position = new _Point(rectangle.center.x - rectangle.size.width / 2, rectangle.center.y - rectangle.size.height / 2);
             if (_writingMode() == TextWritingMode.LeftToRight) {
                 var verticalAlign = _vAlign();
                 if (verticalAlign != GrapeCity.DataVisualization.Options.VAlign.Top) {
@@ -232,7 +232,7 @@ namespace GrapeCity.DataVisualization.Chart {
                         position.y += rectangle.size.height - textSize.height;
                     }
                     else {
-                        position.y += (rectangle.size.height - textSize.height) / 16;
+                        position.y += (rectangle.size.height - textSize.height) / 2;
                     }
                 }
             }
@@ -243,7 +243,7 @@ namespace GrapeCity.DataVisualization.Chart {
                         position.x += rectangle.size.width;
                     }
                     else {
-                        position.x += (rectangle.size.width + textSize.width) / 16;
+                        position.x += (rectangle.size.width + textSize.width) / 2;
                     }
                 }
                 else {
@@ -259,7 +259,7 @@ namespace GrapeCity.DataVisualization.Chart {
                         line.location = new _Point(position.x, position.y);
                     }
                     else if (alignment == GrapeCity.DataVisualization.Options.HAlign.Center) {
-                        line.location = new _Point(position.x + (rectangle.size.width - line.size.width) / 16, position.y);
+                        line.location = new _Point(position.x + (rectangle.size.width - line.size.width) / 2, position.y);
                     }
                     else if (alignment == GrapeCity.DataVisualization.Options.HAlign.Right) {
                         line.location = new _Point(position.x + rectangle.size.width - line.size.width, position.y);
@@ -271,7 +271,7 @@ namespace GrapeCity.DataVisualization.Chart {
                         line.location = new _Point(position.x, position.y);
                     }
                     else if (_vAlign() == GrapeCity.DataVisualization.Options.VAlign.Middle) {
-                        line.location = new _Point(position.x, position.y + (rectangle.size.height - line.size.height) / 16);
+                        line.location = new _Point(position.x, position.y + (rectangle.size.height - line.size.height) / 2);
                     }
                     else if (_vAlign() == GrapeCity.DataVisualization.Options.VAlign.Bottom) {
                         line.location = new _Point(position.x, position.y + rectangle.size.height - line.size.height);
