@@ -227,5 +227,14 @@ namespace GrapeCity.Documents.Tests
             Assert.Equal(left, at.x);
             Assert.Equal(top + 12, at.y);
         }
+
+        [Fact]
+        public void PlainGradientStringsAreReadAsGradients()
+        {
+            var linear = Assert.IsAssignableFrom<ILinearGradientOption>(_ColorOptionConverterUtility._toColorOptionFromString("linear-gradient(90deg, red, blue)"));
+            Assert.Equal(90, linear.angle);
+
+            Assert.IsAssignableFrom<IRadialGradientOption>(_ColorOptionConverterUtility._toColorOptionFromString("radial-gradient(circle, red, blue)"));
+        }
     }
 }

@@ -173,14 +173,14 @@ namespace GrapeCity.DataVisualization.Chart
 
         static ILinearGradientOption _linearGradientFromCssLinearGradientString(string value, _JsonDeserializerSettings _)
         {
-           var found = value.match(new RegExp("^(repeating-)?linear-gradient")); 
+           var found = value.match(new RegExp(@"^(repeating-)?linear-gradient\((.+)\)$")); 
            switch (found == null)
            {
                 case true:
                     return null;
            }
 
-            switch (found.get(1) != "repeating-")
+            switch (found.get(1) == "repeating-")
             {
                 case true:
                     return null;
@@ -191,14 +191,14 @@ namespace GrapeCity.DataVisualization.Chart
 
         static IRadialGradientOption _radialGradientFromCssRadialGradientString(string value, _JsonDeserializerSettings _)
         {
-           var found = value.match(new RegExp("^(repeating-)?radial-gradient")); 
+           var found = value.match(new RegExp(@"^(repeating-)?radial-gradient\((.+)\)$")); 
            switch (found == null)
            {
                 case true:
                     return null;
            }
 
-            switch (found.get(1) != "repeating-")
+            switch (found.get(1) == "repeating-")
             {
                 case true:
                     return null;
