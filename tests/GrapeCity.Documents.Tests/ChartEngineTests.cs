@@ -4,7 +4,10 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
 using System.Text.Json;
+using System.Threading.Tasks;
 using GrapeCity.DataVisualization.Chart;
 using GrapeCity.DataVisualization.Options;
 using NumberExtension = GrapeCity.DataVisualization.TypeScript.NumberExtension;
@@ -88,6 +91,42 @@ namespace GrapeCity.Documents.Tests
             Assert.Equal(68, outline._xs.Count);
             // the top-right corner bulges out past the straight cut from (90, 0) to (100, 10)
             Assert.Contains(Enumerable.Range(0, outline._xs.Count), i => outline._xs[i] > 90 && outline._xs[i] - 90 - outline._ys[i] > 1);
+        }
+
+        private static _Linear Line(double intercept, double slope)
+        {
+            var line = new _Linear();
+            line.setCoefficients(new List<double> { intercept, slope });
+            return line;
+        }
+
+        /// <summary>Stands in for a chart interface: each call returns what the given function answers for its name.</summary>
+        private class Fake : RealProxy
+        {
+            private readonly Func<string, object> _answer;
+            private Fake(Type type, Func<string, object> answer) : base(type) { _answer = answer; }
+            public static T Of<T>(Func<string, object> answer) => (T)new Fake(typeof(T), answer).GetTransparentProxy();
+            public override IMessage Invoke(IMessage message)
+            {
+                var call = (IMethodCallMessage)message;
+                return new ReturnMessage(_answer(call.MethodName), null, 0, call.LogicalCallContext, call);
+            }
+        }
+
+        [Fact]
+        public void TrendlineOverACategoryAxisWithoutRangeKeepsItsPointsInsteadOfHanging()
+        {
+            var definition = Fake.Of<ICartesianPlotDefinition>(m => AxisMode.category);
+            var plot = Fake.Of<ICartesianPlotView>(m => m == "_isSwapedAxes" ? (object)false : definition);
+            var axisDefinition = Fake.Of<IAxisDefinition>(m => Fake.Of<IAxisOption>(n => null));
+            var axis = Fake.Of<IAxisView>(m => m == "get__scaleModel" ? (object)new _AxisScaleModel() : axisDefinition);
+            var group = Fake.Of<ICartesianGroupView>(m => m == "_xAxisView" ? (object)axis : plot);
+
+            var run = Task.Run(() => new CartesianFunctionalPointInterpolator(Line(0, 1), group)
+                .interpolate(new List<double> { 0, 1 }, new List<double> { 0, 1 }));
+
+            Assert.True(run.Wait(5000));
+            Assert.Equal(new[] { 0.0, 1 }, run.Result._xs);
         }
 
         [Fact]

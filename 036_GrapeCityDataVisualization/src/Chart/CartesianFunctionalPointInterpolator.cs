@@ -106,7 +106,7 @@ namespace GrapeCity.DataVisualization.Chart
                         // x值逆序时返回空折线
                         return new _Polyline(new List<double>(), new List<double>());
                     }
-                    else if (xs[i] != xs[i + 1])
+                    else if (xs[i] != xs[i + 1] && step > 0)
                     {
                         var tstep = step;
                         if (axisView is IRadialAxisView)
