@@ -168,6 +168,16 @@ namespace GrapeCity.Documents.Tests
         }
 
         [Fact]
+        public void TrendlineOnALogAxisIsInterpolatedPastAZeroFirstX()
+        {
+            var line = new FunctionalSimpleInterpolator(Line(1, 1), 20, 10)
+                .interpolate(new List<double> { 0, 1, 10 }, new List<double> { 1, 2, 11 });
+
+            // 17 points to spare, all between 1 and 10: 16 steps of a seventeenth of a decade
+            Assert.Equal(19, line._xs.Count);
+        }
+
+        [Fact]
         public void StringSearchesStartAtTheGivenIndexAndAnEmptySeparatorSplitsIntoCharacters()
         {
             Assert.Equal(3, StringExtension.indexOf("abcabc", "a", 1));

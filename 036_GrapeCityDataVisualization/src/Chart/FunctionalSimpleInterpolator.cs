@@ -70,8 +70,8 @@ namespace GrapeCity.DataVisualization.Chart
             var newXs = new List<double>();
 
             var delta = _maxNum - xs.Count;
-            // 对数轴情况下，取max 和 最小值的对数值
-            var range = GetLog(xs[xs.Count - 1]) - GetLog(xs[0]); 
+            // 对数轴情况下，取max 和 最小正值的对数值
+            var range = GetLog(xs[xs.Count - 1]) - GetLog(_logBase == null ? xs[0] : xs.FirstOrDefault(x => x > 0));
             var newYs = new List<double>();
 
             for (int i = 0; i < xs.Count; i++)
