@@ -178,6 +178,13 @@ namespace GrapeCity.Documents.Tests
         }
 
         [Fact]
+        public void ExcelAxisOfWidelySpreadDataOfOneSignStopsAtZero()
+        {
+            Assert.Equal(0, ExcelLinearAxisScalePolicyPlugin.defaultPlugin.calculateMinMax(1, 100)._min);
+            Assert.Equal(0, ExcelLinearAxisScalePolicyPlugin.defaultPlugin.calculateMinMax(-100, -1)._max);
+        }
+
+        [Fact]
         public void StringSearchesStartAtTheGivenIndexAndAnEmptySeparatorSplitsIntoCharacters()
         {
             Assert.Equal(3, StringExtension.indexOf("abcabc", "a", 1));

@@ -62,7 +62,7 @@ namespace GrapeCity.DataVisualization.Chart
             var interval = maxValue - minValue;
             if (maxValue >= 0 && minValue >= 0)
             {
-                if (interval * 0.05 > maxValue)
+                if (interval > maxValue * 0.05)
                 {
                     minValue = 0;
                 }
@@ -74,7 +74,7 @@ namespace GrapeCity.DataVisualization.Chart
             }
             else if (maxValue <= 0 && minValue <= 0)
             {
-                if (interval * 0.05 > -minValue)
+                if (interval > -minValue * 0.05)
                 {
                     maxValue = 0;
                 }
