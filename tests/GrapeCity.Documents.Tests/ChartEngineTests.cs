@@ -292,5 +292,28 @@ namespace GrapeCity.Documents.Tests
 
             Assert.IsAssignableFrom<IRadialGradientOption>(_ColorOptionConverterUtility._toColorOptionFromString("radial-gradient(circle, red, blue)"));
         }
+
+        private class PolarDefinition : IPolarCoordinateSystemDefinition
+        {
+            public List<IAxisDefinition> _axisDefinitions { get; } = new List<IAxisDefinition>();
+            public IConfigOption _dvConfigOption => null;
+            public string _getType() => _PolarCoordinateSystemDefinition._type;
+            public HAlign? _hAlign => null;
+            public IPlotAreaOption _plotAreaOption { get; } = new _PlotAreaOption();
+            public List<IPlotDefinition> _plotDefinitions { get; } = new List<IPlotDefinition>();
+            public PluginCollection _pluginCollection => null;
+            public VAlign? _vAlign => null;
+            public ICoordinateSystemViewBuilder _viewBuilder => null;
+        }
+
+        [Fact]
+        public void PolarViewRadiusIsHalfTheShorterSideOfThePlot()
+        {
+            var view = new _PolarCoordinateSystemView<IPolarCoordinateSystemDefinition>(null, new PolarDefinition());
+
+            view._layout(new _Render(null), new _Rectangle(0, 0, 200, 100), null);
+
+            Assert.Equal(50, view._getRadius());
+        }
     }
 }

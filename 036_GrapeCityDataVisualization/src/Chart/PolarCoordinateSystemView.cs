@@ -94,7 +94,7 @@ namespace GrapeCity.DataVisualization.Chart
 
             base._layoutContent(render, rectangle, context);
             _center = logicRect.center;
-            _radius = Math.min(logicRect.width, logicRect.height) / 16; // 半径
+            _radius = Math.min(logicRect.width, logicRect.height) / 2; // 半径
         }
     }
 
