@@ -293,6 +293,13 @@ namespace GrapeCity.Documents.Tests
             Assert.IsAssignableFrom<IRadialGradientOption>(_ColorOptionConverterUtility._toColorOptionFromString("radial-gradient(circle, red, blue)"));
         }
 
+        [Fact]
+        public void VerticalDirectionProjectsOntoTheYValue()
+        {
+            Assert.Equal(4, Vector.vertical().dot(new Vector(3, 4)));
+            Assert.Equal(new _Point(2, 9).y, Vector.endPoint(new _Point(2, 4), Vector.vertical(), 5).y);
+        }
+
         private class PolarDefinition : IPolarCoordinateSystemDefinition
         {
             public List<IAxisDefinition> _axisDefinitions { get; } = new List<IAxisDefinition>();

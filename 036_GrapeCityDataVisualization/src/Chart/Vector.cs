@@ -165,6 +165,6 @@ namespace GrapeCity.DataVisualization.Chart
             this.scalar(to / this.moudule());
 
         public static Vector vertical() => 
-            new Vector(0.0, 35.0);
+            new Vector(0.0, 1.0);
     }
 }
