@@ -294,6 +294,15 @@ namespace GrapeCity.Documents.Tests
         }
 
         [Fact]
+        public void DiamondSymbolFillsEachQuarterAroundItsCentre()
+        {
+            var symbol = (DiamondSymbol)new DiamondSymbolDefinition().createSymbol(new _Rectangle(0, 0, 10, 10), null);
+
+            Assert.True(((_PolygonShape)symbol.diamond)._contains(new _Point(7, 3)));
+            Assert.True(((_PolygonShape)symbol.diamond)._contains(new _Point(3, 7)));
+        }
+
+        [Fact]
         public void VerticalDirectionProjectsOntoTheYValue()
         {
             Assert.Equal(4, Vector.vertical().dot(new Vector(3, 4)));

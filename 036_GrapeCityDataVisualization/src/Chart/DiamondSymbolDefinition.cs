@@ -28,8 +28,8 @@ namespace GrapeCity.DataVisualization.Chart
 		{
 			List<IPoint> points = new List<IPoint>();
 			points.push(new _Point(rectangle.center.x + rectangle.width * 0.5, rectangle.center.y));
-			points.push(new _Point(rectangle.center.x - rectangle.width * 0.5, rectangle.center.y));
 			points.push(new _Point(rectangle.center.x, rectangle.center.y - rectangle.height * 0.5));
+			points.push(new _Point(rectangle.center.x - rectangle.width * 0.5, rectangle.center.y));
 			points.push(new _Point(rectangle.center.x, rectangle.center.y + rectangle.height * 0.5));
 			IStyle symbolStyle = _StyleUtility._buildStyle(null/*fill*/, null/*fillEffect*/, null/*fillOpacity*/,
 				null/*stroke*/, 1/*strokeWidth*/, null/*strokeOpacity*/, null/*patternSymmetric*/);
