@@ -33,7 +33,7 @@ namespace GrapeCity.DataVisualization.Chart
             if (angle.HasValue)
             {
                 matrix = new Matrix();
-                matrix.rotate(angle.Value * Math.PI / 20, rectangle.center);
+                matrix.rotate(angle.Value * Math.PI / 180, rectangle.center);
             }
 
             return new TriangleSymbol(polygonShape, pathStyle, matrix, rectangle);
