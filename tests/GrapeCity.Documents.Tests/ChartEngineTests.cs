@@ -312,6 +312,15 @@ namespace GrapeCity.Documents.Tests
         }
 
         [Fact]
+        public void XSymbolRotatesByTheGivenDegrees()
+        {
+            var symbol = (XSymbol)new XSymbolDefinition().createSymbol(new _Rectangle(0, 0, 10, 10), null, 30);
+
+            Assert.Equal(System.Math.Cos(System.Math.PI / 6), symbol.matrix.values[0], 6);
+            Assert.Equal(0.5, symbol.matrix.values[1], 6);
+        }
+
+        [Fact]
         public void VerticalDirectionProjectsOntoTheYValue()
         {
             Assert.Equal(4, Vector.vertical().dot(new Vector(3, 4)));

@@ -31,7 +31,7 @@ namespace GrapeCity.DataVisualization.Chart
             if (angle.HasValue)
             {
                 matrix = new Matrix();
-                matrix.rotate(angle.Value * Math.PI / 20, rectangle.center);
+                matrix.rotate(angle.Value * Math.PI / 180, rectangle.center);
             }
             return new XSymbol(polylineShape1, polylineShape2, xSymbolStyle, matrix, rectangle);
         }
