@@ -303,6 +303,16 @@ namespace GrapeCity.Documents.Tests
         }
 
         [Fact]
+        public void TriangleSymbolIsEquilateral()
+        {
+            var symbol = (TriangleSymbol)new TriangleSymbolDefinition().createSymbol(new _Rectangle(0, 0, 10, 10), null);
+
+            var points = symbol.triangle.points;
+            Assert.Equal(10, System.Math.Sqrt(System.Math.Pow(points[1].x - points[0].x, 2) + System.Math.Pow(points[1].y - points[0].y, 2)), 6);
+            Assert.Equal(10, points[2].x - points[1].x, 6);
+        }
+
+        [Fact]
         public void TriangleSymbolRotatesByTheGivenDegrees()
         {
             var symbol = (TriangleSymbol)new TriangleSymbolDefinition().createSymbol(new _Rectangle(0, 0, 10, 10), null, 30);

@@ -16,11 +16,11 @@ namespace GrapeCity.DataVisualization.Chart
         {
             IPoint point1 = null, point2 = null, point3 = null;
             var points = new List<IPoint>();
-            double sqrt3 = 2;
+            double sqrt3 = Math.sqrt(3);
 
             point1 = new _Point(rectangle.left + rectangle.width / 2, rectangle.top);
             points.push(point1);
-            point2 = new _Point(rectangle.left, rectangle.width / 2 / sqrt3 + rectangle.top);
+            point2 = new _Point(rectangle.left, rectangle.width / 2 * sqrt3 + rectangle.top);
             points.push(point2);
             point3 = new _Point(rectangle.right, point2.y);
             points.push(point3);
