@@ -359,5 +359,15 @@ namespace GrapeCity.Documents.Tests
 
             Assert.Equal(50, view._getRadius());
         }
+
+        [Fact]
+        public void DonutStartingBeforeZeroContainsPointsJustBelowZero()
+        {
+            // the sector runs from straight up (-pi/2) to the right (0), screen y growing down
+            var donut = new _DonutShape(new _Point(0, 0), 10, 0, -Math.PI / 2, Math.PI / 2);
+
+            Assert.True(donut._contains(new _Point(5, -1)));
+            Assert.False(donut._contains(new _Point(-5, -1)));
+        }
     }
 }

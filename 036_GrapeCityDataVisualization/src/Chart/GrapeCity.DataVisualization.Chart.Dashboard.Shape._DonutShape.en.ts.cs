@@ -206,7 +206,7 @@ namespace GrapeCity.DataVisualization.Chart
 		private bool isAngleInRange(double start, double sweep, double angle)
 		{
 			var x = default(double); // end
-			start %= _Utility._PI2;
+			start = (start % _Utility._PI2 + _Utility._PI2) % _Utility._PI2;
 			x = start + sweep;
 			if (sweep >= _Utility._PI2)
 			{
