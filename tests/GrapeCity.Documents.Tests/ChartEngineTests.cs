@@ -6,6 +6,8 @@ using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
+using System.Reflection;
+using System.Runtime.Serialization;
 using System.Text.Json;
 using System.Threading.Tasks;
 using GrapeCity.DataVisualization.Chart;
@@ -368,6 +370,18 @@ namespace GrapeCity.Documents.Tests
 
             Assert.True(donut._contains(new _Point(5, -1)));
             Assert.False(donut._contains(new _Point(-5, -1)));
+        }
+
+        [Fact]
+        public void PolarAreaHitAngleRunsClockwiseFromTheTop()
+        {
+            var view = FormatterServices.GetUninitializedObject(typeof(_AreaCartesianSeriesView));
+            var axisLength = typeof(_AreaCartesianSeriesView).GetMethod("_computePointAxisLength", BindingFlags.NonPublic | BindingFlags.Instance);
+
+            // just right of the top, then straight right, then straight left of the centre
+            Assert.Equal(0.1, (double)axisLength.Invoke(view, new object[] { 0.0, 0.0, new _Point(Math.Sin(0.1), -Math.Cos(0.1)) }), 6);
+            Assert.Equal(Math.PI / 2, (double)axisLength.Invoke(view, new object[] { 0.0, 0.0, new _Point(1, 0) }), 6);
+            Assert.Equal(1.5 * Math.PI, (double)axisLength.Invoke(view, new object[] { 0.0, 0.0, new _Point(-1, 0) }), 6);
         }
     }
 }

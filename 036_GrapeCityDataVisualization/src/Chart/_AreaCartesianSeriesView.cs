@@ -393,7 +393,7 @@ namespace GrapeCity.DataVisualization.Chart
 
             if (angle < Math.PI / 2)
             {
-                return 2 * Math.PI - angle;
+                return 0.5 * Math.PI - angle;
             }
 
             return 2.5 * Math.PI - angle;
