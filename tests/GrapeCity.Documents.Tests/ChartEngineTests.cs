@@ -7,6 +7,8 @@ using System.Runtime.Remoting.Proxies;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
 using System.Reflection;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
 using System.Runtime.Serialization;
 using System.Text.Json;
 using System.Threading.Tasks;
@@ -382,6 +384,56 @@ namespace GrapeCity.Documents.Tests
             Assert.Equal(0.1, (double)axisLength.Invoke(view, new object[] { 0.0, 0.0, new _Point(Math.Sin(0.1), -Math.Cos(0.1)) }), 6);
             Assert.Equal(Math.PI / 2, (double)axisLength.Invoke(view, new object[] { 0.0, 0.0, new _Point(1, 0) }), 6);
             Assert.Equal(1.5 * Math.PI, (double)axisLength.Invoke(view, new object[] { 0.0, 0.0, new _Point(-1, 0) }), 6);
+        }
+
+        [Fact]
+        public void LegendColumnsTakeTheSizeOfAColumnAfterAnEntryIsInsertedAtItsFront()
+        {
+            var columns = new LegendItemLayoutColumns(true, Position.Right);
+            var column = new LegendItemLayoutColumn(columns);
+            columns.push(column);
+            var view = Fake.Of<ILegendItemView>();
+
+            column.push(new _LegendItemLayoutRect(new _Size(10, 10), view));
+            column.insert(new _LegendItemLayoutRect(new _Size(30, 20), view));
+
+            Assert.Equal(column.width, columns.width);
+            Assert.Equal(column.height, columns.height);
+            Assert.Equal(30, columns.height);
+        }
+
+        /// <summary>
+        /// Stands in for a chart interface: a call named in the results answers with that value, a call
+        /// that returns an interface answers with another stand-in, a list or array comes back empty, and
+        /// any other call gets its type's default.
+        /// </summary>
+        private sealed class Fake : RealProxy
+        {
+            private readonly Dictionary<string, object> _results;
+
+            private Fake(Type type, Dictionary<string, object> results) : base(type)
+            {
+                _results = results ?? new Dictionary<string, object>();
+            }
+
+            public static T Of<T>(Dictionary<string, object> results = null) => (T)Make(typeof(T), results);
+
+            private static object Make(Type type, Dictionary<string, object> results) => new Fake(type, results).GetTransparentProxy();
+
+            public override IMessage Invoke(IMessage message)
+            {
+                var call = (IMethodCallMessage)message;
+                var type = ((MethodInfo)call.MethodBase).ReturnType;
+                if (!_results.TryGetValue(call.MethodName, out var result))
+                {
+                    result = call.MethodName == "queryInterface" ? GetTransparentProxy()
+                        : type.IsInterface ? Make(type, null)
+                        : type.IsArray ? Array.CreateInstance(type.GetElementType(), 0)
+                        : type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) ? Activator.CreateInstance(type)
+                        : type.IsValueType && type != typeof(void) ? Activator.CreateInstance(type) : null;
+                }
+                return new ReturnMessage(result, null, 0, call.LogicalCallContext, call);
+            }
         }
     }
 }

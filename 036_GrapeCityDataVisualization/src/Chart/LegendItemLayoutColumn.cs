@@ -129,10 +129,8 @@ namespace GrapeCity.DataVisualization.Chart {
 
         public override void insert(_LegendItemLayoutRect rect) {
             ArrayExtension.splice(this.items, 0, 0, rect);
-            // Parent totals are refreshed before this column's own size is updated, so they still
-            // use the old width and height here; push and pop update first.
-            this.parent.onColumChange();
             this.update();
+            this.parent.onColumChange();
         }
 
         public override void push(_LegendItemLayoutRect rect) {
