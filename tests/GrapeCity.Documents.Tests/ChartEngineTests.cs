@@ -402,6 +402,23 @@ namespace GrapeCity.Documents.Tests
             Assert.Equal(30, columns.height);
         }
 
+        [Theory]
+        [InlineData(Placement.Left, 0, 25)]
+        [InlineData(Placement.Right, 100, 25)]
+        [InlineData(Placement.Top, 50, 0)]
+        [InlineData(Placement.Bottom, 50, 50)]
+        public void RectangleAnnotationIsAnchoredOnThePlacedSide(Placement placement, double x, double y)
+        {
+            var pointView = Fake.Of<ISymbolCartesianPointView>(new Dictionary<string, object> { ["_getRectangle"] = new _Rectangle(0, 0, 100, 50), ["_isVisible"] = true });
+            var annotation = Fake.Of<IAnnotationPosition>(new Dictionary<string, object> { ["get_position"] = AnnotationPosition.Inside, ["get_placement"] = placement });
+            var agent = new _RectangleCartesianViewPointAttachmentAgent<ISymbolCartesianPointView>(pointView);
+
+            var info = agent.pointAttachmentInfo(annotation);
+
+            Assert.Equal(x, info.point.x);
+            Assert.Equal(y, info.point.y);
+        }
+
         /// <summary>
         /// Stands in for a chart interface: a call named in the results answers with that value, a call
         /// that returns an interface answers with another stand-in, a list or array comes back empty, and

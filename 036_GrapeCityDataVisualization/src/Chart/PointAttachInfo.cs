@@ -281,13 +281,13 @@ namespace GrapeCity.DataVisualization.Chart
                     case Placement.Top:
                         {
 
-                            innerDir = Vector.vertical();
+                            innerDir = Vector.vertical().reverse();
                             outerDir = Vector.horizon();
                         }
                         break;
                     case Placement.Left:
                         {
-                            innerDir = new Vector(1, 0);
+                            innerDir = new Vector(-1, 0);
                             outerDir = Vector.vertical();
                         }
                         break;
