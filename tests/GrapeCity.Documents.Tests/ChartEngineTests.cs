@@ -419,6 +419,28 @@ namespace GrapeCity.Documents.Tests
             Assert.Equal(y, info.point.y);
         }
 
+        [Fact]
+        public void RadialParallelAreaWithoutPointsDrawsNothing()
+        {
+            var view = new LaidOutRadialParallelArea();
+
+            view.LayOutAndDraw(Fake.Of<IRender>());
+        }
+
+        private sealed class LaidOutRadialParallelArea : _AreaRadialParallelSeriesView
+        {
+            public LaidOutRadialParallelArea() : base(Fake.Of<IAreaRadialParallelPlotView>(), Fake.Of<IParallelSeriesDataModel>())
+            {
+            }
+
+            public void LayOutAndDraw(IRender render)
+            {
+                var context = Fake.Of<IRenderContext>();
+                this._layoutContent(render, new _Rectangle(0, 0, 100, 100), context);
+                this._drawView(render, context);
+            }
+        }
+
         /// <summary>
         /// Stands in for a chart interface: a call named in the results answers with that value, a call
         /// that returns an interface answers with another stand-in, a list or array comes back empty, and

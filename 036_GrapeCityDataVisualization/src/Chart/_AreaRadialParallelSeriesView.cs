@@ -20,9 +20,9 @@ namespace GrapeCity.DataVisualization.Chart
         {
             base._layoutContent(render, rectangle, context);
             IParallelPointView[] parallelPointViews = this._getParallelPointViews();
-            if (parallelPointViews.Length <= 0) return;
             this._pts = new List<double>();
             this._rs = new List<double>();
+            if (parallelPointViews.Length <= 0) return;
             foreach (IParallelPointView pv in parallelPointViews)
             {
                 IPoint point = pv._getLocation();
