@@ -4,11 +4,6 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
-using System.Runtime.Remoting.Messaging;
-using System.Runtime.Remoting.Proxies;
-using System.Reflection;
-using System.Runtime.Remoting.Messaging;
-using System.Runtime.Remoting.Proxies;
 using System.Runtime.Serialization;
 using System.Text.Json;
 using System.Threading.Tasks;
@@ -22,23 +17,41 @@ namespace GrapeCity.Documents.Tests
 {
     public class ChartEngineTests
     {
-        // Stands in for an interface: the members named in the map return their value, the others their type's default.
-        private sealed class Stand<T> : RealProxy
+        /// <summary>
+        /// Stands in for a chart interface: a call named in the results answers with that value, a call
+        /// that returns an interface answers with another stand-in, a list or array comes back empty, and
+        /// any other call gets its type's default.
+        /// </summary>
+        private sealed class Fake : RealProxy
         {
-            private readonly IDictionary<string, object> _members;
-            private Stand(IDictionary<string, object> members) : base(typeof(T)) { _members = members; }
-            public static T With(IDictionary<string, object> members) => (T)new Stand<T>(members).GetTransparentProxy();
-            public override IMessage Invoke(IMessage msg)
+            private readonly Dictionary<string, object> _results;
+
+            private Fake(Type type, Dictionary<string, object> results) : base(type)
             {
-                var call = (IMethodCallMessage)msg;
-                var name = call.MethodName.StartsWith("get_") ? call.MethodName.Substring(4) : call.MethodName;
+                _results = results ?? new Dictionary<string, object>();
+            }
+
+            public static T Of<T>(Dictionary<string, object> results = null) => (T)Make(typeof(T), results);
+
+            private static object Make(Type type, Dictionary<string, object> results) => new Fake(type, results).GetTransparentProxy();
+
+            public override IMessage Invoke(IMessage message)
+            {
+                var call = (IMethodCallMessage)message;
                 var type = ((MethodInfo)call.MethodBase).ReturnType;
-                if (!_members.TryGetValue(name, out var value) && type.IsValueType && type != typeof(void)) value = Activator.CreateInstance(type);
-                return new ReturnMessage(value, null, 0, call.LogicalCallContext, call);
+                if (!_results.TryGetValue(call.MethodName, out var result))
+                {
+                    result = call.MethodName == "queryInterface" ? GetTransparentProxy()
+                        : type.IsInterface ? Make(type, null)
+                        : type.IsArray ? Array.CreateInstance(type.GetElementType(), 0)
+                        : type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) ? Activator.CreateInstance(type)
+                        : type.IsValueType && type != typeof(void) ? Activator.CreateInstance(type) : null;
+                }
+                return new ReturnMessage(result, null, 0, call.LogicalCallContext, call);
             }
         }
 
-        private const string LineChart = @"{
+ string LineChart = @"{
             ""config"": { ""header"": { ""title"": ""Monthly sales"" } },
             ""data"": [ { ""name"": ""sales"", ""values"": [
                 { ""month"": ""Jan"", ""amount"": 3 }, { ""month"": ""Feb"", ""amount"": 5 }, { ""month"": ""Mar"", ""amount"": 2 } ] } ],
@@ -104,33 +117,36 @@ namespace GrapeCity.Documents.Tests
             return line;
         }
 
-        /// <summary>Stands in for a chart interface: each call returns what the given function answers for its name.</summary>
-        private class Fake : RealProxy
-        {
-            private readonly Func<string, object> _answer;
-            private Fake(Type type, Func<string, object> answer) : base(type) { _answer = answer; }
-            public static T Of<T>(Func<string, object> answer) => (T)new Fake(typeof(T), answer).GetTransparentProxy();
-            public override IMessage Invoke(IMessage message)
-            {
-                var call = (IMethodCallMessage)message;
-                return new ReturnMessage(_answer(call.MethodName), null, 0, call.LogicalCallContext, call);
-            }
-        }
-
         [Fact]
         public void TrendlineOverACategoryAxisWithoutRangeKeepsItsPointsInsteadOfHanging()
         {
-            var definition = Fake.Of<ICartesianPlotDefinition>(m => AxisMode.category);
-            var plot = Fake.Of<ICartesianPlotView>(m => m == "_isSwapedAxes" ? (object)false : definition);
-            var axisDefinition = Fake.Of<IAxisDefinition>(m => Fake.Of<IAxisOption>(n => null));
-            var axis = Fake.Of<IAxisView>(m => m == "get__scaleModel" ? (object)new _AxisScaleModel() : axisDefinition);
-            var group = Fake.Of<ICartesianGroupView>(m => m == "_xAxisView" ? (object)axis : plot);
+            var definition = Fake.Of<ICartesianPlotDefinition>(new Dictionary<string, object> { ["_getAxisMode"] = AxisMode.category });
+            var plot = Fake.Of<ICartesianPlotView>(new Dictionary<string, object> { ["_getCartesianPlotDefinition"] = definition });
+            var axis = Fake.Of<IAxisView>(new Dictionary<string, object> { ["get__scaleModel"] = new _AxisScaleModel() });
+            var group = Fake.Of<ICartesianGroupView>(new Dictionary<string, object> { ["_xAxisView"] = axis, ["_getCartesianPlotView"] = plot });
 
             var run = Task.Run(() => new CartesianFunctionalPointInterpolator(Line(0, 1), group)
                 .interpolate(new List<double> { 0, 1 }, new List<double> { 0, 1 }));
 
             Assert.True(run.Wait(5000));
             Assert.Equal(new[] { 0.0, 1 }, run.Result._xs);
+        }
+
+        [Fact]
+        public void TrendlineOnALogAxisIsInterpolatedPastAZeroFirstX()
+        {
+            var line = new FunctionalSimpleInterpolator(Line(1, 1), 20, 10)
+                .interpolate(new List<double> { 0, 1, 10 }, new List<double> { 1, 2, 11 });
+
+            // 17 points to spare, all between 1 and 10: 16 steps of a seventeenth of a decade
+            Assert.Equal(19, line._xs.Count);
+        }
+
+        [Fact]
+        public void ExcelAxisOfWidelySpreadDataOfOneSignStopsAtZero()
+        {
+            Assert.Equal(0, ExcelLinearAxisScalePolicyPlugin.defaultPlugin.calculateMinMax(1, 100)._min);
+            Assert.Equal(0, ExcelLinearAxisScalePolicyPlugin.defaultPlugin.calculateMinMax(-100, -1)._max);
         }
 
         [Fact]
@@ -172,23 +188,6 @@ namespace GrapeCity.Documents.Tests
         }
 
         [Fact]
-        public void TrendlineOnALogAxisIsInterpolatedPastAZeroFirstX()
-        {
-            var line = new FunctionalSimpleInterpolator(Line(1, 1), 20, 10)
-                .interpolate(new List<double> { 0, 1, 10 }, new List<double> { 1, 2, 11 });
-
-            // 17 points to spare, all between 1 and 10: 16 steps of a seventeenth of a decade
-            Assert.Equal(19, line._xs.Count);
-        }
-
-        [Fact]
-        public void ExcelAxisOfWidelySpreadDataOfOneSignStopsAtZero()
-        {
-            Assert.Equal(0, ExcelLinearAxisScalePolicyPlugin.defaultPlugin.calculateMinMax(1, 100)._min);
-            Assert.Equal(0, ExcelLinearAxisScalePolicyPlugin.defaultPlugin.calculateMinMax(-100, -1)._max);
-        }
-
-        [Fact]
         public void StringSearchesStartAtTheGivenIndexAndAnEmptySeparatorSplitsIntoCharacters()
         {
             Assert.Equal(3, StringExtension.indexOf("abcabc", "a", 1));
@@ -207,7 +206,7 @@ namespace GrapeCity.Documents.Tests
         [Fact]
         public void ClusterLabelsAreBuiltForBarPlotsOnly()
         {
-            IPlotDefinition Plot(string type) => Stand<IPlotDefinition>.With(new Dictionary<string, object> { ["_getType"] = type });
+            IPlotDefinition Plot(string type) => Fake.Of<IPlotDefinition>(new Dictionary<string, object> { ["_getType"] = type });
             var text = new _PlotConfigTextOption { scope = "belrovan" };
             var plugin = new _ConfigPluginOption { arguments = new _BELROVANDataLabelOption { scope = "belrovan" } };
 
@@ -218,8 +217,8 @@ namespace GrapeCity.Documents.Tests
         [Fact]
         public void SwappedBarFloatingLabelsAreBuiltForCartesianPlots()
         {
-            IPlotDefinition Plot(AxisMode mode) => Stand<IPlotDefinition>.With(new Dictionary<string, object>
-                { ["_getType"] = "", ["_plotConfigOption"] = new _PlotConfigOption { swapAxes = true, axisMode = mode } });
+            IPlotDefinition Plot(AxisMode mode) => Fake.Of<IPlotDefinition>(new Dictionary<string, object>
+                { ["_getType"] = "", ["get__plotConfigOption"] = new _PlotConfigOption { swapAxes = true, axisMode = mode } });
             // the scope setter turns "" into "None", so the plugin's empty scope is set directly
             var text = new _PlotConfigTextOption();
             text._setScope("");
@@ -236,8 +235,7 @@ namespace GrapeCity.Documents.Tests
         {
             var trendlineStyle = _StyleUtility._buildStyle();
             trendlineStyle.stroke = new _CssColor("red");
-            var definition = Stand<ITrendlineDefinition>.With(new Dictionary<string, object> { ["_option"] = Stand<ITrendlineOverlayOption>.With(new Dictionary<string, object>()) });
-            var overlay = Stand<ITrendlineCartesianOverlayView>.With(new Dictionary<string, object> { ["_getDefaultStyle"] = trendlineStyle, ["_trendlineOverlayDefinition"] = definition });
+            var overlay = Fake.Of<ITrendlineCartesianOverlayView>(new Dictionary<string, object> { ["_getDefaultStyle"] = trendlineStyle });
             var trendline = new _CartesianFunctionalTrendlineOverlayItemView(overlay, null, new _CartesianOverlayDataSlice(null, null), null, null);
 
             var style = BelrovanTrendlineExpressionTextStylePolicyPlugin.defaultPlugin._getTextStyle(null, trendline);
@@ -438,40 +436,6 @@ namespace GrapeCity.Documents.Tests
                 var context = Fake.Of<IRenderContext>();
                 this._layoutContent(render, new _Rectangle(0, 0, 100, 100), context);
                 this._drawView(render, context);
-            }
-        }
-
-        /// <summary>
-        /// Stands in for a chart interface: a call named in the results answers with that value, a call
-        /// that returns an interface answers with another stand-in, a list or array comes back empty, and
-        /// any other call gets its type's default.
-        /// </summary>
-        private sealed class Fake : RealProxy
-        {
-            private readonly Dictionary<string, object> _results;
-
-            private Fake(Type type, Dictionary<string, object> results) : base(type)
-            {
-                _results = results ?? new Dictionary<string, object>();
-            }
-
-            public static T Of<T>(Dictionary<string, object> results = null) => (T)Make(typeof(T), results);
-
-            private static object Make(Type type, Dictionary<string, object> results) => new Fake(type, results).GetTransparentProxy();
-
-            public override IMessage Invoke(IMessage message)
-            {
-                var call = (IMethodCallMessage)message;
-                var type = ((MethodInfo)call.MethodBase).ReturnType;
-                if (!_results.TryGetValue(call.MethodName, out var result))
-                {
-                    result = call.MethodName == "queryInterface" ? GetTransparentProxy()
-                        : type.IsInterface ? Make(type, null)
-                        : type.IsArray ? Array.CreateInstance(type.GetElementType(), 0)
-                        : type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) ? Activator.CreateInstance(type)
-                        : type.IsValueType && type != typeof(void) ? Activator.CreateInstance(type) : null;
-                }
-                return new ReturnMessage(result, null, 0, call.LogicalCallContext, call);
             }
         }
     }
