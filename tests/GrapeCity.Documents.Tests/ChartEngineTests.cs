@@ -158,27 +158,19 @@ namespace GrapeCity.Documents.Tests
             Assert.Equal(3.0, (double)_CompareAggregate._minAggregate._aggregate(items, null));
         }
 
-        private class AggregateTransform : IAggregateTransformOption
-        {
-            public TransformType? type { get; set; } = TransformType.Aggregate;
-            public List<string> names { get; set; }
-            public List<IAggregateOption> aggregate { get; set; }
-            public List<string> groupby { get; set; }
-            public IConcatOption concat { get; set; }
-            public JsonElement? option() => null;
-        }
-
         [Fact]
         public void AggregateWithoutGroupbyAddsItsRowAtTheEnd()
         {
             var data = Assert.Single(new _DvOption(JsonDocument.Parse(LineChart).RootElement).data);
             var dataSources = new _DataSourceDictionary();
             dataSources._add(new _ItemsDataSource(data.values, null, new _DataSchemaBuilder()._buildDataSchema(data.values, data)));
-            var transform = new AggregateTransform
+            var transform = Fake.Of<IAggregateTransformOption>(new Dictionary<string, object>
             {
-                aggregate = new List<IAggregateOption> { new _AggregateOption { op = Aggregate.Sum, field = "amount", outputAs = "total" } },
-                concat = new _ConcatOption { type = ConcatType.End },
-            };
+                ["get_names"] = null,
+                ["get_groupby"] = null,
+                ["get_aggregate"] = new List<IAggregateOption> { new _AggregateOption { op = Aggregate.Sum, field = "amount", outputAs = "total" } },
+                ["get_concat"] = new _ConcatOption { type = ConcatType.End },
+            });
 
             _AggregateDataSourceTransformPlugin._defaultPlugin.transform(dataSources, transform);
 
@@ -339,23 +331,11 @@ namespace GrapeCity.Documents.Tests
             Assert.Equal(new _Point(2, 9).y, Vector.endPoint(new _Point(2, 4), Vector.vertical(), 5).y);
         }
 
-        private class PolarDefinition : IPolarCoordinateSystemDefinition
-        {
-            public List<IAxisDefinition> _axisDefinitions { get; } = new List<IAxisDefinition>();
-            public IConfigOption _dvConfigOption => null;
-            public string _getType() => _PolarCoordinateSystemDefinition._type;
-            public HAlign? _hAlign => null;
-            public IPlotAreaOption _plotAreaOption { get; } = new _PlotAreaOption();
-            public List<IPlotDefinition> _plotDefinitions { get; } = new List<IPlotDefinition>();
-            public PluginCollection _pluginCollection => null;
-            public VAlign? _vAlign => null;
-            public ICoordinateSystemViewBuilder _viewBuilder => null;
-        }
-
         [Fact]
         public void PolarViewRadiusIsHalfTheShorterSideOfThePlot()
         {
-            var view = new _PolarCoordinateSystemView<IPolarCoordinateSystemDefinition>(null, new PolarDefinition());
+            var view = new _PolarCoordinateSystemView<IPolarCoordinateSystemDefinition>(null,
+                new _PolarCoordinateSystemDefinition(Fake.Of<IPlotListLayoutDefinition>(), _PolarCoordinateSystemDefinition._type, null, null));
 
             view._layout(new _Render(null), new _Rectangle(0, 0, 200, 100), null);
 
